@@ -1,0 +1,12 @@
+namespace CR_ContinuousTesting.UI.View
+{
+    /// <summary>
+    /// Layout of the split panes; Collapsed shows one pane.
+    /// </summary>
+    public enum SplitterOrientation
+    {
+        Collapsed,
+        Horizontal,
+        Vertical
+    }
+}

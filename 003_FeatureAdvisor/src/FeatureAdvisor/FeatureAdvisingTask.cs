@@ -1,0 +1,7 @@
+namespace FeatureAdvisor
+{
+    /// <summary>
+    /// Raised with the finished comparing task.
+    /// </summary>
+    public delegate void FeatureAdvisorComparingTaskFinishedEventHandler(FeatureAdvisorComparingTask task);
+}

@@ -1,0 +1,35 @@
+using System;
+
+using NUnit.Framework.Internal.Filters;
+using NUnit.Framework.Internal;
+using NUnit.Framework.Interfaces;
+
+namespace CR_NUnitTesting
+{
+	[Serializable]
+	public class NamespaceFilter : ValueMatchFilter
+	{
+		public NamespaceFilter(string fullName)
+			: base(fullName)
+		{ }
+
+		protected override string ElementName
+		{
+			get { return "NamespaceFilter"; }
+		}
+
+		/// <summary>
+		/// Uses a prefix match, so "Foo" also matches namespaces "Foo.Bar" and "FooBar".
+		/// </summary>
+		public override bool Match(ITest test)
+		{
+			ITest fixture = test.Parent;
+			while (fixture != null && !(fixture is TestFixture))
+				fixture = fixture.Parent;
+			if (fixture == null)
+				return false;
+
+			return fixture.TypeInfo.Type.Namespace.StartsWith(ExpectedValue);
+		}
+	}
+}

@@ -1,0 +1,58 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+using DevExpress.CodeRush.Core.Testing;
+using DevExpress.ZenmeRix.Parser.VSScripting;
+
+namespace CR_UnitTestRunner {
+  /// <summary>
+  /// Maps a test status to an image index. GetIndex points into the large shared image list, while
+  /// GetIndexPlatform points into a six-image list ordered Failed, Ignored, NotRun, Error, Success,
+  /// Inconclusive.
+  /// </summary>
+  public static class ImagesHelper {
+    public static int GetIndex(TestStatus status) {
+      switch (status) {
+        case TestStatus.Failed:
+          return 468;
+        case TestStatus.Ignored:
+          return 459;
+        case TestStatus.NotRun:
+          return 462;
+        case TestStatus.Error:
+          return 470;
+        case TestStatus.Success:
+          return 460;
+        case TestStatus.Inconclusive:
+          return 463;
+        default:
+          return 0;
+      }
+    }
+    public static int GetIndexPlatform(TestStatus status) {
+      switch (status) {
+        case TestStatus.Failed:
+          return 0;
+        case TestStatus.Ignored:
+          return 1;
+        case TestStatus.NotRun:
+          return 2;
+        case TestStatus.Error:
+          return 3;
+        case TestStatus.Success:
+          return 4;
+        case TestStatus.Inconclusive:
+          return 5;
+        // An unknown status falls back to 0, the same index as Failed.
+        default:
+          return 0;
+      }
+    }
+    /// <summary>
+    /// The image list must hold at least 471 images, because GetIndex returns values up to 470.
+    /// </summary>
+    public static Image Get(ImageList.ImageCollection images, TestStatus status) {
+      return images[GetIndex(status)];
+    }
+  }
+}

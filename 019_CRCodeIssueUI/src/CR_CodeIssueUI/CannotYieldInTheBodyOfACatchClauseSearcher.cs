@@ -1,0 +1,20 @@
+using DevExpress.CodeRush.PlugInCore;
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StaticAnalysis;
+
+namespace CR_CodeIssueUI { 
+  public class CannotYieldInTheBodyOfACatchClauseSearcher : BaseYieldStatementCodeIssueSearcher { 
+    protected override bool YieldHasIssue(IYieldStatement yieldStatement) { 
+      // A yield break does not produce a value, so it is not reported.
+      if ((yieldStatement == null || yieldStatement is IYieldBreakStatement)) { 
+        return false; 
+      } 
+      return (yieldStatement.GetParent(LanguageElementType.CatchClauseBlock) != null); 
+    }
+
+    protected override string IssueMessage {
+      get { return "Cannot yield in the body of a catch clause"; }
+    }
+  } 
+} 

@@ -1,0 +1,7 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.StructuralParser;
+
+namespace CR_CodeIssueUI
+{
+}

@@ -1,0 +1,25 @@
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.Core;
+using Rectangle = System.Drawing.Rectangle;
+using CR_ShowColor;
+
+namespace CR_CodeIssueUI
+{
+    /// <summary>
+    /// Selects how a hint closes: immediately, only when inactive, or after a timer.
+    /// </summary>
+    public enum CloseHintMode
+    {
+        ForceClosing,
+        CloseIfNotActive,
+        UseTimer
+    }
+
+    public interface ICodeIssueHint
+    {
+        void Close();
+        void ShowHint(TextView view);
+    }
+}

@@ -1,0 +1,62 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.SyntaxEditor;
+using DevExpress.CodeRush.PlugInCore;
+using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.Diagnostics;
+using DevExpress.CodeRush.Diagnostics.UserControls;
+
+using Rectangle = System.Drawing.Rectangle;
+using Color = System.Drawing.Color;
+using Point = System.Drawing.Point;
+using CR_ShowColor;
+
+namespace CR_CodeIssueUI
+{
+    /// <summary>
+    /// Area under the mouse, relative to the text view and its issue rectangles.
+    /// </summary>
+    public enum MousePosition
+    {
+        InTextView,
+        InViewIssuesRect,
+        InDocumentIssuesRect,
+        InSolutionIssuesRect,
+        InDocumentSummaryRect,
+        OutsideTextView
+    }
+
+    internal enum MouseState
+    {
+        Active,
+        MouseOver,
+        Inactive
+    }
+
+    internal enum AnimationTarget
+    {
+        None,
+        ViewIssues,
+        DocumentIssues,
+        SolutionIssues,
+        DocumentSummary
+    }
+
+    /// <summary>
+    /// Bit flags that may be combined. GapViewOutline equals 12, which is 4 and 8 together.
+    /// </summary>
+    [System.Flags]
+    public enum IssuePainterOptions
+    {
+        None = 0,
+        Background = 1,
+        Simple = 2,
+        Gap = 4,
+        ViewOutline = 8,
+        GapViewOutline = Gap | ViewOutline
+    }
+
+    /// <summary>
+    /// Returns true when the given issue should be painted.
+    /// </summary>
+    public delegate bool IssuePaintCheck(CodeIssue issue);
+}

@@ -1,0 +1,5 @@
+using DevExpress.CodeRush.Common;
+
+namespace CR_CodeIssueUI
+{
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+
+using DevExpress.CodeRush.Core;
+using DevExpress.ZenmeRix.Adornments;
+using DevExpress.ZenmeRix.Margins;
+using DevExpress.ZenmeRix.Platform.Drawing;
+using Color = DevExpress.ZenmeRix.Platform.Drawing.Color;
+using Point = DevExpress.ZenmeRix.Platform.Drawing.Point;
+
+namespace CR_CodeIssueUI {
+  /// <summary>
+  /// Paints coloured markers in the left margin for the code smells and code issues of the current
+  /// view.
+  /// </summary>
+  public class WpfViewPainter {
+    const string STR_MarginName = "CR_LeftMargin";
+    
+    static IComplexMarginPart GetMargin(TextView view) {
+      return CodeRush.Margins.FindMargin(view, STR_MarginName);
+    }
+
+    delegate Color GetIssueColorDelegate<T>(T issue) where T : CodeIssue;
+    static void PaintViewIssueElements<T>(TextView view, IAdornmentsHolder holder, IEnumerable<T> elements, GetIssueColorDelegate<T> getColor) where T : CodeIssue {
+      IComplexMarginPart margin = GetMargin(view);
+      if (holder == null || margin == null)
+        return;
+      // Clears every adornment in the holder, not just those of this kind.
+      holder.Clear();
+
+      foreach (T issue in elements) {
+        var startPoint = issue.Range.Start;
+        // Only line and offset are copied from the issue range; the other two coordinates are
+        // fixed at zero.
+        DocPoint start = new DocPoint(startPoint.Line, 0, startPoint.Offset, 0);
+        var endPoint = issue.Range.End;
+        DocPoint end = new DocPoint(endPoint.Line, 0, endPoint.Offset, 0);
+        IElementFrame f = CodeRush.Adornments.BindingManager.CreateDocPointBinding(view, start, end);
+        TextViewAdornment a = new ViewIssueViewAdornment("", f, getColor(issue), issue);
+        holder.AddAdornment(a);
+      }
+    }
+
+    static void PaintCodeSmellsInView(TextView view, IAdornmentsHolder holder) {
+      var smells = CodeRush.Issues.GetCodeSmellsInView(view);
+      PaintViewIssueElements(view, holder, smells, smell => Color.ConvertFrom(IssueColors.GetSmellColor(smell)));
+    }
+    static void PaintCodeIssuesInView(TextView view, IAdornmentsHolder holder) {
+      var issues = CodeRush.Issues.GetIssuesInViewByPriority(view);
+      PaintViewIssueElements(view, holder, issues, issue => Color.ConvertFrom(IssueColors.GetCodeIssueColor(issue)));
+    }
+
+    /// <summary>
+    /// Each paint call clears the holder, so the issues painted second replace the smells painted
+    /// first and only issues stay visible.
+    /// </summary>
+    public static void PaintIssues(TextView view, IAdornmentsHolder holder) {
+      PaintCodeSmellsInView(view, holder);
+      PaintCodeIssuesInView(view, holder);
+    }
+  }
+}

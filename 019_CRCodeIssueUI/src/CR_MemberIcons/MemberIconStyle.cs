@@ -1,0 +1,23 @@
+using System.Windows.Forms;
+using CR_CodeIssueUI;
+using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.Diagnostics;
+using DevExpress.CodeRush.PlugInCore;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.SyntaxEditor;
+using DevExpress.ZenmeRix.Controls.XtraEditors;
+
+namespace CR_MemberIcons
+{
+  /// <summary>
+  /// Selects the icon set used for member icons.
+  /// </summary>
+  public enum MemberIconStyle
+  {
+    Classic,
+    Visibility,
+    Member,
+    Smart
+  }
+}

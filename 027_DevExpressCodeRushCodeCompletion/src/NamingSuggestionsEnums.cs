@@ -1,0 +1,27 @@
+namespace DevExpress.CodeRush.CodeCompletion.NamingSuggestions {
+	/// <summary>
+	/// Both is the union of Camel and Pascal, so checks should test flags rather than compare for
+	/// equality.
+	/// </summary>
+	[System.Flags]
+	public enum CaseKind {
+		Camel = 1,
+		Pascal = 2,
+		Both = 3
+	}
+
+	public enum DeclarationType {
+		Local,
+		Parameter,
+		Field,
+		Constant,
+		LocalConstant,
+		Property
+	}
+
+	public enum TriggerType {
+		Whitespace,
+		TypeChar,
+		Command
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Windows.Forms;
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.Win32;
+
+namespace DevExpress.CodeRush.Core
+{
+    internal class BigFeedbackDesigner : ComponentDesigner
+    {
+        DesignerVerbCollection _Verbs;
+
+        /// <summary>
+        /// Design-time Test verb that shows the BigFeedback being designed, owned by the IDE window
+        /// handle.
+        /// </summary>
+        private void OnTest(object aSender, System.EventArgs ea)
+        {
+            BigFeedback bf = (BigFeedback)this.Component;
+            bf.Show(CodeRush.IDE.Handle);
+        }
+
+        /// <summary>
+        /// Built on first access and reused afterwards, so Test is added once.
+        /// </summary>
+        public override System.ComponentModel.Design.DesignerVerbCollection Verbs
+        {
+            get
+            {
+                if (_Verbs == null)
+                {
+                    _Verbs = new DesignerVerbCollection();
+
+                    // Add verb list
+                    _Verbs.Add(new DesignerVerb("Test", new System.EventHandler(this.OnTest)));
+                }
+                return _Verbs;
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.ComponentModel;
+
+namespace DevExpress.CodeRush.Core {
+	#region CaretMovedReason Enumeration
+	/// <summary>
+	/// Unknown is zero and is the value of an unset field.
+	/// </summary>
+	public enum CaretMovedReason { Unknown, MouseClick, TextChange, KeyboardNavigation }
+	#endregion
+	#region CaretMovedSource Enumeration
+	/// <summary>
+	/// Obsolete duplicate with the same members in the same order, so numeric values match
+	/// CaretMovedReason.
+	/// </summary>
+	[Obsolete("Use DevExpress.CodeRush.Core.CaretMovedReason")]
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public enum CaretMovedSource { Unknown, MouseClick, TextChange, KeyboardNavigation }
+	#endregion
+}

@@ -1,0 +1,8 @@
+namespace DevExpress.CodeRush.Core {
+	#region ChangeDescriptorType Enumeration
+	/// <summary>
+	/// DeletedMember is zero and is the value of an unset field.
+	/// </summary>
+	public enum ChangeDescriptorType { DeletedMember, NewMember }
+	#endregion
+}

@@ -1,0 +1,8 @@
+namespace DevExpress.CodeRush.Core {
+	#region ClipboardOperation Enumeration
+	/// <summary>
+	/// Unknown is last (2), so an unset field reads as Cut.
+	/// </summary>
+	public enum ClipboardOperation { Cut, Copy, Unknown }
+	#endregion
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace DevExpress.CodeRush.Core.CodeCleanup.OrganizeMembers {
+  /// <summary>
+  /// String comes first, so it is the default criteria type.
+  /// </summary>
+  public enum CriteriaType {
+    String,
+    Enum
+  }
+}

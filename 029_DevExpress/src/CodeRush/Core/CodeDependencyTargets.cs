@@ -1,0 +1,13 @@
+using System;
+
+namespace DevExpress.CodeRush.Core {
+	#region CodeDependencyTargets Enumeration
+	/// <summary>
+	/// Local is zero, so it carries no bit and is the value when nothing is set.
+	/// </summary>
+	[Flags]
+	public enum CodeDependencyTargets {
+		Local = 0
+	}
+	#endregion
+}

@@ -1,0 +1,41 @@
+using EnvDTE;
+using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.Diagnostics.Events;
+using DevExpress.CodeRush.Diagnostics;
+
+namespace DevExpress.CodeRush.Core {
+	public static partial class EventNexus {
+		partial class VSEventManager {
+			class DocumentEventSink : VSEventSink {
+				DocumentEvents m_DocumentEvents;
+				protected override string Name { get { return "Document"; } }
+				/// <summary>
+				/// The idle timer stays off while closing handlers run and is resumed in finally,
+				/// so an exception in a handler cannot leave it disabled.
+				/// </summary>
+				void ehDocumentClosing(Document document) {
+					CodeRush.EditorIdleMonitor.DisableIdleTimer();
+					try {
+						FireHandler(EventKey.DocumentClosing, document);
+					}
+					finally {
+						CodeRush.EditorIdleMonitor.ResumeIdleTimer();
+					}
+				}
+				void ehDocumentOpened(Document document) {
+					FireHandler(EventKey.DocumentOpened, document);
+				}
+				/// <summary>
+				/// Fires before a document object exists, so only the path and read-only flag are
+				/// passed.
+				/// </summary>
+				void ehDocumentOpening(string documentPath, bool readOnly) {
+					FireHandler(EventKey.DocumentOpening, documentPath, readOnly);
+				}
+				void ehDocumentSaved(Document document) {
+					FireHandler(EventKey.DocumentSaved, document);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace DevExpress.CodeRush.Core {
+	#region EditorHintShowOptions Enumeration
+	/// <summary>
+	/// Always is zero and is the value of an unset field.
+	/// </summary>
+	public enum EditorHintShowOptions { Always, NoEditorHintActive, ContainerChanged, HintTargetChanged }
+	#endregion
+}

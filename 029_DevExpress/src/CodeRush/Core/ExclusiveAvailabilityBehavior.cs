@@ -1,0 +1,19 @@
+using System;
+using System.ComponentModel;
+
+namespace DevExpress.CodeRush.Core {
+	#region ExclusiveAvailabilityBehavior Enumeration
+	/// <summary>
+	/// The hidden obsolete ApplyRefactoring stays first, keeping ApplyProvider at 1 and ShowMenu at
+	/// 2.
+	/// </summary>
+	public enum ExclusiveAvailabilityBehavior {
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[Obsolete("Use ApplyProvider instead.")]
+		ApplyRefactoring,
+		ApplyProvider,
+		ShowMenu
+	}
+	#endregion
+}

@@ -1,0 +1,22 @@
+using EnvDTE;
+using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.Diagnostics.Events;
+using DevExpress.CodeRush.Diagnostics;
+
+namespace DevExpress.CodeRush.Core {
+	public static partial class EventNexus {
+		partial class VSEventManager {
+			class FindEventSink : VSEventSink {
+				FindEvents m_FindEvents;
+				protected override string Name { get { return "Find"; } }
+
+				/// <summary>
+				/// Passes the find result and whether the user cancelled the search.
+				/// </summary>
+				void ehFindDone(vsFindResult result, bool cancelled) {
+					FireHandler(EventKey.FindDone, result, cancelled);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace DevExpress.CodeRush.Core {
+
+	public delegate SmartTagProviderBase[] GetSmartTagProvidersHandler();
+}

@@ -1,0 +1,5 @@
+namespace DevExpress.CodeRush.Core {
+	public interface IContextPicker {
+		void Add(IContextProvider iContextProvider);
+	}
+}

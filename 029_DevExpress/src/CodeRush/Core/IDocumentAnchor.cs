@@ -1,0 +1,6 @@
+namespace DevExpress.CodeRush.Core {
+	public interface IDocumentAnchor {
+		int AnchorRowDelta { get; }
+		int AnchorColumnDelta { get; }
+	}
+}

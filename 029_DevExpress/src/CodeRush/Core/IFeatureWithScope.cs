@@ -1,0 +1,8 @@
+using System.ComponentModel;
+
+namespace DevExpress.CodeRush.Core {
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public interface IFeatureWithScope : IFeature {
+		string Scope { get; }
+	}
+}

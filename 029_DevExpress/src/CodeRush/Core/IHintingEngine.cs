@@ -1,0 +1,5 @@
+namespace DevExpress.CodeRush.Core {
+	public interface IHintingEngine {
+		HintSettings Settings { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace DevExpress.CodeRush.Core {
+
+	public interface IIncrementalParserEngine {
+		void ParseDocument(TextDocument document);
+	}
+}

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace DevExpress.CodeRush.Core {
+  /// <summary>
+  /// Event signature that carries only its args.
+  /// </summary>
+  public delegate void KeyDownEventHandler(KeyDownEventArgs ea);
+}

@@ -1,0 +1,18 @@
+using DevExpress.CodeRush.Common;
+using DevExpress.Diagnostics;
+
+namespace DevExpress.CodeRush.Core {
+    public class KeyDownEventArgs : BaseKeyEventArgs {
+        /// <summary>
+        /// Internal, so only code in this assembly can construct these arguments.
+        /// </summary>
+        internal KeyDownEventArgs(int keyCode, int keyState) : base(keyCode, keyState) {
+             
+        }
+    }
+    public class KeyUpEventArgs : BaseKeyEventArgs {
+        internal KeyUpEventArgs(int keyCode, int keyState) : base(keyCode, keyState) {
+             
+        }
+    }
+}

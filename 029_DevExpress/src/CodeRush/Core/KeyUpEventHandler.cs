@@ -1,0 +1,6 @@
+namespace DevExpress.CodeRush.Core{
+  /// <summary>
+  /// Event signature that carries only its args.
+  /// </summary>
+  public delegate void KeyUpEventHandler(KeyUpEventArgs ea);
+}

@@ -1,0 +1,13 @@
+namespace DevExpress.CodeRush.Core {
+
+  /// <summary>
+  /// None is 0, which is the default value of this enum.
+  /// </summary>
+  public enum LineStyle {
+    None,
+    Frame,
+    RoundFrame,
+    WavyUnderline,
+    SolidUnderline
+  }
+}

@@ -1,0 +1,11 @@
+namespace DevExpress.CodeRush.Core{
+  /// <summary>
+  /// Identifier is 0, which is the default value of this enum.
+  /// </summary>
+  public enum LinkType{
+    Identifier,
+    Type,
+    Text,
+    Tag
+  }
+}

@@ -1,0 +1,51 @@
+using System;
+
+namespace DevExpress.CodeRush.Core {
+	public class LockKeyStateChangedEventArgs : BaseKeyEventArgs {
+		internal LockKeyStateChangedEventArgs(int keyCode, int keyState)
+			: base(keyCode, keyState) {
+		}
+
+		/// <summary>
+		/// Each property reads the shared KeyStateEventsManager instance on every access, so values
+		/// reflect the state at read time, not a snapshot from construction.
+		/// </summary>
+		public KeyPosition NumLockPosition {
+			get { return KeyStateEventsManager.Instance.NumLockPosition; }
+		}
+		public KeyPosition CapsLockPosition {
+			get { return KeyStateEventsManager.Instance.CapsLockPosition; }
+		}
+		public KeyPosition ScrollLockPosition {
+			get { return KeyStateEventsManager.Instance.ScrollLockPosition; }
+		}
+
+		public DateTime NumLockTransiotion {
+			get { return KeyStateEventsManager.Instance.NumLockTransition; }
+		}
+		public DateTime CapsLockTransiotion {
+			get { return KeyStateEventsManager.Instance.CapsLockTransition; }
+		}
+		public DateTime ScrollLockTransiotion {
+			get { return KeyStateEventsManager.Instance.ScrollLockTransition; }
+		}
+
+		/// <summary>
+		/// Setting an Engaged property writes to the shared manager, so the change is seen by every
+		/// other reader, not just this event.
+		/// </summary>
+		public bool NumLockEngaged {
+			get { return KeyStateEventsManager.Instance.NumLockEngaged; }
+			set { KeyStateEventsManager.Instance.NumLockEngaged = value; }
+		}
+		public bool CapsLockEngaged {
+			get { return KeyStateEventsManager.Instance.CapsLockEngaged; }
+			set { KeyStateEventsManager.Instance.CapsLockEngaged = value; }
+		}
+		public bool ScrollLockEngaged {
+			get { return KeyStateEventsManager.Instance.ScrollLockEngaged; }
+			set { KeyStateEventsManager.Instance.ScrollLockEngaged = value; }
+		}
+
+	}
+}

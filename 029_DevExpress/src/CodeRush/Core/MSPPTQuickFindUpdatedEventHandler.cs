@@ -1,0 +1,6 @@
+namespace DevExpress.CodeRush.Core {
+  /// <summary>
+  /// Takes no arguments.
+  /// </summary>
+  public delegate void MSPPTQuickFindUpdatedEventHandler();
+}

@@ -1,0 +1,28 @@
+using EnvDTE;
+using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.Diagnostics.Events;
+using DevExpress.CodeRush.Diagnostics;
+
+namespace DevExpress.CodeRush.Core {
+	public static partial class EventNexus {
+		partial class VSEventManager {
+			/// <summary>
+			/// Relays output pane additions, clears and updates, passing the affected pane.
+			/// </summary>
+			class OutputWindowEventSink : VSEventSink {
+				OutputWindowEvents m_OutputWindowEvents;
+				protected override string Name { get { return "Output Window"; } }
+
+				void ehPaneAdded(OutputWindowPane pane) {
+					FireHandler(EventKey.OutputWindowPaneAdded, pane);
+				}
+				void ehPaneClearing(OutputWindowPane pane) {
+					FireHandler(EventKey.OutputWindowPaneClearing, pane);
+				}
+				void ehPaneUpdated(OutputWindowPane pane) {
+					FireHandler(EventKey.OutputWindowPaneUpdated, pane);
+				}
+			}
+		}
+	}
+}

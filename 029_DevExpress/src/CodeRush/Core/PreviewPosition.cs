@@ -1,0 +1,11 @@
+namespace DevExpress.CodeRush.Core {
+  /// <summary>
+  /// The numeric values don't follow the declared order: Move is 0, NotHideCode is 1 and NotMove is
+  /// 2.
+  /// </summary>
+  public enum PreviewPosition {
+    Move,           //the preview will move behind hint as mouse moves away from the hint controller.
+    NotMove = 2,    //the preview will not move at all.
+    NotHideCode = 1 //the preview will move only if the mouse moves away from the hint controller and cursor is over the preview.
+  }
+}

@@ -1,0 +1,7 @@
+using EnvDTE;
+namespace DevExpress.CodeRush.Core {
+  /// <summary>
+  /// Receives the EnvDTE project.
+  /// </summary>
+  public delegate void ProjectHandler(Project project);
+}

@@ -1,0 +1,10 @@
+namespace DevExpress.CodeRush.Core {
+  /// <summary>
+  /// Always is 0, which is the default value of this enum.
+  /// </summary>
+  public enum Propagation {
+    Always,
+    Weak,
+    Never
+  }
+}

@@ -1,0 +1,11 @@
+namespace DevExpress.CodeRush.Core {
+    /// <summary>
+    /// Values are numbered explicitly from 0 to 3, so add new members at the next free number.
+    /// </summary>
+    public enum ProviderSuppressionChangeType {
+        EnableChanged = 0,
+        ScopeChanges = 1,
+        CodeIssueTypeChanged = 2,
+        LanguageSetChanged = 3
+    }
+}

@@ -1,0 +1,11 @@
+namespace DevExpress.CodeRush.Core {
+
+    /// <summary>
+    /// There are only two states: the scope was switched on or switched off.
+    /// </summary>
+    public enum ProviderSuppressionScopeChangeType {
+        ScopeEnabled = 0,
+        ScopeDisabled = 1
+    }
+
+}

@@ -1,0 +1,30 @@
+using System.ComponentModel;
+using System;
+
+namespace DevExpress.CodeRush.Core {
+	[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
+	public enum RefactoringAvailability {
+		/// <summary>
+		/// NotAvailable is zero, so a default value reads as not available.
+		/// </summary>
+		NotAvailable = 0x00,
+
+		/// <summary>
+		/// The obsolete members keep values 1, 3 and 4 taken, and only NotAvailable and Available
+		/// are meant for use.
+		/// </summary>
+		[Obsolete("Do not use.")]
+		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
+		NotRecommended = 0x01,
+
+		Available = 0x02,
+
+		[Obsolete("Do not use.")]
+		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
+		AvailableWithCaution = 0x03,
+
+		[Obsolete("Do not use.")]
+		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
+		Recommended = 0x04,
+	};
+}

@@ -1,0 +1,4 @@
+namespace DevExpress.CodeRush.Core {
+    public partial class ReverseSourceRangeSorter : System.Collections.IComparer {
+    }
+}

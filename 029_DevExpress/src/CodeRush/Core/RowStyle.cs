@@ -1,0 +1,21 @@
+namespace DevExpress.CodeRush.Core {
+  /// <summary>
+  /// RowStyle values are used to specify the appearance of the row.
+  /// </summary>
+  public enum RowStyle {
+    /// <summary>
+    /// The conventional style is applied.
+    /// </summary>
+    Normal,
+
+    /// <summary>
+    /// The row appears as a group separator.
+    /// </summary>
+    GroupSeparator,
+
+    /// <summary>
+    /// The row is regared as the last row in a group.
+    /// </summary>
+    LastRow,
+  }
+}

@@ -1,0 +1,26 @@
+namespace DevExpress.CodeRush.Core {
+  /// <summary>
+  /// Specifies the state of a selection.
+  /// </summary>
+  public enum SelectedState {
+    /// <summary>
+    /// No text is selected in the view.
+    /// </summary>
+    NoSelection,
+
+    /// <summary>
+    /// Selection starts and ends on one line in the view.
+    /// </summary>
+    LineFragment,
+
+    /// <summary>
+    /// Selection ends and starts at the edges of the same line in the view.
+    /// </summary>
+    WholeLine,
+
+    /// <summary>
+    /// Selection starts and ends on different lines of the view.
+    /// </summary>
+    MultipleLines,
+  }
+}

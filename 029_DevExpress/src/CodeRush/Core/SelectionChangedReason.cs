@@ -1,0 +1,15 @@
+namespace DevExpress.CodeRush.Core {
+
+	/// <summary>
+	/// Specifies the reason of the change of selection in the active text view.
+	/// </summary>
+	public enum SelectionChangedReason {
+    /// <summary>
+    /// Unknown is zero, so it is the default reason.
+    /// </summary>
+    Unknown = 0x0,
+		MouseClick = 0x1,
+		TextChange = 0x2,
+    KeyboardNavigation = 0x3,
+	}
+}

@@ -1,0 +1,22 @@
+namespace DevExpress.CodeRush.Core.Settings
+{
+    /// <summary>
+    /// Rule for table cell navigation shortcuts: Command entries are counted against Header\Count
+    /// on this page.
+    /// </summary>
+    class IDEShortcutsNavigationTableCellsRule : BaseSettingsRule
+    {
+        public override string PagePath
+        {
+            get { return @"IDE\Shortcuts_Navigation_Table Cells"; }
+        }
+        public override string SettingToChange
+        {
+            get { return @"Header\Count"; }
+        }
+        public override string SettingToCount
+        {
+            get { return "Command"; }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace DevExpress.CodeRush.Core {
+	/// <summary>
+	/// None comes first, so the default means no operation.
+	/// </summary>
+	public enum SmartTextBufferOperation {
+		None,
+		RemoveText,
+		PasteText
+	}
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace DevExpress.CodeRush.Core.Testing {
+	/// <summary>
+	/// These are flag bits stored in a ushort; for example, Passed | PassedWithChanges = 0x6.
+	/// </summary>
+	[Flags()]
+	public enum TestStatus : ushort {
+		Pending = 0x1,
+		Passed = 0x2,
+		PassedWithChanges = 0x4,
+		Ignored = 0x8,
+		FailedWithChanges = 0x10,
+		Failure = 0x20,
+	}
+}

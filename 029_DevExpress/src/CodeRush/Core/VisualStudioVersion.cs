@@ -1,0 +1,68 @@
+using System;
+using System.ComponentModel;
+
+namespace DevExpress.CodeRush.Core {
+  /// <summary>
+  /// The version of Visual Studio.
+  /// </summary>
+  public enum VisualStudioVersion {
+    /// <summary>
+    /// Unknown version of VS.
+    /// </summary>
+    Unknown = -1,
+
+    /// <summary>
+    /// Version of VS 2002.
+    /// </summary>
+    VS2002 = 1,
+
+    /// <summary>
+    /// Version of VS 2003.
+    /// </summary>
+    VS2003 = 2,
+
+    /// <summary>
+    /// Version of VS 2005.
+    /// </summary>
+    VS2005 = 3,
+
+    /// <summary>
+    /// Version of VS 2008.
+    /// </summary>
+    VS2008 = 4,
+
+    /// <summary>
+    /// Obsolete description
+    /// </summary>
+    [Obsolete("Use VisualStudioVersion.VS2008")]
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    Orcas = VS2008,
+
+    /// <summary>
+    /// Version of VS 2010.
+    /// </summary>
+    VS2010 = 5,
+
+    /// <summary>
+    /// Version of VS 2012.
+    /// </summary>
+    VS2012 = 6,
+
+    /// <summary>
+    /// Obsolete description
+    /// </summary>
+    [Obsolete("Use VisualStudioVersion.VS2012")]
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    VS2011 = VS2012,
+
+    /// <summary>
+    /// Version of VS 2013.
+    /// </summary>
+    VS2013 = 7,
+    
+    /// <summary>
+    /// Version of VS 2015.
+    /// </summary>
+    VS2015 = 8,
+  }
+}

@@ -1,0 +1,28 @@
+using System;
+
+using DevExpress.ZenmeRix.Adornments.Painters;
+using DevExpress.ZenmeRix.Platform.Drawing;
+
+namespace DevExpress.ZenmeRix.Adornments {
+    public class Arrow90ViewAdornment : CodeViewAdornment {
+        /// <summary>
+        /// Binds with an empty feature name.
+        /// </summary>
+        public Arrow90ViewAdornment(IElementFrame binding) : this(string.Empty, binding) {
+        }
+
+        public Arrow90ViewAdornment(string feature, IElementFrame binding)
+            : base(feature, binding) {
+        }
+
+        public override void Render(IDrawingSurface context) {
+            ViewElementFrameInfo info = GetViewElementFrameInfo();
+            // A new painter is made on every render and anchored at the range start; colours must
+            // be set before Render draws.
+            Arrow90AdornmentPainter painter = new Arrow90AdornmentPainter(info, info.Range.Start);
+            painter.FillColor = FillColorProperty;
+            painter.OutlineColor = OutlineColorProperty;
+            painter.Render(context);
+        }
+    }
+}

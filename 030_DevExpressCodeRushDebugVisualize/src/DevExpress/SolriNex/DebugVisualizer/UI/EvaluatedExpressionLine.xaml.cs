@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+
+namespace DevExpress.SolriNex.DebugVisualizer.UI
+{
+    public partial class EvaluatedExpressionLine : UserControl
+    {
+        /// <summary>
+        /// Created by ExpressionLineModel.CreateVisualElement for evaluated expressions, with that
+        /// model as DataContext.
+        /// </summary>
+        public EvaluatedExpressionLine()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using DevExpress.CodeRush.DebugVisualizer.Core;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace DevExpress.CodeRush.DebugVisualizer.Variables
+{
+	public interface IArgumentsCache
+	{
+		Task<IEnumerable<Argument>> GetActiveInfo(IDebuggerContext context);
+	}
+}

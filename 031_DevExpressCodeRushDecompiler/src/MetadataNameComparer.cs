@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using DevExpress.CodeRush.Decompiler.DataModel;
+using DevExpress.CodeRush.Wpf.TreeView.DataModel;
+
+namespace DevExpress.CodeRush.Decompiler {
+    /// <summary>
+    /// Orders metadata tree rows by their display name for SortedCollection.
+    /// </summary>
+    public class MetadataNameComparer : IComparer<IMetadataTreeListRow> {
+        public int Compare(IMetadataTreeListRow x, IMetadataTreeListRow y) {
+            // Arguments are passed as (y, x), so rows sort by DisplayName in descending order,
+            // using culture-sensitive comparison.
+            return string.Compare(y.DisplayName, x.DisplayName);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace DevExpress.CodeRush.Decompiler.ViewModel {
+    /// <summary>
+    /// Raised when the page history changes.
+    /// </summary>
+    public delegate void PageHistoryUpdateEventHandler();
+}

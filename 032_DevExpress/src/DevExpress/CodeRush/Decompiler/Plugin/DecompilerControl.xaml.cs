@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace DevExpress.CodeRush.Decompiler.Plugin
+{
+    public partial class DecompilerControl : UserControl
+    {
+        public DecompilerControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace DevExpress.CodeRush.Formatting.Core
+{
+    using Microsoft.FSharp.Core;
+    using System;
+
+    /// <summary>
+    /// Pairs a spaces option value with its descriptive info, so the two always travel together.
+    /// </summary>
+    [Serializable, CompilationMapping(SourceConstructFlags.ObjectType)]
+    public class SpacesOptionWithInfo
+    {
+        internal SpacesOption option;
+        internal FormattingOptionInfo info;
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Media;
+namespace DevExpress.CodeRush.Intellisense.UI {
+    public class BrushToColorConverter : IValueConverter {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
+            // Only an exact SolidColorBrush is turned into its Color; any other value passes
+            // through unchanged, and null throws on GetType.
+            if (value.GetType() == typeof(SolidColorBrush)) {
+                SolidColorBrush brush = value as SolidColorBrush;
+                if (brush != null)
+                    return brush.Color;
+            }
+            return value;
+        }
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
+            return value;
+        }
+    }
+}

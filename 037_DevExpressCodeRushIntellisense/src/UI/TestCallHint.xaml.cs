@@ -1,0 +1,12 @@
+using System.Windows;
+using System.Windows.Controls;
+using DevExpress.CodeRush.Core;
+
+namespace DevExpress.CodeRush.Intellisense.UI {
+	public partial class TestCallHint:UserControl {
+		public TestCallHint() {
+			// Loads the XAML markup; it must run before the control is shown.
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,112 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.Core.Replacement;
+using DevExpress.ZenmeRix.Adornments;
+
+namespace DevExpress.CodeRush.PlugInCore
+{
+	public enum LocationMode
+	{
+		Define,
+		BeforeActiveElement,
+		AfterActiveElement
+	}
+
+	public enum InsertCode
+	{
+		BeforeTarget,
+		AfterTarget,
+		UsePicker
+	}
+
+    public enum PickerPosition
+    {
+        None,
+        Before,
+        After
+    }
+
+	public enum SelectorArrowType
+	{
+		Direct,
+		Bezier
+	}
+
+	public enum IterationMode
+	{
+		Default,
+		ByRequest
+	}
+
+	public enum ControlButton
+	{
+		Replace,
+		PrevCall,
+		NextCall,
+		Suspend,
+		Stop,
+		ReplaceAll
+	}
+
+	public enum ButtonState
+	{
+		Normal,
+		Hover,
+		Down,
+		Disabled
+	}
+
+	public enum TextChangeAction
+	{
+		Commit,
+		FocusNext,
+		FocusPrevious
+	}
+
+	public enum TextChangePanelState
+	{
+		Normal,
+		Error,
+		ErrorWithIcon
+	}
+
+    public enum MoveDirection
+    {
+        None,
+        Forward,
+        Back
+    }
+
+	public enum SelectorPosition
+	{
+		None,
+		Left,
+		Middle,
+		Right
+	}
+
+	internal enum FillTriangleDirection
+	{
+		LeftCorner,
+		RightCorner
+	}
+
+	/// <summary>
+	/// Event signatures used when picking code targets and stepping through replacements.
+	/// </summary>
+	public delegate void StuckHintHidingEventHandler(object sender, HideHintArgs ea);
+
+	public delegate void TargetSelectedEventHandler(object sender, TargetSelectedEventArgs ea);
+
+	public delegate void IterateElementEventHandler(object sender, IterateElementEventArgs ea);
+
+	public delegate void TextChangeSelectorMovedEventHandler(object sender, TextChangeArgs ea);
+
+	public delegate void LocationChangedEventHandler(object sender, TargetPickerLocation newLocation);
+
+	/// <summary>
+	/// The handler supplies the document changes to represent through the out parameter.
+	/// </summary>
+	public delegate void ChangeRepresentorPrepareEventHandler(object sender, out IDocChangeElementCollection docChanges);
+
+    public delegate void SelectorMovedEventHandler(object sender, SelectorMovedEventArgs ea);
+}

@@ -1,0 +1,44 @@
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
+	using System;
+
+	/// <summary>
+	/// Loads the solution tree and reports its work through the given progress sink, which can also
+	/// cancel it.
+	/// </summary>
+	public interface ISolutionInfo {
+		SolutionElement Load(ITaskProgress progress);
+	}
+
+	/// <summary>
+	/// Progress contract for long tasks: Start announces the step count, UpdateProgress advances
+	/// one step, and Stop ends the run.
+	/// </summary>
+	public interface ITaskProgress {
+		void Start(int count);
+		void UpdateProgress();
+		void ShowMessage(string msg);
+		void Cancel();
+		void ProgressMessage(string msg);
+		void Stop();
+		/// <summary>
+		/// Long-running work should poll this between steps and stop early once it is true.
+		/// </summary>
+		bool IsCancelled { get; }
+	}
+
+	/// <summary>
+	/// PossiblyReturned sits between None and Returned for paths where only some branches return.
+	/// </summary>
+	public enum ReturnState { None, PossiblyReturned, Returned }
+	[Flags]
+	public enum InitialzeOptions { None, UseLiteralInitializer = 1, UseNullInitializer = 2 }
+	/// <summary>
+	/// CanNotBeDetermined is the fallback when flow analysis cannot decide the order of uses and
+	/// assignments.
+	/// </summary>
+	public enum AssignmentAnalysisResult { NotReferencedAndNotAssigned, ReferencedOnly, AssignedOnly, FirstUseIsAssignment, FirstUseIsReference, ReferencedBeforeAssigned, AssignedBeforeReferenced, PossiblyAssigned, CanNotBeDetermined}
+	public enum FlowBreakAnalysisResult { Breaked, NotBreaked, CanNotBeDetermined }
+	public enum FlowBreakElementType { Continue, Break, Return, Throw, None, CanNotBeDetermined}
+
+	enum PGConstructorCalculationMode { Sequence, Parallel }
+}

@@ -1,0 +1,14 @@
+using System.Web;
+using DevExpress.ZenmeRix.MetaData;
+using DevExpress.CodeRush.Common;
+
+namespace DevExpress.CodeRush.StructuralParser {
+  /// <summary>
+  /// Where new namespace references are placed: at the top of the file or at the start of the
+  /// namespace.
+  /// </summary>
+  public enum NamespaceReferencesLocation {
+    FileStart,
+    NamespaceStart,
+  }
+}

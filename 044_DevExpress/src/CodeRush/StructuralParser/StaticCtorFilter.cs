@@ -1,0 +1,25 @@
+using DevExpress.CodeRush.Common;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+    internal class StaticCtorFilter : ElementFilterBase
+    {
+        private bool IsStaticCtor(IElement element)
+        {
+            var method = element as IMethodElement;
+            // Matches any static method element, constructor or not; non-methods return false.
+            return method != null && ((IMemberElement)method).IsStatic;
+        }
+
+        public override bool Apply(IElement element)
+        {
+            return IsStaticCtor(element);
+        }
+
+        public override bool SkipChildren(IElement element)
+        {
+            // Children of members are never visited, so member bodies are not searched.
+            return MemberFilter.IsMember(element);
+        }
+    }
+}

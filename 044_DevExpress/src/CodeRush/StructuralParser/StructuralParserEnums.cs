@@ -1,0 +1,40 @@
+namespace DevExpress.CodeRush.StructuralParser {
+	using System;
+
+	enum ProjectedMemberType { Method, ReadOnlyProperty, ReadWriteProperty }
+
+	/// <summary>
+	/// Raised once for each reference found during a reference search.
+	/// </summary>
+	public delegate void ReferenceFoundEventHandler(object sender, IElement reference);
+
+	enum RelativeSourceMode { Unknown, PreviousData, TemplatedParent, Self, FindAncestor }
+
+	/// <summary>
+	/// Flags: combine ResolveLocals and ResolveTypes with bitwise OR; None resolves neither.
+	/// </summary>
+	[Flags]
+	public enum ScopeReferencesFlags { None = 0, ResolveLocals = 1, ResolveTypes = 2 }
+
+	public enum SearchScope { ThisDeclaration, AllPartialClasses }
+
+	/// <summary>
+	/// Navigation is 3, which equals Renaming | DeclarationChange, so a bit test for either of
+	/// those also matches Navigation.
+	/// </summary>
+	[Flags]
+	public enum SearchTarget { Renaming = 1, DeclarationChange = 2, Navigation = 3, References = 4 }
+
+	/// <summary>
+	/// Controls how a normalization rule walks the source tree: once, once in post-order recursion,
+	/// or repeatedly.
+	/// </summary>
+	public enum SourceTreeEnumerationMode { SinglePass, SingleRecursivePostOrderPass, MultiRecursivePass }
+
+	/// <summary>
+	/// Backed by byte so the value stays one byte wide where it is stored.
+	/// </summary>
+	public enum TypeConversionMode : byte { ExplicitConversion, ImplicitConversion, ImplicitAndExplicitConversion, ImplicitOrExplicitConversion }
+
+	public enum TypeVariableState { UnFixed, Fixed }
+}

@@ -1,0 +1,6 @@
+namespace DevExpress.SolriNex.StructuralParser {
+	/// <summary>
+	/// Returns true when an element passes the caller's test.
+	/// </summary>
+	public delegate bool CheckLanguageElementHandler(LanguageElement element);
+}

@@ -1,0 +1,9 @@
+using System.Drawing;
+namespace DevExpress.SolriNex.StructuralParser {
+	/// <summary>
+	/// Returns an image drawn with the given opacity.
+	/// </summary>
+	public interface IGraphicsService {
+		Image SetImageOpacity(Image image, float opacity);
+	}	
+}

@@ -1,0 +1,8 @@
+namespace DevExpress.SolriNex.StructuralParser {
+	/// <summary>
+	/// Tells whether issue calculation is in progress.
+	/// </summary>
+	public interface IIssueService {
+		bool CalculationIsActive { get; }
+	}
+}

@@ -1,0 +1,45 @@
+using System.ComponentModel;
+using System.IO;
+
+namespace DevExpress.SolriNex.StructuralParser
+{
+  [System.Serializable]
+  class LiteMetaDataFalsePrimitiveExpression : LiteMetaDataPrimitiveExpressionBase
+  {
+    public LiteMetaDataFalsePrimitiveExpression()
+    {
+    }
+
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public override LiteElement Clone(ElementCloneOptions options)
+    {
+      LiteMetaDataFalsePrimitiveExpression result = new LiteMetaDataFalsePrimitiveExpression();
+      result.CloneDataFrom(this, options);
+      return result;
+    }
+
+    public override void WriteData(BinaryWriter writer)
+    {
+      base.WriteData(writer);
+    }
+
+    public override void ReadData(BinaryReader reader)
+    {
+      base.ReadData(reader);
+    }
+
+    /// <summary>
+    /// Boxes a fresh false on every call, so callers should compare values rather than references.
+    /// </summary>
+    public override object Value
+    {
+      get { return false; }
+    }
+
+        public override PrimitiveType PrimitiveType
+    {
+      get { return PrimitiveType.Bool; }
+    }
+
+  }
+}

@@ -1,0 +1,16 @@
+namespace DevExpress.SolriNex.Update {
+    /// <summary>
+    /// IUpdater implementation; Initialize and Finalize must pair so the handler is added once and
+    /// removed.
+    /// </summary>
+    public class Updater12 : IUpdater {
+        #region IUpdater Members
+        public void FinalizeUpdater() {
+            UpdaterHelper.RemoveHandlerToOpenWindow();
+        }
+        public void InitializeUpdater() {
+            UpdaterHelper.AddHandlerToOpenWindow();
+        }
+        #endregion
+    }
+}

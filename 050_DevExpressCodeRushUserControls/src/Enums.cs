@@ -1,0 +1,64 @@
+using DevExpress.CodeRush.Common;
+using System;
+
+namespace DevExpress.CodeRush.UserControls {
+    public enum TextChangeEffect
+    {
+        None,
+        Dissolve
+    }
+    public enum TextLayer
+    {
+        None,
+        Background,
+        Foreground
+    }
+    public enum AnimationSpeed
+    {
+        Slow,
+        Fast
+    }
+    /// <summary>
+    /// Returned by EmphasisCallback to decide how a piece of code is emphasised.
+    /// </summary>
+    public enum CodeEmphasis 
+    { 
+        IncreaseEmphasis,
+        DecreaseEmphasis,
+        Normal
+    }
+    public delegate CodeEmphasis EmphasisCallback(EmphasisCallbackArgs args);
+    /// <summary>
+    /// Powers of two so options can be combined; All must be updated when an option is added.
+    /// </summary>
+    [Flags]
+    public enum DisplayOptions
+    {
+        None = 0,
+        ShowProjectNodes = 1,
+        ShowNamespaceNodes = 2,
+        ShowFileNodes = 4,
+        ShowClassNodes = 8,
+        ShowMemberNodes = 16,
+        ShowIssueTypes = 32,
+        All = ShowProjectNodes | ShowNamespaceNodes | ShowFileNodes | ShowClassNodes | ShowMemberNodes | ShowIssueTypes
+    }
+    public enum ScopeOptions
+    {
+        Solution,
+        Project,
+        File
+    }
+    public enum EmphasisStyle
+    {
+        None,
+        UseContrast,
+        Highlight
+    }
+    public enum LineEmphasis
+    {
+      Normal,
+      Mixed,
+      LowContrast
+    }
+}

@@ -1,0 +1,6 @@
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.Text;
+
+namespace DevExpress.CodeRush.VisualizePlugins.MemberIcons
+{
+}

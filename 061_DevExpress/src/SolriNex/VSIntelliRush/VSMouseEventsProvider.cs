@@ -1,0 +1,78 @@
+using System;
+using System.ComponentModel.Composition;
+using DevExpress.SolriNex.Intellisense;
+using DevExpress.SolriNex.Platform;
+using DevExpress.SolriNex.Platform.Diagnostics;
+using DevExpress.SolriNex.Win32.Hooks;
+using DevExpress.SolriNex.Win32.Messages;
+
+namespace DevExpress.SolriNex.VSIntelliRush {
+    /// <summary>
+    /// A global mouse hook turns wheel messages into a scroll event for the completion list.
+    /// </summary>
+    [Export(typeof(IMouseEventsProvider)), Export(typeof(IStartable))]
+    public class VSMouseEventsProvider : IMouseEventsProvider, IStartable {
+        MouseHook mouseHook;
+        void InstallMouseHook() {
+            mouseHook = new MouseHook(true);
+            mouseHook.Hook += ehHook;
+        }
+        void UnInstallMouseHook() {
+            if(mouseHook == null)
+                return;
+            mouseHook.Hook -= ehHook;
+            mouseHook.Dispose();
+            mouseHook = null;
+        }
+        void ehHook(WindowsHook<MouseHookEventArgs> aHook, MouseHookEventArgs ea) {
+            try {
+                if((MouseMessages)ea.Message == MouseMessages.WM_MOUSEWHEEL) {
+                    var preprocessMouseWheel = PreprocessMouseWheel;
+                    if(preprocessMouseWheel == null)
+                        return;
+                  
+                    // The high word of mouseData holds the wheel delta. Shifting the unsigned
+                    // value gives 0 to 65535, so a negative delta comes out large and positive
+                    // here.
+                    int delta = (int)((uint)ea.HookStruct.mouseData >> 16);
+                    if (delta > 0) {
+                        var hs = ea.HookStruct;
+                        // A negative dwExtraInfo reverses the direction of a positive delta.
+                        if(hs.dwExtraInfo.ToInt32() < 0)
+                            delta = -delta;
+                    }
+                    IRMouseWheelEventArgs ri = new IRMouseWheelEventArgs(delta);
+                    preprocessMouseWheel(this, ri);
+                    // A nonzero return value tells the hook to swallow the message, so the editor
+                    // does not scroll as well.
+                    if(ri.Handled)
+                        ea.ReturnValue = 1;
+                }
+            }
+            catch(Exception ex) {
+                Log.SendException(ex);
+            }
+        }
+        internal bool IsHookInstalled { get { return mouseHook != null; } }
+        internal DevExpress.SolriNex.Win32.Hooks.MouseHook MouseHook { get { return mouseHook; } }
+        #region IStartable
+        public void Start() {
+            InstallMouseHook();
+        }
+        /// <summary>
+        /// Safe to call when the hook was never installed.
+        /// </summary>
+        public void Stop() {
+            UnInstallMouseHook();
+        }
+        #endregion
+        #region IMouseEventsProvider
+        public event EventHandler<IRMouseWheelEventArgs> PreprocessMouseWheel;
+        #endregion
+        #region IHasOrder
+        public int Order {
+            get { return 1010; }
+        }
+        #endregion
+    }
+}

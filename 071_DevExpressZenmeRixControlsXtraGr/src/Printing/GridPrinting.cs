@@ -1,0 +1,13 @@
+namespace DevExpress.ZenmeRix.Controls.XtraGrid.Printing {
+    using System.Drawing.Design;
+    using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid;
+    using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid.ViewInfo;
+    using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Layout.ViewInfo;
+    using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Layout;
+
+
+ 	/// <summary>
+ 	/// Polled with no arguments; the bool result is the only answer returned.
+ 	/// </summary>
+ 	public delegate bool CancelDelegate();
+}

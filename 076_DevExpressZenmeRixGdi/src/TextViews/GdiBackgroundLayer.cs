@@ -1,0 +1,17 @@
+#pragma warning disable 1591
+
+using DevExpress.CodeRush.Core;
+using DevExpress.ZenmeRix.Gdi.TextViews.Drawing;
+using DevExpress.ZenmeRix.Platform.Gdi.Drawing;
+using DevExpress.CodeRush.Core.Drawing;
+
+namespace DevExpress.ZenmeRix.Gdi.TextViews {
+	/// <summary>
+	/// The layer name must match an adornments holder registered on the text view, since
+	/// GdiLayerBase looks up its holder by Name.
+	/// </summary>
+	internal class GdiBackgroundLayer : GdiLayerBase {
+		public GdiBackgroundLayer(TextView textView) : base(textView) { }
+		public override string Name { get { return "CR_EditorBackground"; } }
+	}
+}

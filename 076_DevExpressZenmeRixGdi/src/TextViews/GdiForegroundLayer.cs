@@ -1,0 +1,14 @@
+#pragma warning disable 1591
+
+using DevExpress.CodeRush.Core;
+using DevExpress.ZenmeRix.Platform.Gdi.Drawing;
+
+namespace DevExpress.ZenmeRix.Gdi.TextViews {
+    /// <summary>
+    /// The name selects the foreground adornments holder and is the manager key.
+    /// </summary>
+    internal class GdiForegroundLayer : GdiLayerBase {
+        public GdiForegroundLayer(TextView textView) : base(textView) { }
+        public override string Name { get { return "CR_EditorForeground"; } }
+    }
+}

@@ -1,0 +1,6 @@
+namespace DevExpress.ZenmeRix.MetaData {
+	/// <summary>
+	/// Tests whether an event should be included.
+	/// </summary>
+	public delegate bool EventPredicate(IEventInfo ev);
+}

@@ -1,0 +1,13 @@
+using System.ComponentModel;
+
+namespace DevExpress.ZenmeRix.MetaData.Signatures {
+	[EditorBrowsable(EditorBrowsableState.Advanced)]
+	public interface IParameterSignature : IMetaDataSignature {
+		ICustomModifier[] Modifiers {
+			get;
+		}
+		ITypeInfo Type {
+			get;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace DevExpress.ZenmeRix.MetaData {
+	/// <summary>
+	/// Ordered from least to most accessible, with NotReferenceable below Private as -1.
+	/// </summary>
+	public enum Visibility {
+		NotReferenceable = unchecked((int)0xFFFFFFFF),
+		Private = 0x00000000,
+		Family = 0x00000001,
+		Assembly = 0x00000002,
+		FamilyAndAssembly = 0x00000003,
+		FamilyOrAssembly = 0x00000004,
+		Public = 0x00000005,
+	}
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using DevExpress.ZenmeRix.Platform.Drawing;
+using System.Drawing;
+using Point = DevExpress.ZenmeRix.Platform.Drawing.Point;
+using Size = DevExpress.ZenmeRix.Platform.Drawing.Size;
+
+namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Actions {
+	/// <summary>
+	/// Draws a closed outline through the points. Nothing is filled.
+	/// </summary>
+	internal class DrawPolygonAction : PointsDrawingAction {
+		private ColorProperty _PenColor;
+		/// <summary>
+		/// The default comes from DoubleProperty's conversion from a number, so a non-null
+		/// thickness exists unless a caller passes null.
+		/// </summary>
+		private DoubleProperty _Thickness = 1;
+		public DrawPolygonAction(ColorProperty penColor, IEnumerable<Point> points)
+			: base(points) {
+			_PenColor = penColor;
+		}
+		public DrawPolygonAction(ColorProperty penColor, DoubleProperty thickness, IEnumerable<Point> points)
+			: this(penColor, points) {
+			_Thickness = thickness;
+		}
+		public override Rect GetBounds(Size size) {
+			var bounds = base.GetBounds(size);
+			var thk = _Thickness != null ? _Thickness.Value : 1;
+			bounds.Inflate(thk, thk);
+			return bounds;
+		}
+		public override void Draw(Graphics g) {
+			// The thickness is read without a null check here, while GetBounds falls back to 1. No
+			// smoothing is applied to this shape.
+			using(var pen = GdiUtils.CreateGdiPen(_PenColor.Value, _Thickness.Value)) {
+				var gdiPoints = GdiUtils.ToGdiPointsF(Points);
+				g.DrawPolygon(pen, gdiPoints);
+			}
+		}
+	}
+}

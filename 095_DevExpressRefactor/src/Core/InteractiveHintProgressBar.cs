@@ -1,0 +1,11 @@
+using DevExpress.CodeRush.DiagramObjects;
+
+namespace DevExpress.Refactor.Core {
+    public class InteractiveHintProgressBar : DevExpress.CodeRush.PlugInCore.HintProgressBar {
+        public InteractiveHintProgressBar(int width, int height) : base(width, height) { }
+        protected override void LoadUserInterfaceText() {
+            // Rate caption template comes from the add-in's localized interface text.
+            _RateCaptionTemplate = UI.TextReplacer.ProgressBarTemplate;
+        }
+    }
+}

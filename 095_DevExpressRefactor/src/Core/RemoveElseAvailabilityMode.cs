@@ -1,0 +1,10 @@
+namespace DevExpress.Refactor.Core {
+	/// <summary>
+	/// Lists where a remove-else refactoring is offered.
+	/// </summary>
+	public enum RemoveElseAvailabilityMode {
+		OnIfStatement,
+		OnElseStatement,
+		OnBothStatements
+	}
+}

@@ -1,0 +1,18 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
+using Resources = DevExpress.Refactor.Core.Properties.Resources;
+
+namespace DevExpress.Refactor.MethodCallReplacement {
+	/// <summary>
+	/// Returns true when the two call ranges count as a match.
+	/// </summary>
+	public delegate bool CompareMethodCallsHandler(MethodCallRange firstCall, MethodCallRange secondCall);
+	/// <summary>
+	/// Lists the kinds of call objects that a replacement can target.
+	/// </summary>
+	public enum CallObjectType {
+		MethodCall,
+		MethodCallExpression,
+		ObjectCreationExpressions,
+	}
+}

@@ -1,0 +1,252 @@
+using System.Windows.Forms;
+using DevExpress.CodeRush.PlugInCore;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.Core;
+using DevExpress.ZenmeRix.Parser;
+using DevExpress.CodeRush.StructuralParser.ElementsBridge;
+using System.ComponentModel;
+using EnvDTE;
+using DevExpress.CodeRush.Extensions;
+
+namespace MivoVo {
+	public partial class CoreContextsPlugIn : StandardPlugIn {
+		/// <summary>
+		/// Each field holds one editor context that features check to decide whether they apply.
+		/// The class only declares these fields; nothing here assigns them, so any code that reads
+		/// one depends on it being set up first.
+		/// </summary>
+		ContextProvider ctxCodeInClass;
+		ContextProvider ctxCodeInMethod;
+		ContextProvider ctxEndOfLine;
+		ContextProvider ctxInString;
+		ContextProvider ctxInComment;
+		ContextProvider ctxInConstructor;
+		ContextProvider ctxInDestructor;
+		ContextProvider ctxInProperty;
+		ContextProvider ctxEmptyLine;
+		ContextProvider ctxInCodeBlock;
+		ContextProvider ctxInPropertyAccessor;
+		ContextProvider ctxInStruct;
+		ContextProvider ctxInInterface;
+		ContextProvider ctxInClassStructOrInterface;
+		ContextProvider ctxFocusToolClassView;
+		ContextProvider ctxFocusToolAutos;
+		ContextProvider ctxFocusToolOther;
+		ContextProvider ctxFocusToolSolution;
+		ContextProvider ctxFocusToolOutput;
+		ContextProvider ctxFocusToolTaskList;
+		ContextProvider ctxFocusToolProperty;
+		ContextProvider ctxFocusToolFindResults;
+		ContextProvider ctxFocusToolWatch;
+		ContextProvider ctxFocusToolLocals;
+		ContextProvider ctxFocusToolCallStack;
+		ContextProvider ctxFocusToolBreakpoints;
+		ContextProvider ctxFocusToolCommand;
+		ContextProvider ctxFocusDocCodeEditor;
+		ContextProvider ctxFocusDocFormDesigner;
+		ContextProvider ctxFocusDocHTMLView;
+		ContextProvider ctxFocusDocHTMLDesigner;
+		ContextProvider ctxFocusDocXMLView;
+		ContextProvider ctxFocusDocXMLDataView;
+		ContextProvider ctxFocusDocXmlSchemaView;
+		ContextProvider ctxFocusDocWebBrowser;
+		ContextProvider ctxFocusDocImages;
+		ContextProvider ctxFocusDocOther;
+		ContextProvider ctxIntellassistActive;
+		ContextProvider ctxFocusModalDialog;
+		ContextProvider ctxToolDocumentOutline;
+		ContextProvider ctxFocusToolRunningDocuments;
+		ContextProvider ctxFocusToolThreadView;
+		ContextProvider ctxToolToolBox;
+		ContextProvider ctxSelectionNone;
+		ContextProvider ctxSelectionPartial;
+		ContextProvider ctxSelectionWholeLine;
+		ContextProvider ctxSelectionMultiLine;
+		ContextProvider ctxInAttribute;
+		ContextProvider ctxIsIdentifierDeclared;
+		ContextProvider ctxIsIntellisenseActive;
+		ContextProvider ctxIsMethodDeclared;
+		ContextProvider ctxIsPropertyDeclared;
+		ContextProvider ctxInParens;
+		ContextProvider ctxIsTipWindowActive;
+		ContextProvider ctxInEnum;
+		ContextProvider ctxIsMenuActive;
+		ContextProvider ctxCharRightIs;
+		ContextProvider ctxCharLeftis;
+		ContextProvider ctxRightTextContains;
+		ContextProvider ctxLeftTextContains;
+		ContextProvider ctxCursorInWhiteSpace;
+		ContextProvider ctxCSharpActive;
+		ContextProvider ctxBasicActive;
+		ContextProvider ctxCPlusCPlus;
+		ContextProvider ctxXmlHtml;
+		ContextProvider ctxCSS;
+		ContextProvider ctxXAML;
+		ContextProvider ctxLanguageMatches;
+		ContextProvider ctxTypesMatch;
+		ContextProvider ctxHasBoolean;
+		ContextProvider ctxHasString;
+		ContextProvider ctxHasInteger;
+		ContextProvider ctxHasType;
+		ContextProvider ctxHasIdentifier;
+		ContextProvider ctxLeftTextMatchesRegEx;
+		ContextProvider ctxRightTextMatchesRegEx;
+		ContextProvider ctxInXmlDocComment;
+		ContextProvider ctxActiveLanguageSupported;
+		ContextProvider ctxCaretInVirtualSpace;
+		ContextProvider ctxInExpression;
+		ContextProvider ctxIsKeyword;
+		ContextProvider ctxWaitingForSecondKeyOfChord;
+		ContextProvider ctxDesignMode;
+		ContextProvider ctxDebugMode;
+		/// <summary>
+		/// Each environment version has its own context rather than one shared context taking a
+		/// version argument, so supporting a new version means adding a new field.
+		/// </summary>
+		ContextProvider ctxVSVersion2002;
+		ContextProvider ctxVSVersion2003;
+		ContextProvider ctxVSVersion2005;
+		ContextProvider ctxInDelegateDeclaration;
+		ContextProvider ctxInDelegateParameters;
+		ContextProvider ctxInParameter;
+		ContextProvider ctxInParameterBlock;
+		ContextProvider ctxAfterNonWhiteSpace;
+		ContextProvider ctxAtRegionStart;
+		ContextProvider ctxAtRegionEnd;
+		ContextProvider ctxHasEnum;
+		ContextProvider ctxInCodeSnippetField;
+		ContextProvider ctxIncrementalSearchActive;
+		ContextProvider ctxOnFirstLine;
+		ContextProvider ctxOnLastLine;
+		ContextProvider ctxHasIdentifierWithProperty;
+		ContextProvider ctxDeclaresLocal;
+		ContextProvider ctxDeclaresMember;
+		ContextProvider ctxHasMember;
+		ContextProvider ctxInheritsFrom;
+		ContextProvider ctxClipboardImplements;
+		ContextProvider ctxEnumerableTypeIsObject;
+		ContextProvider ctxInStaticClass;
+		ContextProvider ctxHasStaticInitializer;
+		ContextProvider ctxConstructorHasParameter;
+		ContextProvider ctxInMethodBlock;
+		ContextProvider ctxHasStaticMember;
+		ContextProvider ctxIsNamespaceReferenced;
+		ContextProvider ctxIsBuiltInType;
+		ContextProvider ctxIsDisposable;
+		ContextProvider ctxIsValueType;
+		ContextProvider ctxInSwitch;
+		ContextProvider ctxInCase;
+		ContextProvider ctxDeclaresLocalOfType;
+		ContextProvider ctxBlockFollowsCaret;
+		ContextProvider ctxImeCompositionActive;
+		ContextProvider ctxIsNativeApp;
+		ContextProvider ctxIsManagedApp;
+		ContextProvider ctxHasArrayType;
+		ContextProvider ctxAssemblyReferenced;
+		ContextProvider ctxInStaticMember;
+		ContextProvider ctxFirstCharacterIsUppercase;
+		ContextProvider ctxInIdentifier;
+		ContextProvider ctxSelectionName;
+		ContextProvider ctxAtCompilerDirective;
+		ContextProvider ctxBeforeFirstChar;
+		ContextProvider ctxNeedsIndenting;
+		ContextProvider ctxInEvent;
+		ContextProvider ctxInEventAccessor;
+		ContextProvider ctxInUsingExpression;
+		ContextProvider ctxInXPOPersistentClass;
+		ContextProvider ctxInFieldInitializer;
+		ContextProvider ctxProjectIsWPF;
+		ContextProvider ctxFileIsWPF;
+		ContextProvider ctxAppearsToDeclare;
+		ContextProvider ctxSelectionEquals;
+		ContextProvider ctxVSVersion2008;
+		ContextProvider ctxReferences;
+		ContextProvider ctxParentIs;
+		ContextProvider ctxXmlInSection;
+		ContextProvider ctxInBreakableLoop;
+		ContextProvider ctxHasMultipleLines;
+		ContextProvider ctxHasMethodName;
+		ContextProvider ctxHasImplicitVariableName;
+		ContextProvider ctxInStaticType;
+		ContextProvider ctxAnalysisTypeImplements;
+		ContextProvider ctxInsideMember;
+		ContextProvider ctxInsideType;
+		ContextProvider ctxInsideNamespace;
+		ContextProvider ctxHasIdentifierWithMethod;
+		ContextProvider ctxIsSealedType;
+		ContextProvider ctxAnalysisAssignmentExist;
+		ContextProvider ctxCodeFixUIIsActive;
+		ContextProvider ctxInPreprocessorDirective;
+		ContextProvider ctxAnalysisExpectingAssignment;
+		ContextProvider ctxInStyleCss;
+		ContextProvider ctxIsNAntProjectFile;
+		ContextProvider ctxCodeIssuesZoomWindowIsActive;
+		ContextProvider ctxInNAntProject;
+		ContextProvider ctxInNAntTarget;
+		ContextProvider ctxInNAntTask;
+		ContextProvider ctxInNAntTaskAttribute;
+		ContextProvider ctxVSVersion2010;
+		ContextProvider ctxIsVSSmartTagActive;
+		ContextProvider ctxInAbstractMember;
+		ContextProvider ctxProjectIsMvc1;
+		ContextProvider ctxFileAspPageLanguageCSharp;
+		ContextProvider ctxFileAspPageLanguageBasic;
+		ContextProvider ctxInMvcController;
+		ContextProvider ctxProjectIsMvc2;
+		ContextProvider ctxMbUnitProject;
+		ContextProvider ctxNUnitProject;
+		ContextProvider ctxXUnitProject;
+		ContextProvider ctxMSTestProject;
+		ContextProvider ctxSilverlightTestProject;
+		ContextProvider ctxInMvcActionUsing;
+		ContextProvider ctxInLambdaInsideMethodCall;
+		ContextProvider ctxProjectMvc3;
+		ContextProvider ctxDoStatementIsActive;
+		ContextProvider ctxProjectIsSilverlight;
+		ContextProvider ctxCharLeftIsWhiteSpace;
+		ContextProvider ctxtSmartTagPopupMenuActive;
+		ContextProvider ctxInRazorCodeBlock;
+		ContextProvider ctxCharRightIsWhitespace;
+		ContextProvider ctxFileHasExtension;
+		ContextProvider ctxTargetFrameworkIs;
+		ContextProvider ctxRefactoringIsAvailable;
+		ContextProvider ctxXmlInOpenTag;
+		ContextProvider ctxXmlInAttributeValue;
+		ContextProvider ctxJavaScriptActive;
+		ContextProvider ctxFileIsRazor;
+		ContextProvider ctxRazorSectionDeclaration;
+		ContextProvider ctxActiveClassCanNotifyPropertyChange;
+		ContextProvider ctxInIterator;
+		ContextProvider ctxQuickFindIsActive;
+		ContextProvider ctxClipboardIsCut;
+		ContextProvider ctxClipboardIsCopy;
+		ContextProvider ctxVSVersion2012;
+		ContextProvider ctxVSVersion2013;
+		ContextProvider ctxProjectIsWinRT;
+		ContextProvider ctxQuickFindIsFocused;
+		/// <summary>
+		/// These four comparison contexts are separate fields, one per operator, rather than one
+		/// context that takes the operator as an argument.
+		/// </summary>
+		ContextProvider ctxIsGreaterThan;
+		ContextProvider ctxIsLessThan;
+		ContextProvider ctxIsGreaterThanOrEqualTo;
+		ContextProvider ctxIsLessThanOrEqualTo;
+		ContextProvider ctxProjectSupportsAsync;
+		ContextProvider ctxAfterIncompleteQueryExpression;
+		/// <summary>
+		/// In the Windows Forms designer pattern this container collects components that need
+		/// disposal, so they are released together with the plug-in.
+		/// </summary>
+		IContainer components;
+
+		/// <summary>
+		/// The constructor calls InitializeComponent and does nothing else. Under the designer
+		/// pattern, InitializeComponent builds the components and wires up the fields. Code that
+		/// reads a context field before the constructor finishes would see null.
+		/// </summary>
+		public CoreContextsPlugIn() {
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using DevExpress.CodeRush.StructuralParser;
+
+namespace TelraTro {
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    public class MacroParameters
+    {
+        public MacroParameters()
+        {
+            
+        }
+    }
+}

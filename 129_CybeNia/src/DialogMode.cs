@@ -1,0 +1,10 @@
+namespace CybeNia {
+    /// <summary>
+    /// Display modes for the confirmation window, switched through the ChangeDialogMode event.
+    /// </summary>
+    public enum DialogMode {
+        Hint,
+        SmartHint,
+        ToolWindow
+    }
+}

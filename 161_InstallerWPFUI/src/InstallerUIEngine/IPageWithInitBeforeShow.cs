@@ -1,0 +1,5 @@
+namespace InstallerUIEngine {
+	public interface IPageWithInitBeforeShow {
+		void InitBeforeShow();
+	}
+}

@@ -1,0 +1,42 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.Core.Replacement;
+using DevExpress.CodeRush.Extensions.XtraEditors;
+using DevExpress.CodeRush.PlugInCore;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.ZenmeRix.Controls.XtraEditors;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
+using DevExpress.Refactor.Core;
+using DevExpress.Refactor.Core.UI;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
+using System.Drawing.Design;
+using System.Windows.Forms;
+
+namespace Refactor_CreateMethodContract {
+    /// <summary>
+    /// Invariant refactoring; only the assertion name and check type differ from the shared base.
+    /// </summary>
+    public class ContractInvariantRefactoring : BaseDiagnosticsContract{
+        public ContractInvariantRefactoring()
+            : base() {
+        }
+        protected override string AssertionMethodName {
+            get { return "Invariant"; }
+        }
+        protected override CheckType AssertionType {
+            get { return CheckType.ContractInvariant; }
+        }
+
+        public override string Name {
+            get { return "Invariant Contract"; }
+        }
+
+        public override string Caption {
+            get { return "Invariant Contract"; }
+        }
+
+        public override string Description {
+            get { return "Specifies an invariant contract for the enclosing method or property, and displays a message if the condition for the contract fails."; }
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.Core.Replacement;
+using DevExpress.CodeRush.Extensions.XtraEditors;
+using DevExpress.CodeRush.PlugInCore;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.ZenmeRix.Controls.XtraEditors;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
+using DevExpress.Refactor.Core;
+using DevExpress.Refactor.Core.UI;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
+using System.Drawing.Design;
+using System.Windows.Forms;
+
+namespace Refactor_CreateMethodContract {
+    /// <summary>
+    /// Precondition refactoring; only the assertion name and check type differ from the shared
+    /// base.
+    /// </summary>
+    public class ContractRequiresRefactoring: BaseDiagnosticsContract{
+        public ContractRequiresRefactoring()
+            : base() {
+        }
+        protected override string AssertionMethodName {
+            get { return "Requires"; }
+        }
+        /// <summary>
+        /// This reports ContractInvariant as its check type, the same value the invariant
+        /// refactoring uses.
+        /// </summary>
+        protected override CheckType AssertionType {
+            get { return CheckType.ContractInvariant; }
+        }
+
+        public override string Name {
+            get { return "Requires Contract"; }
+        }
+
+        public override string Caption {
+            get { return "Requires Contract"; }
+        }
+
+        public override string Description {
+            get { return "Specifies a precondition contract for the enclosing method or property, and displays a message if the condition for the contract fails."; }
+        }
+    }
+}

@@ -1,0 +1,24 @@
+namespace Refactor_SplitCallParameters {
+    /// <summary>
+    /// Типы выравнивания перечня параметров.
+    /// </summary>
+    public enum ParameterAlignment {
+        /// <summary>
+        /// Whether wrapped parameters line up with the method name or the first parameter.
+        /// </summary>
+        WithMethod,
+        WithParam
+    }
+
+    /// <summary>
+    /// Типы списков параметров.
+    /// </summary>
+    internal enum ParametersType {
+        /// <summary>
+        /// Kind of list being split across lines.
+        /// </summary>
+        FormalParameters,
+        FormalArguments,
+        ObjectInitializer
+    }
+} 
