@@ -204,7 +204,7 @@ namespace DevExpress.ZenmeRix.Installer
     /// Runs each feature once for every registered configuration. Errors inside the install,
     /// uninstall and rollback loops are logged and never rethrown, so setup does not fail on them.
     /// </summary>
-    public abstract class InstallerBase : Installer
+    public abstract class InstallerBase : System.Configuration.Install.Installer
     {
         protected abstract void InstallFeature(VSConfiguration cfg, IDictionary stateSaver);
 
