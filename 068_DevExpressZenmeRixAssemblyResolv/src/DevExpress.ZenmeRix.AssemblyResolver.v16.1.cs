@@ -2,7 +2,6 @@ namespace DevExpress.ZenmeRix.AssemblyResolver {
 	using System;
 	using System.Linq;
 	using System.Text;
-	using DevExpress.CodeRush.Common;
 	using System.Reflection;
 	using Microsoft.Win32;
 

@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.StructuralParser;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

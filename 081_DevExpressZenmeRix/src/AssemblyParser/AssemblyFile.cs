@@ -1,5 +1,4 @@
 using System;
-using DevExpress.Metadata.AssemblyParser.Internal;
 
 namespace DevExpress.ZenmeRix.AssemblyParser {
 	class AssemblyFile {
@@ -13,7 +12,7 @@ namespace DevExpress.ZenmeRix.AssemblyParser {
 			if(peImage == null) {
 				throw new ArgumentNullException("peImage");
 			}
-			if(peImage.OptionalHeader.DataDirectories[(int)DataDirectoryOffset.CLIHeader].VirtualAddress == 0) {
+			if(peImage.OptionalHeader.DataDirectories[14].VirtualAddress == 0) {
 				throw new ArgumentException("Image does not contain a CLI header.", "peImage");
 			}
 			CLIHeader cliHeader = new CLIHeader(peImage);

@@ -55,7 +55,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal {
         public MetaDataScope(string location, IAssemblyResolver assemblyResolver, ScopeOptions options) {
             LoadScopeOptions(options);
             m_Location = location;
-            FileInfo fInfo = new FileInfo(m_Location);
+            System.IO.FileInfo fInfo = new System.IO.FileInfo(m_Location);
             m_LastWriteTime = fInfo.LastWriteTime;
             m_FileSize = fInfo.Length;
             SetAssemblyResolver(assemblyResolver);
@@ -513,9 +513,9 @@ namespace DevExpress.ZenmeRix.MetaData.Internal {
         void SetAssembly() {
             uint assemblyToken;
             if (_HasAssembly)
-                assemblyToken = MetaDataToken.TokenFromRid(1, MetaDataToken.Assembly);
+                assemblyToken = MetaDataToken.TokenFromRid(1, MetaDataToken.mdtAssembly);
             else
-                assemblyToken = MetaDataToken.TokenFromRid(0, MetaDataToken.Assembly);
+                assemblyToken = MetaDataToken.TokenFromRid(0, MetaDataToken.mdtAssembly);
             if (!MetaDataToken.IsNilToken(assemblyToken))
                 m_Assembly = new AssemblyInfo(this, assemblyToken);
         }
@@ -804,7 +804,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal {
         public bool ReloadIfModified() {
             if (m_Location == null)
                 return false;
-            FileInfo fInfo = new FileInfo(m_Location);
+            System.IO.FileInfo fInfo = new System.IO.FileInfo(m_Location);
             if (m_LastWriteTime.ToString() == fInfo.LastWriteTime.ToString() && m_FileSize == fInfo.Length)
                 return false;
             Reload();

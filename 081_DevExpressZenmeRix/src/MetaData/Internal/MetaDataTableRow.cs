@@ -76,6 +76,21 @@ namespace DevExpress.ZenmeRix.MetaData.Internal
             return _TableContainer.GetRowFast(type, OffsetIndex(id));
         }
 
+        protected BaseTableScheme GetRowData(TableType type)
+        {
+            return GetRowData((int)type);
+        }
+
+        protected BaseTableScheme GetNextRowData(TableType type)
+        {
+            return GetNextRowData((int)type);
+        }
+
+        protected BaseTableScheme GetRowData(TableType type, int id)
+        {
+            return GetRowData((int)type, id);
+        }
+
         /// <summary>
         /// Start is always 1 and end is one past the row count of the target table, so the bounds
         /// cover the whole table.

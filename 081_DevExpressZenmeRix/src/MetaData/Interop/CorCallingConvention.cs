@@ -31,6 +31,13 @@ namespace DevExpress.ZenmeRix.MetaData.Interop {
 		public const UInt32 IMAGE_CEE_CS_CALLCONV_STDCALL = IMAGE_CEE_UNMANAGED_CALLCONV_STDCALL;
 		public const UInt32 IMAGE_CEE_CS_CALLCONV_THISCALL = IMAGE_CEE_UNMANAGED_CALLCONV_THISCALL;
 		public const UInt32 IMAGE_CEE_CS_CALLCONV_FASTCALL = IMAGE_CEE_UNMANAGED_CALLCONV_FASTCALL;
+		// The short names that the signature readers use for the same values.
+		public const UInt32 Default = IMAGE_CEE_CS_CALLCONV_DEFAULT;
+		public const UInt32 VarArg = IMAGE_CEE_CS_CALLCONV_VARARG;
+		public const UInt32 Field = IMAGE_CEE_CS_CALLCONV_FIELD;
+		public const UInt32 FIELD = IMAGE_CEE_CS_CALLCONV_FIELD;
+		public const UInt32 LOCAL_SIG = IMAGE_CEE_CS_CALLCONV_LOCAL_SIG;
+		public const UInt32 GENERICINST = IMAGE_CEE_CS_CALLCONV_GENERICINST;
 
 		/// <summary>
 		/// Strips the flag bits, e.g. 0x20 | 0x10 | 0x0 yields 0x0 (default) for a generic instance

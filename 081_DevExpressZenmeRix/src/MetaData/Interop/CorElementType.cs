@@ -47,6 +47,38 @@ namespace DevExpress.ZenmeRix.MetaData.Interop {
 		public const UInt32 ELEMENT_TYPE_PINNED = 0x45;
 		public const UInt32 ELEMENT_TYPE_R4_HFA = 0x46;
 		public const UInt32 ELEMENT_TYPE_R8_HFA = 0x47;
+		// The short names that the signature readers use for the same codes.
+		public const UInt32 VOID = ELEMENT_TYPE_VOID;
+		public const UInt32 Boolean = ELEMENT_TYPE_BOOLEAN;
+		public const UInt32 Char = ELEMENT_TYPE_CHAR;
+		public const UInt32 I1 = ELEMENT_TYPE_I1;
+		public const UInt32 U1 = ELEMENT_TYPE_U1;
+		public const UInt32 I2 = ELEMENT_TYPE_I2;
+		public const UInt32 U2 = ELEMENT_TYPE_U2;
+		public const UInt32 I4 = ELEMENT_TYPE_I4;
+		public const UInt32 U4 = ELEMENT_TYPE_U4;
+		public const UInt32 I8 = ELEMENT_TYPE_I8;
+		public const UInt32 U8 = ELEMENT_TYPE_U8;
+		public const UInt32 R4 = ELEMENT_TYPE_R4;
+		public const UInt32 R8 = ELEMENT_TYPE_R8;
+		public const UInt32 String = ELEMENT_TYPE_STRING;
+		public const UInt32 Ptr = ELEMENT_TYPE_PTR;
+		public const UInt32 BYREF = ELEMENT_TYPE_BYREF;
+		public const UInt32 ValueType = ELEMENT_TYPE_VALUETYPE;
+		public const UInt32 Class = ELEMENT_TYPE_CLASS;
+		public const UInt32 Var = ELEMENT_TYPE_VAR;
+		public const UInt32 Array = ELEMENT_TYPE_ARRAY;
+		public const UInt32 GenericInst = ELEMENT_TYPE_GENERICINST;
+		public const UInt32 TYPEDBYREF = ELEMENT_TYPE_TYPEDBYREF;
+		public const UInt32 I = ELEMENT_TYPE_I;
+		public const UInt32 U = ELEMENT_TYPE_U;
+		public const UInt32 FNPtr = ELEMENT_TYPE_FNPTR;
+		public const UInt32 Object = ELEMENT_TYPE_OBJECT;
+		public const UInt32 SzArray = ELEMENT_TYPE_SZARRAY;
+		public const UInt32 MVar = ELEMENT_TYPE_MVAR;
+		public const UInt32 CModReqd = ELEMENT_TYPE_CMOD_REQD;
+		public const UInt32 CModOpt = ELEMENT_TYPE_CMOD_OPT;
+		public const UInt32 SENTINEL = ELEMENT_TYPE_SENTINEL;
 
 		/// <summary>
 		/// PTR and BYREF are below 0x40 yet still count as modifiers, so they are tested explicitly

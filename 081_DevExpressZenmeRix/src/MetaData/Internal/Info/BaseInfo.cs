@@ -7,7 +7,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 	/// Root of the metadata wrappers; every instance built through the public constructor has a
 	/// non-null scope.
 	/// </summary>
-	internal abstract class BaseInfo : BaseObject, IMetaDataScopeItem {
+	internal abstract class BaseInfo : BaseObject, IMetaDataScopeItem, IMetaDataInfo, IDisplayableItem {
 		MetaDataScope m_Scope;
 
 		protected BaseInfo() { }

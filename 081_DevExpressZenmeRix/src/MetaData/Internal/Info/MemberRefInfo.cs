@@ -36,19 +36,19 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info
             // then retries the lookup on every access.
             switch (MetaDataToken.TypeFromToken(m_Row.Parent))
             {
-                case CorTokenType.TypeDef:
-                case CorTokenType.TypeRef:
-                case CorTokenType.TypeSpec:
+                case MetaDataToken.mdtTypeDef:
+                case MetaDataToken.mdtTypeRef:
+                case MetaDataToken.mdtTypeSpec:
                     {
                         m_Parent = Module.GetType(m_Row.Parent);
                         break;
                     }
-                case CorTokenType.ModuleRef:
+                case MetaDataToken.mdtModuleRef:
                     {
                         m_Parent = Module.GetModuleReference(m_Row.Parent);
                         break;
                     }
-                case CorTokenType.MethodDef:
+                case MetaDataToken.mdtMethodDef:
                     // A MethodDef parent is rejected outright instead of being left unresolved.
                     throw new MetaDataException(
                         "MethodDef tokens not understood as parent of MemberRef.");

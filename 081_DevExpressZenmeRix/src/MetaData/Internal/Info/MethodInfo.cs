@@ -132,10 +132,10 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info
                         uint type = MetaDataToken.TypeFromToken(item);
                         switch (type)
                         {
-                            case CorTokenType.Property:
+                            case MetaDataToken.mdtProperty:
                                 properties.Add(ParentType.GetProperty(item));
                                 break;
-                            case CorTokenType.Event:
+                            case MetaDataToken.mdtEvent:
                                 events.Add(ParentType.GetEvent(item));
                                 break;
                         }

@@ -17,7 +17,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 	/// method definition or reference, and a null value, false, zero or empty value comes back when
 	/// neither can be resolved. Only the generic arguments come from this row's own signature blob.
 	/// </summary>
-	internal class MethodSpecInfo : ModuleItem, IMethodSpecInfo {
+	internal class MethodSpecInfo : ModuleItem, IMethodSpecInfo, IGenericResolver {
 
 		IParameterInfo[] m_Parameters;
 		MetaDataMethodSpecRow m_Row;

@@ -406,7 +406,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 		internal ModuleReferenceInfo GetModuleReference(uint token) {
 			// Only ModuleRef tokens are accepted, and any other table type throws. An unknown
 			// ModuleRef token returns null.
-			if (MetaDataToken.TypeFromToken(token) != (uint)MetaDataTokenType.ModuleRef)
+			if (MetaDataToken.TypeFromToken(token) != MetaDataToken.mdtModuleRef)
 				throw new ArgumentException("token must be a module reference", "token");
 			foreach (ModuleReferenceInfo info in this.ModuleReferences) {
 				if (info.Token == token)
@@ -460,7 +460,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 			if (row == null)
 				return String.Empty;
 			ModuleReferenceInfo modRef = 
-				this.GetModuleReference(MetaDataToken.TokenFromRid(row.ImportScope, (uint)MetaDataTokenType.ModuleRef));
+				this.GetModuleReference(MetaDataToken.TokenFromRid(row.ImportScope, MetaDataToken.mdtModuleRef));
 			if (modRef == null)
 				return null;
 			return modRef.Name;
@@ -729,13 +729,13 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 				return this.Scope.Assembly.FindInfoByToken((int)token, null, 0) as TypeInfo;
 			TypeInfo info = null;
 			uint table = MetaDataToken.TypeFromToken(token);
-			if (table == (uint)MetaDataTokenType.TypeRef) {
+			if (table == MetaDataToken.mdtTypeRef) {
 				if (this.m_TypeRefs == null)
 					this.LoadTypeRefs();
 				// TypeRef row ids start at one, so row id N is read from slot N-1 of m_TypeRefs.
 				info = this.m_TypeRefs[(int)MetaDataToken.RidFromToken(token) - 1];
 			}
-			else if (table == (uint)MetaDataTokenType.TypeDef) {
+			else if (table == MetaDataToken.mdtTypeDef) {
 				// Row id N is read from slot N-1, which holds because LoadTypeDefs puts TypeDef
 				// rows first and in table order.
 				info = this.Types[(int)MetaDataToken.RidFromToken(token) - 1];

@@ -55,7 +55,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info
 			get {
 				// With no row, a nil Param token is still returned so callers can pass it to
 				// SetParamToken unchanged.
-				if(!HasRow) return MetaDataToken.GetNilToken(TokenType.Param);
+				if(!HasRow) return MetaDataToken.GetNilToken(MetaDataToken.mdtParamDef);
 				else return m_Row.Token;
 			}
 		}

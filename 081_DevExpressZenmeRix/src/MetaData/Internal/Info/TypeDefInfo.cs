@@ -338,7 +338,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 			if((options & DisplayTextOptions.QualifyNames) == DisplayTextOptions.QualifyNames) {
 				builder.Append('[');
 
-				((IMetaDataInfo)Assembly).BuildDisplayText(builder, options);
+				((IDisplayableItem)Assembly).BuildDisplayText(builder, options);
 
 				builder.Append(']');
 			}

@@ -69,14 +69,14 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info
                 // Arguments are joined by commas without spaces, e.g. Dictionary<TKey,TValue>.
                 // With no arguments the result is List<>.
                 if (gCount > 0)
-                    genericArguments[0].BuildDisplayText(builder, options);
+                    ((IDisplayableItem)genericArguments[0]).BuildDisplayText(builder, options);
 
                 if (gCount > 1)
                 {
                     for (int i = 1; i < gCount; ++i)
                     {
                         builder.Append(',');
-                        genericArguments[i].BuildDisplayText(builder, options);
+                        ((IDisplayableItem)genericArguments[i]).BuildDisplayText(builder, options);
                     }
                 }
 

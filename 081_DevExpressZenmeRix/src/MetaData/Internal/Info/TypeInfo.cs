@@ -6,7 +6,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 	/// Shared base for type descriptions. It finds members by token and uses New to choose the
 	/// description class for a token or row.
 	/// </summary>
-	internal abstract class TypeInfo: ModuleItem, ITypeInfo {
+	internal abstract class TypeInfo: ModuleItem, ITypeInfo, IGenericResolver {
 		#region ITypeInfo Members
 		#region MetaDataInfo
 		public abstract ICustomAttributeInfo[] GetCustomAttributes(bool inherited);
@@ -145,7 +145,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 			if(Interop.MetaDataToken.IsNilToken(token))
 				throw new ArgumentException("Argument cannot be a nil token.", "token");
 			switch(Interop.MetaDataToken.TypeFromToken(token)) {
-				case Interop.MetaDataTokenType.mdtTypeDef:
+				case Interop.MetaDataToken.mdtTypeDef:
 					// Major version 1 selects TypeDefInfo1. Every other version, including 2 and
 					// later, falls to TypeDefInfo2.
 					switch(ScopeManager.FrameworkVersion.Major) {
@@ -155,7 +155,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 						default:
 							return new TypeDefInfo2(scope, token, module);
 					}
-				case Interop.MetaDataTokenType.mdtTypeRef:
+				case Interop.MetaDataToken.mdtTypeRef:
 					{
 						MetaDataTableRow typeRefRow = scope.FindRowByToken(token);
 						// resolve type
@@ -164,7 +164,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 							return baseTypeInfo;
 						return new TypeRefInfo(scope, typeRefRow, module);
 					}
-				case Interop.MetaDataTokenType.mdtTypeSpec:
+				case Interop.MetaDataToken.mdtTypeSpec:
 					return new TypeSpecInfo(scope, token, module);
 				default:
 					// The token prints as eight lowercase hex digits, so 0x1A0 reads "0x000001a0".
@@ -175,7 +175,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 			// Here only a null row is rejected. The row's token is not checked for nil.
 			if(row == null) throw new ArgumentException("Argument cannot be a null.", "row");
 			switch(Interop.MetaDataToken.TypeFromToken(row.Token)) {
-				case Interop.MetaDataTokenType.mdtTypeDef:
+				case Interop.MetaDataToken.mdtTypeDef:
 					switch(ScopeManager.FrameworkVersion.Major) {
 						case 1:
 							return new TypeDefInfo1(scope, row, module);
@@ -183,13 +183,13 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 						default:
 							return new TypeDefInfo2(scope, row, module);
 					}
-				case Interop.MetaDataTokenType.mdtTypeRef:
+				case Interop.MetaDataToken.mdtTypeRef:
 					// resolve type
 					TypeInfo baseTypeInfo = row.ParentInfo as TypeInfo;
 					if(baseTypeInfo != null)
 						return baseTypeInfo;
 					return new TypeRefInfo(scope, row, module);
-				case Interop.MetaDataTokenType.mdtTypeSpec:
+				case Interop.MetaDataToken.mdtTypeSpec:
 					return new TypeSpecInfo(scope, row, module);
 				default:
 					throw new MetaDataException("0x{0} is not a mdtTypeDef, mdtTypeRef or mdtTypeSpec token.", row.Token.ToString("x8"));

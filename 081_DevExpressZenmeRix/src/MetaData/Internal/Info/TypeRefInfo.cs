@@ -53,7 +53,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 		string GetNestedName() {
 			string name = m_Row.Name;
 			UInt32 resolutionScope = m_Row.ResolutionScope;
-			while(MetaDataToken.TypeFromToken(resolutionScope) == MetaDataToken.TypeRef) {
+			while(MetaDataToken.TypeFromToken(resolutionScope) == MetaDataToken.mdtTypeRef) {
 				MetaDataTypeRefRow parentRow = (MetaDataTypeRefRow)Scope.FindRowByToken(resolutionScope);
 				name = parentRow.Name + '+' + name;
 				resolutionScope = parentRow.ResolutionScope;
@@ -73,7 +73,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 			if (row == null) throw new ArgumentNullException("row");
 			string name = row.Name;
 			UInt32 resolutionScope = row.ResolutionScope;
-			while(MetaDataToken.TypeFromToken(resolutionScope) == MetaDataToken.TypeRef) {
+			while(MetaDataToken.TypeFromToken(resolutionScope) == MetaDataToken.mdtTypeRef) {
 				MetaDataTypeRefRow parentRow = (MetaDataTypeRefRow)scope.FindRowByToken(resolutionScope);
 				name = parentRow.Name + '+' + name;
 				resolutionScope = parentRow.ResolutionScope;
@@ -101,7 +101,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 			var matches = new TypeMatchOptions { Assembly = true, Family = true, FamilyAndAssembly = true, FamilyOrAssembly = true, Private = true };
 			var type = MetaDataToken.TypeFromToken(baseScope);
 			var assRefsLoaded = Scope.IsAssemblyReferencesLoaded;
-			if(type == MetaDataToken.AssemblyRef) {
+			if(type == MetaDataToken.mdtAssemblyRef) {
 				// Metadata row ids are 1-based, while AssemblyReferences is a zero-based list. For
 				// example, rid 3 maps to index 2.
 				UInt32 rid = MetaDataToken.RidFromToken(baseScope) - 1;
@@ -117,7 +117,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 				} else {
 					return new UnresolvedTypeInfo(assemblyRef, this);
 				}
-			} else if(type == MetaDataToken.ModuleRef) {
+			} else if(type == MetaDataToken.mdtModuleRef) {
 				// Before references are loaded, a ModuleRef scope falls through and returns null
 				// rather than throwing.
 				if(assRefsLoaded) {
@@ -127,7 +127,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 					if(resolvedModule == null) throw new MetaDataException("Could not resolve module, '{0}'", moduleRef.Name);
 					return resolvedModule.GetType(fullName, matches);
 				}
-			} else if(type == MetaDataToken.Module) {
+			} else if(type == MetaDataToken.mdtModule) {
 				return Scope.Module.GetType(fullName, matches);
 			} else if(assRefsLoaded)
 				throw new MetaDataException(String.Format("Expected assembly reference token but was '0x{0}'", baseScope.ToString("x8")));
@@ -315,13 +315,13 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 			}
 		}
 		public override bool IsNested {
-			get { return MetaDataToken.TypeFromToken(m_Row.ResolutionScope) == MetaDataToken.TypeRef; }
+			get { return MetaDataToken.TypeFromToken(m_Row.ResolutionScope) == MetaDataToken.mdtTypeRef; }
 		}
 		public override ITypeInfo ParentType {
 			get {
 				// The enclosing type is looked up in this reference's own module by the TypeRef
 				// token in the resolution scope.
-				return MetaDataToken.TypeFromToken(m_Row.ResolutionScope) != MetaDataToken.TypeRef ? null : Module.GetType(m_Row.ResolutionScope);
+				return MetaDataToken.TypeFromToken(m_Row.ResolutionScope) != MetaDataToken.mdtTypeRef ? null : Module.GetType(m_Row.ResolutionScope);
 			}
 		}
 		public override string NestedName { get { return GetNestedName(); } }

@@ -52,10 +52,10 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
                 m_PublicKeyToken = new byte[0];
         }
         void LoadExportedTypes() {
-            m_ExportedTypes = GetAssemblyElements(TableType.ExportedType, Device.MdtExportedType);
+            m_ExportedTypes = GetAssemblyElements(TableType.ExportedType, MetaDataToken.mdtExportedType);
         }
         void LoadFiles() {
-            m_Files = GetAssemblyElements(TableType.File, Device.MdtFile);
+            m_Files = GetAssemblyElements(TableType.File, MetaDataToken.mdtFile);
         }
         uint[] GetAssemblyElements(TableType type, uint mdt) {
             int count = GetTableCount(type);
@@ -76,7 +76,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             return rids;
         }
         void LoadManifestResources() {
-            m_ManifestResources = GetAssemblyElements(TableType.ManifestResource, Device.MdtManifestResource);
+            m_ManifestResources = GetAssemblyElements(TableType.ManifestResource, MetaDataToken.mdtManifestResource);
         }
         void LoadCustomAttributes() {
             TableStream tableStream = Scope.MetaData.TableStream;

@@ -17,7 +17,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
         internal override void LoadData() {
             ConstantScheme _ConstantScheme = GetRowData(TableType.Constant) as ConstantScheme;
             uint parent = _ConstantScheme.Parent;
-            _Parent = MetaDataToken.TokenFromCodedToken(parent, Coding.HasConstant);
+            _Parent = MetaDataToken.TokenFromCodedToken(parent, TableColumnType.iHasConstant);
             m_Blob = GetBlobHeapItem(_ConstantScheme.Value);
             ushort type = _ConstantScheme.Type;
             AddConstElement(type);
@@ -27,8 +27,8 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
                 return;
             uint tableType = MetaDataToken.TypeFromToken(_Parent);
             switch(tableType) {
-                case Device.MdtFieldDef: // MdtFieldDef:
-                case Device.MdtProperty: // MdtProperty:
+                case MetaDataToken.mdtFieldDef: // MdtFieldDef:
+                case MetaDataToken.mdtProperty: // MdtProperty:
                 case 0x08000000: break; // MdtParamDef:
                 default: return;
             }
@@ -43,13 +43,13 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
                 object value = parser.ReadConstantValue(this);
                 SignatureParser.Release(parser);
                 switch(tableType) {
-                    case (Device.MdtFieldDef):
+                    case (MetaDataToken.mdtFieldDef):
                         Scope.AddConstantFieldValue(owner.ID, value);
                         break;
                     case (0x08000000):
                         Scope.AddOptionalParameterValue(owner.ID, value);
                         break;
-                    case (Device.MdtProperty):
+                    case (MetaDataToken.mdtProperty):
                         break;
                 }
 

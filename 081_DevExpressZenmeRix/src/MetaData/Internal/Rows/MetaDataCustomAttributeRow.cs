@@ -22,13 +22,13 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             uint type = Type;
             uint tableType = MetaDataToken.TypeFromToken(type);
             switch(tableType) {
-                case Device.MdtMethodDef: // MdtMethodDef
+                case MetaDataToken.mdtMethodDef: // MdtMethodDef
                     MetaDataMethodDefRow methodDefRow = Scope.FindRowByToken(type) as MetaDataMethodDefRow;        
                     if(methodDefRow == null || methodDefRow.Parameters == null)
                         return null;
                     return methodDefRow.Blob;
 
-                case Device.MdtMemberRef: // MdtMemberRef
+                case MetaDataToken.mdtMemberRef: // MdtMemberRef
                     MetaDataMemberRefRow memberRefRow = Scope.FindRowByToken(type) as MetaDataMemberRefRow;
                     if(memberRefRow == null)
                         return null;
@@ -65,10 +65,10 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             CustomAttributeScheme _CustomAttributeScheme = GetRowData(TableType.CustomAttribute) as CustomAttributeScheme;
 
             uint parent = _CustomAttributeScheme.Parent;
-            m_Parent = MetaDataToken.TokenFromCodedToken(parent, Coding.HasCustomAttribute);
+            m_Parent = MetaDataToken.TokenFromCodedToken(parent, TableColumnType.iHasCustomAttribute);
 
             uint type = _CustomAttributeScheme.Type;
-            m_Type = MetaDataToken.TokenFromCodedToken(type, Coding.CustomAttributeType);
+            m_Type = MetaDataToken.TokenFromCodedToken(type, TableColumnType.iCustomAttributeType);
 
             uint value = _CustomAttributeScheme.Value;
             m_Blob = GetBlobHeapItem(value);
@@ -77,7 +77,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             _FullName = Scope.GetAttributeNameFromInvisibleMember(type);
             uint attributeType = MetaDataToken.TypeFromToken(m_Type);
 
-            if (attributeType == Device.MdtMemberRef || attributeType == Device.MdtMethodDef) {
+            if (attributeType == MetaDataToken.mdtMemberRef || attributeType == MetaDataToken.mdtMethodDef) {
                 uint attributeRid = MetaDataToken.RidFromToken(m_Type);                
                 AddInvisibleToAttributeNameIfNeeded(attributeRid);
                 AddXmlnsDefinitionAttributeParamsIfNeeded(attributeRid);              

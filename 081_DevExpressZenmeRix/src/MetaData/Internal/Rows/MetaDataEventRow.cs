@@ -47,7 +47,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             uint nameIndex = _Event.NameIndex;
             m_Name = GetStringsHeapItem(nameIndex);
             uint eventType = _Event.EventType;
-            m_Type = MetaDataToken.TokenFromCodedToken(eventType, Coding.TypeDefOrRef);
+            m_Type = MetaDataToken.TokenFromCodedToken(eventType, TableColumnType.iTypeDefOrRef);
             LoadCustomAttributes();
         }
         EventContainer GetEventAccessors() {

@@ -28,7 +28,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             m_Name = RowHelper.CombainName(typeNamespace, typeName);
 
             uint implementation = _ExportedType.Implementation;
-            m_Implementation = MetaDataToken.TokenFromCodedToken(implementation, Coding.Implementation);
+            m_Implementation = MetaDataToken.TokenFromCodedToken(implementation, TableColumnType.iImplementation);
             SetFileAndFullName();
         }
         public uint GetFile() {
@@ -40,11 +40,11 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
         public void SetFileAndFullName() {
             string fullName = m_Name;
             uint next = m_Implementation;
-            while(MetaDataToken.TypeFromToken(next) == Device.MdtExportedType) {
+            while(MetaDataToken.TypeFromToken(next) == MetaDataToken.mdtExportedType) {
                 int implementationRid = (int)MetaDataToken.RidFromToken(next);
                 ExportedTypeScheme implementation = GetRowData(TableType.ExportedType, implementationRid) as ExportedTypeScheme;
                 uint implementationNext = implementation.Implementation;
-                next = MetaDataToken.TokenFromCodedToken(implementationNext, Coding.Implementation);
+                next = MetaDataToken.TokenFromCodedToken(implementationNext, TableColumnType.iImplementation);
                 uint typeNameIndex = implementation.TypeNameIndex;
                 string typeName = GetStringsHeapItem(typeNameIndex);
                 uint typeNamespaceIndex = implementation.TypeNamespaceIndex;

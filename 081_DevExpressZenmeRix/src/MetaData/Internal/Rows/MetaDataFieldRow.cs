@@ -57,7 +57,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             m_Name = GetStringsHeapItem(nameIndex);
             uint signature = data.Signature;
             m_Blob = GetBlobHeapItem(signature);
-			m_Parent = MetaDataToken.TokenFromRid(m_ParentID, Device.MdtTypeDef);
+			m_Parent = MetaDataToken.TokenFromRid(m_ParentID, MetaDataToken.mdtTypeDef);
             LoadCustomAttributes();
         }
         void LoadCustomAttributes() {

@@ -14,9 +14,9 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
         internal override void LoadData() {
             InterfaceImplScheme _InterfaceImpl = GetRowData(TableType.InterfaceImpl) as InterfaceImplScheme;
             uint classId = _InterfaceImpl.Class;
-            m_Class = MetaDataToken.TokenFromRid(classId, Device.MdtTypeDef);
+            m_Class = MetaDataToken.TokenFromRid(classId, MetaDataToken.mdtTypeDef);
             uint interfaceClass = _InterfaceImpl.Interface;
-            m_Interface = MetaDataToken.TokenFromCodedToken(interfaceClass, Coding.TypeDefOrRef);
+            m_Interface = MetaDataToken.TokenFromCodedToken(interfaceClass, TableColumnType.iTypeDefOrRef);
         }
         #region Public properties
         public uint Class {

@@ -37,7 +37,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             uint implementationToken;
             MetaDataFileRow file;
             if(_ManifestResourceHeap.Implementation != 0) {
-                implementationToken = MetaDataToken.TokenFromCodedToken(_ManifestResourceHeap.Implementation, Coding.Implementation);
+                implementationToken = MetaDataToken.TokenFromCodedToken(_ManifestResourceHeap.Implementation, TableColumnType.iImplementation);
                 file = Scope.FindRowByToken(implementationToken) as MetaDataFileRow;
                 if(file == null) return;
                 m_HashValue = file.HashValue;

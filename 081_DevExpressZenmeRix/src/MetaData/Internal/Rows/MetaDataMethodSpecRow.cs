@@ -13,7 +13,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
         }
         internal override void LoadData() {
             MethodSpecScheme _MethodSpecScheme = GetRowData(TableType.MethodSpec) as MethodSpecScheme;
-            m_Method = MetaDataToken.TokenFromCodedToken(_MethodSpecScheme.Method, Coding.MethodDefOrRef);
+            m_Method = MetaDataToken.TokenFromCodedToken(_MethodSpecScheme.Method, TableColumnType.iMethodDefOrRef);
             m_Blob = GetBlobHeapItem(_MethodSpecScheme.Instantiation);
         }
 

@@ -1,10 +1,6 @@
 using DevExpress.ZenmeRix.MetaData;
 using DevExpress.ZenmeRix.AssemblyParser;
-using DevExpress.ZenmeRix.MetaData.Reflection;
 using DevExpress.ZenmeRix.MetaData.Interop;
-using DevExpress.ZenmeRix.MetaData.Internal.BlobParsers;
-using DevExpress.ZenmeRix.MetaData.Internal.Collections;
-using DevExpress.ZenmeRix.MetaData.Internal.MetaDelegates;
 using DevExpress.ZenmeRix.MetaData.Internal.Signatures;
 
 namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {

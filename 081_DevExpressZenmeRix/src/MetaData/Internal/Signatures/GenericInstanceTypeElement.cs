@@ -30,7 +30,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
         /// argument gives "[System.Int32]". A definition gets no argument list at all.
         /// </summary>
         string GetName(bool fullyQualified) {
-            StringBuilder builder = Library.MemoryHelper.RequestStringBuilder();
+            StringBuilder builder = MemoryHelper.RequestStringBuilder();
             try {
                 builder.Append(RealType.FullName);
                 if (!IsGenericDefinition) {
@@ -58,7 +58,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
                 return builder.ToString();
             }
             finally {
-                Library.MemoryHelper.ReleaseStringBuilder(builder);
+                MemoryHelper.ReleaseStringBuilder(builder);
             }
         }
         /// <summary>

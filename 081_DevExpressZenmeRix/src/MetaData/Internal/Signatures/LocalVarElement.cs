@@ -18,13 +18,13 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
             m_Modifiers = parser.ReadCustomMods(Owner);
             uint val = parser.PeekValue();
             // Repeated PINNED tags are all consumed and only set the flag.
-            while (val == SignatureParser.ELEMENT_TYPE_PINNED) {
+            while (val == Interop.CorElementType.ELEMENT_TYPE_PINNED) {
                 parser.ReadValue();
                 m_Pinned = true;
                 val = parser.PeekValue();
             }
             // The tag is only peeked, so ReadByRefType still sees the BYREF tag itself.
-            if (val == SignatureParser.ELEMENT_TYPE_BYREF)
+            if (val == Interop.CorElementType.ELEMENT_TYPE_BYREF)
                 m_Type = parser.ReadByRefType(Owner);
             else
                 m_Type = parser.ReadType(Owner);

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using DevExpress.ZenmeRix.MetaData.Signatures;
+using DevExpress.ZenmeRix.MetaData.Interop;
 namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
 	// An optional CA modifier element, followed by a PARAM token 
 	// followed by either a token denoting a Type, or one of the following 

@@ -37,33 +37,33 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
         /// </summary>
         static string GetPrimitiveTypeName(uint elementType, bool fullName) {
             switch (elementType) {
-                case SignatureParser.ELEMENT_TYPE_BOOLEAN:
+                case Interop.CorElementType.ELEMENT_TYPE_BOOLEAN:
                     return fullName ? "System.Boolean" : "Boolean";
-                case SignatureParser.ELEMENT_TYPE_CHAR:
+                case Interop.CorElementType.ELEMENT_TYPE_CHAR:
                     return fullName ? "System.Char" : "Char";
-                case SignatureParser.ELEMENT_TYPE_I1:
+                case Interop.CorElementType.ELEMENT_TYPE_I1:
                     return fullName ? "System.SByte" : "SByte";
-                case SignatureParser.ELEMENT_TYPE_U1:
+                case Interop.CorElementType.ELEMENT_TYPE_U1:
                     return fullName ? "System.Byte" : "Byte";
-                case SignatureParser.ELEMENT_TYPE_I2:
+                case Interop.CorElementType.ELEMENT_TYPE_I2:
                     return fullName ? "System.Int16" : "Int16";
-                case SignatureParser.ELEMENT_TYPE_U2:
+                case Interop.CorElementType.ELEMENT_TYPE_U2:
                     return fullName ? "System.UInt16" : "UInt16";
-                case SignatureParser.ELEMENT_TYPE_I4:
+                case Interop.CorElementType.ELEMENT_TYPE_I4:
                     return fullName ? "System.Int32" : "Int32";
-                case SignatureParser.ELEMENT_TYPE_U4:
+                case Interop.CorElementType.ELEMENT_TYPE_U4:
                     return fullName ? "System.UInt32" : "UInt32";
-                case SignatureParser.ELEMENT_TYPE_I8:
+                case Interop.CorElementType.ELEMENT_TYPE_I8:
                     return fullName ? "System.Int64" : "Int64";
-                case SignatureParser.ELEMENT_TYPE_U8:
+                case Interop.CorElementType.ELEMENT_TYPE_U8:
                     return fullName ? "System.UInt64" : "UInt64";
-                case SignatureParser.ELEMENT_TYPE_R4:
+                case Interop.CorElementType.ELEMENT_TYPE_R4:
                     return fullName ? "System.Single" : "Single";
-                case SignatureParser.ELEMENT_TYPE_R8:
+                case Interop.CorElementType.ELEMENT_TYPE_R8:
                     return fullName ? "System.Double" : "Double";
-                case SignatureParser.ELEMENT_TYPE_I:
+                case Interop.CorElementType.ELEMENT_TYPE_I:
                     return fullName ? "System.IntPtr" : "IntPtr";
-                case SignatureParser.ELEMENT_TYPE_U:
+                case Interop.CorElementType.ELEMENT_TYPE_U:
                     return fullName ? "System.UIntPtr" : "UIntPtr"; ;
             }
             return null;

@@ -1,5 +1,4 @@
 using System;
-using DevExpress.Data.Helpers;
 using DevExpress.ZenmeRix.MetaData.Internal.Info;
 using DevExpress.ZenmeRix.MetaData.Internal.Signatures;
 namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
@@ -476,7 +475,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
 			parser.ReadValue(); // type 
 			this.m_Modifiers = parser.ReadCustomMods(Owner);
 			uint v = parser.PeekValue();
-			if(v == (uint)SignatureType.Void) {
+			if(v == Interop.CorElementType.VOID) {
 				this.m_Type = parser.ReadVoid(this.Owner);
 			} else {
 				this.m_Type = parser.ReadType(Owner);

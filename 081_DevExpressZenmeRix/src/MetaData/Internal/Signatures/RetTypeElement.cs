@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using DevExpress.ZenmeRix.MetaData.Signatures;
+using DevExpress.ZenmeRix.MetaData.Interop;
 namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
 	internal class RetTypeElement : SignatureElement, IReturnTypeSignature {
 		private CustomModifierInfo[] m_Modifiers;

@@ -31,7 +31,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
         /// Returns an empty array rather than null when the array base type is not resolved.
         /// </summary>
         public override ITypeInfo[] GetInterfaces() {
-            return BaseType == null ? Library.MemoryHelper.EmptyTypeArray : BaseType.GetInterfaces();
+            return BaseType == null ? MemoryHelper.EmptyTypeArray : BaseType.GetInterfaces();
         }
         public override bool IsSubclassOf(string typeName) {
             if (BaseType == null)

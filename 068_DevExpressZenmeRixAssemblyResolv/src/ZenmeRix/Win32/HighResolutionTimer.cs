@@ -1,0 +1,24 @@
+namespace DevExpress.ZenmeRix.Win32 {
+	using System.Diagnostics;
+
+	/// <summary>
+	/// Measures elapsed time with the performance counter; Duration is in seconds.
+	/// </summary>
+	public class HighResolutionTimer {
+		readonly Stopwatch _Watch = new Stopwatch();
+
+		public HighResolutionTimer(bool start) {
+			if(start)
+				_Watch.Start();
+		}
+		public void Stop() {
+			_Watch.Stop();
+		}
+		/// <summary>
+		/// Seconds elapsed so far, or between start and Stop once stopped.
+		/// </summary>
+		public double Duration {
+			get { return (double)_Watch.ElapsedTicks / Stopwatch.Frequency; }
+		}
+	}
+}

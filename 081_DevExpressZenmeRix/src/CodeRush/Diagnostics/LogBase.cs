@@ -1,0 +1,51 @@
+namespace DevExpress.CodeRush.Diagnostics {
+	using System;
+	using System.Diagnostics;
+
+	/// <summary>
+	/// Base of the category logs: each namespace under Diagnostics declares its own
+	/// <c>class Log : LogBase&lt;Log&gt;</c>, and messages go to System.Diagnostics.Trace under
+	/// that namespace's last segment as the category, e.g. "MetaData" or "Interop".
+	/// </summary>
+	public abstract class LogBase<T> where T : LogBase<T> {
+		static readonly string _Category = GetCategory();
+
+		static string GetCategory() {
+			string ns = typeof(T).Namespace ?? typeof(T).Name;
+			return ns.Substring(ns.LastIndexOf('.') + 1);
+		}
+		static string Format(string format, object[] args) {
+			if(args == null || args.Length == 0)
+				return format;
+			return string.Format(format, args);
+		}
+		static void Write(string kind, string text) {
+			Trace.WriteLine(kind + ": " + text, _Category);
+		}
+
+		public static void Send(string format, params object[] args) {
+			Write("Message", Format(format, args));
+		}
+		public static void SendMsg(string format, params object[] args) {
+			Write("Message", Format(format, args));
+		}
+		public static void SendInfo(string format, params object[] args) {
+			Write("Info", Format(format, args));
+		}
+		public static void SendError(string format, params object[] args) {
+			Write("Error", Format(format, args));
+		}
+		public static void SendErrorWithStackTrace(string format, params object[] args) {
+			Write("Error", Format(format, args) + Environment.NewLine + Environment.StackTrace);
+		}
+		public static void SendWarningWithStackTrace(string format, params object[] args) {
+			Write("Warning", Format(format, args) + Environment.NewLine + Environment.StackTrace);
+		}
+		public static void SendException(Exception e) {
+			Write("Exception", Convert.ToString(e));
+		}
+		public static void SendException(string message, Exception e) {
+			Write("Exception", message + Environment.NewLine + e);
+		}
+	}
+}
