@@ -952,9 +952,9 @@ namespace DevExpress.CodeRush.StructuralParser
                 return false;
             // Only C# "internal" and VB "Friend" count as non-public. The VB check ignores case.
             ParserLanguageID languageId = ParserLanguage.FromString(_Project.Language);
-            if (languageId == ParserLanguageID.CS)
+            if (languageId == ParserLanguageID.CSharp)
                 return classModifier == "internal";
-            if (languageId == ParserLanguageID.VB)
+            if (languageId == ParserLanguageID.VisualBasic)
                 return string.Compare("Friend", classModifier, true) == 0;
             return false;
         }
@@ -1610,7 +1610,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				ParserLanguageID languageId = ParserLanguage.FromString(_Project.Language);
 				// XSD code is generated in VB for VB projects and in C# otherwise. ResX and WSDL
 				// code is always generated in C#.
-				string language = languageId == ParserLanguageID.VB ? "Basic" : "CSharp";
+				string language = languageId == ParserLanguageID.VisualBasic ? "Basic" : "CSharp";
 				string content = generator.GenerateDataSetFromFile(fileName, language);
 				return GetSymbolsFromContent(file, content, language);
 			}

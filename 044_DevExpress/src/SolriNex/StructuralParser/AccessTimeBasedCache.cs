@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Lets a cache holder record access times and decide when data can be released.
 	/// </summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 #pragma warning disable IDE1006 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Supplies the streams a file-system cache writes its data and index to.
 	/// </summary>

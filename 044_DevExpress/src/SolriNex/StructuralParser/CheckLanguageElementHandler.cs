@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Returns true when an element passes the caller's test.
 	/// </summary>

@@ -1,5 +1,5 @@
 #pragma warning disable IDE1006 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Checks whether a named content provider applies to an element, and creates code preview
 	/// windows.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DevExpress.ZenmeRix.MetaData;
 #pragma warning disable IDE1006 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	public interface IDecompilerService {
 		IElement DecompileElement(IElement element);
 		IDependencyInfo GetDependencyInfo(ITypeInfo typeInfo, string dependencyName);

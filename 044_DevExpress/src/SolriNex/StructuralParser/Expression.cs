@@ -1,4 +1,4 @@
-using DevExpress.SolriNex.StructuralParser.CodeAnalysis;
+using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.ZenmeRix.Base;
 using DevExpress.ZenmeRix.Utils;
 using System;
@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
     /// <summary>
     /// Typed view over NodeList. The indexer returns null for an item that is not a type reference.
@@ -875,9 +875,9 @@ namespace DevExpress.SolriNex.StructuralParser
                 }
 
                 // When narrowing conversion exists - target type is always more generic.
-                if (!DevExpress.SolriNex.StructuralParser.CodeAnalysis.TypeComparer.HasNarrowingConversion(resolver, result, possibleType))
+                if (!DevExpress.CodeRush.StructuralParser.CodeAnalysis.TypeComparer.HasNarrowingConversion(resolver, result, possibleType))
                 {
-                    if (DevExpress.SolriNex.StructuralParser.CodeAnalysis.TypeComparer.HasNarrowingConversion(resolver, possibleType, result))
+                    if (DevExpress.CodeRush.StructuralParser.CodeAnalysis.TypeComparer.HasNarrowingConversion(resolver, possibleType, result))
                     {
                         result = possibleType;
                         continue;

@@ -1,5 +1,5 @@
 #pragma warning disable IDE1006 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Raised when a reference search starts for a declaration.
 	/// </summary>

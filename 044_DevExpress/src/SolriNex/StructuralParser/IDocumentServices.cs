@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
 	public interface IDocumentServices {
 		IDocument GetIDocumentImplementor(string fileName);

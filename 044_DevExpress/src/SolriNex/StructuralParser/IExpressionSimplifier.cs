@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Returns a simpler expression equal in meaning to the one given.
 	/// </summary>

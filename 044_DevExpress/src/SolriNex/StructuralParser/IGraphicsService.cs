@@ -1,5 +1,5 @@
 using System.Drawing;
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Returns an image drawn with the given opacity.
 	/// </summary>

@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Tells whether issue calculation is in progress.
 	/// </summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using DevExpress.ZenmeRix.Collections;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	public class LambdaExpressionInference
 	{

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Const field: an initialized field whose IsConst is always true. It adds no data, so it is
 	/// saved and loaded exactly like its base.

@@ -1,6 +1,6 @@
 using System;
 using DevExpress.SolriNex.Common;
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	public partial class LiteConverter {
 
 		/// <summary>

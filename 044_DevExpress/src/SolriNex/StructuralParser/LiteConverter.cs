@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using System;
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	///<summary>
 	///Converts StructuralParser elements to Lite elements.
 	///</summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	public class CacheDataReader : BinaryReader {
 		ElementStorageOptions _Options;
 		public CacheDataReader(Stream input, ElementStorageOptions options) : base(input) {

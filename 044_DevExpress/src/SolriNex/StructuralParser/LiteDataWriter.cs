@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	internal class CacheDataWriter : BinaryWriter {
 		ElementStorageOptions _Options;
 		public CacheDataWriter(Stream output, ElementStorageOptions options) : base(output) {

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Destructor method node. It stores nothing beyond the base method, so its read and write just
 	/// call the base.

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Destructor declared as a prototype, with no body. Its element type is DestructorPrototype.
 	/// </summary>

@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Collections.Generic;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	[Serializable]
 	abstract class LiteElement : IElement, ICloneable, IElementModifier

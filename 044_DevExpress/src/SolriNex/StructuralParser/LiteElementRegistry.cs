@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Maps each lite node class to its kind code, and back from a code to a new empty node, so a
 	/// stored tree can be written as codes and rebuilt. The two directions are kept separately: the

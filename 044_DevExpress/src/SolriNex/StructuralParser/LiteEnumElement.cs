@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using EnvDTE;
 using VSLangProj;
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
     [Serializable]
     class LiteEnumElement : LiteMemberElement, IEnumElement {
         public LiteEnumElement() {

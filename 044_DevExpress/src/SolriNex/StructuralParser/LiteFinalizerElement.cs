@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Finalizer method node. It differs from its base only in MethodType, which is Finalizer.
 	/// </summary>

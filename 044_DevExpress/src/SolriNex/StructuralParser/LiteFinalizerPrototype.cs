@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Finalizer prototype. It reports the same DestructorPrototype element type as the destructor
 	/// prototype.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using DevExpress.SolriNex.StructuralParser;
+using DevExpress.CodeRush.StructuralParser;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Query source clause node that holds a list of "in" expressions, created lazily so that a

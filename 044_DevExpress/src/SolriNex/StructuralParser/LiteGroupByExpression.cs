@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using DevExpress.SolriNex.StructuralParser;
+using DevExpress.CodeRush.StructuralParser;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Grouping clause node with three independent child lists (group, by, into), each allocated

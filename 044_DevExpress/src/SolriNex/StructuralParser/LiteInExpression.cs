@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Range part of a query, an identifier plus the expression it ranges over; both may be null.

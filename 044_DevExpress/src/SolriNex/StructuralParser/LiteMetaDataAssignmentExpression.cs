@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
     [System.Serializable]
     class LiteMetaDataAssignmentExpression : LiteMetaDataBinaryOperatorExpression, IAssignmentExpression

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.ComponentModel;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Attribute read from metadata, with an optional qualifier, a lazily created list of

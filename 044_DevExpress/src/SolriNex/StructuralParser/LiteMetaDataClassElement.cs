@@ -4,7 +4,7 @@ using System.IO;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Class read from metadata; it adds no fields, so its cache layout and cloned data are exactly

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.ComponentModel;
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Element for an enumeration loaded from a compiled library; adds no fields of its own, so
 	/// clone and serialization defer to the base type.

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.ComponentModel;
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Element for an interface loaded from a compiled library; it carries only base data.
 	/// </summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
     [System.Serializable]
     class LiteMetaDataPointerTypeReferenceExpression : LiteMetaDataTypeReferenceExpression

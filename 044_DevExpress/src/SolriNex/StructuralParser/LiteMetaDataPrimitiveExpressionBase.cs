@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
   [System.Serializable]
   abstract class LiteMetaDataPrimitiveExpressionBase : LiteMetaDataExpression, IPrimitiveExpression

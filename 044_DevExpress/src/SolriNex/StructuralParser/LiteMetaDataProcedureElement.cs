@@ -3,7 +3,7 @@ using System.IO;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Procedure element read from metadata; it adds no fields, so its cache layout is exactly the

@@ -4,7 +4,7 @@ using System.IO;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Method prototype from metadata; it inherits the procedure's data unchanged and differs only

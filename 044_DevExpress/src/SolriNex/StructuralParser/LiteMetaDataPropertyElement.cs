@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.ComponentModel;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Property read from metadata, holding its type, getter, setter and initializer as child

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
     [Serializable]
     class LiteMetaDataQualifiedElementReferenceExpression : LiteMetaDataElementReferenceExpression, IQualifiedElementReferenceExpression

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Deduplicates names for the binary cache, where each string is stored once and referred to by

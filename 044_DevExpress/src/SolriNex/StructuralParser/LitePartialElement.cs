@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Element that can be declared in several files, such as a partial type: files, name ranges
 	/// and full ranges are kept in parallel lists, one entry per location.

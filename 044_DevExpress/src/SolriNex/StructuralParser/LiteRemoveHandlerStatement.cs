@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
     [Serializable]
     class LiteRemoveHandlerStatement : LiteHandlerStatement, IRemoveHandlerStatement

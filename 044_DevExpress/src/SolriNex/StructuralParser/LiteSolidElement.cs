@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Element that lives in exactly one file, so it keeps a single file reference and name range
 	/// instead of lists.

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Two-way map between strings and dense indices 0..Count-1; -1 stands for null.
 	/// </summary>

@@ -1,6 +1,6 @@
 using DevExpress.SolriNex.Core;
 using EnvDTE;
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Accepts an element only if it takes parameters and the stored argument count fits them.

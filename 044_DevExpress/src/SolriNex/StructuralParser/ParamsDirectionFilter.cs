@@ -1,5 +1,5 @@
 using DevExpress.SolriNex.Core;
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Accepts an element only if each argument's passing mode equals its parameter's direction.

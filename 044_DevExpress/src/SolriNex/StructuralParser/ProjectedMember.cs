@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-namespace DevExpress.SolriNex.StructuralParser
+namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
 	/// Describes one parameter of a generated member; immutable after construction.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.SolriNex.Common.Collections;
 
-namespace DevExpress.SolriNex.StructuralParser {
+namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Maps XML namespace declarations in XAML to code namespaces across the project and its
 	/// referenced assemblies. It also finds the markup element or attribute at a position and

@@ -171,7 +171,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
                     return true;
             // VB passes ByRef without a marker at the call site, so a VB call is never treated as
             // writing through a parameter here.
-            if(ParserLanguage.FromString(ParserServices.LanguageService.GetLanguageID(expression)) == ParserLanguageID.Vb) // VB can do it without "out" keyword
+            if(ParserLanguage.FromString(ParserServices.LanguageService.GetLanguageID(expression)) == ParserLanguageID.VisualBasic) // VB can do it without "out" keyword
                 return false;
             if((element is IMethodCallStatement || element is IMethodCallExpression) && expression != null) {
                 IWithParameters declaration = null;

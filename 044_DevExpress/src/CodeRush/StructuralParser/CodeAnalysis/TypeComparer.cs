@@ -1095,7 +1095,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 
 			// Widening from the underlying type always uses the C# table, whatever language the
 			// enum comes from.
-			if (!BuildInTypeHasWideningConversion(underlyingTypeName, destTypeName, ParserServices.LanguageService.GetLanguageID(DotNetLanguageType.CS)))
+			if (!BuildInTypeHasWideningConversion(underlyingTypeName, destTypeName, ParserServices.LanguageService.GetLanguageID(DotNetLanguageType.CSharp)))
 				return false;
 
 			return true;

@@ -2,7 +2,7 @@
 
 #endregion
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
     public abstract class PGNode {
         private PGNode _Parent;
 

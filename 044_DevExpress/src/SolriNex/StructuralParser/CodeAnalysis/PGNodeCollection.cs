@@ -4,7 +4,7 @@ using System.Collections;
 
 #endregion
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
     public class PGNodeCollection : CollectionBase {
         public int Add(PGNode aPGNode) {
             return List.Add(aPGNode);

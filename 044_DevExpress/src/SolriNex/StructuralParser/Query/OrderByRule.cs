@@ -1,6 +1,6 @@
-using DevExpress.SolriNex.StructuralParser;
+using DevExpress.CodeRush.StructuralParser;
 
-namespace DevExpress.SolriNex.StructuralParser.Query
+namespace DevExpress.CodeRush.StructuralParser.Query
 {
     /// <summary>
     /// Rewrites a query whose first two clauses are "from" and "order by" into an OrderBy/ThenBy

@@ -1,8 +1,8 @@
-using DevExpress.SolriNex.StructuralParser;
+using DevExpress.CodeRush.StructuralParser;
 using System;
 using System.Collections;
 
-namespace DevExpress.SolriNex.StructuralParser.Query
+namespace DevExpress.CodeRush.StructuralParser.Query
 {
     internal sealed class LambdaFunctionExpressionHelper
     {

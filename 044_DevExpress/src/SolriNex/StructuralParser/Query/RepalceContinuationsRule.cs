@@ -1,6 +1,6 @@
-using DevExpress.SolriNex.StructuralParser;
+using DevExpress.CodeRush.StructuralParser;
 
-namespace DevExpress.SolriNex.StructuralParser.Query
+namespace DevExpress.CodeRush.StructuralParser.Query
 {
     /// <summary>
     /// Splits a query at its first "into": the clauses before it become an inner query that serves

@@ -1,7 +1,7 @@
 using System;
-using DevExpress.SolriNex.StructuralParser;
+using DevExpress.CodeRush.StructuralParser;
 
-namespace DevExpress.SolriNex.StructuralParser.Query
+namespace DevExpress.CodeRush.StructuralParser.Query
 {
     /// <summary>
     /// Rewrites a "from" that is either alone or followed directly by "select" into a Select call,

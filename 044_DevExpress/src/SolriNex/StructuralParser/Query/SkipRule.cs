@@ -1,6 +1,6 @@
-using DevExpress.SolriNex.StructuralParser;
+using DevExpress.CodeRush.StructuralParser;
 
-namespace DevExpress.SolriNex.StructuralParser.Query
+namespace DevExpress.CodeRush.StructuralParser.Query
 {
     /// <summary>
     /// Rewrites "from ... skip n" into a Skip call on the first source.

@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	/// <summary>
 	/// Holds the flags that decide which element kinds become code chunks.
 	/// </summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	public class ChunkingTask {
 		public ChunkingTask() {
 		}

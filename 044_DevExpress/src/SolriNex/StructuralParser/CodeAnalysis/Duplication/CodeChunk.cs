@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	/// <summary>
 	/// An ordered group of elements compared as one unit; null nodes are ignored on add.
 	/// </summary>

@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	/// <summary>
 	/// A size interval used to bucket code vectors; the bounds are not validated, so the lower
 	/// bound may exceed the upper.

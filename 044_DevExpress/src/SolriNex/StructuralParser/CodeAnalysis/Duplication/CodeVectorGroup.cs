@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	/// <summary>
 	/// Vectors whose code size falls in one range; clustering uses the range's upper bound as the
 	/// group size.

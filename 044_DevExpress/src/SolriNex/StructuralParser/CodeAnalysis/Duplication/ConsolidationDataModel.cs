@@ -2,13 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication;
-using DevExpress.SolriNex.StructuralParser;
-using DevExpress.SolriNex.StructuralParser.Utils;
+using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.Utils;
 
-using DevExpress.SolriNex.StructuralParser.Helpers;
+using DevExpress.CodeRush.StructuralParser.Helpers;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
 {
 	/// <summary>
 	/// These are user-chosen limits and strategies for a merge. Each setter ignores writes that do

@@ -1,6 +1,6 @@
 using System;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
     public class DuplicateCodeCacheUpdateContext {
 
         #region Fields

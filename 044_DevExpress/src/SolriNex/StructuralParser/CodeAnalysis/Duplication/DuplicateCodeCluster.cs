@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
 {
     public class DuplicateCodeCluster
     {

@@ -1,6 +1,6 @@
 using DevExpress.ZenmeRix.Threading;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
 {
     /// <summary>
     /// Gives the engine's background thread a name that can be seen when debugging.

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
 {
     public class DuplicateCodeVectorList : IDuplicateCodeVectorList
     {

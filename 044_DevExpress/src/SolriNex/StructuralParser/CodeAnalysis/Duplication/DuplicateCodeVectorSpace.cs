@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
 {
     /// <summary>
     /// Creates vectors that refer back to this space. CreateData fails until SetDataFunction has

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Xml;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
     using System.Collections.Generic;
 
     public class DuplicateCodeXmlReport {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DevExpress.SolriNex.StructuralParser.Serialization;
+using DevExpress.CodeRush.StructuralParser.Serialization;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	/// <summary>
 	/// Keeps one duplicate-code data cache per project, created on demand, and forwards each
 	/// project cache's update events through CacheItemUpdated.

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication.Normalization {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization {
 
 	/// <summary>
 	/// Replaces each reference to a local with a copy of its initializer, up to the first point

@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication.Normalization {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization {
 	/// <summary>
 	/// Base for rules that rewrite local variables of one member, using the variables cache the
 	/// normalizer builds for that member.

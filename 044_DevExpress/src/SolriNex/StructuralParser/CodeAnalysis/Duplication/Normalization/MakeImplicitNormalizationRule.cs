@@ -1,6 +1,6 @@
 using System;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication.Normalization {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization {
 	public class MakeImplicitNormalizationRule : LocalsNormalizationRule {
 
 		/// <summary>

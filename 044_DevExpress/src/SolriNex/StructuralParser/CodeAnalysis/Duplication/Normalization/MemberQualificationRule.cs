@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication.Normalization {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization {
 	/// <summary>
 	/// Rewrites an unqualified reference to a member of the enclosing type as this.member, so x and
 	/// this.x normalise alike.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using CR_Tuple = System.Tuple<DevExpress.SolriNex.StructuralParser.IElement, DevExpress.SolriNex.StructuralParser.IBaseVariable>;
+using CR_Tuple = System.Tuple<DevExpress.CodeRush.StructuralParser.IElement, DevExpress.CodeRush.StructuralParser.IBaseVariable>;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication.Normalization {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization {
 
 	/// <summary>
 	/// Merges a declaration without initializer with a following plain assignment to it in the same

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using ExpressionsList = System.Collections.Generic.List<DevExpress.SolriNex.StructuralParser.IExpression>;
+using ExpressionsList = System.Collections.Generic.List<DevExpress.CodeRush.StructuralParser.IExpression>;
 
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication.Normalization {
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization {
 
 	/// <summary>
 	/// Shared state for one normalization run: how normalized variables map to the originals, and

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication.Entity;
-using DevExpress.SolriNex.StructuralParser.Utilities;
-namespace DevExpress.SolriNex.StructuralParser.CodeAnalysis.Duplication.Engine.SearchActions {
+using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Entity;
+using DevExpress.CodeRush.StructuralParser.Utilities;
+namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Engine.SearchActions {
 	class FilterClustersByFileAndRangeAction : DuplicateCodeSearcherAction {
 		void FilterByFileAndRange(List<DuplicateCodeCluster> clusters) {
 			// One set is shared by every cluster, so a file and range pair kept in one cluster

@@ -1,0 +1,21 @@
+using System.Collections;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>A project of the solution, holding its source files.</summary>
+	public partial interface IProjectElement : IElement
+	{
+		string FilePath { get; }
+		new ISolutionElement Solution { get; }
+		string RootNamespace { get; }
+		bool HasRootNamespace { get; }
+		ISourceFileCollection GetAllFiles();
+	}
+
+	/// <summary>The projects of a solution.</summary>
+	public interface IProjectElementCollection : IEnumerable
+	{
+		int Count { get; }
+		IProjectElement this[int index] { get; }
+	}
+}

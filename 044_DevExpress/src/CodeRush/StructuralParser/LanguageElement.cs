@@ -1,0 +1,563 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// An element of a parsed source tree. It knows its parent, owns its child nodes and detail
+	/// nodes (adding a node makes this element its parent), and covers a range of its file.
+	/// </summary>
+	[Serializable]
+	public abstract partial class LanguageElement : BaseElement, IElement, IElementModifier
+	{
+		LanguageElement _Parent;
+		SourceRange _Range;
+		SourceRange _NameRange;
+		bool _IsFakeNode;
+
+		protected LanguageElement()
+		{
+		}
+
+		#region Kind, name and ranges
+		public abstract LanguageElementType ElementType { get; }
+
+		public virtual int GetImageIndex()
+		{
+			return -1;
+		}
+		public int ImageIndex { get { return GetImageIndex(); } }
+
+		/// <summary>
+		/// The names of the named ancestors and of this element, joined by dots. Solutions,
+		/// projects and files do not add to the name.
+		/// </summary>
+		public virtual string FullName
+		{
+			get
+			{
+				string name = Name;
+				LanguageElement parent = _Parent;
+				if (parent == null || parent is ISourceFile || parent is IProjectElement || parent is ISolutionElement)
+					return name;
+				string parentFullName = parent.FullName;
+				if (string.IsNullOrEmpty(parentFullName))
+					return name;
+				if (string.IsNullOrEmpty(name))
+					return parentFullName;
+				return parentFullName + "." + name;
+			}
+		}
+		/// <summary>The full name with the project's root namespace in front, where it has one.</summary>
+		public string RootNamespaceFullName
+		{
+			get
+			{
+				string fullName = FullName;
+				IProjectElement project = Project;
+				if (project == null || !project.HasRootNamespace)
+					return fullName;
+				if (string.IsNullOrEmpty(fullName))
+					return project.RootNamespace;
+				return project.RootNamespace + "." + fullName;
+			}
+		}
+
+		public virtual SourceRange Range { get { return _Range; } }
+		public virtual void SetRange(SourceRange range)
+		{
+			_Range = range;
+		}
+		public virtual SourceRange NameRange
+		{
+			get { return _NameRange; }
+			set { _NameRange = value; }
+		}
+		public void SetNameRange(SourceRange range)
+		{
+			NameRange = range;
+		}
+		public int StartLine { get { return Range.Start.Line; } }
+		public int StartOffset { get { return Range.Start.Offset; } }
+		public int EndLine { get { return Range.End.Line; } }
+		public int EndOffset { get { return Range.End.Offset; } }
+
+		public bool IsFakeNode { get { return _IsFakeNode; } }
+		public void SetFakeNode(bool isFakeNode)
+		{
+			_IsFakeNode = isFakeNode;
+		}
+		#endregion
+
+		#region Parent and children
+		public LanguageElement Parent { get { return _Parent; } }
+		public void SetParent(LanguageElement parent)
+		{
+			_Parent = parent;
+		}
+
+		/// <summary>True when this element is one of its parent's detail nodes.</summary>
+		public bool IsDetailNode
+		{
+			get { return _Parent != null && _Parent.DetailNodeCount > 0 && _Parent.DetailNodes.Contains(this); }
+		}
+
+		public void AddNode(LanguageElement node)
+		{
+			if (node == null)
+				return;
+			OwnNodes.Add(node);
+			node.SetParent(this);
+		}
+		public void AddDetailNode(LanguageElement node)
+		{
+			if (node == null)
+				return;
+			OwnDetailNodes.Add(node);
+			node.SetParent(this);
+		}
+		public void AddNodes(NodeList nodes)
+		{
+			if (nodes == null)
+				return;
+			for (int i = 0; i < nodes.Count; i++)
+				AddNode(nodes[i] as LanguageElement);
+		}
+		public void AddDetailNodes(NodeList nodes)
+		{
+			if (nodes == null)
+				return;
+			for (int i = 0; i < nodes.Count; i++)
+				AddDetailNode(nodes[i] as LanguageElement);
+		}
+		public void InsertNode(int index, LanguageElement node)
+		{
+			if (node == null)
+				return;
+			OwnNodes.Insert(index, node);
+			node.SetParent(this);
+		}
+		public void InsertDetailNode(int index, LanguageElement node)
+		{
+			if (node == null)
+				return;
+			OwnDetailNodes.Insert(index, node);
+			node.SetParent(this);
+		}
+		public void InsertNodes(int index, NodeList nodes)
+		{
+			if (nodes == null)
+				return;
+			for (int i = 0; i < nodes.Count; i++)
+			{
+				LanguageElement node = nodes[i] as LanguageElement;
+				if (node == null)
+					continue;
+				InsertNode(index, node);
+				index++;
+			}
+		}
+
+		/// <summary>Removes the node from this element's child nodes; it keeps no parent.</summary>
+		public void RemoveNode(LanguageElement node)
+		{
+			if (node == null || NodeCount == 0 || !Nodes.Contains(node))
+				return;
+			Nodes.Remove(node);
+			Detach(node);
+		}
+		public void RemoveDetailNode(LanguageElement node)
+		{
+			if (node == null || DetailNodeCount == 0 || !DetailNodes.Contains(node))
+				return;
+			DetailNodes.Remove(node);
+			Detach(node);
+		}
+		public void RemoveNodes(NodeList nodes)
+		{
+			if (nodes == null)
+				return;
+			for (int i = 0; i < nodes.Count; i++)
+				RemoveNode(nodes[i] as LanguageElement);
+		}
+		/// <summary>Removes all child nodes (the detail nodes stay).</summary>
+		public void RemoveAllNodes()
+		{
+			if (NodeCount == 0)
+				return;
+			object[] nodes = Nodes.ToArray();
+			Nodes.Clear();
+			for (int i = 0; i < nodes.Length; i++)
+				Detach(nodes[i] as LanguageElement);
+		}
+		void Detach(LanguageElement node)
+		{
+			if (node != null && node._Parent == this)
+				node._Parent = null;
+		}
+
+		/// <summary>Puts <paramref name="newNode"/> where <paramref name="oldNode"/> is among the child nodes.</summary>
+		public void ReplaceNode(LanguageElement oldNode, LanguageElement newNode)
+		{
+			ReplaceIn(Nodes, oldNode, newNode);
+		}
+		public void ReplaceDetailNode(LanguageElement oldNode, LanguageElement newNode)
+		{
+			ReplaceIn(DetailNodes, oldNode, newNode);
+		}
+		bool ReplaceIn(NodeList list, LanguageElement oldNode, LanguageElement newNode)
+		{
+			if (oldNode == null || list.Count == 0)
+				return false;
+			int index = list.IndexOf(oldNode);
+			if (index < 0)
+				return false;
+			if (newNode == null)
+				list.RemoveAt(index);
+			else
+			{
+				list[index] = newNode;
+				newNode.SetParent(this);
+			}
+			Detach(oldNode);
+			return true;
+		}
+
+		/// <summary>
+		/// Called when a child is replaced or removed, so that an element that keeps a child in a
+		/// field of its own (a condition, an operand) points the field at the new child (or null).
+		/// </summary>
+		protected virtual void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+		}
+
+		/// <summary>
+		/// Replaces an element by another in its parent, wherever the parent holds it (child
+		/// nodes, detail nodes or a field of its own). An element without a parent is left alone.
+		/// </summary>
+		public static void ReplaceChildElement(LanguageElement oldElement, LanguageElement newElement)
+		{
+			if (oldElement == null || oldElement == newElement)
+				return;
+			LanguageElement parent = oldElement.Parent;
+			if (parent == null)
+				return;
+			if (!parent.ReplaceIn(parent.Nodes, oldElement, newElement))
+				parent.ReplaceIn(parent.DetailNodes, oldElement, newElement);
+			parent.ReplaceOwnedReference(oldElement, newElement);
+			if (newElement != null)
+				newElement.SetParent(parent);
+			parent.Detach(oldElement);
+		}
+		/// <summary>Removes an element from its parent, wherever the parent holds it.</summary>
+		public static void RemoveChildElement(LanguageElement element)
+		{
+			if (element == null || element.Parent == null)
+				return;
+			ReplaceChildElement(element, null);
+		}
+		public void RemoveFromParent()
+		{
+			RemoveChildElement(this);
+		}
+
+		public LanguageElement FirstChild { get { return NodeCount > 0 ? Nodes[0] as LanguageElement : null; } }
+		public LanguageElement LastChild { get { return NodeCount > 0 ? Nodes[NodeCount - 1] as LanguageElement : null; } }
+		public LanguageElement FirstDetail { get { return DetailNodeCount > 0 ? DetailNodes[0] as LanguageElement : null; } }
+		public LanguageElement LastDetail { get { return DetailNodeCount > 0 ? DetailNodes[DetailNodeCount - 1] as LanguageElement : null; } }
+
+		/// <summary>The next element in the parent's list that holds this one (child or detail nodes).</summary>
+		public LanguageElement NextSibling { get { return GetSibling(1); } }
+		public LanguageElement PreviousSibling { get { return GetSibling(-1); } }
+		LanguageElement GetSibling(int step)
+		{
+			if (_Parent == null)
+				return null;
+			NodeList list = IsDetailNode ? _Parent.DetailNodes : _Parent.Nodes;
+			int index = list.IndexOf(this);
+			if (index < 0)
+				return null;
+			index += step;
+			if (index < 0 || index >= list.Count)
+				return null;
+			return list[index] as LanguageElement;
+		}
+
+		/// <summary>The nearest ancestor of one of the given kinds.</summary>
+		public LanguageElement GetParent(LanguageElementType type, params LanguageElementType[] types)
+		{
+			for (LanguageElement parent = _Parent; parent != null; parent = parent._Parent)
+			{
+				LanguageElementType parentType = parent.ElementType;
+				if (parentType == type)
+					return parent;
+				if (types != null && Array.IndexOf(types, parentType) >= 0)
+					return parent;
+			}
+			return null;
+		}
+		public bool IsParentedBy(IElement element)
+		{
+			if (element == null)
+				return false;
+			for (LanguageElement parent = _Parent; parent != null; parent = parent._Parent)
+				if (parent == element)
+					return true;
+			return false;
+		}
+
+		/// <summary>The first element with this name in the subtree (detail nodes, then child nodes), depth first.</summary>
+		public LanguageElement FindChildByName(string name)
+		{
+			foreach (LanguageElement child in EnumerateChildren())
+			{
+				if (child.Name == name)
+					return child;
+				LanguageElement found = child.FindChildByName(name);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+		/// <summary>The first direct child (detail nodes, then child nodes) of the given kind.</summary>
+		public LanguageElement FindChildByElementType(LanguageElementType type)
+		{
+			foreach (LanguageElement child in EnumerateChildren())
+				if (child.ElementType == type)
+					return child;
+			return null;
+		}
+
+		IEnumerable<LanguageElement> EnumerateChildren()
+		{
+			for (int i = 0; i < DetailNodeCount; i++)
+			{
+				LanguageElement child = DetailNodes[i] as LanguageElement;
+				if (child != null)
+					yield return child;
+			}
+			for (int i = 0; i < NodeCount; i++)
+			{
+				LanguageElement child = Nodes[i] as LanguageElement;
+				if (child != null)
+					yield return child;
+			}
+		}
+
+		/// <summary>Hands each direct child (detail nodes, then child nodes) to the visitor.</summary>
+		public virtual void Accept(IElementVisitor visitor)
+		{
+			if (visitor == null)
+				return;
+			foreach (LanguageElement child in EnumerateChildren())
+				visitor.Visit(child);
+		}
+
+		/// <summary>The source file this element belongs to: the nearest file among itself and its ancestors.</summary>
+		public SourceFile FileNode
+		{
+			get
+			{
+				for (LanguageElement element = this; element != null; element = element._Parent)
+				{
+					SourceFile file = element as SourceFile;
+					if (file != null)
+						return file;
+				}
+				return null;
+			}
+		}
+		public virtual IProjectElement Project
+		{
+			get
+			{
+				for (LanguageElement element = _Parent; element != null; element = element._Parent)
+				{
+					IProjectElement project = element as IProjectElement;
+					if (project != null)
+						return project;
+				}
+				SourceFile file = FileNode;
+				return file != null && file != this ? file.Project : null;
+			}
+		}
+		public virtual ISolutionElement Solution
+		{
+			get
+			{
+				for (LanguageElement element = _Parent; element != null; element = element._Parent)
+				{
+					ISolutionElement solution = element as ISolutionElement;
+					if (solution != null)
+						return solution;
+				}
+				IProjectElement project = Project;
+				return project != null ? project.Solution : null;
+			}
+		}
+		#endregion
+
+		#region Family
+		/// <summary>The nearest method, accessor or event accessor among itself and its ancestors.</summary>
+		public IElement ParentMethodOrAccessor
+		{
+			get
+			{
+				if (IsMethodOrAccessor(ElementType))
+					return this;
+				return GetParent(LanguageElementType.Method, LanguageElementType.PropertyAccessorGet, LanguageElementType.PropertyAccessorSet,
+					LanguageElementType.EventAdd, LanguageElementType.EventRemove, LanguageElementType.EventRaise);
+			}
+		}
+		static bool IsMethodOrAccessor(LanguageElementType type)
+		{
+			return type == LanguageElementType.Method || type == LanguageElementType.PropertyAccessorGet || type == LanguageElementType.PropertyAccessorSet
+				|| type == LanguageElementType.EventAdd || type == LanguageElementType.EventRemove || type == LanguageElementType.EventRaise;
+		}
+		/// <summary>The enclosing method; failing that the enclosing property; failing that the enclosing event.</summary>
+		public IElement ParentMethodOrPropertyOrEvent
+		{
+			get
+			{
+				return (IElement)GetParent(LanguageElementType.Method)
+					?? (IElement)GetParent(LanguageElementType.Property)
+					?? GetParent(LanguageElementType.Event);
+			}
+		}
+		[DefaultValue(false)]
+		public virtual bool CompletesPrevious { get { return false; } }
+		/// <summary>True for elements read from a referenced assembly rather than from source.</summary>
+		public virtual bool InReferencedAssembly { get { return _Parent != null && _Parent.InReferencedAssembly; } }
+		public virtual bool IsMember { get { return false; } }
+		public virtual bool IsNestedType { get { return false; } }
+		public virtual bool IsTypeDeclaration { get { return false; } }
+		#endregion
+
+		#region Clone
+		protected override void ResetTreeLinks()
+		{
+			base.ResetTreeLinks();
+			_Parent = null;
+		}
+		/// <summary>
+		/// Copies the ranges and flags and clones the detail nodes, and the child nodes unless the
+		/// options leave them out (CloneNodes off, or CloneUpToMembers and this is a member).
+		/// </summary>
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			LanguageElement element = source as LanguageElement;
+			if (element == null)
+				return;
+			_Range = element._Range;
+			_NameRange = element._NameRange;
+			_IsFakeNode = element._IsFakeNode;
+			for (int i = 0; i < element.DetailNodeCount; i++)
+				AddDetailNode(CloneNode(element.DetailNodes[i] as LanguageElement, options));
+			bool cloneNodes = options.CloneNodes && !(options.CloneUpToMembers && element.IsMember);
+			if (cloneNodes)
+				for (int i = 0; i < element.NodeCount; i++)
+					AddNode(CloneNode(element.Nodes[i] as LanguageElement, options));
+		}
+		static LanguageElement CloneNode(LanguageElement node, ElementCloneOptions options)
+		{
+			return node == null ? null : node.Clone(options) as LanguageElement;
+		}
+		/// <summary>
+		/// For a clone made from <paramref name="source"/>: the clone's node that stands where
+		/// <paramref name="sourceNode"/> stands in the source (same list, same index).
+		/// </summary>
+		protected LanguageElement GetClonedNode(LanguageElement source, LanguageElement sourceNode)
+		{
+			if (source == null || sourceNode == null)
+				return null;
+			int index = source.DetailNodeCount > 0 ? source.DetailNodes.IndexOf(sourceNode) : -1;
+			if (index >= 0)
+				return index < DetailNodeCount ? DetailNodes[index] as LanguageElement : null;
+			index = source.NodeCount > 0 ? source.Nodes.IndexOf(sourceNode) : -1;
+			if (index >= 0)
+				return index < NodeCount ? Nodes[index] as LanguageElement : null;
+			return null;
+		}
+		#endregion
+
+		#region IElement
+		IElement IElement.Parent { get { return _Parent; } }
+		IElementCollection IElement.Children
+		{
+			get
+			{
+				IElementCollection result = new IElementCollection();
+				foreach (LanguageElement child in EnumerateChildren())
+					result.Add(child);
+				return result;
+			}
+		}
+		IEnumerable<IElement> IElement.AllChildren
+		{
+			get
+			{
+				foreach (LanguageElement child in EnumerateChildren())
+					yield return child;
+			}
+		}
+		IElementCollection IElement.CodeChildren { get { return new IElementCollection(Nodes); } }
+		IElement IElement.NextSibling { get { return NextSibling; } }
+		IElement IElement.PreviousSibling { get { return PreviousSibling; } }
+		ISourceFileCollection IElement.Files
+		{
+			get
+			{
+				SourceFile file = FileNode;
+				return new SourceFileList(file);
+			}
+		}
+		ISourceFile IElement.FirstFile { get { return FileNode; } }
+		ITextRangeCollection IElement.Ranges { get { return new TextRangeCollection(new TextRange[] { Range }); } }
+		TextRange IElement.FirstRange { get { return Range; } }
+		ITextRangeCollection IElement.NameRanges { get { return new TextRangeCollection(new TextRange[] { NameRange }); } }
+		TextRange IElement.FirstNameRange { get { return NameRange; } }
+		IElement IElement.Clone() { return (IElement)Clone(); }
+		IElement IElement.Clone(ElementCloneOptions options) { return Clone(options) as IElement; }
+		IElement IElement.FindChildByName(string name) { return FindChildByName(name); }
+		IElement IElement.GetParent(LanguageElementType type, params LanguageElementType[] types) { return GetParent(type, types); }
+		public LanguageElement ToLanguageElement() { return this; }
+
+		/// <summary>The file an element of the full model is in, as a one-item collection (empty without a file).</summary>
+		sealed class SourceFileList : ISourceFileCollection
+		{
+			readonly SourceFile _File;
+			public SourceFileList(SourceFile file) { _File = file; }
+			public int Count { get { return _File == null ? 0 : 1; } }
+			public ISourceFile this[int index]
+			{
+				get
+				{
+					if (index != 0 || _File == null)
+						throw new ArgumentOutOfRangeException("index");
+					return _File;
+				}
+			}
+			public IEnumerator GetEnumerator()
+			{
+				if (_File != null)
+					yield return _File;
+			}
+		}
+		#endregion
+
+		#region IElementModifier
+		void IElementModifier.SetParent(IElement parent) { SetParent(parent as LanguageElement); }
+		void IElementModifier.SetName(string name) { Name = name; }
+		void IElementModifier.InsertChild(int index, IElement child) { InsertNode(index, child as LanguageElement); }
+		void IElementModifier.ReplaceChild(IElement oldNode, IElement newNode)
+		{
+			LanguageElement oldElement = oldNode as LanguageElement;
+			if (oldElement != null && oldElement.Parent == this)
+				ReplaceChildElement(oldElement, newNode as LanguageElement);
+		}
+		#endregion
+	}
+}
