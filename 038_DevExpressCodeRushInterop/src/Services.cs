@@ -3,13 +3,15 @@ using System.Runtime.InteropServices;
 
 using DevExpress.CodeRush.Diagnostics.Internal;
 using DevExpress.CodeRush.Interop;
-using DevExpress.CodeRush.Interop.OLE;
-using DevExpress.CodeRush.Interop.VSIP;
 using DevExpress.ZenmeRix;
 using EnvDTE;
-using Guids = DevExpress.CodeRush.Interop.VSIP.Guids;
 
 namespace DevExpress.CodeRush.Interop {
+    // Inside the namespace, so the part's own interop types win over the SDK's of the same name.
+    using DevExpress.CodeRush.Interop.OLE;
+    using DevExpress.CodeRush.Interop.VSIP;
+    using Guids = DevExpress.CodeRush.Interop.VSIP.Guids;
+
     /// <summary>
     /// Static-only holder for host services, so the private constructor blocks instances. Every
     /// cached service is fetched on first read and dropped again by Stop.
@@ -23,7 +25,7 @@ namespace DevExpress.CodeRush.Interop {
         /// an empty array, never null.
         /// </summary>
         public Guid[] GetAllLanguageServiceIds() {
-            IVsEnumGUID enumGUID;
+            Microsoft.VisualStudio.TextManager.Interop.IVsEnumGUID enumGUID;
             // This reads the cached field directly, not the lazy VsTextManager property.
             int hr = _VsTextManager.EnumLanguageServices(out enumGUID);
             if (Win32.HResult.Failed(hr)) {

@@ -70,7 +70,7 @@ namespace DevExpress.CodeRush.Interop.VSIP
     public interface IEnumToolboxItems
     {
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int Next([In] uint celt, [Out, MarshalAs(UnmanagedType.LPArray, ArraySubType=UnmanagedType.Interface, SizeParamIndex=0)] DevExpress.CodeRush.Interop.OLE.IDataObject[] rgelt, out uint pceltFetched);
+        int Next([In] uint celt, [Out, MarshalAs(UnmanagedType.LPArray, ArraySubType=UnmanagedType.Interface, SizeParamIndex=0)] Microsoft.VisualStudio.OLE.Interop.IDataObject[] rgelt, out uint pceltFetched);
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int Skip([In] uint celt);
         [MethodImpl(MethodImplOptions.PreserveSig)]
@@ -114,11 +114,11 @@ namespace DevExpress.CodeRush.Interop.VSIP
         /// leaks.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int CreateInstance([In] Guid clsid, [In] IntPtr punkOuter, [In] ref Guid riid, [In] DevExpress.CodeRush.Interop.OLE.CLSCTX dwFlags, out IntPtr ppvObj);
+        int CreateInstance([In] Guid clsid, [In] IntPtr punkOuter, [In] ref Guid riid, [In] Microsoft.VisualStudio.OLE.Interop.CLSCTX dwFlags, out IntPtr ppvObj);
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int GetTypeLibOfClsid([In] Guid clsid, out IntPtr pptlib);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetClassObjectOfClsid([In] Guid clsid, [In] DevExpress.CodeRush.Interop.OLE.CLSCTX dwFlags, [In] IntPtr lpReserved, [In] ref Guid riid, out IntPtr ppvClassObject);
+        int GetClassObjectOfClsid([In] Guid clsid, [In] Microsoft.VisualStudio.OLE.Interop.CLSCTX dwFlags, [In] IntPtr lpReserved, [In] ref Guid riid, out IntPtr ppvClassObject);
     }
 
     /// <summary>
@@ -130,11 +130,11 @@ namespace DevExpress.CodeRush.Interop.VSIP
     public interface ILocalRegistry2 : ILocalRegistry
     {
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int CreateInstance([In] Guid clsid, [In] IntPtr punkOuter, [In] ref Guid riid, [In] DevExpress.CodeRush.Interop.OLE.CLSCTX dwFlags, out IntPtr ppvObj);
+        int CreateInstance([In] Guid clsid, [In] IntPtr punkOuter, [In] ref Guid riid, [In] Microsoft.VisualStudio.OLE.Interop.CLSCTX dwFlags, out IntPtr ppvObj);
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int GetTypeLibOfClsid([In] Guid clsid, out IntPtr pptlib);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetClassObjectOfClsid([In] Guid clsid, [In] DevExpress.CodeRush.Interop.OLE.CLSCTX dwFlags, [In] IntPtr lpReserved, [In] ref Guid riid, out IntPtr ppvClassObject);
+        int GetClassObjectOfClsid([In] Guid clsid, [In] Microsoft.VisualStudio.OLE.Interop.CLSCTX dwFlags, [In] IntPtr lpReserved, [In] ref Guid riid, out IntPtr ppvClassObject);
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int GetLocalRegistryRoot([MarshalAs(UnmanagedType.BStr)] out string pbstrRoot);
     }
@@ -147,11 +147,11 @@ namespace DevExpress.CodeRush.Interop.VSIP
     public interface ILocalRegistry3 : ILocalRegistry2, ILocalRegistry
     {
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int CreateInstance([In] Guid clsid, [In] IntPtr punkOuter, [In] ref Guid riid, [In] DevExpress.CodeRush.Interop.OLE.CLSCTX dwFlags, out IntPtr ppvObj);
+        int CreateInstance([In] Guid clsid, [In] IntPtr punkOuter, [In] ref Guid riid, [In] Microsoft.VisualStudio.OLE.Interop.CLSCTX dwFlags, out IntPtr ppvObj);
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int GetTypeLibOfClsid([In] Guid clsid, out IntPtr pptlib);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetClassObjectOfClsid([In] Guid clsid, [In] DevExpress.CodeRush.Interop.OLE.CLSCTX dwFlags, [In] IntPtr lpReserved, [In] ref Guid riid, out IntPtr ppvClassObject);
+        int GetClassObjectOfClsid([In] Guid clsid, [In] Microsoft.VisualStudio.OLE.Interop.CLSCTX dwFlags, [In] IntPtr lpReserved, [In] ref Guid riid, out IntPtr ppvClassObject);
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int GetLocalRegistryRoot([MarshalAs(UnmanagedType.BStr)] out string pbstrRoot);
         [MethodImpl(MethodImplOptions.PreserveSig)]

@@ -97,8 +97,8 @@ namespace DevExpress.CodeRush.Interop.VSIP
         /// cluster is starting or ending, and handlers have no return value for reporting errors.
         /// </summary>
         [PreserveSig, MethodImpl(MethodImplOptions.PreserveSig)]
-        void OnChangeClusterOpening(VSIP.vsChangeClusterFlags flags);
+        void OnChangeClusterOpening(vsChangeClusterFlags flags);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        void OnChangeClusterClosing(VSIP.vsChangeClusterFlags flags);
+        void OnChangeClusterClosing(vsChangeClusterFlags flags);
     }
 }

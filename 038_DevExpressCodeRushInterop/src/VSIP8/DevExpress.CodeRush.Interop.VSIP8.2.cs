@@ -300,11 +300,11 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
 
         [return: MarshalAs(UnmanagedType.I4)]
         [PreserveSig()]
-        int MarkerInvalidated([MarshalAs(UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextLines pBuffer, [MarshalAs(UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextMarker pMarker);
+        int MarkerInvalidated([MarshalAs(UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextLines pBuffer, [MarshalAs(UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextMarker pMarker);
 
         [return: MarshalAs(UnmanagedType.I4)]
         [PreserveSig()]
-        int OnHoverOverMarker([MarshalAs(UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextView pView, [MarshalAs(UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextMarker pMarker, [MarshalAs(UnmanagedType.Bool)] bool fShowUI);
+        int OnHoverOverMarker([MarshalAs(UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextView pView, [MarshalAs(UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextMarker pMarker, [MarshalAs(UnmanagedType.Bool)] bool fShowUI);
     }
     
     [Guid("C4B874D3-1491-4f13-8B9E-17249EC4902B"), ComVisible(true), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
@@ -312,7 +312,7 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         
         [return: MarshalAs(UnmanagedType.I4)]
         [PreserveSig()]
-        int OnMarkerTextChanged([In()] [MarshalAs(UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextMarker pMarker);
+        int OnMarkerTextChanged([In()] [MarshalAs(UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextMarker pMarker);
     }
     
     [Guid("EAF1EA5B-EB6D-4852-9D87-666E09BC4BEE"), ComVisible(true), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

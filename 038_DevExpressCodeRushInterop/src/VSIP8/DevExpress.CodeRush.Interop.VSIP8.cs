@@ -92,7 +92,7 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         /// text lines that contain the span.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int FormatSpan([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextLines pBuffer, [System.Runtime.InteropServices.InAttribute()] ref DevExpress.CodeRush.Interop.VSIP.TextSpan ts);
+        int FormatSpan([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextLines pBuffer, [System.Runtime.InteropServices.InAttribute()] ref Microsoft.VisualStudio.TextManager.Interop.TextSpan ts);
         
         /// <summary>
         /// This method takes no arguments and returns only an HRESULT.
@@ -110,13 +110,13 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         /// boundary. The TextSpan is passed by reference, which is why it carries the ref modifier.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int IsValidType([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextLines pBuffer, [System.Runtime.InteropServices.InAttribute()] ref DevExpress.CodeRush.Interop.VSIP.TextSpan ts, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType=System.Runtime.InteropServices.UnmanagedType.BStr, SizeParamIndex=3)] string[] rgTypes, [System.Runtime.InteropServices.InAttribute()] int iCountTypes);
+        int IsValidType([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextLines pBuffer, [System.Runtime.InteropServices.InAttribute()] ref Microsoft.VisualStudio.TextManager.Interop.TextSpan ts, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType=System.Runtime.InteropServices.UnmanagedType.BStr, SizeParamIndex=3)] string[] rgTypes, [System.Runtime.InteropServices.InAttribute()] int iCountTypes);
         
         /// <summary>
         /// bstrKind is a single BSTR. Unlike IsValidType, this method takes no array and no count.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int IsValidKind([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextLines pBuffer, [System.Runtime.InteropServices.InAttribute()] ref DevExpress.CodeRush.Interop.VSIP.TextSpan ts, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrKind);
+        int IsValidKind([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextLines pBuffer, [System.Runtime.InteropServices.InAttribute()] ref Microsoft.VisualStudio.TextManager.Interop.TextSpan ts, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrKind);
         
         /// <summary>
         /// The session is handed in as an interface pointer. This call comes before the snippet
@@ -137,7 +137,7 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         /// caret.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int PositionCaretForEditing([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextLines pBuffer, [System.Runtime.InteropServices.InAttribute()] ref DevExpress.CodeRush.Interop.VSIP.TextSpan ts);
+        int PositionCaretForEditing([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextLines pBuffer, [System.Runtime.InteropServices.InAttribute()] ref Microsoft.VisualStudio.TextManager.Interop.TextSpan ts);
         
         /// <summary>
         /// Title and path arrive as BSTRs for the item chosen in the insertion UI.
@@ -276,7 +276,7 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         /// <param name="bstrCompletionChar">[in] Completion character (if any) that triggered the UI.</param>
         /// <returns>If successful, returns S_OK. If unsuccessful, returns an OLE-defined error code.</returns>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int InvokeInsertionUI([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextView pView, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] IVsExpansionClient pClient, [System.Runtime.InteropServices.InAttribute()] System.Guid guidLang, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType=System.Runtime.InteropServices.UnmanagedType.BStr, SizeParamIndex=4)] string[] bstrTypes, [System.Runtime.InteropServices.InAttribute()] int iCountTypes, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Bool)] bool fIncludeNULLType, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType=System.Runtime.InteropServices.UnmanagedType.BStr, SizeParamIndex=4)] string[] bstrKinds, [System.Runtime.InteropServices.InAttribute()] int iCountKinds, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Bool)] bool fIncludeNULLKind, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrPrefixText, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrCompletionChar);
+        int InvokeInsertionUI([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextView pView, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] IVsExpansionClient pClient, [System.Runtime.InteropServices.InAttribute()] System.Guid guidLang, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType=System.Runtime.InteropServices.UnmanagedType.BStr, SizeParamIndex=4)] string[] bstrTypes, [System.Runtime.InteropServices.InAttribute()] int iCountTypes, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Bool)] bool fIncludeNULLType, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPArray, ArraySubType=System.Runtime.InteropServices.UnmanagedType.BStr, SizeParamIndex=4)] string[] bstrKinds, [System.Runtime.InteropServices.InAttribute()] int iCountKinds, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Bool)] bool fIncludeNULLKind, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrPrefixText, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrCompletionChar);
         
         /// <summary>Retrieves an expansion path and title based on a keyboard shortcut.</summary>
         /// <param name="pClient">[in] Expansion client.</param>
@@ -289,7 +289,7 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         /// <param name="pszTitle">[out] If UI was not shown, this contains the title for the expansion.</param>
         /// <returns>If successful, returns S_OK. If unsuccessful, returns an OLE-defined error code.</returns>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int GetExpansionByShortcut([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] IVsExpansionClient pClient, [System.Runtime.InteropServices.InAttribute()] System.Guid guidLang, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string szShortcut, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] DevExpress.CodeRush.Interop.VSIP.IVsTextView pView, [System.Runtime.InteropServices.InAttribute()] ref DevExpress.CodeRush.Interop.VSIP.TextSpan pts, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Bool)] bool fShowUI, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] out string pszExpansionPath, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] out string pszTitle);
+        int GetExpansionByShortcut([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] IVsExpansionClient pClient, [System.Runtime.InteropServices.InAttribute()] System.Guid guidLang, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPWStr)] string szShortcut, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] Microsoft.VisualStudio.TextManager.Interop.IVsTextView pView, [System.Runtime.InteropServices.InAttribute()] ref Microsoft.VisualStudio.TextManager.Interop.TextSpan pts, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Bool)] bool fShowUI, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] out string pszExpansionPath, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] out string pszTitle);
         
         /// <summary>Returns the path of an integrated development environment (IDE) folder based on its enumerated token value.</summary>
         /// <param name="token">[in] The folder path requested.</param>
@@ -347,7 +347,7 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         /// <param name="ptsSpan">[out] A text span that describes the expansion.</param>
         /// <returns>If successful, returns S_OK. If unsuccessful, returns an OLE-defined error code.</returns>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int GetFieldSpan([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrField, out DevExpress.CodeRush.Interop.VSIP.TextSpan ptsSpan);
+        int GetFieldSpan([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrField, out Microsoft.VisualStudio.TextManager.Interop.TextSpan ptsSpan);
         
         /// <summary>Retrieves the XmlDoc node for the snippet header information.</summary>
         /// <param name="bstrNode">[in] The string that represents the name of the header node to locate (for example, //Header/Title).</param>
@@ -374,19 +374,19 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         /// <param name="pts">[out] A Text-span describing the area inside the editor where this snippet's begin and end markers are. Inside the editor the snippet itself appears.</param>
         /// <returns>If successful, returns S_OK. If unsuccessful, returns an OLE-defined error code.</returns>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int GetSnippetSpan(out DevExpress.CodeRush.Interop.VSIP.TextSpan pts);
+        int GetSnippetSpan(out Microsoft.VisualStudio.TextManager.Interop.TextSpan pts);
         
         /// <summary>Sets the end span of the snippet.</summary>
         /// <param name="ts">[in] A Text-span describing the end span of the snippet.</param>
         /// <returns>If successful, returns S_OK. If unsuccessful, returns an OLE-defined error code.</returns>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int SetEndSpan([System.Runtime.InteropServices.InAttribute()] DevExpress.CodeRush.Interop.VSIP.TextSpan ts);
+        int SetEndSpan([System.Runtime.InteropServices.InAttribute()] Microsoft.VisualStudio.TextManager.Interop.TextSpan ts);
         
         /// <summary>Gets the end span of the snippet.</summary>
         /// <param name="pts">[out] A Text-span describing the end span of the snippet.</param>
         /// <returns>If successful, returns S_OK. If unsuccessful, returns an OLE-defined error code.</returns>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int GetEndSpan(out DevExpress.CodeRush.Interop.VSIP.TextSpan pts);
+        int GetEndSpan(out Microsoft.VisualStudio.TextManager.Interop.TextSpan pts);
     }
     
     /// <summary>The IVsFontAndColorCacheManager interface determines whether caching a particular font or category should be enabled in the Text Editor, as well as to clear and refresh caches as appropriate.</summary>

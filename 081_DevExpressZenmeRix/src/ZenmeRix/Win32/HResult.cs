@@ -6,5 +6,11 @@ namespace DevExpress.ZenmeRix.Win32 {
 		public static bool Failed(int hr) {
 			return hr < 0;
 		}
+		public static int GetFacility(int hr) {
+			return (hr >> 16) & 0x1FFF;
+		}
+		public static int GetCode(int hr) {
+			return hr & 0xFFFF;
+		}
 	}
 }

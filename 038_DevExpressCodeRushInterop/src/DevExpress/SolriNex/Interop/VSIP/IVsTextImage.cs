@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-namespace DevExpress.SolriNex.Interop.VSIP
+namespace DevExpress.CodeRush.Interop.VSIP
 {
 	// IVsTextImage
 	// This interface provides the ability to retrieve an object that will give 

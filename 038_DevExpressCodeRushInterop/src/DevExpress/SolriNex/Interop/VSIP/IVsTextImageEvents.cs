@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-namespace DevExpress.SolriNex.Interop.VSIP
+namespace DevExpress.CodeRush.Interop.VSIP
 {
 	// IVsTextImageEvents
 	// This interface is the event firing mechanism for VsTextLines buffers. See

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-namespace DevExpress.SolriNex.Interop.VSIP
+namespace DevExpress.CodeRush.Interop.VSIP
 {
 	// Provides basic replacement for a match in a string
 	[ComVisible(true), 

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-namespace DevExpress.SolriNex.Interop.VSIP
+namespace DevExpress.CodeRush.Interop.VSIP
 {
 	// This interface is implemented by Visual Studio. The Visual Studio text editor
 	// creates one instance of this interface for each standard text window. The

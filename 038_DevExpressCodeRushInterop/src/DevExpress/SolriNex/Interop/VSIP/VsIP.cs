@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Diagnostics.CodeAnalysis;
 
-namespace DevExpress.SolriNex.Interop.VSIP {
+namespace DevExpress.CodeRush.Interop.VSIP {
 	/// <summary>
 	/// Every method uses PreserveSig, so a failure comes back as a negative HRESULT instead of an
 	/// exception, and each call site has to check the returned int. The Guid must equal the native
@@ -202,16 +202,16 @@ namespace DevExpress.SolriNex.Interop.VSIP {
 	public interface IVsLanguageClipboardOps
 	{
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int GetDataObject([MarshalAs(UnmanagedType.Interface)] IVsTextView view, [MarshalAs(UnmanagedType.Interface)] IVsTextLayer layer, [MarshalAs(UnmanagedType.Interface)] out OLE.IDataObject dataObject);
+		int GetDataObject([MarshalAs(UnmanagedType.Interface)] IVsTextView view, [MarshalAs(UnmanagedType.Interface)] IVsTextLayer layer, [MarshalAs(UnmanagedType.Interface)] out Microsoft.VisualStudio.OLE.Interop.IDataObject dataObject);
 		/// <summary>
 		/// With no out parameter, the answer travels in the returned code alone. More than one
 		/// success code is non-negative, so test for the exact value rather than only for a
 		/// non-negative result.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int IsTextData([MarshalAs(UnmanagedType.Interface)] OLE.IDataObject dataObject);
+		int IsTextData([MarshalAs(UnmanagedType.Interface)] Microsoft.VisualStudio.OLE.Interop.IDataObject dataObject);
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int TextFromData([MarshalAs(UnmanagedType.Interface)] IVsTextLayer layer, [MarshalAs(UnmanagedType.Interface)] OLE.IDataObject dataObject, out vsTextDataFlags flags, out string text);
+		int TextFromData([MarshalAs(UnmanagedType.Interface)] IVsTextLayer layer, [MarshalAs(UnmanagedType.Interface)] Microsoft.VisualStudio.OLE.Interop.IDataObject dataObject, out vsTextDataFlags flags, out string text);
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int DataObjectRendered([MarshalAs(UnmanagedType.Interface)] IVsTextLines textLines, int hint, ref TextSpan insertedText);
 	}
