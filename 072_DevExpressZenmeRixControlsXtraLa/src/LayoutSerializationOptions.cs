@@ -2,7 +2,6 @@ using System.ComponentModel;
 using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Controls.Utils.Controls;
 using System.Runtime.CompilerServices;
-using DevExpress.ZenmeRix.Controls.Data;
 
 namespace DevExpress.ZenmeRix.Controls.XtraLayout
 {

@@ -1,9 +1,7 @@
-using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Layout;
 using DevExpress.ZenmeRix.Controls.Utils.Serializing;
 using XtraGrid = DevExpress.ZenmeRix.Controls.XtraGrid;
 using DevExpress.ZenmeRix.Controls.Utils.Controls;
 using DevExpress.ZenmeRix.Controls.Utils;
-using DevExpress.ZenmeRix.Controls.XtraGrid.Repository;
 using System.ComponentModel;
 
 namespace DevExpress.ZenmeRix.Controls.XtraGrid.Columns {

@@ -2,8 +2,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Printing {
     using System.Drawing.Design;
     using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid;
     using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid.ViewInfo;
-    using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Layout.ViewInfo;
-    using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Layout;
 
 
  	/// <summary>

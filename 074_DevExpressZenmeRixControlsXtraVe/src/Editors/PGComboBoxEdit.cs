@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using DevExpress.ZenmeRix.Controls.Utils;
-using DevExpress.ZenmeRix.Controls.Data;
 
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;

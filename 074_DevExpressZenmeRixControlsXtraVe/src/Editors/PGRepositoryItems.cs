@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using System.Drawing.Imaging;
 using DevExpress.ZenmeRix.Controls.Utils;
-using DevExpress.ZenmeRix.Controls.Data;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
 

@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.Drawing.Design;
 using DevExpress.ZenmeRix.Controls.Utils.Serializing;
-using DevExpress.ZenmeRix.Controls.Data.Filtering;
-using DevExpress.ZenmeRix.Controls.Data;
 using DevExpress.ZenmeRix.Controls.Utils.Controls;
 namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid {
 	/// <summary>

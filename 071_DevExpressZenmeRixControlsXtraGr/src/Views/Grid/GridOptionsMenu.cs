@@ -2,9 +2,7 @@ using System.ComponentModel;
 using DevExpress.ZenmeRix.Controls.Utils.Serializing;
 using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base;
 using DevExpress.ZenmeRix.Controls.Utils;
-using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base.Handler;
 using DevExpress.ZenmeRix.Controls.XtraGrid.Columns;
-using DevExpress.ZenmeRix.Controls.XtraGrid.UI;
 namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid {
 	/// <summary>
 	/// Menu visibility options for a grid view. Every property setter reports a real change through

@@ -1,15 +1,10 @@
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
-using DevExpress.ZenmeRix.Controls.XtraGrid.Base;
-using DevExpress.ZenmeRix.Controls.XtraGrid.Export;
 using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Controls.Utils.Controls;
 using DevExpress.ZenmeRix.Controls.XtraGrid;
-using DevExpress.ZenmeRix.Controls.Data;
 using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base;
-using DevExpress.ZenmeRix.Controls.XtraEditors.Drawing;
-using DevExpress.ZenmeRix.Controls.XtraGrid.Printing;
 using System.ComponentModel;
 using DevExpress.ZenmeRix.Controls.Utils.Serializing;
 

@@ -309,9 +309,9 @@ namespace DevExpress.ZenmeRix.Controls.Rallador.Drawing.ControlPaint{
         public ControlStyle Style;
         public ItemLocation Location;
         /// <summary>
-        /// SortDirection is the type from System.Windows.Forms.
+        /// The sort arrow's direction, as System.Windows.Forms.SortOrder.
         /// </summary>
-        public SortDirection SortDirection;
+        public SortOrder SortDirection;
         public int SortArrowOffset;
         public bool Hover;
         public bool Pressed;

@@ -1,5 +1,4 @@
 namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Card.ViewInfo {
-	using DevExpress.ZenmeRix.Controls.XtraGrid.Base;
 	using DevExpress.ZenmeRix.Controls.XtraGrid.Columns;
 
 	#region enum CardHitTest

@@ -1,11 +1,5 @@
 namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid.ViewInfo {
-	using DevExpress.ZenmeRix.Utils;
 	using DevExpress.ZenmeRix.Controls.XtraGrid.Columns;
-	using DevExpress.ZenmeRix.Controls.XtraGrid.Base;
-	using DevExpress.ZenmeRix.Controls.XtraGrid.Drawing;
-	using DevExpress.ZenmeRix.Controls.Data;
-	using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Layout;
-	using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Layout.ViewInfo;
 	using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Card.ViewInfo;
 	using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid;
 
