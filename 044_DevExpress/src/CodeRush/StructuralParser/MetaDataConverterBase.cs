@@ -884,13 +884,13 @@ namespace DevExpress.CodeRush.StructuralParser {
 
       IExpression val = null;
       switch (argument.Type) {
-        case CustomAttributeArgumentType.Primitive:
+        case CustomAttributeArgumentType.PrimitiveValue:
           val = CreatePrimitiveExpression(argument.Value);
           break;
-        case CustomAttributeArgumentType.Enum:
+        case CustomAttributeArgumentType.EnumElement:
           val = CreateAttributeEnumArgument(argument.Value);
           break;
-        case CustomAttributeArgumentType.Type:
+        case CustomAttributeArgumentType.TypeOfExpression:
           val = CreateTypeOfExpression(argument.Value as ITypeInfo);
           break;
       }

@@ -11,7 +11,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	class PropertiesWrapper : Properties, IEnumerable
 	{
 		private Properties _Properties;
-		private Dictionary<string, Property> _PropertyMap;
+		private Dictionary<string, EnvDTE.Property> _PropertyMap;
 
 		public PropertiesWrapper(Properties properties)
 		{
@@ -19,9 +19,9 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		}
 
-		private Dictionary <string, Property> MapProperties(Properties properties)
+		private Dictionary <string, EnvDTE.Property> MapProperties(Properties properties)
 		{
-			Dictionary<string, Property> result = new Dictionary<string, Property>();
+			Dictionary<string, EnvDTE.Property> result = new Dictionary<string, EnvDTE.Property>();
 
 			if (properties == null)
 				return result;
@@ -32,7 +32,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			for (int i = 1; i <= count; i++)
 			{
 				string propertyName = null;
-				Property property = null;
+				EnvDTE.Property property = null;
 				// A property that fails to load is stored under an empty name; a later item with
 				// the same name overwrites an earlier one.
 				try
@@ -59,7 +59,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			return _Properties.GetEnumerator();
 		}
 
-		public Property Item(object index)
+		public EnvDTE.Property Item(object index)
 		{
 			if (_PropertyMap == null)
 				_PropertyMap = MapProperties(_Properties);
@@ -69,7 +69,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			// collection.
 			if (_PropertyMap != null && name != null)
 			{
-				Property result;
+				EnvDTE.Property result;
 				if (_PropertyMap.TryGetValue(name, out result))
 					return result;
 

@@ -40,5 +40,16 @@ namespace DevExpress.CodeRush.Common.Collections {
 	/// XML namespace.
 	/// </summary>
 	public class XmlPrefixes : Hashtable {
+		public void Add(string xmlNamespace, string prefix) {
+			IList<string> prefixes = this[xmlNamespace];
+			if(prefixes == null) {
+				prefixes = new List<string>();
+				base[xmlNamespace] = prefixes;
+			}
+			prefixes.Add(prefix);
+		}
+		public IList<string> this[string xmlNamespace] {
+			get { return base[xmlNamespace] as IList<string>; }
+		}
 	}
 }

@@ -1,0 +1,56 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// The operator of an assignment: plain (=) or compound (+=, -=, ...). Several names of the
+	/// parts stand for the same operator.
+	/// </summary>
+	public enum AssignmentOperatorType : byte
+	{
+		None,
+		Assignment,
+		PlusEquals,
+		MinusEquals,
+		StarEquals,
+		SlashEquals,
+		BackSlashEquals,
+		PercentEquals,
+		BitAndEquals,
+		BitOrEquals,
+		XorEquals,
+		ShiftLeftEquals,
+		ShiftRightEquals,
+		ExponentiationAssign,
+		ConcatenateAssign,
+		AddEventHandler,
+		RemoveEventHandler,
+		Unknown,
+
+		Assign = Assignment,
+		EqualAssign = Assignment,
+		EqualAssignment = Assignment,
+		AddAssign = PlusEquals,
+		AddAndAssign = PlusEquals,
+		PlusAssign = PlusEquals,
+		MinusAssign = MinusEquals,
+		SubtractAssign = MinusEquals,
+		SubtractAndAssign = MinusEquals,
+		MultiplyAssign = StarEquals,
+		MultipleAndAssign = StarEquals,
+		DivideAssign = SlashEquals,
+		DivideAndAssign = SlashEquals,
+		IntegerDivideAssign = BackSlashEquals,
+		ModulusAssign = PercentEquals,
+		ModuloAndAssign = PercentEquals,
+		BitwiseAndAssign = BitAndEquals,
+		BitwiseAndAndAssign = BitAndEquals,
+		BitwiseOrAssign = BitOrEquals,
+		BitwiseOrAndAssign = BitOrEquals,
+		BitwiseXOrAssign = XorEquals,
+		XORAndAssign = XorEquals,
+		LeftShiftAssign = ShiftLeftEquals,
+		ShiftLeftAndAssign = ShiftLeftEquals,
+		RightShiftAssign = ShiftRightEquals,
+		ShiftRightAndAssign = ShiftRightEquals,
+		ConcatenationAndAssign = ConcatenateAssign,
+	}
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// left operator right (a + b, x &amp;&amp; y). The left side is the first part, the right side the
+	/// second; the name is the operator as C# writes it.
+	/// </summary>
+	[Serializable]
+	public class BinaryOperatorExpression : Expression, IBinaryOperatorExpression
+	{
+		static readonly string[] _OperatorTexts = { "+", "Add", "-", "Subtract", "*", "Multiply", "/", "Divide",
+			"%", "Modulus", "\\", "IntegerDivision", "^", "Exponentiation", "&", "Concatenation", "<<", "ShiftLeft", ">>", "ShiftRight",
+			">>>", "UnsignedShiftRight", "|", "BitwiseOr", "&&", "BooleanAnd", "||", "BooleanOr", "==", "ValueEquality", "!=", "ValueInequality",
+			"<>", "ValueInequality", "<", "LessThan", "<=", "LessThanOrEqual", ">", "GreaterThan", ">=", "GreaterThanOrEqual",
+			"===", "StrictEquality", "!==", "StrictInequality", "Like", "Like", "Is", "Is", "IsNot", "IdentityInequality", "instanceof", "InstanceOf",
+			"in", "In", "Mod", "Modulus", "And", "BitwiseAnd", "Or", "BitwiseOr", "Xor", "ExclusiveOr", "AndAlso", "BooleanAnd", "OrElse", "BooleanOr" };
+
+		Expression _LeftSide;
+		Expression _RightSide;
+		BinaryOperatorType _BinaryOperator;
+
+		public BinaryOperatorExpression()
+		{
+		}
+		public BinaryOperatorExpression(Expression leftSide, Expression rightSide)
+			: this(leftSide, BinaryOperatorType.None, rightSide)
+		{
+		}
+		public BinaryOperatorExpression(Expression leftSide, BinaryOperatorType binaryOperator, Expression rightSide)
+		{
+			LeftSide = leftSide;
+			RightSide = rightSide;
+			BinaryOperator = binaryOperator;
+		}
+		/// <summary>An operation given by its operator's text (+, &amp;&amp;, Mod, AndAlso, ...).</summary>
+		public BinaryOperatorExpression(Expression leftSide, string operatorText, Expression rightSide)
+			: this(leftSide, GetBinaryOperatorType(operatorText), rightSide)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.BinaryOperatorExpression; } }
+
+		public Expression LeftSide
+		{
+			get { return _LeftSide; }
+			set { SetOwnedPart(ref _LeftSide, value); }
+		}
+		public Expression RightSide
+		{
+			get { return _RightSide; }
+			set { SetOwnedPart(ref _RightSide, value); }
+		}
+		public BinaryOperatorType BinaryOperator
+		{
+			get { return _BinaryOperator; }
+			set
+			{
+				_BinaryOperator = value;
+				InternalName = GetOperatorText(value);
+			}
+		}
+
+		/// <summary>The operator that a text stands for; None for a text that names no operator.</summary>
+		public static BinaryOperatorType GetBinaryOperatorType(string operatorText)
+		{
+			if (operatorText == null)
+				return BinaryOperatorType.None;
+			string text = operatorText.Trim();
+			// C# meanings win where Visual Basic spells another operator the same way.
+			if (text == "&")
+				return BinaryOperatorType.BitwiseAnd;
+			if (text == "^")
+				return BinaryOperatorType.ExclusiveOr;
+			for (int i = 0; i < _OperatorTexts.Length; i += 2)
+				if (string.Equals(_OperatorTexts[i], text, StringComparison.OrdinalIgnoreCase))
+					return (BinaryOperatorType)Enum.Parse(typeof(BinaryOperatorType), _OperatorTexts[i + 1]);
+			return BinaryOperatorType.None;
+		}
+		/// <summary>The operator as C# writes it ("+", "&amp;&amp;"); empty for None.</summary>
+		public static string GetOperatorText(BinaryOperatorType binaryOperator)
+		{
+			switch (binaryOperator)
+			{
+				case BinaryOperatorType.BitwiseAnd: return "&";
+				case BinaryOperatorType.ExclusiveOr: return "^";
+				case BinaryOperatorType.Exponentiation: return "^";
+				case BinaryOperatorType.Concatenation: return "&";
+				case BinaryOperatorType.IdentityEquality: return "==";
+				case BinaryOperatorType.IdentityInequality: return "!=";
+				case BinaryOperatorType.None: return string.Empty;
+			}
+			string name = binaryOperator.ToString();
+			for (int i = 1; i < _OperatorTexts.Length; i += 2)
+				if (_OperatorTexts[i] == name)
+					return _OperatorTexts[i - 1];
+			return name;
+		}
+
+		protected override void GetOwnedParts(List<LanguageElement> parts)
+		{
+			parts.Add(_LeftSide);
+			parts.Add(_RightSide);
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			if (_LeftSide == oldElement)
+				_LeftSide = newElement as Expression;
+			else if (_RightSide == oldElement)
+				_RightSide = newElement as Expression;
+		}
+		protected internal override bool HasSameDataAs(LanguageElement other)
+		{
+			return _BinaryOperator == ((BinaryOperatorExpression)other)._BinaryOperator;
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			BinaryOperatorExpression operation = source as BinaryOperatorExpression;
+			if (operation == null)
+				return;
+			_LeftSide = GetClonedNode(operation, operation._LeftSide) as Expression;
+			_RightSide = GetClonedNode(operation, operation._RightSide) as Expression;
+			_BinaryOperator = operation._BinaryOperator;
+		}
+
+		IExpression IBinaryOperatorExpression.LeftSide { get { return _LeftSide; } }
+		IExpression IBinaryOperatorExpression.RightSide { get { return _RightSide; } }
+	}
+}

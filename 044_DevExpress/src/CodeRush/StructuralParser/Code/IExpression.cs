@@ -1,0 +1,7 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>An expression of either model.</summary>
+	public interface IExpression : IElement
+	{
+	}
+}

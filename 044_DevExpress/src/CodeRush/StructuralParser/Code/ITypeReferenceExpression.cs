@@ -1,0 +1,20 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>A reference to a type by name (a member's return type, a base type), of either model.</summary>
+	public interface ITypeReferenceExpression : IReferenceExpression
+	{
+		/// <summary>The type an array, pointer, reference or nullable type is made of; null for a named type.</summary>
+		ITypeReferenceExpression BaseType { get; }
+		bool HasElementType { get; }
+		TypeReferenceType TypeReferenceType { get; }
+		bool IsArrayType { get; }
+		/// <summary>The number of dimensions of an array type (0 for other types).</summary>
+		int Rank { get; }
+		bool IsPointerType { get; }
+		bool IsReferenceType { get; }
+		bool IsNullable { get; }
+		bool IsManaged { get; }
+		bool IsVolatile { get; }
+		bool IsDynamic { get; }
+	}
+}

@@ -1,0 +1,238 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// The part of LanguageElement that serves code elements (statements and expressions): the
+	/// walk up to the enclosing statement, and the plumbing that keeps an element's own parts (an
+	/// operand, a condition, the arguments) in its detail nodes, in their order.
+	/// </summary>
+	public abstract partial class LanguageElement
+	{
+		/// <summary>
+		/// The nearest ancestor that is a statement or a variable declaration, or null. The element
+		/// itself is not considered.
+		/// </summary>
+		public LanguageElement GetParentStatementOrVariable()
+		{
+			for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+				if (parent is Statement || IsVariableDeclaration(parent.ElementType))
+					return parent;
+			return null;
+		}
+		static bool IsVariableDeclaration(LanguageElementType type)
+		{
+			return type == LanguageElementType.Variable || type == LanguageElementType.InitializedVariable
+				|| type == LanguageElementType.Const || type == LanguageElementType.ConstVariable
+				|| type == LanguageElementType.LocalVariable || type == LanguageElementType.ImplicitVariable;
+		}
+
+		/// <summary>The nearest ancestor that is a statement with a body (if, loop, try, block, ...), or null.</summary>
+		public LanguageElement GetParentParentingStatement()
+		{
+			for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+				if (parent is ParentingStatement)
+					return parent;
+			return null;
+		}
+		/// <summary>
+		/// The nearest ancestor whose body holds code: a statement with a body, an anonymous
+		/// method, or a method, accessor or property. For a condition this is the statement whose
+		/// condition it is.
+		/// </summary>
+		public LanguageElement GetParentCodeBlock()
+		{
+			for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+				if (parent is ParentingStatement || parent is AnonymousMethodExpression || IsCodeBlockMember(parent.ElementType))
+					return parent;
+			return null;
+		}
+		static bool IsCodeBlockMember(LanguageElementType type)
+		{
+			return type == LanguageElementType.Method || type == LanguageElementType.Property
+				|| type == LanguageElementType.PropertyAccessorGet || type == LanguageElementType.PropertyAccessorSet
+				|| type == LanguageElementType.EventAdd || type == LanguageElementType.EventRemove || type == LanguageElementType.EventRaise;
+		}
+		/// <summary>The nearest loop (for, foreach, while, do) this element is in, within its method; or null.</summary>
+		public LanguageElement ParentLoop
+		{
+			get
+			{
+				for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+				{
+					if (parent is For || parent is ForEach || parent is While || parent is Do)
+						return parent;
+					if (parent is AnonymousMethodExpression || IsCodeBlockMember(parent.ElementType))
+						return null;
+				}
+				return null;
+			}
+		}
+		/// <summary>True when the element is one of this element's detail nodes, or inside one.</summary>
+		public bool HasInDetails(LanguageElement element)
+		{
+			for (; element != null; element = element.Parent)
+				if (element.Parent == this)
+					return element.IsDetailNode;
+			return false;
+		}
+
+		/// <summary>The next sibling that is code (comments are passed over), or null.</summary>
+		public LanguageElement NextCodeSibling
+		{
+			get
+			{
+				LanguageElement sibling = NextSibling;
+				while (sibling != null && !IsCode(sibling))
+					sibling = sibling.NextSibling;
+				return sibling;
+			}
+		}
+		public LanguageElement PreviousCodeSibling
+		{
+			get
+			{
+				LanguageElement sibling = PreviousSibling;
+				while (sibling != null && !IsCode(sibling))
+					sibling = sibling.PreviousSibling;
+				return sibling;
+			}
+		}
+		/// <summary>The first child node that is code, or null.</summary>
+		public LanguageElement GetFirstCodeChild()
+		{
+			for (int i = 0; i < NodeCount; i++)
+			{
+				LanguageElement child = Nodes[i] as LanguageElement;
+				if (child != null && IsCode(child))
+					return child;
+			}
+			return null;
+		}
+		static bool IsCode(LanguageElement element)
+		{
+			LanguageElementType type = element.ElementType;
+			return element is CodeElement && type != LanguageElementType.Comment && type != LanguageElementType.XmlDocComment;
+		}
+
+		#region Own parts
+		/// <summary>
+		/// Hands the element's own parts (fields that hold child elements, and the items of its
+		/// owned lists) in the order they stand in the code. They are kept as the first detail
+		/// nodes, so that walks, clones and replacements see them.
+		/// </summary>
+		protected virtual void GetOwnedParts(List<LanguageElement> parts)
+		{
+		}
+		/// <summary>Puts the own parts at the front of the detail nodes, in order; other detail nodes follow.</summary>
+		protected void UpdateOwnedParts()
+		{
+			List<LanguageElement> parts = new List<LanguageElement>();
+			GetOwnedParts(parts);
+			parts.RemoveAll(delegate(LanguageElement part) { return part == null; });
+			List<object> others = new List<object>();
+			for (int i = 0; i < DetailNodeCount; i++)
+				if (!parts.Contains(DetailNodes[i] as LanguageElement))
+					others.Add(DetailNodes[i]);
+			NodeList details = OwnDetailNodes;
+			details.Clear();
+			foreach (LanguageElement part in parts)
+			{
+				details.Add(part);
+				part.SetParent(this);
+			}
+			details.AddRange(others);
+		}
+		/// <summary>Points a field at a new part: the old part is detached, the new one owned.</summary>
+		protected void SetOwnedPart<T>(ref T field, T value) where T : LanguageElement
+		{
+			if (field == value)
+				return;
+			if (field != null)
+				RemoveDetailNode(field);
+			field = value;
+			UpdateOwnedParts();
+		}
+		/// <summary>Called by an owned list when an item comes or goes.</summary>
+		internal void OnOwnedListChanged(object removedItem)
+		{
+			LanguageElement removed = removedItem as LanguageElement;
+			if (removed != null)
+				RemoveDetailNode(removed);
+			UpdateOwnedParts();
+		}
+		/// <summary>A list of parts for the clone, holding the clone's copies of the source list's items.</summary>
+		protected T CloneOwnedList<T>(LanguageElement source, T sourceList) where T : ExpressionCollection, new()
+		{
+			T result = CreateOwnedList<T>();
+			if (sourceList == null)
+				return result;
+			for (int i = 0; i < sourceList.Count; i++)
+			{
+				Expression copy = GetClonedNode(source, sourceList[i]) as Expression;
+				if (copy != null)
+					result.AddWithoutNotify(copy);
+			}
+			return result;
+		}
+		/// <summary>A new list of parts that reports its changes to this element.</summary>
+		protected T CreateOwnedList<T>() where T : ExpressionCollection, new()
+		{
+			T result = new T();
+			result.SetOwner(this);
+			return result;
+		}
+		/// <summary>
+		/// For ReplaceOwnedReference: the list's item at the index becomes the new element (or
+		/// goes, for null). The detail nodes have already been changed by the caller.
+		/// </summary>
+		protected static void ReplaceInOwnedList(ExpressionCollection list, int index, Expression newElement)
+		{
+			list.ReplaceWithoutNotify(index, newElement);
+		}
+		/// <summary>Fills an owned list with the given items (a list handed to a setter is copied, not kept).</summary>
+		protected void FillOwnedList(ExpressionCollection list, ICollection items)
+		{
+			list.Clear();
+			if (items != null)
+				list.AddRange(items);
+		}
+		#endregion
+
+		#region Comparison
+		/// <summary>
+		/// True when the other element holds the same data of its own (an operator, a literal's
+		/// value) as this one. Names, kinds and children are compared by the caller.
+		/// </summary>
+		protected internal virtual bool HasSameDataAs(LanguageElement other)
+		{
+			return true;
+		}
+		/// <summary>
+		/// True when both elements are of the same class and name, hold the same data and their
+		/// detail nodes and child nodes are identical in turn. Ranges do not count.
+		/// </summary>
+		internal static bool AreIdentical(LanguageElement first, LanguageElement second)
+		{
+			if (first == second)
+				return true;
+			if (first == null || second == null)
+				return false;
+			if (first.GetType() != second.GetType() || first.Name != second.Name || !first.HasSameDataAs(second))
+				return false;
+			return AreIdentical(first.DetailNodes, second.DetailNodes) && AreIdentical(first.Nodes, second.Nodes);
+		}
+		static bool AreIdentical(NodeList first, NodeList second)
+		{
+			if (first.Count != second.Count)
+				return false;
+			for (int i = 0; i < first.Count; i++)
+				if (!AreIdentical(first[i] as LanguageElement, second[i] as LanguageElement))
+					return false;
+			return true;
+		}
+		#endregion
+	}
+}

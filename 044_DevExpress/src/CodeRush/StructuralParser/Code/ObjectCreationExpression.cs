@@ -1,0 +1,90 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>new T(arguments) { initializer }: the created type, the arguments, then the object initializer.</summary>
+	[Serializable]
+	public class ObjectCreationExpression : Expression, IObjectCreationExpression
+	{
+		TypeReferenceExpression _ObjectType;
+		ExpressionCollection _Arguments;
+		ObjectInitializerExpression _ObjectInitializer;
+
+		public ObjectCreationExpression()
+		{
+			_Arguments = CreateOwnedList<ExpressionCollection>();
+		}
+		public ObjectCreationExpression(TypeReferenceExpression objectType)
+			: this()
+		{
+			ObjectType = objectType;
+		}
+		public ObjectCreationExpression(TypeReferenceExpression objectType, ICollection arguments)
+			: this(objectType)
+		{
+			if (arguments != null)
+				_Arguments.AddRange(arguments);
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.ObjectCreationExpression; } }
+
+		public override string Name
+		{
+			get { return _ObjectType != null ? _ObjectType.Name : base.Name; }
+			set { base.Name = value; }
+		}
+		public TypeReferenceExpression ObjectType
+		{
+			get { return _ObjectType; }
+			set { SetOwnedPart(ref _ObjectType, value); }
+		}
+		public ExpressionCollection Arguments
+		{
+			get { return _Arguments; }
+			set { FillOwnedList(_Arguments, value); }
+		}
+		public void AddArgument(Expression argument)
+		{
+			if (argument != null)
+				_Arguments.Add(argument);
+		}
+		public ObjectInitializerExpression ObjectInitializer
+		{
+			get { return _ObjectInitializer; }
+			set { SetOwnedPart(ref _ObjectInitializer, value); }
+		}
+
+		protected override void GetOwnedParts(List<LanguageElement> parts)
+		{
+			parts.Add(_ObjectType);
+			foreach (Expression argument in _Arguments)
+				parts.Add(argument);
+			parts.Add(_ObjectInitializer);
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			if (_ObjectType == oldElement)
+				_ObjectType = newElement as TypeReferenceExpression;
+			if (_ObjectInitializer == oldElement)
+				_ObjectInitializer = newElement as ObjectInitializerExpression;
+			int index = _Arguments.IndexOf(oldElement);
+			if (index >= 0)
+				ReplaceInOwnedList(_Arguments, index, newElement as Expression);
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			ObjectCreationExpression creation = source as ObjectCreationExpression;
+			_ObjectType = creation == null ? null : GetClonedNode(creation, creation._ObjectType) as TypeReferenceExpression;
+			_ObjectInitializer = creation == null ? null : GetClonedNode(creation, creation._ObjectInitializer) as ObjectInitializerExpression;
+			_Arguments = CloneOwnedList(creation, creation == null ? null : creation._Arguments);
+		}
+
+		ITypeReferenceExpression IObjectCreationExpression.ObjectType { get { return _ObjectType; } }
+		IExpressionCollection IObjectCreationExpression.Arguments { get { return _Arguments; } }
+		IObjectInitializerExpression IObjectCreationExpression.ObjectInitializer { get { return _ObjectInitializer; } }
+		IExpressionCollection IWithArguments.Args { get { return _Arguments; } }
+	}
+}

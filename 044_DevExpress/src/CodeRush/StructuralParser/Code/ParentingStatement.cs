@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// A statement with a body of statements (if, else, loops, switch, try, lock, using, block):
+	/// the body is its child nodes. Many of them stand on one expression (the condition of an if
+	/// or a loop, the value of a switch or a case, the locked object), kept as their first part.
+	/// The block ranges are where the parser found the braces.
+	/// </summary>
+	[Serializable]
+	public abstract class ParentingStatement : Statement
+	{
+		Expression _HeadExpression;
+		bool _HasBlock;
+		SourceRange _BlockStart;
+		SourceRange _BlockEnd;
+		SourceRange _BlockCodeRange;
+
+		protected ParentingStatement()
+		{
+		}
+
+		/// <summary>The expression the statement stands on (its condition or value), or null.</summary>
+		protected Expression HeadExpression
+		{
+			get { return _HeadExpression; }
+			set { SetOwnedPart(ref _HeadExpression, value); }
+		}
+
+		/// <summary>True when the body is written in braces (or, in Visual Basic, as a block).</summary>
+		public bool HasBlock
+		{
+			get { return _HasBlock; }
+			set { _HasBlock = value; }
+		}
+		/// <summary>The opening brace.</summary>
+		public SourceRange BlockStart
+		{
+			get { return _BlockStart; }
+			set { _BlockStart = value; }
+		}
+		/// <summary>The closing brace.</summary>
+		public SourceRange BlockEnd
+		{
+			get { return _BlockEnd; }
+			set { _BlockEnd = value; }
+		}
+		/// <summary>The range the body's statements take, without the braces.</summary>
+		public SourceRange BlockCodeRange
+		{
+			get { return _BlockCodeRange; }
+			set { _BlockCodeRange = value; }
+		}
+
+		protected override void GetOwnedParts(List<LanguageElement> parts)
+		{
+			parts.Add(_HeadExpression);
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			if (_HeadExpression == oldElement)
+				_HeadExpression = newElement as Expression;
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			ParentingStatement statement = source as ParentingStatement;
+			if (statement == null)
+				return;
+			_HeadExpression = GetClonedNode(statement, statement._HeadExpression) as Expression;
+			_HasBlock = statement._HasBlock;
+			_BlockStart = statement._BlockStart;
+			_BlockEnd = statement._BlockEnd;
+			_BlockCodeRange = statement._BlockCodeRange;
+		}
+	}
+}

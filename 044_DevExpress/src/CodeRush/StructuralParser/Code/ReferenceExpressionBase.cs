@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// A reference by name (a variable, a member, a method, a type), optionally qualified
+	/// (qualifier.Name) and carrying type arguments (Name&lt;T&gt;). The qualifier comes first among
+	/// the parts, the type arguments after it.
+	/// </summary>
+	[Serializable]
+	public abstract class ReferenceExpressionBase : Expression, IReferenceExpression, IWithSource
+	{
+		Expression _Qualifier;
+		TypeReferenceExpressionCollection _TypeArguments;
+
+		protected ReferenceExpressionBase()
+		{
+			_TypeArguments = CreateOwnedList<TypeReferenceExpressionCollection>();
+		}
+		protected ReferenceExpressionBase(string name)
+			: this()
+		{
+			Name = name ?? string.Empty;
+		}
+		protected ReferenceExpressionBase(string name, SourceRange range)
+			: this(name)
+		{
+			SetRange(range);
+		}
+		protected ReferenceExpressionBase(Expression qualifier, string name, SourceRange range)
+			: this(name, range)
+		{
+			Qualifier = qualifier;
+		}
+
+		/// <summary>The expression before the dot (a in a.B), or null.</summary>
+		public Expression Qualifier
+		{
+			get { return _Qualifier; }
+			set { SetOwnedPart(ref _Qualifier, value); }
+		}
+		public void SetQualifier(Expression qualifier)
+		{
+			Qualifier = qualifier;
+		}
+
+		public TypeReferenceExpressionCollection TypeArguments
+		{
+			get { return _TypeArguments; }
+			set { FillOwnedList(_TypeArguments, value); }
+		}
+		public void AddTypeArgument(TypeReferenceExpression argument)
+		{
+			if (argument != null)
+				_TypeArguments.Add(argument);
+		}
+		public bool IsGeneric { get { return _TypeArguments.Count > 0; } }
+		public int TypeArity { get { return _TypeArguments.Count; } }
+
+		/// <summary>The qualified name: the qualifier's text, a dot and the name (a.b.C).</summary>
+		public virtual string FullSignature
+		{
+			get
+			{
+				ReferenceExpressionBase qualifier = _Qualifier as ReferenceExpressionBase;
+				if (qualifier != null)
+					return qualifier.FullSignature + "." + Name;
+				if (_Qualifier != null && !string.IsNullOrEmpty(_Qualifier.Name))
+					return _Qualifier.Name + "." + Name;
+				return Name;
+			}
+		}
+
+		public override string ToString()
+		{
+			return FullSignature;
+		}
+
+		protected override void GetOwnedParts(List<LanguageElement> parts)
+		{
+			parts.Add(_Qualifier);
+			foreach (Expression argument in _TypeArguments)
+				parts.Add(argument);
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			if (_Qualifier == oldElement)
+				_Qualifier = newElement as Expression;
+			int index = _TypeArguments.IndexOf(oldElement);
+			if (index >= 0)
+				ReplaceInOwnedList(_TypeArguments, index, newElement as TypeReferenceExpression);
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			ReferenceExpressionBase reference = source as ReferenceExpressionBase;
+			if (reference == null)
+			{
+				_TypeArguments = CreateOwnedList<TypeReferenceExpressionCollection>();
+				return;
+			}
+			_Qualifier = GetClonedNode(reference, reference._Qualifier) as Expression;
+			_TypeArguments = CloneOwnedList(reference, reference._TypeArguments);
+		}
+
+		IExpression IReferenceExpression.NameQualifier { get { return _Qualifier; } }
+		IExpression IWithSource.Source { get { return _Qualifier; } }
+		IExpression IReferenceExpression.Source { get { return _Qualifier; } }
+		ITypeReferenceExpressionCollection IGenericExpression.TypeArguments { get { return _TypeArguments; } }
+	}
+}

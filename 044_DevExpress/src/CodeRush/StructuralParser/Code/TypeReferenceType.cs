@@ -1,0 +1,22 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// What a type reference adds to its base type: nothing (Normal), an array, a pointer (T*),
+	/// a reference (ref T, T&amp;), a managed handle (T^), or nullability (T?).
+	/// </summary>
+	public enum TypeReferenceType : byte
+	{
+		Normal,
+		Array,
+		Pointer,
+		Reference,
+		Out,
+		Managed,
+		Nullable,
+		Dynamic,
+		Alias,
+
+		None = Normal,
+		PointerType = Pointer,
+	}
+}

@@ -1,0 +1,209 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// A declaration with a visibility and modifiers (static, abstract, ...), attributes and type
+	/// parameters: the base of members and type declarations. The attribute sections and the
+	/// generic modifier are detail nodes.
+	/// </summary>
+	[Serializable]
+	public abstract class AccessSpecifiedElement : CodeElement, IHasAttributes
+	{
+		[Flags]
+		enum Modifiers
+		{
+			None = 0,
+			Static = 1,
+			Abstract = 2,
+			Virtual = 4,
+			Override = 8,
+			New = 16,
+			Sealed = 32,
+			Extern = 64,
+			Partial = 128,
+			ReadOnly = 256,
+			Unsafe = 512,
+			Volatile = 1024,
+			Const = 2048
+		}
+
+		MemberVisibility _Visibility;
+		SourceRange _VisibilityRange;
+		bool _VisibilitySet;
+		Modifiers _Modifiers;
+		GenericModifier _GenericModifier;
+
+		protected AccessSpecifiedElement()
+		{
+		}
+
+		#region Visibility
+		/// <summary>
+		/// The visibility written for the element; without one, the language's default for where it
+		/// stands (see GetDefaultVisibility).
+		/// </summary>
+		public MemberVisibility Visibility
+		{
+			get { return _VisibilitySet ? _Visibility : GetDefaultVisibility(); }
+			set { SetVisibility(value); }
+		}
+		public void SetVisibility(MemberVisibility visibility)
+		{
+			_Visibility = visibility;
+			_VisibilitySet = true;
+		}
+		/// <summary>The range of the visibility keyword(s) in the source; empty when none was written.</summary>
+		public SourceRange VisibilityRange { get { return _VisibilityRange; } set { _VisibilityRange = value; } }
+		/// <summary>True when no visibility was written (or set) for the element.</summary>
+		public bool IsDefaultVisibility { get { return !_VisibilitySet; } }
+
+		/// <summary>
+		/// Public inside an interface or an enumeration, internal for a type outside any type,
+		/// private otherwise.
+		/// </summary>
+		protected virtual MemberVisibility GetDefaultVisibility()
+		{
+			LanguageElement parent = Parent;
+			if (parent != null && (parent.ElementType == LanguageElementType.Interface || parent.ElementType == LanguageElementType.Enumeration))
+				return MemberVisibility.Public;
+			if (IsTypeDeclaration && !(parent is TypeDeclaration))
+				return MemberVisibility.Internal;
+			return MemberVisibility.Private;
+		}
+		#endregion
+
+		#region Modifiers
+		bool Get(Modifiers modifier)
+		{
+			return (_Modifiers & modifier) != 0;
+		}
+		void Set(Modifiers modifier, bool value)
+		{
+			if (value)
+				_Modifiers |= modifier;
+			else
+				_Modifiers &= ~modifier;
+		}
+		public bool IsStatic { get { return Get(Modifiers.Static); } set { Set(Modifiers.Static, value); } }
+		public bool IsAbstract { get { return Get(Modifiers.Abstract); } set { Set(Modifiers.Abstract, value); } }
+		public bool IsVirtual { get { return Get(Modifiers.Virtual); } set { Set(Modifiers.Virtual, value); } }
+		public bool IsOverride { get { return Get(Modifiers.Override); } set { Set(Modifiers.Override, value); } }
+		public bool IsNew { get { return Get(Modifiers.New); } set { Set(Modifiers.New, value); } }
+		public bool IsSealed { get { return Get(Modifiers.Sealed); } set { Set(Modifiers.Sealed, value); } }
+		public bool IsExtern { get { return Get(Modifiers.Extern); } set { Set(Modifiers.Extern, value); } }
+		public bool IsPartial { get { return Get(Modifiers.Partial); } set { Set(Modifiers.Partial, value); } }
+		public virtual bool IsReadOnly { get { return Get(Modifiers.ReadOnly); } set { Set(Modifiers.ReadOnly, value); } }
+		public bool IsUnsafe { get { return Get(Modifiers.Unsafe); } set { Set(Modifiers.Unsafe, value); } }
+		public virtual bool IsVolatile { get { return Get(Modifiers.Volatile); } set { Set(Modifiers.Volatile, value); } }
+		public virtual bool IsConst { get { return Get(Modifiers.Const); } set { Set(Modifiers.Const, value); } }
+		#endregion
+
+		#region Attributes
+		/// <summary>The attribute sections ([A, B]) written before the element, in order.</summary>
+		public LanguageElementCollection AttributeSections
+		{
+			get
+			{
+				LanguageElementCollection result = new LanguageElementCollection();
+				for (int i = 0; i < DetailNodeCount; i++)
+					if (DetailNodes[i] is AttributeSection)
+						result.Add(DetailNodes[i]);
+				return result;
+			}
+		}
+		public void AddAttributeSection(AttributeSection section)
+		{
+			AddDetailNode(section);
+		}
+		/// <summary>The attributes of all the element's attribute sections, in order.</summary>
+		public DeclarationElementCollection Attributes
+		{
+			get
+			{
+				DeclarationElementCollection result = new DeclarationElementCollection();
+				foreach (AttributeSection section in AttributeSections)
+					result.AddRange(section.AttributeCollection);
+				return result;
+			}
+		}
+		IAttributeElementCollection IHasAttributes.Attributes { get { return Attributes; } }
+		#endregion
+
+		#region Type parameters
+		/// <summary>The type parameter list (&lt;T, U&gt;), or null for a declaration that is not generic.</summary>
+		public GenericModifier GenericModifier { get { return _GenericModifier; } }
+		public void SetGenericModifier(GenericModifier modifier)
+		{
+			if (_GenericModifier != null)
+				RemoveDetailNode(_GenericModifier);
+			_GenericModifier = modifier;
+			if (modifier != null)
+				AddDetailNode(modifier);
+		}
+		public TypeParameterCollection TypeParameters
+		{
+			get { return _GenericModifier == null ? new TypeParameterCollection() : _GenericModifier.TypeParameters; }
+		}
+		public bool IsGeneric { get { return _GenericModifier != null && _GenericModifier.TypeParameters.Count > 0; } }
+		public void AddTypeParameter(TypeParameter typeParameter)
+		{
+			if (_GenericModifier == null)
+				SetGenericModifier(new GenericModifier());
+			_GenericModifier.TypeParameters.Add(typeParameter);
+		}
+		#endregion
+
+		#region Documentation
+		XmlDocComment _DocComment;
+		/// <summary>
+		/// The XML documentation comment written for the element, or null. The comment stands
+		/// beside the element (before it in the parent); this is a link to it, not a child.
+		/// </summary>
+		public XmlDocComment DocComment { get { return _DocComment; } }
+		public void SetDocComment(XmlDocComment comment)
+		{
+			if (_DocComment != null && _DocComment.TargetNode == this)
+				_DocComment.SetTarget(null);
+			_DocComment = comment;
+			if (comment != null)
+				comment.SetTarget(this);
+		}
+		#endregion
+
+		/// <summary>The same visibility (written or not) and the same modifiers.</summary>
+		protected internal override bool HasSameDataAs(LanguageElement other)
+		{
+			AccessSpecifiedElement element = (AccessSpecifiedElement)other;
+			return base.HasSameDataAs(other) && _Visibility == element._Visibility && _VisibilitySet == element._VisibilitySet
+				&& _Modifiers == element._Modifiers;
+		}
+
+		#region Tree links
+		/// <summary>A clone has no documentation comment of its own until one is set.</summary>
+		protected override void ResetTreeLinks()
+		{
+			base.ResetTreeLinks();
+			_DocComment = null;
+		}
+		/// <summary>For a clone made from <paramref name="source"/>, the clone's node standing where <paramref name="sourceNode"/> stands.</summary>
+		protected T GetClonedReference<T>(LanguageElement source, T sourceNode) where T : LanguageElement
+		{
+			return GetClonedNode(source, sourceNode) as T;
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			AccessSpecifiedElement element = source as AccessSpecifiedElement;
+			if (element != null)
+				_GenericModifier = GetClonedReference(element, element._GenericModifier);
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			base.ReplaceOwnedReference(oldElement, newElement);
+			if (oldElement == _GenericModifier)
+				_GenericModifier = newElement as GenericModifier;
+		}
+		#endregion
+	}
+}

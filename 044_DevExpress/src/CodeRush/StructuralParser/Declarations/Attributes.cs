@@ -1,0 +1,109 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>An attribute section ([Serializable, Obsolete("...")]); its attributes are its detail nodes.</summary>
+	[Serializable]
+	public class AttributeSection : CodeElement
+	{
+		AttributeTargetType _TargetType;
+
+		public AttributeSection()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.AttributeSection; } }
+
+		/// <summary>The target the section names ([assembly: ...]); None when it names none.</summary>
+		public AttributeTargetType TargetType { get { return _TargetType; } set { _TargetType = value; } }
+		public DeclarationElementCollection AttributeCollection
+		{
+			get
+			{
+				DeclarationElementCollection result = new DeclarationElementCollection();
+				for (int i = 0; i < DetailNodeCount; i++)
+					if (DetailNodes[i] is Attribute)
+						result.Add(DetailNodes[i]);
+				return result;
+			}
+		}
+		public void AddAttribute(Attribute attribute)
+		{
+			AddDetailNode(attribute);
+		}
+	}
+
+	/// <summary>An attribute (Obsolete("Use Bar")): its arguments are detail nodes.</summary>
+	[Serializable]
+	public class Attribute : CodeElement, IAttributeElement
+	{
+		Expression _Qualifier;
+
+		public Attribute()
+		{
+		}
+		public Attribute(string name)
+		{
+			Name = name ?? string.Empty;
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.Attribute; } }
+
+		/// <summary>The qualifier of the name (System in System.Obsolete), or null.</summary>
+		public Expression Qualifier
+		{
+			get { return _Qualifier; }
+			set
+			{
+				if (_Qualifier != null)
+					RemoveDetailNode(_Qualifier);
+				_Qualifier = value;
+				if (value != null)
+					InsertDetailNode(0, value);
+			}
+		}
+		/// <summary>The arguments, in order.</summary>
+		public ExpressionCollection Arguments
+		{
+			get
+			{
+				ExpressionCollection result = new ExpressionCollection();
+				for (int i = 0; i < DetailNodeCount; i++)
+					if (DetailNodes[i] is Expression && DetailNodes[i] != _Qualifier)
+						result.Add(DetailNodes[i]);
+				return result;
+			}
+		}
+		public int ArgumentCount { get { return Arguments.Count; } }
+		public void AddArgument(Expression argument)
+		{
+			AddDetailNode(argument);
+		}
+		/// <summary>The target named by the section that holds the attribute.</summary>
+		public AttributeTargetType TargetType
+		{
+			get
+			{
+				AttributeSection section = Parent as AttributeSection;
+				return section == null ? AttributeTargetType.None : section.TargetType;
+			}
+		}
+
+		IExpressionCollection IAttributeElement.Arguments { get { return Arguments; } }
+		IExpression IAttributeElement.Qualifier { get { return _Qualifier; } }
+
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			Attribute attribute = source as Attribute;
+			if (attribute != null)
+				_Qualifier = GetClonedNode(attribute, attribute._Qualifier) as Expression;
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			base.ReplaceOwnedReference(oldElement, newElement);
+			if (oldElement == _Qualifier)
+				_Qualifier = newElement as Expression;
+		}
+	}
+}

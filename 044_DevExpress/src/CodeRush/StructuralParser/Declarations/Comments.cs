@@ -1,0 +1,80 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>The kind of a comment.</summary>
+	public enum CommentType
+	{
+		SingleLine,
+		MultiLine
+	}
+
+	/// <summary>A comment; Name holds its text without the comment marks.</summary>
+	[Serializable]
+	public class Comment : CodeElement
+	{
+		CommentType _CommentType;
+		[NonSerialized]
+		LanguageElement _TargetNode;
+
+		public Comment()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.Comment; } }
+
+		/// <summary>The element the comment documents or stands for, or null.</summary>
+		public LanguageElement TargetNode { get { return _TargetNode; } }
+		public void SetTarget(LanguageElement target)
+		{
+			_TargetNode = target;
+		}
+		protected override void ResetTreeLinks()
+		{
+			base.ResetTreeLinks();
+			_TargetNode = null;
+		}
+
+		public CommentType CommentType { get { return _CommentType; } }
+		public void SetCommentType(CommentType commentType)
+		{
+			_CommentType = commentType;
+		}
+	}
+
+	/// <summary>An XML documentation comment (/// ...); its nodes are the XML elements of the comment.</summary>
+	[Serializable]
+	public class XmlDocComment : Comment
+	{
+		public XmlDocComment()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.XmlDocComment; } }
+	}
+
+	/// <summary>
+	/// A #region ... #endregion block: Name is the region's title, Range covers the region from
+	/// #region to the end of #endregion; nested regions are its nodes.
+	/// </summary>
+	[Serializable]
+	public class RegionDirective : CodeElement
+	{
+		public RegionDirective()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.RegionDirective; } }
+
+		/// <summary>The length of the closing directive's text (#endregion).</summary>
+		public int EndTokenLength { get { return "#endregion".Length; } }
+		public bool Contains(SourcePoint point)
+		{
+			return Range.Contains(point);
+		}
+		public bool Contains(int line, int offset)
+		{
+			return Range.Contains(line, offset);
+		}
+	}
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// A member of a type: method, property, event, field, variable or parameter. Its declared type
+	/// is a detail node (MemberTypeReference); MemberType is that type's name.
+	/// </summary>
+	[Serializable]
+	public abstract class Member : AccessSpecifiedElement, IMemberElement
+	{
+		TypeReferenceExpression _MemberTypeReference;
+		Expression _NameQualifier;
+		ExpressionCollection _ImplementsExpressions;
+		SourceRange _TypeRange;
+
+		protected Member()
+		{
+		}
+		protected Member(string name)
+		{
+			Name = name ?? string.Empty;
+		}
+		protected Member(string type, string name)
+			: this(name)
+		{
+			MemberType = type;
+		}
+
+		public override bool IsMember { get { return true; } }
+
+		#region Type
+		public TypeReferenceExpression MemberTypeReference { get { return _MemberTypeReference; } }
+		public void SetMemberTypeReference(TypeReferenceExpression type)
+		{
+			if (_MemberTypeReference != null)
+				RemoveDetailNode(_MemberTypeReference);
+			_MemberTypeReference = type;
+			if (type != null)
+				AddDetailNode(type);
+		}
+		/// <summary>The range of the declared type in the source.</summary>
+		public SourceRange TypeRange { get { return _TypeRange; } set { _TypeRange = value; } }
+		/// <summary>The declared type's name as written; setting it replaces the type reference (an empty name removes it).</summary>
+		public string MemberType
+		{
+			get { return SignatureBuilder.TypeText(_MemberTypeReference); }
+			set { SetMemberTypeReference(string.IsNullOrEmpty(value) ? null : new TypeReferenceExpression(value)); }
+		}
+		#endregion
+
+		#region Explicit interface implementation
+		/// <summary>The qualifier of an explicitly implemented member's name (IFoo in IFoo.Bar), or null.</summary>
+		public Expression NameQualifier { get { return _NameQualifier; } }
+		public void SetNameQualifier(Expression qualifier)
+		{
+			if (_NameQualifier != null)
+				RemoveDetailNode(_NameQualifier);
+			_NameQualifier = qualifier;
+			if (qualifier != null)
+				AddDetailNode(qualifier);
+		}
+		public virtual bool IsExplicitInterfaceMember { get { return _NameQualifier != null; } }
+		IExpression IMemberElement.NameQualifier { get { return _NameQualifier; } }
+		/// <summary>The members named in a Visual Basic Implements clause (Implements IFoo.Bar); changing the list changes the member.</summary>
+		public ExpressionCollection ImplementsExpressions
+		{
+			get
+			{
+				if (_ImplementsExpressions == null)
+					_ImplementsExpressions = CreateOwnedList<ExpressionCollection>();
+				return _ImplementsExpressions;
+			}
+		}
+		protected override void GetOwnedParts(List<LanguageElement> parts)
+		{
+			base.GetOwnedParts(parts);
+			if (_ImplementsExpressions != null)
+				foreach (Expression expression in _ImplementsExpressions)
+					parts.Add(expression);
+		}
+		/// <summary>The Implements clause's members, else the explicit qualifier.</summary>
+		IExpressionCollection IMemberElement.Implements
+		{
+			get
+			{
+				ExpressionCollection result = new ExpressionCollection();
+				if (_ImplementsExpressions != null)
+					result.AddRange(_ImplementsExpressions);
+				if (_NameQualifier != null)
+					result.Add(_NameQualifier);
+				return result;
+			}
+		}
+		#endregion
+
+		/// <summary>The member's name with its parameter types, which tells overloads apart (see SignatureBuilder).</summary>
+		public string Signature { get { return SignatureBuilder.GetSignature(this); } }
+
+		public override string ToString()
+		{
+			return Signature;
+		}
+
+		#region Tree links
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			Member member = source as Member;
+			if (member == null)
+				return;
+			_MemberTypeReference = GetClonedReference(member, member._MemberTypeReference);
+			_NameQualifier = GetClonedReference(member, member._NameQualifier);
+			_ImplementsExpressions = member._ImplementsExpressions == null ? null : CloneOwnedList(member, member._ImplementsExpressions);
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			base.ReplaceOwnedReference(oldElement, newElement);
+			if (oldElement == _MemberTypeReference)
+				_MemberTypeReference = newElement as TypeReferenceExpression;
+			if (oldElement == _NameQualifier)
+				_NameQualifier = newElement as Expression;
+			int index = _ImplementsExpressions == null ? -1 : _ImplementsExpressions.IndexOf(oldElement);
+			if (index >= 0)
+				ReplaceInOwnedList(_ImplementsExpressions, index, newElement as Expression);
+		}
+		#endregion
+	}
+}

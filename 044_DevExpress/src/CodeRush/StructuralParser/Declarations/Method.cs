@@ -1,0 +1,117 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// A method, constructor, destructor or operator. Its parameters are detail nodes (Param), its
+	/// body's statements are its nodes.
+	/// </summary>
+	[Serializable]
+	public class Method : Member, IMethodElement
+	{
+		MethodTypeEnum _MethodType;
+		bool _IsClassOperator;
+		bool _IsAsynchronous;
+		bool _HasDelimitedBlock = true;
+
+		public Method()
+		{
+		}
+		public Method(string name)
+			: base(name)
+		{
+		}
+		/// <summary>A method returning <paramref name="type"/>: a function, or a void method when the type is empty or void.</summary>
+		public Method(string type, string name)
+			: base(type, name)
+		{
+			_MethodType = IsVoidType(type) ? MethodTypeEnum.Void : MethodTypeEnum.Function;
+		}
+
+		static bool IsVoidType(string type)
+		{
+			return string.IsNullOrEmpty(type) || type == "void" || type == "System.Void" || type == "Void";
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.Method; } }
+
+		#region Kind
+		public MethodTypeEnum MethodType { get { return _MethodType; } set { _MethodType = value; } }
+		public bool IsConstructor
+		{
+			get { return _MethodType == MethodTypeEnum.Constructor; }
+			set { _MethodType = value ? MethodTypeEnum.Constructor : MethodTypeEnum.Void; }
+		}
+		public bool IsDestructor { get { return _MethodType == MethodTypeEnum.Destructor || _MethodType == MethodTypeEnum.Finalizer; } }
+		public bool IsClassOperator { get { return _IsClassOperator; } set { _IsClassOperator = value; } }
+		public bool IsAsynchronous { get { return _IsAsynchronous; } set { _IsAsynchronous = value; } }
+		/// <summary>False for a method without a body (abstract, extern, interface members, partial declarations).</summary>
+		public bool HasDelimitedBlock { get { return _HasDelimitedBlock; } set { _HasDelimitedBlock = value; } }
+		/// <summary>True when the first parameter is the extension's this parameter.</summary>
+		public bool IsExtensionMethod
+		{
+			get
+			{
+				for (int i = 0; i < DetailNodeCount; i++)
+					if (DetailNodes[i] is Param)
+						return DetailNodes[i] is ExtensionMethodParam;
+				return false;
+			}
+		}
+		#endregion
+
+		protected internal override bool HasSameDataAs(LanguageElement other)
+		{
+			Method method = (Method)other;
+			return base.HasSameDataAs(other) && _MethodType == method._MethodType && _IsClassOperator == method._IsClassOperator
+				&& _IsAsynchronous == method._IsAsynchronous;
+		}
+
+		#region Parameters
+		SourceRange _ParamOpenRange;
+		SourceRange _ParamCloseRange;
+		/// <summary>The range of the opening parenthesis of the parameter list.</summary>
+		public SourceRange ParamOpenRange { get { return _ParamOpenRange; } set { _ParamOpenRange = value; } }
+		/// <summary>The range of the closing parenthesis of the parameter list.</summary>
+		public SourceRange ParamCloseRange { get { return _ParamCloseRange; } set { _ParamCloseRange = value; } }
+		/// <summary>From the opening to the closing parenthesis; empty while either is unknown.</summary>
+		public SourceRange ParensRange
+		{
+			get
+			{
+				if (_ParamOpenRange.IsEmpty || _ParamCloseRange.IsEmpty)
+					return SourceRange.Empty;
+				return new SourceRange(_ParamOpenRange.Start, _ParamCloseRange.End);
+			}
+		}
+
+		public LanguageElementCollection Parameters { get { return ParameterList.Of(this); } }
+		public int ParameterCount { get { return ParameterList.CountOf(this); } }
+		public void AddParameter(Param parameter)
+		{
+			AddDetailNode(parameter);
+		}
+		public void AddParameters(NodeList parameters)
+		{
+			if (parameters == null)
+				return;
+			for (int i = 0; i < parameters.Count; i++)
+				AddParameter(parameters[i] as Param);
+		}
+		/// <summary>Replaces the parameters by the given ones.</summary>
+		public void SetParameters(NodeList parameters)
+		{
+			Parameters.Clear();
+			AddParameters(parameters);
+		}
+		IParameterElementCollection IWithParameters.Parameters { get { return ParameterList.Of(this); } }
+		#endregion
+
+		#region IMethodElement
+		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference; } }
+		ITypeParameterCollection IGenericElement.TypeParameters { get { return TypeParameters; } }
+		IGenericElement IGenericElement.GenericTemplate { get { return null; } }
+		bool IGenericElement.IsActivatedGeneric { get { return false; } }
+		#endregion
+	}
+}

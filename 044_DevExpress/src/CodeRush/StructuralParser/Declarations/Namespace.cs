@@ -1,0 +1,62 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>A namespace declaration; its namespaces, types and namespace references are its nodes.</summary>
+	[Serializable]
+	public class Namespace : CodeElement, INamespaceElement
+	{
+		public Namespace()
+		{
+		}
+		public Namespace(string name)
+		{
+			Name = name ?? string.Empty;
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.Namespace; } }
+
+		/// <summary>The namespaces declared directly in this one.</summary>
+		public DeclarationElementCollection Namespaces { get { return NodesOf<Namespace>(); } }
+		/// <summary>The types declared directly in this namespace.</summary>
+		public DeclarationElementCollection Types { get { return NodesOf<TypeDeclaration>(); } }
+		DeclarationElementCollection NodesOf<T>() where T : LanguageElement
+		{
+			DeclarationElementCollection result = new DeclarationElementCollection();
+			for (int i = 0; i < NodeCount; i++)
+				if (Nodes[i] is T)
+					result.Add(Nodes[i]);
+			return result;
+		}
+
+		INamespaceElementCollection INamespaceElement.Namespaces { get { return Namespaces; } }
+		ITypeElementCollection INamespaceElement.Types { get { return Types; } }
+	}
+
+	/// <summary>A using directive (using System.Text; or using Alias = System.Text;): Name is the namespace.</summary>
+	[Serializable]
+	public class NamespaceReference : CodeElement
+	{
+		string _AliasName = string.Empty;
+		SourceRange _AliasNameRange;
+
+		public NamespaceReference()
+		{
+		}
+		public NamespaceReference(string name)
+		{
+			Name = name ?? string.Empty;
+		}
+		public NamespaceReference(string aliasName, string name)
+			: this(name)
+		{
+			AliasName = aliasName;
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.NamespaceReference; } }
+
+		public string AliasName { get { return _AliasName; } set { _AliasName = value ?? string.Empty; } }
+		public SourceRange AliasNameRange { get { return _AliasNameRange; } set { _AliasNameRange = value; } }
+		public bool IsAlias { get { return _AliasName.Length > 0; } }
+	}
+}

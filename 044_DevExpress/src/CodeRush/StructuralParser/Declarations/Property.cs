@@ -1,0 +1,251 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// A property or indexer. Its accessors (Get, Set) are its nodes; an indexer's parameters are
+	/// detail nodes.
+	/// </summary>
+	[Serializable]
+	public class Property : Member, IPropertyElement
+	{
+		bool _IsAutoImplemented;
+
+		public Property()
+		{
+		}
+		public Property(string name)
+			: base(name)
+		{
+		}
+		public Property(string type, string name)
+			: base(type, name)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.Property; } }
+
+		public Get Getter { get { return FindAccessor<Get>(); } }
+		public Set Setter { get { return FindAccessor<Set>(); } }
+		T FindAccessor<T>() where T : PropertyAccessor
+		{
+			for (int i = 0; i < NodeCount; i++)
+			{
+				T accessor = Nodes[i] as T;
+				if (accessor != null)
+					return accessor;
+			}
+			return null;
+		}
+		public bool HasGetter { get { return Getter != null; } }
+		public bool HasSetter { get { return Setter != null; } }
+		/// <summary>True for a property marked read-only, or with a getter and no setter.</summary>
+		public override bool IsReadOnly
+		{
+			get { return base.IsReadOnly || (HasGetter && !HasSetter); }
+			set { base.IsReadOnly = value; }
+		}
+		public bool IsWriteOnly { get { return HasSetter && !HasGetter; } }
+		/// <summary>An indexer: a property with parameters.</summary>
+		public bool IsIndexed { get { return ParameterList.CountOf(this) > 0; } }
+		public bool IsAutoImplemented { get { return _IsAutoImplemented; } set { _IsAutoImplemented = value; } }
+
+		public LanguageElementCollection Parameters { get { return ParameterList.Of(this); } }
+		public int ParameterCount { get { return ParameterList.CountOf(this); } }
+		public void AddParameter(Param parameter)
+		{
+			AddDetailNode(parameter);
+		}
+
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			Accessor.CloneAccessorsWithoutBodies(this, source as LanguageElement, options);
+		}
+
+		IParameterElementCollection IWithParameters.Parameters { get { return ParameterList.Of(this); } }
+		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference; } }
+		IMethodElement IPropertyElement.GetMethod { get { return Getter; } }
+		IMethodElement IPropertyElement.SetMethod { get { return Setter; } }
+	}
+
+	/// <summary>
+	/// The accessor of a property or event (get, set, add, remove, raise): a method-like member
+	/// whose body is its nodes. Its type and parameters are those of the property or event it
+	/// belongs to.
+	/// </summary>
+	[Serializable]
+	public abstract class Accessor : Member, IMethodElement
+	{
+		protected Accessor()
+		{
+		}
+		protected Accessor(string name)
+			: base(name)
+		{
+		}
+
+		/// <summary>An accessor is part of its property or event, not a member of its own.</summary>
+		public override bool IsMember { get { return false; } }
+		/// <summary>Without a visibility of its own, an accessor has its owner's.</summary>
+		protected override MemberVisibility GetDefaultVisibility()
+		{
+			AccessSpecifiedElement owner = Parent as AccessSpecifiedElement;
+			return owner != null ? owner.Visibility : base.GetDefaultVisibility();
+		}
+
+		protected virtual bool ReturnsValue { get { return false; } }
+
+		/// <summary>
+		/// For a property or event cloned up to members: its accessors are copied, without their
+		/// bodies (the member's own nodes, which the clone leaves out, are the accessors).
+		/// </summary>
+		internal static void CloneAccessorsWithoutBodies(LanguageElement clone, LanguageElement source, ElementCloneOptions options)
+		{
+			if (!options.CloneUpToMembers || !options.CloneNodes)
+				return;
+			ElementCloneOptions accessorOptions = new ElementCloneOptions();
+			accessorOptions.CloneNodes = false;
+			accessorOptions.CloneRegions = options.CloneRegions;
+			accessorOptions.KeepAccessSpecifierTemplate = options.KeepAccessSpecifierTemplate;
+			for (int i = 0; i < source.NodeCount; i++)
+			{
+				Accessor accessor = source.Nodes[i] as Accessor;
+				if (accessor != null)
+					clone.AddNode((LanguageElement)accessor.Clone(accessorOptions));
+			}
+		}
+
+		MethodTypeEnum IMethodElement.MethodType { get { return ReturnsValue ? MethodTypeEnum.Function : MethodTypeEnum.Void; } }
+		bool IMethodElement.IsConstructor { get { return false; } }
+		bool IMethodElement.IsDestructor { get { return false; } }
+		bool IMethodElement.IsExtensionMethod { get { return false; } }
+		bool IMethodElement.IsClassOperator { get { return false; } }
+		bool IMethodElement.IsAsynchronous { get { return false; } }
+		/// <summary>True when the accessor has a body (get { ... }), false for get;</summary>
+		public bool HasDelimitedBlock { get { return NodeCount > 0; } }
+		IParameterElementCollection IWithParameters.Parameters
+		{
+			get { return Parent == null ? ParameterList.Of(this) : ParameterList.Of(Parent); }
+		}
+		ITypeReferenceExpression IHasType.Type
+		{
+			get
+			{
+				if (!ReturnsValue)
+					return null;
+				Member owner = Parent as Member;
+				return owner != null ? owner.MemberTypeReference : null;
+			}
+		}
+		ITypeParameterCollection IGenericElement.TypeParameters { get { return TypeParameters; } }
+		IGenericElement IGenericElement.GenericTemplate { get { return null; } }
+		bool IGenericElement.IsActivatedGeneric { get { return false; } }
+	}
+
+	/// <summary>The get or set accessor of a property.</summary>
+	[Serializable]
+	public abstract class PropertyAccessor : Accessor
+	{
+		protected PropertyAccessor(string name)
+			: base(name)
+		{
+		}
+	}
+
+	[Serializable]
+	public class Get : PropertyAccessor
+	{
+		public Get()
+			: base("get")
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.PropertyAccessorGet; } }
+		protected override bool ReturnsValue { get { return true; } }
+	}
+
+	[Serializable]
+	public class Set : PropertyAccessor
+	{
+		public Set()
+			: base("set")
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.PropertyAccessorSet; } }
+	}
+
+	/// <summary>An event; its accessors (add, remove, raise) are its nodes.</summary>
+	[Serializable]
+	public class Event : Member, IEventElement
+	{
+		public Event()
+		{
+		}
+		public Event(string name)
+			: base(name)
+		{
+		}
+		public Event(string type, string name)
+			: base(type, name)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.Event; } }
+
+		public EventAdd Adder { get { return FindAccessor<EventAdd>(); } }
+		public EventRemove Remover { get { return FindAccessor<EventRemove>(); } }
+		public EventRaise Raise { get { return FindAccessor<EventRaise>(); } }
+		T FindAccessor<T>() where T : Accessor
+		{
+			for (int i = 0; i < NodeCount; i++)
+			{
+				T accessor = Nodes[i] as T;
+				if (accessor != null)
+					return accessor;
+			}
+			return null;
+		}
+
+		public LanguageElementCollection Parameters { get { return ParameterList.Of(this); } }
+		IParameterElementCollection IWithParameters.Parameters { get { return ParameterList.Of(this); } }
+		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference; } }
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			Accessor.CloneAccessorsWithoutBodies(this, source as LanguageElement, options);
+		}
+
+		IMethodElement IEventElement.AddMethod { get { return Adder; } }
+		IMethodElement IEventElement.RemoveMethod { get { return Remover; } }
+	}
+
+	[Serializable]
+	public class EventAdd : Accessor
+	{
+		public EventAdd()
+			: base("add")
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.EventAdd; } }
+	}
+
+	[Serializable]
+	public class EventRemove : Accessor
+	{
+		public EventRemove()
+			: base("remove")
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.EventRemove; } }
+	}
+
+	[Serializable]
+	public class EventRaise : Accessor
+	{
+		public EventRaise()
+			: base("raise")
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.EventRaise; } }
+	}
+}
