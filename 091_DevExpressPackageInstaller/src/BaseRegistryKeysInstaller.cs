@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 
 using System;
+using DevExpress.ZenmeRix.Installer;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;

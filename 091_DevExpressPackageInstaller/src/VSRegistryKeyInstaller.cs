@@ -1,4 +1,5 @@
 using System;
+using DevExpress.ZenmeRix.Installer;
 using System.IO;
 using System.Xml.Serialization;
 using System.Collections.Generic;

@@ -13,6 +13,7 @@ namespace InstallerUIEngine {
 		}
 		
 		public static void Write(string message) {
+			log.AppendLine(message);
 		}
 		
 		/// <summary>
