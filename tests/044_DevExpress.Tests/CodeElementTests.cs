@@ -147,6 +147,41 @@ namespace StructuralParser.Tests
 		}
 
 		[Fact]
+		public void Statement_FindsItsBlockLoopAndNextStatement()
+		{
+			// while (more) { // note
+			//   if (count > 0) ... else ...
+			//   Log(total); }
+			IfElse code = new IfElse();
+			While loop = new While(Ref("more"));
+			Comment note = new Comment();
+			MethodCall log = new MethodCall(new MethodReferenceExpression("Log"));
+			loop.AddNode(note);
+			loop.AddNode(code.Body);
+			loop.AddNode(log);
+
+			Assert.Same(code.If, code.Condition.GetParentCodeBlock());
+			Assert.True(code.If.HasInDetails(code.Condition.LeftSide));
+			Assert.False(code.If.HasInDetails(code.Add));
+			Assert.Same(code.If, code.Add.LeftSide.GetParentParentingStatement());
+			Assert.Same(loop, code.Reset.ParentLoop);
+			Assert.Null(loop.ParentLoop);
+
+			// a lambda in the loop is a code block of its own: its statements are in no loop
+			LambdaExpression lambda = new LambdaExpression();
+			Return result = new Return(Ref("total"));
+			lambda.AddNode(result);
+			log.AddArgument(lambda);
+			Assert.Same(lambda, result.Expression.GetParentCodeBlock());
+			Assert.Null(result.ParentLoop);
+
+			Assert.Same(code.Body, loop.GetFirstCodeChild());
+			Assert.Same(code.Body, log.PreviousCodeSibling);
+			Assert.Same(code.Else, code.If.NextCodeSibling);
+			Assert.Null(code.Body.PreviousCodeSibling);
+		}
+
+		[Fact]
 		public void ClonedStatement_IsIdenticalToItsSource_UntilChanged()
 		{
 			IfElse code = new IfElse();
@@ -196,6 +231,65 @@ namespace StructuralParser.Tests
 			Assert.Single(call.Arguments);
 			Assert.Equal(2, call.DetailNodeCount);
 			Assert.Equal(3, copy.DetailNodeCount);
+		}
+
+		[Fact]
+		public void TypeReference_UsesTypeParametersOfItsGeneric()
+		{
+			// T Find<T>(...)
+			Method find = new Method("T", "Find");
+			find.AddTypeParameter(new TypeParameter("T"));
+			TypeReferenceExpression listOfT = new TypeReferenceExpression("List");
+			listOfT.AddTypeArgument(new TypeReferenceExpression("T"));
+			TypeReferenceExpression arrayOfT = new TypeReferenceExpression(new TypeReferenceExpression("T"), 1);
+			TypeReferenceExpression ints = new TypeReferenceExpression(new TypeReferenceExpression("int"), 2);
+
+			Assert.True(new TypeReferenceExpression("T").UsesTypeParameters(find));
+			Assert.True(listOfT.UsesTypeParameters(find));
+			Assert.True(arrayOfT.UsesTypeParameters(find));
+			Assert.False(ints.UsesTypeParameters(find));
+			Assert.False(listOfT.UsesTypeParameters(new Method("void", "Clear")));
+
+			Assert.Equal("List<T>", listOfT.ToString());
+			Assert.Equal("int[,]", ints.ToString());
+			Assert.True(ints.IsArrayType);
+			Assert.Equal(2, ((ITypeReferenceExpression)ints).Rank);
+			Assert.Equal("int", ((ITypeReferenceExpression)ints).BaseType.Name);
+			Assert.False(ints.IsIdenticalTo(new TypeReferenceExpression(new TypeReferenceExpression("int"), 1)));
+		}
+
+		[Fact]
+		public void Query_KeepsItsClausesAndRangeVariables()
+		{
+			// from c in customers where c.Active select c.Name
+			FromExpression from = new FromExpression();
+			from.AddInExpression(new InExpression(new QueryIdent("c"), Ref("customers")));
+			WhereExpression where = new WhereExpression(new QualifiedElementReference(Ref("c"), "Active", SourceRange.Empty));
+			SelectExpression select = new SelectExpression();
+			select.AddReturnedExpression(new QualifiedElementReference(Ref("c"), "Name", SourceRange.Empty));
+			QueryExpression query = new QueryExpression();
+			query.AddDetailNode(from);
+			query.AddDetailNode(where);
+			query.AddDetailNode(select);
+
+			InExpression source = (InExpression)from.InExpressions[0];
+			Assert.Equal("c", source.QueryIdent.Name);
+			Assert.Equal("customers", source.Expression.Name);
+			Assert.Same(source, source.QueryIdent.Parent);
+			Assert.Equal("Name", select.ReturnedElements[0].Name);
+
+			QueryExpression copy = (QueryExpression)query.Clone();
+			Assert.True(copy.IsIdenticalTo(query));
+			FromExpression copiedFrom = (FromExpression)copy.DetailNodes[0];
+			Assert.NotSame(source, copiedFrom.InExpressions[0]);
+			Assert.Same(copiedFrom, copiedFrom.InExpressions[0].Parent);
+
+			// where c.Active becomes where c.Closed in the copy only
+			WhereExpression copiedWhere = (WhereExpression)copy.DetailNodes[1];
+			LanguageElement.ReplaceChildElement(copiedWhere.WhereClause, new QualifiedElementReference(Ref("c"), "Closed", SourceRange.Empty));
+			Assert.Equal("Closed", copiedWhere.WhereClause.Name);
+			Assert.False(copy.IsIdenticalTo(query));
+			Assert.Equal("Active", where.WhereClause.Name);
 		}
 
 		[Fact]

@@ -20,7 +20,13 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.AssignmentExpression; } }
 
+		/// <summary>The assignment's operator; AssignmentOperator is the same value.</summary>
 		public AssignmentOperatorType AssignmentOperatorType
+		{
+			get { return _AssignmentOperatorType; }
+			set { _AssignmentOperatorType = value; }
+		}
+		public AssignmentOperatorType AssignmentOperator
 		{
 			get { return _AssignmentOperatorType; }
 			set { _AssignmentOperatorType = value; }

@@ -20,6 +20,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Expression _LeftSide;
 		Expression _RightSide;
 		BinaryOperatorType _BinaryOperator;
+		SourceRange _OperatorRange;
 
 		public BinaryOperatorExpression()
 		{
@@ -60,6 +61,19 @@ namespace DevExpress.CodeRush.StructuralParser
 				_BinaryOperator = value;
 				InternalName = GetOperatorText(value);
 			}
+		}
+
+		/// <summary>Where the operator stands in the file (set by the parser).</summary>
+		public SourceRange OperatorRange
+		{
+			get { return _OperatorRange; }
+			set { _OperatorRange = value; }
+		}
+		/// <summary>The operator as written; set with the operator, and changeable apart from it.</summary>
+		public string OperatorText
+		{
+			get { return Name; }
+			set { Name = value; }
 		}
 
 		/// <summary>The operator that a text stands for; None for a text that names no operator.</summary>
@@ -123,6 +137,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			_LeftSide = GetClonedNode(operation, operation._LeftSide) as Expression;
 			_RightSide = GetClonedNode(operation, operation._RightSide) as Expression;
 			_BinaryOperator = operation._BinaryOperator;
+			_OperatorRange = operation._OperatorRange;
 		}
 
 		IExpression IBinaryOperatorExpression.LeftSide { get { return _LeftSide; } }

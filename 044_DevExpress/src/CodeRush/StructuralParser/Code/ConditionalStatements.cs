@@ -16,10 +16,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			Condition = condition;
 		}
 
+		/// <summary>The condition; the same part as Expression.</summary>
 		public Expression Condition
 		{
-			get { return HeadExpression; }
-			set { HeadExpression = value; }
+			get { return Expression; }
+			set { Expression = value; }
 		}
 		public void SetCondition(Expression condition)
 		{
@@ -173,6 +174,12 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (incrementor != null)
 				_Incrementors.Add(incrementor);
 		}
+		public void AddIncrementors(ICollection incrementors)
+		{
+			if (incrementors != null)
+				foreach (object incrementor in incrementors)
+					AddIncrementor(incrementor as Expression);
+		}
 
 		protected override void GetOwnedParts(List<LanguageElement> parts)
 		{
@@ -213,12 +220,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		IExpressionCollection IForStatement.Incrementors { get { return _Incrementors; } }
 	}
 
-	/// <summary>foreach (loopVariable in expression) { body }: the loop variable, then the collection.</summary>
+	/// <summary>
+	/// foreach (loopVariable in expression) { body }: the loop variable, the walked collection
+	/// (the statement's Expression), then in Visual Basic the variable after Next.
+	/// </summary>
 	[Serializable]
 	public class ForEach : ParentingStatement, IForEachStatement
 	{
 		LanguageElement _LoopVariable;
-		Expression _Expression;
+		Expression _NextExpression;
 
 		public ForEach()
 		{
@@ -227,6 +237,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			LoopVariable = loopVariable;
 			Expression = expression;
+		}
+		public ForEach(LanguageElement loopVariable, Expression expression, Expression nextExpression)
+			: this(loopVariable, expression)
+		{
+			NextExpression = nextExpression;
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ForEach; } }
@@ -237,24 +252,26 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _LoopVariable; }
 			set { SetOwnedPart(ref _LoopVariable, value); }
 		}
-		/// <summary>The collection that is walked.</summary>
-		public Expression Expression
+		/// <summary>The variable named after Next in Visual Basic, or null.</summary>
+		public Expression NextExpression
 		{
-			get { return _Expression; }
-			set { SetOwnedPart(ref _Expression, value); }
+			get { return _NextExpression; }
+			set { SetOwnedPart(ref _NextExpression, value); }
 		}
 
 		protected override void GetOwnedParts(List<LanguageElement> parts)
 		{
 			parts.Add(_LoopVariable);
-			parts.Add(_Expression);
+			base.GetOwnedParts(parts);
+			parts.Add(_NextExpression);
 		}
 		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
 		{
+			base.ReplaceOwnedReference(oldElement, newElement);
 			if (_LoopVariable == oldElement)
 				_LoopVariable = newElement;
-			else if (_Expression == oldElement)
-				_Expression = newElement as Expression;
+			else if (_NextExpression == oldElement)
+				_NextExpression = newElement as Expression;
 		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
@@ -263,9 +280,9 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (statement == null)
 				return;
 			_LoopVariable = GetClonedNode(statement, statement._LoopVariable);
-			_Expression = GetClonedNode(statement, statement._Expression) as Expression;
+			_NextExpression = GetClonedNode(statement, statement._NextExpression) as Expression;
 		}
 
-		IExpression IForEachStatement.Expression { get { return _Expression; } }
+		IExpression IForEachStatement.Expression { get { return Expression; } }
 	}
 }

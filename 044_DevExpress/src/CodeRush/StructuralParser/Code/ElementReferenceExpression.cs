@@ -6,6 +6,8 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public class ElementReferenceExpression : ReferenceExpressionBase, IElementReferenceExpression
 	{
+		bool _IsModified;
+
 		public ElementReferenceExpression()
 		{
 		}
@@ -23,5 +25,49 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ElementReferenceExpression; } }
+
+		/// <summary>True where the reference is written to (assigned, passed by ref or out, incremented).</summary>
+		public bool IsModified
+		{
+			get { return _IsModified; }
+			set { _IsModified = value; }
+		}
+
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			ElementReferenceExpression reference = source as ElementReferenceExpression;
+			if (reference != null)
+				_IsModified = reference._IsModified;
+		}
+	}
+
+	/// <summary>A reference reached through a qualifier (source.Name): the qualifier is the source.</summary>
+	[Serializable]
+	public class QualifiedElementReference : ElementReferenceExpression, IQualifiedElementReferenceExpression
+	{
+		public QualifiedElementReference()
+		{
+		}
+		public QualifiedElementReference(string name)
+			: base(name)
+		{
+		}
+		public QualifiedElementReference(string name, SourceRange range)
+			: base(name, range)
+		{
+		}
+		public QualifiedElementReference(Expression source, string name, SourceRange range)
+			: base(source, name, range)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.QualifiedElementReference; } }
+
+		public Expression Source
+		{
+			get { return Qualifier; }
+			set { Qualifier = value; }
+		}
 	}
 }

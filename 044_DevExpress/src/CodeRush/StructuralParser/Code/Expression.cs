@@ -21,5 +21,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return AreIdentical(this, expression);
 		}
+
+		/// <summary>The type the expression yields, as the resolver finds it; null without a resolver.</summary>
+		public virtual IElement Resolve(ISourceTreeResolver resolver)
+		{
+			return resolver == null ? null : resolver.ResolveElementType(this);
+		}
 	}
 }

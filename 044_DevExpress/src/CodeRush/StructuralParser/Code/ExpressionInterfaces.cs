@@ -20,17 +20,19 @@ namespace DevExpress.CodeRush.StructuralParser
 		ITypeReferenceExpressionCollection TypeArguments { get; }
 	}
 
-	/// <summary>A reference by name, optionally qualified (a.B).</summary>
-	public interface IReferenceExpression : IGenericExpression
+	/// <summary>A reference by name, optionally qualified (a.B): the Source is the qualifier.</summary>
+	public interface IReferenceExpression : IGenericExpression, IWithSource
 	{
+		/// <summary>A qualifier written into the name (IFoo.Bar of an explicit implementation), or null.</summary>
 		IExpression NameQualifier { get; }
-		/// <summary>The qualifier the name is reached through, or null.</summary>
-		IExpression Source { get; }
+		bool IsMulOperator { get; }
 		string FullSignature { get; }
 	}
 
 	public interface IElementReferenceExpression : IReferenceExpression
 	{
+		/// <summary>True where the reference is written to (assigned, passed by ref or out, incremented).</summary>
+		bool IsModified { get; }
 	}
 
 	public interface IQualifiedElementReferenceExpression : IElementReferenceExpression, IWithSource
@@ -57,6 +59,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool IsNullLiteral { get; }
 		bool IsStringLiteral { get; }
 		bool IsCharLiteral { get; }
+		bool IsVerbatimString { get; }
 		bool IsInterpolatedString { get; }
 	}
 
@@ -127,6 +130,8 @@ namespace DevExpress.CodeRush.StructuralParser
 	public interface IIndexerExpression : IExpression, IWithArguments, IWithSource
 	{
 		IExpressionCollection Arguments { get; }
+		/// <summary>True for a Visual Basic dictionary access (source!key).</summary>
+		bool IsExclamationOperator { get; }
 	}
 
 	public interface ITypeCastExpression : IExpression
@@ -182,5 +187,147 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	public interface ILambdaExpression : IAnonymousMethodExpression
 	{
+	}
+
+	/// <summary>Name = value inside an object initializer.</summary>
+	public interface IMemberInitializerExpression : IExpression
+	{
+		IExpression Value { get; }
+	}
+
+	/// <summary>An operator applied to one operand that is given as its Expression (&amp;x, await x, checked(x)).</summary>
+	public interface IAddressOfExpression : IExpression
+	{
+		IExpression Expression { get; }
+	}
+
+	public interface IAwaitExpression : IExpression
+	{
+		IExpression SourceExpression { get; }
+	}
+
+	public interface ICheckedExpression : IExpression
+	{
+		IExpression Expression { get; }
+	}
+
+	public interface IUncheckedExpression : IExpression
+	{
+		IExpression Expression { get; }
+	}
+
+	public interface IDeleteExpression : IExpression
+	{
+		IExpression Expression { get; }
+	}
+
+	/// <summary>Several expressions standing as one (a comma expression).</summary>
+	public interface IComplexExpression : IExpression
+	{
+		IExpressionCollection Expressions { get; }
+	}
+
+	/// <summary>default(T).</summary>
+	public interface IDefaultValueExpression : IExpression
+	{
+		ITypeReferenceExpression TypeReference { get; }
+	}
+
+	/// <summary>sizeof(T).</summary>
+	public interface ISizeOfExpression : IExpression
+	{
+		IExpression TypeReference { get; }
+	}
+
+	/// <summary>An argument left out of an argument list (Foo(1, , 3) in Visual Basic).</summary>
+	public interface IEmptyArgumentExpression : IExpression
+	{
+	}
+
+	public interface IEqualsExpression : IBinaryOperatorExpression
+	{
+	}
+
+	/// <summary>a ?? b.</summary>
+	public interface INullCoalescingExpression : IBinaryOperatorExpression
+	{
+	}
+
+	/// <summary>a is T.</summary>
+	public interface ITypeCheckExpression : IBinaryOperatorExpression
+	{
+	}
+
+	/// <summary>a Is b (Visual Basic).</summary>
+	public interface IIsExpression : IBinaryOperatorExpression
+	{
+	}
+
+	/// <summary>a IsNot b (Visual Basic).</summary>
+	public interface IIsNotExpression : IBinaryOperatorExpression
+	{
+	}
+
+	/// <summary>TypeOf a Is T (Visual Basic).</summary>
+	public interface ITypeOfIsExpression : IExpression
+	{
+		IExpression Expression { get; }
+		ITypeReferenceExpression TypeReference { get; }
+	}
+
+	/// <summary>If(condition, falseValue) (Visual Basic).</summary>
+	public interface IIfOperatorExpression : IConditionalExpression
+	{
+	}
+
+	/// <summary>a as T.</summary>
+	public interface ICastTargetExpression : ITypeCastExpression
+	{
+	}
+
+	/// <summary>CType(a, T) (Visual Basic).</summary>
+	public interface ICTypeExpression : ITypeCastExpression
+	{
+	}
+
+	/// <summary>DirectCast(a, T) (Visual Basic).</summary>
+	public interface IDirectCastExpression : ITypeCastExpression
+	{
+	}
+
+	public interface IUnaryIncrementExpression : IUnaryOperatorExpression
+	{
+	}
+
+	public interface IUnaryDecrementExpression : IUnaryOperatorExpression
+	{
+	}
+
+	/// <summary>A member access operator standing alone (-&gt;, ::).</summary>
+	public interface IMemberAccessExpression : IExpression
+	{
+	}
+
+	/// <summary>MyClass (Visual Basic).</summary>
+	public interface IMyClassExpression : IThisReferenceExpression
+	{
+	}
+
+	/// <summary>alias::Name, global::Name.</summary>
+	public interface IQualifiedAliasExpression : IElementReferenceExpression
+	{
+		bool IsGlobal { get; }
+	}
+
+	/// <summary>A reference with a type character (name$ in Visual Basic).</summary>
+	public interface ITypedElementReferenceExpression : IElementReferenceExpression
+	{
+		char TypeCharacter { get; }
+	}
+
+	/// <summary>{ 1, 2 } standing for a collection's initializer (Visual Basic From { ... }).</summary>
+	public interface IShortInitializeExpression : IExpression
+	{
+		IExpressionCollection Arguments { get; }
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 
 namespace DevExpress.CodeRush.StructuralParser
 {
@@ -15,12 +16,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Lock; } }
-
-		public Expression Expression
-		{
-			get { return HeadExpression; }
-			set { HeadExpression = value; }
-		}
 
 		IExpression ILockStatement.Expression { get { return Expression; } }
 	}
@@ -39,12 +34,12 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Switch; } }
 
-		public Expression Expression
+		public void AddCaseStatements(ICollection cases)
 		{
-			get { return HeadExpression; }
-			set { HeadExpression = value; }
+			if (cases != null)
+				foreach (object item in cases)
+					AddNode(item as LanguageElement);
 		}
-
 		/// <summary>The case (and default) sections, in order.</summary>
 		public LanguageElementCollection CaseStatements
 		{
@@ -76,12 +71,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Case; } }
-
-		public Expression Expression
-		{
-			get { return HeadExpression; }
-			set { HeadExpression = value; }
-		}
 
 		public bool IsDefault
 		{

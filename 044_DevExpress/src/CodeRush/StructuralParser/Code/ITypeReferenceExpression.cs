@@ -16,5 +16,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool IsManaged { get; }
 		bool IsVolatile { get; }
 		bool IsDynamic { get; }
+		/// <summary>True when the type is, or is built from, a type parameter of <paramref name="generic"/>.</summary>
+		bool UsesTypeParameters(IGenericElement generic);
 	}
 }

@@ -31,6 +31,12 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (initializer != null)
 				_Initializers.Add(initializer);
 		}
+		public void AddInitializers(ICollection initializers)
+		{
+			if (initializers != null)
+				foreach (object initializer in initializers)
+					AddInitializer(initializer as Expression);
+		}
 
 		protected override void GetOwnedParts(List<LanguageElement> parts)
 		{
@@ -92,6 +98,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		TypeReferenceExpression _BaseType;
 		ExpressionCollection _Dimensions;
 		ArrayInitializerExpression _Initializer;
+		bool _IsStackAlloc;
 
 		public ArrayCreateExpression()
 		{
@@ -132,6 +139,12 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _Initializer; }
 			set { SetOwnedPart(ref _Initializer, value); }
 		}
+		/// <summary>True for stackalloc T[n].</summary>
+		public bool IsStackAlloc
+		{
+			get { return _IsStackAlloc; }
+			set { _IsStackAlloc = value; }
+		}
 
 		protected override void GetOwnedParts(List<LanguageElement> parts)
 		{
@@ -157,6 +170,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			_BaseType = creation == null ? null : GetClonedNode(creation, creation._BaseType) as TypeReferenceExpression;
 			_Initializer = creation == null ? null : GetClonedNode(creation, creation._Initializer) as ArrayInitializerExpression;
 			_Dimensions = CloneOwnedList(creation, creation == null ? null : creation._Dimensions);
+			_IsStackAlloc = creation != null && creation._IsStackAlloc;
 		}
 
 		ITypeReferenceExpression IArrayCreateExpression.BaseType { get { return _BaseType; } }

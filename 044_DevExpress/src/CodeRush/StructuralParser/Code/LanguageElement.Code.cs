@@ -12,21 +12,19 @@ namespace DevExpress.CodeRush.StructuralParser
 	public abstract partial class LanguageElement
 	{
 		/// <summary>
-		/// The nearest ancestor that is a statement or a variable declaration, or null. The element
-		/// itself is not considered.
+		/// The nearest ancestor that is a statement or a variable (a local, a field, a parameter),
+		/// or null. The element itself is not considered.
 		/// </summary>
 		public LanguageElement GetParentStatementOrVariable()
 		{
 			for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
-				if (parent is Statement || IsVariableDeclaration(parent.ElementType))
+				if (parent is IStatement || parent is IBaseVariable)
 					return parent;
 			return null;
 		}
-		static bool IsVariableDeclaration(LanguageElementType type)
+		IElement IElement.GetParentStatementOrVariable()
 		{
-			return type == LanguageElementType.Variable || type == LanguageElementType.InitializedVariable
-				|| type == LanguageElementType.Const || type == LanguageElementType.ConstVariable
-				|| type == LanguageElementType.LocalVariable || type == LanguageElementType.ImplicitVariable;
+			return GetParentStatementOrVariable();
 		}
 
 		/// <summary>The nearest ancestor that is a statement with a body (if, loop, try, block, ...), or null.</summary>
@@ -195,6 +193,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>Fills an owned list with the given items (a list handed to a setter is copied, not kept).</summary>
 		protected void FillOwnedList(ExpressionCollection list, ICollection items)
 		{
+			if (list == items)
+				return;
 			list.Clear();
 			if (items != null)
 				list.AddRange(items);

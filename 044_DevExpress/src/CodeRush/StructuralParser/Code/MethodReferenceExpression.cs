@@ -17,6 +17,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			: base(name, range)
 		{
 		}
+		public MethodReferenceExpression(Expression qualifier, string name)
+			: base(qualifier, name)
+		{
+		}
 		public MethodReferenceExpression(Expression qualifier, string name, SourceRange range)
 			: base(qualifier, name, range)
 		{

@@ -50,6 +50,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (argument != null)
 				_Arguments.Add(argument);
 		}
+		public void AddArguments(ICollection arguments)
+		{
+			if (arguments != null)
+				_Arguments.AddRange(arguments);
+		}
 		public ObjectInitializerExpression ObjectInitializer
 		{
 			get { return _ObjectInitializer; }

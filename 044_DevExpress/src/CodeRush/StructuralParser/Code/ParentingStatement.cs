@@ -22,11 +22,18 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 
-		/// <summary>The expression the statement stands on (its condition or value), or null.</summary>
-		protected Expression HeadExpression
+		/// <summary>
+		/// The expression the statement stands on: the condition of an if or a loop, the value of a
+		/// switch or a case, the locked object, the collection a foreach walks; or null.
+		/// </summary>
+		public Expression Expression
 		{
 			get { return _HeadExpression; }
 			set { SetOwnedPart(ref _HeadExpression, value); }
+		}
+		public void SetExpression(Expression expression)
+		{
+			Expression = expression;
 		}
 
 		/// <summary>True when the body is written in braces (or, in Visual Basic, as a block).</summary>

@@ -41,6 +41,12 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _PrimitiveType; }
 			set { _PrimitiveType = value; }
 		}
+		/// <summary>True for a verbatim string (@"..."); IsVerbatimString is the same flag.</summary>
+		public bool IsVerbatimStringLiteral
+		{
+			get { return _IsVerbatimString; }
+			set { _IsVerbatimString = value; }
+		}
 		public bool IsVerbatimString
 		{
 			get { return _IsVerbatimString; }
@@ -48,6 +54,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		/// <summary>True for an interpolated string ($"..."), whose value is its text without the $.</summary>
 		public bool IsInterpolatedString
+		{
+			get { return _IsInterpolatedString; }
+			set { _IsInterpolatedString = value; }
+		}
+		public bool IsInterpolatedStringLiteral
 		{
 			get { return _IsInterpolatedString; }
 			set { _IsInterpolatedString = value; }

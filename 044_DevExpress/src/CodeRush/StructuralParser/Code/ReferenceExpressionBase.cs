@@ -12,7 +12,9 @@ namespace DevExpress.CodeRush.StructuralParser
 	public abstract class ReferenceExpressionBase : Expression, IReferenceExpression, IWithSource
 	{
 		Expression _Qualifier;
+		Expression _NameQualifier;
 		TypeReferenceExpressionCollection _TypeArguments;
+		bool _IsMulOperator;
 
 		protected ReferenceExpressionBase()
 		{
@@ -27,6 +29,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			: this(name)
 		{
 			SetRange(range);
+		}
+		protected ReferenceExpressionBase(Expression qualifier, string name)
+			: this(name)
+		{
+			Qualifier = qualifier;
 		}
 		protected ReferenceExpressionBase(Expression qualifier, string name, SourceRange range)
 			: this(name, range)
@@ -43,6 +50,21 @@ namespace DevExpress.CodeRush.StructuralParser
 		public void SetQualifier(Expression qualifier)
 		{
 			Qualifier = qualifier;
+		}
+		/// <summary>
+		/// A qualifier written into the name itself where it is not the expression the name is
+		/// reached through (an explicit interface name, IFoo.Bar); null for most references.
+		/// </summary>
+		public Expression NameQualifier
+		{
+			get { return _NameQualifier; }
+			set { SetOwnedPart(ref _NameQualifier, value); }
+		}
+		/// <summary>True for a name that is written as an operator (the * of a C++ dereference).</summary>
+		public bool IsMulOperator
+		{
+			get { return _IsMulOperator; }
+			set { _IsMulOperator = value; }
 		}
 
 		public TypeReferenceExpressionCollection TypeArguments
@@ -80,6 +102,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		protected override void GetOwnedParts(List<LanguageElement> parts)
 		{
 			parts.Add(_Qualifier);
+			parts.Add(_NameQualifier);
 			foreach (Expression argument in _TypeArguments)
 				parts.Add(argument);
 		}
@@ -87,6 +110,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			if (_Qualifier == oldElement)
 				_Qualifier = newElement as Expression;
+			if (_NameQualifier == oldElement)
+				_NameQualifier = newElement as Expression;
 			int index = _TypeArguments.IndexOf(oldElement);
 			if (index >= 0)
 				ReplaceInOwnedList(_TypeArguments, index, newElement as TypeReferenceExpression);
@@ -101,12 +126,13 @@ namespace DevExpress.CodeRush.StructuralParser
 				return;
 			}
 			_Qualifier = GetClonedNode(reference, reference._Qualifier) as Expression;
+			_NameQualifier = GetClonedNode(reference, reference._NameQualifier) as Expression;
+			_IsMulOperator = reference._IsMulOperator;
 			_TypeArguments = CloneOwnedList(reference, reference._TypeArguments);
 		}
 
-		IExpression IReferenceExpression.NameQualifier { get { return _Qualifier; } }
+		IExpression IReferenceExpression.NameQualifier { get { return _NameQualifier; } }
 		IExpression IWithSource.Source { get { return _Qualifier; } }
-		IExpression IReferenceExpression.Source { get { return _Qualifier; } }
 		ITypeReferenceExpressionCollection IGenericExpression.TypeArguments { get { return _TypeArguments; } }
 	}
 }

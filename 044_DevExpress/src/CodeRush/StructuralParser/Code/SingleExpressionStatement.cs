@@ -74,4 +74,28 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		IExpression IThrowStatement.Expression { get { return Expression; } }
 	}
+
+	/// <summary>yield return value;</summary>
+	[Serializable]
+	public class YieldReturn : SingleExpressionStatement, IYieldReturnStatement
+	{
+		public YieldReturn()
+		{
+		}
+		public YieldReturn(Expression expression)
+			: base(expression)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.YieldReturn; } }
+
+		IExpression IYieldReturnStatement.Expression { get { return Expression; } }
+	}
+
+	/// <summary>yield break;</summary>
+	[Serializable]
+	public class YieldBreak : Statement, IYieldBreakStatement
+	{
+		public override LanguageElementType ElementType { get { return LanguageElementType.YieldBreak; } }
+	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.StructuralParser
 {
@@ -14,5 +15,16 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Statement; } }
+
+		/// <summary>The statements of the body: the child nodes, in order.</summary>
+		public IEnumerable<IElement> GetBlockChildren()
+		{
+			for (int i = 0; i < NodeCount; i++)
+			{
+				IElement child = Nodes[i] as IElement;
+				if (child != null)
+					yield return child;
+			}
+		}
 	}
 }

@@ -133,4 +133,86 @@ namespace DevExpress.CodeRush.StructuralParser
 		IExpression Expression { get; }
 		bool IsConst { get; }
 	}
+
+	public interface ILabelStatement : IStatement
+	{
+	}
+
+	public interface IYieldStatement : IFlowBreakStatement
+	{
+	}
+
+	public interface IYieldReturnStatement : IYieldStatement
+	{
+		IExpression Expression { get; }
+	}
+
+	public interface IYieldBreakStatement : IYieldStatement
+	{
+	}
+
+	/// <summary>Call Foo() (Visual Basic).</summary>
+	public interface ICallStatement : IStatement
+	{
+		IExpression CalledExpression { get; }
+	}
+
+	public interface ICheckedStatement : IStatement
+	{
+	}
+
+	public interface IUncheckedStatement : IStatement
+	{
+	}
+
+	/// <summary>With expression ... End With (Visual Basic).</summary>
+	public interface IWithStatement : IStatement
+	{
+		IExpression Expression { get; }
+	}
+
+	/// <summary>AddHandler / RemoveHandler event, handler (Visual Basic).</summary>
+	public interface IHandlerStatement : IStatement
+	{
+		IExpression Expression { get; }
+		IExpression AddressExpression { get; }
+	}
+
+	public interface IAddHandlerStatement : IHandlerStatement
+	{
+	}
+
+	public interface IRemoveHandlerStatement : IHandlerStatement
+	{
+	}
+
+	/// <summary>
+	/// A statement that stands for nothing in the code, only groups others (several declarations
+	/// made by one line); walks take its children in its place.
+	/// </summary>
+	public interface IFakeStatement : IStatement
+	{
+	}
+
+	/// <summary>Exit Sub, Exit For, ... (Visual Basic).</summary>
+	public interface IExitStatement : IFlowBreakStatement
+	{
+	}
+
+	/// <summary>Stop (Visual Basic).</summary>
+	public interface IStopStatement : IFlowBreakStatement
+	{
+	}
+
+	/// <summary>End (Visual Basic), which ends the program.</summary>
+	public interface IAbortStatement : IFlowBreakStatement
+	{
+	}
+
+	/// <summary>One clause of a Visual Basic Case: a value, or a range (From To).</summary>
+	public interface ICaseClauseStatement : IStatement
+	{
+		IExpression StartExpression { get; }
+		IExpression EndExpression { get; }
+	}
 }

@@ -30,20 +30,23 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 
-	/// <summary>catch (exceptionVariable) when (condition) { body }, completing a Try or another Catch.</summary>
+	/// <summary>
+	/// catch (exceptionVariable) when (condition) { body }, completing a Try or another Catch.
+	/// The filter is the statement's Expression. The exception variable is kept as given: whoever
+	/// builds the catch adds it to the detail nodes where it belongs to the tree.
+	/// </summary>
 	[Serializable]
 	public class Catch : ParentingStatement, ICatchStatement
 	{
 		LanguageElement _ExceptionVariable;
-		Expression _Condition;
 
 		public Catch()
 		{
 		}
-		public Catch(LanguageElement exceptionVariable, Expression condition)
+		public Catch(LanguageElement exceptionVariable, LanguageElement condition)
 		{
-			ExceptionVariable = exceptionVariable;
-			Condition = condition;
+			_ExceptionVariable = exceptionVariable;
+			Expression = condition as Expression;
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Catch; } }
@@ -53,39 +56,31 @@ namespace DevExpress.CodeRush.StructuralParser
 		public LanguageElement ExceptionVariable
 		{
 			get { return _ExceptionVariable; }
-			set { SetOwnedPart(ref _ExceptionVariable, value); }
+			set { _ExceptionVariable = value; }
 		}
-		/// <summary>The filter (when ...), or null.</summary>
+		/// <summary>The filter (when ...), or null; the same part as Expression.</summary>
 		public Expression Condition
 		{
-			get { return _Condition; }
-			set { SetOwnedPart(ref _Condition, value); }
+			get { return Expression; }
+			set { Expression = value; }
 		}
 
-		protected override void GetOwnedParts(List<LanguageElement> parts)
-		{
-			parts.Add(_ExceptionVariable);
-			parts.Add(_Condition);
-		}
 		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
 		{
+			base.ReplaceOwnedReference(oldElement, newElement);
 			if (_ExceptionVariable == oldElement)
 				_ExceptionVariable = newElement;
-			else if (_Condition == oldElement)
-				_Condition = newElement as Expression;
 		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			base.CloneDataFrom(source, options);
 			Catch statement = source as Catch;
-			if (statement == null)
-				return;
-			_ExceptionVariable = GetClonedNode(statement, statement._ExceptionVariable);
-			_Condition = GetClonedNode(statement, statement._Condition) as Expression;
+			if (statement != null)
+				_ExceptionVariable = GetClonedNode(statement, statement._ExceptionVariable);
 		}
 
 		IElement ICatchStatement.ExceptionVariable { get { return _ExceptionVariable; } }
-		IElement ICatchStatement.Condition { get { return _Condition; } }
+		IElement ICatchStatement.Condition { get { return Expression; } }
 	}
 
 	/// <summary>finally { body }, completing a Try or a Catch.</summary>
@@ -129,6 +124,21 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 
+	/// <summary>label: — the target of a goto; the label's name is the statement's name.</summary>
+	[Serializable]
+	public class Label : Statement, ILabelStatement
+	{
+		public Label()
+		{
+		}
+		public Label(string name)
+		{
+			Name = name ?? string.Empty;
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.Label; } }
+	}
+
 	/// <summary>using (initializers) { body }: the resources are the parts, the body the child nodes.</summary>
 	[Serializable]
 	public class UsingStatement : ParentingStatement, IUsingStatement
@@ -146,14 +156,22 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Initializers.Add(initializer);
 			UpdateOwnedParts();
 		}
+		public void AddInitializers(ICollection initializers)
+		{
+			if (initializers != null)
+				foreach (object initializer in initializers)
+					AddInitializer(initializer as LanguageElement);
+		}
 
 		protected override void GetOwnedParts(List<LanguageElement> parts)
 		{
 			foreach (LanguageElement initializer in _Initializers)
 				parts.Add(initializer);
+			base.GetOwnedParts(parts);
 		}
 		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
 		{
+			base.ReplaceOwnedReference(oldElement, newElement);
 			int index = _Initializers.IndexOf(oldElement);
 			if (index < 0)
 				return;
@@ -222,6 +240,14 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			get { return _AssignmentOperator; }
 			set { _AssignmentOperator = value; }
+		}
+		public void SetLeftSide(Expression leftSide)
+		{
+			LeftSide = leftSide;
+		}
+		public void SetExpression(Expression expression)
+		{
+			Expression = expression;
 		}
 
 		/// <summary>The operator a text stands for ("=", "+=", ...); an empty text is a plain assignment.</summary>

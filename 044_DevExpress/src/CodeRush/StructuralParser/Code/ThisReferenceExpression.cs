@@ -14,6 +14,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			Name = name ?? string.Empty;
 		}
+		public ThisReferenceExpression(string name, SourceRange range)
+			: this(name)
+		{
+			SetRange(range);
+		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ThisReferenceExpression; } }
 	}

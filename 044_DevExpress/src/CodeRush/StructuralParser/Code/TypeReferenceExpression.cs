@@ -14,6 +14,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		int _Rank;
 		TypeReferenceType _TypeReferenceType;
 		bool _IsVolatile;
+		bool _IsNullable;
+		bool _IsManaged;
+		bool _IsDynamic;
 
 		public TypeReferenceExpression()
 		{
@@ -71,13 +74,47 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsArrayType { get { return _Rank > 0 || _TypeReferenceType == TypeReferenceType.Array; } }
 		public bool IsPointerType { get { return _TypeReferenceType == TypeReferenceType.Pointer; } }
 		public bool IsReferenceType { get { return _TypeReferenceType == TypeReferenceType.Reference; } }
-		public bool IsNullable { get { return _TypeReferenceType == TypeReferenceType.Nullable; } }
-		public bool IsManaged { get { return _TypeReferenceType == TypeReferenceType.Managed; } }
-		public bool IsDynamic { get { return _TypeReferenceType == TypeReferenceType.Dynamic || (Qualifier == null && Name == "dynamic"); } }
+		/// <summary>T? (set, or made with TypeReferenceType.Nullable).</summary>
+		public bool IsNullable
+		{
+			get { return _IsNullable || _TypeReferenceType == TypeReferenceType.Nullable; }
+			set { _IsNullable = value; }
+		}
+		/// <summary>A managed handle, T^ (set, or made with TypeReferenceType.Managed).</summary>
+		public bool IsManaged
+		{
+			get { return _IsManaged || _TypeReferenceType == TypeReferenceType.Managed; }
+			set { _IsManaged = value; }
+		}
+		/// <summary>The dynamic type (set, made with TypeReferenceType.Dynamic, or named dynamic).</summary>
+		public bool IsDynamic
+		{
+			get { return _IsDynamic || _TypeReferenceType == TypeReferenceType.Dynamic || (Qualifier == null && Name == "dynamic"); }
+			set { _IsDynamic = value; }
+		}
 		public bool IsVolatile
 		{
 			get { return _IsVolatile; }
 			set { _IsVolatile = value; }
+		}
+
+		/// <summary>
+		/// True when the type is a type parameter of <paramref name="generic"/>, or is built from one
+		/// (as a type argument, or as the element type of an array, pointer or nullable type).
+		/// </summary>
+		public bool UsesTypeParameters(IGenericElement generic)
+		{
+			if (generic == null || !generic.IsGeneric)
+				return false;
+			foreach (TypeReferenceExpression argument in TypeArguments)
+				if (argument.UsesTypeParameters(generic))
+					return true;
+			if (_BaseType != null)
+				return _BaseType.UsesTypeParameters(generic);
+			foreach (ITypeParameter parameter in generic.TypeParameters)
+				if (parameter.Name == Name)
+					return true;
+			return false;
 		}
 
 		/// <summary>The name as written: the qualified name with type arguments, and [] for an array.</summary>
@@ -115,7 +152,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		protected internal override bool HasSameDataAs(LanguageElement other)
 		{
 			TypeReferenceExpression type = (TypeReferenceExpression)other;
-			return _Rank == type._Rank && _TypeReferenceType == type._TypeReferenceType && _IsVolatile == type._IsVolatile;
+			return _Rank == type._Rank && _TypeReferenceType == type._TypeReferenceType && _IsVolatile == type._IsVolatile
+				&& IsNullable == type.IsNullable && IsManaged == type.IsManaged;
 		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
@@ -127,6 +165,9 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Rank = type._Rank;
 			_TypeReferenceType = type._TypeReferenceType;
 			_IsVolatile = type._IsVolatile;
+			_IsNullable = type._IsNullable;
+			_IsManaged = type._IsManaged;
+			_IsDynamic = type._IsDynamic;
 		}
 		ITypeReferenceExpression ITypeReferenceExpression.BaseType { get { return _BaseType; } }
 	}

@@ -10,6 +10,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Expression _Expression;
 		UnaryOperatorType _UnaryOperator;
 		bool _IsPostOperator;
+		SourceRange _OperatorRange;
 
 		public UnaryOperatorExpression()
 		{
@@ -41,6 +42,18 @@ namespace DevExpress.CodeRush.StructuralParser
 				_UnaryOperator = value;
 				InternalName = GetOperatorText(value);
 			}
+		}
+		/// <summary>Where the operator stands in the file (set by the parser).</summary>
+		public SourceRange OperatorRange
+		{
+			get { return _OperatorRange; }
+			set { _OperatorRange = value; }
+		}
+		/// <summary>The operator as written; set with the operator, and changeable apart from it.</summary>
+		public string OperatorText
+		{
+			get { return Name; }
+			set { Name = value; }
 		}
 		/// <summary>True when the operator follows its operand (i++).</summary>
 		public bool IsPostOperator
@@ -88,6 +101,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Expression = GetClonedNode(operation, operation._Expression) as Expression;
 			_UnaryOperator = operation._UnaryOperator;
 			_IsPostOperator = operation._IsPostOperator;
+			_OperatorRange = operation._OperatorRange;
 		}
 
 		IExpression IUnaryOperatorExpression.Expression { get { return _Expression; } }
@@ -103,6 +117,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public LogicalInversion(Expression expression)
 			: base(UnaryOperatorType.LogicalInversion, expression, false)
+		{
+		}
+		public LogicalInversion(Expression expression, bool isPostOperator)
+			: base(UnaryOperatorType.LogicalInversion, expression, isPostOperator)
 		{
 		}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.StructuralParser
@@ -179,6 +180,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	{
 		Expression _Qualifier;
 		ExpressionCollection _Arguments;
+		bool _IsExclamationOperator;
 
 		public IndexerExpression()
 		{
@@ -203,10 +205,21 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _Arguments; }
 			set { FillOwnedList(_Arguments, value); }
 		}
+		/// <summary>True for a Visual Basic dictionary access (source!key).</summary>
+		public bool IsExclamationOperator
+		{
+			get { return _IsExclamationOperator; }
+			set { _IsExclamationOperator = value; }
+		}
 		public void AddArgument(Expression argument)
 		{
 			if (argument != null)
 				_Arguments.Add(argument);
+		}
+		public void AddArguments(ICollection arguments)
+		{
+			if (arguments != null)
+				_Arguments.AddRange(arguments);
 		}
 
 		protected override void GetOwnedParts(List<LanguageElement> parts)
@@ -228,6 +241,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			base.CloneDataFrom(source, options);
 			IndexerExpression indexer = source as IndexerExpression;
 			_Qualifier = indexer == null ? null : GetClonedNode(indexer, indexer._Qualifier) as Expression;
+			_IsExclamationOperator = indexer != null && indexer._IsExclamationOperator;
 			_Arguments = CloneOwnedList(indexer, indexer == null ? null : indexer._Arguments);
 		}
 

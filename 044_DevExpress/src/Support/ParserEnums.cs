@@ -1,0 +1,84 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser {
+	/// <summary>
+	/// How a file is parsed; the flags combine.
+	/// </summary>
+	[Flags]
+	public enum ParsingMode {
+		Normal = 0,
+		Default = Normal,
+		/// <summary>Comments are bound into the parse tree.</summary>
+		BindComments = 1,
+		/// <summary>The user's formatting is kept with the elements.</summary>
+		SaveUserFormat = 2,
+		/// <summary>The text open in memory is parsed even where a cached or disk copy exists.</summary>
+		ForceParseInMemoryFile = 4,
+	}
+
+	/// <summary>
+	/// The build action of a project item, numbered as the project system numbers it.
+	/// </summary>
+	public enum SourceFileBuildAction {
+		None = 0,
+		Compile = 1,
+		Content = 2,
+		EmbeddedResource = 3,
+		/// <summary>A file that holds accessor definitions for another file.</summary>
+		AccessorDefinition = 4,
+	}
+
+	/// <summary>
+	/// The target framework of a project. None: the project names none; Undefined: not known.
+	/// </summary>
+	public enum FrameworkVersion {
+		Undefined = -1,
+		None = 0,
+		Framework1_0,
+		Framework2_0,
+		Framework3_0,
+		Framework3_5,
+		Framework4_0,
+		Framework4_5,
+	}
+
+	/// <summary>
+	/// How a C++ project uses the CLR, numbered as the project property that holds it.
+	/// </summary>
+	public enum CLRSupportType {
+		NoCLRSupport = 0,
+		CLRSupport = 1,
+		PureCLRSupport = 2,
+		SafeCLRSupport = 3,
+		OldSyntaxCLRSupport = 4,
+	}
+
+	public enum OptionStrict {
+		Off = 0,
+		On = 1,
+	}
+	public enum OptionInfer {
+		Off = 0,
+		On = 1,
+	}
+	public enum OptionExplicit {
+		Off = 0,
+		On = 1,
+	}
+
+	/// <summary>
+	/// The language level a parser reads, by the IDE release that brought it.
+	/// </summary>
+	public enum ParserVersion {
+		VisualStudio2008 = 4,
+		Dev10 = 5,
+		Dev11 = 6,
+		Dev12 = 7,
+		Dev14 = 8,
+		Dev15 = 9,
+		Dev16 = 10,
+		Dev17 = 11,
+		Dev18 = 12,
+		VisualStudio2010 = Dev10,
+	}
+}
