@@ -1,4 +1,4 @@
-using System;  using DevExpress.SolriNex.Core;  using System.Collections.Generic;  using System.ComponentModel;  using System.IO;  namespace DevExpress.CodeRush.StructuralParser {
+using System;  using System.Collections.Generic;  using System.ComponentModel;  using System.IO;  namespace DevExpress.CodeRush.StructuralParser {
 	public partial class ScriptScopeModel {
 		static object _InstanceLock = new object();
 		Dictionary<string, List<ScriptScope>> _Scopes;

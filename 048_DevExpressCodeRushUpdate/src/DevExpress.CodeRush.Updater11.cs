@@ -1,5 +1,4 @@
 using System.ComponentModel.Design;
-using DevExpress.CodeRush.UpdateManager.State;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.ExtensionManager;
 using Microsoft.VisualStudio.ExtensionsExplorer;

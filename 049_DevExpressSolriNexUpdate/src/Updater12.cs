@@ -1,4 +1,4 @@
-namespace DevExpress.SolriNex.Update {
+namespace DevExpress.CodeRush.Update {
     /// <summary>
     /// IUpdater implementation; Initialize and Finalize must pair so the handler is added once and
     /// removed.

@@ -63,9 +63,11 @@ namespace DevExpress.Notifications.Client.VisualStudio
         public void AddUserNotification(Guid providerGuid, string identifier, string title, string description,
             uint severity, object context, DateTime expiration, bool isTransient)
         {
-            // The notification Guid is derived from the string identifier, so the same identifier
-            // maps to the same hub entry.
-            Guid notificationGuid = NotificationIdentifierUtil.GetGuidIdentifier(identifier);
+            // An identifier that is already a GUID, as AddNotifications makes it, is used as it
+            // is, so the hub entry reads back the same identifier; any other is hashed to one.
+            Guid notificationGuid;
+            if (!Guid.TryParse(identifier, out notificationGuid))
+                notificationGuid = NotificationIdentifierUtil.GetGuidIdentifier(identifier);
             manager.AddNotification(providerGuid, notificationGuid, title, description, context, isTransient);
         }
 

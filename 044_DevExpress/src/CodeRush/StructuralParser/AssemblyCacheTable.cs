@@ -25,12 +25,12 @@ namespace DevExpress.CodeRush.StructuralParser {
     }
 
     void AddAttribute(XmlDocument doc, XmlElement parent, string name, string value) {
-      XmlAttribute attribute = doc.CreateAttribute(name);
+      System.Xml.XmlAttribute attribute = doc.CreateAttribute(name);
       attribute.Value = value;
       parent.Attributes.Append(attribute);
     }
     string GetAttributeValue(XmlElement element, string name) {
-      XmlAttribute attribute = element.Attributes[name];
+      System.Xml.XmlAttribute attribute = element.Attributes[name];
       if (attribute == null)
         return string.Empty;
       return attribute.Value;
@@ -47,7 +47,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       _References.Add(path, new AssemblyReferenceInfo(path, guid, lastWriteTime, lastFileSize));
 
     }
-    void AddReferences(XmlNode root) {
+    void AddReferences(System.Xml.XmlNode root) {
       XmlNodeList nodes = root.SelectNodes("References/Reference");
       if (nodes == null)
         return;
@@ -76,9 +76,9 @@ namespace DevExpress.CodeRush.StructuralParser {
     /// -1 marks a missing or empty version, and it never equals INT_CacheVersion. A non-numeric
     /// value throws.
     /// </summary>
-    void LoadVersionInfo(XmlNode root) {
+    void LoadVersionInfo(System.Xml.XmlNode root) {
       _CacheVersion = -1;
-      XmlNode versionInfo = root.SelectSingleNode(STR_VersionInfo);
+      System.Xml.XmlNode versionInfo = root.SelectSingleNode(STR_VersionInfo);
       if (versionInfo == null)
         return;
       string versionInfoValue = GetAttributeValue(versionInfo as XmlElement, STR_Version);
@@ -101,7 +101,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       // With no resolver, external DTDs and entities are not fetched.
       doc.XmlResolver = null;
       byte[] bytes = FileUtilities.ReadFile(path);
-      XmlNode root;
+      System.Xml.XmlNode root;
       using (MemoryStream stream = new MemoryStream(bytes)) {
         doc.Load(stream);
       }

@@ -2,7 +2,6 @@ using System;
 
 using ITypeParameter = DevExpress.CodeRush.StructuralParser.ITypeParameter;
 using LanguageElementType = DevExpress.CodeRush.StructuralParser.LanguageElementType;
-using Name = DevExpress.CodeRush.StructuralParser.Name;
 using ITypeReferenceExpression = DevExpress.CodeRush.StructuralParser.ITypeReferenceExpression;
 using ITypeParameterConstraintCollection = DevExpress.CodeRush.StructuralParser.ITypeParameterConstraintCollection;
 using IElement = DevExpress.CodeRush.StructuralParser.IElement;

@@ -9,9 +9,7 @@ using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using System.Reflection;
 using VSLangProj80;
-using DevExpress.Utils;
 using System.Linq;
-using DevExpress.CodeRush.Core;
 namespace DevExpress.CodeRush.StructuralParser {
     public partial class SourceTreeResolver : ISourceTreeResolver {
 		class ResolverDeclarationsCache {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using DevExpress.CodeRush.CommonConstants;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.Parser;
 

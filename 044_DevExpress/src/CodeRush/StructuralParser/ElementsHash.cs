@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.VSCore;
 using EnvDTE;
-using DevExpress.CodeRush.VSCore.LanguageElements.CSharp;
-using DevExpress.CodeRush.StructuralParser.VsCSharp;
-using DevExpress.CodeRush.VSCore.LanguageElements.Web;
-using DevExpress.CodeRush.StructuralParser.VsWeb;
 
 namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>

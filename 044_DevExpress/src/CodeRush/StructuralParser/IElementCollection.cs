@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A list of elements of either model (full language elements or light elements).</summary>
 	[Serializable]
-	public class IElementCollection : NodeList, IEnumerable<IElement>
+	public partial class IElementCollection : NodeList, IEnumerable<IElement>
 	{
 		public IElementCollection()
 		{

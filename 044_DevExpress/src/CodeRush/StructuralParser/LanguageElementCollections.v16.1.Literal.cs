@@ -1,6 +1,4 @@
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.StructuralParser.Metadata;
-using DevExpress.ZenmeRix.Parser;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,5 +1,4 @@
 using System;
-using DevExpress.ZenmeRix.Parser;
 using System.CodeDom.Compiler;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 namespace DevExpress.CodeRush.StructuralParser

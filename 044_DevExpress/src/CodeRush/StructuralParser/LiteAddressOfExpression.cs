@@ -1,6 +1,4 @@
 using DevExpress.CodeRush.Common;
-using DevExpress.ZenmeRix.Utils;
-using DevExpress.ZenmeRix.GenericParser;
 using System;
 using System.Collections;
 using System.Collections.Generic;

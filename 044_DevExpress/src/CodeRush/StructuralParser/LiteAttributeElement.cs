@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using DevExpress.ZenmeRix.Parser;
 
 namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>

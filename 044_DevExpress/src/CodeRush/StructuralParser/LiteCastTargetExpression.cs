@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.PlugInCore;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel;
 

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Collections.Generic;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.PlugInCore;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DevExpress.CodeRush.Core;
 namespace DevExpress.CodeRush.StructuralParser {
 	public partial class LiteConverter {
 		#region Convert Methods

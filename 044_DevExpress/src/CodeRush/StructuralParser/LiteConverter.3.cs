@@ -1,6 +1,4 @@
 using System;
-using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Structure.Parser;
 
 namespace DevExpress.CodeRush.StructuralParser {
 	public partial class LiteConverter {

@@ -2,11 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.StructuralParser.LiteParser;
-using DevExpress.CodeRush.StructuralParser.MetaData;
-using DevExpress.Data.Utils;
-using DevExpress.ZenmeRix.Controls.UnmanagedAPI;
 using EnvDTE;
 using StructuralParser=DevExpress.CodeRush.StructuralParser;
 

@@ -1,5 +1,4 @@
 using System;
-using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Common;
 
 namespace DevExpress.CodeRush.StructuralParser

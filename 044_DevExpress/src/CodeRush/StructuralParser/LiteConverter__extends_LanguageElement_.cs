@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Common;
 
 namespace DevExpress.CodeRush.StructuralParser

@@ -1,5 +1,4 @@
 using System.IO;
-using DevExpress.CodeRush.StructuralParser.Xml.Css;
 
 namespace DevExpress.CodeRush.StructuralParser {
     class LiteCssURIReference : LiteCssTerm, ICssURIReference {

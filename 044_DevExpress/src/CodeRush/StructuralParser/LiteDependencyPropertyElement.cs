@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DevExpress.CodeRush.StructuralParser.Xml.Xaml;
 
 namespace DevExpress.CodeRush.StructuralParser {
     /// <summary>

@@ -1,4 +1,3 @@
-using DevExpress.ZenmeRix.Parser;
 namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Compact one-byte kind code, so it holds at most 256 values. Values are implicit, so

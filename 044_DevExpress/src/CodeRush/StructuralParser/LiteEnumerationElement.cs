@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using DevExpress.ZenmeRix.Parser;
 
 namespace DevExpress.CodeRush.StructuralParser {
 	[Serializable]

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.ComponentModel;
-using DevExpress.CodeRush.StructuralParser.Nodes;
-using DevExpress.CodeRush.StructuralParser.Nodes.Visitors;
 using DevExpress.CodeRush.StructuralParser.Helpers;
-using DevExpress.CodeRush.StructuralParser.Interfaces;
 
 namespace DevExpress.CodeRush.StructuralParser
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using CR = DevExpress.CodeRush.StructuralParser;
-using DT = DevExpress.Refactor.Core.DataTypes;
 using DevExpress.CodeRush.StructuralParser;
 #pragma warning disable 1591,0168,0219,0252,0253,0414,0649,0693,0675
 namespace DevExpress.CodeRush.StructuralParser {

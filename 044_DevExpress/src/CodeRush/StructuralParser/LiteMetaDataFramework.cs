@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using EnvDTE;
-using DevExpress.CodeRush.StructuralParser.LiteMetaData;
 
 
 namespace DevExpress.CodeRush.StructuralParser {

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using DevExpress.CodeRush.StructuralParser.MetaData;
 using System.Collections.Generic;
 using System.ComponentModel;
-using DevExpress.CodeRush.Core;
 namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Namespace read from compiled metadata. Every type, nested namespace and global is kept both

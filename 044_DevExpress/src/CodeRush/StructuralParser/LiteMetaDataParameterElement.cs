@@ -1,9 +1,7 @@
 namespace DevExpress.CodeRush.StructuralParser
 {
-    using LanguageElementType = DevExpress.CodeRush.Core.LanguageElementType;
     using System;
     using System.Collections.Generic;
-    using DevExpress.ZenmeRix.Interfaces;
     using System.Collections;
     using System.ComponentModel;
     using System.Runtime;

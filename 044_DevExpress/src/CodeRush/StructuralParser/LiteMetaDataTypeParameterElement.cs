@@ -1,17 +1,15 @@
 using System;
 using System.IO;
-using DevExpress.CodeRush.StructuralParser.MetaData;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Diagnostics.Parser;
 using System.ComponentModel;
-using DevExpress.CodeRush.Core;
 namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Generic type parameter read from compiled metadata; its constraints are its only children,
 	/// and the list is created only when the first constraint is added.
 	/// </summary>
 	[ Serializable ]
-	class LiteMetaDataTypeParameterElement : LiteMetaDataElement, ITypeParameter {
+	class LiteMetaDataTypeParameterElement : LiteMetaDataElement, ITypeParameter, ITypeParameterModifier {
 		private string _Name;
 		private ITypeReferenceExpression _ActivatedType;
 		private LiteTypeParameterConstraintCollection _ConstraintsList;

@@ -5,21 +5,8 @@ using System.Globalization;
 using System.Collections.Generic;
 using System.Text;
 using System.ComponentModel;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.VB;
-using DevExpress.CodeRush.StructuralParser.ASP;
-using DevExpress.CodeRush.StructuralParser.Html;
-using DevExpress.CodeRush.StructuralParser.Css;
-using DevExpress.CodeRush.StructuralParser.XML;
-using DevExpress.CodeRush.StructuralParser.XAML;
-using DevExpress.CodeRush.StructuralParser.XAML.WPF;
-using DevExpress.CodeRush.StructuralParser.XAML.Silverlight;
-using DevExpress.CodeRush.StructuralParser.JavaScript;
-using DevExpress.CodeRush.Core.Search;
-using Debugger=DevExpress.CodeRush.Core.Debugger;
 using Debug=System.Diagnostics.Debug;
-using _VsElementTypes_=DevExpress.CodeRush.StructuralParser.VisualStudioPackageCore._VsElementTypes_;
 
 namespace DevExpress.CodeRush.StructuralParser
 {

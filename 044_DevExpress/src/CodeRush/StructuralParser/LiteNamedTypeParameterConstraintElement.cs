@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
-using DevExpress.ZenmeRix.Runtime;
 using System.IO;
 namespace DevExpress.CodeRush.StructuralParser
 {

@@ -1,4 +1,3 @@
-using DevExpress.ZenmeRix.Parser;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

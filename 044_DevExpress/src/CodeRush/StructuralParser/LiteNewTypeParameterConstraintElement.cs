@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using DevExpress.ZenmeRix.Runtime;
 using System.IO;
 namespace DevExpress.CodeRush.StructuralParser
 {

@@ -1,5 +1,3 @@
-using DevExpress.CodeRush.StructuralParser.Lite;
-using DevExpress.CodeRush.ZenmeRix.SequentialProtocol;
 using System.ComponentModel;
 using System;
 using System.Xml.Serialization;
@@ -7,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.CSharp;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 
 

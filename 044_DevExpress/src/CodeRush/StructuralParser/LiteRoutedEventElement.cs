@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.StructuralParser.Xml.Xaml;
 
 namespace DevExpress.CodeRush.StructuralParser {
     /// <summary>

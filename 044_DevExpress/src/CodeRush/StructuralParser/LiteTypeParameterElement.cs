@@ -14,7 +14,7 @@ namespace DevExpress.CodeRush.StructuralParser
   [
   Serializable()
   ]
-  internal class LiteTypeParameterElement : LitePartialElement, ITypeParameter
+  internal class LiteTypeParameterElement : LitePartialElement, ITypeParameter, ITypeParameterModifier
   {
     string _Name;
     LiteTypeReferenceExpression _ConstraintReference;

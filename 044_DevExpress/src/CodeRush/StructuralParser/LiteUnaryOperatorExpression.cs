@@ -1,6 +1,4 @@
 using System;
-using DevExpress.Xml;
-using DevExpress.Refactor.Core;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;

@@ -1,19 +1,9 @@
 using System;
-using DevExpress.CodeRush.Helpers;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using System.Collections;
-using DevExpress.DevAssist;
 using DevExpress.CodeRush.Common;
-using DevExpress.DevAssist.Elements;
-using DevExpress.VisualStudio.Editors;
-using DevExpress.CodeRush.StructuralParser.TypeHierarchy;
 using System.Xml.Serialization;
-using DevExpress.IDEIntegration;
-using DevExpress.CodeRush.StructuralParser.DOM;
-using DevExpress.CodeRush.Core;
-using DevExpress.Refactor;
 using EnvDTE;
-using DevExpress.CodeRush.StructuralParser.Utils;
 
 namespace DevExpress.CodeRush.StructuralParser {
 	public class MembersByArgumentTypesFilter : ElementFilterBase {

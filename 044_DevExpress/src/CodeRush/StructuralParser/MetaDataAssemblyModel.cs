@@ -7,8 +7,6 @@ using System.IO;
 
 using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.Common.Collections;
-using DevExpress.CodeRush.StructuralParser.Xml;
-using DevExpress.CodeRush.StructuralParser.Libraries;
 using DevExpress.ZenmeRix.MetaData;
 
 namespace DevExpress.CodeRush.StructuralParser {

@@ -3,10 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using DevExpress.CodeRush.Common.Collections;
-using DevExpress.CodeRush.MetaData.LM;
 using DevExpress.ZenmeRix;
-using DevExpress.ZenmeRix.IO;
 namespace DevExpress.CodeRush.StructuralParser {
+using DevExpress.ZenmeRix.IO;
 	/// <summary>
 	/// Caches assembly metadata in a CacheFileSystem that is opened lazily on access and closed
 	/// when idle; every public entry point refreshes the access time first so the file system is

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.MetaData;
-using DevExpress.ZenmeRix.MetaData.Assembly;
 
 namespace DevExpress.CodeRush.StructuralParser {
   internal abstract class MetaDataConverterBase {

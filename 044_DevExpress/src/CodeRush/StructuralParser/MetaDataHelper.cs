@@ -1,6 +1,5 @@
 using System;
 using DevExpress.ZenmeRix.MetaData;
-using DevExpress.ZenmeRix.Parser;
 using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.StructuralParser

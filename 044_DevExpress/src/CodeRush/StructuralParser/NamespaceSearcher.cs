@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.Core;
 
 namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>

@@ -3,7 +3,6 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 
-using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Common;
 
 namespace DevExpress.CodeRush.StructuralParser {

@@ -1,6 +1,4 @@
 using System;
-using DevExpress.CodeRush.StructuralParser.MetaData;
-using DevExpress.CodeRush.Diagnostics.Logging;
 using DevExpress.CodeRush.Diagnostics.Parser;
 namespace DevExpress.CodeRush.StructuralParser
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using DevExpress.ZenmeRix.Common;
-using DevExpress.ZenmeRix.Parser;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
 

@@ -8,10 +8,8 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Diagnostics.General;
-using DevExpress.CodeRush.StructuralParser.Patterns;
 using DevExpress.CodeRush.StructuralParser.Resolving;
 using DevExpress.CodeRush.Text;
-using DevExpress.CodeRush.VSCore;
 using DevExpress.ZenmeRix.MetaData;
 using DevExpress.ZenmeRix.Projects;
 

@@ -6,8 +6,6 @@ using EnvDTE;
 using VSLangProj;
 using System.Collections.Specialized;
 using System.IO;
-using DevExpress.ZenmeRix.Parser;
-using DevExpress.ZenmeRix.Interop;
 using DevExpress.CodeRush.Common;
 
 namespace DevExpress.CodeRush.StructuralParser {

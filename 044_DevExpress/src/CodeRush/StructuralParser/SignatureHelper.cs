@@ -4,9 +4,7 @@ using System.ComponentModel;
 
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.CodeRush.Text.Metrics;
 using DevExpress.CodeRush.Text;
-using DevExpress.CodeRush.CSharp.LiteParser;
 
 namespace DevExpress.CodeRush.StructuralParser {
 	public sealed class SignatureHelper {

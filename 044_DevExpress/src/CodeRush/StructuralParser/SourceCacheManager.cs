@@ -3,8 +3,6 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Common;
-using DevExpress.ZenmeRix.Parser;
-using DevExpress.ZenmeRix.Parser.XPath;
 
 namespace DevExpress.CodeRush.StructuralParser {
   public class SourceCacheManager : IFileCacheProvider, IAccessTimeInfoCollector {

@@ -6,7 +6,6 @@ using System.IO;
 using System.Text;
 using System.Threading;
 
-using DevExpress.CodeRush.StructuralParser.Patterns;
 using DevExpress.CodeRush.Common;
 using DevExpress.ZenmeRix.Common;
 
@@ -54,7 +53,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			try {
 				// On versions before 10.0, a background thread reads from disk to avoid asking the
 				// document services for text.
-				if ((VisualStudioManager.VersionLessThan(VisualStudioVersion.Version100)) && (Thread.CurrentThread != null) && (Thread.CurrentThread.IsBackground) && (File.Exists(fileNode.Name)))
+				if ((VisualStudioManager.VersionLessThan(VisualStudioVersion.VS2010)) && (Thread.CurrentThread != null) && (Thread.CurrentThread.IsBackground) && (File.Exists(fileNode.Name)))
 					return new SourceStringReader(fileNode.Name, Encoding.Default);
 
 				// On the caller's own thread, the open editor text wins over the file on disk.
@@ -274,6 +273,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			// Symbols are invalidated before the rename, while they still carry the old name.
 			file.InvalidateProjectSymbols();
 			file.SetName(newPath);
+			this.RebuildProxiesHash();
 			// A parsed copy that is still alive is renamed too so both stay in step.
 			SourceFile parsedFile = this.GetAliveObject(file) as SourceFile;
 			if (parsedFile != null)

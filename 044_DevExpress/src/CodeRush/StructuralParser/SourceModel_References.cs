@@ -7,7 +7,6 @@ namespace DevExpress.CodeRush.StructuralParser {
     using System.Windows.Forms;
     using System.ComponentModel;
     using VSLangProj;
-    using ZenmeRix.Parser;
 
     public class AssemblyReference : PathElement, IAssemblyReference {
         protected AssemblyReference() : base() { }

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using GenericParserRunTime;
  
 namespace DevExpress.CodeRush.StructuralParser
 {

@@ -3,10 +3,6 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Diagnostics.CodeAnalysis;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.MethodGroups;
-using DevExpress.CodeRush.StructuralParser.Initialization;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.ExtensionMethods;
-using DevExpress.CodeRush.StructuralParser.XmlLanguage;
 using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.StructuralParser {

@@ -1,7 +1,6 @@
 using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.Common.Collections;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.CSharp;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.VisualBasic;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

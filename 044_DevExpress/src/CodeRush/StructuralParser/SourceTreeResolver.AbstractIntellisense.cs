@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using DevExpress.CodeRush.StructuralParser.LanguageDefinition;
-using DevExpress.CodeRush.StructuralParser.LiteElements;
 using DevExpress.ZenmeRix.Common;
-using DevExpress.ZenmeRix.Parser;
-using DevExpress.Sparkle.ProjectModel;
 
 namespace DevExpress.CodeRush.StructuralParser {
     public partial class SourceTreeResolver : ISourceTreeResolver {
@@ -684,7 +680,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return null;
 			if(!ParserServices.IsInVisualBasic(reference))
 				return null;
-			if(ParserServices.VSSettingsService.VersionLessThan(VisualStudioVersion.Vs2008))
+			if(ParserServices.VSSettingsService.VersionLessThan(VisualStudioVersion.VS2008))
 				return null;
 			return ResolveTypes(reference, reference.FullSignature, false);
 		}

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 namespace DevExpress.CodeRush.StructuralParser {
-	using DevExpress.CodeRush.Core.Parser.Utils;
-	using DevExpress.CodeRush.StructuralParser.FindMemberScope;
 	/// <summary>
 	/// Finds the user-defined operator overload that applies to a unary or binary expression and
 	/// returns the resolved type of the first match, or null when none applies.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 namespace DevExpress.CodeRush.StructuralParser {
-	using DevExpress.CodeRush.StructuralParser.FindMemberScope;
 	using DevExpress.ZenmeRix.Collections;
 	/// <summary>
 	/// Immutable pair linking a reference to the declaration it resolved to; the declaration may be

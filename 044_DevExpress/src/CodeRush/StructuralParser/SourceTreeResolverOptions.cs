@@ -1,5 +1,4 @@
 namespace DevExpress.CodeRush.StructuralParser {
-    using DevExpress.ZenmeRix.Parser;
     using DevExpress.CodeRush.Common;
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace DevExpress.CodeRush.StructuralParser {
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
-	using DevExpress.CodeRush.Core;
 	using DevExpress.CodeRush.Common;
 	using DevExpress.CodeRush.StructuralParser.Diagnostics;
 	using DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting;

@@ -12,7 +12,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	}
 
 	[Serializable]
-	public class TextRangeCollection : List<TextRange>, ITextRangeCollection
+	public partial class TextRangeCollection : List<TextRange>, ITextRangeCollection
 	{
 		public TextRangeCollection()
 		{

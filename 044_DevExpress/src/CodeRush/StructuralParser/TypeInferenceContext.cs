@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.ZenmeRix.Collections;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using DevExpress.CodeRush.ZenmeRix.Parser.Resolve;
-using DevExpress.CodeRush.Runtime;
 
 namespace DevExpress.CodeRush.StructuralParser {
   public class TypeInferringHelper {

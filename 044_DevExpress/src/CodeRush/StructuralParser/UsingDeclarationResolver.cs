@@ -1,7 +1,5 @@
 using System;
 
-using DevExpress.CodeRush.StructuralParser.NativeCore;
-using DevExpress.CodeRush.StructuralParser.Utils;
 
 
 namespace DevExpress.CodeRush.StructuralParser {

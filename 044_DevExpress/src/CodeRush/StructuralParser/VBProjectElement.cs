@@ -1,4 +1,3 @@
-using DevExpress.ZenmeRix.Parser;
 using EnvDTE;
 using System;
 using System.Collections.Generic;

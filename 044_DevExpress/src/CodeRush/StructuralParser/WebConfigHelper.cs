@@ -270,7 +270,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if (NodeIsNullOrEmpty(system_web_webPages_razor)) return null;
 			System.Xml.XmlNode pages = WebConfigHelper.FindChildByName(system_web_webPages_razor, "pages");
 			if (NodeIsNullOrEmpty(pages)) return null;
-			XmlAttribute pageBaseType = pages.Attributes["pageBaseType"];
+			System.Xml.XmlAttribute pageBaseType = pages.Attributes["pageBaseType"];
 			if (pageBaseType == null)
 			{
 				return String.Empty;

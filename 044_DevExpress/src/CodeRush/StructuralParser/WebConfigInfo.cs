@@ -163,12 +163,12 @@ namespace DevExpress.CodeRush.StructuralParser
 				_TagPrefixes = new TagPrefixInfoDictionary();
 			_TagPrefixes.AddTagPrefixes(tagPrefixes);
 		}
-		static string GetAttributeValue(XmlNode node, string name)
+		static string GetAttributeValue(System.Xml.XmlNode node, string name)
 		{
 			// Returns null when the attribute is absent. The node itself must not be null.
 			return GetAttributeValue(node.Attributes[name]);
 		}
-		static string GetAttributeValue(XmlAttribute attr)
+		static string GetAttributeValue(System.Xml.XmlAttribute attr)
 		{
 			if (attr == null)
 				return null;
@@ -235,7 +235,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			XmlNodeList nodes = config.ChildNodes;
 			if (nodes == null || nodes.Count == 0)
 				return;
-			XmlNode assembliesNode = GetAssembliesNode(nodes);
+			System.Xml.XmlNode assembliesNode = GetAssembliesNode(nodes);
 			if (assembliesNode == null)
 				return;
 			XmlNodeList assemblies = assembliesNode.ChildNodes;
@@ -246,10 +246,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			int count = assemblies.Count;
 			for (int i = 0; i < count; i++)
 			{
-				XmlNode node = assemblies[i];
+				System.Xml.XmlNode node = assemblies[i];
 				if (node == null || node.Attributes == null)
 					continue;
-				XmlAttribute attr = node.Attributes[STR_Assembly];
+				System.Xml.XmlAttribute attr = node.Attributes[STR_Assembly];
 				if (attr == null || String.IsNullOrEmpty(attr.Value))
 					continue;
 				coll.Add(attr.Value);
@@ -273,19 +273,19 @@ namespace DevExpress.CodeRush.StructuralParser
 			XmlNodeList nodes = config.ChildNodes;
 			if (nodes == null || nodes.Count == 0)
 				return;
-			XmlNode namespaceNode = GetNamespaceNode(nodes);
+			System.Xml.XmlNode namespaceNode = GetNamespaceNode(nodes);
 			if (namespaceNode == null || namespaceNode.ChildNodes == null)
 				return;
 			// Only "add" children count (see GetNamespaceFromXmlNode). Other elements are ignored.
 			for (int i = 0; i < namespaceNode.ChildNodes.Count; ++i)
 			{
-				XmlNode addNode = namespaceNode.ChildNodes[i];
+				System.Xml.XmlNode addNode = namespaceNode.ChildNodes[i];
 				string ns = GetNamespaceFromXmlNode(addNode);
 				if (ns != null && ns.Length > 0)
 					coll.Add(ns);
 			}
 		}
-		static string GetNamespaceFromXmlNode(XmlNode node)
+		static string GetNamespaceFromXmlNode(System.Xml.XmlNode node)
 		{
 			// The element name must be exactly "add", while the attribute name is matched without
 			// regard to case.
@@ -294,33 +294,33 @@ namespace DevExpress.CodeRush.StructuralParser
 			int count = node.Attributes.Count;
 			for (int i = 0; i < count; ++i)
 			{
-				XmlAttribute attr = node.Attributes[i];
+				System.Xml.XmlAttribute attr = node.Attributes[i];
 				if (String.Compare(attr.Name, STR_Namespace, true) == 0)
 					return attr.Value;
 			}
 			return null;
 		}
-		static XmlNode GetNamespaceNode(XmlNodeList nodes)
+		static System.Xml.XmlNode GetNamespaceNode(XmlNodeList nodes)
 		{
 			return GetNodeByName(nodes, STR_Namespaces);
 		}
-		static XmlNode GetAssembliesNode(XmlNodeList nodes)
+		static System.Xml.XmlNode GetAssembliesNode(XmlNodeList nodes)
 		{
 			return GetNodeByName(nodes, STR_Assemblies);
 		}
-		static XmlNode GetNodeByName(XmlNodeList nodes, string nodeName)
+		static System.Xml.XmlNode GetNodeByName(XmlNodeList nodes, string nodeName)
 		{
 			if (nodes == null || nodes.Count == 0)
 				return null;
 			for (int i = 0; i < nodes.Count; ++i)
 			{
-				XmlNode result = GetNodeByName(nodes[i], nodeName);
+				System.Xml.XmlNode result = GetNodeByName(nodes[i], nodeName);
 				if (result != null)
 					return result;
 			}
 			return null;
 		}
-		static XmlNode GetNodeByName(XmlNode node, string nodeName)
+		static System.Xml.XmlNode GetNodeByName(System.Xml.XmlNode node, string nodeName)
 		{
 			if (node == null)
 				return null;
@@ -349,7 +349,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			XmlNodeList tagMappings = document.SelectNodes(STR_TagPrefixXPath);
 			if (tagMappings == null)
 				return;
-			foreach (XmlNode mapping in tagMappings)
+			foreach (System.Xml.XmlNode mapping in tagMappings)
 			{
 				string tagPrefix = GetAttributeValue(mapping, STR_TagPrefix);
 				// Entries without a tagPrefix are dropped. The other attributes may be null.

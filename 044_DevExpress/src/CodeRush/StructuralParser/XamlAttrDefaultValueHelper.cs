@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 
-using DevExpress.CodeRush.StructuralParser.Utils;
 
 
 using System.Globalization;

@@ -4,9 +4,6 @@ namespace DevExpress.CodeRush.StructuralParser {
 	using System.Collections.Generic;
 	using System.ComponentModel;
 	using DevExpress.CodeRush.Common;
-	using StringSourceLocation = DevExpress.CodeRush.Common.SourceLocation;
-	using SourceRange = DevExpress.CodeRush.Common.SourceRange;
-	using ISourceRange = DevExpress.CodeRush.Common.ISourceRange;
 	using System.Xml;
 
 	[Serializable]

@@ -1,6 +1,4 @@
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.ZenmeRix.Base;
-using DevExpress.ZenmeRix.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using System;
-using DevExpress.SolriNex.Common;
+using DevExpress.CodeRush.Common;
 namespace DevExpress.CodeRush.StructuralParser {
 	public partial class LiteConverter {
 

@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
         public override int ImageIndex
         {
-            get { return (int)SourceModelNativeImageIndex.AssignmentExpression; }
+            get { return (int)ElementImageIndex.AssignmentExpression; }
         }
         public override LanguageElementType ElementType
         {

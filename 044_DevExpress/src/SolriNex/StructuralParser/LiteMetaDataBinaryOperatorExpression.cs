@@ -117,7 +117,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
         public override int ImageIndex
         {
-            get { return (int)SourceModelNativeImageIndex.BinaryOperatorExpression; }
+            get { return (int)ElementImageIndex.BinaryOperatorExpression; }
         }
 
         public override LanguageElementType ElementType

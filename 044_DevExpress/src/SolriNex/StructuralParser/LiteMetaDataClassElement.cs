@@ -1,5 +1,4 @@
 using System;
-using DevExpress.SolriNex.Core;
 using System.IO;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -64,7 +64,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
         public override int ImageIndex
         {
-            get { return (int)SourceModelNativeImageIndex.ElementReferenceExpression; }
+            get { return (int)ElementImageIndex.ElementReferenceExpression; }
         }
 
         public override LanguageElementType ElementType

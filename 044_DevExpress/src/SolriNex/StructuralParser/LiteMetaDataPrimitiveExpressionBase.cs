@@ -45,7 +45,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	public override int ImageIndex
 	{
-		get { return (int)SourceModelNativeImageIndex.PrimitiveExpression; }
+		get { return (int)ElementImageIndex.PrimitiveExpression; }
 	}
 
 	public override LanguageElementType ElementType

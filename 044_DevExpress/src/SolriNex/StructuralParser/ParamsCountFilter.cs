@@ -1,4 +1,3 @@
-using DevExpress.SolriNex.Core;
 using EnvDTE;
 namespace DevExpress.CodeRush.StructuralParser
 {

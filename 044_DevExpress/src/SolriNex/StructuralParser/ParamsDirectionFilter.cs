@@ -1,4 +1,3 @@
-using DevExpress.SolriNex.Core;
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>

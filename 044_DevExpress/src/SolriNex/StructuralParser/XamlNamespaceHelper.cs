@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DevExpress.SolriNex.Common.Collections;
+using DevExpress.CodeRush.Common.Collections;
 
 namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>

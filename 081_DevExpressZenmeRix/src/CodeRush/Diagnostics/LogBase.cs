@@ -38,6 +38,9 @@ namespace DevExpress.CodeRush.Diagnostics {
 		public static void SendErrorWithStackTrace(string format, params object[] args) {
 			Write("Error", Format(format, args) + Environment.NewLine + Environment.StackTrace);
 		}
+		public static void SendWarning(string format, params object[] args) {
+			Write("Warning", Format(format, args));
+		}
 		public static void SendWarningWithStackTrace(string format, params object[] args) {
 			Write("Warning", Format(format, args) + Environment.NewLine + Environment.StackTrace);
 		}

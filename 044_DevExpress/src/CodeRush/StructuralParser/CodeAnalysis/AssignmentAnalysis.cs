@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.StructuralParser.SyntaxTree.Detection.ProgramGraph;
 using System.Collections;
 
 

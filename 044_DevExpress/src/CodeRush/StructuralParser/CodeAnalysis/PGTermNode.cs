@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DevExpress.CodeRush.Core;
 
 namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
     /// <summary>

@@ -59,3 +59,32 @@ namespace DevExpress.CodeRush.StructuralParser
 		Return
 	}
 }
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// The modifiers of a light member, one bit each (written to the caches as 32 bits).
+	/// ConstVolatile is both Const and Volatile; Readonly is ReadOnly under the other spelling.
+	/// </summary>
+	[System.Flags]
+	public enum AccessSpecifiersFlags : uint
+	{
+		None = 0,
+		Abstract = 0x1,
+		Virtual = 0x2,
+		Override = 0x4,
+		New = 0x8,
+		Static = 0x10,
+		Sealed = 0x20,
+		Extern = 0x40,
+		Partial = 0x80,
+		ReadOnly = 0x100,
+		Readonly = ReadOnly,
+		Volatile = 0x200,
+		Const = 0x400,
+		ConstVolatile = Const | Volatile,
+		WithEvents = 0x800,
+		Iterator = 0x1000,
+		Public = 0x2000
+	}
+}

@@ -105,9 +105,11 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A type parameter (T); its constraints are detail nodes.</summary>
 	[Serializable]
-	public class TypeParameter : CodeElement, ITypeParameter
+	public class TypeParameter : CodeElement, ITypeParameter, ITypeParameterModifier
 	{
 		TypeParameterDirection _Direction;
+		[NonSerialized]
+		ITypeReferenceExpression _ActivatedType;
 
 		public TypeParameter()
 		{
@@ -141,10 +143,25 @@ namespace DevExpress.CodeRush.StructuralParser
 			AddDetailNode(constraint);
 		}
 
+		/// <summary>The type argument this parameter stands for in an activated generic, or null while it is open.</summary>
+		public ITypeReferenceExpression ActivatedType { get { return _ActivatedType; } }
+		public bool IsActivated { get { return _ActivatedType != null; } }
+
 		ITypeParameterConstraintCollection ITypeParameter.Constraints { get { return Constraints; } }
-		bool ITypeParameter.IsActivated { get { return false; } }
-		ITypeReferenceExpression ITypeParameter.ActivatedType { get { return null; } }
-		IAttributeElementCollection IHasAttributes.Attributes { get { return new DeclarationElementCollection(); } }
+		void ITypeParameterModifier.SetActivatedType(ITypeReferenceExpression type) { _ActivatedType = type; }
+		void ITypeParameterModifier.AddConstraint(ITypeParameterConstraint constraint)
+		{
+			TypeParameterConstraint element = constraint as TypeParameterConstraint;
+			if (element != null)
+				AddConstraint(element);
+		}
+		void ITypeParameterModifier.RemoveConstraint(ITypeParameterConstraint constraint)
+		{
+			TypeParameterConstraint element = constraint as TypeParameterConstraint;
+			if (element != null && element.Parent == this)
+				RemoveDetailNode(element);
+		}
+		void ITypeParameterModifier.SetDirection(TypeParameterDirection direction) { _Direction = direction; }
 	}
 
 	/// <summary>A constraint on a type parameter, named as written (class, struct, new(), or a type's name).</summary>

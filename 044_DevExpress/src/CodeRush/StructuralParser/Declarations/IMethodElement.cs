@@ -21,6 +21,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>True for an indexer (a property with parameters).</summary>
 		bool IsIndexed { get; }
 		bool IsAutoImplemented { get; }
+		/// <summary>The value the property starts with (an auto-property's = value), or null.</summary>
+		IExpression Initializer { get; }
 	}
 
 	public interface IEventElement : IMemberElement, IWithParameters, IHasType
@@ -53,7 +55,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		IExpression ValueExpression { get; }
 	}
 
-	public interface IParameterElement : IBaseVariable, IHasAttributes
+	/// <summary>A parameter; what else it is (a variable, with attributes) its class says by listing IBaseVariable and IHasAttributes.</summary>
+	public interface IParameterElement : IHasType
 	{
 		ArgumentDirection Direction { get; }
 		bool IsOptional { get; }

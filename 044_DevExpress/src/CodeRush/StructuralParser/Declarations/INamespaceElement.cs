@@ -16,7 +16,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		AttributeTargetType TargetType { get; }
 	}
 
-	public interface ITypeParameter : IElement, IHasAttributes
+	public interface ITypeParameter : IElement
 	{
 		ITypeParameterConstraintCollection Constraints { get; }
 		TypeParameterDirection Direction { get; }

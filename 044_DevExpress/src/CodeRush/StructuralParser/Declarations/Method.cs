@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// body's statements are its nodes.
 	/// </summary>
 	[Serializable]
-	public class Method : Member, IMethodElement
+	public class Method : MemberWithParameters, IMethodElement
 	{
 		MethodTypeEnum _MethodType;
 		bool _IsClassOperator;
@@ -66,46 +66,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			return base.HasSameDataAs(other) && _MethodType == method._MethodType && _IsClassOperator == method._IsClassOperator
 				&& _IsAsynchronous == method._IsAsynchronous;
 		}
-
-		#region Parameters
-		SourceRange _ParamOpenRange;
-		SourceRange _ParamCloseRange;
-		/// <summary>The range of the opening parenthesis of the parameter list.</summary>
-		public SourceRange ParamOpenRange { get { return _ParamOpenRange; } set { _ParamOpenRange = value; } }
-		/// <summary>The range of the closing parenthesis of the parameter list.</summary>
-		public SourceRange ParamCloseRange { get { return _ParamCloseRange; } set { _ParamCloseRange = value; } }
-		/// <summary>From the opening to the closing parenthesis; empty while either is unknown.</summary>
-		public SourceRange ParensRange
-		{
-			get
-			{
-				if (_ParamOpenRange.IsEmpty || _ParamCloseRange.IsEmpty)
-					return SourceRange.Empty;
-				return new SourceRange(_ParamOpenRange.Start, _ParamCloseRange.End);
-			}
-		}
-
-		public LanguageElementCollection Parameters { get { return ParameterList.Of(this); } }
-		public int ParameterCount { get { return ParameterList.CountOf(this); } }
-		public void AddParameter(Param parameter)
-		{
-			AddDetailNode(parameter);
-		}
-		public void AddParameters(NodeList parameters)
-		{
-			if (parameters == null)
-				return;
-			for (int i = 0; i < parameters.Count; i++)
-				AddParameter(parameters[i] as Param);
-		}
-		/// <summary>Replaces the parameters by the given ones.</summary>
-		public void SetParameters(NodeList parameters)
-		{
-			Parameters.Clear();
-			AddParameters(parameters);
-		}
-		IParameterElementCollection IWithParameters.Parameters { get { return ParameterList.Of(this); } }
-		#endregion
 
 		#region IMethodElement
 		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference; } }

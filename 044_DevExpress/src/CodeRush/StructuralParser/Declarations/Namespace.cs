@@ -35,7 +35,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A using directive (using System.Text; or using Alias = System.Text;): Name is the namespace.</summary>
 	[Serializable]
-	public class NamespaceReference : CodeElement
+	public class NamespaceReference : CodeElement, INamespaceReference
 	{
 		string _AliasName = string.Empty;
 		SourceRange _AliasNameRange;
@@ -58,5 +58,20 @@ namespace DevExpress.CodeRush.StructuralParser
 		public string AliasName { get { return _AliasName; } set { _AliasName = value ?? string.Empty; } }
 		public SourceRange AliasNameRange { get { return _AliasNameRange; } set { _AliasNameRange = value; } }
 		public bool IsAlias { get { return _AliasName.Length > 0; } }
+
+		// The expressions are detail nodes: for an alias the alias's name first, then what it
+		// stands for; else the namespace's name alone.
+		IExpression INamespaceReference.NameExpression
+		{
+			get { return IsAlias && DetailNodeCount >= 2 ? DetailNodes[0] as IExpression : null; }
+		}
+		IExpression INamespaceReference.Expression
+		{
+			get
+			{
+				int index = IsAlias && DetailNodeCount >= 2 ? 1 : 0;
+				return DetailNodeCount > index ? DetailNodes[index] as IExpression : null;
+			}
+		}
 	}
 }

@@ -7,9 +7,10 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// detail nodes.
 	/// </summary>
 	[Serializable]
-	public class Property : Member, IPropertyElement
+	public class Property : MemberWithParameters, IPropertyElement
 	{
 		bool _IsAutoImplemented;
+		Expression _Initializer;
 
 		public Property()
 		{
@@ -50,21 +51,37 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsIndexed { get { return ParameterList.CountOf(this) > 0; } }
 		public bool IsAutoImplemented { get { return _IsAutoImplemented; } set { _IsAutoImplemented = value; } }
 
-		public LanguageElementCollection Parameters { get { return ParameterList.Of(this); } }
-		public int ParameterCount { get { return ParameterList.CountOf(this); } }
-		public void AddParameter(Param parameter)
+		/// <summary>The value the property starts with (an auto-property's = value), or null; a detail node.</summary>
+		public Expression Initializer
 		{
-			AddDetailNode(parameter);
+			get { return _Initializer; }
+			set
+			{
+				if (_Initializer != null)
+					RemoveDetailNode(_Initializer);
+				_Initializer = value;
+				if (value != null)
+					AddDetailNode(value);
+			}
 		}
 
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			base.CloneDataFrom(source, options);
+			Property property = source as Property;
+			if (property != null)
+				_Initializer = GetClonedReference(property, property._Initializer);
 			Accessor.CloneAccessorsWithoutBodies(this, source as LanguageElement, options);
 		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			base.ReplaceOwnedReference(oldElement, newElement);
+			if (oldElement == _Initializer)
+				_Initializer = newElement as Expression;
+		}
 
-		IParameterElementCollection IWithParameters.Parameters { get { return ParameterList.Of(this); } }
 		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference; } }
+		IExpression IPropertyElement.Initializer { get { return _Initializer; } }
 		IMethodElement IPropertyElement.GetMethod { get { return Getter; } }
 		IMethodElement IPropertyElement.SetMethod { get { return Setter; } }
 	}
@@ -176,7 +193,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>An event; its accessors (add, remove, raise) are its nodes.</summary>
 	[Serializable]
-	public class Event : Member, IEventElement
+	public class Event : MemberWithParameters, IEventElement
 	{
 		public Event()
 		{
@@ -206,8 +223,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			return null;
 		}
 
-		public LanguageElementCollection Parameters { get { return ParameterList.Of(this); } }
-		IParameterElementCollection IWithParameters.Parameters { get { return ParameterList.Of(this); } }
 		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference; } }
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{

@@ -61,6 +61,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		public virtual bool IsParameter { get { return false; } }
 		public bool IsLocal { get { return !IsField && !IsParameter; } }
 		public virtual bool IsTypeDef { get { return false; } }
+		/// <summary>True for a local declared without a type (var x = ...; Dim x = ...).</summary>
+		public bool IsImplicit { get { return _IsImplicit; } set { _IsImplicit = value; } }
+		/// <summary>True for the implicit local named like a Visual Basic function that holds its return value.</summary>
+		public bool IsReturnedValue { get { return _IsReturnedValue; } set { _IsReturnedValue = value; } }
+		bool _IsImplicit;
+		bool _IsReturnedValue;
 		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference; } }
 	}
 

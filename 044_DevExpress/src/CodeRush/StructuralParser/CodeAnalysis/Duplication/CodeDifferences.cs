@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using DevExpress.CodeRush.Core;
 
 namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication { 
 	/// <summary>

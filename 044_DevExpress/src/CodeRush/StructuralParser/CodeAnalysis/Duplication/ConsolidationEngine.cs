@@ -1,10 +1,8 @@
 using System;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.Utils;
 using System.Collections.Generic;
-using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization;
 using System.Collections.Specialized;
 using System.IO;

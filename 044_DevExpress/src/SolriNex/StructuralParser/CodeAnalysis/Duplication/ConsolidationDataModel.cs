@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.Utils;
 
 using DevExpress.CodeRush.StructuralParser.Helpers;
 

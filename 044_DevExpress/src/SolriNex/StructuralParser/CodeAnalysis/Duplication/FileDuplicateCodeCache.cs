@@ -3,7 +3,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	using System.Collections;
 	using System.Collections.Generic;
 	using System.IO;
-	using DevExpress.SolriNex.Common;
+	using DevExpress.CodeRush.Common;
 	#region FileDuplicateCodeCache
 	/// <summary>
 	/// Performs caching for a single file. Note: DO NOT CHANGE CACHE FORMAT

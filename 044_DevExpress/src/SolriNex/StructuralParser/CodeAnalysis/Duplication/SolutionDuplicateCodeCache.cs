@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DevExpress.CodeRush.StructuralParser.Serialization;
 
 namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	/// <summary>

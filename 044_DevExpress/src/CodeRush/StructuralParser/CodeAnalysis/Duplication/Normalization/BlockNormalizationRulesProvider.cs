@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DevExpress.ZenmeRix.Configuration;
 
 namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.VSCore;
 
 namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization {
 	#region RemoveUnusedLocalsNormalizationRule

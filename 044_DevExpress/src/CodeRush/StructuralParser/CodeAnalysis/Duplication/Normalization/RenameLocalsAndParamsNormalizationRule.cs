@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Core;
 
 namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization {
 	#region RenameLocalsAndParamsNormalizationRule

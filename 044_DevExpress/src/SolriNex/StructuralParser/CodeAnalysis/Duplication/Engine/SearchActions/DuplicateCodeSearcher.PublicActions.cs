@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Entity;
-using DevExpress.CodeRush.StructuralParser.Utilities;
 namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Engine.SearchActions {
 	class FilterClustersByFileAndRangeAction : DuplicateCodeSearcherAction {
 		void FilterByFileAndRange(List<DuplicateCodeCluster> clusters) {

@@ -1,0 +1,50 @@
+using System.Collections;
+
+namespace DevExpress.CodeRush.StructuralParser {
+	/// <summary>
+	/// Turns an expression into its logical opposite, in the way of one language.
+	/// </summary>
+	public interface IExpressionInverter {
+		Expression Invert(Expression expression);
+	}
+
+	/// <summary>
+	/// Builds new elements from names, for code that generates source.
+	/// </summary>
+	public class ElementBuilder {
+		/// <summary>
+		/// qualifier.member, as a reference to the member of the qualifier.
+		/// </summary>
+		public Expression BuildMemberAccessReference(string qualifier, string member, MemberAccesOperatorType operatorType) {
+			return new QualifiedElementReference(new ElementReferenceExpression(qualifier), member, SourceRange.Empty);
+		}
+		/// <summary>
+		/// The creation of a managed object of the type, with the arguments as references.
+		/// </summary>
+		public Expression BuildManagedObjectCreationExpression(string typeName, string[] arguments) {
+			TypeReferenceExpression type = new TypeReferenceExpression(typeName);
+			type.IsManaged = true;
+			ArrayList args = new ArrayList();
+			if (arguments != null)
+				foreach (string argument in arguments)
+					args.Add(new ElementReferenceExpression(argument));
+			return new ObjectCreationExpression(type, args);
+		}
+		/// <summary>
+		/// A generic modifier with one type parameter for each name, such as &lt;T, U&gt;.
+		/// </summary>
+		public GenericModifier BuildGenericModifier(string[] typeParameterNames) {
+			TypeParameterCollection typeParameters = new TypeParameterCollection();
+			if (typeParameterNames != null)
+				foreach (string name in typeParameterNames)
+					typeParameters.Add(new TypeParameter(name));
+			return new GenericModifier(typeParameters);
+		}
+	}
+
+	public static class ElementBuilderFactory {
+		public static ElementBuilder CreateElementBuilder() {
+			return new ElementBuilder();
+		}
+	}
+}

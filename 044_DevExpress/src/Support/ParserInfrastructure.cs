@@ -1,0 +1,214 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace DevExpress.CodeRush.StructuralParser {
+	/// <summary>
+	/// The text a parser reads.
+	/// </summary>
+	public interface ISourceReader : IDisposable {
+		bool IsDisposing { get; }
+		bool IsDisposed { get; }
+	}
+
+	/// <summary>
+	/// Reads source text held in memory or read from a file. StartLine and StartOffset give where
+	/// the text starts in its document (1, 1 for a whole file).
+	/// </summary>
+	public class SourceStringReader : StringReader, ISourceReader {
+		bool _IsDisposing;
+		bool _IsDisposed;
+
+		public SourceStringReader(string text) : this(text, 1, 1) {
+		}
+		public SourceStringReader(string text, int startLine, int startOffset) : base(text ?? string.Empty) {
+			StartLine = startLine;
+			StartOffset = startOffset;
+		}
+		public SourceStringReader(string filePath, Encoding encoding) : this(File.ReadAllText(filePath, encoding)) {
+		}
+
+		protected override void Dispose(bool disposing) {
+			if (_IsDisposed)
+				return;
+			_IsDisposing = true;
+			try {
+				base.Dispose(disposing);
+			}
+			finally {
+				_IsDisposing = false;
+				_IsDisposed = true;
+			}
+		}
+
+		public int StartLine { get; private set; }
+		public int StartOffset { get; private set; }
+		public bool IsDisposing { get { return _IsDisposing; } }
+		public bool IsDisposed { get { return _IsDisposed; } }
+	}
+
+	/// <summary>
+	/// What a parse starts from: the element parsed into, the file and document, the roots the
+	/// regions, strings and compiler directives are collected under, and the options.
+	/// </summary>
+	public class ParserContext {
+		public LanguageElement Context { get; set; }
+		public LanguageElement RegionContext { get; set; }
+		public TextStringCollection TextStrings { get; set; }
+		public LanguageElement CompilerDirectiveContext { get; set; }
+		public IDocument Document { get; set; }
+		public SourceFile SourceFile { get; set; }
+		public ISourceReader SourceReader { get; set; }
+		public bool AllowCommentsInParseTree { get; set; }
+		public bool SaveUserFormat { get; set; }
+
+		/// <summary>
+		/// Takes what is not set from the source file: the element parsed into and the roots of
+		/// its regions, strings and compiler directives.
+		/// </summary>
+		public void AutoSetValues() {
+			SourceFile file = SourceFile;
+			if (file == null)
+				return;
+			if (Context == null)
+				Context = file;
+			if (RegionContext == null)
+				RegionContext = file.RegionRootNode;
+			if (TextStrings == null)
+				TextStrings = file.TextStrings;
+			if (CompilerDirectiveContext == null)
+				CompilerDirectiveContext = file.CompilerDirectiveRootNode;
+		}
+	}
+
+	/// <summary>
+	/// The base of the language parsers. Parse takes the context's roots, then DoParse reads the
+	/// text into the element model.
+	/// </summary>
+	public abstract class ParserBase {
+		public abstract string Language { get; }
+		public abstract bool SupportsFileExtension(string fileExtension);
+		protected abstract LanguageElement DoParse(ParserContext parserContext, ISourceReader reader);
+
+		public LanguageElement Parse(ParserContext parserContext, ISourceReader reader) {
+			if (parserContext == null)
+				throw new ArgumentNullException("parserContext");
+			parserContext.AutoSetValues();
+			Context = parserContext.Context;
+			RegionContext = parserContext.RegionContext;
+			TextStrings = parserContext.TextStrings;
+			CompilerDirectiveContext = parserContext.CompilerDirectiveContext;
+			return DoParse(parserContext, reader);
+		}
+		/// <summary>
+		/// The file node a file of this language is parsed into.
+		/// </summary>
+		public virtual SourceFile GetSourceFile(string fileName) {
+			return new SourceFile(fileName);
+		}
+		public LanguageElement ParseString(string code) {
+			using (SourceStringReader reader = new SourceStringReader(code))
+				return Parse(CreateContext(GetSourceFile(string.Empty), reader), reader);
+		}
+		public LanguageElement ParseFile(string filePath) {
+			if (!File.Exists(filePath))
+				return null;
+			using (SourceStringReader reader = new SourceStringReader(filePath, Encoding.Default))
+				return Parse(CreateContext(GetSourceFile(filePath), reader), reader);
+		}
+		static ParserContext CreateContext(SourceFile file, ISourceReader reader) {
+			ParserContext context = new ParserContext();
+			context.SourceFile = file;
+			context.SourceReader = reader;
+			return context;
+		}
+		/// <summary>
+		/// The statements of a code fragment, or null for a language without statements.
+		/// </summary>
+		public virtual NodeList ParseStatements(string code) {
+			return null;
+		}
+		/// <summary>
+		/// The inverter of this language's expressions, or null where the default one serves.
+		/// </summary>
+		public virtual IExpressionInverter CreateExpressionInverter() {
+			return null;
+		}
+
+		public LanguageElement Context { get; set; }
+		public LanguageElement RegionContext { get; set; }
+		public TextStringCollection TextStrings { get; set; }
+		public LanguageElement CompilerDirectiveContext { get; set; }
+	}
+
+	/// <summary>
+	/// One token of source text: its position, its type code in the language's token table and
+	/// its text.
+	/// </summary>
+	public class Token {
+		public Token() {
+		}
+		public Token(int startPosition, int endPosition, int line, int column, int endLine, int endColumn, int type, string value) {
+			StartPosition = startPosition;
+			EndPosition = endPosition;
+			Line = line;
+			Column = column;
+			EndLine = endLine;
+			EndColumn = endColumn;
+			Type = type;
+			Value = value;
+		}
+
+		public virtual Token Clone(ElementCloneOptions options) {
+			Token result = new Token();
+			result.CloneDataFrom(this, options);
+			return result;
+		}
+		protected virtual void CloneDataFrom(Token source, ElementCloneOptions options) {
+			StartPosition = source.StartPosition;
+			EndPosition = source.EndPosition;
+			Line = source.Line;
+			Column = source.Column;
+			EndLine = source.EndLine;
+			EndColumn = source.EndColumn;
+			Type = source.Type;
+			Value = source.Value;
+		}
+
+		public int StartPosition { get; set; }
+		public int EndPosition { get; set; }
+		public int Line { get; set; }
+		public int Column { get; set; }
+		public int EndLine { get; set; }
+		public int EndColumn { get; set; }
+		public int Type { get; set; }
+		public string Value { get; set; }
+		public int Length { get { return EndPosition - StartPosition; } }
+	}
+
+	public class TokenCollection : List<Token> {
+	}
+
+	/// <summary>
+	/// Tokens waiting to be read, first in, first out.
+	/// </summary>
+	public class TokenQueueBase : Queue<Token> {
+	}
+
+	/// <summary>
+	/// The token table of a language: which token texts and type codes are keywords, operators,
+	/// literals, comments and so on.
+	/// </summary>
+	public abstract class LanguageTokensBase {
+		public abstract bool IsKeyword(string text);
+		public abstract bool IsIdentifier(string text);
+		public abstract bool IsDirective(int tokenType);
+		public abstract bool IsOperator(int tokenType);
+		public abstract bool IsStringLiteral(int tokenType);
+		public abstract bool IsNumber(int tokenType);
+		public abstract bool IsComment(int tokenType);
+		public abstract bool IsXmlDocComment(int tokenType);
+	}
+}

@@ -1,0 +1,49 @@
+namespace DevExpress.CodeRush.StructuralParser {
+	/// <summary>
+	/// The tab and indent settings of a language.
+	/// </summary>
+	public interface ITabSettings {
+		int IndentationSize { get; }
+		/// <summary>
+		/// The whitespace that indents to the column, in tabs or spaces as the settings say.
+		/// </summary>
+		string GetIndentationString(int column);
+	}
+
+	/// <summary>
+	/// The settings of a source tree resolver.
+	/// </summary>
+	public interface ISourceTreeResolverOptions {
+		bool SearchInAssemblies { get; set; }
+		bool CacheElementsFromAssemblies { get; set; }
+		bool ResolveAliases { get; set; }
+		bool CanCreateLateBindingVariableDeclaration { get; set; }
+	}
+
+	/// <summary>
+	/// The symbol cache of a project, as the project hands it out.
+	/// </summary>
+	public interface IProjectSourceModelCache {
+	}
+
+	/// <summary>
+	/// A cache that can give back the element that generated symbols stand for.
+	/// </summary>
+	public interface ICanRestoreFromGeneratedSymbols {
+		IElement RestoreFromGeneratedSymbols(IElement element);
+	}
+}
+
+namespace DevExpress.CodeRush.StructuralParser {
+	/// <summary>
+	/// Where generated code puts its braces; read by the code generators.
+	/// </summary>
+	public interface IBraceSettings {
+	}
+
+	/// <summary>
+	/// The brace settings the language service loads from the IDE.
+	/// </summary>
+	public class BraceSettings : IBraceSettings {
+	}
+}

@@ -1,0 +1,20 @@
+using System.Collections.Specialized;
+
+namespace DevExpress.CodeRush.Text {
+	public static class StringUtils {
+		public static bool IsNullOrEmpty(string value) {
+			return string.IsNullOrEmpty(value);
+		}
+		/// <summary>
+		/// A copy of the collection with the same strings, or null for null.
+		/// </summary>
+		public static StringCollection CloneStringCollection(StringCollection source) {
+			if (source == null)
+				return null;
+			StringCollection result = new StringCollection();
+			foreach (string item in source)
+				result.Add(item);
+			return result;
+		}
+	}
+}
