@@ -46,7 +46,21 @@ namespace DevExpress.ZenmeRix.MetaData {
 		RaiseTypeDefRowLoadedEvent = 512,
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		RaiseMemberDefRowLoadedEvent = 1024,
-		
+		/// <summary>
+		/// The options an assembly model is loaded with when none are given.
+		/// </summary>
+		Default = None,
+		/// <summary>
+		/// Everything an assembly model shows: internal, private and invalid types too.
+		/// </summary>
+		Full = LoadInternalElements | LoadPrivateElements | LoadInvalidTypes,
+		/// <summary>
+		/// Together with UseDefaultDocCommentLoader the bits of LoadInvalidTypes.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		AllExtensionMethods = 2,
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		UseDefaultDocCommentLoader = 8,
 	}
 	#endregion
 	

@@ -134,7 +134,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				// leaves it true.
 				metaTypeElement.LoadMembersOnDemand = true;
 
-				MembersManager.Add(metaTypeElement, MembersAccessPriority.Normal);
+				MembersManager.Add(metaTypeElement, MembersAccessPriority.StartPriority());
 				metaTypeElement.RegisterManager(MembersManager);
 			}
 			AddElementToRootHash(element);

@@ -104,7 +104,6 @@ namespace DevExpress.CodeRush.StructuralParser
 				return;
 
 			member.SetParameters(parameters);
-			member.AddDetailNodes(parameters);
 		}
 
 		/// <summary>

@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A list of language elements.</summary>
 	[Serializable]
-	public class LanguageElementCollection : NodeList, IEnumerable<LanguageElement>
+	public class LanguageElementCollection : LanguageElementCollectionBase, IEnumerable<LanguageElement>
 	{
 		public LanguageElementCollection()
 		{

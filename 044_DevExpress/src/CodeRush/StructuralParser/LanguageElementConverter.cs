@@ -89,7 +89,6 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if (member == null || parameters == null)
 				return;
 			member.SetParameters(parameters);
-			member.AddDetailNodes(parameters);
 		}
 		/// <summary>
 		/// Converts CodeChildren and silently skips null items and items that ConvertElement cannot

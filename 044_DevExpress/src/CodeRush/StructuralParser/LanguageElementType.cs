@@ -838,5 +838,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		YieldBreakStatement,
 		YieldReturn,
 		YieldReturnStatement,
+		DistinctExpression,
+		AssociativeContainerExpression,
+		OptionStatement,
+		SnippetCodeElement,
 	}
 }

@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// list and an attribute target.
 	/// </summary>
 	[Serializable]
-	class LiteAttributeElement : LiteSolidElement, IAttributeElement {
+	class LiteAttributeElement : LiteSolidElement, IAttributeElement, IWithSource, IWithArguments, IWithArgumentsModifier {
 		string _Name;
 		LiteExpression _Qualifier;
 		LiteExpressionCollection _ArgumentsList;

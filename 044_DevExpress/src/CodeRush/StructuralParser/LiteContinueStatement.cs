@@ -59,7 +59,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       get { return LanguageElementType.ContinueStatement; }
     }
     public override int ImageIndex {
-      get { return (int)MetaDataImageIndex.ContinueStatement; }
+      get { return (int)ElementImageIndex.ContinueStatement; }
     }
     #endregion
   }

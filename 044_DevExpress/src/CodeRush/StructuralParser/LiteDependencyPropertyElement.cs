@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser {
     /// Snapshot of a dependency property registration. Every flag and expression is copied from
     /// info once, in the constructor, and none of them has a setter.
     /// </summary>
-    class LiteDependencyPropertyElement : LiteElement, IDependencyPropertyElement {
+    partial class LiteDependencyPropertyElement : LiteElement, IDependencyPropertyElement {
 
         private string _Name;
 

@@ -37,7 +37,7 @@ namespace DevExpress.CodeRush.StructuralParser
         public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)
         {
         }
-        public override int ImageIndex { get { return (int)ImageIndexEnum.UNDEFINED; } }
+        public override int ImageIndex { get { return (int)ElementImageIndex.UNDEFINED; } }
     }
     #endregion
 }

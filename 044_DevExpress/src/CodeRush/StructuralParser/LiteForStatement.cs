@@ -387,7 +387,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       get { return LanguageElementType.ForStatement; }
     }
     public override int ImageIndex {
-      get { return (int)MetaDataImageIndex.ForStatement; }
+      get { return (int)ElementImageIndex.ForStatement; }
     }
     #endregion
   }

@@ -82,7 +82,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		}
 		//@Comment: <__Comment category="Comment::SummaryComment::" ElemName="summary">Returns the <b> ITypeReferenceExpressionCollection</b> containing the Generic Type Arguments for this <b>GenericExpression</b>.</__Comment>
 		//--- DevExpress::CodeRush::StructuralParser::LiteGenericExpression.TypeArguments
-		public ITypeReferenceExpressionCollection TypeArguments {
+		public virtual ITypeReferenceExpressionCollection TypeArguments {
 			get {
 				if(_TypeArgumentsList == null)
 					return EmptyLiteElements.EmptyITypeReferenceExpressionCollection;

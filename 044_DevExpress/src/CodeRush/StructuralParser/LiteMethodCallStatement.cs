@@ -125,7 +125,7 @@ namespace DevExpress.CodeRush.StructuralParser
             }
         }
         public override LanguageElementType ElementType { get { return LanguageElementType.MethodCallStatement; } }
-        public override int ImageIndex { get { return (int)ImageIndexEnum.IntellisenseEnumerationMemberMethod; } }
+        public override int ImageIndex { get { return (int)ElementImageIndex.IntellisenseEnumerationMemberMethod; } }
         /// <summary>
         /// The name is taken from the source expression; setting it has no effect, and with no
         /// source the name is empty.

@@ -68,8 +68,7 @@ namespace DevExpress.CodeRush.StructuralParser
         public override void RemoveLocationAt(int index)
         {
             base.RemoveLocationAt(index);
-            _Range.Start.Set(-1, -1);
-            _Range.End.Set(-1, -1);
+            _Range = new TextRange(-1, -1, -1, -1);
         }
         public override LiteElement Clone(ElementCloneOptions options)
         {

@@ -137,7 +137,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override int ImageIndex
 		{
-			get { return (int)StructureImageType.QueryExpression; }
+			get { return (int)ElementImageIndex.QueryExpression; }
 		}
 
 		#endregion

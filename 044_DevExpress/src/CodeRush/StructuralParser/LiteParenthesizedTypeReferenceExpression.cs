@@ -75,7 +75,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (resolver == null)
 				return null;
 
-			return resolver.Resolve(this);
+			return resolver.Resolve((IParenthesizedExpression)this);
 		}
 
 		/// <summary>

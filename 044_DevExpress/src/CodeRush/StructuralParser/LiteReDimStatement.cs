@@ -94,7 +94,7 @@ namespace DevExpress.CodeRush.StructuralParser
         #endregion
         #region Public Overridden Properties
         public override LanguageElementType ElementType { get { return LanguageElementType.ReDimStatement; } }
-        public override int ImageIndex { get { return (int)ImageIndexEnum.UNDEFINED; } }
+        public override int ImageIndex { get { return (int)ElementImageIndex.UNDEFINED; } }
         #endregion
         #region IReDim Members
 

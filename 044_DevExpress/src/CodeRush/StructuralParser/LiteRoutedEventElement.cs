@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser {
     /// Describes a routed event registration. Location queries delegate to the backing field when
     /// there is one.
     /// </summary>
-    class LiteRoutedEventElement : LiteElement, IRoutedEventElement {
+    partial class LiteRoutedEventElement : LiteElement, IRoutedEventElement {
 
         private IBaseVariable _Field;
         private string _Name;

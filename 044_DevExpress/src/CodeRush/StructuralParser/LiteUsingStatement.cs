@@ -163,7 +163,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       get { return LanguageElementType.UsingStatement; }
     }
     public override int ImageIndex {
-      get { return (int)MetaDataImageIndex.UsingStatement; }
+      get { return (int)ElementImageIndex.UsingStatement; }
     }
     #endregion
   }

@@ -165,7 +165,6 @@ namespace DevExpress.CodeRush.StructuralParser
             if (member == null || parameters == null)
                 return;
             member.SetParameters(parameters);
-            member.AddDetailNodes(parameters);
         }
 
         private static LanguageElementCollection GetParameters(IParameterInfo[] parameters)

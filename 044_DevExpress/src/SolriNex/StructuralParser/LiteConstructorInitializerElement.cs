@@ -117,7 +117,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			get { return LanguageElementType.ConstructorExpression; }
 		}
 		public override int ImageIndex {
-			get { return (int)ExtendedImageIndex.SuperConsIn; }
+			get { return (int)ElementImageIndex.SuperConsIn; }
 		}
 		#region IConstructorInitializerElement Members
 		public IExpression Expression {

@@ -46,20 +46,20 @@ namespace DevExpress.CodeRush.StructuralParser {
 				case LanguageElementType.XMLNode:
 					// The cast to LiteXmlNode turns any other returned type into null.
 					return Convert(xmlNode as BaseXmlNode) as LiteXmlNode;
-				case LanguageElementType.HTMLElement:
+				case LanguageElementType.HtmlElement:
 				// Custom controls share the plain element conversion, so they come back as
 				// LiteHtmlElement.
 				case LanguageElementType.AspCustomControl:
 					return Convert(xmlNode as HtmlElement);
 				case LanguageElementType.AspCodeEmbedding:
 					return Convert(xmlNode as AspCodeEmbedding);
-				case LanguageElementType.HTMLAttribute:
+				case LanguageElementType.HtmlAttribute:
 					return Convert(xmlNode as HtmlAttribute);
-				case LanguageElementType.HTMLScriptDefinition:
+				case LanguageElementType.HtmlScriptDefinition:
 					return Convert(xmlNode as HtmlScriptDefinition);
 				case LanguageElementType.AspDirective:
 					return Convert(xmlNode as AspDirective);
-				case LanguageElementType.HTMLStyleDefinition:
+				case LanguageElementType.HtmlStyleDefinition:
 					return Convert(xmlNode as HtmlStyleDefinition);
 				case LanguageElementType.HTMLComment:
 					return null;

@@ -182,33 +182,33 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return null;
 			switch(le.ElementType) {
 				case LanguageElementType.Class:
-					return Convert(le as Class);
+					return (LiteTypeElement)Convert(le as Class);
 				case LanguageElementType.ManagedClass:
-					return Convert(le as ManagedClass);
+					return (LiteTypeElement)Convert(le as ManagedClass);
 				case LanguageElementType.ManagedStruct:
-					return Convert(le as ManagedStruct);
+					return (LiteTypeElement)Convert(le as ManagedStruct);
 				case LanguageElementType.ValueClass:
-					return Convert(le as ValueClass);
+					return (LiteTypeElement)Convert(le as ValueClass);
 				case LanguageElementType.ValueStruct:
-					return Convert(le as ValueStruct);
+					return (LiteTypeElement)Convert(le as ValueStruct);
 				case LanguageElementType.InterfaceClass:
-					return Convert(le as InterfaceClass);
+					return (LiteTypeElement)Convert(le as InterfaceClass);
 				case LanguageElementType.InterfaceStruct:
-					return Convert(le as InterfaceStruct);
+					return (LiteTypeElement)Convert(le as InterfaceStruct);
 				case LanguageElementType.Union:
-					return Convert(le as Union);
+					return (LiteTypeElement)Convert(le as Union);
 				case LanguageElementType.Struct:
-					return Convert(le as Struct);
+					return (LiteTypeElement)Convert(le as Struct);
 				case LanguageElementType.Module:
-					return Convert(le as Module);
+					return (LiteTypeElement)Convert(le as Module);
 				case LanguageElementType.Interface:
-					return Convert(le as Interface);
+					return (LiteTypeElement)Convert(le as Interface);
 				case LanguageElementType.Enum:
-					return Convert(le as Enumeration);
+					return (LiteTypeElement)Convert(le as Enumeration);
 				case LanguageElementType.DelegateDefinition:
-					return Convert(le as DelegateDefinition);
+					return (LiteTypeElement)Convert(le as DelegateDefinition);
 				case LanguageElementType.ElaboratedTypeReference:
-					return Convert(le as ElaboratedTypeReference);
+					return (LiteTypeElement)Convert(le as ElaboratedTypeReference);
 				case LanguageElementType.TemplateModifier:
 					return Convert(le as TemplateModifier) as LiteTypeElement;
 				default:
@@ -255,37 +255,37 @@ namespace DevExpress.CodeRush.StructuralParser {
 			switch(le.ElementType) {
 				case LanguageElementType.Method:
 				case LanguageElementType.FunctionPointerMethod:
-					return Convert(le as Method);
+					return (LiteMemberElement)Convert(le as Method);
 				case LanguageElementType.Property:
-					return Convert(le as Property);
+					return (LiteMemberElement)Convert(le as Property);
 				case LanguageElementType.Get:
-					return Convert(le as Get);
+					return (LiteMemberElement)Convert(le as Get);
 				case LanguageElementType.Set:
-					return Convert(le as Set);
+					return (LiteMemberElement)Convert(le as Set);
 				case LanguageElementType.Event:
-					return Convert(le as Event);
+					return (LiteMemberElement)Convert(le as Event);
 				case LanguageElementType.EventAdd:
-					return Convert(le as EventAdd);
+					return (LiteMemberElement)Convert(le as EventAdd);
 				case LanguageElementType.EventRemove:
-					return Convert(le as EventRemove);
+					return (LiteMemberElement)Convert(le as EventRemove);
 				case LanguageElementType.InitializedVariable:
 				case LanguageElementType.ObjectMemberInitializationVariable:
-					return Convert(le as InitializedVariable);
+					return (LiteMemberElement)Convert(le as InitializedVariable);
 				case LanguageElementType.Const:
 				case LanguageElementType.ObjectIndexerInitializationConstant:
-					return Convert(le as Const);
+					return (LiteMemberElement)Convert(le as Const);
 				case LanguageElementType.BitFieldVolatile:
-					return Convert(le as BitFieldVolatile);
+					return (LiteMemberElement)Convert(le as BitFieldVolatile);
 				case LanguageElementType.BitFieldVariable:
-					return Convert(le as BitFieldVariable);
+					return (LiteMemberElement)Convert(le as BitFieldVariable);
 				case LanguageElementType.BitFieldConst:
-					return Convert(le as BitFieldConst);
+					return (LiteMemberElement)Convert(le as BitFieldConst);
 				case LanguageElementType.Variable:
 				case LanguageElementType.VolatileVariable:
 				case LanguageElementType.ImplicitVariable:
-					return Convert(le as Variable);
+					return (LiteMemberElement)Convert(le as Variable);
 				case LanguageElementType.EnumItem:
-					return Convert(le as EnumElement);
+					return (LiteMemberElement)Convert(le as EnumElement);
 				case LanguageElementType.TemplateModifier:
 					// TemplateModifier also appears in ConvertType. That case runs first, so this
 					// branch is only reached when that conversion was not a LiteTypeElement.
@@ -308,96 +308,96 @@ namespace DevExpress.CodeRush.StructuralParser {
 			LanguageElementType elementType = element.ElementType;
 			switch(elementType) {
 				case LanguageElementType.Assignment:
-					return ConvertToStatement(element as Assignment);
+					return (LiteElement)ConvertToStatement(element as Assignment);
 				case LanguageElementType.MethodCall:
-					return ConvertToStatement(element as MethodCall);
+					return (LiteElement)ConvertToStatement(element as MethodCall);
 				case LanguageElementType.ReDim:
-					return ConvertToStatement(element as ReDim);
+					return (LiteElement)ConvertToStatement(element as ReDim);
 				case LanguageElementType.InitializedVariable:
-					return ConvertToStatement(element as InitializedVariable);
+					return (LiteElement)ConvertToStatement(element as InitializedVariable);
 				case LanguageElementType.Return:
-					return ConvertToStatement(element as Return);
+					return (LiteElement)ConvertToStatement(element as Return);
 				case LanguageElementType.If:
-					return ConvertToStatement(element as If);
+					return (LiteElement)ConvertToStatement(element as If);
 				case LanguageElementType.Else:
-					return ConvertToStatement(element as Else);
+					return (LiteElement)ConvertToStatement(element as Else);
 				case LanguageElementType.ElseIf:
-					return ConvertToStatement(element as ElseIf);
+					return (LiteElement)ConvertToStatement(element as ElseIf);
 				case LanguageElementType.For:
-					return ConvertToStatement(element as For);
+					return (LiteElement)ConvertToStatement(element as For);
 				case LanguageElementType.ForEach:
-					return ConvertToStatement(element as ForEach);
+					return (LiteElement)ConvertToStatement(element as ForEach);
 				case LanguageElementType.While:
-					return ConvertToStatement(element as While);
+					return (LiteElement)ConvertToStatement(element as While);
 				case LanguageElementType.Try:
-					return ConvertToStatement(element as Try);
+					return (LiteElement)ConvertToStatement(element as Try);
 				case LanguageElementType.Catch:
-					return ConvertToStatement(element as Catch);
+					return (LiteElement)ConvertToStatement(element as Catch);
 				case LanguageElementType.Finally:
-					return ConvertToStatement(element as Finally);
+					return (LiteElement)ConvertToStatement(element as Finally);
 				case LanguageElementType.Continue:
-					return ConvertToStatement(element as Continue);
+					return (LiteElement)ConvertToStatement(element as Continue);
 				case LanguageElementType.Stop:
-					return ConvertToStatement(element as Stop);
+					return (LiteElement)ConvertToStatement(element as Stop);
 				case LanguageElementType.Case:
-					return ConvertToStatement(element as Case);
+					return (LiteElement)ConvertToStatement(element as Case);
 				case LanguageElementType.Switch:
-					return ConvertToStatement(element as Switch);
+					return (LiteElement)ConvertToStatement(element as Switch);
 				case LanguageElementType.CaseClause:
-					return ConvertToStatement(element as CaseClause);
+					return (LiteElement)ConvertToStatement(element as CaseClause);
 				case LanguageElementType.ImplicitVariable:
-					return ConvertToStatement(element as ImplicitVariable);
+					return (LiteElement)ConvertToStatement(element as ImplicitVariable);
 				case LanguageElementType.Variable:
-					return ConvertToStatement(element as Variable);
+					return (LiteElement)ConvertToStatement(element as Variable);
 				case LanguageElementType.Break:
-					return ConvertToStatement(element as Break);
+					return (LiteElement)ConvertToStatement(element as Break);
 				case LanguageElementType.UsingStatement:
-					return ConvertToStatement(element as UsingStatement);
+					return (LiteElement)ConvertToStatement(element as UsingStatement);
 				case LanguageElementType.QueryIdent:
-					return ConvertToStatement(element as QueryIdent);
+					return (LiteElement)ConvertToStatement(element as QueryIdent);
 				case LanguageElementType.YieldReturn:
-					return ConvertToStatement(element as YieldReturn);
+					return (LiteElement)ConvertToStatement(element as YieldReturn);
 				case LanguageElementType.YieldBreak:
-					return ConvertToStatement(element as YieldBreak);
+					return (LiteElement)ConvertToStatement(element as YieldBreak);
 				case LanguageElementType.Throw:
-					return ConvertToStatement(element as Throw);
+					return (LiteElement)ConvertToStatement(element as Throw);
 				case LanguageElementType.Lock:
-					return ConvertToStatement(element as Lock);
+					return (LiteElement)ConvertToStatement(element as Lock);
 				case LanguageElementType.Do:
-					return ConvertToStatement(element as Do);
+					return (LiteElement)ConvertToStatement(element as Do);
 				case LanguageElementType.Const:
-					return ConvertToStatement(element as Const);
+					return (LiteElement)ConvertToStatement(element as Const);
 				case LanguageElementType.AddHandler:
-					return ConvertToStatement(element as AddHandler);
+					return (LiteElement)ConvertToStatement(element as AddHandler);
 				case LanguageElementType.RemoveHandler:
-					return ConvertToStatement(element as RemoveHandler);
+					return (LiteElement)ConvertToStatement(element as RemoveHandler);
 				case LanguageElementType.Unchecked:
-					return ConvertToStatement(element as Unchecked);
+					return (LiteElement)ConvertToStatement(element as Unchecked);
 				case LanguageElementType.Checked:
-					return ConvertToStatement(element as Checked);
+					return (LiteElement)ConvertToStatement(element as Checked);
 				case LanguageElementType.UnsafeStatement:
-					return ConvertToStatement(element as UnsafeStatement);
+					return (LiteElement)ConvertToStatement(element as UnsafeStatement);
 				case LanguageElementType.Block:
-					return ConvertToStatement(element as Block);
+					return (LiteElement)ConvertToStatement(element as Block);
 				case LanguageElementType.With:
-					return ConvertToStatement(element as With);
+					return (LiteElement)ConvertToStatement(element as With);
 				case LanguageElementType.Fixed:
-					return ConvertToStatement(element as Fixed);
+					return (LiteElement)ConvertToStatement(element as Fixed);
 				case LanguageElementType.CallStatement:
-					return ConvertToStatement(element as CallStatement);
+					return (LiteElement)ConvertToStatement(element as CallStatement);
 				case LanguageElementType.NestedMethod:
-					return ConvertToStatement(element as NestedMethod);
+					return (LiteElement)ConvertToStatement(element as NestedMethod);
 				case LanguageElementType.Option:
-					return ConvertToStatement(element as OptionStatement);
+					return (LiteElement)ConvertToStatement(element as OptionStatement);
 				case LanguageElementType.Goto:
-					return ConvertToStatement(element as Goto);
+					return (LiteElement)ConvertToStatement(element as Goto);
 				case LanguageElementType.Label:
-					return ConvertToStatement(element as Label);
+					return (LiteElement)ConvertToStatement(element as Label);
 				case LanguageElementType.Exit:
-					return ConvertToStatement(element as Exit);
+					return (LiteElement)ConvertToStatement(element as Exit);
 				default:
 					if(element is NamespaceReference)
-						return ConvertToStatement(element as NamespaceReference);
+						return (LiteElement)ConvertToStatement(element as NamespaceReference);
 					// IsEmptyStatement is expected to imply a Statement. If it does not, the
 					// as-cast gives null and ConvertEmptyStatement returns null.
 					if(IsEmptyStatement(element))
@@ -465,7 +465,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				LiteParameterElement parameter = CreateParameterElement(variable as Param, typeReference);
 				parameter.IsImplicit = variable.IsImplicit;
 				parameter.IsReturnedValue = variable.IsReturnedValue;
-				newVariable = parameter;
+				newVariable = (IBaseVariable)parameter;
 			}
 			else if(baseVariable.IsLocal) {
 				LiteVariableDeclarationStatement localVariable = new LiteVariableDeclarationStatement(variable.Name, typeReference);
@@ -512,155 +512,155 @@ namespace DevExpress.CodeRush.StructuralParser {
 				LiteExpression result = null;
 				switch(le.ElementType) {
 					case LanguageElementType.AggregateExpression:
-						result = Convert(le as AggregateExpression);
+						result = (LiteExpression)Convert(le as AggregateExpression);
 						break;
 					case LanguageElementType.AwaitExpression:
-						result = Convert(le as AwaitExpression);
+						result = (LiteExpression)Convert(le as AwaitExpression);
 						break;
 					case LanguageElementType.FromExpression:
-						result = Convert(le as FromExpression);
+						result = (LiteExpression)Convert(le as FromExpression);
 						break;
 					case LanguageElementType.InExpression:
-						result = Convert(le as InExpression);
+						result = (LiteExpression)Convert(le as InExpression);
 						break;
 					case LanguageElementType.JoinExpression:
-						result = Convert(le as JoinExpression);
+						result = (LiteExpression)Convert(le as JoinExpression);
 						break;
 					case LanguageElementType.JoinIntoExpression:
-						result = Convert(le as JoinIntoExpression);
+						result = (LiteExpression)Convert(le as JoinIntoExpression);
 						break;
 					case LanguageElementType.QueryExpression:
-						result = Convert(le as QueryExpression);
+						result = (LiteExpression)Convert(le as QueryExpression);
 						break;
 					case LanguageElementType.LetExpression:
-						result = Convert(le as LetExpression);
+						result = (LiteExpression)Convert(le as LetExpression);
 						break;
 					case LanguageElementType.WhereExpression:
-						result = Convert(le as WhereExpression);
+						result = (LiteExpression)Convert(le as WhereExpression);
 						break;
 					case LanguageElementType.OrderingExpression:
-						result = Convert(le as OrderingExpression);
+						result = (LiteExpression)Convert(le as OrderingExpression);
 						break;
 					case LanguageElementType.OrderByExpression:
-						result = Convert(le as OrderByExpression);
+						result = (LiteExpression)Convert(le as OrderByExpression);
 						break;
 					case LanguageElementType.SelectExpression:
-						result = Convert(le as SelectExpression);
+						result = (LiteExpression)Convert(le as SelectExpression);
 						break;
 					case LanguageElementType.IntoExpression:
-						result = Convert(le as IntoExpression);
+						result = (LiteExpression)Convert(le as IntoExpression);
 						break;
 					case LanguageElementType.GroupByExpression:
-						result = Convert(le as GroupByExpression);
+						result = (LiteExpression)Convert(le as GroupByExpression);
 						break;
 					case LanguageElementType.LambdaExpression:
-						result = Convert(le as LambdaExpression);
+						result = (LiteExpression)Convert(le as LambdaExpression);
 						break;
 					case LanguageElementType.LambdaFunctionExpression:
-						result = Convert(le as LambdaFunctionExpression);
+						result = (LiteExpression)Convert(le as LambdaFunctionExpression);
 						break;
 					case LanguageElementType.ObjectInitializerExpression:
-						result = Convert(le as ObjectInitializerExpression);
+						result = (LiteExpression)Convert(le as ObjectInitializerExpression);
 						break;
 					case LanguageElementType.MemberInitializerExpression:
-						result = Convert(le as MemberInitializerExpression);
+						result = (LiteExpression)Convert(le as MemberInitializerExpression);
 						break;
 					case LanguageElementType.AddressOfExpression:
-						result = Convert(le as AddressOfExpression);
+						result = (LiteExpression)Convert(le as AddressOfExpression);
 						break;
 					case LanguageElementType.AnonymousMethodExpression:
-						result = Convert(le as AnonymousMethodExpression);
+						result = (LiteExpression)Convert(le as AnonymousMethodExpression);
 						break;
 					case LanguageElementType.AnonymousConstructorExpression:
-						result = Convert(le as AnonymousConstructorExpression);
+						result = (LiteExpression)Convert(le as AnonymousConstructorExpression);
 						break;
 					case LanguageElementType.ArgumentDirectionExpression:
-						result = Convert(le as ArgumentDirectionExpression);
+						result = (LiteExpression)Convert(le as ArgumentDirectionExpression);
 						break;
 					case LanguageElementType.ArrayCreateExpression:
-						result = Convert(le as ArrayCreateExpression);
+						result = (LiteExpression)Convert(le as ArrayCreateExpression);
 						break;
 					case LanguageElementType.ArrayInitializerExpression:
-						result = Convert(le as ArrayInitializerExpression);
+						result = (LiteExpression)Convert(le as ArrayInitializerExpression);
 						break;
 					case LanguageElementType.ObjectCollectionInitializer:
-						result = Convert(le as ObjectCollectionInitializer);
+						result = (LiteExpression)Convert(le as ObjectCollectionInitializer);
 						break;
 					case LanguageElementType.AssignmentExpression:
-						result = Convert(le as AssignmentExpression);
+						result = (LiteExpression)Convert(le as AssignmentExpression);
 						break;
 					case LanguageElementType.AttributeVariableInitializer:
 						result = Convert(le as AttributeVariableInitializer);
 						break;
 					case LanguageElementType.BaseReferenceExpression:
-						result = Convert(le as BaseReferenceExpression);
+						result = (LiteExpression)Convert(le as BaseReferenceExpression);
 						break;
 					case LanguageElementType.Equals:
-						result = Convert(le as EqualsExpression);
+						result = (LiteExpression)Convert(le as EqualsExpression);
 						break;
 					case LanguageElementType.BinaryOperatorExpression:
-						result = Convert(le as BinaryOperatorExpression);
+						result = (LiteExpression)Convert(le as BinaryOperatorExpression);
 						break;
 					case LanguageElementType.CheckedExpression:
-						result = Convert(le as CheckedExpression);
+						result = (LiteExpression)Convert(le as CheckedExpression);
 						break;
 					case LanguageElementType.ThisReferenceExpression:
-						result = Convert(le as ThisReferenceExpression);
+						result = (LiteExpression)Convert(le as ThisReferenceExpression);
 						break;
 					case LanguageElementType.MyClassExpression:
-						result = Convert(le as MyClassExpression);
+						result = (LiteExpression)Convert(le as MyClassExpression);
 						break;
 					case LanguageElementType.Unchecked:
 					case LanguageElementType.UncheckedExpression:
-						result = Convert(le as UncheckedExpression);
+						result = (LiteExpression)Convert(le as UncheckedExpression);
 						break;
 					case LanguageElementType.ConditionalExpression:
-						result = Convert(le as ConditionalExpression);
+						result = (LiteExpression)Convert(le as ConditionalExpression);
 						break;
 					case LanguageElementType.IfOperatorExpression:
-						result = Convert(le as IfOperatorExpression);
+						result = (LiteExpression)Convert(le as IfOperatorExpression);
 						break;
 					case LanguageElementType.ConditionalTypeCast:
-						result = Convert(le as ConditionalTypeCast);
+						result = (LiteExpression)Convert(le as ConditionalTypeCast);
 						break;
 					case LanguageElementType.DefaultValueExpression:
-						result = Convert(le as DefaultValueExpression);
+						result = (LiteExpression)Convert(le as DefaultValueExpression);
 						break;
 					case LanguageElementType.Is:
-						result = Convert(le as Is);
+						result = (LiteExpression)Convert(le as Is);
 						break;
 					case LanguageElementType.IsNot:
-						result = Convert(le as IsNot);
+						result = (LiteExpression)Convert(le as IsNot);
 						break;
 					case LanguageElementType.LogicalInversion:
-						result = Convert(le as LogicalInversion);
+						result = (LiteExpression)Convert(le as LogicalInversion);
 						break;
 					case LanguageElementType.LogicalOperation:
-						result = Convert(le as LogicalOperation);
+						result = (LiteExpression)Convert(le as LogicalOperation);
 						break;
 					case LanguageElementType.ParenthesizedExpression:
-						result = Convert(le as ParenthesizedExpression);
+						result = (LiteExpression)Convert(le as ParenthesizedExpression);
 						break;
 					case LanguageElementType.RelationalOperation:
-						result = Convert(le as RelationalOperation);
+						result = (LiteExpression)Convert(le as RelationalOperation);
 						break;
 					case LanguageElementType.ReDimExpression:
-						result = Convert(le as ReDimExpression);
+						result = (LiteExpression)Convert(le as ReDimExpression);
 						break;
 					case LanguageElementType.SizeOfExpression:
-						result = Convert(le as SizeOfExpression);
+						result = (LiteExpression)Convert(le as SizeOfExpression);
 						break;
 					case LanguageElementType.TypeOfExpression:
-						result = Convert(le as TypeOfExpression);
+						result = (LiteExpression)Convert(le as TypeOfExpression);
 						break;
 					case LanguageElementType.MemberAccessExpression:
-						result = Convert(le as MemberAccessExpression);
+						result = (LiteExpression)Convert(le as MemberAccessExpression);
 						break;
 					case LanguageElementType.NullCoalescingExpression:
-						result = Convert(le as NullCoalescingExpression);
+						result = (LiteExpression)Convert(le as NullCoalescingExpression);
 						break;
 					case LanguageElementType.PrimitiveExpression:
-						result = Convert(le as PrimitiveExpression);
+						result = (LiteExpression)Convert(le as PrimitiveExpression);
 						break;
 					case LanguageElementType.TypeCastExpression:
 					case LanguageElementType.RefValueExpression:
@@ -669,125 +669,125 @@ namespace DevExpress.CodeRush.StructuralParser {
 					case LanguageElementType.ConstCastExpression:
 					case LanguageElementType.DynamicCastExpression:
 					case LanguageElementType.StaticCastExpression:
-						result = Convert(le as TypeCastExpression);
+						result = (LiteExpression)Convert(le as TypeCastExpression);
 						break;
 					case LanguageElementType.CastTargetExpression:
-						result = Convert(le as CastTargetExpression);
+						result = (LiteExpression)Convert(le as CastTargetExpression);
 						break;
 					case LanguageElementType.CTypeExpression:
-						result = Convert(le as CTypeExpression);
+						result = (LiteExpression)Convert(le as CTypeExpression);
 						break;
 					case LanguageElementType.DirectCastExpression:
-						result = Convert(le as DirectCastExpression);
+						result = (LiteExpression)Convert(le as DirectCastExpression);
 						break;
 					case LanguageElementType.TypeCheck:
-						result = Convert(le as TypeCheck);
+						result = (LiteExpression)Convert(le as TypeCheck);
 						break;
 					case LanguageElementType.TypeOfIsExpression:
-						result = Convert(le as TypeOfIsExpression);
+						result = (LiteExpression)Convert(le as TypeOfIsExpression);
 						break;
 					case LanguageElementType.UnaryDecrement:
-						result = Convert(le as UnaryDecrement);
+						result = (LiteExpression)Convert(le as UnaryDecrement);
 						break;
 					case LanguageElementType.UnaryIncrement:
-						result = Convert(le as UnaryIncrement);
+						result = (LiteExpression)Convert(le as UnaryIncrement);
 						break;
 					case LanguageElementType.UnaryOperatorExpression:
-						result = Convert(le as UnaryOperatorExpression);
+						result = (LiteExpression)Convert(le as UnaryOperatorExpression);
 						break;
 					case LanguageElementType.ElementReferenceExpression:
 					case LanguageElementType.ParseTreeAttributeAccessElementReferenceExpression:
 					case LanguageElementType.PrefixUnaryElementReferenceExpression:
-						result = Convert(le as ElementReferenceExpression);
+						result = (LiteExpression)Convert(le as ElementReferenceExpression);
 						break;
 					case LanguageElementType.XmlElementReferenceExpression:
-						result = Convert(le as XmlElementReferenceExpression);
+						result = (LiteExpression)Convert(le as XmlElementReferenceExpression);
 						break;
 					case LanguageElementType.XmlAttributeReferenceExpression:
-						result = Convert(le as XmlAttributeReferenceExpression);
+						result = (LiteExpression)Convert(le as XmlAttributeReferenceExpression);
 						break;
 					case LanguageElementType.QualifiedAliasExpression:
-						result = Convert(le as QualifiedAliasExpression);
+						result = (LiteExpression)Convert(le as QualifiedAliasExpression);
 						break;
 					case LanguageElementType.ObjectCreationExpression:
-						result = Convert(le as ObjectCreationExpression);
+						result = (LiteExpression)Convert(le as ObjectCreationExpression);
 						break;
 					case LanguageElementType.IndexerExpression:
-						result = Convert(le as IndexerExpression);
+						result = (LiteExpression)Convert(le as IndexerExpression);
 						break;
 					case LanguageElementType.MethodReferenceExpression:
-						result = Convert(le as MethodReferenceExpression);
+						result = (LiteExpression)Convert(le as MethodReferenceExpression);
 						break;
 					case LanguageElementType.PointerMethodReference:
-						result = Convert(le as PointerMethodReference);
+						result = (LiteExpression)Convert(le as PointerMethodReference);
 						break;
 					case LanguageElementType.ManagedObjectCreationExpression:
-						result = Convert(le as ManagedObjectCreationExpression);
+						result = (LiteExpression)Convert(le as ManagedObjectCreationExpression);
 						break;
 					case LanguageElementType.ManagedArrayCreateExpression:
-						result = Convert(le as ManagedArrayCreateExpression);
+						result = (LiteExpression)Convert(le as ManagedArrayCreateExpression);
 						break;
 					case LanguageElementType.CppQualifiedElementReference:
-						result = Convert(le as CppQualifiedElementReference);
+						result = (LiteExpression)Convert(le as CppQualifiedElementReference);
 						break;
 					case LanguageElementType.PointerElementReference:
-						result = Convert(le as PointerElementReference);
+						result = (LiteExpression)Convert(le as PointerElementReference);
 						break;
 					case LanguageElementType.MethodCallExpression:
-						result = Convert(le as MethodCallExpression);
+						result = (LiteExpression)Convert(le as MethodCallExpression);
 						break;
 					case LanguageElementType.AggregateMethodCallExpression:
-						result = Convert(le as AggregateMethodCallExpression);
+						result = (LiteExpression)Convert(le as AggregateMethodCallExpression);
 						break;
 					case LanguageElementType.GetXmlNamespaceOperator:
-						result = Convert(le as GetXmlNamespaceOperator);
+						result = (LiteExpression)Convert(le as GetXmlNamespaceOperator);
 						break;
 					case LanguageElementType.TypeReferenceExpression:
 					case LanguageElementType.ElaboratedTypeReference:
-						result = Convert(le as TypeReferenceExpression);
+						result = (LiteExpression)Convert(le as TypeReferenceExpression);
 						break;
 					case LanguageElementType.ParenthesizedTypeReferenceExpression:
-						result = Convert(le as ParenthesizedTypeReferenceExpression);
+						result = (LiteExpression)Convert(le as ParenthesizedTypeReferenceExpression);
 						break;
 					case LanguageElementType.FunctionPointerTypeReference:
-						result = Convert(le as FunctionPointerTypeReference);
+						result = (LiteExpression)Convert(le as FunctionPointerTypeReference);
 						break;
 					case LanguageElementType.QualifiedTypeReference:
-						result = Convert(le as TypeReferenceExpression);
+						result = (LiteExpression)Convert(le as TypeReferenceExpression);
 						break;
 					case LanguageElementType.QualifiedMethodReference:
-						result = Convert(le as QualifiedMethodReference);
+						result = (LiteExpression)Convert(le as QualifiedMethodReference);
 						break;
 					case LanguageElementType.QualifiedNestedReference:
-						result = Convert(le as QualifiedNestedReference);
+						result = (LiteExpression)Convert(le as QualifiedNestedReference);
 						break;
 					case LanguageElementType.QualifiedNestedTypeReference:
-						result = Convert(le as QualifiedNestedTypeReference);
+						result = (LiteExpression)Convert(le as QualifiedNestedTypeReference);
 						break;
 					case LanguageElementType.NamespaceReferenceExpression:
-						result = Convert(le as TypeReferenceExpression);
+						result = (LiteExpression)Convert(le as TypeReferenceExpression);
 						break;
 					case LanguageElementType.DeleteExpression:
 					case LanguageElementType.DeleteArrayExpression:
-						result = Convert(le as DeleteExpression);
+						result = (LiteExpression)Convert(le as DeleteExpression);
 						break;
 					case LanguageElementType.ComplexExpression:
-						result = Convert(le as ComplexExpression);
+						result = (LiteExpression)Convert(le as ComplexExpression);
 						break;
 					case LanguageElementType.XmlExpression:
-						result = Convert(le as XmlExpression);
+						result = (LiteExpression)Convert(le as XmlExpression);
 						break;
 					case LanguageElementType.ShortInitializeExpression:
-						result = Convert(le as ShortInitializeExpression);
+						result = (LiteExpression)Convert(le as ShortInitializeExpression);
 						break;
 					case LanguageElementType.EmptyArgumentExpression:
-						result = Convert(le as EmptyArgumentExpression);
+						result = (LiteExpression)Convert(le as EmptyArgumentExpression);
 						break;
 					case LanguageElementType.QueryableCollectionReferenceExpression:
-						result = Convert(le as QueryableCollectionReferenceExpression);
+						result = (LiteExpression)Convert(le as QueryableCollectionReferenceExpression);
 						break;
 					case LanguageElementType.MarkupExtensionExpression:
-						result = Convert(le as MarkupExtensionExpression);
+						result = (LiteExpression)Convert(le as MarkupExtensionExpression);
 						break;
 				}
 				// IsStatement is copied only after a successful conversion. The parent decides

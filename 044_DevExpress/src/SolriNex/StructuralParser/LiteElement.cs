@@ -429,7 +429,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (element == null)
 			{
 				// Stands in for a missing element; Read turns it back into null.
-				writer.Write((byte)LiteElementType.Unknown);
+				writer.Write((byte)LiteElementType.None);
 				return;
 			}
 
@@ -565,7 +565,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			// Write(writer, null) emits only the Unknown type byte with no name or data, so
 			// reading stops here and returns null; AddElement then skips the null, so the rebuilt
 			// list can be shorter than the count read.
-			if (type == LiteElementType.Unknown)
+			if (type == LiteElementType.None)
 				return null;
 
 			LiteElement newElement = CreateInstance(type);
@@ -737,7 +737,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	}
 
 	[Serializable]
-	sealed class LiteElementHelper
+	sealed partial class LiteElementHelper
 	{
 		#region Ctors / Dtors
 

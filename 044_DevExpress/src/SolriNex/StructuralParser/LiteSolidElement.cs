@@ -13,8 +13,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		void ClearLocation() {
 			// A location is cleared by setting both ends to (-1, -1), not by replacing the range
 			// with TextRange.Empty.
-			_NameRange.Start.Set(-1, -1);
-			_NameRange.End.Set(-1, -1);
+			_NameRange = new TextRange(-1, -1, -1, -1);
 		}
 		protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options) {
 			if (source == null)

@@ -14,6 +14,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		RefClearValue,
 
 		Default = In,
+		none = In,
 		Input = In,
 		IN = In,
 		InOut = Ref,

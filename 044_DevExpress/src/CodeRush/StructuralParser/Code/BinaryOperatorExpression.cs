@@ -76,6 +76,34 @@ namespace DevExpress.CodeRush.StructuralParser
 			set { Name = value; }
 		}
 
+		// The binary operators a class may overload, beside the overloadable operator each stands for.
+		static readonly BinaryOperatorType[] _Overloadable = {
+			BinaryOperatorType.Add, BinaryOperatorType.Subtract, BinaryOperatorType.Multiply, BinaryOperatorType.Divide,
+			BinaryOperatorType.Modulus, BinaryOperatorType.IntegerDivision, BinaryOperatorType.Exponentiation,
+			BinaryOperatorType.Concatenation, BinaryOperatorType.Like, BinaryOperatorType.ShiftLeft, BinaryOperatorType.ShiftRight,
+			BinaryOperatorType.BitwiseAnd, BinaryOperatorType.BitwiseOr, BinaryOperatorType.ExclusiveOr,
+			BinaryOperatorType.ValueEquality, BinaryOperatorType.ValueInequality, BinaryOperatorType.LessThan,
+			BinaryOperatorType.GreaterThan, BinaryOperatorType.LessThanOrEqual, BinaryOperatorType.GreaterThanOrEqual };
+		static readonly OperatorType[] _OverloadedAs = {
+			OperatorType.Add, OperatorType.Subtract, OperatorType.Multiply, OperatorType.Divide,
+			OperatorType.Modulus, OperatorType.IntegerDivision, OperatorType.Exponent,
+			OperatorType.Concatenate, OperatorType.Like, OperatorType.LeftShift, OperatorType.RightShift,
+			OperatorType.BitwiseAnd, OperatorType.BitwiseOr, OperatorType.ExclusiveOr,
+			OperatorType.ValueEquality, OperatorType.NonValueEquality, OperatorType.LessThan,
+			OperatorType.GreaterThan, OperatorType.LessThanOrEqual, OperatorType.GreaterThanOrEqual };
+
+		/// <summary>The overloadable operator a binary operator calls; None where a class can't overload it (&amp;&amp;, is).</summary>
+		public static OperatorType GetOverloadableOperatorType(BinaryOperatorType binaryOperator)
+		{
+			int index = Array.IndexOf(_Overloadable, binaryOperator);
+			return index < 0 ? OperatorType.None : _OverloadedAs[index];
+		}
+		/// <summary>The binary operator that calls an overloadable operator; None where it has no binary form.</summary>
+		public static BinaryOperatorType GetBinaryOperatorType(OperatorType op)
+		{
+			int index = Array.IndexOf(_OverloadedAs, op);
+			return index < 0 ? BinaryOperatorType.None : _Overloadable[index];
+		}
 		/// <summary>The operator that a text stands for; None for a text that names no operator.</summary>
 		public static BinaryOperatorType GetBinaryOperatorType(string operatorText)
 		{

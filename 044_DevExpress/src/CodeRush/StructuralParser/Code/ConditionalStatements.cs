@@ -142,10 +142,15 @@ namespace DevExpress.CodeRush.StructuralParser
 	{
 		LanguageElementCollection _Initializers = new LanguageElementCollection();
 		ExpressionCollection _Incrementors;
+		Expression _ToExpression;
+		Expression _StepExpression;
+		ExpressionCollection _NextExpressions;
+		LanguageElement _ImplicitVariable;
 
 		public For()
 		{
 			_Incrementors = CreateOwnedList<ExpressionCollection>();
+			_NextExpressions = CreateOwnedList<ExpressionCollection>();
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.For; } }
@@ -181,13 +186,59 @@ namespace DevExpress.CodeRush.StructuralParser
 					AddIncrementor(incrementor as Expression);
 		}
 
+		/// <summary>Visual Basic: the end value (For i = 1 To 10), or null.</summary>
+		public Expression ToExpression
+		{
+			get { return _ToExpression; }
+			set { SetOwnedPart(ref _ToExpression, value); }
+		}
+		/// <summary>Visual Basic: the step (Step 2), or null.</summary>
+		public Expression StepExpression
+		{
+			get { return _StepExpression; }
+			set { SetOwnedPart(ref _StepExpression, value); }
+		}
+		/// <summary>Visual Basic: the counter the loop declares itself (For i As Integer = ...), or null.</summary>
+		public LanguageElement ImplicitVariable
+		{
+			get { return _ImplicitVariable; }
+			set { SetOwnedPart(ref _ImplicitVariable, value); }
+		}
+		/// <summary>Visual Basic: the variables named after Next.</summary>
+		public ExpressionCollection NextExpressions
+		{
+			get { return _NextExpressions; }
+			set { FillOwnedList(_NextExpressions, value); }
+		}
+		/// <summary>The variables named after Next; NodeList.Empty where Next names none.</summary>
+		public NodeList NextExpressionList
+		{
+			get { return _NextExpressions.Count == 0 ? NodeList.Empty : _NextExpressions; }
+		}
+		public void AddNextExpression(Expression expression)
+		{
+			if (expression != null)
+				_NextExpressions.Add(expression);
+		}
+		public void AddNextExpressions(ICollection expressions)
+		{
+			if (expressions != null)
+				foreach (object expression in expressions)
+					AddNextExpression(expression as Expression);
+		}
+
 		protected override void GetOwnedParts(List<LanguageElement> parts)
 		{
+			parts.Add(_ImplicitVariable);
 			foreach (LanguageElement initializer in _Initializers)
 				parts.Add(initializer);
 			base.GetOwnedParts(parts);
+			parts.Add(_ToExpression);
+			parts.Add(_StepExpression);
 			foreach (Expression incrementor in _Incrementors)
 				parts.Add(incrementor);
+			foreach (Expression next in _NextExpressions)
+				parts.Add(next);
 		}
 		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
 		{
@@ -203,6 +254,15 @@ namespace DevExpress.CodeRush.StructuralParser
 			index = _Incrementors.IndexOf(oldElement);
 			if (index >= 0)
 				ReplaceInOwnedList(_Incrementors, index, newElement as Expression);
+			index = _NextExpressions.IndexOf(oldElement);
+			if (index >= 0)
+				ReplaceInOwnedList(_NextExpressions, index, newElement as Expression);
+			if (_ToExpression == oldElement)
+				_ToExpression = newElement as Expression;
+			else if (_StepExpression == oldElement)
+				_StepExpression = newElement as Expression;
+			else if (_ImplicitVariable == oldElement)
+				_ImplicitVariable = newElement;
 		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
@@ -213,11 +273,21 @@ namespace DevExpress.CodeRush.StructuralParser
 				foreach (LanguageElement initializer in statement._Initializers)
 					_Initializers.Add(GetClonedNode(statement, initializer));
 			_Incrementors = CloneOwnedList(statement, statement == null ? null : statement._Incrementors);
+			_NextExpressions = CloneOwnedList(statement, statement == null ? null : statement._NextExpressions);
+			if (statement == null)
+				return;
+			_ToExpression = GetClonedNode(statement, statement._ToExpression) as Expression;
+			_StepExpression = GetClonedNode(statement, statement._StepExpression) as Expression;
+			_ImplicitVariable = GetClonedNode(statement, statement._ImplicitVariable);
 		}
 
 		IElementCollection IForStatement.Initializers { get { return new IElementCollection(_Initializers); } }
 		IExpression IForStatement.Condition { get { return Condition; } }
 		IExpressionCollection IForStatement.Incrementors { get { return _Incrementors; } }
+		IExpression IForStatement.ToExpression { get { return _ToExpression; } }
+		IExpression IForStatement.StepExpression { get { return _StepExpression; } }
+		IElement IForStatement.ImplicitVariable { get { return _ImplicitVariable; } }
+		IExpressionCollection IForStatement.NextExpressions { get { return _NextExpressions; } }
 	}
 
 	/// <summary>
@@ -284,5 +354,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		IExpression IForEachStatement.Expression { get { return Expression; } }
+		IElement IForEachStatement.LoopVariable { get { return _LoopVariable; } }
+		IExpression IForEachStatement.NextExpression { get { return _NextExpression; } }
 	}
 }

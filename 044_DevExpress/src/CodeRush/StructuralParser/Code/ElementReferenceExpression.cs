@@ -33,6 +33,22 @@ namespace DevExpress.CodeRush.StructuralParser
 			set { _IsModified = value; }
 		}
 
+		/// <summary>
+		/// True where a member reached through this reference is written to (p.X = 1 changes p
+		/// when p holds a value type): the reference qualifies a reference that is modified,
+		/// directly or in turn.
+		/// </summary>
+		public bool IsIndirectlyModified
+		{
+			get
+			{
+				ElementReferenceExpression parent = Parent as ElementReferenceExpression;
+				if (parent == null || parent.Qualifier != this)
+					return false;
+				return parent.IsModified || parent.IsIndirectlyModified;
+			}
+		}
+
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			base.CloneDataFrom(source, options);

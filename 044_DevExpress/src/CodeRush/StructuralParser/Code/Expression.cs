@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.StructuralParser
 {
@@ -9,8 +10,45 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public abstract class Expression : CodeElement, IExpression
 	{
+		bool _IsStatement;
+
 		protected Expression()
 		{
+		}
+
+		/// <summary>True when the expression stands alone as a statement (i++;).</summary>
+		public bool IsStatement
+		{
+			get { return _IsStatement; }
+			set { _IsStatement = value; }
+		}
+		/// <summary>This expression and every expression within it, parts and children, outer ones first.</summary>
+		public List<Expression> AllExpressions
+		{
+			get
+			{
+				List<Expression> result = new List<Expression>();
+				AddExpressions(this, result);
+				return result;
+			}
+		}
+		static void AddExpressions(LanguageElement element, List<Expression> result)
+		{
+			Expression expression = element as Expression;
+			if (expression != null)
+				result.Add(expression);
+			for (int i = 0; i < element.DetailNodeCount; i++)
+			{
+				LanguageElement detail = element.DetailNodes[i] as LanguageElement;
+				if (detail != null)
+					AddExpressions(detail, result);
+			}
+			for (int i = 0; i < element.NodeCount; i++)
+			{
+				LanguageElement child = element.Nodes[i] as LanguageElement;
+				if (child != null)
+					AddExpressions(child, result);
+			}
 		}
 
 		/// <summary>
@@ -26,6 +64,14 @@ namespace DevExpress.CodeRush.StructuralParser
 		public virtual IElement Resolve(ISourceTreeResolver resolver)
 		{
 			return resolver == null ? null : resolver.ResolveElementType(this);
+		}
+
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			Expression expression = source as Expression;
+			if (expression != null)
+				_IsStatement = expression._IsStatement;
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// element when items come and go, so that they stay among its detail nodes.
 	/// </summary>
 	[Serializable]
-	public class ExpressionCollection : NodeList, IExpressionCollection, IEnumerable<Expression>
+	public class ExpressionCollection : LanguageElementCollectionBase, IExpressionCollection, IEnumerable<Expression>
 	{
 		LanguageElement _Owner;
 

@@ -113,6 +113,8 @@ namespace DevExpress.CodeRush.StructuralParser
 	public interface IMethodCallExpression : IExpression, IWithArguments, IWithSource
 	{
 		IExpressionCollection Arguments { get; }
+		/// <summary>The type arguments of the called method (Foo&lt;int&gt;()), taken from what is called.</summary>
+		ITypeReferenceExpressionCollection TypeArguments { get; }
 	}
 
 	public interface IObjectInitializerExpression : IExpression
@@ -306,6 +308,8 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// <summary>A member access operator standing alone (-&gt;, ::).</summary>
 	public interface IMemberAccessExpression : IExpression
 	{
+		/// <summary>The With statement whose object a leading dot (.Member) refers to, or null.</summary>
+		IWithStatement ParentWith { get; }
 	}
 
 	/// <summary>MyClass (Visual Basic).</summary>
@@ -326,7 +330,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	}
 
 	/// <summary>{ 1, 2 } standing for a collection's initializer (Visual Basic From { ... }).</summary>
-	public interface IShortInitializeExpression : IExpression
+	public interface IShortInitializeExpression : IExpression, IWithArguments
 	{
 		IExpressionCollection Arguments { get; }
 	}

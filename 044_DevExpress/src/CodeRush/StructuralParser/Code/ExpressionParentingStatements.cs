@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.StructuralParser
 {
@@ -54,6 +55,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		IExpression ISwitchStatement.Expression { get { return Expression; } }
+		ICaseStatementCollection ISwitchStatement.CaseStatements
+		{
+			get
+			{
+				CaseStatementCollection result = new CaseStatementCollection();
+				result.AddRange(CaseStatements);
+				return result;
+			}
+		}
 	}
 
 	/// <summary>case value: (or default:) with its statements as child nodes.</summary>
@@ -61,6 +71,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	public class Case : ParentingStatement, ICaseStatement
 	{
 		bool _IsDefault;
+		CaseClausesList _CaseClauses;
 
 		public Case()
 		{
@@ -78,6 +89,41 @@ namespace DevExpress.CodeRush.StructuralParser
 			set { _IsDefault = value; }
 		}
 
+		/// <summary>Visual Basic: the clauses of the case (Case 1, 3 To 5), or null.</summary>
+		public CaseClausesList CaseClauses
+		{
+			get { return _CaseClauses; }
+			set { SetOwnedPart(ref _CaseClauses, value); }
+		}
+		public void AddCaseClauses(CaseClausesList clauses)
+		{
+			if (clauses == null)
+				return;
+			if (_CaseClauses == null)
+				CaseClauses = clauses;
+			else
+				_CaseClauses.AddCaseClauses(clauses.Clauses);
+		}
+		public void AddCaseClause(CaseClause clause)
+		{
+			if (clause == null)
+				return;
+			if (_CaseClauses == null)
+				CaseClauses = new CaseClausesList();
+			_CaseClauses.AddCaseClause(clause);
+		}
+
+		protected override void GetOwnedParts(List<LanguageElement> parts)
+		{
+			base.GetOwnedParts(parts);
+			parts.Add(_CaseClauses);
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			base.ReplaceOwnedReference(oldElement, newElement);
+			if (_CaseClauses == oldElement)
+				_CaseClauses = newElement as CaseClausesList;
+		}
 		protected internal override bool HasSameDataAs(LanguageElement other)
 		{
 			return _IsDefault == ((Case)other)._IsDefault;
@@ -86,10 +132,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			base.CloneDataFrom(source, options);
 			Case statement = source as Case;
-			if (statement != null)
-				_IsDefault = statement._IsDefault;
+			if (statement == null)
+				return;
+			_IsDefault = statement._IsDefault;
+			_CaseClauses = GetClonedNode(statement, statement._CaseClauses) as CaseClausesList;
 		}
 
 		IExpression ICaseStatement.Expression { get { return Expression; } }
+		ICaseClausesList ICaseStatement.CaseClauses { get { return _CaseClauses; } }
 	}
 }

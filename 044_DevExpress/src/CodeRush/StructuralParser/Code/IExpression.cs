@@ -5,5 +5,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	{
 		/// <summary>The type the expression yields, as the resolver finds it; null where it finds none.</summary>
 		IElement Resolve(ISourceTreeResolver resolver);
+		/// <summary>True when the expression stands alone as a statement (i++;).</summary>
+		bool IsStatement { get; }
 	}
 }

@@ -18,5 +18,18 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool IsDynamic { get; }
 		/// <summary>True when the type is, or is built from, a type parameter of <paramref name="generic"/>.</summary>
 		bool UsesTypeParameters(IGenericElement generic);
+		/// <summary>C++: a const type.</summary>
+		bool IsConst { get; }
+		/// <summary>True when the type resolves to the type with that full name.</summary>
+		bool Is(string fullTypeName);
+		bool Is(System.Type type);
+		bool Is(ITypeElement type);
+		bool Is(ISourceTreeResolver resolver, string fullTypeName);
+		/// <summary>True when the type is a type parameter of <paramref name="generic"/> itself.</summary>
+		bool IsTypeParameter(IGenericElement generic);
+		/// <summary>The type an array, pointer or reference type is made of; null for other types.</summary>
+		ITypeReferenceExpression GetElementType();
+		/// <summary>A new array type of this type, with the given rank.</summary>
+		ITypeReferenceExpression CreateArrayReference(int rank);
 	}
 }

@@ -68,6 +68,83 @@ namespace DevExpress.CodeRush.StructuralParser
 				return null;
 			}
 		}
+		/// <summary>True for a loop (for, foreach, while, do).</summary>
+		public bool IsLoop
+		{
+			get { return this is For || this is ForEach || this is While || this is Do; }
+		}
+		/// <summary>True when the range lies within the element's range.</summary>
+		public bool Contains(SourceRange range)
+		{
+			return Range.Contains(range);
+		}
+		/// <summary>The method this element is, or is in; null outside a method.</summary>
+		public Method GetMethod()
+		{
+			return this as Method ?? GetParent(LanguageElementType.Method) as Method;
+		}
+		/// <summary>The nearest anonymous method or lambda this element is in, or null.</summary>
+		public LanguageElement GetParentAnonymousExpression()
+		{
+			for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+				if (parent is AnonymousMethodExpression)
+					return parent;
+			return null;
+		}
+		/// <summary>
+		/// The next sibling that is a statement of its own: comments are passed over, and so are
+		/// the else, catch and finally parts that complete this element. Null when none follows.
+		/// </summary>
+		public LanguageElement NextStandaloneCodeSibling()
+		{
+			LanguageElement sibling = NextCodeSibling;
+			while (sibling != null && sibling.CompletesPrevious)
+				sibling = sibling.NextCodeSibling;
+			return sibling;
+		}
+		/// <summary>The range of the element together with the comments written just before it.</summary>
+		public SourceRange GetFullBlockRange()
+		{
+			SourceRange result = Range;
+			for (LanguageElement sibling = PreviousSibling; sibling != null && !IsCode(sibling); sibling = sibling.PreviousSibling)
+				result = SourceRange.Union(sibling.Range, result);
+			return result;
+		}
+		/// <summary>
+		/// Puts several detail nodes where one stands: the old node goes (from the part that held
+		/// it too), and the new ones that are not yet detail nodes take its place, in order.
+		/// </summary>
+		public void ReplaceDetailNode(LanguageElement oldNode, NodeList newNodes)
+		{
+			if (oldNode == null || DetailNodeCount == 0)
+				return;
+			int index = DetailNodes.IndexOf(oldNode);
+			if (index < 0)
+				return;
+			ReplaceChildElement(oldNode, null);
+			index = Math.Min(index, DetailNodeCount);
+			if (newNodes == null)
+				return;
+			foreach (object item in newNodes)
+			{
+				LanguageElement node = item as LanguageElement;
+				if (node == null || DetailNodes.Contains(node))
+					continue;
+				InsertDetailNode(index++, node);
+			}
+		}
+		/// <summary>Removes the child nodes from the index to the end.</summary>
+		public void RemoveNodesFromIndex(int index)
+		{
+			for (int i = NodeCount - 1; i >= index && i >= 0; i--)
+				RemoveNode(Nodes[i] as LanguageElement);
+		}
+		/// <summary>Marks the element as made up by the parser (not written in the code); the same flag as SetFakeNode.</summary>
+		public void SetFakeFlag(bool isFake)
+		{
+			SetFakeNode(isFake);
+		}
+
 		/// <summary>True when the element is one of this element's detail nodes, or inside one.</summary>
 		public bool HasInDetails(LanguageElement element)
 		{

@@ -12,7 +12,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 		public LogicalOperation(Expression leftSide, LogicalOperator logicalOperator, Expression rightSide)
-			: base(leftSide, ToBinaryOperator(logicalOperator), rightSide)
+			: base(leftSide, GetBinaryOperatorType(logicalOperator), rightSide)
 		{
 			_LogicalOperator = logicalOperator;
 		}
@@ -25,12 +25,12 @@ namespace DevExpress.CodeRush.StructuralParser
 			set
 			{
 				_LogicalOperator = value;
-				BinaryOperator = ToBinaryOperator(value);
+				BinaryOperator = GetBinaryOperatorType(value);
 			}
 		}
 
 		/// <summary>The binary operator a logical operator stands for (ShortCircuitAnd is BooleanAnd, And is BitwiseAnd).</summary>
-		public static BinaryOperatorType ToBinaryOperator(LogicalOperator logicalOperator)
+		public static BinaryOperatorType GetBinaryOperatorType(LogicalOperator logicalOperator)
 		{
 			switch (logicalOperator)
 			{
@@ -41,6 +41,19 @@ namespace DevExpress.CodeRush.StructuralParser
 				case LogicalOperator.ShortCircuitOr: return BinaryOperatorType.BooleanOr;
 			}
 			return BinaryOperatorType.None;
+		}
+		/// <summary>The logical operator a binary operator stands for; None for the others.</summary>
+		public static LogicalOperator GetLogicalOperatorType(BinaryOperatorType binaryOperator)
+		{
+			switch (binaryOperator)
+			{
+				case BinaryOperatorType.BitwiseAnd: return LogicalOperator.And;
+				case BinaryOperatorType.BitwiseOr: return LogicalOperator.Or;
+				case BinaryOperatorType.ExclusiveOr: return LogicalOperator.ExclusiveOr;
+				case BinaryOperatorType.BooleanAnd: return LogicalOperator.ShortCircuitAnd;
+				case BinaryOperatorType.BooleanOr: return LogicalOperator.ShortCircuitOr;
+			}
+			return LogicalOperator.None;
 		}
 
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)

@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// method reference), followed by the arguments. The name is the called method's name.
 	/// </summary>
 	[Serializable]
-	public class MethodCallExpression : Expression, IMethodCallExpression
+	public class MethodCallExpression : Expression, IMethodCallExpression, IHasArguments, IHasQualifier
 	{
 		Expression _Qualifier;
 		ExpressionCollection _Arguments;
@@ -82,7 +82,18 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Arguments = CloneOwnedList(call, call == null ? null : call._Arguments);
 		}
 
+		/// <summary>The type arguments written on what is called (Foo&lt;int&gt;()); empty where it has none.</summary>
+		public TypeReferenceExpressionCollection TypeArguments
+		{
+			get
+			{
+				ReferenceExpressionBase reference = _Qualifier as ReferenceExpressionBase;
+				return reference != null ? reference.TypeArguments : new TypeReferenceExpressionCollection();
+			}
+		}
+
 		IExpressionCollection IMethodCallExpression.Arguments { get { return _Arguments; } }
+		ITypeReferenceExpressionCollection IMethodCallExpression.TypeArguments { get { return TypeArguments; } }
 		IExpressionCollection IWithArguments.Args { get { return _Arguments; } }
 		IExpression IWithSource.Source { get { return _Qualifier; } }
 	}

@@ -35,6 +35,13 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.AwaitExpression; } }
 
+		/// <summary>The awaited expression.</summary>
+		public Expression SourceExpression
+		{
+			get { return Expression; }
+			set { Expression = value; }
+		}
+
 		IExpression IAwaitExpression.SourceExpression { get { return Expression; } }
 	}
 
@@ -231,7 +238,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>x as T, or in Visual Basic TryCast(x, T) (IsIfOperator: If(x, y)).</summary>
 	[Serializable]
-	public class ConditionalTypeCast : BinaryOperatorExpression
+	public class ConditionalTypeCast : BinaryOperatorExpression, IConditionalTypeCast
 	{
 		bool _IsIfOperator;
 
@@ -341,6 +348,11 @@ namespace DevExpress.CodeRush.StructuralParser
 	public class MemberAccessExpression : Expression, IMemberAccessExpression
 	{
 		public override LanguageElementType ElementType { get { return LanguageElementType.MemberAccessExpression; } }
+
+		/// <summary>The With statement whose object the leading dot refers to, or null.</summary>
+		public With ParentWith { get { return GetParent(LanguageElementType.With) as With; } }
+
+		IWithStatement IMemberAccessExpression.ParentWith { get { return ParentWith; } }
 	}
 
 	/// <summary>An argument left out of an argument list (Visual Basic).</summary>
@@ -371,6 +383,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		IExpressionCollection IShortInitializeExpression.Arguments { get { return Initializers; } }
+		IExpressionCollection IWithArguments.Args { get { return Initializers; } }
 	}
 
 	/// <summary>A reference with a type character (name$ in Visual Basic).</summary>

@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>new T(arguments) { initializer }: the created type, the arguments, then the object initializer.</summary>
 	[Serializable]
-	public class ObjectCreationExpression : Expression, IObjectCreationExpression
+	public class ObjectCreationExpression : Expression, IObjectCreationExpression, IHasArguments
 	{
 		TypeReferenceExpression _ObjectType;
 		ExpressionCollection _Arguments;
@@ -45,6 +45,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _Arguments; }
 			set { FillOwnedList(_Arguments, value); }
 		}
+		public int ArgumentsCount { get { return Arguments.Count; } }
 		public void AddArgument(Expression argument)
 		{
 			if (argument != null)

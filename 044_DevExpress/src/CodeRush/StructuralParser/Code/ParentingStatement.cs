@@ -13,10 +13,6 @@ namespace DevExpress.CodeRush.StructuralParser
 	public abstract class ParentingStatement : Statement
 	{
 		Expression _HeadExpression;
-		bool _HasBlock;
-		SourceRange _BlockStart;
-		SourceRange _BlockEnd;
-		SourceRange _BlockCodeRange;
 
 		protected ParentingStatement()
 		{
@@ -36,29 +32,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			Expression = expression;
 		}
 
-		/// <summary>True when the body is written in braces (or, in Visual Basic, as a block).</summary>
+		/// <summary>True when the body is written in braces (or, in Visual Basic, as a block): HasDelimitedBlock.</summary>
 		public bool HasBlock
 		{
-			get { return _HasBlock; }
-			set { _HasBlock = value; }
-		}
-		/// <summary>The opening brace.</summary>
-		public SourceRange BlockStart
-		{
-			get { return _BlockStart; }
-			set { _BlockStart = value; }
-		}
-		/// <summary>The closing brace.</summary>
-		public SourceRange BlockEnd
-		{
-			get { return _BlockEnd; }
-			set { _BlockEnd = value; }
-		}
-		/// <summary>The range the body's statements take, without the braces.</summary>
-		public SourceRange BlockCodeRange
-		{
-			get { return _BlockCodeRange; }
-			set { _BlockCodeRange = value; }
+			get { return HasDelimitedBlock; }
+			set { HasDelimitedBlock = value; }
 		}
 
 		protected override void GetOwnedParts(List<LanguageElement> parts)
@@ -77,10 +55,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (statement == null)
 				return;
 			_HeadExpression = GetClonedNode(statement, statement._HeadExpression) as Expression;
-			_HasBlock = statement._HasBlock;
-			_BlockStart = statement._BlockStart;
-			_BlockEnd = statement._BlockEnd;
-			_BlockCodeRange = statement._BlockCodeRange;
 		}
 	}
 }

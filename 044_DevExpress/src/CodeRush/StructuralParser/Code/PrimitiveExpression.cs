@@ -31,6 +31,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.PrimitiveExpression; } }
 
+		/// <summary>The value a condition tests against (the literal's value).</summary>
+		public object TestValue { get { return _PrimitiveValue; } }
 		public object PrimitiveValue
 		{
 			get { return _PrimitiveValue; }

@@ -4,6 +4,13 @@ using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.StructuralParser
 {
+	/// <summary>Whether a range variable is the first of its from clause, or one of the others that follow it.</summary>
+	public enum InExpressionType
+	{
+		Main,
+		Additional
+	}
+
 	/// <summary>The direction of an ordering in an orderby clause.</summary>
 	public enum OrderingType
 	{
@@ -29,8 +36,24 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.QueryIdent; } }
 
+		/// <summary>The source the variable walks (the xs of from x in xs), or null where it walks none (let, into).</summary>
+		public Expression IterationExpression
+		{
+			get
+			{
+				InExpression inExpression = Parent as InExpression;
+				return inExpression != null && inExpression.QueryIdent == this ? inExpression.Expression : null;
+			}
+		}
+
 		IExpression IVariableDeclarationStatement.Expression { get { return Expression; } }
 		bool IVariableDeclarationStatement.IsConst { get { return false; } }
+		IExpression IVariableDeclarationStatement.NameQualifier { get { return NameQualifier; } }
+		bool IVariableDeclarationStatement.IsObjectCreationInit { get { return false; } }
+		bool IVariableDeclarationStatement.IsFixedSizeBuffer { get { return false; } }
+		bool IVariableDeclarationStatement.HasIterationExpression { get { return IterationExpression != null; } }
+		IExpression IVariableDeclarationStatement.IterationExpression { get { return IterationExpression; } }
+		ICollection IHasArrayNameModifier.Modifiers { get { return new LanguageElementCollection(); } }
 		IEnumerable<IElement> IStatement.GetBlockChildren() { yield break; }
 	}
 
@@ -140,6 +163,19 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			QueryIdent = queryIdent;
 			Expression = expression;
+		}
+
+		/// <summary>Main for the first range variable of its from clause (from x in xs), Additional for those after it (, y in ys).</summary>
+		public InExpressionType InExpressionType
+		{
+			get
+			{
+				FromExpression from = Parent as FromExpression;
+				if (from == null)
+					return InExpressionType.Main;
+				ExpressionCollection inExpressions = from.InExpressions;
+				return inExpressions.Count == 0 || inExpressions[0] == this ? InExpressionType.Main : InExpressionType.Additional;
+			}
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.InExpression; } }

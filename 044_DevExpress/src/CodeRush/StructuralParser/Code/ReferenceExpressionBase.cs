@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// the parts, the type arguments after it.
 	/// </summary>
 	[Serializable]
-	public abstract class ReferenceExpressionBase : Expression, IReferenceExpression, IWithSource
+	public abstract class ReferenceExpressionBase : Expression, IReferenceExpression, IWithSource, IHasQualifier
 	{
 		Expression _Qualifier;
 		Expression _NameQualifier;
@@ -78,6 +78,26 @@ namespace DevExpress.CodeRush.StructuralParser
 				_TypeArguments.Add(argument);
 		}
 		public bool IsGeneric { get { return _TypeArguments.Count > 0; } }
+		/// <summary>The place of the reference in a dotted chain: 1 for the head (a of a.b.c), 2 for a.b, and so on.</summary>
+		public int Level
+		{
+			get
+			{
+				if (Qualifier == null)
+					return 1;
+				ReferenceExpressionBase qualifier = Qualifier as ReferenceExpressionBase;
+				return qualifier != null ? qualifier.Level + 1 : 2;
+			}
+		}
+		/// <summary>A qualified reference to the same name, with a copy of the qualifier and of the type arguments.</summary>
+		public QualifiedElementReference CreateQualifiedElementReference()
+		{
+			Expression qualifier = Qualifier == null ? null : Qualifier.Clone() as Expression;
+			QualifiedElementReference result = new QualifiedElementReference(qualifier, Name, Range);
+			foreach (TypeReferenceExpression argument in _TypeArguments)
+				result.AddTypeArgument(argument.Clone() as TypeReferenceExpression);
+			return result;
+		}
 		public int TypeArity { get { return _TypeArguments.Count; } }
 
 		/// <summary>The qualified name: the qualifier's text, a dot and the name (a.b.C).</summary>

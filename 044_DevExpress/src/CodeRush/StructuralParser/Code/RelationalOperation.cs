@@ -12,7 +12,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 		public RelationalOperation(Expression leftSide, RelationalOperator relationalOperator, Expression rightSide)
-			: base(leftSide, ToBinaryOperator(relationalOperator), rightSide)
+			: base(leftSide, GetBinaryOperatorType(relationalOperator), rightSide)
 		{
 			_RelationalOperator = relationalOperator;
 		}
@@ -25,11 +25,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			set
 			{
 				_RelationalOperator = value;
-				BinaryOperator = ToBinaryOperator(value);
+				BinaryOperator = GetBinaryOperatorType(value);
 			}
 		}
 
-		public static BinaryOperatorType ToBinaryOperator(RelationalOperator relationalOperator)
+		public static BinaryOperatorType GetBinaryOperatorType(RelationalOperator relationalOperator)
 		{
 			switch (relationalOperator)
 			{
@@ -45,6 +45,22 @@ namespace DevExpress.CodeRush.StructuralParser
 				case RelationalOperator.IdentityInequality: return BinaryOperatorType.IdentityInequality;
 			}
 			return BinaryOperatorType.None;
+		}
+		/// <summary>The comparison a binary operator stands for; None for an operator that compares nothing.</summary>
+		public static RelationalOperator GetRelationalOperatorType(BinaryOperatorType binaryOperator)
+		{
+			switch (binaryOperator)
+			{
+				case BinaryOperatorType.ValueEquality: return RelationalOperator.Equality;
+				case BinaryOperatorType.ValueInequality: return RelationalOperator.Inequality;
+				case BinaryOperatorType.LessThan: return RelationalOperator.LessThan;
+				case BinaryOperatorType.LessThanOrEqual: return RelationalOperator.LessOrEqual;
+				case BinaryOperatorType.GreaterThan: return RelationalOperator.GreaterThan;
+				case BinaryOperatorType.GreaterThanOrEqual: return RelationalOperator.GreaterOrEqual;
+				case BinaryOperatorType.IdentityEquality: return RelationalOperator.IdentityEquality;
+				case BinaryOperatorType.IdentityInequality: return RelationalOperator.IdentityInequality;
+			}
+			return RelationalOperator.None;
 		}
 
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)

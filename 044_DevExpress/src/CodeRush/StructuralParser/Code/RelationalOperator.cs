@@ -23,6 +23,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		CompareEQ = Equality,
 		NotEqual = Inequality,
 		NotEquals = Inequality,
+		Equals = Equality,
 		NotEqualTo = Inequality,
 		NotEquality = Inequality,
 		Inequal = Inequality,

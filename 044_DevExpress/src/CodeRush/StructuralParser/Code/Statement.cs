@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// detail nodes; the statements of its body, for statements that have one, are its child nodes.
 	/// </summary>
 	[Serializable]
-	public abstract class Statement : CodeElement, IStatement
+	public abstract partial class Statement : DelimiterCapableBlock, IStatement
 	{
 		protected Statement()
 		{

@@ -30,12 +30,24 @@ namespace DevExpress.CodeRush.StructuralParser
 		IElementCollection Initializers { get; }
 		IExpression Condition { get; }
 		IExpressionCollection Incrementors { get; }
+		/// <summary>Visual Basic: the end value (For i = 1 To 10), or null.</summary>
+		IExpression ToExpression { get; }
+		/// <summary>Visual Basic: the step (Step 2), or null.</summary>
+		IExpression StepExpression { get; }
+		/// <summary>Visual Basic: the counter declared by the loop itself (For i As Integer = ...), or null.</summary>
+		IElement ImplicitVariable { get; }
+		/// <summary>Visual Basic: the variables named after Next.</summary>
+		IExpressionCollection NextExpressions { get; }
 	}
 
 	public interface IForEachStatement : IStatement
 	{
 		/// <summary>The collection that is walked.</summary>
 		IExpression Expression { get; }
+		/// <summary>The variable that takes each item.</summary>
+		IElement LoopVariable { get; }
+		/// <summary>The variable named after Next in Visual Basic, or null.</summary>
+		IExpression NextExpression { get; }
 	}
 
 	public interface IWhileStatement : IStatement
@@ -51,6 +63,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	public interface ISwitchStatement : IStatement
 	{
 		IExpression Expression { get; }
+		ICaseStatementCollection CaseStatements { get; }
 	}
 
 	public interface ICaseStatement : IStatement
@@ -58,6 +71,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The value of the case label; null for default.</summary>
 		IExpression Expression { get; }
 		bool IsDefault { get; }
+		/// <summary>Visual Basic: the clauses of the case (Case 1, 3 To 5), or null.</summary>
+		ICaseClausesList CaseClauses { get; }
 	}
 
 	public interface ITryStatement : IStatement
@@ -124,14 +139,28 @@ namespace DevExpress.CodeRush.StructuralParser
 	public interface IMethodCallStatement : IStatement, IWithArguments, IWithSource
 	{
 		IExpressionCollection Arguments { get; }
+		/// <summary>The type arguments of the called method, taken from what is called.</summary>
+		ITypeReferenceExpressionCollection TypeArguments { get; }
 	}
 
 	/// <summary>A local declared in a method body (int i = 0;).</summary>
-	public interface IVariableDeclarationStatement : IStatement, IBaseVariable
+	public interface IVariableDeclarationStatement : IStatement, IBaseVariable, IHasArrayNameModifier
 	{
 		/// <summary>The initial value, or null.</summary>
 		IExpression Expression { get; }
 		bool IsConst { get; }
+		/// <summary>Declared without a type (var x = ...; Dim x = ...).</summary>
+		bool IsImplicit { get; }
+		/// <summary>The variable that holds a Visual Basic function's result (its name assigned in the body).</summary>
+		bool IsReturnedValue { get; }
+		/// <summary>The qualifier written into the name, or null.</summary>
+		IExpression NameQualifier { get; }
+		/// <summary>Initialized by an object creation (Dim x As New T()).</summary>
+		bool IsObjectCreationInit { get; }
+		bool IsFixedSizeBuffer { get; }
+		bool HasIterationExpression { get; }
+		/// <summary>The collection a query range variable walks (from x in items), or null.</summary>
+		IExpression IterationExpression { get; }
 	}
 
 	public interface ILabelStatement : IStatement

@@ -293,7 +293,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A call standing as a statement (Foo(1);): what is called, then the arguments.</summary>
 	[Serializable]
-	public class MethodCall : Statement, IMethodCallStatement
+	public class MethodCall : Statement, IMethodCallStatement, IHasArguments, IHasQualifier
 	{
 		Expression _Qualifier;
 		ExpressionCollection _Arguments;
@@ -359,7 +359,31 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Arguments = CloneOwnedList(call, call == null ? null : call._Arguments);
 		}
 
+		/// <summary>The type arguments written on what is called; empty where it has none.</summary>
+		public TypeReferenceExpressionCollection TypeArguments
+		{
+			get
+			{
+				ReferenceExpressionBase reference = _Qualifier as ReferenceExpressionBase;
+				return reference != null ? reference.TypeArguments : new TypeReferenceExpressionCollection();
+			}
+		}
+
+		/// <summary>The statement form of a call expression: what it calls and its arguments, moved over.</summary>
+		public static MethodCall FromMethodCallExpression(MethodCallExpression expression)
+		{
+			if (expression == null)
+				return null;
+			MethodCall result = new MethodCall(expression.Qualifier);
+			ExpressionCollection arguments = new ExpressionCollection(expression.Arguments);
+			expression.Arguments = null;
+			result.AddArguments(arguments);
+			result.SetRange(expression.Range);
+			return result;
+		}
+
 		IExpressionCollection IMethodCallStatement.Arguments { get { return _Arguments; } }
+		ITypeReferenceExpressionCollection IMethodCallStatement.TypeArguments { get { return TypeArguments; } }
 		IExpressionCollection IWithArguments.Args { get { return _Arguments; } }
 		IExpression IWithSource.Source { get { return _Qualifier; } }
 	}

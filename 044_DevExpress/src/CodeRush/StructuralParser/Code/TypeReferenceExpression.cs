@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.StructuralParser
@@ -17,24 +18,58 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool _IsNullable;
 		bool _IsManaged;
 		bool _IsDynamic;
+		bool _IsConst;
+		ExpressionCollection _ArrayBounds;
 
 		public TypeReferenceExpression()
 		{
+			_ArrayBounds = CreateOwnedList<ExpressionCollection>();
 		}
 		public TypeReferenceExpression(string name)
 			: base(name)
 		{
+			_ArrayBounds = CreateOwnedList<ExpressionCollection>();
 		}
 		public TypeReferenceExpression(string name, SourceRange range)
 			: base(name, range)
 		{
+			_ArrayBounds = CreateOwnedList<ExpressionCollection>();
 		}
 		public TypeReferenceExpression(Expression qualifier, string name, SourceRange range)
 			: base(qualifier, name, range)
 		{
+			_ArrayBounds = CreateOwnedList<ExpressionCollection>();
+		}
+		/// <summary>A type reached through a qualifying type (Qualifier.Name).</summary>
+		public TypeReferenceExpression(string name, SourceRange range, TypeReferenceExpression qualifier)
+			: this(qualifier, name, range)
+		{
+		}
+		/// <summary>A generic type with its type arguments (Name&lt;arguments&gt;).</summary>
+		public TypeReferenceExpression(string name, ICollection typeArguments, SourceRange range)
+			: this(name, range)
+		{
+			if (typeArguments != null)
+				foreach (object argument in typeArguments)
+					AddTypeArgument(argument as TypeReferenceExpression);
+		}
+		/// <summary>The nullable form of <paramref name="baseType"/> (T?) when <paramref name="isNullable"/>.</summary>
+		public TypeReferenceExpression(TypeReferenceExpression baseType, bool isNullable)
+			: this(baseType, isNullable ? TypeReferenceType.Nullable : TypeReferenceType.Normal)
+		{
+		}
+		/// <summary>A form of <paramref name="baseType"/> with the bounds written (an array with its sizes).</summary>
+		public TypeReferenceExpression(TypeReferenceExpression baseType, TypeReferenceType typeReferenceType, ICollection arrayBounds)
+			: this(baseType, typeReferenceType)
+		{
+			if (arrayBounds != null)
+				ArrayBounds = new ExpressionCollection(arrayBounds);
+			if (typeReferenceType == TypeReferenceType.Array)
+				_Rank = Math.Max(1, _ArrayBounds.Count);
 		}
 		/// <summary>An array of <paramref name="baseType"/> with the given rank (1 for T[], 2 for T[,]).</summary>
 		public TypeReferenceExpression(TypeReferenceExpression baseType, int rank)
+			: this()
 		{
 			BaseType = baseType;
 			_Rank = rank;
@@ -44,6 +79,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		/// <summary>A pointer, reference, managed handle or nullable form of <paramref name="baseType"/>.</summary>
 		public TypeReferenceExpression(TypeReferenceExpression baseType, TypeReferenceType typeReferenceType)
+			: this()
 		{
 			BaseType = baseType;
 			_TypeReferenceType = typeReferenceType;
@@ -97,6 +133,65 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _IsVolatile; }
 			set { _IsVolatile = value; }
 		}
+		public bool IsConst
+		{
+			get { return _IsConst; }
+			set { _IsConst = value; }
+		}
+		/// <summary>The sizes written in an array type (Integer(9) in Visual Basic); empty where none is written.</summary>
+		public ExpressionCollection ArrayBounds
+		{
+			get { return _ArrayBounds; }
+			set { FillOwnedList(_ArrayBounds, value); }
+		}
+		/// <summary>Attaches the type this one is made of, keeping this type's own name.</summary>
+		public void SetBaseTypeAfterCreation(TypeReferenceExpression baseType)
+		{
+			BaseType = baseType;
+		}
+
+		/// <summary>True when the type is written with that full name (Is(resolver, name) also finds it through usings and aliases).</summary>
+		public bool Is(string fullTypeName)
+		{
+			return !string.IsNullOrEmpty(fullTypeName) && !HasElementType && !IsGeneric && FullSignature == fullTypeName;
+		}
+		public bool Is(Type type)
+		{
+			return type != null && Is(type.FullName);
+		}
+		public bool Is(ITypeElement type)
+		{
+			return type != null && Is(type.FullName);
+		}
+		public bool Is(ISourceTreeResolver resolver, string fullTypeName)
+		{
+			if (resolver == null || string.IsNullOrEmpty(fullTypeName))
+				return false;
+			if (Is(fullTypeName))
+				return true;
+			ITypeElement type = resolver.GetDeclaration(this) as ITypeElement;
+			return type != null && type.Is(fullTypeName);
+		}
+		/// <summary>True when the type is a type parameter of <paramref name="generic"/> itself (T, not T[] or List&lt;T&gt;).</summary>
+		public bool IsTypeParameter(IGenericElement generic)
+		{
+			if (generic == null || !generic.IsGeneric || HasElementType || IsGeneric || Qualifier != null)
+				return false;
+			foreach (ITypeParameter parameter in generic.TypeParameters)
+				if (parameter.Name == Name)
+					return true;
+			return false;
+		}
+		/// <summary>The type an array, pointer or reference type is made of; null for other types.</summary>
+		public TypeReferenceExpression GetElementType()
+		{
+			return _BaseType;
+		}
+		/// <summary>A new array type of this type with the given rank; this type becomes its base type.</summary>
+		public TypeReferenceExpression CreateArrayReference(int rank)
+		{
+			return new TypeReferenceExpression(this, rank);
+		}
 
 		/// <summary>
 		/// True when the type is a type parameter of <paramref name="generic"/>, or is built from one
@@ -142,25 +237,32 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			parts.Add(_BaseType);
 			base.GetOwnedParts(parts);
+			foreach (Expression bound in _ArrayBounds)
+				parts.Add(bound);
 		}
 		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
 		{
 			if (_BaseType == oldElement)
 				_BaseType = newElement as TypeReferenceExpression;
 			base.ReplaceOwnedReference(oldElement, newElement);
+			int index = _ArrayBounds.IndexOf(oldElement);
+			if (index >= 0)
+				ReplaceInOwnedList(_ArrayBounds, index, newElement as Expression);
 		}
 		protected internal override bool HasSameDataAs(LanguageElement other)
 		{
 			TypeReferenceExpression type = (TypeReferenceExpression)other;
-			return _Rank == type._Rank && _TypeReferenceType == type._TypeReferenceType && _IsVolatile == type._IsVolatile
+			return _Rank == type._Rank && _TypeReferenceType == type._TypeReferenceType && _IsVolatile == type._IsVolatile && _IsConst == type._IsConst
 				&& IsNullable == type.IsNullable && IsManaged == type.IsManaged;
 		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			base.CloneDataFrom(source, options);
 			TypeReferenceExpression type = source as TypeReferenceExpression;
+			_ArrayBounds = CloneOwnedList(type, type == null ? null : type._ArrayBounds);
 			if (type == null)
 				return;
+			_IsConst = type._IsConst;
 			_BaseType = GetClonedNode(type, type._BaseType) as TypeReferenceExpression;
 			_Rank = type._Rank;
 			_TypeReferenceType = type._TypeReferenceType;
@@ -170,5 +272,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			_IsDynamic = type._IsDynamic;
 		}
 		ITypeReferenceExpression ITypeReferenceExpression.BaseType { get { return _BaseType; } }
+		ITypeReferenceExpression ITypeReferenceExpression.GetElementType() { return GetElementType(); }
+		ITypeReferenceExpression ITypeReferenceExpression.CreateArrayReference(int rank) { return CreateArrayReference(rank); }
 	}
 }

@@ -15,8 +15,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		Nullable,
 		Dynamic,
 		Alias,
+		/// <summary>A type left for the compiler to infer (var, Dim x = ...).</summary>
+		Inferred,
 
 		None = Normal,
 		PointerType = Pointer,
+		ReferenceType = Reference,
 	}
 }

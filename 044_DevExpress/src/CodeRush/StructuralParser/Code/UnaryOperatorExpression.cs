@@ -62,6 +62,20 @@ namespace DevExpress.CodeRush.StructuralParser
 			set { _IsPostOperator = value; }
 		}
 
+		/// <summary>The overloadable operator a unary operator calls; None where a class can't overload it (*, &amp;).</summary>
+		public static OperatorType GetOverloadableOperatorType(UnaryOperatorType unaryOperator)
+		{
+			switch (unaryOperator)
+			{
+				case UnaryOperatorType.UnaryPlus: return OperatorType.Add;
+				case UnaryOperatorType.UnaryNegation: return OperatorType.Subtract;
+				case UnaryOperatorType.LogicalInversion: return OperatorType.LogicalNot;
+				case UnaryOperatorType.BitwiseNot: return OperatorType.OnesComplement;
+				case UnaryOperatorType.Increment: return OperatorType.Increment;
+				case UnaryOperatorType.Decrement: return OperatorType.Decrement;
+			}
+			return OperatorType.None;
+		}
 		public static string GetOperatorText(UnaryOperatorType unaryOperator)
 		{
 			switch (unaryOperator)

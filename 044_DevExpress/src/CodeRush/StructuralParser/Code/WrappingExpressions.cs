@@ -176,7 +176,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>source[arguments]: the indexed expression, then the arguments.</summary>
 	[Serializable]
-	public class IndexerExpression : Expression, IIndexerExpression
+	public class IndexerExpression : Expression, IIndexerExpression, IHasArguments, IHasQualifier
 	{
 		Expression _Qualifier;
 		ExpressionCollection _Arguments;
@@ -211,6 +211,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _IsExclamationOperator; }
 			set { _IsExclamationOperator = value; }
 		}
+		public int ArgumentsCount { get { return _Arguments.Count; } }
 		public void AddArgument(Expression argument)
 		{
 			if (argument != null)

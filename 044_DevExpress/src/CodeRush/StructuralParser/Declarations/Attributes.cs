@@ -4,9 +4,10 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>An attribute section ([Serializable, Obsolete("...")]); its attributes are its detail nodes.</summary>
 	[Serializable]
-	public class AttributeSection : CodeElement
+	public class AttributeSection : CodeElement, IAttributeSectionElement
 	{
 		AttributeTargetType _TargetType;
+		LanguageElement _TargetNode;
 
 		public AttributeSection()
 		{
@@ -31,6 +32,33 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			AddDetailNode(attribute);
 		}
+
+		/// <summary>
+		/// The declaration the section is written for: the one set by SetTarget, else the element
+		/// that holds the section as a detail node; null for a section standing alone ([assembly: ...]).
+		/// </summary>
+		public LanguageElement TargetNode
+		{
+			get
+			{
+				if (_TargetNode != null)
+					return _TargetNode;
+				return IsDetailNode ? Parent : null;
+			}
+		}
+		public void SetTarget(LanguageElement target)
+		{
+			_TargetNode = target;
+		}
+		/// <summary>A clone has no target of its own until it is placed or one is set.</summary>
+		protected override void ResetTreeLinks()
+		{
+			base.ResetTreeLinks();
+			_TargetNode = null;
+		}
+
+		bool IAttributeSectionElement.HasTargetNode { get { return TargetNode != null; } }
+		IAttributeElementCollection IHasAttributes.Attributes { get { return AttributeCollection; } }
 	}
 
 	/// <summary>An attribute (Obsolete("Use Bar")): its arguments are detail nodes.</summary>

@@ -53,12 +53,18 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override LanguageElementType ElementType { get { return LanguageElementType.XmlDocComment; } }
 	}
 
+	/// <summary>A preprocessor directive (#region, #define, #if ...): Name is what it names.</summary>
+	[Serializable]
+	public abstract class PreprocessorDirective : CodeElement
+	{
+	}
+
 	/// <summary>
 	/// A #region ... #endregion block: Name is the region's title, Range covers the region from
 	/// #region to the end of #endregion; nested regions are its nodes.
 	/// </summary>
 	[Serializable]
-	public class RegionDirective : CodeElement
+	public class RegionDirective : PreprocessorDirective
 	{
 		public RegionDirective()
 		{
@@ -75,6 +81,17 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool Contains(int line, int offset)
 		{
 			return Range.Contains(line, offset);
+		}
+	}
+
+	/// <summary>A list of comments, in order.</summary>
+	[System.Serializable]
+	public class CommentCollection : LanguageElementCollection
+	{
+		public new Comment this[int index]
+		{
+			get { return (Comment)base[index]; }
+			set { base[index] = value; }
 		}
 	}
 }

@@ -23,15 +23,31 @@ namespace DevExpress.CodeRush.StructuralParser
 		Family,
 		FamilyOrAssembly,
 		FamilyAndAssembly,
-		ProtectedAndInternal
+		ProtectedAndInternal,
+		/// <summary>A parameter or local: visible only in its member.</summary>
+		Local,
+		DefaultVisibility = Default
 	}
 
-	/// <summary>The variance of a generic type parameter (in, out, or none).</summary>
+	/// <summary>
+	/// The variance of a generic type parameter (in, out, or none), also used as the kind of a
+	/// bound in type inference. Each value has the names the callers use for it: no variance is
+	/// also the exact bound (Invariant, Bivariant).
+	/// </summary>
 	public enum TypeParameterDirection
 	{
 		None,
 		In,
-		Out
+		Out,
+		Invariant = None,
+		Bivariant = None,
+		Plain = None,
+		Contravariant = In,
+		Input = In,
+		Negative = In,
+		Covariant = Out,
+		Output = Out,
+		Positive = Out
 	}
 
 	/// <summary>What kind of method a Method is.</summary>
@@ -41,7 +57,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		Function,
 		Constructor,
 		Destructor,
-		Finalizer
+		Finalizer,
+		/// <summary>An operator declared in a class (operator +).</summary>
+		Operator,
+		/// <summary>A conversion operator (implicit operator, explicit operator, CType).</summary>
+		Conversion,
+		/// <summary>A Visual Basic Sub: a method returning nothing.</summary>
+		Procedure = Void
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>

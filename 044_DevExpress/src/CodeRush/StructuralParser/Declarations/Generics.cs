@@ -127,15 +127,24 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override LanguageElementType ElementType { get { return LanguageElementType.TypeParameter; } }
 
 		public TypeParameterDirection Direction { get { return _Direction; } set { _Direction = value; } }
-		public DeclarationElementCollection Constraints
+		/// <summary>The constraints, in order; setting them replaces those the parameter has.</summary>
+		public TypeParameterConstraintCollection Constraints
 		{
 			get
 			{
-				DeclarationElementCollection result = new DeclarationElementCollection();
+				TypeParameterConstraintCollection result = new TypeParameterConstraintCollection();
 				for (int i = 0; i < DetailNodeCount; i++)
 					if (DetailNodes[i] is TypeParameterConstraint)
 						result.Add(DetailNodes[i]);
 				return result;
+			}
+			set
+			{
+				foreach (TypeParameterConstraint constraint in Constraints)
+					RemoveDetailNode(constraint);
+				if (value != null)
+					for (int i = 0; i < value.Count; i++)
+						AddConstraint(value[i]);
 			}
 		}
 		public void AddConstraint(TypeParameterConstraint constraint)

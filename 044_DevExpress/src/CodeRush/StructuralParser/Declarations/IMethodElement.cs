@@ -6,7 +6,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool IsConstructor { get; }
 		bool IsDestructor { get; }
 		/// <summary>True for a static method whose first parameter is marked this (an extension method).</summary>
-		bool IsExtensionMethod { get; }
+		bool IsExtensionMethod();
+		bool IsExtensionMethod(ISourceTreeResolver resolver);
 		/// <summary>True for an operator or conversion declared in a class.</summary>
 		bool IsClassOperator { get; }
 		bool IsAsynchronous { get; }

@@ -12,7 +12,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		MethodTypeEnum _MethodType;
 		bool _IsClassOperator;
 		bool _IsAsynchronous;
-		bool _HasDelimitedBlock = true;
 
 		public Method()
 		{
@@ -45,8 +44,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsDestructor { get { return _MethodType == MethodTypeEnum.Destructor || _MethodType == MethodTypeEnum.Finalizer; } }
 		public bool IsClassOperator { get { return _IsClassOperator; } set { _IsClassOperator = value; } }
 		public bool IsAsynchronous { get { return _IsAsynchronous; } set { _IsAsynchronous = value; } }
-		/// <summary>False for a method without a body (abstract, extern, interface members, partial declarations).</summary>
-		public bool HasDelimitedBlock { get { return _HasDelimitedBlock; } set { _HasDelimitedBlock = value; } }
+		/// <summary>A method has a body unless it is set otherwise (abstract, extern, interface members, partial declarations).</summary>
+		protected override bool HasDelimitedBlockByDefault { get { return true; } }
 		/// <summary>True when the first parameter is the extension's this parameter.</summary>
 		public bool IsExtensionMethod
 		{
@@ -68,10 +67,26 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		#region IMethodElement
+		bool IMethodElement.IsExtensionMethod() { return IsExtensionMethod; }
+		bool IMethodElement.IsExtensionMethod(ISourceTreeResolver resolver) { return IsExtensionMethod; }
 		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference; } }
 		ITypeParameterCollection IGenericElement.TypeParameters { get { return TypeParameters; } }
 		IGenericElement IGenericElement.GenericTemplate { get { return null; } }
 		bool IGenericElement.IsActivatedGeneric { get { return false; } }
 		#endregion
+	}
+
+	/// <summary>A method declared inside another member's body; its body's statements are its nodes.</summary>
+	[Serializable]
+	public class NestedMethod : Method
+	{
+		public NestedMethod()
+		{
+		}
+		public NestedMethod(string name)
+			: base(name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.NestedMethod; } }
 	}
 }

@@ -94,3 +94,31 @@ namespace DevExpress.CodeRush.StructuralParser
 		Base
 	}
 }
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>An alias declared by a using directive (A in using A = System.Text), as a declaration references resolve to.</summary>
+	public interface IAliasDeclaration : IElement
+	{
+		string AliasName { get; }
+		/// <summary>What the alias stands for.</summary>
+		IExpression Expression { get; }
+	}
+
+	/// <summary>An array type (int[]) as a type declaration: its element type and its rank.</summary>
+	public interface IArrayTypeElement : ITypeElement
+	{
+		ITypeElement BaseType { get; }
+		int Rank { get; }
+	}
+
+	/// <summary>The dynamic type.</summary>
+	public interface IDynamicTypeElement : ITypeElement
+	{
+	}
+
+	/// <summary>A group of overloads a method reference stands for.</summary>
+	public interface IMethodGroupElement : IMemberElement
+	{
+	}
+}

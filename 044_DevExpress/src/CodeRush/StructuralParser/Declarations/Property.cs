@@ -136,11 +136,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		MethodTypeEnum IMethodElement.MethodType { get { return ReturnsValue ? MethodTypeEnum.Function : MethodTypeEnum.Void; } }
 		bool IMethodElement.IsConstructor { get { return false; } }
 		bool IMethodElement.IsDestructor { get { return false; } }
-		bool IMethodElement.IsExtensionMethod { get { return false; } }
+		bool IMethodElement.IsExtensionMethod() { return false; }
+		bool IMethodElement.IsExtensionMethod(ISourceTreeResolver resolver) { return false; }
 		bool IMethodElement.IsClassOperator { get { return false; } }
 		bool IMethodElement.IsAsynchronous { get { return false; } }
 		/// <summary>True when the accessor has a body (get { ... }), false for get;</summary>
-		public bool HasDelimitedBlock { get { return NodeCount > 0; } }
+		protected override bool HasDelimitedBlockByDefault { get { return NodeCount > 0; } }
 		IParameterElementCollection IWithParameters.Parameters
 		{
 			get { return Parent == null ? ParameterList.Of(this) : ParameterList.Of(Parent); }
@@ -234,8 +235,21 @@ namespace DevExpress.CodeRush.StructuralParser
 		IMethodElement IEventElement.RemoveMethod { get { return Remover; } }
 	}
 
+	/// <summary>The add, remove or raise accessor of an event; parameters written on it (Visual Basic) are its detail nodes.</summary>
 	[Serializable]
-	public class EventAdd : Accessor
+	public abstract class EventAccessor : Accessor
+	{
+		protected EventAccessor(string name)
+			: base(name)
+		{
+		}
+
+		/// <summary>The parameters written on the accessor (AddHandler(ByVal value As EventHandler)), in order.</summary>
+		public LanguageElementCollection Parameters { get { return ParameterList.Of(this); } }
+	}
+
+	[Serializable]
+	public class EventAdd : EventAccessor
 	{
 		public EventAdd()
 			: base("add")
@@ -245,7 +259,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	}
 
 	[Serializable]
-	public class EventRemove : Accessor
+	public class EventRemove : EventAccessor
 	{
 		public EventRemove()
 			: base("remove")
@@ -255,7 +269,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	}
 
 	[Serializable]
-	public class EventRaise : Accessor
+	public class EventRaise : EventAccessor
 	{
 		public EventRaise()
 			: base("raise")

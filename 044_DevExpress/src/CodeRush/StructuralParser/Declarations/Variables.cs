@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A variable of any kind: a field (its parent is a type), a local, or a parameter.</summary>
 	[Serializable]
-	public abstract class BaseVariable : Member, IBaseVariable
+	public abstract class BaseVariable : Member, IBaseVariable, IHasArrayNameModifier
 	{
 		protected BaseVariable()
 		{
@@ -67,6 +67,24 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsReturnedValue { get { return _IsReturnedValue; } set { _IsReturnedValue = value; } }
 		bool _IsImplicit;
 		bool _IsReturnedValue;
+
+		/// <summary>The bounds written after the name (Dim a(10) As Integer): detail nodes, in order.</summary>
+		public LanguageElementCollection Modifiers
+		{
+			get
+			{
+				LanguageElementCollection result = new LanguageElementCollection();
+				for (int i = 0; i < DetailNodeCount; i++)
+					if (DetailNodes[i] is ArrayNameModifier)
+						result.Add(DetailNodes[i]);
+				return result;
+			}
+		}
+		public void AddArrayNameModifier(ArrayNameModifier modifier)
+		{
+			AddDetailNode(modifier);
+		}
+		System.Collections.ICollection IHasArrayNameModifier.Modifiers { get { return Modifiers; } }
 		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference; } }
 	}
 
@@ -146,9 +164,31 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 
+	/// <summary>A local declared without a type, which its initializer gives (var x = 1; Dim x = 1).</summary>
+	[Serializable]
+	public class ImplicitVariable : InitializedVariable
+	{
+		public ImplicitVariable()
+		{
+			IsImplicit = true;
+		}
+		public ImplicitVariable(string name)
+			: base(name)
+		{
+			IsImplicit = true;
+		}
+		public ImplicitVariable(string name, Expression expression)
+			: base(null, name, expression)
+		{
+			IsImplicit = true;
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.ImplicitVariable; } }
+	}
+
 	/// <summary>A constant (const int Max = 10).</summary>
 	[Serializable]
-	public class Const : InitializedVariable
+	public class Const : InitializedVariable, IConstElement
 	{
 		public Const()
 		{

@@ -16,6 +16,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public abstract IElement Resolve(ISourceTreeResolver resolver);
+
+		/// <summary>True when the expression stands alone as a statement (i++;); kept in bit 1 of the flags byte.</summary>
+		public bool IsStatement
+		{
+			get { return LiteElementHelper.BitIsSet(_Flags, 1); }
+			set { LiteElementHelper.ChangeBit(ref _Flags, 1, value); }
+		}
 	}
 
 	/// <summary>
@@ -50,6 +57,13 @@ namespace DevExpress.CodeRush.StructuralParser
 			TypeArity = source.TypeArity;
 		}
 		public abstract void AddTypeArgument(ITypeReferenceExpression argument);
+		public void AddTypeArguments(ITypeReferenceExpressionCollection arguments)
+		{
+			if (arguments == null)
+				return;
+			foreach (ITypeReferenceExpression argument in arguments)
+				AddTypeArgument(argument);
+		}
 
 		public bool UsesTypeParameters(IGenericElement generic)
 		{
@@ -70,6 +84,50 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (resolver == null)
 				return null;
 			return resolver.Resolve((ITypeReferenceExpression)this);
+		}
+		/// <summary>True when the type is written with that full name, or resolves to the type with it.</summary>
+		public bool Is(string fullTypeName)
+		{
+			if (string.IsNullOrEmpty(fullTypeName))
+				return false;
+			if (!HasElementType && !IsGeneric && FullSignature == fullTypeName)
+				return true;
+			return ParserServices.HasSourceTreeResolver && Is(ParserServices.SourceTreeResolver, fullTypeName);
+		}
+		public bool Is(Type type)
+		{
+			return type != null && Is(type.FullName);
+		}
+		public bool Is(ITypeElement type)
+		{
+			return type != null && Is(type.FullName);
+		}
+		public bool Is(ISourceTreeResolver resolver, string fullTypeName)
+		{
+			if (resolver == null || string.IsNullOrEmpty(fullTypeName))
+				return false;
+			ITypeElement type = resolver.Resolve((ITypeReferenceExpression)this) as ITypeElement;
+			return type != null && type.Is(fullTypeName);
+		}
+		/// <summary>True when the type is a type parameter of <paramref name="generic"/> itself (T, not T[] or List&lt;T&gt;).</summary>
+		public bool IsTypeParameter(IGenericElement generic)
+		{
+			if (generic == null || !generic.IsGeneric || HasElementType || IsGeneric || Source != null)
+				return false;
+			foreach (ITypeParameter parameter in generic.TypeParameters)
+				if (parameter.Name == Name)
+					return true;
+			return false;
+		}
+		/// <summary>The type an array, pointer or reference type is made of; null for other types.</summary>
+		public ITypeReferenceExpression GetElementType()
+		{
+			return HasElementType ? BaseType : null;
+		}
+		/// <summary>A new array type of a copy of this type, with the given rank.</summary>
+		public ITypeReferenceExpression CreateArrayReference(int rank)
+		{
+			return new LiteArrayTypeReferenceExpression(Clone() as LiteTypeReferenceExpression, (ushort)rank);
 		}
 		public override string ToString()
 		{

@@ -161,7 +161,15 @@ namespace DevExpress.CodeRush.StructuralParser
 			else
 				base.ReplaceChild(oldElement, newElement);
 		}
-		/// <summary>Order: member data, primary ancestor, secondary ancestors, type parameters, members.</summary>
+		static ProjectSourceModelCache GetSourceModelCache(ProjectElement project)
+		{
+			return project == null ? null : project.SourceModel as ProjectSourceModelCache;
+		}
+		/// <summary>
+		/// Order: member data, primary ancestor, secondary ancestors, type parameters, then a flag
+		/// and the members: inline, or (when the writer asks for separate member storage and has a
+		/// project cache) as the names of the cache entries the project cache writes them to.
+		/// </summary>
 		public override void WriteData(BinaryWriter writer)
 		{
 			base.WriteData(writer);
@@ -169,7 +177,14 @@ namespace DevExpress.CodeRush.StructuralParser
 			LiteElement.Write(writer, _SecondaryAncestorList);
 			LiteElement.Write(writer, _TypeParameterList);
 			LoadMembersIfNeeded();
-			LiteElement.Write(writer, _MemberList);
+			LiteDataWriter dataWriter = writer as LiteDataWriter;
+			ProjectSourceModelCache cache = dataWriter == null ? null : GetSourceModelCache(dataWriter.Project);
+			bool separate = cache != null && dataWriter.Options != null && dataWriter.Options.UseSeparateMembersStorage;
+			writer.Write(separate);
+			if (separate)
+				cache.WriteMembers(this, _MemberList ?? new LiteMemberElementCollection(), writer);
+			else
+				LiteElement.Write(writer, _MemberList);
 		}
 		public override void ReadData(BinaryReader reader)
 		{
@@ -178,7 +193,32 @@ namespace DevExpress.CodeRush.StructuralParser
 			SetPrimaryAncestor(LiteElement.Read(reader, file) as LiteTypeReferenceExpression);
 			ReadElements(ref _SecondaryAncestorList, reader, file);
 			ReadElements(ref _TypeParameterList, reader, file);
-			ReadElements(ref _MemberList, reader, file);
+			bool separate = reader.ReadBoolean();
+			if (!separate)
+			{
+				ReadElements(ref _MemberList, reader, file);
+				return;
+			}
+			LiteDataReader dataReader = reader as LiteDataReader;
+			ProjectSourceModelCache cache = dataReader == null ? null : GetSourceModelCache(dataReader.Project);
+			NodeList members = null;
+			if (cache != null)
+				members = cache.ReadMembers(this, reader);
+			else
+			{
+				// No project cache to read the entries from: the entry names are skipped so the
+				// stream stays aligned, and the members are left to the members manager.
+				int count = reader.ReadInt32();
+				for (int i = 0; i < count; i++)
+					reader.ReadString();
+			}
+			if (members == null)
+			{
+				_MembersAreReleased = true;
+				return;
+			}
+			foreach (object member in members)
+				AddMember(member as LiteMemberElement);
 		}
 		#endregion
 

@@ -1,6 +1,6 @@
 namespace DevExpress.CodeRush.StructuralParser.Query
 {
-	public class AnonymousType : TypeDeclaration
+	public class AnonymousType : TypeDeclaration, IAnonymousTypeElement
 	{
 		public const string AnonymousTypeName = "<$AnonymousTypeElement$>";
 		/// <summary>

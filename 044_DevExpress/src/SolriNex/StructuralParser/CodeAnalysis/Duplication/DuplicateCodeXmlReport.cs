@@ -23,7 +23,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
             if (value == null)
                 return;
 
-            XmlAttribute attribute = xmlDocument.CreateAttribute(name);
+            System.Xml.XmlAttribute attribute = xmlDocument.CreateAttribute(name);
             attribute.Value = value.ToString();
             element.Attributes.Append(attribute);
         }
@@ -65,9 +65,9 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
         /// used.
         /// </summary>
         private static void LoadClusters(DuplicateCodeSearchTaskResult result, XmlDocument xmlDocument) {
-            XmlNode xmlReportRoot = xmlDocument.ChildNodes[0];
+            System.Xml.XmlNode xmlReportRoot = xmlDocument.ChildNodes[0];
             foreach (XmlElement clusterNode in xmlReportRoot.ChildNodes) {
-                XmlAttribute xmlDuplicatesCountAttribute = clusterNode.Attributes[StrDuplicatesCount];
+                System.Xml.XmlAttribute xmlDuplicatesCountAttribute = clusterNode.Attributes[StrDuplicatesCount];
 
                 int duplicatesCount;
                 if (!int.TryParse(xmlDuplicatesCountAttribute.Value, out duplicatesCount))
@@ -147,15 +147,15 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
             foreach (XmlElement duplicateNode in clusterNode.ChildNodes) {
                 DuplicateCodeItem duplicate = new DuplicateCodeItem();
 
-                XmlAttribute filePathAttribute = duplicateNode.Attributes[StrFilePath];
+                System.Xml.XmlAttribute filePathAttribute = duplicateNode.Attributes[StrFilePath];
                 if (filePathAttribute != null)
                     duplicate.FilePath = filePathAttribute.Value;
 
-                XmlAttribute projectPathAttribute = duplicateNode.Attributes[StrProjectPath];
+                System.Xml.XmlAttribute projectPathAttribute = duplicateNode.Attributes[StrProjectPath];
                 if (projectPathAttribute != null)
                     duplicate.ProjectPath = projectPathAttribute.Value;
 
-                XmlAttribute rangeAttribute = duplicateNode.Attributes[StrRange];
+                System.Xml.XmlAttribute rangeAttribute = duplicateNode.Attributes[StrRange];
 
                 SourceRange range;
                 // A Range attribute that is missing throws. One that cannot be parsed leaves the

@@ -1,0 +1,28 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>An element of the full model that passes arguments (a call, an object creation, an indexer).</summary>
+	public interface IHasArguments
+	{
+		ExpressionCollection Arguments { get; }
+		int ArgumentsCount { get; }
+		void AddArgument(Expression argument);
+	}
+
+	/// <summary>An element of the full model written after a qualifier (a.B, a.B(), a[0]).</summary>
+	public interface IHasQualifier
+	{
+		Expression Qualifier { get; set; }
+	}
+
+	/// <summary>An element that stands for another place in the code, where it is resolved (an inferred type).</summary>
+	public interface IHasResolvePoint
+	{
+		IElement ResolvePoint { get; }
+	}
+
+	/// <summary>A type reference that can hand a copy of itself that is resolved where it stands (for type inference).</summary>
+	public interface ITypeReferenceExpressionModifier
+	{
+		ITypeReferenceExpression CreateResolvePoint();
+	}
+}

@@ -1,0 +1,61 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// An element that may have a body between delimiters ({ ... }, or Sub ... End Sub): a
+	/// declaration or a statement. It keeps the ranges of the opening and closing delimiters.
+	/// </summary>
+	[Serializable]
+	public abstract class DelimiterCapableBlock : CodeElement
+	{
+		SourceRange _BlockStart;
+		SourceRange _BlockEnd;
+		SourceRange _BlockCodeRange;
+		bool _HasDelimitedBlock;
+		bool _HasDelimitedBlockSet;
+
+		protected DelimiterCapableBlock()
+		{
+		}
+
+		/// <summary>The opening delimiter ({).</summary>
+		public SourceRange BlockStart { get { return _BlockStart; } set { _BlockStart = value; } }
+		/// <summary>The closing delimiter (}).</summary>
+		public SourceRange BlockEnd { get { return _BlockEnd; } set { _BlockEnd = value; } }
+		public void SetBlockStart(SourceRange range)
+		{
+			_BlockStart = range;
+		}
+		public void SetBlockEnd(SourceRange range)
+		{
+			_BlockEnd = range;
+		}
+		/// <summary>
+		/// The range of the body without its delimiters: the one set, else from the end of the
+		/// opening delimiter to the start of the closing one; empty while either is unknown.
+		/// </summary>
+		public SourceRange BlockCodeRange
+		{
+			get
+			{
+				if (!_BlockCodeRange.IsEmpty || _BlockStart.IsEmpty || _BlockEnd.IsEmpty)
+					return _BlockCodeRange;
+				return new SourceRange(_BlockStart.End, _BlockEnd.Start);
+			}
+			set { _BlockCodeRange = value; }
+		}
+		/// <summary>True when the element has a body between delimiters; the value set, else what the element's kind implies.</summary>
+		public bool HasDelimitedBlock
+		{
+			get { return _HasDelimitedBlockSet ? _HasDelimitedBlock : HasDelimitedBlockByDefault; }
+			set
+			{
+				_HasDelimitedBlock = value;
+				_HasDelimitedBlockSet = true;
+			}
+		}
+		/// <summary>Without a value set: true when both delimiters are known.</summary>
+		protected virtual bool HasDelimitedBlockByDefault { get { return !_BlockStart.IsEmpty && !_BlockEnd.IsEmpty; } }
+	}
+}

@@ -1,0 +1,82 @@
+using System.Collections;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// Gives the full language element for an element of either model: a lite element of a source
+	/// file is found again in that file's parsed tree by its kind and name range; one read from a
+	/// referenced assembly is converted.
+	/// </summary>
+	public static class LanguageElementRestorer
+	{
+		public static LanguageElement ConvertToLanguageElement(IElement element)
+		{
+			if (element == null)
+				return null;
+			LanguageElement languageElement = element as LanguageElement;
+			if (languageElement != null)
+				return languageElement;
+			if (element.InReferencedAssembly)
+				return LanguageElementConverter.ConvertElement(element);
+			return FindElement(element.FirstFile as LanguageElement, element.FirstNameRange, element.ElementType);
+		}
+		/// <summary>The element in each file it is declared in (the parts of a partial type), in file order.</summary>
+		public static LanguageElementCollection ConvertToLanguageElements(IElement element)
+		{
+			LanguageElementCollection result = new LanguageElementCollection();
+			if (element == null)
+				return result;
+			LanguageElement languageElement = element as LanguageElement;
+			if (languageElement != null || element.InReferencedAssembly)
+			{
+				AddIfFound(result, ConvertToLanguageElement(element));
+				return result;
+			}
+			ITextRangeCollection nameRanges = element.NameRanges;
+			int index = 0;
+			foreach (object file in element.Files)
+			{
+				if (nameRanges != null && index < nameRanges.Count)
+					AddIfFound(result, FindElement(file as LanguageElement, nameRanges[index], element.ElementType));
+				index++;
+			}
+			return result;
+		}
+		public static LanguageElementCollection ConvertToLanguageElements(IElementCollection elements)
+		{
+			LanguageElementCollection result = new LanguageElementCollection();
+			if (elements == null)
+				return result;
+			foreach (IElement element in (IEnumerable)elements)
+				AddIfFound(result, ConvertToLanguageElement(element));
+			return result;
+		}
+		/// <summary>The element of that kind whose name stands at <paramref name="nameRange"/>, searched depth first in <paramref name="scope"/> and its nodes.</summary>
+		public static LanguageElement FindElement(LanguageElement scope, TextRange nameRange, LanguageElementType elementType)
+		{
+			if (scope == null)
+				return null;
+			if (scope.ElementType == elementType && (TextRange)scope.NameRange == nameRange)
+				return scope;
+			foreach (object node in scope.Nodes)
+			{
+				LanguageElement found = FindElement(node as LanguageElement, nameRange, elementType);
+				if (found != null)
+					return found;
+			}
+			foreach (object node in scope.DetailNodes)
+			{
+				LanguageElement found = FindElement(node as LanguageElement, nameRange, elementType);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		static void AddIfFound(LanguageElementCollection result, LanguageElement element)
+		{
+			if (element != null && !result.Contains(element))
+				result.Add(element);
+		}
+	}
+}
