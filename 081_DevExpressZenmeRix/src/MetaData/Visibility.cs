@@ -10,5 +10,9 @@ namespace DevExpress.ZenmeRix.MetaData {
 		FamilyAndAssembly = 0x00000003,
 		FamilyOrAssembly = 0x00000004,
 		Public = 0x00000005,
+		/// <summary>The same values under the source languages' names.</summary>
+		Protected = Family,
+		Internal = Assembly,
+		ProtectedInternal = FamilyOrAssembly,
 	}
 }

@@ -476,7 +476,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       if (reference.HasFullName) {
         string referenceName = reference.FullName;
         if (!string.IsNullOrEmpty(referenceName))
-          return ScopeManager.GetAssemblyPath(referenceName, new ResolvingContext(reference));
+          return ScopeManager.GetAssemblyPath(referenceName, new DevExpress.CodeRush.StructuralParser.Resolving.ResolvingContext(reference));
       }
       if (!string.IsNullOrEmpty(reference.FilePath))
         return reference.FilePath;

@@ -1,7 +1,7 @@
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A filter that keeps what Apply accepts and never skips children by default.</summary>
-	public abstract class ElementFilterBase : IElementFilter
+	public abstract class ElementFilterBase : IElementCollectionFilter
 	{
 		public abstract bool Apply(IElement element);
 
@@ -24,5 +24,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			return result;
 		}
+	}
+
+	/// <summary>A filter that can also thin out a whole collection at once.</summary>
+	public interface IElementCollectionFilter : IElementFilter
+	{
+		IElementCollection Apply(IElementCollection elements);
 	}
 }

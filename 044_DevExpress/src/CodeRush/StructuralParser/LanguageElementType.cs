@@ -365,13 +365,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Getter,
 		Goto,
 		GroupByExpression,
-		HTMLAttribute,
 		HTMLComment,
-		HTMLElement,
 		HTMLScript,
-		HTMLScriptDefinition,
-		HTMLStyleDefinition,
-		HTMLText,
 		HandleTypeReferenceExpression,
 		Html,
 		HtmlAspDirective,
@@ -842,5 +837,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		AssociativeContainerExpression,
 		OptionStatement,
 		SnippetCodeElement,
+		// Other names for the kinds that the markup elements report.
+		HTMLAttribute = HtmlAttribute,
+		HTMLElement = HtmlElement,
+		HTMLScriptDefinition = HtmlScriptDefinition,
+		HTMLStyleDefinition = HtmlStyleDefinition,
+		HTMLText = HtmlText,
 	}
 }

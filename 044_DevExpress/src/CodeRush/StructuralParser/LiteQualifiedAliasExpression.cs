@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Controls.XtraEditors;
 
 
 namespace DevExpress.CodeRush.StructuralParser {

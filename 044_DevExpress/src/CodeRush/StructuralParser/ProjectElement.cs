@@ -2961,7 +2961,7 @@ namespace DevExpress.CodeRush.StructuralParser
             }
         }
 
-        protected SourceFileManager DiskFilesManager
+        protected internal SourceFileManager DiskFilesManager
         {
             get
             {
@@ -3157,7 +3157,7 @@ namespace DevExpress.CodeRush.StructuralParser
                         AssemblyReference reference = new AssemblyReference(referenceInfo);
                         // The resolver's path, when found, overrides the path the reference was
                         // created with.
-                        string assemblyPath = DevExpress.ZenmeRix.AssemblyResolver.Resolver.Instance.GetAssemblyPath(referenceInfo.StrongName, (DevExpress.ZenmeRix.AssemblyResolver.IResolvingContext)new ResolvingContext(referenceInfo.Project));
+                        string assemblyPath = DevExpress.ZenmeRix.AssemblyResolver.Resolver.Instance.GetAssemblyPath(referenceInfo.StrongName, (DevExpress.ZenmeRix.AssemblyResolver.IResolvingContext)new DevExpress.CodeRush.StructuralParser.Resolving.ResolvingContext(referenceInfo.Project));
                         if (!string.IsNullOrEmpty(assemblyPath))
                             reference.SetFilePath(assemblyPath);
                         AddReference(reference);

@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>The root of the tree parsed from one source file; its nodes are the file's top-level elements.</summary>
 	[Serializable]
-	public partial class SourceFile : PathElement, ISourceFile
+	public partial class SourceFile : VisualStudioDocument, ISourceFile
 	{
 		IProjectElement _Project;
 
@@ -13,6 +13,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public SourceFile(string filePath)
 		{
+			// A file is named by its full path, the key its project's file manager finds it by.
+			InternalName = filePath ?? string.Empty;
 			SetFilePath(filePath);
 		}
 

@@ -56,6 +56,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return Contains(range.Top) && Contains(range.Bottom);
 		}
+		/// <summary>Contains for a range whose start is known to come before its end: no reordering.</summary>
+		public bool FastContains(SourceRange range)
+		{
+			return _Start <= range._Start && range._End <= _End;
+		}
 		/// <summary>True when the two ranges share at least one point.</summary>
 		public bool IntersectsWith(SourceRange range)
 		{
@@ -67,9 +72,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool StartsAfter(SourceRange range) { return Top > range.Bottom; }
 		public bool StartsBefore(SourcePoint point) { return Top < point; }
 		public bool StartsBefore(SourceRange range) { return Top < range.Top; }
+		public bool StartsBefore(int line, int offset) { return StartsBefore(new SourcePoint(line, offset)); }
 		public bool EndsBefore(SourcePoint point) { return Bottom < point; }
 		/// <summary>True when this range ends before the other one starts.</summary>
 		public bool EndsBefore(SourceRange range) { return Bottom < range.Top; }
+		public bool EndsBefore(int line, int offset) { return EndsBefore(new SourcePoint(line, offset)); }
 		public bool EndsAfter(SourcePoint point) { return Bottom > point; }
 		public bool EndsAfter(SourceRange range) { return Bottom > range.Bottom; }
 

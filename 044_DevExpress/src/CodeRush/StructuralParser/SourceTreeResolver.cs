@@ -471,7 +471,7 @@ namespace DevExpress.CodeRush.StructuralParser {
             if (start == null || name == null || name == string.Empty) { return null; }
             INamespaceElement nsElement = start.GetParent(LanguageElementType.Namespace) as INamespaceElement;
             if (nsElement == null) { return null; }
-            string fullName = this.GetFullName(new string[] { nsElement.FullName, name });
+            string fullName = GetFullName(new string[] { nsElement.FullName, name });
             return this.FindElementInProjectByFullName(start, fullName, caseSensitive);
         }
 

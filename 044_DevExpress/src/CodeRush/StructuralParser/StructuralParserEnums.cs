@@ -34,7 +34,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Backed by byte so the value stays one byte wide where it is stored.
 	/// </summary>
-	public enum TypeConversionMode : byte { ExplicitConversion, ImplicitConversion, ImplicitAndExplicitConversion, ImplicitOrExplicitConversion }
+	public enum TypeConversionMode : byte { ExplicitConversion, ImplicitConversion, ImplicitAndExplicitConversion, ImplicitOrExplicitConversion, None, Default, Normal, StrictOff, Widening, WideningReference, ReferenceAndUnboxing, MayResultInOverload }
 
 	public enum TypeVariableState { UnFixed, Fixed }
 }

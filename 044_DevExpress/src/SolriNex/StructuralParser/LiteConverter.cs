@@ -590,7 +590,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 						result = (LiteExpression)Convert(le as AssignmentExpression);
 						break;
 					case LanguageElementType.AttributeVariableInitializer:
-						result = Convert(le as AttributeVariableInitializer);
+						result = (LiteExpression)Convert(le as AttributeVariableInitializer);
 						break;
 					case LanguageElementType.BaseReferenceExpression:
 						result = (LiteExpression)Convert(le as BaseReferenceExpression);

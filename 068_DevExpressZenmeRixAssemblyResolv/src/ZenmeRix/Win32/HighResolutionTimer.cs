@@ -11,8 +11,15 @@ namespace DevExpress.ZenmeRix.Win32 {
 			if(start)
 				_Watch.Start();
 		}
-		public void Stop() {
+		public static HighResolutionTimer StartNew() {
+			return new HighResolutionTimer(true);
+		}
+		/// <summary>
+		/// Stops the timer and returns the seconds elapsed.
+		/// </summary>
+		public double Stop() {
 			_Watch.Stop();
+			return Duration;
 		}
 		/// <summary>
 		/// Seconds elapsed so far, or between start and Stop once stopped.

@@ -22,6 +22,16 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _IsStatement; }
 			set { _IsStatement = value; }
 		}
+		/// <summary>The place of the expression in a qualified chain: 1 for the head (a of a.b.c), 2 for a.b, and so on.</summary>
+		public int Level
+		{
+			get
+			{
+				IHasQualifier qualified = this as IHasQualifier;
+				Expression qualifier = qualified == null ? null : qualified.Qualifier;
+				return qualifier == null ? 1 : qualifier.Level + 1;
+			}
+		}
 		/// <summary>This expression and every expression within it, parts and children, outer ones first.</summary>
 		public List<Expression> AllExpressions
 		{

@@ -26,3 +26,28 @@ namespace DevExpress.CodeRush.StructuralParser
 		ITypeReferenceExpression CreateResolvePoint();
 	}
 }
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>A type reference that stands for the type an element elsewhere has (an inferred type): the element is its resolve point.</summary>
+	[System.Serializable]
+	public class TypeReferenceExpressionWrapper : TypeReferenceExpression, IHasResolvePoint
+	{
+		IElement _ResolvePoint;
+
+		public TypeReferenceExpressionWrapper()
+		{
+		}
+		public TypeReferenceExpressionWrapper(IElement resolvePoint)
+		{
+			_ResolvePoint = resolvePoint;
+		}
+
+		/// <summary>The element whose type this reference stands for.</summary>
+		public IElement ResolvePoint
+		{
+			get { return _ResolvePoint; }
+			set { _ResolvePoint = value; }
+		}
+	}
+}

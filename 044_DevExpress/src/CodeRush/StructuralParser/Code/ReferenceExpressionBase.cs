@@ -78,17 +78,6 @@ namespace DevExpress.CodeRush.StructuralParser
 				_TypeArguments.Add(argument);
 		}
 		public bool IsGeneric { get { return _TypeArguments.Count > 0; } }
-		/// <summary>The place of the reference in a dotted chain: 1 for the head (a of a.b.c), 2 for a.b, and so on.</summary>
-		public int Level
-		{
-			get
-			{
-				if (Qualifier == null)
-					return 1;
-				ReferenceExpressionBase qualifier = Qualifier as ReferenceExpressionBase;
-				return qualifier != null ? qualifier.Level + 1 : 2;
-			}
-		}
 		/// <summary>A qualified reference to the same name, with a copy of the qualifier and of the type arguments.</summary>
 		public QualifiedElementReference CreateQualifiedElementReference()
 		{

@@ -25,7 +25,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			ReadOnly = 256,
 			Unsafe = 512,
 			Volatile = 1024,
-			Const = 2048
+			Const = 2048,
+			Iterator = 4096
 		}
 
 		MemberVisibility _Visibility;
@@ -33,6 +34,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool _VisibilitySet;
 		Modifiers _Modifiers;
 		GenericModifier _GenericModifier;
+		Expression _NameQualifier;
 
 		protected AccessSpecifiedElement()
 		{
@@ -56,7 +58,16 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The range of the visibility keyword(s) in the source; empty when none was written.</summary>
 		public SourceRange VisibilityRange { get { return _VisibilityRange; } set { _VisibilityRange = value; } }
 		/// <summary>True when no visibility was written (or set) for the element.</summary>
-		public bool IsDefaultVisibility { get { return !_VisibilitySet; } }
+		public bool IsDefaultVisibility
+		{
+			get { return !_VisibilitySet; }
+			set
+			{
+				_VisibilitySet = !value;
+				if (value)
+					_Visibility = MemberVisibility.Private;
+			}
+		}
 
 		/// <summary>
 		/// Public inside an interface or an enumeration, internal for a type outside any type,
@@ -97,6 +108,37 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsUnsafe { get { return Get(Modifiers.Unsafe); } set { Set(Modifiers.Unsafe, value); } }
 		public virtual bool IsVolatile { get { return Get(Modifiers.Volatile); } set { Set(Modifiers.Volatile, value); } }
 		public virtual bool IsConst { get { return Get(Modifiers.Const); } set { Set(Modifiers.Const, value); } }
+		public bool IsIterator { get { return Get(Modifiers.Iterator); } set { Set(Modifiers.Iterator, value); } }
+		/// <summary>Both const and volatile (C++ cv-qualified); setting it sets or clears both.</summary>
+		public bool IsConstVolatile
+		{
+			get { return IsConst && IsVolatile; }
+			set { IsConst = value; IsVolatile = value; }
+		}
+		/// <summary>A copy of the element's modifiers; changing the copy leaves the element as it is.</summary>
+		public AccessSpecifiers AccessSpecifiers { get { return new AccessSpecifiers((int)_Modifiers); } }
+		/// <summary>Replaces all the element's modifiers by those of <paramref name="specifiers"/> (none for null).</summary>
+		public void SetAccessSpecifiers(AccessSpecifiers specifiers)
+		{
+			_Modifiers = specifiers == null ? Modifiers.None : (Modifiers)specifiers.Flags;
+		}
+		#endregion
+
+		#region Name qualifier
+		/// <summary>The qualifier of the element's name (IFoo in IFoo.Bar, Outer in C++ Outer::Inner), or null.</summary>
+		public Expression NameQualifier
+		{
+			get { return _NameQualifier; }
+			set { SetNameQualifier(value); }
+		}
+		public void SetNameQualifier(Expression qualifier)
+		{
+			if (_NameQualifier != null)
+				RemoveDetailNode(_NameQualifier);
+			_NameQualifier = qualifier;
+			if (qualifier != null)
+				AddDetailNode(qualifier);
+		}
 		#endregion
 
 		#region Attributes
@@ -196,14 +238,33 @@ namespace DevExpress.CodeRush.StructuralParser
 			base.CloneDataFrom(source, options);
 			AccessSpecifiedElement element = source as AccessSpecifiedElement;
 			if (element != null)
+			{
 				_GenericModifier = GetClonedReference(element, element._GenericModifier);
+				_NameQualifier = GetClonedReference(element, element._NameQualifier);
+			}
 		}
 		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
 		{
 			base.ReplaceOwnedReference(oldElement, newElement);
 			if (oldElement == _GenericModifier)
 				_GenericModifier = newElement as GenericModifier;
+			if (oldElement == _NameQualifier)
+				_NameQualifier = newElement as Expression;
 		}
 		#endregion
+	}
+
+	/// <summary>The set of modifiers of an AccessSpecifiedElement, handed in whole by SetAccessSpecifiers.</summary>
+	[Serializable]
+	public class AccessSpecifiers
+	{
+		public AccessSpecifiers()
+		{
+		}
+		internal AccessSpecifiers(int flags)
+		{
+			Flags = flags;
+		}
+		internal int Flags { get; set; }
 	}
 }

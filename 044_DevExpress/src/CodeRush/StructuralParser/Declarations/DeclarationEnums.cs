@@ -63,7 +63,17 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>A conversion operator (implicit operator, explicit operator, CType).</summary>
 		Conversion,
 		/// <summary>A Visual Basic Sub: a method returning nothing.</summary>
-		Procedure = Void
+		Procedure = Void,
+		/// <summary>A method that returns nothing (a Sub).</summary>
+		Action = Void,
+		/// <summary>A method that returns a value.</summary>
+		NonVoid = Function,
+		/// <summary>An ordinary method, whether it returns a value is not told (metadata).</summary>
+		Regular,
+		/// <summary>No kind given: the element is not generated as an ordinary method.</summary>
+		None,
+		/// <summary>The kind is not known.</summary>
+		Unknown
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>

@@ -11,7 +11,6 @@ namespace DevExpress.CodeRush.StructuralParser
 	public abstract class Member : AccessSpecifiedElement, IMemberElement
 	{
 		TypeReferenceExpression _MemberTypeReference;
-		Expression _NameQualifier;
 		ExpressionCollection _ImplementsExpressions;
 		SourceRange _TypeRange;
 
@@ -31,7 +30,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override bool IsMember { get { return true; } }
 
 		#region Type
-		public TypeReferenceExpression MemberTypeReference { get { return _MemberTypeReference; } }
+		public TypeReferenceExpression MemberTypeReference { get { return _MemberTypeReference; } set { SetMemberTypeReference(value); } }
 		public void SetMemberTypeReference(TypeReferenceExpression type)
 		{
 			if (_MemberTypeReference != null)
@@ -52,17 +51,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		#region Explicit interface implementation
 		/// <summary>The qualifier of an explicitly implemented member's name (IFoo in IFoo.Bar), or null.</summary>
-		public Expression NameQualifier { get { return _NameQualifier; } }
-		public void SetNameQualifier(Expression qualifier)
-		{
-			if (_NameQualifier != null)
-				RemoveDetailNode(_NameQualifier);
-			_NameQualifier = qualifier;
-			if (qualifier != null)
-				AddDetailNode(qualifier);
-		}
-		public virtual bool IsExplicitInterfaceMember { get { return _NameQualifier != null; } }
-		IExpression IMemberElement.NameQualifier { get { return _NameQualifier; } }
+		public virtual bool IsExplicitInterfaceMember { get { return NameQualifier != null; } }
+		IExpression IMemberElement.NameQualifier { get { return NameQualifier; } }
 		/// <summary>The members named in a Visual Basic Implements clause (Implements IFoo.Bar); changing the list changes the member.</summary>
 		public ExpressionCollection ImplementsExpressions
 		{
@@ -88,8 +78,8 @@ namespace DevExpress.CodeRush.StructuralParser
 				ExpressionCollection result = new ExpressionCollection();
 				if (_ImplementsExpressions != null)
 					result.AddRange(_ImplementsExpressions);
-				if (_NameQualifier != null)
-					result.Add(_NameQualifier);
+				if (NameQualifier != null)
+					result.Add(NameQualifier);
 				return result;
 			}
 		}
@@ -111,7 +101,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (member == null)
 				return;
 			_MemberTypeReference = GetClonedReference(member, member._MemberTypeReference);
-			_NameQualifier = GetClonedReference(member, member._NameQualifier);
 			_ImplementsExpressions = member._ImplementsExpressions == null ? null : CloneOwnedList(member, member._ImplementsExpressions);
 		}
 		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
@@ -119,8 +108,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			base.ReplaceOwnedReference(oldElement, newElement);
 			if (oldElement == _MemberTypeReference)
 				_MemberTypeReference = newElement as TypeReferenceExpression;
-			if (oldElement == _NameQualifier)
-				_NameQualifier = newElement as Expression;
 			int index = _ImplementsExpressions == null ? -1 : _ImplementsExpressions.IndexOf(oldElement);
 			if (index >= 0)
 				ReplaceInOwnedList(_ImplementsExpressions, index, newElement as Expression);

@@ -39,7 +39,28 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 
-		public LanguageElementCollection Parameters { get { return ParameterList.Of(this); } }
+		public ParameterList Parameters { get { return ParameterList.Of(this); } }
+		/// <summary>The parameter at <paramref name="index"/>, or null when there is none there.</summary>
+		public Param GetParameter(int index)
+		{
+			ParameterList parameters = Parameters;
+			return index >= 0 && index < parameters.Count ? parameters[index] as Param : null;
+		}
+		public void InsertParameter(int index, Param parameter)
+		{
+			Parameters.Insert(index, parameter);
+		}
+		public void RemoveParameter(Param parameter)
+		{
+			Parameters.Remove(parameter);
+		}
+		public void RemoveParameters(LanguageElementCollection parameters)
+		{
+			if (parameters == null)
+				return;
+			foreach (LanguageElement parameter in parameters)
+				RemoveParameter(parameter as Param);
+		}
 		public int ParameterCount { get { return ParameterList.CountOf(this); } }
 		public void AddParameter(Param parameter)
 		{

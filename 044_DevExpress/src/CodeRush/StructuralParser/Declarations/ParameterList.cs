@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// to (or takes it from) the owner.
 	/// </summary>
 	[Serializable]
-	sealed class ParameterList : LanguageElementCollection, IParameterElementCollection
+	public sealed class ParameterList : LanguageElementCollection, IParameterElementCollection
 	{
 		readonly LanguageElement _Owner;
 

@@ -1,7 +1,6 @@
 using System;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Controls.Utils;
 using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization;
 using System.Collections.Specialized;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization;
 
 namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
     /// <summary>

@@ -12,11 +12,12 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	public enum MemberReferencesConsolidation { WrapReferencesIntoLambdas, PassReferencesAsParameters }
 	public enum DependencyMembersConsolidation {
 		CreateVirtualOrAbstractMembersInAncestor,
-		PassDependenciesAsParameters
+		PassDependenciesAsParameters,
+		Disabled
 	}
 	public enum ConsolidatedDeclarationType { Method, Class }
 	public enum ConsolidatedDeclarationProjectPosition { NewProject, CurrentProject, ExistingProject, ReferencedProject, UnreferencedProject }
-	public enum ConsolidatedDeclarationPosition { CurrentClass, BaseClass, ExistingClass, NewHelperClass, NewAncestorClass, ExistingMethod }
+	public enum ConsolidatedDeclarationPosition { CurrentClass, BaseClass, ExistingClass, NewHelperClass, NewAncestorClass, ExistingMethod, OutsideClass }
 	/// <summary>
 	/// Reasons a found duplicate cannot be turned into one shared declaration; Unknown is the
 	/// default.

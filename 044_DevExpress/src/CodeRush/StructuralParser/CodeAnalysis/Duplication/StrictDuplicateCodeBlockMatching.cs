@@ -130,9 +130,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
                 return CheckForIdenticalExpressions(firstExpr, secondElement as IExpression);
             if(firstElement.ElementType != secondElement.ElementType)
                 return false;
-            // Names are compared after ParentLayer.GetName, so normalized names such as renamed
-            // locals can still match.
-            if(CanCheckElementName(firstElement) && ParentLayer.GetName(firstElement.Name) != ParentLayer.GetName(secondElement.Name))
+            // Names are compared as they stand after normalization, so renamed locals still match.
+            if(CanCheckElementName(firstElement) && firstElement.Name != secondElement.Name)
                 return false;
             // Assignments with different operators, such as "=" and "+=", never match even when
             // their children do.

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>A range in one source file. Two instances are equal when both the file and the range are.</summary>
+	public class FileSourceRange
+	{
+		SourceFile _File;
+		SourceRange _Range;
+
+		public FileSourceRange(SourceFile file, SourceRange range)
+		{
+			_File = file;
+			_Range = range;
+		}
+
+		public SourceFile File { get { return _File; } set { _File = value; } }
+		public SourceRange Range { get { return _Range; } set { _Range = value; } }
+
+		public override bool Equals(object obj)
+		{
+			FileSourceRange other = obj as FileSourceRange;
+			return other != null && other._File == _File && other._Range.Equals(_Range);
+		}
+		public override int GetHashCode()
+		{
+			return (_File == null ? 0 : _File.GetHashCode()) ^ _Range.GetHashCode();
+		}
+	}
+
+	/// <summary>Ranges in source files, in the order they were added.</summary>
+	public class FileSourceRangeCollection : List<FileSourceRange>
+	{
+	}
+}

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using Microsoft.Win32;
+
+namespace DevExpress.CodeRush.Common
+{
+	/// <summary>
+	/// The folders the product keeps its per-user data in. One shared instance is created on the
+	/// first GetInstance call. The user folder is "CodeRush for VS .NET\{major}.{minor}" under the
+	/// user's application data; the solution cache lives in its "SolutionCache" folder unless the
+	/// registry names another one (InstallFolder under ...\CodeRush for VS\SolutionCache).
+	/// </summary>
+	public class ZenmeRixPaths
+	{
+		const string STR_UserPathBase = "CodeRush for VS .NET";
+		const string STR_CacheStorageRoot = "SolutionCache";
+		const string STR_CacheStorageRegistryRoot = @"Software\Developer Express\CodeRush for VS\SolutionCache";
+		const string STR_InstallFolder = "InstallFolder";
+
+		static ZenmeRixPaths _Instance;
+		string _UserPath;
+		string _CacheStorageRoot;
+
+		public static ZenmeRixPaths GetInstance()
+		{
+			if (_Instance == null)
+				_Instance = new ZenmeRixPaths();
+			return _Instance;
+		}
+
+		public string UserPath
+		{
+			get
+			{
+				if (_UserPath == null)
+				{
+					Version version = typeof(ZenmeRixPaths).Assembly.GetName().Version;
+					string versionFolder = string.Format("{0}.{1}", version.Major, version.Minor);
+					_UserPath = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), STR_UserPathBase), versionFolder);
+				}
+				return _UserPath;
+			}
+		}
+
+		public string CacheStorageRoot
+		{
+			get
+			{
+				if (_CacheStorageRoot == null)
+				{
+					_CacheStorageRoot = ReadCacheStoragePathFromRegistry();
+					if (string.IsNullOrEmpty(_CacheStorageRoot))
+						_CacheStorageRoot = Path.Combine(UserPath, STR_CacheStorageRoot);
+				}
+				return _CacheStorageRoot;
+			}
+		}
+
+		static string ReadCacheStoragePathFromRegistry()
+		{
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(STR_CacheStorageRegistryRoot))
+				return key == null ? null : key.GetValue(STR_InstallFolder) as string;
+		}
+	}
+}
