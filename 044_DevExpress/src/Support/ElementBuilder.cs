@@ -11,7 +11,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// Builds new elements from names, for code that generates source.
 	/// </summary>
-	public class ElementBuilder {
+	public partial class ElementBuilder {
 		/// <summary>
 		/// qualifier.member, as a reference to the member of the qualifier.
 		/// </summary>
@@ -21,7 +21,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		/// <summary>
 		/// The creation of a managed object of the type, with the arguments as references.
 		/// </summary>
-		public Expression BuildManagedObjectCreationExpression(string typeName, string[] arguments) {
+		public virtual ObjectCreationExpression BuildManagedObjectCreationExpression(string typeName, string[] arguments) {
 			TypeReferenceExpression type = new TypeReferenceExpression(typeName);
 			type.IsManaged = true;
 			ArrayList args = new ArrayList();

@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// The assemblies a file's InternalsVisibleTo attributes name. An argument that is not a plain
 	/// string is kept as an expression until it can be resolved to a name.
 	/// </summary>
-	public class FriendAssemblies {
+	public partial class FriendAssemblies {
 		readonly List<string> _Names = new List<string>();
 		readonly ArrayList _UnresolvedExpressions = new ArrayList();
 

@@ -9,7 +9,7 @@ namespace DevExpress.ZenmeRix.MetaData {
         ///<summary>
         ///Access flags for the generic param. Read the ECMA spec or use Mono.Cecil.GenericParameter.
         ///</summary>
-        int             TypeParameterDirection          { get; }
+        TypeParameterDirection TypeParameterDirection          { get; }
         ///<summary>
         ///The constraints placed upon this type.
         ///</summary>

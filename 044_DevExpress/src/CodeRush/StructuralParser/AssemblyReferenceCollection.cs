@@ -3,7 +3,7 @@ using VSLangProj;
 
 namespace DevExpress.CodeRush.StructuralParser
 {
-	public class AssemblyReferenceCollection : CollectionBase
+	public partial class AssemblyReferenceCollection : CollectionBase
 	{
 		public int Add(AssemblyReference reference)
 		{

@@ -6,5 +6,57 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public abstract class CodeElement : LanguageElement
 	{
+		/// <summary>The attribute sections ([A, B]) written before the element, in order.</summary>
+		public LanguageElementCollection AttributeSections
+		{
+			get
+			{
+				LanguageElementCollection result = new LanguageElementCollection();
+				for (int i = 0; i < DetailNodeCount; i++)
+					if (DetailNodes[i] is AttributeSection)
+						result.Add(DetailNodes[i]);
+				return result;
+			}
+		}
+		public int AttributeSectionsCount { get { return AttributeSections.Count; } }
+		public void AddAttributeSection(AttributeSection section)
+		{
+			AddDetailNode(section);
+		}
+		/// <summary>
+		/// Replaces the element's attribute sections by the given ones (null leaves none); attributes
+		/// given without a section (as the converters build them) go into one new section.
+		/// </summary>
+		public void SetAttributes(LanguageElementCollection attributeSections)
+		{
+			foreach (LanguageElement section in AttributeSections)
+				RemoveDetailNode(section);
+			if (attributeSections == null)
+				return;
+			AttributeSection looseAttributes = null;
+			foreach (LanguageElement element in attributeSections)
+			{
+				AttributeSection attributeSection = element as AttributeSection;
+				if (attributeSection != null)
+					AddAttributeSection(attributeSection);
+				else if (element is Attribute)
+				{
+					if (looseAttributes == null)
+						AddAttributeSection(looseAttributes = new AttributeSection());
+					looseAttributes.AddAttribute((Attribute)element);
+				}
+			}
+		}
+		/// <summary>The attributes of all the element's attribute sections, in order.</summary>
+		public DeclarationElementCollection Attributes
+		{
+			get
+			{
+				DeclarationElementCollection result = new DeclarationElementCollection();
+				foreach (AttributeSection section in AttributeSections)
+					result.AddRange(section.AttributeCollection);
+				return result;
+			}
+		}
 	}
 }

@@ -55,6 +55,7 @@ namespace DevExpress.CodeRush.StructuralParser
         bool IMemberElement.IsExtern { get { return false; } }
         bool IMemberElement.IsPartial { get { return false; } }
         bool IMemberElement.IsReadOnly { get { return false; } }
+        bool IMemberElement.IsIterator { get { return false; } }
         bool IMemberElement.IsExplicitInterfaceMember { get { return false; } }
         IExpressionCollection IMemberElement.Implements { get { return null; } }
         IExpression IMemberElement.NameQualifier { get { return null; } }

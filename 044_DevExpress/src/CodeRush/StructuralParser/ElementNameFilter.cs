@@ -29,7 +29,7 @@ namespace DevExpress.CodeRush.StructuralParser
             // A null element never matches, so callers may pass missing nodes.
             if (element == null)
                 return false;
-            return element.NamesMatch(Name, IsCaseSensitive, UseTypeArguments);
+            return LiteModelUtils.NamesMatch(element, Name, IsCaseSensitive, UseTypeArguments);
         }
         #endregion
         #region Properties

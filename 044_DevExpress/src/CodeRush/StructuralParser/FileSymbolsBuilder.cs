@@ -920,8 +920,8 @@ namespace DevExpress.CodeRush.StructuralParser
                     // navigation points at the prefix text and not the whole value.
                     int pos = s.IndexOf(prefix);
                     s = prefix;
-                    nameRange.Start.Offset += pos;
-                    nameRange.End.Offset = nameRange.Start.Offset + prefix.Length;
+                    int start = nameRange.Start.Offset + pos;
+                    nameRange = new SourceRange(nameRange.Start.Line, start, nameRange.End.Line, start + prefix.Length);
                     reference = new ElementReferenceExpression(s, nameRange);
                     reference = XamlNamespaceHelper.PrepareXamlReferenceIfNeed(reference) as ReferenceExpressionBase;
                 }

@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A list of language elements.</summary>
 	[Serializable]
-	public class LanguageElementCollection : LanguageElementCollectionBase, IEnumerable<LanguageElement>
+	public partial class LanguageElementCollection : LanguageElementCollectionBase, IEnumerable<LanguageElement>
 	{
 		public LanguageElementCollection()
 		{

@@ -80,7 +80,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			member.AddDetailNode(typeReference);
 			member.MemberType = typeReference.FullSignature;
 		}
-		static void SetAttributes(Member member, LanguageElementCollection attributes) {
+		static void SetAttributes(AccessSpecifiedElement member, LanguageElementCollection attributes) {
 			if (member == null || attributes == null)
 				return;
 			member.SetAttributes(attributes);

@@ -503,8 +503,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
         private void ConvertLocation(LiteElement lite, LanguageElement le)
         {
-            // The cast throws if the element is not a DocumentElement.
-            ConvertLocation(lite, le, ((DocumentElement)le).NameRange);
+            ConvertLocation(lite, le, ((LanguageElement)le).NameRange);
         }
 
         /// <summary>
@@ -541,7 +540,7 @@ namespace DevExpress.CodeRush.StructuralParser
             // Fake statements often have no range of their own, so the name range is used for both
             // the range and the name range.
             if (range.IsEmpty)
-                range = ((DocumentElement)le).NameRange;
+                range = ((LanguageElement)le).NameRange;
             lite.AddLocation(fileNode, range, range);
         }
 

@@ -386,7 +386,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		/// Creates a getter (method) for property
 		/// </summary>
 		protected internal override IMethodElement CreateGetter(string name, ITypeReferenceExpression type) {
-			Method getter = new Get();
+			Get getter = new Get();
 			getter.Name = name;
 			return getter;
 		}
@@ -395,7 +395,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		/// Creates a setter (method) for property
 		/// </summary>
 		protected internal override IMethodElement CreateSetter(string name) {
-			Method setter = new Set();
+			Set setter = new Set();
 			setter.Name = name;
 			return setter;
 		}

@@ -77,7 +77,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			if ((collection == null) || (element == null))
 				return;
 
-			if (element.IsTypeOrNamespace())
+			if (ElementFilters.IsTypeOrNamespace(element))
 			{
 				ITypeElement typeElement = element as ITypeElement;
 				if (typeElement != null)
@@ -510,12 +510,12 @@ namespace DevExpress.CodeRush.StructuralParser
 			if ((arguments == null) || (arguments.Count < 1))
 				return null;
 			if ((arguments.Count == 1) && 
-				arguments[0].IsInCSharp())
+				ParserServices.IsInCSharp(arguments[0]))
 			{
 				return arguments[0];
 			}
 			if ((arguments.Count == 2) && 
-				(arguments[1].IsInCPlusPlus()))
+				(ParserServices.IsInCPlusPlus(arguments[1])))
 			{
 				return arguments[1];
 			}
@@ -569,7 +569,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			if (element == null)
 				return false;
-			if (!element.IsConstructor())
+			if (!ElementFilters.IsConstructor(element))
 				return false;
 			IWithParameters parametrized = element as IWithParameters;
 			return (parametrized != null) && ((parametrized.Parameters == null) || (parametrized.Parameters.Count == 0));
@@ -695,7 +695,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		#region Type Declaration methods						
 		public static bool IsTypeDeclaration(IElement element)
 		{
-			return element.IsType();
+			return ElementFilters.IsType(element);
 		}			
 		
 		public static bool IsClassOrStruct(IElement element)
@@ -2499,7 +2499,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				ITypeElement currentType = typesToIterate[0];
 				typesToIterate.RemoveAt (0);
 				result.Add (currentType);
-				descendants = currentType.GetDescendants (resolver, scope);
+				descendants = GetDescendants (resolver, currentType, scope);
 				if (descendants != null && descendants.Length != 0)
 					typesToIterate.AddRange (descendants);
 			}

@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// any nodes; it is never written to by the element model.
 	/// </summary>
 	[Serializable]
-	public class NodeList : ArrayList
+	public partial class NodeList : ArrayList
 	{
 		static readonly NodeList _Empty = new NodeList();
 
@@ -30,7 +30,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public virtual NodeList DeepClone(ElementCloneOptions options)
 		{
-			NodeList result = (NodeList)Activator.CreateInstance(GetType(), true);
+			NodeList result = CreateInstance();
 			for (int i = 0; i < Count; i++)
 				result.Add(CloneItem(this[i], options));
 			return result;

@@ -2742,7 +2742,7 @@ namespace DevExpress.CodeRush.StructuralParser
         public override BaseElement Clone(ElementCloneOptions options)
         {
             ProjectElement clone = new ProjectElement();
-            ((BaseElement)clone).CloneDataFrom((BaseElement)this, options);
+            clone.CloneDataFrom(this, options);
             return clone;
         }
 

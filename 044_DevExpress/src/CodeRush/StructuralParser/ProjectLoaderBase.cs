@@ -48,7 +48,7 @@ namespace DevExpress.CodeRush.StructuralParser {
                 return;
             projectElement.OptionStrict = OptionStrict.Off;
 
-            Property optionStrict = EnvDTEUtils.GetProperty(project.Properties, "OptionStrict");
+            EnvDTE.Property optionStrict = EnvDTEUtils.GetProperty(project.Properties, "OptionStrict");
             if(optionStrict == null)
                 return;
             prjOptionStrict optionStrictValue = (prjOptionStrict)optionStrict.Value;
@@ -76,7 +76,7 @@ namespace DevExpress.CodeRush.StructuralParser {
                 EnvDTE.Properties properties = project.Properties;
                 if(properties == null)
                     return;
-                Property framework = null;
+                EnvDTE.Property framework = null;
                 // Some project systems throw on an unknown property name, so the older
                 // "TargetFrameworkVersion" name is tried as a fallback. If that also throws, the
                 // outer catch logs the failure.
@@ -140,7 +140,7 @@ namespace DevExpress.CodeRush.StructuralParser {
                 EnvDTE.Properties properties = conf.Properties;
                 if(properties == null)
                     return;
-                Property noStdLib = properties.Item("NoStdLib");
+                EnvDTE.Property noStdLib = properties.Item("NoStdLib");
                 if(noStdLib == null || noStdLib.Value == null)
                     return;
                 projectElement.NotImportStdLib = Convert.ToBoolean(noStdLib.Value);
@@ -367,7 +367,7 @@ namespace DevExpress.CodeRush.StructuralParser {
                 // DTE property collections are 1-based. The first property named RootNamespace or
                 // DefaultNamespace wins.
                 for(int i = 1; i <= properties.Count; i++) {
-                    Property prp = properties.Item(i);
+                    EnvDTE.Property prp = properties.Item(i);
                     if(prp == null)
                         continue;
                     if(prp.Name == "RootNamespace" || prp.Name == "DefaultNamespace") {
@@ -401,7 +401,7 @@ namespace DevExpress.CodeRush.StructuralParser {
                 if(properties == null)
                     return;
                 for(int i = 1; i <= properties.Count; i++) {
-                    Property prp = properties.Item(i);
+                    EnvDTE.Property prp = properties.Item(i);
                     if(prp == null)
                         continue;
                     if(prp.Name == "AssemblyName") {
@@ -571,7 +571,7 @@ namespace DevExpress.CodeRush.StructuralParser {
                 EnvDTE.Properties properties = activeConfiguration.Properties;
                 if(properties == null)
                     return string.Empty;
-                Property outputPath = properties.Item("OutputPath");
+                EnvDTE.Property outputPath = properties.Item("OutputPath");
                 if(outputPath == null)
                     return string.Empty;
                 string folderPath = (string)outputPath.Value;
@@ -582,7 +582,7 @@ namespace DevExpress.CodeRush.StructuralParser {
                 properties = prj.Properties;
                 if(properties == null)
                     return string.Empty;
-                Property outputFileName = properties.Item("OutputFileName");
+                EnvDTE.Property outputFileName = properties.Item("OutputFileName");
                 if(outputFileName != null) {
                     return System.IO.Path.Combine(folderPath, (string)outputFileName.Value);
                 }

@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser {
     using System.ComponentModel;
     using VSLangProj;
 
-    public class AssemblyReference : PathElement, IAssemblyReference {
+    public partial class AssemblyReference : PathElement, IAssemblyReference {
         protected AssemblyReference() : base() { }
 
         public AssemblyReference(AssemblyReference reference) {

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// made backwards); Top and Bottom give the ends in text order. The default value is Empty.
 	/// </summary>
 	[Serializable]
-	public struct SourceRange : IEquatable<SourceRange>
+	public partial struct SourceRange : IEquatable<SourceRange>
 	{
 		public static readonly SourceRange Empty = new SourceRange(SourcePoint.Empty, SourcePoint.Empty);
 

@@ -416,7 +416,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				if (methodDeclarations != null && methodDeclarations.Count > 0)
 					return methodDeclarations;
 
-				methodDeclarations = FindDeclarationForExpression(element);
+				methodDeclarations = FindDeclarationForExpression((IMethodReferenceExpression)element);
 				// A single non-method result is accepted only for types, constructors, properties
 				// or events, which can be the target of a parenless call; anything else gives
 				// null.

@@ -56,6 +56,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		public static bool operator ==(TextRange a, TextRange b) { return a.Equals(b); }
 		public static bool operator !=(TextRange a, TextRange b) { return !a.Equals(b); }
 		public static implicit operator TextRange(SourceRange range) { return new TextRange(range.Start, range.End); }
-		public static explicit operator SourceRange(TextRange range) { return range.ToSourceRange(); }
+		public static implicit operator SourceRange(TextRange range) { return range.ToSourceRange(); }
 	}
 }

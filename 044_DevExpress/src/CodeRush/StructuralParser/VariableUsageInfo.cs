@@ -298,9 +298,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 
             result._IsInitialized = local is InitializedVariable;
 
-            result._IsDeclaredBeforeRange = ((DocumentElement)local).EndsBefore(selectionRange.Start);
+            result._IsDeclaredBeforeRange = ((LanguageElement)local).Range.EndsBefore(selectionRange.Start);
             result._IsDeclaredInsideRange = selectionRange.Contains(((LanguageElement)local).Range);
-            result._IsDeclaredAfterRange = ((DocumentElement)local).StartsAfter(selectionRange.End);
+            result._IsDeclaredAfterRange = ((LanguageElement)local).Range.StartsAfter(selectionRange.End);
 
 
             result._IsValueType = isValueType;

@@ -469,7 +469,7 @@ namespace DevExpress.CodeRush.StructuralParser
             // is taken from the declared member or property, or from the object creation.
             if (dataContextTypeDeclaration is ITypeElement)
                 return GetMembersEnumerator(dataContextTypeDeclaration as ITypeElement, true);
-            IType dataContextType = null;
+            ITypeReferenceExpression dataContextType = null;
             IDependencyMember dependencyMemeber = dataContextTypeDeclaration as IDependencyMember;
             if (dependencyMemeber != null)
                 dataContextType = dependencyMemeber.MemberType;

@@ -155,7 +155,7 @@ namespace DevExpress.CodeRush.StructuralParser {
         /// ResourceKey=a} yields the "a" initializer, while {StaticResource a} falls back to
         /// argument 0.
         /// </summary>
-        public IElement ExtractValue(string initializerName, int argIndex) {
+        public IElement ExtractValue(string initializerName, int argIndex = 0) {
             IElement value = GetInitializerValue(initializerName);
             if(value != null)
                 return value;

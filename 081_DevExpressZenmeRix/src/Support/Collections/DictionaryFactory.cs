@@ -12,6 +12,18 @@ namespace DevExpress.ZenmeRix.Collections {
 		}
 		public AdaptiveHashtable(IEqualityComparer comparer) : base(comparer) {
 		}
+		/// <summary>
+		/// The value stored under the key; false when the key is absent, which tells a stored null
+		/// apart from a missing entry.
+		/// </summary>
+		public bool TryGetValue(object key, out object value) {
+			if(key != null && ContainsKey(key)) {
+				value = this[key];
+				return true;
+			}
+			value = null;
+			return false;
+		}
 	}
 
 	/// <summary>

@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// order they stand in the code.
 	/// </summary>
 	[Serializable]
-	public abstract class Expression : CodeElement, IExpression
+	public abstract partial class Expression : CodeElement, IExpression
 	{
 		bool _IsStatement;
 

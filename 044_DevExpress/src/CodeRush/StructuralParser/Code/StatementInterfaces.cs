@@ -144,7 +144,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	}
 
 	/// <summary>A local declared in a method body (int i = 0;).</summary>
-	public interface IVariableDeclarationStatement : IStatement, IBaseVariable, IHasArrayNameModifier
+	public interface IVariableDeclarationStatement : IStatement, IBaseVariable, IHasArrayNameModifier, ILocalDeclaration
 	{
 		/// <summary>The initial value, or null.</summary>
 		IExpression Expression { get; }

@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// element type as BaseType and its rank; a simple or qualified name has no base type.
 	/// </summary>
 	[Serializable]
-	public class TypeReferenceExpression : ReferenceExpressionBase, ITypeReferenceExpression
+	public partial class TypeReferenceExpression : ReferenceExpressionBase, ITypeReferenceExpression
 	{
 		TypeReferenceExpression _BaseType;
 		int _Rank;

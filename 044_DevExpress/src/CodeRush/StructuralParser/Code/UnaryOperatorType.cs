@@ -12,6 +12,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Decrement,
 		Dereference,
 		AddressOf,
+		/// <summary>The C++ reference operator, written "*" like a dereference.</summary>
+		Reference,
 
 		Plus = UnaryPlus,
 		Minus = UnaryNegation,
@@ -20,8 +22,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		BitNot = BitwiseNot,
 		PostIncrement = Increment,
 		PostDecrement = Decrement,
-		Pointer = Dereference,
+		Pointer = AddressOf,
 		Star = Dereference,
-		Reference = AddressOf,
 	}
 }

@@ -692,7 +692,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis
         /// </summary>
         public static AssignmentAnalysisResult Sequence(AssignmentAnalysisResult first, AssignmentAnalysisResult second, ReturnState returnAfterFirstMember)
         {
-            if (returnAfterFirstMember == ReturnState.NotReturned)
+            if (returnAfterFirstMember == ReturnState.None)
             {
                 return Sequence(first, second);
             }

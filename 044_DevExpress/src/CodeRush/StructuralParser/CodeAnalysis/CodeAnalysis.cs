@@ -38,7 +38,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 	/// </summary>
 	public enum AssignmentAnalysisResult { NotReferencedAndNotAssigned, ReferencedOnly, AssignedOnly, FirstUseIsAssignment, FirstUseIsReference, ReferencedBeforeAssigned, AssignedBeforeReferenced, PossiblyAssigned, CanNotBeDetermined}
 	public enum FlowBreakAnalysisResult { Breaked, NotBreaked, CanNotBeDetermined }
-	public enum FlowBreakElementType { Continue, Break, Return, Throw, None, CanNotBeDetermined}
+	public enum FlowBreakElementType { Continue, Break, Return, Throw, None, CanNotBeDetermined, Breaked}
 
 	enum PGConstructorCalculationMode { Sequence, Parallel }
 }

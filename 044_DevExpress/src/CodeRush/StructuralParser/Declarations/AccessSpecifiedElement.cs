@@ -26,7 +26,14 @@ namespace DevExpress.CodeRush.StructuralParser
 			Unsafe = 512,
 			Volatile = 1024,
 			Const = 2048,
-			Iterator = 4096
+			Iterator = 4096,
+			WithEvents = 8192,
+			Auto = 16384,
+			Register = 32768,
+			Mutable = 65536,
+			Inline = 131072,
+			Explicit = 262144,
+			Friend = 524288
 		}
 
 		MemberVisibility _Visibility;
@@ -57,15 +64,16 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		/// <summary>The range of the visibility keyword(s) in the source; empty when none was written.</summary>
 		public SourceRange VisibilityRange { get { return _VisibilityRange; } set { _VisibilityRange = value; } }
-		/// <summary>True when no visibility was written (or set) for the element.</summary>
+		/// <summary>True when no visibility was written (or set) for the element; setting it true drops the visibility set, false keeps the one in force.</summary>
 		public bool IsDefaultVisibility
 		{
 			get { return !_VisibilitySet; }
 			set
 			{
-				_VisibilitySet = !value;
 				if (value)
-					_Visibility = MemberVisibility.Private;
+					_VisibilitySet = false;
+				else if (!_VisibilitySet)
+					SetVisibility(GetDefaultVisibility());
 			}
 		}
 
@@ -109,6 +117,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		public virtual bool IsVolatile { get { return Get(Modifiers.Volatile); } set { Set(Modifiers.Volatile, value); } }
 		public virtual bool IsConst { get { return Get(Modifiers.Const); } set { Set(Modifiers.Const, value); } }
 		public bool IsIterator { get { return Get(Modifiers.Iterator); } set { Set(Modifiers.Iterator, value); } }
+		/// <summary>A Visual Basic WithEvents field.</summary>
+		public bool IsWithEvents { get { return Get(Modifiers.WithEvents); } set { Set(Modifiers.WithEvents, value); } }
+		/// <summary>The C++ storage and function specifiers (auto, register, mutable, inline, explicit, friend).</summary>
+		public bool IsAuto { get { return Get(Modifiers.Auto); } set { Set(Modifiers.Auto, value); } }
+		public bool IsRegister { get { return Get(Modifiers.Register); } set { Set(Modifiers.Register, value); } }
+		public bool IsMutable { get { return Get(Modifiers.Mutable); } set { Set(Modifiers.Mutable, value); } }
+		public bool IsInline { get { return Get(Modifiers.Inline); } set { Set(Modifiers.Inline, value); } }
+		public bool IsExplicit { get { return Get(Modifiers.Explicit); } set { Set(Modifiers.Explicit, value); } }
+		public bool IsFriend { get { return Get(Modifiers.Friend); } set { Set(Modifiers.Friend, value); } }
 		/// <summary>Both const and volatile (C++ cv-qualified); setting it sets or clears both.</summary>
 		public bool IsConstVolatile
 		{
@@ -116,7 +133,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			set { IsConst = value; IsVolatile = value; }
 		}
 		/// <summary>A copy of the element's modifiers; changing the copy leaves the element as it is.</summary>
-		public AccessSpecifiers AccessSpecifiers { get { return new AccessSpecifiers((int)_Modifiers); } }
+		public AccessSpecifiers AccessSpecifiers
+		{
+			get { return new AccessSpecifiers((int)_Modifiers); }
+			set { SetAccessSpecifiers(value); }
+		}
 		/// <summary>Replaces all the element's modifiers by those of <paramref name="specifiers"/> (none for null).</summary>
 		public void SetAccessSpecifiers(AccessSpecifiers specifiers)
 		{
@@ -131,6 +152,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _NameQualifier; }
 			set { SetNameQualifier(value); }
 		}
+		public virtual bool IsExplicitInterfaceMember { get { return _NameQualifier != null; } }
 		public void SetNameQualifier(Expression qualifier)
 		{
 			if (_NameQualifier != null)
@@ -142,33 +164,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		#endregion
 
 		#region Attributes
-		/// <summary>The attribute sections ([A, B]) written before the element, in order.</summary>
-		public LanguageElementCollection AttributeSections
-		{
-			get
-			{
-				LanguageElementCollection result = new LanguageElementCollection();
-				for (int i = 0; i < DetailNodeCount; i++)
-					if (DetailNodes[i] is AttributeSection)
-						result.Add(DetailNodes[i]);
-				return result;
-			}
-		}
-		public void AddAttributeSection(AttributeSection section)
-		{
-			AddDetailNode(section);
-		}
-		/// <summary>The attributes of all the element's attribute sections, in order.</summary>
-		public DeclarationElementCollection Attributes
-		{
-			get
-			{
-				DeclarationElementCollection result = new DeclarationElementCollection();
-				foreach (AttributeSection section in AttributeSections)
-					result.AddRange(section.AttributeCollection);
-				return result;
-			}
-		}
+		/// <summary>The attribute sections, SetAttributes and Attributes are CodeElement's.</summary>
 		IAttributeElementCollection IHasAttributes.Attributes { get { return Attributes; } }
 		#endregion
 
@@ -266,5 +262,9 @@ namespace DevExpress.CodeRush.StructuralParser
 			Flags = flags;
 		}
 		internal int Flags { get; set; }
+		public AccessSpecifiers Clone()
+		{
+			return new AccessSpecifiers(Flags);
+		}
 	}
 }

@@ -66,6 +66,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	public class Attribute : CodeElement, IAttributeElement
 	{
 		Expression _Qualifier;
+		AttributeTargetType _TargetType;
 
 		public Attribute()
 		{
@@ -90,7 +91,7 @@ namespace DevExpress.CodeRush.StructuralParser
 					InsertDetailNode(0, value);
 			}
 		}
-		/// <summary>The arguments, in order.</summary>
+		/// <summary>The arguments, in order; setting them replaces all the arguments (null leaves none).</summary>
 		public ExpressionCollection Arguments
 		{
 			get
@@ -101,24 +102,62 @@ namespace DevExpress.CodeRush.StructuralParser
 						result.Add(DetailNodes[i]);
 				return result;
 			}
+			set
+			{
+				foreach (Expression argument in Arguments)
+					RemoveDetailNode(argument);
+				if (value != null)
+					foreach (Expression argument in value)
+						AddArgument(argument);
+			}
 		}
 		public int ArgumentCount { get { return Arguments.Count; } }
 		public void AddArgument(Expression argument)
 		{
 			AddDetailNode(argument);
 		}
-		/// <summary>The target named by the section that holds the attribute.</summary>
+		/// <summary>The target named by the section that holds the attribute, else the one set on the attribute itself.</summary>
 		public AttributeTargetType TargetType
 		{
 			get
 			{
 				AttributeSection section = Parent as AttributeSection;
-				return section == null ? AttributeTargetType.None : section.TargetType;
+				return section == null ? _TargetType : section.TargetType;
 			}
+			set { _TargetType = value; }
 		}
 
 		IExpressionCollection IAttributeElement.Arguments { get { return Arguments; } }
 		IExpression IAttributeElement.Qualifier { get { return _Qualifier; } }
+		bool IAttributeElement.HasTargetNode
+		{
+			get
+			{
+				AttributeSection section = Parent as AttributeSection;
+				return section != null && section.TargetNode != null;
+			}
+		}
+		IExpression IWithSource.Source { get { return _Qualifier; } }
+		IExpressionCollection IWithArguments.Args { get { return Arguments; } }
+		void IWithArgumentsModifier.AddArgument(IExpression argument)
+		{
+			AddArgument(argument as Expression);
+		}
+		/// <summary>Puts the argument before the one now at <paramref name="index"/>, or last.</summary>
+		void IWithArgumentsModifier.InsertArgument(int index, IExpression argument)
+		{
+			ExpressionCollection arguments = Arguments;
+			if (index >= 0 && index < arguments.Count)
+				InsertDetailNode(DetailNodes.IndexOf(arguments[index]), argument as Expression);
+			else
+				AddArgument(argument as Expression);
+		}
+		void IWithArgumentsModifier.RemoveArgument(IExpression argument)
+		{
+			Expression expression = argument as Expression;
+			if (expression != null && expression != _Qualifier && DetailNodes.IndexOf(expression) >= 0)
+				RemoveDetailNode(expression);
+		}
 
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{

@@ -11,7 +11,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A comment; Name holds its text without the comment marks.</summary>
 	[Serializable]
-	public class Comment : CodeElement
+	public class Comment : SupportElement
 	{
 		CommentType _CommentType;
 		[NonSerialized]
@@ -55,7 +55,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A preprocessor directive (#region, #define, #if ...): Name is what it names.</summary>
 	[Serializable]
-	public abstract class PreprocessorDirective : CodeElement
+	public abstract class PreprocessorDirective : SupportElement
 	{
 	}
 

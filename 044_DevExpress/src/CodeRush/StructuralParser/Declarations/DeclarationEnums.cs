@@ -14,6 +14,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Internal,
 		ProtectedInternal,
 		Default,
+		/// <summary>The same as Default.</summary>
+		_default = Default,
 		Unknown,
 		None,
 		Published,

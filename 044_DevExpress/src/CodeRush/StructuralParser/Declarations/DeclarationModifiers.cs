@@ -6,8 +6,8 @@ namespace DevExpress.CodeRush.StructuralParser
 	// parse tree) is filled in after its elements are created. The read side is the matching
 	// I...Element interface; each modifier holds only the changes its builders make.
 
-	/// <summary>Sets the modifiers and the visibility of a member or type.</summary>
-	public interface IMemberElementModifier
+	/// <summary>Sets the modifiers, the visibility and the attributes of a member or type.</summary>
+	public interface IMemberElementModifier : IElementModifier, IHasAttributesModifier
 	{
 		void SetIsAbstract(bool isAbstract);
 		void SetIsSealed(bool isSealed);
@@ -54,6 +54,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	{
 		void SetPrimaryAncestor(ITypeReferenceExpression ancestor);
 		void AddSecondaryAncestor(ITypeReferenceExpression ancestor);
+		void AddMember(IMemberElement member);
 	}
 
 	/// <summary>Fills in a method: its operator kind, parameters, type parameters, modifiers and attributes.</summary>
@@ -65,7 +66,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	}
 
 	/// <summary>Fills in a property: its accessors, its index parameters and attributes.</summary>
-	public interface IPropertyElementModifier : IPropertyElement, IWithParametersModifier, IHasAttributesModifier
+	public interface IPropertyElementModifier : IPropertyElement, IMemberElementModifier, IWithParametersModifier, IHasAttributesModifier
 	{
 		void SetGetMethod(IMethodElement method);
 		void SetSetMethod(IMethodElement method);

@@ -55,6 +55,12 @@ namespace DevExpress.CodeRush.StructuralParser
 				_HasDelimitedBlockSet = true;
 			}
 		}
+		/// <summary>Whether code generated for the element writes a body between delimiters: HasDelimitedBlock.</summary>
+		public bool GenerateCodeBlock
+		{
+			get { return HasDelimitedBlock; }
+			set { HasDelimitedBlock = value; }
+		}
 		/// <summary>Without a value set: true when both delimiters are known.</summary>
 		protected virtual bool HasDelimitedBlockByDefault { get { return !_BlockStart.IsEmpty && !_BlockEnd.IsEmpty; } }
 	}

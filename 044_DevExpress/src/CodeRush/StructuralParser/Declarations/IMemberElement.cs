@@ -34,6 +34,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool IsExtern { get; }
 		bool IsPartial { get; }
 		bool IsReadOnly { get; }
+		/// <summary>True for a member whose body is an iterator (yield return; Iterator in Visual Basic).</summary>
+		bool IsIterator { get; }
 		/// <summary>True for a member that implements an interface member by its qualified name (void IFoo.Bar()).</summary>
 		bool IsExplicitInterfaceMember { get; }
 		/// <summary>The interface members this member implements (the Implements clause, or the explicit qualifier).</summary>

@@ -8,8 +8,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		ITypeElementCollection Types { get; }
 	}
 
-	public interface IAttributeElement : IElement
+	public interface IAttributeElement : IElement, IWithSource, IWithArguments, IWithArgumentsModifier
 	{
+		/// <summary>True when the section holding the attribute is written for a declaration (false for [assembly: ...] standing alone).</summary>
+		bool HasTargetNode { get; }
 		IExpressionCollection Arguments { get; }
 		/// <summary>The qualifier in front of the attribute's name (System in System.Obsolete), or null.</summary>
 		IExpression Qualifier { get; }

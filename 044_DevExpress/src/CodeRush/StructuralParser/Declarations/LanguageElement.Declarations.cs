@@ -79,10 +79,45 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return ParentMethodOrPropertyOrEvent as LanguageElement;
 		}
+		/// <summary>The nearest enclosing method or property accessor (get, set), or null.</summary>
+		public LanguageElement GetParentMethodOrPropertyAccessor()
+		{
+			for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+				if (parent is Method || parent is PropertyAccessor)
+					return parent;
+			return null;
+		}
+		/// <summary>The nearest enclosing method or event accessor (add, remove, raise), or null.</summary>
+		public LanguageElement GetParentMethodOrEventAccessor()
+		{
+			for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+				if (parent is Method || parent is EventAccessor)
+					return parent;
+			return null;
+		}
 		/// <summary>The enclosing method; failing that, the enclosing property.</summary>
 		public LanguageElement GetParentMethodOrProperty()
 		{
 			return GetParent(LanguageElementType.Method) ?? GetParent(LanguageElementType.Property);
+		}
+	
+		/// <summary>
+		/// The first child of the given kind; with <paramref name="recursive"/>, the first such
+		/// element below this one, searched depth first (detail nodes before child nodes).
+		/// </summary>
+		public LanguageElement FindChildByElementType(LanguageElementType type, bool recursive)
+		{
+			if (!recursive)
+				return FindChildByElementType(type);
+			foreach (LanguageElement child in EnumerateChildren())
+			{
+				if (child.ElementType == type)
+					return child;
+				LanguageElement result = child.FindChildByElementType(type, true);
+				if (result != null)
+					return result;
+			}
+			return null;
 		}
 	}
 }

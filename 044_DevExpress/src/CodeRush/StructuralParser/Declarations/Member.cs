@@ -12,6 +12,8 @@ namespace DevExpress.CodeRush.StructuralParser
 	{
 		TypeReferenceExpression _MemberTypeReference;
 		ExpressionCollection _ImplementsExpressions;
+		ExpressionCollection _HandlesExpressions;
+		BaseVariable _ImplicitVariable;
 		SourceRange _TypeRange;
 
 		protected Member()
@@ -51,7 +53,6 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		#region Explicit interface implementation
 		/// <summary>The qualifier of an explicitly implemented member's name (IFoo in IFoo.Bar), or null.</summary>
-		public virtual bool IsExplicitInterfaceMember { get { return NameQualifier != null; } }
 		IExpression IMemberElement.NameQualifier { get { return NameQualifier; } }
 		/// <summary>The members named in a Visual Basic Implements clause (Implements IFoo.Bar); changing the list changes the member.</summary>
 		public ExpressionCollection ImplementsExpressions
@@ -63,11 +64,39 @@ namespace DevExpress.CodeRush.StructuralParser
 				return _ImplementsExpressions;
 			}
 		}
+		System.Collections.Specialized.StringCollection _Implements;
+		/// <summary>The names of the interface members the member implements, as text (beside ImplementsExpressions).</summary>
+		public System.Collections.Specialized.StringCollection Implements
+		{
+			get
+			{
+				if (_Implements == null)
+					_Implements = new System.Collections.Specialized.StringCollection();
+				return _Implements;
+			}
+		}
+		public void AddImplementsExpression(Expression expression)
+		{
+			ImplementsExpressions.Add(expression);
+		}
+		/// <summary>The events named in a Visual Basic Handles clause (Handles Button1.Click); changing the list changes the member.</summary>
+		public ExpressionCollection HandlesExpressions
+		{
+			get
+			{
+				if (_HandlesExpressions == null)
+					_HandlesExpressions = CreateOwnedList<ExpressionCollection>();
+				return _HandlesExpressions;
+			}
+		}
 		protected override void GetOwnedParts(List<LanguageElement> parts)
 		{
 			base.GetOwnedParts(parts);
 			if (_ImplementsExpressions != null)
 				foreach (Expression expression in _ImplementsExpressions)
+					parts.Add(expression);
+			if (_HandlesExpressions != null)
+				foreach (Expression expression in _HandlesExpressions)
 					parts.Add(expression);
 		}
 		/// <summary>The Implements clause's members, else the explicit qualifier.</summary>
@@ -83,6 +112,24 @@ namespace DevExpress.CodeRush.StructuralParser
 				return result;
 			}
 		}
+		#endregion
+
+		#region Implicit variable
+		/// <summary>
+		/// The variable Visual Basic declares for a method or accessor without writing it (a
+		/// function's result named like the function, a setter's Value); its parent is the member.
+		/// </summary>
+		public BaseVariable ImplicitVariable
+		{
+			get { return _ImplicitVariable; }
+			set
+			{
+				_ImplicitVariable = value;
+				if (value != null)
+					value.SetParent(this);
+			}
+		}
+		public bool HasImplicitVariable { get { return _ImplicitVariable != null; } }
 		#endregion
 
 		/// <summary>The member's name with its parameter types, which tells overloads apart (see SignatureBuilder).</summary>
@@ -102,6 +149,12 @@ namespace DevExpress.CodeRush.StructuralParser
 				return;
 			_MemberTypeReference = GetClonedReference(member, member._MemberTypeReference);
 			_ImplementsExpressions = member._ImplementsExpressions == null ? null : CloneOwnedList(member, member._ImplementsExpressions);
+			_HandlesExpressions = member._HandlesExpressions == null ? null : CloneOwnedList(member, member._HandlesExpressions);
+			_Implements = null;
+			if (member._Implements != null)
+				foreach (string name in member._Implements)
+					Implements.Add(name);
+			ImplicitVariable = member._ImplicitVariable == null ? null : (BaseVariable)member._ImplicitVariable.Clone(options);
 		}
 		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
 		{
@@ -111,6 +164,9 @@ namespace DevExpress.CodeRush.StructuralParser
 			int index = _ImplementsExpressions == null ? -1 : _ImplementsExpressions.IndexOf(oldElement);
 			if (index >= 0)
 				ReplaceInOwnedList(_ImplementsExpressions, index, newElement as Expression);
+			index = _HandlesExpressions == null ? -1 : _HandlesExpressions.IndexOf(oldElement);
+			if (index >= 0)
+				ReplaceInOwnedList(_HandlesExpressions, index, newElement as Expression);
 		}
 		#endregion
 	}

@@ -12,6 +12,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		MethodTypeEnum _MethodType;
 		bool _IsClassOperator;
 		bool _IsAsynchronous;
+		bool _IsImplicitCast;
+		bool _IsExplicitCast;
+		bool _IsMemberFunctionConst;
+		string _Lib;
+		string _Alias;
+		ConstructorInitializer _Initializer;
+		OperatorType _OverloadsOperator;
 
 		public Method()
 		{
@@ -44,6 +51,21 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsDestructor { get { return _MethodType == MethodTypeEnum.Destructor || _MethodType == MethodTypeEnum.Finalizer; } }
 		public bool IsClassOperator { get { return _IsClassOperator; } set { _IsClassOperator = value; } }
 		public bool IsAsynchronous { get { return _IsAsynchronous; } set { _IsAsynchronous = value; } }
+		/// <summary>The operator an operator method overloads (operator ==: ValueEquality).</summary>
+		public OperatorType OverloadsOperator { get { return _OverloadsOperator; } set { _OverloadsOperator = value; } }
+		public bool IsImplicitCast { get { return _IsImplicitCast; } set { _IsImplicitCast = value; } }
+		public bool IsExplicitCast { get { return _IsExplicitCast; } set { _IsExplicitCast = value; } }
+		/// <summary>True for a C++ member function declared const (int Get() const).</summary>
+		public bool IsMemberFunctionConst { get { return _IsMemberFunctionConst; } set { _IsMemberFunctionConst = value; } }
+		/// <summary>The library of a Visual Basic Declare statement (Lib "user32"), or null.</summary>
+		public string Lib { get { return _Lib; } set { _Lib = value; } }
+		/// <summary>The entry point's name in that library (Alias "MessageBoxA"), or null.</summary>
+		public string Alias { get { return _Alias; } set { _Alias = value; } }
+		/// <summary>True for the InitializeComponent method a designer writes: no parameters, returns nothing.</summary>
+		public bool IsInitializeComponent()
+		{
+			return Name == "InitializeComponent" && ParameterCount == 0 && IsVoidType(MemberType);
+		}
 		/// <summary>A method has a body unless it is set otherwise (abstract, extern, interface members, partial declarations).</summary>
 		protected override bool HasDelimitedBlockByDefault { get { return true; } }
 		/// <summary>True when the first parameter is the extension's this parameter.</summary>
@@ -59,11 +81,40 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		#endregion
 
+		/// <summary>A constructor's call of another constructor (: base(...), : this(...)); a detail node, or null.</summary>
+		public ConstructorInitializer Initializer
+		{
+			get { return _Initializer; }
+			set
+			{
+				if (_Initializer != null)
+					RemoveDetailNode(_Initializer);
+				_Initializer = value;
+				if (value != null)
+					AddDetailNode(value);
+			}
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			Method method = source as Method;
+			if (method != null)
+				_Initializer = GetClonedReference(method, method._Initializer);
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			base.ReplaceOwnedReference(oldElement, newElement);
+			if (oldElement == _Initializer)
+				_Initializer = newElement as ConstructorInitializer;
+		}
+
 		protected internal override bool HasSameDataAs(LanguageElement other)
 		{
 			Method method = (Method)other;
 			return base.HasSameDataAs(other) && _MethodType == method._MethodType && _IsClassOperator == method._IsClassOperator
-				&& _IsAsynchronous == method._IsAsynchronous;
+				&& _IsAsynchronous == method._IsAsynchronous && _IsImplicitCast == method._IsImplicitCast && _IsExplicitCast == method._IsExplicitCast
+				&& _IsMemberFunctionConst == method._IsMemberFunctionConst && _Lib == method._Lib && _Alias == method._Alias
+				&& _OverloadsOperator == method._OverloadsOperator;
 		}
 
 		#region IMethodElement
@@ -73,7 +124,16 @@ namespace DevExpress.CodeRush.StructuralParser
 		ITypeParameterCollection IGenericElement.TypeParameters { get { return TypeParameters; } }
 		IGenericElement IGenericElement.GenericTemplate { get { return null; } }
 		bool IGenericElement.IsActivatedGeneric { get { return false; } }
+		IExpressionCollection IMethodElement.HandlesExpressions { get { return HandlesExpressions; } }
+		IExpressionCollection IMethodElement.ImplementsExpressions { get { return ImplementsExpressions; } }
+		IBaseVariable IMethodElement.ImplicitVariable { get { return ImplicitVariable; } }
 		#endregion
+	}
+
+	/// <summary>The C++ member initializer list of a constructor (: a(1), b(2)): each ConstructorInitializer is a detail node.</summary>
+	[Serializable]
+	public class ComplexConstructorInitializer : ConstructorInitializer
+	{
 	}
 
 	/// <summary>A method declared inside another member's body; its body's statements are its nodes.</summary>

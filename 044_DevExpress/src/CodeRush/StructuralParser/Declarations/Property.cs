@@ -113,6 +113,13 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		protected virtual bool ReturnsValue { get { return false; } }
 
+		/// <summary>The parameters written on the accessor (Set(ByVal value As Integer), AddHandler(ByVal value As EventHandler)), in order.</summary>
+		public ParameterList Parameters { get { return ParameterList.Of(this); } }
+		public void AddParameter(Param parameter)
+		{
+			AddDetailNode(parameter);
+		}
+
 		/// <summary>
 		/// For a property or event cloned up to members: its accessors are copied, without their
 		/// bodies (the member's own nodes, which the clone leaves out, are the accessors).
@@ -140,6 +147,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool IMethodElement.IsExtensionMethod(ISourceTreeResolver resolver) { return false; }
 		bool IMethodElement.IsClassOperator { get { return false; } }
 		bool IMethodElement.IsAsynchronous { get { return false; } }
+		bool IMethodElement.IsImplicitCast { get { return false; } }
+		bool IMethodElement.IsExplicitCast { get { return false; } }
+		bool IMethodElement.IsInitializeComponent() { return false; }
+		IExpressionCollection IMethodElement.HandlesExpressions { get { return HandlesExpressions; } }
+		IExpressionCollection IMethodElement.ImplementsExpressions { get { return ImplementsExpressions; } }
+		IBaseVariable IMethodElement.ImplicitVariable { get { return ImplicitVariable; } }
 		/// <summary>True when the accessor has a body (get { ... }), false for get;</summary>
 		protected override bool HasDelimitedBlockByDefault { get { return NodeCount > 0; } }
 		IParameterElementCollection IWithParameters.Parameters
@@ -210,6 +223,38 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Event; } }
 
+		Expression _Initializer;
+		IElementCollection _ImplicitElements;
+
+		/// <summary>The value the event starts with (event EventHandler E = null): a detail node, or null.</summary>
+		public Expression Initializer
+		{
+			get { return _Initializer; }
+			set
+			{
+				if (_Initializer != null)
+					RemoveDetailNode(_Initializer);
+				_Initializer = value;
+				if (value != null)
+					AddDetailNode(value);
+			}
+		}
+		/// <summary>The elements Visual Basic declares for the event (its EHandler delegate, its EEvent field); their parent is the event.</summary>
+		public IElementCollection ImplicitElements
+		{
+			get
+			{
+				if (_ImplicitElements == null)
+					_ImplicitElements = new IElementCollection();
+				return _ImplicitElements;
+			}
+		}
+		public void AddImplicitElement(LanguageElement element)
+		{
+			ImplicitElements.Add(element);
+			element.SetParent(this);
+		}
+
 		public EventAdd Adder { get { return FindAccessor<EventAdd>(); } }
 		public EventRemove Remover { get { return FindAccessor<EventRemove>(); } }
 		public EventRaise Raise { get { return FindAccessor<EventRaise>(); } }
@@ -229,10 +274,25 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			base.CloneDataFrom(source, options);
 			Accessor.CloneAccessorsWithoutBodies(this, source as LanguageElement, options);
+			Event @event = source as Event;
+			if (@event == null)
+				return;
+			_Initializer = GetClonedReference(@event, @event._Initializer);
+			_ImplicitElements = null;
+			if (@event._ImplicitElements != null)
+				foreach (LanguageElement element in @event._ImplicitElements)
+					AddImplicitElement((LanguageElement)element.Clone(options));
+		}
+		protected override void ReplaceOwnedReference(LanguageElement oldElement, LanguageElement newElement)
+		{
+			base.ReplaceOwnedReference(oldElement, newElement);
+			if (oldElement == _Initializer)
+				_Initializer = newElement as Expression;
 		}
 
 		IMethodElement IEventElement.AddMethod { get { return Adder; } }
 		IMethodElement IEventElement.RemoveMethod { get { return Remover; } }
+		IExpression IEventElement.Initializer { get { return Initializer; } }
 	}
 
 	/// <summary>The add, remove or raise accessor of an event; parameters written on it (Visual Basic) are its detail nodes.</summary>
@@ -244,8 +304,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 
-		/// <summary>The parameters written on the accessor (AddHandler(ByVal value As EventHandler)), in order.</summary>
-		public LanguageElementCollection Parameters { get { return ParameterList.Of(this); } }
 	}
 
 	[Serializable]

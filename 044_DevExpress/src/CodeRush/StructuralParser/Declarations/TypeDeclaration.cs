@@ -41,11 +41,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 		/// <summary>The other ancestors (the interfaces), in order.</summary>
-		public DeclarationElementCollection SecondaryAncestorTypes
+		public TypeReferenceExpressionCollection SecondaryAncestorTypes
 		{
 			get
 			{
-				DeclarationElementCollection result = new DeclarationElementCollection();
+				TypeReferenceExpressionCollection result = new TypeReferenceExpressionCollection();
 				for (int i = 0; i < DetailNodeCount; i++)
 					if (DetailNodes[i] != _PrimaryAncestorType && IsAncestorNode(DetailNodes[i] as LanguageElement))
 						result.Add(DetailNodes[i]);
@@ -154,6 +154,31 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return !string.IsNullOrEmpty(fullTypeName) && (FullName == fullTypeName || RootNamespaceFullName == fullTypeName);
 		}
+		public bool Is(ITypeElement type)
+		{
+			return type != null && (Is(type.FullName) || DescendsFrom(type.FullName));
+		}
+		public bool Is(ISourceTreeResolver resolver, string fullTypeName)
+		{
+			return Is(fullTypeName) || DescendsFrom(resolver, fullTypeName);
+		}
+		public bool Is(ISourceTreeResolver resolver, Type type)
+		{
+			return type != null && Is(resolver, type.FullName);
+		}
+		public bool DescendsFrom(ITypeElement type)
+		{
+			return type != null && DescendsFrom(type.FullName);
+		}
+		public bool DescendsFrom(ISourceTreeResolver resolver, string fullTypeName)
+		{
+			return DescendsFrom(fullTypeName, resolver, new List<ITypeElement>());
+		}
+		public bool DescendsFrom(ISourceTreeResolver resolver, ITypeElement type)
+		{
+			return type != null && DescendsFrom(resolver, type.FullName);
+		}
+
 		#endregion
 
 		#region Members
@@ -191,6 +216,34 @@ namespace DevExpress.CodeRush.StructuralParser
 			for (int i = 0; i < members.Count; i++)
 				if (members[i].Name == name)
 					return (IMemberElement)members[i];
+			return null;
+		}
+		public IMemberElement FindMember(string name, bool searchInAncestors)
+		{
+			return FindMember(name, null, searchInAncestors);
+		}
+		public IMemberElement FindMember(string name, IElementFilter filter, bool searchInAncestors)
+		{
+			return FindMember(name, filter, searchInAncestors, new List<ITypeElement>());
+		}
+		IMemberElement FindMember(string name, IElementFilter filter, bool searchInAncestors, List<ITypeElement> visited)
+		{
+			visited.Add(this);
+			DeclarationElementCollection members = Members;
+			for (int i = 0; i < members.Count; i++)
+				if (members[i].Name == name && (filter == null || filter.Apply(members[i])))
+					return (IMemberElement)members[i];
+			if (!searchInAncestors)
+				return null;
+			foreach (ITypeElement baseType in GetBaseTypes())
+			{
+				if (visited.Contains(baseType))
+					continue;
+				TypeDeclaration declaration = baseType as TypeDeclaration;
+				IMemberElement result = declaration != null ? declaration.FindMember(name, filter, true, visited) : baseType.FindMember(name, filter, true);
+				if (result != null)
+					return result;
+			}
 			return null;
 		}
 		/// <summary>The members and nested types with this name (all overloads).</summary>
@@ -248,6 +301,44 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.Class; } }
+
+		string _AncestorName;
+		bool _AncestorNameSet;
+		System.Collections.Specialized.StringCollection _Implements;
+		/// <summary>The names of the interfaces the class implements, as text (beside the ancestor type references).</summary>
+		public System.Collections.Specialized.StringCollection Implements
+		{
+			get
+			{
+				if (_Implements == null)
+					_Implements = new System.Collections.Specialized.StringCollection();
+				return _Implements;
+			}
+		}
+		/// <summary>The base class's name: the one set, else the primary ancestor as written (null when there is none).</summary>
+		public string AncestorName
+		{
+			get
+			{
+				if (_AncestorNameSet)
+					return _AncestorName;
+				return PrimaryAncestorType == null ? null : PrimaryAncestorType.ToString();
+			}
+			set
+			{
+				_AncestorName = value;
+				_AncestorNameSet = true;
+			}
+		}
+		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
+		{
+			base.CloneDataFrom(source, options);
+			Class source2 = source as Class;
+			_Implements = null;
+			if (source2 != null && source2._Implements != null)
+				foreach (string name in source2._Implements)
+					Implements.Add(name);
+		}
 	}
 
 	[Serializable]
@@ -352,6 +443,48 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		IParameterElementCollection IWithParameters.Parameters { get { return ParameterList.Of(this); } }
 		ITypeReferenceExpression IHasType.Type { get { return _MemberTypeReference; } }
+
+		/// <summary>
+		/// The methods the compiler declares for the delegate, as prototypes whose parent is the
+		/// delegate: Invoke (the delegate's signature), BeginInvoke (its parameters, then
+		/// AsyncCallback callback and object @object, returning IAsyncResult) and EndInvoke (its
+		/// ref and out parameters, then IAsyncResult result, returning the delegate's type).
+		/// </summary>
+		public IElementCollection DelegateMethods
+		{
+			get
+			{
+				IElementCollection result = new IElementCollection();
+				MethodPrototype invoke = CreateDelegateMethod("Invoke", MemberType);
+				MethodPrototype beginInvoke = CreateDelegateMethod("BeginInvoke", "System.IAsyncResult");
+				MethodPrototype endInvoke = CreateDelegateMethod("EndInvoke", MemberType);
+				foreach (Param parameter in Parameters)
+				{
+					invoke.AddParameter((Param)parameter.Clone());
+					beginInvoke.AddParameter((Param)parameter.Clone());
+					if (parameter.Direction == ArgumentDirection.Ref || parameter.Direction == ArgumentDirection.Out)
+						endInvoke.AddParameter((Param)parameter.Clone());
+				}
+				beginInvoke.AddParameter(new Param("System.AsyncCallback", "callback"));
+				beginInvoke.AddParameter(new Param("System.Object", "object"));
+				endInvoke.AddParameter(new Param("System.IAsyncResult", "result"));
+				result.Add(invoke);
+				result.Add(beginInvoke);
+				result.Add(endInvoke);
+				return result;
+			}
+		}
+		MethodPrototype CreateDelegateMethod(string name, string type)
+		{
+			MethodPrototype result = new MethodPrototype();
+			result.Name = name;
+			result.MemberType = type;
+			result.MethodType = string.IsNullOrEmpty(type) || type == "void" || type == "System.Void" ? MethodTypeEnum.Void : MethodTypeEnum.Function;
+			result.Visibility = MemberVisibility.Public;
+			result.IsVirtual = true;
+			result.SetParent(this);
+			return result;
+		}
 
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{

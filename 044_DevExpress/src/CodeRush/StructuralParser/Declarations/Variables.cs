@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A variable of any kind: a field (its parent is a type), a local, or a parameter.</summary>
 	[Serializable]
-	public abstract class BaseVariable : Member, IBaseVariable, IHasArrayNameModifier
+	public abstract class BaseVariable : Member, IBaseVariable, IHasArrayNameModifier, ILocalDeclaration
 	{
 		protected BaseVariable()
 		{
@@ -60,13 +60,41 @@ namespace DevExpress.CodeRush.StructuralParser
 		public virtual bool IsField { get { return !IsParameter && Parent is TypeDeclaration; } }
 		public virtual bool IsParameter { get { return false; } }
 		public bool IsLocal { get { return !IsField && !IsParameter; } }
-		public virtual bool IsTypeDef { get { return false; } }
+		/// <summary>True for a C++ typedef declared as a variable (typedef int Length).</summary>
+		public virtual bool IsTypeDef { get { return _IsTypeDef; } set { _IsTypeDef = value; } }
+		bool _IsTypeDef;
 		/// <summary>True for a local declared without a type (var x = ...; Dim x = ...).</summary>
 		public bool IsImplicit { get { return _IsImplicit; } set { _IsImplicit = value; } }
 		/// <summary>True for the implicit local named like a Visual Basic function that holds its return value.</summary>
 		public bool IsReturnedValue { get { return _IsReturnedValue; } set { _IsReturnedValue = value; } }
 		bool _IsImplicit;
 		bool _IsReturnedValue;
+		bool _IsAspxTag;
+		bool _IsRunAtServer;
+		bool _IsObjectCreationInit;
+		bool _IsFixedSizeBuffer;
+
+		/// <summary>True for a field declared by a server tag of an ASP.NET page (or by a markup name).</summary>
+		public bool IsAspxTag { get { return _IsAspxTag; } set { _IsAspxTag = value; } }
+		/// <summary>True when that tag runs at the server (runat="server").</summary>
+		public bool IsRunAtServer { get { return _IsRunAtServer; } set { _IsRunAtServer = value; } }
+		/// <summary>True when the variable is declared with its creation (Dim x As New Foo()).</summary>
+		public bool IsObjectCreationInit { get { return _IsObjectCreationInit; } set { _IsObjectCreationInit = value; } }
+		/// <summary>True for a fixed size buffer (fixed int Items[10]).</summary>
+		public bool IsFixedSizeBuffer { get { return _IsFixedSizeBuffer; } set { _IsFixedSizeBuffer = value; } }
+		/// <summary>The source an iteration variable walks (the xs of foreach (var x in xs), of from x in xs), or null.</summary>
+		public Expression IterationExpression
+		{
+			get
+			{
+				ForEach forEach = Parent as ForEach;
+				if (forEach != null && forEach.LoopVariable == this)
+					return forEach.Expression;
+				InExpression inExpression = Parent as InExpression;
+				return inExpression != null && inExpression.QueryIdent == this ? inExpression.Expression : null;
+			}
+		}
+		IExpression IBaseVariable.NameQualifier { get { return NameQualifier; } }
 
 		/// <summary>The bounds written after the name (Dim a(10) As Integer): detail nodes, in order.</summary>
 		public LanguageElementCollection Modifiers
@@ -80,6 +108,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				return result;
 			}
 		}
+		public LanguageElementCollection ArrayNameModifiers { get { return Modifiers; } }
 		public void AddArrayNameModifier(ArrayNameModifier modifier)
 		{
 			AddDetailNode(modifier);
@@ -106,34 +135,28 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Variable; } }
 		IExpression IFieldElement.Expression { get { return InitializerExpression; } }
+		IExpression IFieldElement.NameQualifier { get { return NameQualifier; } }
 		/// <summary>The initializer of an initialized variable; null here.</summary>
 		protected virtual Expression InitializerExpression { get { return null; } }
 	}
 
-	/// <summary>A variable with an initial value (int i = 0): the value is a detail node.</summary>
+	/// <summary>A variable that holds an initial value: the value is a detail node.</summary>
 	[Serializable]
-	public class InitializedVariable : Variable
+	public abstract class InitializedValue : Variable
 	{
 		Expression _Expression;
 
-		public InitializedVariable()
+		protected InitializedValue()
 		{
 		}
-		public InitializedVariable(string name)
+		protected InitializedValue(string name)
 			: base(name)
 		{
 		}
-		public InitializedVariable(string type, string name)
+		protected InitializedValue(string type, string name)
 			: base(type, name)
 		{
 		}
-		public InitializedVariable(string type, string name, Expression expression)
-			: base(type, name)
-		{
-			Expression = expression;
-		}
-
-		public override LanguageElementType ElementType { get { return LanguageElementType.InitializedVariable; } }
 
 		public Expression Expression
 		{
@@ -152,7 +175,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			base.CloneDataFrom(source, options);
-			InitializedVariable variable = source as InitializedVariable;
+			InitializedValue variable = source as InitializedValue;
 			if (variable != null)
 				_Expression = GetClonedReference(variable, variable._Expression);
 		}
@@ -164,9 +187,33 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 
+	/// <summary>A variable with an initial value (int i = 0).</summary>
+	[Serializable]
+	public class InitializedVariable : InitializedValue
+	{
+		public InitializedVariable()
+		{
+		}
+		public InitializedVariable(string name)
+			: base(name)
+		{
+		}
+		public InitializedVariable(string type, string name)
+			: base(type, name)
+		{
+		}
+		public InitializedVariable(string type, string name, Expression expression)
+			: base(type, name)
+		{
+			Expression = expression;
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.InitializedVariable; } }
+	}
+
 	/// <summary>A local declared without a type, which its initializer gives (var x = 1; Dim x = 1).</summary>
 	[Serializable]
-	public class ImplicitVariable : InitializedVariable
+	public class ImplicitVariable : InitializedVariable, IImplicitVariable
 	{
 		public ImplicitVariable()
 		{
@@ -184,6 +231,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ImplicitVariable; } }
+		IExpression IImplicitVariable.Expression { get { return Expression; } }
 	}
 
 	/// <summary>A constant (const int Max = 10).</summary>
@@ -204,6 +252,52 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Const; } }
 		public override bool IsConst { get { return true; } set { } }
+		/// <summary>The constant's value: its initializer.</summary>
+		public Expression Value { get { return Expression; } set { Expression = value; } }
+	}
+
+	/// <summary>A volatile C++ variable (volatile int x;).</summary>
+	[Serializable]
+	public class Volatile : Variable
+	{
+		public Volatile()
+		{
+		}
+		public Volatile(string type, string name)
+			: base(type, name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.VolatileVariable; } }
+		public override bool IsVolatile { get { return true; } set { } }
+	}
+
+	/// <summary>A volatile C++ variable with an initial value (volatile int x = 0;).</summary>
+	[Serializable]
+	public class InitializedVolatile : InitializedVariable
+	{
+		public InitializedVolatile()
+		{
+		}
+		public InitializedVolatile(string type, string name, Expression expression)
+			: base(type, name, expression)
+		{
+		}
+		public override bool IsVolatile { get { return true; } set { } }
+	}
+
+	/// <summary>A C++ constant that is also volatile (const volatile int x = 0;).</summary>
+	[Serializable]
+	public class ConstVolatile : Const
+	{
+		public ConstVolatile()
+		{
+		}
+		public ConstVolatile(string type, string name, Expression expression)
+			: base(type, name, expression)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.ConstVolatile; } }
+		public override bool IsVolatile { get { return true; } set { } }
 	}
 
 	/// <summary>A parameter of a method, indexer, event or delegate; its default value is a detail node.</summary>
@@ -235,6 +329,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override bool IsParameter { get { return true; } }
 
 		public ArgumentDirection Direction { get { return _Direction; } set { _Direction = value; } }
+		/// <summary>The parameter's type as written: its MemberType.</summary>
+		public string ParamType { get { return MemberType; } }
 		public bool IsOutParam { get { return _Direction == ArgumentDirection.Out; } }
 		public bool IsReferenceParam { get { return _Direction == ArgumentDirection.Ref; } }
 		public bool IsParamArray { get { return _Direction == ArgumentDirection.ParamArray; } }

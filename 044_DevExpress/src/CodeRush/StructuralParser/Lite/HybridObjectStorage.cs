@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// given; the case-insensitive index is built on the first such lookup and kept up to date by
 	/// Add. Where several keys differ only in case, a case-insensitive lookup finds one of them.
 	/// </summary>
-	public class HybridObjectStorage : Hashtable
+	public partial class HybridObjectStorage : Hashtable
 	{
 		Dictionary<string, object> _IgnoreCaseKeys;
 

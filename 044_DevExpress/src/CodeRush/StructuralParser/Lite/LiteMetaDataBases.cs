@@ -446,6 +446,34 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			return false;
 		}
+		public bool DescendsFrom(ITypeElement type)
+		{
+			return type != null && DescendsFrom(type.FullName);
+		}
+		public bool DescendsFrom(ISourceTreeResolver resolver, ITypeElement type)
+		{
+			return type != null && LiteTypeElement.DescendsFrom(resolver, this, type.FullName);
+		}
+		public override bool Is(ITypeElement type)
+		{
+			return type != null && (Is(type.FullName) || DescendsFrom(type.FullName));
+		}
+		public override bool Is(ISourceTreeResolver resolver, string fullTypeName)
+		{
+			return Is(fullTypeName) || LiteTypeElement.DescendsFrom(resolver, this, fullTypeName);
+		}
+		public bool Is(ISourceTreeResolver resolver, Type type)
+		{
+			return type != null && Is(resolver, type.FullName);
+		}
+		public IMemberElement FindMember(string name, bool searchInAncestors)
+		{
+			return LiteTypeElement.FindMember(this, name, null, searchInAncestors, new List<ITypeElement>());
+		}
+		public IMemberElement FindMember(string name, IElementFilter filter, bool searchInAncestors)
+		{
+			return LiteTypeElement.FindMember(this, name, filter, searchInAncestors, new List<ITypeElement>());
+		}
 		List<ITypeReferenceExpression> AncestorReferences()
 		{
 			List<ITypeReferenceExpression> result = new List<ITypeReferenceExpression>();
@@ -528,6 +556,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		void IGenericElementModifier.AddTypeParameter(ITypeParameter typeParameter)
 		{
 			AddTypeParameter(typeParameter);
+		}
+		void ITypeElementModifier.AddMember(IMemberElement member)
+		{
+			AddMember(member as LiteMetaDataMemberElement);
 		}
 		#endregion
 	}
@@ -698,6 +730,16 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsExplicitCast { get { return _IsExplicitCast; } }
 		/// <summary>Metadata does not say whether a method is async.</summary>
 		public bool IsAsynchronous { get { return false; } }
+		/// <summary>Metadata holds no Handles clause.</summary>
+		public IExpressionCollection HandlesExpressions { get { return EmptyLiteElements.EmptyIExpressionCollection; } }
+		public IExpressionCollection ImplementsExpressions { get { return Implements; } }
+		/// <summary>Metadata holds no implicit variable of a Visual Basic function.</summary>
+		public bool HasImplicitVariable { get { return false; } }
+		public IBaseVariable ImplicitVariable { get { return null; } }
+		public bool IsInitializeComponent()
+		{
+			return LiteMethodElement.IsInitializeComponent(this);
+		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.Method; } }
 		public override int ImageIndex { get { return 29; } }
 		#endregion

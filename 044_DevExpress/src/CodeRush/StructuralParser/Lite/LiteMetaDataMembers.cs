@@ -216,6 +216,18 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public ITypeReferenceExpression Type { get { return _Type; } }
+		/// <summary>The methods the metadata gives the delegate (Invoke, BeginInvoke, EndInvoke), read from its members.</summary>
+		public IElementCollection DelegateMethods
+		{
+			get
+			{
+				IElementCollection result = new IElementCollection();
+				foreach (IMemberElement member in Members)
+					if (member is IMethodElement && !((IMethodElement)member).IsConstructor)
+						result.Add(member);
+				return result;
+			}
+		}
 		public IParameterElementCollection Parameters
 		{
 			get { return _ParameterList == null ? EmptyLiteElements.EmptyIParameterElementCollection : _ParameterList; }

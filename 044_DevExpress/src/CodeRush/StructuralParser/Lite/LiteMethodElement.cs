@@ -227,6 +227,17 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			get { return _HandlesList == null ? EmptyLiteElements.EmptyIExpressionCollection : _HandlesList; }
 		}
+		public IExpressionCollection ImplementsExpressions { get { return Implements; } }
+		public bool IsInitializeComponent()
+		{
+			return IsInitializeComponent(this);
+		}
+		/// <summary>True for the InitializeComponent method a designer writes: no parameters, returns nothing.</summary>
+		internal static bool IsInitializeComponent(IMethodElement method)
+		{
+			return method.Name == "InitializeComponent" && method.Parameters.Count == 0 && !method.IsConstructor
+				&& (method.Type == null || ElementFilters.IsVoidTypeRef(method.Type));
+		}
 		public ITypeParameterCollection TypeParameters
 		{
 			get

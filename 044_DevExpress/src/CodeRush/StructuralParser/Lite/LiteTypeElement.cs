@@ -22,6 +22,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		TypeMembersManager _MembersManager;
 		[NonSerialized]
 		bool _MembersAreReleased;
+		bool _IsTypeParameter;
 
 		protected LiteTypeElement()
 		{
@@ -121,6 +122,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			LiteTypeElement type = source as LiteTypeElement;
 			if (type == null)
 				return;
+			_IsTypeParameter = type._IsTypeParameter;
 			if (type._PrimaryAncestor != null)
 				SetPrimaryAncestor(type._PrimaryAncestor.Clone(options) as LiteTypeReferenceExpression);
 			if (type._SecondaryAncestorList != null)
@@ -402,6 +404,75 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			return false;
 		}
+		public bool DescendsFrom(ITypeElement type)
+		{
+			return type != null && DescendsFrom(type.FullName);
+		}
+		public bool DescendsFrom(ISourceTreeResolver resolver, ITypeElement type)
+		{
+			return type != null && DescendsFrom(resolver, this, type.FullName);
+		}
+		public override bool Is(ITypeElement type)
+		{
+			return type != null && (Is(type.FullName) || DescendsFrom(type.FullName));
+		}
+		public override bool Is(ISourceTreeResolver resolver, string fullTypeName)
+		{
+			return Is(fullTypeName) || DescendsFrom(resolver, this, fullTypeName);
+		}
+		public bool Is(ISourceTreeResolver resolver, Type type)
+		{
+			return type != null && Is(resolver, type.FullName);
+		}
+		/// <summary>True when <paramref name="type"/> derives from, or implements, the type with that full name.</summary>
+		public static bool DescendsFrom(ITypeElement type, string fullTypeName)
+		{
+			return type != null && type.DescendsFrom(fullTypeName);
+		}
+		/// <summary>The same, with the ancestors found through the resolver (as the type finds them itself when it is null).</summary>
+		public static bool DescendsFrom(ISourceTreeResolver resolver, ITypeElement type, string fullTypeName)
+		{
+			if (type == null || string.IsNullOrEmpty(fullTypeName))
+				return false;
+			if (resolver == null)
+				return type.DescendsFrom(fullTypeName);
+			return DescendsFrom(resolver, type, fullTypeName, new List<ITypeElement>());
+		}
+		static bool DescendsFrom(ISourceTreeResolver resolver, ITypeElement type, string fullTypeName, List<ITypeElement> visited)
+		{
+			visited.Add(type);
+			foreach (ITypeElement baseType in type.GetBaseTypes(resolver))
+				if (!visited.Contains(baseType) && (baseType.FullName == fullTypeName || DescendsFrom(resolver, baseType, fullTypeName, visited)))
+					return true;
+			return false;
+		}
+		public IMemberElement FindMember(string name, bool searchInAncestors)
+		{
+			return FindMember(this, name, null, searchInAncestors, new List<ITypeElement>());
+		}
+		public IMemberElement FindMember(string name, IElementFilter filter, bool searchInAncestors)
+		{
+			return FindMember(this, name, filter, searchInAncestors, new List<ITypeElement>());
+		}
+		/// <summary>The first member of <paramref name="type"/> with this name that the filter accepts (any, for a null filter), then in its ancestors when asked.</summary>
+		internal static IMemberElement FindMember(ITypeElement type, string name, IElementFilter filter, bool searchInAncestors, List<ITypeElement> visited)
+		{
+			visited.Add(type);
+			foreach (IMemberElement member in type.FindMembers(name))
+				if (filter == null || filter.Apply(member))
+					return member;
+			if (!searchInAncestors)
+				return null;
+			foreach (ITypeElement baseType in type.GetBaseTypes())
+			{
+				if (visited.Contains(baseType))
+					continue;
+				IMemberElement result = FindMember(baseType, name, filter, true, visited);
+				if (result != null)
+					return result;
+			}
+			return null;
+		}
 		/// <summary>The ancestor references, primary first.</summary>
 		List<ITypeReferenceExpression> AncestorReferences()
 		{
@@ -463,7 +534,12 @@ namespace DevExpress.CodeRush.StructuralParser
 				return _MemberList == null ? EmptyLiteElements.EmptyIMemberElementCollection : _MemberList;
 			}
 		}
-		public virtual bool IsTypeParameter { get { return false; } }
+		/// <summary>True for the type the resolver makes to stand for a type parameter.</summary>
+		public virtual bool IsTypeParameter
+		{
+			get { return _IsTypeParameter; }
+			set { _IsTypeParameter = value; }
+		}
 		public ITypeParameterCollection TypeParameters
 		{
 			get
@@ -481,6 +557,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		#endregion
 
 		#region ITypeElementModifier
+		void ITypeElementModifier.AddMember(IMemberElement member)
+		{
+			AddMember(member as LiteMemberElement);
+		}
 		void ITypeElementModifier.SetPrimaryAncestor(ITypeReferenceExpression ancestor)
 		{
 			SetPrimaryAncestor(ancestor as LiteTypeReferenceExpression);

@@ -48,7 +48,7 @@ namespace DevExpress.CodeRush.StructuralParser.Query
 			}
 			catch (Exception exc)
 			{
-				Diagnostics.General.Log.SendException(exc);
+				DevExpress.CodeRush.Diagnostics.General.Log.SendException(exc);
 				return null;
 			}
 			finally

@@ -44,6 +44,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		IElement FindElementInsideNamespace(string namespaceFullName, string name, bool isCaseSensitive);
 		IElement FindElementInsideParentNamespace(string namespaceFullName, string name);
 		IElement FindElementInsideParentNamespace(string namespaceFullName, string name, bool isCaseSensitive);
+		IElement FindElementInsideParentNamespace(IElement start, string name);
 		IElement FindElementInsideIncludes(string filePath, string name);
 		IElementCollection FindExtensionMethods(ISourceTreeResolver resolver, string nameSpace, string name, bool isCaseSensitive);
 		IElementCollection FindCssStylesByClassName(ISourceFile file, string styleName, string ancestorName);

@@ -7,11 +7,12 @@ namespace DevExpress.CodeRush.StructuralParser
 	public partial interface ISourceTreeResolver
 	{
 		ISourceTreeResolverOptions Options { get; }
-		IResolvingCache GetResolvingCache();
 
 		/// <summary>The type or declaration an expression stands for.</summary>
 		IElement ResolveExpression(IExpression expression);
 		IElement ResolveExpression(IExpression expression, bool resolveMethodGroup);
+		/// <summary>The type a primitive type (int, string ...) stands for, seen from <paramref name="start"/>.</summary>
+		IElement Resolve(IElement start, PrimitiveType type);
 		IElement ResolveType(ITypeReferenceExpression typeRef);
 		IElement ResolveNullable(ITypeReferenceExpression typeRef);
 		ITypeElement ResolveCoreType(IElement start, string typeName);

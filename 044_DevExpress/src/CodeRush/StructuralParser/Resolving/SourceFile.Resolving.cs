@@ -26,32 +26,13 @@ namespace DevExpress.CodeRush.StructuralParser
 			SetFilePath(path);
 		}
 
-		/// <summary>Parses text of the given language into a new file, or null when no parser serves the language.</summary>
-		public static SourceFile Parse(string content, string language)
-		{
-			if (!ParserServices.HasLanguageService)
-				return null;
-			ParserBase parser = ParserServices.LanguageService.GetParserFromLanguageID(language);
-			if (parser == null)
-				return null;
-			return parser.ParseString(content) as SourceFile;
-		}
-
-		/// <summary>The tree parsed for this proxy by its project's file manager; null when the file has no project or can't be parsed.</summary>
-		public SourceFile GetParsedFile(ParsingMode mode)
-		{
-			ProjectElement project = Project as ProjectElement;
-			if (project == null)
-				return null;
-			return project.DiskFilesManager.GetParsedFile(this, mode, true) as SourceFile;
-		}
 		/// <summary>The proxy that the file's project holds for this file; the file itself when it is the proxy or has none.</summary>
 		public SourceFile GetSourceFileProxy()
 		{
-			ProjectElement project = Project as ProjectElement;
+			IProjectElement project = Project;
 			if (project == null)
 				return this;
-			SourceFile proxy = project.FindDiskFile(Name);
+			SourceFile proxy = project.FindDiskFile(Name) as SourceFile;
 			return proxy ?? this;
 		}
 		/// <summary>Takes over what the parse of the file found, from its parsed tree.</summary>
@@ -77,13 +58,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		public virtual void BuildProjectSymbols()
 		{
 		}
-		/// <summary>Marks the file's symbols in its project as out of date.</summary>
-		public void InvalidateProjectSymbols()
-		{
-			ProjectElement project = Project as ProjectElement;
-			if (project != null)
-				project.InvalidateProjectSymbols(this);
-		}
 
 		#region Open state and thread handling
 		public bool IsOpened { get; private set; }
@@ -103,8 +77,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public void EndThreadHandling()
 		{
-			if (System.Threading.Interlocked.Decrement(ref _ThreadHandlingCount) < 0)
-				System.Threading.Interlocked.Exchange(ref _ThreadHandlingCount, 0);
+			System.Threading.Interlocked.Decrement(ref _ThreadHandlingCount);
 		}
 		#endregion
 
@@ -123,7 +96,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		public string SharedProjectName { get; set; }
 		public DateTime LastWriteTime { get; set; }
 		public long FileSize { get; set; }
-		public bool IsAspFile { get { return SourceModelUtils.IsAspxFile(this); } }
 		#endregion
 
 		#region What the parse found

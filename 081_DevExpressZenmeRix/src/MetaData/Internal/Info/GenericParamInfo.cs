@@ -237,7 +237,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 		/// The raw flag bits of the row are returned uncast, so constraint bits appear alongside
 		/// the variance bits.
 		/// </summary>
-		public int TypeParameterDirection { get { return (int)m_Row.Flags; } }
+		public TypeParameterDirection TypeParameterDirection { get { return (TypeParameterDirection)m_Row.Flags; } }
 		public ITypeInfo[] GenericParamConstraints {
 			get {
 				if (m_GenericParamConstraints == null)

@@ -147,10 +147,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
             var list = new List<SourceFile>();
             // Files are sorted within each project only; projects keep the order the solution
             // enumerates them in.
-            foreach (var item in solution.ProjectElements)
+            foreach (ProjectElement item in solution.ProjectElements)
             {
                 var projectFiles = new List<SourceFile>();
-                foreach (var fileNode in item.AllFiles)
+                foreach (SourceFile fileNode in item.AllFiles)
                     projectFiles.Add(fileNode);
 
                 projectFiles.Sort(comparison);

@@ -97,7 +97,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
 
             solutionCache.CacheItemUpdated += ehAfterCacheUpdated;
 
-            foreach (var project in solution.AllProjects)
+            foreach (ProjectElement project in solution.AllProjects)
                 solutionCache.UpdateCache(project);
 
             solutionCache.CacheItemUpdated -= ehAfterCacheUpdated;
@@ -120,7 +120,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
                 return null;
 
             var fileElements = new List<SourceFile>();
-            foreach (var file in solution.AllFiles)
+            foreach (SourceFile file in solution.AllFiles)
                 fileElements.Add(file);
 
             // The progress is started here with the file count; the search stage starts it again

@@ -36,7 +36,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
         private IEnumerable<IElement> GetFlatChildren(IElement element) {
             if (element == null)
                 yield break;
-            IElementCollection children = element.AllChildren;
+            IEnumerable<IElement> children = element.AllChildren;
             if (children == null)
                 yield break;
             foreach (IElement current in children) {

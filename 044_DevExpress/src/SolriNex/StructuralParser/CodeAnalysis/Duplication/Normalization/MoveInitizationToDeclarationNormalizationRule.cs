@@ -17,7 +17,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normaliz
 		private List<CR_Tuple> GetUsedVariablesForExpressionTuple(VariablesCache cache, IExpression assignmentExpr) {
 			var result = new List<CR_Tuple>();
 			var elements = ElementCollector.Collect(assignmentExpr, new ElementTypeFilter(typeof(IExpression)));
-			foreach (var element in elements) {
+			foreach (IElement element in elements) {
 				var reference = element as IElementReferenceExpression;
 				if (reference != null) {
 					var declaration = cache.GetDeclaration(reference);
