@@ -107,9 +107,9 @@ namespace DevExpress.CodeRush.StructuralParser
             if (type == null || IsInvalidName(type.NestedName))
                 return true;
 
-            // Child-visibility types are also checked by full name, so a generated outer name
+            // Nested (child) types are also checked by full name, so a generated outer name
             // rejects them too.
-            if (type.Visibility == Visibility.Child && IsInvalidName(type.FullName))
+            if (type.IsNested && IsInvalidName(type.FullName))
                 return true;
 
             return false;

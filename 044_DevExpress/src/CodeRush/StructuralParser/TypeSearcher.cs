@@ -139,7 +139,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		protected override string[] GetDeclarationName(IElement declaration) {
 			string name = declaration.Name;
 			ITypeElement typeElement = declaration as ITypeElement;
-			if (typeElement.IsXamlMarkupExtension && name.EndsWith("Extension"))
+			if (typeElement.IsXamlMarkupExtension() && name.EndsWith("Extension"))
 				return new String[] { name, name.Substring(0, name.Length - 9) };
 			return base.GetDeclarationName(declaration);
 		}

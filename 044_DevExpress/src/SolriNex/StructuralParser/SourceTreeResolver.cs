@@ -899,7 +899,7 @@ namespace DevExpress.CodeRush.StructuralParser
             if (parentField == null)
                 return null;
 
-            if (((IElement)parentField).NodeLink == null)
+            if (!(parentField is LiteFieldElement) || ((LiteFieldElement)parentField).NodeLink == null)
                 return null;
 
             PageDirective page = sourceFile.FindChildByElementType(LanguageElementType.PageDirective) as PageDirective;

@@ -49,7 +49,7 @@ namespace DevExpress.CodeRush.Debugger {
     public abstract bool IsInternalDebugger();
     [Obsolete("Use Subscribe(IInternalDebuggerEventListener listener) instead.")]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public void Start(IVsDebugger debugger, IInteralDebuggerEventLisener listener) {
+    public void Start(IVsDebugger debugger, IInternalDebuggerEventListener listener) {
       Subscribe(listener);
     }
     public void Dispose() {

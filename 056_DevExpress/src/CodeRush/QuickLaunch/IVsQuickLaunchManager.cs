@@ -1,5 +1,4 @@
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Core;
 using EnvDTE;
 
 namespace DevExpress.CodeRush.QuickLaunch {

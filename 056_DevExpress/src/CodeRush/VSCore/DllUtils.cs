@@ -7,8 +7,6 @@ using EnvDTE80;
 using VSLangProj;
 using VSLangProj2;
 
-using DevExpress.CodeRush.StructualParser;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -17,6 +15,7 @@ using EnvDTE90a;
 using Microsoft.Build.BuildEngine;
 using BuildItem = Microsoft.Build.BuildEngine.BuildItem;
 using Project = Microsoft.Build.BuildEngine.Project;
+using Engine = Microsoft.Build.BuildEngine.Engine;
 using Microsoft.Build.Framework;
 
 namespace DevExpress.CodeRush.VSCore {

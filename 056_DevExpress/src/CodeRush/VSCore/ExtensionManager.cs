@@ -1,5 +1,4 @@
 using DevExpress.CodeRush.Diagnostics.General;
-using DevExpress.ZenmeRix.Interop;
 using System.Collections.Generic;
 using System;
 using System.Security.Policy;

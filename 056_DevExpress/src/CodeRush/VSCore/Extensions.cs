@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DevExpress.CodeRush.Diagnostics.General;
 using System.Reflection;
 using Microsoft.VisualStudio.Shell.Interop;
-using Microsoft.VisualStudio.ExtensionManager;
 using System.Collections;
 using Microsoft;
 

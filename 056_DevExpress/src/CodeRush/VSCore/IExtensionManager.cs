@@ -1,5 +1,4 @@
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Core;
 
 namespace DevExpress.CodeRush.VSCore {
 	/// <summary>

@@ -11,7 +11,6 @@ using EnvDTE;
 using DevExpress.ZenmeRix.Solution;
 using DevExpress.ZenmeRix.VCProjectInfo;
 using DevExpress.ZenmeRix.TextViews;
-using IServiceProvider = DevExpress.CodeRush.Common.IServiceProvider;
 using System.ComponentModel;
 using DevExpress.CodeRush.Diagnostics.Core;
 using DevExpress.CodeRush.Debugger;
@@ -21,7 +20,7 @@ using DevExpress.ZenmeRix.CPSProjectInfo;
 using DevExpress.CodeRush.VSCore.VsThemes;
 
 namespace DevExpress.CodeRush.VSCore {
-	public sealed class Manager {
+	public sealed partial class Manager {
 		private enum ManagerState { Uninitialized, Initializing, Initialized, ShuttingDown }
 		private static ManagerState g_State = ManagerState.Uninitialized;
 		private static object g_StateLocker = new object();
@@ -357,7 +356,7 @@ namespace DevExpress.CodeRush.VSCore {
 		/// Throws ObjectDisposedException before Initialize and after ShutDown. Every version check
 		/// and versioned load goes through this getter.
 		/// </summary>
-		static DTE ApplicationObject {
+		internal static DTE ApplicationObject {
 			get {
 				lock (g_ApplicationObjectLocker) {
 					if (g_ApplicationObject == null)

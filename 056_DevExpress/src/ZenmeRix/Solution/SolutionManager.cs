@@ -7,7 +7,7 @@ using DevExpress.ZenmeRix.Win32;
 using DevExpress.CodeRush.Common.EventsArgs;
 
 using Microsoft.VisualStudio.Shell.Interop;
-using OLEVSConstants = Microsoft.VisualStudio.Shell.Interop.Constants;
+using OLEVSConstants = Microsoft.VisualStudio.VSConstants;
 
 namespace DevExpress.ZenmeRix.Solution {
   /// <summary>

@@ -20,6 +20,17 @@ namespace DevExpress.ZenmeRix.Common {
 			return result;
 		}
 		/// <summary>
+		/// A new array holding each item of the source cast to TOut; null for a null source.
+		/// </summary>
+		public static TOut[] Convert<TIn, TOut>(TIn[] source) {
+			if(source == null)
+				return null;
+			TOut[] result = new TOut[source.Length];
+			for(int i = 0; i < source.Length; i++)
+				result[i] = (TOut)(object)source[i];
+			return result;
+		}
+		/// <summary>
 		/// Length of the range [offset, offset + length) once the trailing elements that match
 		/// trim are cut off.
 		/// </summary>

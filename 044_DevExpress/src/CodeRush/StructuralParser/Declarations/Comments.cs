@@ -35,6 +35,9 @@ namespace DevExpress.CodeRush.StructuralParser
 			_TargetNode = null;
 		}
 
+		/// <summary>The offsets in the source text where the comment starts and ends.</summary>
+		public int StartPos { get; set; }
+		public int EndPos { get; set; }
 		public CommentType CommentType { get { return _CommentType; } }
 		public void SetCommentType(CommentType commentType)
 		{

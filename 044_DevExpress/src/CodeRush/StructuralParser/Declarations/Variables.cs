@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A variable of any kind: a field (its parent is a type), a local, or a parameter.</summary>
 	[Serializable]
-	public abstract class BaseVariable : Member, IBaseVariable, IHasArrayNameModifier, ILocalDeclaration
+	public abstract partial class BaseVariable : Member, IBaseVariable, IHasArrayNameModifier, ILocalDeclaration
 	{
 		protected BaseVariable()
 		{

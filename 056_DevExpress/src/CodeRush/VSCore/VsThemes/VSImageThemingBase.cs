@@ -2,7 +2,6 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Core;
 
 namespace DevExpress.CodeRush.VSCore.VsThemes {
 	/// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Windows;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Core;
 
 namespace DevExpress.CodeRush.VSCore.VsThemes {
 	public class VsThemeManager {

@@ -21,6 +21,16 @@ namespace DevExpress.CodeRush.Common
 		string _UserPath;
 		string _CacheStorageRoot;
 
+		static IDXInfoProvider _DXInfoProvider;
+
+		/// <summary>
+		/// The package hands in the provider that tells where the product is installed.
+		/// </summary>
+		public static void SetDXInfoProvider(IDXInfoProvider provider)
+		{
+			_DXInfoProvider = provider;
+		}
+
 		public static ZenmeRixPaths GetInstance()
 		{
 			if (_Instance == null)

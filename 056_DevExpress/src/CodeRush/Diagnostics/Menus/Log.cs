@@ -1,0 +1,7 @@
+namespace DevExpress.CodeRush.Diagnostics.Menus {
+	/// <summary>
+	/// Log of the category "Menus".
+	/// </summary>
+	public class Log : LogBase<Log> {
+	}
+}
