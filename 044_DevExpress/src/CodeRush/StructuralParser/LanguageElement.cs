@@ -330,7 +330,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			return null;
 		}
 
-		IEnumerable<LanguageElement> EnumerateChildren()
+		protected IEnumerable<LanguageElement> EnumerateChildren()
 		{
 			for (int i = 0; i < DetailNodeCount; i++)
 			{

@@ -177,8 +177,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		#endregion
 
 		#region The tree
-		public IElementCollection Children { get { return ((IElement)this).Children; } }
-		public TextRange FirstRange { get { return ((IElement)this).FirstRange; } }
+		// SourceFile lists ISourceFile again, so these two implement IElement's members for it:
+		// they build the answer of LanguageElement's own IElement members rather than call them.
+		public IElementCollection Children { get { return new IElementCollection(new List<LanguageElement>(EnumerateChildren())); } }
+		public TextRange FirstRange { get { return Range; } }
 		public IEnumerable<Namespace> AllNamespaces { get { return CollectNodes<Namespace>(this); } }
 		public IEnumerable<TypeDeclaration> AllTypes { get { return CollectNodes<TypeDeclaration>(this); } }
 		static IEnumerable<T> CollectNodes<T>(LanguageElement parent) where T : LanguageElement
