@@ -1,7 +1,6 @@
 using System.Windows;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using DevExpress.ZenmeRix.Platform.Wpf.Drawing;
-using DevExpress.ZenmeRix.Platform.Wpf.Utils;
 namespace DevExpress.ZenmeRix.Platform.Wpf {
     class WpfPlatformEngineRegistration : IPlatformEngineRegistration {
         /// <summary>

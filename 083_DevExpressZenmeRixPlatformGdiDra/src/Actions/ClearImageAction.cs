@@ -1,5 +1,6 @@
 using DevExpress.ZenmeRix.Platform.Drawing;
 using System.Drawing;
+using Image = System.Drawing.Image;
 using Color = System.Drawing.Color;
 
 namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Actions {

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using Image = System.Drawing.Image;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using System.Drawing.Imaging;
 using Size = DevExpress.ZenmeRix.Platform.Drawing.Size;

@@ -3,6 +3,7 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Shapes {
     using System.Drawing.Drawing2D;
 
     using DevExpress.ZenmeRix.Platform.Drawing;
+    using Color = System.Drawing.Color;
     using DevExpress.ZenmeRix.Platform.Helpers;
     using Point = DevExpress.ZenmeRix.Platform.Drawing.Point;
 

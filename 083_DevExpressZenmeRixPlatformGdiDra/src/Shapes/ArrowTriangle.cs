@@ -4,6 +4,7 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Shapes {
 
     using DevExpress.ZenmeRix.Platform.Helpers;
     using DevExpress.ZenmeRix.Platform.Drawing;
+    using Color = System.Drawing.Color;
     using Point = DevExpress.ZenmeRix.Platform.Drawing.Point;
 
     /// <summary>
