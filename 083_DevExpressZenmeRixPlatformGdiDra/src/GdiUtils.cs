@@ -9,6 +9,7 @@ using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
 using Image = System.Drawing.Image;
 using Cursor = System.Windows.Forms.Cursor;
+using Cursors = System.Windows.Forms.Cursors;
 
 namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing {
 	public static class GdiUtils {

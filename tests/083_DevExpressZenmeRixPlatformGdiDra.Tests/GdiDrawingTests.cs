@@ -58,6 +58,7 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Tests {
 			Assert.Equal(Color.FromArgb(10, 20, 30, 40), color);
 			Assert.Equal(System.Drawing.Color.FromArgb(10, 20, 30, 40), color.ConvertTo<System.Drawing.Color>());
 			Assert.Equal(new Rectangle(1, 2, 3, 4), new Rect(1.4, 2, 3, 4).ConvertTo<Rectangle>());
+			Assert.Same(System.Windows.Forms.Cursors.Hand, DevExpress.ZenmeRix.Platform.Drawing.Cursors.ConvertTo<System.Windows.Forms.Cursor>(DevExpress.ZenmeRix.Platform.Drawing.Cursor.Hand));
 			using (var bitmap = new Bitmap(4, 3)) {
 				var image = DevExpress.ZenmeRix.Platform.Drawing.Image.ConvertFrom(bitmap);
 				Assert.Same(bitmap, image.ConvertTo<Bitmap>());

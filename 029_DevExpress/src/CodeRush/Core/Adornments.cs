@@ -3,7 +3,6 @@ using System.Drawing;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.VSCore;
 using DevExpress.ZenmeRix.Adornments;
-using DevExpress.ZenmeRix.Adornments.Win32;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.ZenmeRix.Exceptions;
 using ZenmeRixColor = DevExpress.ZenmeRix.Platform.Drawing.Color;

@@ -5,6 +5,9 @@ namespace DevExpress.CodeRush.Core
 	using DevExpress.CodeRush.Common;
 	using DevExpress.ZenmeRix.Platform.Drawing;
 	using Image = System.Drawing.Image;
+	using Color = System.Drawing.Color;
+	using Point = System.Drawing.Point;
+	using Size = System.Drawing.Size;
 	using Rectangle = System.Drawing.Rectangle;
 	using Screen = System.Windows.Forms.Screen;
 

@@ -1,7 +1,6 @@
 using System;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Adornments.Painters;
-using DevExpress.ZenmeRix.Adornments.ViewManagement;
 using DevExpress.ZenmeRix.Platform.Drawing;
 namespace DevExpress.ZenmeRix.Adornments {
 	public class BrushStrokeViewAdornment : CodeViewAdornment {

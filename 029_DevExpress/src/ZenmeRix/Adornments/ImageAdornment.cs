@@ -2,7 +2,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using Point = DevExpress.ZenmeRix.Platform.Drawing.Point;
 using Size = DevExpress.ZenmeRix.Platform.Drawing.Size;
-using UnitsConverter = DevExpress.ZenmeRix.Platform.UnitsConverter;
 
 namespace DevExpress.ZenmeRix.Adornments {
     public class ImageAdornment : ViewPortAdornment {

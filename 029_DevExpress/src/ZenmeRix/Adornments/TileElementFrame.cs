@@ -6,7 +6,6 @@ using DevExpress.ZenmeRix.Platform.Drawing;
 using Point = DevExpress.ZenmeRix.Platform.Drawing.Point;
 using Size = DevExpress.ZenmeRix.Platform.Drawing.Size;
 using Image = DevExpress.ZenmeRix.Platform.Drawing.Image;
-using UnitsConverter = DevExpress.ZenmeRix.Platform.UnitsConverter;
 
 namespace DevExpress.ZenmeRix.Adornments {
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Platform.Drawing;
-using UnitsConverter = DevExpress.ZenmeRix.Platform.UnitsConverter;
 
 namespace DevExpress.ZenmeRix.Adornments {
     /// <summary>

@@ -5,7 +5,6 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using Point = DevExpress.ZenmeRix.Platform.Drawing.Point;
 using Size = DevExpress.ZenmeRix.Platform.Drawing.Size;
-using UnitsConverter = DevExpress.ZenmeRix.Platform.UnitsConverter;
 
 namespace DevExpress.ZenmeRix.Adornments {
     public class ViewElementFrameInfo {

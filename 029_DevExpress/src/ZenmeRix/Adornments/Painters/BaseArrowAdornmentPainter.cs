@@ -2,11 +2,7 @@ using DevExpress.ZenmeRix.Base.Drawing;
 using DevExpress.ZenmeRix.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Platform.Drawing;
-using Rectangle = DevExpress.ZenmeRix.Base.Drawing.Rectangle;
-using StringAlignment = DevExpress.ZenmeRix.Base.Drawing.StringAlignment;
 using Color = DevExpress.ZenmeRix.Platform.Drawing.Color;
-using Font = DevExpress.ZenmeRix.Platform.Drawing.Font;
-using SolidBrush = DevExpress.ZenmeRix.Platform.Drawing.SolidBrush;
 using DevExpress.CodeRush.StructuralParser;
 using Microsoft.VisualStudio.OLE.Interop;
 

@@ -1,0 +1,132 @@
+using System.Drawing;
+using DevExpress.CodeRush.StructuralParser;
+
+namespace DevExpress.CodeRush.Core
+{
+	/// <summary>
+	/// What every paint pass of a text view knows: the view and its document, the lines it shows,
+	/// and where the caret and the selection anchor were when the pass began (SetValues takes them
+	/// from the view once, so handlers of one pass all see the same state).
+	/// </summary>
+	public class BaseEditorPaintEventArgs : EditorEventArgs
+	{
+		int _TopLine;
+		int _BottomLine;
+		int _LineHeight;
+		int _CaretLine;
+		int _CaretOffset;
+		bool _SelectionExists;
+		int _SelectionAnchorLine;
+		int _SelectionAnchorOffset;
+		bool _TextViewIsActive;
+
+		internal BaseEditorPaintEventArgs()
+			: base()
+		{
+		}
+		internal BaseEditorPaintEventArgs(TextView textView)
+			: base(textView)
+		{
+		}
+
+		protected internal override void ClearValues()
+		{
+			base.ClearValues();
+			_TopLine = 0;
+			_BottomLine = 0;
+			_LineHeight = 0;
+			_CaretLine = 0;
+			_CaretOffset = 0;
+			_SelectionExists = false;
+			_SelectionAnchorLine = 0;
+			_SelectionAnchorOffset = 0;
+			_TextViewIsActive = false;
+		}
+
+		protected internal override void SetValues(TextView textView)
+		{
+			base.SetValues(textView);
+			if (textView == null)
+				return;
+			_TopLine = textView.TopLine;
+			_BottomLine = textView.BottomLine;
+			_LineHeight = textView.LineHeight;
+			_CaretLine = textView.Caret.Line;
+			_CaretOffset = textView.Caret.Offset;
+			TextViewSelection selection = textView.Selection;
+			_SelectionExists = selection != null && selection.Exists;
+			if (_SelectionExists)
+			{
+				_SelectionAnchorLine = selection.AnchorLine;
+				_SelectionAnchorOffset = selection.AnchorOffset;
+			}
+			_TextViewIsActive = textView.IsActive;
+		}
+
+		/// <summary>
+		/// The client point of the given line and column of the view.
+		/// </summary>
+		public Point GetPoint(int line, int column)
+		{
+			if (TextView == null)
+				return Point.Empty;
+			return TextView.GetPoint(line, column);
+		}
+
+		/// <summary>
+		/// Whether the line is on screen: between the top and bottom lines and not folded into a
+		/// collapsed region.
+		/// </summary>
+		public bool LineIsVisible(int line)
+		{
+			if (TextView == null || line < _TopLine || line > _BottomLine)
+				return false;
+			return !TextView.Lines.InCollapsedRegion(line);
+		}
+
+		public TextDocument TextDocument
+		{
+			get { return TextView == null ? null : TextView.TextDocument; }
+		}
+		public LanguageElement FileNode
+		{
+			get { return TextView == null ? null : TextView.FileNode; }
+		}
+		public int TopLine
+		{
+			get { return _TopLine; }
+		}
+		public int BottomLine
+		{
+			get { return _BottomLine; }
+		}
+		public int LineHeight
+		{
+			get { return _LineHeight; }
+		}
+		public int CaretLine
+		{
+			get { return _CaretLine; }
+		}
+		public int CaretOffset
+		{
+			get { return _CaretOffset; }
+		}
+		public bool SelectionExists
+		{
+			get { return _SelectionExists; }
+		}
+		public int SelectionAnchorLine
+		{
+			get { return _SelectionAnchorLine; }
+		}
+		public int SelectionAnchorOffset
+		{
+			get { return _SelectionAnchorOffset; }
+		}
+		public bool TextViewIsActive
+		{
+			get { return _TextViewIsActive; }
+		}
+	}
+}
