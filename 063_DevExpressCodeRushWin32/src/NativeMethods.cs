@@ -5,11 +5,12 @@ namespace DevExpress.CodeRush.Win32 {
 	using System.Windows.Forms;
 
 	/// <summary>
-	/// The user32 and kernel32 calls of the keyboard, timer and clipboard helpers.
+	/// The user32, kernel32 and gdi32 calls of the keyboard, timer, clipboard and region helpers.
 	/// </summary>
-	internal static class NativeMethods {
+	public static class NativeMethods {
 		const string User32 = "user32.dll";
 		const string Kernel32 = "kernel32.dll";
+		const string Gdi32 = "gdi32.dll";
 
 		/// <summary>
 		/// Parent handle that makes a window message-only.
@@ -60,6 +61,24 @@ namespace DevExpress.CodeRush.Win32 {
 		[return: MarshalAs(UnmanagedType.Bool)]
 		static extern bool RemoveClipboardFormatListener(IntPtr hwnd);
 
+		[DllImport(Gdi32)]
+		static extern IntPtr CreateRectRgn(int left, int top, int right, int bottom);
+		[DllImport(Gdi32)]
+		static extern int CombineRgn(IntPtr hrgnDest, IntPtr hrgnSrc1, IntPtr hrgnSrc2, int fnCombineMode);
+		[DllImport(Gdi32)]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		public static extern bool DeleteObject(IntPtr hObject);
+
+		public static HRGN CreateRectRgn(System.Drawing.Rectangle rect) {
+			return new HRGN(CreateRectRgn(rect.Left, rect.Top, rect.Right, rect.Bottom));
+		}
+		/// <summary>
+		/// Puts the combination of the two source regions into the destination region; returns the
+		/// kind of region that results (0 on failure).
+		/// </summary>
+		public static int CombineRgn(HRGN destination, HRGN source1, HRGN source2, RegionCombineMode mode) {
+			return CombineRgn((IntPtr)destination, (IntPtr)source1, (IntPtr)source2, (int)mode);
+		}
 		/// <summary>
 		/// True while the key is held down (the high bit of its asynchronous state).
 		/// </summary>

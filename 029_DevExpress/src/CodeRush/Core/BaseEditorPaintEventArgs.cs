@@ -13,11 +13,16 @@ namespace DevExpress.CodeRush.Core
 		int _TopLine;
 		int _BottomLine;
 		int _LineHeight;
+		int _SpaceWidth;
 		int _CaretLine;
 		int _CaretOffset;
 		bool _SelectionExists;
 		int _SelectionAnchorLine;
 		int _SelectionAnchorOffset;
+		int _SelectionStartLine;
+		int _SelectionStartViewColumn;
+		int _SelectionEndLine;
+		int _SelectionEndViewColumn;
 		bool _TextViewIsActive;
 
 		internal BaseEditorPaintEventArgs()
@@ -35,11 +40,16 @@ namespace DevExpress.CodeRush.Core
 			_TopLine = 0;
 			_BottomLine = 0;
 			_LineHeight = 0;
+			_SpaceWidth = 0;
 			_CaretLine = 0;
 			_CaretOffset = 0;
 			_SelectionExists = false;
 			_SelectionAnchorLine = 0;
 			_SelectionAnchorOffset = 0;
+			_SelectionStartLine = 0;
+			_SelectionStartViewColumn = 0;
+			_SelectionEndLine = 0;
+			_SelectionEndViewColumn = 0;
 			_TextViewIsActive = false;
 		}
 
@@ -51,6 +61,7 @@ namespace DevExpress.CodeRush.Core
 			_TopLine = textView.TopLine;
 			_BottomLine = textView.BottomLine;
 			_LineHeight = textView.LineHeight;
+			_SpaceWidth = textView.SpaceWidth;
 			_CaretLine = textView.Caret.Line;
 			_CaretOffset = textView.Caret.Offset;
 			TextViewSelection selection = textView.Selection;
@@ -59,6 +70,10 @@ namespace DevExpress.CodeRush.Core
 			{
 				_SelectionAnchorLine = selection.AnchorLine;
 				_SelectionAnchorOffset = selection.AnchorOffset;
+				_SelectionStartLine = selection.StartLine;
+				_SelectionStartViewColumn = selection.StartViewColumn;
+				_SelectionEndLine = selection.EndLine;
+				_SelectionEndViewColumn = selection.EndViewColumn;
 			}
 			_TextViewIsActive = textView.IsActive;
 		}
@@ -84,6 +99,19 @@ namespace DevExpress.CodeRush.Core
 			return !TextView.Lines.InCollapsedRegion(line);
 		}
 
+		/// <summary>
+		/// Whether the line and view column lie in the selection: at or after its start and before
+		/// its end.
+		/// </summary>
+		public bool InSelection(int line, int viewColumn)
+		{
+			if (!_SelectionExists)
+				return false;
+			bool afterStart = line > _SelectionStartLine || (line == _SelectionStartLine && viewColumn >= _SelectionStartViewColumn);
+			bool beforeEnd = line < _SelectionEndLine || (line == _SelectionEndLine && viewColumn < _SelectionEndViewColumn);
+			return afterStart && beforeEnd;
+		}
+
 		public TextDocument TextDocument
 		{
 			get { return TextView == null ? null : TextView.TextDocument; }
@@ -104,6 +132,10 @@ namespace DevExpress.CodeRush.Core
 		{
 			get { return _LineHeight; }
 		}
+		public int SpaceWidth
+		{
+			get { return _SpaceWidth; }
+		}
 		public int CaretLine
 		{
 			get { return _CaretLine; }
@@ -123,6 +155,22 @@ namespace DevExpress.CodeRush.Core
 		public int SelectionAnchorOffset
 		{
 			get { return _SelectionAnchorOffset; }
+		}
+		public int SelectionStartLine
+		{
+			get { return _SelectionStartLine; }
+		}
+		public int SelectionStartViewColumn
+		{
+			get { return _SelectionStartViewColumn; }
+		}
+		public int SelectionEndLine
+		{
+			get { return _SelectionEndLine; }
+		}
+		public int SelectionEndViewColumn
+		{
+			get { return _SelectionEndViewColumn; }
 		}
 		public bool TextViewIsActive
 		{

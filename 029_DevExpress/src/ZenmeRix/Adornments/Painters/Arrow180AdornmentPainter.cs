@@ -4,7 +4,7 @@ namespace DevExpress.ZenmeRix.Adornments.Painters
 
 	public class Arrow180AdornmentPainter : BaseArrowAdornmentPainter
 	{
-		public Arrow180AdornmentPainter(ViewElementFrameInfo viewInfo, DevExpress.SolriNex.StructuralParser.SourcePoint point)
+		public Arrow180AdornmentPainter(ViewElementFrameInfo viewInfo, DevExpress.CodeRush.StructuralParser.SourcePoint point)
 			: base(viewInfo, point)
 		{
 		}

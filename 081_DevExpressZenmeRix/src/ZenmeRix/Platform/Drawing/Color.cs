@@ -24,6 +24,7 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 		public byte G { get { return _G; } }
 		public byte B { get { return _B; } }
 		public bool IsEmpty { get { return this == Empty; } }
+		public bool IsZero { get { return this == Zero; } }
 
 		static byte CheckByte(int value, string name) {
 			if (value < 0 || value > 255)

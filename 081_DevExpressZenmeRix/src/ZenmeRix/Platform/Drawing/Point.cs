@@ -9,22 +9,22 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 	public struct Point : IEquatable<Point> {
 		public static readonly Point Zero = new Point(0d, 0d);
 		public static readonly Point Empty = Zero;
-		double _X;
-		double _Y;
+		Coordinate _X;
+		Coordinate _Y;
 		public Point(double x, double y) {
 			_X = x;
 			_Y = y;
 		}
-		public double X {
+		public Coordinate X {
 			get { return _X; }
 			set { _X = value; }
 		}
-		public double Y {
+		public Coordinate Y {
 			get { return _Y; }
 			set { _Y = value; }
 		}
 		public bool IsZero {
-			get { return _X == 0d && _Y == 0d; }
+			get { return _X.Value == 0d && _Y.Value == 0d; }
 		}
 		public bool IsEmpty {
 			get { return IsZero; }

@@ -127,6 +127,12 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 		public double Y {
 			get { return Value.Y; }
 		}
+		/// <summary>
+		/// Moves the point by the given amounts; a bound drawing follows.
+		/// </summary>
+		public void ChangeCoordinates(double dx, double dy) {
+			Value = Value.Offset(dx, dy);
+		}
 	}
 
 	/// <summary>

@@ -74,6 +74,12 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 		public Point TopLeft {
 			get { return Location; }
 		}
+		public Point TopRight {
+			get { return new Point(Right, _Y); }
+		}
+		public Point BottomLeft {
+			get { return new Point(_X, Bottom); }
+		}
 		public Point BottomRight {
 			get { return new Point(Right, Bottom); }
 		}

@@ -5,22 +5,22 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 	public struct Size : IEquatable<Size> {
 		public static readonly Size Zero = new Size(0d, 0d);
 		public static readonly Size Empty = Zero;
-		double _Width;
-		double _Height;
+		Coordinate _Width;
+		Coordinate _Height;
 		public Size(double width, double height) {
 			_Width = width;
 			_Height = height;
 		}
-		public double Width {
+		public Coordinate Width {
 			get { return _Width; }
 			set { _Width = value; }
 		}
-		public double Height {
+		public Coordinate Height {
 			get { return _Height; }
 			set { _Height = value; }
 		}
 		public bool IsZero {
-			get { return _Width == 0d && _Height == 0d; }
+			get { return _Width.Value == 0d && _Height.Value == 0d; }
 		}
 		public bool IsEmpty {
 			get { return IsZero; }
