@@ -66,6 +66,13 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Tests {
 			}
 		}
 
+		[Fact]
+		public void ConvertingToATypeNoPlatformConvertsFails() {
+			new GdiDrawingSurfaceContext(null, null);
+			Assert.Throws<System.InvalidCastException>(() => PlatformEngine.ConvertBack<System.TimeSpan>(Color.Zero));
+			Assert.Null(PlatformEngine.ConvertBack<System.Uri>(Color.Zero));
+		}
+
 		/// <summary>
 		/// A filled square whose fill color is a bound property.
 		/// </summary>
