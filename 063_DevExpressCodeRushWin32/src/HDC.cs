@@ -76,7 +76,7 @@ namespace DevExpress.CodeRush.Win32 {
 		public static explicit operator HDC(IntPtr handle) {
 			return new HDC(handle);
 		}
-		public static explicit operator IntPtr(HDC hdc) {
+		public static implicit operator IntPtr(HDC hdc) {
 			return hdc == null ? IntPtr.Zero : hdc._Handle;
 		}
 	}

@@ -10,6 +10,13 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing {
         Graphics _Graphics;
         IOverlayTextProvider _IOverlayTextProvider;
 
+        /// <summary>
+        /// A context with no overlay text provider, for surfaces that draw no overlay text.
+        /// </summary>
+        public GdiDrawingSurfaceContext(Graphics graphics)
+            : this(graphics, null) {
+        }
+
         public GdiDrawingSurfaceContext(Graphics graphics, IOverlayTextProvider overlayTextProvider) {
             this._Graphics = graphics;
             this._IOverlayTextProvider = overlayTextProvider;

@@ -16,7 +16,7 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Tests {
 
 		static IDrawingSurface CreateSurface(Bitmap bitmap) {
 			// The GDI platform registers itself with the engine once its assembly is loaded.
-			return PlatformEngine.CreateDrawingSurface(new GdiDrawingSurfaceContext(Graphics.FromImage(bitmap), null));
+			return PlatformEngine.CreateDrawingSurface(new GdiDrawingSurfaceContext(Graphics.FromImage(bitmap)));
 		}
 		static Bitmap CreateWhiteBitmap() {
 			var bitmap = new Bitmap(60, 60);

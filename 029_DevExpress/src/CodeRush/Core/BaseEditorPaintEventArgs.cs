@@ -112,6 +112,22 @@ namespace DevExpress.CodeRush.Core
 			return afterStart && beforeEnd;
 		}
 
+		/// <summary>
+		/// Whether any line of the element is on screen.
+		/// </summary>
+		public bool ElementIsVisible(LanguageElement element)
+		{
+			if (element == null)
+				return false;
+			SourceRange range = element.Range;
+			int first = System.Math.Max(range.Start.Line, _TopLine);
+			int last = System.Math.Min(range.End.Line, _BottomLine);
+			for (int line = first; line <= last; line++)
+				if (LineIsVisible(line))
+					return true;
+			return false;
+		}
+
 		public TextDocument TextDocument
 		{
 			get { return TextView == null ? null : TextView.TextDocument; }

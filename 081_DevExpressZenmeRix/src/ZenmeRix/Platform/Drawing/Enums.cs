@@ -50,7 +50,8 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 
 	/// <summary>
 	/// Mouse cursors; each name is the name of the matching cursor of System.Windows.Forms.Cursors
-	/// and System.Windows.Input.Cursors, which the platforms look them up by.
+	/// (and of System.Windows.Input.Cursors where WPF has it), which the platforms look them up by.
+	/// Custom is a cursor of the platform's own that has no name here.
 	/// </summary>
 	public enum Cursor {
 		Default,
@@ -59,15 +60,28 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 		Cross,
 		Hand,
 		Help,
+		HSplit,
 		IBeam,
 		No,
+		NoMove2D,
+		NoMoveHoriz,
+		NoMoveVert,
+		PanEast,
+		PanNE,
+		PanNorth,
+		PanNW,
+		PanSE,
+		PanSouth,
+		PanSW,
+		PanWest,
 		SizeAll,
 		SizeNESW,
 		SizeNS,
 		SizeNWSE,
 		SizeWE,
 		UpArrow,
-		Wait,
+		VSplit,
+		WaitCursor,
 		Custom
 	}
 }
