@@ -51,6 +51,12 @@ namespace DevExpress.CodeRush.Core {
 		public TextDocument TextDocument {
 			get { return _TextDocument; }
 		}
+		/// <summary>
+		/// The parsed file of the document.
+		/// </summary>
+		public StructuralParser.LanguageElement FileNode {
+			get { return _TextDocument == null ? null : _TextDocument.FileNode; }
+		}
 		public AdornmentFactory Factory {
 			get { return _Factory; }
 		}

@@ -89,6 +89,19 @@ namespace DevExpress.CodeRush.Core
 		}
 
 		/// <summary>
+		/// The client point of the given line and column; false when the position is hidden.
+		/// </summary>
+		public bool GetPoint(int line, int column, out Point point)
+		{
+			if (TextView == null)
+			{
+				point = Point.Empty;
+				return false;
+			}
+			return TextView.GetPoint(line, column, out point);
+		}
+
+		/// <summary>
 		/// Whether the line is on screen: between the top and bottom lines and not folded into a
 		/// collapsed region.
 		/// </summary>

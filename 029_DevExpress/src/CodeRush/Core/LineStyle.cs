@@ -8,6 +8,7 @@ namespace DevExpress.CodeRush.Core {
     Frame,
     RoundFrame,
     WavyUnderline,
-    SolidUnderline
+    SolidUnderline,
+    Invisible
   }
 }

@@ -49,6 +49,16 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 		public static Color FromRgb(byte red, byte green, byte blue) {
 			return new Color(255, red, green, blue);
 		}
+		/// <summary>
+		/// The color lighter (positive amount) or darker (negative amount): the amount is added to
+		/// each of red, green and blue, kept within 0..255; alpha stays.
+		/// </summary>
+		public static Color AdjustBrightness(Color color, int amount) {
+			return new Color(color._A, Clamp(color._R + amount), Clamp(color._G + amount), Clamp(color._B + amount));
+		}
+		static byte Clamp(int value) {
+			return (byte)Math.Max(0, Math.Min(255, value));
+		}
 		public int ToArgb() {
 			return (_A << 24) | (_R << 16) | (_G << 8) | _B;
 		}

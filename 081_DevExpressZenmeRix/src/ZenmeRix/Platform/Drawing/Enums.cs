@@ -16,6 +16,7 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 	[Flags]
 	public enum FontStyle {
 		Regular = 0,
+		Normal = Regular,
 		Bold = 1,
 		Italic = 2,
 		Underline = 4,

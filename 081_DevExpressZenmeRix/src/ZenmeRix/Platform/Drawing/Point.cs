@@ -35,6 +35,18 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 		public Point Offset(Point delta) {
 			return Offset(delta.X, delta.Y);
 		}
+		public Point MoveDown(double dy) {
+			return Offset(0d, dy);
+		}
+		public Point MoveUp(double dy) {
+			return Offset(0d, -dy);
+		}
+		public Point MoveRight(double dx) {
+			return Offset(dx, 0d);
+		}
+		public Point MoveLeft(double dx) {
+			return Offset(-dx, 0d);
+		}
 		public T ConvertTo<T>() {
 			return PlatformEngine.ConvertBack<T>(this);
 		}
