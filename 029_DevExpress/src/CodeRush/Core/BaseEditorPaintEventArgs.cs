@@ -16,9 +16,11 @@ namespace DevExpress.CodeRush.Core
 		int _SpaceWidth;
 		int _CaretLine;
 		int _CaretOffset;
+		int _CaretViewColumn;
 		bool _SelectionExists;
 		int _SelectionAnchorLine;
 		int _SelectionAnchorOffset;
+		int _SelectionAnchorViewColumn;
 		int _SelectionStartLine;
 		int _SelectionStartViewColumn;
 		int _SelectionEndLine;
@@ -43,9 +45,11 @@ namespace DevExpress.CodeRush.Core
 			_SpaceWidth = 0;
 			_CaretLine = 0;
 			_CaretOffset = 0;
+			_CaretViewColumn = 0;
 			_SelectionExists = false;
 			_SelectionAnchorLine = 0;
 			_SelectionAnchorOffset = 0;
+			_SelectionAnchorViewColumn = 0;
 			_SelectionStartLine = 0;
 			_SelectionStartViewColumn = 0;
 			_SelectionEndLine = 0;
@@ -64,12 +68,14 @@ namespace DevExpress.CodeRush.Core
 			_SpaceWidth = textView.SpaceWidth;
 			_CaretLine = textView.Caret.Line;
 			_CaretOffset = textView.Caret.Offset;
+			_CaretViewColumn = textView.Caret.ViewColumn;
 			TextViewSelection selection = textView.Selection;
 			_SelectionExists = selection != null && selection.Exists;
 			if (_SelectionExists)
 			{
 				_SelectionAnchorLine = selection.AnchorLine;
 				_SelectionAnchorOffset = selection.AnchorOffset;
+				_SelectionAnchorViewColumn = selection.AnchorViewColumn;
 				_SelectionStartLine = selection.StartLine;
 				_SelectionStartViewColumn = selection.StartViewColumn;
 				_SelectionEndLine = selection.EndLine;
@@ -173,6 +179,10 @@ namespace DevExpress.CodeRush.Core
 		{
 			get { return _CaretOffset; }
 		}
+		public int CaretViewColumn
+		{
+			get { return _CaretViewColumn; }
+		}
 		public bool SelectionExists
 		{
 			get { return _SelectionExists; }
@@ -184,6 +194,10 @@ namespace DevExpress.CodeRush.Core
 		public int SelectionAnchorOffset
 		{
 			get { return _SelectionAnchorOffset; }
+		}
+		public int SelectionAnchorViewColumn
+		{
+			get { return _SelectionAnchorViewColumn; }
 		}
 		public int SelectionStartLine
 		{
