@@ -5,7 +5,7 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 	/// <summary>
 	/// One device-independent coordinate of the drawing platform; converts freely to and from double.
 	/// </summary>
-	public struct Coordinate : IEquatable<Coordinate>, IComparable<Coordinate> {
+	public struct Coordinate : IEquatable<Coordinate> {
 		public static readonly Coordinate Zero = new Coordinate(0d);
 		readonly double _Value;
 		public Coordinate(double value) {
@@ -22,9 +22,6 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 		}
 		public bool Equals(Coordinate other) {
 			return _Value.Equals(other._Value);
-		}
-		public int CompareTo(Coordinate other) {
-			return _Value.CompareTo(other._Value);
 		}
 		public override bool Equals(object obj) {
 			return obj is Coordinate && Equals((Coordinate)obj);

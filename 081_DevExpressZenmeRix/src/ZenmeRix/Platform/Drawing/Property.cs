@@ -53,23 +53,6 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 			provider.SetInitialValue(_Value);
 		}
 
-		public void UnregisterValueProvider(IPropertyValueProvider provider) {
-			if (_Providers != null)
-				_Providers.Remove(provider);
-		}
-
-		/// <summary>
-		/// Drops the bindings of one platform object (a closed visual).
-		/// </summary>
-		public void UnregisterValueProviders(object platformObject) {
-			if (_Providers != null)
-				_Providers.RemoveAll(provider => provider.Object == platformObject);
-		}
-
-		public int ProviderCount {
-			get { return _Providers == null ? 0 : _Providers.Count; }
-		}
-
 		protected object HeldValue {
 			get { return _Value; }
 		}

@@ -25,12 +25,6 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 		public bool IsEmpty {
 			get { return IsZero; }
 		}
-		public T ConvertTo<T>() {
-			return PlatformEngine.ConvertBack<T>(this);
-		}
-		public static Size ConvertFrom(object platformSize) {
-			return (Size)PlatformEngine.ConvertFromPlatform(platformSize);
-		}
 		public static bool operator ==(Size s1, Size s2) {
 			return s1.Equals(s2);
 		}
