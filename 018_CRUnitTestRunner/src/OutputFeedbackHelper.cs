@@ -7,7 +7,7 @@ using EnvDTE;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Testing;
 using DevExpress.CodeRush.Common;
-using DevExpress.ZenmeRix.Interop.VisualStudioServices;
+using DevExpress.ZenmeRix.Interop;
 using DevExpress.ZenmeRix.Win32;
 
 namespace CR_UnitTestRunner

@@ -3,7 +3,7 @@ using System.Collections.Specialized;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Win32;
-using DevExpress.ZenmeRix.Interop.VisualStudioServices;
+using DevExpress.ZenmeRix.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
 namespace DevExpress.CodeRush.Core {
 	public static class SCCUtils {

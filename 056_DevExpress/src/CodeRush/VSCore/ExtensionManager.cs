@@ -4,6 +4,7 @@ using System;
 using System.Security.Policy;
 using System.Reflection;
 using DevExpress.CodeRush.Common;
+using DevExpress.ZenmeRix.Interop;
 
 namespace DevExpress.CodeRush.VSCore {
     /// <summary>
