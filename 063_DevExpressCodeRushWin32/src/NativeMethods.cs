@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.Win32 {
 	using System.Windows.Forms;
 
 	/// <summary>
-	/// The user32 and kernel32 calls of the keyboard, timer and clipboard helpers.
+	/// The user32 and kernel32 calls of the keyboard, hook, timer and clipboard helpers.
 	/// </summary>
 	internal static class NativeMethods {
 		const string User32 = "user32.dll";
@@ -42,6 +42,14 @@ namespace DevExpress.CodeRush.Win32 {
 		public static extern int GetKeyNameText(int lParam, StringBuilder lpString, int cchSize);
 		[DllImport(Kernel32)]
 		public static extern uint GetCurrentThreadId();
+		public delegate IntPtr HookProc(int code, IntPtr wParam, IntPtr lParam);
+		[DllImport(User32, SetLastError = true)]
+		public static extern IntPtr SetWindowsHookEx(int idHook, HookProc lpfn, IntPtr hMod, uint dwThreadId);
+		[DllImport(User32)]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		public static extern bool UnhookWindowsHookEx(IntPtr hhk);
+		[DllImport(User32)]
+		public static extern IntPtr CallNextHookEx(IntPtr hhk, int nCode, IntPtr wParam, IntPtr lParam);
 		[DllImport(User32)]
 		[return: MarshalAs(UnmanagedType.Bool)]
 		public static extern bool PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
