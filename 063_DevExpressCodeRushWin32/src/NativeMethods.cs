@@ -5,11 +5,29 @@ namespace DevExpress.CodeRush.Win32 {
 	using System.Windows.Forms;
 
 	/// <summary>
-	/// The user32 and kernel32 calls of the keyboard, hook, timer and clipboard helpers.
+	/// The user32, kernel32 and OLE calls of the keyboard, hook, timer, clipboard, caret and window
+	/// helpers, used by this part and the core.
 	/// </summary>
-	internal static class NativeMethods {
+	public static class NativeMethods {
 		const string User32 = "user32.dll";
 		const string Kernel32 = "kernel32.dll";
+		const string OleAcc = "oleacc.dll";
+		const string OleAut32 = "oleaut32.dll";
+
+		public const int S_OK = 0;
+		/// <summary>
+		/// MapVirtualKey: scan code to virtual key, without and with left/right distinction.
+		/// </summary>
+		public const uint MAPVK_VSC_TO_VK = 1;
+		public const uint MAPVK_VSC_TO_VK_EX = 3;
+		/// <summary>
+		/// The WinEvents the hook monitor listens to, and the flag that delivers them on the
+		/// hooking thread's message loop.
+		/// </summary>
+		public const uint EVENT_OBJECT_SHOW = 0x8002;
+		public const uint EVENT_OBJECT_HIDE = 0x8003;
+		public const uint EVENT_OBJECT_FOCUS = 0x8005;
+		public const uint WINEVENT_OUTOFCONTEXT = 0;
 
 		/// <summary>
 		/// Parent handle that makes a window message-only.
@@ -42,6 +60,40 @@ namespace DevExpress.CodeRush.Win32 {
 		public static extern int GetKeyNameText(int lParam, StringBuilder lpString, int cchSize);
 		[DllImport(Kernel32)]
 		public static extern uint GetCurrentThreadId();
+		[DllImport(User32)]
+		public static extern IntPtr SetWinEventHook(uint eventMin, uint eventMax, IntPtr hmodWinEventProc, WinEventProc lpfnWinEventProc, uint idProcess, uint idThread, uint dwFlags);
+		[DllImport(User32)]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		public static extern bool UnhookWinEvent(IntPtr hWinEventHook);
+		[DllImport(OleAcc)]
+		public static extern int AccessibleObjectFromWindow(IntPtr hwnd, uint dwObjectID, ref Guid riid, [MarshalAs(UnmanagedType.IUnknown)] out object ppvObject);
+		[DllImport(OleAcc)]
+		public static extern int AccessibleObjectFromEvent(IntPtr hwnd, uint dwObjectID, uint dwChildID, out Interfaces.IAccessible ppacc, [MarshalAs(UnmanagedType.Struct)] out object pvarChild);
+		[DllImport(User32)]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		public static extern bool IsWindowVisible(IntPtr hWnd);
+		[DllImport(User32)]
+		public static extern IntPtr WindowFromPoint(System.Drawing.Point point);
+		[DllImport(User32)]
+		public static extern uint GetSysColor(int nIndex);
+		[DllImport(User32, EntryPoint = "ShowCaret")]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		static extern bool ShowCaret(IntPtr hWnd);
+		[DllImport(User32, EntryPoint = "HideCaret")]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		static extern bool HideCaret(IntPtr hWnd);
+		[DllImport(User32, EntryPoint = "GetClassNameW", CharSet = CharSet.Unicode)]
+		static extern int GetClassName(IntPtr hWnd, StringBuilder lpClassName, int nMaxCount);
+		[DllImport(Kernel32, EntryPoint = "GetLongPathNameW", CharSet = CharSet.Unicode)]
+		static extern uint GetLongPathName(string lpszShortPath, StringBuilder lpszLongPath, uint cchBuffer);
+		[DllImport(User32)]
+		static extern void mouse_event(uint dwFlags, int dx, int dy, int dwData, IntPtr dwExtraInfo);
+		[DllImport(User32)]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		static extern bool SetKeyboardState(byte[] lpKeyState);
+		[DllImport(OleAut32, PreserveSig = false)]
+		[return: MarshalAs(UnmanagedType.IDispatch)]
+		static extern object OleLoadPictureFile([MarshalAs(UnmanagedType.Struct)] object varFileName);
 		public delegate IntPtr HookProc(int code, IntPtr wParam, IntPtr lParam);
 		[DllImport(User32, SetLastError = true)]
 		public static extern IntPtr SetWindowsHookEx(int idHook, HookProc lpfn, IntPtr hMod, uint dwThreadId);
@@ -74,6 +126,96 @@ namespace DevExpress.CodeRush.Win32 {
 		public static bool GetKeyPressed(Keys keys) {
 			return GetAsyncKeyState((uint)keys) < 0;
 		}
+		/// <summary>
+		/// Shows or hides the caret of the thread's window that owns it.
+		/// </summary>
+		public static bool ShowCaret() {
+			return ShowCaret(IntPtr.Zero);
+		}
+		public static bool HideCaret() {
+			return HideCaret(IntPtr.Zero);
+		}
+		/// <summary>
+		/// The window class name, empty when the window is gone.
+		/// </summary>
+		public static string GetClassName(IntPtr hWnd) {
+			StringBuilder name = new StringBuilder(256);
+			int length = GetClassName(hWnd, name, name.Capacity);
+			return length > 0 ? name.ToString(0, length) : string.Empty;
+		}
+		/// <summary>
+		/// The long form of a path given in short (8.3) names; the path itself when it has none or
+		/// does not exist.
+		/// </summary>
+		public static string GetLongPathName(string path) {
+			if (string.IsNullOrEmpty(path))
+				return path;
+			StringBuilder longPath = new StringBuilder(260);
+			uint length = GetLongPathName(path, longPath, (uint)longPath.Capacity);
+			if (length > longPath.Capacity) {
+				longPath.Capacity = (int)length;
+				length = GetLongPathName(path, longPath, (uint)longPath.Capacity);
+			}
+			return length == 0 || length > longPath.Capacity ? path : longPath.ToString(0, (int)length);
+		}
+		/// <summary>
+		/// Synthesizes a mouse move or button event (coordinates normalized to 0..65535 with Absolute).
+		/// </summary>
+		public static void MouseEvent(MouseEventFlags flags, int dx, int dy, int data, IntPtr extraInfo) {
+			mouse_event((uint)flags, dx, dy, data, extraInfo);
+		}
+		/// <summary>
+		/// The virtual-key code of a key, without its modifiers.
+		/// </summary>
+		public static uint GetKeyValue(Keys key) {
+			return (uint)(key & Keys.KeyCode);
+		}
+		/// <summary>
+		/// Modifier keys are "sealed": they are held down while the keys after them are sent, not
+		/// sent as keys of their own.
+		/// </summary>
+		public static bool IsSealedKey(Keys key) {
+			switch (key & Keys.KeyCode) {
+				case Keys.ShiftKey:
+				case Keys.LShiftKey:
+				case Keys.RShiftKey:
+				case Keys.ControlKey:
+				case Keys.LControlKey:
+				case Keys.RControlKey:
+				case Keys.Menu:
+				case Keys.LMenu:
+				case Keys.RMenu:
+					return true;
+			}
+			return false;
+		}
+		/// <summary>
+		/// Marks the key held down (or released) in the thread's keyboard state, as the window that
+		/// gets the following key messages reads it.
+		/// </summary>
+		public static void SetKeyPressed(Keys key, bool pressed) {
+			byte[] state = new byte[256];
+			if (!GetKeyboardState(state))
+				return;
+			uint index = GetKeyValue(key);
+			state[index] = (byte)(pressed ? state[index] | 0x80 : state[index] & ~0x80);
+			SetKeyboardState(state);
+		}
+		/// <summary>
+		/// The face name and point size of a GDI font handle.
+		/// </summary>
+		public static void GetFontNameAndPointSize(IntPtr hFont, out string fontName, out double pointSize) {
+			using (System.Drawing.Font font = System.Drawing.Font.FromHfont(hFont)) {
+				fontName = font.Name;
+				pointSize = font.SizeInPoints;
+			}
+		}
+		/// <summary>
+		/// Loads a picture file (a bitmap, icon or metafile) as an OLE picture.
+		/// </summary>
+		public static object OleLoadPictureFile(string fileName) {
+			return OleLoadPictureFile((object)fileName);
+		}
 		public static bool AddClipboardFormatListener(IWin32Window window) {
 			return AddClipboardFormatListener(window.Handle);
 		}
@@ -100,6 +242,30 @@ namespace DevExpress.CodeRush.Win32 {
 				return false;
 			}
 		}
+	}
+
+	/// <summary>
+	/// Receives the WinEvents of SetWinEventHook.
+	/// </summary>
+	public delegate void WinEventProc(IntPtr hWinEventHook, uint @event, IntPtr hwnd, uint idObject, uint idChild, uint dwEventThread, uint dwmsEventTime);
+
+	/// <summary>
+	/// mouse_event flags (winuser.h MOUSEEVENTF_*).
+	/// </summary>
+	[Flags]
+	public enum MouseEventFlags {
+		Move = 0x0001,
+		LeftDown = 0x0002,
+		LeftUp = 0x0004,
+		RightDown = 0x0008,
+		RightUp = 0x0010,
+		MiddleDown = 0x0020,
+		MiddleUp = 0x0040,
+		Absolute = 0x8000
+	}
+
+	public static class Guids {
+		public static readonly Guid IID_IAccessible = typeof(Interfaces.IAccessible).GUID;
 	}
 
 	internal static class NativeConstants {

@@ -58,7 +58,7 @@ namespace DevExpress.CodeRush.Core {
     }
     [Browsable(false)]
     public object Images {
-      get { return SharedImages.Images16x16; }
+      get { return DevExpress.CodeRush.StructuralParser.SharedImages.Images16x16; }
     }
     [DefaultValue(-1), Editor(typeof(ImageIndexesEditor), typeof(UITypeEditor)), ImageList("Images")]
     public int ImageIndex {
