@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 
-namespace DevExpress.SolriNex.Core.Testing {
+namespace DevExpress.CodeRush.Core.Testing {
   [Serializable]
   public class NativeTestMethod {
     List<string> _Categories;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-namespace DevExpress.SolriNex.Core.CallStack {
+namespace DevExpress.CodeRush.Core.CallStack {
 	public class ParameterInfo : System.IEquatable<ParameterInfo> {
 		public TypeInfo Type { get; private set; } 
 		public string Name { get; private set; } 
@@ -325,10 +325,10 @@ namespace DevExpress.SolriNex.Core.CallStack {
 										string df = declaration.FullName;
 										string dl = Language;
 										if (string.IsNullOrEmpty(dl))
-											dl = SolriNex.Language.GetLanguageID(typeElement) ?? SolriNex.Language.Active;
+											dl = CodeRush.Language.GetLanguageID(typeElement) ?? CodeRush.Language.Active;
 										if (string.IsNullOrEmpty(dl) || dl == "Unknown")
 											dl = "CSharp";
-										string cf = SolriNex.Language.GetFullTypeName(cn, dl);
+										string cf = CodeRush.Language.GetFullTypeName(cn, dl);
 										if (dn != cn && df != cf) {
 											parametersMatch = false;
 											break;
