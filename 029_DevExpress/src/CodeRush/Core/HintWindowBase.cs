@@ -72,6 +72,18 @@ namespace DevExpress.CodeRush.Core
             }
         }
         /// <summary>
+        /// Shows the hint with its top-left corner at the screen point, moved back onto the
+        /// screen where it would run off it.
+        /// </summary>
+        public void ShowAt(Point point)
+        {
+            Rectangle screen = Screen.FromPoint(point).WorkingArea;
+            int x = Math.Max(screen.Left, Math.Min(point.X, screen.Right - Width));
+            int y = Math.Max(screen.Top, Math.Min(point.Y, screen.Bottom - Height));
+            Location = new Point(x, y);
+            Show();
+        }
+        /// <summary>
         /// Hides the hint, fading it out first when FadeOut is set and it is on screen.
         /// </summary>
         public new virtual void Hide()
