@@ -2,6 +2,7 @@ namespace DevExpress.CodeRush.Core {
     using DevExpress.CodeRush.Diagnostics.Core;
     using DevExpress.ZenmeRix.TextBuffers;
     using DevExpress.ZenmeRix.Win32;
+    using Timer = DevExpress.CodeRush.Win32.Timer;
     using System;
 
     public class EditorIdleHelper {

@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using DevExpress.CodeRush.Win32;
+using Timer = System.Windows.Forms.Timer;
 
 namespace DevExpress.CodeRush.Core {
     public class FrmBigFeedback : Form {
