@@ -1,0 +1,109 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// Writes XML documentation comments: each line starts with the language's prefix (/// or
+	/// '''); the comment's nodes are its XML (elements with their attributes as detail nodes, and
+	/// text), and a comment without nodes is written from its text (Name).
+	/// </summary>
+	public abstract class XmlCodeGenBase : LanguageElementCodeGenBase
+	{
+		XmlDocComment _Comment;
+
+		protected XmlCodeGenBase(CodeGen codeGen)
+			: base(codeGen)
+		{
+		}
+
+		public override bool GenerateElement(LanguageElement element)
+		{
+			XmlDocComment comment = element as XmlDocComment;
+			if (comment == null)
+				return false;
+			GenerateXmlDocComment(comment);
+			return true;
+		}
+
+		/// <summary>The prefix of each line of a doc comment.</summary>
+		protected abstract void GenerateXmlPrefix();
+		/// <summary>What follows the prefix on each line: a space.</summary>
+		protected virtual void StartXmlCommentLine(XmlDocComment xmlComment)
+		{
+			Code.Write(" ");
+		}
+
+		protected virtual void GenerateXmlDocComment(XmlDocComment xmlComment)
+		{
+			XmlDocComment outer = _Comment;
+			_Comment = xmlComment;
+			try
+			{
+				StartLine();
+				if (xmlComment.NodeCount == 0)
+					WriteText(xmlComment.Name);
+				else
+					foreach (object node in xmlComment.Nodes)
+						GenerateXmlNode(node as XmlNode);
+			}
+			finally
+			{
+				_Comment = outer;
+			}
+		}
+
+		void StartLine()
+		{
+			GenerateXmlPrefix();
+			StartXmlCommentLine(_Comment);
+		}
+		/// <summary>Text of the comment: each line break starts a new comment line.</summary>
+		void WriteText(string text)
+		{
+			if (string.IsNullOrEmpty(text))
+				return;
+			string[] lines = text.Replace("\r\n", "\n").Split('\n');
+			for (int i = 0; i < lines.Length; i++)
+			{
+				if (i > 0)
+				{
+					Code.WriteLine();
+					StartLine();
+				}
+				Code.Write(lines[i].Trim());
+			}
+		}
+
+		/// <summary>A node of the comment's XML: text, or an element with its attributes and content.</summary>
+		protected virtual void GenerateXmlNode(XmlNode node)
+		{
+			if (node == null)
+				return;
+			if (node is XmlText)
+			{
+				WriteText(node.Name);
+				return;
+			}
+			GenerateXmlElementOpenTag(node);
+			if (node.NodeCount == 0)
+				return;
+			foreach (object child in node.Nodes)
+				GenerateXmlNode(child as XmlNode);
+			GenerateXmlElementCloseTag(node);
+		}
+		/// <summary>&lt;name attribute="value"&gt;, or &lt;name/&gt; for an element without content.</summary>
+		protected virtual void GenerateXmlElementOpenTag(XmlNode element)
+		{
+			Code.Write("<" + element.Name);
+			for (int i = 0; i < element.DetailNodeCount; i++)
+			{
+				XmlAttribute attribute = element.DetailNodes[i] as XmlAttribute;
+				if (attribute != null)
+					Code.Write(" " + attribute.Name + "=\"" + attribute.Value + "\"");
+			}
+			Code.Write(element.NodeCount == 0 ? "/>" : ">");
+		}
+		protected virtual void GenerateXmlElementCloseTag(XmlNode element)
+		{
+			Code.Write("</" + element.Name + ">");
+		}
+	}
+}
