@@ -790,8 +790,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp.New
                 }
             }
 
-            // Attributes targeting Value skip the target-colon spacing.
-            if (element.TargetType != AttributeTargets.Value)
+            // Attributes without a target have no target colon to space.
+            if (element.TargetType != AttributeTargetType.None)
             {
                 FormattingToken leftColonToken = resultTokens.FindLeadingToken(90, element);
                 if (leftColonToken != null)
@@ -871,9 +871,9 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp.New
             int operatorTokenType = TokensHelper.GetTokenTypeForAssignmentOperator(element.AssignmentOperator);
 
             bool isOneCharOperator = true;
-            if (element != null && element.Operator != null && element.Operator.Text != null)
+            if (element != null)
             {
-                isOneCharOperator = element.Operator.Text.Length == 1;
+                isOneCharOperator = CStatementCodeGenBase.GetAssignmentOperatorText(element.AssignmentOperator).Length == 1;
             }
 
             SetSpacesAroundOperator(element, resultTokens, operatorTokenType, isOneCharOperator);
@@ -1393,7 +1393,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp.New
 
             // Applies only to the if of an else-if chain; a stand-alone if keeps its leading
             // formatting untouched.
-            if (!(element.PreviousNode is Else))
+            if (!(element.PreviousSibling is Else))
             {
                 return;
             }

@@ -32,6 +32,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		HtmlXmlCodeGenBase _HtmlXmlGen;
 		bool _GeneratorsCreated;
 		readonly HashSet<LanguageElement> _Skipped = new HashSet<LanguageElement>();
+		List<KeyValuePair<LanguageElement, CodeGenTokens>> _ToFormat = new List<KeyValuePair<LanguageElement, CodeGenTokens>>();
+		int _Depth;
 
 		protected CodeGen()
 			: this(CodeGenOptions.Default)
@@ -190,9 +192,13 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (element == null)
 				return string.Empty;
 			CodeWriter previous = _Code;
+			List<KeyValuePair<LanguageElement, CodeGenTokens>> previousToFormat = _ToFormat;
+			int previousDepth = _Depth;
 			StringWriter text = new StringWriter(new StringBuilder());
 			Code = CreateCodeWriter(text, linePrefix);
 			_Code.Indent = indent;
+			_ToFormat = new List<KeyValuePair<LanguageElement, CodeGenTokens>>();
+			_Depth = 0;
 			try
 			{
 				GenerateElement(element, generator);
@@ -202,7 +208,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			finally
 			{
 				_Code = previous;
-				_Skipped.Clear();
+				_ToFormat = previousToFormat;
+				_Depth = previousDepth;
+				if (_Depth == 0)
+					_Skipped.Clear();
 			}
 		}
 		CodeWriter CreateCodeWriter(TextWriter writer, string linePrefix)
@@ -224,7 +233,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			return level;
 		}
 
-		/// <summary>Writes the element: its tokens form a list of their own, laid out by FormatTokens.</summary>
+		/// <summary>
+		/// Writes the element: its tokens form a list of their own, laid out by FormatTokens once
+		/// the outermost element is written.
+		/// </summary>
 		public virtual void GenerateElement(LanguageElement element)
 		{
 			GenerateElement(element, null);
@@ -236,6 +248,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			CodeWriter code = _Code;
 			code.BeginElement(element);
 			CodeGenTokens tokens;
+			_Depth++;
 			try
 			{
 				if (generator == null || !generator.GenerateElement(element))
@@ -243,14 +256,23 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			finally
 			{
+				_Depth--;
 				tokens = code.EndElement();
 			}
 			element.NewTokens = tokens;
-			FormatTokens(element, tokens);
+			_ToFormat.Add(new KeyValuePair<LanguageElement, CodeGenTokens>(element, tokens));
+			if (_Depth > 0)
+				return;
+			// Laid out once the whole element is written, inner elements first, so that the line
+			// breaks the enclosing elements write between their children are there to be counted.
+			List<KeyValuePair<LanguageElement, CodeGenTokens>> written = _ToFormat;
+			_ToFormat = new List<KeyValuePair<LanguageElement, CodeGenTokens>>();
+			foreach (KeyValuePair<LanguageElement, CodeGenTokens> item in written)
+				FormatTokens(item.Key, item.Value);
 		}
 		void Dispatch(LanguageElement element)
 		{
-			if (element is ElementList)
+			if (element is ElementList || element is SourceFile)
 			{
 				GenerateElementList(element);
 				return;
@@ -261,7 +283,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			throw new NotSupportedException(string.Format("{0} can't generate code for {1}.", GetType().Name, element.ElementType));
 		}
 
-		/// <summary>Writes the elements of a list, each on a line of its own.</summary>
+		/// <summary>Writes the elements of a list (or a file), each on a line of its own.</summary>
 		protected virtual void GenerateElementList(LanguageElement element)
 		{
 			ExpressionGen.GenerateElementCollection(element.Nodes, string.Empty, true);

@@ -131,15 +131,15 @@ namespace DevExpress.CodeRush.StructuralParser
 				AddFormatting(line[i] == ' ' ? FormattingElementType.WS : FormattingElementType.Tab, 1);
 		}
 
-		/// <summary>Adds formatting after the last token written (before the first one at the start).</summary>
+		/// <summary>
+		/// Adds formatting after the last token written (before the first one at the start); each
+		/// space, tab or line break is an element of its own, which a formatter can remove.
+		/// </summary>
 		void AddFormatting(FormattingElementType type, int count)
 		{
 			FormattingElements target = _LastTextToken == null ? _Leading : _LastTextToken.NewFormattingElements;
-			FormattingElement last = target.Count > 0 ? target[target.Count - 1] as FormattingElement : null;
-			if (last != null && last.Type == type && !last.CreatedByFormattingEngine)
-				last.CountConsecutive += count;
-			else
-				target.Add(new FormattingElement(type, count, false));
+			for (int i = 0; i < count; i++)
+				target.Add(new FormattingElement(type));
 		}
 
 		CodeGenTokens CurrentList { get { return _Lists.Peek(); } }

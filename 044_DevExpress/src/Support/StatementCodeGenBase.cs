@@ -185,17 +185,29 @@ namespace DevExpress.CodeRush.StructuralParser
 			GenerateElementCollection(statement.Nodes, string.Empty, true);
 			Code.DecreaseIndent();
 		}
-		/// <summary>The nodes in braces, each on a line of its own.</summary>
+		/// <summary>
+		/// The nodes in braces, each on a line of its own. Each brace has a space beside the line
+		/// break, which a formatter that keeps the brace on the line leaves in place.
+		/// </summary>
 		protected void GenerateBracedNodes(LanguageElement element)
 		{
+			Code.Write(" ");
 			Code.WriteLine();
-			Code.Write("{");
+			WriteBracedNodes(element);
+		}
+		/// <summary>"{", the nodes indented, "}".</summary>
+		protected void WriteBracedNodes(LanguageElement element)
+		{
+			Code.Write("{ ");
 			Code.WriteLine();
 			Code.IncreaseIndent();
 			GenerateElementCollection(element.Nodes, string.Empty, true);
 			Code.DecreaseIndent();
 			if (element.NodeCount > 0)
+			{
+				Code.Write(" ");
 				Code.WriteLine();
+			}
 			Code.Write("}");
 		}
 
@@ -314,14 +326,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		protected override void GenerateBlockStatement(Block statement)
 		{
-			Code.Write("{");
-			Code.WriteLine();
-			Code.IncreaseIndent();
-			GenerateElementCollection(statement.Nodes, string.Empty, true);
-			Code.DecreaseIndent();
-			if (statement.NodeCount > 0)
-				Code.WriteLine();
-			Code.Write("}");
+			WriteBracedNodes(statement);
 		}
 		protected override void GenerateReturnStatement(Return statement)
 		{

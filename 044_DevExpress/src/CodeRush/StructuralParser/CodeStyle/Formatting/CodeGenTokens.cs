@@ -95,10 +95,6 @@ namespace DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting
 			return Find(type, null, element);
 		}
 		/// <summary>The token in front of the first token of the type (its formatting comes before that token).</summary>
-		public FormattingToken FindLeadingToken(int type)
-		{
-			return GetPreviousToken(FindToken(type));
-		}
 		public FormattingToken FindLeadingToken(int type, string value)
 		{
 			return GetPreviousToken(FindToken(type, value));
@@ -106,6 +102,12 @@ namespace DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting
 		public FormattingToken FindLeadingToken(int type, LanguageElement element)
 		{
 			return GetPreviousToken(FindToken(type, element));
+		}
+
+		/// <summary>The token in front of the element's first token of the type.</summary>
+		public FormattingToken GetPreviousToken(int type, LanguageElement element)
+		{
+			return FindLeadingToken(type, element);
 		}
 
 		FormattingToken Find(int type, string value, LanguageElement element)

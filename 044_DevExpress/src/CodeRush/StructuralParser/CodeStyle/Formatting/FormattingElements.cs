@@ -3,9 +3,16 @@ using System.Text;
 
 namespace DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting
 {
-	/// <summary>An item that stands between two tokens of generated code: white space or a line break.</summary>
+	/// <summary>An item that stands between two tokens of generated code: white space, a line break, a comment or a directive.</summary>
 	public interface IFormattingElement
 	{
+	}
+
+	/// <summary>An element of the code (a comment, a directive) that stands among the formatting after a token.</summary>
+	public interface ILanguageFormattingElement : IFormattingElement
+	{
+		/// <summary>The formatting list that holds the element, or null.</summary>
+		FormattingElements ParentFormattingElements { get; }
 	}
 
 	/// <summary>The kinds of formatting between tokens.</summary>

@@ -1,0 +1,21 @@
+namespace DevExpress.CodeRush.StructuralParser.CSharp
+{
+	/// <summary>Writes XML doc comments with the C# "///" prefix; each comment ends its line.</summary>
+	public class CSharpXmlCodeGen : XmlCodeGenBase
+	{
+		public CSharpXmlCodeGen(CodeGen codeGen)
+			: base(codeGen)
+		{
+		}
+
+		protected override void GenerateXmlPrefix()
+		{
+			Code.Write("///");
+		}
+		protected override void GenerateXmlDocComment(XmlDocComment xmlComment)
+		{
+			base.GenerateXmlDocComment(xmlComment);
+			Code.WriteLine();
+		}
+	}
+}
