@@ -123,6 +123,29 @@ namespace StructuralParser.CSharp.Tests
 			Assert.IsType<Assignment>(loop.Nodes[0]);
 		}
 
+		[Fact]
+		public void ExpressionParser_ReadsAnExpressionWhereItStands()
+		{
+			ExpressionParserBase parser = new CSharp30Parser().ExpressionParser;
+
+			// the text starts on line 5 at offset 10 of its document
+			Expression sum = parser.Parse(new SourceStringReader("items.Count + Size(1)", 5, 10));
+			BinaryOperatorExpression add = Assert.IsType<BinaryOperatorExpression>(sum);
+			Assert.Equal(BinaryOperatorType.Add, add.BinaryOperator);
+			Assert.Equal(new SourceRange(5, 10, 5, 31), add.Range);
+			QualifiedElementReference count = Assert.IsType<QualifiedElementReference>(add.LeftSide);
+			Assert.Equal(new SourceRange(5, 16, 5, 21), count.NameRange);
+			Assert.Equal("items", count.Qualifier.Name);
+			MethodCallExpression call = Assert.IsType<MethodCallExpression>(add.RightSide);
+			Assert.Equal("Size", call.Name);
+			Assert.Same(call, call.Arguments[0].Parent);
+
+			TypeReferenceExpression type = parser.ParseTypeReferenceExpression("System.Collections.Generic.List<int>");
+			Assert.Equal("List", type.Name);
+			Assert.Equal("int", type.TypeArguments[0].Name);
+			Assert.Equal("Generic", type.Qualifier.Name);
+		}
+
 		[Theory]
 		[InlineData("153_TestNamespace/src/GreetingProvider.cs")]
 		[InlineData("153_TestNamespace/src/NestingHost.cs")]

@@ -131,6 +131,30 @@ namespace DevExpress.CodeRush.StructuralParser {
 			return null;
 		}
 		/// <summary>
+		/// Parses a file that belongs to no project (a miscellaneous file); a language whose
+		/// parse needs no project parses it as any other file.
+		/// </summary>
+		public virtual LanguageElement ParseMiskFile(ParserContext parserContext, ISourceReader reader) {
+			return Parse(parserContext, reader);
+		}
+		ExpressionParserBase _ExpressionParser;
+		/// <summary>
+		/// The parser of this language's expressions, made once; null for a language without them.
+		/// </summary>
+		public ExpressionParserBase ExpressionParser {
+			get {
+				if (_ExpressionParser == null)
+					_ExpressionParser = CreateExpressionParser();
+				return _ExpressionParser;
+			}
+		}
+		/// <summary>
+		/// A new parser of this language's expressions, or null for a language without them.
+		/// </summary>
+		public virtual ExpressionParserBase CreateExpressionParser() {
+			return null;
+		}
+		/// <summary>
 		/// The inverter of this language's expressions, or null where the default one serves.
 		/// </summary>
 		public virtual IExpressionInverter CreateExpressionInverter() {
@@ -141,6 +165,28 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public LanguageElement RegionContext { get; set; }
 		public TextStringCollection TextStrings { get; set; }
 		public LanguageElement CompilerDirectiveContext { get; set; }
+	}
+
+	/// <summary>
+	/// Reads one expression or type reference of a language on its own (text typed by the user,
+	/// a type name held as a string), with the positions of the reader's start.
+	/// </summary>
+	public abstract class ExpressionParserBase {
+		protected ExpressionParserBase(ParserBase parser) {
+			Parser = parser;
+		}
+		/// <summary>The language's parser this expression parser belongs to.</summary>
+		public ParserBase Parser { get; private set; }
+		public abstract Expression Parse(ISourceReader reader);
+		public abstract TypeReferenceExpression ParseTypeReferenceExpression(string expression);
+		/// <summary>
+		/// The type reference the reader's text names. A language that keeps the reader's start
+		/// position overrides this; here the text is read as a string.
+		/// </summary>
+		public virtual TypeReferenceExpression ParseTypeReferenceExpression(ISourceReader reader) {
+			TextReader textReader = reader as TextReader;
+			return ParseTypeReferenceExpression(textReader == null ? string.Empty : textReader.ReadToEnd());
+		}
 	}
 
 	/// <summary>

@@ -62,6 +62,11 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			return result;
 		}
 
+		public override ExpressionParserBase CreateExpressionParser()
+		{
+			return new CSharpExpressionParser(this);
+		}
+
 		/// <summary>A fragment of statements reads as the top-level statements of a file.</summary>
 		static CompilationUnitSyntax ParseAsStatements(string code)
 		{
@@ -96,7 +101,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			return new CSharpTreeBuilder(startLine, startOffset, regions, strings);
 		}
 
-		static string ReadText(ISourceReader reader)
+		internal static string ReadText(ISourceReader reader)
 		{
 			TextReader textReader = reader as TextReader;
 			return textReader == null ? string.Empty : textReader.ReadToEnd();

@@ -11,10 +11,12 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 	/// </summary>
 	internal partial class CSharpTreeBuilder
 	{
-		Expression BuildExpression(ExpressionSyntax syntax)
+		internal Expression BuildExpression(ExpressionSyntax syntax)
 		{
 			if (syntax == null)
 				return null;
+			if (_Text == null)
+				_Text = syntax.SyntaxTree.GetText();
 			Expression result = BuildExpressionCore(syntax);
 			if (result.Range.IsEmpty)
 				result.SetRange(GetRange(syntax));
@@ -151,11 +153,21 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			}
 			AssignmentExpressionSyntax assignment = syntax as AssignmentExpressionSyntax;
 			if (assignment != null)
-				return new AssignmentExpression(BuildExpression(assignment.Left), assignment.OperatorToken.Text, BuildExpression(assignment.Right));
+				return new AssignmentExpression(BuildAssigned(assignment.Left), assignment.OperatorToken.Text, BuildExpression(assignment.Right));
 			BinaryExpressionSyntax binary = syntax as BinaryExpressionSyntax;
 			if (binary != null)
 				return BuildBinary(binary);
 			return BuildSnippet(syntax);
+		}
+
+		/// <summary>The target of an assignment: a reference there is written to.</summary>
+		Expression BuildAssigned(ExpressionSyntax syntax)
+		{
+			Expression result = BuildExpression(syntax);
+			ElementReferenceExpression reference = result as ElementReferenceExpression;
+			if (reference != null)
+				reference.IsModified = true;
+			return result;
 		}
 
 		Expression BuildSnippet(SyntaxNode syntax)
@@ -369,10 +381,12 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		}
 
 		#region Type references
-		TypeReferenceExpression BuildType(TypeSyntax syntax)
+		internal TypeReferenceExpression BuildType(TypeSyntax syntax)
 		{
 			if (syntax == null)
 				return null;
+			if (_Text == null)
+				_Text = syntax.SyntaxTree.GetText();
 			TypeReferenceExpression result;
 			switch (syntax.Kind())
 			{

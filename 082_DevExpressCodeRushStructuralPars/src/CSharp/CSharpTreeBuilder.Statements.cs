@@ -165,7 +165,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		{
 			AssignmentExpressionSyntax assignment = syntax as AssignmentExpressionSyntax;
 			if (assignment != null)
-				return new Assignment(BuildExpression(assignment.Left), Assignment.GetAssignmentOperatorType(assignment.OperatorToken.Text), BuildExpression(assignment.Right));
+				return new Assignment(BuildAssigned(assignment.Left), Assignment.GetAssignmentOperatorType(assignment.OperatorToken.Text), BuildExpression(assignment.Right));
 			InvocationExpressionSyntax invocation = syntax as InvocationExpressionSyntax;
 			if (invocation != null)
 			{

@@ -77,6 +77,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		public void BuildFile(LanguageElement context, CompilationUnitSyntax unit, SyntaxTree tree)
 		{
 			_Text = tree.GetText();
+			if (context is SourceFile)
+				context.SetRange(GetRange(unit.FullSpan));
 			_Containers.Add(context);
 			AddUsings(context, unit.Usings);
 			AddAttributeLists(context, unit.AttributeLists, true);
