@@ -416,9 +416,13 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				case SyntaxKind.ArrayType:
 					ArrayTypeSyntax arrayType = (ArrayTypeSyntax)syntax;
 					result = BuildType(arrayType.ElementType);
-					for (int i = arrayType.RankSpecifiers.Count - 1; i >= 0; i--)
+					// T[][,] is an array (rank 1) of T[,]; each array covers T and the ranks written up to its own.
+					int count = arrayType.RankSpecifiers.Count;
+					for (int i = count - 1; i >= 0; i--)
+					{
 						result = new TypeReferenceExpression(result, arrayType.RankSpecifiers[i].Rank);
-					result.SetRange(GetRange(syntax));
+						result.SetRange(GetRange(arrayType.ElementType, arrayType.RankSpecifiers[count - 1 - i]));
+					}
 					return result;
 				case SyntaxKind.NullableType:
 					result = new TypeReferenceExpression(BuildType(((NullableTypeSyntax)syntax).ElementType), true);
