@@ -362,8 +362,11 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					AddTypeParameters(result, method.TypeParameterList, method.ConstraintClauses);
 					break;
 				case SyntaxKind.ConstructorDeclaration:
-					name = ((ConstructorDeclarationSyntax)syntax).Identifier;
+					ConstructorDeclarationSyntax constructor = (ConstructorDeclarationSyntax)syntax;
+					name = constructor.Identifier;
 					result.MethodType = MethodTypeEnum.Constructor;
+					if (constructor.Initializer != null)
+						result.Initializer = BuildConstructorInitializer(constructor.Initializer);
 					break;
 				case SyntaxKind.DestructorDeclaration:
 					name = ((DestructorDeclarationSyntax)syntax).Identifier;
@@ -398,6 +401,19 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			AddParameters(result, syntax.ParameterList);
 			parent.AddNode(result);
 			AddBody(result, syntax.Body, syntax.ExpressionBody, !IsVoid(returnType) && result.MethodType != MethodTypeEnum.Constructor);
+		}
+
+		/// <summary>: base(...) or : this(...): the called constructor is the first node, the arguments detail nodes.</summary>
+		ConstructorInitializer BuildConstructorInitializer(ConstructorInitializerSyntax syntax)
+		{
+			ConstructorInitializer result = Ranged(new ConstructorInitializer(), syntax);
+			bool isBase = syntax.IsKind(SyntaxKind.BaseConstructorInitializer);
+			result.Target = isBase ? InitializerTarget.Base : InitializerTarget.This;
+			Expression target = isBase ? (Expression)new BaseReferenceExpression("base", GetRange(syntax.ThisOrBaseKeyword)) : new ThisReferenceExpression("this", GetRange(syntax.ThisOrBaseKeyword));
+			result.AddNode(target);
+			foreach (ArgumentSyntax argument in syntax.ArgumentList.Arguments)
+				result.AddArgument(BuildArgument(argument));
+			return result;
 		}
 
 		static bool IsVoid(TypeSyntax type)
