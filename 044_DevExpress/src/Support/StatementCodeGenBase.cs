@@ -360,10 +360,16 @@ namespace DevExpress.CodeRush.StructuralParser
 			Code.Write(statement.Label);
 			WriteSemicolon(false);
 		}
+		/// <summary>"name:"; a label that ends its block labels an empty statement, as one must label a statement.</summary>
 		protected override void GenerateLabelStatement(Label statement)
 		{
 			Code.Write(statement.Name);
 			Code.Write(":");
+			if (statement.NextSibling == null)
+			{
+				Code.Write(" ");
+				WriteSemicolon(false);
+			}
 		}
 		protected override void GenerateAssignmentStatement(Assignment statement)
 		{

@@ -87,6 +87,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			CodeGen.GenerateElement(attribute.Qualifier);
 			Code.Write(delimiter);
 		}
+		/// <summary>The comment; one on its own (not in a list of nodes, which breaks the lines between them) ends its line.</summary>
 		protected override void GenerateComment(Comment comment)
 		{
 			string text = comment.Name ?? string.Empty;
@@ -94,7 +95,8 @@ namespace DevExpress.CodeRush.StructuralParser
 				Code.Write("/*" + text + "*/");
 			else
 				Code.Write("//" + text);
-			Code.WriteLine();
+			if (comment.Parent == null)
+				Code.WriteLine();
 		}
 	}
 }

@@ -242,15 +242,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		}
 		protected override void GenerateBinaryOperatorExpression(BinaryOperatorExpression expression)
 		{
-			string text;
-			if (expression is ConditionalTypeCast)
-				text = "as";
-			else if (expression is TypeCheck)
-				text = "is";
-			else if (expression is NullCoalescingExpression)
-				text = "??";
-			else
-				text = expression.OperatorText;
+			string text = TokensHelper.GetOperatorText(expression);
 			CodeGen.GenerateElement(expression.LeftSide);
 			WriteOperator(text);
 			CodeGen.GenerateElement(expression.RightSide);

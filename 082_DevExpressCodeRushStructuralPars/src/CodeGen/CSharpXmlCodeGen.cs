@@ -1,6 +1,6 @@
 namespace DevExpress.CodeRush.StructuralParser.CSharp
 {
-	/// <summary>Writes XML doc comments with the C# "///" prefix; each comment ends its line.</summary>
+	/// <summary>Writes XML doc comments with the C# "///" prefix; one on its own (not in a list of nodes) ends its line.</summary>
 	public class CSharpXmlCodeGen : XmlCodeGenBase
 	{
 		public CSharpXmlCodeGen(CodeGen codeGen)
@@ -15,7 +15,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		protected override void GenerateXmlDocComment(XmlDocComment xmlComment)
 		{
 			base.GenerateXmlDocComment(xmlComment);
-			Code.WriteLine();
+			if (xmlComment.Parent == null)
+				Code.WriteLine();
 		}
 	}
 }

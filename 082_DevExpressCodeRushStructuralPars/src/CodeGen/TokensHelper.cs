@@ -69,16 +69,71 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			return true;
 		}
 
+		/// <summary>The operator of the expression as C# writes it.</summary>
+		public static string GetOperatorText(BinaryOperatorExpression expression)
+		{
+			if (expression is ConditionalTypeCast)
+				return "as";
+			if (expression is TypeCheck)
+				return "is";
+			if (expression is NullCoalescingExpression)
+				return "??";
+			RelationalOperation relational = expression as RelationalOperation;
+			if (relational != null)
+				switch (relational.RelationalOperator)
+				{
+					case RelationalOperator.Equality:
+					case RelationalOperator.IdentityEquality:
+					case RelationalOperator.ValueEquality: return "==";
+					case RelationalOperator.Inequality:
+					case RelationalOperator.IdentityInequality:
+					case RelationalOperator.ValueInequality: return "!=";
+					case RelationalOperator.LessThan: return "<";
+					case RelationalOperator.LessOrEqual: return "<=";
+					case RelationalOperator.GreaterThan: return ">";
+					case RelationalOperator.GreaterOrEqual: return ">=";
+				}
+			LogicalOperation logical = expression as LogicalOperation;
+			if (logical != null)
+				switch (logical.LogicalOperator)
+				{
+					case LogicalOperator.And: return "&";
+					case LogicalOperator.Or: return "|";
+					case LogicalOperator.ExclusiveOr: return "^";
+					case LogicalOperator.ShortCircuitAnd: return "&&";
+					case LogicalOperator.ShortCircuitOr: return "||";
+				}
+			switch (expression.BinaryOperator)
+			{
+				case BinaryOperatorType.Add: return "+";
+				case BinaryOperatorType.Subtract: return "-";
+				case BinaryOperatorType.Multiply: return "*";
+				case BinaryOperatorType.Divide: return "/";
+				case BinaryOperatorType.Modulus: return "%";
+				case BinaryOperatorType.ShiftLeft: return "<<";
+				case BinaryOperatorType.ShiftRight: return ">>";
+				case BinaryOperatorType.UnsignedShiftRight: return ">>>";
+				case BinaryOperatorType.BitwiseAnd: return "&";
+				case BinaryOperatorType.BitwiseOr: return "|";
+				case BinaryOperatorType.ExclusiveOr: return "^";
+				case BinaryOperatorType.BooleanAnd: return "&&";
+				case BinaryOperatorType.BooleanOr: return "||";
+				case BinaryOperatorType.ValueEquality:
+				case BinaryOperatorType.IdentityEquality: return "==";
+				case BinaryOperatorType.ValueInequality:
+				case BinaryOperatorType.IdentityInequality: return "!=";
+				case BinaryOperatorType.LessThan: return "<";
+				case BinaryOperatorType.LessThanOrEqual: return "<=";
+				case BinaryOperatorType.GreaterThan: return ">";
+				case BinaryOperatorType.GreaterThanOrEqual: return ">=";
+				case BinaryOperatorType.Is: return "is";
+			}
+			return expression.OperatorText;
+		}
 		/// <summary>The token of the expression's operator.</summary>
 		public static int GetBinaryOperatorTokenType(BinaryOperatorExpression expression)
 		{
-			if (expression is ConditionalTypeCast)
-				return GetTokenType("as");
-			if (expression is TypeCheck)
-				return GetTokenType("is");
-			if (expression is NullCoalescingExpression)
-				return GetTokenType("??");
-			return GetTokenType(expression.OperatorText);
+			return GetTokenType(GetOperatorText(expression));
 		}
 		public static int GetTokenTypeForAssignmentOperator(AssignmentOperatorType type)
 		{
@@ -86,7 +141,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		}
 		public static int GetLogicalOperationTokenType(LogicalOperation expression, LogicalOperator logicalOperator)
 		{
-			return GetTokenType(expression.OperatorText);
+			return GetTokenType(GetOperatorText(expression));
 		}
 	}
 }

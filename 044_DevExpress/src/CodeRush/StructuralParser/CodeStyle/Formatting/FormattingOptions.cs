@@ -42,8 +42,6 @@ namespace DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting
 			PlaceAutoImplementedPropertyOnSingleLine = true;
 			PlaceCatchStatementOnNewLine = true;
 			PlaceCloseBraceOnNewLineForAnonymousMethods = true;
-			PlaceCloseBraceOnNewLineForAnonymousTypes = true;
-			PlaceCloseBraceOnNewLineForArrayObjectAndCollInitializers = true;
 			PlaceCloseBraceOnNewLineForBlocksUnderCaseStatement = true;
 			PlaceCloseBraceOnNewLineForCodeBlocks = true;
 			PlaceCloseBraceOnNewLineForLambdaExpressions = true;
@@ -60,8 +58,6 @@ namespace DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting
 			PlaceMethodAttributeOnSeparateLine = true;
 			PlaceMultipleAttributesOnTheirOwnLine = true;
 			PlaceOpenBraceOnNewLineForAnonymousMethods = true;
-			PlaceOpenBraceOnNewLineForAnonymousTypes = true;
-			PlaceOpenBraceOnNewLineForArrayObjectAndCollInitializers = true;
 			PlaceOpenBraceOnNewLineForBlocksUnderCaseStatement = true;
 			PlaceOpenBraceOnNewLineForCodeBlocks = true;
 			PlaceOpenBraceOnNewLineForLambdaExpressions = true;
