@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 
 namespace DevExpress.CodeRush.StructuralParser
@@ -116,12 +117,24 @@ namespace DevExpress.CodeRush.StructuralParser
 		protected abstract void GenerateTryStatement(Try statement);
 		protected abstract void GenerateCatchStatement(Catch statement);
 		protected abstract void GenerateFinallyStatement(Finally statement);
-		protected abstract void GenerateUsingStatement(UsingStatement statement);
+		/// <summary>C#'s using statement; a language without one can't write it.</summary>
+		protected virtual void GenerateUsingStatement(UsingStatement statement)
+		{
+			throw NotInLanguage(statement);
+		}
 		protected abstract void GenerateLockStatement(Lock statement);
 		protected abstract void GenerateCheckedStatement(Checked statement);
 		protected abstract void GenerateUncheckedStatement(Unchecked statement);
 		protected abstract void GenerateFixedStatement(Fixed statement);
-		protected abstract void GenerateUnsafeStatement(UnsafeStatement statement);
+		/// <summary>C#'s unsafe block; a language without one can't write it.</summary>
+		protected virtual void GenerateUnsafeStatement(UnsafeStatement statement)
+		{
+			throw NotInLanguage(statement);
+		}
+		protected NotSupportedException NotInLanguage(LanguageElement element)
+		{
+			return new NotSupportedException(string.Format("{0} can't write {1}.", CodeGen.GetType().Name, element.ElementType));
+		}
 		protected abstract void GenerateWithStatement(With statement);
 		protected abstract void GenerateBlockStatement(Block statement);
 		protected abstract void GenerateReturnStatement(Return statement);
