@@ -163,7 +163,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return GenerateText(element, null, string.Empty, calculateIndent ? GetIndentLevel(element) : 0);
 		}
-		/// <summary>Writes the element's code to the writer (the current one when it is Code).</summary>
+		/// <summary>
+		/// Writes the element's code to the writer (the current one when it is Code); called
+		/// outside any generation, the text goes out to the writer's TextWriter.
+		/// </summary>
 		public void GenerateCode(CodeWriter code, LanguageElement element)
 		{
 			if (code == null || element == null)
@@ -174,6 +177,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			try
 			{
 				GenerateElement(element);
+				if (_Depth == 0)
+					code.Flush();
 			}
 			finally
 			{

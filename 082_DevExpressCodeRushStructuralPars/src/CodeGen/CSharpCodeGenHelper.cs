@@ -55,7 +55,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				WriteKeywords(code, "override");
 			if (element.IsSealed)
 				WriteKeywords(code, "sealed");
-			if (element.IsReadOnly)
+			if (element.IsReadOnly && (element is BaseVariable || element is TypeDeclaration))
 				WriteKeywords(code, "readonly");
 			if (element.IsVolatile && !(element is Volatile))
 				WriteKeywords(code, "volatile");

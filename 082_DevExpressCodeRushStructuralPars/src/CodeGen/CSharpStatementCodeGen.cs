@@ -19,13 +19,16 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		}
 
 		#region Accessors
-		/// <summary>"get", "set", "add" or "remove", after its attributes and visibility; then its body, or a semicolon when it has none.</summary>
+		/// <summary>
+		/// "get", "set", "add" or "remove", after its attributes and visibility; then its body
+		/// (also an empty one that was read with its braces), or a semicolon when it has none.
+		/// </summary>
 		void GenerateAccessor(Accessor accessor, string keyword)
 		{
 			CSharpCodeGenHelper.WriteAttributes(CodeGen, accessor);
 			CSharpCodeGenHelper.WriteModifiers(Code, accessor);
 			Code.Write(keyword);
-			if (accessor.NodeCount > 0 || accessor.HasDelimitedBlock)
+			if (accessor.NodeCount > 0 || accessor.HasDelimitedBlock || !accessor.BlockStart.IsEmpty)
 				CSharpCodeGenHelper.WriteBody(this, accessor);
 			else
 				Code.Write(";");
