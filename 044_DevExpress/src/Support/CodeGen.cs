@@ -291,7 +291,17 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>Writes the elements of a list (or a file), each on a line of its own.</summary>
 		protected virtual void GenerateElementList(LanguageElement element)
 		{
-			ExpressionGen.GenerateElementCollection(element.Nodes, string.Empty, true);
+			bool first = true;
+			foreach (object item in element.Nodes)
+			{
+				LanguageElement node = item as LanguageElement;
+				if (node == null || TakeSkipped(node))
+					continue;
+				if (!first)
+					_Code.WriteLine();
+				first = false;
+				GenerateElement(node);
+			}
 		}
 
 		/// <summary>
