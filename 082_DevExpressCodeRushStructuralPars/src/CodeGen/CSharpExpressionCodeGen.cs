@@ -147,13 +147,13 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		protected override void GenerateElementReferenceExpression(ElementReferenceExpression expression)
 		{
 			WriteQualifier(expression.Qualifier, ".");
-			CSharpCodeGenHelper.WriteName(Code, expression.Name);
+			CodeGenHelper.WriteName(Code, expression.Name);
 			WriteTypeArguments(expression);
 		}
 		protected override void GenerateMethodReferenceExpression(MethodReferenceExpression expression)
 		{
 			WriteQualifier(expression.Qualifier, ".");
-			CSharpCodeGenHelper.WriteName(Code, expression.Name);
+			CodeGenHelper.WriteName(Code, expression.Name);
 			WriteTypeArguments(expression);
 		}
 		protected override void GenerateBaseReferenceExpression(BaseReferenceExpression expression)
@@ -215,7 +215,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		}
 		protected override void GenerateMemberInitializerExpression(MemberInitializerExpression expression)
 		{
-			CSharpCodeGenHelper.WriteName(Code, expression.Name);
+			CodeGenHelper.WriteName(Code, expression.Name);
 			WriteOperator("=");
 			CodeGen.GenerateElement(expression.Value);
 		}
@@ -336,12 +336,12 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			if (single != null && single.MemberTypeReference == null && single.Direction == ArgumentDirection.In)
 				CodeGen.GenerateElement(single);
 			else
-				CSharpCodeGenHelper.WriteParameters(this, expression.Parameters, "(", ")");
+				CodeGenHelper.WriteParameters(this, expression.Parameters, "(", ")");
 			WriteOperator("=>");
 			if (expression.NodeCount == 1 && expression.Nodes[0] is Expression)
 				CodeGen.GenerateElement((Expression)expression.Nodes[0]);
 			else
-				CSharpCodeGenHelper.WriteBody(this, expression);
+				CodeGenHelper.WriteBody(this, expression);
 		}
 		protected override void GenerateAnonymousMethodExpression(AnonymousMethodExpression expression)
 		{
@@ -352,8 +352,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			}
 			Code.Write("delegate");
 			if (expression.ParameterCount > 0 || !expression.ParameterListOmitted)
-				CSharpCodeGenHelper.WriteParameters(this, expression.Parameters, "(", ")");
-			CSharpCodeGenHelper.WriteBody(this, expression);
+				CodeGenHelper.WriteParameters(this, expression.Parameters, "(", ")");
+			CodeGenHelper.WriteBody(this, expression);
 		}
 
 		/// <summary>The clauses of the query, one after another.</summary>

@@ -25,8 +25,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		{
 			if (var.PreviousVariable == null)
 			{
-				CSharpCodeGenHelper.WriteAttributes(CodeGen, var);
-				CSharpCodeGenHelper.WriteModifiers(Code, var);
+				CodeGenHelper.WriteAttributes(CodeGen, var);
+				CodeGenHelper.WriteModifiers(Code, var);
 				if (var is Const || var.IsConst)
 				{
 					Code.Write("const");
@@ -35,10 +35,10 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				if (var is ImplicitVariable)
 					Code.Write("var");
 				else
-					CSharpCodeGenHelper.WriteMemberType(CodeGen, var, null);
+					CodeGenHelper.WriteMemberType(CodeGen, var, null);
 				Code.Write(" ");
 			}
-			CSharpCodeGenHelper.WriteName(Code, var.Name);
+			CodeGenHelper.WriteName(Code, var.Name);
 			if (value != null)
 			{
 				Code.Write(" ");
@@ -104,7 +104,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				CodeGen.GenerateElement(expression.MemberTypeReference);
 				Code.Write(" ");
 			}
-			CSharpCodeGenHelper.WriteName(Code, expression.Name);
+			CodeGenHelper.WriteName(Code, expression.Name);
 			if (expression.Expression != null)
 			{
 				Code.Write(" ");
@@ -118,7 +118,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		#region Parameters
 		protected override void GenerateParameter(Param param)
 		{
-			CSharpCodeGenHelper.WriteAttributes(CodeGen, param);
+			CodeGenHelper.WriteAttributes(CodeGen, param);
 			switch (param.Direction)
 			{
 				case ArgumentDirection.Ref:
@@ -139,10 +139,10 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			}
 			if (param.MemberTypeReference != null || !string.IsNullOrEmpty(param.MemberType))
 			{
-				CSharpCodeGenHelper.WriteMemberType(CodeGen, param, null);
+				CodeGenHelper.WriteMemberType(CodeGen, param, null);
 				Code.Write(" ");
 			}
-			CSharpCodeGenHelper.WriteName(Code, param.Name);
+			CodeGenHelper.WriteName(Code, param.Name);
 			if (param.DefaultValueExpression != null)
 			{
 				Code.Write(" ");
@@ -179,12 +179,12 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		}
 		protected override void GenerateMethod(Method method)
 		{
-			CSharpCodeGenHelper.WriteAttributes(CodeGen, method);
-			CSharpCodeGenHelper.WriteModifiers(Code, method);
+			CodeGenHelper.WriteAttributes(CodeGen, method);
+			CodeGenHelper.WriteModifiers(Code, method);
 			switch (method.MethodType)
 			{
 				case MethodTypeEnum.Constructor:
-					CSharpCodeGenHelper.WriteName(Code, method.Name);
+					CodeGenHelper.WriteName(Code, method.Name);
 					break;
 				case MethodTypeEnum.Destructor:
 				case MethodTypeEnum.Finalizer:
@@ -195,26 +195,26 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					Code.Write(" ");
 					Code.Write("operator");
 					Code.Write(" ");
-					CSharpCodeGenHelper.WriteMemberType(CodeGen, method, "object");
+					CodeGenHelper.WriteMemberType(CodeGen, method, "object");
 					break;
 				case MethodTypeEnum.Operator:
-					CSharpCodeGenHelper.WriteMemberType(CodeGen, method, "void");
+					CodeGenHelper.WriteMemberType(CodeGen, method, "void");
 					Code.Write(" ");
 					Code.Write(method.Name.StartsWith("operator") ? method.Name : "operator " + method.Name);
 					break;
 				default:
-					CSharpCodeGenHelper.WriteMemberType(CodeGen, method, method.MethodType == MethodTypeEnum.Void ? "void" : "object");
+					CodeGenHelper.WriteMemberType(CodeGen, method, method.MethodType == MethodTypeEnum.Void ? "void" : "object");
 					Code.Write(" ");
 					GenerateQualifiedName(method);
-					CSharpCodeGenHelper.WriteTypeParameters(CodeGen, method);
+					CodeGenHelper.WriteTypeParameters(CodeGen, method);
 					break;
 			}
-			CSharpCodeGenHelper.WriteParameters(this, method.Parameters, "(", ")");
+			CodeGenHelper.WriteParameters(this, method.Parameters, "(", ")");
 			if (method.Initializer != null)
 				CodeGen.GenerateElement(method.Initializer);
-			CSharpCodeGenHelper.WriteConstraints(CodeGen, method);
+			CodeGenHelper.WriteConstraints(CodeGen, method);
 			if (HasBody(method))
-				CSharpCodeGenHelper.WriteBody(this, method);
+				CodeGenHelper.WriteBody(this, method);
 			else
 				Code.Write(";");
 		}
@@ -226,16 +226,16 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				CodeGen.GenerateElement(member.NameQualifier);
 				Code.Write(".");
 			}
-			CSharpCodeGenHelper.WriteName(Code, member.Name);
+			CodeGenHelper.WriteName(Code, member.Name);
 		}
 		#endregion
 
 		#region Properties and events
 		protected override void GenerateProperty(Property property)
 		{
-			CSharpCodeGenHelper.WriteAttributes(CodeGen, property);
-			CSharpCodeGenHelper.WriteModifiers(Code, property);
-			CSharpCodeGenHelper.WriteMemberType(CodeGen, property, "object");
+			CodeGenHelper.WriteAttributes(CodeGen, property);
+			CodeGenHelper.WriteModifiers(Code, property);
+			CodeGenHelper.WriteMemberType(CodeGen, property, "object");
 			Code.Write(" ");
 			if (property.IsIndexed)
 			{
@@ -245,7 +245,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					Code.Write(".");
 				}
 				Code.Write("this");
-				CSharpCodeGenHelper.WriteParameters(this, property.Parameters, "[", "]");
+				CodeGenHelper.WriteParameters(this, property.Parameters, "[", "]");
 			}
 			else
 				GenerateQualifiedName(property);
@@ -276,11 +276,11 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		/// <summary>A field-like event ("event EventHandler Changed;"), or one with add and remove accessors.</summary>
 		protected override void GenerateEvent(Event member)
 		{
-			CSharpCodeGenHelper.WriteAttributes(CodeGen, member);
-			CSharpCodeGenHelper.WriteModifiers(Code, member);
+			CodeGenHelper.WriteAttributes(CodeGen, member);
+			CodeGenHelper.WriteModifiers(Code, member);
 			Code.Write("event");
 			Code.Write(" ");
-			CSharpCodeGenHelper.WriteMemberType(CodeGen, member, "EventHandler");
+			CodeGenHelper.WriteMemberType(CodeGen, member, "EventHandler");
 			Code.Write(" ");
 			GenerateQualifiedName(member);
 			if (member.Adder == null && member.Remover == null)
@@ -293,23 +293,23 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		#region Delegates and enum members
 		protected override void GenerateDelegate(DelegateDefinition member)
 		{
-			CSharpCodeGenHelper.WriteAttributes(CodeGen, member);
-			CSharpCodeGenHelper.WriteModifiers(Code, member);
+			CodeGenHelper.WriteAttributes(CodeGen, member);
+			CodeGenHelper.WriteModifiers(Code, member);
 			Code.Write("delegate");
 			Code.Write(" ");
-			CSharpCodeGenHelper.WriteType(CodeGen, member.MemberTypeReference, member.MemberType, "void");
+			CodeGenHelper.WriteType(CodeGen, member.MemberTypeReference, member.MemberType, "void");
 			Code.Write(" ");
-			CSharpCodeGenHelper.WriteName(Code, member.Name);
-			CSharpCodeGenHelper.WriteTypeParameters(CodeGen, member);
-			CSharpCodeGenHelper.WriteParameters(this, member.Parameters, "(", ")");
-			CSharpCodeGenHelper.WriteConstraints(CodeGen, member);
+			CodeGenHelper.WriteName(Code, member.Name);
+			CodeGenHelper.WriteTypeParameters(CodeGen, member);
+			CodeGenHelper.WriteParameters(this, member.Parameters, "(", ")");
+			CodeGenHelper.WriteConstraints(CodeGen, member);
 			Code.Write(";");
 		}
 		/// <summary>"Name = value", with a comma after every member but the last.</summary>
 		protected override void GenerateEnumElement(EnumElement element)
 		{
-			CSharpCodeGenHelper.WriteAttributes(CodeGen, element);
-			CSharpCodeGenHelper.WriteName(Code, element.Name);
+			CodeGenHelper.WriteAttributes(CodeGen, element);
+			CodeGenHelper.WriteName(Code, element.Name);
 			if (element.ValueExpression != null)
 			{
 				Code.Write(" ");
@@ -345,7 +345,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				Code.Write("out");
 				Code.Write(" ");
 			}
-			CSharpCodeGenHelper.WriteName(Code, parameter.Name);
+			CodeGenHelper.WriteName(Code, parameter.Name);
 		}
 		public override void GenerateTypeParameterConstraints(GenericModifier generic, bool addLastNewLine)
 		{
@@ -363,7 +363,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				Code.WriteLine();
 				Code.Write("where");
 				Code.Write(" ");
-				CSharpCodeGenHelper.WriteName(Code, parameter.Name);
+				CodeGenHelper.WriteName(Code, parameter.Name);
 				Code.Write(" ");
 				Code.Write(":");
 				Code.Write(" ");

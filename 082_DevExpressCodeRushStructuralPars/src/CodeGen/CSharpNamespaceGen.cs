@@ -13,7 +13,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			Code.Write("namespace");
 			Code.Write(" ");
 			Code.Write(element.Name);
-			CSharpCodeGenHelper.WriteBody(this, element);
+			CodeGenHelper.WriteBody(this, element);
 		}
 	}
 

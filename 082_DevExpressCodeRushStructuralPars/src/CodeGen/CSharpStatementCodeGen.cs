@@ -25,11 +25,11 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		/// </summary>
 		void GenerateAccessor(Accessor accessor, string keyword)
 		{
-			CSharpCodeGenHelper.WriteAttributes(CodeGen, accessor);
-			CSharpCodeGenHelper.WriteModifiers(Code, accessor);
+			CodeGenHelper.WriteAttributes(CodeGen, accessor);
+			CodeGenHelper.WriteModifiers(Code, accessor);
 			Code.Write(keyword);
 			if (accessor.NodeCount > 0 || accessor.HasDelimitedBlock || !accessor.BlockStart.IsEmpty)
-				CSharpCodeGenHelper.WriteBody(this, accessor);
+				CodeGenHelper.WriteBody(this, accessor);
 			else
 				Code.Write(";");
 		}

@@ -13,15 +13,15 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		/// <summary>Attributes, modifiers, "keyword Name&lt;T&gt; : ancestors", constraints, then the members in braces.</summary>
 		void GenerateTypeDeclaration(TypeDeclaration type, string keyword)
 		{
-			CSharpCodeGenHelper.WriteAttributes(CodeGen, type);
-			CSharpCodeGenHelper.WriteModifiers(Code, type);
+			CodeGenHelper.WriteAttributes(CodeGen, type);
+			CodeGenHelper.WriteModifiers(Code, type);
 			Code.Write(keyword);
 			Code.Write(" ");
-			CSharpCodeGenHelper.WriteName(Code, type.Name);
-			CSharpCodeGenHelper.WriteTypeParameters(CodeGen, type);
+			CodeGenHelper.WriteName(Code, type.Name);
+			CodeGenHelper.WriteTypeParameters(CodeGen, type);
 			GenerateAncestors(type);
-			CSharpCodeGenHelper.WriteConstraints(CodeGen, type);
-			CSharpCodeGenHelper.WriteBody(this, type);
+			CodeGenHelper.WriteConstraints(CodeGen, type);
+			CodeGenHelper.WriteBody(this, type);
 		}
 		void GenerateAncestors(TypeDeclaration type)
 		{
@@ -67,17 +67,17 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		/// <summary>"enum Name : underlying type", then the members, one a line.</summary>
 		protected override void GenerateEnumDeclaration(Enumeration type)
 		{
-			CSharpCodeGenHelper.WriteAttributes(CodeGen, type);
-			CSharpCodeGenHelper.WriteModifiers(Code, type);
+			CodeGenHelper.WriteAttributes(CodeGen, type);
+			CodeGenHelper.WriteModifiers(Code, type);
 			Code.Write("enum");
 			Code.Write(" ");
-			CSharpCodeGenHelper.WriteName(Code, type.Name);
+			CodeGenHelper.WriteName(Code, type.Name);
 			if (!string.IsNullOrEmpty(type.UnderlyingType))
 			{
 				WriteColon();
 				Code.Write(type.UnderlyingType);
 			}
-			CSharpCodeGenHelper.WriteBody(this, type);
+			CodeGenHelper.WriteBody(this, type);
 		}
 
 		/// <summary>The kinds of other languages (Visual Basic's modules, C++'s managed types) C# can't declare.</summary>

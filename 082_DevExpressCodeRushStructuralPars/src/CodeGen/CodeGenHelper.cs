@@ -2,17 +2,17 @@ using System.Collections;
 
 namespace DevExpress.CodeRush.StructuralParser.CSharp
 {
-	/// <summary>The parts of C# declarations that several generators write alike.</summary>
-	internal static class CSharpCodeGenHelper
+	/// <summary>The parts of C# declarations that the C# generators (and the C# language plug-in) write alike.</summary>
+	public static class CodeGenHelper
 	{
 		/// <summary>A name, escaped with @ where it is a keyword.</summary>
-		public static void WriteName(CodeWriter code, string name)
+		internal static void WriteName(CodeWriter code, string name)
 		{
 			code.Write(CSharpCodeGen.IsKeyword(name) ? "@" + name : name);
 		}
 
 		/// <summary>The attribute sections of the element, each ending its line (or, on a parameter, followed by a space).</summary>
-		public static void WriteAttributes(CodeGen codeGen, LanguageElement element)
+		internal static void WriteAttributes(CodeGen codeGen, LanguageElement element)
 		{
 			CodeElement code = element as CodeElement;
 			if (code == null || code.AttributeSectionsCount == 0)
@@ -21,7 +21,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				codeGen.GenerateElement(section);
 		}
 
-		static string GetVisibility(MemberVisibility visibility)
+		/// <summary>The C# keywords of a visibility; empty for one C# can't write.</summary>
+		public static string GetVisibility(MemberVisibility visibility)
 		{
 			switch (visibility)
 			{
@@ -30,14 +31,14 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				case MemberVisibility.Protected: return "protected";
 				case MemberVisibility.Internal: return "internal";
 				case MemberVisibility.ProtectedInternal: return "protected internal";
-				default: return null;
+				default: return string.Empty;
 			}
 		}
 		/// <summary>The visibility written for the element (none where it has the default), and its modifiers, each followed by a space.</summary>
-		public static void WriteModifiers(CodeWriter code, AccessSpecifiedElement element)
+		internal static void WriteModifiers(CodeWriter code, AccessSpecifiedElement element)
 		{
-			string visibility = element.IsDefaultVisibility ? null : GetVisibility(element.Visibility);
-			if (visibility != null)
+			string visibility = element.IsDefaultVisibility ? string.Empty : GetVisibility(element.Visibility);
+			if (visibility.Length > 0)
 				WriteKeywords(code, visibility);
 			Method method = element as Method;
 			bool isMember = !(element is BaseVariable) || ((BaseVariable)element).IsField;
@@ -77,11 +78,11 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		}
 
 		/// <summary>The member's type: its type reference, else the type's name.</summary>
-		public static void WriteMemberType(CodeGen codeGen, Member member, string defaultType)
+		internal static void WriteMemberType(CodeGen codeGen, Member member, string defaultType)
 		{
 			WriteType(codeGen, member.MemberTypeReference, member.MemberType, defaultType);
 		}
-		public static void WriteType(CodeGen codeGen, TypeReferenceExpression type, string typeName, string defaultType)
+		internal static void WriteType(CodeGen codeGen, TypeReferenceExpression type, string typeName, string defaultType)
 		{
 			if (type != null)
 				codeGen.GenerateElement(type);
@@ -92,7 +93,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		}
 
 		/// <summary>"(parameters)".</summary>
-		public static void WriteParameters(LanguageElementCodeGenBase owner, ICollection parameters, string open, string close)
+		internal static void WriteParameters(LanguageElementCodeGenBase owner, ICollection parameters, string open, string close)
 		{
 			owner.Code.Write(open);
 			owner.GenerateParameters(parameters, ", ");
@@ -100,13 +101,13 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		}
 
 		/// <summary>The type parameter list of a generic element, as its own element: &lt;T, U&gt;.</summary>
-		public static void WriteTypeParameters(CodeGen codeGen, AccessSpecifiedElement element)
+		internal static void WriteTypeParameters(CodeGen codeGen, AccessSpecifiedElement element)
 		{
 			if (element.IsGeneric)
 				codeGen.GenerateElement(element.GenericModifier);
 		}
 		/// <summary>The where clauses of a generic element, each on a line of its own below the header.</summary>
-		public static void WriteConstraints(CodeGen codeGen, AccessSpecifiedElement element)
+		internal static void WriteConstraints(CodeGen codeGen, AccessSpecifiedElement element)
 		{
 			if (element.IsGeneric)
 				codeGen.MemberGen.GenerateTypeParameterConstraints(element.GenericModifier, false);
@@ -116,7 +117,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		/// The nodes of a body in braces, starting on the next line; each brace has a space beside
 		/// its line break, so that a formatter keeping the body on one line leaves the space.
 		/// </summary>
-		public static void WriteBody(LanguageElementCodeGenBase owner, LanguageElement element)
+		internal static void WriteBody(LanguageElementCodeGenBase owner, LanguageElement element)
 		{
 			CodeWriter code = owner.Code;
 			code.Write(" ");
