@@ -408,8 +408,36 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				Space();
 				GenerateElementCollection(((SelectExpression)expression).ReturnedElements, ", ");
 			}
+			else if (expression is GroupByExpression)
+			{
+				GroupByExpression groupBy = (GroupByExpression)expression;
+				Code.Write("group");
+				Space();
+				GenerateElementCollection(groupBy.GroupList, ", ");
+				WriteOperator("by");
+				GenerateElementCollection(groupBy.ByList, ", ");
+				WriteInto(groupBy.IntoElements);
+			}
+			else if (expression is JoinExpressionBase)
+			{
+				JoinExpressionBase join = (JoinExpressionBase)expression;
+				WriteClause("join", join.InExpression);
+				WriteOperator("on");
+				GenerateExpressionList(join.JoinExpressions);
+				WriteOperator("equals");
+				GenerateExpressionList(join.EqualsExpressions);
+				if (join is JoinIntoExpression)
+					WriteInto(((JoinIntoExpression)join).IntoElements);
+			}
 			else
 				throw new NotSupportedException(string.Format("C# has no query clause {0}.", expression.ElementType));
+		}
+		void WriteInto(System.Collections.ICollection targets)
+		{
+			if (targets.Count == 0)
+				return;
+			WriteOperator("into");
+			GenerateElementCollection(targets, ", ");
 		}
 		void WriteClause(string keyword, LanguageElement part)
 		{
