@@ -24,18 +24,18 @@ namespace DevExpress.CodeRush.StructuralParser {
       _References = new Dictionary<string, AssemblyReferenceInfo>();
     }
 
-    void AddAttribute(XmlDocument doc, XmlElement parent, string name, string value) {
+    void AddAttribute(XmlDocument doc, System.Xml.XmlElement parent, string name, string value) {
       System.Xml.XmlAttribute attribute = doc.CreateAttribute(name);
       attribute.Value = value;
       parent.Attributes.Append(attribute);
     }
-    string GetAttributeValue(XmlElement element, string name) {
+    string GetAttributeValue(System.Xml.XmlElement element, string name) {
       System.Xml.XmlAttribute attribute = element.Attributes[name];
       if (attribute == null)
         return string.Empty;
       return attribute.Value;
     }
-    void AddReferenceInfo(XmlElement element) {
+    void AddReferenceInfo(System.Xml.XmlElement element) {
       if (element == null)
         return;
       string path = GetAttributeValue(element, STR_PathAttr);
@@ -51,13 +51,13 @@ namespace DevExpress.CodeRush.StructuralParser {
       XmlNodeList nodes = root.SelectNodes("References/Reference");
       if (nodes == null)
         return;
-      foreach (XmlElement element in nodes)
+      foreach (System.Xml.XmlElement element in nodes)
         AddReferenceInfo(element);
     }
-    void AddChildNodes(XmlDocument doc, XmlElement xmlRoot) {
-      XmlElement references = doc.CreateElement("References");
+    void AddChildNodes(XmlDocument doc, System.Xml.XmlElement xmlRoot) {
+      System.Xml.XmlElement references = doc.CreateElement("References");
       foreach (AssemblyReferenceInfo reference in _References.Values) {
-        XmlElement referenceElement = doc.CreateElement("Reference");
+        System.Xml.XmlElement referenceElement = doc.CreateElement("Reference");
         AddAttribute(doc, referenceElement, STR_PathAttr, reference.Path);
         AddAttribute(doc, referenceElement, STR_GUIDAttr, reference.Guid);
         // Default format in the current culture, which keeps whole seconds only.
@@ -67,8 +67,8 @@ namespace DevExpress.CodeRush.StructuralParser {
       }
       xmlRoot.AppendChild(references);
     }
-    void SaveVersionInfo(XmlDocument doc, XmlElement xmlRoot) {
-      XmlElement versionInfo = doc.CreateElement(STR_VersionInfo);
+    void SaveVersionInfo(XmlDocument doc, System.Xml.XmlElement xmlRoot) {
+      System.Xml.XmlElement versionInfo = doc.CreateElement(STR_VersionInfo);
       AddAttribute(doc, versionInfo, STR_Version, CacheUtils.INT_CacheVersion.ToString());
       xmlRoot.AppendChild(versionInfo);
     }
@@ -81,7 +81,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       System.Xml.XmlNode versionInfo = root.SelectSingleNode(STR_VersionInfo);
       if (versionInfo == null)
         return;
-      string versionInfoValue = GetAttributeValue(versionInfo as XmlElement, STR_Version);
+      string versionInfoValue = GetAttributeValue(versionInfo as System.Xml.XmlElement, STR_Version);
       if (string.IsNullOrEmpty(versionInfoValue))
         return;
       _CacheVersion = int.Parse(versionInfoValue);
@@ -115,7 +115,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       if (string.IsNullOrEmpty(path))
         return;
       XmlDocument doc = new XmlDocument();
-      XmlElement root = doc.CreateElement("Root");
+      System.Xml.XmlElement root = doc.CreateElement("Root");
       SaveVersionInfo(doc, root);
       AddChildNodes(doc, root);
       doc.AppendChild(root);

@@ -15,6 +15,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		FSharp,
 		Html,
 		Css,
-		Unknown
+		Unknown,
+		// The parsers by their own names (029's language services map them to language IDs).
+		CPlusPlusParser,
+		HtmlParser,
+		JScriptParser,
+		XamlParser,
+		XmlParser,
+		CssParser
 	}
 }

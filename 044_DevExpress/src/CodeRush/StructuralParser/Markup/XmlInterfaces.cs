@@ -165,5 +165,10 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// <summary>The parser that reads XML documentation comments; registered with ParserServices.</summary>
 	public interface IXmlDocParser
 	{
+		/// <summary>
+		/// Reads the XML of a doc comment whose text (each line starting with linePrefix, such as
+		/// "///" or "'''") starts in its document at startLine, startOffset.
+		/// </summary>
+		XmlDocComment ParseXmlDocComment(string commentText, string linePrefix, int startLine, int startOffset);
 	}
 }

@@ -19,7 +19,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
         /// <summary>
         /// A null value means the attribute is left out altogether, not written as empty.
         /// </summary>
-        private static void AppendAttribute(XmlDocument xmlDocument, XmlElement element, string name, object value) {
+        private static void AppendAttribute(XmlDocument xmlDocument, System.Xml.XmlElement element, string name, object value) {
             if (value == null)
                 return;
 
@@ -29,10 +29,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
         }
         
         private static void SaveClusters(XmlDocument xmlDocument, IEnumerable<DuplicateCodeCluster> clusters) {
-            XmlElement xmlReportRoot = xmlDocument.CreateElement(StrClusters);
+            System.Xml.XmlElement xmlReportRoot = xmlDocument.CreateElement(StrClusters);
 
             foreach (DuplicateCodeCluster cluster in clusters) {
-                XmlElement xmlClusterNode = xmlDocument.CreateElement(StrCluster);
+                System.Xml.XmlElement xmlClusterNode = xmlDocument.CreateElement(StrCluster);
 
                 xmlReportRoot.AppendChild(xmlClusterNode);
 
@@ -43,12 +43,12 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
             xmlDocument.AppendChild(xmlReportRoot);
         }
 
-        private static void AddClusterDuplicates(XmlDocument xmlDocument, XmlElement clusterNode, IEnumerable<DuplicateCodeItem> duplicates) {
+        private static void AddClusterDuplicates(XmlDocument xmlDocument, System.Xml.XmlElement clusterNode, IEnumerable<DuplicateCodeItem> duplicates) {
             foreach (DuplicateCodeItem item in duplicates) {
                 string filePath = item.FilePath;
                 SourceRange range = item.Range;
 
-                XmlElement xmlDuplicate = xmlDocument.CreateElement(StrDuplicate);
+                System.Xml.XmlElement xmlDuplicate = xmlDocument.CreateElement(StrDuplicate);
                 AppendAttribute(xmlDocument, xmlDuplicate, StrFilePath, filePath);
                 if (!string.IsNullOrEmpty(item.ProjectPath))
                     AppendAttribute(xmlDocument, xmlDuplicate, StrProjectPath, item.ProjectPath);
@@ -66,7 +66,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
         /// </summary>
         private static void LoadClusters(DuplicateCodeSearchTaskResult result, XmlDocument xmlDocument) {
             System.Xml.XmlNode xmlReportRoot = xmlDocument.ChildNodes[0];
-            foreach (XmlElement clusterNode in xmlReportRoot.ChildNodes) {
+            foreach (System.Xml.XmlElement clusterNode in xmlReportRoot.ChildNodes) {
                 System.Xml.XmlAttribute xmlDuplicatesCountAttribute = clusterNode.Attributes[StrDuplicatesCount];
 
                 int duplicatesCount;
@@ -143,8 +143,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
             return point.Line.ToString() + StrComma + point.Offset.ToString();
         }
 
-        private static void LoadClusterDuplicates(DuplicateCodeCluster cluster, XmlElement clusterNode) {
-            foreach (XmlElement duplicateNode in clusterNode.ChildNodes) {
+        private static void LoadClusterDuplicates(DuplicateCodeCluster cluster, System.Xml.XmlElement clusterNode) {
+            foreach (System.Xml.XmlElement duplicateNode in clusterNode.ChildNodes) {
                 DuplicateCodeItem duplicate = new DuplicateCodeItem();
 
                 System.Xml.XmlAttribute filePathAttribute = duplicateNode.Attributes[StrFilePath];
