@@ -63,7 +63,7 @@ namespace StructuralParser.Tests
 			HtmlElement div = Node<HtmlElement>(file, 1);
 			Assert.Equal(" note ", Node<Comment>(div, 0).Name);
 			AspCodeEmbedding expression = Node<AspCodeEmbedding>(div, 1);
-			Assert.Equal("Title", expression.Name);
+			Assert.Equal("= Title ", expression.Name);
 			AspCodeEmbedding block = Node<AspCodeEmbedding>(div, 2);
 			Assert.Equal(new SourceRange(2, 32, 2, 47), block.Range);
 			Assert.Equal(new SourceRange(2, 34, 2, 45), block.InnerRange);

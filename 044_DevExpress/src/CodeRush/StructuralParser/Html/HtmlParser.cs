@@ -233,7 +233,7 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			string text = _Map.Substring(start, end);
 			if (text.Trim().Length == 0)
 				return;
-			XmlText node = new XmlText(Hap.HtmlEntity.DeEntitize(text));
+			XmlText node = new XmlText(text);
 			node.SetRange(_Map.GetRange(start, end));
 			parent.AddNode(node);
 		}
@@ -278,7 +278,7 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			if (isExpression)
 				codeStart++;
 			embedding.InnerRange = _Map.GetRange(codeStart, close);
-			embedding.Name = _Map.Substring(codeStart, close).Trim();
+			embedding.Name = _Map.Substring(start + 2, close);
 			parent.AddNode(embedding);
 			if (!isExpression)
 				ParseServerCode(embedding, codeStart, close, GetPageLanguage());
@@ -385,7 +385,7 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			if (text[start + 1] == '(')
 			{
 				int close = FindClosing(start + 1, limit, '(', ')');
-				return AddRazorExpression(parent, embedding, start, start + 2, close, Math.Min(close + 1, limit));
+				return AddRazorExpression(parent, embedding, start, start + 1, Math.Min(close + 1, limit), Math.Min(close + 1, limit));
 			}
 			int wordEnd = start + 1;
 			while (wordEnd < limit && (char.IsLetterOrDigit(text[wordEnd]) || text[wordEnd] == '_'))
@@ -426,7 +426,7 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			int end = Math.Min(close + 1, limit);
 			embedding.SetRange(_Map.GetRange(start, end));
 			embedding.InnerRange = _Map.GetRange(brace + 1, close);
-			embedding.Name = _Map.Substring(brace + 1, close).Trim();
+			embedding.Name = _Map.Substring(brace + 1, close);
 			parent.AddNode(embedding);
 			ParseServerCode(embedding, brace + 1, close, _CodeLanguage);
 			return end;

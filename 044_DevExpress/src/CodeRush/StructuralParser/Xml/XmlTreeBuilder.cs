@@ -91,10 +91,12 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 					int textEnd = _Map.Find('<', at);
 					if (_Map.Substring(at, textEnd).Trim().Length == 0)
 						break;
-					AddLeaf(root, new XmlText(reader.Value), at, textEnd);
+					AddLeaf(root, new XmlText(_Map.Substring(at, textEnd)), at, textEnd);
 					break;
 				case System.Xml.XmlNodeType.CDATA:
-					AddLeaf(root, new XmlText(reader.Value), at - "<![CDATA[".Length, _Map.Find("]]>", at) + 3);
+					int cdataStart = at - "<![CDATA[".Length;
+					int cdataEnd = Math.Min(_Map.Find("]]>", at) + 3, _Map.Text.Length);
+					AddLeaf(root, new XmlText(_Map.Substring(cdataStart, cdataEnd)), cdataStart, cdataEnd);
 					break;
 				case System.Xml.XmlNodeType.Comment:
 					Comment comment = new Comment();
