@@ -48,6 +48,10 @@ namespace StructuralParser.Tests
 			InitializedVariable n = Node<InitializedVariable>(script, 0);
 			Assert.Equal("n", n.Name);
 			Assert.Equal(new SourceRange(5, 1, 5, 11), n.Range);
+
+			HtmlXmlCodeGen generator = new HtmlXmlCodeGen();
+			Assert.Equal("<p>Hello <b>world</b></p>", generator.GenerateCode(p));
+			Assert.Equal("id=b1", generator.GenerateCode(id));
 		}
 
 		[Fact]
@@ -67,6 +71,7 @@ namespace StructuralParser.Tests
 			AspCodeEmbedding block = Node<AspCodeEmbedding>(div, 2);
 			Assert.Equal(new SourceRange(2, 32, 2, 47), block.Range);
 			Assert.Equal(new SourceRange(2, 34, 2, 45), block.InnerRange);
+			Assert.Equal("<% Dim x = 1 %>", new HtmlXmlCodeGen().GenerateCode(block));
 		}
 
 		[Fact]
@@ -86,6 +91,9 @@ namespace StructuralParser.Tests
 			AspCodeEmbedding block = Node<AspCodeEmbedding>(file, 2);
 			Assert.Equal(new SourceRange(3, 1, 3, 18), block.Range);
 			Assert.Equal(DotNetLanguageType.CSharp, file.AspPageLanguage);
+			HtmlXmlCodeGen generator = new HtmlXmlCodeGen();
+			Assert.Equal("<p>@Model.Name user@mail.com</p>", generator.GenerateCode(p));
+			Assert.Equal("@{ var a = \"}\"; }", generator.GenerateCode(block));
 		}
 
 		[Fact]
@@ -106,6 +114,7 @@ namespace StructuralParser.Tests
 			Assert.True(button.IsEmptyTag);
 			Assert.Equal(new SourceRange(4, 5, 4, 28), button.Range);
 			Assert.Equal("OK", button.GetAttributeValue("Content"));
+			Assert.Equal("<Button Content=\"OK\" />", new HtmlXmlCodeGen().GenerateCode(button));
 		}
 
 		[Fact]
@@ -133,12 +142,15 @@ namespace StructuralParser.Tests
 				XmlText content = Node<XmlText>(summary, 0);
 				Assert.Equal("Adds two numbers.", content.Name);
 				Assert.Equal(new SourceRange(10, 18, 10, 35), content.Range);
-				XmlElement param = Node<XmlElement>(comment, 1);
+				XmlElement param = Node<XmlElement>(comment, 2);
 				Assert.Equal("a", param.GetValue("name"));
 				XmlAttribute name = param.GetAttribute("name");
 				Assert.Equal(new SourceRange(11, 16, 11, 20), name.NameRange);
 				Assert.Equal(new SourceRange(11, 22, 11, 23), name.ValueRange);
 				Assert.Equal(new SourceRange(11, 37, 11, 42), param.CloseTagNameRange);
+
+				string written = new JavaScriptXmlCodeGen(new JavaScriptCodegen()).GenerateCode(comment);
+				Assert.Equal("/// <summary>Adds two numbers.</summary>\n/// <param name=\"a\">The first.</param>", written.Replace("\r\n", "\n"));
 			}
 			finally
 			{
@@ -182,6 +194,19 @@ namespace StructuralParser.Tests
 		}
 
 		[Fact]
+		public void StyleBlock_IsReadAsAStyleSheet_AndWrittenBackAsItWas()
+		{
+			string page = "<head><style>\nb { color: red }\n</style></head>";
+			LanguageElement file = new HtmlParser().ParseString(page);
+
+			HtmlStyleDefinition style = Node<HtmlStyleDefinition>(Node<HtmlElement>(file, 0), 0);
+			Assert.Equal(new SourceRange(1, 14, 3, 1), style.TextRange);
+			CssStyleRule rule = Node<CssStyleRule>(Node<CssStyleSheet>(style, 0), 0);
+			Assert.Equal(new SourceRange(2, 1, 2, 17), rule.Range);
+			Assert.Equal("<style>\nb { color: red }\n</style>", new HtmlXmlCodeGen().GenerateCode(style).Replace("\r\n", "\n"));
+		}
+
+		[Fact]
 		public void JavaScript_FunctionWithLoop_BuildsMethodAndStatements()
 		{
 			string js = "function sum(a, b) {\n  var t = 0;\n  for (var i = 0; i < a; i++) {\n    t += b;\n  }\n  return t;\n}";
@@ -203,6 +228,9 @@ namespace StructuralParser.Tests
 			Assert.Equal(new SourceRange(4, 5, 4, 12), body.Range);
 			Return result = Node<Return>(sum, 2);
 			Assert.Equal("t", result.Expression.Name);
+
+			string written = new JavaScriptMemberCodeGen(new JavaScriptCodegen()).GenerateCode(loop);
+			Assert.Equal("for (var i = 0; i < a; i++)\n{\n\tt += b;\n}", written.Replace("\r\n", "\n"));
 		}
 
 		[Fact]

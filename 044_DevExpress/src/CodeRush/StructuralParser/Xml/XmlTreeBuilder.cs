@@ -41,13 +41,9 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 
 		public void Build(LanguageElement root)
 		{
-			XmlReaderSettings settings = new XmlReaderSettings();
-			settings.ConformanceLevel = ConformanceLevel.Fragment;
-			settings.DtdProcessing = DtdProcessing.Ignore;
-			settings.XmlResolver = null;
 			try
 			{
-				using (XmlReader reader = XmlReader.Create(new StringReader(_Map.Text), settings))
+				using (XmlTextReader reader = CreateReader())
 				{
 					IXmlLineInfo info = (IXmlLineInfo)reader;
 					while (reader.Read())
@@ -61,6 +57,25 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 				while (_Open.Count > 0)
 					Close(_Open.Pop(), end, end);
 			}
+		}
+
+		/// <summary>
+		/// A reader of the text as element content (doc comments, and files without an XML
+		/// declaration, may hold several top elements), or as a document where it starts with
+		/// its declaration. Prefixes are read as parts of names, declared or not.
+		/// </summary>
+		XmlTextReader CreateReader()
+		{
+			XmlTextReader reader;
+			if (!_DocComment && _Map.Text.TrimStart().StartsWith("<?xml", StringComparison.Ordinal))
+				reader = new XmlTextReader(new StringReader(_Map.Text));
+			else
+				reader = new XmlTextReader(_Map.Text, System.Xml.XmlNodeType.Element, null);
+			reader.Namespaces = false;
+			reader.DtdProcessing = DtdProcessing.Ignore;
+			reader.XmlResolver = null;
+			reader.WhitespaceHandling = WhitespaceHandling.All;
+			return reader;
 		}
 
 		LanguageElement Current(LanguageElement root)
@@ -89,9 +104,11 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 				case System.Xml.XmlNodeType.SignificantWhitespace:
 				case System.Xml.XmlNodeType.Whitespace:
 					int textEnd = _Map.Find('<', at);
-					if (_Map.Substring(at, textEnd).Trim().Length == 0)
+					string text = _Map.Substring(at, textEnd);
+					// Blank text is left out, but in a doc comment a line break starts a new comment line.
+					if (text.Trim().Length == 0 && !(_DocComment && text.IndexOfAny(new[] { '\r', '\n' }) >= 0))
 						break;
-					AddLeaf(root, new XmlText(_Map.Substring(at, textEnd)), at, textEnd);
+					AddLeaf(root, new XmlText(text), at, textEnd);
 					break;
 				case System.Xml.XmlNodeType.CDATA:
 					int cdataStart = at - "<![CDATA[".Length;

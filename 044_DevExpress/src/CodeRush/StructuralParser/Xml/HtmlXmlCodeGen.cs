@@ -1,0 +1,170 @@
+using System;
+using System.Text;
+
+namespace DevExpress.CodeRush.StructuralParser.Xml
+{
+	/// <summary>
+	/// Writes the elements of HTML, ASP.NET and Razor pages, XAML and XML as markup: tags with
+	/// their attributes and content, text as it was written, comments, server directives and code
+	/// embeddings. A script or style block is written with its text.
+	/// </summary>
+	public class HtmlXmlCodeGen : CodeGen
+	{
+		public HtmlXmlCodeGen()
+		{
+		}
+		public HtmlXmlCodeGen(CodeGenOptions options)
+			: base(options)
+		{
+		}
+
+		protected override HtmlXmlCodeGenBase CreateHtmlXmlGen() { return new MarkupCodeGen(this); }
+		protected override SnippetCodeGenBase CreateSnippetGen() { return new CSnippetCodeGen(this); }
+		protected override ExpressionCodeGenBase CreateExpressionGen() { return null; }
+		protected override MemberCodeGenBase CreateMemberGen() { return null; }
+		protected override StatementCodeGenBase CreateStatementGen() { return null; }
+		protected override SupportElementCodeGenBase CreateSupportElementGen() { return null; }
+		protected override TypeDeclarationCodeGenBase CreateTypeDeclarationGen() { return null; }
+		protected override XmlCodeGenBase CreateXmlGen() { return null; }
+		protected override NamespaceReferenceGenBase CreateNamespaceReferenceGen() { return null; }
+		protected override NamespaceGenBase CreateNamespaceGen() { return null; }
+		protected override DirectiveCodeGenBase CreateDirectiveGen() { return null; }
+		protected override TemplateCodeGenBase CreateTemplateGen() { return null; }
+		protected override TemplateParameterCodeGenBase CreateTemplateParameterGen() { return null; }
+
+		/// <summary>The markup of each kind of node.</summary>
+		class MarkupCodeGen : HtmlXmlCodeGenBase
+		{
+			public MarkupCodeGen(CodeGen codeGen)
+				: base(codeGen)
+			{
+			}
+
+			public override bool GenerateElement(LanguageElement element)
+			{
+				if (element is SourceFile)
+					GenerateContent(element);
+				else if (element is Comment)
+					Code.Write("<!--" + element.Name + "-->");
+				else if (element is RazorTypeDirective)
+					Code.Write("@" + element.Name + " " + ((RazorTypeDirective)element).Model);
+				else if (element is AspDirective)
+					GenerateAspDirective((AspDirective)element);
+				else if (element is AspCodeEmbedding)
+					GenerateCodeEmbedding((AspCodeEmbedding)element);
+				else
+					return base.GenerateElement(element);
+				return true;
+			}
+
+			protected override void GenerateHtmlElement(HtmlElement element)
+			{
+				Code.Write("<" + element.Name);
+				foreach (HtmlAttribute attribute in element.Attributes)
+				{
+					Code.Write(" ");
+					CodeGen.GenerateElement(attribute);
+				}
+				if (element.IsEmptyTag && element.NodeCount == 0)
+				{
+					Code.Write(" />");
+					return;
+				}
+				Code.Write(">");
+				HtmlScriptDefinition script = element as HtmlScriptDefinition;
+				HtmlStyleDefinition style = element as HtmlStyleDefinition;
+				if (script != null)
+					Code.Write(script.ScriptText);
+				else if (style != null)
+					Code.Write(style.StyleText);
+				else
+					GenerateContent(element);
+				Code.Write("</" + element.Name + ">");
+			}
+
+			void GenerateContent(LanguageElement element)
+			{
+				foreach (object node in element.Nodes)
+					CodeGen.GenerateElement(node as LanguageElement);
+			}
+
+			/// <summary>name="value", quoted as it was; an attribute without a value is its name alone.</summary>
+			protected override void GenerateXmlAttribute(XmlAttribute attribute)
+			{
+				Code.Write(attribute.Name);
+				if (attribute.Value.Length == 0 && attribute.ValueRange.IsEmpty && !attribute.Range.IsEmpty)
+					return;
+				string quote = attribute.AttributeQuoteType == QuoteType.SingleQuote ? "'" : attribute.AttributeQuoteType == QuoteType.None && IsPlainValue(attribute.Value) ? string.Empty : "\"";
+				Code.Write("=" + quote + Escape(attribute.Value, quote) + quote);
+			}
+
+			protected override void GenerateXmlText(XmlText text)
+			{
+				Code.Write(text.Name);
+			}
+
+			protected override void GenerateXmlNode(XmlNode node)
+			{
+				if (node is XmlProcessingInstruction)
+					Code.Write("<?" + node.Name + "?>");
+				else
+					GenerateContent(node);
+			}
+
+			void GenerateAspDirective(AspDirective directive)
+			{
+				Code.Write("<%@ " + directive.Name);
+				foreach (HtmlAttribute attribute in directive.Attributes)
+				{
+					Code.Write(" ");
+					CodeGen.GenerateElement(attribute);
+				}
+				Code.Write(" %>");
+			}
+
+			/// <summary>
+			/// &lt;%code%&gt;, or in Razor: @functions {code}, @{code} for statements and
+			/// @expression for an expression (one that starts with a name or a parenthesis and
+			/// holds no semicolon).
+			/// </summary>
+			void GenerateCodeEmbedding(AspCodeEmbedding embedding)
+			{
+				string code = embedding.Name;
+				if (!embedding.IsRazorEmbedding)
+					Code.Write("<%" + code + "%>");
+				else if (embedding.IsFunctionsEmbedding)
+					Code.Write("@functions {" + code + "}");
+				else if (code.Length > 0 && (char.IsLetter(code[0]) || code[0] == '_' || code[0] == '(') && code.IndexOf(';') < 0)
+					Code.Write("@" + code);
+				else
+					Code.Write("@{" + code + "}");
+			}
+
+			static bool IsPlainValue(string value)
+			{
+				if (value.Length == 0)
+					return false;
+				foreach (char c in value)
+					if (char.IsWhiteSpace(c) || c == '"' || c == '\'' || c == '=' || c == '<' || c == '>' || c == '`')
+						return false;
+				return true;
+			}
+			static string Escape(string value, string quote)
+			{
+				StringBuilder result = new StringBuilder(value.Length);
+				foreach (char c in value)
+				{
+					if (c == '&')
+						result.Append("&amp;");
+					else if (c == '<')
+						result.Append("&lt;");
+					else if (quote.Length > 0 && c == quote[0])
+						result.Append(c == '"' ? "&quot;" : "&#39;");
+					else
+						result.Append(c);
+				}
+				return result.ToString();
+			}
+		}
+	}
+}
