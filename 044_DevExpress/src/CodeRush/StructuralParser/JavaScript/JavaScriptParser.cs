@@ -9,8 +9,8 @@ namespace DevExpress.CodeRush.StructuralParser.JavaScript
 	/// into its syntax tree; this parser builds the element model from it: functions as methods
 	/// with their parameters, variables, the statements (if, loops, return, ...) and their
 	/// expressions, each with its range in the document. A statement or expression the model has
-	/// no kind for stands as a snippet of its text. A script that can't be read leaves what
-	/// stands before its first error unread: the file node is then empty.
+	/// no kind for stands as a snippet of its text. Acornima stops at a script's first syntax
+	/// error, so a script with one gives no elements.
 	/// </summary>
 	public class JavaScriptParser : ParserBase
 	{

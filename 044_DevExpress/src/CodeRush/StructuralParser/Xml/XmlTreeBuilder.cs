@@ -36,9 +36,6 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 		/// <summary>Makes the element of a tag name; by default an XML element (doc comments) or an HTML element.</summary>
 		public Func<string, XmlNode> CreateElement { get; set; }
 
-		/// <summary>The error that stopped the reading, or null.</summary>
-		public XmlException Error { get; private set; }
-
 		public void Build(LanguageElement root)
 		{
 			try
@@ -52,7 +49,6 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 			}
 			catch (XmlException ex)
 			{
-				Error = ex;
 				int end = _Map.GetIndex(ex.LineNumber, ex.LinePosition);
 				while (_Open.Count > 0)
 					Close(_Open.Pop(), end, end);
