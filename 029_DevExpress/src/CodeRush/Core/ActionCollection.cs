@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.Core
 {
     public class ActionCollection : CollectionBase, IComparer, IService
     {
-        void IService.InitializeService(DevExpress.CodeRush.Common.InitializeCause cause)
+        void IService.InitializeService(InitializeCause cause)
         {
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using DevExpress.CodeRush.Core.Extensibility;
 using EnvDTE;
 using Extensibility;
 using DevExpress.CodeRush.Common;
@@ -418,13 +417,13 @@ namespace DevExpress.CodeRush.Core
             Diagnostics.LogBase<Log>.Send("Initializing ZenmeRix...");
             try
             {
-                DevExpress.CodeRush.Core.Extensibility.InitializeCause c;
+                InitializeCause c;
                 // Only a host-caused start counts as application startup. Every other cause is
                 // reported to monitors and services as a plug-in install.
                 if (state == CodeRushStateCause.Host)
-                    c = DevExpress.CodeRush.Core.Extensibility.InitializeCause.AppStartup;
+                    c = InitializeCause.AppStartup;
                 else
-                    c = DevExpress.CodeRush.Core.Extensibility.InitializeCause.PlugInInstalled;
+                    c = InitializeCause.PlugInInstalled;
                 // The flag changes go through UpdateState, which adds before it removes, so
                 // Finalized is cleared and Initializing is set in one step with one state-change
                 // event.

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.Core
     /// <summary>
     /// Static holder for the identifiers of the editor and environment events the framework raises.
     /// </summary>
-    public static class EventNexus
+    public static partial class EventNexus
     {
         /// <summary>
         /// Hidden from IntelliSense but still public, so extensions compiled against it can keep

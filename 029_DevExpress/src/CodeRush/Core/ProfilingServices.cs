@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using DevExpress.CodeRush.Common;
-using EventNexus;
+using static DevExpress.CodeRush.Core.EventNexus;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -70,7 +70,7 @@ namespace DevExpress.CodeRush.Core
 				foreach (StackFrame frame in frames)
 				{
 					Type frameType = frame.GetMethod().DeclaringType;
-					if (HasInterface(frameType, "DevExpress.CodeRush.Core.IPlugIn") || HasInterface(frameType, "DevExpress.CodeRush.Core.IToolWindowPlugIn"))
+					if (HasInterface(frameType, "DevExpress.CodeRush.Common.IPlugIn") || HasInterface(frameType, "DevExpress.CodeRush.Core.IToolWindowPlugIn"))
 					{
 						sb.AppendLine("Called from plug-in: " + frameType.AssemblyQualifiedName);
 						sb.AppendLine();

@@ -3,6 +3,7 @@ using System.Text;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Common;
+using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Diagnostics.Core;
 using DevExpress.CodeRush.Diagnostics;
 
