@@ -10,4 +10,15 @@ namespace DevExpress.CodeRush.Core {
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public delegate void AfterExecuteEventHandler(AfterCommandExecuteEventArgs ea);
 	#endregion
+
+	/// <summary>
+	/// The older form of CommandExecutedEventArgs, raised with the same values right after it.
+	/// </summary>
+	[Obsolete("Use CommandExecutedEventArgs")]
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public class AfterCommandExecuteEventArgs : CommandExecutedEventArgs {
+		internal AfterCommandExecuteEventArgs(string commandGroup, int commandID, object customIn, object customOut)
+			: base(commandGroup, commandID, customIn, customOut) {
+		}
+	}
 }

@@ -5,4 +5,19 @@ namespace DevExpress.CodeRush.Core {
 	/// </summary>
 	public delegate void DelegateMethodGeneratedEventHandler(DelegateMethodGeneratedEventArgs ea);
 	#endregion
+
+	/// <summary>
+	/// Carries the code of the method generated for a delegate.
+	/// </summary>
+	public class DelegateMethodGeneratedEventArgs : System.EventArgs {
+		private readonly string _DelegateCode;
+
+		public DelegateMethodGeneratedEventArgs(string delegateCode) {
+			_DelegateCode = delegateCode;
+		}
+
+		public string DelegateCode {
+			get { return _DelegateCode; }
+		}
+	}
 }

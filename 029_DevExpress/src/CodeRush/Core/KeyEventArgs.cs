@@ -1,3 +1,4 @@
+using DevExpress.CodeRush.Win32;
 using DevExpress.CodeRush.Common;
 using DevExpress.Diagnostics;
 

@@ -1,3 +1,4 @@
+using DevExpress.CodeRush.Win32;
 using System;
 
 namespace DevExpress.CodeRush.Core {
