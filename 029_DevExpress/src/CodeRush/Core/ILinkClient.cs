@@ -13,4 +13,20 @@ namespace DevExpress.CodeRush.Core {
 		/// </summary>
 		void GetValidTextBounds(string text, out int start, out int end);
 	}
+
+	/// <summary>
+	/// The link client of linked plain text (any character but carriage return and tab).
+	/// </summary>
+	public interface ITextLinkClient : ILinkClient {
+	}
+	/// <summary>
+	/// The link client of linked type names, as a language defines them.
+	/// </summary>
+	public interface ITypeLinkClient : ILinkClient {
+	}
+	/// <summary>
+	/// The link client of linked markup tag names.
+	/// </summary>
+	public interface ITagLinkClient : ILinkClient {
+	}
 }
