@@ -348,5 +348,66 @@ namespace DevExpress.CodeRush.Core
             result.Append(text, position, text.Length - position);
             return result.ToString();
         }
+
+        #region Characters
+        /// <summary>
+        /// Whether ch lies in the range low..high (both included).
+        /// </summary>
+        public bool CharIn(char ch, char low, char high)
+        {
+            return ch >= low && ch <= high;
+        }
+
+        /// <summary>
+        /// Whether ch is one of the characters of chars.
+        /// </summary>
+        public bool CharIn(char ch, string chars)
+        {
+            return chars != null && chars.IndexOf(ch) >= 0;
+        }
+
+        /// <summary>
+        /// The first character of text, or '\0' for a null or empty text.
+        /// </summary>
+        public char FirstChar(string text)
+        {
+            return string.IsNullOrEmpty(text) ? '\0' : text[0];
+        }
+
+        /// <summary>
+        /// The last character of text, or '\0' for a null or empty text.
+        /// </summary>
+        public char LastChar(string text)
+        {
+            return string.IsNullOrEmpty(text) ? '\0' : text[text.Length - 1];
+        }
+
+        /// <summary>
+        /// Whether the caret sits right between an opening and a closing parenthesis: the text left
+        /// of it ends with '(' and the text right of it starts with ')'.
+        /// </summary>
+        public bool InsideParens(string leftText, string rightText)
+        {
+            return LastChar(leftText) == '(' && FirstChar(rightText) == ')';
+        }
+
+        /// <summary>
+        /// Number of spaces and tabs text ends with.
+        /// </summary>
+        public int GetClosingWhiteSpaceCharCount(string text)
+        {
+            if (text == null)
+                return 0;
+            int count = 0;
+            while (count < text.Length && (text[text.Length - 1 - count] == ' ' || text[text.Length - 1 - count] == '\t'))
+                count++;
+            return count;
+        }
+
+        public string AddQuotes(string text)
+        {
+            return "\"" + text + "\"";
+        }
+        #endregion
     }
 }
