@@ -7,7 +7,7 @@ using System.Collections;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Localization;
+using DevExpress.ZenmeRix.Localization;
 #endregion // Using Directives
 
 namespace DevExpress.Refactor.Core {

@@ -5,7 +5,7 @@ using System;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Localization;
+using DevExpress.ZenmeRix.Localization;
 #endregion // Using Directives
 
 namespace DevExpress.Refactor.Core {

@@ -8,7 +8,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Localization;
+using DevExpress.ZenmeRix.Localization;
 #endregion // Using Directives
 
 namespace DevExpress.Refactor.Core {

@@ -4,7 +4,7 @@ using System.Drawing;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Localization;
+using DevExpress.ZenmeRix.Localization;
 
 namespace DevExpress.Refactor.Core {
   /// <summary>

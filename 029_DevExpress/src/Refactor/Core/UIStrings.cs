@@ -6,7 +6,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.Container;
-using DevExpress.CodeRush.Localization;
+using DevExpress.ZenmeRix.Localization;
 
 #endregion // Using Directives
 

@@ -1,0 +1,7 @@
+namespace DevExpress.CodeRush.Diagnostics.RegEx {
+	/// <summary>
+	/// Log of the category "RegEx".
+	/// </summary>
+	public class Log : LogBase<Log> {
+	}
+}
