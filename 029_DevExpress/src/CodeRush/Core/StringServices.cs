@@ -404,6 +404,14 @@ namespace DevExpress.CodeRush.Core
             return count;
         }
 
+        /// <summary>
+        /// A copy of the array (null for null), so that changing one doesn't change the other.
+        /// </summary>
+        public string[] DuplicateArray(string[] array)
+        {
+            return array == null ? null : (string[])array.Clone();
+        }
+
         public string AddQuotes(string text)
         {
             return "\"" + text + "\"";
