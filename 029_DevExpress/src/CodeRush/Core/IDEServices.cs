@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Runtime.InteropServices;
 using EnvDTE;
 
@@ -70,7 +69,7 @@ namespace DevExpress.CodeRush.Core
             get
             {
                 Window main = MainWindow;
-                return main == null ? IntPtr.Zero : new IntPtr(main.HWnd);
+                return main == null ? IntPtr.Zero : main.HWnd;
             }
         }
 
@@ -95,7 +94,7 @@ namespace DevExpress.CodeRush.Core
                     return false;
                 uint processId;
                 GetWindowThreadProcessId(foreground, out processId);
-                return processId == (uint)Process.GetCurrentProcess().Id;
+                return processId == (uint)System.Diagnostics.Process.GetCurrentProcess().Id;
             }
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Text;
 using DevExpress.CodeRush.StructuralParser;
 
@@ -249,6 +251,11 @@ namespace DevExpress.CodeRush.Core
             return new SourcePoint(line, index - lineStart + 1);
         }
 
+        public SourcePoint ToSourcePoint(string text, int index)
+        {
+            return ToSourcePoint(GetLineTerminators(text), text, index);
+        }
+
         public SourceRange ToSourceRange(ArrayList terminators, string text, int start, int end)
         {
             return new SourceRange(ToSourcePoint(terminators, text, start), ToSourcePoint(terminators, text, end));
@@ -347,6 +354,320 @@ namespace DevExpress.CodeRush.Core
             }
             result.Append(text, position, text.Length - position);
             return result.ToString();
+        }
+
+        #region Lists and values
+        /// <summary>
+        /// The values joined with the separator ("a and b and c").
+        /// </summary>
+        public string SeparateValues(IEnumerable values, string separator)
+        {
+            StringBuilder result = new StringBuilder();
+            if (values == null)
+                return string.Empty;
+            bool first = true;
+            foreach (object value in values)
+            {
+                if (!first)
+                    result.Append(separator);
+                first = false;
+                result.Append(value);
+            }
+            return result.ToString();
+        }
+
+        /// <summary>
+        /// Splits "Name(parameters)" into the name (left in text) and the parameters; parameters is
+        /// null when text has no parenthesized part.
+        /// </summary>
+        public void SeparateParams(ref string text, out string parameters)
+        {
+            parameters = null;
+            if (string.IsNullOrEmpty(text))
+                return;
+            int open = text.IndexOf('(');
+            if (open < 0)
+                return;
+            int close = text.LastIndexOf(')');
+            parameters = close > open ? text.Substring(open + 1, close - open - 1) : text.Substring(open + 1);
+            text = text.Substring(0, open);
+        }
+
+        public string RemoveTrailingDigits(string text)
+        {
+            if (text == null)
+                return null;
+            int end = text.Length;
+            while (end > 0 && char.IsDigit(text[end - 1]))
+                end--;
+            return text.Substring(0, end);
+        }
+
+        /// <summary>
+        /// The lines of text as a collection.
+        /// </summary>
+        public StringCollection CollectionFromString(string text)
+        {
+            StringCollection result = new StringCollection();
+            result.AddRange(SplitLines(text));
+            return result;
+        }
+
+        /// <summary>
+        /// baseName when no item of list has that name (compared without case), else baseName
+        /// followed by the lowest number from 1 that no item has.
+        /// </summary>
+        public string GetUniqueName(string baseName, IList list)
+        {
+            if (!ContainsName(list, baseName))
+                return baseName;
+            int number = 1;
+            while (ContainsName(list, baseName + number))
+                number++;
+            return baseName + number;
+        }
+
+        static bool ContainsName(IList list, string name)
+        {
+            if (list == null)
+                return false;
+            foreach (object item in list)
+                if (item != null && string.Compare(item.ToString(), name, true) == 0)
+                    return true;
+            return false;
+        }
+
+        /// <summary>
+        /// Splits comma-separated values; a value in double quotes may hold commas and quotes
+        /// (doubled), and spaces around unquoted values are dropped. The inverse of ConvertToCSV.
+        /// </summary>
+        public string[] ParseCSV(string text)
+        {
+            List<string> values = new List<string>();
+            if (string.IsNullOrEmpty(text))
+                return values.ToArray();
+            int i = 0;
+            while (true)
+            {
+                while (i < text.Length && text[i] == ' ')
+                    i++;
+                StringBuilder value = new StringBuilder();
+                if (i < text.Length && text[i] == '"')
+                {
+                    i++;
+                    while (i < text.Length)
+                    {
+                        if (text[i] == '"')
+                        {
+                            if (i + 1 < text.Length && text[i + 1] == '"')
+                            {
+                                value.Append('"');
+                                i += 2;
+                                continue;
+                            }
+                            i++;
+                            break;
+                        }
+                        value.Append(text[i++]);
+                    }
+                    while (i < text.Length && text[i] != ',')
+                        i++;
+                    values.Add(value.ToString());
+                }
+                else
+                {
+                    int start = i;
+                    while (i < text.Length && text[i] != ',')
+                        i++;
+                    values.Add(text.Substring(start, i - start).Trim());
+                }
+                if (i >= text.Length)
+                    break;
+                i++;
+            }
+            return values.ToArray();
+        }
+
+        /// <summary>
+        /// The values separated by commas; a value holding a comma, a quote or outer spaces is put
+        /// in double quotes with its quotes doubled.
+        /// </summary>
+        public string ConvertToCSV(string[] values)
+        {
+            if (values == null)
+                return string.Empty;
+            StringBuilder result = new StringBuilder();
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (i > 0)
+                    result.Append(',');
+                string value = values[i] ?? string.Empty;
+                if (value.IndexOf(',') >= 0 || value.IndexOf('"') >= 0 || value.Trim().Length != value.Length)
+                    result.Append('"').Append(value.Replace("\"", "\"\"")).Append('"');
+                else
+                    result.Append(value);
+            }
+            return result.ToString();
+        }
+        #endregion
+
+        #region Tabs
+        static int NextTabColumn(int column, int tabSize)
+        {
+            if (tabSize <= 0)
+                return column + 1;
+            return ((column - 1) / tabSize + 1) * tabSize + 1;
+        }
+
+        /// <summary>
+        /// The column (from 1, tabs expanded to tabSize) at which the character at offset (from 1)
+        /// shows.
+        /// </summary>
+        public int OffsetToTabColumn(string lineText, int tabSize, int offset)
+        {
+            int column = 1;
+            if (lineText == null)
+                return offset;
+            for (int i = 0; i < offset - 1; i++)
+                column = (i < lineText.Length && lineText[i] == '\t') ? NextTabColumn(column, tabSize) : column + 1;
+            return column;
+        }
+
+        /// <summary>
+        /// The offset (from 1) of the character shown at column (tabs expanded to tabSize); a column
+        /// inside a tab gives the tab's offset, one past the line's end counts on as plain columns.
+        /// </summary>
+        public int TabColumnToOffset(string lineText, int tabSize, int column)
+        {
+            if (lineText == null)
+                return column;
+            int current = 1;
+            for (int i = 0; i < lineText.Length; i++)
+            {
+                int next = lineText[i] == '\t' ? NextTabColumn(current, tabSize) : current + 1;
+                if (column < next)
+                    return i + 1;
+                current = next;
+            }
+            return lineText.Length + 1 + (column - current);
+        }
+
+        /// <summary>
+        /// Replaces tabs by the spaces that reach the same columns, in the lines between startOffset
+        /// of the first line and endOffset of the last (offsets from 0).
+        /// </summary>
+        public void UntabifyLines(string[] lines, int tabSize, int startOffset, int endOffset)
+        {
+            ConvertLines(lines, tabSize, startOffset, endOffset, false);
+        }
+
+        /// <summary>
+        /// Rewrites each run of white space, in the lines between startOffset of the first line and
+        /// endOffset of the last (offsets from 0), as tabs up to the last tab stop it passes and
+        /// spaces after it.
+        /// </summary>
+        public void TabifyLines(string[] lines, int tabSize, int startOffset, int endOffset)
+        {
+            ConvertLines(lines, tabSize, startOffset, endOffset, true);
+        }
+
+        void ConvertLines(string[] lines, int tabSize, int startOffset, int endOffset, bool useTabs)
+        {
+            if (lines == null)
+                return;
+            for (int index = 0; index < lines.Length; index++)
+            {
+                string line = lines[index] ?? string.Empty;
+                int start = index == 0 ? Math.Max(0, Math.Min(startOffset, line.Length)) : 0;
+                int end = index == lines.Length - 1 ? Math.Max(start, Math.Min(endOffset, line.Length)) : line.Length;
+                StringBuilder result = new StringBuilder(line.Substring(0, start));
+                int column = OffsetToTabColumn(line, tabSize, start + 1);
+                int i = start;
+                while (i < end)
+                {
+                    if (line[i] != ' ' && line[i] != '\t')
+                    {
+                        result.Append(line[i++]);
+                        column++;
+                        continue;
+                    }
+                    int runStart = column;
+                    while (i < end && (line[i] == ' ' || line[i] == '\t'))
+                    {
+                        column = line[i] == '\t' ? NextTabColumn(column, tabSize) : column + 1;
+                        i++;
+                    }
+                    int current = runStart;
+                    if (useTabs && tabSize > 0)
+                        while (NextTabColumn(current, tabSize) <= column)
+                        {
+                            result.Append('\t');
+                            current = NextTabColumn(current, tabSize);
+                        }
+                    result.Append(' ', column - current);
+                }
+                result.Append(line.Substring(end));
+                lines[index] = result.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Shows the white space of the lines: spaces as '·', a tab as '→' followed by the spaces
+        /// that reach the next tab stop.
+        /// </summary>
+        public void ShowWhitespace(string[] lines, int tabStop)
+        {
+            if (lines == null)
+                return;
+            for (int index = 0; index < lines.Length; index++)
+            {
+                string line = lines[index];
+                if (line == null)
+                    continue;
+                StringBuilder result = new StringBuilder();
+                int column = 1;
+                foreach (char ch in line)
+                {
+                    if (ch == '\t')
+                    {
+                        int next = NextTabColumn(column, tabStop);
+                        result.Append('\u2192').Append(' ', Math.Max(0, next - column - 1));
+                        column = next;
+                    }
+                    else
+                    {
+                        result.Append(ch == ' ' ? '\u00B7' : ch);
+                        column++;
+                    }
+                }
+                lines[index] = result.ToString();
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// Splits a line at offset (from 1): leftText is what lies before it, rightText the rest.
+        /// </summary>
+        public void SplitCodeLine(string lineText, int offset, out string leftText, out string rightText)
+        {
+            if (lineText == null)
+                lineText = string.Empty;
+            int index = Math.Max(0, Math.Min(offset - 1, lineText.Length));
+            leftText = lineText.Substring(0, index);
+            rightText = lineText.Substring(index);
+        }
+
+        /// <summary>
+        /// The text from the start of startLine up to the start of endLine (lines from 1), line
+        /// terminators included.
+        /// </summary>
+        public string GetText(ArrayList terminators, string text, int startLine, int endLine)
+        {
+            if (text == null)
+                return string.Empty;
+            int start = GetLineStartIndex(terminators, text, startLine);
+            int end = Math.Max(start, GetLineStartIndex(terminators, text, endLine));
+            return text.Substring(start, end - start);
         }
 
         #region Characters
