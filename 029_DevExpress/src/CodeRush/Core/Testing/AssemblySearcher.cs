@@ -162,7 +162,7 @@ namespace DevExpress.CodeRush.Core.Testing {
         string result = Path.Combine(Path.GetDirectoryName(project.FullName), outputDir + outputFileName);
         return new FileInfo(result).FullName;
       } catch (Exception ex) {
-        CodeRush.Diagnostics.Interop.Log.SendException(ex);
+        DevExpress.CodeRush.Diagnostics.Interop.Log.SendException(ex);
       }
       return string.Empty;
     }

@@ -32,7 +32,7 @@ namespace DevExpress.CodeRush.Core.Testing {
         try {
           Removed(this);
         } catch (Exception e) {
-          CodeRush.Diagnostics.Core.Log.SendExceptionSync(e);
+          DevExpress.CodeRush.Diagnostics.Core.Log.SendExceptionSync(e);
         }
       }
       _ContextMenu.Items.Remove(Item);
@@ -86,7 +86,7 @@ namespace DevExpress.CodeRush.Core.Testing {
         try {
           Click(this);
         } catch (Exception exc) {
-          CodeRush.Diagnostics.Core.Log.SendExceptionSync(exc);
+          DevExpress.CodeRush.Diagnostics.Core.Log.SendExceptionSync(exc);
         }
       }
     }
