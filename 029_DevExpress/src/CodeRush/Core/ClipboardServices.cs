@@ -114,7 +114,7 @@ namespace DevExpress.CodeRush.Core {
 		/// Unlike the string overload, this returns null at once while the debugger is in run mode.
 		/// </summary>
 		public object FindData(params Type[] formats) {
-			if (base.CodeRush.Debugger.InRunMode)
+			if (CodeRush.Debugger.InRunMode)
 				return null;
 			try {
 				LogClipboardWindowInfo();
@@ -132,7 +132,7 @@ namespace DevExpress.CodeRush.Core {
 			}
 		}
 		public bool HasDataFormat(string aFormat) {
-			if (base.CodeRush.Debugger.InRunMode)
+			if (CodeRush.Debugger.InRunMode)
 				return false;
 			try {
 				LogClipboardWindowInfo();
@@ -146,7 +146,7 @@ namespace DevExpress.CodeRush.Core {
 			}
 		}
 		public bool HasDataFormat(Type aFormat) {
-			if (base.CodeRush.Debugger.InRunMode)
+			if (CodeRush.Debugger.InRunMode)
 				return false;
 			try {
 				LogClipboardWindowInfo();
@@ -290,8 +290,8 @@ namespace DevExpress.CodeRush.Core {
 		}
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public bool MonitoringEnabled {
-			get { return base.CodeRush.ClipboardMonitor.Enabled; }
-			set { base.CodeRush.ClipboardMonitor.Enabled = value; }
+			get { return CodeRush.ClipboardMonitor.Enabled; }
+			set { CodeRush.ClipboardMonitor.Enabled = value; }
 		}
 	}
 }
