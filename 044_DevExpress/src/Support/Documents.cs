@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// A document open in the IDE, as the parser sees it.
 	/// </summary>
-	public interface IDocument {
+	public partial interface IDocument {
 		string FullName { get; }
 		ParserBase Parser { get; }
 		bool IsDisposed { get; }
@@ -50,7 +50,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		/// <summary>
 		/// The root the file's compiler directives are collected under; null until a parser sets it.
 		/// </summary>
-		public LanguageElement CompilerDirectiveRootNode { get; set; }
+		public CompilerDirective CompilerDirectiveRootNode { get; set; }
 		public TextStringCollection TextStrings { get; set; }
 	}
 }

@@ -7,6 +7,7 @@ namespace DevExpress.CodeRush.Core {
 	/// </summary>
 	[Flags]
 	public enum FindTextFlags {
+		None = 0,
 		Backwards = 1,
 		MatchCase = 2,
 		WholeWord = 4,

@@ -4,8 +4,9 @@ namespace DevExpress.CodeRush.Core {
   [Flags]
   public enum InsertionPointOptions {
     /// <summary>
-    /// The values are bit flags, so 3 means both options. 0 is valid but has no name.
+    /// The values are bit flags, so 3 means both options; None is neither.
     /// </summary>
+    None = 0,
     Pushable = 1,
     Anchorable = 2
   }

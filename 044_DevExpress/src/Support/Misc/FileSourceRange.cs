@@ -32,5 +32,10 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// <summary>Ranges in source files, in the order they were added.</summary>
 	public class FileSourceRangeCollection : List<FileSourceRange>
 	{
+		/// <summary>The ranges alone, in the same order; an empty range for a missing entry.</summary>
+		public SourceRange[] Ranges
+		{
+			get { return ConvertAll(range => range == null ? SourceRange.Empty : range.Range).ToArray(); }
+		}
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace DevExpress.SolriNex.Core
+namespace DevExpress.CodeRush.Core
 {
 	/// <summary>
 	/// Represents all the changes between the timestamps of two source code forms.

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace DevExpress.SolriNex.Core {
+namespace DevExpress.CodeRush.Core {
     internal class LineStateCollection : ICollection {
         private List<LineState> _List;
         public LineStateCollection() {

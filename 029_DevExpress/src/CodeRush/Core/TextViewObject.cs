@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
 using Microsoft.VisualStudio.TextManager.Interop;
-using DevExpress.SolriNex.Diagnostics.TextViews;
+using DevExpress.CodeRush.Diagnostics.TextViews;
 using DevExpress.ZenmeRix.Interop;
 using DevExpress.ZenmeRix.Win32;
-using DevExpress.SolriNex.StructuralParser;
+using DevExpress.CodeRush.StructuralParser;
 
-namespace DevExpress.SolriNex.Core {
+namespace DevExpress.CodeRush.Core {
     /// <summary>
     /// Base for add-in objects bound to one editor view. Its helpers take and return 1-based
     /// positions.
@@ -136,7 +136,7 @@ namespace DevExpress.SolriNex.Core {
             // read, so no terminator is relied on.
             int hr = buffer.GetLineData(lineNumber - 1, lineData, null);
             if (HResult.Failed(hr)) {
-                Log.SendStackTrace(DevExpress.SolriNex.Diagnostics.ImageTypeClass.Error, "Could not get text for line, {0}.", lineNumber);
+                Log.SendStackTrace(DevExpress.CodeRush.Diagnostics.ImageTypeClass.Error, "Could not get text for line, {0}.", lineNumber);
                 return string.Empty;
             }
             try {

@@ -1,0 +1,923 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Microsoft.VisualStudio.OLE.Interop;
+using Microsoft.VisualStudio.Shell.Interop;
+using Microsoft.VisualStudio.TextManager.Interop;
+using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.Win32;
+using DevExpress.ZenmeRix.Adornments;
+using Rect = DevExpress.ZenmeRix.Platform.Drawing.Rect;
+using PlatformImage = DevExpress.ZenmeRix.Platform.Drawing.Image;
+using PlatformPoint = DevExpress.ZenmeRix.Platform.Drawing.Point;
+using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
+
+namespace DevExpress.CodeRush.Core {
+	/// <summary>
+	/// One editor view of a document, over the IDE's IVsTextView: its caret, selection, visible
+	/// lines, and the conversions between lines/columns and points on the view. Lines and columns
+	/// are 1-based; the IDE's view is 0-based. Points are client coordinates unless a member says
+	/// screen. The painting side (caret display, repaint, images, text measuring) belongs to the
+	/// editor platform and is written by the platform's subclass.
+	/// </summary>
+	public abstract class TextView : DisposableObject, IDXCoreTextView {
+		readonly IVsTextView _VsTextView;
+		TextDocument _TextDocument;
+		TextViewCaret _Caret;
+		TextViewSelection _Selection;
+		TextViewLines _Lines;
+		AdornmentsHost _AdornmentsHost;
+		VSSmartTagMonitor _VSSmartTagMonitor;
+		TileVisual _ActiveTileVisual;
+		CodeIssue _ActiveIssue;
+		readonly List<KeyValuePair<IElementFrame, TextViewAdornment>> _ReservedSpaces = new List<KeyValuePair<IElementFrame, TextViewAdornment>>();
+		bool _IsDisposed;
+		bool _IsDisposing;
+		int _ViewChangeCount;
+		int _LineHeight;
+		int _ColumnWidth;
+		bool _MeasurementsValid;
+
+		// The view's coordinates, read from its scroll bars (0-based display units).
+		protected bool CachedCoordinatesValid;
+		protected int CachedVisibleLineCount;
+		protected int CachedVisibleColumnCount;
+		protected int CachedDisplayTopLine;
+		protected int CachedDisplayLeftColumn;
+		// The first and last buffer lines in view (1-based).
+		protected bool CachedTopAndBottomLinesValid;
+		protected int CachedTopLine;
+		protected int CachedBottomLine;
+
+		protected TextView(IVsTextView view) {
+			if (view == null)
+				throw new ArgumentNullException("view");
+			_VsTextView = view;
+			_Caret = new TextViewCaret(this);
+			_Selection = new TextViewSelection(this);
+		}
+		/// <summary>The line queries of this view; the IDE's view answers for collapsed regions.</summary>
+		protected virtual TextViewLines CreateTextViewLines() {
+			return new Vs8TextViewLines(this);
+		}
+
+		protected override void Dispose(bool disposing) {
+			if (_IsDisposed)
+				return;
+			_IsDisposing = true;
+			try {
+				if (disposing) {
+					if (_AdornmentsHost != null)
+						_AdornmentsHost.Close();
+					_AdornmentsHost = null;
+					_ReservedSpaces.Clear();
+					DisposeObject(_Lines);
+					DisposeObject(_Selection);
+					DisposeObject(_Caret);
+				}
+				_TextDocument = null;
+			}
+			finally {
+				_IsDisposing = false;
+				_IsDisposed = true;
+			}
+			base.Dispose(disposing);
+		}
+		static void DisposeObject(object value) {
+			IDisposable disposable = value as IDisposable;
+			if (disposable != null)
+				disposable.Dispose();
+		}
+
+		#region Measurements and coordinates
+		/// <summary>
+		/// Reads the line height and the width of a column from the IDE's view.
+		/// </summary>
+		protected virtual void CalcMeasurements() {
+			int lineHeight;
+			if (Succeeded(_VsTextView.GetLineHeight(out lineHeight)) && lineHeight > 0)
+				_LineHeight = lineHeight;
+			int line = CachedCoordinatesValid ? CachedDisplayTopLine : 0;
+			Point first, second;
+			if (GetViewPoint(line, 0, out first) && GetViewPoint(line, 1, out second) && second.X > first.X)
+				_ColumnWidth = second.X - first.X;
+			_MeasurementsValid = true;
+		}
+		/// <summary>
+		/// Reads the visible line and column counts and the first visible display line and column from
+		/// the view's scroll bars.
+		/// </summary>
+		protected virtual void CalcCoordinates() {
+			int min, max, visible, first;
+			if (Succeeded(_VsTextView.GetScrollInfo((int)ScrollBarConstants.SB_VERT, out min, out max, out visible, out first))) {
+				CachedVisibleLineCount = visible;
+				CachedDisplayTopLine = first;
+			}
+			if (Succeeded(_VsTextView.GetScrollInfo((int)ScrollBarConstants.SB_HORZ, out min, out max, out visible, out first))) {
+				CachedVisibleColumnCount = visible;
+				CachedDisplayLeftColumn = first;
+			}
+			CachedCoordinatesValid = true;
+		}
+		/// <summary>
+		/// Without collapsed regions display lines are buffer lines: the top line follows the first
+		/// visible display line, the bottom line is the last one the view has room for, and neither
+		/// passes the end of the buffer. Subclasses map through the view's text layers.
+		/// </summary>
+		protected virtual void CalcTopAndBottomLines() {
+			if (!CachedCoordinatesValid)
+				CalcCoordinates();
+			int lineCount = GetBufferLineCount();
+			CachedTopLine = CachedDisplayTopLine + 1;
+			CachedBottomLine = CachedDisplayTopLine + Math.Max(CachedVisibleLineCount, 1);
+			if (lineCount > 0) {
+				CachedTopLine = Math.Min(CachedTopLine, lineCount);
+				CachedBottomLine = Math.Min(CachedBottomLine, lineCount);
+			}
+			CachedTopAndBottomLinesValid = true;
+		}
+		public virtual void InvalidateTopAndBottomLines() {
+			CachedTopAndBottomLinesValid = false;
+		}
+		public virtual void InvalidateSizeData() {
+			CachedCoordinatesValid = false;
+			CachedTopAndBottomLinesValid = false;
+		}
+		protected virtual void InvalidateAllData() {
+			_MeasurementsValid = false;
+			InvalidateSizeData();
+		}
+		/// <summary>
+		/// The editor font changed: every measurement is read again, then the services are told this
+		/// view is up to date.
+		/// </summary>
+		public void FontChanged() {
+			InvalidateAllData();
+			CalcMeasurements();
+			if (CodeRush.TextViews != null)
+				CodeRush.TextViews.EditorFontUpdated();
+		}
+		/// <summary>
+		/// The view scrolled by the given number of pixels: its coordinates are read again, and the
+		/// scroll is announced.
+		/// </summary>
+		internal virtual void OnScrolled(ScrollBarConstants bar, int pixels) {
+			InvalidateSizeData();
+			EventNexus.OnEditorScrolled(new EditorScrolledEventArgs(this, bar, pixels));
+		}
+		void EnsureMeasurements() {
+			if (!_MeasurementsValid)
+				CalcMeasurements();
+		}
+		void EnsureTopAndBottomLines() {
+			if (!CachedTopAndBottomLinesValid)
+				CalcTopAndBottomLines();
+		}
+		int GetBufferLineCount() {
+			IVsTextLines buffer = Buffer;
+			int count;
+			if (buffer == null || !Succeeded(buffer.GetLineCount(out count)))
+				return 0;
+			return count;
+		}
+		static bool Succeeded(int hr) {
+			return hr >= 0;
+		}
+		#endregion
+
+		#region Lines and columns <-> points
+		/// <summary>The point of a 0-based line and column, as the IDE's view gives it.</summary>
+		bool GetViewPoint(int line, int column, out Point point) {
+			POINT[] points = new POINT[1];
+			if (!Succeeded(_VsTextView.GetPointOfLineColumn(line, column, points))) {
+				point = Point.Empty;
+				return false;
+			}
+			point = new Point(points[0].x, points[0].y);
+			return true;
+		}
+		public bool GetPointFromLineAndColumn(int line, int column, out Point point) {
+			// The view answers Point.Empty for a line and column it can't place.
+			point = GetPointOfLineColumn(line, column, false, false);
+			return !point.IsEmpty;
+		}
+		/// <summary>
+		/// The point of a 1-based line and (virtual) offset, as the host element sees it; with the
+		/// DPI correction it is in the 96 DPI units the drawing layer works in.
+		/// </summary>
+		protected virtual Point GetPointOfLineColumn(int line, int virtualOffset, bool logErrors, bool useDpiCorrection) {
+			Point point;
+			if (!GetViewPoint(line - 1, virtualOffset - 1, out point)) {
+				if (logErrors)
+					DevExpress.CodeRush.Diagnostics.TextViews.Log.SendError("Could not get the point of line {0}, offset {1}.", line, virtualOffset);
+				return Point.Empty;
+			}
+			return useDpiCorrection ? ApplyDpiCorrection(point) : point;
+		}
+		public Point GetPointOfLineColumn(int line, int virtualOffset) {
+			return GetPointOfLineColumn(line, virtualOffset, true, false);
+		}
+		Point ApplyDpiCorrection(Point point) {
+			double scaleX = GetDpiX() / 96d, scaleY = GetDpiY() / 96d;
+			if (scaleX <= 0 || scaleY <= 0)
+				return point;
+			return new Point((int)Math.Round(point.X / scaleX), (int)Math.Round(point.Y / scaleY));
+		}
+		public Point GetPointFromLineAndColumn(int line, int column) {
+			Point point;
+			GetPointFromLineAndColumn(line, column, out point);
+			return point;
+		}
+		/// <summary>
+		/// The point of a document point: the top left of its row and column, moved by the given
+		/// fractions of a column and a row.
+		/// </summary>
+		public virtual bool GetPoint(DocPoint point, out Point result) {
+			Point basePoint;
+			if (point == null || !GetPointFromLineAndColumn(point.Row, point.Column, out basePoint)) {
+				result = Point.Empty;
+				return false;
+			}
+			result = new Point(basePoint.X + (int)(point.PercentageOfColumnWidth * ColumnWidth), basePoint.Y + (int)(point.PercentageOfRowHeight * LineHeight));
+			return true;
+		}
+		public bool GetPoint(int line, int offset, out Point point) {
+			return GetPoint(new DocPoint(line, offset), out point);
+		}
+		public Point GetPoint(int line, int offset) {
+			Point point;
+			GetPoint(line, offset, out point);
+			return point;
+		}
+		public Point GetPoint(SourcePoint point) {
+			return GetPoint(point.Line, point.Offset);
+		}
+		/// <summary>
+		/// With the DPI correction the point is scaled from device pixels to the 96 DPI units the
+		/// drawing layer works in.
+		/// </summary>
+		public Point GetPoint(int line, int offset, bool useDpiCorrection) {
+			return GetPointOfLineColumn(line, offset, true, useDpiCorrection);
+		}
+		/// <summary>The resolution of the screen the view is on.</summary>
+		protected virtual double GetDpiX() {
+			return ScreenDpi(true);
+		}
+		protected virtual double GetDpiY() {
+			return ScreenDpi(false);
+		}
+		static double ScreenDpi(bool horizontal) {
+			try {
+				using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
+					return horizontal ? graphics.DpiX : graphics.DpiY;
+			}
+			catch (Exception) {
+				// No screen to ask: the drawing layer's own units.
+				return 96d;
+			}
+		}
+		public double DpiX { get { return GetDpiX(); } }
+		public double DpiY { get { return GetDpiY(); } }
+		/// <summary>The point of the line and column, moved up into view when it is not visible.</summary>
+		public Point GetNearestVisiblePoint(int line, int offset) {
+			SourcePoint nearest = GetNearestVisibleSourcePoint(line, offset);
+			return GetPoint(nearest.Line, nearest.Offset);
+		}
+		/// <summary>
+		/// The nearest point of the document that the view shows: a line above or below the view is
+		/// moved to the top or bottom line, and a line in a collapsed region to that region's start.
+		/// </summary>
+		public SourcePoint GetNearestVisibleSourcePoint(int line, int column) {
+			EnsureTopAndBottomLines();
+			if (line < CachedTopLine) {
+				line = CachedTopLine;
+				column = 1;
+			}
+			else if (line > CachedBottomLine) {
+				line = CachedBottomLine;
+				column = 1;
+			}
+			while (line > CachedTopLine && Lines.InCollapsedRegion(line) && !Lines.StartsRegion(line)) {
+				line--;
+				column = 1;
+			}
+			return new SourcePoint(line, column);
+		}
+		public Point GetScreenPoint(int line, int column) {
+			return ToScreenPoint(GetPoint(line, column));
+		}
+		public Point GetScreenPoint(SourcePoint point) {
+			return GetScreenPoint(point.Line, point.Offset);
+		}
+		public bool GetScreenPoint(int line, int column, out Point point) {
+			if (!GetPoint(line, column, out point))
+				return false;
+			point = ToScreenPoint(point);
+			return true;
+		}
+		/// <summary>
+		/// The line and column under a client point: the row counts down from the top line, the
+		/// column across from the text's left edge, tabs taken into account.
+		/// </summary>
+		public virtual void GetLineAndColumn(Point clientPoint, out int line, out int column) {
+			EnsureTopAndBottomLines();
+			line = CachedTopLine + Math.Max(clientPoint.Y, 0) / Math.Max(LineHeight, 1);
+			column = GetColumnFromLineAndXCoordinate(line, clientPoint.X);
+		}
+		public virtual int GetColumnFromLineAndXCoordinate(int line, double xCoordinate) {
+			if (!CachedCoordinatesValid)
+				CalcCoordinates();
+			int tabColumn = (int)((xCoordinate - GutterWidth) / Math.Max(ColumnWidth, 1)) + CachedDisplayLeftColumn + 1;
+			TextDocument document = TextDocument;
+			if (document == null || line < 1 || line > document.LineCount)
+				return Math.Max(tabColumn, 1);
+			return document.TabColumnToOffset(line, Math.Max(tabColumn, 1));
+		}
+		public virtual void GetLineAndColumnUnderMouse(out int line, out int column) {
+			GetLineAndColumn(ToClientPoint(Control.MousePosition), out line, out column);
+		}
+		public virtual Point ToScreenPoint(Point clientPoint) {
+			Control control = Control.FromHandle(_VsTextView.GetWindowHandle());
+			if (control != null)
+				return control.PointToScreen(clientPoint);
+			POINT point = new POINT { x = clientPoint.X, y = clientPoint.Y };
+			NativeWindowPoints.ClientToScreen(_VsTextView.GetWindowHandle(), ref point);
+			return new Point(point.x, point.y);
+		}
+		public virtual Point ToClientPoint(Point screenPoint) {
+			Control control = Control.FromHandle(_VsTextView.GetWindowHandle());
+			if (control != null)
+				return control.PointToClient(screenPoint);
+			POINT point = new POINT { x = screenPoint.X, y = screenPoint.Y };
+			NativeWindowPoints.ScreenToClient(_VsTextView.GetWindowHandle(), ref point);
+			return new Point(point.x, point.y);
+		}
+		public virtual Rectangle ToScreenRect(Rectangle clientRect) {
+			return new Rectangle(ToScreenPoint(clientRect.Location), clientRect.Size);
+		}
+		/// <summary>
+		/// The rectangle the range's text covers: from its start to one line below its end; a range
+		/// over several lines runs from the text's left edge to the view's right edge.
+		/// </summary>
+		public virtual Rect GetRectangleFromSourceRange(SourceRange sourceRange) {
+			return GetRectangleFromSourceRange(sourceRange, false);
+		}
+		public virtual Rect GetRectangleFromSourceRange(SourceRange sourceRange, bool useDpiCorrection) {
+			if (sourceRange.IsEmpty)
+				return Rect.Empty;
+			SourcePoint top = sourceRange.Top;
+			SourcePoint bottom = sourceRange.Bottom;
+			Point start = GetPoint(top.Line, top.Offset, useDpiCorrection);
+			Point end = GetPoint(bottom.Line, bottom.Offset, useDpiCorrection);
+			int lineHeight = LineHeight;
+			if (useDpiCorrection && GetDpiY() > 0)
+				lineHeight = (int)Math.Round(lineHeight * 96d / GetDpiY());
+			double left = start.X, right = end.X;
+			if (top.Line != bottom.Line) {
+				left = GutterWidth;
+				right = Width;
+			}
+			return new Rect(left, start.Y, Math.Max(right - left, 0), end.Y + lineHeight - start.Y);
+		}
+		#endregion
+
+		#region Visible lines
+		public int TopLine {
+			get {
+				EnsureTopAndBottomLines();
+				return CachedTopLine;
+			}
+		}
+		public int BottomLine {
+			get {
+				EnsureTopAndBottomLines();
+				return CachedBottomLine;
+			}
+		}
+		public void GetTopAndBottomLines(out int topLine, out int bottomLine) {
+			EnsureTopAndBottomLines();
+			topLine = CachedTopLine;
+			bottomLine = CachedBottomLine;
+		}
+		/// <summary>The first display line the view shows (0-based; collapsed regions count as one).</summary>
+		public int DisplayTopLine {
+			get {
+				if (!CachedCoordinatesValid)
+					CalcCoordinates();
+				return CachedDisplayTopLine;
+			}
+		}
+		public int VisibleLineCount {
+			get {
+				if (!CachedCoordinatesValid)
+					CalcCoordinates();
+				return CachedVisibleLineCount;
+			}
+		}
+		public int VisibleColumnCount {
+			get {
+				if (!CachedCoordinatesValid)
+					CalcCoordinates();
+				return CachedVisibleColumnCount;
+			}
+		}
+		/// <summary>The first and last tab columns the view shows (1-based).</summary>
+		public virtual void GetDisplayLeftAndRightColumns(out int left, out int right) {
+			if (!CachedCoordinatesValid)
+				CalcCoordinates();
+			left = CachedDisplayLeftColumn + 1;
+			right = CachedDisplayLeftColumn + Math.Max(CachedVisibleColumnCount, 1);
+		}
+		/// <summary>The offset on the line of the first column the view shows.</summary>
+		public virtual int GetDisplayLeftColumn(int line) {
+			if (!CachedCoordinatesValid)
+				CalcCoordinates();
+			TextDocument document = TextDocument;
+			if (document == null)
+				return CachedDisplayLeftColumn + 1;
+			return document.TabColumnToOffset(line, CachedDisplayLeftColumn + 1);
+		}
+		/// <summary>
+		/// False for a point in a collapsed region; subclasses ask the view's text layers.
+		/// </summary>
+		protected virtual bool CheckLineOffsetIsVisible(int line, int offset) {
+			return !Lines.InCollapsedRegion(new SourcePoint(line, offset), false, false);
+		}
+		/// <summary>True when the line is in view, not collapsed, and the offset is within the visible columns.</summary>
+		public bool LineOffsetIsVisible(int line, int offset) {
+			EnsureTopAndBottomLines();
+			if (line < CachedTopLine || line > CachedBottomLine)
+				return false;
+			if (!CheckLineOffsetIsVisible(line, offset))
+				return false;
+			int left, right;
+			GetDisplayLeftAndRightColumns(out left, out right);
+			TextDocument document = TextDocument;
+			int column = document == null ? offset : document.OffsetToTabColumn(line, offset);
+			return column >= left && column <= right + 1;
+		}
+		public bool LineOffsetIsVisible(SourcePoint point) {
+			return LineOffsetIsVisible(point.Line, point.Offset);
+		}
+		public int LengthOfLine(int line) {
+			IVsTextLines buffer = Buffer;
+			int length;
+			if (buffer == null || !Succeeded(buffer.GetLengthOfLine(line - 1, out length)))
+				return 0;
+			return length;
+		}
+		/// <summary>
+		/// The line of the range whose text reaches furthest right (tabs expanded), and its width in
+		/// columns. Lines inside collapsed regions are skipped when only visible lines count, and
+		/// trailing white space is left out unless asked for.
+		/// </summary>
+		public int GetLongestLine(SourceRange range, bool visibleOnly, bool includeTrailingWhiteSpace, out int length) {
+			length = 0;
+			int result = range.Top.Line;
+			TextDocument document = TextDocument;
+			if (document == null || range.IsEmpty)
+				return result;
+			int last = Math.Min(range.Bottom.Line, document.LineCount);
+			for (int line = Math.Max(range.Top.Line, 1); line <= last; line++) {
+				if (visibleOnly && Lines.InCollapsedRegion(line) && !Lines.StartsRegion(line))
+					continue;
+				string text = document.GetLine(line) ?? string.Empty;
+				if (!includeTrailingWhiteSpace)
+					text = text.TrimEnd();
+				int width = document.OffsetToTabColumn(text, text.Length + 1) - 1;
+				if (width > length) {
+					length = width;
+					result = line;
+				}
+			}
+			return result;
+		}
+		public int GetLongestLine(SourceRange range, bool visibleOnly) {
+			int length;
+			return GetLongestLine(range, visibleOnly, false, out length);
+		}
+		public void SetTopLine(int line) {
+			_VsTextView.SetTopLine(Math.Max(line - 1, 0));
+			InvalidateSizeData();
+		}
+		public void CenterLine(int line) {
+			_VsTextView.CenterLines(Math.Max(line - 1, 0), 1);
+			InvalidateSizeData();
+		}
+		public void MakeVisible(int startLine, int startOffset, int endLine, int endOffset) {
+			TextSpan span = new TextSpan();
+			span.iStartLine = startLine - 1;
+			span.iStartIndex = startOffset - 1;
+			span.iEndLine = endLine - 1;
+			span.iEndIndex = endOffset - 1;
+			_VsTextView.EnsureSpanVisible(span);
+			InvalidateSizeData();
+		}
+		public void MakeVisible(int line, int offset) {
+			MakeVisible(line, offset, line, offset);
+		}
+		public void MakeVisible(SourceRange range) {
+			MakeVisible(range.Start.Line, range.Start.Offset, range.End.Line, range.End.Offset);
+		}
+		public void EnsureSpanIsVisible(SourcePoint start, SourcePoint end) {
+			MakeVisible(start.Line, start.Offset, end.Line, end.Offset);
+		}
+		/// <summary>Scrolls only when the range is not already in view, then centers its start.</summary>
+		public void ShowText(SourceRange range) {
+			if (range.IsEmpty)
+				return;
+			if (LineOffsetIsVisible(range.Start) && LineOffsetIsVisible(range.End))
+				return;
+			CenterLine(range.Start.Line);
+			MakeVisible(range);
+		}
+		public void ShowText(int line) {
+			EnsureTopAndBottomLines();
+			if (line >= CachedTopLine && line <= CachedBottomLine)
+				return;
+			CenterLine(line);
+		}
+		public void Select(SourceRange range, bool ensureVisible) {
+			Selection.Set(range, ensureVisible);
+		}
+		SourceRange IDXCoreTextView.GetSelectionRange() {
+			return Selection.Range;
+		}
+		public ViewPosition GetPosition() {
+			return new ViewPosition(this);
+		}
+		#endregion
+
+		#region View changes
+		/// <summary>
+		/// Opens a group of changes to the view: the view is locked while the first is open, and
+		/// unlocked (and redrawn) when the last is closed.
+		/// </summary>
+		public void BeginViewChange(string description) {
+			if (_ViewChangeCount++ == 0)
+				LockView();
+		}
+		public void EndViewChange() {
+			if (_ViewChangeCount == 0)
+				return;
+			if (--_ViewChangeCount == 0) {
+				InvalidateSizeData();
+				UnlockView(true);
+			}
+		}
+		public bool ViewChangeOpen { get { return _ViewChangeCount > 0; } }
+		/// <summary>Lets the view catch up with the changes made so far while the group stays open.</summary>
+		public void FlushViewChanges() {
+			if (!ViewChangeOpen)
+				return;
+			UnlockView(false);
+			InvalidateSizeData();
+			LockView();
+		}
+		public abstract void LockView();
+		public virtual void UnlockView() {
+			UnlockView(true);
+		}
+		public abstract void UnlockView(bool invalidate);
+		public abstract void Invalidate();
+		public abstract void ShowCaret();
+		public abstract void HideCaret();
+		public virtual void SetFocus() {
+			_VsTextView.SendExplicitFocus();
+		}
+		public virtual void Activate() {
+			SetFocus();
+		}
+		#endregion
+
+		#region Painting
+		public abstract PlatformImage GetTextViewImage();
+		public abstract PlatformImage GetTextViewImage(Rect rectangle);
+		public abstract SizeF MeasureString(string text, Font font, bool useDisplayFormat);
+		public abstract DevExpress.ZenmeRix.Platform.Drawing.Size MeasureString(string text, string fontName, double fontSize, DevExpress.ZenmeRix.Platform.Drawing.FontStyle fontStyle, bool useDisplayFormat);
+		public abstract ElementFrameGeometry CalculateGeometry(SourceRange range, PlatformPoint startFraction, PlatformPoint endFraction);
+		/// <summary>
+		/// How far text below a collapsed region is drawn from where its line would be. The IDE's view
+		/// already places lines after collapsing, so its points need no shift.
+		/// </summary>
+		public virtual void GetCollapsedRegionOffsets(out double xOffset, out double yOffset) {
+			xOffset = 0;
+			yOffset = 0;
+		}
+		/// <summary>
+		/// Where the text area starts inside the element that hosts the view (its margins and
+		/// gutter). The IDE's view gives points relative to its own window, which is the host.
+		/// </summary>
+		public virtual void GetTextViewHostOffset(out double xOffset, out double yOffset) {
+			xOffset = 0;
+			yOffset = 0;
+		}
+		public PlatformPoint GetTextViewHostOffset() {
+			double x, y;
+			GetTextViewHostOffset(out x, out y);
+			return new PlatformPoint(x, y);
+		}
+		public virtual Point GetHostElementPoint(Point visualPoint) {
+			double x, y;
+			GetTextViewHostOffset(out x, out y);
+			return new Point(visualPoint.X + (int)x, visualPoint.Y + (int)y);
+		}
+		public virtual Rectangle GetHostElementRect(Rectangle visualRect) {
+			return new Rectangle(GetHostElementPoint(visualRect.Location), visualRect.Size);
+		}
+		public virtual Point GetVisualElementPoint(Point hostPoint) {
+			double x, y;
+			GetTextViewHostOffset(out x, out y);
+			return new Point(hostPoint.X - (int)x, hostPoint.Y - (int)y);
+		}
+		public virtual Point GetVisualElementPoint(SourcePoint point) {
+			if (point.IsEmpty)
+				return Point.Empty;
+			return GetVisualElementPoint(GetPointOfLineColumn(point.Line, point.Offset));
+		}
+		/// <summary>The view's layout changed (scroll, zoom, reformat): its coordinates are read again.</summary>
+		public virtual void OnLayoutChanged() {
+			InvalidateSizeData();
+		}
+		/// <summary>
+		/// Keeps the anchor line where it is on screen after lines above it changed height. Lines of
+		/// this view never change height (see GetLineTransformation), so nothing moves.
+		/// </summary>
+		public virtual void ApplyLineTransformationsIfPossible(int anchorLine) {
+		}
+		/// <summary>The height of a line of text, before any line transformation.</summary>
+		public virtual double TextLineHeight {
+			get { return LineHeight; }
+		}
+		/// <summary>Converts the editor's font size in points to the view's units.</summary>
+		public virtual double FontScalingFactor {
+			get { return GetDpiY() / 72d; }
+		}
+		/// <summary>
+		/// The spacing and scale of a line. A view that reserves no space between lines draws every
+		/// line at its own height.
+		/// </summary>
+		public virtual LineTransformation GetLineTransformation(int line) {
+			return new LineTransformation(1.0D);
+		}
+		#endregion
+
+		#region Adornments
+		public AdornmentsHost GetAdornmentsHost() {
+			return _AdornmentsHost;
+		}
+		public void SetAdornmentsHost(AdornmentsHost host) {
+			_AdornmentsHost = host;
+		}
+		public void AddAdornment(string holderName, TextViewAdornment adornment) {
+			if (_AdornmentsHost != null)
+				_AdornmentsHost.AddAdornment(holderName, adornment);
+		}
+		public void RemoveAdornment(TextViewAdornment adornment) {
+			if (_AdornmentsHost != null)
+				_AdornmentsHost.RemoveAdornment(adornment);
+			RemoveReservedSpace(adornment);
+		}
+		public void RemoveAdornments(IEnumerable<TextViewAdornment> adornments) {
+			if (adornments == null)
+				return;
+			List<TextViewAdornment> list = new List<TextViewAdornment>(adornments);
+			if (_AdornmentsHost != null)
+				_AdornmentsHost.RemoveAdornments(list);
+			foreach (TextViewAdornment adornment in list)
+				RemoveReservedSpace(adornment);
+		}
+		public void BeginAdornmentsHostUpdate() {
+			if (_AdornmentsHost != null)
+				_AdornmentsHost.BeginUpdate();
+		}
+		public void EndAdornmentsHostUpdate() {
+			if (_AdornmentsHost != null)
+				_AdornmentsHost.EndUpdate();
+		}
+		/// <summary>
+		/// Keeps the area of the adornment's frame free: other tiles placed over it are moved aside
+		/// (see GetIntersectedBounds).
+		/// </summary>
+		public void ReserveSpace(IElementFrame binding, TextViewAdornment adornment) {
+			if (binding == null)
+				return;
+			RemoveReservedSpace(adornment);
+			_ReservedSpaces.Add(new KeyValuePair<IElementFrame, TextViewAdornment>(binding, adornment));
+		}
+		void RemoveReservedSpace(TextViewAdornment adornment) {
+			if (adornment != null)
+				_ReservedSpaces.RemoveAll(pair => pair.Value == adornment);
+		}
+		/// <summary>
+		/// The part of the given bounds that overlaps a reserved area, or Rect.Empty when the bounds
+		/// are free. An area's own bounds don't count as overlapping themselves.
+		/// </summary>
+		public Rect GetIntersectedBounds(Rect bounds) {
+			foreach (KeyValuePair<IElementFrame, TextViewAdornment> pair in _ReservedSpaces) {
+				ElementFrameGeometry geometry = pair.Key.CalculateGeometry();
+				if (geometry == null)
+					continue;
+				Rect reserved = geometry.Bounds;
+				if (reserved == bounds)
+					continue;
+				Rect intersection = reserved.Intersect(bounds);
+				if (!intersection.IsEmpty)
+					return intersection;
+			}
+			return Rect.Empty;
+		}
+		/// <summary>Decorators paint only on a live view of a document that has an adornments host.</summary>
+		public virtual bool CanBeDecorated {
+			get { return !_IsDisposed && !_IsDisposing && _AdornmentsHost != null && TextDocument != null; }
+		}
+		/// <summary>The view's layout matches its text: no view change is open and the line map is settled.</summary>
+		public virtual bool IsLayoutInSync {
+			get { return !ViewChangeOpen && !Lines.LineMapChanging; }
+		}
+		public TileVisual ActiveTileVisual { get { return _ActiveTileVisual; } }
+		/// <summary>The code issue under the mouse, or null.</summary>
+		public CodeIssue ActiveIssue { get { return _ActiveIssue; } }
+		protected void SetActiveIssue(CodeIssue issue) {
+			_ActiveIssue = issue;
+		}
+		/// <summary>Makes the issue under the client point the active one.</summary>
+		protected void SetActiveIssue(int x, int y) {
+			int line, column;
+			GetLineAndColumn(new Point(x, y), out line, out column);
+			CodeIssue found = null;
+			SourcePoint point = new SourcePoint(line, column);
+			if (CodeRush.Issues != null) {
+				foreach (CodeIssue issue in CodeRush.Issues.GetIssuesInView(this)) {
+					if (issue.Range.Contains(point)) {
+						found = issue;
+						break;
+					}
+				}
+			}
+			SetActiveIssue(found);
+		}
+		protected void SetActiveTileVisual(TileVisual tileVisual) {
+			_ActiveTileVisual = tileVisual;
+		}
+		public VSSmartTagMonitor VSSmartTagMonitor { get { return _VSSmartTagMonitor; } }
+		protected void SetVSSmartTagMonitor(VSSmartTagMonitor monitor) {
+			_VSSmartTagMonitor = monitor;
+		}
+		#endregion
+
+		#region Properties
+		/// <summary>The active view of the IDE, or null.</summary>
+		public static TextView Active {
+			get { return CodeRush.TextViews == null ? null : CodeRush.TextViews.Active; }
+		}
+		public IVsTextView VsTextView { get { return _VsTextView; } }
+		public IVsTextLines Buffer {
+			get {
+				IVsTextLines buffer;
+				if (!Succeeded(_VsTextView.GetBuffer(out buffer)))
+					return null;
+				return buffer;
+			}
+		}
+		/// <summary>The document the view shows, found by its buffer.</summary>
+		public TextDocument TextDocument {
+			get {
+				if (_TextDocument == null || _TextDocument.IsDisposed) {
+					IVsTextLines buffer = Buffer;
+					_TextDocument = buffer == null || CodeRush.Documents == null ? null : CodeRush.Documents.FindTextDocument(buffer);
+				}
+				return _TextDocument;
+			}
+		}
+		public LanguageElement FileNode {
+			get {
+				TextDocument document = TextDocument;
+				return document == null ? null : document.FileNode;
+			}
+		}
+		/// <summary>The code window that holds the view, reached through the view's window frame.</summary>
+		public IVsCodeWindow VsCodeWindow {
+			get {
+				IObjectWithSite withSite = _VsTextView as IObjectWithSite;
+				if (withSite == null)
+					return null;
+				Guid serviceProviderId = typeof(IOleServiceProvider).GUID;
+				IntPtr site;
+				withSite.GetSite(ref serviceProviderId, out site);
+				if (site == IntPtr.Zero)
+					return null;
+				try {
+					IOleServiceProvider provider = Marshal.GetObjectForIUnknown(site) as IOleServiceProvider;
+					if (provider == null)
+						return null;
+					Guid frameService = typeof(SVsWindowFrame).GUID;
+					Guid frameInterface = typeof(IVsWindowFrame).GUID;
+					IntPtr framePointer;
+					if (!Succeeded(provider.QueryService(ref frameService, ref frameInterface, out framePointer)) || framePointer == IntPtr.Zero)
+						return null;
+					IVsWindowFrame frame = Marshal.GetObjectForIUnknown(framePointer) as IVsWindowFrame;
+					Marshal.Release(framePointer);
+					object docView;
+					if (frame == null || !Succeeded(frame.GetProperty((int)__VSFPROPID.VSFPROPID_DocView, out docView)))
+						return null;
+					return docView as IVsCodeWindow;
+				}
+				finally {
+					Marshal.Release(site);
+				}
+			}
+		}
+		IVsTextView GetCodeWindowView(bool primary) {
+			IVsCodeWindow window = VsCodeWindow;
+			if (window == null)
+				return null;
+			IVsTextView view;
+			int hr = primary ? window.GetPrimaryView(out view) : window.GetSecondaryView(out view);
+			return Succeeded(hr) ? view : null;
+		}
+		/// <summary>The upper pane of a split code window, or its only pane.</summary>
+		public bool IsPrimaryView {
+			get { return GetCodeWindowView(true) == _VsTextView; }
+		}
+		public bool IsSecondaryView {
+			get { return GetCodeWindowView(false) == _VsTextView; }
+		}
+		public bool IsActive {
+			get { return Active == this; }
+		}
+		public virtual bool IsFocused {
+			get { return IsActive; }
+		}
+		public TextViewCaret Caret { get { return _Caret; } }
+		public TextViewSelection Selection { get { return _Selection; } }
+		public TextViewLines Lines {
+			get {
+				if (_Lines == null)
+					_Lines = CreateTextViewLines();
+				return _Lines;
+			}
+		}
+		public int LineHeight {
+			get {
+				EnsureMeasurements();
+				return _LineHeight;
+			}
+		}
+		public virtual int ColumnWidth {
+			get {
+				EnsureMeasurements();
+				return _ColumnWidth > 0 ? _ColumnWidth : SpaceWidth;
+			}
+		}
+		public virtual int SpaceWidth {
+			get {
+				EnsureMeasurements();
+				return _ColumnWidth;
+			}
+		}
+		public virtual int TabSize {
+			get {
+				TextDocument document = TextDocument;
+				return document == null ? 4 : document.TabSize;
+			}
+		}
+		/// <summary>The width of the margins left of the text: the x of the first column.</summary>
+		public virtual int GutterWidth {
+			get {
+				if (!CachedCoordinatesValid)
+					CalcCoordinates();
+				Point point;
+				if (!GetViewPoint(CachedDisplayTopLine, CachedDisplayLeftColumn, out point))
+					return 0;
+				return Math.Max(point.X, 0);
+			}
+		}
+		public virtual int Width {
+			get { return GutterWidth + VisibleColumnCount * ColumnWidth; }
+		}
+		public virtual int Height {
+			get { return VisibleLineCount * LineHeight; }
+		}
+		public virtual Rectangle Bounds {
+			get { return new Rectangle(0, 0, Width, Height); }
+		}
+		public virtual Rectangle ScreenBounds {
+			get { return ToScreenRect(Bounds); }
+		}
+		public bool IsDisposed { get { return _IsDisposed; } }
+		public bool IsDisposing { get { return _IsDisposing; } }
+		#endregion
+
+		/// <summary>The window API's point conversions, for views that are no Windows Forms control.</summary>
+		static class NativeWindowPoints {
+			[DllImport("user32.dll")]
+			public static extern bool ClientToScreen(IntPtr hWnd, ref POINT point);
+			[DllImport("user32.dll")]
+			public static extern bool ScreenToClient(IntPtr hWnd, ref POINT point);
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// A point in a document's text that moves with the document's edits until it is disposed.
+	/// </summary>
+	public interface IDisposableEditPoint : IDisposable
+	{
+		int Line { get; }
+		int Offset { get; }
+	}
+
+	/// <summary>Makes edit points in a document.</summary>
+	public interface IDisposableEditPointFactory
+	{
+		IDisposableEditPoint CreateDisposableEditPoint(int lineNumber, int columnOffset);
+	}
+}

@@ -1,0 +1,49 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// The editing side of a document: its text changes, its queued edits, its views and regions,
+	/// and the parse notifications the parser sends it.
+	/// </summary>
+	public partial interface IDocument : IDisposableEditPointFactory
+	{
+		IProjectElement ProjectElement { get; }
+		IDXCoreTextView ActiveView { get; }
+		IDXCoreTextView InactiveView { get; }
+
+		/// <summary>Replaces the range's text and returns the range the new text takes up.</summary>
+		SourceRange SetText(SourceRange range, string text);
+		SourceRange Format(SourceRange range);
+
+		QueuedReplace QueueReplace(SourceRange range, string newCode);
+		QueuedInsert QueueInsert(SourcePoint insertionPoint, string newCode);
+		QueuedDelete QueueDelete(SourceRange range);
+
+		ICollapsibleRegion GetCollapsibleRegion(RegionDirective region);
+		ICollapsibleRegion GetCollapsibleRegion(SourceRange range);
+		ICollapsibleRegion GetCollapsibleRegion(RegionDirective region, IDXCoreTextView textView);
+		ICollapsibleRegion GetCollapsibleRegion(SourceRange range, IDXCoreTextView textView);
+
+		LanguageElement Parse(ParserContext context);
+		void OnBeforeParse(SourceRange range, LanguageElement parent, LanguageElement nodeBefore, LanguageElement nodeAfter, LanguageElementCollection invalidatedNodes);
+		void OnAfterParse(SourceRange range, LanguageElement parent, LanguageElement nodeBefore, LanguageElement nodeAfter, LanguageElementCollection invalidatedNodes, LanguageElement result, bool allChangesParsed);
+	}
+
+	public partial class LanguageElementCollection
+	{
+		/// <summary>Sorts the elements by where they start, the last first.</summary>
+		public void SortReverse()
+		{
+			Sort(new ReverseRangeComparer());
+		}
+
+		class ReverseRangeComparer : System.Collections.IComparer
+		{
+			public int Compare(object x, object y)
+			{
+				return ((LanguageElement)y).Range.Top.CompareTo(((LanguageElement)x).Range.Top);
+			}
+		}
+	}
+}
