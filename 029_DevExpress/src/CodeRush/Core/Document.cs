@@ -181,6 +181,26 @@ namespace DevExpress.CodeRush.Core {
 				return 0;
 			}
 		}
+		/// <summary>The folder of the document's file, ending with a separator.</summary>
+		public string Path {
+			get { return _DocumentObject == null ? string.Empty : _DocumentObject.Path; }
+		}
+		public bool ReadOnly {
+			get { return _DocumentObject != null && _DocumentObject.ReadOnly; }
+		}
+		/// <summary>False while the document has changes not yet saved.</summary>
+		public bool Saved {
+			get { return _DocumentObject == null || _DocumentObject.Saved; }
+		}
+		public vsSaveStatus Save() {
+			return Save(string.Empty);
+		}
+		/// <summary>Saves the document, under the given name when one is given.</summary>
+		public vsSaveStatus Save(string fileName) {
+			if (_DocumentObject == null)
+				return vsSaveStatus.vsSaveCancelled;
+			return _DocumentObject.Save(fileName ?? string.Empty);
+		}
 		/// <summary>Objects that plug-ins attach to the document by name.</summary>
 		public ObjectStorage Storage { get { return _Storage; } }
 		public bool IsDisposed { get { return _IsDisposed; } }

@@ -894,6 +894,10 @@ namespace DevExpress.CodeRush.Core
             // A negative count makes EditPoint.Delete remove characters before the point.
             aCursor.Delete(-aNumChars);
         }
+        public void DeleteCharsLeft(EditPoint aCursor, int aNumChars)
+        {
+            aCursor.DeleteLeft(aNumChars);
+        }
         private string GetTextFromTextDocument(string filePath)
         {
             TextDocument document = Find(filePath) as TextDocument;

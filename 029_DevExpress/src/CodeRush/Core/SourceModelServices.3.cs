@@ -259,6 +259,33 @@ namespace DevExpress.CodeRush.Core
 
             return element.GetTypeName();
         }
+        /// <summary>
+        /// The type of what a name stands for, found from the name alone: the declaration of that
+        /// name nearest to the active code (its own scope first, then the scopes around it), or the
+        /// name itself when it names a type. An empty string when neither is found.
+        /// </summary>
+        public string GetTypeName(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return "";
+            for (LanguageElement scope = CodeActive; scope != null; scope = scope.Parent)
+            {
+                LanguageElement declaration = FindDeclaration(scope.Nodes, name) ?? FindDeclaration(scope.DetailNodes, name);
+                if (declaration != null)
+                    return GetTypeName(declaration);
+            }
+            return FindType(name) != null ? name : "";
+        }
+        static LanguageElement FindDeclaration(NodeList nodes, string name)
+        {
+            foreach (object node in nodes)
+            {
+                LanguageElement element = node as LanguageElement;
+                if (element != null && element.DeclaresIdentifier && element.Name == name)
+                    return element;
+            }
+            return null;
+        }
         public TextString GetStringAt(int line, int column)
         {
             TextDocument document = CodeRush.Documents.ActiveTextDocument;

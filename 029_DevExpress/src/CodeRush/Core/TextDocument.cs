@@ -1729,7 +1729,7 @@ namespace DevExpress.CodeRush.Core {
 			return referenceList.Contains(reference);
 		}
 		public void RefreshViews() {
-			Log.SendMsg("Refreshing views for {0}", Path.GetFileName(FullName));
+			Log.SendMsg("Refreshing views for {0}", System.IO.Path.GetFileName(FullName));
 			TextView[] views;
 			views = GetTextViews(false);
 			foreach (TextView view in views)
@@ -3097,6 +3097,15 @@ namespace DevExpress.CodeRush.Core {
 				return this.SourceModelCache.FileNode;
 			}
 		}
+		/// <summary>The language extension of the document's file type, or null.</summary>
+		public LanguageExtensionBase LanguageExtension {
+			get {
+				string fullName = FullName;
+				if (string.IsNullOrEmpty(fullName))
+					return null;
+				return CodeRush.Language.GetLanguageExtensionFromFileExt(System.IO.Path.GetExtension(fullName));
+			}
+		}
 		public LanguageElement FileNodeWithoutParse{
 			get {
 				if (this.SourceModelCache == null)
@@ -3142,7 +3151,7 @@ namespace DevExpress.CodeRush.Core {
 				// The file extension is tried first. The language ID is used when no parser
 				// matches the extension.
 				if (_Parser == null) {
-					string fileExt = Path.GetExtension(FullName);
+					string fileExt = System.IO.Path.GetExtension(FullName);
 					_Parser = CodeRush.Language.GetParserFromFileExt(fileExt);
 				}
 				if (_Parser == null)

@@ -29,6 +29,7 @@ namespace DevExpress.CodeRush.Core {
 		TextViewCaret _Caret;
 		TextViewSelection _Selection;
 		TextViewLines _Lines;
+		TextViewIntellisense _Intellisense;
 		AdornmentsHost _AdornmentsHost;
 		VSSmartTagMonitor _VSSmartTagMonitor;
 		TileVisual _ActiveTileVisual;
@@ -112,15 +113,39 @@ namespace DevExpress.CodeRush.Core {
 		/// </summary>
 		protected virtual void CalcCoordinates() {
 			int min, max, visible, first;
-			if (Succeeded(_VsTextView.GetScrollInfo((int)ScrollBarConstants.SB_VERT, out min, out max, out visible, out first))) {
+			if (GetVerticalScrollInfo(out min, out max, out visible, out first)) {
 				CachedVisibleLineCount = visible;
 				CachedDisplayTopLine = first;
 			}
-			if (Succeeded(_VsTextView.GetScrollInfo((int)ScrollBarConstants.SB_HORZ, out min, out max, out visible, out first))) {
+			if (GetHorizontalScrollInfo(out min, out max, out visible, out first)) {
 				CachedVisibleColumnCount = visible;
 				CachedDisplayLeftColumn = first;
 			}
 			CachedCoordinatesValid = true;
+		}
+		/// <summary>The vertical scroll bar in display lines: its range, the lines visible and the first visible line (0-based).</summary>
+		public bool GetVerticalScrollInfo(out int minValue, out int maxValue, out int visibleLineCount, out int topLine) {
+			return Succeeded(_VsTextView.GetScrollInfo((int)ScrollBarConstants.SB_VERT, out minValue, out maxValue, out visibleLineCount, out topLine));
+		}
+		/// <summary>The horizontal scroll bar in columns: its range, the columns visible and the first visible column (0-based).</summary>
+		public bool GetHorizontalScrollInfo(out int minValue, out int maxValue, out int visibleColumnCount, out int leftColumn) {
+			return Succeeded(_VsTextView.GetScrollInfo((int)ScrollBarConstants.SB_HORZ, out minValue, out maxValue, out visibleColumnCount, out leftColumn));
+		}
+		/// <summary>The first visible display line (0-based); setting it scrolls the view.</summary>
+		public int VerticalScrollPosition {
+			get { return DisplayTopLine; }
+			set {
+				_VsTextView.SetScrollPosition((int)ScrollBarConstants.SB_VERT, Math.Max(value, 0));
+				InvalidateSizeData();
+			}
+		}
+		/// <summary>How far, in pixels, the view is scrolled to the right.</summary>
+		public int HorizontalScrollPosition {
+			get {
+				if (!CachedCoordinatesValid)
+					CalcCoordinates();
+				return CachedDisplayLeftColumn * ColumnWidth;
+			}
 		}
 		/// <summary>
 		/// Without collapsed regions display lines are buffer lines: the top line follows the first
@@ -255,6 +280,41 @@ namespace DevExpress.CodeRush.Core {
 		public Point GetPoint(SourcePoint point) {
 			return GetPoint(point.Line, point.Offset);
 		}
+		public bool GetPoint(SourcePoint point, out Point result) {
+			return GetPoint(point.Line, point.Offset, out result);
+		}
+		/// <summary>The point just past the end of the range's longest line, on that line.</summary>
+		public Point GetPointAtEndOfLongestLine(SourceRange range, out int line) {
+			int length;
+			line = GetLongestLine(range, true, false, out length);
+			TextDocument document = TextDocument;
+			int offset = document == null ? length + 1 : document.GetLineLength(line) + 1;
+			return GetPoint(line, offset);
+		}
+		/// <summary>The right end of the range's longest line and the bottom of its last line.</summary>
+		public Point GetBottomRightPoint(SourceRange range) {
+			int line;
+			Point right = GetPointAtEndOfLongestLine(range, out line);
+			Point bottom = GetPoint(range.Bottom.Line, 1);
+			return new Point(right.X, bottom.Y + LineHeight);
+		}
+		/// <summary>The text under a client rectangle, from its top left to its bottom right corner.</summary>
+		public SourceRange GetRangeFromRectangle(Rectangle rectangle) {
+			int startLine, startColumn, endLine, endColumn;
+			GetLineAndColumn(rectangle.Location, out startLine, out startColumn);
+			GetLineAndColumn(new Point(rectangle.Right, rectangle.Bottom), out endLine, out endColumn);
+			return new SourceRange(startLine, startColumn, endLine, endColumn);
+		}
+		public SourcePoint GetSourcePointUnderMouse() {
+			int line, column;
+			GetLineAndColumnUnderMouse(out line, out column);
+			return new SourcePoint(line, column);
+		}
+		/// <summary>The point moved out of virtual space: a column past the end of its line goes to the line's end.</summary>
+		public SourcePoint GetNonVirtualCoordinates(int line, int column) {
+			int length = LengthOfLine(line);
+			return new SourcePoint(line, Math.Min(Math.Max(column, 1), length + 1));
+		}
 		/// <summary>
 		/// With the DPI correction the point is scaled from device pixels to the 96 DPI units the
 		/// drawing layer works in.
@@ -354,6 +414,9 @@ namespace DevExpress.CodeRush.Core {
 			POINT point = new POINT { x = screenPoint.X, y = screenPoint.Y };
 			NativeWindowPoints.ScreenToClient(_VsTextView.GetWindowHandle(), ref point);
 			return new Point(point.x, point.y);
+		}
+		public Rectangle ToClientRect(Rectangle screenRect) {
+			return new Rectangle(ToClientPoint(screenRect.Location), screenRect.Size);
 		}
 		public virtual Rectangle ToScreenRect(Rectangle clientRect) {
 			return new Rectangle(ToScreenPoint(clientRect.Location), clientRect.Size);
@@ -499,12 +562,19 @@ namespace DevExpress.CodeRush.Core {
 			int length;
 			return GetLongestLine(range, visibleOnly, false, out length);
 		}
+		public bool IsOffscreen(int line) {
+			EnsureTopAndBottomLines();
+			return line < CachedTopLine || line > CachedBottomLine;
+		}
 		public void SetTopLine(int line) {
 			_VsTextView.SetTopLine(Math.Max(line - 1, 0));
 			InvalidateSizeData();
 		}
 		public void CenterLine(int line) {
-			_VsTextView.CenterLines(Math.Max(line - 1, 0), 1);
+			CenterLines(line, 1);
+		}
+		public void CenterLines(int line, int count) {
+			_VsTextView.CenterLines(Math.Max(line - 1, 0), Math.Max(count, 1));
 			InvalidateSizeData();
 		}
 		public void MakeVisible(int startLine, int startOffset, int endLine, int endOffset) {
@@ -518,6 +588,15 @@ namespace DevExpress.CodeRush.Core {
 		}
 		public void MakeVisible(int line, int offset) {
 			MakeVisible(line, offset, line, offset);
+		}
+		public void MakeVisible(SourcePoint point) {
+			MakeVisible(point.Line, point.Offset);
+		}
+		public void EnsureLineOffsetIsVisible(int line, int offset) {
+			MakeVisible(line, offset);
+		}
+		public void EnsureSpanIsVisible(SourceRange range) {
+			MakeVisible(range);
 		}
 		public void MakeVisible(SourceRange range) {
 			MakeVisible(range.Start.Line, range.Start.Offset, range.End.Line, range.End.Offset);
@@ -542,6 +621,12 @@ namespace DevExpress.CodeRush.Core {
 		}
 		public void Select(SourceRange range, bool ensureVisible) {
 			Selection.Set(range, ensureVisible);
+		}
+		public void Select(SourceRange range) {
+			Selection.Set(range);
+		}
+		public void Select(int anchorLine, int anchorColumn, int activeLine, int activeColumn) {
+			Selection.Set(anchorLine, anchorColumn, activeLine, activeColumn);
 		}
 		SourceRange IDXCoreTextView.GetSelectionRange() {
 			return Selection.Range;
@@ -597,6 +682,9 @@ namespace DevExpress.CodeRush.Core {
 		public abstract PlatformImage GetTextViewImage();
 		public abstract PlatformImage GetTextViewImage(Rect rectangle);
 		public abstract SizeF MeasureString(string text, Font font, bool useDisplayFormat);
+		public SizeF MeasureString(string text, Font font) {
+			return MeasureString(text, font, false);
+		}
 		public abstract DevExpress.ZenmeRix.Platform.Drawing.Size MeasureString(string text, string fontName, double fontSize, DevExpress.ZenmeRix.Platform.Drawing.FontStyle fontStyle, bool useDisplayFormat);
 		public abstract ElementFrameGeometry CalculateGeometry(SourceRange range, PlatformPoint startFraction, PlatformPoint endFraction);
 		/// <summary>
@@ -671,6 +759,10 @@ namespace DevExpress.CodeRush.Core {
 		}
 		public void SetAdornmentsHost(AdornmentsHost host) {
 			_AdornmentsHost = host;
+		}
+		public void AddAdornment(TextViewAdornment adornment) {
+			if (_AdornmentsHost != null)
+				_AdornmentsHost.AddAdornment(adornment);
 		}
 		public void AddAdornment(string holderName, TextViewAdornment adornment) {
 			if (_AdornmentsHost != null)
@@ -764,7 +856,7 @@ namespace DevExpress.CodeRush.Core {
 			_ActiveTileVisual = tileVisual;
 		}
 		public VSSmartTagMonitor VSSmartTagMonitor { get { return _VSSmartTagMonitor; } }
-		protected void SetVSSmartTagMonitor(VSSmartTagMonitor monitor) {
+		public void SetVSSmartTagMonitor(VSSmartTagMonitor monitor) {
 			_VSSmartTagMonitor = monitor;
 		}
 		#endregion
@@ -802,33 +894,38 @@ namespace DevExpress.CodeRush.Core {
 		/// <summary>The code window that holds the view, reached through the view's window frame.</summary>
 		public IVsCodeWindow VsCodeWindow {
 			get {
-				IObjectWithSite withSite = _VsTextView as IObjectWithSite;
-				if (withSite == null)
+				IVsWindowFrame frame = GetWindowFrame();
+				object docView;
+				if (frame == null || !Succeeded(frame.GetProperty((int)__VSFPROPID.VSFPROPID_DocView, out docView)))
 					return null;
-				Guid serviceProviderId = typeof(IOleServiceProvider).GUID;
-				IntPtr site;
-				withSite.GetSite(ref serviceProviderId, out site);
-				if (site == IntPtr.Zero)
+				return docView as IVsCodeWindow;
+			}
+		}
+		/// <summary>The IDE window frame that holds the view, found through the view's site.</summary>
+		IVsWindowFrame GetWindowFrame() {
+			IObjectWithSite withSite = _VsTextView as IObjectWithSite;
+			if (withSite == null)
+				return null;
+			Guid serviceProviderId = typeof(IOleServiceProvider).GUID;
+			IntPtr site;
+			withSite.GetSite(ref serviceProviderId, out site);
+			if (site == IntPtr.Zero)
+				return null;
+			try {
+				IOleServiceProvider provider = Marshal.GetObjectForIUnknown(site) as IOleServiceProvider;
+				if (provider == null)
 					return null;
-				try {
-					IOleServiceProvider provider = Marshal.GetObjectForIUnknown(site) as IOleServiceProvider;
-					if (provider == null)
-						return null;
-					Guid frameService = typeof(SVsWindowFrame).GUID;
-					Guid frameInterface = typeof(IVsWindowFrame).GUID;
-					IntPtr framePointer;
-					if (!Succeeded(provider.QueryService(ref frameService, ref frameInterface, out framePointer)) || framePointer == IntPtr.Zero)
-						return null;
-					IVsWindowFrame frame = Marshal.GetObjectForIUnknown(framePointer) as IVsWindowFrame;
-					Marshal.Release(framePointer);
-					object docView;
-					if (frame == null || !Succeeded(frame.GetProperty((int)__VSFPROPID.VSFPROPID_DocView, out docView)))
-						return null;
-					return docView as IVsCodeWindow;
-				}
-				finally {
-					Marshal.Release(site);
-				}
+				Guid frameService = typeof(SVsWindowFrame).GUID;
+				Guid frameInterface = typeof(IVsWindowFrame).GUID;
+				IntPtr framePointer;
+				if (!Succeeded(provider.QueryService(ref frameService, ref frameInterface, out framePointer)) || framePointer == IntPtr.Zero)
+					return null;
+				IVsWindowFrame frame = Marshal.GetObjectForIUnknown(framePointer) as IVsWindowFrame;
+				Marshal.Release(framePointer);
+				return frame;
+			}
+			finally {
+				Marshal.Release(site);
 			}
 		}
 		IVsTextView GetCodeWindowView(bool primary) {
@@ -845,6 +942,33 @@ namespace DevExpress.CodeRush.Core {
 		}
 		public bool IsSecondaryView {
 			get { return GetCodeWindowView(false) == _VsTextView; }
+		}
+		/// <summary>True when the code window is split in two panes.</summary>
+		public bool IsSplit {
+			get { return GetCodeWindowView(false) != null; }
+		}
+		/// <summary>The other pane of a split code window, or null.</summary>
+		public TextView GetOtherView() {
+			IVsTextView other = GetCodeWindowView(!IsPrimaryView);
+			if (other == null || other == _VsTextView || CodeRush.TextViews == null)
+				return null;
+			return CodeRush.TextViews.FindTextView(other);
+		}
+		/// <summary>Brings the IDE window that holds the view to the front.</summary>
+		public void ShowWindowFrame() {
+			IVsWindowFrame frame = GetWindowFrame();
+			if (frame != null)
+				frame.Show();
+		}
+		public IVsLayeredTextView VsLayeredTextView {
+			get { return _VsTextView as IVsLayeredTextView; }
+		}
+		public TextViewIntellisense Intellisense {
+			get {
+				if (_Intellisense == null)
+					_Intellisense = new TextViewIntellisense(this);
+				return _Intellisense;
+			}
 		}
 		public bool IsActive {
 			get { return Active == this; }
