@@ -1056,11 +1056,11 @@ namespace DevExpress.CodeRush.Core
                     if (textDoc == null) 
                         return;
 
-                    TextPoint start = textDoc.StartPoint;
-                    TextPoint end = textDoc.EndPoint;
+                    EnvDTE.TextPoint start = textDoc.StartPoint;
+                    EnvDTE.TextPoint end = textDoc.EndPoint;
                     if (start == null || end == null) 
                         return;
-                    EditPoint cursor = start.CreateEditPoint();
+                    EnvDTE.EditPoint cursor = start.CreateEditPoint();
                     if (cursor == null) 
                         return;
                     // Moving to the start again makes sure the range read reaches from the

@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using TextPoint = EnvDTE.TextPoint;
 using DevExpress.CodeRush.Win32;
 
 namespace DevExpress.CodeRush.Core {

@@ -1,6 +1,7 @@
 using System;
 
 using System.ComponentModel;
+using TextPoint = EnvDTE.TextPoint;
 namespace DevExpress.CodeRush.Core
 {
     using DevExpress.CodeRush.StructuralParser;

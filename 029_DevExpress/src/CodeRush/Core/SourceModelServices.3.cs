@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using EnvDTE;
 using DevExpress.CodeRush.StructuralParser;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 
 namespace DevExpress.CodeRush.Core
 {

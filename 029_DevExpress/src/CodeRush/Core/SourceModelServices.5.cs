@@ -4,6 +4,7 @@ using DevExpress.ZenmeRix.TextBuffers;
 using EnvDTE;
 using System;
 using Log = DevExpress.CodeRush.Diagnostics.Parser.Log;
+using Property = DevExpress.CodeRush.StructuralParser.Property;
 
 namespace DevExpress.CodeRush.Core {
 	public sealed partial class SourceModelServices : Service, DevExpress.CodeRush.StructuralParser.ISourceModelService, DevExpress.CodeRush.StructuralParser.ISolutionParseControllerListener {

@@ -27,6 +27,8 @@ using DevExpress.ZenmeRix.Threading;
 using DevExpress.ZenmeRix.Win32;
 using DevExpress.ZenmeRix.Undo;
 using DevExpress.CodeRush.Diagnostics.Documents;
+using TextPoint = EnvDTE.TextPoint;
+using TextBuffer = DevExpress.ZenmeRix.TextBuffers.TextBuffer;
 
 namespace DevExpress.CodeRush.Core {
 	public class TextDocument : Document, DevExpress.CodeRush.StructuralParser.IDocument, IDisposableEditPointFactory, ITextBuffer {

@@ -3,6 +3,7 @@ using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
 using System;
 using System.ComponentModel;
+using TextPoint = EnvDTE.TextPoint;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -10,6 +10,7 @@ using DevExpress.CodeRush.Common;
 using Microsoft.VisualStudio.TextManager.Interop;
 using EnvDTE;
 using DevExpress.CodeRush.StructuralParser;
+using TextPoint = EnvDTE.TextPoint;
 
 namespace DevExpress.CodeRush.Core
 {
