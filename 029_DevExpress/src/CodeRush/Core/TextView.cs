@@ -562,6 +562,41 @@ namespace DevExpress.CodeRush.Core {
 			int length;
 			return GetLongestLine(range, visibleOnly, false, out length);
 		}
+		/// <summary>
+		/// The word at the point, as the IDE's language service delimits words. With matchCurrent
+		/// only a word that holds the point counts; without it the word just before the point is
+		/// taken when none holds it.
+		/// </summary>
+		public GetWordResult GetWordAt(int line, int offset, bool matchCurrent, out Word word) {
+			return GetExtentAt(line, offset, (uint)WORDEXTFLAGS.WORDEXT_FINDWORD, matchCurrent, out word);
+		}
+		public GetWordResult GetWordAt(SourcePoint point, out Word word) {
+			return GetWordAt(point.Line, point.Offset, true, out word);
+		}
+		/// <summary>The token (word, operator or punctuation) at the point; see GetWordAt.</summary>
+		public GetWordResult GetTokenAt(int line, int offset, bool matchCurrent, out Word word) {
+			return GetExtentAt(line, offset, (uint)WORDEXTFLAGS.WORDEXT_FINDTOKEN, matchCurrent, out word);
+		}
+		public GetWordResult GetTokenAt(SourcePoint point, out Word word) {
+			return GetTokenAt(point.Line, point.Offset, true, out word);
+		}
+		GetWordResult GetExtentAt(int line, int offset, uint kind, bool matchCurrent, out Word word) {
+			word = Word.Empty;
+			TextSpan[] span = new TextSpan[1];
+			uint flags = kind | (uint)(matchCurrent ? WORDEXTFLAGS.WORDEXT_CURRENT : WORDEXTFLAGS.WORDEXT_PREVIOUS);
+			if (!Succeeded(_VsTextView.GetWordExtent(line - 1, offset - 1, flags, span)))
+				return GetWordResult.Failure;
+			SourceRange range = new SourceRange(span[0].iStartLine + 1, span[0].iStartIndex + 1, span[0].iEndLine + 1, span[0].iEndIndex + 1);
+			if (range.IsPoint)
+				return GetWordResult.Failure;
+			TextDocument document = TextDocument;
+			string text = document == null ? string.Empty : document.GetText(range);
+			word = new Word(text, range);
+			return GetWordResult.Success;
+		}
+		public int GetBottomLine() {
+			return BottomLine;
+		}
 		public bool IsOffscreen(int line) {
 			EnsureTopAndBottomLines();
 			return line < CachedTopLine || line > CachedBottomLine;
