@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using EnvDTE;
-using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
@@ -51,7 +50,7 @@ namespace DevExpress.CodeRush.Core {
 			IntPtr docData;
 			uint cookie;
 			int hr = table.FindAndLockDocument((uint)_VSRDTFLAGS.RDT_NoLock, fullName, out hierarchy, out itemId, out docData, out cookie);
-			if (ErrorHandler.Failed(hr) || cookie == 0)
+			if (hr < 0 || cookie == 0)
 				return;
 			_DocCookie = (int)cookie;
 			if (docData != IntPtr.Zero) {
