@@ -134,6 +134,16 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public DocumentHistory History { get { return _History; } }
 
+		/// <summary>Records an edit in the history this slice belongs to.</summary>
+		public void Insert(SourceRange range)
+		{
+			_History.Insert(range);
+		}
+		public void Delete(SourceRange range)
+		{
+			_History.Delete(range);
+		}
+
 		/// <summary>
 		/// False once the history has been cleared after this slice was taken.
 		/// </summary>

@@ -11,6 +11,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		IProjectElement ProjectElement { get; }
 		IDXCoreTextView ActiveView { get; }
 		IDXCoreTextView InactiveView { get; }
+		/// <summary>The edits made to the document's text since its history was last cleared.</summary>
+		DocumentHistory History { get; }
 
 		/// <summary>Replaces the range's text and returns the range the new text takes up.</summary>
 		SourceRange SetText(SourceRange range, string text);
