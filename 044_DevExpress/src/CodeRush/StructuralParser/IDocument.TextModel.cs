@@ -34,7 +34,11 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	public partial class LanguageElementCollection
 	{
-		/// <summary>Sorts the elements by where they start, the last first.</summary>
+		/// <summary>
+		/// Sorts the elements by where they start, the last first; of two that start together, the
+		/// one that ends later comes first. Applied in this order, no edit moves the text another
+		/// still has to change, and a deletion goes before an insertion at its start.
+		/// </summary>
 		public void SortReverse()
 		{
 			Sort(new ReverseRangeComparer());
@@ -44,7 +48,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			public int Compare(object x, object y)
 			{
-				return ((LanguageElement)y).Range.Top.CompareTo(((LanguageElement)x).Range.Top);
+				SourceRange first = ((LanguageElement)x).Range, second = ((LanguageElement)y).Range;
+				int result = second.Top.CompareTo(first.Top);
+				return result != 0 ? result : second.Bottom.CompareTo(first.Bottom);
 			}
 		}
 	}

@@ -28,9 +28,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The text that takes the place of the range.</summary>
 		public string NewCode { get { return _NewCode; } }
 
+		/// <summary>Moves the start of the edit; an insertion moves as a whole.</summary>
 		public void SetStart(SourcePoint start)
 		{
-			SetRange(new SourceRange(start, Range.End < start ? start : Range.End));
+			if (Range.IsPoint)
+				SetRange(new SourceRange(start, start));
+			else
+				SetRange(new SourceRange(start, Range.End < start ? start : Range.End));
 		}
 
 		/// <summary>
