@@ -35,9 +35,13 @@ namespace DevExpress.CodeRush.Core {
 			if (_IsDisposed)
 				return;
 			_IsDisposing = true;
-			_IsDisposing = false;
-			_IsDisposed = true;
-			base.Dispose(disposing);
+			try {
+				base.Dispose(disposing);
+			}
+			finally {
+				_IsDisposing = false;
+				_IsDisposed = true;
+			}
 		}
 
 		public int Row { get { return _Row; } }

@@ -101,10 +101,17 @@ namespace DevExpress.CodeRush.Core {
 			int lineHeight;
 			if (Succeeded(_VsTextView.GetLineHeight(out lineHeight)) && lineHeight > 0)
 				_LineHeight = lineHeight;
-			int line = CachedCoordinatesValid ? CachedDisplayTopLine : 0;
+			// A column's width is the step between the first two columns of a visible line that has
+			// them; an empty line has no second column, so the next line is tried.
+			int top = CachedCoordinatesValid ? CachedDisplayTopLine : 0;
+			int count = CachedCoordinatesValid ? Math.Max(CachedVisibleLineCount, 1) : 1;
 			Point first, second;
-			if (GetViewPoint(line, 0, out first) && GetViewPoint(line, 1, out second) && second.X > first.X)
-				_ColumnWidth = second.X - first.X;
+			for (int line = top; line < top + count; line++) {
+				if (GetViewPoint(line, 0, out first) && GetViewPoint(line, 1, out second) && second.X > first.X) {
+					_ColumnWidth = second.X - first.X;
+					break;
+				}
+			}
 			_MeasurementsValid = true;
 		}
 		/// <summary>
