@@ -28,7 +28,7 @@ namespace DevExpress.CodeRush.Win32
                 {
                     throw new ArgumentNullException("sink");
                 }
-                // The lock keeps concurrent Advise and UnAdvise calls from hooking twice or
+                // The lock keeps concurrent Advise and Unadvise calls from hooking twice or
                 // unhooking with a stale cookie.
                 lock (this)
                 {
@@ -51,7 +51,7 @@ namespace DevExpress.CodeRush.Win32
                 }
             }
 
-            public void UnAdvise()
+            public void Unadvise()
             {
                 lock (this)
                 {

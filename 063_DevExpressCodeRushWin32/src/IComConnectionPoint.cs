@@ -4,6 +4,6 @@ namespace DevExpress.CodeRush.Win32 {
 	/// </summary>
 	public interface IComConnectionPoint {
 		void Advise(object sink);
-		void UnAdvise();
+		void Unadvise();
 	}
 }

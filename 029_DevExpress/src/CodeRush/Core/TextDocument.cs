@@ -29,6 +29,8 @@ using DevExpress.ZenmeRix.Undo;
 using DevExpress.CodeRush.Diagnostics.Documents;
 using TextPoint = EnvDTE.TextPoint;
 using TextBuffer = DevExpress.ZenmeRix.TextBuffers.TextBuffer;
+using IComConnectionPoint = DevExpress.CodeRush.Win32.IComConnectionPoint;
+using ComUtilities = DevExpress.CodeRush.Win32.ComUtilities;
 
 namespace DevExpress.CodeRush.Core {
 	public class TextDocument : Document, DevExpress.CodeRush.StructuralParser.IDocument, IDisposableEditPointFactory, ITextBuffer {

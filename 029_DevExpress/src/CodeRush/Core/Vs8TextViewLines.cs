@@ -6,6 +6,8 @@ using Microsoft.VisualStudio.TextManager.Interop;
 using DevExpress.ZenmeRix.Win32;
 using DevExpress.ZenmeRix.Interop;
 using System.Runtime.CompilerServices;
+using IComConnectionPoint = DevExpress.CodeRush.Win32.IComConnectionPoint;
+using ComUtilities = DevExpress.CodeRush.Win32.ComUtilities;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using Helpers = DevExpress.CodeRush.Interop.OLE.Helpers;
 using System.Runtime.InteropServices;
 using DevExpress.CodeRush.Core;
+using ComUtilities = DevExpress.CodeRush.Win32.ComUtilities;
 using DevExpress.ZenmeRix.Win32;
 
 namespace DevExpress.ZenmeRix.Undo
