@@ -25,6 +25,7 @@ using System.Runtime.InteropServices;
 using DevExpress.CodeRush.InternalAPI;
 using System.ComponentModel;
 using System.Runtime.ExceptionServices;
+using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -29,6 +29,7 @@ using DevExpress.ZenmeRix.Undo;
 using DevExpress.CodeRush.Diagnostics.Documents;
 using TextPoint = EnvDTE.TextPoint;
 using TextBuffer = DevExpress.ZenmeRix.TextBuffers.TextBuffer;
+using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
 using IComConnectionPoint = DevExpress.CodeRush.Win32.IComConnectionPoint;
 using ComUtilities = DevExpress.CodeRush.Win32.ComUtilities;
 

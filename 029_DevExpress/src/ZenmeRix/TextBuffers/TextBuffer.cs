@@ -20,6 +20,7 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio.OLE.Interop;
+using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
 using IComConnectionPoint = DevExpress.CodeRush.Win32.IComConnectionPoint;
 using ComUtilities = DevExpress.CodeRush.Win32.ComUtilities;
 
