@@ -1,11 +1,11 @@
 using System;
 
 using System.ComponentModel;
-using TextPoint = EnvDTE.TextPoint;
 namespace DevExpress.CodeRush.Core
 {
     using DevExpress.CodeRush.StructuralParser;
     using EnvDTE;
+    using TextPoint = EnvDTE.TextPoint;
 
     /// <summary>
     /// Provides access to the selection (and textview) in the current text window.

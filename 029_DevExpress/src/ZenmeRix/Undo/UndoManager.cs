@@ -6,6 +6,8 @@ using Helpers = DevExpress.CodeRush.Interop.OLE.Helpers;
 using System.Runtime.InteropServices;
 using DevExpress.CodeRush.Core;
 using ComUtilities = DevExpress.CodeRush.Win32.ComUtilities;
+using IOleUndoUnit = Microsoft.VisualStudio.OLE.Interop.IOleUndoUnit;
+using IOleParentUndoUnit = Microsoft.VisualStudio.OLE.Interop.IOleParentUndoUnit;
 using DevExpress.ZenmeRix.Win32;
 
 namespace DevExpress.ZenmeRix.Undo
