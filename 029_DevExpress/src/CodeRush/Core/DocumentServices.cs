@@ -25,6 +25,7 @@ using System.Runtime.InteropServices;
 using DevExpress.CodeRush.InternalAPI;
 using System.ComponentModel;
 using System.Runtime.ExceptionServices;
+using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
 
 namespace DevExpress.CodeRush.Core
 {
@@ -894,6 +895,10 @@ namespace DevExpress.CodeRush.Core
             // A negative count makes EditPoint.Delete remove characters before the point.
             aCursor.Delete(-aNumChars);
         }
+        public void DeleteCharsLeft(EditPoint aCursor, int aNumChars)
+        {
+            aCursor.DeleteLeft(aNumChars);
+        }
         private string GetTextFromTextDocument(string filePath)
         {
             TextDocument document = Find(filePath) as TextDocument;
@@ -1052,11 +1057,11 @@ namespace DevExpress.CodeRush.Core
                     if (textDoc == null) 
                         return;
 
-                    TextPoint start = textDoc.StartPoint;
-                    TextPoint end = textDoc.EndPoint;
+                    EnvDTE.TextPoint start = textDoc.StartPoint;
+                    EnvDTE.TextPoint end = textDoc.EndPoint;
                     if (start == null || end == null) 
                         return;
-                    EditPoint cursor = start.CreateEditPoint();
+                    EnvDTE.EditPoint cursor = start.CreateEditPoint();
                     if (cursor == null) 
                         return;
                     // Moving to the start again makes sure the range read reaches from the

@@ -5,6 +5,7 @@ namespace DevExpress.CodeRush.Core
 {
     using DevExpress.CodeRush.StructuralParser;
     using EnvDTE;
+    using TextPoint = EnvDTE.TextPoint;
 
     /// <summary>
     /// Provides access to the selection (and textview) in the current text window.
