@@ -1,0 +1,1300 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.Text;
+using Microsoft.CodeAnalysis.VisualBasic;
+using Microsoft.CodeAnalysis.VisualBasic.Syntax;
+
+namespace DevExpress.CodeRush.StructuralParser.VB
+{
+	/// <summary>
+	/// Builds the element model from a Visual Basic syntax tree of Roslyn: the file's options,
+	/// imports, namespaces, types, members with their parameters and attributes, the statements
+	/// and expressions of the bodies, the comments beside them and the regions. Each element gets
+	/// the range of its syntax (lines and offsets counted from 1, shifted to where the text starts
+	/// in its document) and its name's range.
+	/// </summary>
+	class VBElementBuilder
+	{
+		readonly int _StartLine;
+		readonly int _StartOffset;
+		SourceText _Text;
+
+		public VBElementBuilder(int startLine, int startOffset)
+		{
+			_StartLine = startLine;
+			_StartOffset = startOffset;
+		}
+
+		/// <summary>The root the regions go under; the file's region root where none is given.</summary>
+		public LanguageElement RegionContext { get; set; }
+
+		#region Ranges
+		SourcePoint GetPoint(int position)
+		{
+			LinePosition point = _Text.Lines.GetLinePosition(position);
+			int offset = point.Character + 1;
+			if (point.Line == 0)
+				offset += _StartOffset - 1;
+			return new SourcePoint(point.Line + _StartLine, offset);
+		}
+		SourceRange GetRange(TextSpan span)
+		{
+			return new SourceRange(GetPoint(span.Start), GetPoint(span.End));
+		}
+		SourceRange GetRange(SyntaxNode node)
+		{
+			return GetRange(node.Span);
+		}
+		SourceRange GetRange(SyntaxToken token)
+		{
+			return GetRange(token.Span);
+		}
+		T Located<T>(T element, SyntaxNode node) where T : LanguageElement
+		{
+			if (element != null && node != null)
+				element.SetRange(GetRange(node));
+			return element;
+		}
+		#endregion
+
+		#region File, imports, namespaces
+		public void BuildCompilationUnit(LanguageElement target, CompilationUnitSyntax root, SourceFile file)
+		{
+			_Text = root.SyntaxTree.GetText();
+			if (target is SourceFile)
+				target.SetRange(GetRange(root.FullSpan));
+			foreach (OptionStatementSyntax option in root.Options)
+				AddWithComments(target, option, BuildOption(option));
+			foreach (ImportsStatementSyntax imports in root.Imports)
+			{
+				AddComments(target, imports.GetLeadingTrivia());
+				foreach (ImportsClauseSyntax clause in imports.ImportsClauses)
+					target.AddNode(BuildImport(imports, clause));
+			}
+			foreach (AttributesStatementSyntax attributes in root.Attributes)
+				foreach (AttributeListSyntax list in attributes.AttributeLists)
+					AddWithComments(target, attributes, BuildAttributeSection(list));
+			AddMembers(target, root.Members);
+			AddComments(target, root.EndOfFileToken.LeadingTrivia);
+			BuildRegions(root, file);
+		}
+		OptionStatement BuildOption(OptionStatementSyntax option)
+		{
+			OptionType type = OptionType.Explicit;
+			switch (option.NameKeyword.Kind())
+			{
+				case SyntaxKind.StrictKeyword: type = OptionType.Strict; break;
+				case SyntaxKind.CompareKeyword: type = OptionType.Compare; break;
+				case SyntaxKind.InferKeyword: type = OptionType.Infer; break;
+			}
+			OptionState state = OptionState.On;
+			switch (option.ValueKeyword.Kind())
+			{
+				case SyntaxKind.OffKeyword: state = OptionState.Off; break;
+				case SyntaxKind.BinaryKeyword: state = OptionState.Binary; break;
+				case SyntaxKind.TextKeyword: state = OptionState.Text; break;
+			}
+			return Located(new OptionStatement(type, state), option);
+		}
+		NamespaceReference BuildImport(ImportsStatementSyntax imports, ImportsClauseSyntax clause)
+		{
+			NamespaceReference result;
+			SimpleImportsClauseSyntax simple = clause as SimpleImportsClauseSyntax;
+			if (simple == null)
+				result = new NamespaceReference(clause.ToString());
+			else if (simple.Alias != null)
+			{
+				result = new NamespaceReference(simple.Alias.Identifier.ValueText, simple.Name.ToString());
+				result.AliasNameRange = GetRange(simple.Alias.Identifier);
+				result.AddDetailNode(Located(new ElementReferenceExpression(simple.Alias.Identifier.ValueText), simple.Alias));
+				result.AddDetailNode(BuildExpression(simple.Name));
+			}
+			else
+			{
+				result = new NamespaceReference(simple.Name.ToString());
+				result.AddDetailNode(BuildExpression(simple.Name));
+			}
+			result.SetRange(imports.ImportsClauses.Count == 1 ? GetRange(imports) : GetRange(clause));
+			result.NameRange = GetRange(simple != null ? (SyntaxNode)simple.Name : clause);
+			return result;
+		}
+		void AddMembers(LanguageElement parent, SyntaxList<StatementSyntax> members)
+		{
+			foreach (StatementSyntax member in members)
+				AddWithComments(parent, member, BuildMember(member));
+		}
+		LanguageElement BuildMember(StatementSyntax member)
+		{
+			NamespaceBlockSyntax ns = member as NamespaceBlockSyntax;
+			if (ns != null)
+			{
+				Namespace result = new Namespace(ns.NamespaceStatement.Name.ToString());
+				result.SetRange(GetRange(ns));
+				result.NameRange = GetRange(ns.NamespaceStatement.Name);
+				AddMembers(result, ns.Members);
+				AddComments(result, ns.EndNamespaceStatement.GetLeadingTrivia());
+				return result;
+			}
+			TypeBlockSyntax type = member as TypeBlockSyntax;
+			if (type != null)
+				return BuildType(type);
+			EnumBlockSyntax enumBlock = member as EnumBlockSyntax;
+			if (enumBlock != null)
+				return BuildEnum(enumBlock);
+			DelegateStatementSyntax del = member as DelegateStatementSyntax;
+			if (del != null)
+				return BuildDelegate(del);
+			return BuildTypeMember(member);
+		}
+		#endregion
+
+		#region Types
+		TypeDeclaration BuildType(TypeBlockSyntax block)
+		{
+			TypeStatementSyntax statement = block.BlockStatement;
+			TypeDeclaration result;
+			switch (block.Kind())
+			{
+				case SyntaxKind.ModuleBlock: result = new Module(); break;
+				case SyntaxKind.StructureBlock: result = new Struct(); break;
+				case SyntaxKind.InterfaceBlock: result = new Interface(); break;
+				default: result = new Class(); break;
+			}
+			SetDeclaration(result, statement.Identifier, block, statement.AttributeLists, statement.Modifiers);
+			AddTypeParameters(result, statement.TypeParameterList);
+			foreach (InheritsStatementSyntax inherits in block.Inherits)
+				foreach (TypeSyntax ancestor in inherits.Types)
+				{
+					if (result is Class && result.PrimaryAncestorType == null)
+						result.PrimaryAncestorType = BuildType(ancestor);
+					else
+						result.AddSecondaryAncestorType(BuildType(ancestor));
+				}
+			foreach (ImplementsStatementSyntax implements in block.Implements)
+				foreach (TypeSyntax ancestor in implements.Types)
+					result.AddSecondaryAncestorType(BuildType(ancestor));
+			result.SetBlockStart(GetRange(statement));
+			result.SetBlockEnd(GetRange(block.EndBlockStatement));
+			AddMembers(result, block.Members);
+			AddComments(result, block.EndBlockStatement.GetLeadingTrivia());
+			return result;
+		}
+		Enumeration BuildEnum(EnumBlockSyntax block)
+		{
+			EnumStatementSyntax statement = block.EnumStatement;
+			Enumeration result = new Enumeration();
+			SetDeclaration(result, statement.Identifier, block, statement.AttributeLists, statement.Modifiers);
+			SimpleAsClauseSyntax underlying = statement.UnderlyingType as SimpleAsClauseSyntax;
+			if (underlying != null)
+				result.UnderlyingType = underlying.Type.ToString();
+			foreach (StatementSyntax member in block.Members)
+			{
+				EnumMemberDeclarationSyntax enumMember = member as EnumMemberDeclarationSyntax;
+				if (enumMember == null)
+					continue;
+				EnumElement element = enumMember.Initializer == null ? new EnumElement(enumMember.Identifier.ValueText)
+					: new EnumElement(enumMember.Identifier.ValueText, BuildExpression(enumMember.Initializer.Value));
+				element.SetRange(GetRange(enumMember));
+				element.NameRange = GetRange(enumMember.Identifier);
+				AddAttributes(element, enumMember.AttributeLists);
+				AddWithComments(result, enumMember, element);
+			}
+			AddComments(result, block.EndEnumStatement.GetLeadingTrivia());
+			return result;
+		}
+		DelegateDefinition BuildDelegate(DelegateStatementSyntax statement)
+		{
+			DelegateDefinition result = new DelegateDefinition();
+			SetDeclaration(result, statement.Identifier, statement, statement.AttributeLists, statement.Modifiers);
+			AddTypeParameters(result, statement.TypeParameterList);
+			if (statement.AsClause != null)
+				result.SetMemberTypeReference(BuildType(statement.AsClause.Type));
+			foreach (Param parameter in BuildParameters(statement.ParameterList))
+				result.AddParameter(parameter);
+			return result;
+		}
+		void AddTypeParameters(AccessSpecifiedElement element, TypeParameterListSyntax list)
+		{
+			if (list == null)
+				return;
+			foreach (TypeParameterSyntax parameter in list.Parameters)
+			{
+				TypeParameter result = new TypeParameter(parameter.Identifier.ValueText);
+				result.SetRange(GetRange(parameter));
+				result.NameRange = GetRange(parameter.Identifier);
+				element.AddTypeParameter(result);
+			}
+		}
+		/// <summary>Name, ranges, attributes and modifiers of a declaration.</summary>
+		void SetDeclaration(AccessSpecifiedElement element, SyntaxToken identifier, SyntaxNode node, SyntaxList<AttributeListSyntax> attributes, SyntaxTokenList modifiers)
+		{
+			element.Name = identifier.ValueText;
+			element.SetRange(GetRange(node));
+			element.NameRange = GetRange(identifier);
+			AddAttributes(element, attributes);
+			SetModifiers(element, modifiers);
+		}
+		void SetModifiers(AccessSpecifiedElement element, SyntaxTokenList modifiers)
+		{
+			bool isProtected = false, isFriend = false;
+			foreach (SyntaxToken modifier in modifiers)
+			{
+				switch (modifier.Kind())
+				{
+					case SyntaxKind.PublicKeyword: element.SetVisibility(MemberVisibility.Public); break;
+					case SyntaxKind.PrivateKeyword: element.SetVisibility(MemberVisibility.Private); break;
+					case SyntaxKind.ProtectedKeyword: isProtected = true; break;
+					case SyntaxKind.FriendKeyword: isFriend = true; break;
+					case SyntaxKind.SharedKeyword: element.IsStatic = true; break;
+					case SyntaxKind.MustInheritKeyword:
+					case SyntaxKind.MustOverrideKeyword: element.IsAbstract = true; break;
+					case SyntaxKind.OverridableKeyword: element.IsVirtual = true; break;
+					case SyntaxKind.OverridesKeyword: element.IsOverride = true; break;
+					case SyntaxKind.ShadowsKeyword: element.IsNew = true; break;
+					case SyntaxKind.NotInheritableKeyword:
+					case SyntaxKind.NotOverridableKeyword: element.IsSealed = true; break;
+					case SyntaxKind.PartialKeyword: element.IsPartial = true; break;
+					case SyntaxKind.ReadOnlyKeyword: element.IsReadOnly = true; break;
+					case SyntaxKind.WithEventsKeyword: element.IsWithEvents = true; break;
+					case SyntaxKind.ConstKeyword: element.IsConst = true; break;
+					case SyntaxKind.IteratorKeyword: element.IsIterator = true; break;
+				}
+				if (modifier.Kind() == SyntaxKind.PublicKeyword || modifier.Kind() == SyntaxKind.PrivateKeyword
+					|| modifier.Kind() == SyntaxKind.ProtectedKeyword || modifier.Kind() == SyntaxKind.FriendKeyword)
+					element.VisibilityRange = element.VisibilityRange.IsEmpty ? GetRange(modifier)
+						: new SourceRange(element.VisibilityRange.Start, GetRange(modifier).End);
+			}
+			if (isProtected && isFriend)
+				element.SetVisibility(MemberVisibility.ProtectedInternal);
+			else if (isProtected)
+				element.SetVisibility(MemberVisibility.Protected);
+			else if (isFriend)
+				element.SetVisibility(MemberVisibility.Internal);
+		}
+		#endregion
+
+		#region Attributes
+		void AddAttributes(CodeElement element, SyntaxList<AttributeListSyntax> lists)
+		{
+			foreach (AttributeListSyntax list in lists)
+				element.AddAttributeSection(BuildAttributeSection(list));
+		}
+		AttributeSection BuildAttributeSection(AttributeListSyntax list)
+		{
+			AttributeSection result = Located(new AttributeSection(), list);
+			foreach (AttributeSyntax attribute in list.Attributes)
+			{
+				Attribute element = new Attribute(attribute.Name.ToString());
+				element.SetRange(GetRange(attribute));
+				element.NameRange = GetRange(attribute.Name);
+				if (attribute.Target != null)
+					result.TargetType = GetTargetType(attribute.Target.AttributeModifier);
+				foreach (Expression argument in BuildArguments(attribute.ArgumentList))
+					element.AddArgument(argument);
+				result.AddAttribute(element);
+			}
+			return result;
+		}
+		static AttributeTargetType GetTargetType(SyntaxToken target)
+		{
+			return target.Kind() == SyntaxKind.AssemblyKeyword ? AttributeTargetType.Assembly : AttributeTargetType.Module;
+		}
+		#endregion
+
+		#region Members
+		LanguageElement BuildTypeMember(StatementSyntax member)
+		{
+			MethodBlockBaseSyntax methodBlock = member as MethodBlockBaseSyntax;
+			if (methodBlock != null && !(member is AccessorBlockSyntax))
+				return BuildMethod(methodBlock.BlockStatement, methodBlock);
+			MethodBaseSyntax methodStatement = member as MethodBaseSyntax;
+			if (methodStatement is MethodStatementSyntax || methodStatement is SubNewStatementSyntax
+				|| methodStatement is OperatorStatementSyntax || methodStatement is DeclareStatementSyntax)
+				return BuildMethod(methodStatement, null);
+			PropertyBlockSyntax propertyBlock = member as PropertyBlockSyntax;
+			if (propertyBlock != null)
+				return BuildProperty(propertyBlock.PropertyStatement, propertyBlock);
+			PropertyStatementSyntax property = member as PropertyStatementSyntax;
+			if (property != null)
+				return BuildProperty(property, null);
+			EventBlockSyntax eventBlock = member as EventBlockSyntax;
+			if (eventBlock != null)
+				return BuildEvent(eventBlock.EventStatement, eventBlock);
+			EventStatementSyntax eventStatement = member as EventStatementSyntax;
+			if (eventStatement != null)
+				return BuildEvent(eventStatement, null);
+			FieldDeclarationSyntax field = member as FieldDeclarationSyntax;
+			if (field != null)
+				return BuildVariables(field, field.Declarators, field.Modifiers, field.AttributeLists);
+			// A statement where a member should stand (text with errors): kept as a statement.
+			return BuildStatement(member);
+		}
+		Method BuildMethod(MethodBaseSyntax statement, MethodBlockBaseSyntax block)
+		{
+			Method result = new Method();
+			SyntaxNode whole = block != null ? (SyntaxNode)block : statement;
+			SyntaxToken identifier = default(SyntaxToken);
+			AsClauseSyntax asClause = null;
+			MethodStatementSyntax method = statement as MethodStatementSyntax;
+			SubNewStatementSyntax constructor = statement as SubNewStatementSyntax;
+			OperatorStatementSyntax op = statement as OperatorStatementSyntax;
+			DeclareStatementSyntax declare = statement as DeclareStatementSyntax;
+			if (method != null)
+			{
+				identifier = method.Identifier;
+				asClause = method.AsClause;
+				result.MethodType = method.Kind() == SyntaxKind.FunctionStatement ? MethodTypeEnum.Function : MethodTypeEnum.Void;
+				result.IsAsynchronous = method.Modifiers.Any(SyntaxKind.AsyncKeyword);
+				AddTypeParameters(result, method.TypeParameterList);
+				if (method.HandlesClause != null)
+					foreach (HandlesClauseItemSyntax item in method.HandlesClause.Events)
+						result.HandlesExpressions.Add(Located(new ElementReferenceExpression(item.ToString()), item));
+				AddImplements(result, method.ImplementsClause);
+			}
+			else if (constructor != null)
+			{
+				identifier = constructor.NewKeyword;
+				result.MethodType = MethodTypeEnum.Constructor;
+			}
+			else if (op != null)
+			{
+				identifier = op.OperatorToken;
+				asClause = op.AsClause;
+				result.MethodType = MethodTypeEnum.Function;
+				result.IsClassOperator = true;
+				result.IsImplicitCast = op.Modifiers.Any(SyntaxKind.WideningKeyword);
+				result.IsExplicitCast = op.Modifiers.Any(SyntaxKind.NarrowingKeyword);
+			}
+			else if (declare != null)
+			{
+				identifier = declare.Identifier;
+				asClause = declare.AsClause;
+				result.MethodType = declare.Kind() == SyntaxKind.DeclareFunctionStatement ? MethodTypeEnum.Function : MethodTypeEnum.Void;
+				result.IsExtern = true;
+				result.Lib = declare.LibraryName.Token.ValueText;
+				if (declare.AliasName != null)
+					result.Alias = declare.AliasName.Token.ValueText;
+			}
+			SetDeclaration(result, identifier, whole, statement.AttributeLists, statement.Modifiers);
+			if (constructor != null)
+				result.Name = "New";
+			SetReturnType(result, asClause);
+			AddParameters(result, statement.ParameterList);
+			if (block != null)
+			{
+				result.SetBlockStart(GetRange(statement));
+				result.SetBlockEnd(GetRange(block.EndBlockStatement));
+				AddStatements(result, block.Statements);
+				AddComments(result, block.EndBlockStatement.GetLeadingTrivia());
+			}
+			return result;
+		}
+		void SetReturnType(Member member, AsClauseSyntax asClause)
+		{
+			TypeSyntax type = GetAsType(asClause);
+			if (type == null)
+				return;
+			member.SetMemberTypeReference(BuildType(type));
+			member.TypeRange = GetRange(type);
+		}
+		static TypeSyntax GetAsType(AsClauseSyntax asClause)
+		{
+			SimpleAsClauseSyntax simple = asClause as SimpleAsClauseSyntax;
+			if (simple != null)
+				return simple.Type;
+			AsNewClauseSyntax asNew = asClause as AsNewClauseSyntax;
+			ObjectCreationExpressionSyntax creation = asNew == null ? null : asNew.NewExpression as ObjectCreationExpressionSyntax;
+			return creation == null ? null : creation.Type;
+		}
+		void AddImplements(Member member, ImplementsClauseSyntax clause)
+		{
+			if (clause == null)
+				return;
+			foreach (QualifiedNameSyntax name in clause.InterfaceMembers)
+				member.AddImplementsExpression(BuildExpression(name));
+		}
+		void AddParameters(MemberWithParameters member, ParameterListSyntax list)
+		{
+			if (list == null)
+				return;
+			member.ParamOpenRange = GetRange(list.OpenParenToken);
+			member.ParamCloseRange = GetRange(list.CloseParenToken);
+			foreach (Param parameter in BuildParameters(list))
+				member.Parameters.Add(parameter);
+		}
+		List<Param> BuildParameters(ParameterListSyntax list)
+		{
+			List<Param> result = new List<Param>();
+			if (list == null)
+				return result;
+			foreach (ParameterSyntax parameter in list.Parameters)
+			{
+				Param param = new Param(parameter.Identifier.Identifier.ValueText);
+				param.SetRange(GetRange(parameter));
+				param.NameRange = GetRange(parameter.Identifier.Identifier);
+				if (parameter.AsClause != null)
+				{
+					param.SetMemberTypeReference(BuildType(parameter.AsClause.Type));
+					param.TypeRange = GetRange(parameter.AsClause.Type);
+				}
+				if (parameter.Modifiers.Any(SyntaxKind.ByRefKeyword))
+					param.Direction = ArgumentDirection.Ref;
+				else if (parameter.Modifiers.Any(SyntaxKind.ParamArrayKeyword))
+					param.Direction = ArgumentDirection.ParamArray;
+				param.IsOptional = parameter.Modifiers.Any(SyntaxKind.OptionalKeyword);
+				if (parameter.Default != null)
+					param.DefaultValueExpression = BuildExpression(parameter.Default.Value);
+				AddAttributes(param, parameter.AttributeLists);
+				result.Add(param);
+			}
+			return result;
+		}
+		Property BuildProperty(PropertyStatementSyntax statement, PropertyBlockSyntax block)
+		{
+			Property result = new Property();
+			SetDeclaration(result, statement.Identifier, block != null ? (SyntaxNode)block : statement, statement.AttributeLists, statement.Modifiers);
+			SetReturnType(result, statement.AsClause);
+			AddParameters(result, statement.ParameterList);
+			AddImplements(result, statement.ImplementsClause);
+			if (statement.Initializer != null)
+				result.Initializer = BuildExpression(statement.Initializer.Value);
+			AsNewClauseSyntax asNew = statement.AsClause as AsNewClauseSyntax;
+			if (asNew != null)
+				result.Initializer = BuildExpression(asNew.NewExpression);
+			if (block == null)
+			{
+				result.IsAutoImplemented = !(statement.Parent is InterfaceBlockSyntax) && !result.IsAbstract;
+				return result;
+			}
+			result.SetBlockStart(GetRange(statement));
+			result.SetBlockEnd(GetRange(block.EndPropertyStatement));
+			foreach (AccessorBlockSyntax accessor in block.Accessors)
+				AddWithComments(result, accessor, BuildAccessor(accessor));
+			AddComments(result, block.EndPropertyStatement.GetLeadingTrivia());
+			return result;
+		}
+		Event BuildEvent(EventStatementSyntax statement, EventBlockSyntax block)
+		{
+			Event result = new Event();
+			SetDeclaration(result, statement.Identifier, block != null ? (SyntaxNode)block : statement, statement.AttributeLists, statement.Modifiers);
+			SetReturnType(result, statement.AsClause);
+			AddParameters(result, statement.ParameterList);
+			AddImplements(result, statement.ImplementsClause);
+			if (block == null)
+				return result;
+			result.SetBlockStart(GetRange(statement));
+			result.SetBlockEnd(GetRange(block.EndEventStatement));
+			foreach (AccessorBlockSyntax accessor in block.Accessors)
+				AddWithComments(result, accessor, BuildAccessor(accessor));
+			return result;
+		}
+		Accessor BuildAccessor(AccessorBlockSyntax block)
+		{
+			Accessor result;
+			switch (block.Kind())
+			{
+				case SyntaxKind.GetAccessorBlock: result = new Get(); break;
+				case SyntaxKind.SetAccessorBlock: result = new Set(); break;
+				case SyntaxKind.AddHandlerAccessorBlock: result = new EventAdd(); break;
+				case SyntaxKind.RemoveHandlerAccessorBlock: result = new EventRemove(); break;
+				default: result = new EventRaise(); break;
+			}
+			AccessorStatementSyntax statement = block.AccessorStatement;
+			SetDeclaration(result, statement.DeclarationKeyword, block, statement.AttributeLists, statement.Modifiers);
+			foreach (Param parameter in BuildParameters(statement.ParameterList))
+				result.AddParameter(parameter);
+			result.SetBlockStart(GetRange(statement));
+			result.SetBlockEnd(GetRange(block.EndBlockStatement));
+			AddStatements(result, block.Statements);
+			AddComments(result, block.EndBlockStatement.GetLeadingTrivia());
+			return result;
+		}
+		/// <summary>
+		/// The variables of a declaration (Dim a, b As Integer = 1), linked in order; the first is
+		/// returned and the others follow it in the parent.
+		/// </summary>
+		LanguageElement BuildVariables(StatementSyntax declaration, SeparatedSyntaxList<VariableDeclaratorSyntax> declarators, SyntaxTokenList modifiers, SyntaxList<AttributeListSyntax> attributes)
+		{
+			List<BaseVariable> variables = new List<BaseVariable>();
+			bool isConst = modifiers.Any(SyntaxKind.ConstKeyword);
+			foreach (VariableDeclaratorSyntax declarator in declarators)
+			{
+				TypeSyntax type = GetAsType(declarator.AsClause);
+				AsNewClauseSyntax asNew = declarator.AsClause as AsNewClauseSyntax;
+				ExpressionSyntax value = declarator.Initializer != null ? declarator.Initializer.Value : asNew != null ? asNew.NewExpression : null;
+				foreach (ModifiedIdentifierSyntax name in declarator.Names)
+				{
+					string variableName = name.Identifier.ValueText;
+					BaseVariable variable;
+					if (isConst)
+						variable = new Const(null, variableName, value == null ? null : BuildExpression(value));
+					else if (value != null)
+						variable = new InitializedVariable(null, variableName, BuildExpression(value));
+					else
+						variable = new Variable(variableName);
+					if (type != null)
+					{
+						TypeReferenceExpression typeReference = BuildType(type);
+						if (name.ArrayBounds != null || name.ArrayRankSpecifiers.Count > 0)
+							typeReference = new TypeReferenceExpression(typeReference, name.ArrayBounds != null ? name.ArrayBounds.Arguments.Count : name.ArrayRankSpecifiers[0].Rank);
+						variable.SetMemberTypeReference(typeReference);
+						variable.TypeRange = GetRange(type);
+					}
+					SetModifiers(variable, modifiers);
+					variable.Name = variableName;
+					variable.NameRange = GetRange(name.Identifier);
+					variable.SetRange(declarators.Count == 1 && declarator.Names.Count == 1 ? GetRange(declaration)
+						: new SourceRange(GetPoint(name.SpanStart), GetPoint(declarator.Span.End)));
+					AddAttributes(variable, attributes);
+					if (variables.Count > 0)
+					{
+						variables[variables.Count - 1].SetNextVariable(variable);
+						variable.SetPreviousVariable(variables[variables.Count - 1]);
+					}
+					variables.Add(variable);
+				}
+			}
+			if (variables.Count == 0)
+				return null;
+			for (int i = 1; i < variables.Count; i++)
+				_Pending.Add(variables[i]);
+			return variables[0];
+		}
+		// The elements that follow the one just built (the other variables of a declaration, the
+		// else and catch parts of a statement): AddWithComments adds them after it.
+		readonly List<LanguageElement> _Pending = new List<LanguageElement>();
+		#endregion
+
+		#region Comments
+		void AddWithComments(LanguageElement parent, SyntaxNode node, LanguageElement element)
+		{
+			List<LanguageElement> following = new List<LanguageElement>(_Pending);
+			_Pending.Clear();
+			XmlDocComment doc = AddComments(parent, node.GetLeadingTrivia());
+			if (element == null)
+				return;
+			parent.AddNode(element);
+			foreach (LanguageElement next in following)
+				parent.AddNode(next);
+			AccessSpecifiedElement declaration = element as AccessSpecifiedElement;
+			if (doc != null && declaration != null)
+				declaration.SetDocComment(doc);
+			if (node is StatementSyntax && !(node is MethodBlockBaseSyntax) && node.GetTrailingTrivia().Any(SyntaxKind.CommentTrivia))
+				AddComments(parent, node.GetTrailingTrivia());
+		}
+		/// <summary>Adds the comments of the trivia to the parent; returns the last documentation comment.</summary>
+		XmlDocComment AddComments(LanguageElement parent, SyntaxTriviaList trivia)
+		{
+			XmlDocComment lastDoc = null;
+			foreach (SyntaxTrivia item in trivia)
+			{
+				if (item.IsKind(SyntaxKind.CommentTrivia))
+				{
+					string text = item.ToString();
+					Comment comment = new Comment();
+					comment.Name = text.StartsWith("'") || text.StartsWith("\u2018") || text.StartsWith("\u2019") ? text.Substring(1) : text.Length >= 3 ? text.Substring(3).TrimStart() : string.Empty;
+					comment.SetCommentType(CommentType.SingleLine);
+					SetCommentRange(comment, item.Span);
+					parent.AddNode(comment);
+					lastDoc = null;
+				}
+				else if (item.IsKind(SyntaxKind.DocumentationCommentTrivia))
+				{
+					XmlDocComment doc = new XmlDocComment();
+					TextSpan span = TextSpan.FromBounds(item.Span.Start, item.Span.End);
+					string text = item.ToString().TrimEnd('\r', '\n');
+					span = new TextSpan(span.Start, text.Length);
+					doc.Name = string.Join("\n", Array.ConvertAll(text.Split('\n'), line => StripDocMarker(line)));
+					doc.SetCommentType(text.IndexOf('\n') >= 0 ? CommentType.MultiLine : CommentType.SingleLine);
+					SetCommentRange(doc, span);
+					parent.AddNode(doc);
+					lastDoc = doc;
+				}
+			}
+			return lastDoc;
+		}
+		static string StripDocMarker(string line)
+		{
+			line = line.Trim();
+			return line.StartsWith("'''") ? line.Substring(3) : line;
+		}
+		void SetCommentRange(Comment comment, TextSpan span)
+		{
+			comment.SetRange(GetRange(span));
+			comment.StartPos = span.Start;
+			comment.EndPos = span.End;
+		}
+		#endregion
+
+		#region Regions
+		void BuildRegions(CompilationUnitSyntax root, SourceFile file)
+		{
+			LanguageElement regionRoot = RegionContext;
+			if (regionRoot == null && file != null)
+			{
+				if (file.RegionRootNode == null)
+				{
+					file.RegionRootNode = new RegionDirective();
+					file.RegionRootNode.SetParent(file);
+				}
+				regionRoot = file.RegionRootNode;
+			}
+			if (regionRoot == null)
+				return;
+			Stack<RegionDirective> open = new Stack<RegionDirective>();
+			foreach (SyntaxTrivia trivia in root.DescendantTrivia())
+			{
+				if (trivia.IsKind(SyntaxKind.RegionDirectiveTrivia))
+				{
+					RegionDirectiveTriviaSyntax directive = (RegionDirectiveTriviaSyntax)trivia.GetStructure();
+					RegionDirective region = new RegionDirective();
+					region.Name = directive.Name.ValueText;
+					region.NameRange = GetRange(directive.Name);
+					region.SetRange(GetRange(directive));
+					(open.Count > 0 ? open.Peek() : regionRoot).AddNode(region);
+					open.Push(region);
+				}
+				else if (trivia.IsKind(SyntaxKind.EndRegionDirectiveTrivia) && open.Count > 0)
+				{
+					RegionDirective region = open.Pop();
+					region.SetRange(new SourceRange(region.Range.Start, GetPoint(trivia.GetStructure().Span.End)));
+				}
+			}
+		}
+		#endregion
+
+		#region Statements
+		public void AddStatements(LanguageElement parent, SyntaxList<StatementSyntax> statements)
+		{
+			foreach (StatementSyntax statement in statements)
+				AddWithComments(parent, statement, BuildStatement(statement));
+		}
+		/// <summary>Adds the body and its closing statement's comments; sets the block's range.</summary>
+		T Body<T>(T element, SyntaxNode whole, SyntaxNode start, SyntaxList<StatementSyntax> statements, SyntaxNode end) where T : DelimiterCapableBlock
+		{
+			element.SetRange(GetRange(whole));
+			if (start != null)
+				element.SetBlockStart(GetRange(start));
+			if (end != null)
+				element.SetBlockEnd(GetRange(end));
+			AddStatements(element, statements);
+			if (end != null)
+				AddComments(element, end.GetLeadingTrivia());
+			return element;
+		}
+		Statement BuildStatement(StatementSyntax statement)
+		{
+			switch (statement.Kind())
+			{
+				case SyntaxKind.LocalDeclarationStatement:
+					{
+						LocalDeclarationStatementSyntax local = (LocalDeclarationStatementSyntax)statement;
+						return BuildVariables(local, local.Declarators, local.Modifiers, default(SyntaxList<AttributeListSyntax>)) as Statement
+							?? Located(new ExpressionStatement(), statement);
+					}
+				case SyntaxKind.ExpressionStatement:
+					return FromExpression(((ExpressionStatementSyntax)statement).Expression, statement);
+				case SyntaxKind.CallStatement:
+					return Located(new CallStatement(BuildExpression(((CallStatementSyntax)statement).Invocation)), statement);
+				case SyntaxKind.SimpleAssignmentStatement:
+				case SyntaxKind.MidAssignmentStatement:
+				case SyntaxKind.AddAssignmentStatement:
+				case SyntaxKind.SubtractAssignmentStatement:
+				case SyntaxKind.MultiplyAssignmentStatement:
+				case SyntaxKind.DivideAssignmentStatement:
+				case SyntaxKind.IntegerDivideAssignmentStatement:
+				case SyntaxKind.ExponentiateAssignmentStatement:
+				case SyntaxKind.LeftShiftAssignmentStatement:
+				case SyntaxKind.RightShiftAssignmentStatement:
+				case SyntaxKind.ConcatenateAssignmentStatement:
+					{
+						AssignmentStatementSyntax assignment = (AssignmentStatementSyntax)statement;
+						AssignmentExpression expression = new AssignmentExpression(BuildExpression(assignment.Left), assignment.OperatorToken.Text, BuildExpression(assignment.Right));
+						return Located(new Assignment(expression.LeftSide, expression.AssignmentOperator, expression.RightSide), statement);
+					}
+				case SyntaxKind.MultiLineIfBlock:
+					return BuildIf((MultiLineIfBlockSyntax)statement);
+				case SyntaxKind.SingleLineIfStatement:
+					{
+						SingleLineIfStatementSyntax single = (SingleLineIfStatementSyntax)statement;
+						If result = new If(BuildExpression(single.Condition));
+						Body(result, single.ElseClause == null ? (SyntaxNode)single : null, null, single.Statements, null);
+						if (single.ElseClause != null)
+						{
+							result.SetRange(new SourceRange(GetPoint(single.SpanStart), GetPoint(single.ElseClause.SpanStart)));
+							_Pending.Add(Body(new Else(), single.ElseClause, null, single.ElseClause.Statements, null));
+						}
+						return result;
+					}
+				case SyntaxKind.ForBlock:
+					return BuildFor((ForBlockSyntax)statement);
+				case SyntaxKind.ForEachBlock:
+					{
+						ForEachBlockSyntax block = (ForEachBlockSyntax)statement;
+						ForEach result = new ForEach(BuildLoopVariable(block.ForEachStatement.ControlVariable), BuildExpression(block.ForEachStatement.Expression));
+						if (block.NextStatement != null && block.NextStatement.ControlVariables.Count > 0)
+							result.NextExpression = BuildExpression(block.NextStatement.ControlVariables[0]);
+						return Body(result, block, block.ForEachStatement, block.Statements, block.NextStatement);
+					}
+				case SyntaxKind.WhileBlock:
+					{
+						WhileBlockSyntax block = (WhileBlockSyntax)statement;
+						return Body(new While(BuildExpression(block.WhileStatement.Condition)), block, block.WhileStatement, block.Statements, block.EndWhileStatement);
+					}
+				case SyntaxKind.SimpleDoLoopBlock:
+				case SyntaxKind.DoWhileLoopBlock:
+				case SyntaxKind.DoUntilLoopBlock:
+				case SyntaxKind.DoLoopWhileBlock:
+				case SyntaxKind.DoLoopUntilBlock:
+					{
+						DoLoopBlockSyntax block = (DoLoopBlockSyntax)statement;
+						WhileOrUntilClauseSyntax clause = block.DoStatement.WhileOrUntilClause ?? block.LoopStatement.WhileOrUntilClause;
+						Do result = new Do();
+						if (clause != null)
+						{
+							Expression condition = BuildExpression(clause.Condition);
+							// Do Until c loops while c is false.
+							if (clause.IsKind(SyntaxKind.UntilClause))
+								condition = Located(new LogicalInversion(condition), clause);
+							result.Condition = condition;
+						}
+						return Body(result, block, block.DoStatement, block.Statements, block.LoopStatement);
+					}
+				case SyntaxKind.SelectBlock:
+					return BuildSelect((SelectBlockSyntax)statement);
+				case SyntaxKind.TryBlock:
+					return BuildTry((TryBlockSyntax)statement);
+				case SyntaxKind.ReturnStatement:
+					{
+						ReturnStatementSyntax ret = (ReturnStatementSyntax)statement;
+						return Located(new Return(ret.Expression == null ? null : BuildExpression(ret.Expression)), statement);
+					}
+				case SyntaxKind.ThrowStatement:
+					{
+						ThrowStatementSyntax thr = (ThrowStatementSyntax)statement;
+						return Located(new Throw(thr.Expression == null ? null : BuildExpression(thr.Expression)), statement);
+					}
+				case SyntaxKind.ExitDoStatement: return Located(new Exit(ExitKind.Do), statement);
+				case SyntaxKind.ExitForStatement: return Located(new Exit(ExitKind.For), statement);
+				case SyntaxKind.ExitWhileStatement: return Located(new Exit(ExitKind.While), statement);
+				case SyntaxKind.ExitSelectStatement: return Located(new Exit(ExitKind.Select), statement);
+				case SyntaxKind.ExitTryStatement: return Located(new Exit(ExitKind.Try), statement);
+				case SyntaxKind.ExitSubStatement: return Located(new Exit(ExitKind.Sub), statement);
+				case SyntaxKind.ExitFunctionStatement: return Located(new Exit(ExitKind.Function), statement);
+				case SyntaxKind.ExitPropertyStatement: return Located(new Exit(ExitKind.Property), statement);
+				case SyntaxKind.ContinueForStatement: return Located(new VBContinue(ContinueKind.For), statement);
+				case SyntaxKind.ContinueDoStatement: return Located(new VBContinue(ContinueKind.Do), statement);
+				case SyntaxKind.ContinueWhileStatement: return Located(new VBContinue(ContinueKind.While), statement);
+				case SyntaxKind.StopStatement: return Located(new Stop(), statement);
+				case SyntaxKind.GoToStatement:
+					return Located(new Goto(((GoToStatementSyntax)statement).Label.LabelToken.ValueText), statement);
+				case SyntaxKind.LabelStatement:
+					return Located(new Label(((LabelStatementSyntax)statement).LabelToken.ValueText), statement);
+				case SyntaxKind.SyncLockBlock:
+					{
+						SyncLockBlockSyntax block = (SyncLockBlockSyntax)statement;
+						return Body(new Lock(BuildExpression(block.SyncLockStatement.Expression)), block, block.SyncLockStatement, block.Statements, block.EndSyncLockStatement);
+					}
+				case SyntaxKind.WithBlock:
+					{
+						WithBlockSyntax block = (WithBlockSyntax)statement;
+						return Body(new With(BuildExpression(block.WithStatement.Expression)), block, block.WithStatement, block.Statements, block.EndWithStatement);
+					}
+				case SyntaxKind.UsingBlock:
+					{
+						UsingBlockSyntax block = (UsingBlockSyntax)statement;
+						UsingStatement result = new UsingStatement();
+						if (block.UsingStatement.Expression != null)
+							result.AddInitializer(BuildExpression(block.UsingStatement.Expression));
+						LanguageElement first = block.UsingStatement.Variables.Count == 0 ? null
+							: BuildVariables(block.UsingStatement, block.UsingStatement.Variables, default(SyntaxTokenList), default(SyntaxList<AttributeListSyntax>));
+						for (BaseVariable variable = first as BaseVariable; variable != null; variable = variable.NextVariable)
+							result.AddInitializer(variable);
+						_Pending.Clear();
+						return Body(result, block, block.UsingStatement, block.Statements, block.EndUsingStatement);
+					}
+				case SyntaxKind.AddHandlerStatement:
+				case SyntaxKind.RemoveHandlerStatement:
+					{
+						AddRemoveHandlerStatementSyntax handler = (AddRemoveHandlerStatementSyntax)statement;
+						Expression eventExpression = BuildExpression(handler.EventExpression);
+						Expression address = BuildExpression(handler.DelegateExpression);
+						return Located(statement.IsKind(SyntaxKind.AddHandlerStatement) ? (Statement)new AddHandler(eventExpression, address)
+							: new RemoveHandler(eventExpression, address), statement);
+					}
+				case SyntaxKind.RaiseEventStatement:
+					{
+						RaiseEventStatementSyntax raise = (RaiseEventStatementSyntax)statement;
+						MethodCallExpression call = new MethodCallExpression(BuildExpression(raise.Name));
+						call.AddArguments(BuildArguments(raise.ArgumentList));
+						return Located(new RaiseEvent(Located(call, raise)), statement);
+					}
+			}
+			// Statements the model has no kind for (and text with errors) keep their range.
+			return Located(new ExpressionStatement(), statement);
+		}
+		Statement FromExpression(ExpressionSyntax syntax, StatementSyntax statement)
+		{
+			Expression expression = BuildExpression(syntax);
+			if (expression is ReferenceExpressionBase && !(expression is MethodReferenceExpression) && syntax is MemberAccessExpressionSyntax || syntax is IdentifierNameSyntax)
+			{
+				// A call without parentheses (Foo or obj.Bar): a call of the method it names.
+				MethodCallExpression call = Located(new MethodCallExpression(ToMethodReference(expression)), syntax);
+				expression = call;
+			}
+			Statement result = Statement.FromExpression(expression);
+			return Located(result, statement);
+		}
+		If BuildIf(MultiLineIfBlockSyntax block)
+		{
+			If result = new If(BuildExpression(block.IfStatement.Condition));
+			SyntaxNode firstEnd = block.ElseIfBlocks.Count > 0 ? (SyntaxNode)block.ElseIfBlocks[0] : block.ElseBlock ?? (SyntaxNode)block.EndIfStatement;
+			Body(result, block, block.IfStatement, block.Statements, null);
+			result.SetRange(new SourceRange(GetPoint(block.SpanStart), block.ElseIfBlocks.Count > 0 || block.ElseBlock != null ? GetPoint(firstEnd.SpanStart) : GetPoint(block.Span.End)));
+			if (block.ElseIfBlocks.Count == 0 && block.ElseBlock == null)
+				result.SetBlockEnd(GetRange(block.EndIfStatement));
+			List<LanguageElement> parts = new List<LanguageElement>();
+			for (int i = 0; i < block.ElseIfBlocks.Count; i++)
+			{
+				ElseIfBlockSyntax elseIf = block.ElseIfBlocks[i];
+				ElseIf part = new ElseIf(BuildExpression(elseIf.ElseIfStatement.Condition));
+				Body(part, elseIf, elseIf.ElseIfStatement, elseIf.Statements, null);
+				if (i == block.ElseIfBlocks.Count - 1 && block.ElseBlock == null)
+				{
+					part.SetRange(new SourceRange(part.Range.Start, GetPoint(block.Span.End)));
+					part.SetBlockEnd(GetRange(block.EndIfStatement));
+				}
+				parts.Add(part);
+			}
+			if (block.ElseBlock != null)
+			{
+				Else part = Body(new Else(), block.ElseBlock, block.ElseBlock.ElseStatement, block.ElseBlock.Statements, block.EndIfStatement);
+				part.SetRange(new SourceRange(GetPoint(block.ElseBlock.SpanStart), GetPoint(block.Span.End)));
+				parts.Add(part);
+			}
+			_Pending.AddRange(parts);
+			return result;
+		}
+		VBFor BuildFor(ForBlockSyntax block)
+		{
+			ForStatementSyntax statement = block.ForStatement;
+			VBFor result = new VBFor();
+			VariableDeclaratorSyntax declarator = statement.ControlVariable as VariableDeclaratorSyntax;
+			Expression from = BuildExpression(statement.FromValue);
+			if (declarator != null)
+			{
+				// For i As Integer = 1 To 10: the loop declares its counter.
+				InitializedVariable counter = new InitializedVariable(null, declarator.Names[0].Identifier.ValueText, from);
+				TypeSyntax type = GetAsType(declarator.AsClause);
+				if (type != null)
+					counter.SetMemberTypeReference(BuildType(type));
+				counter.NameRange = GetRange(declarator.Names[0].Identifier);
+				counter.SetRange(new SourceRange(GetPoint(declarator.SpanStart), GetPoint(statement.FromValue.Span.End)));
+				result.ImplicitVariable = counter;
+			}
+			else
+			{
+				ExpressionSyntax control = (ExpressionSyntax)statement.ControlVariable;
+				AssignmentExpression initializer = new AssignmentExpression(BuildExpression(control), "=", from);
+				initializer.SetRange(new SourceRange(GetPoint(control.SpanStart), GetPoint(statement.FromValue.Span.End)));
+				result.AddInitializer(initializer);
+			}
+			result.ToExpression = BuildExpression(statement.ToValue);
+			if (statement.StepClause != null)
+				result.StepExpression = BuildExpression(statement.StepClause.StepValue);
+			if (block.NextStatement != null)
+				foreach (ExpressionSyntax next in block.NextStatement.ControlVariables)
+					result.AddNextExpression(BuildExpression(next));
+			return Body(result, block, statement, block.Statements, block.NextStatement);
+		}
+		LanguageElement BuildLoopVariable(VisualBasicSyntaxNode control)
+		{
+			VariableDeclaratorSyntax declarator = control as VariableDeclaratorSyntax;
+			if (declarator == null)
+				return BuildExpression((ExpressionSyntax)control);
+			Variable variable = new Variable(declarator.Names[0].Identifier.ValueText);
+			TypeSyntax type = GetAsType(declarator.AsClause);
+			if (type != null)
+				variable.SetMemberTypeReference(BuildType(type));
+			variable.NameRange = GetRange(declarator.Names[0].Identifier);
+			return Located(variable, declarator);
+		}
+		Switch BuildSelect(SelectBlockSyntax block)
+		{
+			Switch result = new Switch(BuildExpression(block.SelectStatement.Expression));
+			result.SetRange(GetRange(block));
+			result.SetBlockStart(GetRange(block.SelectStatement));
+			result.SetBlockEnd(GetRange(block.EndSelectStatement));
+			foreach (CaseBlockSyntax caseBlock in block.CaseBlocks)
+			{
+				Case part = new Case();
+				foreach (CaseClauseSyntax clause in caseBlock.CaseStatement.Cases)
+				{
+					if (clause is ElseCaseClauseSyntax)
+					{
+						part.IsDefault = true;
+						continue;
+					}
+					CaseClause caseClause = BuildCaseClause(clause);
+					if (part.Expression == null && caseClause.StartExpression != null && clause is SimpleCaseClauseSyntax)
+						part.Expression = BuildExpression(((SimpleCaseClauseSyntax)clause).Value);
+					part.AddCaseClause(caseClause);
+				}
+				AddWithComments(result, caseBlock, Body(part, caseBlock, caseBlock.CaseStatement, caseBlock.Statements, null));
+			}
+			AddComments(result, block.EndSelectStatement.GetLeadingTrivia());
+			return result;
+		}
+		CaseClause BuildCaseClause(CaseClauseSyntax clause)
+		{
+			CaseClause result;
+			SimpleCaseClauseSyntax simple = clause as SimpleCaseClauseSyntax;
+			RangeCaseClauseSyntax range = clause as RangeCaseClauseSyntax;
+			RelationalCaseClauseSyntax relational = clause as RelationalCaseClauseSyntax;
+			if (simple != null)
+				result = new CaseClause(BuildExpression(simple.Value), null);
+			else if (range != null)
+				result = new CaseClause(BuildExpression(range.LowerBound), BuildExpression(range.UpperBound));
+			else
+			{
+				result = new CaseClause(BuildExpression(relational.Value), null);
+				result.ComparisonOperator = relational.OperatorToken.Text;
+			}
+			return Located(result, clause);
+		}
+		Try BuildTry(TryBlockSyntax block)
+		{
+			Try result = new Try();
+			SyntaxNode tryEnd = block.CatchBlocks.Count > 0 ? (SyntaxNode)block.CatchBlocks[0] : (SyntaxNode)block.FinallyBlock ?? block.EndTryStatement;
+			Body(result, block, block.TryStatement, block.Statements, null);
+			result.SetRange(new SourceRange(GetPoint(block.SpanStart), GetPoint(tryEnd.SpanStart)));
+			List<LanguageElement> parts = new List<LanguageElement>();
+			foreach (CatchBlockSyntax catchBlock in block.CatchBlocks)
+			{
+				CatchStatementSyntax statement = catchBlock.CatchStatement;
+				LanguageElement variable = null;
+				if (statement.IdentifierName != null)
+				{
+					Variable exception = new Variable(statement.IdentifierName.Identifier.ValueText);
+					if (statement.AsClause != null)
+						exception.SetMemberTypeReference(BuildType(statement.AsClause.Type));
+					exception.NameRange = GetRange(statement.IdentifierName);
+					exception.SetRange(statement.AsClause == null ? GetRange(statement.IdentifierName)
+						: new SourceRange(GetPoint(statement.IdentifierName.SpanStart), GetPoint(statement.AsClause.Span.End)));
+					variable = exception;
+				}
+				Catch part = new Catch(variable, statement.WhenClause == null ? null : BuildExpression(statement.WhenClause.Filter));
+				if (variable != null)
+					part.AddDetailNode(variable);
+				parts.Add(Body(part, catchBlock, statement, catchBlock.Statements, null));
+			}
+			if (block.FinallyBlock != null)
+				parts.Add(Body(new Finally(), block.FinallyBlock, block.FinallyBlock.FinallyStatement, block.FinallyBlock.Statements, null));
+			_Pending.AddRange(parts);
+			return result;
+		}
+		#endregion
+
+		#region Expressions
+		List<Expression> BuildArguments(ArgumentListSyntax list)
+		{
+			List<Expression> result = new List<Expression>();
+			if (list == null)
+				return result;
+			foreach (ArgumentSyntax argument in list.Arguments)
+			{
+				SimpleArgumentSyntax simple = argument as SimpleArgumentSyntax;
+				if (simple == null)
+				{
+					result.Add(Located(new EmptyArgumentExpression(), argument));
+					continue;
+				}
+				Expression value = BuildExpression(simple.Expression);
+				if (simple.NameColonEquals != null)
+				{
+					AttributeVariableInitializer named = new AttributeVariableInitializer(
+						Located(new ElementReferenceExpression(simple.NameColonEquals.Name.Identifier.ValueText), simple.NameColonEquals.Name), value);
+					value = Located(named, simple);
+				}
+				result.Add(value);
+			}
+			return result;
+		}
+		TypeReferenceExpression BuildType(TypeSyntax type)
+		{
+			TypeReferenceExpression result;
+			switch (type.Kind())
+			{
+				case SyntaxKind.QualifiedName:
+					{
+						QualifiedNameSyntax qualified = (QualifiedNameSyntax)type;
+						result = BuildSimpleType(qualified.Right);
+						TypeReferenceExpression qualifier = BuildType(qualified.Left);
+						result = new TypeReferenceExpression(qualified.Right.Identifier.ValueText, GetRange(qualified), qualifier);
+						AddTypeArguments(result, qualified.Right as GenericNameSyntax);
+						break;
+					}
+				case SyntaxKind.ArrayType:
+					{
+						ArrayTypeSyntax array = (ArrayTypeSyntax)type;
+						result = BuildType(array.ElementType);
+						foreach (ArrayRankSpecifierSyntax rank in array.RankSpecifiers)
+							result = new TypeReferenceExpression(result, rank.Rank);
+						break;
+					}
+				case SyntaxKind.NullableType:
+					result = new TypeReferenceExpression(BuildType(((NullableTypeSyntax)type).ElementType), true);
+					break;
+				case SyntaxKind.PredefinedType:
+					result = new TypeReferenceExpression(((PredefinedTypeSyntax)type).Keyword.Text);
+					break;
+				default:
+					SimpleNameSyntax simple = type as SimpleNameSyntax;
+					result = simple != null ? BuildSimpleType(simple) : new TypeReferenceExpression(type.ToString());
+					break;
+			}
+			result.SetRange(GetRange(type));
+			result.NameRange = GetRange(type is QualifiedNameSyntax ? ((QualifiedNameSyntax)type).Right : type);
+			return result;
+		}
+		TypeReferenceExpression BuildSimpleType(SimpleNameSyntax name)
+		{
+			TypeReferenceExpression result = new TypeReferenceExpression(name.Identifier.ValueText);
+			AddTypeArguments(result, name as GenericNameSyntax);
+			return result;
+		}
+		void AddTypeArguments(TypeReferenceExpression type, GenericNameSyntax generic)
+		{
+			if (generic == null)
+				return;
+			foreach (TypeSyntax argument in generic.TypeArgumentList.Arguments)
+				type.AddTypeArgument(BuildType(argument));
+		}
+		static MethodReferenceExpression ToMethodReference(Expression expression)
+		{
+			MethodReferenceExpression result;
+			ElementReferenceExpression reference = expression as ElementReferenceExpression;
+			if (reference == null)
+				return null;
+			result = new MethodReferenceExpression(reference.Qualifier, reference.Name, reference.NameRange);
+			result.SetRange(reference.Range);
+			return result;
+		}
+		public Expression BuildExpression(ExpressionSyntax syntax)
+		{
+			if (syntax == null)
+				return null;
+			Expression result = BuildExpressionCore(syntax);
+			if (result.Range.IsEmpty)
+				result.SetRange(GetRange(syntax));
+			return result;
+		}
+		Expression BuildExpressionCore(ExpressionSyntax syntax)
+		{
+			switch (syntax.Kind())
+			{
+				case SyntaxKind.NumericLiteralExpression:
+				case SyntaxKind.StringLiteralExpression:
+				case SyntaxKind.CharacterLiteralExpression:
+				case SyntaxKind.TrueLiteralExpression:
+				case SyntaxKind.FalseLiteralExpression:
+				case SyntaxKind.NothingLiteralExpression:
+				case SyntaxKind.DateLiteralExpression:
+					{
+						SyntaxToken token = ((LiteralExpressionSyntax)syntax).Token;
+						PrimitiveExpression result = new PrimitiveExpression(token.Text);
+						if (token.Value != null)
+							result.PrimitiveValue = token.Value;
+						if (syntax.IsKind(SyntaxKind.StringLiteralExpression))
+							result.PrimitiveType = PrimitiveType.String;
+						else if (syntax.IsKind(SyntaxKind.CharacterLiteralExpression))
+							result.PrimitiveType = PrimitiveType.Char;
+						else if (syntax.IsKind(SyntaxKind.DateLiteralExpression))
+							result.PrimitiveType = PrimitiveType.DateTime;
+						return result;
+					}
+				case SyntaxKind.IdentifierName:
+					{
+						IdentifierNameSyntax name = (IdentifierNameSyntax)syntax;
+						ElementReferenceExpression result = new ElementReferenceExpression(name.Identifier.ValueText, GetRange(name.Identifier));
+						result.SetRange(GetRange(syntax));
+						return result;
+					}
+				case SyntaxKind.GenericName:
+				case SyntaxKind.PredefinedType:
+				case SyntaxKind.ArrayType:
+				case SyntaxKind.NullableType:
+					return BuildType((TypeSyntax)syntax);
+				case SyntaxKind.QualifiedName:
+					{
+						QualifiedNameSyntax qualified = (QualifiedNameSyntax)syntax;
+						return new QualifiedElementReference(BuildExpression(qualified.Left), qualified.Right.Identifier.ValueText, GetRange(qualified.Right));
+					}
+				case SyntaxKind.SimpleMemberAccessExpression:
+				case SyntaxKind.DictionaryAccessExpression:
+					{
+						MemberAccessExpressionSyntax access = (MemberAccessExpressionSyntax)syntax;
+						Expression source = access.Expression == null ? null : BuildExpression(access.Expression);
+						QualifiedElementReference result = new QualifiedElementReference(source, access.Name.Identifier.ValueText, GetRange(access.Name));
+						return result;
+					}
+				case SyntaxKind.InvocationExpression:
+					{
+						InvocationExpressionSyntax invocation = (InvocationExpressionSyntax)syntax;
+						Expression target = BuildExpression(invocation.Expression);
+						MethodCallExpression result = new MethodCallExpression(ToMethodReference(target) ?? target);
+						result.AddArguments(BuildArguments(invocation.ArgumentList));
+						return result;
+					}
+				case SyntaxKind.ParenthesizedExpression:
+					return new ParenthesizedExpression(BuildExpression(((ParenthesizedExpressionSyntax)syntax).Expression));
+				case SyntaxKind.MeExpression:
+					return new ThisReferenceExpression("Me", GetRange(syntax));
+				case SyntaxKind.MyBaseExpression:
+					return new BaseReferenceExpression("MyBase", GetRange(syntax));
+				case SyntaxKind.MyClassExpression:
+					return new MyClassExpression();
+				case SyntaxKind.NotExpression:
+					return new LogicalInversion(BuildExpression(((UnaryExpressionSyntax)syntax).Operand));
+				case SyntaxKind.UnaryMinusExpression:
+				case SyntaxKind.UnaryPlusExpression:
+					{
+						UnaryExpressionSyntax unary = (UnaryExpressionSyntax)syntax;
+						return new UnaryOperatorExpression(syntax.IsKind(SyntaxKind.UnaryMinusExpression) ? UnaryOperatorType.UnaryNegation : UnaryOperatorType.UnaryPlus,
+							BuildExpression(unary.Operand), false);
+					}
+				case SyntaxKind.AddressOfExpression:
+					return new AddressOfExpression(BuildExpression(((UnaryExpressionSyntax)syntax).Operand));
+				case SyntaxKind.AwaitExpression:
+					return new AwaitExpression(BuildExpression(((AwaitExpressionSyntax)syntax).Expression));
+				case SyntaxKind.ObjectCreationExpression:
+					{
+						ObjectCreationExpressionSyntax creation = (ObjectCreationExpressionSyntax)syntax;
+						ObjectCreationExpression result = new ObjectCreationExpression(BuildType(creation.Type));
+						result.AddArguments(BuildArguments(creation.ArgumentList));
+						return result;
+					}
+				case SyntaxKind.ArrayCreationExpression:
+					{
+						ArrayCreationExpressionSyntax creation = (ArrayCreationExpressionSyntax)syntax;
+						List<Expression> dimensions = creation.ArrayBounds == null ? new List<Expression>() : BuildArguments(creation.ArrayBounds);
+						return new ArrayCreateExpression(BuildType(creation.Type), dimensions, (ArrayInitializerExpression)BuildExpression(creation.Initializer));
+					}
+				case SyntaxKind.CollectionInitializer:
+					{
+						List<Expression> items = new List<Expression>();
+						foreach (ExpressionSyntax item in ((CollectionInitializerSyntax)syntax).Initializers)
+							items.Add(BuildExpression(item));
+						return new ArrayInitializerExpression(items);
+					}
+				case SyntaxKind.CTypeExpression:
+					{
+						CastExpressionSyntax cast = (CastExpressionSyntax)syntax;
+						return new CTypeExpression(BuildType(cast.Type), BuildExpression(cast.Expression));
+					}
+				case SyntaxKind.DirectCastExpression:
+					{
+						CastExpressionSyntax cast = (CastExpressionSyntax)syntax;
+						return new DirectCastExpression(BuildType(cast.Type), BuildExpression(cast.Expression));
+					}
+				case SyntaxKind.TryCastExpression:
+					{
+						CastExpressionSyntax cast = (CastExpressionSyntax)syntax;
+						return new ConditionalTypeCast(BuildExpression(cast.Expression), BuildType(cast.Type));
+					}
+				case SyntaxKind.PredefinedCastExpression:
+					{
+						PredefinedCastExpressionSyntax cast = (PredefinedCastExpressionSyntax)syntax;
+						MethodCallExpression result = new MethodCallExpression(new MethodReferenceExpression(cast.Keyword.Text, GetRange(cast.Keyword)));
+						result.AddArgument(BuildExpression(cast.Expression));
+						return result;
+					}
+				case SyntaxKind.TypeOfIsExpression:
+				case SyntaxKind.TypeOfIsNotExpression:
+					{
+						TypeOfExpressionSyntax typeOf = (TypeOfExpressionSyntax)syntax;
+						Expression result = new TypeOfIsExpression(BuildExpression(typeOf.Expression), BuildType(typeOf.Type));
+						if (syntax.IsKind(SyntaxKind.TypeOfIsNotExpression))
+						{
+							result.SetRange(GetRange(syntax));
+							result = new LogicalInversion(result);
+						}
+						return result;
+					}
+				case SyntaxKind.GetTypeExpression:
+					return new TypeOfExpression(BuildType(((GetTypeExpressionSyntax)syntax).Type));
+				case SyntaxKind.TernaryConditionalExpression:
+					{
+						TernaryConditionalExpressionSyntax ternary = (TernaryConditionalExpressionSyntax)syntax;
+						return new ConditionalExpression(BuildExpression(ternary.Condition), BuildExpression(ternary.WhenTrue), BuildExpression(ternary.WhenFalse));
+					}
+				case SyntaxKind.BinaryConditionalExpression:
+					{
+						BinaryConditionalExpressionSyntax binary = (BinaryConditionalExpressionSyntax)syntax;
+						return new IfOperatorExpression(BuildExpression(binary.FirstExpression), BuildExpression(binary.SecondExpression));
+					}
+				case SyntaxKind.SingleLineFunctionLambdaExpression:
+				case SyntaxKind.SingleLineSubLambdaExpression:
+				case SyntaxKind.MultiLineFunctionLambdaExpression:
+				case SyntaxKind.MultiLineSubLambdaExpression:
+					return BuildLambda((LambdaExpressionSyntax)syntax);
+			}
+			BinaryExpressionSyntax binaryExpression = syntax as BinaryExpressionSyntax;
+			if (binaryExpression != null)
+				return BuildBinary(binaryExpression);
+			// Expressions the model has no kind for (queries, XML literals, interpolated strings):
+			// their text, with the expressions they hold as parts.
+			if (syntax.IsKind(SyntaxKind.InterpolatedStringExpression))
+				return new PrimitiveExpression(syntax.ToString());
+			ComplexExpression complex = new ComplexExpression();
+			complex.Name = syntax.ToString();
+			foreach (SyntaxNode child in syntax.ChildNodes())
+				if (child is ExpressionSyntax)
+					complex.AddExpression(BuildExpression((ExpressionSyntax)child));
+			return complex;
+		}
+		Expression BuildBinary(BinaryExpressionSyntax syntax)
+		{
+			Expression left = BuildExpression(syntax.Left);
+			Expression right = BuildExpression(syntax.Right);
+			BinaryOperatorExpression result;
+			switch (syntax.Kind())
+			{
+				case SyntaxKind.EqualsExpression: result = new RelationalOperation(left, RelationalOperator.Equality, right); break;
+				case SyntaxKind.NotEqualsExpression: result = new RelationalOperation(left, RelationalOperator.Inequality, right); break;
+				case SyntaxKind.LessThanExpression: result = new RelationalOperation(left, RelationalOperator.LessThan, right); break;
+				case SyntaxKind.LessThanOrEqualExpression: result = new RelationalOperation(left, RelationalOperator.LessOrEqual, right); break;
+				case SyntaxKind.GreaterThanExpression: result = new RelationalOperation(left, RelationalOperator.GreaterThan, right); break;
+				case SyntaxKind.GreaterThanOrEqualExpression: result = new RelationalOperation(left, RelationalOperator.GreaterOrEqual, right); break;
+				case SyntaxKind.AndAlsoExpression: result = new LogicalOperation(left, LogicalOperator.ShortCircuitAnd, right); break;
+				case SyntaxKind.OrElseExpression: result = new LogicalOperation(left, LogicalOperator.ShortCircuitOr, right); break;
+				case SyntaxKind.AndExpression: result = new LogicalOperation(left, LogicalOperator.And, right); break;
+				case SyntaxKind.OrExpression: result = new LogicalOperation(left, LogicalOperator.Or, right); break;
+				case SyntaxKind.ExclusiveOrExpression: result = new LogicalOperation(left, LogicalOperator.ExclusiveOr, right); break;
+				case SyntaxKind.IsExpression: result = new Is(left, right); break;
+				case SyntaxKind.IsNotExpression: result = new IsNot(left, right); break;
+				default: result = new BinaryOperatorExpression(left, syntax.OperatorToken.Text, right); break;
+			}
+			result.OperatorText = syntax.OperatorToken.Text;
+			result.OperatorRange = GetRange(syntax.OperatorToken);
+			return result;
+		}
+		LambdaExpression BuildLambda(LambdaExpressionSyntax syntax)
+		{
+			LambdaExpression result = syntax.SubOrFunctionHeader.SubOrFunctionKeyword.IsKind(SyntaxKind.FunctionKeyword) ? new LambdaFunctionExpression() : new LambdaExpression();
+			result.AddParameters(BuildParameters(syntax.SubOrFunctionHeader.ParameterList));
+			SingleLineLambdaExpressionSyntax single = syntax as SingleLineLambdaExpressionSyntax;
+			MultiLineLambdaExpressionSyntax multi = syntax as MultiLineLambdaExpressionSyntax;
+			if (single != null && single.Body is ExpressionSyntax)
+				result.AddNode(BuildExpression((ExpressionSyntax)single.Body));
+			else if (single != null)
+				AddWithComments(result, single.Body, BuildStatement((StatementSyntax)single.Body));
+			else
+				AddStatements(result, multi.Statements);
+			return result;
+		}
+		#endregion
+	}
+}

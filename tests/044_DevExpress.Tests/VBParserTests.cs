@@ -1,0 +1,93 @@
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.VB;
+using DevExpress.ZenmeRix.Common;
+using Xunit;
+
+namespace StructuralParser.Tests
+{
+	public class VBParserTests
+	{
+		const string Source =
+			"Imports System.Text\r\n" +                              // 1
+			"Namespace Shop\r\n" +                                   // 2
+			"    ' Sums the prices\r\n" +                            // 3
+			"    Public Class Cart\r\n" +                            // 4
+			"        Private total As Integer\r\n" +                 // 5
+			"#Region \"Sums\"\r\n" +                                 // 6
+			"        Public Function Sum(ByVal count As Integer) As Integer\r\n" + // 7
+			"            For i As Integer = 1 To count\r\n" +        // 8
+			"                total = total + i * 2\r\n" +            // 9
+			"            Next\r\n" +                                 // 10
+			"            Return total\r\n" +                         // 11
+			"        End Function\r\n" +                             // 12
+			"#End Region\r\n" +                                      // 13
+			"    End Class\r\n" +                                    // 14
+			"End Namespace\r\n";                                     // 15
+
+		static SourceFile Parse(ParserBase parser, string text)
+		{
+			SourceFile file = new SourceFile("/src/Cart.vb");
+			ParserContext context = new ParserContext();
+			context.SourceFile = file;
+			using (SourceStringReader reader = new SourceStringReader(text))
+				parser.Parse(context, reader);
+			return file;
+		}
+
+		[Fact]
+		public void Module_ParsesIntoTheModelWithRanges()
+		{
+			VB10Parser parser = new VB10Parser();
+			parser.VsVersion = ParserServices.GetParserVersion(VisualStudioVersion.Dev14);
+			SourceFile file = Parse(parser, Source);
+
+			NamespaceReference imports = (NamespaceReference)file.Nodes[0];
+			Assert.Equal("System.Text", imports.Name);
+			Assert.Equal(new SourceRange(1, 1, 1, 20), imports.Range);
+
+			Namespace shop = (Namespace)file.Nodes[1];
+			Assert.Equal(new SourceRange(2, 1, 15, 14), shop.Range);
+			Assert.Equal(new SourceRange(2, 11, 2, 15), shop.NameRange);
+			Comment comment = (Comment)shop.Nodes[0];
+			Assert.Equal(" Sums the prices", comment.Name);
+			Class cart = (Class)shop.Nodes[1];
+			Assert.Equal("Shop.Cart", cart.FullName);
+			Assert.Equal(MemberVisibility.Public, cart.Visibility);
+			Assert.Equal(new SourceRange(4, 5, 14, 14), cart.Range);
+
+			Variable total = (Variable)cart.Nodes[0];
+			Assert.Equal("Integer", total.MemberType);
+			Assert.True(total.IsField);
+
+			Method sum = (Method)cart.Nodes[1];
+			Assert.Same(cart, sum.Parent);
+			Assert.Equal(new SourceRange(7, 9, 12, 21), sum.Range);
+			Assert.Equal(new SourceRange(7, 25, 7, 28), sum.NameRange);
+			Assert.Equal("Integer", sum.MemberType);
+			Param count = sum.GetParameter(0);
+			Assert.Equal("count", count.Name);
+			Assert.Equal(new SourceRange(7, 29, 7, 51), count.Range);
+
+			VBFor loop = (VBFor)sum.Nodes[0];
+			Assert.Equal(new SourceRange(8, 13, 10, 17), loop.Range);
+			Assert.Equal("i", ((InitializedVariable)loop.ImplicitVariable).Name);
+			Assert.Equal("count", loop.ToExpression.Name);
+			Assignment assignment = (Assignment)loop.Nodes[0];
+			Assert.Same(loop, assignment.Parent);
+			Assert.Equal(new SourceRange(9, 17, 9, 38), assignment.Range);
+			// total + i * 2: the product binds first.
+			BinaryOperatorExpression add = (BinaryOperatorExpression)assignment.Expression;
+			Assert.Equal(BinaryOperatorType.Add, add.BinaryOperator);
+			Assert.Equal(new SourceRange(9, 25, 9, 38), add.Range);
+			BinaryOperatorExpression product = (BinaryOperatorExpression)add.RightSide;
+			Assert.Equal(BinaryOperatorType.Multiply, product.BinaryOperator);
+			Assert.Equal(2, ((PrimitiveExpression)product.RightSide).PrimitiveValue);
+			Assert.Same(add, product.Parent);
+			Assert.IsType<Return>(sum.Nodes[1]);
+
+			RegionDirective region = (RegionDirective)file.RegionRootNode.Nodes[0];
+			Assert.Equal("Sums", region.Name);
+			Assert.Equal(new SourceRange(6, 1, 13, 12), region.Range);
+		}
+	}
+}
