@@ -89,5 +89,41 @@ namespace StructuralParser.Tests
 			Assert.Equal("Sums", region.Name);
 			Assert.Equal(new SourceRange(6, 1, 13, 12), region.Range);
 		}
+
+		[Fact]
+		public void Method_GeneratedAsVisualBasic_ParsesBack()
+		{
+			Method twice = new Method("Integer", "Twice");
+			twice.MethodType = MethodTypeEnum.Function;
+			twice.SetVisibility(MemberVisibility.Public);
+			twice.Parameters.Add(new Param("Integer", "x"));
+			If check = new If(new RelationalOperation(new ElementReferenceExpression("x"), RelationalOperator.LessThan, new PrimitiveExpression("0")));
+			check.AddNode(new Return(new PrimitiveExpression("0")));
+			twice.AddNode(check);
+			twice.AddNode(new Else());
+			twice.AddNode(new Return(new BinaryOperatorExpression(new ElementReferenceExpression("x"), BinaryOperatorType.Multiply, new PrimitiveExpression("2"))));
+
+			string code = new VBCodeGen().GenerateCode(twice);
+
+			Assert.Equal(
+				"Public Function Twice(ByVal x As Integer) As Integer\r\n" +
+				"\tIf x < 0 Then\r\n" +
+				"\t\tReturn 0\r\n" +
+				"\tElse\r\n" +
+				"\tEnd If\r\n" +
+				"\tReturn x * 2\r\n" +
+				"End Function", code);
+			SourceFile file = Parse(new VB90Parser(), "Module M\r\n" + code + "\r\nEnd Module\r\n");
+			Method parsed = (Method)((Module)file.Nodes[0]).Nodes[0];
+			Assert.Equal("Twice", parsed.Name);
+			Assert.Equal(MemberVisibility.Public, parsed.Visibility);
+			Assert.Equal("Integer", parsed.MemberType);
+			Assert.Equal("x", parsed.GetParameter(0).Name);
+			Assert.IsType<If>(parsed.Nodes[0]);
+			Assert.IsType<Else>(parsed.Nodes[1]);
+			Return result = (Return)parsed.Nodes[2];
+			Assert.Equal(BinaryOperatorType.Multiply, ((BinaryOperatorExpression)result.Expression).BinaryOperator);
+			Assert.Equal(new SourceRange(7, 2, 7, 14), result.Range);
+		}
 	}
 }

@@ -711,8 +711,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				case SyntaxKind.ConcatenateAssignmentStatement:
 					{
 						AssignmentStatementSyntax assignment = (AssignmentStatementSyntax)statement;
-						AssignmentExpression expression = new AssignmentExpression(BuildExpression(assignment.Left), assignment.OperatorToken.Text, BuildExpression(assignment.Right));
-						return Located(new Assignment(expression.LeftSide, expression.AssignmentOperator, expression.RightSide), statement);
+						return Located(new Assignment(BuildExpression(assignment.Left), GetAssignmentOperator(statement.Kind()), BuildExpression(assignment.Right)), statement);
 					}
 				case SyntaxKind.MultiLineIfBlock:
 					return BuildIf((MultiLineIfBlockSyntax)statement);
@@ -834,6 +833,22 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			}
 			// Statements the model has no kind for (and text with errors) keep their range.
 			return Located(new ExpressionStatement(), statement);
+		}
+		static AssignmentOperatorType GetAssignmentOperator(SyntaxKind kind)
+		{
+			switch (kind)
+			{
+				case SyntaxKind.AddAssignmentStatement: return AssignmentOperatorType.PlusEquals;
+				case SyntaxKind.SubtractAssignmentStatement: return AssignmentOperatorType.MinusEquals;
+				case SyntaxKind.MultiplyAssignmentStatement: return AssignmentOperatorType.StarEquals;
+				case SyntaxKind.DivideAssignmentStatement: return AssignmentOperatorType.SlashEquals;
+				case SyntaxKind.IntegerDivideAssignmentStatement: return AssignmentOperatorType.BackSlashEquals;
+				case SyntaxKind.ExponentiateAssignmentStatement: return AssignmentOperatorType.ExponentiationAssign;
+				case SyntaxKind.LeftShiftAssignmentStatement: return AssignmentOperatorType.ShiftLeftEquals;
+				case SyntaxKind.RightShiftAssignmentStatement: return AssignmentOperatorType.ShiftRightEquals;
+				case SyntaxKind.ConcatenateAssignmentStatement: return AssignmentOperatorType.ConcatenateAssign;
+				default: return AssignmentOperatorType.Assignment;
+			}
 		}
 		Statement FromExpression(ExpressionSyntax syntax, StatementSyntax statement)
 		{
@@ -1275,7 +1290,18 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				case SyntaxKind.ExclusiveOrExpression: result = new LogicalOperation(left, LogicalOperator.ExclusiveOr, right); break;
 				case SyntaxKind.IsExpression: result = new Is(left, right); break;
 				case SyntaxKind.IsNotExpression: result = new IsNot(left, right); break;
-				default: result = new BinaryOperatorExpression(left, syntax.OperatorToken.Text, right); break;
+				case SyntaxKind.AddExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.Add, right); break;
+				case SyntaxKind.SubtractExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.Subtract, right); break;
+				case SyntaxKind.MultiplyExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.Multiply, right); break;
+				case SyntaxKind.DivideExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.Divide, right); break;
+				case SyntaxKind.IntegerDivideExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.IntegerDivision, right); break;
+				case SyntaxKind.ModuloExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.Modulus, right); break;
+				case SyntaxKind.ExponentiateExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.Exponentiation, right); break;
+				case SyntaxKind.ConcatenateExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.Concatenation, right); break;
+				case SyntaxKind.LeftShiftExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.ShiftLeft, right); break;
+				case SyntaxKind.RightShiftExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.ShiftRight, right); break;
+				case SyntaxKind.LikeExpression: result = new BinaryOperatorExpression(left, BinaryOperatorType.Like, right); break;
+				default: result = new BinaryOperatorExpression(left, BinaryOperatorType.Unknown, right); break;
 			}
 			result.OperatorText = syntax.OperatorToken.Text;
 			result.OperatorRange = GetRange(syntax.OperatorToken);
