@@ -125,5 +125,22 @@ namespace StructuralParser.Tests
 			Assert.Equal(BinaryOperatorType.Multiply, ((BinaryOperatorExpression)result.Expression).BinaryOperator);
 			Assert.Equal(new SourceRange(7, 2, 7, 14), result.Range);
 		}
+
+		[Fact]
+		public void TextWithErrors_KeepsWhatItCanAndLinksTheDocComment()
+		{
+			SourceFile file = Parse(new VB10Parser(), "''' <summary>A cart</summary>\r\nPublic Class Cart\r\n    Sub Add(\r\n    End Sub\r\n    Try\r\n");
+
+			XmlDocComment doc = (XmlDocComment)file.Nodes[0];
+			Assert.Equal(" <summary>A cart</summary>", doc.Name);
+			Class cart = (Class)file.Nodes[1];
+			Assert.Same(doc, cart.DocComment);
+			Assert.Same(cart, doc.TargetNode);
+			Assert.Equal(new SourceRange(1, 1, 1, 30), doc.Range);
+			Method add = (Method)cart.Nodes[0];
+			Assert.Equal("Add", add.Name);
+			Assert.Equal(0, add.ParameterCount);
+			Assert.Equal(new SourceRange(3, 5, 4, 12), add.Range);
+		}
 	}
 }

@@ -431,6 +431,9 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				return result;
 			foreach (ParameterSyntax parameter in list.Parameters)
 			{
+				// Roslyn stands a parameter it misses in text with errors: no element of the model.
+				if (parameter.Identifier.Identifier.IsMissing)
+					continue;
 				Param param = new Param(parameter.Identifier.Identifier.ValueText);
 				param.SetRange(GetRange(parameter));
 				param.NameRange = GetRange(parameter.Identifier.Identifier);
@@ -603,9 +606,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				else if (item.IsKind(SyntaxKind.DocumentationCommentTrivia))
 				{
 					XmlDocComment doc = new XmlDocComment();
-					TextSpan span = TextSpan.FromBounds(item.Span.Start, item.Span.End);
-					string text = item.ToString().TrimEnd('\r', '\n');
-					span = new TextSpan(span.Start, text.Length);
+					string text = item.ToFullString().TrimEnd('\r', '\n');
+					TextSpan span = new TextSpan(item.FullSpan.Start, text.Length);
 					doc.Name = string.Join("\n", Array.ConvertAll(text.Split('\n'), line => StripDocMarker(line)));
 					doc.SetCommentType(text.IndexOf('\n') >= 0 ? CommentType.MultiLine : CommentType.SingleLine);
 					SetCommentRange(doc, span);
