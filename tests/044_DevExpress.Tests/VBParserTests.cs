@@ -142,5 +142,17 @@ namespace StructuralParser.Tests
 			Assert.Equal(0, add.ParameterCount);
 			Assert.Equal(new SourceRange(3, 5, 4, 12), add.Range);
 		}
+
+		[Fact]
+		public void Lambda_IsSingleLineForVB9AndABlockForLaterLevels()
+		{
+			SourceFile file = Parse(new VB10Parser(), "Module M\r\nSub S()\r\nDim twice = Function(x As Integer)\r\nReturn x * 2\r\nEnd Function\r\nEnd Sub\r\nEnd Module\r\n");
+			ImplicitVariable twice = Assert.IsType<ImplicitVariable>(Assert.IsType<Method>(Assert.IsType<Module>(file.Nodes[0]).Nodes[0]).Nodes[0]);
+			LambdaExpression lambda = Assert.IsAssignableFrom<LambdaExpression>(twice.Expression);
+			Assert.IsType<Return>(lambda.Nodes[0]);
+
+			Assert.Equal("Function(ByVal x As Integer)\r\n\tReturn x * 2\r\nEnd Function", new VBCodeGen().GenerateCode(lambda));
+			Assert.Equal("Function(ByVal x As Integer) x * 2", new VB90CodeGen().GenerateCode(lambda));
+		}
 	}
 }

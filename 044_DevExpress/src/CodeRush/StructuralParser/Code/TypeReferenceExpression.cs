@@ -36,9 +36,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			_ArrayBounds = CreateOwnedList<ExpressionCollection>();
 		}
 		public TypeReferenceExpression(Expression qualifier, string name, SourceRange range)
-			: base(qualifier, name, range)
+			: base(name, range)
 		{
+			// The bounds list first: setting the qualifier walks the owned parts, the bounds among them.
 			_ArrayBounds = CreateOwnedList<ExpressionCollection>();
+			Qualifier = qualifier;
 		}
 		/// <summary>A type reached through a qualifying type (Qualifier.Name).</summary>
 		public TypeReferenceExpression(string name, SourceRange range, TypeReferenceExpression qualifier)

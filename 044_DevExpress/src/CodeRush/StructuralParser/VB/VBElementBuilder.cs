@@ -224,8 +224,31 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				TypeParameter result = new TypeParameter(parameter.Identifier.ValueText);
 				result.SetRange(GetRange(parameter));
 				result.NameRange = GetRange(parameter.Identifier);
+				if (parameter.VarianceKeyword.IsKind(SyntaxKind.InKeyword))
+					result.Direction = TypeParameterDirection.In;
+				else if (parameter.VarianceKeyword.IsKind(SyntaxKind.OutKeyword))
+					result.Direction = TypeParameterDirection.Out;
+				TypeParameterSingleConstraintClauseSyntax single = parameter.TypeParameterConstraintClause as TypeParameterSingleConstraintClauseSyntax;
+				TypeParameterMultipleConstraintClauseSyntax multiple = parameter.TypeParameterConstraintClause as TypeParameterMultipleConstraintClauseSyntax;
+				if (single != null)
+					result.AddConstraint(BuildConstraint(single.Constraint));
+				else if (multiple != null)
+					foreach (ConstraintSyntax constraint in multiple.Constraints)
+						result.AddConstraint(BuildConstraint(constraint));
 				element.AddTypeParameter(result);
 			}
+		}
+		TypeParameterConstraint BuildConstraint(ConstraintSyntax constraint)
+		{
+			TypeConstraintSyntax type = constraint as TypeConstraintSyntax;
+			if (type != null)
+				return Located(new NamedTypeParameterConstraint(BuildType(type.Type)), constraint);
+			string keyword = constraint.ToString();
+			if (constraint.IsKind(SyntaxKind.NewConstraint))
+				return new NewTypeParameterConstraint(keyword, GetRange(constraint));
+			if (constraint.IsKind(SyntaxKind.StructureConstraint))
+				return new StructTypeParameterConstraint(keyword, GetRange(constraint));
+			return new ClassTypeParameterConstraint(keyword, GetRange(constraint));
 		}
 		/// <summary>Name, ranges, attributes and modifiers of a declaration.</summary>
 		void SetDeclaration(AccessSpecifiedElement element, SyntaxToken identifier, SyntaxNode node, SyntaxList<AttributeListSyntax> attributes, SyntaxTokenList modifiers)
@@ -533,6 +556,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					BaseVariable variable;
 					if (isConst)
 						variable = new Const(null, variableName, value == null ? null : BuildExpression(value));
+					else if (value != null && type == null && declaration is LocalDeclarationStatementSyntax)
+						variable = new ImplicitVariable(variableName, BuildExpression(value));	// Dim x = 5: the type is inferred
 					else if (value != null)
 						variable = new InitializedVariable(null, variableName, BuildExpression(value));
 					else
@@ -686,14 +711,14 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				AddComments(element, end.GetLeadingTrivia());
 			return element;
 		}
-		Statement BuildStatement(StatementSyntax statement)
+		LanguageElement BuildStatement(StatementSyntax statement)
 		{
 			switch (statement.Kind())
 			{
 				case SyntaxKind.LocalDeclarationStatement:
 					{
 						LocalDeclarationStatementSyntax local = (LocalDeclarationStatementSyntax)statement;
-						return BuildVariables(local, local.Declarators, local.Modifiers, default(SyntaxList<AttributeListSyntax>)) as Statement
+						return BuildVariables(local, local.Declarators, local.Modifiers, default(SyntaxList<AttributeListSyntax>))
 							?? Located(new ExpressionStatement(), statement);
 					}
 				case SyntaxKind.ExpressionStatement:
@@ -1191,6 +1216,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 						ObjectCreationExpressionSyntax creation = (ObjectCreationExpressionSyntax)syntax;
 						ObjectCreationExpression result = new ObjectCreationExpression(BuildType(creation.Type));
 						result.AddArguments(BuildArguments(creation.ArgumentList));
+						if (creation.Initializer != null)
+							result.ObjectInitializer = Located(BuildObjectInitializer(creation.Initializer), creation.Initializer);
 						return result;
 					}
 				case SyntaxKind.ArrayCreationExpression:
@@ -1271,6 +1298,27 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				if (child is ExpressionSyntax)
 					complex.AddExpression(BuildExpression((ExpressionSyntax)child));
 			return complex;
+		}
+		/// <summary>With {.Name = value, Key .Id = 1} or From {1, 2}.</summary>
+		ObjectInitializerExpression BuildObjectInitializer(ObjectCreationInitializerSyntax initializer)
+		{
+			List<Expression> items = new List<Expression>();
+			ObjectCollectionInitializerSyntax collection = initializer as ObjectCollectionInitializerSyntax;
+			if (collection != null)
+			{
+				foreach (ExpressionSyntax item in collection.Initializer.Initializers)
+					items.Add(BuildExpression(item));
+				return new ObjectCollectionInitializer(items);
+			}
+			foreach (FieldInitializerSyntax field in ((ObjectMemberInitializerSyntax)initializer).Initializers)
+			{
+				NamedFieldInitializerSyntax named = field as NamedFieldInitializerSyntax;
+				if (named != null)
+					items.Add(Located(new MemberInitializerExpression(named.Name.Identifier.ValueText, BuildExpression(named.Expression)), named));
+				else
+					items.Add(BuildExpression(((InferredFieldInitializerSyntax)field).Expression));
+			}
+			return new ObjectInitializerExpression(items);
 		}
 		Expression BuildBinary(BinaryExpressionSyntax syntax)
 		{

@@ -203,10 +203,10 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			GenerateExpressionList(expression.Initializers);
 			Write("}");
 		}
-		/// <summary>With {.Name = value, ...}.</summary>
+		/// <summary>With {.Name = value, ...}, or for a collection From {item, ...}.</summary>
 		protected override void GenerateObjectInitializerExpression(ObjectInitializerExpression expression)
 		{
-			Write("With {");
+			Write(expression is ObjectCollectionInitializer ? "From {" : "With {");
 			GenerateExpressionList(expression.Initializers);
 			Write("}");
 		}

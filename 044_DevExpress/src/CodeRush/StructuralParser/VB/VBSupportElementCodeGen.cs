@@ -18,9 +18,10 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				Write("Module: ");
 			GenerateElementCollection(section.AttributeCollection, ", ");
 			Write(">");
+			// A section of a declaration stands before it: on the line before, or beside a parameter.
 			if (section.TargetNode is Param || section.Parent is Param)
 				Write(" ");
-			else
+			else if (section.IsDetailNode)
 				Code.WriteLine();
 		}
 		protected override void GenerateAttribute(Attribute attribute)
