@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 
 namespace DevExpress.CodeRush.StructuralParser
@@ -116,12 +117,24 @@ namespace DevExpress.CodeRush.StructuralParser
 		protected abstract void GenerateTryStatement(Try statement);
 		protected abstract void GenerateCatchStatement(Catch statement);
 		protected abstract void GenerateFinallyStatement(Finally statement);
-		protected abstract void GenerateUsingStatement(UsingStatement statement);
+		/// <summary>C#'s using statement; a language without one can't write it.</summary>
+		protected virtual void GenerateUsingStatement(UsingStatement statement)
+		{
+			throw NotInLanguage(statement);
+		}
 		protected abstract void GenerateLockStatement(Lock statement);
 		protected abstract void GenerateCheckedStatement(Checked statement);
 		protected abstract void GenerateUncheckedStatement(Unchecked statement);
 		protected abstract void GenerateFixedStatement(Fixed statement);
-		protected abstract void GenerateUnsafeStatement(UnsafeStatement statement);
+		/// <summary>C#'s unsafe block; a language without one can't write it.</summary>
+		protected virtual void GenerateUnsafeStatement(UnsafeStatement statement)
+		{
+			throw NotInLanguage(statement);
+		}
+		protected NotSupportedException NotInLanguage(LanguageElement element)
+		{
+			return new NotSupportedException(string.Format("{0} can't write {1}.", CodeGen.GetType().Name, element.ElementType));
+		}
 		protected abstract void GenerateWithStatement(With statement);
 		protected abstract void GenerateBlockStatement(Block statement);
 		protected abstract void GenerateReturnStatement(Return statement);
@@ -185,17 +198,29 @@ namespace DevExpress.CodeRush.StructuralParser
 			GenerateElementCollection(statement.Nodes, string.Empty, true);
 			Code.DecreaseIndent();
 		}
-		/// <summary>The nodes in braces, each on a line of its own.</summary>
+		/// <summary>
+		/// The nodes in braces, each on a line of its own. Each brace has a space beside the line
+		/// break, which a formatter that keeps the brace on the line leaves in place.
+		/// </summary>
 		protected void GenerateBracedNodes(LanguageElement element)
 		{
+			Code.Write(" ");
 			Code.WriteLine();
-			Code.Write("{");
+			WriteBracedNodes(element);
+		}
+		/// <summary>"{", the nodes indented, "}".</summary>
+		protected void WriteBracedNodes(LanguageElement element)
+		{
+			Code.Write("{ ");
 			Code.WriteLine();
 			Code.IncreaseIndent();
 			GenerateElementCollection(element.Nodes, string.Empty, true);
 			Code.DecreaseIndent();
 			if (element.NodeCount > 0)
+			{
+				Code.Write(" ");
 				Code.WriteLine();
+			}
 			Code.Write("}");
 		}
 
@@ -314,14 +339,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		protected override void GenerateBlockStatement(Block statement)
 		{
-			Code.Write("{");
-			Code.WriteLine();
-			Code.IncreaseIndent();
-			GenerateElementCollection(statement.Nodes, string.Empty, true);
-			Code.DecreaseIndent();
-			if (statement.NodeCount > 0)
-				Code.WriteLine();
-			Code.Write("}");
+			WriteBracedNodes(statement);
 		}
 		protected override void GenerateReturnStatement(Return statement)
 		{
@@ -355,10 +373,16 @@ namespace DevExpress.CodeRush.StructuralParser
 			Code.Write(statement.Label);
 			WriteSemicolon(false);
 		}
+		/// <summary>"name:"; a label that ends its block labels an empty statement, as one must label a statement.</summary>
 		protected override void GenerateLabelStatement(Label statement)
 		{
 			Code.Write(statement.Name);
 			Code.Write(":");
+			if (statement.NextSibling == null)
+			{
+				Code.Write(" ");
+				WriteSemicolon(false);
+			}
 		}
 		protected override void GenerateAssignmentStatement(Assignment statement)
 		{
