@@ -132,7 +132,7 @@ namespace StructuralParser.Tests
 			SourceFile file = Parse(new VB10Parser(), "''' <summary>A cart</summary>\r\nPublic Class Cart\r\n    Sub Add(\r\n    End Sub\r\n    Try\r\n");
 
 			XmlDocComment doc = (XmlDocComment)file.Nodes[0];
-			Assert.Equal(" <summary>A cart</summary>", doc.Name);
+			Assert.Equal("<summary>A cart</summary>", doc.Name);
 			Class cart = (Class)file.Nodes[1];
 			Assert.Same(doc, cart.DocComment);
 			Assert.Same(cart, doc.TargetNode);
@@ -153,6 +153,22 @@ namespace StructuralParser.Tests
 
 			Assert.Equal("Function(ByVal x As Integer)\r\n\tReturn x * 2\r\nEnd Function", new VBCodeGen().GenerateCode(lambda));
 			Assert.Equal("Function(ByVal x As Integer) x * 2", new VB90CodeGen().GenerateCode(lambda));
+		}
+
+		[Fact]
+		public void Expression_ParsesAtTheReadersStart()
+		{
+			ExpressionParserBase parser = new VB10Parser().ExpressionParser;
+
+			RelationalOperation test = (RelationalOperation)parser.Parse(new SourceStringReader("items.Count(1) >= 2", 3, 5));
+
+			Assert.Equal(RelationalOperator.GreaterOrEqual, test.RelationalOperator);
+			Assert.Equal(new SourceRange(3, 5, 3, 24), test.Range);
+			MethodCallExpression call = (MethodCallExpression)test.LeftSide;
+			Assert.Equal("Count", call.Qualifier.Name);
+			Assert.Equal("items", ((MethodReferenceExpression)call.Qualifier).Qualifier.Name);
+			Assert.Equal(new SourceRange(3, 5, 3, 19), call.Range);
+			Assert.Equal("List", parser.ParseTypeReferenceExpression("List(Of String)").Name);
 		}
 	}
 }

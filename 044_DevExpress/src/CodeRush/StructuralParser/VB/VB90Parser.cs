@@ -76,12 +76,22 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			}
 			CompilationUnitSyntax root = (CompilationUnitSyntax)VisualBasicSyntaxTree.ParseText(text, ParseOptions).GetRoot();
 			LanguageElement target = Context ?? parserContext.SourceFile;
+			SourceFile file = parserContext.SourceFile;
+			if (file != null && parserContext.Document != null)
+				file.SetDocument(parserContext.Document);
+			if (TextStrings == null && file != null)
+				TextStrings = file.TextStrings = new TextStringCollection();
 			VBElementBuilder builder = new VBElementBuilder(startLine, startOffset);
 			builder.RegionContext = RegionContext;
+			builder.TextStrings = TextStrings;
 			builder.BuildCompilationUnit(target, root, parserContext.SourceFile);
 			return target;
 		}
-		static string ReadText(ISourceReader reader)
+		public override ExpressionParserBase CreateExpressionParser()
+		{
+			return new VBExpressionParser(this);
+		}
+		internal static string ReadText(ISourceReader reader)
 		{
 			TextReader textReader = reader as TextReader;
 			return textReader == null ? string.Empty : textReader.ReadToEnd();

@@ -29,6 +29,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 
 		/// <summary>The root the regions go under; the file's region root where none is given.</summary>
 		public LanguageElement RegionContext { get; set; }
+		/// <summary>Where the string literals go (the file's strings), or null.</summary>
+		public TextStringCollection TextStrings { get; set; }
 
 		#region Ranges
 		SourcePoint GetPoint(int position)
@@ -633,7 +635,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					XmlDocComment doc = new XmlDocComment();
 					string text = item.ToFullString().TrimEnd('\r', '\n');
 					TextSpan span = new TextSpan(item.FullSpan.Start, text.Length);
-					doc.Name = string.Join("\n", Array.ConvertAll(text.Split('\n'), line => StripDocMarker(line)));
+					doc.Name = GetDocText(text);
 					doc.SetCommentType(text.IndexOf('\n') >= 0 ? CommentType.MultiLine : CommentType.SingleLine);
 					SetCommentRange(doc, span);
 					parent.AddNode(doc);
@@ -642,10 +644,19 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			}
 			return lastDoc;
 		}
-		static string StripDocMarker(string line)
+		/// <summary>The text of a documentation comment: its lines without the ''' marks, as the C# parser keeps them.</summary>
+		static string GetDocText(string text)
 		{
-			line = line.Trim();
-			return line.StartsWith("'''") ? line.Substring(3) : line;
+			List<string> lines = new List<string>();
+			foreach (string line in text.Split('\n'))
+			{
+				string trimmed = line.Trim();
+				if (trimmed.StartsWith("'''"))
+					trimmed = trimmed.Substring(3).Trim();
+				if (trimmed.Length > 0)
+					lines.Add(trimmed);
+			}
+			return string.Join(Environment.NewLine, lines.ToArray());
 		}
 		void SetCommentRange(Comment comment, TextSpan span)
 		{
@@ -1064,8 +1075,10 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			}
 			return result;
 		}
-		TypeReferenceExpression BuildType(TypeSyntax type)
+		public TypeReferenceExpression BuildType(TypeSyntax type)
 		{
+			if (_Text == null)
+				_Text = type.SyntaxTree.GetText();
 			TypeReferenceExpression result;
 			switch (type.Kind())
 			{
@@ -1128,6 +1141,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		{
 			if (syntax == null)
 				return null;
+			if (_Text == null)
+				_Text = syntax.SyntaxTree.GetText();
 			Expression result = BuildExpressionCore(syntax);
 			if (result.Range.IsEmpty)
 				result.SetRange(GetRange(syntax));
@@ -1150,7 +1165,11 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 						if (token.Value != null)
 							result.PrimitiveValue = token.Value;
 						if (syntax.IsKind(SyntaxKind.StringLiteralExpression))
+						{
 							result.PrimitiveType = PrimitiveType.String;
+							if (TextStrings != null)
+								TextStrings.Add(result);
+						}
 						else if (syntax.IsKind(SyntaxKind.CharacterLiteralExpression))
 							result.PrimitiveType = PrimitiveType.Char;
 						else if (syntax.IsKind(SyntaxKind.DateLiteralExpression))
