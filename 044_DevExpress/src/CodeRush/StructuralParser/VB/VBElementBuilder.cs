@@ -179,6 +179,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					result.AddSecondaryAncestorType(BuildType(ancestor));
 			result.SetBlockStart(GetRange(statement));
 			result.SetBlockEnd(GetRange(block.EndBlockStatement));
+			AddComments(result, statement.GetTrailingTrivia());
 			AddMembers(result, block.Members);
 			AddComments(result, block.EndBlockStatement.GetLeadingTrivia());
 			return result;
@@ -411,6 +412,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			{
 				result.SetBlockStart(GetRange(statement));
 				result.SetBlockEnd(GetRange(block.EndBlockStatement));
+				AddComments(result, statement.GetTrailingTrivia());
 				AddStatements(result, block.Statements);
 				AddComments(result, block.EndBlockStatement.GetLeadingTrivia());
 			}
@@ -535,6 +537,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				result.AddParameter(parameter);
 			result.SetBlockStart(GetRange(statement));
 			result.SetBlockEnd(GetRange(block.EndBlockStatement));
+			AddComments(result, statement.GetTrailingTrivia());
 			AddStatements(result, block.Statements);
 			AddComments(result, block.EndBlockStatement.GetLeadingTrivia());
 			return result;
@@ -714,7 +717,10 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		{
 			element.SetRange(GetRange(whole));
 			if (start != null)
+			{
 				element.SetBlockStart(GetRange(start));
+				AddComments(element, start.GetTrailingTrivia());
+			}
 			if (end != null)
 				element.SetBlockEnd(GetRange(end));
 			AddStatements(element, statements);
@@ -869,8 +875,10 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 						return Located(new RaiseEvent(Located(call, raise)), statement);
 					}
 			}
-			// Statements the model has no kind for (and text with errors) keep their range.
-			return Located(new ExpressionStatement(), statement);
+			// Statements the model has no kind for (and text with errors) keep their range and text.
+			ExpressionStatement other = Located(new ExpressionStatement(), statement);
+			other.Name = statement.ToString();
+			return other;
 		}
 		static AssignmentOperatorType GetAssignmentOperator(SyntaxKind kind)
 		{
@@ -912,6 +920,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			for (int i = 0; i < block.ElseIfBlocks.Count; i++)
 			{
 				ElseIfBlockSyntax elseIf = block.ElseIfBlocks[i];
+				AddComments(parts.Count > 0 ? parts[parts.Count - 1] : result, elseIf.ElseIfStatement.GetLeadingTrivia());
 				ElseIf part = new ElseIf(BuildExpression(elseIf.ElseIfStatement.Condition));
 				Body(part, elseIf, elseIf.ElseIfStatement, elseIf.Statements, null);
 				if (i == block.ElseIfBlocks.Count - 1 && block.ElseBlock == null)
@@ -923,6 +932,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			}
 			if (block.ElseBlock != null)
 			{
+				AddComments(parts.Count > 0 ? parts[parts.Count - 1] : result, block.ElseBlock.ElseStatement.GetLeadingTrivia());
 				Else part = Body(new Else(), block.ElseBlock, block.ElseBlock.ElseStatement, block.ElseBlock.Statements, block.EndIfStatement);
 				part.SetRange(new SourceRange(GetPoint(block.ElseBlock.SpanStart), GetPoint(block.Span.End)));
 				parts.Add(part);
@@ -1027,6 +1037,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			foreach (CatchBlockSyntax catchBlock in block.CatchBlocks)
 			{
 				CatchStatementSyntax statement = catchBlock.CatchStatement;
+				AddComments(parts.Count > 0 ? parts[parts.Count - 1] : result, statement.GetLeadingTrivia());
 				LanguageElement variable = null;
 				if (statement.IdentifierName != null)
 				{
@@ -1044,7 +1055,10 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				parts.Add(Body(part, catchBlock, statement, catchBlock.Statements, null));
 			}
 			if (block.FinallyBlock != null)
+			{
+				AddComments(parts.Count > 0 ? parts[parts.Count - 1] : result, block.FinallyBlock.FinallyStatement.GetLeadingTrivia());
 				parts.Add(Body(new Finally(), block.FinallyBlock, block.FinallyBlock.FinallyStatement, block.FinallyBlock.Statements, null));
+			}
 			_Pending.AddRange(parts);
 			return result;
 		}

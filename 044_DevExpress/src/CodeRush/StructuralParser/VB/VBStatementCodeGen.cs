@@ -351,11 +351,13 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			Write("RaiseEvent ");
 			CodeGen.GenerateElement(statement.Expression);
 		}
-		/// <summary>The expression on its own; a statement kept only by its range has no text to write.</summary>
+		/// <summary>The expression on its own; a statement the model has no kind for is written as the parser kept its text.</summary>
 		protected override void GenerateExpressionStatement(ExpressionStatement statement)
 		{
 			if (statement.Expression != null)
 				CodeGen.GenerateElement(statement.Expression);
+			else
+				Write(statement.Name);
 		}
 		/// <summary>A break leaves the loop or Select it stands in.</summary>
 		protected override void GenerateBreakStatement(Break statement)
