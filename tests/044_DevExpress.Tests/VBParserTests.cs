@@ -170,5 +170,20 @@ namespace StructuralParser.Tests
 			Assert.Equal(new SourceRange(3, 5, 3, 19), call.Range);
 			Assert.Equal("List", parser.ParseTypeReferenceExpression("List(Of String)").Name);
 		}
+
+		[Fact]
+		public void ErrorHandler_KeepsItsStatementsAndWritesThemBack()
+		{
+			string method = "Sub Scan(ByVal s As String)\r\n\tOn Error GoTo Failed\r\n\tFor Each c As Char In s\r\n\tNext\r\nFailed:\r\n\tResume Next\r\nEnd Sub";
+			SourceFile file = Parse(new VB10Parser(), "Module M\r\n" + method + "\r\nEnd Module\r\n");
+			Method scan = (Method)((Module)file.Nodes[0]).Nodes[0];
+
+			Assert.Equal("On Error GoTo Failed", ((ExpressionStatement)scan.Nodes[0]).Name);
+			VBForEach loop = (VBForEach)scan.Nodes[1];
+			Assert.Equal("c", loop.Initializer.Name);
+			Assert.Equal("Failed", ((Label)scan.Nodes[2]).Name);
+			Assert.True(((Resume)scan.Nodes[3]).IsNext);
+			Assert.Equal(method, new VBCodeGen().GenerateCode(scan).Replace("\tFailed:", "Failed:"));
+		}
 	}
 }

@@ -483,7 +483,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		}
 		Property BuildProperty(PropertyStatementSyntax statement, PropertyBlockSyntax block)
 		{
-			Property result = new Property();
+			Property result = new VBProperty();
 			SetDeclaration(result, statement.Identifier, block != null ? (SyntaxNode)block : statement, statement.AttributeLists, statement.Modifiers);
 			SetReturnType(result, statement.AsClause);
 			AddParameters(result, statement.ParameterList);
@@ -507,7 +507,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		}
 		Event BuildEvent(EventStatementSyntax statement, EventBlockSyntax block)
 		{
-			Event result = new Event();
+			Event result = new VBEvent();
 			SetDeclaration(result, statement.Identifier, block != null ? (SyntaxNode)block : statement, statement.AttributeLists, statement.Modifiers);
 			SetReturnType(result, statement.AsClause);
 			AddParameters(result, statement.ParameterList);
@@ -776,7 +776,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				case SyntaxKind.ForEachBlock:
 					{
 						ForEachBlockSyntax block = (ForEachBlockSyntax)statement;
-						ForEach result = new ForEach(BuildLoopVariable(block.ForEachStatement.ControlVariable), BuildExpression(block.ForEachStatement.Expression));
+						ForEach result = new VBForEach(BuildLoopVariable(block.ForEachStatement.ControlVariable), BuildExpression(block.ForEachStatement.Expression));
 						if (block.NextStatement != null && block.NextStatement.ControlVariables.Count > 0)
 							result.NextExpression = BuildExpression(block.NextStatement.ControlVariables[0]);
 						return Body(result, block, block.ForEachStatement, block.Statements, block.NextStatement);
@@ -831,6 +831,17 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				case SyntaxKind.ContinueDoStatement: return Located(new VBContinue(ContinueKind.Do), statement);
 				case SyntaxKind.ContinueWhileStatement: return Located(new VBContinue(ContinueKind.While), statement);
 				case SyntaxKind.StopStatement: return Located(new Stop(), statement);
+				case SyntaxKind.ResumeStatement:
+				case SyntaxKind.ResumeNextStatement:
+				case SyntaxKind.ResumeLabelStatement:
+					{
+						ResumeStatementSyntax resume = (ResumeStatementSyntax)statement;
+						Resume result = Located(new Resume(), statement);
+						result.IsNext = statement.IsKind(SyntaxKind.ResumeNextStatement);
+						if (resume.Label != null && !result.IsNext)
+							result.Label = resume.Label.LabelToken.ValueText;
+						return result;
+					}
 				case SyntaxKind.GoToStatement:
 					return Located(new Goto(((GoToStatementSyntax)statement).Label.LabelToken.ValueText), statement);
 				case SyntaxKind.LabelStatement:

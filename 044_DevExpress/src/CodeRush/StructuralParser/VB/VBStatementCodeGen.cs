@@ -21,6 +21,11 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				Write("Exit " + GetExitKeyword(((Exit)element).ExitKind));
 			else if (element is Stop)
 				Write("Stop");
+			else if (element is Resume)
+			{
+				Resume resume = (Resume)element;
+				Write(resume.IsNext ? "Resume Next" : string.IsNullOrEmpty(resume.Label) ? "Resume" : "Resume " + resume.Label);
+			}
 			else if (element is OptionStatement)
 				GenerateOptionStatement((OptionStatement)element);
 			else if (element is CallStatement)
