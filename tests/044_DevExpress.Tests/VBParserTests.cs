@@ -185,5 +185,16 @@ namespace StructuralParser.Tests
 			Assert.True(((Resume)scan.Nodes[3]).IsNext);
 			Assert.Equal(method, new VBCodeGen().GenerateCode(scan).Replace("\tFailed:", "Failed:"));
 		}
+
+		[Fact]
+		public void LanguageLevel_FollowsTheReleaseFromVB10On()
+		{
+			VB10Parser parser = new VB10Parser();
+			Assert.Equal(Microsoft.CodeAnalysis.VisualBasic.LanguageVersion.VisualBasic9, new VB90Parser().LanguageVersion);
+			parser.VsVersion = ParserVersion.VisualStudio2008;
+			Assert.Equal(Microsoft.CodeAnalysis.VisualBasic.LanguageVersion.VisualBasic10, parser.LanguageVersion);
+			parser.VsVersion = ParserServices.GetParserVersion(VisualStudioVersion.Dev12);
+			Assert.Equal(Microsoft.CodeAnalysis.VisualBasic.LanguageVersion.VisualBasic12, parser.LanguageVersion);
+		}
 	}
 }
