@@ -82,7 +82,7 @@ namespace DevExpress.ZenmeRix.StandAlone
 		}	
 
 		/// <summary>
-		/// This is not an inverse of ToParser: Basic_90 comes back as Basic, and Config maps to
+		/// This is not an inverse of ToParser: Basic_90 comes back as Basic, and any other parser maps to
 		/// None.
 		/// </summary>
 		public static LanguageID FromParser(ParserLanguageID languageID)
@@ -91,11 +91,11 @@ namespace DevExpress.ZenmeRix.StandAlone
 			{
 				case ParserLanguageID.None:
 					return LanguageID.None;
-				case ParserLanguageID.Cs:
+				case ParserLanguageID.CSharp:
 					return LanguageID.CSharp;
-				case ParserLanguageID.Vb:
+				case ParserLanguageID.VisualBasic:
 					return LanguageID.Basic;
-				case ParserLanguageID.Cpp:
+				case ParserLanguageID.C_Cpp:
 					return LanguageID.Cpp;
 				case ParserLanguageID.Html:
 					return LanguageID.Html;
@@ -105,8 +105,6 @@ namespace DevExpress.ZenmeRix.StandAlone
 					return LanguageID.Xaml;
 				case ParserLanguageID.Xml:
 					return LanguageID.Xml;
-				case ParserLanguageID.Config:
-					return LanguageID.None;
 				case ParserLanguageID.FSharp:
 					return LanguageID.FSharp;
 			}
@@ -120,13 +118,13 @@ namespace DevExpress.ZenmeRix.StandAlone
 				case LanguageID.None:
 					return ParserLanguageID.None;
 				case LanguageID.CSharp:
-					return ParserLanguageID.Cs;
+					return ParserLanguageID.CSharp;
 				case LanguageID.Basic:
-					return ParserLanguageID.Vb;
+					return ParserLanguageID.VisualBasic;
 				case LanguageID.Basic_90:
-					return ParserLanguageID.Vb;
+					return ParserLanguageID.VisualBasic;
 				case LanguageID.Cpp:
-					return ParserLanguageID.Cpp;
+					return ParserLanguageID.C_Cpp;
 				// CppMe has no parser ID here, although GetOptions builds Cpp options for it.
 				case LanguageID.CppMe:
 					return ParserLanguageID.None;
