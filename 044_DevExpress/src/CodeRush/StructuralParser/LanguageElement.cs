@@ -394,7 +394,7 @@ namespace DevExpress.CodeRush.StructuralParser
 						return solution;
 				}
 				IProjectElement project = Project;
-				return project != null ? project.Solution : null;
+				return project != null && project != this ? project.Solution : null;
 			}
 		}
 		#endregion
