@@ -110,7 +110,7 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode {
 		public void Start() {
 			// The C# parser is registered before the settings provider and engine are created, and
 			// Stop unregisters it after the engine stops.
-			ParserServicesManager.Instance.Register(LanguageID.CS, Core.VisualStudioVersion.Comet);
+			ParserServicesManager.Instance.Register(LanguageID.CSharp, Core.VisualStudioVersion.Comet);
 			SetSettingsProvider();
 			_StringService = ParserServices.StringService;
 			_Engine = new DuplicateCodeEngine();
