@@ -85,7 +85,7 @@ namespace DevExpress.CodeRush.StructuralParser
         private IElementFilter GetMemberVisibilityFilter(IElement element, IElement start)
         {
             List<MemberVisibility> visibilities = new List<MemberVisibility>();
-            visibilities.Add(MemberVisibility.Public);
+            visibilities.Add(MemberVisibility.Private);
 
             bool isAccessible = false;
             bool isAssociated = true;
@@ -143,8 +143,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
             MemberVisibilityFilter filter = new MemberVisibilityFilter(visibilities);
             // The visibilities collected above name what must be removed, so the visibility filter
-            // is inverted: members whose visibility is not in the list pass. Private is never
-            // added, and neither are private members kept by this filter.
+            // is inverted: members whose visibility is not in the list pass. Private is always in
+            // the list, so private members are never kept by this filter.
             return new InversionFilter(filter);
         }
         private IElementCollection GetVisibleMembers(IElement element, IElementFilter filter)

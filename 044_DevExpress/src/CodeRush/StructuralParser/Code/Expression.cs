@@ -70,10 +70,62 @@ namespace DevExpress.CodeRush.StructuralParser
 			return AreIdentical(this, expression);
 		}
 
-		/// <summary>The type the expression yields, as the resolver finds it; null without a resolver.</summary>
+		/// <summary>
+		/// The type the expression yields, as the resolver finds it; null without a resolver. Like
+		/// the lite expressions, each kind goes to the resolver's overload of its own kind (the more
+		/// specific kinds first); a kind without one is typed as an element.
+		/// </summary>
 		public virtual IElement Resolve(ISourceTreeResolver resolver)
 		{
-			return resolver == null ? null : resolver.ResolveElementType(this);
+			if (resolver == null)
+				return null;
+			switch (this)
+			{
+				case IXmlElementReferenceExpression e: return resolver.Resolve(e);
+				case IXmlAttributeReferenceExpression e: return resolver.Resolve(e);
+				case IGetXmlNamespaceOperator e: return resolver.Resolve(e);
+				case IXmlExpression e: return resolver.Resolve(e);
+				case IMarkupExtensionExpression e: return resolver.Resolve(e);
+				case IParenthesizedExpression e: return resolver.Resolve(e);
+				case ITypeReferenceExpression e: return resolver.Resolve(e);
+				case IElementReferenceExpression e: return resolver.Resolve(e);
+				case IMethodReferenceExpression e: return resolver.Resolve(e);
+				case IMethodCallExpression e: return resolver.Resolve(e);
+				case IThisReferenceExpression e: return resolver.Resolve(e);
+				case IBaseReferenceExpression e: return resolver.Resolve(e);
+				case IPrimitiveExpression e: return resolver.Resolve(e);
+				case IObjectCreationExpression e: return resolver.Resolve(e);
+				case IArrayCreateExpression e: return resolver.Resolve(e);
+				case IArrayInitializerExpression e: return resolver.Resolve(e);
+				case IIndexerExpression e: return resolver.Resolve(e);
+				case IMemberInitializerExpression e: return resolver.Resolve(e);
+				case IMemberAccessExpression e: return resolver.Resolve(e);
+				case ILambdaExpression e: return resolver.Resolve(e);
+				case IAnonymousMethodExpression e: return resolver.Resolve(e);
+				case ITypeOfIsExpression e: return resolver.Resolve(e);
+				case IConditionalTypeCast e: return resolver.Resolve(e);
+				case ITypeCastExpression e: return resolver.Resolve(e);
+				case ITypeCheckExpression e: return resolver.Resolve(e);
+				case IIsNotExpression e: return resolver.Resolve(e);
+				case IAssignmentExpression e: return resolver.Resolve(e);
+				case ILogicalOperationExpression e: return resolver.Resolve(e);
+				case IRelationalOperationExpression e: return resolver.Resolve(e);
+				case IBinaryOperatorExpression e: return resolver.Resolve(e);
+				case ILogicalInversionExpression e: return resolver.Resolve(e);
+				case IUnaryOperatorExpression e: return resolver.Resolve(e);
+				case IConditionalExpression e: return resolver.Resolve(e);
+				case ITypeOfExpression e: return resolver.Resolve(e);
+				case ISizeOfExpression e: return resolver.Resolve(e);
+				case ICheckedExpression e: return resolver.Resolve(e);
+				case IUncheckedExpression e: return resolver.Resolve(e);
+				case IDefaultValueExpression e: return resolver.Resolve(e);
+				case IAddressOfExpression e: return resolver.Resolve(e);
+				case IArgumentDirectionExpression e: return resolver.Resolve(e);
+				case IAwaitExpression e: return resolver.Resolve(e);
+				case IEmptyArgumentExpression e: return resolver.Resolve(e);
+				case IQueryExpression e: return resolver.Resolve(e);
+			}
+			return resolver.ResolveElementType(this);
 		}
 
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
