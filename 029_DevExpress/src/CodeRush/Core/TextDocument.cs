@@ -27,6 +27,8 @@ using DevExpress.ZenmeRix.Threading;
 using DevExpress.ZenmeRix.Win32;
 using DevExpress.ZenmeRix.Undo;
 using DevExpress.CodeRush.Diagnostics.Documents;
+using TextPoint = EnvDTE.TextPoint;
+using TextBuffer = DevExpress.ZenmeRix.TextBuffers.TextBuffer;
 
 namespace DevExpress.CodeRush.Core {
 	public class TextDocument : Document, DevExpress.CodeRush.StructuralParser.IDocument, IDisposableEditPointFactory, ITextBuffer {
@@ -1729,7 +1731,7 @@ namespace DevExpress.CodeRush.Core {
 			return referenceList.Contains(reference);
 		}
 		public void RefreshViews() {
-			Log.SendMsg("Refreshing views for {0}", Path.GetFileName(FullName));
+			Log.SendMsg("Refreshing views for {0}", System.IO.Path.GetFileName(FullName));
 			TextView[] views;
 			views = GetTextViews(false);
 			foreach (TextView view in views)
@@ -3097,6 +3099,15 @@ namespace DevExpress.CodeRush.Core {
 				return this.SourceModelCache.FileNode;
 			}
 		}
+		/// <summary>The language extension of the document's file type, or null.</summary>
+		public LanguageExtensionBase LanguageExtension {
+			get {
+				string fullName = FullName;
+				if (string.IsNullOrEmpty(fullName))
+					return null;
+				return CodeRush.Language.GetLanguageExtensionFromFileExt(System.IO.Path.GetExtension(fullName));
+			}
+		}
 		public LanguageElement FileNodeWithoutParse{
 			get {
 				if (this.SourceModelCache == null)
@@ -3142,7 +3153,7 @@ namespace DevExpress.CodeRush.Core {
 				// The file extension is tried first. The language ID is used when no parser
 				// matches the extension.
 				if (_Parser == null) {
-					string fileExt = Path.GetExtension(FullName);
+					string fileExt = System.IO.Path.GetExtension(FullName);
 					_Parser = CodeRush.Language.GetParserFromFileExt(fileExt);
 				}
 				if (_Parser == null)
