@@ -7,6 +7,9 @@ using DevExpress.CodeRush.StructuralParser.CSharp;
 using MethodCall = DevExpress.CodeRush.StructuralParser.MethodCall;
 using Xunit;
 
+// The doc comment test registers the XML doc parser, which every parse in this assembly reads.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace StructuralParser.CSharp.Tests
 {
 	public class CSharpParserTests
@@ -107,6 +110,78 @@ namespace StructuralParser.CSharp.Tests
 			Assert.Equal(new SourceRange(2, 1, 5, 11), region.Range);
 			Assert.Equal("x", ((PrimitiveExpression)file.TextStrings[0]).PrimitiveValue);
 		}
+
+		#region Compiler directives and documentation comments
+		[Fact]
+		public void CompilerDirectives_AreCollectedWithTheirRangesAndBranches()
+		{
+			SourceFile file = (SourceFile)new CSharp30Parser().ParseString(
+				"#define TRACE\n#undef DEBUG\nclass C {\n#region Members\n#if DEBUG\n  int a;\n#elif TRACE\n  int b;\n#else\n  int c;\n#endif\n#endregion\n}\n");
+
+			CompilerDirectiveCollection directives = file.CompilerDirectives;
+			Assert.Equal(6, directives.Count);
+			DefineDirective define = Assert.IsType<DefineDirective>(directives[0]);
+			Assert.Equal("TRACE", define.Name);
+			Assert.Equal(new SourceRange(1, 1, 1, 14), define.Range);
+			Assert.Equal(new SourceRange(1, 9, 1, 14), define.NameRange);
+			UndefDirective undef = Assert.IsType<UndefDirective>(directives[1]);
+			Assert.Equal("DEBUG", undef.Symbol);
+			Assert.Equal(new SourceRange(2, 1, 2, 13), undef.Range);
+			IfDirective ifDirective = Assert.IsType<IfDirective>(directives[2]);
+			Assert.Equal("DEBUG", ifDirective.Expression);
+			Assert.False(ifDirective.ExpressionValue);
+			Assert.Equal(new SourceRange(5, 1, 5, 10), ifDirective.Range);
+			ElifDirective elif = Assert.IsType<ElifDirective>(directives[3]);
+			Assert.True(elif.ExpressionValue);
+			Assert.Equal(new SourceRange(7, 1, 7, 12), elif.Range);
+			Assert.Equal(new SourceRange(9, 1, 9, 6), Assert.IsType<ElseDirective>(directives[4]).Range);
+			Assert.Equal(new SourceRange(11, 1, 11, 7), Assert.IsType<EndIfDirective>(directives[5]).Range);
+			Assert.Same(file, file.CompilerDirectiveRootNode.Parent);
+
+			RegionDirective region = Assert.IsType<RegionDirective>(file.RegionRootNode.Nodes[0]);
+			Assert.Equal(new SourceRange(4, 1, 12, 11), region.Range);
+			// Only the taken branch's field is in the model.
+			Class c = Find<Class>(file, "C");
+			Assert.Null(Find<Variable>(c, "a"));
+			Assert.NotNull(Find<Variable>(c, "b"));
+			Assert.Null(Find<Variable>(c, "c"));
+		}
+
+		[Fact]
+		public void DocComment_GetsItsXmlElementsWithRanges()
+		{
+			ParserServices.RegisterXmlDocParser(new DevExpress.CodeRush.StructuralParser.Xml.NewXmlParser());
+			try
+			{
+				SourceFile file = (SourceFile)new CSharp30Parser().ParseString(
+					"class C {\n  /// <summary>Adds.</summary>\n  /// <param name=\"a\">The first.</param>\n  int Add(int a) { return a; }\n}\n");
+
+				Method add = Find<Method>(Find<Class>(file, "C"), "Add");
+				XmlDocComment comment = add.DocComment;
+				Assert.NotNull(comment);
+				Assert.Same(add.Parent, comment.Parent);
+				Assert.Equal(new SourceRange(2, 3, 3, 41), comment.Range);
+				XmlElement summary = null, param = null;
+				foreach (object node in comment.Nodes)
+				{
+					XmlElement element = node as XmlElement;
+					if (element != null && element.Name == "summary")
+						summary = element;
+					else if (element != null && element.Name == "param")
+						param = element;
+				}
+				Assert.NotNull(summary);
+				Assert.Equal(new SourceRange(2, 7, 2, 31), summary.Range);
+				Assert.NotNull(param);
+				Assert.Equal("a", param.GetValue("name"));
+				Assert.Equal(new SourceRange(3, 7, 3, 41), param.Range);
+			}
+			finally
+			{
+				ParserServices.UnregisterXmlDocParser();
+			}
+		}
+		#endregion
 
 		[Fact]
 		public void ParseStatements_ReadsAFragment()

@@ -90,6 +90,14 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				regions.SetParent(file);
 				file.RegionRootNode = regions;
 			}
+			CompilerDirective directives = CompilerDirectiveContext as CompilerDirective;
+			if (directives == null && file != null)
+			{
+				directives = new CompilerDirective();
+				directives.SetParent(file);
+				file.CompilerDirectiveRootNode = directives;
+			}
+			CompilerDirectiveContext = directives;
 			TextStringCollection strings = TextStrings;
 			if (strings == null && file != null)
 			{
@@ -98,7 +106,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			}
 			TextStrings = strings;
 			RegionContext = regions;
-			return new CSharpTreeBuilder(startLine, startOffset, regions, strings);
+			return new CSharpTreeBuilder(startLine, startOffset, regions, strings) { DirectiveRoot = directives };
 		}
 
 		internal static string ReadText(ISourceReader reader)

@@ -4,13 +4,15 @@ using System.Text;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
+using Microsoft.CodeAnalysis.Text;
 
 namespace DevExpress.CodeRush.StructuralParser.CSharp
 {
 	/// <summary>
-	/// Comments and regions. A comment stands among the nodes of the innermost element that
-	/// holds it, in the order of the text; a documentation comment is also linked to the
-	/// declaration that follows it. Regions are collected under the file's region root.
+	/// Comments, regions and compiler directives. A comment stands among the nodes of the innermost
+	/// element that holds it, in the order of the text; a documentation comment is also linked to the
+	/// declaration that follows it. Regions are collected under the file's region root, the other
+	/// directives under its compiler directive root.
 	/// </summary>
 	internal partial class CSharpTreeBuilder
 	{
@@ -30,7 +32,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 						break;
 					case SyntaxKind.SingleLineDocumentationCommentTrivia:
 					case SyntaxKind.MultiLineDocumentationCommentTrivia:
-						AddComment(trivia, new XmlDocComment(), trivia.IsKind(SyntaxKind.SingleLineDocumentationCommentTrivia) ? CommentType.SingleLine : CommentType.MultiLine, GetDocText(trivia));
+						AddComment(trivia, ReadDocComment(trivia), trivia.IsKind(SyntaxKind.SingleLineDocumentationCommentTrivia) ? CommentType.SingleLine : CommentType.MultiLine, GetDocText(trivia));
 						break;
 					case SyntaxKind.RegionDirectiveTrivia:
 						RegionDirectiveTriviaSyntax region = (RegionDirectiveTriviaSyntax)trivia.GetStructure();
@@ -48,8 +50,129 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 						RegionDirective open = regions.Pop();
 						open.SetRange(new SourceRange(open.Range.Start, GetRange(trivia.GetStructure()).End));
 						break;
+					default:
+						if (trivia.IsDirective)
+							AddDirective((DirectiveTriviaSyntax)trivia.GetStructure());
+						break;
 				}
 			}
+		}
+
+		/// <summary>
+		/// A compiler directive other than a region, added under the file's directive root in the
+		/// order of the text: #define and #undef name their symbol, #if and #elif hold their
+		/// condition and whether their branch is compiled.
+		/// </summary>
+		void AddDirective(DirectiveTriviaSyntax syntax)
+		{
+			if (DirectiveRoot == null)
+				return;
+			CompilerDirective directive;
+			switch (syntax.Kind())
+			{
+				case SyntaxKind.DefineDirectiveTrivia:
+					SyntaxToken defined = ((DefineDirectiveTriviaSyntax)syntax).Name;
+					directive = Named(new DefineDirective(), defined);
+					break;
+				case SyntaxKind.UndefDirectiveTrivia:
+					directive = Named(new UndefDirective(), ((UndefDirectiveTriviaSyntax)syntax).Name);
+					break;
+				case SyntaxKind.IfDirectiveTrivia:
+					IfDirectiveTriviaSyntax ifSyntax = (IfDirectiveTriviaSyntax)syntax;
+					IfDirective ifDirective = new IfDirective();
+					ifDirective.Expression = ifSyntax.Condition.ToString();
+					ifDirective.ExpressionValue = ifSyntax.BranchTaken;
+					ifDirective.Name = ifDirective.Expression;
+					ifDirective.NameRange = GetRange(ifSyntax.Condition);
+					directive = ifDirective;
+					break;
+				case SyntaxKind.ElifDirectiveTrivia:
+					ElifDirectiveTriviaSyntax elifSyntax = (ElifDirectiveTriviaSyntax)syntax;
+					ElifDirective elifDirective = new ElifDirective();
+					elifDirective.Expression = elifSyntax.Condition.ToString();
+					elifDirective.ExpressionValue = elifSyntax.BranchTaken;
+					elifDirective.Name = elifDirective.Expression;
+					elifDirective.NameRange = GetRange(elifSyntax.Condition);
+					directive = elifDirective;
+					break;
+				case SyntaxKind.ElseDirectiveTrivia:
+					directive = new ElseDirective();
+					break;
+				case SyntaxKind.EndIfDirectiveTrivia:
+					directive = new EndIfDirective();
+					break;
+				case SyntaxKind.PragmaWarningDirectiveTrivia:
+				case SyntaxKind.PragmaChecksumDirectiveTrivia:
+					SyntaxToken pragma = syntax.Kind() == SyntaxKind.PragmaWarningDirectiveTrivia ? ((PragmaWarningDirectiveTriviaSyntax)syntax).PragmaKeyword : ((PragmaChecksumDirectiveTriviaSyntax)syntax).PragmaKeyword;
+					PragmaDirective pragmaDirective = new PragmaDirective();
+					pragmaDirective.Text = _Text.ToString(TextSpan.FromBounds(pragma.Span.End, syntax.Span.End)).Trim();
+					pragmaDirective.Name = pragmaDirective.Text;
+					directive = pragmaDirective;
+					break;
+				case SyntaxKind.ErrorDirectiveTrivia:
+					ErrorDirective error = new ErrorDirective();
+					error.Expression = error.Name = GetMessage(syntax);
+					directive = error;
+					break;
+				case SyntaxKind.WarningDirectiveTrivia:
+					WarningDirective warning = new WarningDirective();
+					warning.Text = warning.Name = GetMessage(syntax);
+					directive = warning;
+					break;
+				case SyntaxKind.LineDirectiveTrivia:
+					LineDirectiveTriviaSyntax lineSyntax = (LineDirectiveTriviaSyntax)syntax;
+					LineDirective line = new LineDirective();
+					if (lineSyntax.Line.IsKind(SyntaxKind.NumericLiteralToken))
+						line.LineNumber = (int)lineSyntax.Line.Value;
+					if (!lineSyntax.File.IsMissing && lineSyntax.File.IsKind(SyntaxKind.StringLiteralToken))
+						line.FileName = lineSyntax.File.ValueText;
+					line.Name = lineSyntax.Line.Text;
+					directive = line;
+					break;
+				default:
+					// #nullable, #r, #load and the directives Roslyn can't read: Name is the directive's text.
+					directive = new CompilerDirective();
+					directive.Name = syntax.ToString().Trim();
+					break;
+			}
+			directive.SetRange(GetRange(syntax));
+			DirectiveRoot.AddNode(directive);
+		}
+
+		T Named<T>(T directive, SyntaxToken name) where T : CompilerDirective
+		{
+			directive.Name = name.ValueText;
+			if (!name.IsMissing)
+				directive.NameRange = GetRange(name);
+			return directive;
+		}
+
+		/// <summary>The message of a #error or #warning directive.</summary>
+		static string GetMessage(DirectiveTriviaSyntax syntax)
+		{
+			return syntax.EndOfDirectiveToken.LeadingTrivia.ToString().Trim();
+		}
+
+		/// <summary>
+		/// The documentation comment with its XML read by the registered XML doc parser, its elements
+		/// placed in the document; an empty one where no XML doc parser is registered.
+		/// </summary>
+		XmlDocComment ReadDocComment(SyntaxTrivia trivia)
+		{
+			if (!ParserServices.HasXmlDocParser)
+				return new XmlDocComment();
+			string text = trivia.ToFullString();
+			string prefix = "///";
+			if (trivia.IsKind(SyntaxKind.MultiLineDocumentationCommentTrivia))
+			{
+				// The /** and */ marks read as spaces; each line's leading * is its prefix.
+				int close = text.LastIndexOf("*/", StringComparison.Ordinal);
+				if (close >= 3)
+					text = "   " + text.Substring(3, close - 3) + "  " + text.Substring(close + 2);
+				prefix = "*";
+			}
+			SourcePoint start = GetRange(new TextSpan(trivia.FullSpan.Start, 0)).Start;
+			return ParserServices.XmlDocParser.ParseXmlDocComment(text, prefix, start.Line, start.Offset) ?? new XmlDocComment();
 		}
 
 		/// <summary>The text of a documentation comment, without the /// (or /** */) marks.</summary>
@@ -77,10 +200,10 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		{
 			comment.Name = text;
 			comment.SetCommentType(type);
-			// A documentation comment's span ends after its last line break.
+			// A documentation comment's span starts after its first /// and ends after its last line break.
 			string full = trivia.ToFullString();
-			int end = trivia.Span.Start + full.TrimEnd('\r', '\n', ' ', '\t').Length;
-			Microsoft.CodeAnalysis.Text.TextSpan span = Microsoft.CodeAnalysis.Text.TextSpan.FromBounds(trivia.Span.Start, Math.Max(trivia.Span.Start, end));
+			int end = trivia.FullSpan.Start + full.TrimEnd('\r', '\n', ' ', '\t').Length;
+			Microsoft.CodeAnalysis.Text.TextSpan span = Microsoft.CodeAnalysis.Text.TextSpan.FromBounds(trivia.FullSpan.Start, Math.Max(trivia.FullSpan.Start, end));
 			comment.SetRange(GetRange(span));
 			comment.StartPos = span.Start;
 			comment.EndPos = span.End;

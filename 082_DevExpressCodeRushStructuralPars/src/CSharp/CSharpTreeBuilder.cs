@@ -19,6 +19,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		readonly int _StartOffset;
 		readonly RegionDirective _RegionRoot;
 		readonly TextStringCollection _TextStrings;
+		/// <summary>The root the compiler directives (#if, #define, #pragma ...) are added under, in the order of the text.</summary>
+		internal CompilerDirective DirectiveRoot { get; set; }
 		SourceText _Text;
 		// The elements that hold nodes (file, namespaces, types, bodies), for placing comments.
 		readonly List<LanguageElement> _Containers = new List<LanguageElement>();
