@@ -7,7 +7,9 @@ using DevExpress.CodeRush.StructuralParser.CSharp;
 using MethodCall = DevExpress.CodeRush.StructuralParser.MethodCall;
 using Xunit;
 
-// The doc comment test registers the XML doc parser, which every parse in this assembly reads.
+// The doc comment test registers the XML doc parser, which every parse in this assembly reads, and the
+// resolver tests register the host's services in ParserServices, shared by the whole process: the test
+// classes run one after the other.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace StructuralParser.CSharp.Tests

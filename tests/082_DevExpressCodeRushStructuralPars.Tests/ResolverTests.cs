@@ -5,10 +5,6 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CSharp;
 using Xunit;
 
-// The resolver tests here and in CSharpParserTests register the host's services in ParserServices,
-// which is shared by the whole process: the test classes run one after the other.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace StructuralParser.CSharp.Tests
 {
 	// References through a qualifier and calls with arguments, on a tree CSharp30Parser builds,
