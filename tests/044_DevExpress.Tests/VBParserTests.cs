@@ -186,6 +186,130 @@ namespace StructuralParser.Tests
 			Assert.Equal(method, new VBCodeGen().GenerateCode(scan).Replace("\tFailed:", "Failed:"));
 		}
 
+		#region Compiler directives and documentation comments
+		[Fact]
+		public void CompilerDirectives_AreCollectedWithTheirRangesAndBranches()
+		{
+			SourceFile file = Parse(new VB10Parser(),
+				"#Const DEBUG = False\r\n" +         // 1
+				"#Const LEVEL = 2\r\n" +             // 2
+				"Module M\r\n" +                     // 3
+				"#Region \"Fields\"\r\n" +           // 4
+				"#If DEBUG Then\r\n" +               // 5
+				"    Dim a As Integer\r\n" +         // 6
+				"#ElseIf LEVEL > 1 Then\r\n" +       // 7
+				"    Dim b As Integer\r\n" +         // 8
+				"#Else\r\n" +                        // 9
+				"    Dim c As Integer\r\n" +         // 10
+				"#End If\r\n" +                      // 11
+				"#End Region\r\n" +                  // 12
+				"End Module\r\n");
+
+			CompilerDirectiveCollection directives = file.CompilerDirectives;
+			Assert.Equal(6, directives.Count);
+			DefineDirective debug = Assert.IsType<DefineDirective>(directives[0]);
+			Assert.Equal("DEBUG", debug.Name);
+			Assert.Equal(new SourceRange(1, 1, 1, 21), debug.Range);
+			Assert.Equal(new SourceRange(1, 8, 1, 13), debug.NameRange);
+			Assert.Equal("LEVEL", Assert.IsType<DefineDirective>(directives[1]).Name);
+			IfDirective ifDirective = Assert.IsType<IfDirective>(directives[2]);
+			Assert.Equal("DEBUG", ifDirective.Expression);
+			Assert.False(ifDirective.ExpressionValue);
+			Assert.Equal(new SourceRange(5, 1, 5, 15), ifDirective.Range);
+			ElifDirective elseIf = Assert.IsType<ElifDirective>(directives[3]);
+			Assert.Equal("LEVEL > 1", elseIf.Expression);
+			Assert.True(elseIf.ExpressionValue);
+			Assert.Equal(new SourceRange(7, 1, 7, 23), elseIf.Range);
+			Assert.Equal(new SourceRange(9, 1, 9, 6), Assert.IsType<ElseDirective>(directives[4]).Range);
+			Assert.Equal(new SourceRange(11, 1, 11, 8), Assert.IsType<EndIfDirective>(directives[5]).Range);
+			Assert.Same(file, file.CompilerDirectiveRootNode.Parent);
+
+			RegionDirective region = Assert.IsType<RegionDirective>(file.RegionRootNode.Nodes[0]);
+			Assert.Equal("Fields", region.Name);
+			Assert.Equal(new SourceRange(4, 1, 12, 12), region.Range);
+			// Only the taken branch's field is in the model.
+			Module module = (Module)file.Nodes[0];
+			Assert.Single(module.Nodes);
+			Assert.Equal("b", ((Variable)module.Nodes[0]).Name);
+		}
+
+		[Fact]
+		public void IfDirectives_AreTakenUnderTheCompiledConstantsAndOnlyOnceAChain()
+		{
+			SourceFile file = Parse(new VB90Parser(),
+				"#If False Then\r\n" +
+				"#Const TRACE = True\r\n" +
+				"#End If\r\n" +
+				"#If TRACE Then\r\n" +
+				"#ElseIf True Then\r\n" +
+				"#ElseIf 1 = 1 Then\r\n" +
+				"#End If\r\n");
+
+			CompilerDirectiveCollection directives = file.CompilerDirectives;
+			Assert.Equal(6, directives.Count);
+			Assert.False(((IfDirective)directives[0]).ExpressionValue);
+			// TRACE is set only in code that isn't compiled; the first empty branch that holds is taken.
+			Assert.False(((IfDirective)directives[2]).ExpressionValue);
+			Assert.True(((ElifDirective)directives[3]).ExpressionValue);
+			Assert.False(((ElifDirective)directives[4]).ExpressionValue);
+		}
+
+		[Fact]
+		public void OtherDirectives_KeepTheirLineAndText()
+		{
+			SourceFile file = Parse(new VB10Parser(), "#ExternalSource(\"Page.aspx\", 30)\r\n#End ExternalSource\r\n#Disable Warning BC42024\r\n");
+
+			LineDirective line = Assert.IsType<LineDirective>(file.CompilerDirectives[0]);
+			Assert.Equal(30, line.LineNumber);
+			Assert.Equal("Page.aspx", line.FileName);
+			Assert.Equal(new SourceRange(1, 1, 1, 33), line.Range);
+			Assert.Equal(0, Assert.IsType<LineDirective>(file.CompilerDirectives[1]).LineNumber);
+			PragmaDirective pragma = Assert.IsType<PragmaDirective>(file.CompilerDirectives[2]);
+			Assert.Equal("Disable Warning BC42024", pragma.Text);
+			Assert.Equal(new SourceRange(3, 1, 3, 25), pragma.Range);
+		}
+
+		[Fact]
+		public void DocComment_GetsItsXmlElementsWithRanges()
+		{
+			ParserServices.RegisterXmlDocParser(new DevExpress.CodeRush.StructuralParser.Xml.NewXmlParser());
+			try
+			{
+				SourceFile file = Parse(new VB10Parser(),
+					"Module M\r\n" +
+					"    ''' <summary>Adds.</summary>\r\n" +
+					"    ''' <param name=\"a\">The first.</param>\r\n" +
+					"    Function Add(a As Integer) As Integer\r\n" +
+					"        Return a\r\n" +
+					"    End Function\r\n" +
+					"End Module\r\n");
+
+				Method add = (Method)((Module)file.Nodes[0]).Nodes[1];
+				XmlDocComment comment = add.DocComment;
+				Assert.Same(add.Parent, comment.Parent);
+				Assert.Equal(new SourceRange(2, 5, 3, 43), comment.Range);
+				XmlElement summary = null, param = null;
+				foreach (object node in comment.Nodes)
+				{
+					XmlElement element = node as XmlElement;
+					if (element != null && element.Name == "summary")
+						summary = element;
+					else if (element != null && element.Name == "param")
+						param = element;
+				}
+				Assert.NotNull(summary);
+				Assert.Equal(new SourceRange(2, 9, 2, 33), summary.Range);
+				Assert.NotNull(param);
+				Assert.Equal("a", param.GetValue("name"));
+				Assert.Equal(new SourceRange(3, 9, 3, 43), param.Range);
+			}
+			finally
+			{
+				ParserServices.UnregisterXmlDocParser();
+			}
+		}
+		#endregion
+
 		[Fact]
 		public void LanguageLevel_FollowsTheReleaseFromVB10On()
 		{

@@ -28,6 +28,119 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override LanguageElementType ElementType { get { return LanguageElementType.Directive; } }
 	}
 
+	/// <summary>A #undef directive: Symbol (also its Name) is the symbol it undefines.</summary>
+	[Serializable]
+	public class UndefDirective : CompilerDirective
+	{
+		public UndefDirective()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.Directive; } }
+		public string Symbol { get { return Name; } set { Name = value; } }
+	}
+
+	/// <summary>
+	/// A #if directive: Expression is its condition as written, ExpressionValue whether the code
+	/// of its branch is compiled.
+	/// </summary>
+	[Serializable]
+	public class IfDirective : CompilerDirective
+	{
+		public IfDirective()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.IfDirective; } }
+		public string Expression { get; set; }
+		public bool ExpressionValue { get; set; }
+	}
+
+	/// <summary>
+	/// A #elif directive: Expression is its condition as written, ExpressionValue whether the code
+	/// of its branch is compiled (false where an earlier branch was taken).
+	/// </summary>
+	[Serializable]
+	public class ElifDirective : CompilerDirective
+	{
+		public ElifDirective()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.ElifDirective; } }
+		public string Expression { get; set; }
+		public bool ExpressionValue { get; set; }
+	}
+
+	/// <summary>A #else directive.</summary>
+	[Serializable]
+	public class ElseDirective : CompilerDirective
+	{
+		public ElseDirective()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.ElseDirective; } }
+	}
+
+	/// <summary>A #endif directive.</summary>
+	[Serializable]
+	public class EndIfDirective : CompilerDirective
+	{
+		public EndIfDirective()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.EndIfDirective; } }
+	}
+
+	/// <summary>A #pragma directive: Text is what follows "#pragma" (such as "warning disable 1591").</summary>
+	[Serializable]
+	public class PragmaDirective : CompilerDirective
+	{
+		public PragmaDirective()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.PragmaDirective; } }
+		public string Text { get; set; }
+	}
+
+	/// <summary>A #error directive: Expression is its message.</summary>
+	[Serializable]
+	public class ErrorDirective : CompilerDirective
+	{
+		public ErrorDirective()
+		{
+		}
+
+		public string Expression { get; set; }
+	}
+
+	/// <summary>A #warning directive: Text is its message.</summary>
+	[Serializable]
+	public class WarningDirective : CompilerDirective
+	{
+		public WarningDirective()
+		{
+		}
+
+		public string Text { get; set; }
+	}
+
+	/// <summary>A #line directive: the line number it sets (0 for #line default or hidden) and the file name, if any.</summary>
+	[Serializable]
+	public class LineDirective : CompilerDirective
+	{
+		public LineDirective()
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.LineNoDirective; } }
+		public int LineNumber { get; set; }
+		public string FileName { get; set; }
+	}
+
 	/// <summary>A list of compiler directives, in order.</summary>
 	[Serializable]
 	public class CompilerDirectiveCollection : LanguageElementCollection

@@ -81,8 +81,18 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				file.SetDocument(parserContext.Document);
 			if (TextStrings == null && file != null)
 				TextStrings = file.TextStrings = new TextStringCollection();
+			if (CompilerDirectiveContext == null && file != null)
+			{
+				if (file.CompilerDirectiveRootNode == null)
+				{
+					file.CompilerDirectiveRootNode = new CompilerDirective();
+					file.CompilerDirectiveRootNode.SetParent(file);
+				}
+				CompilerDirectiveContext = file.CompilerDirectiveRootNode;
+			}
 			VBElementBuilder builder = new VBElementBuilder(startLine, startOffset);
 			builder.RegionContext = RegionContext;
+			builder.DirectiveRoot = CompilerDirectiveContext;
 			builder.TextStrings = TextStrings;
 			builder.BuildCompilationUnit(target, root, parserContext.SourceFile);
 			return target;

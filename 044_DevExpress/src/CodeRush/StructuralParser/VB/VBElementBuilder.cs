@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
 using Microsoft.CodeAnalysis.VisualBasic;
@@ -11,9 +12,9 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 	/// <summary>
 	/// Builds the element model from a Visual Basic syntax tree of Roslyn: the file's options,
 	/// imports, namespaces, types, members with their parameters and attributes, the statements
-	/// and expressions of the bodies, the comments beside them and the regions. Each element gets
-	/// the range of its syntax (lines and offsets counted from 1, shifted to where the text starts
-	/// in its document) and its name's range.
+	/// and expressions of the bodies, the comments beside them, the regions and the other compiler
+	/// directives. Each element gets the range of its syntax (lines and offsets counted from 1,
+	/// shifted to where the text starts in its document) and its name's range.
 	/// </summary>
 	class VBElementBuilder
 	{
@@ -29,6 +30,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 
 		/// <summary>The root the regions go under; the file's region root where none is given.</summary>
 		public LanguageElement RegionContext { get; set; }
+		/// <summary>The root the compiler directives other than regions go under, in the order of the text; none are kept where it is null.</summary>
+		public LanguageElement DirectiveRoot { get; set; }
 		/// <summary>Where the string literals go (the file's strings), or null.</summary>
 		public TextStringCollection TextStrings { get; set; }
 
@@ -81,6 +84,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			AddMembers(target, root.Members);
 			AddComments(target, root.EndOfFileToken.LeadingTrivia);
 			BuildRegions(root, file);
+			BuildDirectives(root);
 		}
 		OptionStatement BuildOption(OptionStatementSyntax option)
 		{
@@ -635,7 +639,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				}
 				else if (item.IsKind(SyntaxKind.DocumentationCommentTrivia))
 				{
-					XmlDocComment doc = new XmlDocComment();
+					XmlDocComment doc = ReadDocComment(item);
 					string text = item.ToFullString().TrimEnd('\r', '\n');
 					TextSpan span = new TextSpan(item.FullSpan.Start, text.Length);
 					doc.Name = GetDocText(text);
@@ -646,6 +650,17 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				}
 			}
 			return lastDoc;
+		}
+		/// <summary>
+		/// The documentation comment with its XML read by the registered XML doc parser, its elements
+		/// placed in the document; an empty one where no XML doc parser is registered.
+		/// </summary>
+		XmlDocComment ReadDocComment(SyntaxTrivia trivia)
+		{
+			if (!ParserServices.HasXmlDocParser)
+				return new XmlDocComment();
+			SourcePoint start = GetPoint(trivia.FullSpan.Start);
+			return ParserServices.XmlDocParser.ParseXmlDocComment(trivia.ToFullString(), "'''", start.Line, start.Offset) ?? new XmlDocComment();
 		}
 		/// <summary>The text of a documentation comment: its lines without the ''' marks, as the C# parser keeps them.</summary>
 		static string GetDocText(string text)
@@ -703,6 +718,123 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					region.SetRange(new SourceRange(region.Range.Start, GetPoint(trivia.GetStructure().Span.End)));
 				}
 			}
+		}
+		#endregion
+
+		#region Compiler directives
+		/// <summary>
+		/// The compiler directives other than regions, added under DirectiveRoot in the order of the
+		/// text: #Const names its symbol, #If and #ElseIf hold their condition and whether their branch
+		/// is compiled (under the file's #Const symbols that precede it), #ExternalSource its line and
+		/// file, #Disable/#Enable Warning and #ExternalChecksum their text.
+		/// </summary>
+		void BuildDirectives(CompilationUnitSyntax root)
+		{
+			if (DirectiveRoot == null)
+				return;
+			// Roslyn reads the code of a branch that isn't compiled, directives included, as disabled
+			// text: each directive seen here is in compiled code.
+			StringBuilder constants = new StringBuilder();
+			// For each open #If: whether one of its branches was taken.
+			Stack<bool> taken = new Stack<bool>();
+			foreach (SyntaxTrivia trivia in root.DescendantTrivia())
+			{
+				if (!trivia.IsDirective || trivia.IsKind(SyntaxKind.RegionDirectiveTrivia) || trivia.IsKind(SyntaxKind.EndRegionDirectiveTrivia))
+					continue;
+				DirectiveTriviaSyntax syntax = (DirectiveTriviaSyntax)trivia.GetStructure();
+				CompilerDirective directive;
+				switch (syntax.Kind())
+				{
+					case SyntaxKind.ConstDirectiveTrivia:
+						ConstDirectiveTriviaSyntax constant = (ConstDirectiveTriviaSyntax)syntax;
+						directive = new DefineDirective();
+						directive.Name = constant.Name.ValueText;
+						if (!constant.Name.IsMissing)
+							directive.NameRange = GetRange(constant.Name);
+						constants.Append(syntax.ToString()).Append('\n');
+						break;
+					case SyntaxKind.IfDirectiveTrivia:
+					case SyntaxKind.ElseIfDirectiveTrivia:
+						IfDirectiveTriviaSyntax condition = (IfDirectiveTriviaSyntax)syntax;
+						bool earlier = syntax.IsKind(SyntaxKind.ElseIfDirectiveTrivia) && taken.Count > 0 && taken.Pop();
+						bool value = !earlier && IsTrue(root, constants, condition.Condition);
+						taken.Push(earlier || value);
+						if (syntax.IsKind(SyntaxKind.IfDirectiveTrivia))
+						{
+							IfDirective ifDirective = new IfDirective();
+							ifDirective.Expression = condition.Condition.ToString();
+							ifDirective.ExpressionValue = value;
+							directive = ifDirective;
+						}
+						else
+						{
+							ElifDirective elseIf = new ElifDirective();
+							elseIf.Expression = condition.Condition.ToString();
+							elseIf.ExpressionValue = value;
+							directive = elseIf;
+						}
+						directive.Name = condition.Condition.ToString();
+						directive.NameRange = GetRange(condition.Condition);
+						break;
+					case SyntaxKind.ElseDirectiveTrivia:
+						directive = new ElseDirective();
+						break;
+					case SyntaxKind.EndIfDirectiveTrivia:
+						if (taken.Count > 0)
+							taken.Pop();
+						directive = new EndIfDirective();
+						break;
+					case SyntaxKind.DisableWarningDirectiveTrivia:
+					case SyntaxKind.EnableWarningDirectiveTrivia:
+					case SyntaxKind.ExternalChecksumDirectiveTrivia:
+						PragmaDirective pragma = new PragmaDirective();
+						pragma.Text = pragma.Name = GetDirectiveText(syntax);
+						directive = pragma;
+						break;
+					case SyntaxKind.ExternalSourceDirectiveTrivia:
+						ExternalSourceDirectiveTriviaSyntax source = (ExternalSourceDirectiveTriviaSyntax)syntax;
+						LineDirective line = new LineDirective();
+						if (source.LineStart.IsKind(SyntaxKind.IntegerLiteralToken))
+							line.LineNumber = Convert.ToInt32(source.LineStart.Value);
+						if (!source.ExternalSource.IsMissing)
+							line.FileName = source.ExternalSource.ValueText;
+						line.Name = source.LineStart.Text;
+						directive = line;
+						break;
+					case SyntaxKind.EndExternalSourceDirectiveTrivia:
+						// Back to the file's own lines, as C#'s #line default.
+						directive = new LineDirective();
+						directive.Name = GetDirectiveText(syntax);
+						break;
+					default:
+						// #R and the directives Roslyn can't read: Name is the directive's text.
+						directive = new CompilerDirective();
+						directive.Name = syntax.ToString().Trim();
+						break;
+				}
+				directive.SetRange(GetRange(syntax));
+				DirectiveRoot.AddNode(directive);
+			}
+		}
+		/// <summary>The text of a directive after its #.</summary>
+		static string GetDirectiveText(DirectiveTriviaSyntax syntax)
+		{
+			return syntax.ToString().Substring(syntax.HashToken.Span.End - syntax.Span.Start).Trim();
+		}
+		/// <summary>
+		/// Whether the condition holds under the #Const symbols given: Roslyn reads a text of those
+		/// constants and an #If of the condition, whose branch is disabled text where it is false.
+		/// </summary>
+		static bool IsTrue(CompilationUnitSyntax root, StringBuilder constants, ExpressionSyntax condition)
+		{
+			if (condition.IsMissing)
+				return false;
+			string probe = constants + "#If " + condition + " Then\nx\n#End If\n";
+			SyntaxNode tree = VisualBasicSyntaxTree.ParseText(probe, (VisualBasicParseOptions)root.SyntaxTree.Options).GetRoot();
+			foreach (SyntaxTrivia trivia in tree.DescendantTrivia())
+				if (trivia.IsKind(SyntaxKind.DisabledTextTrivia))
+					return false;
+			return true;
 		}
 		#endregion
 
