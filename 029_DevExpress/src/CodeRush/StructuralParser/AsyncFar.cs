@@ -3,13 +3,6 @@ using System.Threading;
 using System.Collections;
 using DevExpress.CodeRush.StructuralParser;
 
-namespace DevExpress.CodeRush.StructuralParser
-{
-    public delegate void FarStartHandler(object sender, IElement declaration);
-    public delegate void FarReferenceFoundHandler(object sender, IElement reference);
-    public delegate void FarStopHandler(object sender, IElementCollection references);
-}
-
 namespace DevExpress.CodeRush.Core
 {
     /// <summary>

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using EnvDTE;
+using Project = EnvDTE.Project;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.SP;
 using DevExpress.CodeRush.Core.Replacement;
-using DevExpress.CodeRush.Core.Source;
 
 
 using DevExpress.CodeRush.PlugInCore;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Core.Source;
 
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Diagnostics;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Core.Source;
 
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Diagnostics;

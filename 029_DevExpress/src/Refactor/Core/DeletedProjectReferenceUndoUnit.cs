@@ -1,12 +1,11 @@
 using System;
 using System.Linq;
 using EnvDTE;
+using Project = EnvDTE.Project;
 using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.SP;
 using DevExpress.CodeRush.Core.Replacement;
-using DevExpress.CodeRush.Core.Source;
 
 
 using DevExpress.CodeRush.PlugInCore;

@@ -5,7 +5,6 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Controls.Container;
 using DevExpress.ZenmeRix.Localization;
 
 #endregion // Using Directives

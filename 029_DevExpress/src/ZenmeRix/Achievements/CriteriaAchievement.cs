@@ -2,11 +2,6 @@ using DevExpress.CodeRush.Core;
 
 namespace DevExpress.ZenmeRix.Achievements
 {
-    public interface IHasProgress
-    {
-        double ProgressPercent { get; set; }
-    }
-
     /// <summary>
     /// Achievement that is unlocked once its progress reaches 100 percent.
     /// </summary>

@@ -2,6 +2,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Win32;
 using System;
 using System.Collections.Generic;
+using Timer = DevExpress.CodeRush.Win32.Timer;
 
 namespace DevExpress.ZenmeRix.Adornments {
 	/// <summary>

@@ -9,6 +9,9 @@ namespace DevExpress.ZenmeRix.TextBuffers
 	using DevExpress.ZenmeRix.Diagnostics.TextBuffers;
 	using DevExpress.ZenmeRix.Win32;
 	using Microsoft.VisualStudio.OLE.Interop;
+	using IOleUndoManager = Microsoft.VisualStudio.OLE.Interop.IOleUndoManager;
+	using IOleParentUndoUnit = Microsoft.VisualStudio.OLE.Interop.IOleParentUndoUnit;
+	using UASFLAGS = Microsoft.VisualStudio.OLE.Interop.UASFLAGS;
 
 	/// <summary>
 	/// This class wraps a group of edits into one parent undo unit on the buffer's OLE undo

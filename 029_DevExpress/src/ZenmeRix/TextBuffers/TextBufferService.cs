@@ -10,6 +10,7 @@ using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Diagnostics.TextBuffers;
 using DevExpress.ZenmeRix.Interop;
 using DevExpress.ZenmeRix.Win32;
+using HResult = DevExpress.ZenmeRix.Win32.HResult;
 
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;

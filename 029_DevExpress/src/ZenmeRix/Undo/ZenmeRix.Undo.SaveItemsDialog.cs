@@ -8,7 +8,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 using DevExpress.CodeRush.Core;
 
 namespace DevExpress.ZenmeRix.Undo {
-	using DevExpress.ZenmeRix.Interop.VisualStudioServices;
+	using static DevExpress.ZenmeRix.Interop.VisualStudioServices;
 	using DevExpress.ZenmeRix.TextBuffers;
 
 	internal class SaveItemsDialog : Form {
@@ -138,7 +138,7 @@ namespace DevExpress.ZenmeRix.Undo {
 				}
 				// Only Yes saves. Escape maps to No through CancelButton, and closing the window
 				// gives Cancel, so both leave every buffer unsaved.
-				DialogResult dlgResult = dlg.ShowDialog(CodeRush.IDE);
+				DialogResult dlgResult = dlg.ShowDialog(DevExpress.CodeRush.Core.CodeRush.IDE);
 				if (dlgResult == DialogResult.Yes) {
 					foreach (TextBuffer buffer in unsavedBuffers) {
 						// Each buffer is saved by its own call, identified by its DocCookie.

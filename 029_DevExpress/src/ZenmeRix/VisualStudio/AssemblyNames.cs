@@ -1,4 +1,3 @@
-using DevExpress.IntelliRush.Core;
 
 namespace DevExpress.ZenmeRix.VisualStudio
 {

@@ -1,5 +1,4 @@
 using DevExpress.CodeRush.Core;
-using DevExpress.IntelliRush.Core;
 
 namespace DevExpress.ZenmeRix.VisualStudio
 {

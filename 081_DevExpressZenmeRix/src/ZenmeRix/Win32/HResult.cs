@@ -3,6 +3,10 @@ namespace DevExpress.ZenmeRix.Win32 {
 	/// Tests of COM result codes: negative values are failures.
 	/// </summary>
 	public static class HResult {
+		public const int S_OK = 0;
+		public static bool Succeeded(int hr) {
+			return hr >= 0;
+		}
 		public static bool Failed(int hr) {
 			return hr < 0;
 		}
