@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Resources;
 using System.Windows.Forms;
 
-using DevExpress.CodeRush.UserControls;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Extensions;
 

@@ -7,6 +7,7 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.ZenmeRix.Adornments
 {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// Decorates the code issues and code smells that fall in the visible lines of each text view
     /// of the host document. An issue is decorated only once until the cache is cleared.

@@ -3,6 +3,7 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.ZenmeRix.Adornments
 {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// Keeps the editor adornments of the host document attached to every open view of that
     /// document.

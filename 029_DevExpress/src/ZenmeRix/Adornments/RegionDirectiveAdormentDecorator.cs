@@ -5,6 +5,7 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.ZenmeRix.Adornments
 {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 
     /// <summary>
     /// Redraws a region directive's adornment when the caret enters or leaves the region's start or

@@ -3,6 +3,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 
 namespace DevExpress.ZenmeRix.Adornments {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// One document-level marker over Start..End, holding one TextViewAdornment per view that shows
     /// the document. Property values are kept here as well, so views registered later get them too.

@@ -8,6 +8,7 @@ using Size = DevExpress.ZenmeRix.Platform.Drawing.Size;
 using Image = DevExpress.ZenmeRix.Platform.Drawing.Image;
 
 namespace DevExpress.ZenmeRix.Adornments {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// Places a tile inside the bounds of a base frame, shifted by XOffset and YOffset and centred
     /// vertically. Range queries pass through to the base frame when it has one.

@@ -3,6 +3,7 @@ using DevExpress.ZenmeRix.Platform.Drawing;
 
 namespace DevExpress.ZenmeRix.Adornments
 {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// Adornment bound to a point in a text view rather than a document range.
     /// </summary>

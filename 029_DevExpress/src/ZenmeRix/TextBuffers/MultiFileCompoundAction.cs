@@ -5,6 +5,7 @@ using DevExpress.ZenmeRix.Diagnostics.TextBuffers;
 using DevExpress.ZenmeRix.Win32;
 
 namespace DevExpress.ZenmeRix.TextBuffers {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	internal class MultiFileCompoundAction : CompoundAction {
 		private const uint LinkedUndoFlags = 2u;
 

@@ -26,6 +26,7 @@ using ComUtilities = DevExpress.CodeRush.Win32.ComUtilities;
 
 namespace DevExpress.ZenmeRix.TextBuffers
 {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     internal class TextBuffer : ITextBuffer,
                                 IDisposable,
                                 IVsTextLinesEvents,
