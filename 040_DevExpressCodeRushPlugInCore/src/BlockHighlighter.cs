@@ -5,7 +5,7 @@ using DevExpress.CodeRush.PlugInCore.Adornments;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using EnvDTE;
-using EditPoint = DevExpress.CodeRush.Core.EditPoint;
+using EditPoint = EnvDTE.EditPoint;
 using Color = DevExpress.ZenmeRix.Platform.Drawing.Color;
 using Colors = DevExpress.ZenmeRix.Platform.Drawing.Colors;
 using LanguageElementType = DevExpress.CodeRush.StructuralParser.LanguageElementType;

@@ -12,6 +12,8 @@ namespace DevExpress.CodeRush.PlugInCore
     using ZenmeRix.Controls.Utils;
     using ZenmeRix.Interop;
     using DevExpress.CodeRush.StructuralParser;
+    using DevExpress.CodeRush.VisualStudio.Utils;
+    using NativeMethods = DevExpress.CodeRush.Win32.NativeMethods;
 
 
     /// <summary>

@@ -764,10 +764,10 @@ namespace DevExpress.ZenmeRix.TextBuffers
                 // Edit points are left where they are while a format is in progress. Otherwise,
                 // pushable points inside the affected text are moved to its new end for any
                 // replacement, and for an insertion only when the preceding OnReplace carried
-                // FLAG_NO_FORMAT.
+                // rtfClientSuppressFormatting.
                 if (!CodeRush.Documents.Formatting)
                 {
-                    if ((((m_ReplaceFlags & REPLACE_TEXT_FLAGS.FLAG_NO_FORMAT) == REPLACE_TEXT_FLAGS.FLAG_NO_FORMAT) && (changeType == TextChangeType.Insertion)) ||
+                    if ((((m_ReplaceFlags & REPLACE_TEXT_FLAGS.rtfClientSuppressFormatting) == REPLACE_TEXT_FLAGS.rtfClientSuppressFormatting) && (changeType == TextChangeType.Insertion)) ||
                         (changeType == TextChangeType.Replacement))
                     {
                         // The array is a snapshot, so moving a point cannot disturb the list being

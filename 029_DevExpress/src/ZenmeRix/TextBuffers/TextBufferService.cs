@@ -11,6 +11,7 @@ using DevExpress.ZenmeRix.Diagnostics.TextBuffers;
 using DevExpress.ZenmeRix.Interop;
 using DevExpress.ZenmeRix.Win32;
 using HResult = DevExpress.ZenmeRix.Win32.HResult;
+using __VSSELELEMID = Microsoft.VisualStudio.VSConstants.VSSELELEMID;
 
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;

@@ -43,6 +43,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsPoint { get { return _Start == _End; } }
 		/// <summary>The number of lines the range touches; 0 for Empty.</summary>
 		public int LineCount { get { return IsEmpty ? 0 : Bottom.Line - Top.Line + 1; } }
+		/// <summary>The height of the range in lines, as callers that draw it name LineCount.</summary>
+		public int Height { get { return LineCount; } }
 
 		public bool Contains(SourcePoint point)
 		{

@@ -29,6 +29,14 @@ namespace DevExpress.CodeRush.Diagnostics {
 		public static void SendMsg(string format, params object[] args) {
 			Write("Message", Format(format, args));
 		}
+		/// <summary>A message tagged with the image it is shown with, e.g. "Window: OnSize".</summary>
+		public static void SendMsg(ImageTypeClass imageType, string format, params object[] args) {
+			Write("Message", imageType + ": " + Format(format, args));
+		}
+		/// <summary>A message followed by the stack that sent it.</summary>
+		public static void SendStackTrace(string format, params object[] args) {
+			Write("Message", Format(format, args) + Environment.NewLine + Environment.StackTrace);
+		}
 		public static void SendInfo(string format, params object[] args) {
 			Write("Info", Format(format, args));
 		}

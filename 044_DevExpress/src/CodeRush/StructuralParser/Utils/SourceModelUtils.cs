@@ -17,6 +17,29 @@ namespace DevExpress.CodeRush.StructuralParser
 		const char CHAR_XamlQualifierSeparator = ':';
 
 		#region File kinds
+		static bool HasExtension(string fileName, string extension)
+		{
+			if (string.IsNullOrEmpty(fileName))
+				return false;
+			try
+			{
+				return string.Equals(Path.GetExtension(fileName), extension, StringComparison.OrdinalIgnoreCase);
+			}
+			catch (ArgumentException)
+			{
+				return false;
+			}
+		}
+		/// <summary>A designer view file (.viewxml), which the IDE shows through a shadow text file.</summary>
+		public static bool IsDXViewFile(string fileName)
+		{
+			return HasExtension(fileName, ".viewxml");
+		}
+		/// <summary>The shadow text file (.viewshadowxml) that stands open for a .viewxml file.</summary>
+		public static bool IsDXViewShadowFile(string fileName)
+		{
+			return HasExtension(fileName, ".viewshadowxml");
+		}
 		static string GetFilePath(IElement element)
 		{
 			if (element == null)

@@ -5,6 +5,7 @@ namespace DevExpress.CodeRush.Diagnostics {
 	public class ImageTypeClass {
 		public static readonly ImageTypeClass Success = new ImageTypeClass("Success");
 		public static readonly ImageTypeClass Failure = new ImageTypeClass("Failure");
+		public static readonly ImageTypeClass Window = new ImageTypeClass("Window");
 		readonly string _Name;
 		protected ImageTypeClass() {
 			_Name = GetType().Name;

@@ -5,6 +5,7 @@ using System.Drawing;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.Win32;
+using DevExpress.ZenmeRix.Utils;
 using Microsoft.VisualStudio.Shell.Interop;
 
 #endregion
