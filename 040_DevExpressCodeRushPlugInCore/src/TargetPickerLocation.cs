@@ -1,5 +1,6 @@
 using DevExpress.CodeRush.StructuralParser;
 using EnvDTE;
+using CodeElement = DevExpress.CodeRush.StructuralParser.CodeElement;
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -6,6 +6,20 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public abstract class CodeElement : LanguageElement
 	{
+		/// <summary>
+		/// The XML documentation comment standing just before the element among the comments that
+		/// precede it in the parent, or null. Members keep their own link (AccessSpecifiedElement).
+		/// </summary>
+		public virtual XmlDocComment DocComment
+		{
+			get
+			{
+				for (LanguageElement sibling = PreviousSibling; sibling != null && (sibling is Comment || !(sibling is CodeElement)); sibling = sibling.PreviousSibling)
+					if (sibling is XmlDocComment)
+						return (XmlDocComment)sibling;
+				return null;
+			}
+		}
 		/// <summary>The attribute sections ([A, B]) written before the element, in order.</summary>
 		public LanguageElementCollection AttributeSections
 		{

@@ -39,6 +39,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Line = line;
 			_Offset = offset;
 		}
+		public void SetOffset(int offset)
+		{
+			_Offset = offset;
+		}
 
 		/// <summary>
 		/// Where this point lands after the text of <paramref name="inserted"/> is inserted at its

@@ -198,7 +198,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// The XML documentation comment written for the element, or null. The comment stands
 		/// beside the element (before it in the parent); this is a link to it, not a child.
 		/// </summary>
-		public XmlDocComment DocComment { get { return _DocComment; } }
+		public override XmlDocComment DocComment { get { return _DocComment; } }
 		public void SetDocComment(XmlDocComment comment)
 		{
 			if (_DocComment != null && _DocComment.TargetNode == this)

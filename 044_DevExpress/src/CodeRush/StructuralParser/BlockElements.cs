@@ -1,0 +1,26 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// What LanguageElement.GetFullBlockRange adds around an element's own range. The element's own
+	/// parts (its attributes, modifiers, braces, missing braces and the layout of its structure)
+	/// always lie inside its range; the flags naming them ask for nothing more.
+	/// </summary>
+	[Flags]
+	public enum BlockElements
+	{
+		None = 0,
+		/// <summary>The comments and XML doc comments written just before the element.</summary>
+		Documentation = 0x01,
+		/// <summary>A region that wraps the element and none of its code siblings.</summary>
+		Regions = 0x02,
+		/// <summary>Comments that follow the element's end on its last line.</summary>
+		RightMost = 0x04,
+		Missing = 0x08,
+		BraceFormat = 0x10,
+		Structure = 0x20,
+		/// <summary>The whole member: its own range with the comments on its last line.</summary>
+		FullMethod = RightMost | Missing | BraceFormat | Structure,
+	}
+}
