@@ -28,7 +28,7 @@ namespace DevExpress.CodeRush.Core
         /// A hint with the given content, laid out and placed with its top-left corner at the
         /// screen point; it is not shown yet.
         /// </summary>
-        public static MessageHintBase Create(Point point, string title, string text, string page)
+        public static MessageHint Create(Point point, string title, string text, string page)
         {
             MessageHint hint = new MessageHint();
             hint.Title = title;

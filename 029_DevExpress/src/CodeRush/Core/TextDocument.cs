@@ -1282,6 +1282,10 @@ namespace DevExpress.CodeRush.Core {
 		public int GetLineLength(int line) {
 			return _TextBuffer.GetLineLength(line);
 		}
+		/// <summary>IDocument's name for GetLineLength.</summary>
+		public int LengthOfLine(int line) {
+			return GetLineLength(line);
+		}
 		public SourceRange GetLineRange(int line) {
 			if (line < 1 || line > LineCount)
 				return SourceRange.Empty;

@@ -16,6 +16,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		/// <summary>Replaces the range's text and returns the range the new text takes up.</summary>
 		SourceRange SetText(SourceRange range, string text);
+		/// <summary>The number of characters on the line (1-based), line break left out.</summary>
+		int LengthOfLine(int line);
 		SourceRange Format(SourceRange range);
 
 		QueuedReplace QueueReplace(SourceRange range, string newCode);
