@@ -16,22 +16,30 @@ namespace DevExpress.CodeRush.Common {
 	}
 
 	/// <summary>
-	/// The answer of the loader to a demand.
+	/// The answer of the loader to a demand. Callers test it as bit flags: every answer that means
+	/// the demand could not be met carries Failed (also named Error, Failure and DemandFailed), and
+	/// one that was met with a reservation carries Warning.
 	/// </summary>
+	[System.Flags]
 	public enum DemandResult {
+		Failed = 0x100,
+		Error = Failed,
+		Failure = Failed,
+		DemandFailed = Failed,
+		Warning = 0x200,
 		/// <summary>No plug-in registered the demanded item.</summary>
-		Missing,
+		Missing = 0x01 | Failed,
 		NotPresent = Missing,
 		/// <summary>The plug-in that holds the item may not load here.</summary>
-		Restricted,
+		Restricted = 0x02 | Failed,
 		/// <summary>The plug-in that holds the item is not loaded by this demand.</summary>
-		NotLoaded,
+		NotLoaded = 0x04,
 		/// <summary>The item does not cause its plug-in to load.</summary>
-		NoDemandObjects,
+		NoDemandObjects = 0x08,
 		/// <summary>The plug-in loaded, but for another target framework.</summary>
-		TargetFrameworkMismatch,
+		TargetFrameworkMismatch = 0x10 | Warning,
 		/// <summary>The item can be used.</summary>
-		Available,
+		Available = 0x20,
 	}
 
 	/// <summary>
