@@ -913,6 +913,30 @@ namespace TelraTro
         }
 
         /// <summary>
+        /// Writes a body on the lines below the declaration: "{", each node on a line of its own
+        /// one indent in, then "}". A constructor's initializer list, stored among the nodes, is
+        /// written before the body by the caller and is left out here.
+        /// </summary>
+        private static void GenerateNodeList(LanguageElementCodeGenBase owner, CodeElement element, NodeList nl)
+        {
+            if (owner == null || nl == null)
+                return;
+            ArrayList nodes = new ArrayList();
+            foreach (object node in nl)
+                if (!(node is ConstructorInitializer) && !(node is ComplexConstructorInitializer))
+                    nodes.Add(node);
+            CodeWriter code = owner.Code;
+            code.WriteLine();
+            code.WriteLine("{");
+            code.IncreaseIndent();
+            owner.GenerateElementCollection(nodes, string.Empty, true);
+            code.DecreaseIndent();
+            if (nodes.Count > 0)
+                code.WriteLine();
+            code.Write("}");
+        }
+
+        /// <summary>
         /// Only function pointer references are joined with "-&gt;". Every other qualifier uses
         /// "::".
         /// </summary>

@@ -134,9 +134,9 @@ namespace TelraTro {
 		/// </summary>
 		protected override void GenerateForEachStatement(ForEach statement) {					
 			Code.Write("for each (");
-			CodeGen.GenerateCode(Code, statement.DetailNodes[0]);
+			CodeGen.GenerateCode(Code, (LanguageElement)statement.DetailNodes[0]);
 			Code.Write(" in ");			
-			CodeGen.GenerateCode(Code, statement.DetailNodes[1]);
+			CodeGen.GenerateCode(Code, (LanguageElement)statement.DetailNodes[1]);
 			Code.Write(")");
 			GenerateBlockStatementContents(statement);
 		}

@@ -13,7 +13,7 @@ namespace TelraTro {
 			int nodesCout = modifier.Nodes.Count;			
 			Code.Write("> ");			
 			for (int i = 0; i < nodesCout; i++)
-				CodeGen.GenerateElement(modifier.Nodes[i]);					
+				CodeGen.GenerateElement((LanguageElement)modifier.Nodes[i]);					
 			return true;
 		}		
 		public void GenerateParametersTemplateModifier(TemplateModifier modifier) {
@@ -24,7 +24,7 @@ namespace TelraTro {
 					isFirstArgument = false;
 				else
 					Code.Write(", ");
-				CodeGen.GenerateElement(modifier.DetailNodes[i]);
+				CodeGen.GenerateElement((LanguageElement)modifier.DetailNodes[i]);
 			}				
 		}
 	}

@@ -282,10 +282,21 @@ namespace DevExpress.CodeRush.StructuralParser
 				GenerateElementList(element);
 				return;
 			}
+			if (element is MemberVisibilitySpecifier)
+			{
+				GenerateMemberVisibilitySpecifier((MemberVisibilitySpecifier)element);
+				return;
+			}
 			foreach (LanguageElementCodeGenBase generator in Generators)
 				if (generator != null && generator.GenerateElement(element))
 					return;
 			throw new NotSupportedException(string.Format("{0} can't generate code for {1}.", GetType().Name, element.ElementType));
+		}
+
+		/// <summary>A C++ access label: its visibility's keyword and a colon (public:).</summary>
+		public virtual void GenerateMemberVisibilitySpecifier(MemberVisibilitySpecifier specifier)
+		{
+			_Code.Write(specifier.MemberVisibility.ToString().ToLowerInvariant() + ":");
 		}
 
 		/// <summary>Writes the elements of a list (or a file), each on a line of its own.</summary>

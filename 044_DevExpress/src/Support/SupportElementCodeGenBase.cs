@@ -10,7 +10,9 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override bool GenerateElement(LanguageElement element)
 		{
-			if (element is AttributeSection)
+			if (element is CppAttributeSection)
+				GenerateCppAttribute((CppAttributeSection)element);
+			else if (element is AttributeSection)
 				GenerateAttributeSection((AttributeSection)element);
 			else if (element is Attribute)
 				GenerateAttribute((Attribute)element);
@@ -24,6 +26,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		protected abstract void GenerateAttributeSection(AttributeSection section);
 		protected abstract void GenerateAttribute(Attribute attribute);
 		protected abstract void GenerateComment(Comment comment);
+		/// <summary>A C++/CLI attribute section; written as any other section where the language has no form of its own.</summary>
+		protected virtual void GenerateCppAttribute(CppAttributeSection section)
+		{
+			GenerateAttributeSection(section);
+		}
 	}
 
 	/// <summary>

@@ -87,7 +87,10 @@ namespace DevExpress.CodeRush.StructuralParser
 				return;
 			foreach (object child in node.Nodes)
 				GenerateXmlNode(child as XmlNode);
-			GenerateXmlElementCloseTag(node);
+			if (node is XmlElement)
+				GenerateXmlElementCloseTag((XmlElement)node);
+			else
+				GenerateXmlElementCloseTag(node);
 		}
 		/// <summary>&lt;name attribute="value"&gt;, or &lt;name/&gt; for an element without content.</summary>
 		protected virtual void GenerateXmlElementOpenTag(XmlNode element)
@@ -104,6 +107,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		protected virtual void GenerateXmlElementCloseTag(XmlNode element)
 		{
 			Code.Write("</" + element.Name + ">");
+		}
+		/// <summary>The close tag of an element of the doc comment's XML.</summary>
+		protected virtual void GenerateXmlElementCloseTag(XmlElement element)
+		{
+			GenerateXmlElementCloseTag((XmlNode)element);
 		}
 	}
 }

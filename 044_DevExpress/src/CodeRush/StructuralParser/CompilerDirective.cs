@@ -17,7 +17,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override LanguageElementType ElementType { get { return LanguageElementType.PreprocessorDirective; } }
 	}
 
-	/// <summary>A #define directive: Name is the symbol or macro it defines.</summary>
+	/// <summary>
+	/// A #define directive: Name is the symbol or macro it defines, Params the parameters of a
+	/// function-like macro (null for none, empty for "()"), Expression the replacement text, if any.
+	/// </summary>
 	[Serializable]
 	public class DefineDirective : CompilerDirective
 	{
@@ -26,6 +29,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Directive; } }
+		public ParamsStringCollection Params { get; set; }
+		public string Expression { get; set; }
 	}
 
 	/// <summary>A #undef directive: Symbol (also its Name) is the symbol it undefines.</summary>

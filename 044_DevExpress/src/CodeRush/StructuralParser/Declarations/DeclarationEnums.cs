@@ -28,6 +28,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		ProtectedAndInternal,
 		/// <summary>A parameter or local: visible only in its member.</summary>
 		Local,
+		/// <summary>C++: the access of a friend declaration.</summary>
+		Macro,
+		/// <summary>C++ (Qt): the members after a signals: label.</summary>
+		Signal,
 		DefaultVisibility = Default
 	}
 
@@ -90,7 +94,22 @@ namespace DevExpress.CodeRush.StructuralParser
 		Property,
 		Event,
 		Param,
-		Return
+		Return,
+		/// <summary>C++/CLI's targets of a type declaration of a kind; TypeClass is Class under the other name, and so on.</summary>
+		Class,
+		TypeClass = Class,
+		Constructor,
+		TypeConstructor = Constructor,
+		Delegate,
+		TypeDelegate = Delegate,
+		Enum,
+		TypeEnum = Enum,
+		Struct,
+		TypeStruct = Struct,
+		Interface,
+		TypeInterface = Interface,
+		/// <summary>C++/CLI: no target written; the same as None.</summary>
+		SectionNotProvided = None
 	}
 }
 
