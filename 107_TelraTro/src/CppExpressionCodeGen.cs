@@ -18,6 +18,26 @@ namespace TelraTro
 		{
 		}
 
+		/// <summary>
+		/// The kinds C++ adds to the base's (delete, delete[], the comma operator, the
+		/// constructor-style initializer), then those of the base.
+		/// </summary>
+		public override bool GenerateElement(LanguageElement element)
+		{
+			if (element is DeleteExpression)
+			{
+				Code.Write(element is DeleteArrayExpression ? "delete[] " : "delete ");
+				CodeGen.GenerateElement(((DeleteExpression)element).Expression);
+			}
+			else if (element is ComplexExpression)
+				GenerateExpressionList(((ComplexExpression)element).Expressions);
+			else if (element is ShortInitializeExpression)
+				WriteArguments("(", ((ShortInitializeExpression)element).Arguments, ")");
+			else
+				return base.GenerateElement(element);
+			return true;
+		}
+
 		void WriteOperator(string text)
 		{
 			Code.Write(" ");

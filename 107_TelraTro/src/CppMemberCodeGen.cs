@@ -151,7 +151,7 @@ namespace TelraTro {
 		/// pass does not emit it a second time.
 		/// </summary>
 		private void GenerateVariableEnd( Variable var ) {
-			Variable nextVar = var.NextVariable;
+			Variable nextVar = var.NextVariable as Variable;
 			if ( !var.IsDetailNode && nextVar == null ) {
 				Code.Write( ";" );
 				return;
@@ -224,6 +224,16 @@ namespace TelraTro {
 
 		protected void GenerateMemberType( Member member ) {
 			GenerateMemberType( member, true );
+		}
+		/// <summary>
+		/// A delegate's return type, written as a member's type is: the element type, its pointer
+		/// text, then a space.
+		/// </summary>
+		protected void GenerateMemberType( DelegateDefinition member ) {
+			TypeReferenceExpression type = member.MemberTypeReference;
+			CppHelperCodeGen.GetSourceType( CodeGen, type );
+			Code.Write( CppHelperCodeGen.GetSimpleTypeWithoutPriority( CodeGen, type ) );
+			Code.Write( " " );
 		}
 		protected void GenerateMemberType( Member member, bool addSpace ) {
 			GenerateMemberType( member, addSpace, CodeGen );
@@ -356,7 +366,12 @@ namespace TelraTro {
 		}
 		protected override void GenerateEnumElement( EnumElement element ) {
 			Code.Write( element.Name );
-			if ( element.Value != null && element.Value.Length > 0 ) {
+			// A parsed value expression takes precedence over the value's text.
+			if ( element.ValueExpression != null ) {
+				Code.Write( " = " );
+				CodeGen.GenerateCode( Code, element.ValueExpression );
+			}
+			else if ( element.Value != null && element.Value.Length > 0 ) {
 				Code.Write( " = " );
 				Code.Write( element.Value );
 			}

@@ -195,6 +195,34 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		ITypeReferenceExpression IFunctionPointerTypeReference.ReturnType { get { return _ReturnType; } }
+		/// <summary>The const and volatile of the function type (void (*f)() const).</summary>
+		public AccessSpecifiers AccessSpecifiers
+		{
+			get
+			{
+				AccessSpecifiedElement.Modifiers modifiers = AccessSpecifiedElement.Modifiers.None;
+				if (IsConst)
+					modifiers |= AccessSpecifiedElement.Modifiers.Const;
+				if (IsVolatile)
+					modifiers |= AccessSpecifiedElement.Modifiers.Volatile;
+				return new AccessSpecifiers((int)modifiers);
+			}
+		}
+	}
+
+	/// <summary>A C++ delete of an array (delete[] p): the deleted pointer is its expression.</summary>
+	[Serializable]
+	public class DeleteArrayExpression : DeleteExpression
+	{
+		public DeleteArrayExpression()
+		{
+		}
+		public DeleteArrayExpression(Expression expression)
+			: base(expression)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.DeleteArrayExpression; } }
 	}
 
 	/// <summary>A type written with its kind (C++: struct S, class C, enum E): the type written after the kind is its part.</summary>

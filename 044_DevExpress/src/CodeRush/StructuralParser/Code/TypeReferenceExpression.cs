@@ -20,6 +20,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool _IsDynamic;
 		bool _IsConst;
 		ExpressionCollection _ArrayBounds;
+		Expression _BasedPointer;
+
+		/// <summary>The pointer a Visual C++ based pointer is relative to (__based(p) in int __based(p) *q), or null.</summary>
+		public Expression BasedPointer { get { return _BasedPointer; } set { _BasedPointer = value; } }
 
 		public TypeReferenceExpression()
 		{

@@ -11,7 +11,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	public abstract class AccessSpecifiedElement : DelimiterCapableBlock, IHasAttributes
 	{
 		[Flags]
-		enum Modifiers
+		internal enum Modifiers
 		{
 			None = 0,
 			Static = 1,
@@ -33,7 +33,13 @@ namespace DevExpress.CodeRush.StructuralParser
 			Mutable = 65536,
 			Inline = 131072,
 			Explicit = 262144,
-			Friend = 524288
+			Friend = 524288,
+			PureVirtual = 1048576,
+			Default = 2097152,
+			Overloads = 4194304,
+			/// <summary>Not kept in the element's modifiers: a variable's typedef and a property without a getter, told by AccessSpecifiers.</summary>
+			TypeDef = 8388608,
+			WriteOnly = 16777216
 		}
 
 		MemberVisibility _Visibility;
@@ -126,6 +132,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsInline { get { return Get(Modifiers.Inline); } set { Set(Modifiers.Inline, value); } }
 		public bool IsExplicit { get { return Get(Modifiers.Explicit); } set { Set(Modifiers.Explicit, value); } }
 		public bool IsFriend { get { return Get(Modifiers.Friend); } set { Set(Modifiers.Friend, value); } }
+		/// <summary>A C++ pure virtual function (= 0).</summary>
+		public bool IsPureVirtual { get { return Get(Modifiers.PureVirtual); } set { Set(Modifiers.PureVirtual, value); } }
+		/// <summary>The default (indexed) property of its type (C++/CLI default, Visual Basic Default).</summary>
+		public bool IsDefault { get { return Get(Modifiers.Default); } set { Set(Modifiers.Default, value); } }
+		/// <summary>A Visual Basic Overloads member.</summary>
+		public bool IsOverloads { get { return Get(Modifiers.Overloads); } set { Set(Modifiers.Overloads, value); } }
 		/// <summary>Both const and volatile (C++ cv-qualified); setting it sets or clears both.</summary>
 		public bool IsConstVolatile
 		{
@@ -135,13 +147,26 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>A copy of the element's modifiers; changing the copy leaves the element as it is.</summary>
 		public AccessSpecifiers AccessSpecifiers
 		{
-			get { return new AccessSpecifiers((int)_Modifiers); }
+			get
+			{
+				Modifiers modifiers = _Modifiers;
+				BaseVariable variable = this as BaseVariable;
+				if (variable != null && variable.IsTypeDef)
+					modifiers |= Modifiers.TypeDef;
+				Property property = this as Property;
+				if (property != null && property.IsWriteOnly)
+					modifiers |= Modifiers.WriteOnly;
+				return new AccessSpecifiers((int)modifiers);
+			}
 			set { SetAccessSpecifiers(value); }
 		}
 		/// <summary>Replaces all the element's modifiers by those of <paramref name="specifiers"/> (none for null).</summary>
 		public void SetAccessSpecifiers(AccessSpecifiers specifiers)
 		{
-			_Modifiers = specifiers == null ? Modifiers.None : (Modifiers)specifiers.Flags;
+			_Modifiers = specifiers == null ? Modifiers.None : (Modifiers)specifiers.Flags & ~(Modifiers.TypeDef | Modifiers.WriteOnly);
+			BaseVariable variable = this as BaseVariable;
+			if (variable != null)
+				variable.IsTypeDef = specifiers != null && specifiers.IsTypeDef;
 		}
 		#endregion
 
@@ -262,6 +287,32 @@ namespace DevExpress.CodeRush.StructuralParser
 			Flags = flags;
 		}
 		internal int Flags { get; set; }
+		bool Has(AccessSpecifiedElement.Modifiers modifier)
+		{
+			return (Flags & (int)modifier) != 0;
+		}
+		public bool IsStatic { get { return Has(AccessSpecifiedElement.Modifiers.Static); } }
+		public bool IsAbstract { get { return Has(AccessSpecifiedElement.Modifiers.Abstract); } }
+		public bool IsVirtual { get { return Has(AccessSpecifiedElement.Modifiers.Virtual); } }
+		public bool IsOverride { get { return Has(AccessSpecifiedElement.Modifiers.Override); } }
+		public bool IsNew { get { return Has(AccessSpecifiedElement.Modifiers.New); } }
+		public bool IsSealed { get { return Has(AccessSpecifiedElement.Modifiers.Sealed); } }
+		public bool IsExtern { get { return Has(AccessSpecifiedElement.Modifiers.Extern); } }
+		public bool IsUnsafe { get { return Has(AccessSpecifiedElement.Modifiers.Unsafe); } }
+		public bool IsVolatile { get { return Has(AccessSpecifiedElement.Modifiers.Volatile); } }
+		public bool IsConst { get { return Has(AccessSpecifiedElement.Modifiers.Const); } }
+		public bool IsWithEvents { get { return Has(AccessSpecifiedElement.Modifiers.WithEvents); } }
+		public bool IsAuto { get { return Has(AccessSpecifiedElement.Modifiers.Auto); } }
+		public bool IsRegister { get { return Has(AccessSpecifiedElement.Modifiers.Register); } }
+		public bool IsMutable { get { return Has(AccessSpecifiedElement.Modifiers.Mutable); } }
+		public bool IsInline { get { return Has(AccessSpecifiedElement.Modifiers.Inline); } }
+		public bool IsExplicit { get { return Has(AccessSpecifiedElement.Modifiers.Explicit); } }
+		public bool IsFriend { get { return Has(AccessSpecifiedElement.Modifiers.Friend); } }
+		public bool IsPureVirtual { get { return Has(AccessSpecifiedElement.Modifiers.PureVirtual); } }
+		public bool IsDefault { get { return Has(AccessSpecifiedElement.Modifiers.Default); } }
+		public bool IsOverloads { get { return Has(AccessSpecifiedElement.Modifiers.Overloads); } }
+		public bool IsTypeDef { get { return Has(AccessSpecifiedElement.Modifiers.TypeDef); } }
+		public bool IsWriteOnly { get { return Has(AccessSpecifiedElement.Modifiers.WriteOnly); } }
 		public AccessSpecifiers Clone()
 		{
 			return new AccessSpecifiers(Flags);

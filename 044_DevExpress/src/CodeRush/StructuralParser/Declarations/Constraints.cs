@@ -43,6 +43,26 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 
+	/// <summary>C++/CLI's value class constraint (where T : value class).</summary>
+	[Serializable]
+	public class ValueClassTypeParameterConstraint : TypeParameterConstraint
+	{
+		public ValueClassTypeParameterConstraint()
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.ValueClass; } }
+	}
+
+	/// <summary>C++/CLI's value struct constraint (where T : value struct).</summary>
+	[Serializable]
+	public class ValueStructTypeParameterConstraint : TypeParameterConstraint
+	{
+		public ValueStructTypeParameterConstraint()
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.ValueStruct; } }
+	}
+
 	[Serializable]
 	public class NewTypeParameterConstraint : TypeParameterConstraint, INewTypeParameterConstraint
 	{

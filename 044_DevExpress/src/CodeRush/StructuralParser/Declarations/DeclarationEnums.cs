@@ -79,7 +79,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>No kind given: the element is not generated as an ordinary method.</summary>
 		None,
 		/// <summary>The kind is not known.</summary>
-		Unknown
+		Unknown,
+		/// <summary>A Destructor under its C++ name.</summary>
+		DestructorMethod = Destructor,
+		/// <summary>Managed Extensions for C++: a method standing for a property (__property) or an event (__event).</summary>
+		Property,
+		Event
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>

@@ -19,6 +19,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		string _Alias;
 		ConstructorInitializer _Initializer;
 		OperatorType _OverloadsOperator;
+		CallingConventionSpecifier _CallingConvention;
+
+		/// <summary>The C++ calling convention or function specifier written on the method (__stdcall), None for none.</summary>
+		public CallingConventionSpecifier CallingConvention { get { return _CallingConvention; } set { _CallingConvention = value; } }
+		/// <summary>Whether a C++ constructor's initializer list (: a(1), b(2)) stands first among its nodes.</summary>
+		public bool HasInitializer { get { return NodeCount > 0 && Nodes[0] is ConstructorInitializer; } }
 
 		public Method()
 		{

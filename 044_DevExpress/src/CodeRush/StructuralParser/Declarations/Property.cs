@@ -178,10 +178,30 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public abstract class PropertyAccessor : Accessor
 	{
+		TypeReferenceExpression _AccessorType;
+
 		protected PropertyAccessor(string name)
 			: base(name)
 		{
 		}
+
+		/// <summary>
+		/// The type the accessor gets or sets: the one set on it (a prototype, which has no
+		/// property around it), else its property's type.
+		/// </summary>
+		public TypeReferenceExpression AcessorType
+		{
+			get
+			{
+				if (_AccessorType != null)
+					return _AccessorType;
+				Member owner = Parent as Member;
+				return owner != null ? owner.MemberTypeReference : null;
+			}
+			set { _AccessorType = value; }
+		}
+		/// <summary>A C++/CLI accessor declared without a body (int get();).</summary>
+		public bool IsPrototype { get; set; }
 	}
 
 	[Serializable]

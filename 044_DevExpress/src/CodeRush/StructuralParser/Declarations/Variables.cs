@@ -18,6 +18,14 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 
+		bool _IsInitOnly;
+		bool _IsLiteral;
+
+		/// <summary>A C++/CLI initonly field: set only in a constructor.</summary>
+		public bool IsInitOnly { get { return _IsInitOnly; } set { _IsInitOnly = value; } }
+		/// <summary>A C++/CLI literal field: a compile-time constant.</summary>
+		public bool IsLiteral { get { return _IsLiteral; } set { _IsLiteral = value; } }
+
 		#region Declaration lists
 		BaseVariable _PreviousVariable;
 		BaseVariable _NextVariable;
@@ -209,6 +217,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.InitializedVariable; } }
+
+		/// <summary>Initialized in the C++ constructor form, int x(5), with no " = ".</summary>
+		public bool IsShortInitialize { get; set; }
 	}
 
 	/// <summary>A local declared without a type, which its initializer gives (var x = 1; Dim x = 1).</summary>
@@ -282,6 +293,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			: base(type, name, expression)
 		{
 		}
+		/// <summary>The initial value: the Expression under the name constants give it.</summary>
+		public Expression Value { get { return Expression; } set { Expression = value; } }
 		public override bool IsVolatile { get { return true; } set { } }
 	}
 
@@ -341,6 +354,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _IsOptional || _DefaultValueExpression != null; }
 			set { _IsOptional = value; }
 		}
+		/// <summary>The default value as text, where the parameter has it as text rather than as DefaultValueExpression.</summary>
+		public string DefaultValue { get; set; }
 		public Expression DefaultValueExpression
 		{
 			get { return _DefaultValueExpression; }
@@ -425,6 +440,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 		IExpression IEnumElement.ValueExpression { get { return _ValueExpression; } }
+		/// <summary>The value as text, where the element has it as text rather than as ValueExpression.</summary>
+		public string Value { get; set; }
 
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
