@@ -311,11 +311,36 @@ namespace TelraTro
 			WriteOperator(":");
 			CodeGen.GenerateElement(expression.FalseExpression);
 		}
-		/// <summary>A C-style cast: (T)x.</summary>
+		/// <summary>A named cast, static_cast&lt;T&gt;(x) and its kin; any other is C-style: (T)x.</summary>
 		protected override void GenerateTypeCastExpression(TypeCastExpression expression)
 		{
-			WriteCall(string.Empty, expression.TypeReference);
-			CodeGen.GenerateElement(expression.Target);
+			string keyword = GetCastKeyword(expression);
+			if (keyword == null)
+			{
+				WriteCall(string.Empty, expression.TypeReference);
+				CodeGen.GenerateElement(expression.Target);
+				return;
+			}
+			Code.Write(keyword + "<");
+			CodeGen.GenerateElement(expression.TypeReference);
+			Code.Write(">");
+			WriteCall(string.Empty, expression.Target);
+		}
+		static string GetCastKeyword(TypeCastExpression expression)
+		{
+			if (expression is StaticCastExpression)
+				return "static_cast";
+			if (expression is DynamicCastExpression)
+				return "dynamic_cast";
+			if (expression is ReinterpretCastExpression)
+				return "reinterpret_cast";
+			if (expression is ConstCastExpression)
+				return "const_cast";
+			if (expression is SafeCastExpression)
+				return "safe_cast";
+			if (expression is TryCastExpression)
+				return "__try_cast";
+			return null;
 		}
 		protected override void GenerateParenthesizedExpression(ParenthesizedExpression expression)
 		{

@@ -210,6 +210,96 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 
+	/// <summary>static_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class StaticCastExpression : TypeCastExpression
+	{
+		public StaticCastExpression()
+		{
+		}
+		public StaticCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.StaticCastExpression; } }
+	}
+
+	/// <summary>dynamic_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class DynamicCastExpression : TypeCastExpression
+	{
+		public DynamicCastExpression()
+		{
+		}
+		public DynamicCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.DynamicCastExpression; } }
+	}
+
+	/// <summary>reinterpret_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class ReinterpretCastExpression : TypeCastExpression
+	{
+		public ReinterpretCastExpression()
+		{
+		}
+		public ReinterpretCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.ReinterpretCastExpression; } }
+	}
+
+	/// <summary>const_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class ConstCastExpression : TypeCastExpression
+	{
+		public ConstCastExpression()
+		{
+		}
+		public ConstCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.ConstCastExpression; } }
+	}
+
+	/// <summary>C++/CLI's safe_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class SafeCastExpression : TypeCastExpression
+	{
+		public SafeCastExpression()
+		{
+		}
+		public SafeCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.SafeCastExpression; } }
+	}
+
+	/// <summary>Managed Extensions' __try_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class TryCastExpression : TypeCastExpression
+	{
+		public TryCastExpression()
+		{
+		}
+		public TryCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.TryCastExpression; } }
+	}
+
 	/// <summary>A C++ delete of an array (delete[] p): the deleted pointer is its expression.</summary>
 	[Serializable]
 	public class DeleteArrayExpression : DeleteExpression

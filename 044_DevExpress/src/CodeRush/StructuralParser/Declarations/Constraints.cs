@@ -50,7 +50,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		public ValueClassTypeParameterConstraint()
 		{
 		}
-		public override LanguageElementType ElementType { get { return LanguageElementType.ValueClass; } }
 	}
 
 	/// <summary>C++/CLI's value struct constraint (where T : value struct).</summary>
@@ -60,7 +59,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		public ValueStructTypeParameterConstraint()
 		{
 		}
-		public override LanguageElementType ElementType { get { return LanguageElementType.ValueStruct; } }
 	}
 
 	[Serializable]
