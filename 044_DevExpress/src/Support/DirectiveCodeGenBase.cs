@@ -1,9 +1,8 @@
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>
-	/// Writes preprocessor directives. Each kind goes to its method; the base writes them as the C
-	/// family does (#define NAME text, #if condition, ...), each ending its line, and a language
-	/// writes its own where it differs.
+	/// Writes preprocessor directives. Each kind goes to its method; a language writes the kinds it
+	/// has (C++ all of them), and one it doesn't write can't be generated.
 	/// </summary>
 	public abstract class DirectiveCodeGenBase : LanguageElementCodeGenBase
 	{
@@ -51,80 +50,66 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		protected abstract void GenerateRegion(RegionDirective directive);
 
-		/// <summary>Writes "#keyword text" (or "#keyword" where the text is empty) and ends the line.</summary>
-		void WriteDirective(string keyword, string text)
+		/// <summary>A directive the language doesn't write: as for any element no generator writes.</summary>
+		void NotWritten(PreprocessorDirective directive)
 		{
-			Code.Write(string.IsNullOrEmpty(text) ? keyword : keyword + " " + text);
-			Code.WriteLine();
+			throw new System.NotSupportedException(string.Format("{0} can't generate code for {1}.", CodeGen.GetType().Name, directive.GetType().Name));
 		}
 		protected virtual void GenerateEndRegion(EndRegionDirective directive)
 		{
-			WriteDirective("#endregion", directive.Comment);
+			NotWritten(directive);
 		}
-		/// <summary>#define NAME, NAME(a, b) for a macro with parameters, then the replacement text.</summary>
 		protected virtual void GenerateDefineDirective(DefineDirective directive)
 		{
-			string name = directive.Name;
-			if (directive.Params != null)
-			{
-				string[] names = new string[directive.Params.Count];
-				directive.Params.CopyTo(names, 0);
-				name += "(" + string.Join(", ", names) + ")";
-			}
-			WriteDirective("#define", string.IsNullOrEmpty(directive.Expression) ? name : name + " " + directive.Expression);
+			NotWritten(directive);
 		}
 		protected virtual void GenerateUndefDirective(UndefDirective directive)
 		{
-			WriteDirective("#undef", directive.Symbol);
+			NotWritten(directive);
 		}
 		protected virtual void GenerateIfDirective(IfDirective directive)
 		{
-			WriteDirective("#if", directive.Expression);
+			NotWritten(directive);
 		}
 		protected virtual void GenerateIfDefDirective(IfDefDirective directive)
 		{
-			WriteDirective("#ifdef", directive.Expression);
+			NotWritten(directive);
 		}
 		protected virtual void GenerateIfnDefDirective(IfnDefDirective directive)
 		{
-			WriteDirective("#ifndef", directive.Expression);
+			NotWritten(directive);
 		}
 		protected virtual void GenerateElifDirective(ElifDirective directive)
 		{
-			WriteDirective("#elif", directive.Expression);
+			NotWritten(directive);
 		}
 		protected virtual void GenerateElseDirective(ElseDirective directive)
 		{
-			WriteDirective("#else", null);
+			NotWritten(directive);
 		}
 		protected virtual void GenerateEndIfDirective(EndIfDirective directive)
 		{
-			WriteDirective("#endif", null);
+			NotWritten(directive);
 		}
 		protected virtual void GenerateErrorDirective(ErrorDirective directive)
 		{
-			WriteDirective("#error", directive.Expression);
+			NotWritten(directive);
 		}
 		protected virtual void GenerateWarningDirective(WarningDirective directive)
 		{
-			WriteDirective("#warning", directive.Text);
+			NotWritten(directive);
 		}
-		/// <summary>#line number, then the file name in quotes where it has one.</summary>
 		protected virtual void GenerateLineDirective(LineDirective directive)
 		{
-			string text = directive.LineNumber.ToString();
-			if (directive.FileName != null)
-				text += " \"" + directive.FileName + "\"";
-			WriteDirective("#line", text);
+			NotWritten(directive);
 		}
-		/// <summary>#include &lt;name&gt; for a system header, #include "name" for any other.</summary>
 		protected virtual void GenerateIncludeDirective(IncludeDirective directive)
 		{
-			WriteDirective("#include", directive.IsSystemFile ? "<" + directive.Name + ">" : "\"" + directive.Name + "\"");
+			NotWritten(directive);
 		}
 		protected virtual void GenerateImportDirective(ImportDirective directive)
 		{
-			WriteDirective("#import", "\"" + directive.Name + "\"");
+			NotWritten(directive);
 		}
 	}
 }
