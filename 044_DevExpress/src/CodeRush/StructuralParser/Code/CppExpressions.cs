@@ -195,6 +195,124 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		ITypeReferenceExpression IFunctionPointerTypeReference.ReturnType { get { return _ReturnType; } }
+		/// <summary>The const and volatile of the function type (void (*f)() const).</summary>
+		public AccessSpecifiers AccessSpecifiers
+		{
+			get
+			{
+				AccessSpecifiedElement.Modifiers modifiers = AccessSpecifiedElement.Modifiers.None;
+				if (IsConst)
+					modifiers |= AccessSpecifiedElement.Modifiers.Const;
+				if (IsVolatile)
+					modifiers |= AccessSpecifiedElement.Modifiers.Volatile;
+				return new AccessSpecifiers((int)modifiers);
+			}
+		}
+	}
+
+	/// <summary>static_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class StaticCastExpression : TypeCastExpression
+	{
+		public StaticCastExpression()
+		{
+		}
+		public StaticCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.StaticCastExpression; } }
+	}
+
+	/// <summary>dynamic_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class DynamicCastExpression : TypeCastExpression
+	{
+		public DynamicCastExpression()
+		{
+		}
+		public DynamicCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.DynamicCastExpression; } }
+	}
+
+	/// <summary>reinterpret_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class ReinterpretCastExpression : TypeCastExpression
+	{
+		public ReinterpretCastExpression()
+		{
+		}
+		public ReinterpretCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.ReinterpretCastExpression; } }
+	}
+
+	/// <summary>const_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class ConstCastExpression : TypeCastExpression
+	{
+		public ConstCastExpression()
+		{
+		}
+		public ConstCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.ConstCastExpression; } }
+	}
+
+	/// <summary>C++/CLI's safe_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class SafeCastExpression : TypeCastExpression
+	{
+		public SafeCastExpression()
+		{
+		}
+		public SafeCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.SafeCastExpression; } }
+	}
+
+	/// <summary>Managed Extensions' __try_cast&lt;T&gt;(x): the type reference, then the target.</summary>
+	[Serializable]
+	public class TryCastExpression : TypeCastExpression
+	{
+		public TryCastExpression()
+		{
+		}
+		public TryCastExpression(TypeReferenceExpression typeReference, Expression target)
+			: base(typeReference, target)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.TryCastExpression; } }
+	}
+
+	/// <summary>A C++ delete of an array (delete[] p): the deleted pointer is its expression.</summary>
+	[Serializable]
+	public class DeleteArrayExpression : DeleteExpression
+	{
+		public DeleteArrayExpression()
+		{
+		}
+		public DeleteArrayExpression(Expression expression)
+			: base(expression)
+		{
+		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.DeleteArrayExpression; } }
 	}
 
 	/// <summary>A type written with its kind (C++: struct S, class C, enum E): the type written after the kind is its part.</summary>

@@ -43,6 +43,24 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 
+	/// <summary>C++/CLI's value class constraint (where T : value class).</summary>
+	[Serializable]
+	public class ValueClassTypeParameterConstraint : TypeParameterConstraint
+	{
+		public ValueClassTypeParameterConstraint()
+		{
+		}
+	}
+
+	/// <summary>C++/CLI's value struct constraint (where T : value struct).</summary>
+	[Serializable]
+	public class ValueStructTypeParameterConstraint : TypeParameterConstraint
+	{
+		public ValueStructTypeParameterConstraint()
+		{
+		}
+	}
+
 	[Serializable]
 	public class NewTypeParameterConstraint : TypeParameterConstraint, INewTypeParameterConstraint
 	{

@@ -28,6 +28,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		ProtectedAndInternal,
 		/// <summary>A parameter or local: visible only in its member.</summary>
 		Local,
+		/// <summary>C++: the access of a friend declaration.</summary>
+		Macro,
+		/// <summary>C++ (Qt): the members after a signals: label.</summary>
+		Signal,
 		DefaultVisibility = Default
 	}
 
@@ -75,7 +79,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>No kind given: the element is not generated as an ordinary method.</summary>
 		None,
 		/// <summary>The kind is not known.</summary>
-		Unknown
+		Unknown,
+		/// <summary>A Destructor under its C++ name.</summary>
+		DestructorMethod = Destructor,
+		/// <summary>Managed Extensions for C++: a method standing for a property (__property) or an event (__event).</summary>
+		Property,
+		Event
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>
@@ -90,7 +99,22 @@ namespace DevExpress.CodeRush.StructuralParser
 		Property,
 		Event,
 		Param,
-		Return
+		Return,
+		/// <summary>C++/CLI's targets of a type declaration of a kind; TypeClass is Class under the other name, and so on.</summary>
+		Class,
+		TypeClass = Class,
+		Constructor,
+		TypeConstructor = Constructor,
+		Delegate,
+		TypeDelegate = Delegate,
+		Enum,
+		TypeEnum = Enum,
+		Struct,
+		TypeStruct = Struct,
+		Interface,
+		TypeInterface = Interface,
+		/// <summary>C++/CLI: no target written; the same as None.</summary>
+		SectionNotProvided = None
 	}
 }
 
