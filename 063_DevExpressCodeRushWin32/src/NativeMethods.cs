@@ -294,11 +294,19 @@ namespace DevExpress.CodeRush.Win32 {
 	/// <summary>
 	/// The window messages the helper windows handle (winuser.h).
 	/// </summary>
-	internal enum WindowMessage {
+	public enum WindowMessage {
+		None = 0,
 		WM_DESTROY = 0x0002,
 		WM_CLOSE = 0x0010,
+		MouseActivate = 0x0021,
+		NCHitTest = 0x0084,
+		WM_KEYDOWN = 0x0100,
+		WM_KEYUP = 0x0101,
+		WM_CHAR = 0x0102,
 		WM_TIMER = 0x0113,
 		WM_DESTROYCLIPBOARD = 0x0307,
+		WM_DRAWCLIPBOARD = 0x0308,
+		WM_CHANGECBCHAIN = 0x030D,
 		WM_CLIPBOARDUPDATE = 0x031D
 	}
 

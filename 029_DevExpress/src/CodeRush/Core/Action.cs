@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Reflection;
 using DevExpress.CodeRush.Core.Design;
+using TextEditor = DevExpress.CodeRush.Core.Design.TextEditor;
 using EnvDTE;
 using DevExpress.CodeRush.Diagnostics.Commands;
 using DevExpress.CodeRush.Interop.OLE;

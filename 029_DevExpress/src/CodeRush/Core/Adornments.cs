@@ -4,7 +4,6 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.VSCore;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Constants;
-using DevExpress.ZenmeRix.Exceptions;
 using ZenmeRixColor = DevExpress.ZenmeRix.Platform.Drawing.Color;
 using Microsoft.VisualStudio.TextManager.Interop;
 

@@ -1,5 +1,4 @@
 using DevExpress.CodeRush.Diagnostics.Core;
-using DevExpress.CodeRush.VSCore.Manager;
 using DevExpress.ZenmeRix.Projects;
 
 namespace DevExpress.CodeRush.Core

@@ -1,8 +1,16 @@
 namespace DevExpress.CodeRush.Core {
 	#region CalculateOption Enumeration
 	/// <summary>
-	/// AfterParse is zero and is the value of an unset field.
+	/// AfterParse is zero and is the value of an unset field. The code metric providers'
+	/// ways of adding up values follow.
 	/// </summary>
-	public enum CalculateOption { AfterParse, UserInvoked }
+	public enum CalculateOption {
+		AfterParse, UserInvoked,
+		AddUpValuesAscending,
+		AddUpValuesDescending,
+		KeepTheHighestOnly,
+		KeepTheHighestOnlyAscending,
+		KeepTheHighestOnlyDescending
+	}
 	#endregion
 }

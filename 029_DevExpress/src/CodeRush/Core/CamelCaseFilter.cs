@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.JetBrains.ReSharper.Psi.Text;
-using DevExpress.CodeRush.JetBrains.ReSharper.Psi;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.JetBrains.ReSharper.Psi.Text.Search;
 using System.Windows.Forms;
 using DevExpress.CodeRush.VSCore;
-using DevExpress.CodeRush.JetBrains.ReSharper.Psi.ExtensionsAPI;
 
 namespace DevExpress.CodeRush.Core {
     /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Base.Tools;
-using DevExpress.ZenmeRix.Options;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -4,13 +4,6 @@ using System.Collections;
 using System.ComponentModel;
 
 namespace DevExpress.CodeRush.Core {
-	public enum CalculateOption {
-		AddUpValuesAscending,
-		AddUpValuesDescending,
-		KeepTheHighestOnly,
-		KeepTheHighestOnlyAscending,
-		KeepTheHighestOnlyDescending
-	}
 	public enum MetricGoal {
 		ShouldBeLow,
 		ShouldBeHigh

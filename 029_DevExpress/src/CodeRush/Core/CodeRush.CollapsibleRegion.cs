@@ -1,7 +1,6 @@
 using System;
 using Microsoft.VisualStudio.TextManager.Interop;
 using DevExpress.CodeRush.Win32;
-using DevExpress.CodeRush.Win32.Helpers;
 using System.Runtime.InteropServices;
 using DevExpress.ZenmeRix.Win32;
 

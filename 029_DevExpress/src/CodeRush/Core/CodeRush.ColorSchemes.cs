@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Native;
 using Microsoft.VisualStudio.Shell.Interop;
 using DevExpress.ZenmeRix.Interop;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.BraceMatching;
 
 using DevExpress.CodeRush.Win32;
 using DevExpress.CodeRush.Diagnostics.Core;

@@ -1,7 +1,6 @@
 using System.Drawing;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.Data;
 
 namespace DevExpress.CodeRush.Core
 {

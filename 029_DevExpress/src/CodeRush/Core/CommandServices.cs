@@ -15,6 +15,9 @@ using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.Win32;
 using OLECMDF = DevExpress.CodeRush.Interop.OLE.OLECMDF;
+using OLECMD = Microsoft.VisualStudio.OLE.Interop.OLECMD;
+using OLECMDEXECOPT = Microsoft.VisualStudio.OLE.Interop.OLECMDEXECOPT;
+using IOleCommandTarget = Microsoft.VisualStudio.OLE.Interop.IOleCommandTarget;
 using OLECMDTEXT = DevExpress.CodeRush.Interop.OLE.OLECMDTEXT;
 using OLECMDTEXTF = DevExpress.CodeRush.Interop.OLE.OLECMDTEXTF;
 using CommandsLog = DevExpress.CodeRush.Diagnostics.LogBase<DevExpress.CodeRush.Diagnostics.Commands.Log>;
@@ -499,7 +502,7 @@ namespace DevExpress.CodeRush.Core
 			{
 				// Parameter values from a previous run are cleared before each execution.
 				action.Parameters.ClearValues();
-				action.DoExecute(commandExecOption, ref varIn, ref varOut, ref handled);
+				action.DoExecute((Interop.OLE.OLECMDEXECOPT)commandExecOption, ref varIn, ref varOut, ref handled);
 			}
 		}
 		[EditorBrowsable(EditorBrowsableState.Never)]

@@ -7,7 +7,6 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Common;
 using DevExpress.ZenmeRix.Adornments;
-using DevExpress.Base.Collections;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.StructuralParser;

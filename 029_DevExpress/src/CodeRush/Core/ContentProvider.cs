@@ -12,7 +12,6 @@ using DevExpress.CodeRush.Diagnostics.Core;
 using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Controls.Utils.Design;
 using DevExpress.ZenmeRix.Controls.XtraBars;
-using DevExpress.CodeRush.StructuralParser.VS;
 using DevExpress.CodeRush.VSCore;
 using DevExpress.ZenmeRix.TextBuffers;
 namespace DevExpress.CodeRush.Core {

@@ -13,6 +13,22 @@ namespace DevExpress.CodeRush.Core {
 			class DTEEventSink : VSEventSink {
 				DTEEvents m_DTEEvents;
 				protected override string Name { get { return "DTE"; } }
+				protected override void Start() {
+					m_DTEEvents = CodeRush.ApplicationObject.Events.DTEEvents;
+					m_DTEEvents.ModeChanged += ehModeChanged;
+					m_DTEEvents.OnBeginShutdown += ehOnBeginShutdown;
+					m_DTEEvents.OnMacrosRuntimeReset += ehOnMacrosRuntimeReset;
+					m_DTEEvents.OnStartupComplete += ehOnStartupComplete;
+				}
+				protected override void Stop() {
+					if (m_DTEEvents == null)
+						return;
+					m_DTEEvents.ModeChanged -= ehModeChanged;
+					m_DTEEvents.OnBeginShutdown -= ehOnBeginShutdown;
+					m_DTEEvents.OnMacrosRuntimeReset -= ehOnMacrosRuntimeReset;
+					m_DTEEvents.OnStartupComplete -= ehOnStartupComplete;
+					m_DTEEvents = null;
+				}
 
 				void ehModeChanged(vsIDEMode lastMode) {
                     FireHandler(EventKey.DTEModeChanged, lastMode);

@@ -57,6 +57,25 @@ namespace DevExpress.CodeRush.Core {
 					m_DebuggerEvents = null;
 				}
 				protected override string Name { get { return "Debugger"; } }
+				/// <summary>
+				/// Runs on the UI thread (posted by Start); each handler is kept in its field so Stop can
+				/// detach it.
+				/// </summary>
+				void BindToDebuggerEvents(object state) {
+					m_DebuggerEvents = CodeRush.ApplicationObject.Events.DebuggerEvents;
+					m_OnContextEventHandler = ehOnContextChanged;
+					m_DebuggerEvents.OnContextChanged += m_OnContextEventHandler;
+					m_OnEnterBreakModeEventHandler = ehOnEnterBreakMode;
+					m_DebuggerEvents.OnEnterBreakMode += m_OnEnterBreakModeEventHandler;
+					m_OnEnterDesignModeEventHandler = ehOnEnterDesignMode;
+					m_DebuggerEvents.OnEnterDesignMode += m_OnEnterDesignModeEventHandler;
+					m_OnEnterRunModeEventHandler = ehOnEnterRunMode;
+					m_DebuggerEvents.OnEnterRunMode += m_OnEnterRunModeEventHandler;
+					m_OnExceptionNotHandledEventHandler = ehOnExceptionNotHandled;
+					m_DebuggerEvents.OnExceptionNotHandled += m_OnExceptionNotHandledEventHandler;
+					m_OnExceptionThrownEventHandler = ehOnExceptionThrown;
+					m_DebuggerEvents.OnExceptionThrown += m_OnExceptionThrownEventHandler;
+				}
 				void ehOnContextChanged(Process newProcess, Program newProgram, Thread newThread, StackFrame newStackFrame) {
 					FireHandler(EventKey.DebuggerContextChanged, new DebuggerContextChangedEventArgs(newProcess, newProgram, newThread, newStackFrame));
 				}

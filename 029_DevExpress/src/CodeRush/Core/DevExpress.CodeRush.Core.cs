@@ -18,7 +18,6 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Interop;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Native;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Win32;
 using DevExpress.CodeRush.Menus;

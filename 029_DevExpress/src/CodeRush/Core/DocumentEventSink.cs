@@ -10,6 +10,25 @@ namespace DevExpress.CodeRush.Core {
 				DocumentEvents m_DocumentEvents;
 				protected override string Name { get { return "Document"; } }
 				/// <summary>
+				/// A null document asks the IDE for the events of every document.
+				/// </summary>
+				protected override void Start() {
+					m_DocumentEvents = CodeRush.ApplicationObject.Events.get_DocumentEvents(null);
+					m_DocumentEvents.DocumentClosing += ehDocumentClosing;
+					m_DocumentEvents.DocumentOpened += ehDocumentOpened;
+					m_DocumentEvents.DocumentOpening += ehDocumentOpening;
+					m_DocumentEvents.DocumentSaved += ehDocumentSaved;
+				}
+				protected override void Stop() {
+					if (m_DocumentEvents == null)
+						return;
+					m_DocumentEvents.DocumentClosing -= ehDocumentClosing;
+					m_DocumentEvents.DocumentOpened -= ehDocumentOpened;
+					m_DocumentEvents.DocumentOpening -= ehDocumentOpening;
+					m_DocumentEvents.DocumentSaved -= ehDocumentSaved;
+					m_DocumentEvents = null;
+				}
+				/// <summary>
 				/// The idle timer stays off while closing handlers run and is resumed in finally,
 				/// so an exception in a handler cannot leave it disabled.
 				/// </summary>

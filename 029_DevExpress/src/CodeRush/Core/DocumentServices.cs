@@ -8,7 +8,6 @@ using DevExpress.CodeRush.StructuralParser;
 
 using DevExpress.CodeRush.Diagnostics.Documents;
 using DevExpress.ZenmeRix.Interop;
-using DevExpress.ZenmeRix.Settings;
 using System.Security;
 using EnvDTE;
 using System.Security.Permissions;
@@ -22,7 +21,6 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
 using System.Runtime.InteropServices;
-using DevExpress.CodeRush.InternalAPI;
 using System.ComponentModel;
 using System.Runtime.ExceptionServices;
 using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.Events;
-using DevExpress.CodeRush.Helpers;
-using DevExpress.Utils;
 
 namespace DevExpress.CodeRush.Core {
   /// <summary>The EventNexus is a CodeRush mechanism designed to overcome some of the limitations of Microsoft .NET events.  All CodeRush events are handled by the EventNexus.</summary>
@@ -581,6 +579,22 @@ namespace DevExpress.CodeRush.Core {
           EventNexus.FireHandler(EventKey.BuildProjectDone, new object[] { project, projectConfig, platform, solutionConfig, success });
         }
         protected override string Name { get { return "Build"; } }
+        protected override void Start() {
+          m_BuildEvents = CodeRush.ApplicationObject.Events.BuildEvents;
+          m_BuildEvents.OnBuildBegin += ehOnBuildBegin;
+          m_BuildEvents.OnBuildDone += ehOnBuildDone;
+          m_BuildEvents.OnBuildProjConfigBegin += ehOnBuildProjConfigBegin;
+          m_BuildEvents.OnBuildProjConfigDone += ehOnBuildProjConfigDone;
+        }
+        protected override void Stop() {
+          if (m_BuildEvents == null)
+            return;
+          m_BuildEvents.OnBuildBegin -= ehOnBuildBegin;
+          m_BuildEvents.OnBuildDone -= ehOnBuildDone;
+          m_BuildEvents.OnBuildProjConfigBegin -= ehOnBuildProjConfigBegin;
+          m_BuildEvents.OnBuildProjConfigDone -= ehOnBuildProjConfigDone;
+          m_BuildEvents = null;
+        }
       }
 
       private partial class CommandEventSink : VSEventSink {
@@ -601,6 +615,21 @@ namespace DevExpress.CodeRush.Core {
           return idx >= 0;
         }
         protected override string Name { get { return "Command"; } }
+        /// <summary>
+        /// An empty guid and id 0 ask the IDE for the events of every command.
+        /// </summary>
+        protected override void Start() {
+          m_CommandEvents = CodeRush.ApplicationObject.Events.get_CommandEvents("{00000000-0000-0000-0000-000000000000}", 0);
+          m_CommandEvents.BeforeExecute += ehBeforeExecute;
+          m_CommandEvents.AfterExecute += ehAfterExecute;
+        }
+        protected override void Stop() {
+          if (m_CommandEvents == null)
+            return;
+          m_CommandEvents.BeforeExecute -= ehBeforeExecute;
+          m_CommandEvents.AfterExecute -= ehAfterExecute;
+          m_CommandEvents = null;
+        }
       }
       private object[] m_EventSinks;
       /// <summary>

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using DevExpress.CodeRush.Core.Internal;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -9,6 +9,16 @@ namespace DevExpress.CodeRush.Core {
 			class FindEventSink : VSEventSink {
 				FindEvents m_FindEvents;
 				protected override string Name { get { return "Find"; } }
+				protected override void Start() {
+					m_FindEvents = CodeRush.ApplicationObject.Events.FindEvents;
+					m_FindEvents.FindDone += ehFindDone;
+				}
+				protected override void Stop() {
+					if (m_FindEvents == null)
+						return;
+					m_FindEvents.FindDone -= ehFindDone;
+					m_FindEvents = null;
+				}
 
 				/// <summary>
 				/// Passes the find result and whether the user cancelled the search.

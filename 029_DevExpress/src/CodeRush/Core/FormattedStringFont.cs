@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using DevExpress.CodeRush.Common;
-using DevExpress.Utils.Menu;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.VSCore;

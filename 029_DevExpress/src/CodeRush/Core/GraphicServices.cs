@@ -14,7 +14,6 @@ namespace DevExpress.CodeRush.Core
 	using System.Drawing.Drawing2D;
 	using System.Drawing.Imaging;
 	using StringCollection = System.Collections.Specialized.StringCollection;
-	using DevExpress.CodeRush.Drawing;
 	using DevExpress.CodeRush.StructuralParser;
 	using System.Windows.Forms;
 	using DevExpress.CodeRush.Win32;

@@ -3,8 +3,6 @@ using System.IO;
 using DevExpress.CodeRush.Common;
 
 using System.Drawing;
-using DevExpress.IntelliRush.Core;
-using DevExpress.ZenmeRix.Controls.Options;
 
 namespace DevExpress.CodeRush.Core {
 	public class HintAppearance : HintAppearanceBase {

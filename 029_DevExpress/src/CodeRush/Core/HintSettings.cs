@@ -1,5 +1,4 @@
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.MetaData;
 
 using System.Drawing;
 

@@ -10,6 +10,7 @@ namespace DevExpress.CodeRush.Core
 	using System.ComponentModel.Design;
 	using System.Drawing.Imaging;
 	using DevExpress.CodeRush.Diagnostics.Core;
+	using DevExpress.CodeRush.StructuralParser;
 
 	/// <summary>
 	/// Designable action hint that forwards pointing requests to the shared action hint service.

@@ -1,5 +1,4 @@
 using DevExpress.ZenmeRix.Controls.XtraEditors;
-using DevExpress.ZenmeRix.Controls.XtraLayout;
 
 using System.Collections.Generic;
 using System.Windows.Forms;

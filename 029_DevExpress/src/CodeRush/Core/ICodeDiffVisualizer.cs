@@ -1,8 +1,6 @@
-using DevExpress.CodeRush.Architecture;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.CodeIssues;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Decompiler;
 
 namespace DevExpress.CodeRush.Core {
 	/// <summary>

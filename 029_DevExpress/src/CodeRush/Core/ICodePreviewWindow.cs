@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using DevExpress.CodeRush.Architecture.UIElements;
 using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser;
 

@@ -1,4 +1,3 @@
-using DevExpress.ZenmeRix.Shell.Data;
 using System.ComponentModel;
 
 namespace DevExpress.CodeRush.Core {

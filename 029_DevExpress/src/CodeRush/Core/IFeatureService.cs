@@ -1,5 +1,4 @@
 using DevExpress.CodeRush.Common;
-using DevExpress.ZenmeRix.Shell.Data;
 
 namespace DevExpress.CodeRush.Core {
 	public enum IDEState : byte { Unknown, Up, StartingUp, ShuttingDown }

@@ -1,8 +1,5 @@
-using DevExpress.CodeRush.Architecture.Grids;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.Shell.Interop;
-using DevExpress.CodeRush.Windows.Controls;
-using DevExpress.IntelliRush.Core;
 using DevExpress.ZenmeRix.Platform.Drawing;
 
 namespace DevExpress.CodeRush.Core {			

@@ -5,24 +5,6 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.CodeRush.Core {
 	#pragma warning disable 1591
-	/// <summary>
-	/// Bit flags: LnSrchsRefine equals 6 (2 | 4) and LnSrchsRefineTe equals 14 (2 | 4 | 8).
-	/// </summary>
-	[Flags]
-	public enum LidHint {
-		None = 0,
-		UIBoundaries = 1,
-		LnSrchs = 2,
-		LnSrchsX = 4,
-		LnSrchsTelescence = 8,
-		LnSrchsRefine = LnSrchs | LnSrchsX,
-		LnSrchsRefineTe = LnSrchsRefine | LnSrchsTelescence,
-		LinkedIdentifier = 16,
-		Bookmark = 32,
-		ShortcutHintDimensions2 = 64,
-		DerOrig = 128
-	}
-
 	public enum NavOptions {
 		None,
 		SendCRAction,
@@ -30,15 +12,6 @@ namespace DevExpress.CodeRush.Core {
 		SkipPostField
 	}
 
-	/// <summary>
-	/// Bit flags, so Prefix | Suffix gives 3, meaning both.
-	/// </summary>
-	[Flags]
-	public enum LinkedIdentifierAffix {
-		None = 0,
-		Prefix = 1,
-		Suffix = 2
-	}
 	#pragma warning restore 1591
 
 	/// <summary>

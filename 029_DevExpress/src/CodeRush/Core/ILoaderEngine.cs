@@ -1,5 +1,4 @@
 using System;
-using DevExpress.CodeRush.Architecture;
 using DevExpress.CodeRush.Common;
 
 namespace DevExpress.CodeRush.Core {

@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.Core.CommandKeyBindings;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

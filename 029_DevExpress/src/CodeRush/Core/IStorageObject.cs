@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.Common.Suppressions;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -6,9 +6,7 @@ using System.IO;
 using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.ZenmeRix.IO;
-using DevExpress.CodeRush.Drawing;
 using DevExpress.CodeRush.Diagnostics.Core;
-using DevExpress.CodeRush.Core.Storage;
 using DevExpress.CodeRush.Common;
 using System.Web;
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using DevExpress.CodeRush.Common;
-using DevExpress.IntelliRush.Core;
 using DevExpress.CodeRush.Diagnostics;
 
 namespace DevExpress.CodeRush.Core
@@ -36,7 +35,7 @@ namespace DevExpress.CodeRush.Core
                 _Engine = value;
             }
         }
-        public IEngineService EngineService
+        public object EngineService
         {
             get
             {

@@ -5,14 +5,11 @@ using System.IO;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core.CodeIssues;
 using DevExpress.CodeRush.Core.CodeIssues.Icons;
-using DevExpress.CodeRush.Core.CodeIssues.ProvidersList;
 using DevExpress.CodeRush.Diagnostics.General;
-using DevExpress.CodeRush.Helpers;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.TextMarkers;
 
 namespace DevExpress.CodeRush.Core {
-    using Options;
 
     /// <summary>
     /// Editor-side service for code issues. It reads issues from the cache held by the process

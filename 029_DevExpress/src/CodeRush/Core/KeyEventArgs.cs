@@ -1,6 +1,5 @@
 using DevExpress.CodeRush.Win32;
 using DevExpress.CodeRush.Common;
-using DevExpress.Diagnostics;
 
 namespace DevExpress.CodeRush.Core {
     public class KeyDownEventArgs : BaseKeyEventArgs {

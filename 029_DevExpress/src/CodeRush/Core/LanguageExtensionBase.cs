@@ -10,6 +10,7 @@ namespace DevExpress.CodeRush.Core {
 	using EnvDTE80;
 
 	using DevExpress.CodeRush.StructuralParser;
+	using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 	using Tuple = System.Tuple<string, string>;
 
 	public abstract class LanguageExtensionBase : ExtensionBase {

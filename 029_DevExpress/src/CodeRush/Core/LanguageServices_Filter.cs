@@ -8,6 +8,7 @@ using EnvDTE;
 using DevExpress.CodeRush.Common;
 using System.Runtime.InteropServices;
 using DevExpress.CodeRush.StructuralParser;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 using System.CodeDom.Compiler;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using System.Collections.Specialized;
@@ -327,7 +328,7 @@ namespace DevExpress.CodeRush.Core
                 range.ToString(), System.IO.Path.GetFileName(doc.FullName), doc.Language);
         }
 
-        private ProjectElement LoadMiscProject(Project project)
+        private ProjectElement LoadMiscProject(EnvDTE.Project project)
         {
             if (project == null)
                 return null;
@@ -4524,7 +4525,7 @@ namespace DevExpress.CodeRush.Core
         /// <summary>
         /// Returns the languageID of the specified project.
         /// </summary>
-        public string GetProjectLanguageID(Project project)
+        public string GetProjectLanguageID(EnvDTE.Project project)
         {
             // Asks every known language's extension whether it owns the project. The first match
             // in sorted ID order wins.
@@ -4557,7 +4558,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         /// <param name="project">The project to query.</param>
         /// <returns>The ProjectLoader for the language of the project.</returns>
-        public ProjectLoaderBase GetProjectLoader(Project project)
+        public ProjectLoaderBase GetProjectLoader(EnvDTE.Project project)
         {
             string languageID = GetProjectLanguageID(project);
             LanguageExtensionBase le = GetLanguageExtension(languageID);
@@ -4626,7 +4627,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         /// <param name="project">The Project to query.</param>
         /// <returns>The appropriate ProjectElement if sucessful; otherwise null</returns>
-        public ProjectElement LoadProject(Project project)
+        public ProjectElement LoadProject(EnvDTE.Project project)
         {
             // Miscellaneous-files projects always use the base loader. For other projects a
             // missing language loader falls back to it too. Load exceptions are logged and return

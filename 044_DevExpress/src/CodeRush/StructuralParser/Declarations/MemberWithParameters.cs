@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// The parameters are detail nodes (Param), in order.
 	/// </summary>
 	[Serializable]
-	public abstract class MemberWithParameters : Member, IWithParameters
+	public abstract class MemberWithParameters : Member, IWithParameters, IHasParameters
 	{
 		SourceRange _ParamOpenRange;
 		SourceRange _ParamCloseRange;
@@ -81,5 +81,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		IParameterElementCollection IWithParameters.Parameters { get { return ParameterList.Of(this); } }
+		LanguageElementCollection IHasParameters.Parameters { get { return Parameters; } }
 	}
 }

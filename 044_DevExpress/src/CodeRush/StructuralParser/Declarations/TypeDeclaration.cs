@@ -388,7 +388,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A delegate type: a return type (MemberTypeReference) and parameters, both detail nodes.</summary>
 	[Serializable]
-	public class DelegateDefinition : TypeDeclaration, IDelegateElement
+	public class DelegateDefinition : TypeDeclaration, IDelegateElement, IHasParameters
 	{
 		TypeReferenceExpression _MemberTypeReference;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Controls.Data.Filtering;
 namespace DevExpress.CodeRush.Core.CodeCleanup.OrganizeMembers
 {
     /// <summary>
