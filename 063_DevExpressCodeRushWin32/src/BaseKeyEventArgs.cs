@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.Win32 {
         private int _KeyState;
         private bool _RAltPressed;
         private Keys _ModifierKeys;
-        internal BaseKeyEventArgs(int keyCode, int keyState) {
+        protected internal BaseKeyEventArgs(int keyCode, int keyState) {
             _KeyCode = keyCode;
             _KeyState = keyState;
             // Ctrl and Shift are sampled here at construction, so later changes to the real
@@ -41,7 +41,7 @@ namespace DevExpress.CodeRush.Win32 {
             // is held.
             _RAltPressed = NativeMethods.GetAsyncKeyState(RAltVCode) < 0;
         }
-        internal BaseKeyEventArgs(int keyCode, int keyState, Keys modifierKeys, bool rAltPressed) {
+        protected internal BaseKeyEventArgs(int keyCode, int keyState, Keys modifierKeys, bool rAltPressed) {
             _KeyCode = keyCode;
             _KeyState = keyState;
             _ModifierKeys = modifierKeys;

@@ -314,6 +314,7 @@ namespace DevExpress.CodeRush.Win32 {
 	/// Virtual-key codes (winuser.h VK_*) that the key name helpers test.
 	/// </summary>
 	public static class VirtualKeys {
+		public const int App = 0x5D;
 		public const int Shift = 0x10;
 		public const int Control = 0x11;
 		public const int Menu = 0x12;

@@ -1,4 +1,5 @@
 using DevExpress.CodeRush.Diagnostics.Core;
+using static DevExpress.CodeRush.VSCore.Manager;
 using DevExpress.ZenmeRix.Projects;
 
 namespace DevExpress.CodeRush.Core

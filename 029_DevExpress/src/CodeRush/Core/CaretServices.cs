@@ -1,5 +1,6 @@
 namespace DevExpress.CodeRush.Core {
 	using System;
+	using Property = DevExpress.CodeRush.StructuralParser.Property;
 
 	using EnvDTE;
 	using System.Drawing;

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Text;
 using DevExpress.ZenmeRix.Constants; // TextCommands
 using DevExpress.CodeRush.StructuralParser; // BL SourceModel
+using Attribute = DevExpress.CodeRush.StructuralParser.Attribute;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -3,6 +3,7 @@ using Microsoft.VisualStudio.TextManager.Interop;
 using DevExpress.CodeRush.Win32;
 using System.Runtime.InteropServices;
 using DevExpress.ZenmeRix.Win32;
+using HResult = DevExpress.ZenmeRix.Win32.HResult;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -83,24 +83,24 @@ namespace DevExpress.CodeRush.Core {
             // keys. Any other state, or an unlisted key code, gives an empty name.
             if ((keyState == 0x1000001) || (keyState == unchecked((int)0xc1000001))) {
                 switch (keyCode) {
-                    case KeyCodes.VK_BROWSER_BACK: return "Browse Back";
-                    case KeyCodes.VK_BROWSER_FORWARD: return "Browse Forward";
-                    case KeyCodes.VK_BROWSER_REFRESH: return "Refresh";
-                    case KeyCodes.VK_BROWSER_STOP: return "Stop Browse";
-                    case KeyCodes.VK_BROWSER_SEARCH: return "Search";
-                    case KeyCodes.VK_BROWSER_FAVORITES: return "Favorites";
-                    case KeyCodes.VK_BROWSER_HOME: return "Web/Home";
-                    case KeyCodes.VK_VOLUME_MUTE: return "Mute";
-                    case KeyCodes.VK_VOLUME_DOWN: return "Volume Down";
-                    case KeyCodes.VK_VOLUME_UP: return "Volume Up";
-                    case KeyCodes.VK_MEDIA_NEXT_TRACK: return "Next Track";
-                    case KeyCodes.VK_MEDIA_PREV_TRACK: return "Previous Track";
-                    case KeyCodes.VK_MEDIA_STOP: return "Stop Media";
-                    case KeyCodes.VK_MEDIA_PLAY_PAUSE: return "Play/Pause";
-                    case KeyCodes.VK_LAUNCH_MAIL: return "Mail";
-                    case KeyCodes.VK_LAUNCH_MEDIA_SELECT: return "Media";
-                    case KeyCodes.VK_LAUNCH_APP1: return "My Computer";
-                    case KeyCodes.VK_LAUNCH_APP2: return "Calculator";
+                    case VirtualKeys.BrowserBack: return "Browse Back";
+                    case VirtualKeys.BrowserForward: return "Browse Forward";
+                    case VirtualKeys.BrowserRefresh: return "Refresh";
+                    case VirtualKeys.BrowserStop: return "Stop Browse";
+                    case VirtualKeys.BrowserSearch: return "Search";
+                    case VirtualKeys.BrowserFavorites: return "Favorites";
+                    case VirtualKeys.BrowserHome: return "Web/Home";
+                    case VirtualKeys.VolumeMute: return "Mute";
+                    case VirtualKeys.VolumeDown: return "Volume Down";
+                    case VirtualKeys.VolumeUp: return "Volume Up";
+                    case VirtualKeys.MediaNextTrack: return "Next Track";
+                    case VirtualKeys.MediaPreviousTrack: return "Previous Track";
+                    case VirtualKeys.MediaStop: return "Stop Media";
+                    case VirtualKeys.MediaPlayPause: return "Play/Pause";
+                    case VirtualKeys.LaunchMail: return "Mail";
+                    case VirtualKeys.LaunchMediaSelector: return "Media";
+                    case VirtualKeys.LaunchApplication1: return "My Computer";
+                    case VirtualKeys.LaunchApplication2: return "Calculator";
                 }
             }
             return string.Empty;
@@ -111,9 +111,9 @@ namespace DevExpress.CodeRush.Core {
             return CodeRush.LoaderEngine.Demand(DemandType.CreateNew, KeyboardServices.STR_IDEShortcuts);
         }
         static bool IsModifierKey(int keyCode) {
-            bool result = (keyCode == KeyCodes.VK_CONTROL) || (keyCode == KeyCodes.VK_LCONTROL)
-                || (keyCode == KeyCodes.VK_RCONTROL) || (keyCode == KeyCodes.VK_SHIFT) || (keyCode == KeyCodes.VK_LSHIFT) || (keyCode == KeyCodes.VK_RSHIFT)
-                || (keyCode == KeyCodes.VK_MENU) || (keyCode == KeyCodes.VK_LMENU) || (keyCode == KeyCodes.VK_RMENU);
+            bool result = (keyCode == VirtualKeys.Control) || (keyCode == VirtualKeys.LeftControl)
+                || (keyCode == VirtualKeys.RightControl) || (keyCode == VirtualKeys.Shift) || (keyCode == VirtualKeys.LeftShift) || (keyCode == VirtualKeys.RightShift)
+                || (keyCode == VirtualKeys.Menu) || (keyCode == VirtualKeys.LeftMenu) || (keyCode == VirtualKeys.RightMenu);
             return result;
         }
         static IShortcutEngine _Engine;

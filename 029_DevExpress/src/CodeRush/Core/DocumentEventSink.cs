@@ -32,7 +32,7 @@ namespace DevExpress.CodeRush.Core {
 				/// The idle timer stays off while closing handlers run and is resumed in finally,
 				/// so an exception in a handler cannot leave it disabled.
 				/// </summary>
-				void ehDocumentClosing(Document document) {
+				void ehDocumentClosing(EnvDTE.Document document) {
 					CodeRush.EditorIdleMonitor.DisableIdleTimer();
 					try {
 						FireHandler(EventKey.DocumentClosing, document);
@@ -41,7 +41,7 @@ namespace DevExpress.CodeRush.Core {
 						CodeRush.EditorIdleMonitor.ResumeIdleTimer();
 					}
 				}
-				void ehDocumentOpened(Document document) {
+				void ehDocumentOpened(EnvDTE.Document document) {
 					FireHandler(EventKey.DocumentOpened, document);
 				}
 				/// <summary>
@@ -51,7 +51,7 @@ namespace DevExpress.CodeRush.Core {
 				void ehDocumentOpening(string documentPath, bool readOnly) {
 					FireHandler(EventKey.DocumentOpening, documentPath, readOnly);
 				}
-				void ehDocumentSaved(Document document) {
+				void ehDocumentSaved(EnvDTE.Document document) {
 					FireHandler(EventKey.DocumentSaved, document);
 				}
 			}

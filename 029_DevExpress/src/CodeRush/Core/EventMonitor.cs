@@ -46,7 +46,7 @@ namespace DevExpress.CodeRush.Core
             // The result of the advise call is kept so that unhooking happens only when it
             // succeeded.
             HookRunningDocTableEvents();
-            LogBase<Events.Log>.SendMsg("Event monitor initialized.");
+            LogBase<Diagnostics.Events.Log>.SendMsg("Event monitor initialized.");
         }
 
         protected override internal void FinalizeMonitor(FinalizeCause cause)
@@ -58,7 +58,7 @@ namespace DevExpress.CodeRush.Core
             EventNexus.WindowCreated -= ehWindowCreated;
             // Drops the cached args so a later initialization builds new ones.
             CleanUpEventArgs();
-            LogBase<Events.Log>.SendMsg("Event monitor finalized.");
+            LogBase<Diagnostics.Events.Log>.SendMsg("Event monitor finalized.");
         }
 
         protected override internal string Name
@@ -71,7 +71,7 @@ namespace DevExpress.CodeRush.Core
 
         void LogDesignerHostError()
         {
-            LogBase<Events.Log>.SendErrorWithStackTrace("IDesignerHost interface can't be obtained!");
+            LogBase<Diagnostics.Events.Log>.SendErrorWithStackTrace("IDesignerHost interface can't be obtained!");
         }
 
         #region Event Handlers
@@ -383,7 +383,7 @@ namespace DevExpress.CodeRush.Core
             // before ResetFullName, and the notice is raised even when no document is found.
             if ((grfAttribs & (uint)(int)__VSRDTATTRIB.RDTA_MkDocument) == (uint)__VSRDTATTRIB.RDTA_MkDocument)
             {
-                Events.Log.SendMsg("Document renamed from {0} to {1}", pszMkDocumentOld, pszMkDocumentNew);
+                Diagnostics.Events.Log.SendMsg("Document renamed from {0} to {1}", pszMkDocumentOld, pszMkDocumentNew);
                 Document document = CodeRush.Documents.Get(pszMkDocumentOld);
                 if (document != null)
                     document.ResetFullName();

@@ -12,6 +12,7 @@ using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Interop;
 using DevExpress.ZenmeRix.Win32;
 using SI=Microsoft.VisualStudio.Shell.Interop;
+using HResult = DevExpress.ZenmeRix.Win32.HResult;
 
 namespace DevExpress.CodeRush.Core {
 	// Excellent reference of what's needed to provide a color:

@@ -11,6 +11,7 @@ using DevExpress.ZenmeRix.Interop;
 using DevExpress.ZenmeRix.Win32;
 using SLE = global::Microsoft.VisualStudio.TextManager.Interop;
 using SI = Microsoft.VisualStudio.Shell.Interop;
+using HResult = DevExpress.ZenmeRix.Win32.HResult;
 
 namespace DevExpress.CodeRush.Core {
 	/// <summary>

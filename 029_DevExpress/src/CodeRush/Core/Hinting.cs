@@ -236,7 +236,7 @@ namespace DevExpress.CodeRush.Core
 			TextView view = CodeRush.TextViews.Active;
 			if (view == null)
 				return;
-			Win32.POINT pt = (Win32.POINT)view.GetPointFromLineAndColumn(line, displayColumn);
+			Point pt = view.GetPointFromLineAndColumn(line, displayColumn);
 			Point p = view.ToScreenPoint(pt);
 			PointTo(p, actionHint);
 		}

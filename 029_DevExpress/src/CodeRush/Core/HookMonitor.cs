@@ -7,6 +7,7 @@ using DevExpress.CodeRush.Win32;
 using DevExpress.CodeRush.Win32.Hooks;
 using DevExpress.CodeRush.Win32.Interfaces;
 using DevExpress.ZenmeRix.Win32;
+using HResult = DevExpress.ZenmeRix.Win32.HResult;
 namespace DevExpress.CodeRush.Core {
     /// <summary>
     /// Turns keyboard hook, CBT hook and WinEvent notifications into EventNexus events, and keeps

@@ -863,7 +863,7 @@ namespace DevExpress.CodeRush.Core {
 			}
 		} 
 
-		protected internal virtual void OnCheckProject(Project project, ref bool result) {
+		protected internal virtual void OnCheckProject(EnvDTE.Project project, ref bool result) {
 			if (CheckProject == null)
 				return;
 

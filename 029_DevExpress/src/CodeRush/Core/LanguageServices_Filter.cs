@@ -4583,7 +4583,7 @@ namespace DevExpress.CodeRush.Core
         {
             if (project == null)
                 return;
-            Project ep = GetActiveEnvDTEProject(project);
+            EnvDTE.Project ep = GetActiveEnvDTEProject(project);
             if (ep == null)
                 return;
 
@@ -4597,7 +4597,7 @@ namespace DevExpress.CodeRush.Core
         /// Returns the referenced EnvDTE project given a ZenmeRix project.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public static Project GetActiveEnvDTEProject(ProjectElement project)
+        public static EnvDTE.Project GetActiveEnvDTEProject(ProjectElement project)
         {
             // Matches on FullName with an exact, case-sensitive comparison. project is
             // null-checked only after the solution's projects have been enumerated.
@@ -4611,7 +4611,7 @@ namespace DevExpress.CodeRush.Core
             string projName = project.FullName;
             for (int i = 0; i < count; i++)
             {
-                Project dteProj = envDTEProjects[i] as Project;
+                EnvDTE.Project dteProj = envDTEProjects[i] as EnvDTE.Project;
                 if (dteProj != null)
                 {
                     string current = dteProj.FullName;

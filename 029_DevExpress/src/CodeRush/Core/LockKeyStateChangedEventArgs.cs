@@ -12,13 +12,17 @@ namespace DevExpress.CodeRush.Core {
 		/// reflect the state at read time, not a snapshot from construction.
 		/// </summary>
 		public KeyPosition NumLockPosition {
-			get { return KeyStateEventsManager.Instance.NumLockPosition; }
+			get { return ToKeyPosition(KeyStateEventsManager.Instance.NumLockPosition); }
 		}
 		public KeyPosition CapsLockPosition {
-			get { return KeyStateEventsManager.Instance.CapsLockPosition; }
+			get { return ToKeyPosition(KeyStateEventsManager.Instance.CapsLockPosition); }
 		}
 		public KeyPosition ScrollLockPosition {
-			get { return KeyStateEventsManager.Instance.ScrollLockPosition; }
+			get { return ToKeyPosition(KeyStateEventsManager.Instance.ScrollLockPosition); }
+		}
+		// The Win32 enum lists Up first and this one Down first, so the values map by name.
+		static KeyPosition ToKeyPosition(Win32.KeyPosition position) {
+			return position == Win32.KeyPosition.Down ? KeyPosition.Down : KeyPosition.Up;
 		}
 
 		public DateTime NumLockTransiotion {

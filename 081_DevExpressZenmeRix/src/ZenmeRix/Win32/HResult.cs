@@ -12,5 +12,6 @@ namespace DevExpress.ZenmeRix.Win32 {
 		public static int GetCode(int hr) {
 			return hr & 0xFFFF;
 		}
+		public const int E_NOTIMPL = unchecked((int)0x80004001);
 	}
 }
