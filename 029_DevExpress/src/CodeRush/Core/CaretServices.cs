@@ -93,8 +93,11 @@ namespace DevExpress.CodeRush.Core {
 			TextDocument textDocument = CodeRush.Documents.ActiveTextDocument;
 			if (textDocument == null)	
 				return null;
-			TextSelection textSelection = textDocument.TextDocumentObject.Selection;
-			return textSelection == null ? null : textSelection.ActivePoint.CreateEditPoint();
+			EnvDTE.TextSelection textSelection = textDocument.TextDocumentObject.Selection;
+			if (textSelection == null)
+				return null;
+			EnvDTE.VirtualPoint active = textSelection.ActivePoint;
+			return CodeRush.EditPoints.New(textDocument, active.Line, active.LineCharOffset);
 		}
 		/// <summary>
 		/// The editing and moving methods below do nothing when there is no active text view. No

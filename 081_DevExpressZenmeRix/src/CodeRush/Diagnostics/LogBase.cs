@@ -50,5 +50,44 @@ namespace DevExpress.CodeRush.Diagnostics {
 		public static void SendException(string message, Exception e) {
 			Write("Exception", message + Environment.NewLine + e);
 		}
+		/// <summary>
+		/// Writes at once, on the calling thread (so it may be used while the process is failing).
+		/// </summary>
+		public static void SendExceptionSync(Exception e) {
+			SendException(e);
+		}
+		public static void SendMsg(ImageTypeClass imageType, string format, params object[] args) {
+			Write(Convert.ToString(imageType), Format(format, args));
+		}
+		public static void SendStackTrace(string format, params object[] args) {
+			Write("Message", Format(format, args) + Environment.NewLine + Environment.StackTrace);
+		}
+		public static void SendStackTrace(ImageTypeClass imageType, string format, params object[] args) {
+			Write(Convert.ToString(imageType), Format(format, args) + Environment.NewLine + Environment.StackTrace);
+		}
+		/// <summary>
+		/// The assembly that called into the code that asks: the first assembly on the stack past
+		/// this one and the asker's; empty when there is none.
+		/// </summary>
+		public static string GetExecutingPlugIn() {
+			StackFrame[] frames = new StackTrace(1, false).GetFrames();
+			if (frames == null || frames.Length == 0)
+				return string.Empty;
+			System.Reflection.Assembly logAssembly = typeof(LogBase<T>).Assembly;
+			System.Reflection.Assembly asker = null;
+			foreach (StackFrame frame in frames) {
+				System.Reflection.MethodBase method = frame.GetMethod();
+				if (method == null || method.DeclaringType == null)
+					continue;
+				System.Reflection.Assembly assembly = method.DeclaringType.Assembly;
+				if (assembly == logAssembly)
+					continue;
+				if (asker == null)
+					asker = assembly;
+				else if (assembly != asker)
+					return assembly.GetName().Name;
+			}
+			return string.Empty;
+		}
 	}
 }

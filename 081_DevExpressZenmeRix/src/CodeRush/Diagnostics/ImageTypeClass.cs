@@ -5,6 +5,9 @@ namespace DevExpress.CodeRush.Diagnostics {
 	public class ImageTypeClass {
 		public static readonly ImageTypeClass Success = new ImageTypeClass("Success");
 		public static readonly ImageTypeClass Failure = new ImageTypeClass("Failure");
+		public static readonly ImageTypeClass Note = new ImageTypeClass("Note");
+		public static readonly ImageTypeClass Warning = new ImageTypeClass("Warning");
+		public static readonly ImageTypeClass Error = new ImageTypeClass("Error");
 		readonly string _Name;
 		protected ImageTypeClass() {
 			_Name = GetType().Name;
