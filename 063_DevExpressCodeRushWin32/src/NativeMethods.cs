@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.Win32 {
 	/// The user32, kernel32, gdi32 and OLE calls of the keyboard, hook, timer, clipboard, caret,
 	/// window and region helpers, used by this part and the core.
 	/// </summary>
-	public static class NativeMethods {
+	public static partial class NativeMethods {
 		const string User32 = "user32.dll";
 		const string Kernel32 = "kernel32.dll";
 		const string Gdi32 = "gdi32.dll";

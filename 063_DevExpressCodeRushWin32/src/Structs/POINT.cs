@@ -8,6 +8,16 @@ namespace DevExpress.CodeRush.Win32.Structs {
 	public struct POINT {
 		public int X;
 		public int Y;
+
+		public static explicit operator System.Drawing.Point(POINT point) {
+			return new System.Drawing.Point(point.X, point.Y);
+		}
+		public static explicit operator POINT(System.Drawing.Point point) {
+			POINT result;
+			result.X = point.X;
+			result.Y = point.Y;
+			return result;
+		}
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
@@ -16,6 +26,21 @@ namespace DevExpress.CodeRush.Win32.Structs {
 		public int Top;
 		public int Right;
 		public int Bottom;
+
+		public POINT TopLeft {
+			get {
+				POINT result;
+				result.X = Left;
+				result.Y = Top;
+				return result;
+			}
+		}
+		public System.Drawing.Size Size {
+			get { return new System.Drawing.Size(Right - Left, Bottom - Top); }
+		}
+		public System.Drawing.Rectangle ToRectangle() {
+			return System.Drawing.Rectangle.FromLTRB(Left, Top, Right, Bottom);
+		}
 	}
 
 	public enum WindowPlacementFlags : uint {

@@ -209,11 +209,11 @@ namespace DevExpress.CodeRush.Core {
 			SourceRange delRange = e.Deletion;
 			// -1 means "no single line"; it falls through to GetAllEditPoints.
 			int lineNumber = -1;
-			if (e.ChangeType == TextChangeType.Insertion && insRange.Height == 1)
+			if (e.ChangeType == TextChangeType.Insertion && insRange.LineCount == 1)
 				lineNumber = insRange.Top.Line;
-			else if (e.ChangeType == TextChangeType.Deletion && delRange.Height == 1)
+			else if (e.ChangeType == TextChangeType.Deletion && delRange.LineCount == 1)
 				lineNumber = delRange.Top.Line;
-			else if (e.ChangeType == TextChangeType.Replacement && delRange.Height == 1 && insRange.Height == 1)
+			else if (e.ChangeType == TextChangeType.Replacement && delRange.LineCount == 1 && insRange.LineCount == 1)
 				lineNumber = e.Deletion.Top.Line;
 			if (lineNumber >= 0)
 				return doc.GetRecentEditPoints(lineNumber);

@@ -10,6 +10,7 @@ using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
 using DevExpress.CodeRush.Win32;
+using DevExpress.CodeRush.Win32.Structs;
 using EnvDTE;
 
 namespace DevExpress.CodeRush.Core

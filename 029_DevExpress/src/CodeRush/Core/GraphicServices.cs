@@ -17,6 +17,7 @@ namespace DevExpress.CodeRush.Core
 	using DevExpress.CodeRush.StructuralParser;
 	using System.Windows.Forms;
 	using DevExpress.CodeRush.Win32;
+	using DevExpress.CodeRush.Drawing;
 
 	/// <summary>
 	/// Graphics service: renders text and editor ranges to bitmaps, measures strings and draws
@@ -119,7 +120,7 @@ namespace DevExpress.CodeRush.Core
 			leftPoint = range.Start;
 			rightPoint = range.End;
 			SourceRange discardedCharsRange = range.LogicalRange;
-			if ((view == null) || (range == SourceRange.Empty) || (discardedCharsRange.Height == 1))
+			if ((view == null) || (range == SourceRange.Empty) || (discardedCharsRange.LineCount == 1))
 				return;
 			for (int i = discardedCharsRange.Start.Line; i <= discardedCharsRange.End.Line; i++)
 			{
@@ -166,7 +167,7 @@ namespace DevExpress.CodeRush.Core
 				return;
 			SourceRange discardedCharsRange = range.LogicalRange;
 			pictureRect = GetRectangleFromMaxRange(view, discardedCharsRange, true);
-			if (discardedCharsRange.Height == 1)
+			if (discardedCharsRange.LineCount == 1)
 				return;
 			SourcePoint leftSpace = new SourcePoint(discardedCharsRange.Start.Line, GetLineStartOffset(view, discardedCharsRange.Start.Line));
 			SourcePoint rightSpace = new SourcePoint(discardedCharsRange.End.Line, GetLineEndOffset(view, discardedCharsRange.End.Line));
@@ -446,7 +447,7 @@ namespace DevExpress.CodeRush.Core
 			if ((view == null) || (range == SourceRange.Empty))
 				return Rectangle.Empty;
 			SourceRange discardedCharsRange = range.LogicalRange;
-			if (discardedCharsRange.Height == 1)
+			if (discardedCharsRange.LineCount == 1)
 				return GetRectangleFromRange(view, discardedCharsRange, useDpiCorrection);
 			SourcePoint firstLinePoint, lastLinePoint;
 			GetBorderPoints(view, range, out firstLinePoint, out lastLinePoint);

@@ -11,6 +11,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.Core;
 using DevExpress.CodeRush.Win32;
+using DevExpress.CodeRush.Win32.Structs;
 using DevExpress.ZenmeRix.Localization;
 
 namespace DevExpress.CodeRush.Core

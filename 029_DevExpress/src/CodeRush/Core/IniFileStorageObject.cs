@@ -1,4 +1,5 @@
 using System;
+using DevExpress.CodeRush.Drawing;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Xml;

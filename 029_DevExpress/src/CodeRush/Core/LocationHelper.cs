@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Win32;
+using DevExpress.CodeRush.Win32.Structs;
 using DevExpress.CodeRush.Diagnostics.General;
 
 

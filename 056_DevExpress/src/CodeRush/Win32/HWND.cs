@@ -26,6 +26,12 @@ namespace DevExpress.CodeRush.Win32 {
 		public string ClassName {
 			get { return IsEmpty ? string.Empty : NativeMethods.GetClassName(_Handle); }
 		}
+		/// <summary>
+		/// The client area, in the window's own coordinates (so its top-left is 0, 0).
+		/// </summary>
+		public Structs.RECT ClientRect {
+			get { return NativeMethods.GetClientRect(this); }
+		}
 		public IntPtr SendMessage(WindowMessage message, IntPtr wParam, IntPtr lParam) {
 			return SendMessage(_Handle, (uint)message, wParam, lParam);
 		}
@@ -55,10 +61,23 @@ namespace DevExpress.CodeRush.Win32 {
 		public static bool operator !=(HWND left, HWND right) {
 			return !left.Equals(right);
 		}
+		// Comparing a window with a raw handle compares the handles (both convert either way).
+		public static bool operator ==(HWND left, IntPtr right) {
+			return left._Handle == right;
+		}
+		public static bool operator !=(HWND left, IntPtr right) {
+			return left._Handle != right;
+		}
+		public static bool operator ==(IntPtr left, HWND right) {
+			return left == right._Handle;
+		}
+		public static bool operator !=(IntPtr left, HWND right) {
+			return left != right._Handle;
+		}
 		public static implicit operator HWND(IntPtr handle) {
 			return new HWND(handle);
 		}
-		public static explicit operator IntPtr(HWND window) {
+		public static implicit operator IntPtr(HWND window) {
 			return window._Handle;
 		}
 
