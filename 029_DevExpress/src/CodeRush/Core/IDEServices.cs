@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.Core
     /// window state, whether it is the active application, shows a modal window or an open menu,
     /// whether it debugs, and whether it is shutting down.
     /// </summary>
-    public sealed class IDEServices : Service
+    public sealed class IDEServices : Service, System.Windows.Forms.IWin32Window
     {
         const uint GUI_SYSTEMMENUMODE = 0x00000008;
 

@@ -442,7 +442,7 @@ namespace DevExpress.CodeRush.Core {
         /// An issue counts as affected when the range contains it or intersects it.
         /// </summary>
         bool IssueRangeIntersectsWithDeletion(SourceRange deletionRange, SourceRange issueRange) {
-            return deletionRange.Contains(issueRange) || deletionRange.Intersects(issueRange);
+            return deletionRange.Contains(issueRange) || deletionRange.IntersectsWith(issueRange);
         }
 
         /// <summary>

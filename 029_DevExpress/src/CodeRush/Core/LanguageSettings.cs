@@ -42,7 +42,7 @@ namespace DevExpress.CodeRush.Core
       // The unsigned size is cast to int without a range check; values above int.MaxValue would
       // wrap negative.
       m_IndentSize = (int)langPrefs.uIndentSize;
-      m_IndentStyle = langPrefs.IndentStyle;
+      m_IndentStyle = (IndentStyle)langPrefs.IndentStyle;
       m_InsertTabs = DevExpress.ZenmeRix.Interop.Unmanaged.UInt32ToBool(langPrefs.fInsertTabs);
       // InsertSpaces is never read from the preferences; it is always the inverse of InsertTabs,
       // so the two properties can't both be true or both be false.

@@ -12,7 +12,7 @@ namespace DevExpress.ZenmeRix.Interop {
 		public static int BoolToInt32(bool value) {
 			return value ? TrueAsInt32 : FalseAsInt32;
 		}
-		public static bool Int32ToBool(int value) {
+		public static bool Int32ToBool(this int value) {
 			return value != 0;
 		}
 		public static bool UInt32ToBool(uint value) {
