@@ -3,6 +3,6 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// DeletedMember is zero and is the value of an unset field.
 	/// </summary>
-	public enum ChangeDescriptorType { DeletedMember, NewMember }
+	public enum ChangeDescriptorType { DeletedMember, NewMember, DeleteSymbol = DeletedMember }
 	#endregion
 }

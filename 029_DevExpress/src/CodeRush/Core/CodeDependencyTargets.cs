@@ -7,7 +7,8 @@ namespace DevExpress.CodeRush.Core {
 	/// </summary>
 	[Flags]
 	public enum CodeDependencyTargets {
-		Local = 0
+		Local = 0,
+		ScalarVariables = 1
 	}
 	#endregion
 }

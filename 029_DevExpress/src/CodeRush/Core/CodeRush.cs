@@ -268,7 +268,7 @@ namespace DevExpress.CodeRush.Core
                 if (_VSSettings == null)
                     return "ERROR: ServiceManager must be set before the current Visual Studio version can be retrieved.";
 
-                return DevExpress.CodeRush.Common.VisualStudioManager.GetVisualStudioVersionText(_VSSettings.VisualStudioVersion);
+                return DevExpress.CodeRush.Common.VisualStudioManager.GetVisualStudioVersionText((DevExpress.ZenmeRix.Common.VisualStudioVersion)_VSSettings.VisualStudioVersion);
             }
         }
 

@@ -3,6 +3,6 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// Always is zero and is the value of an unset field.
 	/// </summary>
-	public enum EditorHintShowOptions { Always, NoEditorHintActive, ContainerChanged, HintTargetChanged }
+	public enum EditorHintShowOptions { Always, NoEditorHintActive, ContainerChanged, HintTargetChanged, NewHint }
 	#endregion
 }

@@ -3036,7 +3036,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         public bool HasManagedPointers()
         {
-            return DevExpress.CodeRush.StructuralParser.ParserServices.VSSettingsService.VersionGreaterThan(VisualStudioVersion.VS2003);
+            return DevExpress.CodeRush.StructuralParser.ParserServices.VSSettingsService.VersionGreaterThan(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2003);
         }
 
         /// <summary>

@@ -17,5 +17,6 @@ namespace DevExpress.CodeRush.Core {
     /// The row is regared as the last row in a group.
     /// </summary>
     LastRow,
+    Standard = Normal,
   }
 }

@@ -6,6 +6,7 @@ namespace DevExpress.CodeRush.Core {
   /// </summary>
   [Flags]
   public enum TextCommitFlags {
+    None = 0,
     /// <summary>
     /// The operation is committed after the file is saved.
     /// </summary>
