@@ -9,6 +9,7 @@ namespace DevExpress.CodeRush.Core
     using System.Security.Permissions;
     using DevExpress.CodeRush.Core.Replacement;
     using DevExpress.CodeRush.StructuralParser;
+    using DevExpress.CodeRush.Helpers;
     using DevExpress.CodeRush.Interop.OLE.Helpers;
     using DevExpress.Refactor.Core;
     using System.CodeDom.Compiler;
