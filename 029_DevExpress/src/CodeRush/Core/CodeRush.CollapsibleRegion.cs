@@ -65,7 +65,7 @@ namespace DevExpress.CodeRush.Core
             if (Collapsed)
                 return;
             // hrsDefault is the state this class treats as collapsed.
-            VsHiddenRegion.SetState((uint)HIDDEN_REGION_STATE.hrsDefault, (uint)(undoable ? CHANGE_UNDOABLE.CU_UNDOABLE : CHANGE_UNDOABLE.CU_NOTUNDOABLE));
+            VsHiddenRegion.SetState((uint)HIDDEN_REGION_STATE.hrsDefault, (uint)(undoable ? CHANGE_HIDDEN_REGION_FLAGS.chrDefault : CHANGE_HIDDEN_REGION_FLAGS.chrNonUndoable));
         }
         public override void Collapse()
         {
@@ -76,7 +76,7 @@ namespace DevExpress.CodeRush.Core
         {
             if (Expanded)
                 return;
-            VsHiddenRegion.SetState((uint)HIDDEN_REGION_STATE.hrsExpanded, (uint)(undoable ? CHANGE_UNDOABLE.CU_UNDOABLE : CHANGE_UNDOABLE.CU_NOTUNDOABLE));
+            VsHiddenRegion.SetState((uint)HIDDEN_REGION_STATE.hrsExpanded, (uint)(undoable ? CHANGE_HIDDEN_REGION_FLAGS.chrDefault : CHANGE_HIDDEN_REGION_FLAGS.chrNonUndoable));
         }
         public override void Expand()
         {
