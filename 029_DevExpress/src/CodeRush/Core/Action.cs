@@ -467,7 +467,7 @@ namespace DevExpress.CodeRush.Core {
         case vsCommandExecOption.vsCommandExecOptionPromptUser:
           promptOption = ActionPromptOption.PromptUser;
           break;
-        case vsCommandExecOption.vsCommandExecOptionDoNotPromptUser:
+        case vsCommandExecOption.vsCommandExecOptionDoPromptUser: // value 2: run without prompting
           promptOption = ActionPromptOption.DoNotPrompt;
           break;
       }

@@ -1223,8 +1223,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         public IEnumerator GetEnumerator()
         {
-            IDictionaryEnumerator it = Documents.ToDictionaryEnumerator();
-            return new DictionaryValueEnumerator(it);
+            return Documents.Values.GetEnumerator();
         }
 
         #region Compatibility
