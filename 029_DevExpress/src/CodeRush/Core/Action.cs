@@ -155,10 +155,10 @@ namespace DevExpress.CodeRush.Core {
       // empty or invalid bitmap leaves the current face untouched.
       TransparentBitmap image = TransparentBitmapHelper.GetAnyBitmap16x16(ImageIndex, _Image);
       if (image != null && image.Bitmap != null && !image.IsEmptyBitmap && image.IsValidBitmap) {
-        // Buttons in AutomaticImageStyle keep their style; every other style is switched so the
+        // Buttons in the Automatic style keep their style; every other style is switched so the
         // image is shown.
-        if (_MenuButton.Style != ButtonStyle.AutomaticImageStyle)
-          _MenuButton.Style = ButtonStyle.ImageOnlyStretched;
+        if (_MenuButton.Style != ButtonStyle.Automatic)
+          _MenuButton.Style = ButtonStyle.Icon;
         if (image.MaskBitmap == null)
           _MenuButton.SetFace(image.Bitmap);
         else

@@ -78,7 +78,7 @@ namespace DevExpress.CodeRush.Core
         /// Assigning null stores an empty array. The setter keeps a duplicate of the array, whereas
         /// the constructor keeps the caller's array.
         /// </summary>
-        public string[] Extras {get{return _Extras;} set {if(value == null)value = new string[] {};_Extras = DevExpress.CodeRush.StrUtil.DuplicateArray(value);}}
+        public string[] Extras {get{return _Extras;} set {if(value == null)value = new string[] {};_Extras = CodeRush.StrUtil.DuplicateArray(value);}}
         public Alias Clone()
         {
             Alias lClone = new Alias();

@@ -316,7 +316,7 @@ namespace DevExpress.CodeRush.Core
 
         public IEnumerable<IElement> GetEnumerable(IElement element)
         {
-            return this.GetEnumerable(element, null);
+            return this.GetEnumerable(element, (IElementFilter)null);
         }
 
         public IEnumerable<IElement> GetEnumerable(IElement element, IElementFilter filter)
