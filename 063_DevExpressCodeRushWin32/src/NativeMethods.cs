@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.Win32 {
 	/// The user32, kernel32, gdi32 and OLE calls of the keyboard, hook, timer, clipboard, caret,
 	/// window and region helpers, used by this part and the core.
 	/// </summary>
-	public static class NativeMethods {
+	public static partial class NativeMethods {
 		const string User32 = "user32.dll";
 		const string Kernel32 = "kernel32.dll";
 		const string Gdi32 = "gdi32.dll";
@@ -294,11 +294,19 @@ namespace DevExpress.CodeRush.Win32 {
 	/// <summary>
 	/// The window messages the helper windows handle (winuser.h).
 	/// </summary>
-	internal enum WindowMessage {
+	public enum WindowMessage {
+		None = 0,
 		WM_DESTROY = 0x0002,
 		WM_CLOSE = 0x0010,
+		MouseActivate = 0x0021,
+		NCHitTest = 0x0084,
+		WM_KEYDOWN = 0x0100,
+		WM_KEYUP = 0x0101,
+		WM_CHAR = 0x0102,
 		WM_TIMER = 0x0113,
 		WM_DESTROYCLIPBOARD = 0x0307,
+		WM_DRAWCLIPBOARD = 0x0308,
+		WM_CHANGECBCHAIN = 0x030D,
 		WM_CLIPBOARDUPDATE = 0x031D
 	}
 
@@ -306,6 +314,7 @@ namespace DevExpress.CodeRush.Win32 {
 	/// Virtual-key codes (winuser.h VK_*) that the key name helpers test.
 	/// </summary>
 	public static class VirtualKeys {
+		public const int App = 0x5D;
 		public const int Shift = 0x10;
 		public const int Control = 0x11;
 		public const int Menu = 0x12;

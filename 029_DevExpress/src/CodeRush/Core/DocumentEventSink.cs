@@ -10,10 +10,29 @@ namespace DevExpress.CodeRush.Core {
 				DocumentEvents m_DocumentEvents;
 				protected override string Name { get { return "Document"; } }
 				/// <summary>
+				/// A null document asks the IDE for the events of every document.
+				/// </summary>
+				protected override void Start() {
+					m_DocumentEvents = CodeRush.ApplicationObject.Events.get_DocumentEvents(null);
+					m_DocumentEvents.DocumentClosing += ehDocumentClosing;
+					m_DocumentEvents.DocumentOpened += ehDocumentOpened;
+					m_DocumentEvents.DocumentOpening += ehDocumentOpening;
+					m_DocumentEvents.DocumentSaved += ehDocumentSaved;
+				}
+				protected override void Stop() {
+					if (m_DocumentEvents == null)
+						return;
+					m_DocumentEvents.DocumentClosing -= ehDocumentClosing;
+					m_DocumentEvents.DocumentOpened -= ehDocumentOpened;
+					m_DocumentEvents.DocumentOpening -= ehDocumentOpening;
+					m_DocumentEvents.DocumentSaved -= ehDocumentSaved;
+					m_DocumentEvents = null;
+				}
+				/// <summary>
 				/// The idle timer stays off while closing handlers run and is resumed in finally,
 				/// so an exception in a handler cannot leave it disabled.
 				/// </summary>
-				void ehDocumentClosing(Document document) {
+				void ehDocumentClosing(EnvDTE.Document document) {
 					CodeRush.EditorIdleMonitor.DisableIdleTimer();
 					try {
 						FireHandler(EventKey.DocumentClosing, document);
@@ -22,7 +41,7 @@ namespace DevExpress.CodeRush.Core {
 						CodeRush.EditorIdleMonitor.ResumeIdleTimer();
 					}
 				}
-				void ehDocumentOpened(Document document) {
+				void ehDocumentOpened(EnvDTE.Document document) {
 					FireHandler(EventKey.DocumentOpened, document);
 				}
 				/// <summary>
@@ -32,7 +51,7 @@ namespace DevExpress.CodeRush.Core {
 				void ehDocumentOpening(string documentPath, bool readOnly) {
 					FireHandler(EventKey.DocumentOpening, documentPath, readOnly);
 				}
-				void ehDocumentSaved(Document document) {
+				void ehDocumentSaved(EnvDTE.Document document) {
 					FireHandler(EventKey.DocumentSaved, document);
 				}
 			}

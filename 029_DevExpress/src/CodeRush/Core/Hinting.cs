@@ -10,6 +10,7 @@ namespace DevExpress.CodeRush.Core
 	using System.ComponentModel.Design;
 	using System.Drawing.Imaging;
 	using DevExpress.CodeRush.Diagnostics.Core;
+	using DevExpress.CodeRush.StructuralParser;
 
 	/// <summary>
 	/// Designable action hint that forwards pointing requests to the shared action hint service.
@@ -235,7 +236,7 @@ namespace DevExpress.CodeRush.Core
 			TextView view = CodeRush.TextViews.Active;
 			if (view == null)
 				return;
-			Win32.POINT pt = (Win32.POINT)view.GetPointFromLineAndColumn(line, displayColumn);
+			Point pt = view.GetPointFromLineAndColumn(line, displayColumn);
 			Point p = view.ToScreenPoint(pt);
 			PointTo(p, actionHint);
 		}

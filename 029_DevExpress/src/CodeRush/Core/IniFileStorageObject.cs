@@ -1,4 +1,5 @@
 using System;
+using DevExpress.CodeRush.Drawing;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Xml;
@@ -6,9 +7,7 @@ using System.IO;
 using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.ZenmeRix.IO;
-using DevExpress.CodeRush.Drawing;
 using DevExpress.CodeRush.Diagnostics.Core;
-using DevExpress.CodeRush.Core.Storage;
 using DevExpress.CodeRush.Common;
 using System.Web;
 

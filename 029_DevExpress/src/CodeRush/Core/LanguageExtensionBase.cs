@@ -10,6 +10,7 @@ namespace DevExpress.CodeRush.Core {
 	using EnvDTE80;
 
 	using DevExpress.CodeRush.StructuralParser;
+	using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 	using Tuple = System.Tuple<string, string>;
 
 	public abstract class LanguageExtensionBase : ExtensionBase {
@@ -862,7 +863,7 @@ namespace DevExpress.CodeRush.Core {
 			}
 		} 
 
-		protected internal virtual void OnCheckProject(Project project, ref bool result) {
+		protected internal virtual void OnCheckProject(EnvDTE.Project project, ref bool result) {
 			if (CheckProject == null)
 				return;
 

@@ -8,6 +8,7 @@ using EnvDTE;
 using DevExpress.CodeRush.Common;
 using System.Runtime.InteropServices;
 using DevExpress.CodeRush.StructuralParser;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 using System.CodeDom.Compiler;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using System.Collections.Specialized;
@@ -327,7 +328,7 @@ namespace DevExpress.CodeRush.Core
                 range.ToString(), System.IO.Path.GetFileName(doc.FullName), doc.Language);
         }
 
-        private ProjectElement LoadMiscProject(Project project)
+        private ProjectElement LoadMiscProject(EnvDTE.Project project)
         {
             if (project == null)
                 return null;
@@ -3035,7 +3036,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         public bool HasManagedPointers()
         {
-            return DevExpress.CodeRush.StructuralParser.ParserServices.VSSettingsService.VersionGreaterThan(VisualStudioVersion.VS2003);
+            return DevExpress.CodeRush.StructuralParser.ParserServices.VSSettingsService.VersionGreaterThan(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2003);
         }
 
         /// <summary>
@@ -4524,7 +4525,7 @@ namespace DevExpress.CodeRush.Core
         /// <summary>
         /// Returns the languageID of the specified project.
         /// </summary>
-        public string GetProjectLanguageID(Project project)
+        public string GetProjectLanguageID(EnvDTE.Project project)
         {
             // Asks every known language's extension whether it owns the project. The first match
             // in sorted ID order wins.
@@ -4557,7 +4558,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         /// <param name="project">The project to query.</param>
         /// <returns>The ProjectLoader for the language of the project.</returns>
-        public ProjectLoaderBase GetProjectLoader(Project project)
+        public ProjectLoaderBase GetProjectLoader(EnvDTE.Project project)
         {
             string languageID = GetProjectLanguageID(project);
             LanguageExtensionBase le = GetLanguageExtension(languageID);
@@ -4582,7 +4583,7 @@ namespace DevExpress.CodeRush.Core
         {
             if (project == null)
                 return;
-            Project ep = GetActiveEnvDTEProject(project);
+            EnvDTE.Project ep = GetActiveEnvDTEProject(project);
             if (ep == null)
                 return;
 
@@ -4596,7 +4597,7 @@ namespace DevExpress.CodeRush.Core
         /// Returns the referenced EnvDTE project given a ZenmeRix project.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public static Project GetActiveEnvDTEProject(ProjectElement project)
+        public static EnvDTE.Project GetActiveEnvDTEProject(ProjectElement project)
         {
             // Matches on FullName with an exact, case-sensitive comparison. project is
             // null-checked only after the solution's projects have been enumerated.
@@ -4610,7 +4611,7 @@ namespace DevExpress.CodeRush.Core
             string projName = project.FullName;
             for (int i = 0; i < count; i++)
             {
-                Project dteProj = envDTEProjects[i] as Project;
+                EnvDTE.Project dteProj = envDTEProjects[i] as EnvDTE.Project;
                 if (dteProj != null)
                 {
                     string current = dteProj.FullName;
@@ -4626,7 +4627,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         /// <param name="project">The Project to query.</param>
         /// <returns>The appropriate ProjectElement if sucessful; otherwise null</returns>
-        public ProjectElement LoadProject(Project project)
+        public ProjectElement LoadProject(EnvDTE.Project project)
         {
             // Miscellaneous-files projects always use the base loader. For other projects a
             // missing language loader falls back to it too. Load exceptions are logged and return

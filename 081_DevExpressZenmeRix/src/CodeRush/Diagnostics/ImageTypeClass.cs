@@ -6,6 +6,9 @@ namespace DevExpress.CodeRush.Diagnostics {
 		public static readonly ImageTypeClass Success = new ImageTypeClass("Success");
 		public static readonly ImageTypeClass Failure = new ImageTypeClass("Failure");
 		public static readonly ImageTypeClass Window = new ImageTypeClass("Window");
+		public static readonly ImageTypeClass Note = new ImageTypeClass("Note");
+		public static readonly ImageTypeClass Warning = new ImageTypeClass("Warning");
+		public static readonly ImageTypeClass Error = new ImageTypeClass("Error");
 		readonly string _Name;
 		protected ImageTypeClass() {
 			_Name = GetType().Name;
