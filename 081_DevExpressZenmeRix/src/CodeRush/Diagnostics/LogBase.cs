@@ -64,12 +64,6 @@ namespace DevExpress.CodeRush.Diagnostics {
 		public static void SendExceptionSync(Exception e) {
 			SendException(e);
 		}
-		public static void SendMsg(ImageTypeClass imageType, string format, params object[] args) {
-			Write(Convert.ToString(imageType), Format(format, args));
-		}
-		public static void SendStackTrace(string format, params object[] args) {
-			Write("Message", Format(format, args) + Environment.NewLine + Environment.StackTrace);
-		}
 		public static void SendStackTrace(ImageTypeClass imageType, string format, params object[] args) {
 			Write(Convert.ToString(imageType), Format(format, args) + Environment.NewLine + Environment.StackTrace);
 		}
