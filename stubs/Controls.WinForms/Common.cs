@@ -462,13 +462,25 @@ namespace DevExpress.ZenmeRix.Controls.Utils.Design {
 			ImageListAttribute attribute = context.PropertyDescriptor == null ? null : (ImageListAttribute)context.PropertyDescriptor.Attributes[typeof(ImageListAttribute)];
 			PropertyDescriptor imagesProperty = attribute == null ? null : TypeDescriptor.GetProperties(context.Instance)[attribute.DataMember];
 			int count = ImageCollectionBase.GetImageListImageCount(imagesProperty == null ? null : imagesProperty.GetValue(context.Instance));
-			ListBox list = new ListBox { BorderStyle = BorderStyle.None };
+			ObjectPickerControl list = CreateObjectPickerControl(context, value);
 			list.Items.Add(-1);
 			for(int i = 0; i < count; i++) list.Items.Add(i);
-			list.SelectedItem = value;
+			list.SelectedItem = list.InitialValue;
 			list.Click += delegate { service.CloseDropDown(); };
 			service.DropDownControl(list);
 			return list.SelectedItem ?? value;
 		}
+		/// <summary>Makes the drop-down list; value is the one it starts on.</summary>
+		protected virtual ObjectPickerControl CreateObjectPickerControl(ITypeDescriptorContext context, object value) {
+			return new ObjectPickerControl(value);
+		}
+	}
+	/// <summary>The drop-down list an editor picks a value from.</summary>
+	public class ObjectPickerControl : ListBox {
+		public ObjectPickerControl(object initialValue) {
+			BorderStyle = BorderStyle.None;
+			InitialValue = initialValue;
+		}
+		public object InitialValue { get; private set; }
 	}
 }

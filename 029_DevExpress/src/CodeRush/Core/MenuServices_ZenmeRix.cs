@@ -10,7 +10,6 @@ namespace DevExpress.CodeRush.Core {
 	using Microsoft.Win32;
 	using System.Threading;
 	using Log = DevExpress.CodeRush.Diagnostics.Menus.Log;
-  using ContextService = DevExpress.CodeRush.VSCore.ContextService;
 
 	public sealed class MenuServices : Service {
 		const string URL_CommunityPlugins = "http://code.google.com/p/dxcorecommunityplugins";

@@ -13,6 +13,20 @@ namespace DevExpress.CodeRush.Core {
 			class MiscellaneousFileEventSink : VSEventSink {
 				ProjectItemsEvents m_MiscellaneousFilesEvents;
 				protected override string Name { get { return "Miscellaneous Files"; } }
+				protected override void Start() {
+					m_MiscellaneousFilesEvents = CodeRush.ApplicationObject.Events.MiscFilesEvents;
+					m_MiscellaneousFilesEvents.ItemAdded += ehItemAdded;
+					m_MiscellaneousFilesEvents.ItemRemoved += ehItemRemoved;
+					m_MiscellaneousFilesEvents.ItemRenamed += ehItemRenamed;
+				}
+				protected override void Stop() {
+					if (m_MiscellaneousFilesEvents == null)
+						return;
+					m_MiscellaneousFilesEvents.ItemAdded -= ehItemAdded;
+					m_MiscellaneousFilesEvents.ItemRemoved -= ehItemRemoved;
+					m_MiscellaneousFilesEvents.ItemRenamed -= ehItemRenamed;
+					m_MiscellaneousFilesEvents = null;
+				}
 
 				void ehItemAdded(ProjectItem projectItem) {
 					FireHandler(EventKey.MiscFileAdded, projectItem);

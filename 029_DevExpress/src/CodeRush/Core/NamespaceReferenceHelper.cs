@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Xml;
+using XmlNode = System.Xml.XmlNode;
 
 using DevExpress.CodeRush.StructuralParser;
 #endregion

@@ -12,6 +12,23 @@ namespace DevExpress.CodeRush.Core {
 			class OutputWindowEventSink : VSEventSink {
 				OutputWindowEvents m_OutputWindowEvents;
 				protected override string Name { get { return "Output Window"; } }
+				/// <summary>
+				/// An empty pane name asks the IDE for the events of every pane.
+				/// </summary>
+				protected override void Start() {
+					m_OutputWindowEvents = CodeRush.ApplicationObject.Events.get_OutputWindowEvents("");
+					m_OutputWindowEvents.PaneAdded += ehPaneAdded;
+					m_OutputWindowEvents.PaneClearing += ehPaneClearing;
+					m_OutputWindowEvents.PaneUpdated += ehPaneUpdated;
+				}
+				protected override void Stop() {
+					if (m_OutputWindowEvents == null)
+						return;
+					m_OutputWindowEvents.PaneAdded -= ehPaneAdded;
+					m_OutputWindowEvents.PaneClearing -= ehPaneClearing;
+					m_OutputWindowEvents.PaneUpdated -= ehPaneUpdated;
+					m_OutputWindowEvents = null;
+				}
 
 				void ehPaneAdded(OutputWindowPane pane) {
 					FireHandler(EventKey.OutputWindowPaneAdded, pane);

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Core.Design;
-using DevExpress.Utils;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -3,7 +3,6 @@ using DevExpress.ZenmeRix;
 using System.Drawing;
 using System.Collections.Generic;
 using DevExpress.ZenmeRix.Adornments;
-using DevExpress.Base.Collections;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.Core;

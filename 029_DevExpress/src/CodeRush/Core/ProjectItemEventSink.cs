@@ -25,6 +25,37 @@ namespace DevExpress.CodeRush.Core {
                     AddProjectItemEvents("WebsiteItemsEvents", "Visual Studio 2005 Web Projects");
                 }
                 protected override string Name { get { return "Project Items"; } }
+                protected override void Stop() {
+                    if (m_ProjectItemEventsTable == null)
+                        return;
+                    foreach (ProjectItemsEvents events in m_ProjectItemEventsTable.Values) {
+                        events.ItemAdded -= ehItemAdded;
+                        events.ItemRemoved -= ehItemRemoved;
+                        events.ItemRenamed -= ehItemRenamed;
+                    }
+                    m_ProjectItemEventsTable = null;
+                }
+                /// <summary>
+                /// A project kind the IDE does not know throws; that kind is logged and skipped so
+                /// the others are still hooked.
+                /// </summary>
+                void AddProjectItemEvents(string eventsName, string language) {
+                    ProjectItemsEvents events;
+                    try {
+                        events = CodeRush.ApplicationObject.Events.GetObject(eventsName) as ProjectItemsEvents;
+                    }
+                    catch (System.Exception) {
+                        events = null;
+                    }
+                    if (events == null) {
+                        Log.Send(string.Format("No project item events for {0}.", language));
+                        return;
+                    }
+                    events.ItemAdded += ehItemAdded;
+                    events.ItemRemoved += ehItemRemoved;
+                    events.ItemRenamed += ehItemRenamed;
+                    m_ProjectItemEventsTable[eventsName] = events;
+                }
                 /// <summary>
                 /// All hooked languages share these handlers, so subscribers cannot tell which
                 /// language raised the event.

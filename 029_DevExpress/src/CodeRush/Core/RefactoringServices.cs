@@ -6,6 +6,7 @@ using System.CodeDom;
 using System.Text;
 
 using EnvDTE;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 using EnvDTE80;
 
 using DevExpress.CodeRush.StructuralParser;

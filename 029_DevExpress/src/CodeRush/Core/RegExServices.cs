@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 
 using DevExpress.CodeRush.Common;
 
-using ZenmeRix.Progress;
 
 using DevExpress.CodeRush.Diagnostics.RegEx;
 

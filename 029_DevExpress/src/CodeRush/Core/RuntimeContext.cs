@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.Core.Internal;
 
 namespace DevExpress.CodeRush.Core
 {

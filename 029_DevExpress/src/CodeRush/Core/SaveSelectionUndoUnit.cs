@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Interop;
 using DevExpress.CodeRush.Core;
 
-using IOleCommandTarget = DevExpress.CodeRush.Interop.OLE.Helpers.IOleCommandTarget;
+using IOleCommandTarget = DevExpress.CodeRush.Interop.OLE.IOleCommandTarget;
 using IOleUndoUnit = Microsoft.VisualStudio.OLE.Interop.IOleUndoUnit;
 using DevExpress.CodeRush.Interop.OLE.Helpers;
 using DevExpress.CodeRush.StructuralParser;

@@ -1,7 +1,6 @@
 using DevExpress.CodeRush.Common;
 
 using System.Drawing;
-using DevExpress.IntelliRush.Core;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -1,10 +1,8 @@
 using System;
 using DevExpress.CodeRush.Diagnostics.Core;
-using DevExpress.CodeRush.Extensions;
 using System.Collections;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.VisualStudio;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -1,4 +1,5 @@
 using EnvDTE;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 using DevExpress.CodeRush.StructuralParser;
 using Debug=System.Diagnostics.Debug;
 using DevExpress.CodeRush.Core.Replacement;

@@ -11,6 +11,30 @@ namespace DevExpress.CodeRush.Core {
 				SolutionEvents m_SolutionEvents;
 				bool _IsSolutionOpened;
 				protected override string Name { get { return "Solution"; } }
+				protected override void Start() {
+					m_SolutionEvents = CodeRush.ApplicationObject.Events.SolutionEvents;
+					m_SolutionEvents.AfterClosing += ehAfterClosing;
+					m_SolutionEvents.BeforeClosing += ehBeforeClosing;
+					m_SolutionEvents.Opened += ehOpened;
+					m_SolutionEvents.ProjectAdded += ehProjectAdded;
+					m_SolutionEvents.ProjectRemoved += ehProjectRemoved;
+					m_SolutionEvents.ProjectRenamed += ehProjectRenamed;
+					m_SolutionEvents.QueryCloseSolution += ehQueryCloseSolution;
+					m_SolutionEvents.Renamed += ehRenamed;
+				}
+				protected override void Stop() {
+					if (m_SolutionEvents == null)
+						return;
+					m_SolutionEvents.AfterClosing -= ehAfterClosing;
+					m_SolutionEvents.BeforeClosing -= ehBeforeClosing;
+					m_SolutionEvents.Opened -= ehOpened;
+					m_SolutionEvents.ProjectAdded -= ehProjectAdded;
+					m_SolutionEvents.ProjectRemoved -= ehProjectRemoved;
+					m_SolutionEvents.ProjectRenamed -= ehProjectRenamed;
+					m_SolutionEvents.QueryCloseSolution -= ehQueryCloseSolution;
+					m_SolutionEvents.Renamed -= ehRenamed;
+					m_SolutionEvents = null;
+				}
 				void ehAfterClosing() {
 					FireHandler(EventKey.SolutionAfterClosing, null);
 					_IsSolutionOpened = false;

@@ -12,6 +12,20 @@ namespace DevExpress.CodeRush.Core {
 			class SolutionItemEventSink : VSEventSink {
 				ProjectItemsEvents m_SolutionItemEvents;
 				protected override string Name { get { return "Solution Items"; } }
+				protected override void Start() {
+					m_SolutionItemEvents = CodeRush.ApplicationObject.Events.SolutionItemsEvents;
+					m_SolutionItemEvents.ItemAdded += ehItemAdded;
+					m_SolutionItemEvents.ItemRemoved += ehItemRemoved;
+					m_SolutionItemEvents.ItemRenamed += ehItemRenamed;
+				}
+				protected override void Stop() {
+					if (m_SolutionItemEvents == null)
+						return;
+					m_SolutionItemEvents.ItemAdded -= ehItemAdded;
+					m_SolutionItemEvents.ItemRemoved -= ehItemRemoved;
+					m_SolutionItemEvents.ItemRenamed -= ehItemRenamed;
+					m_SolutionItemEvents = null;
+				}
 				void ehItemAdded(ProjectItem projectItem) {
 					FireHandler(EventKey.SolutionItemAdded, projectItem);
 				}

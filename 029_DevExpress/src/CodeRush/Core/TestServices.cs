@@ -601,7 +601,7 @@ namespace DevExpress.CodeRush.Core {
     }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class TestSolutionAttribute : Attribute {
+    public class TestSolutionAttribute : System.Attribute {
         public string Location;
         public string FileName;
         public string[] Extensions = null;

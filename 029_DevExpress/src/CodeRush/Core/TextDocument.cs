@@ -18,7 +18,6 @@ using EnvDTE;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.VSCore;
-using DevExpress.CodeRush.VSCore.Manager;
 using DevExpress.ZenmeRix;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Collections;

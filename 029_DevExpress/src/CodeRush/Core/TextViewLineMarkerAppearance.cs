@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
 using DevExpress.CodeRush.Common;
-using DevExpress.ZenmeRix.Controls.Main;
-using DevExpress.Internal.Settings;
 
 namespace DevExpress.CodeRush.Core {
 	/// <summary>

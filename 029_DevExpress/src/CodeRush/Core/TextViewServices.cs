@@ -1,7 +1,6 @@
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Interop;
-using DevExpress.ZenmeRix.Parser.Visual;
 using DevExpress.ZenmeRix.Win32;
 using Microsoft.VisualStudio.Shell;
 using System;

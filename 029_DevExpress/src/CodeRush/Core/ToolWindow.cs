@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Diagnostics.ToolWindows;
-using DevExpress.CodeRush.VSCore.Win32;
 using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Interop;

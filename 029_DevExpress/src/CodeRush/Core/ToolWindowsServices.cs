@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Menus;
 using EnvDTE;
 using System.Collections;
-using DevExpress.ZenmeRix.Utils;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Diagnostics.ToolWindows;
 using System.Security.Permissions;

@@ -13,10 +13,10 @@ using DevExpress.CodeRush.Interop;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Common;
-using DevExpress.ZenmeRix.Decompiler;
 using DevExpress.ZenmeRix.Interop;
 using DevExpress.ZenmeRix.Win32;
 using EnvDTE;
+using Property = EnvDTE.Property;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.TextManager.Interop;
 

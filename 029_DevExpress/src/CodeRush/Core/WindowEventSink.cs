@@ -22,6 +22,35 @@ namespace DevExpress.CodeRush.Core {
 					m_OpenedWindows = new List<Window>();
 				}
 				protected override string Name { get { return "Window"; } }
+				/// <summary>
+				/// Besides relaying the events, the sink keeps its window stack up to date from them.
+				/// </summary>
+				protected override void Start() {
+					m_WindowEvents = CodeRush.ApplicationObject.Events.get_WindowEvents(null);
+					m_WindowEvents.WindowActivated += ehWindowActivated;
+					m_WindowEvents.WindowClosing += ehWindowClosing;
+					m_WindowEvents.WindowCreated += ehWindowCreated;
+					m_WindowEvents.WindowMoved += ehWindowMoved;
+					m_WindowEvents.WindowActivated += ehTrackActivated;
+					m_WindowEvents.WindowClosing += CloseWindow;
+					m_WindowEvents.WindowCreated += CreateWindow;
+				}
+				protected override void Stop() {
+					if (m_WindowEvents == null)
+						return;
+					m_WindowEvents.WindowActivated -= ehWindowActivated;
+					m_WindowEvents.WindowClosing -= ehWindowClosing;
+					m_WindowEvents.WindowCreated -= ehWindowCreated;
+					m_WindowEvents.WindowMoved -= ehWindowMoved;
+					m_WindowEvents.WindowActivated -= ehTrackActivated;
+					m_WindowEvents.WindowClosing -= CloseWindow;
+					m_WindowEvents.WindowCreated -= CreateWindow;
+					m_WindowEvents = null;
+					m_OpenedWindows.Clear();
+				}
+				void ehTrackActivated(Window gotFocus, Window lostFocus) {
+					ActivateWindow(lostFocus, gotFocus);
+				}
 
 				Window PeekWindow() {
 					if (m_OpenedWindows == null)

@@ -1,7 +1,6 @@
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.Core;
-using DevExpress.CodeRush.Management;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.XPO;
 

@@ -8,7 +8,6 @@ using System.Web;
 using System.Xml;
 using System.Xml.Serialization;
 
-using DevExpress.IntelliRush.Core;
 
 using DevExpress.CodeRush.Drawing;
 using DevExpress.CodeRush.Common;

@@ -4,7 +4,6 @@ using DevExpress.CodeRush.Common;
 using System.Collections;
 using DevExpress.CodeRush.Drawing;
 using DevExpress.CodeRush.Diagnostics;
-using DevExpress.CodeRush.Controls;
 using System.Globalization;
 using System.Collections.Generic;
 

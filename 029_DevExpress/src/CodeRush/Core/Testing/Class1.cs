@@ -8,6 +8,7 @@ using EnvDTE;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Diagnostics.Core;
+using Version = System.Version;
 
 namespace DevExpress.CodeRush.Core.Testing
 {

@@ -300,6 +300,8 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 				directive = new RegisterDirective();
 			else if (string.Equals(name, "Master", StringComparison.OrdinalIgnoreCase))
 				directive = new MasterDirective();
+			else if (string.Equals(name, "Import", StringComparison.OrdinalIgnoreCase))
+				directive = new AspImportDirective();
 			else
 				directive = new AspDirective(name);
 			directive.Name = name;

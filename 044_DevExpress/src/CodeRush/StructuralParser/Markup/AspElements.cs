@@ -24,6 +24,17 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override LanguageElementType ElementType { get { return LanguageElementType.RegisterDirective; } }
 	}
 
+	/// <summary>The &lt;%@ Import Namespace="..." %&gt; directive; Namespace is the imported namespace.</summary>
+	[Serializable]
+	public class AspImportDirective : AspDirective
+	{
+		public AspImportDirective()
+			: base("Import")
+		{
+		}
+		public string Namespace { get { return GetAttributeValue("Namespace"); } }
+	}
+
 	/// <summary>A Razor directive naming a type: @model Type or @inherits Type; ModelRange is where the type name stands.</summary>
 	[Serializable]
 	public abstract class RazorTypeDirective : AspDirective
