@@ -11,14 +11,21 @@ namespace DevExpress.CodeRush.Core {
 		/// Values are read live from the shared KeyStateEventsManager on each access; unlike the
 		/// lock-key arguments, nothing here can be set.
 		/// </summary>
+		/// <summary>
+		/// The manager's positions are the Win32 enum, whose values run in the other order, so the
+		/// position is mapped by name.
+		/// </summary>
+		static KeyPosition ToKeyPosition(DevExpress.CodeRush.Win32.KeyPosition position) {
+			return position == DevExpress.CodeRush.Win32.KeyPosition.Down ? KeyPosition.Down : KeyPosition.Up;
+		}
 		public KeyPosition ShiftPosition {
-			get { return KeyStateEventsManager.Instance.ShiftPosition; }
+			get { return ToKeyPosition(KeyStateEventsManager.Instance.ShiftPosition); }
 		}
 		public KeyPosition CtrlPosition {
-			get { return KeyStateEventsManager.Instance.CtrlPosition; }
+			get { return ToKeyPosition(KeyStateEventsManager.Instance.CtrlPosition); }
 		}
 		public KeyPosition AltPosition {
-			get { return KeyStateEventsManager.Instance.AltPosition; }
+			get { return ToKeyPosition(KeyStateEventsManager.Instance.AltPosition); }
 		}
 		
 		public DateTime ShiftTransition {

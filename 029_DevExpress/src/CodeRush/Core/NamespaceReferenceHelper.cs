@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Xml;
 using XmlNode = System.Xml.XmlNode;
+using XmlAttribute = System.Xml.XmlAttribute;
 
 using DevExpress.CodeRush.StructuralParser;
 #endregion

@@ -5,6 +5,7 @@ namespace DevExpress.CodeRush.Core
 {
     using DevExpress.CodeRush.StructuralParser;
     using EnvDTE;
+    using EditPoint = EnvDTE.EditPoint;
     using TextPoint = EnvDTE.TextPoint;
 
     /// <summary>

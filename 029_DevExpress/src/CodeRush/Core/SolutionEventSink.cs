@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using EnvDTE;
+using Project = EnvDTE.Project;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Diagnostics.Events;
 using DevExpress.CodeRush.Diagnostics;

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Collections.Specialized;
 using System.IO;
 using EnvDTE;
+using Project = EnvDTE.Project;
 using VSLangProj;
 
 namespace DevExpress.CodeRush.Core {

@@ -1,4 +1,5 @@
 using System;
+using HResult = DevExpress.CodeRush.Win32.HResult;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;

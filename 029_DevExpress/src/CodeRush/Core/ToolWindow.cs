@@ -1,4 +1,5 @@
 using System;
+using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
@@ -392,7 +393,7 @@ namespace DevExpress.CodeRush.Core {
 			// this call returns at once, so _MenuButton is still null when the caller resumes. The
 			// queued call runs the same checks again on the main thread, and any exception there
 			// is only logged.
-			if (SynchronizationManager.InvokeRequired && VisualStudioManager.VersionAtMost(VisualStudioVersion.VS2010)) {
+			if (SynchronizationManager.InvokeRequired && VisualStudioManager.VersionAtMost(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010)) {
 				// Calling Set_Tab_Picture and Invalidate on an IDE created off of the main VS thread will throw (.net)
 				// ErrorHandler.ThrowOnFailure(IVsUIWindowFrame.Show()) will throw (vsl)
 				SynchronizedInvoker invoker = delegate() {

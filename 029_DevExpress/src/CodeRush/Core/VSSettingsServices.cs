@@ -1,4 +1,6 @@
 using System;
+using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
+using HResult = DevExpress.CodeRush.Win32.HResult;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
@@ -522,10 +524,10 @@ namespace DevExpress.CodeRush.Core {
 		}
 
 		public bool VersionAtLeast(VisualStudioVersion version) {
-			return VisualStudioManager.VersionAtLeast(version);
+			return VisualStudioManager.VersionAtLeast((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 		public bool VersionAtMost(VisualStudioVersion version) {
-			return VisualStudioManager.VersionAtMost(version);
+			return VisualStudioManager.VersionAtMost((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 		public bool VersionLessThan(VisualStudioVersion version) {
 			return VisualStudioManager.VersionLessThan(version);
@@ -1458,19 +1460,19 @@ namespace DevExpress.CodeRush.Core {
 		}
 
 		bool IVSSettingsService.VersionAtLeast(DevExpress.ZenmeRix.Common.VisualStudioVersion version) {
-			return VersionAtLeast(version);
+			return VersionAtLeast((VisualStudioVersion)version);
 		}
 
 		bool IVSSettingsService.VersionAtMost(DevExpress.ZenmeRix.Common.VisualStudioVersion version) {
-			return VersionAtMost(version);
+			return VersionAtMost((VisualStudioVersion)version);
 		}
 
 		bool IVSSettingsService.VersionLessThan(DevExpress.ZenmeRix.Common.VisualStudioVersion version) {
-			return VersionLessThan(version);
+			return VersionLessThan((VisualStudioVersion)version);
 		}
 
 		bool IVSSettingsService.VersionGreaterThan(DevExpress.ZenmeRix.Common.VisualStudioVersion version) {
-			return VersionGreaterThan(version);
+			return VersionGreaterThan((VisualStudioVersion)version);
 		}
 
 		#region IVSSettingsService Members

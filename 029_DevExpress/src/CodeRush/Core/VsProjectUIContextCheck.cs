@@ -1,4 +1,5 @@
 using DevExpress.ZenmeRix.Interop;
+using HResult = DevExpress.CodeRush.Win32.HResult;
 using DevExpress.ZenmeRix.Win32;
 
 using System;
