@@ -3,5 +3,5 @@ namespace DevExpress.CodeRush.Core {
   /// <summary>
   /// Receives the EnvDTE project.
   /// </summary>
-  public delegate void ProjectHandler(Project project);
+  public delegate void ProjectHandler(EnvDTE.Project project);
 }

@@ -3,5 +3,5 @@ namespace DevExpress.CodeRush.Core{
 	/// <summary>
 	/// Receives the project and its old name.
 	/// </summary>
-	public delegate void ProjectRenamedHandler(Project project, string oldName);
+	public delegate void ProjectRenamedHandler(EnvDTE.Project project, string oldName);
 }

@@ -7,7 +7,6 @@ using System.Text;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using EnvDTE;
-using Project = EnvDTE.Project;
 using Log = DevExpress.CodeRush.Diagnostics.Core.Log;
 
 namespace DevExpress.CodeRush.Core

@@ -5,8 +5,7 @@ namespace DevExpress.CodeRush.Core
 {
     using DevExpress.CodeRush.StructuralParser;
     using EnvDTE;
-    using EditPoint = EnvDTE.EditPoint;
-    using TextPoint = EnvDTE.TextPoint;
+        using TextPoint = EnvDTE.TextPoint;
 
     /// <summary>
     /// Provides access to the selection (and textview) in the current text window.
@@ -303,8 +302,8 @@ namespace DevExpress.CodeRush.Core
     [Obsolete("Use TextView.Selection.Save()"), EditorBrowsable(EditorBrowsableState.Never)]
     public class SelectionState
     {
-        EditPoint _Anchor = null;
-        EditPoint _ActivePoint = null;
+        EnvDTE.EditPoint _Anchor = null;
+        EnvDTE.EditPoint _ActivePoint = null;
         TextSelection _TextSelection = null;
         TextView _TextView = null;
 

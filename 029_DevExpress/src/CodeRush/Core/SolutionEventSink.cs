@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using EnvDTE;
-using Project = EnvDTE.Project;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Diagnostics.Events;
 using DevExpress.CodeRush.Diagnostics;
@@ -65,14 +64,14 @@ namespace DevExpress.CodeRush.Core {
 				/// Projects added while a solution is still loading are not reported; only
 				/// additions after it opened are.
 				/// </summary>
-				void ehProjectAdded(Project project) {
+				void ehProjectAdded(EnvDTE.Project project) {
 					if (_IsSolutionOpened)
 						FireHandler(EventKey.SolutionProjectAdded, project);
 				}
-				void ehProjectRemoved(Project project) {
+				void ehProjectRemoved(EnvDTE.Project project) {
 					FireHandler(EventKey.SolutionProjectRemoved, project);
 				}
-				void ehProjectRenamed(Project project, string oldName) {
+				void ehProjectRenamed(EnvDTE.Project project, string oldName) {
 					FireHandler(EventKey.SolutionProjectRenamed, project, oldName);
 				}
 				/// <summary>

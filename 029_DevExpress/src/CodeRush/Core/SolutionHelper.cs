@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Collections.Specialized;
 using System.IO;
 using EnvDTE;
-using Project = EnvDTE.Project;
 using VSLangProj;
 
 namespace DevExpress.CodeRush.Core {
@@ -71,10 +70,10 @@ namespace DevExpress.CodeRush.Core {
 		/// Asserts that a solution is open, then returns the first project whose name matches
 		/// exactly, or null.
 		/// </summary>
-		public static Project GetProjectByName(string name) {
+		public static EnvDTE.Project GetProjectByName(string name) {
 			Solution aSolution = CodeRush.Solution.Active;
 			Assert.IsTrue(aSolution.IsOpen);
-			foreach (Project project in aSolution.Projects) {
+			foreach (EnvDTE.Project project in aSolution.Projects) {
 				if (project.Name == name) 
 					return project;
 			}
@@ -147,18 +146,18 @@ namespace DevExpress.CodeRush.Core {
 		/// Requires an open solution. The project is built from the plug-in template under the
 		/// install path.
 		/// </summary>
-		public static Project NewProject(string path, string name) {
+		public static EnvDTE.Project NewProject(string path, string name) {
 			Solution aSolution = CodeRush.ApplicationObject.Solution;
 			Assert.IsTrue(aSolution.IsOpen);
 			string installPath = System.IO.Path.Combine(CodeRush.Options.Paths.InstallPath, "Wizards\\Templates.CSharp");
-			Project p = aSolution.AddFromTemplate(Path.Combine(installPath, "PlugInProject.csproj"), path, name, false);
+			EnvDTE.Project p = aSolution.AddFromTemplate(Path.Combine(installPath, "PlugInProject.csproj"), path, name, false);
 			return p;
 		}
-		public static Project FindEnvDTEProject(string name) {
+		public static EnvDTE.Project FindEnvDTEProject(string name) {
 			Projects projects = CodeRush.Solution.Active.Projects;
 			System.Collections.IEnumerator enumerator = projects.GetEnumerator();
 			while (enumerator.MoveNext()) {
-				Project project = (Project)enumerator.Current;
+				EnvDTE.Project project = (EnvDTE.Project)enumerator.Current;
 				if (project.Name == name) 
 					return project;
 			}
@@ -168,7 +167,7 @@ namespace DevExpress.CodeRush.Core {
 		/// Searches top-level items only, comparing the first file name to the exact path string.
 		/// Items inside folders are not found.
 		/// </summary>
-		public static ProjectItem FindProjectItem(Project project, string path) {
+		public static ProjectItem FindProjectItem(EnvDTE.Project project, string path) {
 			if (project == null || path == null || path == String.Empty)
 				return null;
 			foreach (ProjectItem item in project.ProjectItems) {
@@ -177,7 +176,7 @@ namespace DevExpress.CodeRush.Core {
 			}
 			return null;
 		}
-		public static ProjectItem FindProjectItemByName(Project project, string name) {
+		public static ProjectItem FindProjectItemByName(EnvDTE.Project project, string name) {
 			if (project == null || name == null || name == String.Empty)
 				return null;
 			foreach (ProjectItem item in project.ProjectItems) {
@@ -189,7 +188,7 @@ namespace DevExpress.CodeRush.Core {
 		/// <summary>
 		/// Matches on the exact path string.
 		/// </summary>
-		public static Reference FindReference(VSProject project, string path) {
+		public static Reference FindReference(VSLangProj.VSProject project, string path) {
 			System.Collections.IEnumerator enumerator = project.References.GetEnumerator();
 			while (enumerator.MoveNext()) {
 				Reference reference = enumerator.Current as Reference;
@@ -200,7 +199,7 @@ namespace DevExpress.CodeRush.Core {
 			return null;
 		}
 		public static void RenameProject(string oldProjectName, string newProjectName) {
-			Project project = SolutionHelper.FindEnvDTEProject(oldProjectName);
+			EnvDTE.Project project = SolutionHelper.FindEnvDTEProject(oldProjectName);
 			if (project == null)
 				return;
 			project.Name = newProjectName;
@@ -210,11 +209,11 @@ namespace DevExpress.CodeRush.Core {
 		/// VSProject.
 		/// </summary>
 		public static void RenameFileInProject(string projectName, string path, string newName) {
-			Project project = SolutionHelper.FindEnvDTEProject(projectName);
+			EnvDTE.Project project = SolutionHelper.FindEnvDTEProject(projectName);
 			if (project == null)
 				return;
 #pragma warning disable 0168
-			if (!(project.Object is VSProject))
+			if (!(project.Object is VSLangProj.VSProject))
 				return;
 #pragma warning restore
 			ProjectItem item = SolutionHelper.FindProjectItem(project, path);
@@ -222,15 +221,15 @@ namespace DevExpress.CodeRush.Core {
 				item.Name = newName;
 		}
 		/// <summary>
-		/// A failed cast is treated like a non-VSProject project, and nothing is added.
+		/// A failed cast is treated like a non-VSLangProj.VSProject project, and nothing is added.
 		/// </summary>
 		public static void AddProjectReference(string projectName, string path) {
-			Project project = SolutionHelper.FindEnvDTEProject(projectName);
+			EnvDTE.Project project = SolutionHelper.FindEnvDTEProject(projectName);
 			if (project == null)
 				return;
-			VSProject vsProject;
+			VSLangProj.VSProject vsProject;
 			try {
-				vsProject = (VSProject) project.Object;
+				vsProject = (VSLangProj.VSProject) project.Object;
 			}
 			catch {
 				vsProject = null;
@@ -240,22 +239,22 @@ namespace DevExpress.CodeRush.Core {
 			vsProject.References.Add(path);
 		}
 		public static void AddFileToProject(string projectName, string path) {
-			Project project = SolutionHelper.FindEnvDTEProject(projectName);
+			EnvDTE.Project project = SolutionHelper.FindEnvDTEProject(projectName);
 			if (project == null)
 				return;
 #pragma warning disable 0168
-			if (!(project.Object is VSProject))
+			if (!(project.Object is VSLangProj.VSProject))
 				return;
 #pragma warning restore
 			project.ProjectItems.AddFromFile(path);
 		}
 		public static void RemoveFileFromProject(string projectName, string path) {
-			Project project = SolutionHelper.FindEnvDTEProject(projectName);
+			EnvDTE.Project project = SolutionHelper.FindEnvDTEProject(projectName);
 			if (project == null) {
 				return;
 			}
 #pragma warning disable 0168
-			if (!(project.Object is VSProject))
+			if (!(project.Object is VSLangProj.VSProject))
 				return;
 #pragma warning restore
 			ProjectItem item = SolutionHelper.FindProjectItem(project, path);
@@ -263,12 +262,12 @@ namespace DevExpress.CodeRush.Core {
 				item.Remove();
 		}
 		public static void RemoveProjectReference(string projectName, string path) {
-			Project project = SolutionHelper.FindEnvDTEProject(projectName);
+			EnvDTE.Project project = SolutionHelper.FindEnvDTEProject(projectName);
 			if (project == null)
 				return;
-			VSProject vsProject;
+			VSLangProj.VSProject vsProject;
 			try {
-				vsProject = (VSProject) project.Object;
+				vsProject = (VSLangProj.VSProject) project.Object;
 			}
 			catch {
 				vsProject = null;
@@ -284,11 +283,11 @@ namespace DevExpress.CodeRush.Core {
 		/// by path.
 		/// </summary>
 		public static void OpenProjectItem(string projectName, string path) {
-			Project project = SolutionHelper.FindEnvDTEProject(projectName);
+			EnvDTE.Project project = SolutionHelper.FindEnvDTEProject(projectName);
 			if (project == null)
 				return;
 #pragma warning disable 0168
-			if (!(project.Object is VSProject))
+			if (!(project.Object is VSLangProj.VSProject))
 				return;
 #pragma warning restore
 			ProjectItem item = SolutionHelper.FindProjectItem(project, path);
@@ -296,11 +295,11 @@ namespace DevExpress.CodeRush.Core {
 				CodeRush.File.Activate(path);
 		}
 		public static void OpenProjectItemByName(string projectName, string name) {
-			Project project = SolutionHelper.FindEnvDTEProject(projectName);
+			EnvDTE.Project project = SolutionHelper.FindEnvDTEProject(projectName);
 			if (project == null)
 				return;
 #pragma warning disable 0168
-			if (!(project.Object is VSProject))
+			if (!(project.Object is VSLangProj.VSProject))
 				return;
 #pragma warning restore
 			ProjectItem item = SolutionHelper.FindProjectItemByName(project, name);
@@ -311,7 +310,7 @@ namespace DevExpress.CodeRush.Core {
 				CodeRush.File.Activate(path);
 		}
 		public static void OpenAllProjectItems(string name) {
-			Project project = SolutionHelper.GetProjectByName(name);
+			EnvDTE.Project project = SolutionHelper.GetProjectByName(name);
 			OpenAllProjectItems(project.ProjectItems);
 		}
 		/// <summary>
@@ -324,7 +323,7 @@ namespace DevExpress.CodeRush.Core {
 				Directory.Delete(solutionPath, true);
 		}
 		public static void CloseProject(string name) {
-			Project project = SolutionHelper.FindEnvDTEProject(name);
+			EnvDTE.Project project = SolutionHelper.FindEnvDTEProject(name);
 			if (project == null)
 				return;
 			CodeRush.Solution.Active.Remove(project);
@@ -333,11 +332,11 @@ namespace DevExpress.CodeRush.Core {
 		/// Discards unsaved changes.
 		/// </summary>
 		public static void CloseProjectItem(string projectName, string path) {
-			Project project = SolutionHelper.FindEnvDTEProject(projectName);
+			EnvDTE.Project project = SolutionHelper.FindEnvDTEProject(projectName);
 			if (project == null)
 				return;
 #pragma warning disable 0168
-			if (!(project.Object is VSProject))
+			if (!(project.Object is VSLangProj.VSProject))
 				return;
 #pragma warning restore
 			ProjectItem item = SolutionHelper.FindProjectItem(project, path);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using EnvDTE;
-using Project = EnvDTE.Project;
 using DevExpress.CodeRush.StructuralParser;
 using Log = DevExpress.CodeRush.Diagnostics.Parser.Log;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;

@@ -5,6 +5,12 @@ using DevExpress.CodeRush.VSCore;
 
 namespace DevExpress.CodeRush.Core {
 	public static partial class EventNexus {
+		/// <summary>
+		/// Raised when the solution's active configuration changes, with the new configuration's name.
+		/// </summary>
+		internal static void OnSolutionConfigurationChanged(SolutionConfigurationChangedEventArgs ea) {
+			FireHandler(CodeRushEventKey.SolutionConfigurationChanged, ea);
+		}
 		partial class VSEventManager {
 			class VSCoreSolutionEventSink : VSEventSink {
 				/// <summary>
