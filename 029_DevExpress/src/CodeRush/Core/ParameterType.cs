@@ -133,4 +133,96 @@ namespace DevExpress.CodeRush.Core
             get { return "String"; }
         }
     }
+    public class IntegerParameterType : ParameterType
+    {
+        /// <summary>
+        /// Read in the invariant culture; text that is no whole number throws FormatException.
+        /// </summary>
+        public override object ValueFromString(string text)
+        {
+            return Int32.Parse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        public override string ValueToString(object value)
+        {
+            return value == null ? null : Convert.ToInt32(value).ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        public override object EmptyValue
+        {
+            get { return 0; }
+        }
+
+        public override string Name
+        {
+            get { return "Integer"; }
+        }
+    }
+
+    public class BooleanParameterType : ParameterType
+    {
+        /// <summary>
+        /// "True" or "False" in any case; anything else throws FormatException.
+        /// </summary>
+        public override object ValueFromString(string text)
+        {
+            return Boolean.Parse(text);
+        }
+
+        public override string ValueToString(object value)
+        {
+            return value == null ? null : Convert.ToBoolean(value).ToString();
+        }
+
+        public override object EmptyValue
+        {
+            get { return false; }
+        }
+
+        public override string Name
+        {
+            get { return "Boolean"; }
+        }
+
+        public override bool SupportsDropDown
+        {
+            get { return true; }
+        }
+
+        public override bool ExclusiveDropDown
+        {
+            get { return true; }
+        }
+
+        public override object[] GetDropDownValues()
+        {
+            return new object[] { true, false };
+        }
+    }
+
+    public class FloatParameterType : ParameterType
+    {
+        /// <summary>
+        /// Read in the invariant culture, so the decimal separator is always a point.
+        /// </summary>
+        public override object ValueFromString(string text)
+        {
+            return Double.Parse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        public override string ValueToString(object value)
+        {
+            return value == null ? null : Convert.ToDouble(value).ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        public override object EmptyValue
+        {
+            get { return 0.0; }
+        }
+
+        public override string Name
+        {
+            get { return "Float"; }
+        }
+    }
 }

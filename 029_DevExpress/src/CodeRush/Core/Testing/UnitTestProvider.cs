@@ -69,7 +69,7 @@ namespace DevExpress.CodeRush.Core.Testing {
 					if (args.IsIgnored) m.SetResult(new TestResult(TestStatus.Ignored));
 					// This is applied after Ignored, so Failed wins when a handler sets both
 					// flags.
-					if (args.IsFailed) m.SetResult(new TestResult(TestStatus.Failed));
+					if (args.IsFailed) m.SetResult(new TestResult(TestStatus.Failure));
 					result.Add(m);
 				}
 			}
