@@ -29,6 +29,41 @@ namespace DevExpress.CodeRush.Core {
 			if (disposing)
 				UnhookEvents();
 		}
+		/// <summary>
+		/// A project whose object is no VSLangProj project (or has no such events) hooks nothing.
+		/// </summary>
+		private void HookEvents() {
+			if (_EventsHooked || _VSProjectObject == null || _VSProjectObject.Events == null)
+				return;
+			_ImportsEvents = _VSProjectObject.Events.ImportsEvents;
+			if (_ImportsEvents != null) {
+				_ImportsEvents.ImportAdded += ehImportsEvents_ImportAdded;
+				_ImportsEvents.ImportRemoved += ehImportsEvents_ImportRemoved;
+			}
+			_ReferencesEvents = _VSProjectObject.Events.ReferencesEvents;
+			if (_ReferencesEvents != null) {
+				_ReferencesEvents.ReferenceAdded += ehReferenceAdded;
+				_ReferencesEvents.ReferenceChanged += ehReferenceChanged;
+				_ReferencesEvents.ReferenceRemoved += ehReferenceRemoved;
+			}
+			_EventsHooked = true;
+		}
+		private void UnhookEvents() {
+			if (!_EventsHooked)
+				return;
+			if (_ImportsEvents != null) {
+				_ImportsEvents.ImportAdded -= ehImportsEvents_ImportAdded;
+				_ImportsEvents.ImportRemoved -= ehImportsEvents_ImportRemoved;
+				_ImportsEvents = null;
+			}
+			if (_ReferencesEvents != null) {
+				_ReferencesEvents.ReferenceAdded -= ehReferenceAdded;
+				_ReferencesEvents.ReferenceChanged -= ehReferenceChanged;
+				_ReferencesEvents.ReferenceRemoved -= ehReferenceRemoved;
+				_ReferencesEvents = null;
+			}
+			_EventsHooked = false;
+		}
 		private void ehImportsEvents_ImportAdded(string bstrImport) {
 			LogBase<global::DevExpress.CodeRush.Diagnostics.Core.Log>.SendMsg("Import added: {0}", bstrImport);
 			EventNexus.OnImportAdded(new ImportEventArgs(this, bstrImport));

@@ -44,7 +44,7 @@ namespace DevExpress.CodeRush.Core
 
         protected internal override void InitializeService(InitializeCause cause)
         {
-            EnvDTE._DTE     dte      = CodeRush.ApplicationObject;
+            EnvDTE._DTE     dte      = (EnvDTE._DTE)CodeRush.ApplicationObject;
             EnvDTE.Solution solution = dte.Solution;
             // Each language is queried in its own try block, so a missing C# installation does not
             // stop the Visual Basic paths from being read, and the reverse.
@@ -164,12 +164,12 @@ namespace DevExpress.CodeRush.Core
                 File.Delete(vsz);
             }            
         }
-        public void LaunchStandardPlugInWizard(Project aProject, string aItemLocation, string aItemName)
+        public void LaunchStandardPlugInWizard(EnvDTE.Project aProject, string aItemLocation, string aItemName)
         {
             // Always uses the C# item templates folder and always runs silently.
             LaunchAddItemWizard(Path.Combine(_CSharpProjectItemsPath, _StandardVSZ), aProject, aItemLocation, aItemName, true);
         }
-        public void LaunchStandardPlugInWizard(Project aProject, string aItemLocation, string aItemName, object[] aCustomParams)
+        public void LaunchStandardPlugInWizard(EnvDTE.Project aProject, string aItemLocation, string aItemName, object[] aCustomParams)
         {
             LaunchAddItemWizard(Path.Combine(_CSharpProjectItemsPath, _StandardVSZ), aProject, aItemLocation, aItemName, true, aCustomParams);
         }
@@ -247,42 +247,42 @@ namespace DevExpress.CodeRush.Core
             // made.
             CodeRush.ApplicationObject.LaunchWizard(aVSZFileName, ref customParams);
         }
-        public void LaunchAddItemWizard(string aVSZFileName, Project aProject, string aItemLocation, string aItemName, string aProjectInstallDirectory, bool aRunSilent, object[] aCustomParams)
+        public void LaunchAddItemWizard(string aVSZFileName, EnvDTE.Project aProject, string aItemLocation, string aItemName, string aProjectInstallDirectory, bool aRunSilent, object[] aCustomParams)
         {
             if(aProject == null)
                 throw new ArgumentNullException("aProject");
             LaunchAddItemWizard(aVSZFileName, aProject.Name, aProject.ProjectItems, aItemLocation, aItemName, aProjectInstallDirectory, aRunSilent, aCustomParams);
         }
-        public void LaunchAddItemWizard(string aVSZFileName, Project aProject, string aItemLocation, string aItemName, string aProjectInstallDirectory, bool aRunSilent)
+        public void LaunchAddItemWizard(string aVSZFileName, EnvDTE.Project aProject, string aItemLocation, string aItemName, string aProjectInstallDirectory, bool aRunSilent)
         {
             if(aProject == null)
                 throw new ArgumentNullException("aProject");
             LaunchAddItemWizard(aVSZFileName, aProject.Name, aProject.ProjectItems, aItemLocation, aItemName, aProjectInstallDirectory, aRunSilent);
         }
-        public void LaunchAddItemWizard(string aVSZFileName, Project aProject, string aItemLocation, string aItemName, bool aRunSilent, object[] aCustomParams)
+        public void LaunchAddItemWizard(string aVSZFileName, EnvDTE.Project aProject, string aItemLocation, string aItemName, bool aRunSilent, object[] aCustomParams)
         {
             LaunchAddItemWizard(aVSZFileName, aProject.Name, aProject.ProjectItems, aItemLocation, aItemName, string.Empty/*No install directory of add item wizards*/, aRunSilent, aCustomParams);
         }
-        public void LaunchAddItemWizard(string aVSZFileName, Project aProject, string aItemLocation, string aItemName, bool aRunSilent)
+        public void LaunchAddItemWizard(string aVSZFileName, EnvDTE.Project aProject, string aItemLocation, string aItemName, bool aRunSilent)
         {
             LaunchAddItemWizard(aVSZFileName, aProject.Name, aProject.ProjectItems, aItemLocation, aItemName, string.Empty/*No install directory of add item wizards*/, aRunSilent);
         }
-        public void LaunchAddItemWizard(string aVSZFileName, Project aProject, string aItemLocation, bool aRunSilent, object[] aCustomParams)
+        public void LaunchAddItemWizard(string aVSZFileName, EnvDTE.Project aProject, string aItemLocation, bool aRunSilent, object[] aCustomParams)
         {
             // The item name is the location without folder or extension. For example,
             // "C:\Src\MyPlugIn.cs" gives "MyPlugIn".
             LaunchAddItemWizard(aVSZFileName, aProject.Name, aProject.ProjectItems, aItemLocation, Path.GetFileNameWithoutExtension(aItemLocation)/*ItemName*/, string.Empty/*No install directory of add item wizards*/, aRunSilent, aCustomParams);
         }
-        public void LaunchAddItemWizard(string aVSZFileName, Project aProject, string aItemLocation, bool aRunSilent)
+        public void LaunchAddItemWizard(string aVSZFileName, EnvDTE.Project aProject, string aItemLocation, bool aRunSilent)
         {
             LaunchAddItemWizard(aVSZFileName, aProject.Name, aProject.ProjectItems, aItemLocation, Path.GetFileNameWithoutExtension(aItemLocation)/*ItemName*/, string.Empty/*No install directory of add item wizards*/, aRunSilent);
         }
-        public void LaunchAddItemWizard(string aVSZFileName, Project aProject, string aItemLocation, object[] aCustomParams)
+        public void LaunchAddItemWizard(string aVSZFileName, EnvDTE.Project aProject, string aItemLocation, object[] aCustomParams)
         {
             // These overloads always pass false for the silent flag.
             LaunchAddItemWizard(aVSZFileName, aProject.Name, aProject.ProjectItems, aItemLocation, Path.GetFileNameWithoutExtension(aItemLocation)/*ItemName*/, string.Empty/*No install directory of add item wizards*/, false, aCustomParams);
         }
-        public void LaunchAddItemWizard(string aVSZFileName, Project aProject, string aItemLocation)
+        public void LaunchAddItemWizard(string aVSZFileName, EnvDTE.Project aProject, string aItemLocation)
         {
             LaunchAddItemWizard(aVSZFileName, aProject.Name, aProject.ProjectItems, aItemLocation, Path.GetFileNameWithoutExtension(aItemLocation)/*ItemName*/, string.Empty/*No install directory of add item wizards*/, false);
         }
