@@ -31,8 +31,7 @@ namespace DevExpress.CodeRush.Core
             }
         }
 
-        [ThreadStatic]
-        static StringBuilder _SharedStringBuilder;
+        static readonly SharedStringBuilderManager _SharedStringBuilders = new SharedStringBuilderManager();
 
         internal StringServices()
         {
@@ -49,14 +48,11 @@ namespace DevExpress.CodeRush.Core
         }
 
         /// <summary>
-        /// A builder of this thread, emptied for each caller; don't keep it across calls.
+        /// An empty builder from the shared pool; disposing it (a using block) hands it back.
         /// </summary>
-        public StringBuilder GetSharedStringBuilder()
+        public SharedStringBuilder GetSharedStringBuilder()
         {
-            if (_SharedStringBuilder == null)
-                _SharedStringBuilder = new StringBuilder();
-            _SharedStringBuilder.Length = 0;
-            return _SharedStringBuilder;
+            return _SharedStringBuilders.Request();
         }
 
         #region Line terminators

@@ -1444,7 +1444,7 @@ namespace DevExpress.CodeRush.Core {
 			}
 			return CodeRush.Source.ActiveSolution.GetProjectByFullName(projectName);
 		}
-		public Project GetProject() {
+		public EnvDTE.Project GetProject() {
 			ProjectItem projectItem = DocumentObject.ProjectItem;
 			if (projectItem == null)
 				return null;

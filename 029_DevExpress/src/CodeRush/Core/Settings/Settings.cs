@@ -4,6 +4,7 @@ using DevExpress.CodeRush.Common;
 using System.Collections;
 using DevExpress.CodeRush.Drawing;
 using DevExpress.CodeRush.Diagnostics;
+using Log = DevExpress.CodeRush.Diagnostics.Core.Log;
 using System.Globalization;
 using System.Collections.Generic;
 

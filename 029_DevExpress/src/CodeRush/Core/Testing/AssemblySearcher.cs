@@ -41,7 +41,7 @@ namespace DevExpress.CodeRush.Core.Testing {
       return Environment.GetEnvironmentVariable("ProgramFiles");
     }
 
-    static Project GetProjectByName(string name) {
+    static EnvDTE.Project GetProjectByName(string name) {
       if (string.IsNullOrEmpty(name))
         return null;
       if (CodeRush.Solution == null)
@@ -111,7 +111,7 @@ namespace DevExpress.CodeRush.Core.Testing {
     /// </summary>
     /// <param name="project">The project which output file path will be used to calculate assembly file path.</param>
     /// <returns>Unit test assembly path.</returns>
-    public static string Find(Project project) {
+    public static string Find(EnvDTE.Project project) {
       if (project == null || project.Properties == null)
         return string.Empty;
       try {
@@ -172,7 +172,7 @@ namespace DevExpress.CodeRush.Core.Testing {
     /// reading them by reflection, and returns its PrimaryOutput. Any failure gives an empty
     /// string.
     /// </summary>
-    private static string GetOutputPathFromCppProject(Project project, Configuration activeConfiguration) {
+    private static string GetOutputPathFromCppProject(EnvDTE.Project project, Configuration activeConfiguration) {
       try {
         Property configurationsProp = project.Properties.Item("Configurations");
         if (configurationsProp == null)
