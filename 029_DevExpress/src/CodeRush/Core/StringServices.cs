@@ -89,6 +89,46 @@ namespace DevExpress.CodeRush.Core
             return result;
         }
 
+        /// <summary>
+        /// The terminator the text uses first; text without one is taken to use CR LF.
+        /// </summary>
+        public LineTerminator GuessLineTerminator(string text)
+        {
+            ArrayList terminators = string.IsNullOrEmpty(text) ? null : GetLineTerminators(text);
+            if (terminators == null || terminators.Count == 0)
+                return LineTerminator.CarriageReturnLineFeed;
+            TerminatorPosition first = (TerminatorPosition)terminators[0];
+            if (first.Length == 2)
+                return LineTerminator.CarriageReturnLineFeed;
+            return text[first.Index] == '\n' ? LineTerminator.LineFeed : LineTerminator.CarriageReturn;
+        }
+
+        public string GetLineTerminatorText(LineTerminator terminator)
+        {
+            switch (terminator)
+            {
+                case LineTerminator.LineFeed:
+                    return "\n";
+                case LineTerminator.CarriageReturn:
+                    return "\r";
+                default:
+                    return STR_DefaultLineTerminator;
+            }
+        }
+
+        /// <summary>
+        /// The text as a MultiLink text command, the text first and then the link's attributes
+        /// (propagation, group), so that on expansion all its copies are linked.
+        /// </summary>
+        public string AddMultiLinkTagsToText(string text, params string[] attributes)
+        {
+            string[] args = new string[(attributes == null ? 0 : attributes.Length) + 1];
+            args[0] = text;
+            if (attributes != null)
+                attributes.CopyTo(args, 1);
+            return CodeRush.TextCommands.Format("MultiLink", args);
+        }
+
         public bool EndsWithLineTerminator(string text)
         {
             return !string.IsNullOrEmpty(text) && (text[text.Length - 1] == '\n' || text[text.Length - 1] == '\r');
