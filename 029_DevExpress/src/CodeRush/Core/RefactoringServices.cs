@@ -25,7 +25,7 @@ namespace DevExpress.CodeRush.Core {
 		private static IRefactoringEngine _Engine;
 
 		private PickerBase _ActivePicker;
-		private EditPoint _InsertionPoint;
+		private EnvDTE.EditPoint _InsertionPoint;
 
 		private RefactoringProviderBase _ActiveRefactoring;
 		private int _ActivatedCount;
@@ -1693,7 +1693,7 @@ namespace DevExpress.CodeRush.Core {
 		/// is still kept.
 		/// </summary>
 		[Obsolete("Use TextDocument.StoreInsertionPoint"), EditorBrowsable(EditorBrowsableState.Never)]
-		public void StoreInsertionPoint(EditPoint point) {
+		public void StoreInsertionPoint(EnvDTE.EditPoint point) {
 
 			if (point == null) throw new ArgumentNullException("point");
 			_InsertionPoint = point;
@@ -1706,7 +1706,7 @@ namespace DevExpress.CodeRush.Core {
 		}
 
 		[Obsolete("Use TextDocument.GetInsertionPoint"), EditorBrowsable(EditorBrowsableState.Never)]
-		public EditPoint GetInsertionPoint() {
+		public EnvDTE.EditPoint GetInsertionPoint() {
 			return _InsertionPoint;
 		}
 

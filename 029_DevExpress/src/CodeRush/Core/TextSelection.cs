@@ -91,7 +91,7 @@ namespace DevExpress.CodeRush.Core
             int col;    // Is cursor in column 1?
             int topLine = TopEditLine;
             int botLine = BottomEditLine;
-            EditPoint botEdit = BottomPoint.CreateEditPoint();
+            EnvDTE.EditPoint botEdit = BottomPoint.CreateEditPoint();
             botEdit.EndOfLine();
             int botCol = botEdit.LineCharOffset;
             bool active = IsActiveEndGreater;
@@ -170,7 +170,7 @@ namespace DevExpress.CodeRush.Core
                 throw new ArgumentNullException("prefix");
             int topLine = TopEditLine;
             string[] lines = Lines;
-            EditPoint point = TextDocument.CreateEditPoint();
+            EnvDTE.EditPoint point = TextDocument.CreateEditPoint();
             for (int i = 0; i < lines.Length; i++)
             {
                 if (ignoreWhiteSpace == false)
@@ -201,7 +201,7 @@ namespace DevExpress.CodeRush.Core
                 throw new ArgumentNullException("prefix");
             int topLine = TopEditLine;
             string[] lines = Lines;
-            EditPoint point = TextDocument.CreateEditPoint();
+            EnvDTE.EditPoint point = TextDocument.CreateEditPoint();
             for (int i = 0; i < lines.Length; i++)
             {
                 string line = lines[i];
