@@ -204,18 +204,30 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         public string JoinLines(IEnumerable lines)
         {
+            return JoinLines(lines, LineTerminator.CarriageReturnLineFeed, false);
+        }
+
+        /// <summary>
+        /// The lines joined by the terminator; with terminateLastLine the last line ends with one
+        /// too, so the text can be inserted in front of a line.
+        /// </summary>
+        public string JoinLines(IEnumerable lines, LineTerminator terminator, bool terminateLastLine)
+        {
             if (lines == null)
                 return string.Empty;
+            string terminatorText = GetLineTerminatorText(terminator);
             StringBuilder result = new StringBuilder();
             bool first = true;
             foreach (object line in lines)
             {
                 if (!first)
-                    result.Append(STR_DefaultLineTerminator);
+                    result.Append(terminatorText);
                 first = false;
                 if (line != null)
                     result.Append(line.ToString());
             }
+            if (terminateLastLine && !first)
+                result.Append(terminatorText);
             return result.ToString();
         }
 

@@ -1201,7 +1201,7 @@ namespace DevExpress.CodeRush.Core {
 			if (HResult.Failed(result))
 				return EolType.Unknown;
 			try {
-				return lineData[0].iEolType;
+				return (EolType)lineData[0].iEolType;
 			}
 			finally {
 				lines.ReleaseLineData(lineData);
@@ -1994,8 +1994,8 @@ namespace DevExpress.CodeRush.Core {
 									specialEditRange = view.Selection.Range;
 								// The selection is narrowed to the lines between the inserted top
 								// and bottom text.
-								oldRange.Start.Line = preInsertRanges[0].End.Line;
-								oldRange.End.Line = preInsertRanges[1].Start.Line;
+								oldRange.Start = new SourcePoint(preInsertRanges[0].End.Line, oldRange.Start.Offset);
+								oldRange.End = new SourcePoint(preInsertRanges[1].Start.Line, oldRange.End.Offset);
 								selection.Set(oldRange);
 							}
 							else
@@ -2020,9 +2020,9 @@ namespace DevExpress.CodeRush.Core {
 						if (!extendToWholeLines && (bottom == null || skipFirstLast) && left !=  null && left.Length > 0) {
 							// Adjust the ending so the selection includes text inserted by the 'left' field.
 							if (selectionRange.End > selectionRange.Start)
-								selectionRange.End.Offset += left.Length;
+								selectionRange.End = selectionRange.End.OffsetPoint(0, left.Length);
 							else
-								selectionRange.Start.Offset += left.Length;
+								selectionRange.Start = selectionRange.Start.OffsetPoint(0, left.Length);
 						}
 						// Step #5 - Adjust the selection
 						selection.Set(restoredAnchorPoint, restoredActiveP);
