@@ -163,7 +163,7 @@ namespace DevExpress.CodeRush.Core {
 			}
 			// The picture is loaded back from a temp .bmp file. When loading fails, the throw
 			// happens before File.Delete runs.
-			obj = NativeMethods.OleLoadPictureFile(tempFile);
+			obj = (stdole.IPictureDisp)NativeMethods.OleLoadPictureFile(tempFile);
 			if (obj != null) {
 				try {
 					window.SetTabPicture(obj);

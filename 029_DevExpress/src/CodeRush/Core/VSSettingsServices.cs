@@ -530,14 +530,14 @@ namespace DevExpress.CodeRush.Core {
 			return VisualStudioManager.VersionAtMost((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 		public bool VersionLessThan(VisualStudioVersion version) {
-			return VisualStudioManager.VersionLessThan(version);
+			return VisualStudioManager.VersionLessThan((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 
 		public bool VersionGreaterThan(VisualStudioVersion version) {
-			return VisualStudioManager.VersionGreaterThan(version);
+			return VisualStudioManager.VersionGreaterThan((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 		public bool VersionIs(VisualStudioVersion version) {
-			return VisualStudioManager.VersionIs(version);
+			return VisualStudioManager.VersionIs((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 
 		#region Old Stuff
@@ -587,7 +587,7 @@ namespace DevExpress.CodeRush.Core {
 		/// <summary>
 		/// Get the current Visual Studio version
 		/// </summary>
-		public VisualStudioVersion VisualStudioVersion { get { return VisualStudioManager.Version; } }
+		public VisualStudioVersion VisualStudioVersion { get { return (VisualStudioVersion)VisualStudioManager.Version; } }
 		/// <summary>
 		/// Get the background color for the rendering Text Editor
 		/// </summary>

@@ -223,7 +223,7 @@ namespace DevExpress.CodeRush.Core
             return obj as Window;
         }
 
-        internal Document GetDocumentFromWindow(Window window)
+        internal EnvDTE.Document GetDocumentFromWindow(Window window)
         {
             if (window == null)
                 return null;
