@@ -693,8 +693,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public bool Visible { get { return strip != null && strip.Visible; } }
 		/// <summary>True from the menu's opening until it closes.</summary>
 		public bool Opened { get; private set; }
-		/// <summary>The open menu's strip; null before the first opening.</summary>
-		protected ContextMenuStrip Strip { get { return strip; } }
 		int updateCount;
 		/// <summary>Link changes made until EndUpdate reach an open menu together, at EndUpdate.</summary>
 		public void BeginUpdate() { updateCount++; }
@@ -724,21 +722,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		protected virtual void OnPopup() { Opened = true; if(Popup != null) Popup(this, EventArgs.Empty); }
 		protected virtual void OnCloseUp() { Opened = false; if(CloseUp != null) CloseUp(this, EventArgs.Empty); }
 		protected override void Dispose(bool disposing) { if(disposing && strip != null) strip.Dispose(); base.Dispose(disposing); }
-	}
-
-	/// <summary>
-	/// A popup menu that can be made see-through while it stays open (so the code under it can be
-	/// read) and opaque again, with the font its items are drawn in.
-	/// </summary>
-	public class HidablePopupMenu : PopupMenu {
-		public const string MenuFontName = "Segoe UI";
-		public const float MenuTitleTextFontSize = 9.75f;
-		public const float MenuItemTextFontSize = 9f;
-		const double TransparentOpacity = 0.15;
-		public HidablePopupMenu() { }
-		public HidablePopupMenu(IContainer container) : base(container) { }
-		public void MakeTransparent() { if(Strip != null) Strip.Opacity = TransparentOpacity; }
-		public void MakeOpaque() { if(Strip != null) Strip.Opacity = 1.0; }
 	}
 
 	/// <summary>A control that a bar item shows in a drop-down.</summary>
