@@ -55,6 +55,21 @@ namespace DevExpress.CodeRush.Core {
         return mask;
       }
     }
+    /// <summary>
+    /// A copy of the bitmap with every pixel of oldColor painted newColor; the caller owns (and
+    /// disposes) the copy. Null when there is no bitmap.
+    /// </summary>
+    public Bitmap ReplaceColor(Color oldColor, Color newColor) {
+      if (IsEmptyBitmap)
+        return null;
+      Bitmap result = new Bitmap(_Bitmap);
+      int old = oldColor.ToArgb();
+      for (int y = 0; y < result.Height; y++)
+        for (int x = 0; x < result.Width; x++)
+          if (result.GetPixel(x, y).ToArgb() == old)
+            result.SetPixel(x, y, newColor);
+      return result;
+    }
     public bool IsEmptyBitmap {
       get { return _Bitmap == null || _Bitmap.Width == 0 || _Bitmap.Height == 0; }
     }

@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.StructuralParser {
   /// Classifies IDE project and item kinds by comparing their kind GUID strings, and reads item
   /// properties defensively.
   /// </summary>
-  public class EnvDTEUtils {
+  public static class EnvDTEUtils {
     #region STR_vsProjectItemKind
     const string STR_vsProjectItemKindMisc = "{66A2671F-8FB5-11D2-AA7E-00C04F688DDE}";
     const string STR_vsProjectItemKindPhysicalFile = "{6BB5F8EE-4483-11D3-8BCF-00C04F8EC28C}";
@@ -160,7 +160,7 @@ namespace DevExpress.CodeRush.StructuralParser {
         return false;
       return true;
     }
-    public static bool IsValidProject(EnvDTE.Project project) {
+    public static bool IsValidProject(this EnvDTE.Project project) {
       if (project == null)
         return false;
       return IsValidProject(project.Kind);
@@ -202,7 +202,7 @@ namespace DevExpress.CodeRush.StructuralParser {
     /// kind.
     /// </summary>
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions, System.Security.SecurityCritical]
-    public static bool IsPhysicalFile(EnvDTE.ProjectItem item) {
+    public static bool IsPhysicalFile(this EnvDTE.ProjectItem item) {
       bool result = false;
 
       try
