@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.Core
 		internal void SetValues(TextDocument textDoc, ChangeCommitGestureFlags flags, TextSpan span)
 		{ 
 			_TextDocument = textDoc;
-			_Flags = flags;
+			_Flags = (TextCommitFlags)flags;
 			_Range = new SourceRange(span.iStartLine + 1, span.iStartIndex + 1, span.iEndLine + 1, span.iEndIndex + 1);
 		}
 

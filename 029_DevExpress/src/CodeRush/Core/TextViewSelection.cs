@@ -1026,8 +1026,8 @@ namespace DevExpress.CodeRush.Core
 		/// <value>The selection mode.</value>
 		public TextSelectionMode Mode
 		{
-			get { return this.TextView.VsTextView.GetSelectionMode(); }
-			set { this.TextView.VsTextView.SetSelectionMode(value); }
+			get { return (TextSelectionMode)this.TextView.VsTextView.GetSelectionMode(); }
+			set { this.TextView.VsTextView.SetSelectionMode((Microsoft.VisualStudio.TextManager.Interop.TextSelMode)value); }
 		}
 
 		/// <summary>Gets or sets the text selected.</summary>

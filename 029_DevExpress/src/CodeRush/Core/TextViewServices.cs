@@ -1,5 +1,6 @@
 using DevExpress.CodeRush.Diagnostics;
 using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
+using ComUtilities = DevExpress.CodeRush.Win32.ComUtilities;
 using HResult = DevExpress.CodeRush.Win32.HResult;
 using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Interop;

@@ -42,7 +42,7 @@ namespace DevExpress.CodeRush.Core
         public void AddRow(Control leftControl, Control rightControl)
         {
             int row = RowCount;
-            RowStyles.Add(new RowStyle());
+            RowStyles.Add(new System.Windows.Forms.RowStyle());
             if (leftControl != null)
                 Controls.Add(leftControl, 0, row);
             if (rightControl != null)

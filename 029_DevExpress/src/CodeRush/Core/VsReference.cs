@@ -163,7 +163,7 @@ namespace DevExpress.CodeRush.Core {
 		/// </summary>
 		public override ReferenceType Type {
 			get {
-				return _ReferenceObject.Type;
+				return (ReferenceType)_ReferenceObject.Type;
 			}
 		}
 

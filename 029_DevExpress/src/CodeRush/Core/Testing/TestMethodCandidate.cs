@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.Core.Testing {
     public class TestMethodDynamic : TestMethod {
-        public TestMethodDynamic(ITypeElement type, NativeTestMethod nativeMethod, string projectName, UnitTestProvider provider) : base(null, null, null, null, string.Empty, null) {
+        public TestMethodDynamic(ITypeElement type, NativeTestMethod nativeMethod, string projectName, UnitTestProvider provider) : base(null, null, null, null, new string[0], null) {
             // Without a native method, project name and provider the object keeps only the base
             // defaults, and no name, file or fixture data is set.
             if(nativeMethod == null || string.IsNullOrEmpty(projectName) || provider == null) {
@@ -143,7 +143,7 @@ namespace DevExpress.CodeRush.Core.Testing {
     }
 
     public class TestMethodCandidate : TestMethod {
-        public TestMethodCandidate(IMemberElement member, UnitTestProvider provider, ITypeElement fixture, String file, String category, String description) : base(member, provider, fixture, file, category, description) {
+        public TestMethodCandidate(IMemberElement member, UnitTestProvider provider, ITypeElement fixture, String file, String category, String description) : base(member, provider, fixture, file, string.IsNullOrEmpty(category) ? null : new string[] { category }, description) {
         }
         public TestMethodCandidate(IMemberElement member, UnitTestProvider provider, ITypeElement fixture, String file, IEnumerable<string> categories, String description) : base(member, provider, fixture, file, categories, description) {
         }
