@@ -14,7 +14,9 @@ namespace DevExpress.CodeRush.Common
 	{
 		const string STR_UserPathBase = "CodeRush for VS .NET";
 		const string STR_CacheStorageRoot = "SolutionCache";
-		const string STR_CacheStorageRegistryRoot = @"Software\Developer Express\CodeRush for VS\SolutionCache";
+		const string STR_RegistryRoot = @"Software\Developer Express\CodeRush for VS";
+		const string STR_CacheStorageRegistryRoot = STR_RegistryRoot + @"\SolutionCache";
+		const string STR_SettingsFolder = "Settings";
 		const string STR_InstallFolder = "InstallFolder";
 
 		static ZenmeRixPaths _Instance;
@@ -64,6 +66,65 @@ namespace DevExpress.CodeRush.Common
 				}
 				return _CacheStorageRoot;
 			}
+		}
+
+		/// <summary>
+		/// The folder the product's assemblies are installed in.
+		/// </summary>
+		public string InstallPath
+		{
+			get { return Path.GetDirectoryName(typeof(ZenmeRixPaths).Assembly.Location); }
+		}
+
+		/// <summary>
+		/// The settings shipped with the product, in its install folder; they are only read.
+		/// </summary>
+		public string SettingsInstallPath
+		{
+			get { return Path.Combine(InstallPath, STR_SettingsFolder); }
+		}
+
+		/// <summary>
+		/// The user's own settings, under the user folder; settings are written here, and read
+		/// from here first.
+		/// </summary>
+		public string SettingsPreferredPath
+		{
+			get { return Path.Combine(UserPath, STR_SettingsFolder); }
+		}
+
+		/// <summary>
+		/// The registry key (under the current user or the machine) the product keeps its values in.
+		/// </summary>
+		public string RegistryRoot
+		{
+			get { return STR_RegistryRoot; }
+		}
+
+		/// <summary>
+		/// Where the settings file at the relative path is shipped with the product.
+		/// </summary>
+		public string GetInstalledFilePath(string relativePath)
+		{
+			return Path.Combine(SettingsInstallPath, relativePath);
+		}
+
+		/// <summary>
+		/// Where the settings file at the relative path is written: always the user's settings.
+		/// </summary>
+		public string GetSettingsWritePath(string relativePath)
+		{
+			return Path.Combine(SettingsPreferredPath, relativePath);
+		}
+
+		/// <summary>
+		/// Where the settings file at the relative path is read: the user's copy once there is one,
+		/// else the copy shipped with the product.
+		/// </summary>
+		public string GetSettingsReadPath(string relativePath)
+		{
+			string userFile = GetSettingsWritePath(relativePath);
+			return File.Exists(userFile) ? userFile : GetInstalledFilePath(relativePath);
 		}
 
 		static string ReadCacheStoragePathFromRegistry()
