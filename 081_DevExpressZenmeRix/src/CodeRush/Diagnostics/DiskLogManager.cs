@@ -27,11 +27,12 @@ namespace DevExpress.CodeRush.Diagnostics {
 			get { return Path.Combine(Path.GetTempPath(), "CodeRush Logs"); }
 		}
 
-		public static void SendLine(string logName, string line) {
+		/// <summary>Writes one line to the named log; with args, msg is a format string.</summary>
+		public static void SendLine(string logName, string msg, params object[] args) {
 			lock(_Writers) {
 				StreamWriter writer = GetWriter(logName);
 				if(writer != null)
-					writer.WriteLine(line);
+					writer.WriteLine(args == null || args.Length == 0 ? msg : string.Format(msg, args));
 			}
 		}
 		public static void Flush(string logName) {
@@ -39,6 +40,17 @@ namespace DevExpress.CodeRush.Diagnostics {
 				StreamWriter writer;
 				if(!string.IsNullOrEmpty(logName) && _Writers.TryGetValue(logName, out writer))
 					writer.Flush();
+			}
+		}
+
+		/// <summary>Closes the named log; a later line opens it again.</summary>
+		public static void Close(string logName) {
+			lock(_Writers) {
+				StreamWriter writer;
+				if(!string.IsNullOrEmpty(logName) && _Writers.TryGetValue(logName, out writer)) {
+					_Writers.Remove(logName);
+					writer.Dispose();
+				}
 			}
 		}
 
