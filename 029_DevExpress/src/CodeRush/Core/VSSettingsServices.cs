@@ -1011,7 +1011,7 @@ namespace DevExpress.CodeRush.Core {
 			switch (language) {
 				case ParserLanguageID.CSharp: langSettings = TextEditor.CSharp; break;
 				case ParserLanguageID.VisualBasic: langSettings = TextEditor.Basic; break;
-				case ParserLanguageID.CPP: langSettings = TextEditor.CPlusPlus; break;
+				case ParserLanguageID.C_Cpp: langSettings = TextEditor.CPlusPlus; break;
 			}
 			// Languages other than C#, VB and C++ get DefaultTabSettings. The first TabSettings
 			// argument is the inverse of InsertTabs.
