@@ -5,6 +5,8 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Xml;
+using XmlNode = System.Xml.XmlNode;
+using XmlAttribute = System.Xml.XmlAttribute;
 
 using DevExpress.CodeRush.StructuralParser;
 #endregion

@@ -1,4 +1,6 @@
 using System;
+using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
+using HResult = DevExpress.CodeRush.Win32.HResult;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
@@ -13,10 +15,10 @@ using DevExpress.CodeRush.Interop;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Common;
-using DevExpress.ZenmeRix.Decompiler;
 using DevExpress.ZenmeRix.Interop;
 using DevExpress.ZenmeRix.Win32;
 using EnvDTE;
+using Property = EnvDTE.Property;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.TextManager.Interop;
 
@@ -522,20 +524,20 @@ namespace DevExpress.CodeRush.Core {
 		}
 
 		public bool VersionAtLeast(VisualStudioVersion version) {
-			return VisualStudioManager.VersionAtLeast(version);
+			return VisualStudioManager.VersionAtLeast((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 		public bool VersionAtMost(VisualStudioVersion version) {
-			return VisualStudioManager.VersionAtMost(version);
+			return VisualStudioManager.VersionAtMost((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 		public bool VersionLessThan(VisualStudioVersion version) {
-			return VisualStudioManager.VersionLessThan(version);
+			return VisualStudioManager.VersionLessThan((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 
 		public bool VersionGreaterThan(VisualStudioVersion version) {
-			return VisualStudioManager.VersionGreaterThan(version);
+			return VisualStudioManager.VersionGreaterThan((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 		public bool VersionIs(VisualStudioVersion version) {
-			return VisualStudioManager.VersionIs(version);
+			return VisualStudioManager.VersionIs((DevExpress.ZenmeRix.Common.VisualStudioVersion)version);
 		}
 
 		#region Old Stuff
@@ -585,7 +587,7 @@ namespace DevExpress.CodeRush.Core {
 		/// <summary>
 		/// Get the current Visual Studio version
 		/// </summary>
-		public VisualStudioVersion VisualStudioVersion { get { return VisualStudioManager.Version; } }
+		public VisualStudioVersion VisualStudioVersion { get { return (VisualStudioVersion)VisualStudioManager.Version; } }
 		/// <summary>
 		/// Get the background color for the rendering Text Editor
 		/// </summary>
@@ -1009,7 +1011,7 @@ namespace DevExpress.CodeRush.Core {
 			switch (language) {
 				case ParserLanguageID.CSharp: langSettings = TextEditor.CSharp; break;
 				case ParserLanguageID.VisualBasic: langSettings = TextEditor.Basic; break;
-				case ParserLanguageID.CPP: langSettings = TextEditor.CPlusPlus; break;
+				case ParserLanguageID.C_Cpp: langSettings = TextEditor.CPlusPlus; break;
 			}
 			// Languages other than C#, VB and C++ get DefaultTabSettings. The first TabSettings
 			// argument is the inverse of InsertTabs.
@@ -1458,19 +1460,19 @@ namespace DevExpress.CodeRush.Core {
 		}
 
 		bool IVSSettingsService.VersionAtLeast(DevExpress.ZenmeRix.Common.VisualStudioVersion version) {
-			return VersionAtLeast(version);
+			return VersionAtLeast((VisualStudioVersion)version);
 		}
 
 		bool IVSSettingsService.VersionAtMost(DevExpress.ZenmeRix.Common.VisualStudioVersion version) {
-			return VersionAtMost(version);
+			return VersionAtMost((VisualStudioVersion)version);
 		}
 
 		bool IVSSettingsService.VersionLessThan(DevExpress.ZenmeRix.Common.VisualStudioVersion version) {
-			return VersionLessThan(version);
+			return VersionLessThan((VisualStudioVersion)version);
 		}
 
 		bool IVSSettingsService.VersionGreaterThan(DevExpress.ZenmeRix.Common.VisualStudioVersion version) {
-			return VersionGreaterThan(version);
+			return VersionGreaterThan((VisualStudioVersion)version);
 		}
 
 		#region IVSSettingsService Members

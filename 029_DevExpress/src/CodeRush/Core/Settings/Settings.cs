@@ -4,7 +4,7 @@ using DevExpress.CodeRush.Common;
 using System.Collections;
 using DevExpress.CodeRush.Drawing;
 using DevExpress.CodeRush.Diagnostics;
-using DevExpress.CodeRush.Controls;
+using Log = DevExpress.CodeRush.Diagnostics.Core.Log;
 using System.Globalization;
 using System.Collections.Generic;
 
