@@ -31,8 +31,7 @@ namespace DevExpress.CodeRush.Core
             }
         }
 
-        [ThreadStatic]
-        static StringBuilder _SharedStringBuilder;
+        static readonly SharedStringBuilderManager _SharedStringBuilders = new SharedStringBuilderManager();
 
         internal StringServices()
         {
@@ -49,14 +48,11 @@ namespace DevExpress.CodeRush.Core
         }
 
         /// <summary>
-        /// A builder of this thread, emptied for each caller; don't keep it across calls.
+        /// An empty builder from the shared pool; disposing it (a using block) hands it back.
         /// </summary>
-        public StringBuilder GetSharedStringBuilder()
+        public SharedStringBuilder GetSharedStringBuilder()
         {
-            if (_SharedStringBuilder == null)
-                _SharedStringBuilder = new StringBuilder();
-            _SharedStringBuilder.Length = 0;
-            return _SharedStringBuilder;
+            return _SharedStringBuilders.Request();
         }
 
         #region Line terminators
@@ -91,6 +87,46 @@ namespace DevExpress.CodeRush.Core
                     index++;
             }
             return result;
+        }
+
+        /// <summary>
+        /// The terminator the text uses first; text without one is taken to use CR LF.
+        /// </summary>
+        public LineTerminator GuessLineTerminator(string text)
+        {
+            ArrayList terminators = string.IsNullOrEmpty(text) ? null : GetLineTerminators(text);
+            if (terminators == null || terminators.Count == 0)
+                return LineTerminator.CarriageReturnLineFeed;
+            TerminatorPosition first = (TerminatorPosition)terminators[0];
+            if (first.Length == 2)
+                return LineTerminator.CarriageReturnLineFeed;
+            return text[first.Index] == '\n' ? LineTerminator.LineFeed : LineTerminator.CarriageReturn;
+        }
+
+        public string GetLineTerminatorText(LineTerminator terminator)
+        {
+            switch (terminator)
+            {
+                case LineTerminator.LineFeed:
+                    return "\n";
+                case LineTerminator.CarriageReturn:
+                    return "\r";
+                default:
+                    return STR_DefaultLineTerminator;
+            }
+        }
+
+        /// <summary>
+        /// The text as a MultiLink text command, the text first and then the link's attributes
+        /// (propagation, group), so that on expansion all its copies are linked.
+        /// </summary>
+        public string AddMultiLinkTagsToText(string text, params string[] attributes)
+        {
+            string[] args = new string[(attributes == null ? 0 : attributes.Length) + 1];
+            args[0] = text;
+            if (attributes != null)
+                attributes.CopyTo(args, 1);
+            return CodeRush.TextCommands.Format("MultiLink", args);
         }
 
         public bool EndsWithLineTerminator(string text)
@@ -168,18 +204,30 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         public string JoinLines(IEnumerable lines)
         {
+            return JoinLines(lines, LineTerminator.CarriageReturnLineFeed, false);
+        }
+
+        /// <summary>
+        /// The lines joined by the terminator; with terminateLastLine the last line ends with one
+        /// too, so the text can be inserted in front of a line.
+        /// </summary>
+        public string JoinLines(IEnumerable lines, LineTerminator terminator, bool terminateLastLine)
+        {
             if (lines == null)
                 return string.Empty;
+            string terminatorText = GetLineTerminatorText(terminator);
             StringBuilder result = new StringBuilder();
             bool first = true;
             foreach (object line in lines)
             {
                 if (!first)
-                    result.Append(STR_DefaultLineTerminator);
+                    result.Append(terminatorText);
                 first = false;
                 if (line != null)
                     result.Append(line.ToString());
             }
+            if (terminateLastLine && !first)
+                result.Append(terminatorText);
             return result.ToString();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using HResult = DevExpress.CodeRush.Win32.HResult;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -18,7 +19,6 @@ using EnvDTE;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.VSCore;
-using DevExpress.CodeRush.VSCore.Manager;
 using DevExpress.ZenmeRix;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Collections;
@@ -1201,7 +1201,7 @@ namespace DevExpress.CodeRush.Core {
 			if (HResult.Failed(result))
 				return EolType.Unknown;
 			try {
-				return lineData[0].iEolType;
+				return (EolType)lineData[0].iEolType;
 			}
 			finally {
 				lines.ReleaseLineData(lineData);
@@ -1448,7 +1448,7 @@ namespace DevExpress.CodeRush.Core {
 			}
 			return CodeRush.Source.ActiveSolution.GetProjectByFullName(projectName);
 		}
-		public Project GetProject() {
+		public EnvDTE.Project GetProject() {
 			ProjectItem projectItem = DocumentObject.ProjectItem;
 			if (projectItem == null)
 				return null;
@@ -1998,8 +1998,8 @@ namespace DevExpress.CodeRush.Core {
 									specialEditRange = view.Selection.Range;
 								// The selection is narrowed to the lines between the inserted top
 								// and bottom text.
-								oldRange.Start.Line = preInsertRanges[0].End.Line;
-								oldRange.End.Line = preInsertRanges[1].Start.Line;
+								oldRange.Start = new SourcePoint(preInsertRanges[0].End.Line, oldRange.Start.Offset);
+								oldRange.End = new SourcePoint(preInsertRanges[1].Start.Line, oldRange.End.Offset);
 								selection.Set(oldRange);
 							}
 							else
@@ -2024,9 +2024,9 @@ namespace DevExpress.CodeRush.Core {
 						if (!extendToWholeLines && (bottom == null || skipFirstLast) && left !=  null && left.Length > 0) {
 							// Adjust the ending so the selection includes text inserted by the 'left' field.
 							if (selectionRange.End > selectionRange.Start)
-								selectionRange.End.Offset += left.Length;
+								selectionRange.End = selectionRange.End.OffsetPoint(0, left.Length);
 							else
-								selectionRange.Start.Offset += left.Length;
+								selectionRange.Start = selectionRange.Start.OffsetPoint(0, left.Length);
 						}
 						// Step #5 - Adjust the selection
 						selection.Set(restoredAnchorPoint, restoredActiveP);

@@ -1,7 +1,9 @@
 using DevExpress.CodeRush.Diagnostics;
+using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
+using ComUtilities = DevExpress.CodeRush.Win32.ComUtilities;
+using HResult = DevExpress.CodeRush.Win32.HResult;
 using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Interop;
-using DevExpress.ZenmeRix.Parser.Visual;
 using DevExpress.ZenmeRix.Win32;
 using Microsoft.VisualStudio.Shell;
 using System;
