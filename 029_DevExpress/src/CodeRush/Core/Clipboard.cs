@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Diagnostics.Core;
+using Version = System.Version;
 
 namespace DevExpress.CodeRush.Core
 {

@@ -24,6 +24,7 @@ using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.Runtime.ExceptionServices;
 using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
+using DevExpress.CodeRush.VisualStudio.Utils;
 
 namespace DevExpress.CodeRush.Core
 {
