@@ -283,7 +283,7 @@ namespace DevExpress.CodeRush.Core
 		/// </summary>
 		private void BuildFontCategories()
 		{
-			string registryRoot = ShellUtils.GetRegistryRoot();
+			string registryRoot = CodeRush.ApplicationObject.RegistryRoot;
 			string fontAndColorsPath = Path.Combine(registryRoot, "FontAndColors");
 			RegistryKey FontAndColors = Registry.LocalMachine.OpenSubKey(fontAndColorsPath);
 			if (FontAndColors == null)

@@ -381,7 +381,7 @@ namespace DevExpress.CodeRush.Core
                     // Reads index i + 1, so this relies on the following entry existing; the
                     // shortcuts hint is appended last by its setter.
                     Point HintRightTop = new Point(this.FrmShortcutsHint.Right - CurrentHint.Width, _Hints[i + 1].Top - CurrentHint.Height);
-                    if (ea.SlideType == HintAnimationStep.SlideDown)
+                    if (ea.SlideType == SlideType.SlideDown)
                         HintRightTop.Y = _Hints[i + 1].Bottom;
                     // Setting Location only when it differs avoids extra Move events during each
                     // animation step.
