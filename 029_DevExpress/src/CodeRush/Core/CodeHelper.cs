@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -1230,6 +1230,55 @@ namespace DevExpress.CodeRush.Core
 
             TypeReferenceExpression type = SourceModelUtils.CreateTypeReferenceExpression( declaration );
             return SimplifyTypeReference( element.FileNode, type );
+        }
+
+        static bool IsKnownType( string type )
+        {
+            return !string.IsNullOrEmpty( type ) && type != STR_Void;
+        }
+
+        /// <summary>
+        /// The type an element is expected to have, read from where it stands: an array or
+        /// collection initializer, a member initializer, a call argument, a return, an assignment,
+        /// a comparison or a binary operator, in that order; else the resolver's type of the
+        /// element itself. Void when none gives a type.
+        /// </summary>
+        public static string GetElementType( LanguageElement element )
+        {
+            if ( element == null )
+                return STR_Void;
+
+            LanguageElement parent = element.Parent;
+            string result;
+            if ( parent is ArrayInitializerExpression && GetElementTypeFromArrayInitializerExpression( parent, out result ) == GetTypeResult.Success )
+                return result;
+            if ( parent is ObjectInitializerExpression )
+            {
+                result = GetTypeFromCollection( parent );
+                if ( IsKnownType( result ) )
+                    return result;
+            }
+
+            result = GetElementTypeFromMemberInitializerAssignment( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromParentMethodCall( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromParentMember( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromAssignment( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromRelationalOperation( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromBinaryOperator( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromResolver( element );
+            return IsKnownType( result ) ? result : STR_Void;
         }
 
         [EditorBrowsable( EditorBrowsableState.Never )]
