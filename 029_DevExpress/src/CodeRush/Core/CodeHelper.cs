@@ -235,6 +235,27 @@ namespace DevExpress.CodeRush.Core
             return GetDefaultParamName( paramNames );
         }
 
+        /// <summary>
+        /// Names the parameter after the argument: a reference or a call gives its own name, an
+        /// enum value gives its enum's name (Color.Red gives color), anything else a numbered
+        /// default name.
+        /// </summary>
+        static string GetParamName( ArrayList paramNames, Expression expression, bool isEnum )
+        {
+            LanguageElement nameSource = expression;
+            ArgumentDirectionExpression direction = expression as ArgumentDirectionExpression;
+            if ( direction != null )
+                nameSource = direction.Expression;
+
+            ReferenceExpressionBase reference = nameSource as ReferenceExpressionBase;
+            if ( isEnum && reference != null && reference.Qualifier is ReferenceExpressionBase )
+                nameSource = reference.Qualifier;
+
+            if ( !( nameSource is ReferenceExpressionBase ) && !( nameSource is MethodCallExpression ) )
+                nameSource = null;
+            return ConvertToParamName( paramNames, nameSource );
+        }
+
         static string CorrectParamNameForCaseSensiveLanguages( LanguageElement elementToGetNameFrom, string sourceName )
         {
             if ( !( elementToGetNameFrom is ReferenceExpressionBase ) && !( elementToGetNameFrom is MethodCallExpression ) )
@@ -701,6 +722,61 @@ namespace DevExpress.CodeRush.Core
             if ( !( reference is MethodCallExpression ) )
                 element = ParserServices.SourceTreeResolver.FindFirstDeclaration( reference ) as IMemberElement;
             return ResolveArgumentType( targetFile, expression, element, ref isEnumElement );
+        }
+
+        /// <summary>
+        /// The type a parameter needs to take this argument. A ref or out argument is read
+        /// through its direction; an anonymous method or lambda gives its delegate type, a method
+        /// group its Func or Action, and anything else the type of what it refers to.
+        /// </summary>
+        static TypeReferenceExpression GetArgumentFullType( SourceFile targetFile, Expression expression, out bool isEnum )
+        {
+            isEnum = false;
+            Expression reference = expression;
+            ArgumentDirectionExpression direction = expression as ArgumentDirectionExpression;
+            if ( direction != null && direction.Expression != null )
+                reference = direction.Expression;
+
+            AnonymousMethodExpression anonymousMethod = reference as AnonymousMethodExpression;
+            if ( anonymousMethod != null )
+                return GetAnonymousMethodExpressionType( anonymousMethod );
+
+            IElement method;
+            if ( IsMethodGroup( reference, out method ) )
+                return GetMethodGroupType( reference, method );
+
+            LambdaImplicitlyTypedParam lambdaParam = reference.GetDeclaration( false ) as LambdaImplicitlyTypedParam;
+            if ( lambdaParam != null )
+                return GetLambdaImplicitParamType( targetFile, lambdaParam );
+
+            return ResolveArgumentType( targetFile, expression, reference, ref isEnum );
+        }
+
+        /// <summary>
+        /// The declaration's type; an enum value gives its enum type and sets isEnumElement. With
+        /// no declaration the resolver's type of the expression is used, and object when that
+        /// fails too.
+        /// </summary>
+        private static TypeReferenceExpression ResolveArgumentType( SourceFile targetFile, Expression expression, IMemberElement element, ref bool isEnumElement )
+        {
+            TypeReferenceExpression type = null;
+            if ( element != null && element.ElementType == LanguageElementType.EnumElement && element.ParentType != null )
+            {
+                isEnumElement = true;
+                type = SourceModelUtils.CreateTypeReference( element.ParentType );
+            }
+            else if ( element != null )
+                type = SourceModelUtils.CreateTypeReferenceExpression( element );
+
+            if ( type == null && expression != null )
+            {
+                IElement expressionType = CodeRush.Refactoring.GetExpressionType( expression );
+                if ( expressionType != null )
+                    type = SourceModelUtils.CreateTypeReferenceExpression( expressionType, true );
+            }
+            if ( type == null )
+                return CodeRush.Language.GetObjectTypeReferenceExpression();
+            return SourceModelUtils.SimplifyTypeReference( targetFile, type );
         }
 
         private static IDelegateElement GetLambdaDelegate( IAnonymousMethodExpression lambda )
