@@ -206,9 +206,8 @@ namespace DevExpress.CodeRush.Core
                 uint color;
                 System.Drawing.Color toolBarLight;
                 // The HRESULT is captured but never checked.
-                HRESULT result = (HRESULT)VisualStudioServices.VsUIShell.GetVSSysColor((VSSYSCOLOR)__VSSYSCOLOREX.VSCOLOR_LIGHT, out color);
-                COLORREF temp = new COLORREF(color);
-                toolBarLight = temp.ToColor();
+                int result = VisualStudioServices.VsUIShell.GetVSSysColor(VSSYSCOLOR.VSCOLOR_LIGHT, out color);
+                toolBarLight = ColorTranslator.FromWin32((int)color);
                 return toolBarLight;
             }
         }
@@ -221,9 +220,8 @@ namespace DevExpress.CodeRush.Core
             {
                 uint color;
                 System.Drawing.Color toolBarMedium;
-                HRESULT result = (HRESULT)VisualStudioServices.VsUIShell.GetVSSysColor((VSSYSCOLOR)__VSSYSCOLOREX.VSCOLOR_MEDIUM, out color);
-                COLORREF temp = new COLORREF(color);
-                toolBarMedium = temp.ToColor();
+                int result = VisualStudioServices.VsUIShell.GetVSSysColor(VSSYSCOLOR.VSCOLOR_MEDIUM, out color);
+                toolBarMedium = ColorTranslator.FromWin32((int)color);
                 return toolBarMedium;
             }
         }
@@ -237,9 +235,8 @@ namespace DevExpress.CodeRush.Core
             {
                 uint color;
                 System.Drawing.Color toolBarDark;
-                HRESULT result = (HRESULT)VisualStudioServices.VsUIShell.GetVSSysColor((VSSYSCOLOR)__VSSYSCOLOREX.VSCOLOR_DARK, out color);
-                COLORREF temp = new COLORREF(color);
-                toolBarDark = temp.ToColor();
+                int result = VisualStudioServices.VsUIShell.GetVSSysColor(VSSYSCOLOR.VSCOLOR_DARK, out color);
+                toolBarDark = ColorTranslator.FromWin32((int)color);
                 return toolBarDark;
             }
         }
@@ -253,9 +250,8 @@ namespace DevExpress.CodeRush.Core
             {
                 uint color;
                 System.Drawing.Color TabBorder;
-                HRESULT result = (HRESULT)VisualStudioServices.VsUIShell.GetVSSysColor((VSSYSCOLOR)__VSSYSCOLOREX.VSCOLOR_LIGHTCAPTION, out color);
-                COLORREF temp = new COLORREF(color);
-                TabBorder = temp.ToColor();
+                int result = VisualStudioServices.VsUIShell.GetVSSysColor(VSSYSCOLOR.VSCOLOR_LIGHTCAPTION, out color);
+                TabBorder = ColorTranslator.FromWin32((int)color);
                 return TabBorder;
             }
         }
