@@ -27,7 +27,7 @@ namespace DevExpress.CodeRush.Core.CodeIssues.Icons
         }
 
         /// <summary>
-        /// One wavy line from y = 160 up to y = 100: two S-shaped cubic segments, 1 + 3 * 2 points.
+        /// One wavy line from y = 160 up to y = 40: two S-shaped cubic segments, 1 + 3 * 2 points.
         /// </summary>
         private GraphicsPath GetWave(double x)
         {
