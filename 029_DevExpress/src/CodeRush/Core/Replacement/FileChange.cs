@@ -183,7 +183,7 @@ namespace DevExpress.CodeRush.Core.Replacement
             ArrayList list = GetHashValues(table, changes);
             if (list == null)
                 return Result;
-            Result.AddRange(list);
+            Result.AddRange(System.Linq.Enumerable.Cast<FileSourceRange>(list));
             return Result;
         }
         /// <summary>
