@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -233,6 +233,27 @@ namespace DevExpress.CodeRush.Core
             }
 
             return GetDefaultParamName( paramNames );
+        }
+
+        /// <summary>
+        /// Names the parameter after the argument: a reference or a call gives its own name, an
+        /// enum value gives its enum's name (Color.Red gives color), anything else a numbered
+        /// default name.
+        /// </summary>
+        static string GetParamName( ArrayList paramNames, Expression expression, bool isEnum )
+        {
+            LanguageElement nameSource = expression;
+            ArgumentDirectionExpression direction = expression as ArgumentDirectionExpression;
+            if ( direction != null )
+                nameSource = direction.Expression;
+
+            ReferenceExpressionBase reference = nameSource as ReferenceExpressionBase;
+            if ( isEnum && reference != null && reference.Qualifier is ReferenceExpressionBase )
+                nameSource = reference.Qualifier;
+
+            if ( !( nameSource is ReferenceExpressionBase ) && !( nameSource is MethodCallExpression ) )
+                nameSource = null;
+            return ConvertToParamName( paramNames, nameSource );
         }
 
         static string CorrectParamNameForCaseSensiveLanguages( LanguageElement elementToGetNameFrom, string sourceName )
@@ -701,6 +722,61 @@ namespace DevExpress.CodeRush.Core
             if ( !( reference is MethodCallExpression ) )
                 element = ParserServices.SourceTreeResolver.FindFirstDeclaration( reference ) as IMemberElement;
             return ResolveArgumentType( targetFile, expression, element, ref isEnumElement );
+        }
+
+        /// <summary>
+        /// The type a parameter needs to take this argument. A ref or out argument is read
+        /// through its direction; an anonymous method or lambda gives its delegate type, a method
+        /// group its Func or Action, and anything else the type of what it refers to.
+        /// </summary>
+        static TypeReferenceExpression GetArgumentFullType( SourceFile targetFile, Expression expression, out bool isEnum )
+        {
+            isEnum = false;
+            Expression reference = expression;
+            ArgumentDirectionExpression direction = expression as ArgumentDirectionExpression;
+            if ( direction != null && direction.Expression != null )
+                reference = direction.Expression;
+
+            AnonymousMethodExpression anonymousMethod = reference as AnonymousMethodExpression;
+            if ( anonymousMethod != null )
+                return GetAnonymousMethodExpressionType( anonymousMethod );
+
+            IElement method;
+            if ( IsMethodGroup( reference, out method ) )
+                return GetMethodGroupType( reference, method );
+
+            LambdaImplicitlyTypedParam lambdaParam = reference.GetDeclaration( false ) as LambdaImplicitlyTypedParam;
+            if ( lambdaParam != null )
+                return GetLambdaImplicitParamType( targetFile, lambdaParam );
+
+            return ResolveArgumentType( targetFile, expression, reference, ref isEnum );
+        }
+
+        /// <summary>
+        /// The declaration's type; an enum value gives its enum type and sets isEnumElement. With
+        /// no declaration the resolver's type of the expression is used, and object when that
+        /// fails too.
+        /// </summary>
+        private static TypeReferenceExpression ResolveArgumentType( SourceFile targetFile, Expression expression, IMemberElement element, ref bool isEnumElement )
+        {
+            TypeReferenceExpression type = null;
+            if ( element != null && element.ElementType == LanguageElementType.EnumElement && element.ParentType != null )
+            {
+                isEnumElement = true;
+                type = SourceModelUtils.CreateTypeReference( element.ParentType );
+            }
+            else if ( element != null )
+                type = SourceModelUtils.CreateTypeReferenceExpression( element );
+
+            if ( type == null && expression != null )
+            {
+                IElement expressionType = CodeRush.Refactoring.GetExpressionType( expression );
+                if ( expressionType != null )
+                    type = SourceModelUtils.CreateTypeReferenceExpression( expressionType, true );
+            }
+            if ( type == null )
+                return CodeRush.Language.GetObjectTypeReferenceExpression();
+            return SourceModelUtils.SimplifyTypeReference( targetFile, type );
         }
 
         private static IDelegateElement GetLambdaDelegate( IAnonymousMethodExpression lambda )
@@ -1230,6 +1306,55 @@ namespace DevExpress.CodeRush.Core
 
             TypeReferenceExpression type = SourceModelUtils.CreateTypeReferenceExpression( declaration );
             return SimplifyTypeReference( element.FileNode, type );
+        }
+
+        static bool IsKnownType( string type )
+        {
+            return !string.IsNullOrEmpty( type ) && type != STR_Void;
+        }
+
+        /// <summary>
+        /// The type an element is expected to have, read from where it stands: an array or
+        /// collection initializer, a member initializer, a call argument, a return, an assignment,
+        /// a comparison or a binary operator, in that order; else the resolver's type of the
+        /// element itself. Void when none gives a type.
+        /// </summary>
+        public static string GetElementType( LanguageElement element )
+        {
+            if ( element == null )
+                return STR_Void;
+
+            LanguageElement parent = element.Parent;
+            string result;
+            if ( parent is ArrayInitializerExpression && GetElementTypeFromArrayInitializerExpression( parent, out result ) == GetTypeResult.Success )
+                return result;
+            if ( parent is ObjectInitializerExpression )
+            {
+                result = GetTypeFromCollection( parent );
+                if ( IsKnownType( result ) )
+                    return result;
+            }
+
+            result = GetElementTypeFromMemberInitializerAssignment( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromParentMethodCall( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromParentMember( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromAssignment( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromRelationalOperation( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromBinaryOperator( element );
+            if ( IsKnownType( result ) )
+                return result;
+            result = GetElementTypeFromResolver( element );
+            return IsKnownType( result ) ? result : STR_Void;
         }
 
         [EditorBrowsable( EditorBrowsableState.Never )]
