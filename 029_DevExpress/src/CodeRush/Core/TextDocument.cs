@@ -951,7 +951,7 @@ namespace DevExpress.CodeRush.Core {
 		public SourceRange Format(SourceRange range, bool keepSelection, bool storeEditPoints) {
 			SourceRange rangeAfterFormat;
 			FormatResult result = Format(range, keepSelection, storeEditPoints, out rangeAfterFormat);
-			if (result == FormatResult.Ok)
+			if (result == FormatResult.Success)
 				return rangeAfterFormat;
 			return SourceRange.Empty;
 		}
@@ -1281,10 +1281,6 @@ namespace DevExpress.CodeRush.Core {
 		}
 		public int GetLineLength(int line) {
 			return _TextBuffer.GetLineLength(line);
-		}
-		/// <summary>IDocument's name for GetLineLength.</summary>
-		public int LengthOfLine(int line) {
-			return GetLineLength(line);
 		}
 		public SourceRange GetLineRange(int line) {
 			if (line < 1 || line > LineCount)

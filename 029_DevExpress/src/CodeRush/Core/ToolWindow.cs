@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Diagnostics.ToolWindows;
 using DevExpress.CodeRush.Win32;
+using DevExpress.CodeRush.VisualStudio.Utils;
 using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Interop;
 using Microsoft.Win32;

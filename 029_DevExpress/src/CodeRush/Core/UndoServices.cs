@@ -17,6 +17,7 @@ using System.Diagnostics;
 using IDxOleUndoManager = DevExpress.CodeRush.Interop.OLE.IOleUndoManager;
 using IDxEnumOleUndoUnits = DevExpress.CodeRush.Interop.OLE.IEnumOleUndoUnits;
 using UASFLAGS = DevExpress.CodeRush.Interop.OLE.UASFLAGS;
+using VisualStudioCommands = DevExpress.CodeRush.Interop.VSIP.Commands;
 
 namespace DevExpress.CodeRush.Core {
 	public sealed class UndoServices : Service {

@@ -6,6 +6,7 @@ namespace DevExpress.CodeRush.Core
     using DevExpress.CodeRush.StructuralParser;
     using DevExpress.CodeRush.Common;
     using DevExpress.CodeRush.Win32;
+    using DevExpress.CodeRush.Win32.Structs;
     using System.Collections.Generic;
     using System.Threading;
     using EnvDTE;
