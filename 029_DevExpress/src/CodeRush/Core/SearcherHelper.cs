@@ -624,7 +624,7 @@ namespace DevExpress.CodeRush.Core {
                     return htmlDeclaration;
             }
             if(active == null) return null;
-            SourceTreeResolver resolver = ParserServices.SourceTreeResolver;
+            ISourceTreeResolver resolver = ParserServices.SourceTreeResolver;
             // The resolver's shared ResolveAliases option is changed for this one lookup and
             // restored in finally, so other callers see the old setting even if GetDeclaration
             // throws.

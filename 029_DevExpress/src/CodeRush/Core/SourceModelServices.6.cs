@@ -702,7 +702,7 @@ namespace DevExpress.CodeRush.Core
 		}
 		/// <summary>
 		/// The iteration cache is cleared on every deactivation. A reparse happens only for a live
-		/// document whose state is neither Pending (a parse is already queued) nor
+		/// document whose state is neither WaitingForFullParse (a parse is already queued) nor
 		/// InSyncFromIncrementalParse (already current), so leaving a document does not leave a
 		/// stale tree behind.
 		/// </summary>
@@ -716,7 +716,7 @@ namespace DevExpress.CodeRush.Core
 				{
 					if (!textDocument.IsDisposed)
 					{
-						if (textDocument.ParseState != DocumentParseState.Pending)
+						if (textDocument.ParseState != DocumentParseState.WaitingForFullParse)
 						{
 							if (textDocument.ParseState != DocumentParseState.InSyncFromIncrementalParse)
 							{

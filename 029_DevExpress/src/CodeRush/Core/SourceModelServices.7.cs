@@ -118,7 +118,7 @@ namespace DevExpress.CodeRush.Core {
         public void OnProjectParsed(DevExpress.CodeRush.StructuralParser.ProjectElement project) {
             if (project == null)
                 return;
-            EventNexus.OnProjectParsed(project);
+            EventNexus.OnProjectParsed(new ProjectParsedEventArgs(project));
         }
         /// <summary>
         /// Items whose project name cannot be resolved are dropped with no notice.
