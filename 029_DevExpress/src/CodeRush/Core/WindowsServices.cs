@@ -507,7 +507,7 @@ namespace DevExpress.CodeRush.Core
         {
             switch (windowType)
             {
-                case vsWindowType.vsWindowTypeAutoWatch:
+                case vsWindowType.vsWindowTypeAutos:
                     return WindowType.Autos;
                     
                 case vsWindowType.vsWindowTypeBrowser:
@@ -592,7 +592,7 @@ namespace DevExpress.CodeRush.Core
             switch (windowType)
             {
                 case WindowType.Autos:
-                    return vsWindowType.vsWindowTypeAutoWatch;
+                    return vsWindowType.vsWindowTypeAutos;
                     
                 case WindowType.Browser:
                     return vsWindowType.vsWindowTypeBrowser;
