@@ -182,7 +182,7 @@ namespace DevExpress.CodeRush.Core {
 		/// </summary>
 		private static bool ShouldSetSize(IVsWindowFrame frame, Size size) {
 			FrameMode mode = WindowFrameUtils.GetFrameMode(frame);
-			bool IsMinimized = ((mode == FrameMode.Hide) || (mode == FrameMode.Slide));
+			bool IsMinimized = (frame.IsVisible() != VSConstants.S_OK) || (mode == FrameMode.AutoHide);
 			if (IsMinimized)
 				return false;
 			Size frameSize = WindowFrameUtils.GetSize(frame);
@@ -439,7 +439,7 @@ namespace DevExpress.CodeRush.Core {
 			// style otherwise.
 			TransparentBitmap bmp = TransparentBitmapHelper.GetAnyBitmap16x16(ImageIndex, Image);
 			if (bmp != null && !bmp.IsEmptyBitmap && bmp.IsValidBitmap) {
-				_MenuButton.Style = DevExpress.CodeRush.Menus.ButtonStyle.ImageOnly;
+				_MenuButton.Style = DevExpress.CodeRush.Menus.ButtonStyle.Icon;
 				_MenuButton.SetFace(bmp.Bitmap, bmp.MaskBitmap);
 			}
 		}
