@@ -61,8 +61,8 @@ namespace DevExpress.CodeRush.Core.Testing
                 return;
             }
    
-            if (proj.TargetFramework == FrameworkVersion.Framework40 || proj.TargetFramework == FrameworkVersion.Framework45
-                || proj.TargetFramework == FrameworkVersion.Framework451)
+            // The project loader reports 4.5.1 as Framework4_5.
+            if (proj.TargetFramework == FrameworkVersion.Framework4_0 || proj.TargetFramework == FrameworkVersion.Framework4_5)
             {
                 _TargetFramework = TargetFramework.Net4;
                 return;
