@@ -629,7 +629,7 @@ namespace DevExpress.CodeRush.Core {
 			span[0].iEndLine = range.End.Line - 1;
 			span[0].iEndIndex = range.End.Offset - 1;
 			IVsEnumHiddenRegions enumerator;
-			result = hiddenTextSession.EnumHiddenRegions((uint)flags, 0, span, out enumerator);
+			result = hiddenTextSession.EnumHiddenRegions((uint)flags, IntPtr.Zero, span, out enumerator);
 			if (HResult.Failed(result))
 				return new CollapsibleRegion[0];
 			uint count;

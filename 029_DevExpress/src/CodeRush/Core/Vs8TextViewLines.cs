@@ -259,7 +259,7 @@ namespace DevExpress.CodeRush.Core
 			IVsEnumHiddenRegions enumRegions;
 			hr = hiddenTextSession.EnumHiddenRegions(
 				/*dwFindMask*/ 256u,
-				/*TagType*/ 0,
+				/*TagType*/ IntPtr.Zero,
 				/*pSpan*/ textSpans,
 				/*ppEnum*/ out enumRegions);
 			if (HResult.Failed(hr))
