@@ -188,7 +188,7 @@ namespace DevExpress.CodeRush.Core {
       _ZenmeRixMenu = FindZenmeRixMenu();
       if (_ZenmeRixMenu == null)
       {
-        MenuBar toolsMenuBar = Manager.Menus.Bars[VsCommonBar.ToolsCommandBar];
+        MenuBar toolsMenuBar = Manager.Menus.Bars[VsCommonBar.ToolsMenu];
         if (toolsMenuBar == null)
         {
           Log.SendError("Could not locate Visual Studio .NET \"Tools\" menu.");
