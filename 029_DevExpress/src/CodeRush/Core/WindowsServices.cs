@@ -6,6 +6,7 @@ namespace DevExpress.CodeRush.Core
     using DevExpress.CodeRush.StructuralParser;
     using DevExpress.CodeRush.Common;
     using DevExpress.CodeRush.Win32;
+    using DevExpress.CodeRush.Win32.Structs;
     using System.Collections.Generic;
     using System.Threading;
     using EnvDTE;
@@ -506,7 +507,7 @@ namespace DevExpress.CodeRush.Core
         {
             switch (windowType)
             {
-                case vsWindowType.vsWindowTypeAutoWatch:
+                case vsWindowType.vsWindowTypeAutos:
                     return WindowType.Autos;
                     
                 case vsWindowType.vsWindowTypeBrowser:
@@ -591,7 +592,7 @@ namespace DevExpress.CodeRush.Core
             switch (windowType)
             {
                 case WindowType.Autos:
-                    return vsWindowType.vsWindowTypeAutoWatch;
+                    return vsWindowType.vsWindowTypeAutos;
                     
                 case WindowType.Browser:
                     return vsWindowType.vsWindowTypeBrowser;
