@@ -65,6 +65,42 @@ namespace StructuralParser.Tests
 		}
 
 		[Fact]
+		public void GetChildAt_FindsTheInnermostDescendant_AndIndexItsPlace()
+		{
+			Node ns, cls, method, param, s1, s2;
+			SourceFile file = BuildTree(out ns, out cls, out method, out param, out s1, out s2);
+			file.SetRange(new SourceRange(1, 1, 20, 1));
+			ns.SetRange(new SourceRange(2, 1, 19, 2));
+			cls.SetRange(new SourceRange(3, 1, 18, 2));
+			method.SetRange(new SourceRange(4, 1, 17, 2));
+			param.SetRange(new SourceRange(4, 10, 4, 15));
+			s1.SetRange(new SourceRange(5, 1, 5, 10));
+			s2.SetRange(new SourceRange(6, 1, 6, 10));
+
+			Assert.Same(s2, file.GetChildAt(6, 3));
+			Assert.Same(param, file.GetChildAt(new SourcePoint(4, 12)));
+			// A point in the method but in no child gives the method; one outside every child gives null.
+			Assert.Same(method, file.GetChildAt(10, 1));
+			Assert.Null(ns.GetChildAt(2, 1));
+			Assert.Equal(1, s2.Index);
+			Assert.Equal(0, param.Index);
+			Assert.Equal(-1, file.Index);
+		}
+
+		[Fact]
+		public void CleanUpOwnedReferences_DetachesTheWholeSubtree()
+		{
+			Node ns, cls, method, param, s1, s2;
+			SourceFile file = BuildTree(out ns, out cls, out method, out param, out s1, out s2);
+			file.CleanUpOwnedReferences();
+			Assert.Equal(0, file.NodeCount);
+			Assert.Null(ns.Parent);
+			Assert.Null(s1.Parent);
+			Assert.Null(((IElement)param).Parent);
+			Assert.Equal(0, method.NodeCount);
+		}
+
+		[Fact]
 		public void ReplaceAndRemoveChildElement_MoveTheLinks()
 		{
 			Node ns, cls, method, param, s1, s2;

@@ -10,6 +10,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		Default = Normal,
 		/// <summary>Comments are bound into the parse tree.</summary>
 		BindComments = 1,
+		AllowComments = BindComments,
 		/// <summary>The user's formatting is kept with the elements.</summary>
 		SaveUserFormat = 2,
 		/// <summary>The text open in memory is parsed even where a cached or disk copy exists.</summary>

@@ -63,6 +63,14 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public ISourceReader SourceReader { get; set; }
 		public bool AllowCommentsInParseTree { get; set; }
 		public bool SaveUserFormat { get; set; }
+		/// <summary>The part of the document to parse again, for a parse of less than the whole file.</summary>
+		public SourceRange ParseRange { get; set; }
+		readonly ErrorList _Errors = new ErrorList();
+		readonly CommentCollection _Comments = new CommentCollection();
+		/// <summary>The errors the parser reports while reading this context.</summary>
+		public ErrorList Errors { get { return _Errors; } }
+		/// <summary>The comments the parser read, for IntroduceComments to place in the tree.</summary>
+		public CommentCollection Comments { get { return _Comments; } }
 
 		/// <summary>
 		/// Takes what is not set from the source file: the element parsed into and the roots of
@@ -100,7 +108,31 @@ namespace DevExpress.CodeRush.StructuralParser {
 			RegionContext = parserContext.RegionContext;
 			TextStrings = parserContext.TextStrings;
 			CompilerDirectiveContext = parserContext.CompilerDirectiveContext;
+			_ParseErrors = parserContext.Errors;
 			return DoParse(parserContext, reader);
+		}
+		ErrorList _ParseErrors = new ErrorList();
+		/// <summary>The errors of the last parse.</summary>
+		public ErrorList ParseErrors { get { return _ParseErrors; } }
+
+		/// <summary>
+		/// Puts each comment into the tree under the context: into the innermost element whose
+		/// range holds it, before the first child that starts after it.
+		/// </summary>
+		public virtual void IntroduceComments(LanguageElement context, CommentCollection comments) {
+			if (context == null || comments == null)
+				return;
+			for (int i = 0; i < comments.Count; i++) {
+				Comment comment = comments[i] as Comment;
+				if (comment == null || comment.Parent != null)
+					continue;
+				SourcePoint start = comment.Range.Start;
+				LanguageElement parent = context.GetChildAt(start) ?? context;
+				int index = 0;
+				while (index < parent.NodeCount && ((LanguageElement)parent.Nodes[index]).Range.Start <= start)
+					index++;
+				parent.InsertNode(index, comment);
+			}
 		}
 		/// <summary>
 		/// The file node a file of this language is parsed into.
@@ -113,9 +145,12 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return Parse(CreateContext(GetSourceFile(string.Empty), reader), reader);
 		}
 		public LanguageElement ParseFile(string filePath) {
+			return ParseFile(filePath, Encoding.Default);
+		}
+		public LanguageElement ParseFile(string filePath, Encoding encoding) {
 			if (!File.Exists(filePath))
 				return null;
-			using (SourceStringReader reader = new SourceStringReader(filePath, Encoding.Default))
+			using (SourceStringReader reader = new SourceStringReader(filePath, encoding ?? Encoding.Default))
 				return Parse(CreateContext(GetSourceFile(filePath), reader), reader);
 		}
 		static ParserContext CreateContext(SourceFile file, ISourceReader reader) {

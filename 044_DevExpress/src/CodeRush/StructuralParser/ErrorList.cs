@@ -29,5 +29,12 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// </summary>
 	public class ErrorList : List<Error>
 	{
+		/// <summary>A copy that keeps the errors when this list is reused.</summary>
+		public ErrorList GetClonedErrorList()
+		{
+			ErrorList result = new ErrorList();
+			result.AddRange(this);
+			return result;
+		}
 	}
 }

@@ -16,6 +16,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		SourceRange _Range;
 		SourceRange _NameRange;
 		bool _IsFakeNode;
+		bool _HasErrors;
+		[NonSerialized]
+		DocumentHistorySlice _History;
 
 		protected LanguageElement()
 		{
@@ -65,10 +68,24 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 
-		public virtual SourceRange Range { get { return _Range; } }
+		/// <summary>The element's range; with a history set, carried through the edits made since.</summary>
+		public virtual SourceRange Range { get { return _History == null ? _Range : (SourceRange)_History.Transform(_Range); } }
 		public virtual void SetRange(SourceRange range)
 		{
 			_Range = range;
+			// The new range is given as the text stands now: later edits alone move it.
+			if (_History != null)
+				_History = _History.IsValid ? _History.History.Branch() : null;
+		}
+		/// <summary>
+		/// Ties the element and its subtree to a slice of its document's history, so that their
+		/// ranges follow the edits recorded after the slice was taken.
+		/// </summary>
+		public void SetHistory(DocumentHistorySlice history)
+		{
+			_History = history;
+			foreach (LanguageElement child in EnumerateChildren())
+				child.SetHistory(history);
 		}
 		public virtual SourceRange NameRange
 		{
@@ -84,6 +101,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		public int EndLine { get { return Range.End.Line; } }
 		public int EndOffset { get { return Range.End.Offset; } }
 
+		/// <summary>Set when the parser could not read this element cleanly.</summary>
+		public bool HasErrors
+		{
+			get { return _HasErrors; }
+			set { _HasErrors = value; }
+		}
 		public bool IsFakeNode { get { return _IsFakeNode; } }
 		public void SetFakeNode(bool isFakeNode)
 		{
@@ -261,6 +284,81 @@ namespace DevExpress.CodeRush.StructuralParser
 		public void RemoveFromParent()
 		{
 			RemoveChildElement(this);
+		}
+
+		/// <summary>The position of this element in the parent's list that holds it (child or detail nodes); -1 without a parent.</summary>
+		public int Index
+		{
+			get
+			{
+				if (_Parent == null)
+					return -1;
+				return (IsDetailNode ? _Parent.DetailNodes : _Parent.Nodes).IndexOf(this);
+			}
+		}
+
+		/// <summary>
+		/// The innermost descendant (child nodes first, then detail nodes) whose range holds the
+		/// point; null when no descendant does, even when this element holds it.
+		/// </summary>
+		public LanguageElement GetChildAt(SourcePoint point)
+		{
+			LanguageElement result = FindInnermostAt(Nodes, point);
+			return result ?? FindInnermostAt(DetailNodes, point);
+		}
+		public LanguageElement GetChildAt(int line, int offset)
+		{
+			return GetChildAt(new SourcePoint(line, offset));
+		}
+		static LanguageElement FindInnermostAt(NodeList nodes, SourcePoint point)
+		{
+			for (int i = 0; i < nodes.Count; i++)
+			{
+				LanguageElement child = nodes[i] as LanguageElement;
+				if (child == null || !child.Range.Contains(point))
+					continue;
+				return child.GetChildAt(point) ?? child;
+			}
+			return null;
+		}
+		public bool Contains(SourcePoint point)
+		{
+			return Range.Contains(point);
+		}
+		public bool Contains(int line, int offset)
+		{
+			return Range.Contains(line, offset);
+		}
+
+		/// <summary>Moves the end of the element's range, keeping its start.</summary>
+		public void SetEnd(SourcePoint end)
+		{
+			SetRange(new SourceRange(Range.Start, end));
+		}
+
+		/// <summary>
+		/// Lets go of the tree below this element, so that a dropped tree holds no references
+		/// back: each child is cleaned up in turn, loses its parent, and both node lists are emptied.
+		/// </summary>
+		public void CleanUpOwnedReferences()
+		{
+			CleanUpList(NodeCount > 0 ? Nodes : null);
+			CleanUpList(DetailNodeCount > 0 ? DetailNodes : null);
+		}
+		void CleanUpList(NodeList nodes)
+		{
+			if (nodes == null)
+				return;
+			object[] children = nodes.ToArray();
+			nodes.Clear();
+			for (int i = 0; i < children.Length; i++)
+			{
+				LanguageElement child = children[i] as LanguageElement;
+				if (child == null)
+					continue;
+				child.CleanUpOwnedReferences();
+				Detach(child);
+			}
 		}
 
 		public LanguageElement FirstChild { get { return NodeCount > 0 ? Nodes[0] as LanguageElement : null; } }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.StructuralParser
 {
@@ -7,6 +8,8 @@ namespace DevExpress.CodeRush.StructuralParser
 	public partial class SourceFile : VisualStudioDocument, ISourceFile
 	{
 		IProjectElement _Project;
+		[NonSerialized]
+		Dictionary<string, object> _Data;
 
 		public SourceFile()
 		{
@@ -25,6 +28,42 @@ namespace DevExpress.CodeRush.StructuralParser
 		public void SetProject(IProjectElement project)
 		{
 			_Project = project;
+		}
+
+		public bool IsHtmlFile()
+		{
+			return SourceModelUtils.IsHtmlFile(this);
+		}
+		public bool IsRazorFile()
+		{
+			return SourceModelUtils.IsRazorFile(this);
+		}
+
+		/// <summary>
+		/// Data that services keep with the file under a key of their own (cached results and the
+		/// like); it lives as long as this file node. A key set to null still counts as present.
+		/// </summary>
+		public bool HasData(string key)
+		{
+			lock (this)
+				return _Data != null && _Data.ContainsKey(key);
+		}
+		public T GetData<T>(string key)
+		{
+			object value;
+			lock (this)
+				if (_Data == null || !_Data.TryGetValue(key, out value))
+					return default(T);
+			return value is T ? (T)value : default(T);
+		}
+		public void SetData<T>(string key, T value)
+		{
+			lock (this)
+			{
+				if (_Data == null)
+					_Data = new Dictionary<string, object>();
+				_Data[key] = value;
+			}
 		}
 
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)

@@ -17,6 +17,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public SourceFile File { get { return _File; } set { _File = value; } }
 		public SourceRange Range { get { return _Range; } set { _Range = value; } }
+		/// <summary>What the caller keeps with the range (linked ranges, an affix); not part of equality.</summary>
+		public object Data { get; set; }
 
 		public override bool Equals(object obj)
 		{

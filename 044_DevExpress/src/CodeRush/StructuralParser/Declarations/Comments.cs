@@ -6,7 +6,9 @@ namespace DevExpress.CodeRush.StructuralParser
 	public enum CommentType
 	{
 		SingleLine,
-		MultiLine
+		MultiLine,
+		/// <summary>Not chosen: the code generator writes the language's default comment form.</summary>
+		Undefined
 	}
 
 	/// <summary>A comment; Name holds its text without the comment marks.</summary>
@@ -77,14 +79,6 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		/// <summary>The length of the closing directive's text (#endregion).</summary>
 		public int EndTokenLength { get { return "#endregion".Length; } }
-		public bool Contains(SourcePoint point)
-		{
-			return Range.Contains(point);
-		}
-		public bool Contains(int line, int offset)
-		{
-			return Range.Contains(line, offset);
-		}
 	}
 
 	/// <summary>A list of comments, in order.</summary>

@@ -49,6 +49,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			AspPageBaseType = source.AspPageBaseType;
 			CodeBehindFileName = source.CodeBehindFileName;
 			OptionStrict = source.OptionStrict;
+			OptionInfer = source.OptionInfer;
+			OptionExplicit = source.OptionExplicit;
 			LastWriteTime = source.LastWriteTime;
 			FileSize = source.FileSize;
 			if (string.IsNullOrEmpty(SharedProjectName))
@@ -149,6 +151,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		public string AspPageBaseType { get; set; }
 		public string CodeBehindFileName { get; set; }
 		public OptionStrict OptionStrict { get; set; }
+		public OptionInfer OptionInfer { get; set; }
+		public OptionExplicit OptionExplicit { get; set; }
 		/// <summary>The macros the file calls; null when none were recorded.</summary>
 		public List<string> MacrosCalls { get; set; }
 		public void RemoveMacrosCalls()
@@ -200,27 +204,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The innermost element whose range holds the point; null when none does.</summary>
 		public LanguageElement GetNodeAt(SourcePoint point)
 		{
-			return FindInnermostAt(this, point);
-		}
-		public LanguageElement GetChildAt(int line, int offset)
-		{
-			return GetNodeAt(new SourcePoint(line, offset));
-		}
-		static LanguageElement FindInnermostAt(LanguageElement parent, SourcePoint point)
-		{
-			LanguageElement result = FindInnermostAt(parent.Nodes, point);
-			return result ?? FindInnermostAt(parent.DetailNodes, point);
-		}
-		static LanguageElement FindInnermostAt(NodeList nodes, SourcePoint point)
-		{
-			for (int i = 0; i < nodes.Count; i++)
-			{
-				LanguageElement child = nodes[i] as LanguageElement;
-				if (child == null || !child.Range.Contains(point))
-					continue;
-				return FindInnermostAt(child, point) ?? child;
-			}
-			return null;
+			return GetChildAt(point);
 		}
 		#endregion
 	}

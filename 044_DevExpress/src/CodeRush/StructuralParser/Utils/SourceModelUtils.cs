@@ -79,6 +79,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		public static bool IsRazorFile(IElement file) { return HasExtension(file, ".cshtml", ".vbhtml"); }
 		public static bool IsCssFile(IElement file) { return HasExtension(file, ".css"); }
 		public static bool IsHtmlFile(IElement file) { return HasExtension(file, ".htm", ".html"); }
+		/// <summary>True when both elements stand for the same declaration (generic instances count as their template).</summary>
+		public static bool DeclarationsMatch(ISourceTreeResolver resolver, IElement first, IElement second)
+		{
+			return LiteModelUtils.DeclarationsMatch(resolver, first, second);
+		}
 		public static bool IsXsdFile(IElement file) { return HasExtension(file, ".xsd"); }
 		public static bool IsWsdlFile(IElement file) { return HasExtension(file, ".wsdl"); }
 		public static bool IsResXFile(IElement file) { return HasExtension(file, ".resx"); }
