@@ -11,6 +11,8 @@ namespace DevExpress.CodeRush.Interop {
     using DevExpress.CodeRush.Interop.OLE;
     using DevExpress.CodeRush.Interop.VSIP;
     using Guids = DevExpress.CodeRush.Interop.VSIP.Guids;
+    // The SDK's text manager: VSIP.IVsTextManager declares only the slots up to GetUserPreferences.
+    using IVsTextManager = Microsoft.VisualStudio.TextManager.Interop.IVsTextManager;
 
     /// <summary>
     /// Static-only holder for host services, so the private constructor blocks instances. Every

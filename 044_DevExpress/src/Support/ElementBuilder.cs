@@ -13,6 +13,18 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// </summary>
 	public partial class ElementBuilder {
 		/// <summary>
+		/// A reference to the type named; with an expression as source, the type is qualified by it (source.name).
+		/// </summary>
+		public TypeReferenceExpression BuildTypeReference(string name) {
+			return BuildTypeReference(null, name);
+		}
+		public virtual TypeReferenceExpression BuildTypeReference(object source, string name) {
+			Expression qualifier = source as Expression;
+			if (qualifier == null)
+				return new TypeReferenceExpression(name);
+			return new TypeReferenceExpression(qualifier, name, SourceRange.Empty);
+		}
+		/// <summary>
 		/// qualifier.member, as a reference to the member of the qualifier.
 		/// </summary>
 		public Expression BuildMemberAccessReference(string qualifier, string member, MemberAccesOperatorType operatorType) {

@@ -22,6 +22,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		ArrayList Resolve(IElement start, string fullName);
 		IElement ResolveFirst(IElement start, string fullName);
 		IElement ResolveType(IElement start, string typeName);
+		/// <summary>The types a name stands for, seen from <paramref name="start"/>; only the first found when <paramref name="breakOnFirstFound"/>.</summary>
+		IElementCollection ResolveTypes(IElement start, string typeName, bool breakOnFirstFound);
+		/// <summary>The member among <paramref name="members"/> whose signature matches <paramref name="member"/>, or null.</summary>
+		IElement FindMatchingMember(IElementCollection members, IMemberElement member);
 		/// <summary>The type of an element: a type for itself, the declared type of a variable or member.</summary>
 		IElement ResolveElementType(IElement element);
 		bool IsTypeReference(IElement type, IElement start);

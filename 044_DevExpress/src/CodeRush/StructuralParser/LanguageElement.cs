@@ -310,6 +310,14 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return GetChildAt(new SourcePoint(line, offset));
 		}
+		public LanguageElement GetNodeAt(SourcePoint point)
+		{
+			return GetChildAt(point);
+		}
+		public LanguageElement GetNodeAt(int line, int offset)
+		{
+			return GetChildAt(line, offset);
+		}
 		static LanguageElement FindInnermostAt(NodeList nodes, SourcePoint point)
 		{
 			for (int i = 0; i < nodes.Count; i++)

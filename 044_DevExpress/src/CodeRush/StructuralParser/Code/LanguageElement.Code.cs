@@ -83,6 +83,38 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return this as Method ?? GetParent(LanguageElementType.Method) as Method;
 		}
+		/// <summary>The nearest element of the kind among this element and its ancestors; null when there is none.</summary>
+		T GetSelfOrParent<T>() where T : LanguageElement
+		{
+			for (LanguageElement element = this; element != null; element = element.Parent)
+			{
+				T result = element as T;
+				if (result != null)
+					return result;
+			}
+			return null;
+		}
+		public Class GetClass() { return GetSelfOrParent<Class>(); }
+		public ManagedClass GetManagedClass() { return GetSelfOrParent<ManagedClass>(); }
+		public ValueClass GetValueClass() { return GetSelfOrParent<ValueClass>(); }
+		public Struct GetStruct() { return GetSelfOrParent<Struct>(); }
+		public ManagedStruct GetManagedStruct() { return GetSelfOrParent<ManagedStruct>(); }
+		public ValueStruct GetValueStruct() { return GetSelfOrParent<ValueStruct>(); }
+		public Interface GetInterface() { return GetSelfOrParent<Interface>(); }
+		public InterfaceClass GetInterfaceClass() { return GetSelfOrParent<InterfaceClass>(); }
+		public InterfaceStruct GetInterfaceStruct() { return GetSelfOrParent<InterfaceStruct>(); }
+		public Namespace GetNamespace() { return GetSelfOrParent<Namespace>(); }
+		public Property GetProperty() { return GetSelfOrParent<Property>(); }
+		public PropertyAccessor GetPropertyAccessor() { return GetSelfOrParent<PropertyAccessor>(); }
+		public Event GetEvent() { return GetSelfOrParent<Event>(); }
+		public EventAccessor GetEventAccessor() { return GetSelfOrParent<EventAccessor>(); }
+		public EventAccessor GetParentEventAccessor() { return Parent == null ? null : Parent.GetEventAccessor(); }
+		public AnonymousMethodExpression GetAnonymousExpression() { return GetSelfOrParent<AnonymousMethodExpression>(); }
+		/// <summary>True when this element is an ancestor of the given one.</summary>
+		public bool Parents(LanguageElement element)
+		{
+			return element != null && element.IsParentedBy(this);
+		}
 		/// <summary>The nearest anonymous method or lambda this element is in, or null.</summary>
 		public LanguageElement GetParentAnonymousExpression()
 		{

@@ -201,11 +201,6 @@ namespace DevExpress.CodeRush.StructuralParser
 					yield return nested;
 			}
 		}
-		/// <summary>The innermost element whose range holds the point; null when none does.</summary>
-		public LanguageElement GetNodeAt(SourcePoint point)
-		{
-			return GetChildAt(point);
-		}
 		#endregion
 	}
 }
