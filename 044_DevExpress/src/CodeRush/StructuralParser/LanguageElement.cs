@@ -70,6 +70,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		/// <summary>The element's range; with a history set, carried through the edits made since.</summary>
 		public virtual SourceRange Range { get { return _History == null ? _Range : (SourceRange)_History.Transform(_Range); } }
+		/// <summary>The range as it was set, before the edits of the history move it.</summary>
+		public SourceRange InternalRange { get { return _Range; } }
 		public virtual void SetRange(SourceRange range)
 		{
 			_Range = range;
@@ -309,6 +311,44 @@ namespace DevExpress.CodeRush.StructuralParser
 		public LanguageElement GetChildAt(int line, int offset)
 		{
 			return GetChildAt(new SourcePoint(line, offset));
+		}
+		/// <summary>The last child node that ends at or before the point; null when none does.</summary>
+		public LanguageElement GetChildBefore(int line, int offset)
+		{
+			SourcePoint point = new SourcePoint(line, offset);
+			LanguageElement result = null;
+			for (int i = 0; i < NodeCount; i++)
+			{
+				LanguageElement child = Nodes[i] as LanguageElement;
+				if (child != null && child.Range.End <= point)
+					result = child;
+			}
+			return result;
+		}
+		/// <summary>The first sibling after this element that starts at or after the point; null when none does.</summary>
+		public LanguageElement GetSiblingAfter(int line, int offset)
+		{
+			SourcePoint point = new SourcePoint(line, offset);
+			for (LanguageElement sibling = NextSibling; sibling != null; sibling = sibling.NextSibling)
+				if (sibling.Range.Start >= point)
+					return sibling;
+			return null;
+		}
+		/// <summary>
+		/// The next element in document order: the first child node, else the next sibling, else
+		/// the next sibling of the nearest ancestor that has one.
+		/// </summary>
+		public LanguageElement NextNode
+		{
+			get
+			{
+				if (FirstChild != null)
+					return FirstChild;
+				for (LanguageElement element = this; element != null; element = element._Parent)
+					if (element.NextSibling != null)
+						return element.NextSibling;
+				return null;
+			}
 		}
 		public LanguageElement GetNodeAt(SourcePoint point)
 		{

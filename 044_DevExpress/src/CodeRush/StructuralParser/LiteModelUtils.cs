@@ -230,7 +230,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			CollectElements(list, element, false, filter);
 		}
 
-		private static void CollectElements(IElementCollection list, IElement element, bool findRecursive, IElementFilter filter)
+		internal static void CollectElements(IElementCollection list, IElement element, bool findRecursive, IElementFilter filter)
 		{
 			if ((list == null) || (element == null) || (element.Children == null))
 				return;

@@ -985,10 +985,37 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public static LanguageElementCollection GetTypesOrNamespaces(LanguageElement element)
 		{
-			LanguageElementCollection result = new LanguageElementCollection();
+			return GetTypesOrNamespaces(element, false);
+		}
+		/// <summary>The types or namespaces under the element: its own level, or the whole subtree when <paramref name="findRecursive"/>.</summary>
+		public static LanguageElementCollection GetTypesOrNamespaces(LanguageElement element, bool findRecursive)
+		{
+			return element == null ? new LanguageElementCollection() : ToLanguageElements(LiteModelUtils.GetTypesOrNamespaces(element, findRecursive));
+		}
+		public static LanguageElementCollection GetNamespaces(LanguageElement element, bool findRecursive)
+		{
+			return element == null ? new LanguageElementCollection() : ToLanguageElements(LiteModelUtils.GetNamespaces(element, findRecursive));
+		}
+		public static LanguageElementCollection GetTypes(LanguageElement element, bool findRecursive)
+		{
+			return Collect(element, findRecursive, ElementFilters.Type);
+		}
+		public static LanguageElementCollection GetMembers(LanguageElement element, bool findRecursive)
+		{
+			return Collect(element, findRecursive, ElementFilters.Member);
+		}
+		static LanguageElementCollection Collect(LanguageElement element, bool findRecursive, IElementFilter filter)
+		{
 			if (element == null)
-				return result;
-			foreach (IElement item in LiteModelUtils.GetTypesOrNamespaces(element))
+				return new LanguageElementCollection();
+			IElementCollection list = new IElementCollection();
+			LiteModelUtils.CollectElements(list, element, findRecursive, filter);
+			return ToLanguageElements(list);
+		}
+		static LanguageElementCollection ToLanguageElements(IEnumerable items)
+		{
+			LanguageElementCollection result = new LanguageElementCollection();
+			foreach (IElement item in items)
 			{
 				LanguageElement languageElement = item as LanguageElement;
 				if (languageElement != null)
