@@ -1004,6 +1004,38 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return Collect(element, findRecursive, ElementFilters.Member);
 		}
+		public static LanguageElement FindLocalDeclaration(LanguageElement element)
+		{
+			return LiteModelUtils.FindLocalDeclaration(element) as LanguageElement;
+		}
+		public static LanguageElement FindLocalDeclaration(LanguageElement start, string name)
+		{
+			return LiteModelUtils.FindLocalDeclaration(start, name) as LanguageElement;
+		}
+		public static LanguageElement FindFieldDeclaration(LanguageElement element)
+		{
+			return LiteModelUtils.FindFieldDeclaration(element) as LanguageElement;
+		}
+		/// <summary>The member of the type named so; null when the element is no type or has none.</summary>
+		public static LanguageElement FindMember(LanguageElement element, string name)
+		{
+			ITypeElement type = element as ITypeElement;
+			return type == null ? null : LiteModelUtils.FindMember(type, name) as LanguageElement;
+		}
+		public static LanguageElementCollection FindMembers(LanguageElement element, string name)
+		{
+			ITypeElement type = element as ITypeElement;
+			IMemberElementCollection members = type == null ? null : LiteModelUtils.FindMembers(type, name, ElementFilters.Member);
+			return members == null ? new LanguageElementCollection() : ToLanguageElements(members);
+		}
+		public static LanguageElement FindTypeOrNamespace(LanguageElement element, string name)
+		{
+			return LiteModelUtils.FindTypeOrNamespace(element, name) as LanguageElement;
+		}
+		public static LanguageElement FindTypeOrNamespace(LanguageElement element, string name, bool recursive, bool caseSensitive)
+		{
+			return LiteModelUtils.FindTypeOrNamespace(element, name, recursive, caseSensitive) as LanguageElement;
+		}
 		static LanguageElementCollection Collect(LanguageElement element, bool findRecursive, IElementFilter filter)
 		{
 			if (element == null)
