@@ -1036,6 +1036,40 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return LiteModelUtils.FindTypeOrNamespace(element, name, recursive, caseSensitive) as LanguageElement;
 		}
+		/// <summary>The comments among the nodes and among their child nodes, in tree order.</summary>
+		public static CommentCollection GetCommentsFromNodes(NodeList nodes)
+		{
+			CommentCollection result = new CommentCollection();
+			GetCommentsFromNodes(result, nodes);
+			return result;
+		}
+		public static void GetCommentsFromNodes(CommentCollection comments, NodeList nodes)
+		{
+			if (comments == null || nodes == null)
+				return;
+			for (int i = 0; i < nodes.Count; i++)
+			{
+				Comment comment = nodes[i] as Comment;
+				if (comment != null)
+					comments.Add(comment);
+				LanguageElement element = nodes[i] as LanguageElement;
+				if (element != null && element.NodeCount > 0)
+					GetCommentsFromNodes(comments, element.Nodes);
+			}
+		}
+		public static CommentCollection GetComments(SourceFile file)
+		{
+			return file == null ? new CommentCollection() : GetCommentsFromNodes(file.Nodes);
+		}
+		public static CommentCollection GetComments(CodeElement element)
+		{
+			return element == null ? new CommentCollection() : GetCommentsFromNodes(element.Nodes);
+		}
+		public static void GetComments(CommentCollection comments, CodeElement element)
+		{
+			if (element != null)
+				GetCommentsFromNodes(comments, element.Nodes);
+		}
 		static LanguageElementCollection Collect(LanguageElement element, bool findRecursive, IElementFilter filter)
 		{
 			if (element == null)
