@@ -110,6 +110,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		public EventAccessor GetEventAccessor() { return GetSelfOrParent<EventAccessor>(); }
 		public EventAccessor GetParentEventAccessor() { return Parent == null ? null : Parent.GetEventAccessor(); }
 		public AnonymousMethodExpression GetAnonymousExpression() { return GetSelfOrParent<AnonymousMethodExpression>(); }
+		/// <summary>The innermost statement with child statements (a block, a loop, an if) under this element that holds the point.</summary>
+		public ParentingStatement GetNearestParentingStatement(SourcePoint point)
+		{
+			LanguageElement start = GetChildAt(point);
+			return start == null ? this as ParentingStatement : start.GetSelfOrParent<ParentingStatement>();
+		}
 		/// <summary>True when this element is an ancestor of the given one.</summary>
 		public bool Parents(LanguageElement element)
 		{

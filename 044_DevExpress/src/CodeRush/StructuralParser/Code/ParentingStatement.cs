@@ -18,6 +18,25 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 
+		/// <summary>True when the point lies between the start of the first child node and the end of the last.</summary>
+		public bool PointInNodes(SourcePoint point)
+		{
+			if (NodeCount == 0)
+				return false;
+			return FirstChild.Range.Start <= point && point <= LastChild.Range.End;
+		}
+		/// <summary>The nearest statement with a body that holds this one; null when there is none.</summary>
+		public ParentingStatement GetParentParentingStatement()
+		{
+			for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+			{
+				ParentingStatement statement = parent as ParentingStatement;
+				if (statement != null)
+					return statement;
+			}
+			return null;
+		}
+
 		/// <summary>
 		/// The expression the statement stands on: the condition of an if or a loop, the value of a
 		/// switch or a case, the locked object, the collection a foreach walks; or null.
