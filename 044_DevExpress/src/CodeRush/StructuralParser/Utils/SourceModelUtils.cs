@@ -79,6 +79,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		public static bool IsRazorFile(IElement file) { return HasExtension(file, ".cshtml", ".vbhtml"); }
 		public static bool IsCssFile(IElement file) { return HasExtension(file, ".css"); }
 		public static bool IsHtmlFile(IElement file) { return HasExtension(file, ".htm", ".html"); }
+		/// <summary>True when both elements stand for the same declaration (generic instances count as their template).</summary>
+		public static bool DeclarationsMatch(ISourceTreeResolver resolver, IElement first, IElement second)
+		{
+			return LiteModelUtils.DeclarationsMatch(resolver, first, second);
+		}
 		public static bool IsXsdFile(IElement file) { return HasExtension(file, ".xsd"); }
 		public static bool IsWsdlFile(IElement file) { return HasExtension(file, ".wsdl"); }
 		public static bool IsResXFile(IElement file) { return HasExtension(file, ".resx"); }
@@ -980,10 +985,103 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public static LanguageElementCollection GetTypesOrNamespaces(LanguageElement element)
 		{
-			LanguageElementCollection result = new LanguageElementCollection();
+			return GetTypesOrNamespaces(element, false);
+		}
+		/// <summary>The types or namespaces under the element: its own level, or the whole subtree when <paramref name="findRecursive"/>.</summary>
+		public static LanguageElementCollection GetTypesOrNamespaces(LanguageElement element, bool findRecursive)
+		{
+			return element == null ? new LanguageElementCollection() : ToLanguageElements(LiteModelUtils.GetTypesOrNamespaces(element, findRecursive));
+		}
+		public static LanguageElementCollection GetNamespaces(LanguageElement element, bool findRecursive)
+		{
+			return element == null ? new LanguageElementCollection() : ToLanguageElements(LiteModelUtils.GetNamespaces(element, findRecursive));
+		}
+		public static LanguageElementCollection GetTypes(LanguageElement element, bool findRecursive)
+		{
+			return Collect(element, findRecursive, ElementFilters.Type);
+		}
+		public static LanguageElementCollection GetMembers(LanguageElement element, bool findRecursive)
+		{
+			return Collect(element, findRecursive, ElementFilters.Member);
+		}
+		public static LanguageElement FindLocalDeclaration(LanguageElement element)
+		{
+			return LiteModelUtils.FindLocalDeclaration(element) as LanguageElement;
+		}
+		public static LanguageElement FindLocalDeclaration(LanguageElement start, string name)
+		{
+			return LiteModelUtils.FindLocalDeclaration(start, name) as LanguageElement;
+		}
+		public static LanguageElement FindFieldDeclaration(LanguageElement element)
+		{
+			return LiteModelUtils.FindFieldDeclaration(element) as LanguageElement;
+		}
+		/// <summary>The member of the type named so; null when the element is no type or has none.</summary>
+		public static LanguageElement FindMember(LanguageElement element, string name)
+		{
+			ITypeElement type = element as ITypeElement;
+			return type == null ? null : LiteModelUtils.FindMember(type, name) as LanguageElement;
+		}
+		public static LanguageElementCollection FindMembers(LanguageElement element, string name)
+		{
+			ITypeElement type = element as ITypeElement;
+			IMemberElementCollection members = type == null ? null : LiteModelUtils.FindMembers(type, name, ElementFilters.Member);
+			return members == null ? new LanguageElementCollection() : ToLanguageElements(members);
+		}
+		public static LanguageElement FindTypeOrNamespace(LanguageElement element, string name)
+		{
+			return LiteModelUtils.FindTypeOrNamespace(element, name) as LanguageElement;
+		}
+		public static LanguageElement FindTypeOrNamespace(LanguageElement element, string name, bool recursive, bool caseSensitive)
+		{
+			return LiteModelUtils.FindTypeOrNamespace(element, name, recursive, caseSensitive) as LanguageElement;
+		}
+		/// <summary>The comments among the nodes and among their child nodes, in tree order.</summary>
+		public static CommentCollection GetCommentsFromNodes(NodeList nodes)
+		{
+			CommentCollection result = new CommentCollection();
+			GetCommentsFromNodes(result, nodes);
+			return result;
+		}
+		public static void GetCommentsFromNodes(CommentCollection comments, NodeList nodes)
+		{
+			if (comments == null || nodes == null)
+				return;
+			for (int i = 0; i < nodes.Count; i++)
+			{
+				Comment comment = nodes[i] as Comment;
+				if (comment != null)
+					comments.Add(comment);
+				LanguageElement element = nodes[i] as LanguageElement;
+				if (element != null && element.NodeCount > 0)
+					GetCommentsFromNodes(comments, element.Nodes);
+			}
+		}
+		public static CommentCollection GetComments(SourceFile file)
+		{
+			return file == null ? new CommentCollection() : GetCommentsFromNodes(file.Nodes);
+		}
+		public static CommentCollection GetComments(CodeElement element)
+		{
+			return element == null ? new CommentCollection() : GetCommentsFromNodes(element.Nodes);
+		}
+		public static void GetComments(CommentCollection comments, CodeElement element)
+		{
+			if (element != null)
+				GetCommentsFromNodes(comments, element.Nodes);
+		}
+		static LanguageElementCollection Collect(LanguageElement element, bool findRecursive, IElementFilter filter)
+		{
 			if (element == null)
-				return result;
-			foreach (IElement item in LiteModelUtils.GetTypesOrNamespaces(element))
+				return new LanguageElementCollection();
+			IElementCollection list = new IElementCollection();
+			LiteModelUtils.CollectElements(list, element, findRecursive, filter);
+			return ToLanguageElements(list);
+		}
+		static LanguageElementCollection ToLanguageElements(IEnumerable items)
+		{
+			LanguageElementCollection result = new LanguageElementCollection();
+			foreach (IElement item in items)
 			{
 				LanguageElement languageElement = item as LanguageElement;
 				if (languageElement != null)
