@@ -113,6 +113,25 @@ namespace StructuralParser.CSharp.Tests
 			Assert.Equal("x", ((PrimitiveExpression)file.TextStrings[0]).PrimitiveValue);
 		}
 
+		[Fact]
+		public void SyntaxErrorsAndComments_AreReportedInTheContext()
+		{
+			CSharp30Parser parser = new CSharp30Parser();
+			ParserContext context = new ParserContext();
+			context.SourceFile = new SourceFile(string.Empty);
+			using (SourceStringReader reader = new SourceStringReader("class C {\n  /* fields */\n  int a = ;\n  // done\n}\n"))
+				parser.Parse(context, reader);
+
+			Error error = Assert.Single(parser.ParseErrors);
+			Assert.Equal(3, error.Line);
+			Assert.Equal(11, error.Col);
+			Assert.Contains("Invalid expression term ';'", error.Message);
+			Assert.Equal(2, context.Comments.Count);
+			Assert.Equal(" fields ", context.Comments[0].Name);
+			Assert.Equal(new SourceRange(2, 3, 2, 15), context.Comments[0].Range);
+			Assert.Equal(" done", context.Comments[1].Name);
+		}
+
 		#region Compiler directives and documentation comments
 		[Fact]
 		public void CompilerDirectives_AreCollectedWithTheirRangesAndBranches()

@@ -38,6 +38,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			if (file != null && parserContext.Document != null)
 				file.SetDocument(parserContext.Document);
 			CSharpTreeBuilder builder = CreateBuilder(file, reader);
+			builder.Errors = parserContext.Errors;
+			builder.Comments = parserContext.Comments;
 			if (context is SourceFile || context is Namespace || context is TypeDeclaration)
 			{
 				SyntaxTree tree = CSharpSyntaxTree.ParseText(text, _Options);

@@ -207,6 +207,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			comment.SetRange(GetRange(span));
 			comment.StartPos = span.Start;
 			comment.EndPos = span.End;
+			if (Comments != null)
+				Comments.Add(comment);
 			LanguageElement container = FindContainer(comment.Range.Start);
 			if (container == null)
 				return;

@@ -21,6 +21,10 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		readonly TextStringCollection _TextStrings;
 		/// <summary>The root the compiler directives (#if, #define, #pragma ...) are added under, in the order of the text.</summary>
 		internal CompilerDirective DirectiveRoot { get; set; }
+		/// <summary>Where the syntax errors of the text are reported (the parser context's errors).</summary>
+		internal ErrorList Errors { get; set; }
+		/// <summary>Where each comment read is also listed (the parser context's comments).</summary>
+		internal CommentCollection Comments { get; set; }
 		SourceText _Text;
 		// The elements that hold nodes (file, namespaces, types, bodies), for placing comments.
 		readonly List<LanguageElement> _Containers = new List<LanguageElement>();
@@ -86,6 +90,21 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			AddAttributeLists(context, unit.AttributeLists, true);
 			AddMembers(context, unit.Members);
 			AddTrivia(unit);
+			AddErrors(tree);
+		}
+
+		/// <summary>Reports the syntax errors of the tree, each at its start in the document.</summary>
+		void AddErrors(SyntaxTree tree)
+		{
+			if (Errors == null)
+				return;
+			foreach (Diagnostic diagnostic in tree.GetDiagnostics())
+			{
+				if (diagnostic.Severity != DiagnosticSeverity.Error)
+					continue;
+				SourcePoint start = GetRange(diagnostic.Location.SourceSpan).Start;
+				Errors.Add(new Error(start.Line, start.Offset, diagnostic.GetMessage()));
+			}
 		}
 
 		/// <summary>Builds the statements of a fragment (read as top-level statements) into the context.</summary>
@@ -102,6 +121,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					AddMember(context, member);
 			}
 			AddTrivia(unit);
+			AddErrors(unit.SyntaxTree);
 		}
 
 		#region Namespaces and namespace references
