@@ -129,7 +129,8 @@ namespace StructuralParser.Tests
 		[Fact]
 		public void TextWithErrors_KeepsWhatItCanAndLinksTheDocComment()
 		{
-			SourceFile file = Parse(new VB10Parser(), "''' <summary>A cart</summary>\r\nPublic Class Cart\r\n    Sub Add(\r\n    End Sub\r\n    Try\r\n");
+			VB10Parser parser = new VB10Parser();
+			SourceFile file = Parse(parser, "''' <summary>A cart</summary>\r\nPublic Class Cart\r\n    Sub Add(\r\n    End Sub\r\n    Try\r\n");
 
 			XmlDocComment doc = (XmlDocComment)file.Nodes[0];
 			Assert.Equal("<summary>A cart</summary>", doc.Name);
@@ -141,6 +142,11 @@ namespace StructuralParser.Tests
 			Assert.Equal("Add", add.Name);
 			Assert.Equal(0, add.ParameterCount);
 			Assert.Equal(new SourceRange(3, 5, 4, 12), add.Range);
+			Assert.Equal(4, parser.ParseErrors.Count);
+			Error error = parser.ParseErrors[2];
+			Assert.Equal(3, error.Line);
+			Assert.Equal(13, error.Col);
+			Assert.Equal("')' expected.", error.Message);
 		}
 
 		[Fact]

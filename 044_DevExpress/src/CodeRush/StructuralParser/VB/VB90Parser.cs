@@ -94,6 +94,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			builder.RegionContext = RegionContext;
 			builder.DirectiveRoot = CompilerDirectiveContext;
 			builder.TextStrings = TextStrings;
+			builder.Errors = parserContext.Errors;
+			builder.Comments = parserContext.Comments;
 			builder.BuildCompilationUnit(target, root, parserContext.SourceFile);
 			return target;
 		}

@@ -34,6 +34,10 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		public LanguageElement DirectiveRoot { get; set; }
 		/// <summary>Where the string literals go (the file's strings), or null.</summary>
 		public TextStringCollection TextStrings { get; set; }
+		/// <summary>Where the syntax errors of the text are reported (the parser context's errors), or null.</summary>
+		public ErrorList Errors { get; set; }
+		/// <summary>Where each comment read is also listed (the parser context's comments), or null.</summary>
+		public CommentCollection Comments { get; set; }
 
 		#region Ranges
 		SourcePoint GetPoint(int position)
@@ -64,10 +68,25 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		}
 		#endregion
 
+		/// <summary>Reports the syntax errors of the tree, each at its start in the document.</summary>
+		void AddErrors(SyntaxTree tree)
+		{
+			if (Errors == null)
+				return;
+			foreach (Diagnostic diagnostic in tree.GetDiagnostics())
+			{
+				if (diagnostic.Severity != DiagnosticSeverity.Error)
+					continue;
+				SourcePoint start = GetPoint(diagnostic.Location.SourceSpan.Start);
+				Errors.Add(new Error(start.Line, start.Offset, diagnostic.GetMessage()));
+			}
+		}
+
 		#region File, imports, namespaces
 		public void BuildCompilationUnit(LanguageElement target, CompilationUnitSyntax root, SourceFile file)
 		{
 			_Text = root.SyntaxTree.GetText();
+			AddErrors(root.SyntaxTree);
 			if (target is SourceFile)
 				target.SetRange(GetRange(root.FullSpan));
 			foreach (OptionStatementSyntax option in root.Options)
@@ -635,6 +654,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					comment.SetCommentType(CommentType.SingleLine);
 					SetCommentRange(comment, item.Span);
 					parent.AddNode(comment);
+					if (Comments != null)
+						Comments.Add(comment);
 					lastDoc = null;
 				}
 				else if (item.IsKind(SyntaxKind.DocumentationCommentTrivia))
@@ -646,6 +667,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					doc.SetCommentType(text.IndexOf('\n') >= 0 ? CommentType.MultiLine : CommentType.SingleLine);
 					SetCommentRange(doc, span);
 					parent.AddNode(doc);
+					if (Comments != null)
+						Comments.Add(doc);
 					lastDoc = doc;
 				}
 			}
