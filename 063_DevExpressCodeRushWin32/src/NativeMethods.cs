@@ -106,6 +106,14 @@ namespace DevExpress.CodeRush.Win32 {
 		[DllImport(User32)]
 		[return: MarshalAs(UnmanagedType.Bool)]
 		public static extern bool PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+		public static bool PostMessage(IntPtr hWnd, WindowMessage msg, IntPtr wParam, IntPtr lParam) {
+			return PostMessage(hWnd, (uint)msg, wParam, lParam);
+		}
+		[DllImport(User32)]
+		public static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+		public static IntPtr SendMessage(IntPtr hWnd, WindowMessage msg, IntPtr wParam, IntPtr lParam) {
+			return SendMessage(hWnd, (uint)msg, wParam, lParam);
+		}
 		[DllImport(User32)]
 		[return: MarshalAs(UnmanagedType.Bool)]
 		public static extern bool IsWindow(IntPtr hWnd);

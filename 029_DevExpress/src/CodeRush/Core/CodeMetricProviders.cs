@@ -4,10 +4,6 @@ using System.Collections;
 using System.ComponentModel;
 
 namespace DevExpress.CodeRush.Core {
-	public enum MetricGoal {
-		ShouldBeLow,
-		ShouldBeHigh
-	}
 	public interface ICodeMetricProvider {
 		int GetValue(LanguageElement element);
 		bool IsValidMetric(LanguageElement element);

@@ -10,8 +10,8 @@ namespace DevExpress.CodeRush.VSCore {
         public VSExtensionsManager() {
         }
 
-        private bool _TextChangedEventIsExtended;
-        public bool TextChangedEventIsExtended {
+        private static bool _TextChangedEventIsExtended;
+        public static bool TextChangedEventIsExtended {
             get { return _TextChangedEventIsExtended; }
             set { _TextChangedEventIsExtended = value; }
         }

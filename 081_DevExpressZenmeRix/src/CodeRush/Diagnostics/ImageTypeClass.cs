@@ -9,6 +9,7 @@ namespace DevExpress.CodeRush.Diagnostics {
 		public static readonly ImageTypeClass Note = new ImageTypeClass("Note");
 		public static readonly ImageTypeClass Warning = new ImageTypeClass("Warning");
 		public static readonly ImageTypeClass Error = new ImageTypeClass("Error");
+		public static readonly ImageTypeClass Clock = new ImageTypeClass("Clock");
 		readonly string _Name;
 		protected ImageTypeClass() {
 			_Name = GetType().Name;

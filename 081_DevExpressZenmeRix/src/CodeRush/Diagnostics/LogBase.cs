@@ -19,8 +19,24 @@ namespace DevExpress.CodeRush.Diagnostics {
 				return format;
 			return string.Format(format, args);
 		}
+		static T _LogObject;
 		static void Write(string kind, string text) {
+			if (!MasterLog.EnableLoggingMessages)
+				return;
+			MasterLog.Add(_Category, kind + ": " + text);
 			Trace.WriteLine(kind + ": " + text, _Category);
+		}
+
+		/// <summary>The one instance of this log, for asking whether it is on before costly work.</summary>
+		public static T LogObject {
+			get {
+				if (_LogObject == null)
+					_LogObject = (T)Activator.CreateInstance(typeof(T), true);
+				return _LogObject;
+			}
+		}
+		public bool Enabled {
+			get { return MasterLog.EnableLoggingMessages; }
 		}
 
 		public static void Send(string format, params object[] args) {
@@ -36,6 +52,14 @@ namespace DevExpress.CodeRush.Diagnostics {
 		/// <summary>A message followed by the stack that sent it.</summary>
 		public static void SendStackTrace(string format, params object[] args) {
 			Write("Message", Format(format, args) + Environment.NewLine + Environment.StackTrace);
+		}
+		/// <summary>A message whose lines follow the title, one a line.</summary>
+		public static void SendStrings(ImageTypeClass imageType, string title, params string[] lines) {
+			Write(Convert.ToString(imageType), title + Environment.NewLine + string.Join(Environment.NewLine, lines ?? new string[0]));
+		}
+		/// <summary>A message with a block of data (e.g. a report) below its title.</summary>
+		public static void SendMsgData(string title, string data) {
+			Write("Message", title + Environment.NewLine + data);
 		}
 		public static void SendInfo(string format, params object[] args) {
 			Write("Info", Format(format, args));
