@@ -1,8 +1,8 @@
 namespace DevExpress.CodeRush.Core {
 	#region AnimationSpeed Enumeration
 	/// <summary>
-	/// Smooth is zero and is the value of an unset field.
+	/// Normal is zero and is the value of an unset field.
 	/// </summary>
-	public enum AnimationSpeed { Smooth, Fast, None }
+	public enum AnimationSpeed { Normal, Fast, None }
 	#endregion
 }

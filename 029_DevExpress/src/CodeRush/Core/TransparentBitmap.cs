@@ -70,6 +70,13 @@ namespace DevExpress.CodeRush.Core {
             result.SetPixel(x, y, newColor);
       return result;
     }
+    /// <summary>
+    /// Takes the transparent colour from the bitmap's bottom-left pixel, as a bitmap given
+    /// without a colour does (for a bitmap set or changed after construction).
+    /// </summary>
+    public void CalcTransparentColor() {
+      _TransparentColor = GetCornerColor(_Bitmap);
+    }
     public bool IsEmptyBitmap {
       get { return _Bitmap == null || _Bitmap.Width == 0 || _Bitmap.Height == 0; }
     }
