@@ -340,6 +340,13 @@ namespace DevExpress.CodeRush.Core
             return IsStartLineTerminatorNeeded(document.GetText(point.Line), new SourcePoint(1, point.Offset));
         }
 
+        public bool IsStartLineTerminatorNeeded(DevExpress.ZenmeRix.TextBuffers.ITextBuffer buffer, SourcePoint point)
+        {
+            if (buffer == null)
+                return false;
+            return IsStartLineTerminatorNeeded(buffer.GetLine(point.Line) ?? string.Empty, new SourcePoint(1, point.Offset));
+        }
+
         /// <summary>
         /// Whether text placed at point needs a line terminator after it: the line has something
         /// other than white space after point.
@@ -348,7 +355,19 @@ namespace DevExpress.CodeRush.Core
         {
             if (document == null)
                 return false;
-            string line = RemoveTrailingLineTerminator(document.GetText(point.Line) ?? string.Empty);
+            return IsEndLineTerminatorNeeded(document.GetText(point.Line), point);
+        }
+
+        public bool IsEndLineTerminatorNeeded(DevExpress.ZenmeRix.TextBuffers.ITextBuffer buffer, SourcePoint point)
+        {
+            if (buffer == null)
+                return false;
+            return IsEndLineTerminatorNeeded(buffer.GetLine(point.Line), point);
+        }
+
+        bool IsEndLineTerminatorNeeded(string lineText, SourcePoint point)
+        {
+            string line = RemoveTrailingLineTerminator(lineText ?? string.Empty);
             int before = Math.Min(Math.Max(point.Offset - 1, 0), line.Length);
             return line.Substring(before).Trim().Length > 0;
         }
