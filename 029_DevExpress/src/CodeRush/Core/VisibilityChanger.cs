@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using DevExpress.CodeRush.StructuralParser;
+
+namespace DevExpress.CodeRush.Core {
+	/// <summary>
+	/// Changes the visibility of members through the active language: the language says which
+	/// visibilities it has a keyword for, and its extension rewrites each element's section.
+	/// </summary>
+	public class VisibilityChanger {
+		/// <summary>The visibilities the active language can write.</summary>
+		public MemberVisibility[] GetSupportedVisibilities(AccessSpecifiedElement element) {
+			List<MemberVisibility> result = new List<MemberVisibility>();
+			if (element == null)
+				return result.ToArray();
+			foreach (MemberVisibility visibility in Enum.GetValues(typeof(MemberVisibility))) {
+				string name;
+				if (CodeRush.Language.GetVisibility(visibility, out name))
+					result.Add(visibility);
+			}
+			return result.ToArray();
+		}
+		/// <summary>
+		/// Interface members and explicit interface implementations have their visibility fixed;
+		/// other elements can change when the language offers more than one visibility.
+		/// </summary>
+		public bool CanChangeVisibility(AccessSpecifiedElement element) {
+			if (element == null || element.IsExplicitInterfaceMember || element.Parent is Interface)
+				return false;
+			return GetSupportedVisibilities(element).Length > 1;
+		}
+		public void ChangeVisibility(AccessSpecifiedElement[] elementList, MemberVisibility newVisibility) {
+			if (elementList == null)
+				return;
+			foreach (AccessSpecifiedElement element in elementList) {
+				if (!CanChangeVisibility(element) || element.Visibility == newVisibility)
+					continue;
+				if (Array.IndexOf(GetSupportedVisibilities(element), newVisibility) < 0)
+					continue;
+				CodeRush.Language.ChangeElementSectionVisibility(element, newVisibility);
+			}
+		}
+	}
+}
