@@ -579,6 +579,26 @@ namespace DevExpress.CodeRush.StructuralParser
 		public virtual bool IsMember { get { return false; } }
 		public virtual bool IsNestedType { get { return false; } }
 		public virtual bool IsTypeDeclaration { get { return false; } }
+		/// <summary>True for elements that introduce a name: namespaces, types, members (variables and parameters included), type parameters and labels.</summary>
+		public bool DeclaresIdentifier
+		{
+			get { return this is IMemberElement || this is ITypeElement || this is INamespaceElement || this is ITypeParameter || this is ILabelStatement; }
+		}
+		/// <summary>The type name a declaration stands for: a member's declared type, a type's full name; empty for other elements.</summary>
+		public string GetTypeName()
+		{
+			Member member = this as Member;
+			if (member != null)
+				return member.MemberType ?? "";
+			if (this is ITypeElement)
+				return FullName ?? "";
+			return "";
+		}
+		/// <summary>True when this element lies inside <paramref name="scope"/> (or is it), so a name declared in that scope can be seen here.</summary>
+		public bool IsVisibleFrom(LanguageElement scope)
+		{
+			return scope != null && (scope == this || IsParentedBy(scope));
+		}
 		#endregion
 
 		#region Clone

@@ -20,10 +20,15 @@ namespace DevExpress.CodeRush.StructuralParser {
 
 	/// <summary>
 	/// Navigation is 3, which equals Renaming | DeclarationChange, so a bit test for either of
-	/// those also matches Navigation.
+	/// those also matches Navigation. Declaration asks for the declaring ranges, References for the
+	/// usages; Word and SearchEngineSelectedWord say the searched name comes from the word at the
+	/// caret or from the search engine's selection; All asks for every range kind.
 	/// </summary>
 	[Flags]
-	public enum SearchTarget { Renaming = 1, DeclarationChange = 2, Navigation = 3, References = 4 }
+	public enum SearchTarget {
+		None = 0, Renaming = 1, DeclarationChange = 2, Navigation = 3, References = 4, Declaration = 8,
+		All = Navigation | References | Declaration, Word = 16, SearchEngineSelectedWord = 32
+	}
 
 	/// <summary>
 	/// Controls how a normalization rule walks the source tree: once, once in post-order recursion,

@@ -17,6 +17,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Alias,
 		/// <summary>A type left for the compiler to infer (var, Dim x = ...).</summary>
 		Inferred,
+		/// <summary>A reference to the type of a variable, rather than to a type by name.</summary>
+		Variable,
 
 		None = Normal,
 		PointerType = Pointer,
