@@ -53,6 +53,8 @@ namespace DevExpress.CodeRush.StructuralParser
 				return parentFullName + "." + name;
 			}
 		}
+		/// <summary>Where the element stands in the namespace and type tree: its full, dotted name.</summary>
+		public string Location { get { return FullName; } }
 		/// <summary>The full name with the project's root namespace in front, where it has one.</summary>
 		public string RootNamespaceFullName
 		{

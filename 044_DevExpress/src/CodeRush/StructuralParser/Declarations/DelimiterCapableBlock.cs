@@ -2,12 +2,20 @@ using System;
 
 namespace DevExpress.CodeRush.StructuralParser
 {
+	/// <summary>An element whose body is a block between a start and an end delimiter.</summary>
+	public interface IHasBlock
+	{
+		SourceRange BlockStart { get; }
+		SourceRange BlockEnd { get; }
+		SourceRange BlockCodeRange { get; }
+	}
+
 	/// <summary>
 	/// An element that may have a body between delimiters ({ ... }, or Sub ... End Sub): a
 	/// declaration or a statement. It keeps the ranges of the opening and closing delimiters.
 	/// </summary>
 	[Serializable]
-	public abstract class DelimiterCapableBlock : CodeElement
+	public abstract class DelimiterCapableBlock : CodeElement, IHasBlock
 	{
 		SourceRange _BlockStart;
 		SourceRange _BlockEnd;
