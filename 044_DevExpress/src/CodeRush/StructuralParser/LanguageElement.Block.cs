@@ -34,6 +34,30 @@ namespace DevExpress.CodeRush.StructuralParser
 				sibling = sibling.PreviousSibling;
 			return sibling;
 		}
+		/// <summary>The nearest next sibling that is code (no comment); null when none.</summary>
+		public LanguageElement GetNextCodeElementSibling()
+		{
+			LanguageElement sibling = NextSibling;
+			while (sibling != null && !IsCode(sibling))
+				sibling = sibling.NextSibling;
+			return sibling;
+		}
+		/// <summary>The last child node that is code (no comment); null when none.</summary>
+		public LanguageElement GetLastCodeChild()
+		{
+			LanguageElement child = LastChild;
+			while (child != null && !IsCode(child))
+				child = child.PreviousSibling;
+			return child;
+		}
+		/// <summary>The document that holds this element (this element itself when it is one); null when detached.</summary>
+		public VisualStudioDocument GetParentDocument()
+		{
+			LanguageElement element = this;
+			while (element != null && !(element is VisualStudioDocument))
+				element = element.Parent;
+			return element as VisualStudioDocument;
+		}
 		public void SetRange(int startLine, int startOffset, int endLine, int endOffset)
 		{
 			SetRange(new SourceRange(startLine, startOffset, endLine, endOffset));
