@@ -50,5 +50,28 @@ namespace StructuralParser.Tests
 			Assert.Same(second, lastNode);
 			Assert.Same(first, second.GetPreviousCodeElementSibling());
 		}
+	
+		[Fact]
+		public void CodeNavigation_SkipsCommentsAndFindsTheDocument()
+		{
+			SourceFile file = new SourceFile("b.cs");
+			Class type = At(new Class("C"), 1, 1, 10, 2);
+			file.AddNode(type);
+			Method first = At(new Method("First"), 2, 5, 3, 6);
+			Comment between = At(new Comment(), 4, 5, 4, 15);
+			Method second = At(new Method("Second"), 5, 5, 6, 6);
+			Comment trailing = At(new Comment(), 7, 5, 7, 15);
+			foreach (LanguageElement node in new LanguageElement[] { first, between, second, trailing })
+				type.AddNode(node);
+
+			Assert.Same(second, first.GetNextCodeElementSibling());
+			Assert.Null(second.GetNextCodeElementSibling());
+			Assert.Same(second, type.GetLastCodeChild());
+			Assert.Same(file, second.GetParentDocument());
+			Assert.True(second.DeclaresIdentifier);
+			Assert.False(between.DeclaresIdentifier);
+			Assert.True(second.IsVisibleFrom(type));
+			Assert.False(type.IsVisibleFrom(second));
+		}
 	}
 }
