@@ -50,7 +50,7 @@ namespace StructuralParser.Tests
 			Assert.Same(second, lastNode);
 			Assert.Same(first, second.GetPreviousCodeElementSibling());
 		}
-	
+
 		[Fact]
 		public void CodeNavigation_SkipsCommentsAndFindsTheDocument()
 		{

@@ -31,6 +31,16 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 		/// <summary>A designer view file (.viewxml), which the IDE shows through a shadow text file.</summary>
+		/// <summary>The macro use whose name lies at <paramref name="point"/> in the file; null when there is none.</summary>
+		public static MacroInfo GetMacroInfo(SourceFile file, SourcePoint point)
+		{
+			if (file == null || point.IsEmpty || file.MacroRanges == null)
+				return null;
+			foreach (MacroInfo info in file.MacroRanges.Values)
+				if (info.MacroNameRange.Contains(point))
+					return info;
+			return null;
+		}
 		public static bool IsDXViewFile(string fileName)
 		{
 			return HasExtension(fileName, ".viewxml");
