@@ -12,7 +12,7 @@ namespace TelraTro
         public static CaretLocation GetCaretLocation(string leftText, string rightText)
         {
             // Return Reasonable Default for an empty file
-            CaretLocation resultantLocation = CaretLocation.Default;
+            CaretLocation resultantLocation = CaretLocation.Unknown;
 
             // Trimming makes a line whose first non-blank character is '#' count as a preprocessor
             // line, and makes blank input count as empty.
@@ -31,7 +31,7 @@ namespace TelraTro
             }
             if (leftTextTrim[0] == '#')
             {
-                return CaretLocation.InsideCppPreprocessorDirective;
+                return CaretLocation.InDirective;
             }
 
             for (int i = 0; i < leftTextTrim.Length; i++)
@@ -42,7 +42,7 @@ namespace TelraTro
                     if ((characterB == '*' && characterA == '/'))
                     {
                         isInsideComment = false;
-                        resultantLocation = CaretLocation.Default;
+                        resultantLocation = CaretLocation.Unknown;
                     }
 
                 }
@@ -63,7 +63,7 @@ namespace TelraTro
                         if (characterA == '\"')
                         {
                             isInsideLiteralString = false;
-                            resultantLocation = CaretLocation.Default;
+                            resultantLocation = CaretLocation.Unknown;
                         }
                         else if (characterA == '\\' && !enableEscape)
                             skipNextChar = true;
@@ -73,7 +73,7 @@ namespace TelraTro
                         if (characterA == '\'')
                         {
                             isInsideLiteralChar = false;
-                            resultantLocation = CaretLocation.Default;
+                            resultantLocation = CaretLocation.Unknown;
                         }
                         else if (characterA == '\\')
                             skipNextChar = true;
@@ -86,15 +86,15 @@ namespace TelraTro
                         {
                             if (characterB == '/')
                             {
-                                resultantLocation = CaretLocation.InsideCommentLine;
+                                resultantLocation = CaretLocation.InSingleLineComment;
                                 if (characterC == '/')
                                 {
-                                    resultantLocation = CaretLocation.InsideDocumentationComments;
+                                    resultantLocation = CaretLocation.InDocComment;
                                     break;
                                 }
                             }
                         }
-                        else if (resultantLocation == CaretLocation.InsideCommentLine)
+                        else if (resultantLocation == CaretLocation.InSingleLineComment)
                         {
                             break;
                         }
@@ -103,16 +103,16 @@ namespace TelraTro
                             case '\"':
                                 isInsideLiteralString = true;
                                 enableEscape = characterB == '@';
-                                resultantLocation = CaretLocation.InsideLiteralString;
+                                resultantLocation = CaretLocation.InStringQuotes;
                                 break;
                             case '\'':
                                 isInsideLiteralChar = true;
-                                resultantLocation = CaretLocation.InsideLiteralCharacter;
+                                resultantLocation = CaretLocation.InCharQuotes;
                                 break;
                             case '*':
                                 if (characterB == '/')
                                 {
-                                    resultantLocation = CaretLocation.InsideCommentSpecial;
+                                    resultantLocation = CaretLocation.InEmbeddedComment1;
                                     // To void incorrect activation comment on '/' + '*' +'/'
                                     characterA = '-';
                                     isInsideComment = true;

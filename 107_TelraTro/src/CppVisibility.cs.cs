@@ -1,11 +1,9 @@
 using System;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Selection;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.VSCore;
-using DevExpress.CodeRush.StructuralParser.VCPPParser;
 
 namespace TelraTro {
 	/// <summary>
@@ -172,7 +170,7 @@ namespace TelraTro {
             SourceRange range = element.Range;
             // A label before a label is followed recursively, so a whole run of labels can be
             // collected.
-            if (prevElement.ElementType == ElementType.MemberVisibilitySpecifier && prevElement is MemberVisibilitySpecifier) {
+            if (prevElement.ElementType == LanguageElementType.AccessSpecifier && prevElement is MemberVisibilitySpecifier) {
                 MemberVisibility memberVisibility = ((MemberVisibilitySpecifier)prevElement).MemberVisibility;
                 bool result = IsEqualVisibility(memberVisibility, newVisibilityName);
                 bool nextResult = DeleteCurrentMemberVisibility(nodes, prevIndex, newVisibilityName, rangeList);
@@ -202,13 +200,13 @@ namespace TelraTro {
                 return true;
             }
             LanguageElement element = nodes[index] as LanguageElement;
-            if (element == null || element.ElementType != ElementType.MemberVisibilitySpecifier || !(element is MemberVisibilitySpecifier))
+            if (element == null || element.ElementType != LanguageElementType.AccessSpecifier || !(element is MemberVisibilitySpecifier))
                 return false;
             int nextIndex = index + 1;
             bool nextResult = false;
             if (nextIndex < nodes.Count) {
                 LanguageElement nextElement = nodes[nextIndex] as LanguageElement;
-                if (nextElement.ElementType == ElementType.MemberVisibilitySpecifier && nextElement is MemberVisibilitySpecifier) {
+                if (nextElement.ElementType == LanguageElementType.AccessSpecifier && nextElement is MemberVisibilitySpecifier) {
                     nextResult = DeleteEndVisibility(nodes, nextIndex, newVisibilityName, textDoc);
                 }
             }

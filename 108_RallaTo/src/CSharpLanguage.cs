@@ -10,6 +10,7 @@ using System.Text;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser.CSharp;
 using Microsoft.CSharp;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 
 namespace RallaTo {
 	public partial class CSharpLanguage : StandardPlugIn {

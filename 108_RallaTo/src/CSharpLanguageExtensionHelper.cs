@@ -81,13 +81,13 @@ namespace RallaTo
                 {
                     if ('/' == previousChar)
                     {
-                        location = CaretLocation.CommentOneLine;
+                        location = CaretLocation.InSingleLineComment;
 
                         // Three slashes mark a documentation comment, and the rest of the line
                         // does not matter.
                         if ('/' == previousPreviousChar)
                         {
-                            location = CaretLocation.CommentOneLineHappy;
+                            location = CaretLocation.InDocComment;
                             break;
                         }
                     }
@@ -96,7 +96,7 @@ namespace RallaTo
                 {
                     // After "//", the first non-slash character ends the scan, because the rest of
                     // the line is comment text.
-                    if (CaretLocation.CommentOneLine == location)
+                    if (CaretLocation.InSingleLineComment == location)
                         break;
 
                     switch (currentChar)
@@ -111,7 +111,7 @@ namespace RallaTo
                             // string.
                             isEscapeCharacterUsedForStringLiteral = ('@' == previousChar);
 
-                            location = CaretLocation.StringLiteral;
+                            location = CaretLocation.InStringQuotes;
                         }
 
                         break;
@@ -121,7 +121,7 @@ namespace RallaTo
                         {
                             isEscapeCharacterUsedForChar = true;
 
-                            location = CaretLocation.Character;
+                            location = CaretLocation.InCharQuotes;
                         }
 
                         break;
@@ -129,7 +129,7 @@ namespace RallaTo
                     default:
                         if ((currentChar == '*') && (previousChar == '/'))
                         {
-                            location = CaretLocation.CommentMultiLine;
+                            location = CaretLocation.InEmbeddedComment1;
 
                             currentChar = '-';
                             isBlockComment = true;
@@ -157,10 +157,10 @@ namespace RallaTo
                     c = leftText[7];
 
                 if ((' ' == c) || ('\t' == c))
-                    return CaretLocation.DirectiveRegion;
+                    return CaretLocation.InRegionDeclaration;
             }
 
-            return CaretLocation.DirectiveOther;
+            return CaretLocation.InDirective;
         }
     }
 }

@@ -43,6 +43,95 @@ namespace DevExpress.CodeRush.StructuralParser {
 			return new ObjectCreationExpression(type, args);
 		}
 		/// <summary>
+		/// The creation of a managed object of the type with the given argument expressions.
+		/// </summary>
+		public virtual ObjectCreationExpression BuildManagedObjectCreationExpression(string typeName, ExpressionCollection arguments) {
+			TypeReferenceExpression type = new TypeReferenceExpression(typeName);
+			type.IsManaged = true;
+			return new ObjectCreationExpression(type, arguments ?? new ExpressionCollection());
+		}
+		/// <summary>
+		/// Each text as a snippet expression, written as it is (no text gives no expressions).
+		/// </summary>
+		protected ExpressionCollection GetSnippetExpressions(string[] texts) {
+			ExpressionCollection result = new ExpressionCollection();
+			if (texts != null)
+				foreach (string text in texts)
+					result.Add(new SnippetExpression(text));
+			return result;
+		}
+		public virtual Interface BuildInterface(string interfaceName) {
+			return new Interface(interfaceName);
+		}
+		/// <summary>An interface class (C++/CLI); a language without them builds a plain interface.</summary>
+		public virtual Interface BuildInterfaceClass(string interfaceName) {
+			return BuildInterface(interfaceName);
+		}
+		/// <summary>An interface struct (C++/CLI); a language without them builds a plain interface.</summary>
+		public virtual Interface BuildInterfaceStruct(string interfaceName) {
+			return BuildInterface(interfaceName);
+		}
+		/// <summary>A call of the base class's constructor with the arguments (: base(...)).</summary>
+		public virtual ConstructorInitializer BuildBaseConstructorInitializer(ExpressionCollection arguments) {
+			return BuildConstructorInitializer("base", arguments);
+		}
+		/// <summary>A call of another constructor of this class with the arguments (: this(...)).</summary>
+		public virtual ConstructorInitializer BuildThisConstructorInitializer(ExpressionCollection arguments) {
+			return BuildConstructorInitializer("this", arguments);
+		}
+		/// <summary>
+		/// A reference to the member name of the source (an expression, or a name); without a
+		/// source, a plain reference to the name. The operator is the language's to choose.
+		/// </summary>
+		public virtual ElementReferenceExpression BuildMemberAccessReference(object source, string name, MemberAccesOperatorType operatorType) {
+			if (GetExpression(source) == null)
+				return new ElementReferenceExpression(name);
+			return BuildQualifiedElementReference(source, name);
+		}
+		/// <summary>source.name, with the source as qualifier.</summary>
+		public QualifiedElementReference BuildQualifiedElementReference(object source, string name) {
+			return new QualifiedElementReference(GetExpression(source), name, SourceRange.Empty);
+		}
+		/// <summary>The source as an expression: an expression itself, a name as a reference to it, else null.</summary>
+		protected Expression GetExpression(object source) {
+			Expression expression = source as Expression;
+			if (expression != null)
+				return expression;
+			string name = source as string;
+			return string.IsNullOrEmpty(name) ? null : new ElementReferenceExpression(name);
+		}
+		/// <summary>The source as a type reference: a type reference itself, a name as a reference to that type, else null.</summary>
+		protected TypeReferenceExpression GetTypeReferenceExpression(object source) {
+			TypeReferenceExpression type = source as TypeReferenceExpression;
+			if (type != null)
+				return type;
+			string name = source as string;
+			return string.IsNullOrEmpty(name) ? null : new TypeReferenceExpression(name);
+		}
+		/// <summary>
+		/// Adds the node to the parent, or, without a parent, to the builder's top-level elements.
+		/// Returns the node.
+		/// </summary>
+		public LanguageElement AddNode(LanguageElement parent, LanguageElement node) {
+			if (node == null)
+				return null;
+			if (parent != null)
+				parent.AddNode(node);
+			else
+				_TopLevelElements.Add(node);
+			return node;
+		}
+		/// <summary>Adds each of the nodes to the parent's detail nodes.</summary>
+		public void AddDetailNodes(LanguageElement parent, ICollection nodes) {
+			if (parent == null || nodes == null)
+				return;
+			foreach (LanguageElement node in nodes)
+				parent.AddDetailNode(node);
+		}
+		readonly LanguageElementCollection _TopLevelElements = new LanguageElementCollection();
+		/// <summary>The elements built without a parent, in the order they were added.</summary>
+		public LanguageElementCollection TopLevelElements { get { return _TopLevelElements; } }
+		/// <summary>
 		/// A generic modifier with one type parameter for each name, such as &lt;T, U&gt;.
 		/// </summary>
 		public GenericModifier BuildGenericModifier(string[] typeParameterNames) {

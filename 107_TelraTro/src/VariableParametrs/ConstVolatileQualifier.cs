@@ -6,7 +6,6 @@ namespace TelraTro.VariableParametrs {
 	using DevExpress.CodeRush.VSCore;
 
 	using DevExpress.CodeRush.Core;
-	using DevExpress.CodeRush.VSCore.Logging;
 
 	/// <summary>
 	/// Holds the cv-qualifiers that were seen and the source range they cover. Range starts empty

@@ -135,6 +135,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			: base(objectType)
 		{
 		}
+		public ManagedObjectCreationExpression(TypeReferenceExpression objectType, ICollection arguments)
+			: base(objectType, arguments)
+		{
+		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ManagedObjectCreationExpression; } }
 	}

@@ -43,6 +43,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		/// <summary>True for a variable declared together with others (int a, b).</summary>
 		public bool IsInDeclarationList { get { return _PreviousVariable != null || _NextVariable != null; } }
+		/// <summary>The first of several variables declared together (a of int a, b, c).</summary>
+		public bool IsStart { get { return _PreviousVariable == null && _NextVariable != null; } }
+		/// <summary>A variable between two others of its declaration (b of int a, b, c).</summary>
+		public bool IsMiddle { get { return _PreviousVariable != null && _NextVariable != null; } }
+		/// <summary>The last of several variables declared together (c of int a, b, c).</summary>
+		public bool IsEnd { get { return _PreviousVariable != null && _NextVariable == null; } }
 		/// <summary>The first variable of the declaration this one is in (itself when it stands alone).</summary>
 		public BaseVariable FirstVariable
 		{
@@ -142,6 +148,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Variable; } }
+		/// <summary>The variable declared after this one in the same declaration, or null.</summary>
+		public new Variable NextVariable { get { return base.NextVariable as Variable; } }
+		/// <summary>The variable declared before this one in the same declaration, or null.</summary>
+		public new Variable PreviousVariable { get { return base.PreviousVariable as Variable; } }
 		IExpression IFieldElement.Expression { get { return InitializerExpression; } }
 		IExpression IFieldElement.NameQualifier { get { return NameQualifier; } }
 		/// <summary>The initializer of an initialized variable; null here.</summary>
@@ -393,7 +403,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>The first parameter of an extension method (this string s).</summary>
 	[Serializable]
-	public class ExtensionMethodParam : Param
+	public class ExtensionMethodParam : Param, IExtensionMethodParam
 	{
 		public ExtensionMethodParam()
 		{

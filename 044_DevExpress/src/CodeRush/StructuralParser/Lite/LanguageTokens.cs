@@ -21,6 +21,14 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			string result;
 			return fullName != null && _SimpleTypeNames.TryGetValue(fullName, out result) ? result : fullName;
 		}
+		/// <summary>The full name of a built-in type's keyword (System.Int32 for int); other names are returned as given.</summary>
+		public string GetFullTypeName(string simpleName)
+		{
+			foreach (KeyValuePair<string, string> pair in _SimpleTypeNames)
+				if (pair.Value == simpleName)
+					return pair.Key;
+			return simpleName;
+		}
 	}
 }
 

@@ -30,6 +30,21 @@ namespace DevExpress.CodeRush.StructuralParser
 				return false;
 			}
 		}
+		/// <summary>
+		/// Where the braces of a statement written without them would go: from the start of its
+		/// first child to the end of its last (if (a) x(); gives the range of x();). Empty for a
+		/// statement without children.
+		/// </summary>
+		public static SourceRange GetBlockDelimitersRange(ParentingStatement statement)
+		{
+			if (statement == null || statement.NodeCount == 0)
+				return SourceRange.Empty;
+			LanguageElement first = statement.Nodes[0] as LanguageElement;
+			LanguageElement last = statement.Nodes[statement.NodeCount - 1] as LanguageElement;
+			if (first == null || last == null || first.Range.IsEmpty || last.Range.IsEmpty)
+				return SourceRange.Empty;
+			return new SourceRange(first.Range.Start, last.Range.End);
+		}
 		/// <summary>A designer view file (.viewxml), which the IDE shows through a shadow text file.</summary>
 		/// <summary>The macro use whose name lies at <paramref name="point"/> in the file; null when there is none.</summary>
 		public static MacroInfo GetMacroInfo(SourceFile file, SourcePoint point)
