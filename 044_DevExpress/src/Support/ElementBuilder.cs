@@ -25,10 +25,11 @@ namespace DevExpress.CodeRush.StructuralParser {
 			return new TypeReferenceExpression(qualifier, name, SourceRange.Empty);
 		}
 		/// <summary>
-		/// qualifier.member, as a reference to the member of the qualifier.
+		/// qualifier.member, as a reference to the member of the qualifier, with the operator the
+		/// language builds for the given type.
 		/// </summary>
 		public Expression BuildMemberAccessReference(string qualifier, string member, MemberAccesOperatorType operatorType) {
-			return new QualifiedElementReference(new ElementReferenceExpression(qualifier), member, SourceRange.Empty);
+			return BuildMemberAccessReference((object)qualifier, member, operatorType);
 		}
 		/// <summary>
 		/// The creation of a managed object of the type, with the arguments as references.
