@@ -363,8 +363,12 @@ namespace DevExpress.ZenmeRix.Controls.Utils {
 	}
 
 	/// <summary>A list of images that controls take by index.</summary>
-	public class ImageCollectionBase : Component {
+	public class ImageCollectionBase : Component, ISupportInitialize {
 		public ImageCollectionBase() { Images = new ImageCollectionImages(); ImageSize = new Size(16, 16); }
+		// Designer code brackets its settings with BeginInit/EndInit; this collection defers nothing:
+		// an image can be taken as soon as it is added.
+		void ISupportInitialize.BeginInit() { }
+		void ISupportInitialize.EndInit() { }
 		public ImageCollectionImages Images { get; private set; }
 		public Size ImageSize { get; set; }
 		public Color TransparentColor { get; set; }

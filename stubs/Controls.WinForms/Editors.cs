@@ -632,6 +632,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		}
 		protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); if(autoSizeMode == LabelAutoSizeMode.Vertical) FitHeight(); }
 		protected override void OnResize(EventArgs e) { base.OnResize(e); if(autoSizeMode == LabelAutoSizeMode.Vertical && !AutoSize) FitHeight(); }
+
+		/// <summary>Where the label draws its text now.</summary>
+		public ViewInfo.LabelControlViewInfo ViewInfo { get { return new ViewInfo.LabelControlViewInfo(this); } }
 	}
 
 	/// <summary>A push button with the suite's appearance.</summary>
@@ -853,6 +856,20 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.ViewInfo {
 	public class CheckObjectInfoArgs {
 		internal CheckObjectInfoArgs(Rectangle glyphRect) { GlyphRect = glyphRect; }
 		public Rectangle GlyphRect { get; private set; }
+	}
+	/// <summary>The text rectangle of a label: its text measured in the padded client area and placed by TextAlign.</summary>
+	public class LabelControlViewInfo {
+		public LabelControlViewInfo(LabelControl label) {
+			Rectangle area = label.ClientRectangle;
+			area = new Rectangle(area.X + label.Padding.Left, area.Y + label.Padding.Top, Math.Max(0, area.Width - label.Padding.Horizontal), Math.Max(0, area.Height - label.Padding.Vertical));
+			Size text = TextRenderer.MeasureText(label.Text ?? string.Empty, label.Font, area.Size, TextFormatFlags.WordBreak);
+			text = new Size(Math.Min(text.Width, area.Width), Math.Min(text.Height, area.Height));
+			int align = (int)label.TextAlign;
+			int col = (align & 0x111) != 0 ? 0 : (align & 0x222) != 0 ? 1 : 2;
+			int row = align < 0x10 ? 0 : align < 0x100 ? 1 : 2;
+			TextRect = new Rectangle(area.X + (area.Width - text.Width) * col / 2, area.Y + (area.Height - text.Height) * row / 2, text.Width, text.Height);
+		}
+		public Rectangle TextRect { get; private set; }
 	}
 	public class CheckEditViewInfo : BaseEditViewInfo {
 		public CheckEditViewInfo(CheckEdit editor) : base(editor) { CheckInfo = new CheckObjectInfoArgs(editor.GlyphRect); }

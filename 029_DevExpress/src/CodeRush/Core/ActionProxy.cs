@@ -214,13 +214,13 @@ namespace DevExpress.CodeRush.Core {
         /// <summary>
         /// Asks the loader to load the package that provides this action by name. Loading is
         /// expected to call RegisterAction. If the field is still null, the lookup fails with
-        /// DemandLoadException. When licensing was bypassed, the proxy is also unregistered from
-        /// the command service before the throw.
+        /// DemandLoadException. When the plug-in may not load here (Restricted), the proxy is also
+        /// unregistered from the command service before the throw.
         /// </summary>
         private void DemandConcreteAction() {
             DemandResult demandResult = CodeRush.LoaderEngine.Demand(DemandType.Action, ActionName);
             if(_InternalAction == null) {
-                if(demandResult == DemandResult.BypassedLicensingRestrictions) {
+                if(demandResult == DemandResult.Restricted) {
                     CodeRush.Command.Unregister(this);
                 }
                 throw new DemandLoadException(string.Format("Demand-loaded Action '{0}' not set on package load.", ActionName));

@@ -108,7 +108,7 @@ namespace DevExpress.CodeRush.Core {
         #endregion
         #region Shortcut Colleciton Helpers
         static DevExpress.CodeRush.Common.DemandResult DemandShortcutsEngine() {
-            return CodeRush.LoaderEngine.Demand(DemandType.CreateNew, KeyboardServices.STR_IDEShortcuts);
+            return CodeRush.LoaderEngine.Demand(DemandType.OptionsPage, KeyboardServices.STR_IDEShortcuts);
         }
         static bool IsModifierKey(int keyCode) {
             bool result = (keyCode == VirtualKeys.Control) || (keyCode == VirtualKeys.LeftControl)

@@ -30,7 +30,7 @@ namespace DevExpress.CodeRush.Core
         {
             get
             {
-                // If the demand reports LoadTimerStarted, loading is deferred. The error is logged
+                // If the demand fails (LoadTimerStarted carries Failed), the error is logged
                 // and null is returned for this call.
                 if (_Engine == null)
                 {

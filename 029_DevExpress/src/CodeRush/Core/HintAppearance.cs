@@ -30,7 +30,7 @@ namespace DevExpress.CodeRush.Core {
 			try {
 				if(CodeRush.LoaderEngine == null || CodeRush.Color == null)
 					return null;
-				CodeRush.LoaderEngine.Demand(DemandType.InputQSuggestions, Path.Combine("Color", STR_Hinting));
+				CodeRush.LoaderEngine.Demand(DemandType.OptionsPage, Path.Combine("Color", STR_Hinting));
 				ColorSettingGroup result = CodeRush.Color.GetColorSettingGroup(STR_Hinting);
 				return result;
 			}

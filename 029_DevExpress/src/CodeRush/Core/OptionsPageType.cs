@@ -77,7 +77,7 @@ namespace DevExpress.CodeRush.Core {
         public bool SupportsQuickSettings { get { return _SupportsQuickSettings; } }
 
         protected override string ClassName { get { return string.Empty; } }
-        protected override DemandType DemandType { get { return DemandType.Were; } }
+        protected override DemandType DemandType { get { return DevExpress.CodeRush.Common.DemandType.OptionsPage; } }
         /// <summary>
         /// Identity follows FullName, so renaming a category or page changes the unique ID.
         /// </summary>

@@ -131,7 +131,7 @@ namespace DevExpress.CodeRush.Core {
             // Loads the colour plug-in first, through the path "Color\ZenmeRix Smart Tag Menu". Any
             // exception is swallowed and yields null, so the menu then uses the theme defaults.
             try {
-                CodeRush.LoaderEngine.Demand(DemandType.PlugIn, Path.Combine("Color", STR_SmartTag));
+                CodeRush.LoaderEngine.Demand(DemandType.OptionsPage, Path.Combine("Color", STR_SmartTag));
                 string name = GetColorGroupName(subGroup);
                 ColorSettingGroup group = CodeRush.Color.GetColorSettingGroup(name);
                 return group;

@@ -71,7 +71,7 @@ namespace DevExpress.CodeRush.Core {
 				// or assign the instance as a side effect.
 				if (_Instance != null)
 					return _Instance;
-				CodeRush.LoaderEngine.Demand(DemandType.NotLoadingUIContextPackages, System.IO.Path.Combine("Color", STR_Name));
+				CodeRush.LoaderEngine.Demand(DemandType.OptionsPage, System.IO.Path.Combine("Color", STR_Name));
 				if (_Instance != null)
 					return _Instance;
 				_Instance = new TextViewLineMarkerAppearance();

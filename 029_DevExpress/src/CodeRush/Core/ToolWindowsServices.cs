@@ -195,8 +195,8 @@ namespace DevExpress.CodeRush.Core
         #region Sorting
         static int CompareMenuControls(IMenuControl x, IMenuControl y)
         {
-            var xWeight = x.Type == ControlType.SubMenu ? 0 : 1;
-            var yWeight = y.Type == ControlType.ToolWindowButton ? 1 : 0;
+            var xWeight = x.Type == ControlType.Popup ? 0 : 1;
+            var yWeight = y.Type == ControlType.Button ? 1 : 0;
             if (xWeight < yWeight)
                 return -1;
             if (xWeight > yWeight)
@@ -240,7 +240,7 @@ namespace DevExpress.CodeRush.Core
                 // A separator goes above the first tool window button only.
                 for (int i = 0; i < menu.Count; i++)
                 {
-                    if (menu[i] != null && menu[i].Type == ControlType.ToolWindowButton)
+                    if (menu[i] != null && menu[i].Type == ControlType.Button)
                     {
                         menu[i].BeginGroup = true;
                         break;

@@ -227,15 +227,15 @@ namespace DevExpress.CodeRush.Core
 			// they keep their command-defined look.
 			if (toolbarItem.TransparentBitmap != null && (!IsVSCommand || CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VS2012)))
 			{
-                if (Button.Style != ButtonStyle.Command)
-                    Button.Style = ButtonStyle.CommandTransparentBitmap;
+                if (Button.Style != ButtonStyle.Automatic)
+                    Button.Style = ButtonStyle.Icon;
 
 				Button.SetFace(toolbarItem.TransparentBitmap.Bitmap, toolbarItem.TransparentBitmap.MaskBitmap);
 				toolbarItem.Image = Button.Face;
 			}
 			else
 			{
-				Button.Style = ButtonStyle.Command;
+				Button.Style = ButtonStyle.Automatic;
 			}
 
 			// VSCT-defined buttons take caption, state and click handling from the command itself,

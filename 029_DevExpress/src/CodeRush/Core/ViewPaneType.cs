@@ -54,7 +54,7 @@ namespace DevExpress.CodeRush.Core
 
         public string PaneID { get { return _PaneID; } }
         protected override string UniqueID { get { return PaneID; } }
-        protected override DemandType DemandType { get { return DevExpress.CodeRush.Common.DemandType.Context; } }
+        protected override DemandType DemandType { get { return DevExpress.CodeRush.Common.DemandType.ViewPane; } }
         protected override string ClassName { get { return "ViewPane"; } }
     }
 }

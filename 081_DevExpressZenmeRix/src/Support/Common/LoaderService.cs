@@ -17,8 +17,9 @@ namespace DevExpress.CodeRush.Common {
 
 	/// <summary>
 	/// The answer of the loader to a demand. Callers test it as bit flags: every answer that means
-	/// the demand could not be met carries Failed (also named Error, Failure and DemandFailed), and
-	/// one that was met with a reservation carries Warning.
+	/// the demand could not be met carries Failed (also named Error, Failure, DemandFailed, Denied,
+	/// LoadTimerStarted and PluginCanNotBeLoaded), and one that was met with a reservation carries
+	/// Warning.
 	/// </summary>
 	[System.Flags]
 	public enum DemandResult {
@@ -26,6 +27,9 @@ namespace DevExpress.CodeRush.Common {
 		Error = Failed,
 		Failure = Failed,
 		DemandFailed = Failed,
+		Denied = Failed,
+		LoadTimerStarted = Failed,
+		PluginCanNotBeLoaded = Failed,
 		Warning = 0x200,
 		/// <summary>No plug-in registered the demanded item.</summary>
 		Missing = 0x01 | Failed,
