@@ -691,6 +691,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public string MenuCaption { get; set; }
 		public bool ShowCaption { get; set; }
 		public bool Visible { get { return strip != null && strip.Visible; } }
+		/// <summary>The drop-down that shows the menu while it is open; null before the first opening.</summary>
+		protected ContextMenuStrip Strip { get { return strip; } }
 		/// <summary>True from the menu's opening until it closes.</summary>
 		public bool Opened { get; private set; }
 		int updateCount;
