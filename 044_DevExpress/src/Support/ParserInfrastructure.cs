@@ -231,6 +231,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 	public class Token {
 		public Token() {
 		}
+		/// <summary>A token known by its lines and columns alone; its stream positions stay 0.</summary>
+		public Token(int line, int column, int endLine, int endColumn, int type, string value)
+			: this(0, 0, line, column, endLine, endColumn, type, value) {
+		}
 		public Token(int startPosition, int endPosition, int line, int column, int endLine, int endColumn, int type, string value) {
 			StartPosition = startPosition;
 			EndPosition = endPosition;

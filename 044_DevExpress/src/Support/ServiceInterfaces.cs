@@ -45,5 +45,17 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// The brace settings the language service loads from the IDE.
 	/// </summary>
 	public class BraceSettings : IBraceSettings {
+		public BraceSettings() {
+		}
+		/// <summary>
+		/// The settings of the IDE of the given version, read through its automation object; a null
+		/// object (no IDE) leaves the defaults.
+		/// </summary>
+		public BraceSettings(System.Enum visualStudioVersion, EnvDTE.DTE applicationObject) {
+			VisualStudioVersion = visualStudioVersion;
+			ApplicationObject = applicationObject;
+		}
+		public System.Enum VisualStudioVersion { get; private set; }
+		public EnvDTE.DTE ApplicationObject { get; private set; }
 	}
 }

@@ -59,7 +59,7 @@ namespace DevExpress.CodeRush.Core {
 					if (node.Name != element.Name) {
 						LanguageElement declaration = SourceModelUtils.FindLocalDeclaration(node);
 						if (declaration != null)
-							if (!parent.Element.Contains(declaration))
+							if (!parent.Element.Contains(declaration.Range))
 								Build(table, node, target, parent);
 					}
 				CollectDependencies(table, node, element, target, parent);

@@ -483,7 +483,7 @@ namespace DevExpress.CodeRush.Core {
 			ReferenceSearcher searcher = new ReferenceSearcher();
 			IElementCollection list = new IElementCollection();
 			ScopeResolveResult resolveResult = ea.ResolveScope();
-			IElementEnumerable enumerable = ea.GetEnumerable(scope, filter);
+			System.Collections.Generic.IEnumerable<IElement> enumerable = ea.GetEnumerable(scope, filter);
 			foreach (IElement declaration in enumerable) {
 				if (IsUnusedDeclaration(searcher, resolveResult, GetSearchScope(scope, declaration), declaration) && !ea.IsSuppressed(declaration))
 					list.Add(declaration);

@@ -5,6 +5,7 @@ namespace DevExpress.CodeRush.Core {
   public enum Propagation {
     Always,
     Weak,
-    Never
+    Never,
+    Strong
   }
 }

@@ -490,7 +490,7 @@ namespace DevExpress.CodeRush.Core {
 			// it could be a local too. then we do not view it as a field.
 			LanguageElement ParentMember = testElement.GetParentMethodOrPropertyAccessor();
 			LanguageElement Local = FindLocalDeclaration(testElement, testElement.Name);
-			if((Local != null) && (ParentMember.Contains(Local))) return Qualifier is ThisReferenceExpression;
+			if((Local != null) && (ParentMember.Contains(Local.Range))) return Qualifier is ThisReferenceExpression;
 			
 			return (Qualifier == null || Qualifier is ThisReferenceExpression);
 		}

@@ -2695,7 +2695,8 @@ namespace DevExpress.CodeRush.Core {
 			// always removed.
 			SourceRange originalSelection = ActiveViewSelection.Range; // Multiline replacements kill the selection...
 			originalSelection.BindToCode(this);
-			originalSelection.Start.IsAnchorPushable = false; // Special case where it should not get moved...
+			SourcePoint selectionStart = originalSelection.Start; // shares the binding of the selection's start
+			selectionStart.IsAnchorPushable = false; // Special case where it should not get moved...
 			try {
 				SetText(startLine, 1, endLine, GetLineLength(endLine) + 1, CodeRush.StrUtil.JoinLines(lines));
 				ActiveViewSelection.Set(originalSelection);

@@ -154,7 +154,7 @@ namespace DevExpress.CodeRush.Core {
                 if (member.Attributes != null && member.Attributes.Count > 0)
                     return false;
                 IMethodElement method = member as IMethodElement;
-                if (method != null && method.IsSerializationConstructor)
+                if (method != null && SourceModelUtils.IsSerializationConstructor(method))
                     return false;
                 if (IsEventHandler(resolveResult, member))
                     return false;

@@ -11,6 +11,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		Html,
 		XML,
 		Java,
-		Misc
+		Misc,
+		/// <summary>Languages no language extension serves.</summary>
+		Pascal,
+		DC
 	}
 }

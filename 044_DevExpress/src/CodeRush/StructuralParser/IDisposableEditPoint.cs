@@ -9,6 +9,8 @@ namespace DevExpress.CodeRush.StructuralParser
 	{
 		int Line { get; }
 		int Offset { get; }
+		/// <summary>Whether text inserted exactly at the point pushes the point after it.</summary>
+		bool IsPushable { get; set; }
 	}
 
 	/// <summary>Makes edit points in a document.</summary>

@@ -16,6 +16,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		/// <summary>Replaces the range's text and returns the range the new text takes up.</summary>
 		SourceRange SetText(SourceRange range, string text);
+		/// <summary>A reader of the range's text that reports positions as they are in the document.</summary>
+		ISourceReader GetSourceReader(SourceRange range);
 		/// <summary>The number of characters on the line (1-based), line break left out.</summary>
 		int LengthOfLine(int line);
 		SourceRange Format(SourceRange range);

@@ -3,8 +3,10 @@ using System.Collections;
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A project of the solution, holding its source files.</summary>
-	public partial interface IProjectElement : IElement
+	public partial interface IProjectElement : IElement, IHasAttributes
 	{
+		/// <summary>The attributes the project's files give the assembly ([assembly: ...]).</summary>
+		System.Collections.Generic.IEnumerable<IAttributeElement> GetAssemblyAttributes();
 		string FilePath { get; }
 		new ISolutionElement Solution { get; }
 		string RootNamespace { get; }

@@ -10,5 +10,9 @@ namespace DevExpress.CodeRush.StructuralParser {
   public enum NamespaceReferencesLocation {
     FileStart,
     NamespaceStart,
+    /// <summary>At file scope, before the namespace: the same place as FileStart.</summary>
+    FileBeforeNamespace = FileStart,
+    /// <summary>Inside the namespace, after its opening: the same place as NamespaceStart.</summary>
+    FileAfterNamespace = NamespaceStart,
   }
 }

@@ -41,6 +41,16 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsSystemFile { get; set; }
 	}
 
+	/// <summary>
+	/// A directive that sets an option for the whole file; like an include, it stands before the
+	/// file's namespace references.
+	/// </summary>
+	[Serializable]
+	public class OptionDirective : CompilerDirective
+	{
+		public override LanguageElementType ElementType { get { return LanguageElementType.Directive; } }
+	}
+
 	/// <summary>A C++ #import directive: Name is the type library it imports.</summary>
 	[Serializable]
 	public class ImportDirective : CompilerDirective

@@ -127,6 +127,39 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 
+		/// <summary>
+		/// Ties both ends to the document's code, so that the range follows the document's edits
+		/// (see SourcePoint.BindToCode); copies of the range share the binding.
+		/// </summary>
+		public void BindToCode(IDisposableEditPointFactory factory)
+		{
+			_Start.BindToCode(factory);
+			_End.BindToCode(factory);
+		}
+		public bool IsBoundToCode { get { return _Start.IsBoundToCode || _End.IsBoundToCode; } }
+		/// <summary>Takes off one binding of each end; the range keeps where the code has moved it.</summary>
+		public void RemoveBinding()
+		{
+			_Start.RemoveBinding();
+			_End.RemoveBinding();
+		}
+		/// <summary>Takes off every binding of both ends; the range keeps where the code has moved it.</summary>
+		public void RemoveAllBindings()
+		{
+			_Start.RemoveAllBindings();
+			_End.RemoveAllBindings();
+		}
+		/// <summary>This range of a document as a range in the text extracted from it at <paramref name="origin"/>.</summary>
+		public SourceRange ExtractFromDocument(SourcePoint origin)
+		{
+			return new SourceRange(_Start.ExtractFromDocument(origin), _End.ExtractFromDocument(origin));
+		}
+		/// <summary>This range of a text that starts at <paramref name="origin"/> of a document as a range in the document.</summary>
+		public SourceRange RestoreToDocument(SourcePoint origin)
+		{
+			return new SourceRange(_Start.RestoreToDocument(origin), _End.RestoreToDocument(origin));
+		}
+
 		/// <summary>The smallest range that covers both; an empty range adds nothing.</summary>
 		public static SourceRange Union(SourceRange first, SourceRange second)
 		{

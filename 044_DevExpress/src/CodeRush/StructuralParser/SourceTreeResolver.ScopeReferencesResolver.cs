@@ -440,7 +440,14 @@ namespace DevExpress.CodeRush.StructuralParser {
 				DisableProjectSymbolsSync();
 			}
 			try {
-				Resolve(result, scope, _ElementsCache, useProjectCache);
+				// DeepReferencesOnly leaves the scope element itself out: only what lies below it
+				// is resolved.
+				if(!FlagIsSet(_Flags, ScopeReferencesFlags.DeepReferencesOnly))
+					Resolve(result, scope, _ElementsCache, useProjectCache);
+				else if(useProjectCache)
+					ResolveLightElementChildren(result, scope, _ElementsCache);
+				else
+					ResolveLanguageElementChildren(result, scope as LanguageElement, _ElementsCache);
 			}
 			finally {
 				if(!useExternalResovlver)

@@ -12,9 +12,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 
 	/// <summary>
 	/// Flags: combine ResolveLocals and ResolveTypes with bitwise OR; None resolves neither.
+	/// DeepReferencesOnly resolves only the elements below the scope, not the scope itself.
 	/// </summary>
 	[Flags]
-	public enum ScopeReferencesFlags { None = 0, ResolveLocals = 1, ResolveTypes = 2 }
+	public enum ScopeReferencesFlags { None = 0, ResolveLocals = 1, ResolveTypes = 2, DeepReferencesOnly = 4 }
 
 	public enum SearchScope { ThisDeclaration, AllPartialClasses }
 

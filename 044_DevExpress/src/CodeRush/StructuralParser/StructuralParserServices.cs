@@ -305,19 +305,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public bool IsSerializationConstructor(IMethodElement method) {
 			return SourceModelUtils.IsSerializationConstructor(method);
 		}
-		/// <summary>
-		/// _tmain is accepted only for C++. For other names the match is case-insensitive, so Main
-		/// and MAIN both qualify. A null or empty name is never a main procedure.
-		/// </summary>
+		/// <summary>A method named Main in any case, or _tmain in C++ (see MethodElementExtensions).</summary>
 		public bool IsMainProcedure(Method method) {
-			if (method.Name == null || method.Name.Length == 0) 
-				return false;
-			if (ParserServices.LanguageService != null && ParserServices.LanguageService.IsCPlusPlus)
-				if (method.Name == "_tmain") // Managed C++
-					return true;
-			if (method.Name.ToLower() == "main")
-				return true;
-			return false;
+			return MethodElementExtensions.IsMainProcedure(method);
 		}
 		public bool IsInitializeComponent(IMethodElement method) {
 			return SourceModelUtils.IsInitializeComponent(method);

@@ -39,5 +39,25 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			get { return ConvertAll(range => range == null ? SourceRange.Empty : range.Range).ToArray(); }
 		}
+		/// <summary>
+		/// The ranges that the entries carry in Data (a range, or a list of them, such as a file's
+		/// link ranges), each in its entry's file, in order.
+		/// </summary>
+		public FileSourceRangeCollection GetRangesFromData()
+		{
+			FileSourceRangeCollection result = new FileSourceRangeCollection();
+			foreach (FileSourceRange entry in this)
+			{
+				if (entry == null)
+					continue;
+				if (entry.Data is SourceRange)
+					result.Add(new FileSourceRange(entry.File, (SourceRange)entry.Data));
+				else if (entry.Data is System.Collections.IEnumerable)
+					foreach (object item in (System.Collections.IEnumerable)entry.Data)
+						if (item is SourceRange)
+							result.Add(new FileSourceRange(entry.File, (SourceRange)item));
+			}
+			return result;
+		}
 	}
 }

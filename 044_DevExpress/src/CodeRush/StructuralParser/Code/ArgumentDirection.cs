@@ -15,6 +15,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		Default = In,
 		none = In,
+		None = In,
 		Input = In,
 		IN = In,
 		InOut = Ref,

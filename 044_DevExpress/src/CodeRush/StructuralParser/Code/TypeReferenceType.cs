@@ -19,6 +19,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Inferred,
 		/// <summary>A reference to the type of a variable, rather than to a type by name.</summary>
 		Variable,
+		/// <summary>An array whose brackets follow the declared name (C++ char name[]).</summary>
+		LeftBrace,
 
 		None = Normal,
 		PointerType = Pointer,

@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 	/// </summary>
 	public enum ReturnState { None, PossiblyReturned, Returned }
 	[Flags]
-	public enum InitialzeOptions { None, UseLiteralInitializer = 1, UseNullInitializer = 2 }
+	public enum InitialzeOptions { None, UseLiteralInitializer = 1, UseNullInitializer = 2, ReferenceAsNull = UseNullInitializer }
 	/// <summary>
 	/// CanNotBeDetermined is the fallback when flow analysis cannot decide the order of uses and
 	/// assignments.

@@ -18,6 +18,16 @@ namespace DevExpress.CodeRush.StructuralParser
 			: base(leftSide, rightSide)
 		{
 		}
+		/// <summary>
+		/// A named argument whose operator token was read or made by the caller; a token at line 0
+		/// stands nowhere in the source and leaves the operator range empty.
+		/// </summary>
+		public AttributeVariableInitializer(Expression leftSide, Token operatorToken, Expression rightSide)
+			: this(leftSide, rightSide)
+		{
+			if (operatorToken != null && operatorToken.Line > 0)
+				OperatorRange = new SourceRange(operatorToken.Line, operatorToken.Column, operatorToken.EndLine, operatorToken.EndColumn);
+		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.AttributeVariableInitializer; } }
 	}

@@ -40,7 +40,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The offsets in the source text where the comment starts and ends.</summary>
 		public int StartPos { get; set; }
 		public int EndPos { get; set; }
-		public CommentType CommentType { get { return _CommentType; } }
+		public CommentType CommentType { get { return _CommentType; } set { _CommentType = value; } }
 		public void SetCommentType(CommentType commentType)
 		{
 			_CommentType = commentType;

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// The parameters are detail nodes (Param), in order.
 	/// </summary>
 	[Serializable]
-	public abstract class MemberWithParameters : Member, IWithParameters, IHasParameters
+	public abstract class MemberWithParameters : Member, IWithParameters, IHasParameters, IHasParens
 	{
 		SourceRange _ParamOpenRange;
 		SourceRange _ParamCloseRange;

@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A namespace declaration; its namespaces, types and namespace references are its nodes.</summary>
 	[Serializable]
-	public class Namespace : CodeElement, INamespaceElement
+	public class Namespace : CodeElement, INamespaceElement, IDisposable
 	{
 		public Namespace()
 		{
@@ -27,6 +27,12 @@ namespace DevExpress.CodeRush.StructuralParser
 				if (Nodes[i] is T)
 					result.Add(Nodes[i]);
 			return result;
+		}
+
+		/// <summary>Lets go of the namespace when its document closes: it leaves the tree it was in.</summary>
+		public void Dispose()
+		{
+			RemoveFromParent();
 		}
 
 		INamespaceElementCollection INamespaceElement.Namespaces { get { return Namespaces; } }

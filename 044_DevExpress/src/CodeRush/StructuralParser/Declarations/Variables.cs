@@ -393,7 +393,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>The first parameter of an extension method (this string s).</summary>
 	[Serializable]
-	public class ExtensionMethodParam : Param
+	public class ExtensionMethodParam : Param, IExtensionMethodParam
 	{
 		public ExtensionMethodParam()
 		{

@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>The first parameter of an extension method (this T value); marks its method as an extension method.</summary>
 	[Serializable]
-	class LiteExtensionMethodParam : LiteParameterElement
+	class LiteExtensionMethodParam : LiteParameterElement, IExtensionMethodParam
 	{
 		public LiteExtensionMethodParam()
 		{

@@ -282,6 +282,13 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// between the start tag and the end tag; CloseTagNameRange the name in the end tag, empty
 	/// for an empty tag (&lt;a/&gt;).
 	/// </summary>
+	/// <summary>The kind of an HTML tag, as the tag's name gives it.</summary>
+	public enum HtmlElementType
+	{
+		Unknown,
+		Html
+	}
+
 	[Serializable]
 	public class HtmlElement : XmlNode, IHtmlElement
 	{
@@ -297,6 +304,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Attributes = new HtmlAttributeCollection(this);
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.HtmlElement; } }
+		/// <summary>The kind of tag, by its name in any case; Unknown for a name with no kind of its own.</summary>
+		public HtmlElementType HtmlElementType
+		{
+			get { return string.Equals(Name, "html", StringComparison.OrdinalIgnoreCase) ? HtmlElementType.Html : HtmlElementType.Unknown; }
+		}
 		public SourceRange InnerRange { get; set; }
 		public SourceRange CloseTagNameRange { get; set; }
 		public bool IsEmptyTag { get; set; }
@@ -448,6 +460,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.XmlText; } }
+		/// <summary>The text itself, which the node keeps as its name.</summary>
+		public string Text { get { return Name; } set { Name = value; } }
 	}
 
 	/// <summary>A processing instruction, &lt;?target data?&gt;; Name is the target. One that opens an XML literal makes it a document.</summary>
