@@ -1,4 +1,5 @@
 using DevExpress.CodeRush.VisualStudio.Commands;
+using DevExpress.ZenmeRix.Interop;
 using System;
 using System.Text;
 using EnvDTE;

@@ -61,6 +61,10 @@ namespace DevExpress.CodeRush.Win32 {
 		static extern bool GetClientRectCore(IntPtr hWnd, out RECT rect);
 		[DllImport("user32.dll", EntryPoint = "ClientToScreen")]
 		static extern bool ClientToScreenCore(IntPtr hWnd, ref POINT point);
+		[DllImport("user32.dll", EntryPoint = "ScreenToClient")]
+		static extern bool ScreenToClientCore(IntPtr hWnd, ref POINT point);
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetForegroundWindow();
 		[DllImport("user32.dll", EntryPoint = "SetClipboardViewer")]
 		static extern IntPtr SetClipboardViewerCore(IntPtr hWndNewViewer);
 		[DllImport("user32.dll", EntryPoint = "ChangeClipboardChain")]
@@ -90,6 +94,10 @@ namespace DevExpress.CodeRush.Win32 {
 			if (!GetClientRectCore(HandleOf(window), out rect))
 				return new RECT();
 			return rect;
+		}
+		public static POINT ScreenToClient(IWin32Window window, POINT point) {
+			ScreenToClientCore(HandleOf(window), ref point);
+			return point;
 		}
 		public static POINT ClientToScreen(IWin32Window window, POINT point) {
 			ClientToScreenCore(HandleOf(window), ref point);

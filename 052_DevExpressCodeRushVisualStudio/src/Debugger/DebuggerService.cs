@@ -4,6 +4,7 @@ using DevExpress.CodeRush.Platform.CallStack;
 using DevExpress.CodeRush.Platform.Debugger;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.VisualStudio.Commands;
+using DevExpress.ZenmeRix.Interop;
 using DevExpress.CodeRush.VisualStudio.Debugger;
 using DevExpress.CodeRush.Wpf;
 using Microsoft.VisualStudio;

@@ -9,6 +9,16 @@ namespace DevExpress.CodeRush.Win32.Structs {
 		public int X;
 		public int Y;
 
+		public POINT(int x, int y) {
+			X = x;
+			Y = y;
+		}
+		/// <summary>
+		/// This screen point in the client coordinates of the window.
+		/// </summary>
+		public POINT ScreenToClient(System.Windows.Forms.IWin32Window window) {
+			return NativeMethods.ScreenToClient(window, this);
+		}
 		public static explicit operator System.Drawing.Point(POINT point) {
 			return new System.Drawing.Point(point.X, point.Y);
 		}
@@ -27,6 +37,12 @@ namespace DevExpress.CodeRush.Win32.Structs {
 		public int Right;
 		public int Bottom;
 
+		public RECT(POINT topLeft, System.Drawing.Size size) {
+			Left = topLeft.X;
+			Top = topLeft.Y;
+			Right = topLeft.X + size.Width;
+			Bottom = topLeft.Y + size.Height;
+		}
 		public POINT TopLeft {
 			get {
 				POINT result;

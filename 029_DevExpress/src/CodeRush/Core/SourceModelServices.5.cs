@@ -270,7 +270,7 @@ namespace DevExpress.CodeRush.Core {
 		}
 		#endregion
 		#region EnvDTE
-		Project GetEnvDTEProject(ProjectElement project) {
+		EnvDTE.Project GetEnvDTEProject(ProjectElement project) {
 			if (CodeRush.Solution == null)
 				return null;
 			Solution solution = CodeRush.Solution.Active;
@@ -281,7 +281,7 @@ namespace DevExpress.CodeRush.Core {
 				return null;
 			// Projects are matched by name only, and the first match wins.
 			for (int i = 0, count = projects.Count; i < count; i++) {
-				Project p = projects[i] as Project;
+				EnvDTE.Project p = projects[i] as EnvDTE.Project;
 				if (p != null && p.Name == project.Name)
 					return p;
 			}
@@ -293,7 +293,7 @@ namespace DevExpress.CodeRush.Core {
 			// empty string rather than null.
 			if (project == null)
 				return string.Empty;
-			Project p = GetEnvDTEProject(project);
+			EnvDTE.Project p = GetEnvDTEProject(project);
 			if (p == null)
 				return string.Empty;
 			ConfigurationManager cm = p.ConfigurationManager;

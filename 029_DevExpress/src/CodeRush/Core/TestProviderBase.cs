@@ -218,7 +218,7 @@ namespace DevExpress.CodeRush.Core
 		{
 			Assert.IsNotNull(action);
 
-			DevExpress.ZenmeRix.Win32.Timer timer = new DevExpress.ZenmeRix.Win32.Timer(waitTime);
+			DevExpress.CodeRush.Win32.Timer timer = new DevExpress.CodeRush.Win32.Timer(waitTime);
 			EventHandler timerEvent = null;
 			// The handler removes itself on the first tick so that the action, EndTest and the
 			// callback run once per call, even while the timer stays enabled.

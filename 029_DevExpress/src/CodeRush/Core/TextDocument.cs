@@ -92,7 +92,7 @@ namespace DevExpress.CodeRush.Core {
 				_DocCookie = _SourceDocument.DocCookie;
 				_DocData = _SourceDocument.DocData;
 			}
-			_TextBuffer = CodeRush.TextBuffers.FromDocCookie(DocCookie);
+			_TextBuffer = ((TextBufferService)CodeRush.TextBuffers).FromDocCookie(DocCookie);
 			if (_TextBuffer == null)
 				throw new InvalidOperationException(string.Format("Could not find TextBuffer for DOCCOOKIE: 0x{0:x8}.", DocCookie));
 			// Some doc data objects are not buffers themselves but provide one. The buffer is then
@@ -2351,7 +2351,7 @@ namespace DevExpress.CodeRush.Core {
 			object allowEdits;
 			// The option is treated as true only when it is a boxed bool with the value true. A
 			// failed query, a null value or any other type counts as false.
-			return HResult.Succeeded(VisualStudioServices.VsSccToolsOptions.GetSccToolsOption(SccToolsOptionsEnum.AllowEditingOfControlledFiles, out allowEdits)) && allowEdits != null && allowEdits is bool && (bool)allowEdits;
+			return HResult.Succeeded(VisualStudioServices.VsSccToolsOptions.GetSccToolsOption(SccToolsOptionsEnum.ksctoAllowReadOnlyFilesNotUnderSccToBeEdited, out allowEdits)) && allowEdits != null && allowEdits is bool && (bool)allowEdits;
 		}
 		public bool CanDeleteText(int startLine, int startOffset, int endLine, int endOffset) {
 			AdjustBufferCoordinates(ref startLine, ref startOffset, ref endLine, ref endOffset, "TextDocument.CanDeleteText");

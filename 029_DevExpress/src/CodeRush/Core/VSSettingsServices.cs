@@ -1,6 +1,7 @@
 using System;
 using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
 using HResult = DevExpress.CodeRush.Win32.HResult;
+using SVsColorThemeService = Microsoft.Internal.VisualStudio.Shell.Interop.SVsColorThemeService;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;

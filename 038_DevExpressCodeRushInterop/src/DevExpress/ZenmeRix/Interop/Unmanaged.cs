@@ -19,10 +19,10 @@ namespace DevExpress.ZenmeRix.Interop {
 			return value != 0;
 		}
 		/// <summary>
-		/// The characters up to the first zero (all of them when there is none); null gives an
-		/// empty string.
+		/// The single-byte characters up to the first zero (all of them when there is none); null
+		/// gives an empty string.
 		/// </summary>
-		public static string BytesToString(ushort[] chars) {
+		public static string BytesToString(byte[] chars) {
 			if (chars == null)
 				return String.Empty;
 			char[] text = new char[chars.Length];

@@ -1,11 +1,13 @@
 using System;
 
-namespace DevExpress.CodeRush.VisualStudio.Commands
+namespace DevExpress.ZenmeRix.Interop
 {
     /// <summary>
     /// Command registration flags that combine bitwise. Some members are unions: NoCustomize is
     /// NoKeyCustomize and NoButtonCustomize (0x1 | 0x2 = 0x3), and IconAndText is Pict and TextOnly
-    /// (0x400 | 0x800 = 0xC00).
+    /// (0x400 | 0x800 = 0xC00). DefDisabled, CustomText and NotInMru are the core's names for
+    /// DefaultDisabled, TextChanges and NotInTBList; NoDefKeyBinding registers a command without a
+    /// default key binding.
     /// </summary>
     [Flags]
     public enum CommandFlag : uint
@@ -42,6 +44,10 @@ namespace DevExpress.CodeRush.VisualStudio.Commands
         TextContextUseButton = 0x4,
         TextIsAnchorCommand = 0x20000000,
         TextMenuCtrlUseMenu = 0x200000,
-        TextOnly = 0x800
+        TextOnly = 0x800,
+        DefDisabled = DefaultDisabled,
+        CustomText = TextChanges,
+        NotInMru = NotInTBList,
+        NoDefKeyBinding = 0x80000000
     }
 }
