@@ -5,6 +5,8 @@ using Microsoft.VisualStudio.Shell.Interop;
 using Xunit;
 using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 
+// Both start and stop the one static VisualStudioServices, so they never run side by side.
+[Collection("VisualStudioServices")]
 public class VisualStudioServicesTests
 {
     // The IDE's extension manager, as the updaters and VSCore's ExtensionManager ask for it.
