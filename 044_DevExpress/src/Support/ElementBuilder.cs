@@ -42,6 +42,20 @@ namespace DevExpress.CodeRush.StructuralParser {
 					args.Add(new ElementReferenceExpression(argument));
 			return new ObjectCreationExpression(type, args);
 		}
+		/// <summary>A literal written as the text gives it ("1", "\"a\"", "null").</summary>
+		public virtual PrimitiveExpression BuildPrimitive(string value) {
+			return new PrimitiveExpression(value);
+		}
+		/// <summary>An expression that stands for the code given, as it is written.</summary>
+		public virtual SnippetExpression BuildSnippetExpression(string code) {
+			return new SnippetExpression(code);
+		}
+		/// <summary>name op value (name = value, name += value, ...), an assignment to the element named.</summary>
+		public virtual AssignmentExpression BuildAssignmentExpression(string name, Expression value, AssignmentOperatorType operatorType) {
+			AssignmentExpression result = new AssignmentExpression(new ElementReferenceExpression(name), string.Empty, value);
+			result.AssignmentOperatorType = operatorType;
+			return result;
+		}
 		/// <summary>
 		/// A generic modifier with one type parameter for each name, such as &lt;T, U&gt;.
 		/// </summary>

@@ -25,5 +25,12 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// </summary>
 	[Serializable]
 	public class MacroInfoCollection : Dictionary<SourceRange, MacroInfo> {
+		/// <summary>True when the range lies whole inside the range of one macro use.</summary>
+		public bool ContainsFullRange(SourceRange range) {
+			foreach (SourceRange macroRange in Keys)
+				if (macroRange.Contains(range))
+					return true;
+			return false;
+		}
 	}
 }

@@ -22,5 +22,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Structure = 0x20,
 		/// <summary>The whole member: its own range with the comments on its last line.</summary>
 		FullMethod = RightMost | Missing | BraceFormat | Structure,
+		/// <summary>Everything: the documentation, a wrapping region and the comments on the last line.</summary>
+		All = Documentation | Regions | FullMethod,
 	}
 }

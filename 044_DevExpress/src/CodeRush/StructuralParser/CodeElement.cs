@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace DevExpress.CodeRush.StructuralParser
 {
@@ -18,6 +19,34 @@ namespace DevExpress.CodeRush.StructuralParser
 					if (sibling is XmlDocComment)
 						return (XmlDocComment)sibling;
 				return null;
+			}
+		}
+		/// <summary>Every expression within this element, parts and children, outer ones first (the element itself when it is one).</summary>
+		public List<Expression> AllExpressions
+		{
+			get
+			{
+				List<Expression> result = new List<Expression>();
+				AddExpressions(this, result);
+				return result;
+			}
+		}
+		static void AddExpressions(LanguageElement element, List<Expression> result)
+		{
+			Expression expression = element as Expression;
+			if (expression != null)
+				result.Add(expression);
+			for (int i = 0; i < element.DetailNodeCount; i++)
+			{
+				LanguageElement detail = element.DetailNodes[i] as LanguageElement;
+				if (detail != null)
+					AddExpressions(detail, result);
+			}
+			for (int i = 0; i < element.NodeCount; i++)
+			{
+				LanguageElement child = element.Nodes[i] as LanguageElement;
+				if (child != null)
+					AddExpressions(child, result);
 			}
 		}
 		/// <summary>The attribute sections ([A, B]) written before the element, in order.</summary>

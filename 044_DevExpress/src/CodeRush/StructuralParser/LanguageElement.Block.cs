@@ -73,6 +73,15 @@ namespace DevExpress.CodeRush.StructuralParser
 				first = sibling;
 			last = this;
 		}
+		/// <summary>The start and end of GetFullBlockRange(blocks), as lines and offsets.</summary>
+		public void GetFullBlockCoordinates(out int startLine, out int startOffset, out int endLine, out int endOffset, BlockElements blocks)
+		{
+			SourceRange range = GetFullBlockRange(blocks);
+			startLine = range.Start.Line;
+			startOffset = range.Start.Offset;
+			endLine = range.End.Line;
+			endOffset = range.End.Offset;
+		}
 		/// <summary>The element's range widened by what the flags ask for (see BlockElements).</summary>
 		public SourceRange GetFullBlockRange(BlockElements blocks)
 		{

@@ -91,6 +91,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			foreach (LanguageElement child in EnumerateChildren())
 				child.SetHistory(history);
 		}
+		/// <summary>The slice of its document's history the element follows; null when it follows none.</summary>
+		protected DocumentHistorySlice HistorySlice { get { return _History; } }
 		public virtual SourceRange NameRange
 		{
 			get { return _NameRange; }

@@ -3765,6 +3765,10 @@ namespace DevExpress.CodeRush.StructuralParser
         {
             return GetFileImportedNamespaces(file as SourceFile);
         }
+        StringCollection IProjectElement.GetFileImportedNamespaces(ISourceFile file, bool useFileUsingList)
+        {
+            return GetFileImportedNamespaces(file as SourceFile, useFileUsingList);
+        }
 
         IElementCollection IProjectElement.GetModuleMembers(string name)
         {

@@ -66,6 +66,43 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 
+		/// <summary>Every XML doc comment of the file, wherever it stands in the tree, in tree order.</summary>
+		public CommentCollection AllXmlDocComments
+		{
+			get
+			{
+				CommentCollection result = new CommentCollection();
+				foreach (LanguageElement element in this)
+					if (element is XmlDocComment)
+						result.Add(element);
+				return result;
+			}
+		}
+		/// <summary>
+		/// Ties the elements the file keeps beside its tree (the roots of its regions and compiler
+		/// directives, and its string literals) to the history its tree follows, else to a new
+		/// branch of the document's history, so that their ranges move with later edits too.
+		/// </summary>
+		public void BindAdditionalElementsToCode(IDocument document)
+		{
+			DocumentHistorySlice history = HistorySlice;
+			if (history == null && document != null && document.History != null)
+				history = document.History.Branch();
+			if (history == null)
+				return;
+			if (RegionRootNode != null)
+				RegionRootNode.SetHistory(history);
+			if (CompilerDirectiveRootNode != null)
+				CompilerDirectiveRootNode.SetHistory(history);
+			if (TextStrings != null)
+				foreach (object text in TextStrings)
+				{
+					LanguageElement element = text as LanguageElement;
+					if (element != null)
+						element.SetHistory(history);
+				}
+		}
+
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			base.CloneDataFrom(source, options);

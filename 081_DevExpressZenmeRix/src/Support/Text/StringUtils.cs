@@ -5,6 +5,15 @@ namespace DevExpress.CodeRush.Text {
 		public static bool IsNullOrEmpty(string value) {
 			return string.IsNullOrEmpty(value);
 		}
+		/// <summary>The marks around a type name in generated code, which the expansion reads and removes (with the type made simple or full).</summary>
+		public const string TypeStartTag = "««type";
+		public const string TypeEndTag = "type»»";
+		/// <summary>The text marked as a type name, between TypeStartTag and TypeEndTag; an empty text stays empty.</summary>
+		public static string AddTypeTagsToText(string text) {
+			if (string.IsNullOrEmpty(text))
+				return text;
+			return TypeStartTag + text + TypeEndTag;
+		}
 		/// <summary>How many spaces and tabs the line starts with; 0 for null.</summary>
 		public static int GetLeadingWhiteSpaceCharCount(string line) {
 			if (line == null)

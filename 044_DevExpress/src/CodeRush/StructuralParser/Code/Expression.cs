@@ -32,35 +32,48 @@ namespace DevExpress.CodeRush.StructuralParser
 				return qualifier == null ? 1 : qualifier.Level + 1;
 			}
 		}
-		/// <summary>This expression and every expression within it, parts and children, outer ones first.</summary>
-		public List<Expression> AllExpressions
+		/// <summary>
+		/// The expression of this qualified chain that stands at the level: 1 is the head (a of
+		/// a.b.c), this expression's own Level is itself; null for a level outside the chain.
+		/// </summary>
+		public Expression GetByLevel(int level)
+		{
+			Expression result = this;
+			while (result != null && result.Level > level)
+			{
+				IHasQualifier qualified = result as IHasQualifier;
+				result = qualified == null ? null : qualified.Qualifier;
+			}
+			return result != null && result.Level == level ? result : null;
+		}
+		/// <summary>
+		/// The full name of the type of the expression's value as far as the code itself tells it,
+		/// without resolving: a literal's built-in type, the type an object creation or a cast
+		/// names. System.Void where the code alone does not tell (a null literal, a reference).
+		/// </summary>
+		public string ExpressionTypeName
 		{
 			get
 			{
-				List<Expression> result = new List<Expression>();
-				AddExpressions(this, result);
-				return result;
+				string result = null;
+				PrimitiveExpression primitive = this as PrimitiveExpression;
+				if (primitive != null)
+					result = PrimitiveTypeUtils.GetFullTypeName(primitive.PrimitiveType);
+				else if (this is ObjectCreationExpression)
+					result = GetTypeFullName(((ObjectCreationExpression)this).ObjectType);
+				else if (this is TypeCastExpression)
+					result = GetTypeFullName(((TypeCastExpression)this).TypeReference);
+				return string.IsNullOrEmpty(result) ? PrimitiveTypeUtils.GetFullTypeName(PrimitiveType.Void) : result;
 			}
 		}
-		static void AddExpressions(LanguageElement element, List<Expression> result)
+		static string GetTypeFullName(TypeReferenceExpression type)
 		{
-			Expression expression = element as Expression;
-			if (expression != null)
-				result.Add(expression);
-			for (int i = 0; i < element.DetailNodeCount; i++)
-			{
-				LanguageElement detail = element.DetailNodes[i] as LanguageElement;
-				if (detail != null)
-					AddExpressions(detail, result);
-			}
-			for (int i = 0; i < element.NodeCount; i++)
-			{
-				LanguageElement child = element.Nodes[i] as LanguageElement;
-				if (child != null)
-					AddExpressions(child, result);
-			}
+			if (type == null)
+				return null;
+			string name = type.ToString();
+			PrimitiveType primitiveType = PrimitiveTypeUtils.ToPrimitiveType(name);
+			return primitiveType == PrimitiveType.Unknown ? name : PrimitiveTypeUtils.GetFullTypeName(primitiveType);
 		}
-
 		/// <summary>
 		/// True when the other expression is the same code: same kind, names, operators and
 		/// values, with identical parts. Where in a file either stands does not count.

@@ -349,5 +349,106 @@ namespace DevExpress.CodeRush.StructuralParser
 			return true;
 		}
 		#endregion
+
+		#region Documentation, support lists, variables and complexity
+		/// <summary>
+		/// True for the elements an XML doc comment can be written for: types and the members of a
+		/// type (methods, properties, events, fields, enum items); not locals or parameters.
+		/// </summary>
+		public bool CanBeDocumented
+		{
+			get
+			{
+				if (this is ITypeElement)
+					return true;
+				if (!(this is IMemberElement) || this is Param)
+					return false;
+				for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+				{
+					if (parent is ITypeElement)
+						return true;
+					// A field of a declaration of several (int a, b;) stands in that declaration.
+					if (!(parent is IMemberElement) || parent is IMethodElement || parent is IPropertyElement)
+						return false;
+				}
+				return false;
+			}
+		}
+		/// <summary>The nearest element, this one or an ancestor, that CanBeDocumented; null for none.</summary>
+		public LanguageElement GetElementThatCanBeDocumented()
+		{
+			LanguageElement element = this;
+			while (element != null && !element.CanBeDocumented)
+				element = element.Parent;
+			return element;
+		}
+		/// <summary>The roots of the regions, compiler directives and the string literals of this element's file (nulls without a file).</summary>
+		public void GetSourceFileSupportLists(out RegionDirective regionRootNode, out TextStringCollection textStrings, out CompilerDirective compilerDirectiveRootNode)
+		{
+			SourceFile file = FileNode;
+			regionRootNode = file == null ? null : file.RegionRootNode;
+			textStrings = file == null ? null : file.TextStrings;
+			compilerDirectiveRootNode = file == null ? null : file.CompilerDirectiveRootNode;
+		}
+		/// <summary>Enumerates every element below this one (detail nodes, then child nodes, each with its own subtree), depth first.</summary>
+		public IEnumerator GetEnumerator()
+		{
+			foreach (IElement element in SourceModelUtils.GetAllChildrenEnumerator(this, null))
+				yield return element;
+		}
+		/// <summary>Every variable declared within this element (locals, fields, implicit and loop variables), parameters left out, in tree order.</summary>
+		public LanguageElementCollection AllVariables
+		{
+			get
+			{
+				LanguageElementCollection result = new LanguageElementCollection();
+				foreach (LanguageElement element in this)
+					if (element is BaseVariable && !(element is Param))
+						result.Add(element);
+				return result;
+			}
+		}
+		/// <summary>
+		/// A measure of how hard the code within this element is to maintain: each element below it
+		/// weighs by its kind (branches and loops most, then calls, operators and assignments, then
+		/// other statements and references), and weighs more the deeper it is nested in statements
+		/// that hold a body.
+		/// </summary>
+		public int GetMaintenanceComplexity()
+		{
+			return GetMaintenanceComplexity(this, 0);
+		}
+		static int GetMaintenanceComplexity(LanguageElement element, int nesting)
+		{
+			int result = 0;
+			foreach (NodeList list in new NodeList[] { element.DetailNodeCount > 0 ? element.DetailNodes : null, element.NodeCount > 0 ? element.Nodes : null })
+			{
+				if (list == null)
+					continue;
+				for (int i = 0; i < list.Count; i++)
+				{
+					LanguageElement child = list[i] as LanguageElement;
+					if (child == null || child is Comment)
+						continue;
+					int weight = GetComplexityWeight(child);
+					result += weight * (1 + nesting);
+					result += GetMaintenanceComplexity(child, child is ParentingStatement ? nesting + 1 : nesting);
+				}
+			}
+			return result;
+		}
+		static int GetComplexityWeight(LanguageElement element)
+		{
+			if (element is ParentingStatement)
+				return element is Block ? 1 : 3;
+			if (element is MethodCallExpression || element is MethodCall || element is ObjectCreationExpression)
+				return 3;
+			if (element is BinaryOperatorExpression || element is UnaryOperatorExpression || element is Assignment)
+				return 2;
+			if (element is Statement || element is Expression)
+				return 1;
+			return 0;
+		}
+		#endregion
 	}
 }

@@ -169,5 +169,46 @@ namespace DevExpress.CodeRush.StructuralParser
 				ReplaceInOwnedList(_HandlesExpressions, index, newElement as Expression);
 		}
 		#endregion
+
+		#region Characteristics
+		/// <summary>True when the member has any of the characteristics given.</summary>
+		public bool HasCharacteristics(MethodCharacteristics characteristics)
+		{
+			return (GetCharacteristics() & characteristics) != 0;
+		}
+		MethodCharacteristics GetCharacteristics()
+		{
+			MethodCharacteristics result = MethodCharacteristics.None;
+			if (!IsStatic)
+				result |= MethodCharacteristics.IsInstanceMethod;
+			if (IsAbstract)
+				result |= MethodCharacteristics.Abstract;
+			if (IsVirtual)
+				result |= MethodCharacteristics.Virtual;
+			if (IsOverride)
+				result |= MethodCharacteristics.Override;
+			if (IsExtern)
+				result |= MethodCharacteristics.Extern;
+			Method method = this as Method;
+			if (method != null)
+			{
+				if (!string.IsNullOrEmpty(method.Alias))
+					result |= MethodCharacteristics.ExternAlias;
+				if (method.IsConstructor)
+					result |= MethodCharacteristics.Constructor;
+				if (method.IsDestructor)
+					result |= MethodCharacteristics.Destructor;
+				if (SourceModelUtils.IsEventHandler(method))
+					result |= MethodCharacteristics.EventHandler;
+			}
+			if (this is Get)
+				result |= MethodCharacteristics.GetAccessor | MethodCharacteristics.Access;
+			else if (this is Set)
+				result |= MethodCharacteristics.SetAccessor | MethodCharacteristics.Access;
+			else if (this is EventAccessor)
+				result |= MethodCharacteristics.Event | MethodCharacteristics.Access;
+			return result;
+		}
+		#endregion
 	}
 }

@@ -29,6 +29,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		FilteredSourceFile[] FilterDiskFiles(StringCollection names);
 		FilteredSourceFile[] FilterDiskFile(StringCollection names, SourceFile proxy);
 		StringCollection GetFileImportedNamespaces(ISourceFile file);
+		/// <summary>The namespaces the file imports; without the file's using list, only its file-level imports.</summary>
+		StringCollection GetFileImportedNamespaces(ISourceFile file, bool useFileUsingList);
 
 		IElement FindElementByFullName(string fullName);
 		IElement FindElementByFullName(string fullName, bool caseSensitive);

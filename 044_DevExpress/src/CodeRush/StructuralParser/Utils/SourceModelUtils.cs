@@ -153,6 +153,14 @@ namespace DevExpress.CodeRush.StructuralParser
 					return attribute.Value;
 			return null;
 		}
+		/// <summary>True when the element is an ASP code embedding (&lt;% %&gt;) or lies inside one.</summary>
+		public static bool IsInsideAspCodeEmbedding(IElement element)
+		{
+			for (IElement current = element; current != null; current = current.Parent)
+				if (current is IAspCodeEmbedding)
+					return true;
+			return false;
+		}
 		/// <summary>True for a page whose directive names no code file (CodeFile or CodeBehind): its code is in the page itself.</summary>
 		public static bool AspxHasNoCodeFile(SourceFile file)
 		{
@@ -262,10 +270,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			return true;
 		}
 		/// <summary>
-		/// The name of the x:Class attribute as the file writes it: Class with the prefix that the file
-		/// maps to the XAML language namespace; null where the file maps none.
+		/// The prefix that the file maps to the XAML language namespace (x in xmlns:x="...");
+		/// empty where it is the default namespace, null where the file maps none.
 		/// </summary>
-		public static string GetXamlClassQualifiedName(SourceFile file)
+		public static string GetXamlNamesQualifier(SourceFile file)
 		{
 			if (file == null)
 				return null;
@@ -276,9 +284,18 @@ namespace DevExpress.CodeRush.StructuralParser
 				if (attribute == null || !IsXamlXmlnsName(attribute.Name, out qualifier))
 					continue;
 				if (attribute.Value == STR_XamlNamespace)
-					return GetXamlQualifiedName("Class", qualifier);
+					return qualifier;
 			}
 			return null;
+		}
+		/// <summary>
+		/// The name of the x:Class attribute as the file writes it: Class with the prefix that the file
+		/// maps to the XAML language namespace; null where the file maps none.
+		/// </summary>
+		public static string GetXamlClassQualifiedName(SourceFile file)
+		{
+			string qualifier = GetXamlNamesQualifier(file);
+			return qualifier == null ? null : GetXamlQualifiedName("Class", qualifier);
 		}
 		#endregion
 
@@ -454,6 +471,52 @@ namespace DevExpress.CodeRush.StructuralParser
 					result = result.Parent;
 			}
 			return result;
+		}
+		/// <summary>
+		/// The nearest element that holds both: an ancestor of each, or, with checkNodes, one of the
+		/// two themselves when it holds the other (or both are one). Null when they share no tree.
+		/// </summary>
+		public static LanguageElement GetCommonParent(LanguageElement first, LanguageElement second, bool checkNodes)
+		{
+			if (first == null || second == null)
+				return null;
+			LanguageElement result = checkNodes ? first : first.Parent;
+			while (result != null && !(checkNodes && result == second) && !second.IsParentedBy(result))
+				result = result.Parent;
+			return result;
+		}
+		/// <summary>The nearest ancestor of both elements (never one of the two themselves).</summary>
+		public static LanguageElement GetCommonParent(LanguageElement first, LanguageElement second)
+		{
+			return GetCommonParent(first, second, false);
+		}
+		/// <summary>Every element of the collection with this name, in order.</summary>
+		public static LanguageElementCollection FindElements(LanguageElementCollection elements, string name)
+		{
+			LanguageElementCollection result = new LanguageElementCollection();
+			if (elements == null)
+				return result;
+			foreach (LanguageElement element in elements)
+				if (element != null && element.Name == name)
+					result.Add(element);
+			return result;
+		}
+		/// <summary>The element of the collection whose location (dotted full name) is the one given.</summary>
+		public static LanguageElement FindElementByLocation(LanguageElementCollection elements, string location, bool caseSensitive)
+		{
+			if (elements == null)
+				return null;
+			return LiteModelUtils.FindElementByLocation(new IElementCollection(elements), location, caseSensitive) as LanguageElement;
+		}
+		/// <summary>The namespace within the element (at any depth) whose full name is location, matched without case.</summary>
+		public static Namespace FindNamespaceByLocation(LanguageElement element, string location)
+		{
+			return LiteModelUtils.FindNamespaceByLocation(element, location) as Namespace;
+		}
+		/// <summary>The type or namespace within the element (at any depth) whose full name is location.</summary>
+		public static LanguageElement FindTypeOrNamespaceByLocation(LanguageElement element, string location, bool caseSensitive)
+		{
+			return LiteModelUtils.FindTypeOrNamespaceByLocation(element, location, caseSensitive) as LanguageElement;
 		}
 		public static LanguageElement FindElement(LanguageElementCollection elements, string name)
 		{
@@ -674,6 +737,39 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return expression == null ? null : expression.Name;
 		}
+		/// <summary>One of C#'s undocumented keywords used as an expression: __arglist, __makeref, __reftype or __refvalue.</summary>
+		public static bool IsCSharpUndokumentedKeywordExpression(IElement expression)
+		{
+			return IsArglistExpression(expression) || IsMakerefExpression(expression) || IsReftypeExpression(expression) || IsRefvalueExpression(expression);
+		}
+		/// <summary>
+		/// The outermost expression below (or being) element whose range is range; null when no
+		/// expression covers exactly that range.
+		/// </summary>
+		public static Expression GetExpressionInRange(LanguageElement element, SourceRange range)
+		{
+			if (element == null)
+				return null;
+			Expression expression = element as Expression;
+			if (expression != null && expression.Range == range)
+				return expression;
+			if (!element.Range.IsEmpty && !element.Range.Contains(range))
+				return null;
+			Expression found = GetExpressionInRange(element.DetailNodeCount > 0 ? element.DetailNodes : null, range);
+			return found ?? GetExpressionInRange(element.NodeCount > 0 ? element.Nodes : null, range);
+		}
+		static Expression GetExpressionInRange(NodeList nodes, SourceRange range)
+		{
+			if (nodes == null)
+				return null;
+			for (int i = 0; i < nodes.Count; i++)
+			{
+				Expression found = GetExpressionInRange(nodes[i] as LanguageElement, range);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
 		/// <summary>C#'s __arglist (the variable argument list).</summary>
 		public static bool IsArglistExpression(IElement expression)
 		{
@@ -877,6 +973,32 @@ namespace DevExpress.CodeRush.StructuralParser
 					result.Add(variable);
 			}
 			return result;
+		}
+		/// <summary>
+		/// The assignments (statements) to a local variable or parameter, in the order they stand in
+		/// its method: those whose left side is the variable's name, unqualified. The element may be
+		/// the declaration or a reference to it; an empty list when no declaration is found.
+		/// </summary>
+		public static ArrayList CollectAssignments(LanguageElement local)
+		{
+			List<Assignment> result = new List<Assignment>();
+			BaseVariable declaration = local as BaseVariable ?? FindLocalDeclaration(local) as BaseVariable;
+			if (declaration == null)
+				return new ArrayList();
+			LanguageElement scope = declaration.ParentMethodOrAccessor as LanguageElement ?? declaration.GetParentCodeBlock() ?? declaration.Parent;
+			if (scope == null)
+				return new ArrayList();
+			foreach (IElement element in GetAllChildrenEnumerator(scope, null))
+			{
+				Assignment assignment = element as Assignment;
+				if (assignment == null || !(assignment.LeftSide is ElementReferenceExpression))
+					continue;
+				ElementReferenceExpression target = (ElementReferenceExpression)assignment.LeftSide;
+				if (target.Qualifier == null && target.Name == declaration.Name && !result.Contains(assignment))
+					result.Add(assignment);
+			}
+			result.Sort((a, b) => a.Range.Start.CompareTo(b.Range.Start));
+			return new ArrayList(result);
 		}
 		/// <summary>The variables of allVariables that nothing refers to.</summary>
 		public static LanguageElementCollection GetUnusedDeclarations(IEnumerable allVariables)

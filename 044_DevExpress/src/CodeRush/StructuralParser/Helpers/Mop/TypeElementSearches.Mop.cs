@@ -13,6 +13,16 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return LiteModelUtils.GetDescendants(type, scope);
 		}
+		/// <summary>The members named <paramref name="name"/> of the type, and of its ancestors when <paramref name="searchInAncestors"/>.</summary>
+		public static IMemberElementCollection FindMembers(this ITypeElement type, string name, bool searchInAncestors)
+		{
+			return LiteModelUtils.FindMembers(type, name, new MemberFilter(), searchInAncestors);
+		}
+		/// <summary>The members named <paramref name="name"/> that the filter accepts, of the type and, when asked, of its ancestors.</summary>
+		public static IMemberElementCollection FindMembers(this ITypeElement type, string name, IElementFilter filter, bool searchInAncestors)
+		{
+			return LiteModelUtils.FindMembers(type, name, filter, searchInAncestors);
+		}
 		/// <summary>The members named <paramref name="name"/> of the type and of its ancestors, as <paramref name="resolver"/> finds them.</summary>
 		public static IMemberElementCollection FindMembers(this ITypeElement type, ISourceTreeResolver resolver, string name)
 		{

@@ -1,0 +1,32 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>What kind of method a member is and how it is declared; Member.HasCharacteristics tests for any of them.</summary>
+	[Flags]
+	public enum MethodCharacteristics
+	{
+		None = 0,
+		/// <summary>A method that runs on an instance (not static): "this" is its hidden first parameter.</summary>
+		IsInstanceMethod = 0x0001,
+		Abstract = 0x0002,
+		Virtual = 0x0004,
+		Override = 0x0008,
+		/// <summary>Declared extern (its body is elsewhere, as with DllImport).</summary>
+		Extern = 0x0010,
+		/// <summary>An external method imported under another name (Declare ... Alias, EntryPoint).</summary>
+		ExternAlias = 0x0020,
+		Constructor = 0x0040,
+		Destructor = 0x0080,
+		/// <summary>A property's get accessor.</summary>
+		GetAccessor = 0x0100,
+		/// <summary>A property's set accessor.</summary>
+		SetAccessor = 0x0200,
+		/// <summary>An event's add, remove or raise accessor.</summary>
+		Event = 0x0400,
+		/// <summary>Any accessor: get, set, or an event's.</summary>
+		Access = 0x0800,
+		/// <summary>A method with the shape of an event handler (sender and event arguments).</summary>
+		EventHandler = 0x1000,
+	}
+}
