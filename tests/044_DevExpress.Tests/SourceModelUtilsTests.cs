@@ -110,5 +110,22 @@ namespace StructuralParser.Tests
 			Assert.True(constructor.HasCharacteristics(MethodCharacteristics.Abstract | MethodCharacteristics.Constructor));
 			Assert.False(instance.HasCharacteristics(MethodCharacteristics.Constructor | MethodCharacteristics.Destructor));
 		}
+
+		[Fact]
+		public void BoundRegions_MoveWithTheEditsTheFileFollows()
+		{
+			DocumentHistory history = new DocumentHistory();
+			SourceFile file = new SourceFile("d.cs");
+			RegionDirective root = new RegionDirective();
+			RegionDirective region = At(new RegionDirective(), 5, 1, 9, 11);
+			root.AddNode(region);
+			file.RegionRootNode = root;
+			file.SetHistory(history.Branch());
+			file.BindAdditionalElementsToCode(null);
+
+			history.Insert(new SourceRange(2, 1, 4, 1));
+
+			Assert.Equal(new SourceRange(7, 1, 11, 11), region.Range);
+		}
 	}
 }
