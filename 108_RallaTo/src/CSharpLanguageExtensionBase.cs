@@ -86,10 +86,10 @@ namespace RallaTo
 				return false;
 			if (SyntaxFacts.GetKeywordKind(keyword) != SyntaxKind.None)
 				return true;
-			if (SyntaxFacts.GetContextualKeywordKind(keyword) == SyntaxKind.None)
-				return false;
 			ParserVersion since;
-			return !_NewerKeywords.TryGetValue(keyword, out since) || _Version >= since;
+			if (_NewerKeywords.TryGetValue(keyword, out since))
+				return _Version >= since;
+			return SyntaxFacts.GetContextualKeywordKind(keyword) != SyntaxKind.None;
 		}
 		/// <summary>True when the whole text is one C# numeric literal (12, 0x1F, 1.5e3f, 10UL).</summary>
 		public override bool CheckNumber(string number)

@@ -72,7 +72,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			ExpressionCollection result = new ExpressionCollection();
 			if (texts != null)
 				foreach (string text in texts)
-					result.Add(new SnippetExpression(text));
+					result.Add(BuildSnippetExpression(text));
 			return result;
 		}
 		public virtual Interface BuildInterface(string interfaceName) {

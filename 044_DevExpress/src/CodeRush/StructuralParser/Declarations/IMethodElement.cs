@@ -99,9 +99,4 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The default value of an optional parameter, or null.</summary>
 		IExpression DefaultValue { get; }
 	}
-
-	/// <summary>The first parameter of an extension method (this string s): the type it extends.</summary>
-	public interface IExtensionMethodParam : IParameterElement
-	{
-	}
 }
