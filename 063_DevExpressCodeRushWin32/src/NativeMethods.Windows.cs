@@ -9,6 +9,10 @@ namespace DevExpress.CodeRush.Win32 {
 	/// </summary>
 	[Flags]
 	public enum WindowStyles : uint {
+		/// <summary>
+		/// The style bit of a vertical scroll bar (SBS_VERT).
+		/// </summary>
+		SBS_VERT = 0x00000001,
 		WS_POPUP = 0x80000000
 	}
 

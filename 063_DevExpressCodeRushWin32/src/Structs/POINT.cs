@@ -41,6 +41,35 @@ namespace DevExpress.CodeRush.Win32.Structs {
 		public System.Drawing.Rectangle ToRectangle() {
 			return System.Drawing.Rectangle.FromLTRB(Left, Top, Right, Bottom);
 		}
+
+		public static readonly RECT Empty = new RECT();
+		public RECT(int left, int top, int right, int bottom) {
+			Left = left;
+			Top = top;
+			Right = right;
+			Bottom = bottom;
+		}
+		public int Width {
+			get { return Right - Left; }
+		}
+		public int Height {
+			get { return Bottom - Top; }
+		}
+		/// <summary>
+		/// Moves each side outwards by its own amount (inwards for a negative one).
+		/// </summary>
+		public void Inflate(int left, int top, int right, int bottom) {
+			Left -= left;
+			Top -= top;
+			Right += right;
+			Bottom += bottom;
+		}
+		public static explicit operator System.Drawing.Rectangle(RECT rect) {
+			return rect.ToRectangle();
+		}
+		public static explicit operator RECT(System.Drawing.Rectangle rect) {
+			return new RECT(rect.Left, rect.Top, rect.Right, rect.Bottom);
+		}
 	}
 
 	public enum WindowPlacementFlags : uint {

@@ -10,11 +10,14 @@ using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.Common;
 using Microsoft.VisualStudio.TextManager.Interop;
+using Timer = DevExpress.CodeRush.Win32.Timer;
 
 #endregion
 
 namespace DevExpress.ZenmeRix.Gdi.Adornments
 {    
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
+
     /// <summary>
     /// Refreshes adornments when the editor changes. Scrolling is debounced through a 25 ms timer,
     /// while view activation, mapping changes and multi-line deletions are handled at once.

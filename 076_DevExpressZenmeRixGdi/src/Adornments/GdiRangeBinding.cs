@@ -170,7 +170,7 @@ namespace DevExpress.ZenmeRix.Gdi.Adornments
                 geometry = new ElementFrameGeometry(ptStart, rcStart, pEnd, rcEnd);
                 // The offset is negated so the geometry is expressed relative to the view's
                 // top-left location.
-                Point ptOffset = geometry.CalcOffset(view.ViewTopLeftLocation);
+                Point ptOffset = geometry.CalcOffset(view.GetTextViewHostOffset());
                 geometry.Offset = new Point(-ptOffset.X, -ptOffset.Y);    
                 return geometry;
             }

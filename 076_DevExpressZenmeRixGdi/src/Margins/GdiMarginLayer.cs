@@ -11,6 +11,7 @@ using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Gdi.TextViews;
 
 using DXPoint = DevExpress.ZenmeRix.Platform.Drawing.Point;
+using POINT = DevExpress.CodeRush.Win32.Structs.POINT;
 
 namespace DevExpress.ZenmeRix.Gdi.Margins
 {
@@ -144,7 +145,7 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
 						continue;
 					}
 
-				LogBase<WindowsHooks.Log>.SendWarning(string.Format(
+				LogBase<DevExpress.CodeRush.Diagnostics.WindowsHooks.Log>.SendWarning(string.Format(
 					"Unknown window: {0}, Text = {1}, Rect = [{2}, {3}, {4}, {5}] Size = ({6}x{7})",
 					siblingWindow.ClassName, siblingWindow.WindowText,
 					siblingWindow.WindowRect.Left,
@@ -158,14 +159,14 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
 			{
 				// A scrollbar with SBS_VERT in its style is vertical; any other is taken as
 				// horizontal. If two scrollbars agree in style, the second overwrites the first.
-				if ((NativeMethods.GetWindowLong(scrollbar1, WindowFieldOffset.GWL_STYLE) & (int)WindowStyle.SBS_VERT) == (int)WindowStyle.SBS_VERT)
+				if ((NativeMethods.GetWindowLong(scrollbar1, WindowFieldOffset.GWL_STYLE) & (int)WindowStyles.SBS_VERT) == (int)WindowStyles.SBS_VERT)
 					verticalScrollbar = scrollbar1;
 				else
 					horizontalScrollbar = scrollbar1;
 
 				if (scrollbar2 == HWND.Empty)
 					return;
-				if ((NativeMethods.GetWindowLong(scrollbar2, WindowFieldOffset.GWL_STYLE) & (int)WindowStyle.SBS_VERT) == (int)WindowStyle.SBS_VERT)
+				if ((NativeMethods.GetWindowLong(scrollbar2, WindowFieldOffset.GWL_STYLE) & (int)WindowStyles.SBS_VERT) == (int)WindowStyles.SBS_VERT)
 					verticalScrollbar = scrollbar2;
 				else
 					horizontalScrollbar = scrollbar2;

@@ -14,6 +14,7 @@ using Microsoft.VisualStudio.TextManager.Interop;
 
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
+using RECT = DevExpress.CodeRush.Win32.Structs.RECT;
 
 #endregion
 

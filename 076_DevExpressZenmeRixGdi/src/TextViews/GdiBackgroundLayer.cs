@@ -1,9 +1,7 @@
 #pragma warning disable 1591
 
 using DevExpress.CodeRush.Core;
-using DevExpress.ZenmeRix.Gdi.TextViews.Drawing;
 using DevExpress.ZenmeRix.Platform.Gdi.Drawing;
-using DevExpress.CodeRush.Core.Drawing;
 
 namespace DevExpress.ZenmeRix.Gdi.TextViews {
 	/// <summary>

@@ -1,7 +1,6 @@
 #pragma warning disable 1591
 
 using DevExpress.CodeRush.Core;
-using DevExpress.ZenmeRix.Gdi.TextViews.Drawing;
 using DevExpress.ZenmeRix.Platform.Gdi.Drawing;
 
 namespace DevExpress.ZenmeRix.Gdi.TextViews {

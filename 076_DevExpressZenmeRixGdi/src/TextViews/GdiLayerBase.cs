@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Core.Drawing;
-using DevExpress.ZenmeRix.Evaluation;
+using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Platform.Gdi.Drawing;
 using System.Linq;
 using System;
@@ -9,7 +8,6 @@ using DevExpress.ZenmeRix.Platform;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using System.Collections.Generic;
 using DevExpress.ZenmeRix.Adornments;
-using DevExpress.Utils;
 using System.Collections;
 
 namespace DevExpress.ZenmeRix.Gdi.TextViews {

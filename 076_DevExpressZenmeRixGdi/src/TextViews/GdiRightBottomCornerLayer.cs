@@ -4,11 +4,15 @@ using System.Drawing;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Platform.Gdi.Drawing;
-using DevExpress.Utils;
+using Color = System.Drawing.Color;
+using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
 using DevExpress.ZenmeRix.Platform;
 using DevExpress.ZenmeRix.Adornments;
 
 namespace DevExpress.ZenmeRix.Gdi.TextViews {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
+
 	/// <summary>
 	/// Fills the corner square where the horizontal and vertical scrollbars meet, using the
 	/// indicator margin background color.

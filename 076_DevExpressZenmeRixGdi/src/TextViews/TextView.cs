@@ -32,6 +32,9 @@ using Rect = DevExpress.ZenmeRix.Platform.Drawing.Rect;
 using Point = System.Drawing.Point;
 using Color = System.Drawing.Color;
 using Size = System.Drawing.Size;
+using HResult = DevExpress.ZenmeRix.Win32.HResult;
+using RECT = DevExpress.CodeRush.Win32.Structs.RECT;
+using POINT = DevExpress.CodeRush.Win32.Structs.POINT;
 
 #pragma warning disable 0618
 namespace DevExpress.ZenmeRix.Gdi.TextViews {
@@ -1350,7 +1353,7 @@ namespace DevExpress.ZenmeRix.Gdi.TextViews {
     else
       pText = new ushort[0];
     Microsoft.VisualStudio.OLE.Interop.RECT[] prtDrawn = new Microsoft.VisualStudio.OLE.Interop.RECT[1];
-    return VisualStudioServices.VsTextOut.VsTextOut((uint)hdc.Handle.ToInt32(), pText.Length, pText, 0, point.X, point.Y, prtDrawn);
+    return VisualStudioServices.VsTextOut.VsTextOut(hdc.Handle, pText.Length, pText, 0, point.X, point.Y, prtDrawn);
   } // DrawString
   /// <summary>
   /// The prior background mode and text color are restored only on success. After a failed
@@ -1500,7 +1503,7 @@ namespace DevExpress.ZenmeRix.Gdi.TextViews {
     else
       pText = new ushort[0];
     SIZE[] prtSize = new SIZE[1];
-    int result = VisualStudioServices.VsTextOut.VsGetTextExtent((uint)hdc.Handle.ToInt32(), pText.Length, pText, prtSize);
+    int result = VisualStudioServices.VsTextOut.VsGetTextExtent(hdc.Handle, pText.Length, pText, prtSize);
     if (HResult.Failed(result)) {
       Log.SendErrorWithStackTrace("Bad HRESULT (0x{0:x8}) value returned from IVsTextOut.VsGetTextExtent() for text, '{1}'.", result, text);
       return false;
@@ -1686,7 +1689,7 @@ namespace DevExpress.ZenmeRix.Gdi.TextViews {
   public void Repaint(EnvDTE.TextPoint textPoint, int width, int height) {
     if (textPoint == null)
       return;
-    Point point = GetPoint(textPoint);
+    Point point = GetPoint(textPoint.Line, textPoint.LineCharOffset);
     point.Y += (LineHeight / 2);
     Repaint(new Rectangle(point.X - (width / 2), point.Y - (height / 2), width, height));
   } // Repaint

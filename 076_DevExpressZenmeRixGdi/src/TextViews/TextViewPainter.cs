@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Win32;
+using RECT = DevExpress.CodeRush.Win32.Structs.RECT;
 
 namespace DevExpress.ZenmeRix.Gdi.TextViews {
 	using DevExpress.CodeRush.Core;
@@ -326,7 +327,7 @@ namespace DevExpress.ZenmeRix.Gdi.TextViews {
 			TextStringCollection textStrings = ((ITextStrings)e.FileNode).TextStrings;
 			EditorPaintLanguageElementEventArgs ea = new EditorPaintLanguageElementEventArgs(e);
 			for (int i = 0; i < textStrings.Count; i++) {
-				TextString ts = textStrings[i];
+				TextString ts = (TextString)textStrings[i];
 				SourceRange tsRange = ts.Range;
 				// A string is painted when its first line is visible, or when it spans several
 				// lines and its last line is visible.

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using CharSet = System.Runtime.InteropServices.CharSet;
 
 using DevExpress.CodeRush.Win32;
 using DevExpress.CodeRush.Core;

@@ -197,6 +197,8 @@ namespace DevExpress.CodeRush.Core {
 		/// scroll is announced.
 		/// </summary>
 		internal virtual void OnScrolled(ScrollBarConstants bar, int pixels) {
+			if (bar == ScrollBarConstants.SB_VERT)
+				LastVertPixelsScrolled = pixels;
 			InvalidateSizeData();
 			EventNexus.OnEditorScrolled(new EditorScrolledEventArgs(this, bar, pixels));
 		}
@@ -204,6 +206,15 @@ namespace DevExpress.CodeRush.Core {
 			if (!_MeasurementsValid)
 				CalcMeasurements();
 		}
+		/// <summary>The line height and column width are read (CalcMeasurements) and still hold.</summary>
+		protected bool MeasurementsValid {
+			get { return _MeasurementsValid; }
+		}
+		/// <summary>
+		/// The pixels of the view's last vertical scroll; the platform's view clears it once it has
+		/// painted what the scroll uncovered.
+		/// </summary>
+		public int LastVertPixelsScrolled { get; set; }
 		void EnsureTopAndBottomLines() {
 			if (!CachedTopAndBottomLinesValid)
 				CalcTopAndBottomLines();
@@ -306,10 +317,10 @@ namespace DevExpress.CodeRush.Core {
 			return new Point(right.X, bottom.Y + LineHeight);
 		}
 		/// <summary>The text under a client rectangle, from its top left to its bottom right corner.</summary>
-		public SourceRange GetRangeFromRectangle(Rectangle rectangle) {
+		public SourceRange GetRangeFromRectangle(RectangleF rectangle) {
 			int startLine, startColumn, endLine, endColumn;
-			GetLineAndColumn(rectangle.Location, out startLine, out startColumn);
-			GetLineAndColumn(new Point(rectangle.Right, rectangle.Bottom), out endLine, out endColumn);
+			GetLineAndColumn(Point.Truncate(rectangle.Location), out startLine, out startColumn);
+			GetLineAndColumn(Point.Ceiling(new PointF(rectangle.Right, rectangle.Bottom)), out endLine, out endColumn);
 			return new SourceRange(startLine, startColumn, endLine, endColumn);
 		}
 		public SourcePoint GetSourcePointUnderMouse() {
@@ -393,6 +404,20 @@ namespace DevExpress.CodeRush.Core {
 			EnsureTopAndBottomLines();
 			line = CachedTopLine + Math.Max(clientPoint.Y, 0) / Math.Max(LineHeight, 1);
 			column = GetColumnFromLineAndXCoordinate(line, clientPoint.X);
+		}
+		/// <summary>
+		/// The buffer line (1-based) shown on a row of the view, counted from its first visible row
+		/// (0): the view's top text layer maps display lines past collapsed regions.
+		/// </summary>
+		public int LineOffsetToLineNumber(int lineOffset) {
+			if (!CachedCoordinatesValid)
+				CalcCoordinates();
+			int displayLine = CachedDisplayTopLine + Math.Max(lineOffset, 0);
+			var topLayer = DevExpress.ZenmeRix.Interop.TextViewUtils.GetTopLayer(_VsTextView);
+			int line, index;
+			if (topLayer.IsSome && Succeeded(topLayer.Value.LocalLineIndexToBase(displayLine, 0, out line, out index)))
+				return line + 1;
+			return displayLine + 1;
 		}
 		public virtual int GetColumnFromLineAndXCoordinate(int line, double xCoordinate) {
 			if (!CachedCoordinatesValid)
@@ -893,6 +918,32 @@ namespace DevExpress.CodeRush.Core {
 				}
 			}
 			SetActiveIssue(found);
+		}
+		/// <summary>
+		/// The tile visual of the view's adornments under a client point, with the point relative to
+		/// the tile's top-left corner; null (and 0, 0) when no tile is there.
+		/// </summary>
+		public TileVisual GetTileVisualAt(int x, int y, out double offsetX, out double offsetY) {
+			offsetX = 0;
+			offsetY = 0;
+			if (_AdornmentsHost == null)
+				return null;
+			foreach (IAdornmentsHolder holder in _AdornmentsHost.GetHolders()) {
+				foreach (TextViewAdornment adornment in holder.GetAllAdornments()) {
+					TileVisual tile = adornment as TileVisual;
+					ElementFrameGeometry geometry = tile == null ? null : tile.CalculateGeometry();
+					if (geometry == null || !geometry.Bounds.Contains(x, y))
+						continue;
+					offsetX = x - geometry.Bounds.Left;
+					offsetY = y - geometry.Bounds.Top;
+					return tile;
+				}
+			}
+			return null;
+		}
+		public TileVisual GetTileVisualAt(int x, int y) {
+			double offsetX, offsetY;
+			return GetTileVisualAt(x, y, out offsetX, out offsetY);
 		}
 		protected void SetActiveTileVisual(TileVisual tileVisual) {
 			_ActiveTileVisual = tileVisual;

@@ -39,6 +39,11 @@ namespace DevExpress.CodeRush.Core {
     Orcas = VS2008,
 
     /// <summary>
+    /// VS 2008 (version 9.x), under the name the GDI view's painter asks for.
+    /// </summary>
+    AppIDe9x = VS2008,
+
+    /// <summary>
     /// Version of VS 2010.
     /// </summary>
     VS2010 = 5,

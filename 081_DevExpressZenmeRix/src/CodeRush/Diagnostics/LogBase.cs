@@ -70,6 +70,12 @@ namespace DevExpress.CodeRush.Diagnostics {
 		public static void SendErrorWithStackTrace(string format, params object[] args) {
 			Write("Error", Format(format, args) + Environment.NewLine + Environment.StackTrace);
 		}
+		/// <summary>The calling thread's last Win32 error with its system message, and the stack that sent it when asked.</summary>
+		public static void SendWin32Error(bool includeStack) {
+			int code = System.Runtime.InteropServices.Marshal.GetLastWin32Error();
+			string text = string.Format("Win32 error {0}: {1}", code, new System.ComponentModel.Win32Exception(code).Message);
+			Write("Error", includeStack ? text + Environment.NewLine + Environment.StackTrace : text);
+		}
 		public static void SendWarning(string format, params object[] args) {
 			Write("Warning", Format(format, args));
 		}

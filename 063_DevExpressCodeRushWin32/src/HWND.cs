@@ -32,6 +32,31 @@ namespace DevExpress.CodeRush.Win32 {
 		public Structs.RECT ClientRect {
 			get { return NativeMethods.GetClientRect(this); }
 		}
+		/// <summary>
+		/// The window's bounds on the screen.
+		/// </summary>
+		public Structs.RECT WindowRect {
+			get { return NativeMethods.GetWindowRect(this); }
+		}
+		/// <summary>
+		/// The window's parent (or owner); empty for a top-level window without one.
+		/// </summary>
+		public HWND ParentHandle {
+			get { return IsEmpty ? Empty : new HWND(NativeMethods.GetParent(_Handle)); }
+		}
+		/// <summary>
+		/// The window's title or text; empty for no window.
+		/// </summary>
+		public string WindowText {
+			get { return IsEmpty ? string.Empty : NativeMethods.GetWindowText(_Handle); }
+		}
+		/// <summary>
+		/// The window in the given relation to this one (its first child, the next sibling below it,
+		/// its owner); empty when there is none.
+		/// </summary>
+		public HWND GetWindow(WindowRelationship relationship) {
+			return NativeMethods.GetWindow(this, relationship);
+		}
 		public IntPtr SendMessage(WindowMessage message, IntPtr wParam, IntPtr lParam) {
 			return SendMessage(_Handle, (uint)message, wParam, lParam);
 		}
