@@ -259,6 +259,12 @@ namespace DevExpress.CodeRush.Win32 {
 		public static int ReleaseDC(HWND window, HDC hdc) {
 			return ReleaseDCCore(window.Handle, hdc);
 		}
+		public static System.Drawing.Point ClientToScreen(IWin32Window window, System.Drawing.Point point) {
+			return (System.Drawing.Point)ClientToScreen(window, (POINT)point);
+		}
+		public static System.Drawing.Point ScreenToClient(IWin32Window window, System.Drawing.Point point) {
+			return (System.Drawing.Point)ScreenToClient(window, (POINT)point);
+		}
 		public static bool ShowCaret(IWin32Window window) {
 			return ShowCaret(HandleOf(window));
 		}
