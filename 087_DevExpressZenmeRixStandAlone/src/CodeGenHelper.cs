@@ -26,14 +26,14 @@ namespace DevExpress.ZenmeRix.StandAlone
 					break;
 				case LanguageID.Cpp:
 				case LanguageID.CppMe:
-					options = new CodeGenOptions(ParserLanguageID.Cpp);
+					options = new CodeGenOptions(ParserLanguageID.C_Cpp);
 					break;
 				case LanguageID.CSharp:
-					options = new CodeGenOptions(ParserLanguageID.Cs);
+					options = new CodeGenOptions(ParserLanguageID.CSharp);
 					break;
 				case LanguageID.Basic:
 				case LanguageID.Basic_90:
-					options = new CodeGenOptions(ParserLanguageID.Vb);
+					options = new CodeGenOptions(ParserLanguageID.VisualBasic);
 					break;
 				case LanguageID.JavaScript:
 					options = new CodeGenOptions(ParserLanguageID.JavaScript);

@@ -348,7 +348,7 @@ namespace DevExpress.ZenmeRix.StandAlone {
 			// child.
 			if (parentElement != null && parentElement != file) {
 				if (parentElement.LastChild != null)
-					((DocumentElement)parentElement).SetEnd(parentElement.LastChild.Range.End);
+					parentElement.SetEnd(parentElement.LastChild.Range.End);
 				parentElement.HasErrors = true;
 				if (file.LastChild != null)
 					file.SetEnd(file.LastChild.Range.End);

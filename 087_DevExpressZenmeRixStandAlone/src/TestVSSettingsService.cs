@@ -2,7 +2,6 @@ using System;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.ZenmeRix.Common;
-using DevExpress.ZenmeRix.Parser.StructuralParser;
 
 namespace DevExpress.ZenmeRix.StandAlone {
 	/// <summary>
@@ -25,22 +24,18 @@ namespace DevExpress.ZenmeRix.StandAlone {
 		{
 			switch(version)
 			{
-			case CodeRush.Core.VisualStudioVersion.VS_2005:
-				return VisualStudioVersion.VS_2005;
-			case CodeRush.Core.VisualStudioVersion.VS_2008:
-				return VisualStudioVersion.VS_2008;
-			case CodeRush.Core.VisualStudioVersion.VS_2010:
-				return VisualStudioVersion.VS_2010;
-			case CodeRush.Core.VisualStudioVersion.VS_2012:
-				return VisualStudioVersion.VS_2012;
-			case CodeRush.Core.VisualStudioVersion.VS_2013:
-				return VisualStudioVersion.VS_2013;
-			case CodeRush.Core.VisualStudioVersion.VS_2015:
-				return VisualStudioVersion.VS_2015;
-			case CodeRush.Core.VisualStudioVersion.VS_2017:
-				return VisualStudioVersion.VS_2017;
-			case CodeRush.Core.VisualStudioVersion.VS_14:
-				return VisualStudioVersion.VS_14;
+			case CodeRush.Core.VisualStudioVersion.VS2005:
+				return VisualStudioVersion.VS2005;
+			case CodeRush.Core.VisualStudioVersion.VS2008:
+				return VisualStudioVersion.VS2008;
+			case CodeRush.Core.VisualStudioVersion.VS2010:
+				return VisualStudioVersion.VS2010;
+			case CodeRush.Core.VisualStudioVersion.VS2012:
+				return VisualStudioVersion.VS2012;
+			case CodeRush.Core.VisualStudioVersion.VS2013:
+				return VisualStudioVersion.VS2013;
+			case CodeRush.Core.VisualStudioVersion.VS2015:
+				return VisualStudioVersion.VS2015;
 			default:
 				return VisualStudioVersion.Unknown;
 			}
@@ -49,8 +44,7 @@ namespace DevExpress.ZenmeRix.StandAlone {
 		#region IVSSettingsService Members
 
 		/// <summary>
-		/// Comparisons rely on the enum's declared order, so VS_14 compares by its position in that
-		/// order, not by its name.
+		/// Comparisons rely on the enum's declared order.
 		/// </summary>
 		public bool VersionAtLeast(VisualStudioVersion version) {
 			return this.Version >= version;

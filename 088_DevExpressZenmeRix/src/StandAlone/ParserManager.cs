@@ -44,7 +44,7 @@ namespace DevExpress.ZenmeRix.StandAlone {
 		/// this overload.
 		/// </summary>
 		public virtual ParserBase CreateParser(LanguageID language, VisualStudioVersion vsVersion) {
-			ParserVersion parserVersion = ParserServices.GetParserVersion(vsVersion);
+			ParserVersion parserVersion = ParserServices.GetParserVersion((DevExpress.ZenmeRix.Common.VisualStudioVersion)vsVersion);
 			return ParserFactory.CreateParser(Language.ToParser(language), parserVersion);
 		}
 

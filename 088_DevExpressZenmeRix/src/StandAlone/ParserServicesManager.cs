@@ -70,7 +70,7 @@ namespace DevExpress.ZenmeRix.StandAlone {
 		}
 
 		public void RegisterDecompilerService() {
-			ParserServices.RegisterDecompilerService(new DecompilerServices());
+			ParserServices.RegisterDecompilerService((IDecompilerService)(object)CreateParserService(typeof(DecompilerServices)));
 		}
 		
 		protected virtual void UnRegisterServices() {

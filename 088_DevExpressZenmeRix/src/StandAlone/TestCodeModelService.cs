@@ -1,5 +1,6 @@
 using EnvDTE;
 using DevExpress.CodeRush.StructuralParser;
+using CodeElement = EnvDTE.CodeElement;
 
 namespace DevExpress.ZenmeRix.StandAlone 
 {

@@ -10,6 +10,8 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.VB;
 using DevExpress.CodeRush.StructuralParser.CSharp;
 using DevExpress.CodeRush.StructuralParser.Xml;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
+using Project = EnvDTE.Project;
 
 namespace DevExpress.ZenmeRix.StandAlone
 {
@@ -215,7 +217,7 @@ namespace DevExpress.ZenmeRix.StandAlone
         {
             // Before CodeRush is initialized the original service is not consulted, and callers
             // get an empty string instead of a language ID.
-            if (!CodeRush.Initialized)
+            if (!DevExpress.CodeRush.Core.CodeRush.Initialized)
                 return string.Empty;
             return _Language.GetLanguageID(fileExt);
         }
@@ -380,9 +382,9 @@ namespace DevExpress.ZenmeRix.StandAlone
         {
             // Only C# and C++ have element builders. Every other language gets null.
             if (languageID == LanguageID.CSharp)
-                return ElementBuilderFactory.CreateElementBuilder(ParserLanguageID.CSharp);
+                return ElementBuilderFactory.CreateElementBuilder();
             if (languageID == LanguageID.Cpp)
-                return ElementBuilderFactory.CreateElementBuilder(ParserLanguageID.CPlusPlus);
+                return ElementBuilderFactory.CreateElementBuilder();
             return null;
         }
 
@@ -449,7 +451,7 @@ namespace DevExpress.ZenmeRix.StandAlone
         {
             // The text becomes a line comment. Its prefix depends on the code generator for the
             // language.
-            Comment comment = new Comment {Name = text, CommentType = CommentType.Line};
+            Comment comment = new Comment {Name = text, CommentType = CommentType.SingleLine};
             return GenerateElement(comment, languageID);
         }
 
@@ -586,7 +588,7 @@ namespace DevExpress.ZenmeRix.StandAlone
                 // The Visual Basic parser version follows the Visual Studio version given to the
                 // constructor.
                 VB10Parser p = new VB10Parser();
-                p.VsVersion = ParserServices.GetParserVersion(_Version);
+                p.VsVersion = ParserServices.GetParserVersion((DevExpress.ZenmeRix.Common.VisualStudioVersion)_Version);
                 return p;
             }
             if (languageID == LanguageID.Html)
