@@ -226,11 +226,10 @@ namespace DevExpress.ZenmeRix.StandAlone {
 		}
 
 		/// <summary>
-		/// Reads from column 1 to the line length, so the range passed to Strings.GetText uses an
-		/// inclusive end column.
+		/// Reads from column 1 to the end of the line (ranges end before their end column).
 		/// </summary>
 		public string GetText(int lineNumber) {
-			int offset = LengthOfLine(lineNumber);
+			int offset = LengthOfLine(lineNumber) + 1;
 			SourceRange sourceRange = new SourceRange(lineNumber, 1, lineNumber, offset);
 			return Strings.GetText(_Text, sourceRange);
 		}
@@ -260,8 +259,8 @@ namespace DevExpress.ZenmeRix.StandAlone {
 
 		public SourceRange InsertText(SourcePoint point, string text) {
 			// The inserted text's range is measured from its own content and then shifted to the
-			// insertion point. Empty text gives the index range 0..-1.
-			SourceRange sourceRange = Strings.ToSourceRange(text, 0, text.Length - 1);
+			// insertion point.
+			SourceRange sourceRange = Strings.ToSourceRange(text, 0, text.Length);
 			_Text = Strings.PasteText(_Text, point, text);
 			sourceRange = sourceRange.RestoreToDocument(point);
 			this.History.Insert(sourceRange);
@@ -294,7 +293,7 @@ namespace DevExpress.ZenmeRix.StandAlone {
 		/// </summary>
 		public SourceRange Range {
 			get {
-				SourceRange range = Strings.ToSourceRange(_Text, 0, _Text.Length - 1);
+				SourceRange range = Strings.ToSourceRange(_Text, 0, _Text.Length);
 				if (range.Start.Line < 1 | range.Start.Offset < 1)
 					range.Start = new SourcePoint(1, 1);
 				if (range.End.Line < 1 | range.End.Offset < 1)

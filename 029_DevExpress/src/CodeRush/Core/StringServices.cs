@@ -13,7 +13,7 @@ namespace DevExpress.CodeRush.Core
     /// space and text between markers. A list of line terminators (GetLineTerminators) holds one
     /// entry per terminator of the text, in order, so it can be computed once and passed back.
     /// </summary>
-    public sealed class StringServices : Service
+    public sealed partial class StringServices : Service
     {
         const string STR_DefaultLineTerminator = "\r\n";
 
