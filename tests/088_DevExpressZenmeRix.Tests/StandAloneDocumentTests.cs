@@ -76,13 +76,26 @@ namespace DevExpressZenmeRix.Tests {
 			Assert.Equal("\tclass Cart", document.GetText(4));
 			Assert.Equal(new SourceRange(6, 3, 9, 4), total.Range);
 
-			// A replacement inside the method's last line but one moves nothing that starts before it.
+			// A change within one line moves nothing on the lines after it.
 			SourceRange replaced = document.SetText(new SourceRange(8, 11, 8, 13), "4200");
 
 			Assert.Equal(new SourceRange(8, 11, 8, 15), replaced);
 			Assert.Equal("\t\t\treturn 4200;", document.GetText(8));
 			Assert.Equal(new SourceRange(6, 3, 9, 4), total.Range);
 			Assert.Equal(Code.Replace("\tclass", "\t// The cart\r\n\tclass").Replace("42", "4200"), document.Text);
+		}
+
+		[Fact]
+		public void ReplacementsOfAFile_AreAppliedInOnePass_WithTheirNewRanges() {
+			// Three ranges, two of them on one line: each is replaced as if alone, and the new ranges
+			// are where the new text stands once all are made.
+			SourceRange[] ranges = { new SourceRange(7, 4, 7, 10), new SourceRange(7, 11, 7, 13), new SourceRange(5, 7, 5, 12) };
+			SourceRange[] newRanges;
+
+			ChangeFileHelper.ChangeFileOnDisk(_Path, ranges, "Sum", out newRanges);
+
+			Assert.Equal(Code.Replace("Total", "Sum").Replace("return 42", "Sum Sum"), File.ReadAllText(_Path));
+			Assert.Equal(new[] { new SourceRange(7, 4, 7, 7), new SourceRange(7, 8, 7, 11), new SourceRange(5, 7, 5, 10) }, newRanges);
 		}
 
 		[Fact]
