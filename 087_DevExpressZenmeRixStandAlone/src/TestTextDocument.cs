@@ -288,8 +288,7 @@ namespace DevExpress.ZenmeRix.StandAlone {
 		public int LineCount { get { return Strings.CountLines(_Text); } }
 
 		/// <summary>
-		/// An empty text produces positions below 1, so both ends are clamped to (1,1) to keep the
-		/// range valid.
+		/// The whole text; both ends are kept at (1,1) or after it.
 		/// </summary>
 		public SourceRange Range {
 			get {
