@@ -24,6 +24,8 @@ namespace CoreTests {
 		public readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
 		/// <summary>Answers a call from its arguments (filling its out arguments); null leaves it to Answers.</summary>
 		public Func<string, object[], object> Handler;
+		/// <summary>Whether a call returning an interface nobody answered returns a double of it (the IDE's event sources).</summary>
+		public bool AnswersInterfaces;
 
 		public InterfaceDouble(Type type) : base(type) { _Type = type; }
 		public string TypeName { get; set; }
@@ -37,8 +39,12 @@ namespace CoreTests {
 			object[] args = call.Args;
 			CallArgs.Add(args);
 			object result = Handler == null ? null : Handler(method.Name, args);
-			if (result == null && !Answers.TryGetValue(method.Name, out result) && method.ReturnType.IsValueType && method.ReturnType != typeof(void))
-				result = Activator.CreateInstance(method.ReturnType);
+			if (result == null && !Answers.TryGetValue(method.Name, out result)) {
+				if (method.ReturnType.IsValueType && method.ReturnType != typeof(void))
+					result = Activator.CreateInstance(method.ReturnType);
+				else if (AnswersInterfaces && method.ReturnType.IsInterface)
+					Answers[method.Name] = result = new InterfaceDouble(method.ReturnType) { AnswersInterfaces = true }.GetTransparentProxy();
+			}
 			ParameterInfo[] parameters = method.GetParameters();
 			for (int i = 0; i < parameters.Length; i++)
 				if (parameters[i].ParameterType.IsByRef && args[i] == null && parameters[i].ParameterType.GetElementType().IsValueType)
@@ -61,6 +67,7 @@ namespace CoreTests {
 			// The user's settings folder is under the application-data folder, which Mono takes from here.
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", SettingsHome);
 			Host.Answers["get_Version"] = "14.0";
+			Host.Answers["get_Events"] = new InterfaceDouble(typeof(Events)) { AnswersInterfaces = true }.GetTransparentProxy();
 		}
 
 		public static DTE Dte { get { return Host.Get<DTE>(); } }

@@ -59,18 +59,18 @@ namespace CoreTests {
 
 			Core.Start(CodeRushStateCause.User, probe);
 			Assert.True(CodeRush.Initialized);
-			Assert.Equal(new[] { InitializeCause.PlugInInstalled }, probe.Initialized);
+			Assert.Equal(InitializeCause.PlugInInstalled, Assert.Single(probe.Initialized));
 
 			Core.Stop(ext_DisconnectMode.ext_dm_HostShutdown);
 			Assert.False(CodeRush.Initialized);
-			Assert.Equal(new[] { FinalizeCause.AppShutdown }, probe.Finalized);
+			Assert.Equal(FinalizeCause.AppShutdown, Assert.Single(probe.Finalized));
 			Assert.Null(CodeRush.Color);
 
 			probe = new ProbeService("Probe", null);
 			Core.Start(CodeRushStateCause.Host, probe);
-			Assert.Equal(new[] { InitializeCause.AppStartup }, probe.Initialized);
+			Assert.Equal(InitializeCause.AppStartup, Assert.Single(probe.Initialized));
 			Core.Stop(ext_DisconnectMode.ext_dm_UserClosed);
-			Assert.Equal(new[] { FinalizeCause.PlugInUninstalled }, probe.Finalized);
+			Assert.Equal(FinalizeCause.PlugInUninstalled, Assert.Single(probe.Finalized));
 		}
 
 		[Fact]
@@ -95,8 +95,8 @@ namespace CoreTests {
 			manager.FinalizeAll(FinalizeCause.Unloading);
 
 			Assert.Equal(new[] { "init First", "init Broken", "init Last", "final Last", "final Broken", "final First" }, log);
-			Assert.Equal(new[] { InitializeCause.AutoLoad }, last.Initialized);
-			Assert.Equal(new[] { FinalizeCause.Unloading }, first.Finalized);
+			Assert.Equal(InitializeCause.AutoLoad, Assert.Single(last.Initialized));
+			Assert.Equal(FinalizeCause.Unloading, Assert.Single(first.Finalized));
 		}
 
 		[Fact]
@@ -108,9 +108,9 @@ namespace CoreTests {
 			Assert.Same(CodeRush.PlugInExtensions, manager["PlugInExtensions"]);
 			Assert.Null(manager["NoSuchService"]);
 
-			ProbeService probe = new ProbeService("Probe", null);
+			ProbeService probe = new ProbeService("Extra", null);
 			manager.Add(probe);
-			Assert.Throws<ArgumentException>(() => manager.Add(new ProbeService("Probe", null)));
+			Assert.Throws<ArgumentException>(() => manager.Add(new ProbeService("Extra", null)));
 			manager.Remove(probe);
 			Assert.Throws<ArgumentException>(() => manager.Remove(probe));
 		}

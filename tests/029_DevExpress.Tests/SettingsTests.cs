@@ -33,6 +33,25 @@ namespace CoreTests {
 		}
 
 		[Fact]
+		public void PageWithoutCategoryListsErasesAndReadsBackWhatItHolds() {
+			Core.Start();
+			System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+			document.LoadXml("<Recent><Item Name=\"A\" /></Recent>");
+			using (DecoupledStorage storage = new DecoupledStorage("Root Page")) {
+				storage.WriteInt32("First", "One", 1);
+				storage.WriteInt32("Second", "Two", 2);
+				storage.WriteXmlNode("Recent", document.DocumentElement);
+			}
+			using (DecoupledStorage storage = new DecoupledStorage("Root Page")) {
+				Assert.Equal(new[] { "One" }, storage.GetKeys("First"));
+				Assert.Equal("Item", storage.ReadXmlNode("Recent").FirstChild.Name);
+				storage.EraseSection("First");
+				Assert.Equal(5, storage.ReadInt32("First", "One", 5));
+				Assert.Equal(2, storage.ReadInt32("Second", "Two", 0));
+			}
+		}
+
+		[Fact]
 		public void ColorSettingsKeepOpacitiesAndTakeStoredColorsAsDefaults() {
 			Core.Start();
 			TextViewLineMarkerAppearance appearance = new TextViewLineMarkerAppearance();

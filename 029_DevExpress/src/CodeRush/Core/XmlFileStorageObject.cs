@@ -190,8 +190,7 @@ namespace DevExpress.CodeRush.Core {
     }
 
     /// <summary>
-    /// An empty category is stored under "*Root*"; ReadXmlNode does not apply this mapping, so it
-    /// looks up the raw category name.
+    /// An empty category is stored under "*Root*", as Category maps it for ReadXmlNode too.
     /// </summary>
     public void WriteXmlNode(string name, XmlNode value) {
       string category = Category;
@@ -322,8 +321,12 @@ namespace DevExpress.CodeRush.Core {
       }
     }
 
+    /// <summary>
+    /// A page without a category is filed under "*Root*", as Settings.Read and Write file it, so
+    /// that listing, erasing and deleting reach the same node the values were written to.
+    /// </summary>
     string Category {
-      get { return _OwnerStorage.Category; }
+      get { return string.IsNullOrEmpty(_OwnerStorage.Category) ? SettingsManager.STR_RootCategory : _OwnerStorage.Category; }
     }
 
     string Page {
