@@ -115,5 +115,45 @@ namespace CoreTests {
 			// The loader is asked once to load the plug-ins that listen to the event.
 			Assert.Single(Core.Loader.Calls, c => c == "DemandEvent:FeatureInvoked");
 		}
+
+		[Fact]
+		public void TilePressReachesEveryHandlerOfThePlugInThatOwnsIt() {
+			Core.Start();
+			ProbePlugIn plugIn = new ProbePlugIn();
+			object marker = new object();
+			DevExpress.ZenmeRix.Adornments.TileVisual tile = new DevExpress.ZenmeRix.Adornments.TileVisual(null, plugIn, marker);
+			List<object> received = new List<object>();
+			Assert.False(plugIn.HandlesTileVisualMouseDown);
+			plugIn.TileVisualMouseDown += (sender, ea) => received.Add(ea.Tile.Object);
+			plugIn.TileVisualMouseDown += (sender, ea) => received.Add(sender);
+
+			tile.OnMouseDown(null);
+
+			Assert.Equal(new[] { marker, plugIn }, received);
+		}
+
+		[Fact]
+		public void BoundColorFollowsItsBindingAndRefusesALoop() {
+			Core.Start();
+			ColorSetting back, fore;
+			ColorSettingGroup group = CreateGroup(out back, out fore);
+			int notices = 0;
+			ColorSettingsChangedEventHandler handler = ea => notices++;
+			EventNexus.ColorSettingsChanged += handler;
+			try {
+				fore.Binding = back;
+				back.Color = Color.Teal;
+				Assert.Equal(Color.Teal, fore.Color);
+				// The change of the bound setting is one notice for it and one for the setting bound to it.
+				Assert.Equal(3, notices);
+				Assert.Throws<ArgumentException>(() => back.Binding = fore);
+				fore.Color = Color.Pink;
+				Assert.Null(fore.Binding);
+				Assert.Equal(Color.Teal, back.Color);
+			}
+			finally {
+				EventNexus.ColorSettingsChanged -= handler;
+			}
+		}
 	}
 }

@@ -33,6 +33,23 @@ namespace CoreTests {
 		}
 
 		[Fact]
+		public void EachLanguageKeepsItsOwnValues() {
+			Core.Start();
+			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Languages")) {
+				storage.WriteInt32("Format", "Indent", 4);
+				storage.LanguageID = "Basic";
+				storage.WriteInt32("Format", "Indent", 2);
+			}
+			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Languages")) {
+				Assert.Equal(4, storage.ReadInt32("Format", "Indent", 0));
+				storage.LanguageID = "Basic";
+				Assert.Equal(2, storage.ReadInt32("Format", "Indent", 0));
+				storage.LanguageID = "CSharp";
+				Assert.Equal(8, storage.ReadInt32("Format", "Indent", 8));
+			}
+		}
+
+		[Fact]
 		public void PageWithoutCategoryListsErasesAndReadsBackWhatItHolds() {
 			Core.Start();
 			System.Xml.XmlDocument document = new System.Xml.XmlDocument();
