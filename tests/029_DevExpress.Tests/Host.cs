@@ -72,12 +72,13 @@ namespace CoreTests {
 
 		public static DTE Dte { get { return Host.Get<DTE>(); } }
 
+		/// <summary>The service manager of the running core.</summary>
+		public static ServiceManager Services;
+
 		/// <summary>
 		/// Starts the core unless it runs; extra services are added after the core's own, as a
 		/// plug-in's are.
 		/// </summary>
-		public static ServiceManager Services;
-
 		public static void Start(CodeRushStateCause cause, params DevExpress.CodeRush.Common.IService[] extraServices) {
 			if (CodeRush.Initialized)
 				return;
