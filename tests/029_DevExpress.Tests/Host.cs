@@ -66,6 +66,10 @@ namespace CoreTests {
 		static Core() {
 			// The user's settings folder is under the application-data folder, which Mono takes from here.
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", SettingsHome);
+			AppDomain.CurrentDomain.DomainUnload += (sender, e) => {
+				if (Directory.Exists(SettingsHome))
+					Directory.Delete(SettingsHome, true);
+			};
 			Host.Answers["get_Version"] = "14.0";
 			Host.Answers["get_Events"] = new InterfaceDouble(typeof(Events)) { AnswersInterfaces = true }.GetTransparentProxy();
 		}
