@@ -1,5 +1,4 @@
 using System.Windows;
-using DevExpress.ZenmeRix.Drawing;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using DevExpress.CodeRush.Core;

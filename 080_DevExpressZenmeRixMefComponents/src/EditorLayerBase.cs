@@ -1,7 +1,5 @@
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Adornments;
-using DevExpress.ZenmeRix.Parser;
-using DevExpress.ZenmeRix.StructuralParser;
 namespace DevExpress.ZenmeRix.MefComponents
 {
   /// <summary>

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Common;
-using DevExpress.Utils;
 using DevExpress.CodeRush.StructuralParser.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Wpf;
@@ -108,7 +107,7 @@ namespace DevExpress.ZenmeRix.MefComponents
                 foreach (Completion dxCompletion in dxSet.Completions)
                 {
                     Microsoft.VisualStudio.Language.Intellisense.Completion vsCompletion = IntellisenseHelper.GetVsCompletion(dxCompletion);
-                    if (dxCompletion.ShowType == CompletionShowType.TopPriority)
+                    if (dxCompletion.ShowType == CompletionShowType.Above)
                     {
                         if (resultTopPriorityList == null)
                             resultTopPriorityList = new List<Microsoft.VisualStudio.Language.Intellisense.Completion>();

@@ -11,22 +11,6 @@ using DevExpress.ZenmeRix.Adornments;
 using DevExpress.CodeRush.Diagnostics.General;
 
 namespace DevExpress.ZenmeRix.MefComponents {
-  internal class AdornmentData {
-    private TextViewAdornment _Adornment;
-    private SnapshotSpan? _Span;
-    private UIElement _Visual;
-
-    internal AdornmentData(TextViewAdornment adornment, SnapshotSpan? span, UIElement visual) {
-      _Adornment = adornment;
-      _Span = span;
-      _Visual = visual;
-    }
-
-    public TextViewAdornment Adornment { get { return _Adornment; } }
-    public SnapshotSpan? Span { get { return _Span; } }
-    public UIElement Visual { get { return _Visual; } }
-  }
-
   public class IntraTextTagger : ITagger<IntraTextAdornmentTag>, IAdornmentVisualizer {
     public const string STR_DXIntraTextTagger = "DXIntraTextTagger";
 
@@ -256,7 +240,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
         if (_ChangedPosted)
           return;
         _ChangedPosted = true;
-        _View.VisualElement.Dispatcher.BeginInvoke(new Action(AsyncTagsChanged));
+        _View.VisualElement.Dispatcher.BeginInvoke(new System.Action(AsyncTagsChanged));
       }
     }
     /// <summary>
@@ -279,7 +263,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
         bool wasEmpty = _InvalidatedSpans.Count == 0;
         _InvalidatedSpans.AddRange(spans);
         if (wasEmpty && _InvalidatedSpans.Count > 0) {
-          _View.VisualElement.Dispatcher.BeginInvoke(new Action(AsyncUpdate));
+          _View.VisualElement.Dispatcher.BeginInvoke(new System.Action(AsyncUpdate));
         }
       }
     }

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
 using Microsoft.VisualStudio.Text.Editor;
-using DevExpress.ZenmeRix.Drawing;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using Microsoft.VisualStudio.Text.Tagging;

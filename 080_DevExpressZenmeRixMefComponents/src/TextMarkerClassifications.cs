@@ -181,7 +181,7 @@ namespace DevExpress.ZenmeRix.MefComponents
         {
             switch (markerType)
             {
-                case TextMarkerType.Information:
+                case TextMarkerType.Hint:
                     return OnTheFlyHintIssueType;
                 case TextMarkerType.Warning:
                     return OnTheFlyWarningIssueType;

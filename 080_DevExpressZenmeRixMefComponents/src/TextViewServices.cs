@@ -49,7 +49,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
                 return null;
             // Returns null when no adapter exists. Otherwise the view is resolved through the
             // editor adapter to the add-in's own TextView.
-            return CodeRush.TextViews.FindTextView(vsTextView);
+            return DevExpress.CodeRush.Core.CodeRush.TextViews.FindTextView(vsTextView);
         }
         public static Point GetTextViewHostOffset(IWpfTextView view) {
             double xOffset, yOffset;
@@ -174,7 +174,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
                 return null;
             return view.VisualElement.Dispatcher;
         }
-        public static void Dispatch(IWpfTextView view, Action action) {
+        public static void Dispatch(IWpfTextView view, System.Action action) {
             Dispatcher dispatcher = GetDispatcher(view);
             // Without a dispatcher the action runs at once on the caller's thread. Otherwise it is
             // queued and runs later, after this method returns.
@@ -214,10 +214,10 @@ namespace DevExpress.ZenmeRix.MefComponents {
             VsTextMgr.IVsTextBuffer bufferAdapter = GetTextBufferAdapter(textBuffer);
             if (bufferAdapter == null)
                 return null;
-            // CodeRush.Documents can be null, so it is checked before the lookup.
-            if (CodeRush.Documents == null)
+            // DevExpress.CodeRush.Core.CodeRush.Documents can be null, so it is checked before the lookup.
+            if (DevExpress.CodeRush.Core.CodeRush.Documents == null)
                 return null;
-            return CodeRush.Documents.FindTextDocument(bufferAdapter);
+            return DevExpress.CodeRush.Core.CodeRush.Documents.FindTextDocument(bufferAdapter);
         }
         public static bool HasValidVisual(IWpfTextView wpfTextView) {
             try {

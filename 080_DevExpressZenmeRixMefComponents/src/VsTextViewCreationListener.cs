@@ -18,7 +18,7 @@ using Microsoft.VisualStudio.Text.Outlining;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio.Utilities;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.VSCore.Manager;
+using static DevExpress.CodeRush.VSCore.Manager;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Margins;
 using DevExpress.ZenmeRix.MefComponents.CommandFilters;
@@ -398,7 +398,7 @@ namespace DevExpress.ZenmeRix.MefComponents
 			}
 
 			// The commit-completion handler is only installed on Visual Studio 2012 or later.
-			if (CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.Visual_Studio_2012))
+			if (CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2012))
 			{
 				Func<CommitCompletionCommandHandler> createCommandHandler = () =>
 					{

@@ -228,8 +228,8 @@ namespace DevExpress.ZenmeRix.MefComponents {
 			visualizer.RemoveAdornments(adornments);
 		}
 		bool NeedToRepaint(TextViewLayoutChangedEventArgs e) {
-			ITextViewState oldState = e.OldViewState;
-			ITextViewState newState = e.NewViewState;
+			ViewState oldState = e.OldViewState;
+			ViewState newState = e.NewViewState;
 			bool scrolledOrResized = (oldState.ViewportLeft != newState.ViewportLeft ||
 				oldState.ViewportRight != newState.ViewportRight ||
 				oldState.ViewportTop != newState.ViewportTop ||
@@ -243,7 +243,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
 		protected virtual void OnZoomLevelChanged(object sender, ZoomLevelChangedEventArgs e) {
 		}
 		void VisualElement_Loaded(object sender, RoutedEventArgs e) {
-			if(!CodeRush.IsLoaded)
+			if(!DevExpress.CodeRush.Core.CodeRush.IsLoaded)
 				return;
 			try {
 				Repaint();
@@ -252,7 +252,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
 			}
 		}
 		protected virtual void OnLayoutChanged(object sender, TextViewLayoutChangedEventArgs e) {
-			if(!CodeRush.IsLoaded)
+			if(!DevExpress.CodeRush.Core.CodeRush.IsLoaded)
 				return;
 			try {
 				Repaint();

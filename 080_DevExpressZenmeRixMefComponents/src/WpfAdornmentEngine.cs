@@ -7,7 +7,6 @@ using DevExpress.ZenmeRix.MefComponents.SmartTags;
 using Microsoft.VisualStudio.TextManager.Interop;
 using System.ComponentModel.Composition;
 using DevExpress.ZenmeRix.Platform;
-using DevExpress.ZenmeRix.Platform.Imaging;
 
 namespace DevExpress.ZenmeRix.MefComponents {
 	/// <summary>
@@ -24,11 +23,11 @@ namespace DevExpress.ZenmeRix.MefComponents {
 			_BindingManager = new SpanBindingManager();
 			// Decorator creators are registered in this order, with the smart tag provider
 			// registered between the third and fourth.
-			CodeRush.Adornments.RegisterAdornmentDecoratorCreator((DocumentAdornmentsHost host) => { return new LanguageElementAdornmentDecorator(host); });
-			CodeRush.Adornments.RegisterAdornmentDecoratorCreator((DocumentAdornmentsHost host) => { return new RegionDirectiveAdormentDecorator(host); });
-			CodeRush.Adornments.RegisterAdornmentDecoratorCreator((DocumentAdornmentsHost host) => { return new CodeIssueAdornmentDecorator(host); });
-			CodeRush.SmartTags.RegisterManagerProvider("VisualStudio10", new VisualStudioSmartTagManagerProvider());
-			CodeRush.Adornments.RegisterAdornmentDecoratorCreator((DocumentAdornmentsHost host) => { return new EditorAdornmentDecorator(host); });
+			DevExpress.CodeRush.Core.CodeRush.Adornments.RegisterAdornmentDecoratorCreator((DocumentAdornmentsHost host) => { return new LanguageElementAdornmentDecorator(host); });
+			DevExpress.CodeRush.Core.CodeRush.Adornments.RegisterAdornmentDecoratorCreator((DocumentAdornmentsHost host) => { return new RegionDirectiveAdormentDecorator(host); });
+			DevExpress.CodeRush.Core.CodeRush.Adornments.RegisterAdornmentDecoratorCreator((DocumentAdornmentsHost host) => { return new CodeIssueAdornmentDecorator(host); });
+			DevExpress.CodeRush.Core.CodeRush.SmartTags.RegisterManagerProvider("VisualStudio10", new VisualStudioSmartTagManagerProvider());
+			DevExpress.CodeRush.Core.CodeRush.Adornments.RegisterAdornmentDecoratorCreator((DocumentAdornmentsHost host) => { return new EditorAdornmentDecorator(host); });
 		}
 		#region IAdornmentsEngine Members
 		public AdornmentFactory AdornmentFactory { get { return _AdornmentFactory; } }

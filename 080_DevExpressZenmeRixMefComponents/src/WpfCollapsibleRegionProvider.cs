@@ -36,13 +36,13 @@ namespace DevExpress.ZenmeRix.MefComponents {
                 yield return item;
         }
         /// <summary>
-        /// CollapsedOnly picks the source set and is cleared from flags before the range tests run.
+        /// CollapsedRegionsOnly picks the source set and is cleared from flags before the range tests run.
         /// With no range flag set, every region overlapping matchSpan is returned unfiltered.
         /// </summary>
         IEnumerable<ICollapsible> FilterRegions(IOutliningManager manager, ITextSnapshot textSnapshot, GetCollapsibleRegionFlags flags, SnapshotSpan matchSpan) {
             bool collapsedOnly = false;
-            if ((flags & GetCollapsibleRegionFlags.CollapsedOnly) == GetCollapsibleRegionFlags.CollapsedOnly) {
-                flags &= ~GetCollapsibleRegionFlags.CollapsedOnly;
+            if ((flags & GetCollapsibleRegionFlags.CollapsedRegionsOnly) == GetCollapsibleRegionFlags.CollapsedRegionsOnly) {
+                flags &= ~GetCollapsibleRegionFlags.CollapsedRegionsOnly;
                 collapsedOnly = true;
             }
             IEnumerable<ICollapsible> regions = null;
@@ -62,7 +62,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
             return regions;
         }
         private IEnumerable<ICollapsible> IntersectsRange(ITextSnapshot textSnapshot, IEnumerable<ICollapsible> regions, GetCollapsibleRegionFlags flags, SnapshotSpan matchSpan) {
-            if ((flags & GetCollapsibleRegionFlags.RangeIntersects) != 0) {
+            if ((flags & GetCollapsibleRegionFlags.IntersectsRange) != 0) {
                 regions = Filter(regions, delegate(ICollapsible collapsible) {
                     return collapsible.Extent.GetSpan(textSnapshot).IntersectsWith(matchSpan);
                 });
@@ -70,7 +70,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
             return regions;
         }
         private IEnumerable<ICollapsible> InsideRange(ITextSnapshot textSnapshot, IEnumerable<ICollapsible> regions, GetCollapsibleRegionFlags flags, SnapshotSpan matchSpan) {
-            if ((flags & GetCollapsibleRegionFlags.RangeContainedInside) != 0) {
+            if ((flags & GetCollapsibleRegionFlags.InsideRange) != 0) {
                 regions = Filter(regions, delegate(ICollapsible collapsible) {
                     return matchSpan.Contains(collapsible.Extent.GetSpan(textSnapshot));
                 });
@@ -80,7 +80,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
         private IEnumerable<ICollapsible> MatchesRange(ITextSnapshot textSnapshot, IEnumerable<ICollapsible> regions, GetCollapsibleRegionFlags flags, SnapshotSpan matchSpan) {
             // Compares lines only, not columns: a region spanning lines 10 to 20 matches a range
             // from line 10 column 1 to line 20 column 5.
-            if ((flags & GetCollapsibleRegionFlags.RangeMatches) != 0) {
+            if ((flags & GetCollapsibleRegionFlags.MatchesRange) != 0) {
                 regions = Filter(regions, delegate(ICollapsible collapsible) {
                     SourceRange collapsibleRange = DevExpress.ZenmeRix.Wpf.SourceRangeConverter.GetSourceRange(collapsible.Extent.GetSpan(textSnapshot));
                     SourceRange range = DevExpress.ZenmeRix.Wpf.SourceRangeConverter.GetSourceRange(matchSpan);

@@ -17,7 +17,6 @@ using System.Windows;
 using System.Reflection;
 using System.Collections.Specialized;
 using System.Windows.Controls;
-using Microsoft.VisualStudio.Text.Data;
 using Completion = Microsoft.VisualStudio.Language.Intellisense.Completion;
 using CompletionSet = Microsoft.VisualStudio.Language.Intellisense.CompletionSet;
 using Rect = DevExpress.ZenmeRix.Platform.Drawing.Rect;

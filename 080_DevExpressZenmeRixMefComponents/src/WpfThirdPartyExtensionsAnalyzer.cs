@@ -16,7 +16,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
 		const string StrFindUI11 = "Microsoft.VisualStudio.Editor.Implementation.Find.FindUI";
 		#region Auto Brace Complete
 		IComponentModel GetComponentModel() {
-			Microsoft.VisualStudio.Shell.ServiceProvider serviceProvider = new Microsoft.VisualStudio.Shell.ServiceProvider(CodeRush.ApplicationObject as Microsoft.VisualStudio.OLE.Interop.IServiceProvider);
+			Microsoft.VisualStudio.Shell.ServiceProvider serviceProvider = new Microsoft.VisualStudio.Shell.ServiceProvider(DevExpress.CodeRush.Core.CodeRush.ApplicationObject as Microsoft.VisualStudio.OLE.Interop.IServiceProvider);
 			IComponentModel componentModel = serviceProvider.GetService(typeof(SComponentModel)) as IComponentModel;
 			return componentModel;
 		}
@@ -124,7 +124,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
 		}
 		UIElement GetQuickFindUI(out IAdornmentLayer findUILayer) {
 			findUILayer = null;
-			TextView activeView = CodeRush.TextViews.Active;
+			TextView activeView = DevExpress.CodeRush.Core.CodeRush.TextViews.Active;
 			if(activeView == null)
 				return null;
 			IWpfTextView textView = TextViewServices.GetTextView(activeView);
@@ -140,7 +140,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
 				Type type = o.GetType();
 				// From VS11 on the find adornment is matched by its full type name; older versions
 				// match on namespace plus class name.
-				if(CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS11))
+				if(DevExpress.CodeRush.Core.CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2012))
 					return type.FullName == StrFindUI11;
 				else
 					return type.Namespace == StrFindUINamespace && type.Name == StrFindUI;

@@ -94,7 +94,7 @@ namespace DevExpress.ZenmeRix.Wpf {
         public static int GetLineNumber(ITextSnapshotLine snapshotLine) {
             return ZeroBasedToOneBased(snapshotLine.LineNumber);
         }
-        public static int GetLineNumber(IWpfTextViewLine line) {
+        public static int GetLineNumber(this IWpfTextViewLine line) {
             return ZeroBasedToOneBased(line.Snapshot.GetLineNumberFromPosition(line.Start.Position));
         }
 
@@ -186,7 +186,7 @@ namespace DevExpress.ZenmeRix.Wpf {
         /// Tries the virtual span first; if that fails, clamps the range into the snapshot instead
         /// of failing.
         /// </summary>
-        public static SnapshotSpan GetSnapshotSpan(ITextSnapshot snapshot, SourceRange range) {
+        public static SnapshotSpan GetSnapshotSpan(this ITextSnapshot snapshot, SourceRange range) {
             range = range.LogicalRange;
             VirtualSnapshotSpan virtualSpan;
             if (GetVirtualSnapshotSpan(snapshot, range, out virtualSpan))

@@ -61,9 +61,9 @@ namespace DevExpress.ZenmeRix.MefComponents.Helpers {
 		}
 		static TextView ActiveTextView {
 			get {
-				if(CodeRush.TextViews == null)
+				if(DevExpress.CodeRush.Core.CodeRush.TextViews == null)
 					return null;
-				return CodeRush.TextViews.Active;
+				return DevExpress.CodeRush.Core.CodeRush.TextViews.Active;
 			}
 		}
 	}

@@ -32,9 +32,9 @@ namespace DevExpress.ZenmeRix.MefComponents.SmartTags {
 			// Parsing may be slow, so it runs only when asked; otherwise the providers already
 			// known for the caret are used.
 			if (parseIfNeeded)
-				content = CodeRush.Content.GetAvailableContentProvidersAfterParse();
+				content = DevExpress.CodeRush.Core.CodeRush.Content.GetAvailableContentProvidersAfterParse();
 			else {
-				content = CodeRush.Content.AvailableProviders;
+				content = DevExpress.CodeRush.Core.CodeRush.Content.AvailableProviders;
 			}
 			if (content != null && content.Length > 0)
 				foreach (var item in content)

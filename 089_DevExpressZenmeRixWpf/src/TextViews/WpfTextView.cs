@@ -106,7 +106,7 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
             if (pos.IsEmpty)
                 return null;
 
-            CodeIssueCollection issues = DevExpress.CodeRush.Core.CodeRush.Issues.GetIssuesInView(this);
+            IEnumerable<CodeIssue> issues = DevExpress.CodeRush.Core.CodeRush.Issues.GetIssuesInView(this);
             foreach (CodeIssue ci in issues)
                 if (ci.Range.Contains(pos))
                     return ci;
@@ -372,7 +372,7 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
             if (data == null)
                 return null;
             object obj2;
-            Guid guidIWpfTextViewHost = DefGuidList.guidIWpfTextViewHost;
+            Guid guidIWpfTextViewHost = Microsoft.VisualStudio.Editor.DefGuidList.guidIWpfTextViewHost;
             data.GetData(ref guidIWpfTextViewHost, out obj2);
             // Yields null when the adapter supplies no host, and several callers dereference the
             // result without checking.

@@ -11,9 +11,11 @@ namespace DevExpress.ZenmeRix.TextClassification
         Color _ForegroundColor;
         Color _BackgroundColor;
         double _ForegroundOpacity = 1.0;
+        double _BackgroundOpacity = 1.0;
         bool _UseDefaultForegroundColor = true;
         bool _UseDefaultBackgroundColor = true;
         bool _UseDefaultForegroundOpacity = true;
+        bool _UseDefaultBackgroundOpacity = true;
 
         public ClassificationProperties()
         {
@@ -57,8 +59,22 @@ namespace DevExpress.ZenmeRix.TextClassification
             }
         }
 
+        /// <summary>
+        /// From 0 (invisible) to 1 (opaque).
+        /// </summary>
+        public double BackgroundOpacity
+        {
+            get { return _BackgroundOpacity; }
+            set
+            {
+                _BackgroundOpacity = value;
+                _UseDefaultBackgroundOpacity = false;
+            }
+        }
+
         public bool UseDefaultForegroundColor { get { return _UseDefaultForegroundColor; } }
         public bool UseDefaultBackgroundColor { get { return _UseDefaultBackgroundColor; } }
         public bool UseDefaultForegroundOpacity { get { return _UseDefaultForegroundOpacity; } }
+        public bool UseDefaultBackgroundOpacity { get { return _UseDefaultBackgroundOpacity; } }
     }
 }
