@@ -30,10 +30,6 @@ namespace DevExpress.ZenmeRix.MefComponents
     protected override void SetVisualLocation(IWpfTextView view, TextViewAdornment adornment, UIElement visual)
     {
     }
-    public override void Close()
-    {
-      base.Close();
-    }
     public override string Name
     {
       get { return MarginConstants.STR_RightBottomCornerText; }
