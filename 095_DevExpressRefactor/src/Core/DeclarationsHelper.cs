@@ -5,6 +5,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.Refactor.Core {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	/// <summary>
 	/// Provides helper methods for converting fields into declarations and generating declarations for fields
 	/// </summary>

@@ -4,6 +4,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.Refactor.Core {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	/// <summary>
 	/// Provides helpers methods for deleting items
 	/// </summary>

@@ -1,6 +1,7 @@
 using DevExpress.CodeRush.DiagramObjects;
 
 namespace DevExpress.Refactor.Core {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     public class InteractiveHintProgressBar : DevExpress.CodeRush.PlugInCore.HintProgressBar {
         public InteractiveHintProgressBar(int width, int height) : base(width, height) { }
         protected override void LoadUserInterfaceText() {

@@ -8,6 +8,7 @@ using DevExpress.CodeRush.Text;
 using System.Collections.Generic;
 
 namespace DevExpress.Refactor.Core {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     public sealed class NamingHeuristics {
         #region Constants
         private const string STR_A = "a";

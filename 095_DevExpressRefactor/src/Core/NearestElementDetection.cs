@@ -6,6 +6,7 @@ using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 
 namespace DevExpress.Refactor.Core
 {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// 'Nearest element' detection.
     /// </summary>

@@ -2,6 +2,7 @@ using DevExpress.CodeRush.Core;
 
 namespace DevExpress.Refactor.Core
 {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// Static-only holder for the check that gates refactorings on the environment's state.
     /// </summary>

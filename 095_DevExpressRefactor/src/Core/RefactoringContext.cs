@@ -63,13 +63,13 @@ namespace DevExpress.Refactor.Core {
 		}
 		/// <summary>
 		/// With no selection the caret must lie inside the name range; otherwise the whole
-		/// selection must. The cast throws if element is not a DocumentElement.
+		/// selection must.
 		/// </summary>
 		public bool ElementNameRangeContainsSelection(LanguageElement element){
 			if(element == null){
 				return false;
 			}
-			SourceRange range = ((DocumentElement)element).NameRange;
+			SourceRange range = element.NameRange;
 			if(!SelectionExists) {
 				return range.Contains(CaretPoint);
 			}

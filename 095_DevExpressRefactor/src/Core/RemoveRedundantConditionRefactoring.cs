@@ -5,6 +5,7 @@ using System.Collections;
 
 namespace DevExpress.Refactor.Core
 {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	/// <summary>
 	/// Represents refactoring that removes redundant conditional expressions.
 	/// </summary>

@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 
 namespace DevExpress.Refactor.Core {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
+    using Replacement = DevExpress.CodeRush.Core.Replacement;
     /// <summary>
     /// Removes the else branch of an if/else and moves its body out after the if. It is offered
     /// when the if block always exits, when the else is empty, or when nothing follows the else in

@@ -11,6 +11,7 @@ using DevExpress.ZenmeRix;
 using DevExpress.ZenmeRix.TextBuffers;
 
 namespace DevExpress.Refactor.Core {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
   public class ReplaceNestedConditionalRefactoring : BaseRefactoring {
     #region GetGuardStatement
     /// <summary>

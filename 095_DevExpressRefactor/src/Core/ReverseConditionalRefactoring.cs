@@ -12,6 +12,7 @@ using DevExpress.Refactor.Core.UI;
 
 
 namespace DevExpress.Refactor.Core {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     public class ReverseConditionalRefactoring : BaseRefactoring {
         Else _ElsePreview;
         private float _ScalingFactor;

@@ -4,6 +4,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.Refactor.Core {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
   public sealed class SourceUtils {
     private SourceUtils() {
     }

@@ -4,6 +4,7 @@ using DevExpress.CodeRush.Core;
 
 namespace DevExpress.Refactor.MethodCallReplacement
 {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	/// <summary>
 	/// Wraps one argument of a method call. The argument's text is tracked through references into
 	/// the parent's SmartTextBuffer, so later buffer edits keep Text and ExpressionText current.

@@ -9,6 +9,7 @@ using DevExpress.CodeRush.PlugInCore;
 
 namespace DevExpress.Refactor.MethodCallReplacement
 {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// Builds one DocChangeElement per method call when parameters are converted. Initialize clears
     /// the method-call collection in its finally block, so any later Initialize call on the same

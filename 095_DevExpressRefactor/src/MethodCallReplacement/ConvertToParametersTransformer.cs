@@ -7,6 +7,7 @@ using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.Refactor.MethodCallReplacement {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     public class ConvertToParametersTransformer {
         const string STR_VarName = "var";
         /// <summary>

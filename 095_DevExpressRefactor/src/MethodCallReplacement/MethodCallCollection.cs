@@ -15,6 +15,7 @@ using SearchOptions = DevExpress.CodeRush.StructuralParser.CodeAnalysis.SearchOp
 
 namespace DevExpress.Refactor.MethodCallReplacement
 {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// Holds the top-level call sites of one method as MethodCallRange items, plus a snapshot of
     /// that method's name, kind, return type and parameters, taken once at construction and used to

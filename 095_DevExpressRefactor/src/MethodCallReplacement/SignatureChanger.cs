@@ -6,6 +6,7 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.Refactor.MethodCallReplacement
 {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     public class SignatureChanger
     {
         static int _VarCnt = 0;

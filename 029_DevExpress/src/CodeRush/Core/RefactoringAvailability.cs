@@ -8,6 +8,8 @@ namespace DevExpress.CodeRush.Core {
 		/// NotAvailable is zero, so a default value reads as not available.
 		/// </summary>
 		NotAvailable = 0x00,
+		/// <summary>The name the refactoring core checks against; the same value as NotAvailable.</summary>
+		Unavailable = NotAvailable,
 
 		/// <summary>
 		/// The obsolete members keep values 1, 3 and 4 taken, and only NotAvailable and Available
@@ -26,5 +28,12 @@ namespace DevExpress.CodeRush.Core {
 		[Obsolete("Do not use.")]
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
 		Recommended = 0x04,
+
+		/// <summary>
+		/// Not available here, but still shown (with its captions) so the user learns why; a hard
+		/// one is shown greyed, a soft one only in the menu.
+		/// </summary>
+		SoftUnavailable = 0x05,
+		HardUnavailable = 0x06,
 	};
 }

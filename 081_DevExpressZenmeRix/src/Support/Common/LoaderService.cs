@@ -69,5 +69,7 @@ namespace DevExpress.CodeRush.Common {
 		bool ReadBoolean(string section, string key, bool defaultValue);
 		string ReadString(string section, string key);
 		void WriteBoolean(string section, string key, bool value);
+		string[] ReadStrings(string section, string key);
+		void WriteStrings(string section, string key, string[] value);
 	}
 }
