@@ -9,6 +9,7 @@ using DevExpress.ZenmeRix.Parser;
 using DevExpress.Refactor.Core.ASP;
 
 namespace DevExpress.Refactor.Core.ASP {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	public class AspHelper {
 		private const string STR_MasterPageFile_Attribute_Name = "MasterPageFile";
 		private const string STR_AspContentControlName = "asp:Content";

@@ -6,6 +6,7 @@ using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	#region CssStyleRuleInsertion class
 	/// <summary>
 	/// Works out in the constructor whether and where to add a CSS rule, or the missing properties
@@ -68,12 +69,12 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 		/// </summary>
 		private string GetPropertiesString(Dictionary<string,string> existingProps) {
 			string res = string.Empty;
-			res += StrUtil.LineTerminator;
+			res += CodeRush.StrUtil.LineTerminator;
 			foreach (KeyValuePair<string, string> pair in _Properties) {
 				if (existingProps != null && existingProps.ContainsKey(pair.Key))
 					continue;
 				res += pair.Key + ":" + pair.Value + ";";
-				res += StrUtil.LineTerminator;
+				res += CodeRush.StrUtil.LineTerminator;
 			}
 			return res;
 		}
@@ -148,7 +149,7 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 			if (_ExistingStyle != null) {
 				// Expects the existing rule to have at least one property; an empty list was
 				// already rejected by TtyToGetMissingProperties.
-				SourceRange range = _ExistingStyle.Properties[_ExistingStyle.PropertiesCount - 1].Range;
+				SourceRange range = _ExistingStyle.Properties[_ExistingStyle.PropertyCount - 1].Range;
 				if (range.IsEmpty)
 					return;
 				// Uses the end line with the start column of the last property or rule, so the

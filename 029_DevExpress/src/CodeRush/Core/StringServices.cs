@@ -96,20 +96,34 @@ namespace DevExpress.CodeRush.Core
         {
             ArrayList terminators = string.IsNullOrEmpty(text) ? null : GetLineTerminators(text);
             if (terminators == null || terminators.Count == 0)
-                return LineTerminator.CarriageReturnLineFeed;
+                return StructuralParser.LineTerminator.CarriageReturnLineFeed;
             TerminatorPosition first = (TerminatorPosition)terminators[0];
             if (first.Length == 2)
-                return LineTerminator.CarriageReturnLineFeed;
-            return text[first.Index] == '\n' ? LineTerminator.LineFeed : LineTerminator.CarriageReturn;
+                return StructuralParser.LineTerminator.CarriageReturnLineFeed;
+            return text[first.Index] == '\n' ? StructuralParser.LineTerminator.LineFeed : StructuralParser.LineTerminator.CarriageReturn;
+        }
+
+        /// <summary>
+        /// The line terminator text of the active document (the first terminator in its text), or
+        /// "\r\n" when there is no active document or it has no line break yet.
+        /// </summary>
+        public string LineTerminator
+        {
+            get
+            {
+                TextDocument document = CodeRush.Documents.ActiveTextDocument;
+                string text = document == null ? null : document.Text;
+                return string.IsNullOrEmpty(text) ? STR_DefaultLineTerminator : GetLineTerminatorText(GuessLineTerminator(text));
+            }
         }
 
         public string GetLineTerminatorText(LineTerminator terminator)
         {
             switch (terminator)
             {
-                case LineTerminator.LineFeed:
+                case StructuralParser.LineTerminator.LineFeed:
                     return "\n";
-                case LineTerminator.CarriageReturn:
+                case StructuralParser.LineTerminator.CarriageReturn:
                     return "\r";
                 default:
                     return STR_DefaultLineTerminator;
@@ -204,7 +218,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         public string JoinLines(IEnumerable lines)
         {
-            return JoinLines(lines, LineTerminator.CarriageReturnLineFeed, false);
+            return JoinLines(lines, StructuralParser.LineTerminator.CarriageReturnLineFeed, false);
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	}
 	public class CssTermCollection : NodeList, ICssTermCollection
 	{
-		public new BaseCssElement this[int index] { get { return base[index] as BaseCssElement; } }
+		public new CssTerm this[int index] { get { return base[index] as CssTerm; } }
 		ICssTerm ICssTermCollection.this[int index] { get { return base[index] as ICssTerm; } }
 	}
 	public class CssElementCollection : NodeList, ICssElementCollection
@@ -75,7 +75,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			: base(elements)
 		{
 		}
-		public new BaseCssElement this[int index] { get { return base[index] as BaseCssElement; } }
+		public new CssTerm this[int index] { get { return base[index] as CssTerm; } }
 		ICssElement ICssElementCollection.this[int index] { get { return base[index] as ICssElement; } }
 	}
 
