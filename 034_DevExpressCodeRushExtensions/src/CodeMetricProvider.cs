@@ -17,7 +17,7 @@ namespace DevExpress.CodeRush.Extensions
 	{
 		private int _WarningValue;
 		private CalculateOption _CalculateOption;
-		private MetricGoal _MetricGoal = MetricGoal.Low;
+		private MetricGoal _MetricGoal = MetricGoal.Default;
 
 		[Description("Handle this optional event to provide comparer for the code metric provider. The comparer should contain implementation dependent operations for the code metric provider.")]
 		[Category("ZenmeRix")]

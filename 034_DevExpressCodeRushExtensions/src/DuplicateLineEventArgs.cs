@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using EnvDTE;
 using DevExpress.CodeRush.Core;
+using EditPoint = EnvDTE.EditPoint;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 
 namespace DevExpress.CodeRush.Extensions
 {

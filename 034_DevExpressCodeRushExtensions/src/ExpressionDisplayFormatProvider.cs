@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics.Core;
+using FormattableString = DevExpress.CodeRush.Core.FormattableString;
 
 namespace DevExpress.CodeRush.Extensions
 {

@@ -81,7 +81,7 @@ namespace DevExpress.CodeRush.UserControls
             {
                 if (_Instance != null)
                     return _Instance;
-                ((ILoaderService)DevExpress.CodeRush.Core.CodeRush.LoaderEngine).Demand(DemandType.Services, Path.Combine("Color", STR_CodePreviews));
+                ((ILoaderService)DevExpress.CodeRush.Core.CodeRush.LoaderEngine).Demand(DemandType.OptionsPage, Path.Combine("Color", STR_CodePreviews));
                 if (_Instance != null)
                     return _Instance;
 

@@ -9,6 +9,7 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.CodeRush.UserControls
 {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	/// <summary>
 	/// Collects code snippets in order, then hands them to a CodePreviewWindowHint that measures,
 	/// places and shows them.

@@ -11,6 +11,7 @@ using DevExpress.CodeRush.Diagnostics.General;
 
 namespace DevExpress.CodeRush.UserControls
 {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	public class CodePreviewWindowHint : MessageHintBase
 	{
 		#region Fields

@@ -8,6 +8,7 @@ using DevExpress.ZenmeRix.Platform.Drawing;
 using Point = System.Drawing.Point;
 
 namespace DevExpress.CodeRush.UserControls {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	/// <summary>
 	/// Tracks every open code-preview popup and keeps new popups off reserved code lines, off each
 	/// other and fully inside one screen.

@@ -572,13 +572,13 @@ namespace DevExpress.CodeRush.UserControls {
 					args.EmphasisStartX = (int)(GetEmphasisLeftPos(args.Graphics, _LineIndex, data) + 0.5) + args.Bounds.Left;
 					args.EmphasisEndX = (int)(GetEmphasisRightPos(args.Graphics, _LineIndex, data) + 0.5) + args.Bounds.Left;
 				}
-				return args.CodeEmphasis = CodeEmphasis.Emphasize;
+				return args.CodeEmphasis = CodeEmphasis.IncreaseEmphasis;
 			}
 			// Only the first non-empty entry is ever tested: the loop returns on the first range
 			// it examines, so later ranges never decide whether a token is emphasised or dimmed.
-			return args.CodeEmphasis = CodeEmphasis.Deemphasize;
+			return args.CodeEmphasis = CodeEmphasis.DecreaseEmphasis;
 		}
-		return args.CodeEmphasis = CodeEmphasis.None;
+		return args.CodeEmphasis = CodeEmphasis.Normal;
     }
     protected override void PaintLineText(Graphics graphics, Rectangle lineRect, int lineIndex) {
         // GetEmphasis reads _LineIndex through the callback, so it must be set before

@@ -49,7 +49,7 @@ namespace DevExpress.CodeRush.UserControls {
           return FileHasCodeSmellImageIndex;
         case CodeIssueType.DeadCode:
           return FileHasDeadCodeImageIndex;
-        case CodeIssueType.DuplicatedCode:
+        case CodeIssueType.DuplicateCode:
           return FileHasDuplicateCodeImageIndex;
         default:
           return -1;

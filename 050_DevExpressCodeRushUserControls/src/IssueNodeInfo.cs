@@ -9,6 +9,7 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.ZenmeRix.TextBuffers;
 
 namespace DevExpress.CodeRush.UserControls {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 		/// <summary>
 		/// Tree-list node data for one code issue. Text, range, language and tokens are computed
 		/// lazily on first access and then cached.

@@ -125,11 +125,11 @@ namespace DevExpress.CodeRush.UserControls
           // Indexes into CodeRush SourceModelImages. Scopes not listed return -1 and are drawn
           // without an icon.
           return 33;
-        case MemberScope.Protected :
+        case MemberScope.Family :
           return 35;
-        case MemberScope.Internal :
+        case MemberScope.Assembly :
           return 28;
-        case MemberScope.FriendOrAssembly :
+        case MemberScope.FamilyOrAssembly :
           return 117;
         case MemberScope.Public :
           return 109;

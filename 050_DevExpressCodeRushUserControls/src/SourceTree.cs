@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 namespace DevExpress.CodeRush.UserControls {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	/// <summary>
 	/// Tree list that shows a parsed source model, one node per LanguageElement, with the element
 	/// stored in the node's Tag. It draws every cell itself so that detail nodes, attributes, XML

@@ -8,6 +8,7 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
 
 namespace DevExpress.CodeRush.UserControls {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 		public class TreeListBuilderBase {
 				Dictionary<string, LineReaderBase> _LineReaders;
 

@@ -175,11 +175,11 @@ namespace DevExpress.CodeRush.UserControls {
                     return MemberVisibility.Default;
                 case MemberScope.Private:
                     return MemberVisibility.Private;
-                case MemberScope.Internal:
+                case MemberScope.Assembly:
                     return MemberVisibility.Internal;
-                case MemberScope.Protected:
+                case MemberScope.Family:
                     return MemberVisibility.Protected;
-                case MemberScope.ProtectedInternal:
+                case MemberScope.FamilyOrAssembly:
                     return MemberVisibility.ProtectedInternal;
                 case MemberScope.Public:
                     return MemberVisibility.Public;

@@ -76,5 +76,7 @@ namespace DevExpress.CodeRush.Core
         public ColorSettingGroup Group { get { return _Group; } }
         public string SchemeName { get { return _SchemeName; } }
         public bool IsDefaultScheme { get { return ColorSchemeNames.IsDefaultScheme(_SchemeName); } }
+        public bool IsLightScheme { get { return ColorSchemeNames.IsLightScheme(_SchemeName); } }
+        public bool IsDarkScheme { get { return ColorSchemeNames.IsDarkScheme(_SchemeName); } }
     }
 }

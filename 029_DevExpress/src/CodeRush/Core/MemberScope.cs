@@ -9,6 +9,7 @@ namespace DevExpress.CodeRush.Core {
     Assembly,
     FamilyOrAssembly,
     Public,
-    MatchParentScope
+    MatchParentScope,
+    Unknown
   }
 }

@@ -17,5 +17,6 @@ namespace DevExpress.ZenmeRix.Win32 {
 			return hr & 0xFFFF;
 		}
 		public const int E_NOTIMPL = unchecked((int)0x80004001);
+		public const int E_INVALIDARG = unchecked((int)0x80070057);
 	}
 }

@@ -6,7 +6,6 @@ using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
 
 using DevExpress.CodeRush.Core;
-using DevExpress.ZenmeRix.Parser;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
 

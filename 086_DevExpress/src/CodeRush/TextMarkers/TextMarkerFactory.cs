@@ -30,25 +30,25 @@ namespace DevExpress.CodeRush.TextMarkers
         {
             switch (markerType)
             {
-                case TextMarkerType.OnTheFlyHint:
+                case TextMarkerType.Hint:
                     return DevExpress.CodeRush.Shell.Constants.IID_OnTheFlyHintMarkerId;
 
-                case TextMarkerType.OnTheFlyWarning:
+                case TextMarkerType.Warning:
                     return DevExpress.CodeRush.Shell.Constants.IID_OnTheFlyWarningMarkerId;
 
                 case TextMarkerType.DeadCode:
                     return DevExpress.CodeRush.Shell.Constants.IID_DeadCodeMarkerId;
 
-                case TextMarkerType.OnTheFlyError:
+                case TextMarkerType.Error:
                     return DevExpress.CodeRush.Shell.Constants.IID_OnTheFlyErrorMarkerId;
 
-                case TextMarkerType.CodeSmellLight:
+                case TextMarkerType.LightCodeSmell:
                     return DevExpress.CodeRush.Shell.Constants.IID_CodeSmellLightMarkerId;
 
-                case TextMarkerType.CodeSmellModerate:
+                case TextMarkerType.ModerateCodeSmell:
                     return DevExpress.CodeRush.Shell.Constants.IID_CodeSmellModerateMarkerId;
 
-                case TextMarkerType.CodeSmellSevere:
+                case TextMarkerType.SevereCodeSmell:
                     return DevExpress.CodeRush.Shell.Constants.IID_CodeSmellSevereMarkerId;
 
                 case TextMarkerType.DuplicateCode:
@@ -92,7 +92,7 @@ namespace DevExpress.CodeRush.TextMarkers
             }
             if (!isVS2010.HasValue)
             {
-                isVS2010 = new bool?(VisualStudioManager.Version == VisualStudioVersion.Dev10);
+                isVS2010 = new bool?(VisualStudioManager.Version == DevExpress.ZenmeRix.Common.VisualStudioVersion.Dev10);
             }
             TextMarker marker = new TextMarker(textBuffer, markerType, range, document.FullName);
             // Text classification is used only for dead code, and never under Visual Studio 2010.

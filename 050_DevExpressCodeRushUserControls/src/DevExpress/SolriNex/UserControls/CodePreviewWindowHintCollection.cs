@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace DevExpress.SolriNex.UserControls
+namespace DevExpress.CodeRush.UserControls
 {
     internal class CodePreviewWindowHintCollection : CollectionBase
     {
