@@ -18,13 +18,15 @@ namespace DevExpress.CodeRush.Core
         const string STR_DefaultLineTerminator = "\r\n";
 
         /// <summary>
-        /// Where one line terminator of a text starts and how many characters it has.
+        /// Where one line terminator of a text starts and how many characters it has; callers read
+        /// it as a TagText (StartIndex and EndIndex are its first and last character).
         /// </summary>
-        internal sealed class TerminatorPosition
+        internal sealed class TerminatorPosition : DevExpress.CodeRush.Text.TagText
         {
             public readonly int Index;
             public readonly int Length;
-            public TerminatorPosition(int index, int length)
+            public TerminatorPosition(string text, int index, int length)
+                : base(index, index + length - 1, text.Substring(index, length))
             {
                 Index = index;
                 Length = length;
@@ -80,7 +82,7 @@ namespace DevExpress.CodeRush.Core
                 int length = TerminatorLengthAt(text, index);
                 if (length > 0)
                 {
-                    result.Add(new TerminatorPosition(index, length));
+                    result.Add(new TerminatorPosition(text, index, length));
                     index += length;
                 }
                 else
@@ -315,11 +317,13 @@ namespace DevExpress.CodeRush.Core
         }
 
         /// <summary>
-        /// The characters from start up to (not including) end.
+        /// The characters from start to end, both included (as the line readers and the text
+        /// buffer's Center ask: a line ends one character before its terminator); an end before
+        /// start gives an empty string.
         /// </summary>
         public string GetSubstring(string text, int start, int end)
         {
-            return text.Substring(start, end - start);
+            return end < start ? string.Empty : text.Substring(start, end - start + 1);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-namespace CR_References
+namespace DevExpress.CodeRush.Core
 {
     using System;
     using System.Collections;

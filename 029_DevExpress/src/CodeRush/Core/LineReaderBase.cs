@@ -1,4 +1,4 @@
-namespace CR_References
+namespace DevExpress.CodeRush.Core
 {
     /// <summary>
     /// Line numbers passed to these methods are counted from 1.
