@@ -14,6 +14,8 @@ using System.IO;
 
 using DevExpress.CodeRush.Core.Testing;
 
+using TestMethod = NUnit.Framework.Internal.TestMethod;
+
 namespace CR_NUnitTesting
 {
 	public class Executor : IUnitTestNativeExecutor

@@ -6,6 +6,8 @@ using NUnit.Framework.Interfaces;
 
 using DevExpress.CodeRush.Core.Testing;
 
+using TestMethod = NUnit.Framework.Internal.TestMethod;
+
 namespace CR_NUnitTesting
 {
 	[Serializable]

@@ -131,6 +131,19 @@ namespace CR_NUnitTesting
 		}
 
 		public void TestStarted(ITest test) { }
+
+		/// <summary>
+		/// A test's console and error output, which NUnit hands to the listener while the test runs.
+		/// </summary>
+		public void TestOutput(TestOutput output)
+		{
+			if (_Listener == null || output == null || string.IsNullOrEmpty(output.Text))
+				return;
+			if (output.Stream == "Error")
+				_Listener.ErrorOutput(output.Text);
+			else
+				_Listener.ConsoleOutput(output.Text);
+		}
 		#endregion
 
 		#region ITestFilter Members

@@ -22,7 +22,7 @@ namespace CR_xUnitTesting
         private List<ITestCase> testCases;
 
         public Discoverer(IAssemblyInfo assemblyInfo, IUnitTestExecuteListener listener, IEnumerable<ITestFilter> filters, string providerName, string projectName) :
-            base(assemblyInfo, new NullSourceInformationProvider(), new NullMessageSink(), null)
+            base(assemblyInfo, new NullSourceInformationProvider(), new Xunit.Sdk.NullMessageSink(), null)
         {
             this.listener = listener;
             this.filters = filters;
@@ -59,6 +59,26 @@ namespace CR_xUnitTesting
         }
 
         private void EndPreserveWorkingFolder()=> System.IO.Directory.SetCurrentDirectory(originalWorkingFolder);
+
+        /// <summary>
+        /// Walks the assembly's test classes on this thread, from the test assembly's folder; the
+        /// message bus delivers every discovered case before it is disposed.
+        /// </summary>
+        private void FindTests(bool includeSourceInformation, IMessageSink discoveryMessageSink, ITestFrameworkDiscoveryOptions discoveryOptions)
+        {
+            BeginPreserveWorkingFolder(AssemblyInfo);
+            try
+            {
+                using (var messageBus = new MessageBus(discoveryMessageSink))
+                    foreach (var type in AssemblyInfo.GetTypes(false).Where(t => !t.IsAbstract || t.IsSealed))
+                        if (!FindTestsForTypeAndWrapExceptionsWrapper(CreateTestClass(type), includeSourceInformation, messageBus, discoveryOptions))
+                            break;
+            }
+            finally
+            {
+                EndPreserveWorkingFolder();
+            }
+        }
 
         /// <summary>
         /// Runs discovery, keeps only the cases that pass the filters, grouped by method, and tells

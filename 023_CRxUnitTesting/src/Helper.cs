@@ -126,7 +126,7 @@ namespace CR_xUnitTesting
             return nativeTestMethod;
         }
 
-        internal static NativeTestMethod GetNativeTestMethod(ITestMethod method)
+        internal static NativeTestMethod GetNativeTestMethod(Xunit.Abstractions.ITestMethod method)
         {
             if (method == null)
                 return default;

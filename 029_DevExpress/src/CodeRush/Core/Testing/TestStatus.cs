@@ -12,5 +12,10 @@ namespace DevExpress.CodeRush.Core.Testing {
 		Ignored = 0x8,
 		FailedWithChanges = 0x10,
 		Failure = 0x20,
+		// The names the framework runners report under (a failed and a skipped test).
+		Failed = Failure,
+		Skipped = Ignored,
+		// A test whose run ended before it finished has no result and stays pending.
+		Cancelled = Pending,
 	}
 }
