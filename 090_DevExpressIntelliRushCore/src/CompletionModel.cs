@@ -14,6 +14,8 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows.Documents;
 using DevExpress.CodeRush.Core;
+using Action = System.Action;
+using Completion = Microsoft.VisualStudio.Language.Intellisense.Completion;
 
 namespace DevExpress.IntelliRush.Core {
 	public class CompletionModel : ItemViewModel {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using DevExpress.Data;
 using DevExpress.Mvvm.Native;
 
 namespace DevExpress.IntelliRush.Core {

@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows;
 using DevExpress.CodeRush.Diagnostics;
 using System.Windows.Input;
-using DevExpress.Data;
 using System.ComponentModel;
 using System.Windows.Media;
 namespace DevExpress.IntelliRush.Core {

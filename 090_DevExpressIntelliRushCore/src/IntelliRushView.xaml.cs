@@ -1,4 +1,3 @@
-using DevExpress.IntelliRush.Core.Utils;
 using System.Windows.Controls;
 
 namespace DevExpress.IntelliRush.Core {

@@ -14,6 +14,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			LanguageUtils utils = LanguageUtils.Create(languageID);
 			return utils == null ? null : utils.CreateParser();
 		}
+		/// <summary>A new parser of the language named as ParserLanguage names it ("CSharp", "Basic", ...).</summary>
+		public static ParserBase CreateParser(string language)
+		{
+			return CreateParser(ParserLanguage.FromString(language));
+		}
 		public static ParserBase CreateParser(ParserLanguageID languageID, ParserVersion version)
 		{
 			ParserBase parser = CreateParser(languageID);

@@ -271,6 +271,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public int Type { get; set; }
 		public string Value { get; set; }
 		public int Length { get { return EndPosition - StartPosition; } }
+		/// <summary>The token's span of lines and columns.</summary>
+		public SourceRange Range { get { return new SourceRange(Line, Column, EndLine, EndColumn); } }
 	}
 
 	public class TokenCollection : List<Token> {

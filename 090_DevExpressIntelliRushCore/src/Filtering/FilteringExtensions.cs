@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Microsoft.VisualStudio.Text;
 
 namespace DevExpress.IntelliRush.Core.Filtering {
 	internal static class IDictionaryExtensions {

@@ -1,10 +1,7 @@
-using DevExpress.VisualStudio.Editor.Services;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Microsoft.VisualStudio.Language.Intellisense;
-using DevExpress.CodeRush.Core;
-using DevExpress.VisualStudio.Editor;
 using DevExpress.CodeRush.StructuralParser;
 using NUnit.Framework;
 using System;

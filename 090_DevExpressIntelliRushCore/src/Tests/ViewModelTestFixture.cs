@@ -1,6 +1,5 @@
 using NUnit.Framework;
 using System.Collections.Generic;
-using DevExpress.IntelliRush.Core.Engine;
 using Microsoft.VisualStudio.Language.Intellisense;
 
 namespace DevExpress.IntelliRush.Core.Tests {
