@@ -1,19 +1,27 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using DevExpress.Mvvm;
 using Microsoft.VisualStudio.Language.Intellisense;
 
 namespace DevExpress.IntelliRush.Core {
 	/// <summary>
 	/// The root of the completion popup: one list view model per completion set of the session,
-	/// the selected (active) one, the filter bar and the text typed so far.
+	/// the selected (active) one, the filter bar and the text typed so far. It is made on the UI
+	/// thread, whose context it keeps for the entries' background lookups to report back on.
 	/// </summary>
-	public class IntelliRushViewModel : ViewModelBase {
+	public class IntelliRushViewModel : ViewModelBase, ISynchronizationContextProvider {
 		ICompletionSession session;
 		List<CompletionSetViewModel> completionSets = new List<CompletionSetViewModel>();
 		CompletionSetViewModel selectedCompletionSet;
 		FilterViewModel filterModel;
 		string currentText;
+		readonly SynchronizationContext synchronizationContext;
+		public IntelliRushViewModel() {
+			synchronizationContext = SynchronizationContext.Current ?? new SynchronizationContext();
+			ServiceContainer.RegisterService(this);
+		}
+		SynchronizationContext ISynchronizationContextProvider.SynchronizationContext { get { return synchronizationContext; } }
 		public IIntelliRushSessionContext Context { get { return ServiceContainer.GetService<IIntelliRushSessionContext>(); } }
 		public void RegisterService(object service) {
 			ServiceContainer.RegisterService(service);
