@@ -47,6 +47,10 @@ namespace CR_IntelliRush
         {
             get { return _EngineService; }
         }
+        object IIntelliRushEngine.EngineService
+        {
+            get { return _EngineService; }
+        }
 
         private void IntellisensePresenterCreatingHandler()
         {
