@@ -1,6 +1,6 @@
 using System;
 
-using DevExpress.CodeRush.Core.EventNexus;
+using static DevExpress.CodeRush.Core.EventNexus;
 
 namespace DX_Profiling
 {

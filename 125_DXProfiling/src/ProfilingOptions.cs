@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Core.EventNexus;
+using static DevExpress.CodeRush.Core.EventNexus;
 
 namespace DX_Profiling
 {

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Core.EventNexus;
+using static DevExpress.CodeRush.Core.EventNexus;
 using DevExpress.CodeRush.PlugInCore;
 using System.Collections;
 using DevExpress.CodeRush.Common;

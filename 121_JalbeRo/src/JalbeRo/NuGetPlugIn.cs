@@ -22,7 +22,7 @@ namespace JalbeRo
 
             // Engine setup is queued through the CodeRush synchronization context and runs after
             // InitializePlugIn has returned.
-            CodeRush.Synchronization.BeginInvoke(new Action(InitNuGetEngine));
+            CodeRush.Synchronization.BeginInvoke(new System.Action(InitNuGetEngine));
 
         }
 

@@ -60,6 +60,8 @@ namespace DevExpress.CodeRush.Common {
 	/// </summary>
 	public interface IProfilingTask {
 		void End();
+		/// <summary>Ends the task; logData says whether its report is written.</summary>
+		void End(bool logData);
 	}
 
 	/// <summary>

@@ -7,6 +7,6 @@ namespace DevExpress.CodeRush.Core.NuGet {
   /// </summary>
   public interface INuGetEngine {
     IEnumerable<IPackageMetadata> GetInstalledPackages();
-    IEnumerable<IPackageMetadata> GetInstalledPackages(Project project);
+    IEnumerable<IPackageMetadata> GetInstalledPackages(EnvDTE.Project project);
   }
 }

@@ -20,7 +20,7 @@ namespace DevExpress.CodeRush.Core.NuGet {
                 return new IPackageMetadata[0];
             return Engine.GetInstalledPackages();
         }
-        public IEnumerable<IPackageMetadata> GetInstalledPackages(Project project) {
+        public IEnumerable<IPackageMetadata> GetInstalledPackages(EnvDTE.Project project) {
             if(Engine == null)
                 return new IPackageMetadata[0];
             return Engine.GetInstalledPackages(project);
