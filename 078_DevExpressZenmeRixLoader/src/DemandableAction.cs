@@ -10,6 +10,8 @@ using System.IO;
 using System.Xml;
 
 namespace DevExpress.ZenmeRix.Loader {
+    using Action = DevExpress.CodeRush.Core.Action;
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// Command metadata for a plug-in action, kept so the action can be registered with the IDE
     /// through a proxy without loading the plug-in assembly. It is persisted as XML elements.

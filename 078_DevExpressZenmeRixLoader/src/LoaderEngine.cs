@@ -572,7 +572,7 @@ namespace DevExpress.ZenmeRix.Loader {
 				LogBase<Log>.SendMsg(ImageTypeClass.Clock, "Profiles stored: {0}", timer.Duration);
 			}
 		}
-		private void LoadPlugInAssembly(ArrayList restrictedPlugIns, PlugInAssembly plugInAssembly, string fileName, ImageType imageType, string msg) {
+		private void LoadPlugInAssembly(ArrayList restrictedPlugIns, PlugInAssembly plugInAssembly, string fileName, ImageTypeClass imageType, string msg) {
 			LogBase<Log>.SendMsg(imageType, msg, fileName);
 			// Load reports restriction as a flag. Such plug-ins are collected and retried by
 			// LoadRestrictedPlugIns after ProductManager.Initialize.

@@ -18,7 +18,7 @@ namespace DevExpress.ZenmeRix.Loader
 	/// dates, finds its add-in types and registers them, and caches its metadata in the XML profile
 	/// so a later startup can skip reflection.
 	/// </summary>
-	public class PlugInAssembly : IPlugInAssembly, IXmlStorable
+	public class PlugInAssembly : IPlugInAssembly, DevExpress.CodeRush.Common.IXmlStorable
 	{
         private const PlugInLoadResult ALREADY_LOADED = PlugInLoadResult.AlreadyLoaded;
         private const PlugInLoadResult ALREADY_LOADING = PlugInLoadResult.AlreadyLoading;

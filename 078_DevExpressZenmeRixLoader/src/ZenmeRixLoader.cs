@@ -16,6 +16,7 @@ using Extensibility;
 using DevExpress.CodeRush.Interop;
 
 namespace DevExpress.ZenmeRix.Loader {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     /// <summary>
     /// Brings the platform up inside the IDE and tears it down again. Public entry points check the
     /// current state first, so a load only starts from the unloaded state and an unload is skipped
@@ -76,7 +77,7 @@ namespace DevExpress.ZenmeRix.Loader {
         /// load. A missing or disabled extension is logged and stops the load.
         /// </summary>
         static bool IsMefComponentsInstalled() {
-            IExtensionManager ExtensionManager = CodeRush.VSCore.Manager.ExtensionManager;
+            IExtensionManager ExtensionManager = DevExpress.CodeRush.VSCore.Manager.ExtensionManager;
             if (ExtensionManager == null)
                 return true;
 
@@ -101,7 +102,7 @@ namespace DevExpress.ZenmeRix.Loader {
             try {
                 // Failures of the error-reporting service must not stop the load, so they are
                 // swallowed.
-                CodeRush.Common.Logify.LogifyService.Start();
+                DevExpress.CodeRush.Common.Logify.LogifyService.Start();
             } catch {
             }
 

@@ -17,5 +17,8 @@ namespace DevExpress.CodeRush.Common
         string AssemblyTitle { get; }
         string AssemblyDescription { get; }
         string AssemblyVersion { get; }
+        LoadAbilityType LoadAbility { get; set; }
+        IDemandableItemTable DemandableItems { get; }
+        PlugInLoadResult Load();
     }
 }

@@ -12,6 +12,31 @@ namespace DevExpress.CodeRush.Core
     internal static class AssemblyManager
     {
         static readonly List<ZenmeRixAssembly> _Registered = new List<ZenmeRixAssembly>();
+        static string _RawAssemblyDirectory;
+
+        /// <summary>
+        /// The folder of the plug-in the loader last loaded from its bytes: such an assembly has no
+        /// location, so the assemblies it references are resolved from this folder.
+        /// </summary>
+        public static string RawAssemblyDirectory
+        {
+            get { return _RawAssemblyDirectory; }
+            set
+            {
+                if (_RawAssemblyDirectory == null && value != null)
+                    AppDomain.CurrentDomain.AssemblyResolve += ResolveFromRawAssemblyDirectory;
+                _RawAssemblyDirectory = value;
+            }
+        }
+
+        static Assembly ResolveFromRawAssemblyDirectory(object sender, ResolveEventArgs args)
+        {
+            string directory = _RawAssemblyDirectory;
+            if (string.IsNullOrEmpty(directory))
+                return null;
+            string path = System.IO.Path.Combine(directory, new AssemblyName(args.Name).Name + ".dll");
+            return System.IO.File.Exists(path) ? Assembly.LoadFrom(path) : null;
+        }
 
         public static void RegisterAssembly(Assembly assembly)
         {

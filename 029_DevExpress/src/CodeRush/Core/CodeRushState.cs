@@ -15,13 +15,14 @@ namespace DevExpress.CodeRush.Core {
 		Finalizing = 16,
 		Finalized = 32,
 		Unloading = 64,
-		Unloaded = 128
+		Unloaded = 128,
+		LoadedCompleted = 256
 	}
 	#endregion
 	#region CodeRushStateCause Enumeration
 	/// <summary>
 	/// Unknown is zero and is the value of an unset field.
 	/// </summary>
-	public enum CodeRushStateCause { Unknown, Host, User }
+	public enum CodeRushStateCause { Unknown, Host, User, AutoStart, Manual, Command }
 	#endregion
 }

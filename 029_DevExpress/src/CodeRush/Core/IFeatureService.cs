@@ -1,7 +1,7 @@
 using DevExpress.CodeRush.Common;
 
 namespace DevExpress.CodeRush.Core {
-	public enum IDEState : byte { Unknown, Up, StartingUp, ShuttingDown }
+	public enum IDEState : byte { Unknown, Up, StartingUp, ShuttingDown, Loading, Interactive, Design, SolutionLoaded }
 
 	#region IFeatureService Interface
 	/// <summary>

@@ -4,6 +4,8 @@ namespace DevExpress.CodeRush.Core {
   /// </summary>
   public enum ToolbalTarget {
     Editor,
-    All
+    All,
+    None,
+    Solution
   }
 }

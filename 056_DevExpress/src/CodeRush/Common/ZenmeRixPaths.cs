@@ -5,6 +5,17 @@ using Microsoft.Win32;
 namespace DevExpress.CodeRush.Common
 {
 	/// <summary>
+	/// Which kind of folder of a product ZenmeRixPaths.GetPath gives: its plug-ins (roaming, under
+	/// the user folder), its product modules (local) or its controls.
+	/// </summary>
+	public enum PathType
+	{
+		WindowsAppDataRoamingPreferred,
+		WindowsAppDataLocalPreferred,
+		Controls
+	}
+
+	/// <summary>
 	/// The folders the product keeps its per-user data in. One shared instance is created on the
 	/// first GetInstance call. The user folder is "CodeRush for VS .NET\{major}.{minor}" under the
 	/// user's application data; the solution cache lives in its "SolutionCache" folder unless the
@@ -19,7 +30,10 @@ namespace DevExpress.CodeRush.Common
 		const string STR_SettingsFolder = "Settings";
 		const string STR_InstallFolder = "InstallFolder";
 
+		const string STR_EngineName = "ZenmeRix";
+
 		static ZenmeRixPaths _Instance;
+		string _SchemeName = string.Empty;
 		string _UserPath;
 		string _CacheStorageRoot;
 
@@ -90,7 +104,11 @@ namespace DevExpress.CodeRush.Common
 		/// </summary>
 		public string SettingsPreferredPath
 		{
-			get { return Path.Combine(UserPath, STR_SettingsFolder); }
+			get
+			{
+				string settings = Path.Combine(UserPath, STR_SettingsFolder);
+				return string.IsNullOrEmpty(_SchemeName) ? settings : Path.Combine(Path.Combine(settings, "Schemes"), _SchemeName);
+			}
 		}
 
 		/// <summary>
@@ -125,6 +143,160 @@ namespace DevExpress.CodeRush.Common
 		{
 			string userFile = GetSettingsWritePath(relativePath);
 			return File.Exists(userFile) ? userFile : GetInstalledFilePath(relativePath);
+		}
+
+		/// <summary>
+		/// Moves the user folder (settings, plug-ins, logs) to the given folder.
+		/// </summary>
+		public void UpdateUserPath(string path)
+		{
+			_UserPath = path;
+			_CacheStorageRoot = null;
+		}
+
+		/// <summary>
+		/// The user folder the registry names in place of the default one, if any.
+		/// </summary>
+		public string UserOverridePath
+		{
+			get { return ReadValue("UserOverridePath") as string; }
+		}
+
+		/// <summary>
+		/// A folder of the named product ("ZenmeRix" is the engine itself) under the user folder.
+		/// </summary>
+		public string GetPath(string productName, PathType pathType)
+		{
+			string root = string.Equals(productName, STR_EngineName, StringComparison.OrdinalIgnoreCase) ? UserPath : Path.Combine(UserPath, productName);
+			switch (pathType)
+			{
+				case PathType.WindowsAppDataLocalPreferred:
+					return Path.Combine(root, "ProductModules");
+				case PathType.Controls:
+					return Path.Combine(root, "Controls");
+				default:
+					return Path.Combine(root, "PlugIns");
+			}
+		}
+
+		/// <summary>
+		/// The products installed beside the engine: the subkeys of the registry's Products key.
+		/// </summary>
+		public string[] GetInstalledProducts()
+		{
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(STR_RegistryRoot + @"\Products"))
+				return key == null ? new string[0] : key.GetSubKeyNames();
+		}
+
+		public string PlugInsPath
+		{
+			get { return GetPath(STR_EngineName, PathType.WindowsAppDataRoamingPreferred); }
+		}
+
+		/// <summary>
+		/// The plug-ins shipped with the engine, in its install folder.
+		/// </summary>
+		public string SystemPlugInsPath
+		{
+			get { return Path.Combine(InstallPath, "SystemPlugIns"); }
+		}
+
+		public string CommunityPlugInsPath
+		{
+			get { return Path.Combine(Path.Combine(UserPath, "Community"), "PlugIns"); }
+		}
+
+		public string CommunitySystemPath
+		{
+			get { return Path.Combine(Path.Combine(UserPath, "Community"), "System"); }
+		}
+
+		/// <summary>
+		/// The community folders of this session: the registry may point them elsewhere.
+		/// </summary>
+		public string SeanceCommunityPlugInsPath
+		{
+			get { return (ReadValue("CommunityPlugInsPath") as string) ?? CommunityPlugInsPath; }
+		}
+
+		public string SeanceCommunitySystemPath
+		{
+			get { return (ReadValue("CommunitySystemPath") as string) ?? CommunitySystemPath; }
+		}
+
+		/// <summary>
+		/// Whether the plug-in files are read ahead on a background thread.
+		/// </summary>
+		public bool UseAsyncLoading
+		{
+			get { return ReadFlag("UseAsyncLoading"); }
+		}
+
+		/// <summary>
+		/// Whether closing by the user is remembered, so the next start doesn't load automatically.
+		/// </summary>
+		public bool RememberLoadStatus
+		{
+			get { return ReadFlag("RememberLoadStatus"); }
+		}
+
+		public void SetLoadManuallyValue(bool value)
+		{
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(STR_RegistryRoot))
+				key.SetValue("LoadManually", value ? 1 : 0, RegistryValueKind.DWord);
+		}
+
+		/// <summary>
+		/// The settings scheme the registry names; an empty name is the default settings.
+		/// </summary>
+		public string OptionsSchemeName
+		{
+			get { return (ReadValue("OptionsScheme") as string) ?? string.Empty; }
+		}
+
+		/// <summary>
+		/// Settings of a named scheme are kept in its own folder under the user's settings.
+		/// </summary>
+		public void SetCurrentScheme(string schemeName)
+		{
+			_SchemeName = schemeName;
+		}
+
+		public string LogPath
+		{
+			get { return Path.Combine(UserPath, "Logs"); }
+		}
+
+		public string GetLogFilePath(string baseFileName)
+		{
+			return Path.Combine(LogPath, baseFileName + ".xml");
+		}
+
+		/// <summary>
+		/// Makes the log folder, and keeps the previous log of that name as its ".old" copy.
+		/// </summary>
+		public void PrepareLogFile(string baseFileName)
+		{
+			Directory.CreateDirectory(LogPath);
+			string fileName = GetLogFilePath(baseFileName);
+			if (!File.Exists(fileName))
+				return;
+			string oldFileName = Path.Combine(LogPath, baseFileName + ".old.xml");
+			if (File.Exists(oldFileName))
+				File.Delete(oldFileName);
+			File.Move(fileName, oldFileName);
+		}
+
+		static object ReadValue(string name)
+		{
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(STR_RegistryRoot))
+				return key == null ? null : key.GetValue(name);
+		}
+
+		static bool ReadFlag(string name)
+		{
+			object value = ReadValue(name);
+			return value is int && (int)value == 1;
 		}
 
 		static string ReadCacheStoragePathFromRegistry()

@@ -7,6 +7,14 @@ namespace DevExpress.ZenmeRix.Win32 {
 	public class HighResolutionTimer {
 		readonly Stopwatch _Watch = new Stopwatch();
 
+		public HighResolutionTimer() {
+		}
+		public void Start() {
+			_Watch.Start();
+		}
+		public override string ToString() {
+			return Duration.ToString("0.######") + " s";
+		}
 		public HighResolutionTimer(bool start) {
 			if(start)
 				_Watch.Start();

@@ -9,6 +9,27 @@ namespace DevExpress.CodeRush.Common {
 	/// </summary>
 	public static class ProductIds {
 		public static readonly Guid RefactorForCSharp = new Guid("5d0c4c38-8f7b-4a55-9d8e-2f3b6a1c7e41");
+		/// <summary>The engine itself, which is always installed.</summary>
+		public static readonly Guid ZenmeRix = new Guid("0b7e0d8e-3c2a-4f0e-9a51-6d1f2c4b8a10");
+	}
+
+	/// <summary>
+	/// Messages the licensing tool is started with.
+	/// </summary>
+	public enum DxLicensingMessages {
+		codeRushV3GlobalLicenseRequired = 1
+	}
+
+	/// <summary>
+	/// An installed product: the engine, or a product whose module is loaded.
+	/// </summary>
+	public class ZenmeRixProduct {
+		public ZenmeRixProduct(Guid id, string name) {
+			ID = id;
+			Name = name;
+		}
+		public Guid ID { get; private set; }
+		public string Name { get; private set; }
 	}
 
 	/// <summary>
@@ -40,6 +61,19 @@ namespace DevExpress.CodeRush.Common {
 		}
 		public abstract Guid ID { get; }
 		public abstract string Name { get; }
+		/// <summary>
+		/// The evaluation period a module states; none (MinValue) unless the module gives one.
+		/// </summary>
+		public virtual DateTime StartDate { get { return DateTime.MinValue; } }
+		public virtual DateTime ExpirationDate { get { return DateTime.MinValue; } }
+		public bool Expires { get { return ExpirationDate != DateTime.MinValue; } }
+		public virtual string UpdateURL { get { return string.Empty; } }
+		public string GetUpdateUrl() {
+			return UpdateURL;
+		}
+		public string GetUpdateUrlText() {
+			return string.IsNullOrEmpty(UpdateURL) ? string.Empty : "Order " + Name;
+		}
 	}
 
 	/// <summary>
@@ -110,6 +144,127 @@ namespace DevExpress.CodeRush.Common {
 		/// product's licence provider, which is not in this tree (no licence server or key can be
 		/// had here): a claimed extension is always refused.
 		/// </summary>
+		public static bool CanLoadExtension(string name, string productModuleKey) {
+			if (!string.IsNullOrEmpty(productModuleKey))
+				return false;
+			foreach (ProductModule module in ProductModules)
+				if (module.Owns(null, name))
+					return false;
+			return true;
+		}
+		/// <summary>
+		/// Registers the products whose modules are loaded as installed.
+		/// </summary>
+		public static void Initialize() {
+			foreach (ProductModule module in ProductModules)
+				lock(_LoadedProducts)
+					if (!_LoadedProducts.Contains(module.ID))
+						_LoadedProducts.Add(module.ID);
+		}
+		/// <summary>
+		/// Forgets the installed products and modules; the loader calls it when it unloads.
+		/// </summary>
+		public static void ClearStaticCollections() {
+			lock(_LoadedProducts)
+				_LoadedProducts.Clear();
+			lock(_Modules) {
+				_Modules.Clear();
+				_ScannedAssemblies.Clear();
+			}
+		}
+		/// <summary>
+		/// The engine and every installed product.
+		/// </summary>
+		public static ZenmeRixProduct[] Products {
+			get {
+				List<ZenmeRixProduct> products = new List<ZenmeRixProduct>();
+				products.Add(new ZenmeRixProduct(ProductIds.ZenmeRix, "ZenmeRix"));
+				foreach (ProductModule module in ProductModules)
+					if (IsProductLoaded(module.ID))
+						products.Add(new ZenmeRixProduct(module.ID, module.Name));
+				return products.ToArray();
+			}
+		}
+		/// <summary>
+		/// Whether the assembly carries a strong name (product modules are signed).
+		/// </summary>
+		public static bool IsSignedPlugIn(Assembly assembly) {
+			if (assembly == null)
+				return false;
+			byte[] token = assembly.GetName().GetPublicKeyToken();
+			return token != null && token.Length > 0;
+		}
+		/// <summary>
+		/// The module of the product that claims the plug-in file, or null.
+		/// </summary>
+		public static ProductModule GetProductModule(string fullPath) {
+			string fileName = Path.GetFileName(fullPath);
+			foreach (ProductModule module in ProductModules)
+				if (module.Owns(fileName, null))
+					return module;
+			return null;
+		}
+		/// <summary>
+		/// The name of the product module that claims the assembly, or an empty string.
+		/// </summary>
+		public static string GetProductModuleKey(Assembly assembly) {
+			if (assembly == null || assembly.IsDynamic || string.IsNullOrEmpty(assembly.Location))
+				return string.Empty;
+			ProductModule module = GetProductModule(assembly.Location);
+			return module == null ? string.Empty : module.Name;
+		}
+		/// <summary>
+		/// A plug-in file that a product claims needs that product's licence, which is not in this
+		/// tree: it is refused, as CanLoadExtension refuses a claimed extension.
+		/// </summary>
+		public static bool CanLoadPlugIn(Assembly assembly, string path) {
+			return GetProductModule(path) == null;
+		}
+		/// <summary>
+		/// A file a product claims has no evaluation period here (its licence provider is not in
+		/// this tree) and counts as expired; a file no product claims isn't evaluated.
+		/// </summary>
+		public static EvaluationStatus GetEvaluationStatus(string fullPath) {
+			return GetProductModule(fullPath) != null ? EvaluationStatus.Expired : EvaluationStatus.NotEvaluated;
+		}
+		/// <summary>
+		/// The status of an evaluation period by today's date; no dates, no evaluation.
+		/// </summary>
+		public static EvaluationStatus GetEvaluationStatus(DateTime startDate, DateTime expirationDate) {
+			if (startDate == DateTime.MinValue && expirationDate == DateTime.MinValue)
+				return EvaluationStatus.NotEvaluated;
+			DateTime today = DateTime.Today;
+			if (startDate != DateTime.MinValue && today < startDate.Date)
+				return EvaluationStatus.Future;
+			if (expirationDate != DateTime.MinValue && today > expirationDate.Date)
+				return EvaluationStatus.Expired;
+			return EvaluationStatus.Evaluation;
+		}
+		/// <summary>
+		/// Whether a product's evaluation has an end but no start yet, so the user is asked to
+		/// start the trial or register.
+		/// </summary>
+		public static bool WaitingForTrialDates {
+			get {
+				foreach (ProductModule module in ProductModules)
+					if (module.Expires && module.StartDate == DateTime.MinValue)
+						return true;
+				return false;
+			}
+		}
+		/// <summary>
+		/// After the trial dialog: the modules are read again, so their dates are current.
+		/// </summary>
+		public static void UpdateEvalDates() {
+			lock(_Modules) {
+				_Modules.Clear();
+				_ScannedAssemblies.Clear();
+			}
+		}
+		public static void UpdateTrialStatus() {
+			UpdateEvalDates();
+			Initialize();
+		}
 		public static bool CanLoadExtension(Assembly callingAssembly, object extension, string name) {
 			Assembly assembly = callingAssembly ?? (extension != null ? extension.GetType().Assembly : null);
 			string fileName = assembly == null || assembly.IsDynamic ? null : Path.GetFileName(assembly.Location);

@@ -39,6 +39,20 @@ namespace DevExpress.CodeRush.Diagnostics {
 			if (_LogToDisk)
 				DiskLogManager.SendLine(category, message);
 		}
+		/// <summary>
+		/// Writes the kept messages to an XML file, one "message" element each.
+		/// </summary>
+		public static void SaveToXmlFile(string fileName) {
+			using (System.Xml.XmlTextWriter writer = new System.Xml.XmlTextWriter(fileName, System.Text.Encoding.UTF8)) {
+				writer.Formatting = System.Xml.Formatting.Indented;
+				writer.WriteStartDocument();
+				writer.WriteStartElement("log");
+				foreach (string message in GetMessages())
+					writer.WriteElementString("message", message);
+				writer.WriteEndElement();
+				writer.WriteEndDocument();
+			}
+		}
 		static void Trim() {
 			while (_Messages.Count > _Capacity)
 				_Messages.Dequeue();

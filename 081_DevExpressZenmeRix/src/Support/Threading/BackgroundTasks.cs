@@ -238,6 +238,9 @@ namespace DevExpress.ZenmeRix.Threading {
 			foreach (BackgroundTaskBase task in tasks)
 				EnqueueTask(task);
 		}
+		public void EnqueueTask(Action action) {
+			EnqueueTask(new ActionTask<Action>(a => a(), action));
+		}
 		public void EnqueueTask<T>(Action<T> action, T argument) {
 			EnqueueTask(new ActionTask<T>(action, argument));
 		}

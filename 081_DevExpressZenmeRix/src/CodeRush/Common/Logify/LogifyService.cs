@@ -8,6 +8,7 @@ namespace DevExpress.CodeRush.Common.Logify
 	public static class LogifyService
 	{
 		static bool _Started;
+		static bool? _CanSendData;
 
 		public static void Start()
 		{
@@ -20,6 +21,17 @@ namespace DevExpress.CodeRush.Common.Logify
 			Trace.WriteLine("Error report: " + exception.GetType().FullName + ": " + exception.Message, "Logify");
 			foreach (Tuple<string, string> item in data)
 				Trace.WriteLine(item.Item1 + " = " + item.Item2, "Logify");
+		}
+		/// <summary>
+		/// Whether the user has answered if reports may be sent.
+		/// </summary>
+		public static bool ContainsSendData()
+		{
+			return _CanSendData.HasValue;
+		}
+		public static void WriteCanSendData(bool canSend)
+		{
+			_CanSendData = canSend;
 		}
 		public static void Send(Exception exception, string key, string value)
 		{
