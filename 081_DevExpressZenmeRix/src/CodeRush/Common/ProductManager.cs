@@ -120,11 +120,27 @@ namespace DevExpress.CodeRush.Common {
 							types = e.Types;
 						}
 						foreach (Type type in types)
-							if (type != null && !type.IsAbstract && typeof(ProductModule).IsAssignableFrom(type) && !_Modules.ContainsKey(type))
+							if (IsProductModuleType(type) && !_Modules.ContainsKey(type))
 								_Modules[type] = (ProductModule)Activator.CreateInstance(type, true);
 					}
 					return new List<ProductModule>(_Modules.Values).ToArray();
 				}
+			}
+		}
+
+		/// <summary>
+		/// A type of an assembly whose own references can't all be loaded here (the IDE's UI
+		/// assemblies) may fail to load: such a type is no product module.
+		/// </summary>
+		static bool IsProductModuleType(Type type) {
+			try {
+				return type != null && !type.IsAbstract && typeof(ProductModule).IsAssignableFrom(type);
+			}
+			catch (TypeLoadException) {
+				return false;
+			}
+			catch (IOException) {
+				return false;
 			}
 		}
 
