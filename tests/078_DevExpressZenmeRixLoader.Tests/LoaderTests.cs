@@ -53,7 +53,6 @@ namespace LoaderTests {
 	public class LoaderTests : IDisposable {
 		static readonly string Home = Path.Combine(Path.GetTempPath(), "078tests-" + Guid.NewGuid().ToString("N"));
 		static readonly DTE Dte = (DTE)new IdeDouble(typeof(DTE)).GetTransparentProxy();
-		readonly LoaderEngine _Engine;
 
 		// A plug-in as the designer writes it (StandardPlugIn's shared images are not in the first
 		// commit): its InitializeComponent ends with EndInit, which initializes it. It counts its
@@ -73,7 +72,10 @@ public class ProbePlugIn : Component, IPlugIn, ISupportInitialize {{
 	static void Count(string key) {{
 		AppDomain.CurrentDomain.SetData(key, (int)(AppDomain.CurrentDomain.GetData(key) ?? 0) + 1);
 	}}
-	public void InitializePlugIn() {{ Count(""{0}""); }}
+	public void InitializePlugIn() {{
+		Count(""{0}"");
+		DevExpress.CodeRush.Core.CodeRush.LoaderEngine.RegisterDemandableItem(DemandType.Service, ""{0}Service"");
+	}}
 	public void FinalizePlugIn() {{ Count(""{0}.final""); }}
 }}";
 
@@ -91,7 +93,7 @@ public class ProbePlugIn : Component, IPlugIn, ISupportInitialize {{
 				MetadataReference.CreateFromFile(typeof(object).Assembly.Location),
 				MetadataReference.CreateFromFile(typeof(System.ComponentModel.Component).Assembly.Location),
 			};
-			foreach (string file in new[] { "DevExpress.CodeRush.Core.dll" })
+			foreach (string file in new[] { "DevExpress.CodeRush.Core.dll", "DevExpressZenmeRix.dll" })
 				refs.Add(MetadataReference.CreateFromFile(Path.Combine(dir, file)));
 			CSharpCompilation compilation = CSharpCompilation.Create(name, new[] { CSharpSyntaxTree.ParseText(source) }, refs,
 				new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
@@ -102,9 +104,18 @@ public class ProbePlugIn : Component, IPlugIn, ISupportInitialize {{
 			return path;
 		}
 
+		LoaderEngine _Engine;
+
 		public LoaderTests() {
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, "config"));
 			ZenmeRixPaths.GetInstance().UpdateUserPath(Path.Combine(Home, "user"));
+			Start();
+		}
+
+		/// <summary>
+		/// Starts the core and the loader engine as ZenmeRixLoader does, over the IDE double.
+		/// </summary>
+		void Start() {
 			if (!EventNexus.IsStarted)
 				EventNexus.Start(Dte);
 			EventNexus.Lock();
@@ -120,12 +131,16 @@ public class ProbePlugIn : Component, IPlugIn, ISupportInitialize {{
 			CodeRush.RegisterLoaderEngine(_Engine);
 		}
 
-		public void Dispose() {
+		void Stop() {
 			_Engine.UnloadAll();
 			if (EventNexus.IsStarted)
 				EventNexus.Stop();
 			CodeRush.FinalizeZenmeRix(Extensibility.ext_DisconnectMode.ext_dm_HostShutdown);
 			CodeRush.UnregisterLoaderEngine();
+		}
+
+		public void Dispose() {
+			Stop();
 			if (Directory.Exists(Home))
 				Directory.Delete(Home, true);
 		}
@@ -148,6 +163,24 @@ public class ProbePlugIn : Component, IPlugIn, ISupportInitialize {{
 
 			_Engine.UnloadAll();
 			Assert.Equal(1, AppDomain.CurrentDomain.GetData("Probe1.final"));
+		}
+
+		[Fact]
+		public void APlugInProfiledToLoadOnDemandLoadsWhenItsServiceIsDemanded() {
+			BuildPlugIn(ZenmeRixPaths.GetInstance().PlugInsPath, "Lazy");
+			((ILoaderEngine)_Engine).RefreshPluginAssemblyCollections();
+			_Engine.StartUp();
+			Find(((ILoaderEngine)_Engine).PlugIns, "Lazy").LoadType = PlugInLoadType.OnDemand;
+			Stop();
+			Start();
+			_Engine.StartUp();
+
+			PlugInAssembly lazy = Find(((ILoaderEngine)_Engine).PlugIns, "Lazy");
+			Assert.False(lazy.Loaded);
+			Assert.Equal(DemandResult.Missing, _Engine.DemandService("OtherService"));
+			_Engine.DemandService("LazyService");
+			Assert.True(lazy.Loaded);
+			Assert.Equal(2, AppDomain.CurrentDomain.GetData("Lazy"));
 		}
 
 		[Fact]
