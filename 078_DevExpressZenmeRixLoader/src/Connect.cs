@@ -1,31 +1,44 @@
 using System;
 
 namespace DevExpress.ZenmeRix.Loader {
+	public class LoadingEventArgs : EventArgs { }
+	public class LoadedEventArgs : EventArgs { }
+	public class UnloadingEventArgs : EventArgs { }
+	public class UnloadedEventArgs : EventArgs { }
+	public delegate void LoadingEventHandler(LoadingEventArgs ea);
+	public delegate void LoadedEventHandler(LoadedEventArgs ea);
+	public delegate void UnloadingEventHandler(UnloadingEventArgs ea);
+	public delegate void UnloadedEventHandler(UnloadedEventArgs ea);
+
 	/// <summary>
 	/// The platform's connection to the IDE: ZenmeRixLoader reports each step of loading and
 	/// unloading here, and the package that started the loader listens.
 	/// </summary>
 	public static class Connect {
-		public static event EventHandler Loading;
-		public static event EventHandler Loaded;
-		public static event EventHandler Unloading;
-		public static event EventHandler Unloaded;
+		public static event LoadingEventHandler Loading;
+		public static event LoadedEventHandler Loaded;
+		public static event UnloadingEventHandler Unloading;
+		public static event UnloadedEventHandler Unloaded;
 
-		static void Raise(EventHandler handler) {
-			if (handler != null)
-				handler(null, EventArgs.Empty);
-		}
 		public static void OnLoading() {
-			Raise(Loading);
+			LoadingEventHandler handler = Loading;
+			if (handler != null)
+				handler(new LoadingEventArgs());
 		}
 		public static void OnLoaded() {
-			Raise(Loaded);
+			LoadedEventHandler handler = Loaded;
+			if (handler != null)
+				handler(new LoadedEventArgs());
 		}
 		public static void OnUnloading() {
-			Raise(Unloading);
+			UnloadingEventHandler handler = Unloading;
+			if (handler != null)
+				handler(new UnloadingEventArgs());
 		}
 		public static void OnUnloaded() {
-			Raise(Unloaded);
+			UnloadedEventHandler handler = Unloaded;
+			if (handler != null)
+				handler(new UnloadedEventArgs());
 		}
 	}
 

@@ -240,6 +240,14 @@ namespace DevExpress.CodeRush.Common
 			get { return ReadFlag("RememberLoadStatus"); }
 		}
 
+		/// <summary>
+		/// Whether the user closed the product last time, so it isn't loaded automatically.
+		/// </summary>
+		public bool LoadManually
+		{
+			get { return ReadFlag("LoadManually"); }
+		}
+
 		public void SetLoadManuallyValue(bool value)
 		{
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(STR_RegistryRoot))
