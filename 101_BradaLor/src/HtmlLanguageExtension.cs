@@ -1,7 +1,5 @@
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.Cs;
 using DevExpress.CodeRush.StructuralParser.Html;
-using DevExpress.CodeRush.StructuralParser.Vb;
 using DevExpress.CodeRush.StructuralParser.Xml;
 
 namespace BradaLor

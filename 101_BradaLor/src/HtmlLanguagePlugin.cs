@@ -6,7 +6,7 @@ namespace BradaLor {
     using DevExpress.CodeRush.StructuralParser.Xml;
     using DevExpress.CodeRush.PlugInCore;
     using DevExpress.CodeRush.StructuralParser.Html;
-    using DevExpress.CodeRush.VSCore.Manager;
+    using static DevExpress.CodeRush.VSCore.Manager;
 
     public class HtmlLanguagePlugin : StandardPlugIn {
         // ZenmeRix-generated code...
@@ -688,7 +688,7 @@ namespace BradaLor {
         }
 
         private void leAspHtml_GetElementBuilder(ref ElementBuilder builder) {
-            builder = ElementBuilderFactory.CreateElementBuilder(ParserLanguageID.Html);
+            builder = ElementBuilderFactory.CreateElementBuilder();
         }
         #endregion
 
@@ -712,13 +712,13 @@ namespace BradaLor {
 
         #region lePureHtml
         private void lePureHtml_GetElementBuilder(ref ElementBuilder builder) {
-            builder = ElementBuilderFactory.CreateElementBuilder(ParserLanguageID.Html);
+            builder = ElementBuilderFactory.CreateElementBuilder();
         }
         #endregion
 
         #region leCSS
         private void leCSS_GetElementBuilder(ref ElementBuilder builder) {
-            builder = ElementBuilderFactory.CreateElementBuilder(ParserLanguageID.CSS);
+            builder = ElementBuilderFactory.CreateElementBuilder();
         }
         #endregion
         #region lePureHtml
@@ -897,7 +897,7 @@ namespace BradaLor {
         /// Self-closing and single-line elements give an empty range.
         /// </summary>
         private SourceRange lngExtXAML_GetLanguageElementCollapsibleRange(LanguageElement element) {
-            var xmlElement = element as XmlElement;
+            var xmlElement = element as XmlNode;
             if(xmlElement == null || xmlElement.NameRange.IsEmpty)
                 return SourceRange.Empty;
             var htmlElement = xmlElement as HtmlElement;
@@ -913,7 +913,7 @@ namespace BradaLor {
         }
 
         private bool lngExtXAML_GetLanguageElementIsCollapsible(LanguageElement element) {
-            var xmlElement = element as XmlElement;
+            var xmlElement = element as XmlNode;
             if(xmlElement == null || xmlElement.NameRange.IsEmpty)
                 return false;
             var htmlElement = xmlElement as HtmlElement;

@@ -4,6 +4,9 @@ using DevExpress.CodeRush.Core;
 using System.Xml;
 using System.Collections.Generic;
 using System.IO;
+using Project = EnvDTE.Project;
+using XmlNode = System.Xml.XmlNode;
+using XmlAttribute = System.Xml.XmlAttribute;
 
 namespace BradaLor {
 	public class HtmlProjectLoader : ProjectLoaderBase {
@@ -165,7 +168,7 @@ namespace BradaLor {
 				projectElement.HasProjectFile = false;
 				ReloadOptions(projectElement, project);
 			} catch(System.Exception ex) {
-				DevExpress.CodeRush.Diagnostics.Log.SendException(ex);
+				DevExpress.CodeRush.Diagnostics.Core.Log.SendException(ex);
 			}
 			return projectElement;
 		}

@@ -9,12 +9,7 @@ using DevExpress.CodeRush.Extensions;
 using System.Windows.Forms;
 using DevExpress.CodeRush.StructuralParser.Xml;
 using DevExpress.CodeRush.StructuralParser.Html;
-using DevExpress.CodeRush.PlugInCore.Script;
 using DevExpress.CodeRush.Diagnostics;
-using DevExpress.ZenmeRix.Parser;
-using VS = DevExpress.CodeRush.Core.VisualStudioIntegration;
-using VisualStudioIntegration = DevExpress.CodeRush.Core.VisualStudioIntegration;
-using DevExpress.Util.Helpers;
 #endregion
 namespace DX_XmlLanguage {
     /// <summary>
@@ -181,7 +176,7 @@ namespace DX_XmlLanguage {
         /// The XML extension builds elements with the HTML language ID.
         /// </summary>
         private void lngExtXml_GetElementBuilder(ref ElementBuilder builder) {
-            builder = ElementBuilderFactory.CreateElementBuilder(ParserLanguageID.HTML);
+            builder = ElementBuilderFactory.CreateElementBuilder();
         }
 
         private void leInternalHtml_GetParser(ref ParserBase parser) {

@@ -19,13 +19,19 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	public static class TokenCategoryHelperFactory
 	{
-		/// <summary>The helper of C# or Visual Basic (read by Roslyn's lexers); null for other languages.</summary>
+		/// <summary>The helper of C# or Visual Basic (read by Roslyn's lexers), HTML, XML or CSS; null for other languages.</summary>
 		public static ITokenCategoryHelper CreateHelper(ParserLanguageID languageID)
 		{
 			if (languageID == ParserLanguageID.CSharp)
 				return new RoslynTokenCategoryHelper(false);
 			if (languageID == ParserLanguageID.VisualBasic)
 				return new RoslynTokenCategoryHelper(true);
+			if (languageID == ParserLanguageID.Html)
+				return new Html.HtmlTokensCategoryHelper();
+			if (languageID == ParserLanguageID.Xml || languageID == ParserLanguageID.Xaml)
+				return new Xml.XmlTokensCategoryHelper();
+			if (languageID == ParserLanguageID.Css)
+				return new Css.CssTokensCategoryHelper();
 			return null;
 		}
 	}

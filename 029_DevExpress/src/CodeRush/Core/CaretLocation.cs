@@ -14,7 +14,18 @@ namespace DevExpress.CodeRush.Core {
 		InMethod,
 		InClass,
 		InDirective,
-		Unknown
+		Unknown,
+		// The names the language plug-ins (JavaScript, HTML) and contexts use: in code outside
+		// strings and comments, no location of the language's own, inside a quoted attribute that
+		// holds server code, and the names of locations listed above.
+		Code,
+		Default,
+		OpenCodeEmbedding,
+		String = InStringQuotes,
+		Comment = InSingleLineComment,
+		BlockComment = InEmbeddedComment1,
+		Doc = InDocComment,
+		PreProcessorDirective = InDirective
 	}
 	#endregion
 }

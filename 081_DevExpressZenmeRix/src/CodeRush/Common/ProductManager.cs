@@ -86,11 +86,22 @@ namespace DevExpress.CodeRush.Common {
 							types = e.Types;
 						}
 						foreach (Type type in types)
-							if (type != null && !type.IsAbstract && typeof(ProductModule).IsAssignableFrom(type) && !_Modules.ContainsKey(type))
+							if (type != null && !type.IsAbstract && IsProductModule(type) && !_Modules.ContainsKey(type))
 								_Modules[type] = (ProductModule)Activator.CreateInstance(type, true);
 					}
 					return new List<ProductModule>(_Modules.Values).ToArray();
 				}
+			}
+		}
+
+		// A type whose fields' types can't be loaded (such as the IDE's WPF types where there is
+		// no WPF) is no product module.
+		static bool IsProductModule(Type type) {
+			try {
+				return typeof(ProductModule).IsAssignableFrom(type);
+			}
+			catch (TypeLoadException) {
+				return false;
 			}
 		}
 
