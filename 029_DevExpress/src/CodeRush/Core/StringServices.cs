@@ -18,13 +18,15 @@ namespace DevExpress.CodeRush.Core
         const string STR_DefaultLineTerminator = "\r\n";
 
         /// <summary>
-        /// Where one line terminator of a text starts and how many characters it has.
+        /// Where one line terminator of a text starts and how many characters it has; callers read
+        /// it as a TagText (StartIndex and EndIndex are its first and last character).
         /// </summary>
-        internal sealed class TerminatorPosition
+        internal sealed class TerminatorPosition : DevExpress.CodeRush.Text.TagText
         {
             public readonly int Index;
             public readonly int Length;
-            public TerminatorPosition(int index, int length)
+            public TerminatorPosition(string text, int index, int length)
+                : base(index, index + length - 1, text.Substring(index, length))
             {
                 Index = index;
                 Length = length;
@@ -80,7 +82,7 @@ namespace DevExpress.CodeRush.Core
                 int length = TerminatorLengthAt(text, index);
                 if (length > 0)
                 {
-                    result.Add(new TerminatorPosition(index, length));
+                    result.Add(new TerminatorPosition(text, index, length));
                     index += length;
                 }
                 else
@@ -96,20 +98,34 @@ namespace DevExpress.CodeRush.Core
         {
             ArrayList terminators = string.IsNullOrEmpty(text) ? null : GetLineTerminators(text);
             if (terminators == null || terminators.Count == 0)
-                return LineTerminator.CarriageReturnLineFeed;
+                return StructuralParser.LineTerminator.CarriageReturnLineFeed;
             TerminatorPosition first = (TerminatorPosition)terminators[0];
             if (first.Length == 2)
-                return LineTerminator.CarriageReturnLineFeed;
-            return text[first.Index] == '\n' ? LineTerminator.LineFeed : LineTerminator.CarriageReturn;
+                return StructuralParser.LineTerminator.CarriageReturnLineFeed;
+            return text[first.Index] == '\n' ? StructuralParser.LineTerminator.LineFeed : StructuralParser.LineTerminator.CarriageReturn;
+        }
+
+        /// <summary>
+        /// The line terminator text of the active document (the first terminator in its text), or
+        /// "\r\n" when there is no active document or it has no line break yet.
+        /// </summary>
+        public string LineTerminator
+        {
+            get
+            {
+                TextDocument document = CodeRush.Documents.ActiveTextDocument;
+                string text = document == null ? null : document.Text;
+                return string.IsNullOrEmpty(text) ? STR_DefaultLineTerminator : GetLineTerminatorText(GuessLineTerminator(text));
+            }
         }
 
         public string GetLineTerminatorText(LineTerminator terminator)
         {
             switch (terminator)
             {
-                case LineTerminator.LineFeed:
+                case StructuralParser.LineTerminator.LineFeed:
                     return "\n";
-                case LineTerminator.CarriageReturn:
+                case StructuralParser.LineTerminator.CarriageReturn:
                     return "\r";
                 default:
                     return STR_DefaultLineTerminator;
@@ -204,7 +220,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         public string JoinLines(IEnumerable lines)
         {
-            return JoinLines(lines, LineTerminator.CarriageReturnLineFeed, false);
+            return JoinLines(lines, StructuralParser.LineTerminator.CarriageReturnLineFeed, false);
         }
 
         /// <summary>
@@ -315,11 +331,13 @@ namespace DevExpress.CodeRush.Core
         }
 
         /// <summary>
-        /// The characters from start up to (not including) end.
+        /// The characters from start to end, both included (as the line readers and the text
+        /// buffer's Center ask: a line ends one character before its terminator); an end before
+        /// start gives an empty string.
         /// </summary>
         public string GetSubstring(string text, int start, int end)
         {
-            return text.Substring(start, end - start);
+            return end < start ? string.Empty : text.Substring(start, end - start + 1);
         }
 
         /// <summary>
