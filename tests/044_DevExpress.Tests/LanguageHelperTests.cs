@@ -17,7 +17,7 @@ namespace StructuralParser.Tests
 				tokens.Select(helper.GetTokenCategory));
 			Token name = tokens[6];
 			Assert.Equal(new[] { 2, 1, 2, 5 }, new[] { name.Line, name.Column, name.EndLine, name.EndColumn });
-			Assert.Null(TokenCategoryHelperFactory.CreateHelper(ParserLanguageID.Css));
+			Assert.Null(TokenCategoryHelperFactory.CreateHelper(ParserLanguageID.C_Cpp));
 		}
 
 		[Fact]
