@@ -15,6 +15,15 @@ namespace StructuralParser.Tests
 		}
 
 		[Fact]
+		public void Html_SelfClosingServerTag_LeavesItsParentEndingAtItsCloseTag()
+		{
+			LanguageElement file = new HtmlParser().ParseString("<div>\n<asp:Label ID=\"Title\" runat=\"server\" Text=\"Hi\" />\n</div>");
+			HtmlElement div = Node<HtmlElement>(file, 0);
+			Assert.Equal(new SourceRange(1, 1, 3, 7), div.Range);
+			Assert.Equal(new SourceRange(1, 6, 3, 1), div.InnerRange);
+		}
+
+		[Fact]
 		public void Html_NestedTagsAttributesAndScript_GetTheirRanges()
 		{
 			string page = "<html>\n<body class=\"main\" id=b1>\n<p>Hello <b>world</b></p>\n<script type=\"text/javascript\">\nvar n = 1;\n</script>\n</body>\n</html>";

@@ -112,7 +112,8 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			HtmlElement element = CreateElement(node);
 			parent.AddNode(element);
 			int start = node.StreamPosition;
-			int end = start + node.OuterLength;
+			// HtmlAgilityPack can report an OuterLength past the text (a parent of a self-closing tag with attributes).
+			int end = Math.Min(start + node.OuterLength, _Map.Text.Length);
 			element.SetRange(_Map.GetRange(start, end));
 			element.SetNameRange(_Map.GetRange(start + 1, start + 1 + name.Length));
 			int tagEnd = start + 1 + name.Length;
