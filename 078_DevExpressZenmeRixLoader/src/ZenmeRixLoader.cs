@@ -161,16 +161,8 @@ namespace DevExpress.ZenmeRix.Loader {
                 LoaderEngine CLoaderEngine = new LoaderEngine(CFeedback);
                 CodeRush.RegisterLoaderEngine(CLoaderEngine);
 
-                if (ProductManager.WaitingForTrialDates) {
-                    TrialWelcome dialog = new TrialWelcome();
-                    TrialWindowResult result = dialog.ShowTrialWelcome();
-                    if (result == TrialWindowResult.ContinueTrial) {
-                        DevExpress.CodeRush.Common.ProductManager.UpdateEvalDates();
-                    }
-                    if (result == TrialWindowResult.Register) {
-                        DevExpress.CodeRush.Common.ProductManager.UpdateTrialStatus();
-                    }
-                }
+                if (ProductManager.WaitingForTrialDates)
+                    AskForTrialDates();
 
                 LoadProperties LP = new LoadProperties();
                 LP.WasLoaded = true;
@@ -210,6 +202,22 @@ namespace DevExpress.ZenmeRix.Loader {
                 ExceptionDialog.Show("Unexpected error while loading ZenmeRix", E);
                 // The exception is rethrown after being shown, so the caller sees the failure too.
                 throw;
+            }
+        }
+
+        /// <summary>
+        /// The trial dialog is WPF: kept out of the load's own method, so that the load compiles
+        /// where WPF is missing until the dialog is needed.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static void AskForTrialDates() {
+            TrialWelcome dialog = new TrialWelcome();
+            TrialWindowResult result = dialog.ShowTrialWelcome();
+            if (result == TrialWindowResult.ContinueTrial) {
+                DevExpress.CodeRush.Common.ProductManager.UpdateEvalDates();
+            }
+            if (result == TrialWindowResult.Register) {
+                DevExpress.CodeRush.Common.ProductManager.UpdateTrialStatus();
             }
         }
 
@@ -377,9 +385,10 @@ namespace DevExpress.ZenmeRix.Loader {
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static LoadProperties Load(CodeRushStateCause state) {
-            // The state must be exactly Unloaded plus Initialized, with no other flags set. Any
-            // other combination is logged and the load is refused.
-            if (CodeRush.CurrentState != (CodeRushState.Unloaded | CodeRushState.Initialized)) {
+            // The state must be exactly Unloaded plus Finalized (as at start and after an unload:
+            // the load initializes the core itself), with no other flags set. Any other
+            // combination is logged and the load is refused.
+            if (CodeRush.CurrentState != (CodeRushState.Unloaded | CodeRushState.Finalized)) {
                 Log.SendError("Attempt was made to load the ZenmeRix when it is not unloaded. Current state = {0}", CodeRush.CurrentState);
                 return null;
             }

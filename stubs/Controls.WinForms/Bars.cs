@@ -559,6 +559,13 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public BarAndDockingControllerPropertiesBar PropertiesBar { get; private set; }
 	}
 
+	/// <summary>A component whose controller is the default one that bars and docking follow.</summary>
+	public class DefaultBarAndDockingController : Component {
+		public DefaultBarAndDockingController() { }
+		public DefaultBarAndDockingController(IContainer container) { container.Add(this); }
+		public BarAndDockingController Controller { get { return BarAndDockingController.Default; } }
+	}
+
 	/// <summary>
 	/// Owns the items and bars of a form. Each bar becomes a tool strip in the dock control of its
 	/// side (or on the form itself); a popup menu set for a control opens on its right click.

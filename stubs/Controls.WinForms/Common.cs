@@ -350,6 +350,13 @@ namespace DevExpress.ZenmeRix.Controls.LookAndFeel {
 		UserLookAndFeel LookAndFeel { get; }
 	}
 
+	/// <summary>A component whose look and feel is the default one that controls follow.</summary>
+	public class DefaultLookAndFeel : Component {
+		public DefaultLookAndFeel() { }
+		public DefaultLookAndFeel(IContainer container) { container.Add(this); }
+		public UserLookAndFeel LookAndFeel { get { return UserLookAndFeel.Default; } }
+	}
+
 	public static class LookAndFeelHelper {
 		/// <summary>Colours are the system ones in every style that Windows Forms paints.</summary>
 		public static Color GetSystemColor(UserLookAndFeel lookAndFeel, Color color) { return color; }

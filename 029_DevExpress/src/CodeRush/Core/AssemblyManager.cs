@@ -51,6 +51,35 @@ namespace DevExpress.CodeRush.Core
             }
         }
 
+        static bool _NativeExceptionFilterEnabled;
+
+        /// <summary>
+        /// Logs, at once, an exception that no one handles when it was thrown in one of the
+        /// registered assemblies, before the process goes down.
+        /// </summary>
+        public static void EnableNativeExceptionFilter()
+        {
+            if (_NativeExceptionFilterEnabled)
+                return;
+            _NativeExceptionFilterEnabled = true;
+            AppDomain.CurrentDomain.UnhandledException += LogUnhandledException;
+        }
+
+        static void LogUnhandledException(object sender, UnhandledExceptionEventArgs e)
+        {
+            Exception exception = e.ExceptionObject as Exception;
+            if (exception == null || exception.TargetSite == null)
+                return;
+            Assembly thrownIn = exception.TargetSite.Module.Assembly;
+            lock (_Registered)
+                foreach (ZenmeRixAssembly registered in _Registered)
+                    if (registered.Assembly == thrownIn)
+                    {
+                        DevExpress.CodeRush.Diagnostics.Core.Log.SendExceptionSync(exception);
+                        return;
+                    }
+        }
+
         public static ZenmeRixAssembly[] CoreAssemblies()
         {
             return new ZenmeRixAssembly[] { new ZenmeRixAssembly(typeof(AssemblyManager).Assembly, ZenmeRixAssemblyType.DevExpress) };

@@ -19,6 +19,13 @@ namespace DevExpress.CodeRush.Common {
 			}
 			return string.Empty;
 		}
+		/// <summary>
+		/// The contexts the package configuration in the install folder names; null without one.
+		/// </summary>
+		public string[] GetAutoLoadContexts() {
+			DevExpress.CodeRush.VSCore.PackageConfig config = DevExpress.CodeRush.VSCore.PackageConfig.DeSerialize(GetInstallPath());
+			return config == null || config.AutoLoadContexts == null ? null : config.AutoLoadContexts.ToArray();
+		}
 		public bool Valid {
 			get { return !string.IsNullOrEmpty(GetInstallPath()); }
 		}

@@ -4,5 +4,6 @@ namespace DevExpress.CodeRush.Common {
 	/// </summary>
 	public interface IDXInfoProvider {
 		bool Valid { get; }
+		string[] GetAutoLoadContexts();
 	}
 }

@@ -104,11 +104,19 @@ namespace DevExpress.CodeRush.Common
 		/// </summary>
 		public string SettingsPreferredPath
 		{
-			get
-			{
-				string settings = Path.Combine(UserPath, STR_SettingsFolder);
-				return string.IsNullOrEmpty(_SchemeName) ? settings : Path.Combine(Path.Combine(settings, "Schemes"), _SchemeName);
-			}
+			get { return GetSchemeFolderPath(_SchemeName); }
+		}
+
+		/// <summary>
+		/// The folder of a scheme's settings: the user's settings folder for the default scheme
+		/// (no name or "Default"), else the scheme's own folder under its "Schemes" folder.
+		/// </summary>
+		public string GetSchemeFolderPath(string schemeName)
+		{
+			string settings = Path.Combine(UserPath, STR_SettingsFolder);
+			if (string.IsNullOrEmpty(schemeName) || schemeName == "Default")
+				return settings;
+			return Path.Combine(Path.Combine(settings, "Schemes"), schemeName);
 		}
 
 		/// <summary>
@@ -186,6 +194,27 @@ namespace DevExpress.CodeRush.Common
 		{
 			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(STR_RegistryRoot + @"\Products"))
 				return key == null ? new string[0] : key.GetSubKeyNames();
+		}
+
+		/// <summary>
+		/// Whether a full product (CodeRush or Refactor, beyond the engine and its free edition) is
+		/// installed; that product's own package loads then, so this one doesn't load automatically.
+		/// </summary>
+		public bool IsFullProductsInstalled()
+		{
+			foreach (string product in GetInstalledProducts())
+				if (string.Equals(product, "CodeRush", StringComparison.OrdinalIgnoreCase) || string.Equals(product, "Refactor", StringComparison.OrdinalIgnoreCase))
+					return true;
+			return false;
+		}
+
+		/// <summary>
+		/// The IDE's UI contexts that load the product, as the installed products' package
+		/// configurations name them; null when the install provider knows none.
+		/// </summary>
+		public string[] GetAutoLoadContexts()
+		{
+			return _DXInfoProvider == null ? null : _DXInfoProvider.GetAutoLoadContexts();
 		}
 
 		public string PlugInsPath

@@ -18,5 +18,8 @@ namespace DevExpress.ZenmeRix.Win32 {
 		}
 		public const int E_NOTIMPL = unchecked((int)0x80004001);
 		public const int E_INVALIDARG = unchecked((int)0x80070057);
+		public const int E_FAIL = unchecked((int)0x80004005);
+		public const int E_UNEXPECTED = unchecked((int)0x8000FFFF);
+		public const int OLECMDERR_E_NOTSUPPORTED = unchecked((int)0x80040100);
 	}
 }

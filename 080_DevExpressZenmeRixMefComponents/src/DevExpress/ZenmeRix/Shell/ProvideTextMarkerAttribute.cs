@@ -1,7 +1,7 @@
 using System.Globalization;
 using Microsoft.VisualStudio.Shell;
 
-namespace DevExpress.ZenmeRix.Shell {
+namespace DevExpress.CodeRush.Common {
     [System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true)]
     sealed class ProvideTextMarkerAttribute : RegistrationAttribute {
         string markerGuid;

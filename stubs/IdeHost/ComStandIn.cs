@@ -1,0 +1,80 @@
+// Stand-in for the IDE's COM objects (the IDE can't run here): an object of one of the IDE SDK's
+// interfaces whose calls go to the same-named public members of a plain class of this program.
+// Only the members the package and the core call are written; a call to any other member throws,
+// naming it, so the stand-in never answers what it doesn't hold.
+using System;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+
+namespace IdeHost
+{
+	class ComStandIn : RealProxy, IRemotingTypeInfo
+	{
+		readonly object _Target;
+		readonly Type[] _Interfaces;
+
+		ComStandIn(Type interfaceType, object target, Type[] otherInterfaces) : base(interfaceType)
+		{
+			_Interfaces = new Type[otherInterfaces.Length + 1];
+			_Interfaces[0] = interfaceType;
+			otherInterfaces.CopyTo(_Interfaces, 1);
+			_Target = target;
+		}
+
+		/// <summary>The target as an object of the interface T and of the other interfaces given.</summary>
+		public static T Create<T>(object target, params Type[] otherInterfaces) where T : class
+		{
+			return (T)new ComStandIn(typeof(T), target, otherInterfaces).GetTransparentProxy();
+		}
+
+		public string TypeName { get; set; }
+
+		public bool CanCastTo(Type fromType, object o)
+		{
+			foreach (Type type in _Interfaces)
+				if (fromType.IsAssignableFrom(type))
+					return true;
+			return false;
+		}
+
+		public override IMessage Invoke(IMessage message)
+		{
+			IMethodCallMessage call = (IMethodCallMessage)message;
+			MethodInfo called = (MethodInfo)call.MethodBase;
+			MethodInfo method = FindMethod(called);
+			if (method == null)
+				return new ReturnMessage(new NotImplementedException(string.Format("The IDE stand-in has no {0}.{1}.", called.DeclaringType.Name, called.Name)), call);
+			object[] args = call.Args;
+			try
+			{
+				object result = method.Invoke(_Target, args);
+				return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+			}
+			catch (TargetInvocationException e)
+			{
+				return new ReturnMessage(e.InnerException, call);
+			}
+		}
+
+		MethodInfo FindMethod(MethodInfo called)
+		{
+			ParameterInfo[] parameters = called.GetParameters();
+			foreach (MethodInfo candidate in _Target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (candidate.Name != called.Name)
+					continue;
+				ParameterInfo[] candidateParameters = candidate.GetParameters();
+				if (candidateParameters.Length != parameters.Length)
+					continue;
+				bool same = true;
+				for (int i = 0; i < parameters.Length && same; i++)
+					same = candidateParameters[i].ParameterType == parameters[i].ParameterType;
+				if (same)
+					return candidate;
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,34 @@
+// Stand-in for the IDE (it can't run here): starts as the IDE starts an extension. It creates the
+// real package class, sites it with the shell's services, tells it the shell is up, runs the work
+// the package posts (the loader's start), then reports the loaded plug-ins and opens the file
+// named on the command line with the core's parser for its language.
+using System;
+using System.IO;
+
+namespace IdeHost
+{
+	static class Program
+	{
+		static int Main(string[] args)
+		{
+			if (args.Length != 1)
+			{
+				Console.Error.WriteLine("usage: IdeHost.exe <file to open>");
+				return 2;
+			}
+			Ide ide = new Ide(Console.Out);
+			try
+			{
+				ide.Start();
+				ide.OpenFile(Path.GetFullPath(args[0]));
+				ide.Close();
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine(e);
+				return 1;
+			}
+			return 0;
+		}
+	}
+}

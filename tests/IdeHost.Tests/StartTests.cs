@@ -1,0 +1,66 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>
+	/// The program's start: the IDE stand-in loads the package, the package's loader loads the
+	/// plug-ins, and a file opens.
+	/// </summary>
+	public class StartTests : IDisposable
+	{
+		readonly string _Home = Path.Combine(Path.GetTempPath(), "idehost-" + Guid.NewGuid().ToString("N"));
+
+		static string HostPath
+		{
+			get { return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/IdeHost/bin/Debug/IdeHost.exe")); }
+		}
+
+		/// <summary>Runs the start command in a home of its own; gives its output.</summary>
+		string Run(string file)
+		{
+			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + HostPath + "\" \"" + file + "\"");
+			start.UseShellExecute = false;
+			start.RedirectStandardOutput = true;
+			start.RedirectStandardError = true;
+			start.EnvironmentVariables["HOME"] = _Home;
+			start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(_Home, ".config");
+			start.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(_Home, ".local");
+			using (Process process = Process.Start(start))
+			{
+				string error = null;
+				process.ErrorDataReceived += (s, e) => { if (e.Data != null) error += e.Data + Environment.NewLine; };
+				process.BeginErrorReadLine();
+				string output = process.StandardOutput.ReadToEnd();
+				Assert.True(process.WaitForExit(300000), "The IDE stand-in did not finish.");
+				Assert.True(process.ExitCode == 0, output + error);
+				return output;
+			}
+		}
+
+		public void Dispose()
+		{
+			if (Directory.Exists(_Home))
+				Directory.Delete(_Home, true);
+		}
+
+		[Fact]
+		public void StartsThePackage_LoadsThePlugIns_AndOpensAFile()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Shapes.cs");
+			File.WriteAllText(file, "namespace Shapes { public class Point { int x; public int X { get { return x; } } public double Length() { return x; } } }");
+
+			string output = Run(file);
+
+			Assert.Contains("Package sited: DevExpress.ZenmeRix.Shell.ZenmeRixPackage", output);
+			Assert.Contains("Core loaded: True", output);
+			Assert.Contains("Plug-in RallaTo.dll: loaded", output);
+			Assert.Contains("Class Point", output);
+			Assert.Contains("Method Length", output);
+			Assert.Contains("Property X", output);
+		}
+	}
+}
