@@ -283,7 +283,7 @@ namespace RalsaBex
             {
                 if (_VBLanguage == null)
                 {
-                    ParserVersion parserVersion = ParserServices.GetParserVersion(CodeRush.VSSettings.VisualStudioVersion);
+                    ParserVersion parserVersion = ParserServices.GetParserVersion((DevExpress.ZenmeRix.Common.VisualStudioVersion)CodeRush.VSSettings.VisualStudioVersion);
                     _VBLanguage = VBLanguageExtensionBase.FromVisualStudioVersion(parserVersion);
                 }
                 return _VBLanguage;
@@ -331,7 +331,7 @@ namespace RalsaBex
             VB10Parser parser = new VB10Parser();
             // The same parser class is used for every Visual Studio version. Its syntax level is
             // set from the version that is running.
-            ParserVersion version = ParserServices.GetParserVersion(CodeRush.VSSettings.VisualStudioVersion);
+            ParserVersion version = ParserServices.GetParserVersion((DevExpress.ZenmeRix.Common.VisualStudioVersion)CodeRush.VSSettings.VisualStudioVersion);
             parser.VsVersion = version;
             aParser = parser;
         }
@@ -575,8 +575,8 @@ namespace RalsaBex
             if (!singleLine)
                 return;
 
-            LanguageElement firstNode = lambda.FirstNode;
-            LanguageElement lastNode = lambda.LastNode;
+            LanguageElement firstNode = lambda.FirstChild;
+            LanguageElement lastNode = lambda.LastChild;
             if (firstNode == null || lastNode == null)
                 return;
 
@@ -994,6 +994,11 @@ namespace RalsaBex
         private void lngExtVB_GetTypeInheritanceArgs(TypeDeclaration type, string ancestorName, out SourcePoint insertionPoint, out string code)
         {
             VBLanguage.GetTypeInheritanceArgs(type, ancestorName, out insertionPoint, out code);
+        }
+
+        private void lngExtVB_GetBinaryOperatorType(PrimitiveType first, PrimitiveType second, ref PrimitiveType type)
+        {
+            type = VBLanguage.GetBinaryOperatorType(first, second);
         }
 
         private string lngExtVB_GetBackingFieldPrefix()

@@ -5,6 +5,7 @@ using DevExpress.CodeRush.StructuralParser.VB.Preprocessor;
 using DevExpress.ZenmeRix.Parser;
 using DevExpress.ZenmeRix.Common;
 using EnvDTE;
+using Property = EnvDTE.Property;
 
 namespace RalsaBex
 {    

@@ -14,6 +14,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Misc,
 		/// <summary>Languages no language extension serves.</summary>
 		Pascal,
-		DC
+		DC,
+		VB = Basic
 	}
 }

@@ -31,11 +31,24 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 
+	/// <summary>A numeric value of a preprocessor expression: an integer (IntNum) or a floating point one (FloatNum).</summary>
+	[Serializable]
+	public abstract class Number
+	{
+		internal abstract decimal DecimalValue { get; }
+		/// <summary>Whether both hold the same number, whatever their kind (1 equals 1.0).</summary>
+		public bool IsEqualTo(Number number)
+		{
+			return number != null && DecimalValue == number.DecimalValue;
+		}
+	}
+
 	/// <summary>An integer value of a preprocessor expression.</summary>
 	[Serializable]
-	public class IntNum
+	public class IntNum : Number
 	{
 		public long Item;
+		internal override decimal DecimalValue { get { return Item; } }
 		public override string ToString()
 		{
 			return Item.ToString(System.Globalization.CultureInfo.InvariantCulture);
@@ -44,9 +57,10 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A floating point value of a preprocessor expression.</summary>
 	[Serializable]
-	public class FloatNum
+	public class FloatNum : Number
 	{
 		public decimal Item;
+		internal override decimal DecimalValue { get { return Item; } }
 		public override string ToString()
 		{
 			return Item.ToString(System.Globalization.CultureInfo.InvariantCulture);

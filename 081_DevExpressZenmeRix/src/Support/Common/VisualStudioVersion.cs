@@ -21,5 +21,6 @@ namespace DevExpress.ZenmeRix.Common {
 		Dev11 = VS2012,
 		Dev12 = VS2013,
 		Dev14 = VS2015,
+		VisualStudio2005 = VS2005,
 	}
 }

@@ -63,6 +63,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 		public bool HasElseStatement { get { return ElseStatement != null; } }
+		/// <summary>A single-line if (Visual Basic's If x Then y), with no End If.</summary>
+		public bool IsOneLine { get; set; }
 
 		IExpression IIfStatement.Condition { get { return Condition; } }
 		IStatement IIfStatement.ElseStatement { get { return ElseStatement; } }

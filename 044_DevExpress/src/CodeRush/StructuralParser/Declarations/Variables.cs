@@ -156,6 +156,20 @@ namespace DevExpress.CodeRush.StructuralParser
 		IExpression IFieldElement.NameQualifier { get { return NameQualifier; } }
 		/// <summary>The initializer of an initialized variable; null here.</summary>
 		protected virtual Expression InitializerExpression { get { return null; } }
+		/// <summary>
+		/// Whether a type is written for this variable itself: not only after a later name that
+		/// shares it (Visual Basic's Dim a, b As Integer gives a no type of its own).
+		/// </summary>
+		public bool HasType
+		{
+			get
+			{
+				if (TypeRange.IsEmpty)
+					return false;
+				BaseVariable next = base.NextVariable;
+				return next == null || next.TypeRange != TypeRange || TypeRange.Start < next.NameRange.End;
+			}
+		}
 	}
 
 	/// <summary>A variable that holds an initial value: the value is a detail node.</summary>

@@ -918,6 +918,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					{
 						SingleLineIfStatementSyntax single = (SingleLineIfStatementSyntax)statement;
 						If result = new If(BuildExpression(single.Condition));
+						result.IsOneLine = true;
 						Body(result, single.ElseClause == null ? (SyntaxNode)single : null, null, single.Statements, null);
 						if (single.ElseClause != null)
 						{
