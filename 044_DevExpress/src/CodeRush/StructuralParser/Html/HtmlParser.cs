@@ -234,7 +234,7 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			string text = _Map.Substring(start, end);
 			if (text.Trim().Length == 0)
 				return;
-			XmlText node = new XmlText(text);
+			HtmlText node = new HtmlText(text);
 			node.SetRange(_Map.GetRange(start, end));
 			parent.AddNode(node);
 		}

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>An element of a CSS style sheet; its Name is the text it stands for (a selector's or property's name, a term's text).</summary>
-	public interface ICssElement : IElement
+	public interface ICssElement : IMarkupElement
 	{
 	}
 	public interface ICssElementCollection : ICollection

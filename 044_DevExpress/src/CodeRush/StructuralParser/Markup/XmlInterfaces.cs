@@ -2,8 +2,15 @@ using System.Collections;
 
 namespace DevExpress.CodeRush.StructuralParser
 {
+	/// <summary>
+	/// An element of a page's markup (its HTML, XML or XAML nodes and its CSS), as against the code
+	/// embedded in the page (server code, Razor code, client script).
+	/// </summary>
+	public interface IMarkupElement : IElement
+	{
+	}
 	/// <summary>A node of an XML, HTML, ASP.NET or XAML document.</summary>
-	public interface IXmlNode : IElement
+	public interface IXmlNode : IMarkupElement
 	{
 	}
 	/// <summary>An element (tag) of an XML document.</summary>

@@ -464,6 +464,20 @@ namespace DevExpress.CodeRush.StructuralParser
 		public string Text { get { return Name; } set { Name = value; } }
 	}
 
+	/// <summary>The text between the tags of an HTML, ASP.NET, XAML or XML document (XmlText stays the text of doc comments).</summary>
+	[Serializable]
+	public class HtmlText : XmlText
+	{
+		public HtmlText()
+		{
+		}
+		public HtmlText(string text)
+			: base(text)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.HtmlText; } }
+	}
+
 	/// <summary>A processing instruction, &lt;?target data?&gt;; Name is the target. One that opens an XML literal makes it a document.</summary>
 	[Serializable]
 	public class XmlProcessingInstruction : XmlNode

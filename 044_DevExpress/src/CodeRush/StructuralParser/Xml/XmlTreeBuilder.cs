@@ -104,12 +104,12 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 					// Blank text is left out, but in a doc comment a line break starts a new comment line.
 					if (text.Trim().Length == 0 && !(_DocComment && text.IndexOfAny(new[] { '\r', '\n' }) >= 0))
 						break;
-					AddLeaf(root, new XmlText(text), at, textEnd);
+					AddLeaf(root, CreateText(text), at, textEnd);
 					break;
 				case System.Xml.XmlNodeType.CDATA:
 					int cdataStart = at - "<![CDATA[".Length;
 					int cdataEnd = Math.Min(_Map.Find("]]>", at) + 3, _Map.Text.Length);
-					AddLeaf(root, new XmlText(_Map.Substring(cdataStart, cdataEnd)), cdataStart, cdataEnd);
+					AddLeaf(root, CreateText(_Map.Substring(cdataStart, cdataEnd)), cdataStart, cdataEnd);
 					break;
 				case System.Xml.XmlNodeType.Comment:
 					Comment comment = new Comment();
@@ -182,6 +182,12 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 			else
 				element.AddDetailNode(attribute);
 			return end;
+		}
+
+		/// <summary>The text of a doc comment, or of a document (as its elements and attributes are HTML's).</summary>
+		XmlText CreateText(string text)
+		{
+			return _DocComment ? new XmlText(text) : new HtmlText(text);
 		}
 
 		void AddLeaf(LanguageElement root, LanguageElement leaf, int start, int end)
