@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DevExpress.ZenmeRix.Platform.Utils;
 using DevExpress.ZenmeRix.Controls.Utils;
 
 namespace DevExpress.CodeRush.UserControls {

@@ -25,7 +25,9 @@ namespace DevExpress.CodeRush.UserControls {
     { 
         IncreaseEmphasis,
         DecreaseEmphasis,
-        Normal
+        Normal,
+        /// <summary>The text keeps its colours and is drawn in the bold font.</summary>
+        Bold
     }
     public delegate CodeEmphasis EmphasisCallback(EmphasisCallbackArgs args);
     /// <summary>
@@ -47,7 +49,9 @@ namespace DevExpress.CodeRush.UserControls {
     {
         Solution,
         Project,
-        File
+        File,
+        /// <summary>No scope: nothing is filtered out.</summary>
+        None
     }
     public enum EmphasisStyle
     {

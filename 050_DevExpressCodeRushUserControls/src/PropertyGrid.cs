@@ -6,7 +6,6 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 
 using DevExpress.ZenmeRix.Controls.XtraVerticalGrid;
-using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Rows;
 
 namespace DevExpress.CodeRush.UserControls
 {

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.General;
 using System.IO;
-using DevExpress.ZenmeRix.Controls.XtraEditors.Adorners;
 using DevExpress.ZenmeRix.Collections;
 
 namespace DevExpress.CodeRush.UserControls
@@ -315,7 +314,7 @@ namespace DevExpress.CodeRush.UserControls
             StringFormat stringFormat)
         {
             System.Drawing.Font segmentFont;
-            if (textPalette.IsBold)
+            if (textPalette.IsBold || args.CodeEmphasis == CodeEmphasis.Bold)
                 segmentFont = boldFont;
             else
                 segmentFont = font;

@@ -4,7 +4,7 @@ using System.Drawing;
 namespace DevExpress.CodeRush.UserControls {
     public class WinTools {
         public static Bitmap GetImage(HWND window) {
-            Rectangle sourceRect = window.WindowRect;
+            Rectangle sourceRect = (Rectangle)window.WindowRect;
             // The window DC's origin is the window's top-left corner, so the screen position is
             // dropped and only the size is kept.
             sourceRect.Location = new Point(0, 0);

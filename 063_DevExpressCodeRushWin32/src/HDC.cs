@@ -48,6 +48,19 @@ namespace DevExpress.CodeRush.Win32 {
 			return SelectObject(_Handle, gdiObject);
 		}
 
+		/// <summary>A memory device context like this one; delete it with NativeMethods.DeleteDC.</summary>
+		public HDC CreateCompatible() {
+			return NativeMethods.CreateCompatibleDC(this);
+		}
+		/// <summary>A bitmap of the rectangle's size that fits this device context; delete it with NativeMethods.DeleteObject.</summary>
+		public IntPtr CreateCompatibleBitmap(Rectangle rect) {
+			return NativeMethods.CreateCompatibleBitmap(this, rect.Width, rect.Height);
+		}
+		/// <summary>Copies the destination rectangle's size of pixels from source, starting at sourceLocation, into the rectangle.</summary>
+		public bool BitBlt(Rectangle destination, HDC source, Point sourceLocation) {
+			return NativeMethods.BitBlt(this, destination.X, destination.Y, destination.Width, destination.Height, source, sourceLocation.X, sourceLocation.Y);
+		}
+
 		public Color TextColor {
 			get { return ColorTranslator.FromWin32(GetTextColor(_Handle)); }
 			set { SetTextColor(_Handle, ColorTranslator.ToWin32(value)); }

@@ -33,6 +33,12 @@ namespace DevExpress.CodeRush.Win32 {
 			get { return NativeMethods.GetClientRect(this); }
 		}
 		/// <summary>
+		/// The device context of the whole window; give it back with NativeMethods.ReleaseDC.
+		/// </summary>
+		public HDC GetWindowDC() {
+			return NativeMethods.GetWindowDC(this);
+		}
+		/// <summary>
 		/// The window's bounds on the screen.
 		/// </summary>
 		public Structs.RECT WindowRect {

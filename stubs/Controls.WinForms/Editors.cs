@@ -10,6 +10,7 @@ using DevExpress.ZenmeRix.Controls.LookAndFeel;
 using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Controls.Utils.Drawing;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Popup;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
 
 namespace DevExpress.ZenmeRix.Controls.XtraEditors {
@@ -254,32 +255,100 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		public PopupContainerEdit OwnerEdit { get; internal set; }
 	}
 
-	/// <summary>A button editor whose button shows a PopupContainerControl in a drop-down.</summary>
+	/// <summary>
+	/// A button editor whose button (or a click on the editor) shows its PopupContainerControl in a
+	/// borderless popup form below itself (CalcPopupFormBounds). The popup closes when it loses the
+	/// focus (Properties.CloseOnLostFocus) or on ClosePopup; QueryCloseUp may refuse a close that is
+	/// not immediate, and CloseUp tells of each close.
+	/// </summary>
 	public class PopupContainerEdit : ButtonEdit {
-		ToolStripDropDown dropDown;
+		PopupBaseForm popupForm;
+		bool closing;
 		public event EventHandler Popup;
-		public event EventHandler CloseUp;
+		public event CloseUpEventHandler CloseUp;
 		public event EventHandler QueryPopUp;
+		public event CancelEventHandler QueryCloseUp;
 		protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemPopupContainerEdit(); }
 		public new RepositoryItemPopupContainerEdit Properties { get { return (RepositoryItemPopupContainerEdit)base.Properties; } }
-		public bool IsPopupOpen { get { return dropDown != null && dropDown.Visible; } }
+		public bool IsPopupOpen { get { return popupForm != null && popupForm.Visible; } }
+		/// <summary>Bounds the popup is placed below instead of the editor's own, when not empty.</summary>
+		public Rectangle AltBounds { get; set; }
 		protected override void OnClickButton(ButtonPressedEventArgs e) {
 			base.OnClickButton(e);
+			TogglePopup();
+		}
+		protected override void OnMouseDown(MouseEventArgs e) {
+			base.OnMouseDown(e);
+			if(e.Button == MouseButtons.Left)
+				TogglePopup();
+		}
+		void TogglePopup() {
 			if(IsPopupOpen) ClosePopup(); else ShowPopup();
 		}
 		public virtual void ShowPopup() {
 			PopupContainerControl popup = Properties.PopupControl;
-			if(popup == null) return;
+			if(popup == null || IsPopupOpen) return;
 			if(QueryPopUp != null) QueryPopUp(this, EventArgs.Empty);
 			popup.OwnerEdit = this;
-			dropDown = new ToolStripDropDown { Padding = Padding.Empty };
-			dropDown.Items.Add(new ToolStripControlHost(popup) { Padding = Padding.Empty, Margin = Padding.Empty, AutoSize = false, Size = popup.Size });
-			dropDown.Closed += delegate { Properties.RaiseCloseUp(this); if(CloseUp != null) CloseUp(this, EventArgs.Empty); };
+			popupForm = CreatePopupForm();
+			popupForm.Bounds = CalcPopupFormBounds(popup.Size);
+			popup.Dock = DockStyle.Fill;
+			popupForm.Controls.Add(popup);
+			popup.Visible = true;
 			Properties.RaisePopup(this);
 			if(Popup != null) Popup(this, EventArgs.Empty);
-			dropDown.Show(this, new Point(0, Height));
+			popupForm.Show(FindForm());
 		}
-		public virtual void ClosePopup() { if(dropDown != null) dropDown.Close(); }
+		/// <summary>The popup form; the popup control is put in it when it shows.</summary>
+		protected virtual PopupBaseForm CreatePopupForm() {
+			return new PopupBaseForm(this);
+		}
+		/// <summary>The screen bounds of a popup of that size: below the editor, kept on its screen.</summary>
+		protected virtual Rectangle CalcPopupFormBounds(Size size) {
+			Point pt = PointToScreen(Point.Empty);
+			pt.Offset(Properties.PopupOffset.X, Properties.PopupOffset.Y);
+			Point below = new Point(pt.X, pt.Y + (AltBounds.IsEmpty ? Height : AltBounds.Height));
+			return ConstrainFormBounds(new Rectangle(ControlUtils.CalcLocation(below, pt, size), size));
+		}
+		/// <summary>The bounds moved (and if need be shrunk) into the working area of the screen they are on.</summary>
+		protected Rectangle ConstrainFormBounds(Rectangle bounds) {
+			Rectangle area = Screen.FromRectangle(bounds).WorkingArea;
+			bounds.Width = Math.Min(bounds.Width, area.Width);
+			bounds.Height = Math.Min(bounds.Height, area.Height);
+			bounds.X = Math.Max(area.Left, Math.Min(bounds.X, area.Right - bounds.Width));
+			bounds.Y = Math.Max(area.Top, Math.Min(bounds.Y, area.Bottom - bounds.Height));
+			return bounds;
+		}
+		internal void OnPopupFormDeactivate() {
+			if(Properties.CloseOnLostFocus)
+				ClosePopup(PopupCloseMode.Normal);
+		}
+		public void ClosePopup() { ClosePopup(PopupCloseMode.Normal); }
+		protected virtual void ClosePopup(PopupCloseMode closeMode) {
+			if(!IsPopupOpen || closing) return;
+			if(closeMode != PopupCloseMode.Immediate && QueryCloseUp != null) {
+				CancelEventArgs e = new CancelEventArgs();
+				QueryCloseUp(this, e);
+				if(e.Cancel) return;
+			}
+			closing = true;
+			try {
+				PopupBaseForm form = popupForm;
+				popupForm = null;
+				form.Hide();
+				PopupContainerControl popup = Properties.PopupControl;
+				if(popup != null && popup.Parent == form) {
+					popup.Visible = false;
+					form.Controls.Remove(popup);
+				}
+				form.Dispose();
+				Properties.RaiseCloseUp(this);
+				if(CloseUp != null) CloseUp(this, new CloseUpEventArgs(closeMode));
+			}
+			finally {
+				closing = false;
+			}
+		}
 	}
 
 	/// <summary>A drop-down list editor over a Windows Forms combo box.</summary>

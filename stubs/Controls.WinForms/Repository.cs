@@ -347,13 +347,16 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
 		public PopupContainerControl PopupControl { get; set; }
 		public bool CloseOnLostFocus { get; set; } = true;
 		public bool CloseOnOuterMouseClick { get; set; } = true;
+		// The suite's own names of the two close settings, which callers set through reflection.
+		bool _closeOnLostFocus { get { return CloseOnLostFocus; } set { CloseOnLostFocus = value; } }
+		bool _closeOnOuterMouseClick { get { return CloseOnOuterMouseClick; } set { CloseOnOuterMouseClick = value; } }
 		public bool ShowDropDown { get; set; } = true;
 		public BorderStyles PopupBorderStyle { get; set; }
 		public Point PopupOffset { get; set; }
 		public event EventHandler Closed;
 		internal void RaiseClosed(object sender) { if(Closed != null) Closed(sender, EventArgs.Empty); }
 		public bool ShowPopupCloseButton { get; set; }
-		public Size PopupSizeable { get; set; }
+		public bool PopupSizeable { get; set; }
 		public event EventHandler Popup;
 		public event EventHandler CloseUp;
 		internal void RaisePopup(object sender) { if(Popup != null) Popup(sender, EventArgs.Empty); }

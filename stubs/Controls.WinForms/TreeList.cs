@@ -394,6 +394,14 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 		}
 		public TreeListNode AppendNode(object nodeData, int parentNodeId) { return AppendNode(nodeData, FindNodeByID(parentNodeId)); }
 		public TreeListNode AppendNode(object nodeData, int parentNodeId, object tag) { return AppendNode(nodeData, FindNodeByID(parentNodeId), tag); }
+		/// <summary>Adds a node under the parent of that id (-1 for a root node) with its image, selected image and state image indexes.</summary>
+		public TreeListNode AppendNode(object nodeData, int parentNodeId, int imageIndex, int selectImageIndex, int stateImageIndex) {
+			TreeListNode node = AppendNode(nodeData, FindNodeByID(parentNodeId));
+			node.ImageIndex = imageIndex;
+			node.SelectImageIndex = selectImageIndex;
+			node.StateImageIndex = stateImageIndex;
+			return node;
+		}
 		protected internal virtual TreeListNode CreateNode(int nodeID, TreeListNodes owner, object tag) { return new TreeListNode(nodeID, owner); }
 		void OnNodeAdded(TreeListNode node) {
 			sortNeeded = true;

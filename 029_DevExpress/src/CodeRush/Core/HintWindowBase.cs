@@ -21,6 +21,7 @@ namespace DevExpress.CodeRush.Core
         private bool _FadeOut;
         private bool _HasBorder;
         private int _ShadowSize;
+        private bool _HasShadow = true;
         private readonly Timer _DisplayTimer;
         private readonly Timer _FadeTimer;
         private bool _Hiding;
@@ -47,7 +48,7 @@ namespace DevExpress.CodeRush.Core
             get
             {
                 CreateParams cp = base.CreateParams;
-                if (_ShadowSize > 0)
+                if (_HasShadow && _ShadowSize > 0)
                     cp.ClassStyle |= CS_DROPSHADOW;
                 return cp;
             }
@@ -184,7 +185,22 @@ namespace DevExpress.CodeRush.Core
             set { _MaximumOpacity = Math.Max(0.0, Math.Min(1.0, value)); }
         }
         /// <summary>
-        /// A size above zero gives the window the system's drop shadow.
+        /// Whether the window casts its drop shadow (of ShadowSize); on by default.
+        /// </summary>
+        public bool HasShadow
+        {
+            get { return _HasShadow; }
+            set
+            {
+                if (_HasShadow == value)
+                    return;
+                _HasShadow = value;
+                if (IsHandleCreated)
+                    RecreateHandle();
+            }
+        }
+        /// <summary>
+        /// A size above zero gives the window the system's drop shadow while HasShadow is on.
         /// </summary>
         public int ShadowSize
         {

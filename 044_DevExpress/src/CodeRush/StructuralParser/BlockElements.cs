@@ -20,6 +20,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Missing = 0x08,
 		BraceFormat = 0x10,
 		Structure = 0x20,
+		/// <summary>The using directives inside the element (a file or namespace) stay in its range, as they always do.</summary>
+		KeepUsings = 0x40,
 		/// <summary>The whole member: its own range with the comments on its last line.</summary>
 		FullMethod = RightMost | Missing | BraceFormat | Structure,
 		/// <summary>Everything: the documentation, a wrapping region and the comments on the last line.</summary>

@@ -23,6 +23,19 @@ namespace DevExpress.CodeRush.Text {
 				count++;
 			return count;
 		}
+		/// <summary>The spaces and tabs the line starts with; empty for null.</summary>
+		public static string GetLeadingWhiteSpace(string line) {
+			return line == null ? string.Empty : line.Substring(0, GetLeadingWhiteSpaceCharCount(line));
+		}
+		/// <summary>How many spaces and tabs the line ends with; 0 for null.</summary>
+		public static int GetClosingWhiteSpaceCharCount(string line) {
+			if (line == null)
+				return 0;
+			int count = 0;
+			while (count < line.Length && (line[line.Length - 1 - count] == ' ' || line[line.Length - 1 - count] == '\t'))
+				count++;
+			return count;
+		}
 		/// <summary>
 		/// A copy of the collection with the same strings, or null for null.
 		/// </summary>

@@ -73,6 +73,26 @@ namespace DevExpress.CodeRush.StructuralParser
 			return null;
 		}
 
+		/// <summary>
+		/// The deepest element of <paramref name="scope"/> whose range holds <paramref name="range"/>;
+		/// with <paramref name="exactRange"/>, only one whose range is <paramref name="range"/> itself.
+		/// Null when none does.
+		/// </summary>
+		public static LanguageElement FindElement(LanguageElement scope, SourceRange range, bool exactRange)
+		{
+			if (scope == null || !scope.Range.Contains(range))
+				return null;
+			foreach (object node in scope.Nodes)
+			{
+				LanguageElement found = FindElement(node as LanguageElement, range, exactRange);
+				if (found != null)
+					return found;
+			}
+			if (exactRange && scope.Range != range)
+				return null;
+			return scope;
+		}
+
 		static void AddIfFound(LanguageElementCollection result, LanguageElement element)
 		{
 			if (element != null && !result.Contains(element))
