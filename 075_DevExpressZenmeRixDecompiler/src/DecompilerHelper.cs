@@ -49,7 +49,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		static string GetSimpleTypeName(ParserLanguageID languageID, string fullName) {
 			if (languageID == ParserLanguageID.CSharp)
 				return CSharp20Tokens.Instance.GetSimpleTypeName(fullName);
-			if(languageID == ParserLanguageID.Vb)
+			if(languageID == ParserLanguageID.VisualBasic)
 				return VB90Tokens.Instance.GetSimpleTypeName(fullName);
 			return fullName;
 		}
@@ -401,8 +401,8 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		}
 		static void SetDependencyPropertyFlags(IDependencyPropertyInfo info, DependencyRegisterType regType) {
 			switch (regType) {
-				case DependencyRegisterType.Property:
-				case DependencyRegisterType.XpfProperty:
+				case DependencyRegisterType.DependencyRegister:
+				case DependencyRegisterType.XpfDependencyRegister:
 					info.IsReadonly = false;
 					info.IsAttached = false;
 					info.IsPropertyKey = false;
@@ -410,8 +410,8 @@ namespace DevExpress.ZenmeRix.Decompiler {
 					info.IsAddOwner = false;
 					info.IsOverrideMetadata = false;
 					break;
-				case DependencyRegisterType.Attached:
-				case DependencyRegisterType.XpfAttached:
+				case DependencyRegisterType.DependencyRegisterAttached:
+				case DependencyRegisterType.XpfDependencyRegisterAttached:
 					info.IsReadonly = false;
 					info.IsAttached = true;
 					info.IsPropertyKey = false;
@@ -419,18 +419,18 @@ namespace DevExpress.ZenmeRix.Decompiler {
 					info.IsAddOwner = false;
 					info.IsOverrideMetadata = false;
 					break;
-				case DependencyRegisterType.ReadOnly:
-				case DependencyRegisterType.XpfReadOnly:
+				case DependencyRegisterType.DependencyRegisterReadOnly:
+				case DependencyRegisterType.XpfDependencyRegisterReadOnly:
 					info.IsReadonly = true;
 					info.IsAttached = false;
 					// Only the WPF RegisterReadOnly returns a DependencyPropertyKey; the XPF
 					// read-only helper is recorded as read-only but not as a key.
-					info.IsPropertyKey = regType == DependencyRegisterType.ReadOnly;
+					info.IsPropertyKey = regType == DependencyRegisterType.DependencyRegisterReadOnly;
 					info.IsAnimatable = false;
 					info.IsAddOwner = false;
 					info.IsOverrideMetadata = false;
 					break;
-				case DependencyRegisterType.AttachedReadOnly:
+				case DependencyRegisterType.DependencyRegisterAttachedReadOnly:
 					info.IsReadonly = true;
 					info.IsAttached = true;
 					info.IsPropertyKey = true;
@@ -438,7 +438,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 					info.IsAddOwner = false;
 					info.IsOverrideMetadata = false;
 					break;
-				case DependencyRegisterType.AnimatableProperty:
+				case DependencyRegisterType.AnimatableRegisterProperty:
 					info.IsReadonly = false;
 					info.IsAttached = false;
 					info.IsPropertyKey = false;
@@ -448,63 +448,63 @@ namespace DevExpress.ZenmeRix.Decompiler {
 					break;
 				// AddOwner and OverrideMetadata set only their own flag and leave the other flags
 				// as they are, so flags already on a cached info for the same field are kept.
-				case DependencyRegisterType.AddOwner:
+				case DependencyRegisterType.DependencyAddOwner:
 					info.IsAddOwner = true;
 					break;
-				case DependencyRegisterType.OverrideMetadata:
+				case DependencyRegisterType.DependencyOverrideMetadata:
 					info.IsOverrideMetadata = true;
 					break;
 			}
 		}
 		static IDependencyInfo PrepareMethodReference(string fieldName, MethodReferenceExpression methodRef, ExtractDependencyArgs args, out DependencyRegisterType regType, out IMetaDataInfo methodDeclaration) {
-			regType = DependencyRegisterType.Unknown;
+			regType = DependencyRegisterType.None;
 			methodDeclaration = (methodRef != null) ? args.DeclarationCache.GetDeclaration(methodRef) as IMetaDataInfo : null;
 			if (methodDeclaration == null)
 				return null;
 			if (IsXpfDependencyPropertyManagerRegister(methodDeclaration))
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.Property);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.DependencyRegister);
 			if (IsXpfDependencyPropertyManagerRegisterAttached(methodDeclaration))
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.Attached);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.DependencyRegisterAttached);
 			if (IsXpfDependencyPropertyHelperRegisterProperty(methodDeclaration))
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.XpfProperty);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.XpfDependencyRegister);
 			if (IsXpfDependencyPropertyHelperRegisterAttachedProperty(methodDeclaration))
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.XpfAttached);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.XpfDependencyRegisterAttached);
 			if (IsXpfDependencyPropertyHelperRegisterReadOnlyProperty(methodDeclaration))
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.XpfReadOnly);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.XpfDependencyRegisterReadOnly);
 			IMethodInfo method = methodDeclaration as IMethodInfo;
 			if (IsDependencyRegister(method))
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.Property);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.DependencyRegister);
 			if (IsDependencyRegisterAttached(method))
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.Attached);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.DependencyRegisterAttached);
 			if (IsDependencyRegisterReadOnly(method))
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.ReadOnly);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.DependencyRegisterReadOnly);
 			if (IsDependencyRegisterAttachedReadOnly(method))
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.AttachedReadOnly);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.DependencyRegisterAttachedReadOnly);
 			if (IsAnimatableRegisterProperty(method))
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.AnimatableProperty);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.AnimatableRegisterProperty);
 			if (IsDependencyAddOwner(method)) {
 				// A standalone call such as SomeProperty.AddOwner(typeof(T)) has no assigned
 				// field, so the property name is taken from the qualifier the call is made on.
 				fieldName = string.IsNullOrEmpty(fieldName) ? methodRef.Qualifier.Name : fieldName;
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.AddOwner);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.DependencyAddOwner);
 			}
 			if (IsDependencyOverrideMetadata(method)) {
 				fieldName = string.IsNullOrEmpty(fieldName) ? methodRef.Qualifier.Name : fieldName;
-				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.OverrideMetadata);
+				return RequestPropInfo(fieldName, args, regType = DependencyRegisterType.DependencyOverrideMetadata);
 			}
 			if (IsEventManagerRegisterRoutedEvent(method))
-				return RequestEventInfo(fieldName, args, regType = DependencyRegisterType.RoutedEvent);
+				return RequestEventInfo(fieldName, args, regType = DependencyRegisterType.EventManagerRegisterRoutedEvent);
 			return null;
 		}
 		static void PrepareMethodArgs(IMetaDataDependencyPropertyInfo dependencyPropInfo, TypeReferenceExpressionCollection typeArguments, ExpressionCollection arguments, DependencyRegisterType regType, ExtractDependencyArgs args) {
 			if (dependencyPropInfo == null)
 				return;
 			switch (regType) {
-				case DependencyRegisterType.Property:
-				case DependencyRegisterType.Attached:
-				case DependencyRegisterType.ReadOnly:
-				case DependencyRegisterType.AttachedReadOnly:
-				case DependencyRegisterType.AnimatableProperty:
+				case DependencyRegisterType.DependencyRegister:
+				case DependencyRegisterType.DependencyRegisterAttached:
+				case DependencyRegisterType.DependencyRegisterReadOnly:
+				case DependencyRegisterType.DependencyRegisterAttachedReadOnly:
+				case DependencyRegisterType.AnimatableRegisterProperty:
 					// Arguments are read by fixed position: 0 is the registered name, 1 the member
 					// type and 2 the owner type. A call with fewer arguments would throw here.
 					dependencyPropInfo.RegisteredNameExpression = arguments[0];
@@ -521,9 +521,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
 						dependencyPropInfo.OwnerTypeInfo = args.GetDeclaration(dependencyPropInfo.OwnerType) as ITypeInfo;
 					}
 					break;
-				case DependencyRegisterType.XpfProperty:
-				case DependencyRegisterType.XpfAttached:
-				case DependencyRegisterType.XpfReadOnly:
+				case DependencyRegisterType.XpfDependencyRegister:
+				case DependencyRegisterType.XpfDependencyRegisterAttached:
+				case DependencyRegisterType.XpfDependencyRegisterReadOnly:
 					dependencyPropInfo.RegisteredNameExpression = arguments[0];
 					primitiveExpression = dependencyPropInfo.RegisteredNameExpression as IPrimitiveExpression;
 					dependencyPropInfo.RegisteredName = primitiveExpression != null ? primitiveExpression.Value as string : null;
@@ -539,8 +539,8 @@ namespace DevExpress.ZenmeRix.Decompiler {
 					IExpression defaultValueExpression = arguments[1];
 					dependencyPropInfo.DefaultValue = defaultValueExpression;
 					break;
-				case DependencyRegisterType.AddOwner:
-				case DependencyRegisterType.OverrideMetadata:
+				case DependencyRegisterType.DependencyAddOwner:
+				case DependencyRegisterType.DependencyOverrideMetadata:
 					ownerTypeOfExpression = arguments[0] as ITypeOfExpression;
 					if (ownerTypeOfExpression != null) {
 						dependencyPropInfo.OwnerType = ownerTypeOfExpression.TypeReference;
@@ -550,7 +550,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			}
 		}
 		static void PrepareMethodArgs(IMetaDataRoutedEventInfo routedEventInfo, TypeReferenceExpressionCollection typeArguments, ExpressionCollection arguments, DependencyRegisterType regType, ExtractDependencyArgs args) {
-			if (routedEventInfo == null || regType != DependencyRegisterType.RoutedEvent)
+			if (routedEventInfo == null || regType != DependencyRegisterType.EventManagerRegisterRoutedEvent)
 				return;
 			routedEventInfo.RegisteredNameExpression = arguments[0];
 			IPrimitiveExpression primitiveExpression = routedEventInfo.RegisteredNameExpression as IPrimitiveExpression;
@@ -681,9 +681,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			metaInfo.MemberTypeInfo = relatedInfo.MemberTypeInfo;
 			metaInfo.OwnerType = relatedInfo.OwnerType;
 			metaInfo.OwnerTypeInfo = relatedInfo.OwnerTypeInfo;
-			if (regType == DependencyRegisterType.AddOwner)
+			if (regType == DependencyRegisterType.DependencyAddOwner)
 				metaInfo.IsAddOwner = true;
-			if (regType == DependencyRegisterType.OverrideMetadata)
+			if (regType == DependencyRegisterType.DependencyOverrideMetadata)
 				metaInfo.IsOverrideMetadata = true;
 		}
 		static bool PrepareRegistrationMethodCall(string fieldName, LanguageElement methodCall, ExtractDependencyArgs args, out IDependencyInfo dependencyInfo) {

@@ -95,7 +95,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		/// </summary>
 		static bool UpdateCheckEndNodesFlag(bool checkEndNodes, LanguageElement node) {
 			ExceptionBlockLabel labelStatement = node as ExceptionBlockLabel;
-			if(labelStatement != null && labelStatement.ExceptionBlockInfo.Type == ExceptionBlockType.BeginTry)
+			if(labelStatement != null && labelStatement.ExceptionBlockInfo.Type == ExceptionBlockType.Try)
 				return false;
 			return checkEndNodes;
 		}
@@ -686,7 +686,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 						lastElement = nodes[endIndex];
 					}
 					ExceptionBlockLabel labelStatement = lastElement as ExceptionBlockLabel;
-					if(labelStatement != null && labelStatement.ExceptionBlockInfo.Type == ExceptionBlockType.BeginTry && !result.Contains(lastElement))
+					if(labelStatement != null && labelStatement.ExceptionBlockInfo.Type == ExceptionBlockType.Try && !result.Contains(lastElement))
 						result.Add(lastElement.Clone());
 				}
 				// Skips every node consumed by the generated blocks; Max keeps the loop from

@@ -1,7 +1,5 @@
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Diagnostics;
 using DevExpress.ZenmeRix.MetaData;
-using DevExpress.ZenmeRix.Utilities;
 using System;
 using System.Collections.Generic;
 

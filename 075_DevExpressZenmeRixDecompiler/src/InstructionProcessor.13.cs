@@ -53,7 +53,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				if(ge != null) {
 					if(_LanguageID == ParserLanguageID.CSharp)
 						ge.Label = "default";
-					else if(_LanguageID == ParserLanguageID.Basic)
+					else if(_LanguageID == ParserLanguageID.VisualBasic)
 						ge.Label = "Else";
 				}
 			}
@@ -486,7 +486,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		}
 		bool IsCatchVariable(Variable variable) {
 			Catch catchBlock = variable.Parent as Catch;
-			return catchBlock != null && catchBlock.Exception == variable;
+			return catchBlock != null && catchBlock.ExceptionVariable == variable;
 		}
 		bool IsMethodCallArgument(Expression reference) {
 			return reference is ParameterReferenceExpression;

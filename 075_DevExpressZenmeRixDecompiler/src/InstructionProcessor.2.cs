@@ -341,7 +341,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		/// no such operators, so Basic always yields null.
 		/// </summary>
 		private UnaryOperatorExpression CreateIncrementOrDecrement(Expression leftSide, Expression expression, bool postOperator) {
-			if(_LanguageID == ParserLanguageID.Basic)
+			if(_LanguageID == ParserLanguageID.VisualBasic)
 				return null;
 			if(leftSide == null)
 				return null;

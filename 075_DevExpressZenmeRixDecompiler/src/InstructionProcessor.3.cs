@@ -112,7 +112,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			BinaryOperatorExpression conditionalExpression = null;
 			// Visual Basic writes the guard as "Not (x Is Nothing)", while C# writes it as "x !=
 			// null".
-			if(_LanguageID == ParserLanguageID.Basic) {
+			if(_LanguageID == ParserLanguageID.VisualBasic) {
 				LogicalInversion logicalInversion = conditionalIf.Condition as LogicalInversion;
 				if(logicalInversion == null) return null;
 				conditionalExpression = logicalInversion.Expression as Is;
@@ -247,7 +247,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		Expression CreateExpressionFromRelationalOperation(Expression leftSide, Expression rightSide, RelationalOperator relationalOperator) {
 			// In Visual Basic a null comparison must use Is and Not rather than the relational
 			// operators.
-			if(_LanguageID == ParserLanguageID.Basic) {
+			if(_LanguageID == ParserLanguageID.VisualBasic) {
 				if(IsNullExpression(rightSide)) {
 					Is isExpression = new Is(leftSide, rightSide);
 					if(relationalOperator == RelationalOperator.Equal) {
@@ -307,7 +307,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			int index = _Result.Count;
 			while(true) {
 				ExceptionBlockLabel exceptionLabel2 = _Result[index - 1] as ExceptionBlockLabel;
-				if(exceptionLabel2 == null || exceptionLabel2.ExceptionBlockInfo.Type != ExceptionBlockType.BeginExceptionBlock) break;
+				if(exceptionLabel2 == null || exceptionLabel2.ExceptionBlockInfo.Type != ExceptionBlockType.Try) break;
 				index--;
 			}
 			Label label = new SwitchBlockLabel() {
@@ -330,7 +330,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			ExceptionBlockLabel exceptionLabel = null;
 			if(_Result.Count > 0) {
 				exceptionLabel = _Result[_Result.Count - 1] as ExceptionBlockLabel;
-				exceptionLabel = (exceptionLabel != null && exceptionLabel.ExceptionBlockInfo.Type == ExceptionBlockType.BeginExceptionBlock) ? exceptionLabel : null;
+				exceptionLabel = (exceptionLabel != null && exceptionLabel.ExceptionBlockInfo.Type == ExceptionBlockType.Try) ? exceptionLabel : null;
 			}
 			if(exceptionLabel != null) {
 				exceptionLabel.Name = labelInfo.Name;
@@ -466,7 +466,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				case InstructionType.Xor:
 					return BinaryOperatorType.BitwiseXor;
 				default:
-					return BinaryOperatorType.Undefined;
+					return BinaryOperatorType.None;
 			}
 		}
 		void ProcessLogicalOperation(Instruction instruction) {
@@ -534,7 +534,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			switch(_LanguageID) {
 				case ParserLanguageID.CSharp:
 					return "this";
-				case ParserLanguageID.Basic:
+				case ParserLanguageID.VisualBasic:
 					return "Me";
 				default:
 					return "this";

@@ -4,7 +4,6 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CSharp;
 using DevExpress.CodeRush.StructuralParser.VB;
 using DevExpress.ZenmeRix.MetaData;
-using DevExpress.ZenmeRix.MetaData.AssemblyResolving;
 using DevExpress.ZenmeRix.MetaData.Signatures;
 namespace DevExpress.ZenmeRix.Decompiler {
 	public partial class InstructionProcessor {
@@ -13,7 +12,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			switch (_LanguageID) {
 				case ParserLanguageID.CSharp:
 					return "base";
-				case ParserLanguageID.VB:
+				case ParserLanguageID.VisualBasic:
 					return "MyBase";
 
 			}
@@ -364,7 +363,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			_Cache.Add(reference, methodInfo);
 			// VB needs AddressOf to turn a method name into a delegate; C# uses the bare qualified
 			// name.
-			if (_LanguageID == ParserLanguageID.VB)
+			if (_LanguageID == ParserLanguageID.VisualBasic)
 				reference = new AddressOfExpression(reference);
 			_DataFlowStack.Push(reference);
 		}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using DevExpress.ZenmeRix.MetaData;
-using DevExpress.ZenmeRix.MetaData.Instantiator;
 using DevExpress.ZenmeRix.MetaData.Signatures;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CSharp;
@@ -66,11 +65,11 @@ namespace DevExpress.ZenmeRix.Decompiler {
       // A constructor of the same type chains as `this(...)`. Any other constructor is a
       // `base(...)` call.
       if(methodInfo.ParentType == _MethodInfo.ParentType) {
-        initializer.Target = InitializerTarget.@this;
+        initializer.Target = InitializerTarget.This;
         initializer.Name = "this"; // Note: we must set the Name because there are checks for it around for the decompilation
       }
       else {
-        initializer.Target = InitializerTarget.@base;
+        initializer.Target = InitializerTarget.Base;
         initializer.Name = "base"; // Note: we must set the Name because there are checks for it around for the decompilation
       }
       InlineTempVariablesFromResult(arguments);
@@ -114,7 +113,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
       AssignmentExpression assignment = new AssignmentExpression();   
       // An add accessor call becomes `source.Event += handler`, and a remove accessor becomes
       // `-=`.
-      assignment.AssignmentOperator = methodInfo.IsEventAddOn ? AssignmentOperatorType.Add : AssignmentOperatorType.Subtract;
+      assignment.AssignmentOperator = methodInfo.IsEventAddOn ? AssignmentOperatorType.PlusEquals : AssignmentOperatorType.MinusEquals;
       assignment.LeftSide = new QualifiedElementReference(source, methodInfo.Events[0].Name, SourceRange.Empty);
       assignment.RightSide = arguments[0];
       _Result.Add(Assignment.FromAssignmentExpression(assignment));
@@ -293,7 +292,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
           return;
         }
         if(IsTypeOfOperator(methodInfo)) {
-          _DataFlowStack.Push(new TypeOfExpression(arguments[0]));
+          _DataFlowStack.Push(new TypeOfExpression(arguments[0] as TypeReferenceExpression));
           return;
         }
         if(IsEventMethod(methodInfo)) {
@@ -475,69 +474,69 @@ namespace DevExpress.ZenmeRix.Decompiler {
     /// </summary>
     private ITypeInfo GetTypeFromInstruction(Instruction instruction) {
       switch (instruction.InstructionType) {
-        case InstructionType.Ldind_i1:
-        case InstructionType.Stind_i1:
-        case InstructionType.Conv_ovf_i1_un:
-        case InstructionType.Stelem_i1:
-        case InstructionType.Conv_ovf_i1:
+        case InstructionType.Ldind_I1:
+        case InstructionType.Stind_I1:
+        case InstructionType.Conv_Ovf_I1_Un:
+        case InstructionType.Stelem_I1:
+        case InstructionType.Conv_Ovf_I1:
           return GetCoreType("System.SByte");
 
-        case InstructionType.Ldind_i2:
-        case InstructionType.Stind_i2:
-        case InstructionType.Conv_ovf_i2_un:
-        case InstructionType.Stelem_i2:
-        case InstructionType.Conv_ovf_i2:
+        case InstructionType.Ldind_I2:
+        case InstructionType.Stind_I2:
+        case InstructionType.Conv_Ovf_I2_Un:
+        case InstructionType.Stelem_I2:
+        case InstructionType.Conv_Ovf_I2:
           return GetCoreType("System.Int16");
 
-        case InstructionType.Ldind_i4:
-        case InstructionType.Ldind_i:
-        case InstructionType.Stind_i4:
-        case InstructionType.Conv_ovf_i4_un:
-        case InstructionType.Conv_ovf_i_un:
-        case InstructionType.Stelem_i4:
-        case InstructionType.Conv_ovf_i4:
-        case InstructionType.Stind_i:
+        case InstructionType.Ldind_I4:
+        case InstructionType.Ldind_I:
+        case InstructionType.Stind_I4:
+        case InstructionType.Conv_Ovf_I4_Un:
+        case InstructionType.Conv_Ovf_I_Un:
+        case InstructionType.Stelem_I4:
+        case InstructionType.Conv_Ovf_I4:
+        case InstructionType.Stind_I:
           return GetCoreType(STR_SystemInt32);
 
-        case InstructionType.Ldind_i8:
-        case InstructionType.Stind_i8:
-        case InstructionType.Conv_ovf_i8_un:
-        case InstructionType.Stelem_i8:
-        case InstructionType.Conv_ovf_i8:
+        case InstructionType.Ldind_I8:
+        case InstructionType.Stind_I8:
+        case InstructionType.Conv_Ovf_I8_Un:
+        case InstructionType.Stelem_I8:
+        case InstructionType.Conv_Ovf_I8:
           return GetCoreType("System.Int64");
 
-        case InstructionType.Ldind_u1:
-        case InstructionType.Conv_ovf_u1_un:
-        case InstructionType.Conv_ovf_u1:
+        case InstructionType.Ldind_U1:
+        case InstructionType.Conv_Ovf_U1_Un:
+        case InstructionType.Conv_Ovf_U1:
           return GetCoreType("System.Byte");
 
-        case InstructionType.Ldind_u2:
-        case InstructionType.Conv_ovf_u2_un:
-        case InstructionType.Conv_ovf_u2:
+        case InstructionType.Ldind_U2:
+        case InstructionType.Conv_Ovf_U2_Un:
+        case InstructionType.Conv_Ovf_U2:
           return GetCoreType("System.UInt16");
 
-        case InstructionType.Ldind_u4:
-        case InstructionType.Conv_ovf_u4_un:
-        case InstructionType.Conv_ovf_u_un:
-        case InstructionType.Conv_ovf_u4:
+        case InstructionType.Ldind_U4:
+        case InstructionType.Conv_Ovf_U4_Un:
+        case InstructionType.Conv_Ovf_U_Un:
+        case InstructionType.Conv_Ovf_U4:
           return GetCoreType("System.UInt32");
 
-        case InstructionType.Conv_ovf_u8_un:
-        case InstructionType.Conv_ovf_u8:
+        case InstructionType.Conv_Ovf_U8_Un:
+        case InstructionType.Conv_Ovf_U8:
           return GetCoreType("System.UInt64");
 
-        case InstructionType.Ldind_r4:
-        case InstructionType.Stind_r4:
-        case InstructionType.Stelem_r4:
+        case InstructionType.Ldind_R4:
+        case InstructionType.Stind_R4:
+        case InstructionType.Stelem_R4:
           return GetCoreType("System.Single");
 
-        case InstructionType.Ldind_r8:
-        case InstructionType.Stind_r8:
-        case InstructionType.Stelem_r8:
+        case InstructionType.Ldind_R8:
+        case InstructionType.Stind_R8:
+        case InstructionType.Stelem_R8:
           return GetCoreType("System.Double");
 
-        case InstructionType.Ldind_ref:
-        case InstructionType.Stind_ref:
+        case InstructionType.Ldind_Ref:
+        case InstructionType.Stind_Ref:
           return GetCoreType("System.Object");
 
         default:

@@ -285,7 +285,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
             }
             if(typeExpression == null)
                 return null;
-            if(_LanguageID != ParserLanguageID.Vb) {
+            if(_LanguageID != ParserLanguageID.VisualBasic) {
                 return new TypeCastExpression(typeExpression, typeCastTarget);
             } else {
                 // In Visual Basic, types that have a dedicated conversion keyword use it; every

@@ -614,11 +614,11 @@ namespace DevExpress.ZenmeRix.Decompiler
         {
             switch (type)
             {
-                case ExceptionHandlerType.Catch:
-                case ExceptionHandlerType.Fault:
-                case ExceptionHandlerType.Filter:
+                case ExceptionHandlerType.TypedExceptionClause:
+                case ExceptionHandlerType.FaultClause:
+                case ExceptionHandlerType.ExceptionFilterAndHanlderClause:
                     return ExceptionBlockType.Catch;
-                case ExceptionHandlerType.Finally:
+                case ExceptionHandlerType.FinallyClause:
                     return ExceptionBlockType.Finally;
                 default:
                     return ExceptionBlockType.Try;

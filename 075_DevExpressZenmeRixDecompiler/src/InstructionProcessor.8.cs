@@ -2,12 +2,6 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.MetaData;
 using System;
 using System.Collections;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Refactoring.Rename;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.UsedElementsAnalysis;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.ExtractMethod;
-using DevExpress.ZenmeRix.Parser.OperatorOverloading;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.VariableUsageAnalysis;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.MarkOccurrences;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.CodeRush.StructuralParser.VB;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization;
@@ -195,7 +189,6 @@ namespace DevExpress.ZenmeRix.Decompiler {
     }
     public List<Variable> Variables { get { return _Variables; } }
 
-    public DeclarationCache Cache { get { return _Cache; } }
     
     public List<Instruction> UnhandledInstructions { get { return _UnhandledInstructions; } }
 

@@ -345,7 +345,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
                     }
                 }
                 AssignmentExpression assignment = expression as AssignmentExpression;
-                if(assignment == null || (assignment.AssignmentOperator != AssignmentOperatorType.Add && assignment.AssignmentOperator != AssignmentOperatorType.Subtract)) break;
+                if(assignment == null || (assignment.AssignmentOperator != AssignmentOperatorType.PlusEquals && assignment.AssignmentOperator != AssignmentOperatorType.MinusEquals)) break;
                 if(_Cache.GetDeclaration(assignment.LeftSide) == declaration) return stm;
             }
             return null;

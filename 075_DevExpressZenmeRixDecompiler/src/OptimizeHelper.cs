@@ -1,8 +1,6 @@
 using DevExpress.CodeRush.StructuralParser;
 using System.Collections.Generic;
-using DevExpress.ZenmeRix.Decompiler.Commons;
 using DevExpress.ZenmeRix.MetaData;
-using DevExpress.ZenmeRix.Decompiler.Optimization;
 namespace DevExpress.ZenmeRix.Decompiler {
   /// <summary>
   /// Shared helpers for rebuilding conditions and flow; per-run state comes from a stack of
@@ -243,7 +241,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
     /// Negates structurally: a boolean literal flips, "!x" becomes "x", a relational operator swaps
     /// to its complement, and And/Or follow De Morgan. Anything else is wrapped in "!".
     /// </summary>
-    public static Expression ReverseConditionUnsimplified(Expression expression) {
+    public static Expression ReverseConditionUnsimplified(this Expression expression) {
       if(expression == null) return null;
       PrimitiveExpression constant = expression as PrimitiveExpression;
       if(constant != null && constant.PrimitiveType == PrimitiveType.Boolean) {

@@ -4,8 +4,6 @@ using System.Linq;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.AssemblyResolver;
-using DevExpress.ZenmeRix.AssemblyResolver.FastReflection;
-using DevExpress.ZenmeRix.Utils.CustomMetaData;
 
 namespace DevExpress.ZenmeRix.Decompiler
 {

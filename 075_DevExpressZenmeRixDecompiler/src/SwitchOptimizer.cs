@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Switch = DevExpress.CodeRush.StructuralParser.Switch;
 using System.Linq;
 
 namespace DevExpress.ZenmeRix.Decompiler
@@ -102,7 +103,7 @@ namespace DevExpress.ZenmeRix.Decompiler
             if (compareExpression == null)
                 return false;
             // Only equality with null is recognized. A not-equal test returns false.
-            Expression binOpExpr = compareExpression.BinaryOperator == BinaryOperatorType.Equals ? compareExpression.LeftSide : null;
+            Expression binOpExpr = compareExpression.BinaryOperator == BinaryOperatorType.Equal ? compareExpression.LeftSide : null;
             if (binOpExpr == null)
                 return false;
             PrimitiveExpression binOpRightSide = compareExpression.RightSide as PrimitiveExpression;
@@ -760,6 +761,38 @@ namespace DevExpress.ZenmeRix.Decompiler
                 i = lastElementIndex;
             }
             return retVal;
+        }
+
+        /// <summary>
+        /// The variable an if of the chain compares (if (x == 1) goto ...), with the comparison;
+        /// null and None where the condition is no comparison of a variable.
+        /// </summary>
+        ElementReferenceExpression GetSwitchVariable(If ifStatement, out RelationalOperator relOperator)
+        {
+            Expression left, right;
+            if (!GetComparison(ifStatement, out relOperator, out left, out right))
+                return null;
+            return (left as ElementReferenceExpression) ?? (right as ElementReferenceExpression);
+        }
+        /// <summary>The value an if of the chain compares its variable with (the case's value).</summary>
+        Expression GetCaseExpression(If ifStatement, out RelationalOperator relOperator)
+        {
+            Expression left, right;
+            if (!GetComparison(ifStatement, out relOperator, out left, out right))
+                return null;
+            return left is ElementReferenceExpression ? right : left;
+        }
+        static bool GetComparison(If ifStatement, out RelationalOperator relOperator, out Expression left, out Expression right)
+        {
+            relOperator = RelationalOperator.None;
+            left = right = null;
+            RelationalOperation comparison = ifStatement == null ? null : OptimizeHelper.ExtractFromParens(ifStatement.Condition) as RelationalOperation;
+            if (comparison == null)
+                return false;
+            relOperator = comparison.RelationalOperator;
+            left = comparison.LeftSide;
+            right = comparison.RightSide;
+            return true;
         }
 
         internal class SwitchIfBlocksComparer : IComparer

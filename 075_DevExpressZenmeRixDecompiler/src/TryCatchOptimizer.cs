@@ -26,7 +26,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 					Variable v = OptimizeHelper.Variables[exceptionBlockInfo.LocalVariableIndex];
 					_ExceptionVariables.Add(v);
 					return new Catch() {
-						Exception = v
+						ExceptionVariable = v
 					};
 				default:
 					return null;

@@ -6,23 +6,11 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
 using BindingFlags = System.Reflection.BindingFlags;
 using AssemblyName = System.Reflection.AssemblyName;
-using ByReferenceType = DevExpress.CodeRush.StructuralParser.ByReferenceType;
-using Type = DevExpress.CodeRush.StructuralParser.Type;
 using Variable = DevExpress.CodeRush.StructuralParser.Variable;
 using Expression = DevExpress.CodeRush.StructuralParser.Expression;
-using ByRefExpression = DevExpress.CodeRush.StructuralParser.ByReferenceType;
 using Array = System.Array;
 using Label = DevExpress.CodeRush.StructuralParser.Label;
 using DevExpress.ZenmeRix.Decompiler.Pdb;
-using EventInfo = DevExpress.ZenmeRix.MetaData.EventInfo;
-using FieldInfo = DevExpress.ZenmeRix.MetaData.FieldInfo;
-using DevExpress.ZenmeRix.Decompiler.Commons;
-using DevExpress.ZenmeRix.Decompiler.Optimization;
-using DevExpress.CodeRush.StructuralParser.Extensions;
-using DevExpress.ZenmeRix.Decompiler.CFG;
-using DevExpress.ZenmeRix.Decompiler.Optimization.TransformVisitors;
-using DevExpress.ZenmeRix.Decompiler.Optimization.ActionVisitors;
-using DevExpress.ZenmeRix.Decompiler.Optimization.ValidationVisitors;
 using DevExpress.ZenmeRix.MetaData;
 
 namespace DevExpress.ZenmeRix.Decompiler {

@@ -9,7 +9,7 @@ namespace DevExpress.ZenmeRix.MetaData {
 		Branch,
 		Break,
 		Call,
-		CondBranch,
+		Cond_Branch,
 		Meta,
 		Next,
 		Return,

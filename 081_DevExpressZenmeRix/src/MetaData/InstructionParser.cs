@@ -48,9 +48,15 @@ namespace DevExpress.ZenmeRix.MetaData {
 			while(_Position < _Body.Length) {
 				int offset = _Position;
 				OpCode opCode = ReadOpCode();
+				int operandStart = _Position;
 				object raw = ReadOperand(opCode.OperandType);
 				object argument = ParseArgument ? ResolveOperand(opCode, raw) : raw;
-				result.Add(new Instruction(offset, opCode, _Position - offset, raw, argument));
+				byte[] rawBytes = null;
+				if(_Position > operandStart) {
+					rawBytes = new byte[_Position - operandStart];
+					Array.Copy(_Body, operandStart, rawBytes, 0, rawBytes.Length);
+				}
+				result.Add(new Instruction(offset, opCode, _Position - offset, rawBytes, argument));
 			}
 			return result;
 		}

@@ -47,6 +47,10 @@ namespace DevExpress.ZenmeRix.MetaData {
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		RaiseMemberDefRowLoadedEvent = 1024,
 		/// <summary>
+		/// Marks a scope that a resolver opened on demand for a reference of another scope.
+		/// </summary>
+		Partial = 2048,
+		/// <summary>
 		/// The options an assembly model is loaded with when none are given.
 		/// </summary>
 		Default = None,

@@ -5,7 +5,7 @@ namespace DevExpress.ZenmeRix.MetaData {
 	/// Process-wide pool of the names read from metadata, so equal names share one string
 	/// instance across scopes.
 	/// </summary>
-	internal sealed class StringStorage {
+	public sealed class StringStorage {
 		readonly Dictionary<string, string> _Strings = new Dictionary<string, string>();
 
 		public string InternString(string value) {

@@ -280,6 +280,12 @@ namespace DevExpress.CodeRush.StructuralParser
 				newElement.SetParent(parent);
 			parent.Detach(oldElement);
 		}
+		/// <summary>Replaces a child of this element, wherever it is held, by another.</summary>
+		public void ReplaceChild(LanguageElement oldElement, LanguageElement newElement)
+		{
+			if (oldElement != null && oldElement.Parent == this)
+				ReplaceChildElement(oldElement, newElement);
+		}
 		/// <summary>Removes an element from its parent, wherever the parent holds it.</summary>
 		public static void RemoveChildElement(LanguageElement element)
 		{

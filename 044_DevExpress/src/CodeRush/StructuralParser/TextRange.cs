@@ -33,6 +33,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool Contains(TextPoint point) { return ToSourceRange().Contains(point); }
 		public bool Contains(int line, int offset) { return ToSourceRange().Contains(line, offset); }
 		public bool Contains(TextRange range) { return ToSourceRange().Contains(range.ToSourceRange()); }
+		/// <summary>True where the range starts before the point (line, offset).</summary>
+		public bool StartsBefore(int line, int offset) { return _Start.Line < line || (_Start.Line == line && _Start.Offset < offset); }
+		/// <summary>True where the range starts after the point (line, offset).</summary>
+		public bool StartsAfter(int line, int offset) { return _Start.Line > line || (_Start.Line == line && _Start.Offset > offset); }
+		/// <summary>True where the range ends before the point (line, offset).</summary>
+		public bool EndsBefore(int line, int offset) { return _End.Line < line || (_End.Line == line && _End.Offset < offset); }
 
 		public SourceRange ToSourceRange()
 		{

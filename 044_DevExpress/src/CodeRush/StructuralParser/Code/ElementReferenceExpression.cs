@@ -26,6 +26,16 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ElementReferenceExpression; } }
 
+		/// <summary>True where the reference is passed by ref (ref x).</summary>
+		public bool InsideRefArgumentDirection { get { return IsInsideArgumentDirection(ArgumentDirection.Ref); } }
+		/// <summary>True where the reference is passed as out (out x).</summary>
+		public bool InsideOutArgumentDirection { get { return IsInsideArgumentDirection(ArgumentDirection.Out); } }
+		bool IsInsideArgumentDirection(ArgumentDirection direction)
+		{
+			ArgumentDirectionExpression parent = Parent as ArgumentDirectionExpression;
+			return parent != null && parent.Direction == direction;
+		}
+
 		/// <summary>True where the reference is written to (assigned, passed by ref or out, incremented).</summary>
 		public bool IsModified
 		{

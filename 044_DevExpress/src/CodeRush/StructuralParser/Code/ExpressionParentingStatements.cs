@@ -35,6 +35,10 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Switch; } }
 
+		public void AddCaseStatement(Case caseStatement)
+		{
+			AddNode(caseStatement);
+		}
 		public void AddCaseStatements(ICollection cases)
 		{
 			if (cases != null)

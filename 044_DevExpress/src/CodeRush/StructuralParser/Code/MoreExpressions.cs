@@ -156,6 +156,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.CastTargetExpression; } }
+
+		/// <summary>The conversion function a Visual Basic cast is written with (CInt, CStr, ...), or null.</summary>
+		public string CastKeyword { get; set; }
 	}
 
 	/// <summary>CType(x, T) (Visual Basic).</summary>

@@ -43,7 +43,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>return; or return value;</summary>
 	[Serializable]
-	public class Return : SingleExpressionStatement, IReturnStatement
+	public class Return : FlowBreak, IReturnStatement
 	{
 		public Return()
 		{
@@ -60,7 +60,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>throw; or throw exception;</summary>
 	[Serializable]
-	public class Throw : SingleExpressionStatement, IThrowStatement
+	public class Throw : FlowBreak, IThrowStatement
 	{
 		public Throw()
 		{

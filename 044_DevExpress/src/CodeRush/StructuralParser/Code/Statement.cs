@@ -8,10 +8,22 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// detail nodes; the statements of its body, for statements that have one, are its child nodes.
 	/// </summary>
 	[Serializable]
-	public abstract partial class Statement : DelimiterCapableBlock, IStatement
+	public partial class Statement : DelimiterCapableBlock, IStatement
 	{
-		protected Statement()
+		Expression _SourceExpression;
+
+		public Statement()
 		{
+		}
+
+		/// <summary>
+		/// The expression the statement stands for, where it was built from one (an assignment's
+		/// AssignmentExpression, an increment standing alone); null otherwise.
+		/// </summary>
+		public Expression SourceExpression
+		{
+			get { return _SourceExpression; }
+			set { _SourceExpression = value; }
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Statement; } }

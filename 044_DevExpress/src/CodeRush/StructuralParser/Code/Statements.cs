@@ -92,20 +92,20 @@ namespace DevExpress.CodeRush.StructuralParser
 	}
 
 	[Serializable]
-	public class Break : Statement, IBreakStatement
+	public class Break : FlowBreak, IBreakStatement
 	{
 		public override LanguageElementType ElementType { get { return LanguageElementType.Break; } }
 	}
 
 	[Serializable]
-	public class Continue : Statement, IContinueStatement
+	public class Continue : FlowBreak, IContinueStatement
 	{
 		public override LanguageElementType ElementType { get { return LanguageElementType.Continue; } }
 	}
 
 	/// <summary>goto label; the label's name is the statement's name.</summary>
 	[Serializable]
-	public class Goto : Statement, IGotoStatement
+	public class Goto : FlowBreak, IGotoStatement
 	{
 		public Goto()
 		{
@@ -223,6 +223,16 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Assignment; } }
+
+		/// <summary>The assignment statement of an assignment expression, which stays its SourceExpression.</summary>
+		public static Assignment FromAssignmentExpression(AssignmentExpression expression)
+		{
+			if (expression == null)
+				return null;
+			Assignment result = new Assignment(expression.LeftSide, expression.AssignmentOperator, expression.RightSide);
+			result.SourceExpression = expression;
+			return result;
+		}
 
 		/// <summary>What is assigned to.</summary>
 		public Expression LeftSide

@@ -26,7 +26,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>Exit Do / For / While / Select / Sub / Function / Property (Visual Basic).</summary>
 	[Serializable]
-	public class Exit : Statement, IExitStatement
+	public class Exit : FlowBreak, IExitStatement
 	{
 		ExitKind _ExitKind;
 
@@ -448,7 +448,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 
-	public abstract partial class Statement
+	public partial class Statement
 	{
 		/// <summary>
 		/// The statement a bare expression stands for: an assignment becomes an Assignment, a
