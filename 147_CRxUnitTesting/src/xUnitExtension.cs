@@ -10,7 +10,6 @@ using DevExpress.CodeRush.Core.Testing;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Collections;
-using DevExpress.ZenmeRix.Settings;
 
 namespace CR_xUnitTesting {
    public partial class xUnitExtension : StandardPlugIn {

@@ -8,9 +8,9 @@ using DevExpress.CodeRush.Core.Testing;
 using DevExpress.CodeRush.Diagnostics.UserInterface;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Controls.Utils;
-using DevExpress.ZenmeRix.Parser;
 using Microsoft.Win32;
+using XmlAttribute = System.Xml.XmlAttribute;
+using XmlNode = System.Xml.XmlNode;
 
 namespace CR_NUnitTesting{
 	public partial class NUnitExtension : StandardPlugIn {

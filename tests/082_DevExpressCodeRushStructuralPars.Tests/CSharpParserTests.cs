@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using DevExpress.CodeRush.StructuralParser;
@@ -80,6 +81,16 @@ namespace StructuralParser.CSharp.Tests
 			Assert.IsType<ElseIf>(ifMethod.Nodes[1]);
 			Else last = Assert.IsType<Else>(ifMethod.Nodes[2]);
 			Assert.Same(ifMethod.Nodes[1], last.ParentIf);
+		}
+
+		[Fact]
+		public void UsingDirectives_AreListedByTheFile_AliasesApart()
+		{
+			SourceFile file = (SourceFile)new CSharp30Parser().ParseString(
+				"using System;\nusing IO = System.IO;\nnamespace N {\n  using System.Text;\n  class A { }\n}\n");
+
+			Assert.Equal(new[] { "System", "System.Text" }, file.UsingList.Keys.Cast<string>().ToArray());
+			Assert.Equal("System.IO", file.AliasList["IO"]);
 		}
 
 		[Fact]

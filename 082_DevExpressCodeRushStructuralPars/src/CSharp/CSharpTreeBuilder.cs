@@ -140,6 +140,15 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				reference.SetRange(GetRange(directive));
 				reference.NameRange = GetRange(directive.Name);
 				parent.AddNode(reference);
+				// The file lists what it imports and the aliases it declares, which the resolver
+				// reads to find the names the file uses.
+				SourceFile file = parent as SourceFile ?? parent.FileNode;
+				if (file == null)
+					continue;
+				if (directive.Alias != null)
+					file.AliasList[reference.AliasName] = reference.Name;
+				else if (!file.UsingList.Contains(reference.Name))
+					file.UsingList.Add(reference.Name, reference.Name);
 			}
 		}
 

@@ -12,6 +12,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		string RootNamespace { get; }
 		bool HasRootNamespace { get; }
 		ISourceFileCollection GetAllFiles();
+		/// <summary>The project's parsed source files.</summary>
+		NodeList AllFiles { get; }
 	}
 
 	/// <summary>The projects of a solution.</summary>

@@ -386,7 +386,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		#region Enumeration and parents
 		/// <summary>Every element below scope (not scope itself), depth first, that filter accepts (all where filter is null).</summary>
-		public static IEnumerable<IElement> GetElementEnumerator(IElement scope, IElementFilter filter)
+		public static IEnumerable<IElement> GetElementEnumerator(this IElement scope, IElementFilter filter)
 		{
 			if (scope == null)
 				yield break;
