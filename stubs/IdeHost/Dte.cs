@@ -26,7 +26,5 @@ namespace IdeHost
 		public string get_Version() { return "17.0"; }
 
 		public string get_CommandLineArguments() { return _CommandLine; }
-
-		public string get_Name() { return "IDE stand-in"; }
 	}
 }

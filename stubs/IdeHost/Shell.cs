@@ -132,21 +132,6 @@ namespace IdeHost
 			return 0;
 		}
 
-		public int IsCmdUIContextActive(uint dwCmdUICookie, out int pfActive)
-		{
-			bool active;
-			_Active.TryGetValue(dwCmdUICookie, out active);
-			pfActive = active ? 1 : 0;
-			return 0;
-		}
-
-		public bool IsActive(Guid context)
-		{
-			int index = _Contexts.IndexOf(context);
-			bool active;
-			return index >= 0 && _Active.TryGetValue((uint)index + 1, out active) && active;
-		}
-
 		public int AdviseSelectionEvents(IVsSelectionEvents pSink, out uint pdwCookie)
 		{
 			pdwCookie = ++_LastSinkCookie;
