@@ -6,3 +6,6 @@ using System.Runtime.CompilerServices;
 // arguments and text-view objects through their internal constructors and setters.
 [assembly: InternalsVisibleTo("DevExpress.ZenmeRix.Wpf")]
 [assembly: InternalsVisibleTo("DevExpress.ZenmeRix.MefComponents")]
+// 040's target picker, built in 050 beside the code preview windows it shows, fills and clears the
+// target-selected arguments it raises.
+[assembly: InternalsVisibleTo("DevExpress.CodeRush.UserControls")]

@@ -3,6 +3,8 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.ZenmeRix.Adornments;
 using EnvDTE;
+using EditPoint = EnvDTE.EditPoint;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.UserControls;
+using DevExpress.ZenmeRix.StandAlone;
 using Xunit;
 using PlatformColor = DevExpress.ZenmeRix.Platform.Drawing.Color;
 
@@ -88,6 +89,33 @@ namespace UserControls.Tests {
 				int firstShown = view.TopLine, lastShown = view.TopLine + view.VisibleLineCount - 1;
 				Assert.InRange(30, firstShown, lastShown);
 				Assert.InRange(31, firstShown, lastShown);
+			}
+		}
+	}
+
+	public class CodeViewTokenTests {
+		class LineTokensView : CodeView {
+			public TokenCollection LineTokens(int lineIndex) { return _TokensByLine[lineIndex] as TokenCollection; }
+		}
+
+		[Fact]
+		public void AMultiLineCommentIsColouredOnEachOfItsLines() {
+			ParserServices.RegisterLanguageService(new TestLanguageService(LanguageID.CSharp, default, null));
+			try {
+				using (LineTokensView view = new LineTokensView()) {
+					view.TextChangeEffect = TextChangeEffect.None;
+					view.ShowCode("int a; /* one\r\n   two */ int b;", "CSharp");
+					Token first = view.LineTokens(0)[view.LineTokens(0).Count - 1];
+					Token second = view.LineTokens(1)[0];
+					Assert.Equal(new[] { 1, 8, 1, 14 }, new[] { first.Line, first.Column, first.EndLine, first.EndColumn });
+					Assert.Equal(new[] { 2, 4, 2, 10 }, new[] { second.Line, second.Column, second.EndLine, second.EndColumn });
+					Assert.Equal(SyntaxPainter.STR_Comment, SyntaxPainter.GetTokenCategory(second, "CSharp"));
+					Assert.Equal(Color.Green.ToArgb(), SyntaxPainter.GetTextPalette(second, "CSharp").TextBrush.Color.ToArgb());
+					Assert.Equal(4, view.LineTokens(1).Count);
+				}
+			}
+			finally {
+				ParserServices.UnregisterLanguageService();
 			}
 		}
 	}

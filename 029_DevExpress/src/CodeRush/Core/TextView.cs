@@ -390,6 +390,10 @@ namespace DevExpress.CodeRush.Core {
 		public Point GetScreenPoint(SourcePoint point) {
 			return GetScreenPoint(point.Line, point.Offset);
 		}
+		/// <summary>The screen point of a point in the view's client coordinates.</summary>
+		public Point GetScreenPoint(Point clientPoint) {
+			return ToScreenPoint(clientPoint);
+		}
 		public bool GetScreenPoint(int line, int column, out Point point) {
 			if (!GetPoint(line, column, out point))
 				return false;
