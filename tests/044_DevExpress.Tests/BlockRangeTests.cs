@@ -52,6 +52,23 @@ namespace StructuralParser.Tests
 		}
 
 		[Fact]
+		public void NearestElement_IsTheDeepestThatHoldsTheRange()
+		{
+			SourceFile file = new SourceFile("c.cs");
+			At(file, 1, 1, 30, 1);
+			Class type = At(new Class("C"), 1, 1, 20, 2);
+			file.AddNode(type);
+			Method method = At(new Method("M"), 3, 5, 8, 6);
+			type.AddNode(method);
+
+			Assert.Same(method, LanguageElementRestorer.FindElement(file, new SourceRange(5, 9, 5, 12), false));
+			Assert.Same(type, LanguageElementRestorer.FindElement(file, new SourceRange(10, 1, 10, 4), false));
+			Assert.Null(LanguageElementRestorer.FindElement(file, new SourceRange(5, 9, 5, 12), true));
+			Assert.Same(method, LanguageElementRestorer.FindElement(file, new SourceRange(3, 5, 8, 6), true));
+			Assert.Null(LanguageElementRestorer.FindElement(file, new SourceRange(25, 1, 40, 1), false));
+		}
+
+		[Fact]
 		public void CodeNavigation_SkipsCommentsAndFindsTheDocument()
 		{
 			SourceFile file = new SourceFile("b.cs");
