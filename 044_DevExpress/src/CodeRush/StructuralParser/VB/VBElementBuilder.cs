@@ -263,6 +263,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 						result.AddConstraint(BuildConstraint(constraint));
 				element.AddTypeParameter(result);
 			}
+			if (element.GenericModifier != null)
+				element.GenericModifier.SetRange(GetRange(list));
 		}
 		TypeParameterConstraint BuildConstraint(ConstraintSyntax constraint)
 		{
