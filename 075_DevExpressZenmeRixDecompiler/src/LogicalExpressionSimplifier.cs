@@ -388,17 +388,17 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				mnemonicExpression.SetFakeFlag(true);
 				simplifier.BuildMnemonics(mnemonicExpression);
 				do {
-				} while(simplifier.ApplyRules(mnemonicExpression.Nodes));
+				} while(simplifier.ApplyRules(mnemonicExpression.DetailNodes));
 				simplifier.ReplaceMnemonics(mnemonicExpression);
             } finally {
 				if(parent != null) {
 					// This runs in finally, so even when a rule or mnemonic lookup throws, the
 					// parent receives whatever now sits inside the wrapper rather than being left
 					// pointing at a detached node.
-					parent.ReplaceDetailNode(expression, mnemonicExpression.FirstChild);
+					parent.ReplaceDetailNode(expression, mnemonicExpression.Expression);
 				}
 			}
-            return mnemonicExpression.FirstChild as Expression;
+            return mnemonicExpression.Expression;
 		}
 		public static Expression Simplify(Expression expression, InstructionProcessor processor) {
             // Two passes are made. The first uses the default rule set; the second uses only the

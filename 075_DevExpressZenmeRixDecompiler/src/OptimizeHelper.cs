@@ -107,8 +107,8 @@ namespace DevExpress.ZenmeRix.Decompiler {
     /// </summary>
     public static LanguageElement ExtractFromParens(LanguageElement expression) {
       while (expression is ParenthesizedExpression) {
-        if (expression.FirstChild == null) break;
-        expression = expression.FirstChild;
+        if (((ParenthesizedExpression)expression).Expression == null) break;
+        expression = ((ParenthesizedExpression)expression).Expression;
       }
       return expression;
     }

@@ -116,7 +116,7 @@ namespace DevExpress.ZenmeRix.Decompiler
             LogicalInversion inverseExpression = expression as LogicalInversion;
             if (inverseExpression == null)
                 return false;
-            Expression firstChild = inverseExpression.FirstChild as Expression;
+            Expression firstChild = inverseExpression.FirstDetail as Expression;
             // A negation is rewritten only over a parenthesized, primitive or negated child, where
             // the child can take the inversion directly. Other negations are kept.
             if ((firstChild is ParenthesizedExpression) || (firstChild is PrimitiveExpression) || (firstChild is LogicalInversion))

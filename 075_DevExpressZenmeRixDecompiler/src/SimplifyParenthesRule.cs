@@ -16,12 +16,12 @@ namespace DevExpress.ZenmeRix.Decompiler {
                 return false;
             // Double parentheses collapse to one level.
             if(parens.Parent is ParenthesizedExpression) {
-                return Simplifier.Replace(parens.Parent as Expression, parens, (parens.FirstChild as Expression));
+                return Simplifier.Replace(parens.Parent as Expression, parens, (parens.Expression as Expression));
             }
-            if(parens.FirstChild is PrimitiveExpression) {
-                return Simplifier.Replace(parens.Parent as Expression, parens, (parens.FirstChild as Expression));
+            if(parens.Expression is PrimitiveExpression) {
+                return Simplifier.Replace(parens.Parent as Expression, parens, (parens.Expression as Expression));
             }
-            BinaryOperatorExpression binOp = parens.FirstChild as BinaryOperatorExpression;
+            BinaryOperatorExpression binOp = parens.Expression as BinaryOperatorExpression;
             // A negated group keeps its parentheses since !(a && b) differs from !a && b.
             if(binOp == null || parens.Parent == null || parens.Parent is LogicalInversion)
                 return false;
@@ -57,12 +57,12 @@ namespace DevExpress.ZenmeRix.Decompiler {
             // Same-operator nesting is associative, e.g. (a && b) && c becomes a && b && c.
             if(wrapped && CanSimplify(left) && left == op) {
                 res = true;
-                binOp.LeftSide = leftSide.FirstChild as Expression;
+                binOp.LeftSide = ((ParenthesizedExpression)leftSide).Expression;
             }
             BinaryOperatorType right = GetBinaryOperatorType(rightSide, out wrapped);
             if(wrapped && CanSimplify(right) && right == op) {
                 res = true;
-                binOp.RightSide = rightSide.FirstChild as Expression;
+                binOp.RightSide = ((ParenthesizedExpression)rightSide).Expression;
             }
             return res;
         }

@@ -790,6 +790,11 @@ namespace DevExpress.ZenmeRix.Decompiler
             if (comparison == null)
                 return false;
             relOperator = comparison.RelationalOperator;
+            // The tests an IL switch becomes compare by value: they count as (in)equality.
+            if (relOperator == RelationalOperator.ValueEquality)
+                relOperator = RelationalOperator.Equality;
+            else if (relOperator == RelationalOperator.ValueInequality)
+                relOperator = RelationalOperator.Inequality;
             left = comparison.LeftSide;
             right = comparison.RightSide;
             return true;

@@ -29,7 +29,7 @@ namespace DevExpress.ZenmeRix.MetaData {
 		/// The operand resolved where the method's scope allows: the IMetaDataInfo behind a token,
 		/// the text of a user string, the local variable signature; else the decoded operand (a
 		/// token, a number, a branch displacement relative to the next instruction, or an int[] of
-		/// displacements for switch).
+		/// displacements for switch as a List<int>).
 		/// </summary>
 		public object Argument { get; private set; }
 		/// <summary>

@@ -109,9 +109,9 @@ namespace DevExpress.ZenmeRix.MetaData {
 					_Position += 4;
 					if(count < 0 || (long)count * 4 > _Body.Length - _Position)
 						throw new MetaDataException("Method body ends inside a switch table.");
-					int[] targets = new int[count];
+					List<int> targets = new List<int>(count);
 					for(int i = 0; i < count; i++, _Position += 4)
-						targets[i] = BitConverter.ToInt32(_Body, _Position);
+						targets.Add(BitConverter.ToInt32(_Body, _Position));
 					return targets;
 				case OperandType.InlineBrTarget:
 				case OperandType.InlineI:
@@ -149,7 +149,8 @@ namespace DevExpress.ZenmeRix.MetaData {
 				if(token >> 24 == UserStringTable)
 					return _Scope.MetaData.GetUSHeapRow(token & 0x00FFFFFF);
 				MetaDataTableRow row = _Scope.GetRowByTokenForced(token);
-				return row == null ? null : row.ParentInfo;
+				// A row no info was built for yet (a member or type reference) gets one now.
+				return row == null ? null : row.ParentInfo ?? RowHelper.CreateInfo(row, _Scope, row.Token);
 			}
 			catch(ArgumentException) {
 				// A token outside the scope's tables stays raw.

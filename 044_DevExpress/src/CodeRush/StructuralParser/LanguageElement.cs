@@ -232,9 +232,14 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			ReplaceIn(Nodes, oldNode, newNode);
 		}
+		/// <summary>
+		/// Puts <paramref name="newNode"/> where <paramref name="oldNode"/> is among the detail nodes;
+		/// a part the element keeps in a field of its own points at the new node too.
+		/// </summary>
 		public void ReplaceDetailNode(LanguageElement oldNode, LanguageElement newNode)
 		{
-			ReplaceIn(DetailNodes, oldNode, newNode);
+			if (ReplaceIn(DetailNodes, oldNode, newNode))
+				ReplaceOwnedReference(oldNode, newNode);
 		}
 		bool ReplaceIn(NodeList list, LanguageElement oldNode, LanguageElement newNode)
 		{

@@ -32,8 +32,9 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>
 	/// catch (exceptionVariable) when (condition) { body }, completing a Try or another Catch.
-	/// The filter is the statement's Expression. The exception variable is kept as given: whoever
-	/// builds the catch adds it to the detail nodes where it belongs to the tree.
+	/// The filter is the statement's Expression. The exception variable given to the constructor
+	/// is kept as given (whoever builds the catch adds it to the detail nodes where it belongs to
+	/// the tree); set through ExceptionVariable, it joins the detail nodes.
 	/// </summary>
 	[Serializable]
 	public class Catch : ParentingStatement, ICatchStatement
@@ -52,11 +53,23 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override LanguageElementType ElementType { get { return LanguageElementType.Catch; } }
 		public override bool CompletesPrevious { get { return true; } }
 
-		/// <summary>The variable that receives the exception (catch (Exception ex)), or null.</summary>
+		/// <summary>
+		/// The variable that receives the exception (catch (Exception ex)), or null. Set here, it
+		/// joins the catch's detail nodes, in the place of the one before.
+		/// </summary>
 		public LanguageElement ExceptionVariable
 		{
 			get { return _ExceptionVariable; }
-			set { _ExceptionVariable = value; }
+			set
+			{
+				if (_ExceptionVariable == value)
+					return;
+				if (_ExceptionVariable != null)
+					RemoveDetailNode(_ExceptionVariable);
+				_ExceptionVariable = value;
+				if (value != null && !DetailNodes.Contains(value))
+					AddDetailNode(value);
+			}
 		}
 		/// <summary>The filter (when ...), or null; the same part as Expression.</summary>
 		public Expression Condition

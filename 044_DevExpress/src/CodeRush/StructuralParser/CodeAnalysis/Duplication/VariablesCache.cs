@@ -107,7 +107,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 		List<IElement> GetReferencesCore(IBaseVariable variable) {
 			List<IElement> references;
-			return _ReferencesMap.TryGetValue(variable, out references) ? references : null;
+			return variable != null && _ReferencesMap.TryGetValue(variable, out references) ? references : null;
 		}
 		void CollectReferences(IExpression originalExpression, IExpression expression, out List<IElementReferenceExpression> originalExpressionsList, out List<IElementReferenceExpression> expressionsList) {
 			ElementTypeFilter filter = new ElementTypeFilter(typeof(IElementReferenceExpression));
