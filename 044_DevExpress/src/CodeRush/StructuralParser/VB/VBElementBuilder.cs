@@ -263,6 +263,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 						result.AddConstraint(BuildConstraint(constraint));
 				element.AddTypeParameter(result);
 			}
+			if (element.GenericModifier != null)
+				element.GenericModifier.SetRange(GetRange(list));
 		}
 		TypeParameterConstraint BuildConstraint(ConstraintSyntax constraint)
 		{
@@ -918,6 +920,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					{
 						SingleLineIfStatementSyntax single = (SingleLineIfStatementSyntax)statement;
 						If result = new If(BuildExpression(single.Condition));
+						result.IsOneLine = true;
 						Body(result, single.ElseClause == null ? (SyntaxNode)single : null, null, single.Statements, null);
 						if (single.ElseClause != null)
 						{
