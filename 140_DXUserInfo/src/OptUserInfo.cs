@@ -6,7 +6,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
-using DevExpress.CodeRush.Extensions.RegistrationInformation;
 
 
 using System.Security.Principal;

@@ -3,7 +3,9 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// Satisfied is zero, so an unset ContextResult reads as satisfied.
 	/// </summary>
-	public enum ContextResult { Satisfied, NotSatisfied, DoesNotExist }
+	public enum ContextResult { Satisfied, NotSatisfied, DoesNotExist,
+		// The context resolver's (105) names for the same answers.
+		Available = Satisfied, Unavailable = NotSatisfied, Unknown = DoesNotExist }
 	#endregion
 	#region ContextSatisfiedEventHandler Event Arguments
 	/// <summary>

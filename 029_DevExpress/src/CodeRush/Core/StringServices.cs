@@ -463,11 +463,11 @@ namespace DevExpress.CodeRush.Core
 
         /// <summary>
         /// Splits "Name(parameters)" into the name (left in text) and the parameters; parameters is
-        /// null when text has no parenthesized part.
+        /// empty when text has no parenthesized part.
         /// </summary>
         public void SeparateParams(ref string text, out string parameters)
         {
-            parameters = null;
+            parameters = string.Empty;
             if (string.IsNullOrEmpty(text))
                 return;
             int open = text.IndexOf('(');
@@ -528,6 +528,15 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         public string[] ParseCSV(string text)
         {
+            return ParseCSV(text, false);
+        }
+
+        /// <summary>
+        /// As ParseCSV(text); with lookForCmdQuote, a text command in an unquoted value (from
+        /// TextCommandBegin to its TextCommandEnd, nested ones included) keeps its commas and brackets.
+        /// </summary>
+        public string[] ParseCSV(string text, bool lookForCmdQuote)
+        {
             List<string> values = new List<string>();
             if (string.IsNullOrEmpty(text))
                 return values.ToArray();
@@ -562,8 +571,15 @@ namespace DevExpress.CodeRush.Core
                 else
                 {
                     int start = i;
-                    while (i < text.Length && text[i] != ',')
+                    int commandDepth = 0;
+                    while (i < text.Length && (text[i] != ',' || commandDepth > 0))
+                    {
+                        if (lookForCmdQuote && text[i] == CodeRush.Constants.TextCommandBegin)
+                            commandDepth++;
+                        else if (lookForCmdQuote && text[i] == CodeRush.Constants.TextCommandEnd && commandDepth > 0)
+                            commandDepth--;
                         i++;
+                    }
                     values.Add(text.Substring(start, i - start).Trim());
                 }
                 if (i >= text.Length)

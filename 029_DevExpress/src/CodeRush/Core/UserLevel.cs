@@ -5,6 +5,8 @@ namespace DevExpress.CodeRush.Core {
 	public enum UserLevel {
 		NewUser,
 		Advanced,
-		Expert
+		Expert,
+		// The name 140's options page gives the first level.
+		Beginner = NewUser
 	}// enum UserLevel
 }// namespace DevExpress.CodeRush.Core

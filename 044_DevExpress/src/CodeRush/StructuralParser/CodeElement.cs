@@ -101,5 +101,6 @@ namespace DevExpress.CodeRush.StructuralParser
 				return result;
 			}
 		}
+		public int AttributeCount { get { return Attributes.Count; } }
 	}
 }

@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.Common {
 	/// </summary>
 	public class DXInfoProvider : IDXInfoProvider {
 		string GetInstallPath() {
-			Version version = typeof(DXInfoProvider).Assembly.GetName().Version;
+			System.Version version = typeof(DXInfoProvider).Assembly.GetName().Version;
 			string keyName = string.Format(@"{0}\{1}.{2}", PathConstants.STR_RegistryRootBase, version.Major, version.Minor);
 			foreach (RegistryKey root in new RegistryKey[] { Registry.CurrentUser, Registry.LocalMachine }) {
 				using (RegistryKey key = root.OpenSubKey(keyName)) {

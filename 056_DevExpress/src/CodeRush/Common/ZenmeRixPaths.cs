@@ -60,7 +60,7 @@ namespace DevExpress.CodeRush.Common
 			{
 				if (_UserPath == null)
 				{
-					Version version = typeof(ZenmeRixPaths).Assembly.GetName().Version;
+					System.Version version = typeof(ZenmeRixPaths).Assembly.GetName().Version;
 					string versionFolder = string.Format("{0}.{1}", version.Major, version.Minor);
 					_UserPath = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), STR_UserPathBase), versionFolder);
 				}
@@ -250,8 +250,17 @@ namespace DevExpress.CodeRush.Common
 
 		public void SetLoadManuallyValue(bool value)
 		{
-			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(STR_RegistryRoot))
-				key.SetValue("LoadManually", value ? 1 : 0, RegistryValueKind.DWord);
+			WriteFlag("LoadManually", value);
+		}
+
+		public void SetRememberLoadStatus(bool value)
+		{
+			WriteFlag("RememberLoadStatus", value);
+		}
+
+		public void SetUseAsyncLoading(bool value)
+		{
+			WriteFlag("UseAsyncLoading", value);
 		}
 
 		/// <summary>
@@ -299,6 +308,12 @@ namespace DevExpress.CodeRush.Common
 		{
 			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(STR_RegistryRoot))
 				return key == null ? null : key.GetValue(name);
+		}
+
+		static void WriteFlag(string name, bool value)
+		{
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(STR_RegistryRoot))
+				key.SetValue(name, value ? 1 : 0, RegistryValueKind.DWord);
 		}
 
 		static bool ReadFlag(string name)

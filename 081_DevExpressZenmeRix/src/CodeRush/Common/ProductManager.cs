@@ -9,6 +9,8 @@ namespace DevExpress.CodeRush.Common {
 	/// </summary>
 	public static class ProductIds {
 		public static readonly Guid RefactorForCSharp = new Guid("5d0c4c38-8f7b-4a55-9d8e-2f3b6a1c7e41");
+		public static readonly Guid Refactor = new Guid("9a3f6d21-5c7e-4b08-8e14-3d2a7f6c9b52");
+		public static readonly Guid CodeRush = new Guid("c41e8b73-2d96-4f5a-b0c7-7e5d1a3f8264");
 		/// <summary>The engine itself, which is always installed.</summary>
 		public static readonly Guid ZenmeRix = new Guid("0b7e0d8e-3c2a-4f0e-9a51-6d1f2c4b8a10");
 	}
@@ -18,6 +20,14 @@ namespace DevExpress.CodeRush.Common {
 	/// </summary>
 	public enum DxLicensingMessages {
 		codeRushV3GlobalLicenseRequired = 1
+	}
+
+	/// <summary>
+	/// The kind of a product module: a product of its own, or one that works through the IDE's code model.
+	/// </summary>
+	public enum ModuleTypes {
+		Standard,
+		VisualStudioCode
 	}
 
 	/// <summary>
@@ -61,6 +71,26 @@ namespace DevExpress.CodeRush.Common {
 		}
 		public abstract Guid ID { get; }
 		public abstract string Name { get; }
+		/// <summary>The product's image (its module's resource); none unless the module has one.</summary>
+		public virtual System.Drawing.Image GetImage() { return null; }
+		/// <summary>The product's name in paths and settings.</summary>
+		public virtual string InternalName { get { return Name; } }
+		public virtual string Title { get { return Name; } }
+		public virtual string Description { get { return string.Empty; } }
+		/// <summary>The product's version: its module assembly's.</summary>
+		public virtual Version Version {
+			get {
+				System.Version version = GetType().Assembly.GetName().Version;
+				return new Version(version.Major, version.Minor, version.Build, version.Revision);
+			}
+		}
+		/// <summary>The oldest engine the product runs on; any, unless the module names one.</summary>
+		public virtual Version MinimumEngineVersion { get { return new Version(0, 0, 0, 0); } }
+		public virtual ModuleTypes ModuleType { get { return ModuleTypes.Standard; } }
+		/// <summary>The languages the product works in ("All" for every one).</summary>
+		public virtual string[] SupportedLanguages { get { return new string[] { "All" }; } }
+		/// <summary>The name of the product's documentation; its own name unless the module names another.</summary>
+		public virtual string ProductDocumentation { get { return InternalName; } }
 		/// <summary>
 		/// The evaluation period a module states; none (MinValue) unless the module gives one.
 		/// </summary>
