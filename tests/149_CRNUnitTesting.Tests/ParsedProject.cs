@@ -28,12 +28,15 @@ namespace UnitTestPlugIns.Tests
 				IMethodCallMessage call = (IMethodCallMessage)msg;
 				Type type = ((MethodInfo)call.MethodBase).ReturnType;
 				object result = type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+				// the core's source model answers a declaration through its resolver
 				if (call.MethodName == "get_ActiveSolution")
 					result = _Solution;
 				else if (call.MethodName == "GetSimpleName")
 					result = ((string)call.InArgs[0]).Substring(((string)call.InArgs[0]).LastIndexOf('.') + 1);
 				else if (call.MethodName == "GetFullTypeName")
 					result = call.InArgs[0];
+				else if (call.MethodName == "GetDeclaration" && call.InArgs.Length == 2 && call.InArgs[1] is bool)
+					result = new SourceTreeResolver().GetDeclaration((IElement)call.InArgs[0]);
 				return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
 			}
 		}

@@ -205,6 +205,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 					return (LiteTypeElement)Convert(le as Interface);
 				case LanguageElementType.Enum:
 					return (LiteTypeElement)Convert(le as Enumeration);
+				case LanguageElementType.Delegate:
 				case LanguageElementType.DelegateDefinition:
 					return (LiteTypeElement)Convert(le as DelegateDefinition);
 				case LanguageElementType.ElaboratedTypeReference:

@@ -3,7 +3,7 @@ using System;
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A named argument of an attribute or a markup extension (Name = value, Name:=value): the left side names the member set, the right side is the value.</summary>
-	public interface IAttributeVariableInitializer : IBinaryOperatorExpression
+	public interface IAttributeVariableInitializer : IAssignmentExpression
 	{
 	}
 
@@ -30,5 +30,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.AttributeVariableInitializer; } }
+		/// <summary>A named argument sets its member: a plain assignment.</summary>
+		public AssignmentOperatorType AssignmentOperatorType { get { return AssignmentOperatorType.Assign; } }
 	}
 }

@@ -22,5 +22,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			return result;
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.AttributeVariableInitializer; } }
+		public AssignmentOperatorType AssignmentOperatorType { get { return AssignmentOperatorType.Assign; } }
 	}
 }
