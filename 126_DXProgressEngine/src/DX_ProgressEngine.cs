@@ -49,8 +49,8 @@ namespace DX_ProgressEngine
         {
             _VisualizerTypes = new Dictionary<VisualizerType, Type>();
             AddVisualizer(VisualizerType.Simple, typeof(ProgressHintSimple));
-            AddVisualizer(VisualizerType.Default, typeof(ProgressHint));
-            AddVisualizer(VisualizerType.WithAbort, typeof(ProgressHintWithAbort));
+            AddVisualizer(VisualizerType.WithProgressBar, typeof(ProgressHint));
+            AddVisualizer(VisualizerType.WithProgressBarAndAbort, typeof(ProgressHintWithAbort));
         }
 
         //---------------------------------------------------------------------------

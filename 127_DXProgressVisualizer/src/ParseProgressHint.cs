@@ -11,7 +11,7 @@ namespace DX_ProgressVisualizer
 {
 	public class ParseProgressHint : DevExpress.CodeRush.Core.MessageHintBase
 	{
-		private Label label1;
+		private System.Windows.Forms.Label label1;
 		private DevExpress.ZenmeRix.Controls.XtraEditors.SimpleButton btnClose;
 		private ProgressBar progressBarControl1;
 

@@ -700,7 +700,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	}
 
 	/// <summary>A panel with the suite's border styles and appearance.</summary>
-	public class PanelControl : Panel {
+	public partial class PanelControl : Panel {
 		BorderStyles borderStyle = BorderStyles.Default;
 		public PanelControl() {
 			Appearance = StyleHelper.Bind(this);
@@ -719,7 +719,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	}
 
 	/// <summary>A panel with a caption, over a Windows Forms group box.</summary>
-	public class GroupControl : GroupBox {
+	public partial class GroupControl : GroupBox {
 		public GroupControl() {
 			Appearance = StyleHelper.Bind(this);
 			AppearanceCaption = new AppearanceObject();

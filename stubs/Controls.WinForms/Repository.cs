@@ -177,7 +177,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
 	/// tree list or grid uses one to make the editor that edits it.
 	/// </summary>
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class RepositoryItem : Component {
+	public partial class RepositoryItem : Component {
 		int lockUpdate;
 		bool readOnly;
 		public RepositoryItem() {

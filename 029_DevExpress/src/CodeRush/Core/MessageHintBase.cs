@@ -323,7 +323,35 @@ namespace DevExpress.CodeRush.Core
             // closes the billboard.
             tmrClose.Stop();
             UnFreeze();
+            if (CodeRush.Hints != null)
+                CodeRush.Hints.Appearance.UnsubscribeFromChanges(ehHintsAppearanceChanged);
             base.OnClosed(e);
+        }
+
+        /// <summary>
+        /// While shown, the hint takes the colours of the hints' appearance settings; a subclass
+        /// colours its own controls in OnHintsAppearanceChanged.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            if (CodeRush.Hints != null)
+                CodeRush.Hints.Appearance.SubscribeToChanges(this, ehHintsAppearanceChanged);
+        }
+        void ehHintsAppearanceChanged(HintsAppearanceChangedEventArgs ea)
+        {
+            if (ea.MustHandleBy(this))
+                OnHintsAppearanceChanged(ea.Appearance);
+        }
+        protected virtual void OnHintsAppearanceChanged(HintAppearance appearance)
+        {
+            BackColor = appearance.Messages.Background;
+            ForeColor = appearance.Messages.Foreground;
+        }
+        /// <summary>The shared 16x16 images that a hint's buttons show.</summary>
+        protected DevExpress.ZenmeRix.Controls.Utils.ImageCollectionBase Images16x16
+        {
+            get { return DevExpress.CodeRush.StructuralParser.SharedImages.Images16x16; }
         }
 
         #region timer

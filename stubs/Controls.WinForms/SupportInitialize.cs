@@ -1,0 +1,22 @@
+// Stand-in for the maker's Windows Forms control suite (see README, "Stand-ins"): the panels and editor properties take part
+// in a designer's BeginInit/EndInit batch, as the suite's do: layout and property changes wait until the batch ends.
+using System.ComponentModel;
+
+namespace DevExpress.ZenmeRix.Controls.XtraEditors {
+	partial class PanelControl : ISupportInitialize {
+		public void BeginInit() { SuspendLayout(); }
+		public void EndInit() { ResumeLayout(); }
+	}
+	partial class GroupControl : ISupportInitialize {
+		public void BeginInit() { SuspendLayout(); }
+		public void EndInit() { ResumeLayout(); }
+	}
+}
+
+namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
+	/// <summary>An editor's properties batch their changes while the designer sets them.</summary>
+	partial class RepositoryItem : ISupportInitialize {
+		void ISupportInitialize.BeginInit() { BeginUpdate(); }
+		void ISupportInitialize.EndInit() { EndUpdate(); }
+	}
+}
