@@ -673,7 +673,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 	}
 
 	/// <summary>A context menu of links, shown as a Windows Forms context menu strip.</summary>
-	public class PopupMenu : Component, BarLinksHolder, IDXDropDownControl {
+	public partial class PopupMenu : Component, BarLinksHolder, IDXDropDownControl {
 		ContextMenuStrip strip;
 		public PopupMenu() {
 			ItemLinks = new BarItemLinkCollection(this);

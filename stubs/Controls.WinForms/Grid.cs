@@ -94,6 +94,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Columns {
 		public DevExpress.ZenmeRix.Controls.Data.UnboundColumnType UnboundType { get; set; }
 		public DevExpress.ZenmeRix.Controls.Data.ColumnSortOrder SortOrder { get; set; }
 		public string ToolTip { get; set; }
+		public ColumnGroupInterval GroupInterval { get; set; }
 		public object Tag { get; set; }
 		public string GetCaption() { return string.IsNullOrEmpty(Caption) ? FieldName : Caption; }
 		public override string ToString() { return GetCaption(); }
@@ -174,7 +175,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base {
 	public delegate void RowCellCustomDrawEventHandler(object sender, RowCellCustomDrawEventArgs e);
 
 	/// <summary>A view of a grid: its columns and rows, shown by the grid control it belongs to.</summary>
-	public class ColumnView : Component {
+	public partial class ColumnView : BaseView {
 		internal GridControl grid;
 		int lockUpdate;
 		public ColumnView() {
@@ -485,12 +486,12 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 			AllowUserToDeleteRows = false;
 			SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 			BackgroundColor = SystemColors.Window;
-			ViewCollection = new List<ColumnView>();
+			ViewCollection = new List<BaseView>();
 			LookAndFeel = new UserLookAndFeel();
 			ReadOnly = false;
 		}
 		public UserLookAndFeel LookAndFeel { get; private set; }
-		public List<ColumnView> ViewCollection { get; private set; }
+		public List<BaseView> ViewCollection { get; private set; }
 		public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
 		public bool UseEmbeddedNavigator { get; set; }
 		public ToolTipController ToolTipController { get; set; }
@@ -514,6 +515,12 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 		public void BeginInit() { }
 		public void EndInit() { BuildColumns(); }
 		public void ForceInitialize() { BuildColumns(); }
+		/// <summary>A view without columns of its own shows a column for each field of the bound list's items.</summary>
+		protected override void OnDataSourceChanged(EventArgs e) {
+			if(mainView != null && mainView.Columns.Count == 0 && DataSource != null)
+				foreach(PropertyDescriptor field in TypeDescriptor.GetProperties(ListBindingHelper.GetListItemType(DataSource, DataMember))) mainView.Columns.AddField(field.Name);
+			base.OnDataSourceChanged(e);
+		}
 		GridView View { get { return mainView as GridView; } }
 		internal DataGridViewColumn FindColumn(GridColumn column) {
 			foreach(DataGridViewColumn c in Columns) if(c.Tag == column) return c;

@@ -1,4 +1,4 @@
-// Stand-in for the maker's Windows Forms control suite (see README, "Stand-ins"): the panels and editor properties take part
+// Stand-in for the maker's Windows Forms control suite (see README, "Stand-ins"): the panels, editor properties, grid views and popup menus take part
 // in a designer's BeginInit/EndInit batch, as the suite's do: layout and property changes wait until the batch ends.
 using System.ComponentModel;
 
@@ -16,6 +16,22 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
 	/// <summary>An editor's properties batch their changes while the designer sets them.</summary>
 	partial class RepositoryItem : ISupportInitialize {
+		void ISupportInitialize.BeginInit() { BeginUpdate(); }
+		void ISupportInitialize.EndInit() { EndUpdate(); }
+	}
+}
+
+namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base {
+	/// <summary>A view's columns are laid out once its designer batch ends.</summary>
+	partial class ColumnView : ISupportInitialize {
+		void ISupportInitialize.BeginInit() { BeginUpdate(); }
+		void ISupportInitialize.EndInit() { EndUpdate(); }
+	}
+}
+
+namespace DevExpress.ZenmeRix.Controls.XtraBars {
+	/// <summary>A menu's links reach it together once its designer batch ends.</summary>
+	partial class PopupMenu : ISupportInitialize {
 		void ISupportInitialize.BeginInit() { BeginUpdate(); }
 		void ISupportInitialize.EndInit() { EndUpdate(); }
 	}

@@ -23,7 +23,7 @@ namespace DevExpress.CodeRush.Diagnostics {
 		static void Write(string kind, string text) {
 			if (!MasterLog.EnableLoggingMessages)
 				return;
-			MasterLog.Add(_Category, kind + ": " + text);
+			MasterLog.Add(_Category, kind, text);
 			Trace.WriteLine(kind + ": " + text, _Category);
 		}
 

@@ -1,5 +1,6 @@
 namespace DevExpress.CodeRush.Diagnostics {
-	using System.Collections.Generic;
+	using System;
+	using DevExpress.CodeRush.Diagnostics.UserInterface;
 
 	/// <summary>
 	/// The messages of all category logs, newest last, kept up to a capacity (older ones drop out).
@@ -8,7 +9,7 @@ namespace DevExpress.CodeRush.Diagnostics {
 	/// </summary>
 	public static class MasterLog {
 		public const int DefaultCapacity = 1000;
-		static readonly Queue<string> _Messages = new Queue<string>();
+		static readonly LogItemList _Items = new LogItemList();
 		static int _Capacity = DefaultCapacity;
 		static bool _EnableLoggingMessages = true;
 		static bool _LogToDisk;
@@ -21,41 +22,48 @@ namespace DevExpress.CodeRush.Diagnostics {
 			get { return _LogToDisk; }
 			set { _LogToDisk = value; }
 		}
+		/// <summary>The kept messages; the message window binds to them.</summary>
+		public static LogItemList Items {
+			get { return _Items; }
+		}
 		public static void SetCapacity(int capacity) {
-			lock (_Messages) {
+			lock (_Items) {
 				_Capacity = capacity < 0 ? 0 : capacity;
 				Trim();
 			}
 		}
 		public static string[] GetMessages() {
-			lock (_Messages)
-				return _Messages.ToArray();
+			lock (_Items) {
+				string[] result = new string[_Items.Count];
+				for (int i = 0; i < result.Length; i++)
+					result[i] = _Items[i].Category + " " + _Items[i].ImageType + ": " + _Items[i].Message;
+				return result;
+			}
 		}
-		internal static void Add(string category, string message) {
-			lock (_Messages) {
-				_Messages.Enqueue(category + " " + message);
+		/// <summary>
+		/// Keeps a message of the given kind ("Error", "Warning", an image name...; any other is a
+		/// note); its lines after the first are its data.
+		/// </summary>
+		internal static void Add(string category, string kind, string text) {
+			ImageType imageType;
+			if (!Enum.TryParse(kind, out imageType))
+				imageType = ImageType.Note;
+			lock (_Items) {
+				_Items.Add(new LogItem(category, imageType, text));
 				Trim();
 			}
 			if (_LogToDisk)
-				DiskLogManager.SendLine(category, message);
+				DiskLogManager.SendLine(category, kind + ": " + text);
 		}
 		/// <summary>
-		/// Writes the kept messages to an XML file, one "message" element each.
+		/// Writes the kept messages to an XML log file.
 		/// </summary>
 		public static void SaveToXmlFile(string fileName) {
-			using (System.Xml.XmlTextWriter writer = new System.Xml.XmlTextWriter(fileName, System.Text.Encoding.UTF8)) {
-				writer.Formatting = System.Xml.Formatting.Indented;
-				writer.WriteStartDocument();
-				writer.WriteStartElement("log");
-				foreach (string message in GetMessages())
-					writer.WriteElementString("message", message);
-				writer.WriteEndElement();
-				writer.WriteEndDocument();
-			}
+			_Items.SaveToXmlFile(fileName);
 		}
 		static void Trim() {
-			while (_Messages.Count > _Capacity)
-				_Messages.Dequeue();
+			while (_Items.Count > _Capacity)
+				_Items.RemoveAt(0);
 		}
 	}
 }
