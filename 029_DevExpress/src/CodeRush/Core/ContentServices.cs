@@ -206,6 +206,16 @@ namespace DevExpress.CodeRush.Core
             get { return new List<ContentProvider>(GetAvailableContentProviders(false)).ToArray(); }
         }
 
+        /// <summary>
+        /// The providers available where the caret is, after the active document is parsed when its
+        /// text changed since the last parse.
+        /// </summary>
+        public ContentProvider[] GetAvailableContentProvidersAfterParse()
+        {
+            CodeRush.Source.ParseIfTextChanged();
+            return AvailableProviders;
+        }
+
         public ContentProvider LastExecutedProvider
         {
             get { return _LastExecutedProvider; }

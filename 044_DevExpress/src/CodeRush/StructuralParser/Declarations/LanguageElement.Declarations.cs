@@ -60,6 +60,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return GetAncestor<Property>();
 		}
+		public Event GetParentEvent()
+		{
+			return GetAncestor<Event>();
+		}
 		public Class GetParentClass()
 		{
 			return GetAncestor<Class>();
