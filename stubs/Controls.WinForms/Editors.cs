@@ -835,6 +835,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 			add { drawItem += value; DrawMode = DrawMode.OwnerDrawFixed; }
 			remove { drawItem -= value; if(drawItem == null) DrawMode = DrawMode.Normal; }
 		}
+		public new ListBoxItemCollection Items { get { return (ListBoxItemCollection)base.Items; } }
+		protected override ObjectCollection CreateItemCollection() { return new ListBoxItemCollection(this); }
 		public int ItemCount { get { return Items.Count; } }
 		public void MakeItemVisible(int index) { if(index >= 0 && index < Items.Count) TopIndex = Math.Min(TopIndex, index); if(index >= TopIndex + ClientSize.Height / Math.Max(1, ItemHeight)) TopIndex = index - ClientSize.Height / Math.Max(1, ItemHeight) + 1; }
 		public int GetItemIndex(object item) { return Items.IndexOf(item); }

@@ -50,6 +50,14 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Controls {
 		public override string ToString() { return Description ?? (Value == null ? string.Empty : Value.ToString()); }
 	}
 
+	/// <summary>The items of a list box; BeginUpdate/EndUpdate hold its repaint while the list is refilled.</summary>
+	public class ListBoxItemCollection : System.Windows.Forms.ListBox.ObjectCollection {
+		readonly System.Windows.Forms.ListBox owner;
+		public ListBoxItemCollection(System.Windows.Forms.ListBox owner) : base(owner) { this.owner = owner; }
+		public void BeginUpdate() { owner.BeginUpdate(); }
+		public void EndUpdate() { owner.EndUpdate(); }
+	}
+
 	/// <summary>The items of a checked list control; adding a plain value wraps it in an item.</summary>
 	public class CheckedListBoxItemCollection : IEnumerable {
 		readonly DevExpress.ZenmeRix.Controls.XtraEditors.CheckedListBoxControl owner;
