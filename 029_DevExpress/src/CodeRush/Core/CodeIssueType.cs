@@ -11,7 +11,9 @@ namespace DevExpress.CodeRush.Core {
 		DeadCode,
 		Error,
 		CodeSmell,
-		DuplicateCode
+		DuplicateCode,
+		// A warning about the code's logic, as the duplicate-code issue is raised.
+		LogicalWarning = Warning
 	}
 	#endregion
 }

@@ -69,5 +69,9 @@ namespace DevExpress.CodeRush.Core {
     /// Version of VS 2015.
     /// </summary>
     VS2015 = 8,
+    /// <summary>
+    /// The newest version, under the name the stand-alone duplicate-code engine registers its parser with.
+    /// </summary>
+    Comet = VS2015,
   }
 }

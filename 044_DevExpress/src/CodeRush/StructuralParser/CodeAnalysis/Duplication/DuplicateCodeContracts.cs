@@ -50,7 +50,11 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 		Level7 = 70,
 		Level8 = 80,
 		Level9 = 90,
-		Level10 = 100
+		Level10 = 100,
+		// The named levels the option pages and option files use.
+		StructTypeMember = Level3,
+		ProcedureAndMethod = Level5,
+		Medium = Level5
 	}
 
 	/// <summary>
