@@ -7,6 +7,11 @@ namespace DevExpress.CodeRush.Core{
 		Transient,
 		System,
 		SystemHidden,
-		Bookmark
+		Bookmark,
+		// the marker engine's styles: a marker left at a member, one whose collect centres its line,
+		// and one kept with the document that draws nothing
+		Member,
+		Sticky,
+		Document
 	}
 }
