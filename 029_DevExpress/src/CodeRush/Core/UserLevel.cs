@@ -7,6 +7,8 @@ namespace DevExpress.CodeRush.Core {
 		Advanced,
 		Expert,
 		// The name 140's options page gives the first level.
-		Beginner = NewUser
+		Beginner = NewUser,
+		// The name 007's options page gives it.
+		NewUsers = NewUser
 	}// enum UserLevel
 }// namespace DevExpress.CodeRush.Core
