@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Linq;
+using DevExpress.CodeRush.Platform.Diagnostics;
+
+namespace DevExpress.CodeRush.Platform {
+	/// <summary>
+	/// The engine as the host starts it: the composition hands it every exported service and
+	/// startable part. Starting registers the engine, initializes the services in their
+	/// composition order, starts the parts by Order and registers the commands; stopping undoes
+	/// it in the reverse order. A part that throws is logged and the others go on.
+	/// </summary>
+	public abstract class HostCodeRushEngine {
+		bool started;
+
+		[ImportMany(typeof(IService))]
+		public IEnumerable<IService> Services { get; set; }
+		[ImportMany(typeof(IStartable))]
+		public IEnumerable<IStartable> Startables { get; set; }
+
+		protected abstract void RegisterCommands();
+		protected abstract void RegisterEngine(object package);
+		protected abstract void UnRegisterEngine();
+
+		IEnumerable<IService> GetServices() {
+			return Services ?? Enumerable.Empty<IService>();
+		}
+		IEnumerable<IStartable> GetStartables() {
+			return (Startables ?? Enumerable.Empty<IStartable>()).OrderBy(s => s.Order);
+		}
+
+		protected void StartEngine(object package) {
+			if (started)
+				return;
+			started = true;
+			RegisterEngine(package);
+			foreach (IService service in GetServices().ToList())
+				try {
+					service.InitializeService();
+				}
+				catch (Exception ex) {
+					Log.SendException(String.Format("Service {0} failed to initialize.", service.Name), ex);
+				}
+			foreach (IStartable startable in GetStartables().ToList())
+				try {
+					startable.Start();
+				}
+				catch (Exception ex) {
+					Log.SendException(ex);
+				}
+			RegisterCommands();
+		}
+
+		protected void StopEngine() {
+			if (!started)
+				return;
+			started = false;
+			foreach (IStartable startable in GetStartables().Reverse().ToList())
+				try {
+					startable.Stop();
+				}
+				catch (Exception ex) {
+					Log.SendException(ex);
+				}
+			foreach (IService service in GetServices().Reverse().ToList())
+				try {
+					service.FinalizeService();
+				}
+				catch (Exception ex) {
+					Log.SendException(String.Format("Service {0} failed to finalize.", service.Name), ex);
+				}
+			UnRegisterEngine();
+		}
+
+		/// <summary>The first service of the engine that serves TService, or null.</summary>
+		protected TService GetService<TService>() where TService : class, IService {
+			return GetServices().OfType<TService>().FirstOrDefault();
+		}
+
+		protected IStartable GetStartable(Predicate<IStartable> predicate) {
+			return GetStartables().FirstOrDefault(s => predicate(s));
+		}
+	}
+}

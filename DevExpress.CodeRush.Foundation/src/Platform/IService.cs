@@ -1,0 +1,11 @@
+namespace DevExpress.CodeRush.Platform {
+	/// <summary>
+	/// A service of the engine, exported to its composition (Export(typeof(IService))): the engine
+	/// initializes each one when it starts and finalizes it when it stops; Name tells them apart.
+	/// </summary>
+	public interface IService {
+		string Name { get; }
+		void InitializeService();
+		void FinalizeService();
+	}
+}
