@@ -133,7 +133,7 @@ namespace DevExpress.CodeRush.Engine {
             if (_MenuButton == null)
                 return;
 
-            _MenuButton.Style = ButtonStyle.ImageAndText;
+            _MenuButton.Style = ButtonStyle.IconAndCaption;
             string newTag = GetTag();
             if (!string.Equals(_MenuButton.Tag, newTag, StringComparison.Ordinal))
                 _MenuButton.Tag = newTag;

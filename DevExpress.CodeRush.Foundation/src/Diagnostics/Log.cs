@@ -66,11 +66,14 @@ namespace DevExpress.CodeRush.Platform.Diagnostics {
 		public static void SendError(string message, params object[] args) {
 			Send(LogLevel.Error, message, args);
 		}
-		public static void SendWarningWithStackTrace(string message) {
-			Send(LogLevel.Warning, message + Environment.NewLine + new StackTrace(1, true), null);
+		public static void SendWarningWithStackTrace(string message, params object[] args) {
+			Send(LogLevel.Warning, Format(message, args) + Environment.NewLine + new StackTrace(1, true), null);
 		}
-		public static void SendErrorWithStackTrace(string message) {
-			Send(LogLevel.Error, message + Environment.NewLine + new StackTrace(1, true), null);
+		public static void SendErrorWithStackTrace(string message, params object[] args) {
+			Send(LogLevel.Error, Format(message, args) + Environment.NewLine + new StackTrace(1, true), null);
+		}
+		static string Format(string message, object[] args) {
+			return args != null && args.Length > 0 ? String.Format(message, args) : message;
 		}
 		public static void SendException(Exception exception) {
 			SendException(null, exception);

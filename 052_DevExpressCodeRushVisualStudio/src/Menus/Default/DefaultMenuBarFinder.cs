@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.VisualStudio.Base;
 using EnvDTE;
 using System.ComponentModel;
 

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using DevExpress.CodeRush.VisualStudio.Base;
 
 namespace DevExpress.CodeRush.VisualStudio.Menus.Default
 {

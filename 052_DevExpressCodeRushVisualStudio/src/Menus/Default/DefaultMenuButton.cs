@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.VisualStudio.Base;
 using DevExpress.CodeRush.Platform;
 using System.Drawing;
 using System.ComponentModel;

@@ -1,5 +1,4 @@
 using System;
-using DevExpress.CodeRush.VisualStudio.Base;
 using System.ComponentModel;
 
 namespace DevExpress.CodeRush.VisualStudio.Menus.Default

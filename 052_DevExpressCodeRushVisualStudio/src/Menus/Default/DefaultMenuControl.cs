@@ -1,5 +1,4 @@
 using System;
-using DevExpress.CodeRush.VisualStudio.Base;
 using DevExpress.CodeRush.Platform;
 using EnvDTE;
 using System.ComponentModel;

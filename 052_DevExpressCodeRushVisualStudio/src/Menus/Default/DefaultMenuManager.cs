@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.VisualStudio.Base;
 using System.ComponentModel;
 
 namespace DevExpress.CodeRush.VisualStudio.Menus.Default

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using DevExpress.CodeRush.VisualStudio.Base;
 
 namespace DevExpress.CodeRush.VisualStudio.Menus.Default
 {
