@@ -45,6 +45,7 @@ namespace IdeHost
 			{
 				DevExpress.CodeRush.Diagnostics.MasterLog.EnableLoggingMessages = true;
 				System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.ConsoleTraceListener(true));
+				DevExpress.CodeRush.Platform.Diagnostics.Log.AddLogger(new OutputWindowLogger());
 			}
 			// The shell thread's own context stays, though Windows Forms controls are made on it.
 			System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
