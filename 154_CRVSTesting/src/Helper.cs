@@ -213,12 +213,15 @@ namespace CR_VSTesting
     }
 
     /// <summary>
-    /// A missing or non-bool "IsEnabled" property counts as disabled.
+    /// A non-bool "IsEnabled" property counts as disabled. A test without one counts as enabled: the
+    /// MSTest adapter sets none, and reports an ignored test as skipped when it runs.
     /// </summary>
     public static bool IsEnabled(TestCase msTest)
     {
       TestProperty property = msTest.Properties.FirstOrDefault(x => x.Label == "IsEnabled");
-      if (property == null || property.GetValueType() != typeof(bool))
+      if (property == null)
+        return true;
+      if (property.GetValueType() != typeof(bool))
         return false;
       return (bool)msTest.GetPropertyValue(property);
     }

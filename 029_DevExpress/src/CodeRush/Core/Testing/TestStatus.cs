@@ -17,5 +17,10 @@ namespace DevExpress.CodeRush.Core.Testing {
 		Skipped = Ignored,
 		// A test whose run ended before it finished has no result and stays pending.
 		Cancelled = Pending,
+		// The vstest runner's names: a test that threw fails, one not implemented is ignored, and one
+		// the platform did not run has no result.
+		Error = Failure,
+		NotImplemented = Ignored,
+		NotExecuted = Pending,
 	}
 }
