@@ -71,6 +71,8 @@ namespace Microsoft.VisualStudio.TestPlatform.Core
       {
         error = e;
       }
+      lock (_Running)
+        _Running.Clear();
       TestRunChangedEventArgs last = handle.TakeBatch();
       testRunLog.HandleTestRunComplete(
         new TestRunCompleteEventArgs(handle.Statistics(), false, error != null, error, new Collection<AttachmentSet>(), watch.Elapsed),
