@@ -1,0 +1,8 @@
+namespace DevExpress.CodeRush.Foundation.Adornments {
+	public enum Direction {
+		Left,
+		Right,
+		Up,
+		Down
+	}
+}

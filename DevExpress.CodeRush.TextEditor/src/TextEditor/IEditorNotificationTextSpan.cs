@@ -1,0 +1,6 @@
+namespace DevExpress.CodeRush.TextEditor {
+	public interface IEditorNotificationTextSpan {
+		string Text { get; }
+		bool IsBold { get; }
+	}
+}

@@ -1,0 +1,4 @@
+namespace DevExpress.CodeRush.TextEditor {
+	public interface ITextUndoTransaction {
+	}
+}

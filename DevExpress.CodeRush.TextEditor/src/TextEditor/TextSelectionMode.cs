@@ -1,0 +1,6 @@
+namespace DevExpress.CodeRush.TextEditor {
+	public enum TextSelectionMode {
+		Stream,
+		Box
+	}
+}
