@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using DevExpress.CodeRush.Platform.Diagnostics;
+using DevExpress.CodeRush.Wpf;
 
 namespace DevExpress.CodeRush.Platform {
 	/// <summary>
@@ -34,6 +35,7 @@ namespace DevExpress.CodeRush.Platform {
 			if (started)
 				return;
 			started = true;
+			NotifyListeners(l => l.EngineStart());
 			RegisterEngine(package);
 			foreach (IService service in GetServices().ToList())
 				try {
@@ -50,12 +52,14 @@ namespace DevExpress.CodeRush.Platform {
 					Log.SendException(ex);
 				}
 			RegisterCommands();
+			NotifyListeners(l => l.EngineStarted());
 		}
 
 		protected void StopEngine() {
 			if (!started)
 				return;
 			started = false;
+			NotifyListeners(l => l.EngineStop());
 			foreach (IStartable startable in GetStartables().Reverse().ToList())
 				try {
 					startable.Stop();
@@ -71,6 +75,18 @@ namespace DevExpress.CodeRush.Platform {
 					Log.SendException(String.Format("Service {0} failed to finalize.", service.Name), ex);
 				}
 			UnRegisterEngine();
+			NotifyListeners(l => l.EngineStopped());
+		}
+
+		/// <summary>The services and parts that listen to the engine's start and stop, each told once.</summary>
+		void NotifyListeners(Action<IEngineListener> notify) {
+			foreach (IEngineListener listener in GetServices().OfType<IEngineListener>().Concat(GetStartables().OfType<IEngineListener>()).Distinct().ToList())
+				try {
+					notify(listener);
+				}
+				catch (Exception ex) {
+					Log.SendException(ex);
+				}
 		}
 
 		/// <summary>The first service of the engine that serves TService, or null.</summary>
