@@ -1,0 +1,11 @@
+namespace DevExpress.CodeRush.Metadata.MethodBody {
+	/// <summary>The unary operators an operator method stands for (Addition and Subtraction are unary plus and minus).</summary>
+	public enum UnaryOperatorKind {
+		None,
+		Addition,
+		Subtraction,
+		Not,
+		True,
+		False
+	}
+}
