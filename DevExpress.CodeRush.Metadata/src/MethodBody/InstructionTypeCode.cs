@@ -227,5 +227,8 @@ namespace DevExpress.CodeRush.Metadata.MethodBody {
 		Sizeof = 0xFE1C,
 		Refanytype = 0xFE1D,
 		Readonly = 0xFE1E,
+		/// <summary>The ldelem and stelem of a type token, by their other names.</summary>
+		Ldelem_Any = Ldelem,
+		Stelem_Any = Stelem,
 	}
 }

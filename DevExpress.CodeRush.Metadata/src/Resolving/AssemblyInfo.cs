@@ -36,7 +36,7 @@ namespace DevExpress.CodeRush.Metadata.Resolving {
 			Name = info?.Name;
 			Version = info?.Version;
 			Culture = info?.Culture;
-			PublicKeyToken = info?.PublicKeyToken;
+			PublicKeyToken = info?.PublicKeyOrToken.GetPublicKeyToken().AsString();
 		}
 		public AssemblyInfo(PEStream stream) {
 			Stream = stream;
@@ -66,6 +66,7 @@ namespace DevExpress.CodeRush.Metadata.Resolving {
 		public Version Version { get; private set; }
 		public string Culture { get; private set; }
 		public string PublicKeyToken { get; private set; }
+		public byte[] PublicKeyOrToken => ParseHex(PublicKeyToken);
 		public string Path { get; private set; }
 		public string DisplayName {
 			get {
@@ -94,7 +95,8 @@ namespace DevExpress.CodeRush.Metadata.Resolving {
 				return false;
 			if (!string.IsNullOrEmpty(Culture) && !string.IsNullOrEmpty(other.Culture) && !string.Equals(Culture, other.Culture, StringComparison.OrdinalIgnoreCase))
 				return false;
-			if (!string.IsNullOrEmpty(PublicKeyToken) && !string.IsNullOrEmpty(other.PublicKeyToken) && !string.Equals(PublicKeyToken, other.PublicKeyToken, StringComparison.OrdinalIgnoreCase))
+			string otherToken = other.PublicKeyOrToken.GetPublicKeyToken().AsString();
+			if (!string.IsNullOrEmpty(PublicKeyToken) && !string.IsNullOrEmpty(otherToken) && !string.Equals(PublicKeyToken, otherToken, StringComparison.OrdinalIgnoreCase))
 				return false;
 			return true;
 		}
@@ -113,6 +115,14 @@ namespace DevExpress.CodeRush.Metadata.Resolving {
 			return DisplayName;
 		}
 
+		static byte[] ParseHex(string hex) {
+			if (string.IsNullOrEmpty(hex) || hex.Length % 2 != 0)
+				return new byte[0];
+			byte[] bytes = new byte[hex.Length / 2];
+			for (int i = 0; i < bytes.Length; i++)
+				bytes[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
+			return bytes;
+		}
 		static string NormalizeCulture(string culture) {
 			return string.IsNullOrEmpty(culture) || string.Equals(culture, "neutral", StringComparison.OrdinalIgnoreCase) ? string.Empty : culture;
 		}

@@ -6,7 +6,8 @@ namespace DevExpress.CodeRush.Metadata.Resolving {
 		string Name { get; }
 		Version Version { get; }
 		string Culture { get; }
-		string PublicKeyToken { get; }
+		/// <summary>The public key, or its token, as the identity gives it.</summary>
+		byte[] PublicKeyOrToken { get; }
 		/// <summary>The assembly's full name ("Name, Version=..., Culture=..., PublicKeyToken=...").</summary>
 		string DisplayName { get; }
 		string Path { get; }
