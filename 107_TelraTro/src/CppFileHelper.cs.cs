@@ -3,7 +3,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Diagnostics;
-using DevExpress.CodeRush.StructuralParser.VCPPParser;
 
 namespace TelraTro {
     /// <summary>

@@ -7,6 +7,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.VSCore;
 using DevExpress.ZenmeRix.VCProjectInfo;
 using EnvDTE;
+using Project = EnvDTE.Project;
 using TelraTro.CppCompileUnit;
 
 namespace TelraTro {
@@ -67,7 +68,7 @@ namespace TelraTro {
         private void LoadCompileOptions(CppProjectElement projectElement, VCProjectInfo projectInfo) {
             if (projectInfo == null)
                 return;
-            projectElement.SetCLRSupport(projectInfo.CLRSupport);
+            projectElement.SetCLRSupport((DevExpress.CodeRush.StructuralParser.CLRSupportType)projectInfo.CLRSupport);
 
         }
         /// <summary>

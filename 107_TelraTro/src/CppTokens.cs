@@ -64,7 +64,7 @@ namespace TelraTro
 
         #endregion
 
-        protected override StringCollection CreateKeywords()
+        protected StringCollection CreateKeywords()
         {
             return new StringCollection();
         }
@@ -195,7 +195,7 @@ namespace TelraTro
         /// Only the text before the first space is tested. So "unsigned long" is checked as
         /// "unsigned", and a leading space gives an empty name, which returns false.
         /// </summary>
-        public override bool IsStandardType(string word)
+        public bool IsStandardType(string word)
         {
             if (word == null || word.Length == 0)
                 return false;
@@ -234,7 +234,7 @@ namespace TelraTro
             return false;
         }
 
-        public override int ToTokenType(string token)
+        public int ToTokenType(string token)
         {
             return 1;
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Text;
-using DevExpress.Common.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Core;

@@ -25,6 +25,13 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// </summary>
 	[Serializable]
 	public class MacroInfoCollection : Dictionary<SourceRange, MacroInfo> {
+		/// <summary>Adds the uses of another collection (a use at the same range is replaced).</summary>
+		public void AddRange(MacroInfoCollection uses) {
+			if (uses == null)
+				return;
+			foreach (KeyValuePair<SourceRange, MacroInfo> use in uses)
+				this[use.Key] = use.Value;
+		}
 		/// <summary>True when the range lies whole inside the range of one macro use.</summary>
 		public bool ContainsFullRange(SourceRange range) {
 			foreach (SourceRange macroRange in Keys)

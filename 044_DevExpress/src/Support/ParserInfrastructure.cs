@@ -246,6 +246,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 			Value = value;
 		}
 
+		/// <summary>A copy of the token with the default clone options.</summary>
+		public Token Clone() {
+			return Clone(ElementCloneOptions.Default);
+		}
 		public virtual Token Clone(ElementCloneOptions options) {
 			Token result = new Token();
 			result.CloneDataFrom(this, options);
@@ -272,7 +276,17 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public string Value { get; set; }
 		public int Length { get { return EndPosition - StartPosition; } }
 		/// <summary>The token's span of lines and columns.</summary>
-		public SourceRange Range { get { return new SourceRange(Line, Column, EndLine, EndColumn); } }
+		public SourceRange Range {
+			get { return new SourceRange(Line, Column, EndLine, EndColumn); }
+			set {
+				Line = value.Start.Line;
+				Column = value.Start.Offset;
+				EndLine = value.End.Line;
+				EndColumn = value.End.Offset;
+			}
+		}
+		/// <summary>The token after this one in a scanner's list of read tokens.</summary>
+		public Token Next { get; set; }
 	}
 
 	public class TokenCollection : List<Token> {

@@ -1,10 +1,8 @@
 using System;
 using DevExpress.ZenmeRix.Parser;
 using DevExpress.CodeRush.StructuralParser;
-using TelraTro.Config;
 using TelraTro.CppScanner;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.StringParser;
 
 using System;
 using DevExpress.CodeRush.Common;
@@ -12,12 +10,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using System.Diagnostics;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.StringParser;
-using DevExpress.CodeRush.CSStructure;
-using DevExpress.CodeRush.PlugInCore.StructuralParser;
 using TelraTro.CppParser;
-using DevExpress.CodeRush.VSCore.CSharpCode;
-using DevExpress.CodeRush.VSCore.CSharpStructure;
 
 using System;
 using DevExpress.CodeRush.Common;
@@ -34,7 +27,6 @@ using TelraTro;
 using System.Diagnostics;
 using DevExpress.ZenmeRix.Parser;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.StringParser;
 using DevExpress.CodeRush.StructuralParser;
 using System.Xml.XPath;
 using DevExpress.CodeRush.PlugInCore;

@@ -3,10 +3,7 @@ namespace TelraTro.CppParser
   using System;
   using System.Collections;
   using DevExpress.CodeRush.StructuralParser;
-  using TelraTro.TypeManager;
   using TelraTro.VariableParametrs;
-  using DX.Parser;
-  using TelraTro.Options;
   public partial class ParserCpp: CppParserBase
   {
     #region Private Methods

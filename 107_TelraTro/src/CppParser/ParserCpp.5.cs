@@ -265,7 +265,7 @@ namespace TelraTro.CppParser
                 DevExpress.CodeRush.StructuralParser.Token token = tToken;
                 if (base.StartOf(20))
                 {
-                    base.ConstantExpression(out expression2);
+                    this.ConstantExpression(out expression2);
                 }
                 base.Expect(9);
                 // An empty bound "[]" adds no array layer, so result is unchanged.

@@ -3,7 +3,6 @@ using System.Collections;
 
 using DevExpress.CodeRush.StructuralParser;
 
-using TelraTro.Parser;
 using TelraTro.VariableParametrs;
 
 namespace TelraTro.CppParser

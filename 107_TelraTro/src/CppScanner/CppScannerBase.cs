@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using DevExpress.CodeRush.Parser;
 using DevExpress.CodeRush.StructuralParser;
 using TelraTro.Constants;
 using StructuralParser = DevExpress.CodeRush.StructuralParser;

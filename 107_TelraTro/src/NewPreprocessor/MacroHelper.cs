@@ -4,7 +4,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using TelraTro.CppCompileUnit;
 using TelraTro.CppScanner;
-using TelraTro.CppStructuralParser;
 
 namespace TelraTro.NewPreprocessor
 {

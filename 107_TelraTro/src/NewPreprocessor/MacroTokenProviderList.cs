@@ -5,6 +5,7 @@ using DevExpress.CodeRush.StructuralParser;
 using TelraTro.CppCompileUnit;
 using TelraTro.CppParser;
 using TelraTro.CppScanner;
+using TelraTro.CppEditor;
 namespace TelraTro.NewPreprocessor{
 	/// <summary>
 	/// Cursor over a macro's token list; the list is deep-copied before the first edit, so the list

@@ -8,7 +8,11 @@ namespace DevExpress.CodeRush.Core {
 		InSyncFromIncrementalParse,
 		OutOfSyncDueToUncommittedTextChanges,
 		OutOfSyncDueToCommittedChanges,
-		WaitingForFullParse
+		WaitingForFullParse,
+		/// <summary>Being parsed now.</summary>
+		Parsing,
+		/// <summary>Never parsed (a document with no parser for its language).</summary>
+		NoParse
 	}
 	#endregion
 }

@@ -398,6 +398,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			SetRange(new SourceRange(Range.Start, end));
 		}
+		/// <summary>The element ends where the range (a token's) ends.</summary>
+		public void SetEnd(SourceRange end)
+		{
+			SetEnd(end.End);
+		}
 
 		/// <summary>
 		/// Lets go of the tree below this element, so that a dropped tree holds no references

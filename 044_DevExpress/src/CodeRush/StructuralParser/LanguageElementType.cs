@@ -837,6 +837,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		AssociativeContainerExpression,
 		OptionStatement,
 		SnippetCodeElement,
+		// C++: inline assembler, the SEH handler __except, a dependent name's template keyword, an access declaration (Base::name;).
+		AssemblerStatement,
+		Except,
+		TemplateExpression,
+		AccessDeclaration,
 		// Other names for the kinds that the markup elements report.
 		HTMLAttribute = HtmlAttribute,
 		HTMLElement = HtmlElement,

@@ -10,6 +10,17 @@ namespace DevExpress.CodeRush.StructuralParser
 		GC,
 		NoGC,
 		Box,
-		Pin
+		Pin,
+		/// <summary>A pointer into a managed object (interior pointer).</summary>
+		Interior,
+
+		// The names the C++ parser gives them.
+		HandlePointer = Box,
+		Ref = GC,
+		Dereference = NoGC,
+		gcPointer = GC,
+		gcReference = NoGC,
+		gcBoth = Pin,
+		gcInterior = Interior
 	}
 }

@@ -26,6 +26,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			Condition = condition;
 		}
+		/// <summary>C++: a variable declared as the condition (if (T* p = f())), a detail node; null for none.</summary>
+		public BaseVariable ConditionVariable { get; private set; }
+		public void SetCondition(BaseVariable variable)
+		{
+			if (ConditionVariable != null)
+				RemoveDetailNode(ConditionVariable);
+			ConditionVariable = variable;
+			AddDetailNode(variable);
+		}
 	}
 
 	/// <summary>

@@ -141,6 +141,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ManagedObjectCreationExpression; } }
+		/// <summary>A managed array's creation (gcnew array&lt;int&gt;(3) { 1, 2, 3 }): its dimensions and initializers, and where __gc stands.</summary>
+		public ExpressionCollection Dimensions { get; set; }
+		public ArrayInitializerExpression ArrayInitializers { get; set; }
+		public ArrayKindModifier ArrayKind { get; set; }
 	}
 
 	/// <summary>gcnew array&lt;T&gt;(size) (C++/CLI).</summary>
@@ -329,6 +333,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		public ElaboratedTypeReference()
 		{
 		}
+		public ElaboratedTypeReference(string name)
+			: base(name)
+		{
+		}
 		public ElaboratedTypeReference(Expression sourceExpression, ElaboratedKind elaboratedKind)
 		{
 			SourceExpression = sourceExpression;
@@ -336,6 +344,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ElaboratedTypeReference; } }
+		public InheritanceModel InheritanceModel { get; set; }
 
 		/// <summary>The type written after the kind.</summary>
 		public Expression SourceExpression

@@ -122,6 +122,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ArrayCreateExpression; } }
+		/// <summary>Managed C++: created with __nogc new; and where a __gc or __nogc stands.</summary>
+		public bool HasNOGCModifier { get; set; }
+		public ArrayKindModifier ArrayKind { get; set; }
 
 		/// <summary>The type of the array's elements.</summary>
 		public TypeReferenceExpression BaseType

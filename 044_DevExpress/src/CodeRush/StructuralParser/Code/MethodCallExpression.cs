@@ -30,6 +30,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.MethodCallExpression; } }
+		/// <summary>The parentheses around the arguments.</summary>
+		public SourceRange ParensRange { get; set; }
 
 		public override string Name
 		{

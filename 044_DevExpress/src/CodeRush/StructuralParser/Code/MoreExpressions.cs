@@ -92,6 +92,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.SizeOfExpression; } }
+		/// <summary>True when its operand is written in parentheses (sizeof(x), not sizeof x).</summary>
+		public bool IsParenthizedExpression { get; set; }
 
 		public Expression TypeReference
 		{
@@ -370,6 +372,12 @@ namespace DevExpress.CodeRush.StructuralParser
 	public class ShortInitializeExpression : InitializerExpressionBase, IShortInitializeExpression
 	{
 		public override LanguageElementType ElementType { get { return LanguageElementType.ShortInitializeExpression; } }
+		/// <summary>The parentheses around the arguments (T x(1, 2)).</summary>
+		public SourceRange ParensRange { get; private set; }
+		public void SetParensRange(SourceRange range)
+		{
+			ParensRange = range;
+		}
 
 		public ExpressionCollection Arguments
 		{

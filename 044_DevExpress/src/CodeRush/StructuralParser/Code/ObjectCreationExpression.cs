@@ -29,6 +29,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ObjectCreationExpression; } }
+		/// <summary>Managed C++: created with __nogc new, on the native heap.</summary>
+		public bool HasNOGCModifier { get; set; }
 
 		public override string Name
 		{

@@ -50,6 +50,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			Expression = expression;
 		}
+		/// <summary>The parentheses of the statement's head (if (...), for (...)), from the opening to the closing one.</summary>
+		public SourceRange ParensRange { get; private set; }
+		public void SetParensRange(Token open, Token close)
+		{
+			ParensRange = open == null || close == null ? SourceRange.Empty : new SourceRange(open.Range.Start, close.Range.End);
+		}
 
 		/// <summary>True when the body is written in braces (or, in Visual Basic, as a block): HasDelimitedBlock.</summary>
 		public bool HasBlock

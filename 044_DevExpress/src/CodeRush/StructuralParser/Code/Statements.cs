@@ -129,6 +129,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Goto; } }
+		/// <summary>Where the label's name is written in the goto.</summary>
+		public SourceRange LabelRange { get; set; }
 
 		public string Label
 		{

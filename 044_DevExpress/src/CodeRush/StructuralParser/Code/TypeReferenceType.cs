@@ -23,6 +23,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		LeftBrace,
 
 		None = Normal,
+		/// <summary>C++: a declarator level with no pointer or reference of its own (the const of "* const").</summary>
+		Unknown = Normal,
 		PointerType = Pointer,
 		ReferenceType = Reference,
 	}

@@ -109,6 +109,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			: base(typeReference)
 		{
 		}
+		/// <summary>The type of an expression (C++: typeid(x)).</summary>
+		public TypeOfExpression(Expression expression)
+			: base(expression)
+		{
+		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.TypeOfExpression; } }
 
@@ -148,6 +153,14 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			get { return Expression; }
 			set { Expression = value; }
+		}
+		public void SetTypeReference(TypeReferenceExpression typeReference)
+		{
+			TypeReference = typeReference;
+		}
+		public void SetTarget(Expression target)
+		{
+			Target = target;
 		}
 
 		protected override void GetOwnedParts(List<LanguageElement> parts)

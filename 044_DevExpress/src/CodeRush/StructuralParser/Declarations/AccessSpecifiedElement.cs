@@ -68,6 +68,13 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Visibility = visibility;
 			_VisibilitySet = true;
 		}
+		/// <summary>The visibility a keyword (a C++ access label) gives, and where that keyword stands.</summary>
+		public void SetVisibility(MemberVisibility visibility, Token visibilityToken)
+		{
+			SetVisibility(visibility);
+			if (visibilityToken != null)
+				_VisibilityRange = visibilityToken.Range;
+		}
 		/// <summary>The range of the visibility keyword(s) in the source; empty when none was written.</summary>
 		public SourceRange VisibilityRange { get { return _VisibilityRange; } set { _VisibilityRange = value; } }
 		/// <summary>True when no visibility was written (or set) for the element; setting it true drops the visibility set, false keeps the one in force.</summary>

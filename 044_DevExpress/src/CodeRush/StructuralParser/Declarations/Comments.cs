@@ -45,6 +45,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			_CommentType = commentType;
 		}
+		/// <summary>Where the comment's text starts after its opener (2 for // and /*, 3 for /// and /**).</summary>
+		public int TextStartOffset { get; private set; }
+		public void SetTextStartOffset(int offset)
+		{
+			TextStartOffset = offset;
+		}
 	}
 
 	/// <summary>An XML documentation comment (/// ...); its nodes are the XML elements of the comment.</summary>

@@ -50,6 +50,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		public ValueClassTypeParameterConstraint()
 		{
 		}
+		public ValueClassTypeParameterConstraint(string name, SourceRange range)
+			: base(name, range)
+		{
+		}
 	}
 
 	/// <summary>C++/CLI's value struct constraint (where T : value struct).</summary>
@@ -57,6 +61,10 @@ namespace DevExpress.CodeRush.StructuralParser
 	public class ValueStructTypeParameterConstraint : TypeParameterConstraint
 	{
 		public ValueStructTypeParameterConstraint()
+		{
+		}
+		public ValueStructTypeParameterConstraint(string name, SourceRange range)
+			: base(name, range)
 		{
 		}
 	}

@@ -32,8 +32,19 @@ namespace DevExpress.CodeRush.StructuralParser
 						result.Add(DetailNodes[i]);
 				return result;
 			}
+			set
+			{
+				// The arguments are the expression detail nodes: the ones there are replaced.
+				foreach (LanguageElement argument in Arguments)
+					RemoveDetailNode(argument);
+				if (value != null)
+					foreach (Expression argument in value)
+						AddDetailNode(argument);
+			}
 		}
 		public int ArgumentCount { get { return Arguments.Count; } }
+		/// <summary>The parentheses around the arguments.</summary>
+		public SourceRange ParensRange { get; set; }
 		public void AddArgument(Expression argument)
 		{
 			AddDetailNode(argument);

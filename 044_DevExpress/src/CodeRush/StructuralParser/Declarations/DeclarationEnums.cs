@@ -32,6 +32,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Macro,
 		/// <summary>C++ (Qt): the members after a signals: label.</summary>
 		Signal,
+		/// <summary>C++/CLI: no visibility written before a type at namespace level.</summary>
+		Undefined,
 		DefaultVisibility = Default
 	}
 

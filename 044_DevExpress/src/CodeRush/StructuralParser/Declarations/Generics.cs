@@ -21,6 +21,13 @@ namespace DevExpress.CodeRush.StructuralParser
 				AddDetailNode(typeParameters[i]);
 		}
 
+		/// <summary>A C++/CLI generic header (generic &lt;class T&gt;) where it stands.</summary>
+		public GenericModifier(TypeParameterCollection typeParameters, SourceRange range)
+			: this(typeParameters)
+		{
+			SetRange(range);
+		}
+
 		public override LanguageElementType ElementType { get { return LanguageElementType.GenericModifier; } }
 
 		/// <summary>The type parameters, in order; adding to or removing from the list changes the modifier.</summary>

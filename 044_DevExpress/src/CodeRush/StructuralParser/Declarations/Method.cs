@@ -54,7 +54,19 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _MethodType == MethodTypeEnum.Constructor; }
 			set { _MethodType = value ? MethodTypeEnum.Constructor : MethodTypeEnum.Void; }
 		}
-		public bool IsDestructor { get { return _MethodType == MethodTypeEnum.Destructor || _MethodType == MethodTypeEnum.Finalizer; } }
+		public bool IsDestructor
+		{
+			get { return _MethodType == MethodTypeEnum.Destructor || _MethodType == MethodTypeEnum.Finalizer; }
+			set { _MethodType = value ? MethodTypeEnum.Destructor : MethodTypeEnum.Void; }
+		}
+		/// <summary>A C++/CLI finalizer (!Name()).</summary>
+		public bool IsFinalizer
+		{
+			get { return _MethodType == MethodTypeEnum.Finalizer; }
+			set { _MethodType = value ? MethodTypeEnum.Finalizer : MethodTypeEnum.Void; }
+		}
+		/// <summary>C++: the body is a function try block (void f() try { } catch (...) { }).</summary>
+		public bool MethodHasTryBlock { get; set; }
 		public bool IsClassOperator { get { return _IsClassOperator; } set { _IsClassOperator = value; } }
 		public bool IsAsynchronous { get { return _IsAsynchronous; } set { _IsAsynchronous = value; } }
 		/// <summary>The operator an operator method overloads (operator ==: ValueEquality).</summary>

@@ -240,6 +240,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			: base(type, name)
 		{
 		}
+		/// <summary>C++/CLI: an event whose type is an interface class (event interface class I e).</summary>
+		public bool IsInterfaceEvent { get; set; }
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Event; } }
 

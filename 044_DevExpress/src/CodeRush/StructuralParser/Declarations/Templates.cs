@@ -115,6 +115,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.TemplateModifier; } }
+		/// <summary>An exported template (export template&lt;class T&gt; ...).</summary>
+		public bool IsExport { get; set; }
 
 		public LanguageElementCollection Parameters { get { return ParametersOf(this); } }
 		public int ParametersCount { get { return Parameters.Count; } }

@@ -25,6 +25,21 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override bool IsTypeDeclaration { get { return true; } }
 		/// <summary>True for a type declared inside another type.</summary>
 		public override bool IsNestedType { get { return Parent is TypeDeclaration; } }
+		/// <summary>C++: a type defined in a typedef (typedef struct {...} T;).</summary>
+		public bool IsTypeDef { get; set; }
+		/// <summary>The visibilities the type may be given; empty for a C++/CLI type nested in a class, which has none to choose.</summary>
+		public MemberVisibility[] ValidVisibilities { get; set; }
+		/// <summary>Where the abstract and sealed keywords stand (C++/CLI's ref class X abstract sealed).</summary>
+		public SourceRange AbstractRange { get; private set; }
+		public SourceRange SealedRange { get; private set; }
+		public void SetVirtualOverrideAbstractRange(Token token)
+		{
+			AbstractRange = token == null ? SourceRange.Empty : token.Range;
+		}
+		public void SetSealedRange(Token token)
+		{
+			SealedRange = token == null ? SourceRange.Empty : token.Range;
+		}
 
 		#region Ancestors
 		/// <summary>The ancestor named first (a class's base class), or null.</summary>
@@ -384,6 +399,9 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		/// <summary>The underlying type as written (enum E : byte), or empty.</summary>
 		public string UnderlyingType { get { return _UnderlyingType; } set { _UnderlyingType = value ?? string.Empty; } }
+		public SourceRange UnderlyingTypeRange { get; set; }
+		/// <summary>C++11's scoped enum (enum class E).</summary>
+		public bool IsEnumClass { get; set; }
 	}
 
 	/// <summary>A delegate type: a return type (MemberTypeReference) and parameters, both detail nodes.</summary>
