@@ -657,7 +657,7 @@ namespace TelraTro.CppParser
 		/// <summary>A call of what the expression names, with its arguments and parentheses.</summary>
 		protected Expression GetMethodCallExpression(Expression target, ExpressionCollection arguments, Token closeParen, SourceRange parensRange)
 		{
-			MethodCallExpression result = new MethodCallExpression(target, arguments);
+			MethodCallExpression result = arguments == null ? new MethodCallExpression(target) : new MethodCallExpression(target, arguments);
 			result.ParensRange = parensRange;
 			result.SetRange(GetRange(target, closeParen));
 			return result;

@@ -120,7 +120,8 @@ namespace TelraTro.CppParser
 			Add(sets, 67, 173);
 			Union(sets, 69, 67);
 			Add(sets, 69, 13);
-			Add(sets, 70, 0, 7, 13, 173);
+			// A parameter list also recovers at a body, a statement's end or a block's end (a missing ")").
+			Add(sets, 70, 0, 7, 10, 11, 13, 15, 173);
 			// Declaration and the translation unit.
 			Add(sets, 2, DeclarationKinds);
 			Add(sets, 2, 15, 63, 65, 71, 116, 177, 184, 185);

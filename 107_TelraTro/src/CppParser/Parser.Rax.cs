@@ -463,16 +463,16 @@ namespace TelraTro.CppParser {
           
             if (la.Type == 93) {
                 Get();
-                decl.MemberVisibility = MemberVisibility.Protected;
+                decl.MemberVisibility = MemberVisibility.Private;
             } else if (la.Type == 109) {
                 Get();
-                decl.MemberVisibility = MemberVisibility.Signal;
+                decl.MemberVisibility = MemberVisibility.Public;
             } else if (la.Type == 101) {
                 Get();
-                decl.MemberVisibility = MemberVisibility.Private;
+                decl.MemberVisibility = MemberVisibility.Protected;
             } else if (la.Type == 182) {
                 Get();
-                decl.MemberVisibility = MemberVisibility.Public;
+                decl.MemberVisibility = MemberVisibility.Internal;
             } else SynErr(296);
             // Inside a type declaration, the specifier also becomes the current visibility for the
             // members that follow. Elsewhere it is only recorded as a node.

@@ -17,7 +17,7 @@ namespace TelraTro.CppParser {
 						  tToken.Value, tToken.Range);
 			result.SetRange(tToken.Range);
 			 
-		} else if (la.Type == CPPSP.IDENTIFIER || la.Type == CPPSP.OwnIdentifier) {
+		} else if ((la.Type == CPPSP.IDENTIFIER || la.Type == CPPSP.OwnIdentifier) && !IsNestedNameSpecifier() && !IsTemplateId()) {
 			if (la.Type == CPPSP.IDENTIFIER) {
 				Get();
 			} else {

@@ -786,7 +786,7 @@ public partial class ParserCpp : CppParserBase
 		LogicalAndExpression(out result);
 		while (la.Type == 48) {
 			Get();
-			tok = null;
+			tok = tToken;
 			LogicalAndExpression(out rightExp);
 			// Each loop pass wraps the result so far as the left operand, so a chain such as a op
 			// b op c groups to the left.

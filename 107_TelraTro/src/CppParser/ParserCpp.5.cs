@@ -641,7 +641,8 @@ namespace TelraTro.CppParser
                 {
                     this.MemberDeclaratorList(decl, expression, ref none, ref token3);
                 }
-                base.Expect(15);
+                if (la.Type == 15 || tToken.Type != 11)
+                    base.Expect(15);
             }
             else if ((la.Type == 0x61) || (la.Type == 0xb5))
             {

@@ -216,7 +216,7 @@ namespace TelraTro.CppParser
 
                         } else if ((la.Type == 90) || (la.Type == 94)) {
                             FunctionTryBlock();
-                        } else {
+                        } else if (la.Type != 15) {
                             SynErr(347);
                         }
                     }
@@ -381,7 +381,8 @@ namespace TelraTro.CppParser
             if (base.StartOf(72)) {
                 MemberDeclaratorList(variableEnum, expr1, ref callingConv, ref operatorToken);
             }
-            base.Expect(15);
+            if (la.Type == 15 || tToken.Type != 11)
+                base.Expect(15);
         }
         #endregion
 

@@ -217,7 +217,8 @@ void Declaration() {
 				this.CallingConventionSpecifier(out callingToken, out callingSpecifier);
 			}
 
-			this.Declarator(ref decl, out bodyExpress);
+			if (this.StartOf(55))
+				this.Declarator(ref decl, out bodyExpress);
 
 			// A calling convention written inside the declarator is used only when none appeared
 			// before or after the declaration specifiers.
