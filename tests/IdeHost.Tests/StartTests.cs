@@ -57,11 +57,28 @@ namespace IdeHost.Tests
 
 			Assert.Contains("Package sited: DevExpress.ZenmeRix.Shell.ZenmeRixPackage", output);
 			Assert.Contains("Core loaded: True", output);
-			foreach (string plugIn in new string[] { "RallaTo", "DXJavaScriptLanguage", "DXXmlLanguage", "CR_MbUnitTesting", "BradaLor", "DXContextResolver", "DXExpressionLab", "JalbeRo", "DXProfiling", "DXSourceTreeResolver", "DXSystemSettings", "VeldeTro", "DXUserInfo", "RalsaBex", "DXXPOSupport", "CR_xUnitTesting", "CR_NUnitTesting", "CR_MSpecTesting", "DXMemoryLab", "TorsaTix", "DXMessageLog", "DXProgressEngine", "DXProgressVisualizer", "DXRegExAliasOptions" })
+			foreach (string plugIn in new string[] { "RallaTo", "DXJavaScriptLanguage", "DXXmlLanguage", "CR_MbUnitTesting", "BradaLor", "DXContextResolver", "DXExpressionLab", "JalbeRo", "DXProfiling", "DXSourceTreeResolver", "DXSystemSettings", "VeldeTro", "DXUserInfo", "RalsaBex", "DXXPOSupport", "CR_xUnitTesting", "CR_NUnitTesting", "CR_MSpecTesting", "DXMemoryLab", "TorsaTix", "DXMessageLog", "DXProgressEngine", "DXProgressVisualizer", "DXRegExAliasOptions", "TelraTro" })
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);
 			Assert.Contains("Method Length", output);
 			Assert.Contains("Property X", output);
+		}
+
+		[Fact]
+		public void OpensACppFile_WithTheCppLanguagePlugIn()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Counter.cpp");
+			File.WriteAllText(file, "#define STEP 2\nclass Counter {\npublic:\n  int Next();\nprivate:\n  int _value;\n};\nint Counter::Next() { _value += STEP; return _value; }\n");
+
+			string output = Run(file);
+
+			Assert.Contains("Plug-in TelraTro.dll: loaded", output);
+			Assert.Contains("(C/C++):", output);
+			Assert.Contains("Class Counter", output);
+			Assert.Contains("MethodPrototype Next", output);
+			Assert.Contains("Variable _value", output);
+			Assert.Contains("Method Next", output);
 		}
 	}
 }
