@@ -163,7 +163,7 @@ namespace TelraTro.CppParser
 				return null;
 			if (qualifier != null)
 			{
-				TypeReferenceExpression qualified = new QualifiedNestedTypeReference(qualifier, type.Name, type.NameRange);
+				TypeReferenceExpression qualified = new QualifiedNestedTypeReference(qualifier, type.Name, type.Range);
 				CopyTypeArguments(type, qualified);
 				qualified.IsManaged = type.IsManaged;
 				qualified.GCType = type.GCType;
@@ -182,7 +182,9 @@ namespace TelraTro.CppParser
 			if (qualifier != null)
 			{
 				ReferenceExpressionBase reference = name as ReferenceExpressionBase;
-				CppQualifiedElementReference qualified = new CppQualifiedElementReference(qualifier, name.Name, name.NameRange.IsEmpty ? name.Range : name.NameRange);
+				SourceRange nameRange = name.NameRange.IsEmpty ? name.Range : name.NameRange;
+				CppQualifiedElementReference qualified = new CppQualifiedElementReference(qualifier, name.Name, nameRange);
+				qualified.NameRange = nameRange;
 				if (reference != null)
 				{
 					CopyTypeArguments(reference, qualified);

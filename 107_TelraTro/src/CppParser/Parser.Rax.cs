@@ -397,9 +397,8 @@ namespace TelraTro.CppParser {
                              
 					bv.NameRange = dimensionInfo.NameRange; 
                     }
-                    // If decl or dimensionInfo is null, bv stays null and a null is handed to
-                    // AddDetailNode.
-                    fe.AddDetailNode(bv);
+                    // The declared variable is the loop's variable (null if none was declared).
+                    fe.LoopVariable = bv;
                     Expect(216);
                     AssignmentExpression(out e);
                     fe.Expression = e; 
