@@ -1,10 +1,8 @@
 using System;
 using DevExpress.ZenmeRix.Parser;
 using DevExpress.CodeRush.StructuralParser;
-using TelraTro.Config;
 using TelraTro.CppScanner;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.StringParser;
 
 using System;
 using DevExpress.CodeRush.Common;
@@ -12,12 +10,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using System.Diagnostics;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.StringParser;
-using DevExpress.CodeRush.CSStructure;
-using DevExpress.CodeRush.PlugInCore.StructuralParser;
 using TelraTro.CppParser;
-using DevExpress.CodeRush.VSCore.CSharpCode;
-using DevExpress.CodeRush.VSCore.CSharpStructure;
 
 using System;
 using DevExpress.CodeRush.Common;
@@ -34,7 +27,6 @@ using TelraTro;
 using System.Diagnostics;
 using DevExpress.ZenmeRix.Parser;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.StringParser;
 using DevExpress.CodeRush.StructuralParser;
 using System.Xml.XPath;
 using DevExpress.CodeRush.PlugInCore;
@@ -405,9 +397,8 @@ namespace TelraTro.CppParser {
                              
 					bv.NameRange = dimensionInfo.NameRange; 
                     }
-                    // If decl or dimensionInfo is null, bv stays null and a null is handed to
-                    // AddDetailNode.
-                    fe.AddDetailNode(bv);
+                    // The declared variable is the loop's variable (null if none was declared).
+                    fe.LoopVariable = bv;
                     Expect(216);
                     AssignmentExpression(out e);
                     fe.Expression = e; 
@@ -471,16 +462,16 @@ namespace TelraTro.CppParser {
           
             if (la.Type == 93) {
                 Get();
-                decl.MemberVisibility = MemberVisibility.Protected;
+                decl.MemberVisibility = MemberVisibility.Private;
             } else if (la.Type == 109) {
                 Get();
-                decl.MemberVisibility = MemberVisibility.Signal;
+                decl.MemberVisibility = MemberVisibility.Public;
             } else if (la.Type == 101) {
                 Get();
-                decl.MemberVisibility = MemberVisibility.Private;
+                decl.MemberVisibility = MemberVisibility.Protected;
             } else if (la.Type == 182) {
                 Get();
-                decl.MemberVisibility = MemberVisibility.Public;
+                decl.MemberVisibility = MemberVisibility.Internal;
             } else SynErr(296);
             // Inside a type declaration, the specifier also becomes the current visibility for the
             // members that follow. Elsewhere it is only recorded as a node.

@@ -265,7 +265,7 @@ namespace TelraTro.CppParser
                 DevExpress.CodeRush.StructuralParser.Token token = tToken;
                 if (base.StartOf(20))
                 {
-                    base.ConstantExpression(out expression2);
+                    this.ConstantExpression(out expression2);
                 }
                 base.Expect(9);
                 // An empty bound "[]" adds no array layer, so result is unchanged.
@@ -641,7 +641,8 @@ namespace TelraTro.CppParser
                 {
                     this.MemberDeclaratorList(decl, expression, ref none, ref token3);
                 }
-                base.Expect(15);
+                if (la.Type == 15 || tToken.Type != 11)
+                    base.Expect(15);
             }
             else if ((la.Type == 0x61) || (la.Type == 0xb5))
             {
