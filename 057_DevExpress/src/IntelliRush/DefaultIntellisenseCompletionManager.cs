@@ -76,7 +76,7 @@ namespace DevExpress.IntelliRush {
             else if (typeString.StartsWith("Class"))
                 result = CompletionType.Class;
             else if (typeString.StartsWith("Struct"))
-                result = CompletionType.Structure;
+                result = CompletionType.Struct;
             else if (typeString.StartsWith("Interface"))
                 result = CompletionType.Interface;
             else if (typeString.StartsWith("Enum"))
@@ -94,7 +94,7 @@ namespace DevExpress.IntelliRush {
             else if (typeString.StartsWith("Field"))
                 result = CompletionType.Field;
             else if (typeString == "Parameter" || typeString=="Local")
-                result = CompletionType.LocalVariable;
+                result = CompletionType.Variable;
             else if (typeString.StartsWith("Snippet"))
                 result = CompletionType.Snippet;
             return result;
@@ -121,7 +121,7 @@ namespace DevExpress.IntelliRush {
                 case "110":
                 case "111":
                 case "112":
-                    result = CompletionType.Structure;
+                    result = CompletionType.Struct;
                     break;
                 case "48":
                 case "49":
@@ -186,7 +186,7 @@ namespace DevExpress.IntelliRush {
                     result = CompletionType.Event;
                     break;
                 case "138":
-                    result = CompletionType.LocalVariable;
+                    result = CompletionType.Variable;
                     break;
                 case "205":
                     result = CompletionType.Snippet;
@@ -204,7 +204,7 @@ namespace DevExpress.IntelliRush {
             string nameProp;
             if (completion.Properties.TryGetProperty("CompletionType", out nameProp))
                 if (nameProp == "Variable Initializers")
-                    return CompletionType.InitializedMember;
+                    return CompletionType.VariableInitializers;
 
             CompletionType result = CompletionType.Unknown;
             string iconAutomationText = completion.IconAutomationText;

@@ -5,6 +5,7 @@ namespace DevExpress.IntelliRush {
 	using DevExpress.IntelliRush.Core;
 	using Microsoft.CodeAnalysis;
 	using Microsoft.VisualStudio.Language.Intellisense;
+	using Completion = Microsoft.VisualStudio.Language.Intellisense.Completion;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
@@ -336,7 +337,7 @@ namespace DevExpress.IntelliRush {
 			string type;
 			// The variable-initializer marker wins over any icon-based classification.
 			if (completion.Properties.TryGetProperty<string>("CompletionType", out type) && type == "Variable Initializers") {
-				return CompletionType.VOI;
+				return CompletionType.VariableInitializers;
 			}
 			Completion3 completion3 = completion as Completion3;
 			if (completion3 != null) {

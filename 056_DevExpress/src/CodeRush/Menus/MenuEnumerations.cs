@@ -132,6 +132,10 @@ namespace DevExpress.CodeRush.Menus {
 		SplitDropdown =	26,
 		SplitExpandingGrid = 27,
 		WorkPane = 28,
+		/// <summary>
+		/// The IDE's own custom control; Custom stands for any control type where a control is looked up.
+		/// </summary>
+		CustomControl = 29,
 	}//enum
 	#endregion
 

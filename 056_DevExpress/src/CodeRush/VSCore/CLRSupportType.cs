@@ -8,5 +8,7 @@ namespace DevExpress.CodeRush.VSCore {
 		PureCLR,
 		SafeCLR,
 		OldSyntaxCLR,
+		/// <summary>The project's compiler settings can't be read, or name plain /clr without a kind.</summary>
+		Unknown,
 	}
 }

@@ -131,19 +131,19 @@ namespace DevExpress.CodeRush.Menus
                 case VSStage.MsoButtonStyle.msoButtonAutomatic:
                     return ButtonStyle.Automatic;
                 case VSStage.MsoButtonStyle.msoButtonCaption:
-                    return ButtonStyle.TextOnly;
+                    return ButtonStyle.Caption;
                 case VSStage.MsoButtonStyle.msoButtonIcon:
-                    return ButtonStyle.Picture;
+                    return ButtonStyle.Icon;
                 case VSStage.MsoButtonStyle.msoButtonIconAndCaption:
-                    return ButtonStyle.PictureAndText;
+                    return ButtonStyle.IconAndCaption;
                 case VSStage.MsoButtonStyle.msoButtonIconAndCaptionBelow:
-                    return ButtonStyle.PictureAndTextBelow;
+                    return ButtonStyle.IconAndCaptionBelow;
                 case VSStage.MsoButtonStyle.msoButtonIconAndWrapCaption:
-                    return ButtonStyle.PictureAndVerticalText;
+                    return ButtonStyle.IconAndWrapCaption;
                 case VSStage.MsoButtonStyle.msoButtonIconAndWrapCaptionBelow:
-                    return ButtonStyle.PictureAndVerticalTextBelow;
+                    return ButtonStyle.IconAndWrapCaptionBelow;
                 case VSStage.MsoButtonStyle.msoButtonWrapCaption:
-                    return ButtonStyle.VerticalText;
+                    return ButtonStyle.WrapCaption;
                 default:
                     // Unmapped styles yield the Int32.MinValue marker rather than Automatic.
                     return (ButtonStyle)Int32.MinValue;
@@ -218,7 +218,7 @@ namespace DevExpress.CodeRush.Menus
                 case VSStage.MsoControlType.msoControlExpandingGrid:
                     return ControlType.ExpandingGrid;
                 case VSStage.MsoControlType.msoControlGauge:
-                    return ControlType.Gauge;
+                    return ControlType.Guage;
                 case VSStage.MsoControlType.msoControlGenericDropdown:
                     return ControlType.GenericDropdown;
                 case VSStage.MsoControlType.msoControlGraphicCombo:
@@ -234,7 +234,7 @@ namespace DevExpress.CodeRush.Menus
                 case VSStage.MsoControlType.msoControlLabelEx:
                     return ControlType.LabelEx;
                 case VSStage.MsoControlType.msoControlOCXDropdown:
-                    return ControlType.OCXDropDown;
+                    return ControlType.OCXDropdown;
                 case VSStage.MsoControlType.msoControlPane:
                     return ControlType.Pane;
                 case VSStage.MsoControlType.msoControlPopup:
@@ -244,7 +244,7 @@ namespace DevExpress.CodeRush.Menus
                 // The host's MRU split popup maps to SplitButtonMDIPopup; the names differ but the
                 // pairing must stay in step with ToMsoControlType.
                 case VSStage.MsoControlType.msoControlSplitButtonMRUPopup:
-                    return ControlType.SplitButtonMDIPopup;
+                    return ControlType.SplitButtonMRUPopup;
                 case VSStage.MsoControlType.msoControlSplitButtonPopup:
                     return ControlType.SplitButtonPopup;
                 case VSStage.MsoControlType.msoControlSplitDropdown:
@@ -397,19 +397,19 @@ namespace DevExpress.CodeRush.Menus
             {
                 case ButtonStyle.Automatic:
                     return VSStage.MsoButtonStyle.msoButtonAutomatic;
-                case ButtonStyle.TextOnly:
+                case ButtonStyle.Caption:
                     return VSStage.MsoButtonStyle.msoButtonCaption;
-                case ButtonStyle.Picture:
+                case ButtonStyle.Icon:
                     return VSStage.MsoButtonStyle.msoButtonIcon;
-                case ButtonStyle.PictureAndText:
+                case ButtonStyle.IconAndCaption:
                     return VSStage.MsoButtonStyle.msoButtonIconAndCaption;
-                case ButtonStyle.PictureAndTextBelow:
+                case ButtonStyle.IconAndCaptionBelow:
                     return VSStage.MsoButtonStyle.msoButtonIconAndCaptionBelow;
-                case ButtonStyle.PictureAndVerticalText:
+                case ButtonStyle.IconAndWrapCaption:
                     return VSStage.MsoButtonStyle.msoButtonIconAndWrapCaption;
-                case ButtonStyle.PictureAndVerticalTextBelow:
+                case ButtonStyle.IconAndWrapCaptionBelow:
                     return VSStage.MsoButtonStyle.msoButtonIconAndWrapCaptionBelow;
-                case ButtonStyle.VerticalText:
+                case ButtonStyle.WrapCaption:
                     return VSStage.MsoButtonStyle.msoButtonWrapCaption;
                 default:
                     // Int32.MinValue goes to the host for an unlisted button style.
@@ -477,7 +477,7 @@ namespace DevExpress.CodeRush.Menus
                     return VSStage.MsoControlType.msoControlEdit;
                 case ControlType.ExpandingGrid:
                     return VSStage.MsoControlType.msoControlExpandingGrid;
-                case ControlType.Gauge:
+                case ControlType.Guage:
                     return VSStage.MsoControlType.msoControlGauge;
                 case ControlType.GenericDropdown:
                     return VSStage.MsoControlType.msoControlGenericDropdown;
@@ -493,7 +493,7 @@ namespace DevExpress.CodeRush.Menus
                     return VSStage.MsoControlType.msoControlLabel;
                 case ControlType.LabelEx:
                     return VSStage.MsoControlType.msoControlLabelEx;
-                case ControlType.OCXDropDown:
+                case ControlType.OCXDropdown:
                     return VSStage.MsoControlType.msoControlOCXDropdown;
                 case ControlType.Pane:
                     return VSStage.MsoControlType.msoControlPane;
@@ -502,7 +502,7 @@ namespace DevExpress.CodeRush.Menus
                 case ControlType.Spinner:
                     return VSStage.MsoControlType.msoControlSpinner;
                 // SplitButtonMDIPopup pairs with the host's MRU popup, matching ToControlType.
-                case ControlType.SplitButtonMDIPopup:
+                case ControlType.SplitButtonMRUPopup:
                     return VSStage.MsoControlType.msoControlSplitButtonMRUPopup;
                 case ControlType.SplitButtonPopup:
                     return VSStage.MsoControlType.msoControlSplitButtonPopup;

@@ -132,7 +132,7 @@ namespace DevExpress.CodeRush.Menus {
 			return GetPageLanguage() == DevExpress.CodeRush.StructuralParser.DotNetLanguageType.VB;
 		}
 		private bool IsCSharpPage() {
-			return GetPageLanguage() == DevExpress.CodeRush.StructuralParser.DotNetLanguageType.CS;
+			return GetPageLanguage() == DevExpress.CodeRush.StructuralParser.DotNetLanguageType.CSharp;
 		}
 		private bool IsJavaPage() {
 			return GetPageLanguage() == DevExpress.CodeRush.StructuralParser.DotNetLanguageType.Java;

@@ -122,6 +122,28 @@ namespace DevExpress.CodeRush.Menus {
 			Button.Picture = NativeMethods.OleCreatePictureIndirect(newBitmap) as StdPicture;
 		}
 
+		/// <summary>
+		/// Attaches to the control's click (through the IDE's command-bar events when they were
+		/// given) once a handler is assigned.
+		/// </summary>
+		private void HookClickIfNeeded() {
+			if (_ClickHooked || _Click == null) return;
+			if (_Events != null)
+				_Events.Click += _Events_Click;
+			else
+				Button.Click += ehClick;
+			_ClickHooked = true;
+		}
+
+		private void UnhookClickIfNeeded() {
+			if (!_ClickHooked) return;
+			if (_Events != null)
+				_Events.Click -= _Events_Click;
+			else
+				Button.Click -= ehClick;
+			_ClickHooked = false;
+		}
+
 		private MenuButtonClickEventArgs ClickArgs {
 			get {
 				if (_ClickArgs == null) _ClickArgs = new MenuButtonClickEventArgs();

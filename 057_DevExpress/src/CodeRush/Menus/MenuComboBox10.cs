@@ -21,6 +21,18 @@ namespace DevExpress.CodeRush.Menus {
 			args.ClearValues();
 		}
 
+		private void HookChangeIfNeeded() {
+			if (_ChangeHooked || _Change == null) return;
+			ComboBox.Change += ehChange;
+			_ChangeHooked = true;
+		}
+
+		private void UnhookChangeIfNeeded() {
+			if (!_ChangeHooked) return;
+			ComboBox.Change -= ehChange;
+			_ChangeHooked = false;
+		}
+
 		private MenuComboBoxEventArgs ChangeArgs {
 			get {
 				if (_ChangeArgs == null) _ChangeArgs = new MenuComboBoxEventArgs();
@@ -64,7 +76,7 @@ namespace DevExpress.CodeRush.Menus {
 				if (BuiltIn) {
 					// Drop-down lines and width are applied only to built-in combo or drop-down
 					// controls; other controls ignore the value silently.
-					if (Type == ControlType.MsoControlComboBox || Type == ControlType.MsoControlDropdown) {
+					if (Type == ControlType.ComboBox || Type == ControlType.Dropdown) {
 						ComboBox.DropDownLines = value;
 					}
 				}
@@ -74,7 +86,7 @@ namespace DevExpress.CodeRush.Menus {
 			get { return ComboBox.DropDownWidth; }
 			set {
 				if (BuiltIn) {
-					if (Type == ControlType.MsoControlComboBox || Type == ControlType.MsoControlDropdown) {
+					if (Type == ControlType.ComboBox || Type == ControlType.Dropdown) {
 						ComboBox.DropDownWidth = value;
 					}
 				}

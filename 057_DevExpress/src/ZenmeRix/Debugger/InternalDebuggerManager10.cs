@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Debugger;
 using DevExpress.ZenmeRix.Interop;
-using DevExpress.Debugger.Interop;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Debugger.Interop;
 using Microsoft.VisualStudio.Debugger.Interop.Internal;
@@ -26,7 +25,7 @@ namespace DevExpress.ZenmeRix.Debugger
             if (Started)
                 return true;
 
-            _Debugger = VisualStudioServices.VsShellDebugger as IDebuggerInternal;
+            _Debugger = DevExpress.ZenmeRix.Interop.VisualStudioServices.VsShellDebugger as IDebuggerInternal;
             if (_Debugger != null)
             {
                 _Debugger.RegisterInternalEventSink(this);

@@ -24,7 +24,7 @@ namespace DevExpress.ZenmeRix.VCProjectInfo {
             if(_Dte == null)
                 return null;
             try {
-                Projects projects = _Dte.GetObject("VCProjects") as Projects;
+                EnvDTE.Projects projects = _Dte.GetObject("VCProjects") as EnvDTE.Projects;
                 if (projects == null)
                     return null;
                 Property prop = projects.Properties.Item("VCProjectEngine");
@@ -39,6 +39,25 @@ namespace DevExpress.ZenmeRix.VCProjectInfo {
                 LogBase<Log>.SendMsg("VC language service is not installed.");
             }
             return null;
+        }
+
+        void HookVCEvents() {
+            _Events = GetVCProjectEngineEvents();
+            if (_Events == null)
+                return;
+            _Events.ItemAdded += ehItemAdded;
+            _Events.ItemRemoved += ehItemRemoved;
+            _Events.ItemRenamed += ehItemRenamed;
+            _Events.ItemMoved += ehItemMoved;
+        }
+        void UnhookVCEvents() {
+            if (_Events == null)
+                return;
+            _Events.ItemAdded -= ehItemAdded;
+            _Events.ItemRemoved -= ehItemRemoved;
+            _Events.ItemRenamed -= ehItemRenamed;
+            _Events.ItemMoved -= ehItemMoved;
+            _Events = null;
         }
 
         void ReferenceAdded(VSLangProj.Reference reference) {

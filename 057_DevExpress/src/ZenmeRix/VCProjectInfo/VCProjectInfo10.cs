@@ -318,10 +318,10 @@ namespace DevExpress.ZenmeRix.VCProjectInfo {
 			return ExpandMacros(evaluator, path);
 		}
 		private bool GetCompileAsNativeFlag() {
-			return GetSupportType() == CLRSupportType.Native;
+			return GetSupportType() == CLRSupportType.NoCLR;
 		}
 		private bool GetCompileAsOldSyntax() {
-			return GetSupportType() == CLRSupportType.OldSyntax;
+			return GetSupportType() == CLRSupportType.OldSyntaxCLR;
 		}
 		private CLRSupportType GetSupportType() {
 			VCCLCompilerTool tool = GetVCCLCompilerTool();
@@ -331,15 +331,15 @@ namespace DevExpress.ZenmeRix.VCProjectInfo {
 			// CompileAsNative and CompileAsOldSyntax are both false for it.
 			switch(tool.CompileAsManaged) {
 				case compileAsManagedOptions.managedNotSet: //Native
-					return CLRSupportType.Native;
+					return CLRSupportType.NoCLR;
 				case compileAsManagedOptions.managedAssembly:
 					return CLRSupportType.Unknown;
 				case compileAsManagedOptions.managedAssemblyOldSyntax: //Old syntax
-					return CLRSupportType.OldSyntax;
+					return CLRSupportType.OldSyntaxCLR;
 				case compileAsManagedOptions.managedAssemblyPure: //Pure managed
-					return CLRSupportType.FullManaged;
+					return CLRSupportType.PureCLR;
 				case compileAsManagedOptions.managedAssemblySafe: //Safe managed
-					return CLRSupportType.SafeManaged;
+					return CLRSupportType.SafeCLR;
 				default: //no option
 					return CLRSupportType.Unknown;
 			}

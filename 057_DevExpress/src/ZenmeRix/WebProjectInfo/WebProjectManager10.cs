@@ -56,5 +56,31 @@ namespace DevExpress.ZenmeRix.WebProjectInfo {
         }
 
         System.Collections.Hashtable _EventsHash = new System.Collections.Hashtable();
+
+        /// <summary>
+        /// Subscribes to the web site's reference events once per project; the listener is told of
+        /// each reference added or removed until the project is unhooked.
+        /// </summary>
+        public override void HookEvents(Project project, IProjectEventsListener listener) {
+            _Listener = listener;
+            if (project == null || _EventsHash.ContainsKey(project))
+                return;
+            AssemblyReferencesEvents events = GetAssemblyReferencesEvents(project);
+            if (events == null)
+                return;
+            events.AssemblyReferenceAdded += ehAssemblyReferenceAdded;
+            events.AssemblyReferenceRemoved += ehAssemblyReferenceRemoved;
+            _EventsHash[project] = events;
+        }
+        public override void UnhookEvents(Project project) {
+            if (project == null)
+                return;
+            AssemblyReferencesEvents events = _EventsHash[project] as AssemblyReferencesEvents;
+            if (events == null)
+                return;
+            events.AssemblyReferenceAdded -= ehAssemblyReferenceAdded;
+            events.AssemblyReferenceRemoved -= ehAssemblyReferenceRemoved;
+            _EventsHash.Remove(project);
+        }
     }
 }

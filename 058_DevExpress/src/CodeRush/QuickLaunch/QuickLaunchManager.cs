@@ -1,4 +1,3 @@
-using DevExpress.Internal.VSAddIn;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
 using System;

@@ -35,6 +35,22 @@ namespace DevExpress.ZenmeRix.VCProjectInfo {
             }
             return null;
         }
+        void HookVCEvents() {
+            _Events = GetVCProjectEngineEvents();
+            if(_Events == null) return;
+            _Events.ItemAdded += ehItemAdded;
+            _Events.ItemRemoved += ehItemRemoved;
+            _Events.ItemRenamed += ehItemRenamed;
+            _Events.ItemMoved += ehItemMoved;
+        }
+        void UnhookVCEvents() {
+            if(_Events == null) return;
+            _Events.ItemAdded -= ehItemAdded;
+            _Events.ItemRemoved -= ehItemRemoved;
+            _Events.ItemRenamed -= ehItemRenamed;
+            _Events.ItemMoved -= ehItemMoved;
+            _Events = null;
+        }
         void ReferenceAdded(Reference reference) {
             if(_Listener != null)
                 _Listener.ReferenceAdded(reference);

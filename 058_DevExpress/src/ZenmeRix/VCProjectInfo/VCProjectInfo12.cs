@@ -331,7 +331,7 @@ namespace DevExpress.ZenmeRix.VCProjectInfo
 		}
 		bool GetCompileAsNativeFlag()
 		{
-			return GetSupportType() == CLRSupportType.None;
+			return GetSupportType() == CLRSupportType.NoCLR;
 		}
 		bool GetCompileAsOldSyntax()
 		{
@@ -346,21 +346,21 @@ namespace DevExpress.ZenmeRix.VCProjectInfo
 		{
 			VCCLCompilerTool compilerTool = GetVCCLCompilerTool();
 			if (compilerTool == null)
-				return CLRSupportType.Pure;
+				return CLRSupportType.PureCLR;
 			switch (compilerTool.CompileAsManaged)
 			{
 				case compileAsManagedOptions.managedNotSet:
-					return CLRSupportType.None;
+					return CLRSupportType.NoCLR;
 				case compileAsManagedOptions.managedAssembly:
-					return CLRSupportType.Pure;
+					return CLRSupportType.PureCLR;
 				case compileAsManagedOptions.managedAssemblyOldSyntax:
 					return CLRSupportType.CLR;
 				case compileAsManagedOptions.managedAssemblyPure:
-					return CLRSupportType.Safe;
+					return CLRSupportType.SafeCLR;
 				case compileAsManagedOptions.managedAssemblySafe:
-					return CLRSupportType.Old;
+					return CLRSupportType.OldSyntaxCLR;
 				default:
-					return CLRSupportType.Pure;
+					return CLRSupportType.PureCLR;
 			}
 		}
 		#region Properties

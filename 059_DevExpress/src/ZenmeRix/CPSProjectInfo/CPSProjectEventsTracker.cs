@@ -8,11 +8,9 @@ using Microsoft.VisualStudio.Shell;
 
 using DevExpress.ZenmeRix.Projects;
 using DevExpress.ZenmeRix.Interop;
-using DevExpress.ZenmeRix.Helpers;
 using Microsoft.VisualStudio.ProjectSystem.VS.Implementation.Package.Automation;
 using Microsoft.VisualStudio.ComponentModelHost;
 using Microsoft.VisualStudio.LanguageServices;
-using Microsoft.VisualStudio.ProjectSystem.VS.Implementation;
 
 namespace DevExpress.ZenmeRix.CPSProjectInfo {
     /// <summary>

@@ -3,6 +3,7 @@ namespace DevExpress.ZenmeRix.CPSProjectInfo {
     using EnvDTE;
     using DevExpress.CodeRush.StructuralParser;
     using DevExpress.ZenmeRix.Projects;
+    using ProjectInfo = DevExpress.ZenmeRix.Projects.ProjectInfo;
     using Microsoft.CodeAnalysis;
 
     /// <summary>

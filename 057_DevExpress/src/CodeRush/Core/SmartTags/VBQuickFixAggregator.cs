@@ -4,6 +4,7 @@ using System.Reflection;
 
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.QuickFixes;
+using SourceFile = Microsoft.VisualBasic.SourceFile;
 using DevExpress.CodeRush.SmartTags;
 using DevExpress.CodeRush;
 using DevExpress.CodeRush.StructuralParser;

@@ -38,7 +38,7 @@ namespace DevExpress.CodeRush.VSCore12.QuickLaunchIntegration {
         }
 
         protected override void OnStartSearch() {
-            if(TaskStatus == VSConstants.VsSearchTaskStatus.Cancelled)
+            if(TaskStatus == VSConstants.VsSearchTaskStatus.Stopped)
                 return;
             // An empty query falls back to the base search, which reports nothing from the menu.
             var talkens = GetTalkenList();
@@ -46,14 +46,14 @@ namespace DevExpress.CodeRush.VSCore12.QuickLaunchIntegration {
                 base.OnStartSearch();
                 return;
             }
-            if(TaskStatus != VSConstants.VsSearchTaskStatus.Cancelled)
+            if(TaskStatus != VSConstants.VsSearchTaskStatus.Stopped)
                 AsyncSearch(talkens);
         }
 
         void AsyncSearch(List<string> talkens) {
             if(talkens == null || talkens.Count == 0)
                 return;
-            if(TaskStatus == VSConstants.VsSearchTaskStatus.Cancelled)
+            if(TaskStatus == VSConstants.VsSearchTaskStatus.Stopped)
                 return;
             // Menu data sources belong to the UI thread, so the tree walk runs there through
             // ThreadHelper.
@@ -131,7 +131,7 @@ namespace DevExpress.CodeRush.VSCore12.QuickLaunchIntegration {
             if(dataSource == null)
                 return;
             var items = GetChildren(dataSource);
-            if(TaskStatus == VSConstants.VsSearchTaskStatus.Cancelled) 
+            if(TaskStatus == VSConstants.VsSearchTaskStatus.Stopped) 
                 throw new SerchStoppedException();
             ProcessQuery(query, canReportResultFor, items, null);
         }
@@ -153,7 +153,7 @@ namespace DevExpress.CodeRush.VSCore12.QuickLaunchIntegration {
         void ProcessQuery(Predicate<DataSource> isSearchTarget, Predicate<DataSourceWrapper> canReportResultFor, DataSource item, DataSourceWrapper parent) {
             if(isSearchTarget == null || item == null)
                 return;
-            if(TaskStatus == VSConstants.VsSearchTaskStatus.Cancelled)
+            if(TaskStatus == VSConstants.VsSearchTaskStatus.Stopped)
                 throw new SerchStoppedException();
             var items = GetChildren(item);
             if(isSearchTarget(item)) {
