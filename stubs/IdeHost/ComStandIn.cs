@@ -44,9 +44,21 @@ namespace IdeHost
 			IMethodCallMessage call = (IMethodCallMessage)message;
 			MethodInfo called = (MethodInfo)call.MethodBase;
 			MethodInfo method = FindMethod(called);
+			if (method == null && Environment.GetEnvironmentVariable("IDEHOST_MISSING") != null)
+				Console.Error.WriteLine("MISSING {0}.{1}\n{2}", called.DeclaringType.Name, called.Name, Environment.StackTrace);
+			object[] args = call.Args;
+			EventSource events = _Target as EventSource;
+			if (method == null && events != null && args.Length == 1 && (called.Name.StartsWith("add_") || called.Name.StartsWith("remove_")))
+			{
+				string name = called.Name.Substring(called.Name.IndexOf('_') + 1);
+				if (called.Name.StartsWith("add_"))
+					events.Add(name, (Delegate)args[0]);
+				else
+					events.Remove(name, (Delegate)args[0]);
+				return new ReturnMessage(null, args, args.Length, call.LogicalCallContext, call);
+			}
 			if (method == null)
 				return new ReturnMessage(new NotImplementedException(string.Format("The IDE stand-in has no {0}.{1}.", called.DeclaringType.Name, called.Name)), call);
-			object[] args = call.Args;
 			try
 			{
 				object result = method.Invoke(_Target, args);

@@ -5,7 +5,7 @@ using System;
 
 namespace IdeHost
 {
-	public class Dte
+	public partial class Dte
 	{
 		readonly string _CommandLine;
 		readonly Microsoft.VisualStudio.OLE.Interop.IServiceProvider _Services;

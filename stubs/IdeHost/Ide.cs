@@ -13,7 +13,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 
 namespace IdeHost
 {
-	public class Ide
+	public partial class Ide
 	{
 		readonly TextWriter _Out;
 		readonly ShellServiceProvider _Services = new ShellServiceProvider();
@@ -21,6 +21,7 @@ namespace IdeHost
 		readonly VsMonitorSelection _Selection = new VsMonitorSelection();
 		readonly VsPriorityCommandTargets _CommandTargets = new VsPriorityCommandTargets();
 		readonly ShellThread _Thread = new ShellThread();
+		readonly Dte _Dte;
 		IVsPackage _Package;
 
 		public Ide(TextWriter output)
@@ -30,7 +31,9 @@ namespace IdeHost
 			_Services.Add<SVsShellMonitorSelection>(ComStandIn.Create<IVsMonitorSelection>(_Selection));
 			_Services.Add<SVsRegisterPriorityCommandTarget>(ComStandIn.Create<IVsRegisterPriorityCommandTarget>(_CommandTargets));
 			_Services.Add<SProfferService>(ComStandIn.Create<IProfferService>(new VsProfferService(_Services)));
-			_Services.Add<SDTE>(ComStandIn.Create<DTE>(new Dte(string.Empty, _Services), typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider), typeof(DevExpress.CodeRush.Interop.OLE.IServiceProvider)));
+			_Dte = new Dte(string.Empty, _Services);
+			_Dte.Object = ComStandIn.Create<DTE>(_Dte, typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider), typeof(DevExpress.CodeRush.Interop.OLE.IServiceProvider));
+			_Services.Add<SDTE>(_Dte.Object);
 		}
 
 		/// <summary>

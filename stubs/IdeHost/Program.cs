@@ -11,16 +11,20 @@ namespace IdeHost
 	{
 		static int Main(string[] args)
 		{
-			if (args.Length != 1)
+			if (args.Length < 1 || args.Length > 3)
 			{
-				Console.Error.WriteLine("usage: IdeHost.exe <file to open>");
+				Console.Error.WriteLine("usage: IdeHost.exe <file or .sln to open> [<command> [<line>:<column>]]");
 				return 2;
 			}
 			Ide ide = new Ide(Console.Out);
 			try
 			{
 				ide.Start();
-				ide.OpenFile(Path.GetFullPath(args[0]));
+				string path = Path.GetFullPath(args[0]);
+				if (string.Equals(Path.GetExtension(path), ".sln", StringComparison.OrdinalIgnoreCase))
+					ide.OpenSolution(path);
+				else
+					ide.OpenFile(path);
 				ide.Close();
 			}
 			catch (Exception e)

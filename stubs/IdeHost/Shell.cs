@@ -99,7 +99,7 @@ namespace IdeHost
 	/// The selection monitor (IVsMonitorSelection): UI contexts by cookie, each active or not, and
 	/// the sinks told when one changes.
 	/// </summary>
-	public class VsMonitorSelection
+	public partial class VsMonitorSelection
 	{
 		readonly List<Guid> _Contexts = new List<Guid>();
 		readonly Dictionary<uint, bool> _Active = new Dictionary<uint, bool>();
