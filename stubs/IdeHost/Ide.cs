@@ -27,12 +27,14 @@ namespace IdeHost
 		public Ide(TextWriter output)
 		{
 			_Out = output;
+			_Dte = new Dte(string.Empty, _Services);
+			_Dte.Object = ComStandIn.Create<DTE>(_Dte, typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider), typeof(DevExpress.CodeRush.Interop.OLE.IServiceProvider));
 			_Services.Add<SVsShell>(ComStandIn.Create<IVsShell>(_Shell));
 			_Services.Add<SVsShellMonitorSelection>(ComStandIn.Create<IVsMonitorSelection>(_Selection));
 			_Services.Add<SVsRegisterPriorityCommandTarget>(ComStandIn.Create<IVsRegisterPriorityCommandTarget>(_CommandTargets));
+			_Services.Add<SVsProfferCommands>(ComStandIn.Create<IVsProfferCommands4>(_Dte.CommandTable));
+			_Services.Add<SVsCmdNameMapping>(ComStandIn.Create<IVsCmdNameMapping>(_Dte.CommandTable));
 			_Services.Add<SProfferService>(ComStandIn.Create<IProfferService>(new VsProfferService(_Services)));
-			_Dte = new Dte(string.Empty, _Services);
-			_Dte.Object = ComStandIn.Create<DTE>(_Dte, typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider), typeof(DevExpress.CodeRush.Interop.OLE.IServiceProvider));
 			_Services.Add<SDTE>(_Dte.Object);
 		}
 

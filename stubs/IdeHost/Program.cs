@@ -25,6 +25,8 @@ namespace IdeHost
 					ide.OpenSolution(path);
 				else
 					ide.OpenFile(path);
+				if (args.Length > 1)
+					ide.RunCommand(args[1]);
 				ide.Close();
 			}
 			catch (Exception e)

@@ -1,0 +1,164 @@
+// Stand-in for the IDE's command table (IVsProfferCommands4, IVsCmdNameMapping, DTE.Commands; the
+// IDE can't run here): the named commands packages add, each with its group and id, and the
+// running of one by name through the priority command targets, as the IDE does when the user picks
+// a command.
+using System;
+using System.Collections.Generic;
+using EnvDTE;
+using Microsoft.VisualStudio.OLE.Interop;
+using Microsoft.VisualStudio.Shell.Interop;
+
+namespace IdeHost
+{
+	/// <summary>A command of the table: its canonical name, group and id, and its key bindings.</summary>
+	public class NamedCommand
+	{
+		public readonly string Name;
+		public readonly Guid Group;
+		public readonly uint Id;
+		public readonly string ButtonText;
+		public object Bindings = new object[0];
+
+		public NamedCommand(string name, Guid group, uint id, string buttonText)
+		{
+			Name = name;
+			Group = group;
+			Id = id;
+			ButtonText = buttonText;
+		}
+
+		public string get_Name() { return Name; }
+		public string get_Guid() { return Group.ToString("B").ToUpperInvariant(); }
+		public int get_ID() { return (int)Id; }
+		public object get_Bindings() { return Bindings; }
+		public void set_Bindings(object value) { Bindings = value; }
+	}
+
+	/// <summary>The IDE's named commands.</summary>
+	public class CommandTable
+	{
+		const int E_FAIL = unchecked((int)0x80004005);
+		readonly List<NamedCommand> _Commands = new List<NamedCommand>();
+		uint _LastId = 0x100;
+
+		public NamedCommand Find(string name)
+		{
+			foreach (NamedCommand command in _Commands)
+				if (string.Equals(command.Name, name, StringComparison.OrdinalIgnoreCase))
+					return command;
+			return null;
+		}
+
+		NamedCommand Find(Guid group, uint id)
+		{
+			foreach (NamedCommand command in _Commands)
+				if (command.Group == group && command.Id == id)
+					return command;
+			return null;
+		}
+
+		// IVsProfferCommands4
+		public int AddNamedCommand3(ref Guid pguidPackage, ref Guid pguidCmdGroup, string pszCmdNameCanonical, out uint pdwCmdId, string pszCmdNameLocalized, string pszBtnText, string pszCmdTooltip, object pvarResourceIcon, uint dwFlags, uint cUIContexts, Guid[] rgguidUIContexts, uint dwUIElementType)
+		{
+			if (Find(pszCmdNameCanonical) != null)
+			{
+				pdwCmdId = 0;
+				return E_FAIL;
+			}
+			pdwCmdId = ++_LastId;
+			_Commands.Add(new NamedCommand(pszCmdNameCanonical, pguidCmdGroup, pdwCmdId, pszBtnText));
+			return 0;
+		}
+
+		public int RemoveNamedCommand(string pszCmdNameCanonical)
+		{
+			NamedCommand command = Find(pszCmdNameCanonical);
+			if (command == null)
+				return E_FAIL;
+			_Commands.Remove(command);
+			return 0;
+		}
+
+		public int RenameNamedCommand(string pszCmdNameCanonical, string pszCmdNameCanonicalNew, string pszCmdNameLocalizedNew)
+		{
+			NamedCommand command = Find(pszCmdNameCanonical);
+			if (command == null || Find(pszCmdNameCanonicalNew) != null)
+				return E_FAIL;
+			_Commands[_Commands.IndexOf(command)] = new NamedCommand(pszCmdNameCanonicalNew, command.Group, command.Id, command.ButtonText);
+			return 0;
+		}
+
+		// IVsCmdNameMapping
+		public int MapGUIDIDToName(ref Guid pguidCmdGroup, uint dwCmdID, VSCMDNAMEOPTS NameOpts, out string pbstrCmdName)
+		{
+			NamedCommand command = Find(pguidCmdGroup, dwCmdID);
+			pbstrCmdName = command == null ? null : command.Name;
+			return command == null ? E_FAIL : 0;
+		}
+
+		public int MapNameToGUIDID(string szCmdName, out Guid pguidCmdGroup, out uint pdwCmdID)
+		{
+			NamedCommand command = Find(szCmdName);
+			pguidCmdGroup = command == null ? Guid.Empty : command.Group;
+			pdwCmdID = command == null ? 0 : command.Id;
+			return command == null ? E_FAIL : 0;
+		}
+	}
+
+	/// <summary>The IDE's commands as the automation model lists them (DTE.Commands).</summary>
+	public class DteCommands
+	{
+		readonly CommandTable _Table;
+
+		public DteCommands(CommandTable table) { _Table = table; }
+
+		/// <summary>A command by its name; an unknown name throws, as in the IDE.</summary>
+		public Command Item(object index, int ID)
+		{
+			NamedCommand command = _Table.Find(index as string);
+			if (command == null)
+				throw new ArgumentException(string.Format("No command named {0}.", index));
+			return ComStandIn.Create<Command>(command);
+		}
+	}
+
+	public partial class Dte
+	{
+		public readonly CommandTable CommandTable = new CommandTable();
+
+		public Commands get_Commands() { return ComStandIn.Create<Commands>(new DteCommands(CommandTable)); }
+	}
+
+	public partial class Ide
+	{
+		const int OLECMDERR_E_NOTSUPPORTED = unchecked((int)0x80040100);
+
+		/// <summary>
+		/// Runs a command by its name (or its name under the CodeRush prefix) as the IDE does when
+		/// the user picks it: the priority command targets are asked, in the order they registered,
+		/// until one handles it. Tells whether one did.
+		/// </summary>
+		public bool RunCommand(string name)
+		{
+			NamedCommand command = _Dte.CommandTable.Find(name) ?? _Dte.CommandTable.Find("CodeRush." + name);
+			if (command == null)
+			{
+				_Out.WriteLine("No command named {0}.", name);
+				return false;
+			}
+			Guid group = command.Group;
+			foreach (IOleCommandTarget target in new List<IOleCommandTarget>(_CommandTargets.Targets.Values))
+			{
+				int hr = target.Exec(ref group, command.Id, 0, IntPtr.Zero, IntPtr.Zero);
+				_Thread.RunPosted();
+				if (hr != OLECMDERR_E_NOTSUPPORTED && hr != (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP)
+				{
+					_Out.WriteLine("Ran {0}.", command.Name);
+					return hr >= 0;
+				}
+			}
+			_Out.WriteLine("No command target handled {0}.", command.Name);
+			return false;
+		}
+	}
+}
