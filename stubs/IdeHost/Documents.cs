@@ -28,11 +28,11 @@ namespace IdeHost
 		public Document FindObject(string fullName)
 		{
 			DteDocument document = Find(fullName);
-			return document == null ? null : document.Object;
+			return document == null ? null : document.Proxy;
 		}
 
 		public int get_Count() { return _Documents.Count; }
-		public Document Item(object index) { return DteSolution.ItemOf(_Documents, index).Object; }
+		public Document Item(object index) { return DteSolution.ItemOf(_Documents, index).Proxy; }
 		public IEnumerator GetEnumerator() { return DteSolution.Objects(_Documents).GetEnumerator(); }
 	}
 
@@ -92,8 +92,8 @@ namespace IdeHost
 
 		public string Name { get { return System.IO.Path.GetFileName(_FullName); } }
 		public string FullName { get { return _FullName; } }
-		public object ComObject { get { return Object; } }
-		public Document Object { get { return _Object ?? (_Object = ComStandIn.Create<Document>(this)); } }
+		public object ComObject { get { return Proxy; } }
+		public Document Proxy { get { return _Object ?? (_Object = ComStandIn.Create<Document>(this)); } }
 
 		public string get_Path() { return System.IO.Path.GetDirectoryName(_FullName) + System.IO.Path.DirectorySeparatorChar; }
 		public DTE get_DTE() { return _Dte.Object; }

@@ -68,7 +68,7 @@ namespace IdeHost
 		public DTE get_DTE() { return _Dte.Object; }
 		public DTE get_Parent() { return _Dte.Object; }
 		public Projects get_Projects() { return ComStandIn.Create<Projects>(new DteProjects(this)); }
-		public Project Item(object index) { return ItemOf(_Projects, index).Object; }
+		public Project Item(object index) { return ItemOf(_Projects, index).Proxy; }
 		public IEnumerator GetEnumerator() { return Objects(_Projects).GetEnumerator(); }
 
 		public ProjectItem FindProjectItem(string FileName)
@@ -77,7 +77,7 @@ namespace IdeHost
 			{
 				DteProjectItem item = project.FindItem(Path.GetFullPath(FileName));
 				if (item != null)
-					return item.Object;
+					return item.Proxy;
 			}
 			return null;
 		}
@@ -116,7 +116,7 @@ namespace IdeHost
 		public DteProjects(DteSolution solution) { _Solution = solution; }
 
 		public int get_Count() { return _Solution.ProjectList.Count; }
-		public Project Item(object index) { return DteSolution.ItemOf(_Solution.ProjectList, index).Object; }
+		public Project Item(object index) { return DteSolution.ItemOf(_Solution.ProjectList, index).Proxy; }
 		public IEnumerator GetEnumerator() { return DteSolution.Objects(_Solution.ProjectList).GetEnumerator(); }
 	}
 
@@ -166,8 +166,8 @@ namespace IdeHost
 		}
 
 		public string Name { get { return _Name; } }
-		public object ComObject { get { return Object; } }
-		public Project Object { get { return _Object ?? (_Object = ComStandIn.Create<Project>(this)); } }
+		public object ComObject { get { return Proxy; } }
+		public Project Proxy { get { return _Object ?? (_Object = ComStandIn.Create<Project>(this)); } }
 		public XmlDocument ProjectFile { get { return _ProjectFile; } }
 		public IList<DteProjectItem> Items { get { return _Items; } }
 		public Dte Dte { get { return _Dte; } }
@@ -201,10 +201,10 @@ namespace IdeHost
 		}
 
 		public int get_Count() { return _Items.Count; }
-		public ProjectItem Item(object index) { return DteSolution.ItemOf(_Items, index).Object; }
+		public ProjectItem Item(object index) { return DteSolution.ItemOf(_Items, index).Proxy; }
 		public IEnumerator GetEnumerator() { return DteSolution.Objects(_Items).GetEnumerator(); }
-		public Project get_ContainingProject() { return _Project.Object; }
-		public object get_Parent() { return _Project.Object; }
+		public Project get_ContainingProject() { return _Project.Proxy; }
+		public object get_Parent() { return _Project.Proxy; }
 	}
 
 	/// <summary>A file of a project.</summary>
@@ -227,13 +227,13 @@ namespace IdeHost
 
 		public string Name { get { return Path.GetFileName(_FullName); } }
 		public string FullName { get { return _FullName; } }
-		public object ComObject { get { return Object; } }
-		public ProjectItem Object { get { return _Object ?? (_Object = ComStandIn.Create<ProjectItem>(this)); } }
+		public object ComObject { get { return Proxy; } }
+		public ProjectItem Proxy { get { return _Object ?? (_Object = ComStandIn.Create<ProjectItem>(this)); } }
 
 		public short get_FileCount() { return 1; }
 		public string get_FileNames(short index) { return _FullName; }
 		public string get_Kind() { return PhysicalFileKind; }
-		public Project get_ContainingProject() { return _Project.Object; }
+		public Project get_ContainingProject() { return _Project.Proxy; }
 		public Project get_SubProject() { return null; }
 		public DTE get_DTE() { return _Project.Dte.Object; }
 		public ProjectItems get_ProjectItems() { return ComStandIn.Create<ProjectItems>(new DteProjectItems(_Project, new List<DteProjectItem>())); }

@@ -9,7 +9,7 @@ namespace IdeHost.Tests
 	/// The program's start: the IDE stand-in loads the package, the package's loader loads the
 	/// plug-ins, and a file opens.
 	/// </summary>
-	public class StartTests : IDisposable
+	public partial class StartTests : IDisposable
 	{
 		readonly string _Home = Path.Combine(Path.GetTempPath(), "idehost-" + Guid.NewGuid().ToString("N"));
 
@@ -18,10 +18,14 @@ namespace IdeHost.Tests
 			get { return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/IdeHost/bin/Debug/IdeHost.exe")); }
 		}
 
-		/// <summary>Runs the start command in a home of its own; gives its output.</summary>
-		string Run(string file)
+		/// <summary>The core's log of the last run (IDEHOST_LOG is set).</summary>
+		string _Log;
+
+		/// <summary>Runs the start command with its arguments in a home of its own; gives its output.</summary>
+		string Run(params string[] arguments)
 		{
-			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + HostPath + "\" \"" + file + "\"");
+			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + HostPath + "\" \"" + string.Join("\" \"", arguments) + "\"");
+			start.EnvironmentVariables["IDEHOST_LOG"] = "1";
 			start.UseShellExecute = false;
 			start.RedirectStandardOutput = true;
 			start.RedirectStandardError = true;
@@ -36,6 +40,7 @@ namespace IdeHost.Tests
 				string output = process.StandardOutput.ReadToEnd();
 				Assert.True(process.WaitForExit(300000), "The IDE stand-in did not finish.");
 				Assert.True(process.ExitCode == 0, output + error);
+				_Log = error;
 				return output;
 			}
 		}
