@@ -44,8 +44,6 @@ namespace IdeHost
 			IMethodCallMessage call = (IMethodCallMessage)message;
 			MethodInfo called = (MethodInfo)call.MethodBase;
 			MethodInfo method = FindMethod(called);
-			if (method == null && Environment.GetEnvironmentVariable("IDEHOST_MISSING") != null)
-				Console.Error.WriteLine("MISSING {0}.{1}\n{2}", called.DeclaringType.Name, called.Name, Environment.StackTrace);
 			object[] args = call.Args;
 			EventSource events = _Target as EventSource;
 			if (method == null && events != null && args.Length == 1 && (called.Name.StartsWith("add_") || called.Name.StartsWith("remove_")))
@@ -70,10 +68,49 @@ namespace IdeHost
 			}
 		}
 
+		/// <summary>
+		/// The target as an object of a class that implements the interface T and the other
+		/// interfaces, for an object the code asks for by COM interface pointer (QueryInterface
+		/// through the pointer finds only the interfaces a class implements).
+		/// </summary>
+		public static T CreateComObject<T>(object target, params Type[] otherInterfaces) where T : class
+		{
+			return (T)_Generator.CreateInterfaceProxyWithoutTarget(typeof(T), otherInterfaces, new Interceptor(target));
+		}
+
+		static readonly Castle.DynamicProxy.ProxyGenerator _Generator = new Castle.DynamicProxy.ProxyGenerator();
+
+		class Interceptor : Castle.DynamicProxy.IInterceptor
+		{
+			readonly object _Target;
+
+			public Interceptor(object target) { _Target = target; }
+
+			public void Intercept(Castle.DynamicProxy.IInvocation invocation)
+			{
+				MethodInfo method = FindMethod(_Target, invocation.Method);
+				if (method == null)
+					throw new NotImplementedException(string.Format("The IDE stand-in has no {0}.{1}.", invocation.Method.DeclaringType.Name, invocation.Method.Name));
+				try
+				{
+					invocation.ReturnValue = method.Invoke(_Target, invocation.Arguments);
+				}
+				catch (TargetInvocationException e)
+				{
+					throw e.InnerException;
+				}
+			}
+		}
+
 		MethodInfo FindMethod(MethodInfo called)
 		{
+			return FindMethod(_Target, called);
+		}
+
+		static MethodInfo FindMethod(object target, MethodInfo called)
+		{
 			ParameterInfo[] parameters = called.GetParameters();
-			foreach (MethodInfo candidate in _Target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+			foreach (MethodInfo candidate in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
 			{
 				if (candidate.Name != called.Name)
 					continue;
@@ -83,8 +120,10 @@ namespace IdeHost
 				bool same = true;
 				for (int i = 0; i < parameters.Length && same; i++)
 					same = candidateParameters[i].ParameterType == parameters[i].ParameterType;
+				if (same && candidate.IsGenericMethodDefinition != called.IsGenericMethod)
+					continue;
 				if (same)
-					return candidate;
+					return candidate.IsGenericMethodDefinition ? candidate.MakeGenericMethod(called.GetGenericArguments()) : candidate;
 			}
 			return null;
 		}

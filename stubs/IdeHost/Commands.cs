@@ -147,12 +147,22 @@ namespace IdeHost
 				return false;
 			}
 			Guid group = command.Group;
+			// Handlers of the IDE's command events hear of it first, and may cancel it.
+			object[] before = { command.get_Guid(), (int)command.Id, null, null, false };
+			_Dte.EventsObject.Raise("Command", "BeforeExecute", before);
+			if ((bool)before[4])
+			{
+				_Out.WriteLine("{0} was cancelled.", command.Name);
+				return false;
+			}
 			foreach (IOleCommandTarget target in new List<IOleCommandTarget>(_CommandTargets.Targets.Values))
 			{
 				int hr = target.Exec(ref group, command.Id, 0, IntPtr.Zero, IntPtr.Zero);
 				_Thread.RunPosted();
 				if (hr != OLECMDERR_E_NOTSUPPORTED && hr != (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP)
 				{
+					_Dte.EventsObject.Raise("Command", "AfterExecute", command.get_Guid(), (int)command.Id, null, null);
+					_Thread.RunPosted();
 					_Out.WriteLine("Ran {0}.", command.Name);
 					return hr >= 0;
 				}

@@ -95,7 +95,77 @@ namespace IdeHost
 		public object ComObject { get { return Proxy; } }
 		public Document Proxy { get { return _Object ?? (_Object = ComStandIn.Create<Document>(this)); } }
 
+		Window _Window;
+
+		/// <summary>The document's window (its one view).</summary>
+		public Window get_ActiveWindow() { return _Window ?? (_Window = ComStandIn.Create<Window>(new DteWindow(this))); }
+		public string get_Kind() { return "{8E7B96A8-E33D-11D0-A6D5-00C04FB67F6A}"; }
+		public bool get_Saved() { return true; }
+
+		/// <summary>The language of the document's editor, by the file's extension.</summary>
+		public string get_Language()
+		{
+			switch (System.IO.Path.GetExtension(_FullName).ToLowerInvariant())
+			{
+				case ".cs": return "CSharp";
+				case ".vb": return "Basic";
+				case ".js": return "JavaScript";
+				case ".xml": return "XML";
+				case ".htm": case ".html": return "HTML";
+				case ".cpp": case ".h": case ".c": return "C/C++";
+				default: return "Plain Text";
+			}
+		}
+		public ProjectItem get_ProjectItem() { return _Dte.SolutionObject.FindProjectItem(_FullName); }
+
+		/// <summary>The document's text model ("TextDocument").</summary>
+		public object Object(string ModelKind)
+		{
+			return ModelKind == "TextDocument" ? ComStandIn.Create<TextDocument>(new DteTextDocument(this)) : null;
+		}
+
 		public string get_Path() { return System.IO.Path.GetDirectoryName(_FullName) + System.IO.Path.DirectorySeparatorChar; }
 		public DTE get_DTE() { return _Dte.Object; }
+	}
+}
+
+namespace IdeHost
+{
+	/// <summary>A document's window (EnvDTE.Window).</summary>
+	public class DteWindow
+	{
+		readonly DteDocument _Document;
+
+		public DteWindow(DteDocument document) { _Document = document; }
+
+		public Document get_Document() { return _Document.Proxy; }
+		public string get_Caption() { return _Document.Name; }
+		public bool get_Visible() { return true; }
+		public int get_HWnd() { return 0; }
+		public string get_Kind() { return "Document"; }
+		public vsWindowType get_Type() { return vsWindowType.vsWindowTypeDocument; }
+
+		/// <summary>The window's object: its text window.</summary>
+		public object get_Object() { return ComStandIn.Create<TextWindow>(new DteTextWindow(this)); }
+	}
+
+	/// <summary>A document window's text (EnvDTE.TextWindow).</summary>
+	public class DteTextWindow
+	{
+		readonly DteWindow _Window;
+
+		public DteTextWindow(DteWindow window) { _Window = window; }
+
+		public Window get_Parent() { return ComStandIn.Create<Window>(_Window); }
+	}
+
+	/// <summary>A document's text model (EnvDTE.TextDocument).</summary>
+	public class DteTextDocument
+	{
+		readonly DteDocument _Document;
+
+		public DteTextDocument(DteDocument document) { _Document = document; }
+
+		public Document get_Parent() { return _Document.Proxy; }
 	}
 }

@@ -63,7 +63,10 @@ namespace IdeHost
 			return (T)group;
 		}
 
-		/// <summary>Raises an event of a group whose handlers were asked for (others have none).</summary>
+		/// <summary>
+		/// Raises an event of a group whose handlers were asked for (others have none); ref
+		/// arguments come back changed in args.
+		/// </summary>
 		public void Raise(string group, string name, params object[] args)
 		{
 			EventSource source;

@@ -36,6 +36,7 @@ namespace IdeHost
 			_Services.Add<SVsCmdNameMapping>(ComStandIn.Create<IVsCmdNameMapping>(_Dte.CommandTable));
 			_Services.Add<SProfferService>(ComStandIn.Create<IProfferService>(new VsProfferService(_Services)));
 			_Services.Add<SDTE>(_Dte.Object);
+			AddEditorServices();
 		}
 
 		/// <summary>

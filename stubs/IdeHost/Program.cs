@@ -1,7 +1,9 @@
 // Stand-in for the IDE (it can't run here): starts as the IDE starts an extension. It creates the
 // real package class, sites it with the shell's services, tells it the shell is up, runs the work
 // the package posts (the loader's start), then reports the loaded plug-ins and opens the file
-// named on the command line with the core's parser for its language.
+// named on the command line with the core's parser for its language (or the solution, with its
+// projects). A command named after it runs as when the user picks it in the file, opened in a view
+// with the caret at the line and column given; the file's text is printed after it.
 using System;
 using System.IO;
 
@@ -21,12 +23,29 @@ namespace IdeHost
 			{
 				ide.Start();
 				string path = Path.GetFullPath(args[0]);
-				if (string.Equals(Path.GetExtension(path), ".sln", StringComparison.OrdinalIgnoreCase))
+				bool solution = string.Equals(Path.GetExtension(path), ".sln", StringComparison.OrdinalIgnoreCase);
+				if (solution)
 					ide.OpenSolution(path);
 				else
 					ide.OpenFile(path);
 				if (args.Length > 1)
+				{
+					int line = 1, column = 1;
+					if (args.Length > 2)
+					{
+						string[] caret = args[2].Split(':');
+						line = int.Parse(caret[0]);
+						column = caret.Length > 1 ? int.Parse(caret[1]) : 1;
+					}
+					if (!solution)
+						ide.OpenDocument(path, line, column);
 					ide.RunCommand(args[1]);
+					if (!solution)
+					{
+						Console.WriteLine("Text of {0}:", path);
+						Console.WriteLine(ide.ActiveText);
+					}
+				}
 				ide.Close();
 			}
 			catch (Exception e)

@@ -1,0 +1,463 @@
+// Stand-in for the IDE's text editor (the IDE can't run here): a document's text as lines
+// (IVsTextLines) with the sinks told of each change, one view of it (IVsTextView) with its caret and
+// selection, the view's window frame, the running document table that lists the open documents, and
+// the shell's list of document windows. Lines and columns are 0-based, as in the IDE's interfaces.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Microsoft.VisualStudio.OLE.Interop;
+using Microsoft.VisualStudio.Shell.Interop;
+using Microsoft.VisualStudio.TextManager.Interop;
+
+namespace IdeHost
+{
+	/// <summary>Sinks advised for one kind of events (IConnectionPoint, of COM and of the SDK).</summary>
+	public class ConnectionPoint
+	{
+		public readonly Dictionary<uint, object> Sinks = new Dictionary<uint, object>();
+		uint _LastCookie;
+
+		public void Advise(object pUnkSink, out uint pdwCookie)
+		{
+			pdwCookie = ++_LastCookie;
+			Sinks[pdwCookie] = pUnkSink;
+		}
+
+		public void Advise(object pUnkSink, out int pdwCookie)
+		{
+			uint cookie;
+			Advise(pUnkSink, out cookie);
+			pdwCookie = (int)cookie;
+		}
+
+		public void Unadvise(uint dwCookie) { Sinks.Remove(dwCookie); }
+		public void Unadvise(int dwCookie) { Sinks.Remove((uint)dwCookie); }
+	}
+
+	/// <summary>The text of a document (IVsTextLines), as lines without their line breaks.</summary>
+	public class TextLines
+	{
+		const int E_INVALIDARG = unchecked((int)0x80070057);
+		readonly List<string> _Lines = new List<string>();
+		readonly string _NewLine;
+		readonly Dictionary<Guid, ConnectionPoint> _ConnectionPoints = new Dictionary<Guid, ConnectionPoint>();
+		public IVsTextLines Proxy;
+
+		public TextLines(string text)
+		{
+			_NewLine = text.Contains("\r\n") ? "\r\n" : "\n";
+			_Lines.AddRange(text.Replace("\r\n", "\n").Split('\n'));
+		}
+
+		public string Text { get { return string.Join(_NewLine, _Lines.ToArray()); } }
+
+		int Position(int line, int index)
+		{
+			int position = 0;
+			for (int i = 0; i < line; i++)
+				position += _Lines[i].Length + _NewLine.Length;
+			return position + index;
+		}
+
+		bool Valid(int line, int index)
+		{
+			return line >= 0 && line < _Lines.Count && index >= 0 && index <= _Lines[line].Length;
+		}
+
+		public int GetLineCount(out int piLineCount) { piLineCount = _Lines.Count; return 0; }
+
+		public int GetLengthOfLine(int iLine, out int piLength)
+		{
+			piLength = iLine >= 0 && iLine < _Lines.Count ? _Lines[iLine].Length : 0;
+			return iLine >= 0 && iLine < _Lines.Count ? 0 : E_INVALIDARG;
+		}
+
+		public int GetLastLineIndex(out int piLine, out int piIndex)
+		{
+			piLine = _Lines.Count - 1;
+			piIndex = _Lines[piLine].Length;
+			return 0;
+		}
+
+		public int GetSize(out int piLength) { piLength = Text.Length; return 0; }
+
+		public int GetPositionOfLineIndex(int iLine, int iIndex, out int piPosition)
+		{
+			piPosition = Valid(iLine, iIndex) ? Position(iLine, iIndex) : 0;
+			return Valid(iLine, iIndex) ? 0 : E_INVALIDARG;
+		}
+
+		public int GetLineIndexOfPosition(int iPosition, out int piLine, out int piColumn)
+		{
+			piLine = 0;
+			piColumn = iPosition;
+			while (piLine < _Lines.Count - 1 && piColumn > _Lines[piLine].Length)
+			{
+				piColumn -= _Lines[piLine].Length + _NewLine.Length;
+				piLine++;
+			}
+			return piColumn <= _Lines[piLine].Length ? 0 : E_INVALIDARG;
+		}
+
+		public int GetLineText(int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, out string pbstrBuf)
+		{
+			pbstrBuf = null;
+			if (!Valid(iStartLine, iStartIndex) || !Valid(iEndLine, iEndIndex))
+				return E_INVALIDARG;
+			int start = Position(iStartLine, iStartIndex);
+			pbstrBuf = Text.Substring(start, Position(iEndLine, iEndIndex) - start);
+			return 0;
+		}
+
+		/// <summary>
+		/// Replaces the span with the text; tells the span the new text takes, and the sinks of
+		/// IVsTextLinesEvents which lines changed.
+		/// </summary>
+		public int ReplaceLines(int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, IntPtr pszText, int iNewLen, TextSpan[] pChangedSpan)
+		{
+			if (!Valid(iStartLine, iStartIndex) || !Valid(iEndLine, iEndIndex))
+				return E_INVALIDARG;
+			string inserted = pszText == IntPtr.Zero ? string.Empty : Marshal.PtrToStringUni(pszText, iNewLen);
+			string text = Text;
+			int start = Position(iStartLine, iStartIndex);
+			string newText = text.Substring(0, start) + inserted + text.Substring(Position(iEndLine, iEndIndex));
+			_Lines.Clear();
+			_Lines.AddRange(newText.Replace("\r\n", "\n").Split('\n'));
+			int newEndLine, newEndIndex;
+			GetLineIndexOfPosition(start + inserted.Length, out newEndLine, out newEndIndex);
+			if (pChangedSpan != null && pChangedSpan.Length > 0)
+				pChangedSpan[0] = new TextSpan { iStartLine = iStartLine, iStartIndex = iStartIndex, iEndLine = newEndLine, iEndIndex = newEndIndex };
+			TextLineChange[] change = { new TextLineChange { iStartLine = iStartLine, iStartIndex = iStartIndex, iOldEndLine = iEndLine, iOldEndIndex = iEndIndex, iNewEndLine = newEndLine, iNewEndIndex = newEndIndex } };
+			foreach (object sink in Sinks(typeof(IVsTextLinesEvents).GUID))
+				((IVsTextLinesEvents)sink).OnChangeLineText(change, 1);
+			return 0;
+		}
+
+		/// <summary>The buffer's undo manager.</summary>
+		public readonly UndoManager Undo = new UndoManager();
+		IOleUndoManager _UndoProxy;
+
+		public int GetUndoManager(out IOleUndoManager ppUndoManager)
+		{
+			ppUndoManager = _UndoProxy ?? (_UndoProxy = ComStandIn.Create<IOleUndoManager>(Undo));
+			return 0;
+		}
+
+		public int GetStateFlags(out uint pdwReadOnlyFlags) { pdwReadOnlyFlags = 0; return 0; }
+
+		/// <summary>The C# language service for the C# files this stand-in opens (their extension says).</summary>
+		public Guid LanguageService = Guid.Empty;
+		public int GetLanguageServiceID(out Guid pguidLangService) { pguidLangService = LanguageService; return 0; }
+
+		// IConnectionPointContainer
+		public void FindConnectionPoint(ref Guid riid, out System.Runtime.InteropServices.ComTypes.IConnectionPoint ppCP)
+		{
+			ConnectionPoint point;
+			if (!_ConnectionPoints.TryGetValue(riid, out point))
+				_ConnectionPoints[riid] = point = new ConnectionPoint();
+			ppCP = ComStandIn.Create<System.Runtime.InteropServices.ComTypes.IConnectionPoint>(point);
+		}
+
+		IEnumerable<object> Sinks(Guid events)
+		{
+			ConnectionPoint point;
+			return _ConnectionPoints.TryGetValue(events, out point) ? new List<object>(point.Sinks.Values) : new List<object>();
+		}
+	}
+
+	/// <summary>
+	/// A buffer's undo manager (IOleUndoManager): the undo and redo stacks, and the parent units
+	/// open for the edits being made, the innermost last.
+	/// </summary>
+	public class UndoManager
+	{
+		const int S_FALSE = 1;
+		readonly List<IOleParentUndoUnit> _Open = new List<IOleParentUndoUnit>();
+		readonly List<IOleUndoUnit> _Undo = new List<IOleUndoUnit>();
+		readonly List<IOleUndoUnit> _Redo = new List<IOleUndoUnit>();
+
+		public void Open(IOleParentUndoUnit pPUU) { _Open.Add(pPUU); }
+
+		/// <summary>Closes the innermost open unit; a committed one joins its parent or the undo stack.</summary>
+		public int Close(IOleParentUndoUnit pPUU, int fCommit)
+		{
+			if (_Open.Count == 0)
+				return S_FALSE;
+			_Open.RemoveAt(_Open.Count - 1);
+			if (fCommit != 0)
+				Add(pPUU);
+			return 0;
+		}
+
+		public void Add(IOleUndoUnit pUU)
+		{
+			if (_Open.Count > 0)
+				_Open[_Open.Count - 1].Add(pUU);
+			else
+			{
+				_Undo.Add(pUU);
+				_Redo.Clear();
+			}
+		}
+
+		public int GetOpenParentState(out uint pdwState)
+		{
+			pdwState = 0;
+			if (_Open.Count == 0)
+				return S_FALSE;
+			_Open[_Open.Count - 1].GetParentState(out pdwState);
+			return 0;
+		}
+
+		public void EnumUndoable(out IEnumOleUndoUnits ppEnum) { ppEnum = Enumerate(_Undo); }
+		public void EnumRedoable(out IEnumOleUndoUnits ppEnum) { ppEnum = Enumerate(_Redo); }
+
+		static IEnumOleUndoUnits Enumerate(List<IOleUndoUnit> stack)
+		{
+			List<IOleUndoUnit> topFirst = new List<IOleUndoUnit>(stack);
+			topFirst.Reverse();
+			return ComStandIn.Create<IEnumOleUndoUnits>(new Enumerator<IOleUndoUnit>(topFirst));
+		}
+
+		/// <summary>Drops the unit and the older ones (all of them for none) from the undo stack.</summary>
+		public void DiscardFrom(IOleUndoUnit pUU)
+		{
+			int index = pUU == null ? _Undo.Count - 1 : _Undo.IndexOf(pUU);
+			if (index >= 0)
+				_Undo.RemoveRange(0, index + 1);
+		}
+
+		/// <summary>Undoes the units down to the given one (the last one for none).</summary>
+		public void UndoTo(IOleUndoUnit pUU) { Move(_Undo, _Redo, pUU); }
+		public void RedoTo(IOleUndoUnit pUU) { Move(_Redo, _Undo, pUU); }
+
+		void Move(List<IOleUndoUnit> from, List<IOleUndoUnit> to, IOleUndoUnit last)
+		{
+			while (from.Count > 0)
+			{
+				IOleUndoUnit unit = from[from.Count - 1];
+				from.RemoveAt(from.Count - 1);
+				unit.Do(null);
+				to.Add(unit);
+				if (last == null || unit == last)
+					break;
+			}
+		}
+	}
+
+	/// <summary>A view of a document (IVsTextView): its caret and selection over the text.</summary>
+	public class TextViewStandIn
+	{
+		readonly TextLines _Lines;
+		int _AnchorLine, _AnchorColumn, _CaretLine, _CaretColumn;
+
+		public TextViewStandIn(TextLines lines) { _Lines = lines; }
+
+		public int GetBuffer(out IVsTextLines ppBuffer) { ppBuffer = _Lines.Proxy; return 0; }
+		public int GetCaretPos(out int piLine, out int piColumn) { piLine = _CaretLine; piColumn = _CaretColumn; return 0; }
+
+		public int SetCaretPos(int iLine, int iColumn)
+		{
+			_AnchorLine = _CaretLine = iLine;
+			_AnchorColumn = _CaretColumn = iColumn;
+			return 0;
+		}
+
+		public int GetSelection(out int piAnchorLine, out int piAnchorCol, out int piEndLine, out int piEndCol)
+		{
+			piAnchorLine = _AnchorLine;
+			piAnchorCol = _AnchorColumn;
+			piEndLine = _CaretLine;
+			piEndCol = _CaretColumn;
+			return 0;
+		}
+
+		public int SetSelection(int iAnchorLine, int iAnchorCol, int iEndLine, int iEndCol)
+		{
+			_AnchorLine = iAnchorLine;
+			_AnchorColumn = iAnchorCol;
+			_CaretLine = iEndLine;
+			_CaretColumn = iEndCol;
+			return 0;
+		}
+
+		public IntPtr GetWindowHandle() { return IntPtr.Zero; }
+	}
+
+	/// <summary>The window frame of a document's view (IVsWindowFrame).</summary>
+	public class WindowFrame
+	{
+		readonly Dictionary<int, object> _Properties = new Dictionary<int, object>();
+
+		public WindowFrame(uint docCookie, string moniker, object view, object docData)
+		{
+			_Properties[(int)__VSFPROPID.VSFPROPID_DocCookie] = (int)docCookie;
+			_Properties[(int)__VSFPROPID.VSFPROPID_pszMkDocument] = moniker;
+			_Properties[(int)__VSFPROPID.VSFPROPID_DocView] = view;
+			_Properties[(int)__VSFPROPID.VSFPROPID_DocData] = docData;
+			_Properties[(int)__VSFPROPID.VSFPROPID_Caption] = System.IO.Path.GetFileName(moniker);
+			_Properties[(int)__VSFPROPID.VSFPROPID_Type] = 1; // a document window
+		}
+
+		public int GetProperty(int propid, out object pvar)
+		{
+			return _Properties.TryGetValue(propid, out pvar) ? 0 : HResult.E_INVALIDARG;
+		}
+
+		public int IsVisible() { return 0; }
+		public int Show() { return 0; }
+	}
+
+	/// <summary>
+	/// The running document table (IVsRunningDocumentTable): each open document by its cookie,
+	/// with its text as its document data, and the sinks told when one is first locked or shown.
+	/// </summary>
+	public class RunningDocumentTable
+	{
+		public class Entry
+		{
+			public uint Cookie;
+			public string Moniker;
+			public object DocData;
+		}
+
+		readonly List<Entry> _Entries = new List<Entry>();
+		readonly ConnectionPoint _Sinks = new ConnectionPoint();
+
+		public Entry Register(string moniker, object docData)
+		{
+			Entry entry = new Entry { Cookie = (uint)_Entries.Count + 1, Moniker = moniker, DocData = docData };
+			_Entries.Add(entry);
+			foreach (IVsRunningDocTableEvents sink in new List<object>(_Sinks.Sinks.Values))
+				sink.OnAfterFirstDocumentLock(entry.Cookie, (uint)_VSRDTFLAGS.RDT_EditLock, 0, 1);
+			return entry;
+		}
+
+		public void Shown(Entry entry, IVsWindowFrame frame)
+		{
+			foreach (object sink in new List<object>(_Sinks.Sinks.Values))
+				if (sink is IVsRunningDocTableEvents2)
+					((IVsRunningDocTableEvents2)sink).OnBeforeDocumentWindowShow(entry.Cookie, 1, frame);
+		}
+
+		Entry Find(uint cookie) { return _Entries.Find(entry => entry.Cookie == cookie); }
+
+		public int AdviseRunningDocTableEvents(IVsRunningDocTableEvents pSink, out uint pdwCookie)
+		{
+			_Sinks.Advise(pSink, out pdwCookie);
+			return 0;
+		}
+
+		public int UnadviseRunningDocTableEvents(uint dwCookie) { _Sinks.Unadvise(dwCookie); return 0; }
+
+		public int GetRunningDocumentsEnum(out IEnumRunningDocuments ppenum)
+		{
+			List<uint> cookies = _Entries.ConvertAll(entry => entry.Cookie);
+			ppenum = ComStandIn.Create<IEnumRunningDocuments>(new Enumerator<uint>(cookies));
+			return 0;
+		}
+
+		public int GetDocumentInfo(uint docCookie, out uint pgrfRDTFlags, out uint pdwReadLocks, out uint pdwEditLocks, out string pbstrMkDocument, out IVsHierarchy ppHier, out uint pitemid, out IntPtr ppunkDocData)
+		{
+			Entry entry = Find(docCookie);
+			pgrfRDTFlags = 0;
+			pdwReadLocks = 0;
+			pdwEditLocks = entry == null ? 0u : 1u;
+			pbstrMkDocument = entry == null ? null : entry.Moniker;
+			ppHier = null;
+			pitemid = 0;
+			ppunkDocData = entry == null ? IntPtr.Zero : Marshal.GetIUnknownForObject(entry.DocData);
+			return entry == null ? HResult.E_INVALIDARG : 0;
+		}
+
+		public int FindAndLockDocument(uint dwRDTLockType, string pszMkDocument, out IVsHierarchy ppHier, out uint pitemid, out IntPtr ppunkDocData, out uint pdwCookie)
+		{
+			Entry entry = _Entries.Find(e => string.Equals(e.Moniker, pszMkDocument, StringComparison.OrdinalIgnoreCase));
+			ppHier = null;
+			pitemid = 0;
+			ppunkDocData = entry == null ? IntPtr.Zero : Marshal.GetIUnknownForObject(entry.DocData);
+			pdwCookie = entry == null ? 0 : entry.Cookie;
+			return entry == null ? 1 : 0;
+		}
+	}
+
+	/// <summary>An enumerator of the IDE's IEnum* interfaces over a list.</summary>
+	public class Enumerator<T>
+	{
+		readonly List<T> _Items;
+		int _Next;
+
+		public Enumerator(List<T> items) { _Items = items; }
+
+		public int Next(uint celt, T[] rgelt, out uint pceltFetched)
+		{
+			pceltFetched = 0;
+			while (pceltFetched < celt && _Next < _Items.Count)
+				rgelt[pceltFetched++] = _Items[_Next++];
+			return pceltFetched == celt ? 0 : 1;
+		}
+
+		public int Reset() { _Next = 0; return 0; }
+		public int GetCount(out uint pCount) { pCount = (uint)_Items.Count; return 0; }
+		public int Skip(uint celt) { _Next += (int)celt; return _Next <= _Items.Count ? 0 : 1; }
+	}
+
+	/// <summary>The text manager (IVsTextManager): the active view of each buffer.</summary>
+	public class VsTextManager
+	{
+		public readonly Dictionary<IVsTextBuffer, IVsTextView> ActiveViews = new Dictionary<IVsTextBuffer, IVsTextView>();
+
+		public int GetActiveView(int fMustHaveFocus, IVsTextBuffer pBuffer, out IVsTextView ppView)
+		{
+			ppView = null;
+			if (pBuffer == null)
+				foreach (IVsTextView view in ActiveViews.Values)
+					ppView = view;
+			else
+				ActiveViews.TryGetValue(pBuffer, out ppView);
+			return ppView == null ? HResult.E_INVALIDARG : 0;
+		}
+
+		/// <summary>The views of a buffer (one each here).</summary>
+		public int EnumViews(IVsTextBuffer pBuffer, out IVsEnumTextViews ppEnum)
+		{
+			List<IVsTextView> views = new List<IVsTextView>();
+			IVsTextView view;
+			if (pBuffer != null && ActiveViews.TryGetValue(pBuffer, out view))
+				views.Add(view);
+			ppEnum = ComStandIn.Create<IVsEnumTextViews>(new Enumerator<IVsTextView>(views));
+			return 0;
+		}
+	}
+
+	/// <summary>
+	/// The IDE's component model (SComponentModel): here only the editor's adapters, which find
+	/// no WPF editor behind a view, since this stand-in's views have none (WPF can't run here).
+	/// </summary>
+	public class ComponentModel
+	{
+		public T GetService<T>() where T : class
+		{
+			if (typeof(T) == typeof(Microsoft.VisualStudio.Editor.IVsEditorAdaptersFactoryService))
+				return ComStandIn.Create<T>(new EditorAdapters());
+			throw new NotImplementedException(string.Format("The IDE stand-in's component model has no {0}.", typeof(T).Name));
+		}
+	}
+
+	public class EditorAdapters
+	{
+		public Microsoft.VisualStudio.Text.Editor.IWpfTextView GetWpfTextView(IVsTextView viewAdapter) { return null; }
+	}
+
+	/// <summary>The shell's UI (IVsUIShell): the frames of its document windows.</summary>
+	public class VsUIShell
+	{
+		public readonly List<IVsWindowFrame> DocumentFrames = new List<IVsWindowFrame>();
+
+		public int GetDocumentWindowEnum(out IEnumWindowFrames ppenum)
+		{
+			ppenum = ComStandIn.Create<IEnumWindowFrames>(new Enumerator<IVsWindowFrame>(new List<IVsWindowFrame>(DocumentFrames)));
+			return 0;
+		}
+	}
+}

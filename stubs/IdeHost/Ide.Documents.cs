@@ -1,0 +1,55 @@
+// Stand-in for the IDE (it can't run here): opening a file in a view as the IDE does, with the
+// caret where the user puts it, and the file's text as the view holds it.
+using System;
+using System.IO;
+using EnvDTE;
+using Microsoft.VisualStudio.Shell.Interop;
+using Microsoft.VisualStudio.TextManager.Interop;
+
+namespace IdeHost
+{
+	public partial class Ide
+	{
+		readonly RunningDocumentTable _RunningDocuments = new RunningDocumentTable();
+		readonly VsUIShell _UIShell = new VsUIShell();
+		readonly VsTextManager _TextManager = new VsTextManager();
+		TextLines _ActiveText;
+
+		void AddEditorServices()
+		{
+			_Services.Add<SVsRunningDocumentTable>(ComStandIn.Create<IVsRunningDocumentTable>(_RunningDocuments));
+			_Services.Add<SVsUIShell>(ComStandIn.Create<IVsUIShell>(_UIShell));
+			_Services.Add<Microsoft.VisualStudio.ComponentModelHost.SComponentModel>(ComStandIn.Create<Microsoft.VisualStudio.ComponentModelHost.IComponentModel>(new ComponentModel()));
+			_Services.Add<SVsTextManager>(ComStandIn.Create<IVsTextManager>(_TextManager, typeof(IVsTextManager2)));
+		}
+
+		/// <summary>
+		/// Opens the file in a view whose frame becomes the active one, with the caret at the
+		/// 1-based line and column, as the IDE does when the user opens a file and clicks there:
+		/// the document joins the running documents, its window is shown and activated.
+		/// </summary>
+		public void OpenDocument(string path, int line, int column)
+		{
+			TextLines text = new TextLines(File.ReadAllText(path));
+			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer));
+			RunningDocumentTable.Entry entry = _RunningDocuments.Register(path, text.Proxy);
+			TextViewStandIn view = new TextViewStandIn(text);
+			view.SetCaretPos(line - 1, column - 1);
+			IVsTextView viewProxy = ComStandIn.Create<IVsTextView>(view);
+			_TextManager.ActiveViews[text.Proxy] = viewProxy;
+			IVsWindowFrame frame = ComStandIn.Create<IVsWindowFrame>(new WindowFrame(entry.Cookie, path, viewProxy, text.Proxy));
+			_UIShell.DocumentFrames.Add(frame);
+			_RunningDocuments.Shown(entry, frame);
+			_Selection.ActiveFrame = frame;
+			DteDocument document = new DteDocument(_Dte, path);
+			_Dte.DocumentsObject.List.Add(document);
+			_Dte.EventsObject.Raise("Document", "DocumentOpened", document.Proxy);
+			_Dte.EventsObject.Raise("Window", "WindowActivated", document.get_ActiveWindow(), null);
+			_Thread.RunPosted();
+			_ActiveText = text;
+		}
+
+		/// <summary>The text of the active view, as it is now.</summary>
+		public string ActiveText { get { return _ActiveText == null ? null : _ActiveText.Text; } }
+	}
+}
