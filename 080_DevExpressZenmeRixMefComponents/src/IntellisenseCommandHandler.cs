@@ -88,7 +88,7 @@ namespace DevExpress.ZenmeRix.MefComponents
             if (dispatcher == null)
                 return;
 
-            dispatcher.BeginInvoke(new Action(() =>
+            dispatcher.BeginInvoke(new System.Action(() =>
             {
                 try
                 {

@@ -470,7 +470,7 @@ namespace DevExpress.ZenmeRix.MefComponents
 			{
 				_Engine = new WpfAdornmentEngine();
 				CodeRush.Adornments.Engine = _Engine;
-				VSExtensionsManager.TextChangedEventIsExtended = true;
+				DevExpress.CodeRush.VSCore.VSExtensionsManager.TextChangedEventIsExtended = true;
 			}
 
 			if (!this._WPFTimerWasCreated)

@@ -23,7 +23,8 @@ namespace DevExpress.IntelliRush.Core {
 		PageUp = 6,
 		PageDown = 7,
 		Home = 8,
-		End = 9
+		End = 9,
+		Cancel = 10
 	};
 	/// <summary>
 	/// Implementers are expected to keep the minimum no larger than the maximum on each axis.
@@ -72,6 +73,9 @@ namespace DevExpress.IntelliRush.Core {
 		GenericBrace,
 		ParametersBracket,
 		XmlDocComment,
-		ExcludedCode
+		ExcludedCode,
+		ExtensionMethodName,
+		Placeholder,
+		Separator
 	}
 }

@@ -48,7 +48,7 @@ namespace DevExpress.ZenmeRix.MefComponents.IntelliRush
 
         private IXMLDOMNode GetSnippet(string snippetText)
         {
-            DOMDocumentClass document = new DOMDocumentClass();
+            IXMLDOMDocument document = (IXMLDOMDocument)new DOMDocumentClass();
             // External DTDs and entities are not resolved while the snippet XML loads.
             document.resolveExternals = false;
             document.loadXML(snippetText);

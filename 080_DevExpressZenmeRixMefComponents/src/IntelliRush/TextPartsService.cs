@@ -17,6 +17,7 @@ using Microsoft.VisualStudio.Text.Formatting;
 
 namespace DevExpress.ZenmeRix.MefComponents.IntelliRush {
     using CodeRush = DevExpress.CodeRush.Core.CodeRush;
+    using Completion = Microsoft.VisualStudio.Language.Intellisense.Completion;
 
     /// <summary>
     /// Exported through MEF as the only ITextPartsService; its two format map services are filled

@@ -158,6 +158,7 @@ namespace DevExpress.IntelliRush.Core {
 		public bool ExecuteKeyboardCommand(IntelliRushKeyboardCommand command, string typedString) {
 			switch(command) {
 				case IntelliRushKeyboardCommand.Escape:
+				case IntelliRushKeyboardCommand.Cancel:
 					if(Context.Intellisense.Session != null && !Context.Intellisense.Session.IsDismissed)
 						Context.Intellisense.Session.Dismiss();
 					return true;
