@@ -1,7 +1,8 @@
 // Stand-in for the IDE's COM objects (the IDE can't run here): an object of one of the IDE SDK's
 // interfaces whose calls go to the same-named public members of a plain class of this program.
 // Only the members the package and the core call are written; a call to any other member throws,
-// naming it, so the stand-in never answers what it doesn't hold.
+// naming it, so the stand-in never answers what it doesn't hold. The add_X/remove_X calls of an event
+// interface whose target is an EventSource keep the handlers there.
 using System;
 using System.Reflection;
 using System.Runtime.Remoting;

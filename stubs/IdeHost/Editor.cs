@@ -145,9 +145,8 @@ namespace IdeHost
 
 		public int GetStateFlags(out uint pdwReadOnlyFlags) { pdwReadOnlyFlags = 0; return 0; }
 
-		/// <summary>The C# language service for the C# files this stand-in opens (their extension says).</summary>
-		public Guid LanguageService = Guid.Empty;
-		public int GetLanguageServiceID(out Guid pguidLangService) { pguidLangService = LanguageService; return 0; }
+		/// <summary>The buffer's language service: none, as no language service runs in this stand-in.</summary>
+		public int GetLanguageServiceID(out Guid pguidLangService) { pguidLangService = Guid.Empty; return 0; }
 
 		// IConnectionPointContainer
 		public void FindConnectionPoint(ref Guid riid, out System.Runtime.InteropServices.ComTypes.IConnectionPoint ppCP)

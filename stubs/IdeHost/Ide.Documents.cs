@@ -15,8 +15,10 @@ namespace IdeHost
 		readonly VsTextManager _TextManager = new VsTextManager();
 		TextLines _ActiveText;
 
+		/// <summary>The services of the IDE's editor and of its solution's builds.</summary>
 		void AddEditorServices()
 		{
+			_Services.Add<SVsSolutionBuildManager>(ComStandIn.Create<IVsSolutionBuildManager>(new VsSolutionBuildManager()));
 			_Services.Add<SVsRunningDocumentTable>(ComStandIn.Create<IVsRunningDocumentTable>(_RunningDocuments));
 			_Services.Add<SVsUIShell>(ComStandIn.Create<IVsUIShell>(_UIShell));
 			_Services.Add<Microsoft.VisualStudio.ComponentModelHost.SComponentModel>(ComStandIn.Create<Microsoft.VisualStudio.ComponentModelHost.IComponentModel>(new ComponentModel()));

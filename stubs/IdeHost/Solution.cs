@@ -241,6 +241,27 @@ namespace IdeHost
 		public Document get_Document() { return _Project.Dte.DocumentsObject.FindObject(_FullName); }
 	}
 
+	/// <summary>
+	/// The solution's build manager (IVsSolutionBuildManager): the sinks told of builds. This
+	/// stand-in builds nothing, so they are only kept.
+	/// </summary>
+	public class VsSolutionBuildManager
+	{
+		readonly ConnectionPoint _Sinks = new ConnectionPoint();
+
+		public int AdviseUpdateSolutionEvents(Microsoft.VisualStudio.Shell.Interop.IVsUpdateSolutionEvents pIVsUpdateSolutionEvents, out uint pdwCookie)
+		{
+			_Sinks.Advise(pIVsUpdateSolutionEvents, out pdwCookie);
+			return 0;
+		}
+
+		public int UnadviseUpdateSolutionEvents(uint dwCookie)
+		{
+			_Sinks.Unadvise(dwCookie);
+			return 0;
+		}
+	}
+
 	public partial class Dte
 	{
 		DteSolution _Solution;
