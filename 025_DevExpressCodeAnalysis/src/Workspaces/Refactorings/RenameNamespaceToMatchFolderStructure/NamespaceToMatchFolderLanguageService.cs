@@ -1,6 +1,5 @@
 using System;
 using Microsoft.CodeAnalysis;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Platform;
 
 namespace DevExpress.CodeAnalysis.Workspaces.Refactorings.RenameNamespaceToMatchFolderStructure

@@ -108,7 +108,7 @@ namespace DevExpress.CodeAnalysis.Workspaces.Refactorings.RenameNamespaceToMatch
             var doc = context.Document;
             if (doc == null)
                 return sb.ToString();
-            var folders = doc?.Folders;
+            IEnumerable<string> folders = doc?.Folders;
             if (folders != null)
             {
                 if (ProjectService.IsCpsProject(doc.Project))

@@ -171,7 +171,7 @@ namespace DevExpress.CodeAnalysis.Workspaces.Refactorings.RenameNamespaceToMatch
             if(node is QualifiedNameSyntax || node is MemberAccessExpressionSyntax) {
                 return node;
             }
-            var parent = node.Parent as QualifiedNameSyntax ?? node.Parent as MemberAccessExpressionSyntax;
+            var parent = (node.Parent as QualifiedNameSyntax) ?? (SyntaxNode)(node.Parent as MemberAccessExpressionSyntax);
             if(parent == null) {
                 return null;
             }
@@ -213,7 +213,7 @@ namespace DevExpress.CodeAnalysis.Workspaces.Refactorings.RenameNamespaceToMatch
                 // symbol type, because the public ITypeSymbol does not expose it. When that type
                 // or property is not found, or reading it throws, the type is treated as not
                 // partial.
-                var isPartial = typeof(VisualBasicExtensions)?.Assembly?.GetType("Microsoft.CodeAnalysis.VisualBasic.Symbols.SourceMemberContainerTypeSymbol")?.GetProperty("IsPartial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(type) as bool?;
+                var isPartial = typeof(Microsoft.CodeAnalysis.VisualBasicExtensions)?.Assembly?.GetType("Microsoft.CodeAnalysis.VisualBasic.Symbols.SourceMemberContainerTypeSymbol")?.GetProperty("IsPartial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(type) as bool?;
                 return isPartial ?? false;
             }
             catch { }

@@ -1,0 +1,45 @@
+using System.Linq;
+using DevExpress.CodeAnalysis;
+using DevExpress.CodeAnalysis.CrossLanguage.Refactorings.MoveTypeToNamespace;
+using DevExpress.CodeAnalysis.Refactorings;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.Text;
+using Xunit;
+
+namespace DevExpress.CodeAnalysis.Tests {
+	public class MoveTypeToNamespaceTests {
+		static Document AddDocument(ref Project project, string name, string text) {
+			var document = project.AddDocument(name, SourceText.From(text), filePath: "/src/" + name);
+			project = document.Project;
+			return document;
+		}
+
+		[Fact]
+		public void MovesTypeIntoExistingNamespaceAndUpdatesItsUsers() {
+			var workspace = new AdhocWorkspace();
+			var project = workspace.AddProject("App", LanguageNames.CSharp)
+				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location))
+				.WithCompilationOptions(new Microsoft.CodeAnalysis.CSharp.CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+			string types = "namespace Old\n{\n    public class Mover { }\n    public class Stay { }\n}\nnamespace Target\n{\n    public class Other { }\n}\n";
+			string users = "using Old;\n\nnamespace Client\n{\n    class User\n    {\n        Mover m = new Mover();\n        Stay s;\n    }\n}\n";
+			var typesDocument = AddDocument(ref project, "Types.cs", types);
+			var usersDocument = AddDocument(ref project, "Users.cs", users);
+			Assert.True(workspace.TryApplyChanges(project.Solution));
+
+			var context = RefactoringContext.Setup(workspace.CurrentSolution.GetDocument(typesDocument.Id), new TextSpan(types.IndexOf("Mover"), 0));
+			var actions = MoveTypeToNamespaceRefactoring.GetActionsAsync(context).Result.ToList();
+			Assert.Equal(new[] { "Client", "Target" }, actions.Select(a => a.Caption).OrderBy(c => c));
+
+			var result = actions.Single(a => a.Caption == "Target").Apply(context).Result;
+			Assert.True(CodeActionHandler.Apply(result, "Move Type to Namespace"));
+
+			var solution = workspace.CurrentSolution;
+			// Line ends as the formatter writes them on this system.
+			Assert.Equal("namespace Old\n{\n    public class Stay { }\n}\nnamespace Target\n{\n    public class Other { }\n    public class Mover { }\n}\n",
+				solution.GetDocument(typesDocument.Id).GetTextAsync().Result.ToString().Replace("\r\n", "\n"));
+			Assert.Equal("using Old;\nusing Target;\n\nnamespace Client\n{\n    class User\n    {\n        Mover m = new Mover();\n        Stay s;\n    }\n}\n",
+				solution.GetDocument(usersDocument.Id).GetTextAsync().Result.ToString().Replace("\r\n", "\n"));
+			Assert.Empty(solution.Projects.Single().GetCompilationAsync().Result.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error));
+		}
+	}
+}
