@@ -8,6 +8,7 @@ using Microsoft.CodeAnalysis;
 namespace DevExpress.CodeAnalysis {
 	public static class DocumentExt {
 		public static Task<string> GetLanguage(this Document document) => Task.FromResult(document?.Project?.Language);
+		public static string GetLanguageSync(this Document document) => document?.Project?.Language;
 		public static SyntaxNode GetSyntaxRootSync(this Document document) => document?.GetSyntaxRootAsync().WaitForResult();
 		public static SemanticModel GetSemanticModelSync(this Document document) => document?.GetSemanticModelAsync().WaitForResult();
 

@@ -14,12 +14,17 @@ namespace DevExpress.CodeAnalysis.Tests {
 			return document;
 		}
 
+		static Project CreateProject(AdhocWorkspace workspace) {
+			return workspace.AddProject("App", LanguageNames.CSharp)
+				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location))
+				.WithCompilationOptions(new Microsoft.CodeAnalysis.CSharp.CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+		}
+		static string TextOf(Document document) => document.GetTextAsync().Result.ToString().Replace("\r\n", "\n");
+
 		[Fact]
 		public void MovesTypeIntoExistingNamespaceAndUpdatesItsUsers() {
 			var workspace = new AdhocWorkspace();
-			var project = workspace.AddProject("App", LanguageNames.CSharp)
-				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location))
-				.WithCompilationOptions(new Microsoft.CodeAnalysis.CSharp.CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+			var project = CreateProject(workspace);
 			string types = "namespace Old\n{\n    public class Mover { }\n    public class Stay { }\n}\nnamespace Target\n{\n    public class Other { }\n}\n";
 			string users = "using Old;\n\nnamespace Client\n{\n    class User\n    {\n        Mover m = new Mover();\n        Stay s;\n    }\n}\n";
 			var typesDocument = AddDocument(ref project, "Types.cs", types);
@@ -39,6 +44,24 @@ namespace DevExpress.CodeAnalysis.Tests {
 				solution.GetDocument(typesDocument.Id).GetTextAsync().Result.ToString().Replace("\r\n", "\n"));
 			Assert.Equal("using Old;\nusing Target;\n\nnamespace Client\n{\n    class User\n    {\n        Mover m = new Mover();\n        Stay s;\n    }\n}\n",
 				solution.GetDocument(usersDocument.Id).GetTextAsync().Result.ToString().Replace("\r\n", "\n"));
+			Assert.Empty(solution.Projects.Single().GetCompilationAsync().Result.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error));
+		}
+	
+		[Fact]
+		public void WrapsTypeOfNoNamespaceKeepingChangesInsideIt() {
+			var workspace = new AdhocWorkspace();
+			var project = CreateProject(workspace);
+			string text = "class Node\n{\n    Node next;\n}\nnamespace Target\n{\n    class Other { Node first; }\n}\n";
+			var document = AddDocument(ref project, "Node.cs", text);
+			Assert.True(workspace.TryApplyChanges(project.Solution));
+
+			var context = RefactoringContext.Setup(workspace.CurrentSolution.GetDocument(document.Id), new TextSpan(text.IndexOf("Node"), 0));
+			var action = MoveTypeToNamespaceRefactoring.GetActionsAsync(context).Result.Single();
+			Assert.Equal("Target", action.Caption);
+			Assert.True(CodeActionHandler.Apply(action.Apply(context).Result, "Move Type to Namespace"));
+
+			var solution = workspace.CurrentSolution;
+			Assert.Equal("namespace Target\n{\n    class Node\n    {\n        Node next;\n    }\n}\n\nnamespace Target\n{\n    class Other { Node first; }\n}\n", TextOf(solution.GetDocument(document.Id)));
 			Assert.Empty(solution.Projects.Single().GetCompilationAsync().Result.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error));
 		}
 	}

@@ -2,6 +2,7 @@ using System.ComponentModel.Composition;
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.Naming;
 using DevExpress.CodeRush.Platform;
+using DevExpress.CodeRush.TextEditor;
 
 namespace DevExpress.CodeRush.Services {
 	/// <summary>
@@ -17,16 +18,20 @@ namespace DevExpress.CodeRush.Services {
 		public INameConventionService NameConventionService { get; set; }
 		[Import(AllowDefault = true)]
 		public IProjectOperationsService ProjectOperationsService { get; set; }
+		[Import(AllowDefault = true)]
+		public ITextDocumentServices TextDocumentServices { get; set; }
 
 		public override void InitializeService() {
 			ServiceLocator.Register(DispatcherService);
 			ServiceLocator.Register(NameConventionService);
 			ServiceLocator.Register(ProjectOperationsService);
+			ServiceLocator.Register(TextDocumentServices);
 		}
 		public override void FinalizeService() {
 			ServiceLocator.Register<IDispatcherService>(null);
 			ServiceLocator.Register<INameConventionService>(null);
 			ServiceLocator.Register<IProjectOperationsService>(null);
+			ServiceLocator.Register<ITextDocumentServices>(null);
 		}
 	}
 }
