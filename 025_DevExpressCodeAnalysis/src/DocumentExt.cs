@@ -21,7 +21,7 @@ namespace DevExpress.CodeAnalysis {
 		}
 	}
 
-	public static class StringExt {
+	public static class FilePathExt {
 		static readonly string[] generatedSuffixes = { ".designer", ".generated", ".g", ".g.i", ".AssemblyAttributes", ".AssemblyInfo" };
 		/// <summary>Whether the path names a file that a tool generates (Form1.Designer.cs, Page.g.cs, ...).</summary>
 		public static bool IsGeneratedFile(this string filePath) {

@@ -42,6 +42,15 @@ namespace DevExpress.CodeAnalysis {
 					return current;
 			return null;
 		}
+		/// <summary>The innermost node whose span is the location's, in the location's tree (null for a location not in source).</summary>
+		public static async Task<SyntaxNode> ToNode(this Location location, CancellationToken cancellationToken = default(CancellationToken)) {
+			if(location == null || !location.IsInSource)
+				return null;
+			var root = await location.SourceTree.GetRootAsync(cancellationToken).ConfigureAwait(false);
+			if(location.SourceSpan.End > root.FullSpan.End)
+				return null;
+			return root.FindNode(location.SourceSpan, findInsideTrivia: false, getInnermostNodeForTie: true);
+		}
 		public static async Task<T> GetNode<T>(this Location location, Solution solution, bool getInnermostNodeForTie = true, bool findInsideTrivia = false, bool exactNode = false, CancellationToken cancellationToken = default(CancellationToken)) where T : SyntaxNode {
 			return await GetNode(location, typeof(T), solution, getInnermostNodeForTie, findInsideTrivia, exactNode, cancellationToken).ConfigureAwait(false) as T;
 		}

@@ -14,6 +14,12 @@ namespace DevExpress.CodeAnalysis {
 		}
 		public static T GetParent<T>(this SyntaxNode node) where T : SyntaxNode => node?.Ancestors().OfType<T>().FirstOrDefault();
 		public static T GetParentOrSelf<T>(this SyntaxNode node) where T : SyntaxNode => node?.AncestorsAndSelf().OfType<T>().FirstOrDefault();
+		/// <summary>The nearest ancestor-or-self of one of the types (or a kind of one).</summary>
+		public static SyntaxNode GetParentOrSelf(this SyntaxNode node, params Type[] types) {
+			if(node == null || types == null)
+				return null;
+			return node.AncestorsAndSelf().FirstOrDefault(n => types.Any(t => t.IsInstanceOfType(n)));
+		}
 		/// <summary>All nodes below this one (at any depth) of the type or a kind of it, in document order.</summary>
 		public static IEnumerable<SyntaxNode> GetAllChildNodes(this SyntaxNode node, Type type) {
 			if(node == null || type == null)

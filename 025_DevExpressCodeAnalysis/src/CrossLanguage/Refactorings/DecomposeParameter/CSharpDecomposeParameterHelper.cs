@@ -92,6 +92,36 @@ namespace DevExpress.CodeAnalysis.CrossLanguage.Refactorings.DecomposeParameter 
         public override SyntaxNode GetMethodDeclarationNode(SyntaxNode node) {
             return node.GetParent<BaseMethodDeclarationSyntax>();
         }
+        /// <summary>
+        /// The whole access chain that starts at the node: p in p.A.B gives p.A.B, and p in p?.A.B the conditional
+        /// access that holds it all.
+        /// </summary>
+        static SyntaxNode GetFullAccessExpression(SyntaxNode node) {
+            var current = node;
+            while(current.Parent is MemberAccessExpressionSyntax memberAccess && memberAccess.Expression == current
+                || current.Parent is ConditionalAccessExpressionSyntax conditional && conditional.Expression == current)
+                current = current.Parent;
+            return current;
+        }
+        public override SyntaxNode GetInvocationSyntax(SyntaxNode node) {
+            // A call of the method, or a constructor's call of another constructor (this(...), base(...)).
+            return node?.AncestorsAndSelf().FirstOrDefault(x => x is InvocationExpressionSyntax || x is ConstructorInitializerSyntax);
+        }
+        public override TextSpan GetMethodDeclarationSpan(SyntaxNode node) {
+            return node?.GetParentOrSelf<BaseMethodDeclarationSyntax>()?.Span ?? default(TextSpan);
+        }
+        public override bool CanIntroduceLocal(SyntaxNode node) {
+            // A local goes before the statement of the call, so the call must stand in a statement of a block (not in
+            // an expression body, a field initializer or a constructor initializer).
+            var statement = node.GetParentOrSelf<StatementSyntax>();
+            return statement != null && (statement.Parent is BlockSyntax || statement.Parent is SwitchSectionSyntax);
+        }
+        public override bool IsAccessSyntax(SyntaxNode node) {
+            return node is MemberAccessExpressionSyntax || node is ConditionalAccessExpressionSyntax;
+        }
+        public override bool IsCreationSyntax(SyntaxNode node) {
+            return node is BaseObjectCreationExpressionSyntax;
+        }
         public override SyntaxNode GetExpressionSyntax(SyntaxNode node) {
             return node.GetParentOrSelf<ArgumentSyntax>()?.Expression;
         }

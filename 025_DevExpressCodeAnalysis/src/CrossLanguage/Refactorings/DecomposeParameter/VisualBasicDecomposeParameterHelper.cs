@@ -118,6 +118,30 @@ namespace DevExpress.CodeAnalysis.CrossLanguage.Refactorings.DecomposeParameter 
 			return invocation;
 		}
 
+		/// <summary>
+		/// The whole access chain that starts at the node: p in p.A.B gives p.A.B, and p in p?.A.B the conditional
+		/// access that holds it all.
+		/// </summary>
+		static SyntaxNode GetFullAccessExpression(SyntaxNode node) {
+			var current = node;
+			while(current.Parent is MemberAccessExpressionSyntax memberAccess && memberAccess.Expression == current
+				|| current.Parent is ConditionalAccessExpressionSyntax conditional && conditional.Expression == current)
+				current = current.Parent;
+			return current;
+		}
+
+		public override TextSpan GetMethodDeclarationSpan(SyntaxNode node) {
+			return node?.GetParentOrSelf<MethodBlockBaseSyntax>()?.Span ?? default(TextSpan);
+		}
+
+		public override bool IsAccessSyntax(SyntaxNode node) {
+			return node is MemberAccessExpressionSyntax || node is ConditionalAccessExpressionSyntax;
+		}
+
+		public override bool IsCreationSyntax(SyntaxNode node) {
+			return node is ObjectCreationExpressionSyntax;
+		}
+
 		public override SyntaxNode GetExpressionSyntax(SyntaxNode node) {
 			return (node as SimpleArgumentSyntax)?.Expression;
 		}
