@@ -80,8 +80,12 @@ namespace DevExpress.ZenmeRix.StandAlone {
 			project.SetFullName(projectPath);
 			solution.AddProject(project);
 			string projectDir = Path.GetDirectoryName(projectPath);
+			NodeList sourceFiles = new NodeList();
 			foreach (string file in ReadSourceFiles(document.DocumentElement, projectDir))
-				project.AddProjectItem(null, file);
+				project.AddProjectItem(sourceFiles, file);
+			// The loaders read only the files the project compiles.
+			foreach (SourceFile sourceFile in sourceFiles)
+				sourceFile.LoadBuildAction = SourceFileBuildAction.Compile;
 			foreach (string reference in ReadReferences(document.DocumentElement))
 				project.AddReferenceByName(reference);
 			string defines = ReadDefines(document.DocumentElement, configuration, platform);

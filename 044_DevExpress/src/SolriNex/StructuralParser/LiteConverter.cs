@@ -697,6 +697,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 						result = (LiteExpression)Convert(le as UnaryOperatorExpression);
 						break;
 					case LanguageElementType.ElementReferenceExpression:
+					case LanguageElementType.QualifiedElementReference:
 					case LanguageElementType.ParseTreeAttributeAccessElementReferenceExpression:
 					case LanguageElementType.PrefixUnaryElementReferenceExpression:
 						result = (LiteExpression)Convert(le as ElementReferenceExpression);

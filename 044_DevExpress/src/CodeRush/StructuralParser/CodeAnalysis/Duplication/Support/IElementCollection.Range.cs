@@ -2,12 +2,15 @@ using System.Collections;
 
 namespace DevExpress.CodeRush.StructuralParser {
 	public partial class IElementCollection {
-		/// <summary>The range of an element: a LanguageElement's range, or the first range of another element.</summary>
+		/// <summary>The range of an element: a LanguageElement's range, or the first range of another element (a lite
+		/// element that keeps no full range gives its name range).</summary>
 		public static SourceRange GetRange(IElement element) {
 			if (element == null)
 				return SourceRange.Empty;
 			LanguageElement languageElement = element as LanguageElement;
-			return languageElement != null ? languageElement.Range : (SourceRange)element.FirstRange;
+			if (languageElement != null)
+				return languageElement.Range;
+			return element.FirstRange.IsEmpty ? (SourceRange)element.FirstNameRange : (SourceRange)element.FirstRange;
 		}
 		/// <summary>The range from the earliest start to the latest end of the elements that have a range; empty when none has.</summary>
 		public static SourceRange GetRange(IEnumerable elements) {
