@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Parser.Net;
 using DevExpress.ZenmeRix.Threading;
 using DevExpress.ZenmeRix.StandAlone;
 using DevExpress.ZenmeRix.StandAlone.CodeAnalysis;

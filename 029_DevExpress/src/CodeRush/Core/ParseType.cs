@@ -4,6 +4,8 @@ namespace DevExpress.CodeRush.Core {
   /// </summary>
   public enum ParseType {
     Full,
-    Incremental
+    Incremental,
+    // The name the code-issue workers give a parse of one changed range.
+    Partial = Incremental
   }
 }

@@ -73,5 +73,9 @@ namespace DevExpress.CodeRush.Core {
     /// The newest version, under the name the stand-alone duplicate-code engine registers its parser with.
     /// </summary>
     Comet = VS2015,
+    /// <summary>
+    /// The unknown version, under the name the stand-alone code-issue engine registers its parser with.
+    /// </summary>
+    Unknowned = Unknown,
   }
 }

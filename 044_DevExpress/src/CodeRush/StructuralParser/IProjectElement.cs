@@ -14,6 +14,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		ISourceFileCollection GetAllFiles();
 		/// <summary>The project's parsed source files.</summary>
 		NodeList AllFiles { get; }
+		/// <summary>True for the IDE's project of miscellaneous files.</summary>
+		bool IsMiscProject { get; }
 	}
 
 	/// <summary>The projects of a solution.</summary>

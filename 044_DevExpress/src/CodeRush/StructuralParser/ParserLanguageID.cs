@@ -22,6 +22,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		JScriptParser,
 		XamlParser,
 		XmlParser,
-		CssParser
+		CssParser,
+		// The names the code-issue workers use.
+		XAML = Xaml,
+		HTML = Html
 	}
 }

@@ -821,7 +821,9 @@ namespace DevExpress.CodeRush.StructuralParser
                 string generatedPath = GetXamlGeneratedFilePath(filePath, suffix);
                 if (generatedPath == null || generatedPath.Length == 0)
                     return;
-                AddDiskFile(generatedPath, false);
+                SourceFile generatedFile = AddDiskFile(generatedPath, false);
+                if (generatedFile != null)
+                    generatedFile.IsGenerated = true;
             }
             catch (Exception ex)
             {

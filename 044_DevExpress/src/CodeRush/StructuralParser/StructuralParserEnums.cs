@@ -15,7 +15,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// DeepReferencesOnly resolves only the elements below the scope, not the scope itself.
 	/// </summary>
 	[Flags]
-	public enum ScopeReferencesFlags { None = 0, ResolveLocals = 1, ResolveTypes = 2, DeepReferencesOnly = 4 }
+	public enum ScopeReferencesFlags { None = 0, ResolveLocals = 1, ResolveTypes = 2, DeepReferencesOnly = 4, ResolvePartialDeclarations = 8 }
 
 	public enum SearchScope { ThisDeclaration, AllPartialClasses }
 

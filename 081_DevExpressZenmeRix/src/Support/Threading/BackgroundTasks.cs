@@ -80,6 +80,8 @@ namespace DevExpress.ZenmeRix.Threading {
 		readonly string _Name;
 		Thread _Thread;
 		volatile bool _Stopping;
+		volatile bool _Working;
+		int _Processed;
 
 		public BackgroundTaskWorker(string name) {
 			_Name = name;
@@ -95,6 +97,7 @@ namespace DevExpress.ZenmeRix.Threading {
 						return;
 					task = _Queue[0];
 					_Queue.RemoveAt(0);
+					_Working = true;
 				}
 				try {
 					task.Run();
@@ -104,6 +107,13 @@ namespace DevExpress.ZenmeRix.Threading {
 				}
 				catch (Exception ex) {
 					DevExpress.CodeRush.Diagnostics.Internal.Log.SendException(ex);
+				}
+				finally {
+					lock (_QueueLock) {
+						_Working = false;
+						// A run is counted from the first task after the queue was empty.
+						_Processed = _Queue.Count == 0 ? 0 : _Processed + 1;
+					}
 				}
 			}
 		}
@@ -141,9 +151,42 @@ namespace DevExpress.ZenmeRix.Threading {
 				Monitor.PulseAll(_QueueLock);
 			}
 		}
-		public void Remove(BackgroundTaskBase task) {
+		/// <summary>
+		/// Queues the task ahead of all waiting ones.
+		/// </summary>
+		public void EnqueueFirst(BackgroundTaskBase task) {
+			if (task == null)
+				return;
+			lock (_QueueLock) {
+				_Queue.Insert(0, task);
+				Monitor.PulseAll(_QueueLock);
+			}
+		}
+		/// <summary>
+		/// Queues the task unless an equal one (Equals) is already waiting.
+		/// </summary>
+		public void EnqueueUnique(BackgroundTaskBase task) {
+			if (task == null)
+				return;
+			lock (_QueueLock) {
+				if (_Queue.Contains(task))
+					return;
+				_Queue.Add(task);
+				Monitor.PulseAll(_QueueLock);
+			}
+		}
+		public void RemoveItem(BackgroundTaskBase task) {
 			lock (_QueueLock)
 				_Queue.Remove(task);
+		}
+		/// <summary>
+		/// Drops the waiting tasks; the running one finishes.
+		/// </summary>
+		public void Clear() {
+			lock (_QueueLock) {
+				_Queue.Clear();
+				_Processed = 0;
+			}
 		}
 		public void Dispose() {
 			Stop();
@@ -155,6 +198,29 @@ namespace DevExpress.ZenmeRix.Threading {
 		/// </summary>
 		protected List<BackgroundTaskBase> Queue { get { return _Queue; } }
 		public string Name { get { return _Name; } }
+		public Thread InnerThread { get { return _Thread; } }
+		/// <summary>
+		/// True while a task runs.
+		/// </summary>
+		public bool IsWorking { get { return _Working; } }
+		public int ItemCount {
+			get {
+				lock (_QueueLock)
+					return _Queue.Count;
+			}
+		}
+		/// <summary>
+		/// The percentage of the current run's tasks that are done: 3 run and 1 waiting give 75;
+		/// 0 while nothing has run since the queue was last empty.
+		/// </summary>
+		public int ProcessProportion {
+			get {
+				lock (_QueueLock) {
+					int total = _Processed + _Queue.Count;
+					return total == 0 ? 0 : _Processed * 100 / total;
+				}
+			}
+		}
 	}
 
 	/// <summary>
@@ -189,8 +255,28 @@ namespace DevExpress.ZenmeRix.Threading {
 				worker.Enqueue(task);
 		}
 
+		public void EnqueueFirst(BackgroundTaskBase task) {
+			BackgroundTaskWorker worker = _Worker;
+			if (worker != null)
+				worker.EnqueueFirst(task);
+		}
+		public void EnqueueUnique(BackgroundTaskBase task) {
+			BackgroundTaskWorker worker = _Worker;
+			if (worker != null)
+				worker.EnqueueUnique(task);
+		}
+		public void Clear() {
+			BackgroundTaskWorker worker = _Worker;
+			if (worker != null)
+				worker.Clear();
+		}
+
 		public BackgroundTaskWorker Worker { get { return _Worker; } }
 		public string Name { get { return _Name; } }
+		public Thread InnerThread { get { return _Worker == null ? null : _Worker.InnerThread; } }
+		public bool IsWorking { get { return _Worker != null && _Worker.IsWorking; } }
+		public int ItemCount { get { return _Worker == null ? 0 : _Worker.ItemCount; } }
+		public int ProcessProportion { get { return _Worker == null ? 0 : _Worker.ProcessProportion; } }
 	}
 
 	/// <summary>
@@ -244,12 +330,30 @@ namespace DevExpress.ZenmeRix.Threading {
 		public void EnqueueTask<T>(Action<T> action, T argument) {
 			EnqueueTask(new ActionTask<T>(action, argument));
 		}
+		public void EnqueueFirst(BackgroundTaskBase task) {
+			BackgroundTaskThread thread = _Thread;
+			if (thread != null)
+				thread.EnqueueFirst(task);
+		}
+		public void EnqueueUniqueTask(BackgroundTaskBase task) {
+			BackgroundTaskThread thread = _Thread;
+			if (thread != null)
+				thread.EnqueueUnique(task);
+		}
+		/// <summary>
+		/// Drops the queued tasks.
+		/// </summary>
+		public void Clear() {
+			BackgroundTaskThread thread = _Thread;
+			if (thread != null)
+				thread.Clear();
+		}
 		public void Dispose() {
 			Stop();
 		}
 
 		protected object SyncRoot { get { return _SyncRoot; } }
-		protected BackgroundTaskThread Thread { get { return _Thread; } }
+		public BackgroundTaskThread Thread { get { return _Thread; } }
 		public bool IsActive { get { return _Thread != null; } }
 	}
 

@@ -94,6 +94,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		public SourceFileBuildAction LoadBuildAction { get; set; }
 		public bool IsLink { get; set; }
 		public bool IsCustomToolOutput { get; set; }
+		/// <summary>True for a file the build generates (a XAML file's code behind in the output folder).</summary>
+		public bool IsGenerated { get; set; }
 		public string DependentUponItemName { get; set; }
 		public string SharedProjectName { get; set; }
 		public DateTime LastWriteTime { get; set; }
