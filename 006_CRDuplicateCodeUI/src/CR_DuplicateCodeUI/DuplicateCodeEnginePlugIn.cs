@@ -20,6 +20,7 @@ namespace CR_DuplicateCodeUI {
 	using DevExpress.CodeRush.UserControls;
 	using DevExpress.ZenmeRix.Adornments;
 	using DevExpress.ZenmeRix.Threading;
+	using Project = EnvDTE.Project;
 
 	[StandAloneCodeIssuesPlugIn]
 	public class DuplicateCodeEnginePlugIn : StandardPlugIn, IDuplicateCodeAnalysisEngine, ITextViewHintContainer {

@@ -1,7 +1,6 @@
 using D = DevExpress.CodeRush.Core;
 using P = DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode;
-using DevExpress.ZenmeRix.Utilities;
 using EnvDTE;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;

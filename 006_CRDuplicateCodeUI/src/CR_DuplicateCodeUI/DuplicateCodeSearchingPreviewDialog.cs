@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
+using Label = System.Windows.Forms.Label;
 
 namespace CR_DuplicateCodeUI
 {

@@ -2,7 +2,6 @@ using DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.Utilities;
 
 namespace CR_DuplicateCodeUI {
     /// <summary>

@@ -23,6 +23,8 @@ namespace CR_DuplicateCodeUI {
 	using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
 	using DevExpress.ZenmeRix.Controls.XtraTreeList;
 	using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
+	using PopupMenu = DevExpress.ZenmeRix.Controls.XtraBars.PopupMenu;
+	using RowStyle = System.Windows.Forms.RowStyle;
 	using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 
 	public class DuplicateCodeUIControl : ZenmeRixUserControl, ITaskProgress {

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Aggregation;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Metrics;
 using EnvDTE;
 
 using DevExpress.CodeRush.Diagnostics;
@@ -15,7 +13,6 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using System.Windows.Forms;
 using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Win32;
-using DevExpress.ZenmeRix.Controls.DataProcessing;
 
 namespace CR_DuplicateCodeUI {
 	public class DuplicateCodeUITreeListBuilder : DuplicateCodeThreadWorker {

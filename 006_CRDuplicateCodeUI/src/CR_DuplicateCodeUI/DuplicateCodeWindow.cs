@@ -1,12 +1,9 @@
 using D = DevExpress.CodeRush.Core;
 using P = DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode;
-using DevExpress.CodeRush.StaticAnalysisTools.DependencyAnalysis;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Dependency;
 using System;
 using System.Windows.Forms;
 using System.Drawing.Design;
-using DevExpress.ZenmeRix.Utilities;
 using DevExpress.CodeRush.StaticAnalysisTools;
 
 namespace CR_DuplicateCodeUI

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Diagnostics.CodeAnalysis;
 
-namespace ConsolidationHint {
+namespace Refactor_Consolidation.ConsolidationHint {
 	/// <summary>
 	/// Base for every box in the preview. Size is computed lazily from the Graphics passed in and
 	/// cached in _size until Reset marks it stale.

@@ -5,7 +5,7 @@ using System.Drawing.Text;
 using System.Drawing.Drawing2D;
 using System.Diagnostics.CodeAnalysis;
 
-namespace ConsolidationHint {
+namespace Refactor_Consolidation.ConsolidationHint {
 	public class ClassShape : BaseShape {
 		readonly List<ClassShape> _decendants = new List<ClassShape>();
 		int _topLineOffset;

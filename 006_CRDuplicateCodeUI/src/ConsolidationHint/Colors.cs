@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 
-namespace ConsolidationHint {
+namespace Refactor_Consolidation.ConsolidationHint {
 	/// <summary>
 	/// Palette shared by all shapes. The values are static and settable, so a change affects every
 	/// later drawing.

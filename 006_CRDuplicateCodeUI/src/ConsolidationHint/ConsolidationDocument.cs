@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-namespace ConsolidationHint {
+namespace Refactor_Consolidation.ConsolidationHint {
 	/// <summary>
 	/// Top-level diagram. It adds the document border, the optional referenced-solution divider,
 	/// and the hint sentence describing the target.

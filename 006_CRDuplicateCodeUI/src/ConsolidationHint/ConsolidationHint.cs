@@ -1,4 +1,4 @@
-namespace ConsolidationHint {
+namespace Refactor_Consolidation.ConsolidationHint {
     #region Using Directives
     using System;
     using System.Collections.Generic;

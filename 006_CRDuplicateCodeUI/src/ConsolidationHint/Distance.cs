@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 
-namespace ConsolidationHint {
+namespace Refactor_Consolidation.ConsolidationHint {
 	/// <summary>
 	/// Layout constants in pixels. Derived values are computed on each read, but the minimum widths
 	/// are fixed once in the static constructor from the insets at that time.

@@ -2,7 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-namespace ConsolidationHint {
+namespace Refactor_Consolidation.ConsolidationHint {
 	/// <summary>
 	/// A rounded box that groups classes. Added classes get ParentProject set so that they draw
 	/// relative to this project.

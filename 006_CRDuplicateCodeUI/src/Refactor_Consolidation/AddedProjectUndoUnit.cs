@@ -5,6 +5,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.Diagnostics;
 using System;
+using Project = EnvDTE.Project;
 
 namespace Refactor_Consolidation
 {

@@ -22,6 +22,6 @@ namespace Refactor_Consolidation
         /// name.
         /// </summary>
         void GetProjectPathAndClassName(string projectAndClassName, out String projectPath, out String classFullName);
-        ConsolidationOptions EngineOptions { get; }
+        DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.ConsolidationOptions EngineOptions { get; }
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.IO;
-using ConsolidationHint;
+using Refactor_Consolidation.ConsolidationHint;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;

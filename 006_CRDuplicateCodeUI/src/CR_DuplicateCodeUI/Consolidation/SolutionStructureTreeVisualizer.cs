@@ -9,6 +9,7 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using EnvDTE;
 using Refactor_Consolidation;
 using Path = System.IO.Path;
+using Project = EnvDTE.Project;
 
 namespace CR_DuplicateCodeUI.Consolidation
 {

@@ -30,7 +30,6 @@ namespace DevExpress.ZenmeRix.Adornments {
       _BorderColorProperty = (ColorProperty)RegisterProperty(STR_BorderColor, new ColorProperty(Color.Zero));
     }
 
-    public event EventHandler VisualRemoved;
     public event EditorMouseEventHandler MouseDown;
     public event EditorMouseEventHandler MouseEnter;
     public event EditorMouseEventHandler MouseLeave;
@@ -74,15 +73,6 @@ namespace DevExpress.ZenmeRix.Adornments {
     /// </summary>
     protected ElementFrameGeometry CalculateTileRenderGeometry() {
       return CalculateGeometry().ToLocation();
-    }
-
-    /// <summary>
-    /// Tells whoever shows the tile (VisualRemoved) that its visual is gone.
-    /// </summary>
-    public override void OnRemoveVisual() {
-      base.OnRemoveVisual();
-      if (VisualRemoved != null)
-        VisualRemoved(this, EventArgs.Empty);
     }
 
     public void SetTextView(TextView textView) {

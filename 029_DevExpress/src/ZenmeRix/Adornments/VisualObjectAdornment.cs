@@ -76,6 +76,17 @@ namespace DevExpress.ZenmeRix.Adornments {
 				return false;
 		}
 
+		/// <summary>
+		/// Tells whoever shows the visual (IMouseSensitive.VisualRemoved) that it is gone.
+		/// </summary>
+		public override void OnRemoveVisual() {
+			base.OnRemoveVisual();
+			EventHandler handler = VisualRemoved;
+			if (handler != null)
+				handler(this, EventArgs.Empty);
+		}
+		public event EventHandler VisualRemoved;
+
 		public virtual bool IsHitTestVisible {
 			get {
 				return true;

@@ -6,14 +6,16 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	/// Chooses where new type parameters are declared when duplicates are merged into one
 	/// declaration.
 	/// </summary>
-	public enum MoveIntroducedTypeParametersInto { TypeDeclaration, MethodDeclaration }
+	public enum MoveIntroducedTypeParametersInto { TypeDeclaration, MethodDeclaration, Methods = MethodDeclaration }
 	[Flags]
 	public enum ChunkingFlags { Method }
-	public enum MemberReferencesConsolidation { WrapReferencesIntoLambdas, PassReferencesAsParameters }
+	public enum MemberReferencesConsolidation { WrapReferencesIntoLambdas, PassReferencesAsParameters, PassReferences = PassReferencesAsParameters }
 	public enum DependencyMembersConsolidation {
 		CreateVirtualOrAbstractMembersInAncestor,
 		PassDependenciesAsParameters,
-		Disabled
+		Disabled,
+		// The name the consolidation options' defaults use.
+		Parameterize = PassDependenciesAsParameters
 	}
 	public enum ConsolidatedDeclarationType { Method, Class }
 	public enum ConsolidatedDeclarationProjectPosition { NewProject, CurrentProject, ExistingProject, ReferencedProject, UnreferencedProject }

@@ -1,0 +1,4 @@
+namespace CR_DuplicateCodeUI {
+	public class HighlightingCodeView : DevExpress.CodeRush.UserControls.CodeView {
+	}
+}
