@@ -138,7 +138,9 @@ namespace DevExpress.CodeRush.UserControls {
         Member = 4,
         Reference = 5,
         ReferenceType = 6,
-        Unknown = 7
+        Unknown = 7,
+        // An element under a member: one duplicate of the duplicate-code window.
+        Element = 8
     }
     public class Utils
     {

@@ -21,7 +21,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
 		public int Step { get; set; } = 10;
 		public bool ShowTitle { get; set; }
 		public bool PercentView { get; set; } = true;
-		public ProgressBarStyle ProgressViewStyle { get; set; }
+		public ProgressViewStyle ProgressViewStyle { get; set; }
 		protected override BaseEdit CreateEditorCore() { return new ProgressBarControl(); }
 	}
 }

@@ -172,10 +172,14 @@ namespace DevExpress.ZenmeRix.Controls.Utils {
 		public Brush GetBackBrush(object cache) { return new SolidBrush(GetBackColor()); }
 		public StringFormat GetStringFormat() { return TextOptions.GetStringFormat(); }
 		public void DrawString(object cache, string text, Rectangle bounds) {
+			using(StringFormat f = GetStringFormat())
+				DrawString(cache, text, bounds, f);
+		}
+		public void DrawString(object cache, string text, Rectangle bounds, StringFormat format) {
 			Graphics g = cache as Graphics ?? (cache is Drawing.GraphicsCache ? ((Drawing.GraphicsCache)cache).Graphics : null);
 			if(g == null || text == null) return;
-			using(Brush b = GetForeBrush(null)) using(StringFormat f = GetStringFormat())
-				g.DrawString(text, GetFont(), b, bounds, f);
+			using(Brush b = GetForeBrush(null))
+				g.DrawString(text, GetFont(), b, bounds, format);
 		}
 		public void FillRectangle(object cache, Rectangle bounds) {
 			Graphics g = cache as Graphics ?? (cache is Drawing.GraphicsCache ? ((Drawing.GraphicsCache)cache).Graphics : null);

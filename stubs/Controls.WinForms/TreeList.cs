@@ -306,7 +306,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 		public object MenuManager { get; set; }
 		public object StateImageList { get; set; }
 		public object SelectImageList { get; set; }
-		public TreeLineStyle TreeLineStyle { get; set; } = TreeLineStyle.Percent50;
+		public LineStyle TreeLineStyle { get; set; } = LineStyle.Percent50;
 		public BorderStyles BorderStyle { get; set; }
 		public string KeyFieldName { get; set; } = "ID";
 		public string ParentFieldName { get; set; } = "ParentID";

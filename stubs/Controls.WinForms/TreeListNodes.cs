@@ -265,7 +265,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 	}
 	public delegate void FilterNodeEventHandler(object sender, FilterNodeEventArgs e);
 
-	public enum TreeLineStyle { Percent50, Dark, Light, Wide, Large, Solid, None }
+	public enum LineStyle { Percent50, Dark, Light, Wide, Large, Solid, None, Horizontal, All }
 	public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }
 	public enum HitInfoType { None, Empty, Cell, Button, ColumnButton, StateImage, SelectImage, Column, ColumnEdge, RowIndicator, Row, VScrollBar, HScrollBar, CheckBox, RowIndent }
 	public enum NodeChangeTypeEnum { Add, Remove, Expanded, Collapsed, StateImageIndex, ImageIndex, SelectImageIndex, CheckedState, Tag, User1 }

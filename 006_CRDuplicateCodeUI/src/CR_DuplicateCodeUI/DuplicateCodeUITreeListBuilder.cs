@@ -13,6 +13,7 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using System.Windows.Forms;
 using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Win32;
+using LineStyle = DevExpress.ZenmeRix.Controls.XtraTreeList.LineStyle;
 
 namespace CR_DuplicateCodeUI {
 	public class DuplicateCodeUITreeListBuilder : DuplicateCodeThreadWorker {

@@ -14,7 +14,10 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode {
 	/// </summary>
 	public enum CodeViewOrientation {
 		Horz,
-		Vert
+		Vert,
+		// The names the duplicate-code window uses.
+		Horizontal = Horz,
+		Vertical = Vert
 	}
 	public delegate void RemovedDuplicateItemsEventHandler(object sender, DuplicateCodeItemsRemovedEventArgs args);
 	/// <summary>

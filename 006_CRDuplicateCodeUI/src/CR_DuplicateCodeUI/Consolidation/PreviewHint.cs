@@ -12,11 +12,11 @@ namespace CR_DuplicateCodeUI.Consolidation {
         public const string STR_WizardCaption = "to another position...";
         public const string STR_WizardDescription = "Shows code consolidation wizard with other available positions.";
     }
-    public class LanguageElementCollectionExtensions {
+    public static class LanguageElementCollectionExtensions {
         /// <summary>
         /// Nodes whose type appears in skipTypes are left out; a null skipTypes skips nothing.
         /// </summary>
-        public static void AddNodesOfElement(LanguageElementCollection resultCollection, LanguageElement element, params LanguageElementType[] skipTypes) {
+        public static void AddNodesOfElement(this LanguageElementCollection resultCollection, LanguageElement element, params LanguageElementType[] skipTypes) {
             foreach(LanguageElement node in element.Nodes) {
                 bool skip = false;
                 if(skipTypes != null) {

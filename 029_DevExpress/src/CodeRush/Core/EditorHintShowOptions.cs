@@ -3,6 +3,8 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// Always is zero and is the value of an unset field.
 	/// </summary>
-	public enum EditorHintShowOptions { Always, NoEditorHintActive, ContainerChanged, HintTargetChanged, NewHint }
+	public enum EditorHintShowOptions { Always, NoEditorHintActive, ContainerChanged, HintTargetChanged, NewHint,
+		// The flags the duplicate-code corner's hint passes.
+		AllowEmptyHint = 8, StayOpenWithoutHotZone = 16 }
 	#endregion
 }

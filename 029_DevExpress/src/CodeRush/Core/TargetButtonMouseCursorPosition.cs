@@ -6,6 +6,8 @@ namespace DevExpress.CodeRush.Core {
     None,
     NextIssue,
     PrevDuplication,
-    NextDuplication
+    NextDuplication,
+    // The cursor at the target's left top corner (the duplicate-code window's hint).
+    LeftTop
   }
 }

@@ -18,6 +18,10 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>
     /// Indicates text was removed, then replaced.
     /// </summary>
-    Replacement
+    Replacement,
+    // The names the duplicate-code engine counts changed lines by.
+    RemoveRange = Deletion,
+    InsertRange = Insertion,
+    EditRange = Replacement
   }
 }

@@ -4,7 +4,7 @@ namespace DevExpress.ZenmeRix.Adornments {
   /// owner that added it.
   /// </summary>
   public abstract class AdornmentBase {
-    readonly string _Feature;
+    string _Feature;
     IAdornmentOwner _Owner;
 
     protected AdornmentBase(string feature) {
@@ -19,6 +19,7 @@ namespace DevExpress.ZenmeRix.Adornments {
 
     public string Feature {
       get { return _Feature; }
+      protected set { _Feature = value ?? string.Empty; }
     }
     public IAdornmentOwner Owner {
       get { return _Owner; }

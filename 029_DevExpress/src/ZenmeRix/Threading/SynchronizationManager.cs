@@ -61,7 +61,7 @@ namespace DevExpress.ZenmeRix.Threading {
 		/// Queues method on the UI thread. Before Start it runs at once, and the result is already
 		/// complete.
 		/// </summary>
-		public static IAsyncResult BeginInvoke(Delegate method, object[] args) {
+		public static IAsyncResult BeginInvoke(Delegate method, params object[] args) {
 			if (method == null)
 				throw new ArgumentNullException("method");
 			Control control = _UIControl;

@@ -25,6 +25,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		CssParser,
 		// The names the code-issue workers use.
 		XAML = Xaml,
+		Basic = VisualBasic,
 		HTML = Html
 	}
 }

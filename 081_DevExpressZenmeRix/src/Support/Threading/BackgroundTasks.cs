@@ -12,7 +12,7 @@ namespace DevExpress.ZenmeRix.Threading {
 
 		protected abstract void Execute();
 
-		internal void Run() {
+		public void Run() {
 			try {
 				Execute();
 			}
@@ -81,6 +81,7 @@ namespace DevExpress.ZenmeRix.Threading {
 		Thread _Thread;
 		volatile bool _Stopping;
 		volatile bool _Working;
+		bool _Suspended;
 		int _Processed;
 
 		public BackgroundTaskWorker(string name) {
@@ -91,7 +92,7 @@ namespace DevExpress.ZenmeRix.Threading {
 			while (!_Stopping) {
 				BackgroundTaskBase task = null;
 				lock (_QueueLock) {
-					while (!_Stopping && _Queue.Count == 0)
+					while (!_Stopping && (_Suspended || _Queue.Count == 0))
 						Monitor.Wait(_QueueLock);
 					if (_Stopping)
 						return;
@@ -188,6 +189,19 @@ namespace DevExpress.ZenmeRix.Threading {
 				_Processed = 0;
 			}
 		}
+		/// <summary>
+		/// Holds the queue after the running task, until Resume.
+		/// </summary>
+		public void Suspend() {
+			lock (_QueueLock)
+				_Suspended = true;
+		}
+		public void Resume() {
+			lock (_QueueLock) {
+				_Suspended = false;
+				Monitor.PulseAll(_QueueLock);
+			}
+		}
 		public void Dispose() {
 			Stop();
 		}
@@ -270,6 +284,16 @@ namespace DevExpress.ZenmeRix.Threading {
 			if (worker != null)
 				worker.Clear();
 		}
+		public void Suspend() {
+			BackgroundTaskWorker worker = _Worker;
+			if (worker != null)
+				worker.Suspend();
+		}
+		public void Resume() {
+			BackgroundTaskWorker worker = _Worker;
+			if (worker != null)
+				worker.Resume();
+		}
 
 		public BackgroundTaskWorker Worker { get { return _Worker; } }
 		public string Name { get { return _Name; } }
@@ -347,6 +371,19 @@ namespace DevExpress.ZenmeRix.Threading {
 			BackgroundTaskThread thread = _Thread;
 			if (thread != null)
 				thread.Clear();
+		}
+		/// <summary>
+		/// Runs no further queued task until Resume; tasks can still be queued.
+		/// </summary>
+		public void Suspend() {
+			BackgroundTaskThread thread = _Thread;
+			if (thread != null)
+				thread.Suspend();
+		}
+		public void Resume() {
+			BackgroundTaskThread thread = _Thread;
+			if (thread != null)
+				thread.Resume();
 		}
 		public void Dispose() {
 			Stop();

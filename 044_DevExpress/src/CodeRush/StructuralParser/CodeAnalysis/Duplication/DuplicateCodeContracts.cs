@@ -35,6 +35,11 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 		MaximumParametersExceeded,
 		MaximumTypeParametersExceeded,
 		CircularReferencesResult,
+		// The reasons the duplicate-code window's consolidation check gives.
+		None,
+		CodeBlockIsNotSolid,
+		ContainsMultipleStatements,
+		NextSiblingCompletesPrevious,
 	}
 
 	/// <summary>
