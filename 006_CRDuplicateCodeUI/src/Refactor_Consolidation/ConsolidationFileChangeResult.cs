@@ -160,7 +160,7 @@ namespace Refactor_Consolidation
 		}
 		public string GetDeclarationCode(SourceFile targetFile, SourcePoint targetPoint,
 		                                 TypeDeclaration currentType, ConsolidatedDeclarationPosition pos,
-		                                 bool addTextFields)
+		                                 bool addTextFields = true)
 		{
 			return _Result.GetDeclarationCode(targetFile, targetPoint, currentType, pos, addTextFields);
 		}

@@ -8,6 +8,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
 using DevExpress.ZenmeRix.Constants;
+using SourceFileChangeResult = DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.ConsolidationResult;
 
 namespace Refactor_Consolidation
 {
@@ -490,7 +491,7 @@ namespace Refactor_Consolidation
 
     public static class LanguageServiceExt
     {
-        public static string GetShortTypeName(ILanguageService languageService, string languageID, string typeName)
+        public static string GetShortTypeName(this ILanguageService languageService, string languageID, string typeName)
         {
             if (languageService == null) return typeName;
             if (String.IsNullOrEmpty(typeName))
@@ -508,7 +509,7 @@ namespace Refactor_Consolidation
         }
 
 
-        public static string GetTypeFullName(ILanguageService languageService, string languageID, string namespaceName, string typeName)
+        public static string GetTypeFullName(this ILanguageService languageService, string languageID, string namespaceName, string typeName)
         {
             string accessOP = languageService.GetTypeAccessOperator(languageID);
             // Without a namespace the type name is already the full name.

@@ -13,7 +13,7 @@ namespace Refactor_Consolidation {
         /// Falls back to the given name unchanged when no language service is loaded; a null
         /// project passes an empty language.
         /// </summary>
-        public static string GetShortTypeName(IProjectElement project, string typeName) {
+        public static string GetShortTypeName(this IProjectElement project, string typeName) {
             string language = string.Empty;
             if (project != null)
                  language = project.Language;
@@ -25,7 +25,7 @@ namespace Refactor_Consolidation {
         /// <summary>
         /// Returns only typeName, without the namespace, when no language service is available.
         /// </summary>
-        public static string GetTypeFullName(IProjectElement project, string namespaceName, string typeName) {
+        public static string GetTypeFullName(this IProjectElement project, string namespaceName, string typeName) {
             string language = string.Empty;
             if (project != null)
                 language = project.Language;

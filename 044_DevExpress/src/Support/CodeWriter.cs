@@ -169,6 +169,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Writer.Flush();
 		}
 
+		/// <summary>The text of the collected tokens (GetText).</summary>
+		public string Code { get { return GetText(); } }
 		/// <summary>The text of the collected tokens, without flushing them.</summary>
 		public string GetText()
 		{

@@ -1,6 +1,7 @@
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
 using Refactor_Consolidation;
+using Helper = Refactor_Consolidation.Helper;
 namespace CR_DuplicateCodeUI.Consolidation {
     /// <summary>
     /// Offers the first existing ancestor among the available positions; it is disabled when none

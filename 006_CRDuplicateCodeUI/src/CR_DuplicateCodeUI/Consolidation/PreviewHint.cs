@@ -7,6 +7,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
 using Refactor_Consolidation;
+using Helper = Refactor_Consolidation.Helper;
 namespace CR_DuplicateCodeUI.Consolidation {
     public class UIConstants {
         public const string STR_WizardCaption = "to another position...";

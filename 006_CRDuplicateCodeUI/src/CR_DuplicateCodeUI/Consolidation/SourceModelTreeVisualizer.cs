@@ -10,6 +10,7 @@ using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using Refactor_Consolidation;
+using Helper = Refactor_Consolidation.Helper;
 
 namespace CR_DuplicateCodeUI.Consolidation
 {

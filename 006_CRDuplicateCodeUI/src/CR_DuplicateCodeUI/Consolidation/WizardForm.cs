@@ -16,6 +16,7 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using Refactor_Consolidation;
 using Keys = System.Windows.Forms.Keys;
+using Helper = Refactor_Consolidation.Helper;
 
 namespace CR_DuplicateCodeUI.Consolidation
 {

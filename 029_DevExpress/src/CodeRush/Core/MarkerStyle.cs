@@ -12,6 +12,8 @@ namespace DevExpress.CodeRush.Core{
 		// and one kept with the document that draws nothing
 		Member,
 		Sticky,
-		Document
+		Document,
+		// a marker that stays until collected (the consolidation's return point)
+		Persistent = Standard
 	}
 }

@@ -697,7 +697,7 @@ namespace DevExpress.CodeRush.Core {
 				return _TextBufferObject as IVsTextStream;
 			}
 		}
-		internal IOleUndoManager UndoManager { 
+		public IOleUndoManager UndoManager { 
 			get {
 				IOleUndoManager undoManager;
 				int result = VsTextBuffer.GetUndoManager(out undoManager);

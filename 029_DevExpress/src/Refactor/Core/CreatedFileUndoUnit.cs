@@ -13,6 +13,7 @@ namespace DevExpress.Refactor.Core
     {
         string _FilePath;
         string _FileText;
+        bool _UsePost;
 
         public CreatedFileUndoUnit(string filePath, string fileText)
         {
@@ -36,11 +37,25 @@ namespace DevExpress.Refactor.Core
                     return;
                 }
         }
-        protected override void Execute()
+        void DeleteFile()
         {
             CloseDocument(_FilePath);
             if (File.Exists(_FilePath))
                 File.Delete(_FilePath);
+        }
+        /// <summary>
+        /// With UsePost the file is deleted later on the current synchronization context, not at
+        /// once.
+        /// </summary>
+        protected override void Execute()
+        {
+            System.Threading.SynchronizationContext syncContext = System.Threading.SynchronizationContext.Current;
+            if (syncContext == null || !_UsePost)
+            {
+                DeleteFile();
+                return;
+            }
+            syncContext.Post(state => DeleteFile(), null);
         }
         protected override CodeRush.Interop.OLE.Helpers.UndoUnit ReverseUnit()
         {
@@ -57,6 +72,11 @@ namespace DevExpress.Refactor.Core
         protected string FileText
         {
             get { return _FileText; }
+        }
+        public bool UsePost
+        {
+            get { return _UsePost; }
+            set { _UsePost = value; }
         }
     }
 }

@@ -550,6 +550,25 @@ namespace DevExpress.CodeRush.StructuralParser {
 			}
 			return null;
 		}
+		/// <summary>The project of the solution with the file path (ignoring case), or null.</summary>
+		public ProjectElement GetProjectElement(string projectPath) {
+			if (String.IsNullOrEmpty(projectPath))
+				return null;
+			foreach (ProjectElement project in AllProjects)
+				if (String.Compare(project.FilePath, projectPath, true) == 0)
+					return project;
+			return null;
+		}
+		public bool ContainsProject(string projectPath) {
+			return GetProjectElement(projectPath) != null;
+		}
+		/// <summary>The name, or the name with the lowest number from 1 on after it that no project of the solution has.</summary>
+		public string GetUniqueProjectName(string projectName) {
+			string result = projectName;
+			for (int i = 1; FindProjectByName(result) != null; i++)
+				result = projectName + i;
+			return result;
+		}
 		public event EventHandler<ProjectElementRemovedEventArgs> ProjectElementRemoved;
 
 		public override string Name

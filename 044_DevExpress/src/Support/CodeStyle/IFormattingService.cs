@@ -7,5 +7,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting {
 		/// Formats the range of the file; false when nothing could be formatted.
 		/// </summary>
 		bool Format(SourceFile file, SourceRange range);
+		/// <summary>
+		/// Changes the language's formatting rules for a while: the changed rules take their old
+		/// values back when the changer is disposed.
+		/// </summary>
+		IRuleChanger GetRuleChanger(ParserLanguageID language);
 	}
 }

@@ -20,6 +20,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			for (int i = 0; i < typeParameters.Count; i++)
 				AddDetailNode(typeParameters[i]);
 		}
+		public GenericModifier(TypeParameterCollection typeParameters, SourceRange range)
+			: this(typeParameters)
+		{
+			SetRange(range);
+		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.GenericModifier; } }
 

@@ -63,7 +63,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public string AliasName { get { return _AliasName; } set { _AliasName = value ?? string.Empty; } }
 		public SourceRange AliasNameRange { get { return _AliasNameRange; } set { _AliasNameRange = value; } }
-		public bool IsAlias { get { return _AliasName.Length > 0; } }
+		/// <summary>Whether the reference is an alias (has an alias name); setting it off drops the alias name.</summary>
+		public bool IsAlias { get { return _AliasName.Length > 0; } set { if (!value) _AliasName = string.Empty; } }
 
 		// The expressions are detail nodes: for an alias the alias's name first, then what it
 		// stands for; else the namespace's name alone.

@@ -6,20 +6,38 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 	/// Chooses where new type parameters are declared when duplicates are merged into one
 	/// declaration.
 	/// </summary>
-	public enum MoveIntroducedTypeParametersInto { TypeDeclaration, MethodDeclaration, Methods = MethodDeclaration }
+	public enum MoveIntroducedTypeParametersInto { TypeDeclaration, MethodDeclaration, Methods = MethodDeclaration, FirstClass = TypeDeclaration }
 	[Flags]
 	public enum ChunkingFlags { Method }
-	public enum MemberReferencesConsolidation { WrapReferencesIntoLambdas, PassReferencesAsParameters, PassReferences = PassReferencesAsParameters }
+	public enum MemberReferencesConsolidation { WrapReferencesIntoLambdas, PassReferencesAsParameters, PassReferences = PassReferencesAsParameters,
+		WrapReferencesIntoLambdaExpressions = WrapReferencesIntoLambdas, UseIntroducedMembers }
 	public enum DependencyMembersConsolidation {
 		CreateVirtualOrAbstractMembersInAncestor,
 		PassDependenciesAsParameters,
 		Disabled,
-		// The name the consolidation options' defaults use.
-		Parameterize = PassDependenciesAsParameters
+		// The names the consolidation plug-in (006) uses.
+		Parameterize = PassDependenciesAsParameters,
+		CreateVirtualOrAbstractMembers = CreateVirtualOrAbstractMembersInAncestor,
+		DuplicateInIntroducedTypes
 	}
 	public enum ConsolidatedDeclarationType { Method, Class }
-	public enum ConsolidatedDeclarationProjectPosition { NewProject, CurrentProject, ExistingProject, ReferencedProject, UnreferencedProject }
-	public enum ConsolidatedDeclarationPosition { CurrentClass, BaseClass, ExistingClass, NewHelperClass, NewAncestorClass, ExistingMethod, OutsideClass }
+	/// <summary>
+	/// The names after the engine's own are those the consolidation plug-in (006) uses: the same
+	/// place under another name, or a place of its own that this engine does not propose.
+	/// </summary>
+	public enum ConsolidatedDeclarationProjectPosition { NewProject, CurrentProject, ExistingProject, ReferencedProject, UnreferencedProject,
+		New = NewProject, Local = CurrentProject, ExistingProjectWithExistingRef = ReferencedProject, Other = UnreferencedProject,
+		None, FindFromSolution, SpecificProject, InitialClass, BuildSystem_BuildFile, LanguageAssembly_BuildFile, LanguageAssembly_Projects, Assembly_BuildFile }
+	/// <summary>
+	/// The names after the engine's own are those the consolidation plug-in (006) uses: the same
+	/// place under another name, or a place of its own that this engine does not propose.
+	/// </summary>
+	public enum ConsolidatedDeclarationPosition { CurrentClass, BaseClass, ExistingClass, NewHelperClass, NewAncestorClass, ExistingMethod, OutsideClass,
+		InCurrentClass = CurrentClass, InBaseClass = BaseClass, Base = BaseClass, Ancestor = BaseClass, NewAncestor = NewAncestorClass,
+		ReplacingMethod = ExistingMethod, ExistingMethodOrProperty = ExistingMethod, InNewClass = NewHelperClass, CreateNewClass = NewHelperClass,
+		ExistingType = ExistingClass, DifferentClass = ExistingClass, Other = OutsideClass,
+		CreateNestedClass, ExistingNsOtherClass, HelperClass, InNewMethod, MethodCandidate, NewGeneratedFile, NewPartFile,
+		NewTypeInNewFile, NewTypeInSpecificFile, PartialClass, TargetClass }
 	/// <summary>
 	/// Reasons a found duplicate cannot be turned into one shared declaration; Unknown is the
 	/// default.
