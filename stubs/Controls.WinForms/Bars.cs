@@ -549,7 +549,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 	public class BarAndDockingControllerAppearances {
 		public Font ItemsFont { get; set; } = Control.DefaultFont;
 	}
-	public class BarAndDockingController : Component {
+	public partial class BarAndDockingController : Component {
 		public string PaintStyleName { get; set; } = "Default";
 		public static BarAndDockingController Default { get; } = new BarAndDockingController();
 		public BarAndDockingControllerAppearances AppearancesBar { get; } = new BarAndDockingControllerAppearances();

@@ -824,7 +824,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	}
 
 	/// <summary>A list box; a DrawItem handler paints the items.</summary>
-	public class ListBoxControl : ListBox {
+	public partial class ListBoxControl : ListBox {
 		ListBoxDrawItemEventHandler drawItem;
 		public ListBoxControl() { Appearance = StyleHelper.Bind(this); LookAndFeel = new UserLookAndFeel(); IntegralHeight = false; }
 		public AppearanceObject Appearance { get; private set; }

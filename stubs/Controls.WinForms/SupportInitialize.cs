@@ -11,6 +11,11 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		public void BeginInit() { SuspendLayout(); }
 		public void EndInit() { ResumeLayout(); }
 	}
+	/// <summary>A list box's items are drawn once its designer batch ends.</summary>
+	partial class ListBoxControl : ISupportInitialize {
+		void ISupportInitialize.BeginInit() { BeginUpdate(); }
+		void ISupportInitialize.EndInit() { EndUpdate(); }
+	}
 }
 
 namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
@@ -30,6 +35,11 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base {
 }
 
 namespace DevExpress.ZenmeRix.Controls.XtraBars {
+	/// <summary>A controller's settings are read by its bars when they draw, so its batch holds nothing back.</summary>
+	partial class BarAndDockingController : ISupportInitialize {
+		void ISupportInitialize.BeginInit() { }
+		void ISupportInitialize.EndInit() { }
+	}
 	/// <summary>A menu's links reach it together once its designer batch ends.</summary>
 	partial class PopupMenu : ISupportInitialize {
 		void ISupportInitialize.BeginInit() { BeginUpdate(); }
