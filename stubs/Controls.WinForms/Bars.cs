@@ -21,7 +21,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
 		public int Step { get; set; } = 10;
 		public bool ShowTitle { get; set; }
 		public bool PercentView { get; set; } = true;
-		public ProgressBarStyle ProgressViewStyle { get; set; }
+		public ProgressViewStyle ProgressViewStyle { get; set; }
 		protected override BaseEdit CreateEditorCore() { return new ProgressBarControl(); }
 	}
 }
@@ -549,7 +549,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 	public class BarAndDockingControllerAppearances {
 		public Font ItemsFont { get; set; } = Control.DefaultFont;
 	}
-	public class BarAndDockingController : Component {
+	public partial class BarAndDockingController : Component {
 		public string PaintStyleName { get; set; } = "Default";
 		public static BarAndDockingController Default { get; } = new BarAndDockingController();
 		public BarAndDockingControllerAppearances AppearancesBar { get; } = new BarAndDockingControllerAppearances();

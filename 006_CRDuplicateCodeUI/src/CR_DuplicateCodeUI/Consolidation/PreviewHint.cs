@@ -2,21 +2,22 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.IO;
-using ConsolidationHint;
+using Refactor_Consolidation.ConsolidationHint;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
 using Refactor_Consolidation;
+using Helper = Refactor_Consolidation.Helper;
 namespace CR_DuplicateCodeUI.Consolidation {
     public class UIConstants {
         public const string STR_WizardCaption = "to another position...";
         public const string STR_WizardDescription = "Shows code consolidation wizard with other available positions.";
     }
-    public class LanguageElementCollectionExtensions {
+    public static class LanguageElementCollectionExtensions {
         /// <summary>
         /// Nodes whose type appears in skipTypes are left out; a null skipTypes skips nothing.
         /// </summary>
-        public static void AddNodesOfElement(LanguageElementCollection resultCollection, LanguageElement element, params LanguageElementType[] skipTypes) {
+        public static void AddNodesOfElement(this LanguageElementCollection resultCollection, LanguageElement element, params LanguageElementType[] skipTypes) {
             foreach(LanguageElement node in element.Nodes) {
                 bool skip = false;
                 if(skipTypes != null) {

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using ConsolidationHint;
+using Refactor_Consolidation.ConsolidationHint;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
@@ -16,6 +16,7 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using Refactor_Consolidation;
 using Keys = System.Windows.Forms.Keys;
+using Helper = Refactor_Consolidation.Helper;
 
 namespace CR_DuplicateCodeUI.Consolidation
 {
