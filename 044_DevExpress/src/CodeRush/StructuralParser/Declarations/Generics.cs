@@ -26,13 +26,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			SetRange(range);
 		}
 
-		/// <summary>A C++/CLI generic header (generic &lt;class T&gt;) where it stands.</summary>
-		public GenericModifier(TypeParameterCollection typeParameters, SourceRange range)
-			: this(typeParameters)
-		{
-			SetRange(range);
-		}
-
 		public override LanguageElementType ElementType { get { return LanguageElementType.GenericModifier; } }
 
 		/// <summary>The type parameters, in order; adding to or removing from the list changes the modifier.</summary>
