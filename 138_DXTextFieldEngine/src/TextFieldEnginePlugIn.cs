@@ -22,6 +22,9 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Localization;
 using DevExpress.ZenmeRix.Adornments;
 using Rect = DevExpress.ZenmeRix.Platform.Drawing.Rect;
+using RECT = DevExpress.CodeRush.Win32.Structs.RECT;
+using POINT = DevExpress.CodeRush.Win32.Structs.POINT;
+using Timer = System.Windows.Forms.Timer;
 
 namespace DX_TextFieldEngine {
 	public partial class TextFieldEnginePlugIn : StandardPlugIn, ITextFieldEngine, IDXSpaceReservationAgent {

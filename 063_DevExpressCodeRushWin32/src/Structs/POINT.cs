@@ -80,7 +80,7 @@ namespace DevExpress.CodeRush.Win32.Structs {
 			Right += right;
 			Bottom += bottom;
 		}
-		public static explicit operator System.Drawing.Rectangle(RECT rect) {
+		public static implicit operator System.Drawing.Rectangle(RECT rect) {
 			return rect.ToRectangle();
 		}
 		public static explicit operator RECT(System.Drawing.Rectangle rect) {

@@ -5,7 +5,9 @@ namespace DevExpress.CodeRush.Core {
 	/// </summary>
 	public enum ContextResult { Satisfied, NotSatisfied, DoesNotExist,
 		// The context resolver's (105) names for the same answers.
-		Available = Satisfied, Unavailable = NotSatisfied, Unknown = DoesNotExist }
+		Available = Satisfied, Unavailable = NotSatisfied, Unknown = DoesNotExist,
+		// The text field engine's (138) name.
+		Yes = Satisfied }
 	#endregion
 	#region ContextSatisfiedEventHandler Event Arguments
 	/// <summary>

@@ -18,5 +18,8 @@ namespace DevExpress.CodeRush.Core {
     /// </summary>
     LastRow,
     Standard = Normal,
+    // The text field engine's (138) names.
+    Separator = GroupSeparator,
+    GroupEnd = LastRow,
   }
 }

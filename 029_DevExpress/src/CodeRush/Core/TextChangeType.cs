@@ -18,6 +18,10 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>
     /// Indicates text was removed, then replaced.
     /// </summary>
-    Replacement
+    Replacement,
+    // The text field engine's (138) names for deletions of a line, a character or several characters.
+    LineDeletion = Deletion,
+    CharacterDeletion = Deletion,
+    MultipleCharacterDeletion = Deletion
   }
 }

@@ -1,4 +1,6 @@
+using System.Drawing;
 using DevExpress.CodeRush.StructuralParser;
+using DevExpress.ZenmeRix.Adornments;
 
 namespace DevExpress.CodeRush.Core {
 	/// <summary>
@@ -14,6 +16,8 @@ namespace DevExpress.CodeRush.Core {
 		readonly bool _ClearOnFirstActivation;
 		readonly string _IntellisenseProviderName;
 		bool _WasActivated;
+		bool _IsReleased;
+		TextDocumentAdornment _Adornment;
 
 		public TextField(EditPoint start, EditPoint end)
 			: this(start, end, string.Empty, TextFieldType.Normal, false, null) {
@@ -35,12 +39,67 @@ namespace DevExpress.CodeRush.Core {
 		}
 		/// <summary>Frees the field's edit points; the field is not used after this.</summary>
 		public void Release() {
+			_IsReleased = true;
+			RemoveAdornment();
 			_StartPoint.Dispose();
 			_EndPoint.Dispose();
 		}
-		internal bool Contains(SourcePoint point) {
+		public bool Contains(SourcePoint point) {
 			return Start <= point && point <= End;
 		}
+		/// <summary>Enters the field: its text is selected (an empty field takes the caret), and the caret's move makes it the document's active field.</summary>
+		public void Activate() {
+			if (Range.IsPoint)
+				CodeRush.Caret.MoveTo(Start);
+			else
+				CodeRush.Selection.SelectRange(Start, End);
+		}
+		/// <summary>Repaints the field's range, widened by the border drawn around it, in a GDI view.</summary>
+		public void GdiInvalidate(TextView view, int border) {
+			GdiInvalidate(view, Range, border);
+		}
+		/// <summary>Repaints the field, with its border, in every GDI view of its document.</summary>
+		public void GdiInvalidate(int border) {
+			GdiInvalidateViews(Range, border);
+		}
+		/// <summary>Repaints where the field stood before the latest edit, with its border, in every GDI view of its document.</summary>
+		public void GdiInvalidateRecentRange(int border) {
+			GdiInvalidateViews(new SourceRange(RecentStart, RecentEnd), border);
+		}
+		void GdiInvalidateViews(SourceRange range, int border) {
+			TextDocument document = Document;
+			if (document == null)
+				return;
+			foreach (TextView view in document.GetTextViews())
+				GdiInvalidate(view, range, border);
+		}
+		static void GdiInvalidate(TextView view, SourceRange range, int border) {
+			IGdiTextView gdiView = view as IGdiTextView;
+			if (gdiView == null)
+				return;
+			Rectangle bounds = gdiView.GetRectangleFromRange(range);
+			bounds.Inflate(border, border);
+			gdiView.Invalidate(bounds);
+		}
+		/// <summary>Draws the field again through the text field engine's adornment, active or not (views that don't paint with GDI).</summary>
+		internal void UpdateAdornment() {
+			RemoveAdornment();
+			TextDocument document = Document;
+			ITextFieldEngine engine = TextFieldServices.Engine;
+			if (document == null || engine == null || _IsReleased)
+				return;
+			_Adornment = engine.GetDocumentFieldAdornment(_StartPoint, _EndPoint, document.LastActiveField == this);
+			document.AddAdornment(_Adornment);
+		}
+		internal void RemoveAdornment() {
+			if (_Adornment == null)
+				return;
+			TextDocument document = Document;
+			if (document != null)
+				document.RemoveAdornment(_Adornment);
+			_Adornment = null;
+		}
+		public bool IsReleased { get { return _IsReleased; } }
 		public EditPoint StartPoint { get { return _StartPoint; } }
 		public EditPoint EndPoint { get { return _EndPoint; } }
 		public TextDocument Document { get { return _StartPoint.TextDocument; } }

@@ -14,6 +14,9 @@ namespace DevExpress.CodeRush.Core {
 		readonly string _Template;
 		SourcePoint _Start;
 
+		public TextFieldTarget(EditPoint start, EditPoint end)
+			: this(start, end, null) {
+		}
 		public TextFieldTarget(EditPoint start, EditPoint end, string template) {
 			_StartPoint = start;
 			_EndPoint = end;
@@ -36,5 +39,6 @@ namespace DevExpress.CodeRush.Core {
 				CodeRush.Templates.ExpandTemplate(_Template);
 		}
 		public SourcePoint Start { get { return _Start; } }
+		public string Template { get { return _Template; } }
 	}
 }

@@ -7,5 +7,10 @@ namespace DevExpress.CodeRush.Core {
 		Paren = 0x01,
 		Bracket = 0x02,
 		Quote = 0x03,
+		// The text field engine's (138) names.
+		Regular = Normal,
+		Parentheses = Paren,
+		Brackets = Bracket,
+		Quotation = Quote,
 	};
 }

@@ -14,9 +14,18 @@ namespace DevExpress.CodeRush.Core {
 		}
 		public void Remove(TextField field) {
 			_Fields.Remove(field);
+			if (field != null)
+				field.RemoveAdornment();
 		}
 		public void Clear() {
+			foreach (TextField field in _Fields)
+				field.RemoveAdornment();
 			_Fields.Clear();
+		}
+		/// <summary>Draws every field again, the active one as active.</summary>
+		public void UpdateFieldAdornments() {
+			foreach (TextField field in _Fields)
+				field.UpdateAdornment();
 		}
 		/// <summary>The field holding the point; the last added wins where fields nest.</summary>
 		public TextField GetFieldAt(SourcePoint point) {

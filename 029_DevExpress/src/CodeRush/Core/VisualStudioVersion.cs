@@ -27,6 +27,11 @@ namespace DevExpress.CodeRush.Core {
     VS2005 = 3,
 
     /// <summary>
+    /// VS 2005, under its code name.
+    /// </summary>
+    Whidbey = VS2005,
+
+    /// <summary>
     /// Version of VS 2008.
     /// </summary>
     VS2008 = 4,
