@@ -7,8 +7,6 @@ namespace BriteLio
 
 	public enum FilterOption { All, Active, Selected }
 
-	public delegate TagHandleResult HandleTagDelegate(TagArguments ta);
-
 	/// <summary>
 	/// Normal means no docking side.
 	/// </summary>

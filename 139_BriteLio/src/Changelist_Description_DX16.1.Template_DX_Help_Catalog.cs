@@ -5,9 +5,9 @@ using System.Collections;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.DrawUtils;
 using DevExpress.CodeRush.Diagnostics.UserInterface;
 using DevExpress.CodeRush.StructuralParser;
+using XmlNode = System.Xml.XmlNode;
 
 namespace BriteLio
 {

@@ -16,7 +16,6 @@ using EnvDTE;
 using System.Web;
 using DevExpress.CodeRush.Menus;
 using System.Xml.Xsl;
-using DevExpress.CodeRush.VSParsers;
 using DevExpress.CodeRush.Diagnostics.General;
 using Action = DevExpress.CodeRush.Core.Action;
 
