@@ -89,6 +89,8 @@ namespace IdeHost.Tests
 				"DXRegExAliasOptions",
 				"TelraTro",
 				"CR_DuplicateCodeUI",
+				"TeldeLix",
+				"DXTextFieldEngine",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);

@@ -22,6 +22,10 @@ namespace DevExpress.CodeRush.Core {
     // The names the duplicate-code engine counts changed lines by.
     RemoveRange = Deletion,
     InsertRange = Insertion,
-    EditRange = Replacement
+    EditRange = Replacement,
+    // The text field engine's (138) names for deletions of a line, a character or several characters.
+    LineDeletion = Deletion,
+    CharacterDeletion = Deletion,
+    MultipleCharacterDeletion = Deletion
   }
 }
