@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.IO;
+using About = DevExpress.ZenmeRix.Controls.Utils.About;
 
 namespace DX_About {
     /// <summary>

@@ -56,7 +56,7 @@ namespace DX_About
 			// 
 			this.actAbout.ActionName = "About";
 			this.actAbout.ButtonText = "&About...";
-			this.actAbout.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.Help;
+			this.actAbout.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.HelpMenu;
 			this.actAbout.Description = "Brings up the About box";
 			this.actAbout.ImageBackColor = System.Drawing.Color.Empty;
 			this.actAbout.Position = 7;

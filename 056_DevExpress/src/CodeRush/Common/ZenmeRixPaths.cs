@@ -232,13 +232,47 @@ namespace DevExpress.CodeRush.Common
 
 		public string CommunityPlugInsPath
 		{
-			get { return Path.Combine(Path.Combine(UserPath, "Community"), "PlugIns"); }
+			get { return Path.Combine(CommunityPath, "PlugIns"); }
 		}
 
 		public string CommunitySystemPath
 		{
-			get { return Path.Combine(Path.Combine(UserPath, "Community"), "System"); }
+			get { return Path.Combine(CommunityPath, "System"); }
 		}
+
+		/// <summary>
+		/// The community folder (with its PlugIns and System folders): the one the user set, else
+		/// the default one under the user folder.
+		/// </summary>
+		public string CommunityPath
+		{
+			get { return GetCommunityPath() ?? GetDefaultCommunityPath(); }
+		}
+
+		/// <summary>
+		/// The community folder the user set (kept in the registry); null while none is set.
+		/// </summary>
+		public string GetCommunityPath()
+		{
+			return ReadValue("CommunityPath") as string;
+		}
+
+		public string GetDefaultCommunityPath()
+		{
+			return Path.Combine(UserPath, "Community");
+		}
+
+		public void SetCommunityPath(string path)
+		{
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(STR_RegistryRoot))
+				key.SetValue("CommunityPath", path);
+		}
+
+		/// <summary>
+		/// A settings folder that stands in for the user's one while it is set (an embedding sets
+		/// it to the install folder).
+		/// </summary>
+		public string SettingsOverridePath { get; set; }
 
 		/// <summary>
 		/// The community folders of this session: the registry may point them elsewhere.

@@ -38,8 +38,19 @@ namespace DevExpress.CodeRush.Common {
 			ID = id;
 			Name = name;
 		}
+		/// <summary>
+		/// A product of a loaded module: its licence is its licence provider's to grant, which is not
+		/// in this tree, so the product is unlicensed and counts as a trial within its module's dates.
+		/// </summary>
+		public ZenmeRixProduct(ProductModule module) : this(module.ID, module.Name) {
+			IsTrial = true;
+			ExpirationDate = module.ExpirationDate;
+		}
 		public Guid ID { get; private set; }
 		public string Name { get; private set; }
+		public bool IsTrial { get; private set; }
+		public DateTime ExpirationDate { get; private set; }
+		public bool Expires { get { return ExpirationDate != DateTime.MinValue; } }
 	}
 
 	/// <summary>
@@ -227,9 +238,15 @@ namespace DevExpress.CodeRush.Common {
 				products.Add(new ZenmeRixProduct(ProductIds.ZenmeRix, "ZenmeRix"));
 				foreach (ProductModule module in ProductModules)
 					if (IsProductLoaded(module.ID))
-						products.Add(new ZenmeRixProduct(module.ID, module.Name));
+						products.Add(new ZenmeRixProduct(module));
 				return products.ToArray();
 			}
+		}
+		/// <summary>
+		/// The installed products that are evaluated, not licensed.
+		/// </summary>
+		public static ZenmeRixProduct[] TrialProducts {
+			get { return Array.FindAll(Products, product => product.IsTrial); }
 		}
 		/// <summary>
 		/// Whether the assembly carries a strong name (product modules are signed).
