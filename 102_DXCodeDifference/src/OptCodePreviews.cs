@@ -625,7 +625,7 @@ namespace DX_CodeDifference
 				return;
 			// Neither option checked falls back to Highlight.
 			if(rbnAdjustContrast.Checked)
-				CodeEmphasisSettings.Instance.Style = EmphasisStyle.Contrast;
+				CodeEmphasisSettings.Instance.Style = EmphasisStyle.UseContrast;
 			else if(rbnHighlight.Checked)
 				CodeEmphasisSettings.Instance.Style = EmphasisStyle.Highlight;
 			else
@@ -751,7 +751,7 @@ namespace DX_CodeDifference
 			try
 			{
 				rbnHighlight.Checked = CodeEmphasisSettings.Instance.Style == EmphasisStyle.Highlight;
-				rbnAdjustContrast.Checked = CodeEmphasisSettings.Instance.Style == EmphasisStyle.Contrast;
+				rbnAdjustContrast.Checked = CodeEmphasisSettings.Instance.Style == EmphasisStyle.UseContrast;
 				// A style that is neither Highlight nor Contrast still shows as Highlight, so one
 				// emphasis option is always checked. This matches EmphasisChanged.
 				if(!rbnAdjustContrast.Checked && !rbnHighlight.Checked)

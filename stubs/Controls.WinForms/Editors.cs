@@ -479,7 +479,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	}
 
 	/// <summary>A track bar editor over a Windows Forms track bar.</summary>
-	public class TrackBarControl : BaseEdit {
+	public partial class TrackBarControl : BaseEdit {
 		readonly TrackBar trackBar = new TrackBar { Dock = DockStyle.Fill };
 		bool syncing;
 		public TrackBarControl() {

@@ -11,6 +11,10 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		public void BeginInit() { SuspendLayout(); }
 		public void EndInit() { ResumeLayout(); }
 	}
+	partial class TrackBarControl : ISupportInitialize {
+		public void BeginInit() { SuspendLayout(); }
+		public void EndInit() { ResumeLayout(); }
+	}
 }
 
 namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
