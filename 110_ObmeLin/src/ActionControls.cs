@@ -6,6 +6,7 @@ using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using System.Drawing;
+using RowStyle = System.Windows.Forms.RowStyle;
 
 namespace ObmeLin
 {

@@ -19,6 +19,7 @@ using DevExpress.ZenmeRix.Localization;
 using EnvDTE;
 
 using Microsoft.Win32;
+using Process = System.Diagnostics.Process;
 
 namespace ObmeLin
 {
@@ -476,7 +477,7 @@ String.Format("CRC_Finished_{0}_{1}", GetHostVersion(), "16.1.12.0"));
                 return false;
 
             // The conflict window is used only on VS version 12.0 or later.
-            if (!CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.v12_0))
+            if (!CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2013))
                 return false;
 
             return true;

@@ -95,16 +95,16 @@ namespace ObmeLin
 			}
 		}
 		/// <summary>
-		/// Unknown names and null entries both report DependencyDisabled.
+		/// Unknown names and null entries both report Missing.
 		/// </summary>
 		public FeatureState GetFeatureState(string name)
 		{
 			if (!ContainsKey(name))
-				return FeatureState.DependencyDisabled;
+				return FeatureState.Missing;
 			FeatureSettings result = this[name];
 			if (result != null)
 				return result.State;
-			return FeatureState.DependencyDisabled;
+			return FeatureState.Missing;
 		}
 	}
 }

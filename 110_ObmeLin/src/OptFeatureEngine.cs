@@ -203,7 +203,7 @@ namespace ObmeLin
 
             switch (settings.State)
             {
-                case FeatureState.Default:
+                case FeatureState.Enabled:
                     index = 165;
                     break;
                 case FeatureState.Disabled:
@@ -241,7 +241,7 @@ namespace ObmeLin
                 {
                     hasDisabled = true;
                 }
-                else if (fs.State == FeatureState.Default)
+                else if (fs.State == FeatureState.Enabled)
                 {
                     hasDefault = true;
                 }
@@ -321,7 +321,7 @@ namespace ObmeLin
             switch (index)
             {
                 case 1:
-                    return FeatureState.Default;
+                    return FeatureState.Enabled;
                 case 2:
                     return FeatureState.Disabled;
                 default:
@@ -404,9 +404,9 @@ namespace ObmeLin
             // enabled, then disabled.
             if (fs.State == FeatureState.None)
             {
-                fs.State = FeatureState.Default;
+                fs.State = FeatureState.Enabled;
             }
-            else if (fs.State == FeatureState.Default)
+            else if (fs.State == FeatureState.Enabled)
             {
                 fs.State = FeatureState.Disabled;
             }

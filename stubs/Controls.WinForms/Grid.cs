@@ -67,7 +67,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Columns {
 	}
 
 	/// <summary>A column of a grid view: which field of the records it shows, and how.</summary>
-	public class GridColumn : Component {
+	public partial class GridColumn : Component {
 		int visibleIndex = -1;
 		public GridColumn() {
 			OptionsColumn = new OptionsColumn();
@@ -477,7 +477,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 	/// A data grid over the Windows Forms DataGridView. It shows its main view: each visible
 	/// column of the view is a DataGridView column bound to the column's field.
 	/// </summary>
-	public class GridControl : DataGridView, ISupportInitialize {
+	public partial class GridControl : DataGridView, ISupportInitialize {
 		ColumnView mainView;
 		int lastFocusedRow = DevExpress.ZenmeRix.Controls.Data.DataController.InvalidRow;
 		public GridControl() {

@@ -45,8 +45,8 @@ namespace CoreTests {
 		public void OnLoadTheDefaultCommunityFolderIsMadeWithItsPlugInAndSystemFolders() {
 			Core.Start();
 			ZenmeRixPaths paths = ZenmeRixPaths.GetInstance();
+			// The designer's EndInit initializes the plug-in, which waits for the core's load.
 			AboutPlugIn plugIn = new AboutPlugIn();
-			plugIn.InitializePlugIn();
 			try {
 				EventNexus.OnZenmeRixLoaded(new ZenmeRixLoadedEventArgs());
 				Assert.Equal(paths.GetDefaultCommunityPath(), paths.GetCommunityPath());

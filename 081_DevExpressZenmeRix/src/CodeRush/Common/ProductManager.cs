@@ -13,6 +13,10 @@ namespace DevExpress.CodeRush.Common {
 		public static readonly Guid CodeRush = new Guid("c41e8b73-2d96-4f5a-b0c7-7e5d1a3f8264");
 		/// <summary>The engine itself, which is always installed.</summary>
 		public static readonly Guid ZenmeRix = new Guid("0b7e0d8e-3c2a-4f0e-9a51-6d1f2c4b8a10");
+		/// <summary>Whether the id is one of the IDE products (not the engine).</summary>
+		public static bool IsIDEProductID(Guid id) {
+			return id == CodeRush || id == Refactor || id == RefactorForCSharp;
+		}
 	}
 
 	/// <summary>
@@ -37,6 +41,8 @@ namespace DevExpress.CodeRush.Common {
 		public ZenmeRixProduct(Guid id, string name) {
 			ID = id;
 			Name = name;
+			Version = new Version(ZenmeRixProductModule.Major, ZenmeRixProductModule.Minor, ZenmeRixProductModule.Build, ZenmeRixProductModule.Revision);
+			ReadCopyright(typeof(ZenmeRixProduct).Assembly);
 		}
 		/// <summary>
 		/// A product of a loaded module: its licence is its licence provider's to grant, which is not
@@ -45,12 +51,24 @@ namespace DevExpress.CodeRush.Common {
 		public ZenmeRixProduct(ProductModule module) : this(module.ID, module.Name) {
 			IsTrial = true;
 			ExpirationDate = module.ExpirationDate;
+			Version = module.Version;
+			ReadCopyright(module.GetType().Assembly);
+		}
+		/// <summary>The copyright and trademark lines the product's assembly states.</summary>
+		void ReadCopyright(Assembly assembly) {
+			AssemblyCopyrightAttribute copyright = (AssemblyCopyrightAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyCopyrightAttribute));
+			AssemblyTrademarkAttribute trademark = (AssemblyTrademarkAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyTrademarkAttribute));
+			Copyright1 = copyright == null ? string.Empty : copyright.Copyright;
+			Copyright2 = trademark == null ? string.Empty : trademark.Trademark;
 		}
 		public Guid ID { get; private set; }
 		public string Name { get; private set; }
 		public bool IsTrial { get; private set; }
 		public DateTime ExpirationDate { get; private set; }
 		public bool Expires { get { return ExpirationDate != DateTime.MinValue; } }
+		public Version Version { get; private set; }
+		public string Copyright1 { get; private set; }
+		public string Copyright2 { get; private set; }
 	}
 
 	/// <summary>
