@@ -6,6 +6,7 @@ using System.ComponentModel.Design;
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.ZenmeRix.Controls.Data;
+using RowStyle = System.Windows.Forms.RowStyle;
 
 namespace TelraTia
 {

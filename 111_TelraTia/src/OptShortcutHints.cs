@@ -81,7 +81,7 @@ namespace TelraTia
             foreach (string hintName in keys)
                 lstShortcutHints.Items.Add(hintName, CheckState.Checked);
             chkEnabled.Checked = storage.ReadBoolean(REG_Settings, REG_Enabled, true);
-            // The stored integer is cast straight to AnimationSpeed. A value outside Slow, Instant
+            // The stored integer is cast straight to AnimationSpeed. A value outside Normal, None
             // and Fast matches no case below, so the radio buttons keep whatever they already
             // showed.
             AnimationSpeed animationSpeed = (AnimationSpeed)storage.ReadInt32(REG_Settings, REG_Animation, (int)HintSettings.DEFAULT_ShortcutsHintAnimationSpeed);
@@ -121,16 +121,16 @@ namespace TelraTia
         }
 
         /// <summary>
-        /// The captions and the enum names differ: Smooth maps to Slow, and None maps to Instant.
+        /// The captions and the enum names differ: Smooth maps to Normal.
         /// </summary>
         private void SetAnimationSpeedToControls(AnimationSpeed animationSpeed)
         {
             switch (animationSpeed)
             {
-                case AnimationSpeed.Slow:
+                case AnimationSpeed.Normal:
                     this.rbnAnimationSmooth.Checked = true;
                     break;
-                case AnimationSpeed.Instant:
+                case AnimationSpeed.None:
                     this.rbnAnimationNone.Checked = true;
                     break;
                 case AnimationSpeed.Fast:
@@ -140,15 +140,15 @@ namespace TelraTia
         }
 
         /// <summary>
-        /// Smooth is the fallback, so if no radio button is checked, Slow is what gets saved.
+        /// Smooth is the fallback, so if no radio button is checked, Normal is what gets saved.
         /// </summary>
         private AnimationSpeed GetAnimationSpeedFromControls()
 	{
             if (this.rbnAnimationNone.Checked)
-		return AnimationSpeed.Instant;
+		return AnimationSpeed.None;
             if (this.rbnAnimationFast.Checked)
 		return AnimationSpeed.Fast;
-            return AnimationSpeed.Slow;
+            return AnimationSpeed.Normal;
         }
 
         /// <summary>

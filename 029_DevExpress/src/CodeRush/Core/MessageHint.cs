@@ -28,6 +28,10 @@ namespace DevExpress.CodeRush.Core
         /// A hint with the given content, laid out and placed with its top-left corner at the
         /// screen point; it is not shown yet.
         /// </summary>
+        public static MessageHint Create(Point point, string title, string text)
+        {
+            return Create(point, title, text, null);
+        }
         public static MessageHint Create(Point point, string title, string text, string page)
         {
             MessageHint hint = new MessageHint();

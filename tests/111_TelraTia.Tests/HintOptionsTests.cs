@@ -1,0 +1,39 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.ZenmeRix.Controls.XtraEditors;
+using TelraTia;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace CoreTests {
+	public class HintOptionsTests {
+		[Fact]
+		public void ActionHintsPageSetsAndStoresAHintsDisplayLimit() {
+			Core.Start();
+			// The loader registers the option pages of the plug-in assemblies it loads.
+			CodeRush.Options.Register(typeof(OptActionHints));
+			FeatureGroup navigation = new FeatureGroup("Navigation");
+			navigation.Add(new HintStats("Jump to Symbol"));
+			CodeRush.ActionHint.InitializeHintManager();
+			CodeRush.ActionHint.HintManager.Add(navigation);
+			CodeRush.ActionHint.SaveHintManagerSettings();
+
+			using (OptActionHints page = new OptActionHints()) {
+				page.OnPreparePage(string.Empty);
+				HintsTreeList hints = (HintsTreeList)page.Controls.Find("lstActionHints", true)[0];
+				HintsDisplaySettings settings = (HintsDisplaySettings)page.Controls.Find("hsSettings", true)[0];
+				Assert.Equal("Navigation", hints.TreeList.Nodes[0].GetDisplayText(0));
+				hints.TreeList.FocusedNode = hints.TreeList.Nodes[0].Nodes[0];
+				Assert.True(settings.Enabled);
+				((SpinEdit)page.Controls.Find("edtDisplayLimit", true)[0]).Value = 3;
+				((CheckEdit)page.Controls.Find("chkPerSession", true)[0]).Checked = true;
+				bool close = true;
+				page.OnCommitChanges(ref close);
+			}
+			CodeRush.ActionHint.InitializeHintManager();
+			HintStats stats = CodeRush.ActionHint.HintManager.Find("Navigation").Find("Jump to Symbol");
+			Assert.Equal(3, stats.DisplayLimit);
+			Assert.True(stats.PerSessionDisplayLimits);
+			Assert.True(stats.Enabled);
+		}
+	}
+}
