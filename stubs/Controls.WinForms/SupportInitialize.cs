@@ -16,6 +16,10 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		void ISupportInitialize.BeginInit() { BeginUpdate(); }
 		void ISupportInitialize.EndInit() { EndUpdate(); }
 	}
+	partial class TrackBarControl : ISupportInitialize {
+		public void BeginInit() { SuspendLayout(); }
+		public void EndInit() { ResumeLayout(); }
+	}
 }
 
 namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {

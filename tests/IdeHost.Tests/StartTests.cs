@@ -91,6 +91,10 @@ namespace IdeHost.Tests
 				"CR_DuplicateCodeUI",
 				"TeldeLix",
 				"DXTextFieldEngine",
+				"DXAbout",
+				"DXCodeDifference",
+				"ObmeLin",
+				"TelraTia",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);
