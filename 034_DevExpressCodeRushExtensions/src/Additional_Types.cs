@@ -63,7 +63,11 @@ namespace DevExpress.CodeRush.Extensions
 		/// <summary>
 		/// Unknown key
 		/// </summary>
-		Unknown};
+		Unknown,
+		/// <summary>Parenthesis key (the name Intellassist's engine gives it).</summary>
+		Parenthesis = Paren,
+		/// <summary>No key named (the name Intellassist's engine gives it).</summary>
+		Undefined = Unknown};
 
 	/// <summary>
 	/// A delegate raised with the suggestion that was accepted in Intellassist.
@@ -73,7 +77,9 @@ namespace DevExpress.CodeRush.Extensions
 	/// <summary>
 	/// Sort order for Intellassist suggestions: alphabetic or by length.
 	/// </summary>
-	public enum IntellassistOrder { Alpha, Length };
+	public enum IntellassistOrder { Alpha, Length,
+		/// <summary>The names of the older settings, which kept a flag: alphabetical or not (by the providers' length order).</summary>
+		Alphabetical = Alpha, Provider = Length };
 
 	/// <summary>
 	/// A EventHandler that uses <see cref="T:TutorialContentEventArgs">TutorialContentEventArgs</see> as arguement

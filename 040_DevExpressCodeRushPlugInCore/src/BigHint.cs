@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.PlugInCore
 	/// while the view scrolls.
 	/// </summary>
 	[Designer(typeof(BigHintDesigner)), ToolboxItem(true)]
-	public class BigHint : BigHintBase
+	public class BigHint : BigHintBase, ISupportInitialize
 	{
 		MessageHintBase _StuckHint;
 		TextView _StuckView;
@@ -24,6 +24,17 @@ namespace DevExpress.CodeRush.PlugInCore
 		public BigHint(IContainer container)
 		{
 			container.Add(this);
+		}
+
+		/// <summary>
+		/// The designer brackets the hint's properties with these; the hint reads them only when it
+		/// is shown, so it has nothing to do here.
+		/// </summary>
+		void ISupportInitialize.BeginInit()
+		{
+		}
+		void ISupportInitialize.EndInit()
+		{
 		}
 
 		/// <summary>

@@ -11,6 +11,7 @@ using DevExpress.CodeRush.Diagnostics.Intellassist;
 using DevExpress.CodeRush.StructuralParser;
 using CR = DevExpress.CodeRush.Core.CodeRush;
 using System.Runtime.InteropServices;
+using Timer = System.Windows.Forms.Timer;
 using DevExpress.ZenmeRix.Platform;
 using DevExpress.CodeRush.Diagnostics;
 
@@ -1218,7 +1219,7 @@ namespace BelvaVo {
       if (active == null) return;
       if (!CodeRush.Hints.ShortcutsHintIsUp)
         ShowShortcutsHint();
-      POINT pointLess = CodeRush.Caret.ScreenPosition;
+      Point pointLess = CodeRush.Caret.ScreenPosition;
       pointLess.Y += active.LineHeight + UI.Height; // Cursor Height
       // Assuming that 'Y' would never be negative, as "Caret.ScreenPosition" should fix that.
       pointLess.Y += 4; // Fudge factor
@@ -1449,7 +1450,7 @@ namespace BelvaVo {
         result = Convert.ToInt32(indexName);
       } catch {
         result = 0;
-        System.Reflection.FieldInfo[] fields = typeof(DevExpress.CodeRush.StructuralParser.ImageIndex).GetFields();
+        System.Reflection.FieldInfo[] fields = typeof(DevExpress.CodeRush.StructuralParser.ElementImageIndex).GetFields();
         foreach (System.Reflection.FieldInfo info in fields) {
           if (info.Name == indexName) {
             result = (int)info.GetValue(null);

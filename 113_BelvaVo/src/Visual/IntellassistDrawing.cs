@@ -2,12 +2,8 @@ using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Controls.DXPropertyEditors.EditorMetaData;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
-using DevExpress.ZenmeRix.Controls.XtraEditors.Popups;
-using DevExpress.ZenmeRix.Environment.Configuration;
 using DevExpress.ZenmeRix.Platform.Drawing;
-using DevExpress.ZenmeRix.Platform.Variables;
 
 
 namespace BelvaVo.Visual

@@ -3,6 +3,6 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// None is zero and is the value of an unset field.
 	/// </summary>
-	public enum BehaviorIcon { None, Commit, Cancel, Custom }
+	public enum BehaviorIcon { None, Commit, Cancel, Custom, Trigger }
 	#endregion
 }

@@ -6,7 +6,10 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// Unknown is zero and is the value of an unset field.
 	/// </summary>
-	public enum CaretMovedReason { Unknown, MouseClick, TextChange, KeyboardNavigation }
+	public enum CaretMovedReason { Unknown, MouseClick, TextChange, KeyboardNavigation,
+		/// <summary>The caret moved with the text typed (a text change).</summary>
+		CaretByTyping = TextChange,
+		CaretByDocumentNavigation }
 	#endregion
 	#region CaretMovedSource Enumeration
 	/// <summary>

@@ -18,5 +18,10 @@ namespace DevExpress.CodeRush.Core {
     /// </summary>
     LastRow,
     Standard = Normal,
+    /// <summary>
+    /// Rows that the designer marks compact or minimal are drawn as normal rows.
+    /// </summary>
+    Compact = Normal,
+    Minimal = Normal,
   }
 }

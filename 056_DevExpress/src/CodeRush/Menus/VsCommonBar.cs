@@ -18,6 +18,9 @@ namespace DevExpress.CodeRush.Menus {
 		ProjectContext,
 		SolutionContext,
 		DevExpress,
-		ModulesWindowContext
+		ModulesWindowContext,
+		/// <summary>An action usable from any bar: it places no button of its own.</summary>
+		Any,
+		MainToolbar
 	}
 }
