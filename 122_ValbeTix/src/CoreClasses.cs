@@ -18,6 +18,8 @@ namespace ValbeTix {
             get { return _Item; }
         }
     }
+
+    public delegate void ItemSelectedEventHandler(object sender, ItemSelectedEventArgs e);
     #endregion
 
     #region GetSchemeNameForm

@@ -6,11 +6,10 @@ namespace ValbeTix
     using DevExpress.CodeRush.PlugInCore;
     using DevExpress.CodeRush.StructuralParser;
     using DevExpress.ZenmeRix.Controls.Utils;
-    using DevExpress.ZenmeRix.Controls.Utils.Menu;
     using DevExpress.ZenmeRix.Controls.XtraBars;
+    using PopupMenu = DevExpress.ZenmeRix.Controls.XtraBars.PopupMenu;
     using DevExpress.ZenmeRix.Controls.XtraEditors;
     using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
-    using DevExpress.ZenmeRix.Controls.XtraEditors.Drawing;
     using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
     using DevExpress.ZenmeRix.Controls.XtraTreeList;
     using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;

@@ -178,6 +178,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		public int SelectionLength { get { return textBox.SelectionLength; } set { textBox.SelectionLength = value; } }
 		public string SelectedText { get { return textBox.SelectedText; } set { textBox.SelectedText = value; } }
 		public override void SelectAll() { textBox.SelectAll(); }
+		public void Select(int start, int length) { textBox.Select(start, length); }
 		public void DeselectAll() { textBox.DeselectAll(); }
 		public void ScrollToCaret() { textBox.ScrollToCaret(); }
 		public new bool Focus() { return textBox.Focus(); }

@@ -12,7 +12,7 @@ namespace DevExpress.ZenmeRix.Threading {
 
 		protected abstract void Execute();
 
-		internal void Run() {
+		public void Run() {
 			try {
 				Execute();
 			}
