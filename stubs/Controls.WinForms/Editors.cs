@@ -708,7 +708,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	}
 
 	/// <summary>A push button with the suite's appearance.</summary>
-	public class SimpleButton : Button {
+	public partial class SimpleButton : Button {
 		public SimpleButton() {
 			Appearance = StyleHelper.Bind(this);
 			LookAndFeel = new UserLookAndFeel();

@@ -139,6 +139,11 @@ namespace DevExpress.CodeRush.Core
 
         public override string ToString()
         {
+            return GetDisplayName();
+        }
+        /// <summary>The name the setting is shown by; a kind of setting may name itself otherwise.</summary>
+        protected virtual string GetDisplayName()
+        {
             return string.IsNullOrEmpty(_DisplayName) ? _Name : _DisplayName;
         }
 
@@ -186,24 +191,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         public Color Color
         {
-            get
-            {
-                if (_Binding != null && !_Resolving)
-                {
-                    _Resolving = true;
-                    try
-                    {
-                        return _Binding.Color;
-                    }
-                    finally
-                    {
-                        _Resolving = false;
-                    }
-                }
-                if (!_Color.IsEmpty)
-                    return _Color;
-                return DefaultResolvedColor();
-            }
+            get { return GetColor(); }
             set
             {
                 if (_Binding == null && _Color == value)
@@ -212,6 +200,25 @@ namespace DevExpress.CodeRush.Core
                 _Color = value;
                 OnChanged();
             }
+        }
+        /// <summary>The colour the setting shows; a kind of setting may take it from elsewhere.</summary>
+        protected virtual Color GetColor()
+        {
+            if (_Binding != null && !_Resolving)
+            {
+                _Resolving = true;
+                try
+                {
+                    return _Binding.Color;
+                }
+                finally
+                {
+                    _Resolving = false;
+                }
+            }
+            if (!_Color.IsEmpty)
+                return _Color;
+            return DefaultResolvedColor();
         }
 
         Color DefaultResolvedColor()
@@ -242,7 +249,7 @@ namespace DevExpress.CodeRush.Core
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public ColorSetting Binding
         {
-            get { return _Binding; }
+            get { return GetBinding(); }
             set
             {
                 if (_Binding == value)
@@ -272,6 +279,19 @@ namespace DevExpress.CodeRush.Core
                 else
                     Color = Color;
             }
+        }
+
+        /// <summary>The setting whose colour this one follows; a kind of setting may follow none.</summary>
+        protected virtual ColorSetting GetBinding()
+        {
+            return _Binding;
+        }
+
+        /// <summary>What previews the setting on the colour options page: its group's handler gives it; null for none.</summary>
+        [Browsable(false)]
+        public IColorSamplePreviewProvider PreviewProvider
+        {
+            get { return _ParentGroup == null ? null : _ParentGroup.GetPreviewProvider(this); }
         }
 
         [Browsable(false)]

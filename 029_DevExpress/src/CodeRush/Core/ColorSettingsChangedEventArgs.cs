@@ -12,9 +12,16 @@ namespace DevExpress.CodeRush.Core {
 	/// </summary>
 	public class ColorSettingsChangedEventArgs : System.EventArgs {
 		private readonly ColorSettingGroup _Group;
+		private readonly System.Collections.Generic.IEnumerable<ColorSetting> _ChangedItems;
 
 		public ColorSettingsChangedEventArgs(ColorSettingGroup group) {
 			_Group = group;
+			_ChangedItems = group == null ? null : group.ChangedItems;
+		}
+
+		/// <summary>The settings of the group that changed in this notice.</summary>
+		public System.Collections.Generic.IEnumerable<ColorSetting> ChangedItems {
+			get { return _ChangedItems ?? new ColorSetting[0]; }
 		}
 
 		public ColorSettingGroup Group {

@@ -5,6 +5,8 @@ namespace DevExpress.CodeRush.StructuralParser {
   /// </summary>
   public enum IconsSet {
     Color = 0,
-    Metropolis = 1
+    Metropolis = 1,
+    /// <summary>The set used when none is chosen.</summary>
+    Default = Color
   }
 }
