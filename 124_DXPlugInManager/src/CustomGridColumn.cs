@@ -30,7 +30,7 @@ namespace DX_PlugInManager
 
 			int iWidth = 160;
 
-			MessageHint toolTip = MessageHint.Create(location, title, text);
+			MessageHint toolTip = MessageHint.Create(location, title, text, null);
 			toolTip.Width = iWidth;
 			toolTip.FadeIn = true;
 			toolTip.FadeOut = true;

@@ -198,7 +198,7 @@ namespace DX_PlugInManager {
             IPlugInAssembly currentRecord = PluginManagerHelper.GetFocusedRowAssembly(gridView1, _DisplayedCollection);
             // Copying the name is offered only for assemblies of a known type. Path and folder
             // actions need just a focused row.
-            btnPlugInNameToClipboard.Enabled = currentRecord != null && currentRecord.AssemblyType != PlugInAssemblyType.Unknown;
+            btnPlugInNameToClipboard.Enabled = currentRecord != null && currentRecord.AssemblyType != ZenmeRixAssemblyType.None;
             btnCopyFullPath.Enabled = currentRecord != null;
             btnOpenContainingFolder.Enabled = currentRecord != null;
         }
@@ -358,7 +358,7 @@ namespace DX_PlugInManager {
             if(node == null) return false;
             // Only option-page entries with a non-empty name can be navigated to. Group header
             // nodes carry an empty name, so they never enable the button.
-            if(((DemandType)node.GetValue(colCategory)) == DemandType.OptionPage) {
+            if(((DemandType)node.GetValue(colCategory)) == DemandType.OptionsPage) {
                 string s = (string)node.GetValue(colProfileItem);
                 return (string.IsNullOrEmpty(s) == false);
             }
@@ -444,7 +444,7 @@ namespace DX_PlugInManager {
         private void barBtnGoToOptPage_Click(object sender, ItemClickEventArgs e) {
             TreeListNode treeNode = tlProfile.FocusedNode;
             if(treeNode == null) return;
-            if(((DemandType)treeNode.GetValue(colCategory)) == DemandType.OptionPage) {
+            if(((DemandType)treeNode.GetValue(colCategory)) == DemandType.OptionsPage) {
                 string optionsPageName = (string)treeNode.GetValue(colProfileItem);
                 if(string.IsNullOrEmpty(optionsPageName)) return;
                 EventNexus.OnSetNewOptionPage(new SetNewOptionPageEventArgs(optionsPageName));

@@ -90,6 +90,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Columns {
 		public AppearanceObject AppearanceCell { get; private set; }
 		public AppearanceObject AppearanceHeader { get; private set; }
 		public FormatInfo DisplayFormat { get; private set; }
+		public FormatInfo GroupFormat { get; } = new FormatInfo();
+		public Views.Base.ShowButtonModeEnum ShowButtonMode { get; set; }
 		public RepositoryItem ColumnEdit { get; set; }
 		public DevExpress.ZenmeRix.Controls.Data.UnboundColumnType UnboundType { get; set; }
 		public DevExpress.ZenmeRix.Controls.Data.ColumnSortOrder SortOrder { get; set; }

@@ -18,6 +18,11 @@ namespace DevExpress.CodeRush.Common
         string AssemblyDescription { get; }
         string AssemblyVersion { get; }
         LoadAbilityType LoadAbility { get; set; }
+        LoadAbilityType LoadAbilityAfterRestart { get; set; }
+        PlugInLoadType LoadType { get; set; }
+        PlugInState State { get; }
+        EvaluationStatus EvaluationStatus { get; }
+        string Name { get; }
         IDemandableItemTable DemandableItems { get; }
         PlugInLoadResult Load();
     }

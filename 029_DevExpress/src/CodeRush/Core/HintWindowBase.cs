@@ -26,6 +26,7 @@ namespace DevExpress.CodeRush.Core
         private readonly Timer _FadeTimer;
         private bool _Hiding;
         private double _MaximumOpacity = 1.0;
+        private int _FadeInTime = FadeSteps * 30;
 
         public HintWindowBase()
         {
@@ -64,7 +65,10 @@ namespace DevExpress.CodeRush.Core
             Opacity = _FadeIn ? Math.Min(FadeStep, _MaximumOpacity) : _MaximumOpacity;
             base.Show();
             if (_FadeIn)
+            {
+                _FadeTimer.Interval = Math.Max(1, _FadeInTime / FadeSteps);
                 _FadeTimer.Start();
+            }
             _DisplayTimer.Stop();
             if (_DisplayTime > 0)
             {
@@ -93,6 +97,7 @@ namespace DevExpress.CodeRush.Core
             if (_FadeOut && Visible && !IsDisposed)
             {
                 _Hiding = true;
+                _FadeTimer.Interval = 30;
                 _FadeTimer.Start();
                 return;
             }
@@ -161,6 +166,14 @@ namespace DevExpress.CodeRush.Core
         {
             get { return _FadeIn; }
             set { _FadeIn = value; }
+        }
+        /// <summary>
+        /// Milliseconds a fade-in takes.
+        /// </summary>
+        public int FadeInTime
+        {
+            get { return _FadeInTime; }
+            set { _FadeInTime = value; }
         }
         public bool FadeOut
         {

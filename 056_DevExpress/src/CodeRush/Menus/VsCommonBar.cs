@@ -21,8 +21,8 @@ namespace DevExpress.CodeRush.Menus {
 		ModulesWindowContext,
 		/// <summary>An action usable from any bar: it places no button of its own.</summary>
 		Any,
-		MainToolbar,
-		/// <summary>The product's own menu, where the standard commands (such as Options) go.</summary>
-		StandardCommonBarMenu = DevExpress
+		/// <summary>The product's own menu, where its standard commands (such as Options) and tool windows go.</summary>
+		StandardCommonBarMenu = DevExpress,
+		MainToolbar = DevExpress
 	}
 }
