@@ -178,6 +178,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		public int SelectionLength { get { return textBox.SelectionLength; } set { textBox.SelectionLength = value; } }
 		public string SelectedText { get { return textBox.SelectedText; } set { textBox.SelectedText = value; } }
 		public override void SelectAll() { textBox.SelectAll(); }
+		public void Select(int start, int length) { textBox.Select(start, length); }
 		public void DeselectAll() { textBox.DeselectAll(); }
 		public void ScrollToCaret() { textBox.ScrollToCaret(); }
 		public new bool Focus() { return textBox.Focus(); }
@@ -707,7 +708,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	}
 
 	/// <summary>A push button with the suite's appearance.</summary>
-	public class SimpleButton : Button {
+	public partial class SimpleButton : Button {
 		public SimpleButton() {
 			Appearance = StyleHelper.Bind(this);
 			LookAndFeel = new UserLookAndFeel();

@@ -95,6 +95,10 @@ namespace IdeHost.Tests
 				"DXCodeDifference",
 				"ObmeLin",
 				"TelraTia",
+				"BelvaVo",
+				"ValbeTix",
+				"WelbeVik",
+				"DXPlugInManager",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);

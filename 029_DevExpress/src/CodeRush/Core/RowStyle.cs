@@ -21,5 +21,10 @@ namespace DevExpress.CodeRush.Core {
     // The text field engine's (138) names.
     Separator = GroupSeparator,
     GroupEnd = LastRow,
+    /// <summary>
+    /// Rows that the designer marks compact or minimal are drawn as normal rows.
+    /// </summary>
+    Compact = Normal,
+    Minimal = Normal,
   }
 }

@@ -1,21 +1,32 @@
-using DevExpress.CodeRush.Common;
-
 namespace DevExpress.CodeRush.Core {
 	/// <summary>
-	/// A feature that asks the feature engine whether it may run: its name, what it does and the
-	/// options page that sets it up. Controls, when set, replace the engine's own hint controls.
+	/// A feature named by its plug-in, asked about through CodeRush.Feature.CanExecuteFeature
+	/// before the plug-in runs it.
 	/// </summary>
 	public class StandardFeature : IFeature {
-		public StandardFeature(string name, string description, string optionsPage) {
-			Name = name;
-			Description = description;
-			OptionsPage = optionsPage;
-			FeatureProduct = FeatureProduct.Unknown;
+		readonly string _Name;
+		readonly string _Description;
+		readonly string _OptionsPage;
+		readonly FeatureProduct _FeatureProduct;
+		IActionControls _Controls;
+
+		public StandardFeature(string name, string description, string optionsPage)
+			: this(name, description, optionsPage, FeatureProduct.CodeRush) {
 		}
-		public string Name { get; private set; }
-		public string Description { get; private set; }
-		public string OptionsPage { get; private set; }
-		public FeatureProduct FeatureProduct { get; private set; }
-		public IActionControls Controls { get; set; }
+		public StandardFeature(string name, string description, string optionsPage, FeatureProduct product) {
+			_Name = name;
+			_Description = description;
+			_OptionsPage = optionsPage;
+			_FeatureProduct = product;
+		}
+
+		public string Name { get { return _Name; } }
+		public string Description { get { return _Description; } }
+		public string OptionsPage { get { return _OptionsPage; } }
+		public FeatureProduct FeatureProduct { get { return _FeatureProduct; } }
+		public IActionControls Controls {
+			get { return _Controls; }
+			set { _Controls = value; }
+		}
 	}
 }

@@ -18,6 +18,11 @@ namespace DevExpress.CodeRush.Menus {
 		ProjectContext,
 		SolutionContext,
 		DevExpress,
-		ModulesWindowContext
+		ModulesWindowContext,
+		/// <summary>An action usable from any bar: it places no button of its own.</summary>
+		Any,
+		/// <summary>The product's own menu, where its standard commands (such as Options) and tool windows go.</summary>
+		StandardCommonBarMenu = DevExpress,
+		MainToolbar = DevExpress
 	}
 }
