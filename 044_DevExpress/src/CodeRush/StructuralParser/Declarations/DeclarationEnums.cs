@@ -32,7 +32,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		Macro,
 		/// <summary>C++ (Qt): the members after a signals: label.</summary>
 		Signal,
-		DefaultVisibility = Default
+		DefaultVisibility = Default,
+		/// <summary>The same as Friend.</summary>
+		FriendAssembly = Friend,
+		/// <summary>The same as ProtectedFriend.</summary>
+		ProtectedFriendAssembly = ProtectedFriend
 	}
 
 	/// <summary>
