@@ -8,7 +8,7 @@ using EnvDTE;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using DevExpress.CodeRush.Interop.Services;
+using static DevExpress.CodeRush.Interop.Services;
 using DevExpress.ZenmeRix.Win32;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.General;
