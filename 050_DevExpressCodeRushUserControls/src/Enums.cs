@@ -51,7 +51,11 @@ namespace DevExpress.CodeRush.UserControls {
         Project,
         File,
         /// <summary>No scope: nothing is filtered out.</summary>
-        None
+        None,
+        /// <summary>The same as Project: the active project's files.</summary>
+        ProjectFiles = Project,
+        /// <summary>The same as File: the active file.</summary>
+        CurrentFile = File
     }
     public enum EmphasisStyle
     {
@@ -63,6 +67,8 @@ namespace DevExpress.CodeRush.UserControls {
     {
       Normal,
       Mixed,
-      LowContrast
+      LowContrast,
+      /// <summary>The same as Mixed: emphasised from the start position to the finish.</summary>
+      StartToFinish = Mixed
     }
 }

@@ -138,7 +138,18 @@ namespace DevExpress.CodeRush.UserControls {
         Member = 4,
         Reference = 5,
         ReferenceType = 6,
-        Unknown = 7
+        Unknown = 7,
+        /// <summary>A code issue, and the kind of issue that groups them.</summary>
+        Issue = 8,
+        IssueType = 9,
+        /// <summary>A node that shows a named icon and a text.</summary>
+        NamedIconAndText = 10,
+        SourceFile = File,
+        Files = File,
+        Class = Type,
+        ReferenceData = Reference,
+        CodeIssue = Issue,
+        IssueTypes = IssueType
     }
     public class Utils
     {

@@ -5,6 +5,7 @@ namespace CybeNia {
     public enum CheckOption {
         Ignored,
         Mixed,
-        Selected
+        Selected,
+        NotSelected = Ignored
     }
 }

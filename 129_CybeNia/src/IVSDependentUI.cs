@@ -1,5 +1,4 @@
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.VSCore.EnvDTEHelpers;
 using EnvDTE;
 
 namespace CybeNia {

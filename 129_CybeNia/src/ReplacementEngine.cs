@@ -13,9 +13,7 @@ using DevExpress.CodeRush.Extensions;
 using DevExpress.CodeRush.Helpers;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Utility;
 
-using CybeNia.Forms;
 
 namespace CybeNia
 {

@@ -10,6 +10,7 @@ namespace CybeNia {
       Empty = 0,
       Silent = 1,
       Prompt = 2,
-      All = 3
+      All = 3,
+      None = Empty
    }
 }

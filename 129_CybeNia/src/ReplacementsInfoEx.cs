@@ -363,7 +363,7 @@ namespace CybeNia
     /// Gets the ranges List of Replacements.
     /// </summary >
     /// <returns >List of replacements ranges that match specified set of options.</returns >
-    public static IEnumerable<FileSourceRange> GetReplacements( ReplacementsInfo info, ReplacementSet options )
+    public static IEnumerable<FileSourceRange> GetReplacements( this ReplacementsInfo info, ReplacementSet options )
     {
       List<FileSourceRange> list = new List<FileSourceRange>();
       foreach ( FileSourceRange range in info.Replacements )
@@ -388,7 +388,7 @@ namespace CybeNia
     /// <param name="info">The info.</param >
     /// <param name="options">The options.</param >
     /// <returns >List of changes that match specified set of options.</returns >
-    public static FileChangeCollection GetChanges( ReplacementsInfo info, ReplacementSet options )
+    public static FileChangeCollection GetChanges( this ReplacementsInfo info, ReplacementSet options )
     {
       FileChangeCollection result = new FileChangeCollection();
       // A null info or the None option gives an empty collection, never null.

@@ -354,7 +354,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 
 	/// <summary>Text on a bar, such as a status line.</summary>
 	public class BarStaticItem : BarItem {
-		public bool AutoSize { get; set; }
+		public BarStaticItemSize AutoSize { get; set; }
 		public bool AllowRightClickInMenu { get; set; }
 		protected internal override ToolStripItem CreateStripItem(BarItemLink link, bool inMenu) {
 			ToolStripLabel label = new ToolStripLabel();

@@ -211,7 +211,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 	/// the control paints the shown nodes, lets the user expand, focus, check and edit them, and
 	/// raises the events its callers handle.
 	/// </summary>
-	public class TreeList : Control, ISupportInitialize, ISupportLookAndFeel {
+	public class TreeList : Control, ISupportInitialize, ISupportLookAndFeel, DevExpress.ZenmeRix.Controls.Accessibility.IAccessibleGrid {
 		readonly TreeListNodes nodes;
 		readonly System.Windows.Forms.VScrollBar vScrollBar = new System.Windows.Forms.VScrollBar();
 		TreeListViewInfo viewInfo;
@@ -322,6 +322,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 		public int VisibleNodesCount { get { return VisibleNodes.Count; } }
 		public bool IsLockUpdate { get { return lockUpdate > 0; } }
 		public bool VScrollBarVisible { get { return vScrollBar.Visible; } }
+		// The tree shows no horizontal scroll bar.
+		ScrollBarBase DevExpress.ZenmeRix.Controls.Accessibility.IAccessibleGrid.HScroll { get { return null; } }
+		ScrollBarBase DevExpress.ZenmeRix.Controls.Accessibility.IAccessibleGrid.VScroll { get { return vScrollBar.Visible ? new ScrollBarBase(vScrollBar) : null; } }
 		public TreeListViewInfo ViewInfo {
 			get {
 				if(viewInfo == null) viewInfo = CreateViewInfo();

@@ -1,8 +1,15 @@
 namespace DevExpress.CodeRush.Core {
 	#region ConfirmChangesMode Enumeration
 	/// <summary>
-	/// Default is 2; an unset field reads as Silent, not Default.
+	/// Default is 2; an unset field reads as Silent, not Default. Each value has the other names
+	/// its callers use for it: applied at once (Silent), confirmed in the replacement tree first
+	/// (Prompt), or as the feature's setting says (Default).
 	/// </summary>
-	public enum ConfirmChangesMode { Silent, Prompt, Default }
+	public enum ConfirmChangesMode {
+		Silent, Prompt, Default,
+		OFF = Silent, DontConfirm = Silent, Silently = Silent, DontShowCodePreview = Silent, ChangePreview = Silent,
+		ASK = Prompt, ConfirmBeforeApply = Prompt, ShowCodePreview = Prompt, Replace = Prompt,
+		USE_DEFAULT = Default, UseDefault = Default
+	}
 	#endregion
 }

@@ -20,6 +20,7 @@ namespace DevExpress.CodeRush.Core
         private bool _FadeIn;
         private bool _FadeOut;
         private bool _HasBorder;
+        private Color _BorderColor = SystemColors.WindowFrame;
         private int _ShadowSize;
         private bool _HasShadow = true;
         private readonly Timer _DisplayTimer;
@@ -135,7 +136,7 @@ namespace DevExpress.CodeRush.Core
             base.OnPaint(e);
             if (!_HasBorder)
                 return;
-            using (Pen pen = new Pen(SystemColors.WindowFrame))
+            using (Pen pen = new Pen(_BorderColor))
                 e.Graphics.DrawRectangle(pen, 0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
         }
 
@@ -166,6 +167,18 @@ namespace DevExpress.CodeRush.Core
         {
             get { return _FadeOut; }
             set { _FadeOut = value; }
+        }
+        /// <summary>
+        /// The colour of the border drawn while HasBorder is on.
+        /// </summary>
+        public Color BorderColor
+        {
+            get { return _BorderColor; }
+            set
+            {
+                _BorderColor = value;
+                Invalidate();
+            }
         }
         public bool HasBorder
         {

@@ -5,6 +5,12 @@ namespace DevExpress.CodeRush.Core {
   public enum LinkSelection {
     Never,
     Always,
-    Smart
+    Smart,
+    /// <summary>The same as Never: the link is not selected.</summary>
+    None = Never,
+    /// <summary>The same as Always: the whole link is selected.</summary>
+    EntireRange = Always,
+    /// <summary>The same as Smart: the caret's place decides.</summary>
+    FocusCursor = Smart
   }
 }

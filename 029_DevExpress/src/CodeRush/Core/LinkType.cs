@@ -6,6 +6,10 @@ namespace DevExpress.CodeRush.Core{
     Identifier,
     Type,
     Text,
-    Tag
+    Tag,
+    /// <summary>A link that only navigates: its text follows no other.</summary>
+    Navigation,
+    /// <summary>A link whose text follows the others only while the replacement is kept.</summary>
+    Conditional
   }
 }

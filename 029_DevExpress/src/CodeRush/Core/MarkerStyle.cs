@@ -12,6 +12,8 @@ namespace DevExpress.CodeRush.Core{
 		// and one kept with the document that draws nothing
 		Member,
 		Sticky,
-		Document
+		Document,
+		/// <summary>The same as Standard: a marker the user drops.</summary>
+		UserMarker = Standard
 	}
 }

@@ -6,6 +6,14 @@ namespace DevExpress.CodeRush.Core {
     Always,
     Weak,
     Never,
-    Strong
+    Strong,
+    /// <summary>A link that propagates plainly (a multi-link tag without a propagation of its own).</summary>
+    Simple,
+    /// <summary>Links that propagate within their file.</summary>
+    File,
+    /// <summary>Links that propagate across the entire file and are broken when the replacement ends.</summary>
+    EntireFile,
+    /// <summary>The same as Never: the link propagates nothing, and older links in its range are broken.</summary>
+    Off = Never
   }
 }

@@ -4,6 +4,8 @@ namespace DevExpress.CodeRush.Core {
 	/// </summary>
 	public enum ReplacementState {
 		Ignored,
-		Selected
+		Selected,
+		Disabled = Ignored,
+		Enabled = Selected
 	}
 }

@@ -137,6 +137,18 @@ namespace DevExpress.CodeRush.Core
         }
 
         /// <summary>
+        /// Replaces each MultiLink text command («MultiLink(text, propagation, group)») by its text;
+        /// gives a TagText for each, where its text now stands, with the propagation and group as
+        /// its parameters.
+        /// </summary>
+        public System.Collections.ArrayList RemoveMultiLinkTags(ref string text)
+        {
+            string begin = CodeRush.Constants.TextCommandBegin + "MultiLink(";
+            string end = ")" + CodeRush.Constants.TextCommandEnd;
+            return new System.Collections.ArrayList(RemoveTextTags(ref text, begin, end));
+        }
+
+        /// <summary>
         /// Replaces each span from startTag to endTag by the first of the comma-separated values
         /// between them; each entry tells where that text now stands (end exclusive) and holds the
         /// other values as its parameters.

@@ -59,5 +59,22 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			return result;
 		}
+		/// <summary>
+		/// The ranges by file: each file (a SourceFile key) with its ranges, in order.
+		/// </summary>
+		public System.Collections.Hashtable GroupByFile()
+		{
+			System.Collections.Hashtable result = new System.Collections.Hashtable();
+			foreach (FileSourceRange entry in this)
+			{
+				if (entry == null || entry.File == null)
+					continue;
+				FileSourceRangeCollection ranges = result[entry.File] as FileSourceRangeCollection;
+				if (ranges == null)
+					result[entry.File] = ranges = new FileSourceRangeCollection();
+				ranges.Add(entry);
+			}
+			return result;
+		}
 	}
 }

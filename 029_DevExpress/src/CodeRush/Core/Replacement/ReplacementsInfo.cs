@@ -7,8 +7,8 @@ namespace DevExpress.CodeRush.Core.Replacement
     /// <summary>
     /// The changes a feature (a rename, a signature change...) makes across files, grouped by the
     /// place that causes them: each replacement is a file range with the file changes it brings, a
-    /// state (selected, or ignored by the user) and a mode (silent ones are applied without being
-    /// offered for confirmation). Replacements keep the order they were added in; adding changes
+    /// state (selected, or ignored by the user) and a mode (Prompt: offered for confirmation, or
+    /// Silent: applied without being offered). Replacements keep the order they were added in; adding changes
     /// for a range already held adds to its changes. Formatting holds the ranges to format after
     /// the changes are applied.
     /// </summary>
@@ -19,7 +19,7 @@ namespace DevExpress.CodeRush.Core.Replacement
             public readonly FileSourceRange Range;
             public readonly FileChangeCollection Changes = new FileChangeCollection();
             public ReplacementState State = ReplacementState.Selected;
-            public ConfirmChangesMode Mode = ConfirmChangesMode.Default;
+            public ConfirmChangesMode Mode = ConfirmChangesMode.Prompt;
             public Replacement(FileSourceRange range)
             {
                 Range = range;
@@ -233,6 +233,51 @@ namespace DevExpress.CodeRush.Core.Replacement
             EventHandler<ReplacementStateChangedEventArgs> handler = ReplacementStateChanged;
             if (handler != null)
                 handler(this, new ReplacementStateChangedEventArgs(replacement.Range, oldState, state));
+        }
+
+        /// <summary>
+        /// Each replacement with its state, in the order they were added.
+        /// </summary>
+        public IEnumerable<KeyValuePair<FileSourceRange, ReplacementState>> ReplacementStates
+        {
+            get
+            {
+                foreach (Replacement replacement in _Replacements)
+                    yield return new KeyValuePair<FileSourceRange, ReplacementState>(replacement.Range, replacement.State);
+            }
+        }
+
+        /// <summary>
+        /// How many changes in how many files: "1 change in 1 file", "5 changes in 2 files" (the
+        /// files are left out when there are none).
+        /// </summary>
+        public static string GetStatisticMessage(int fileCount, int count)
+        {
+            string message = count == 1 ? "1 change" : count + " changes";
+            if (fileCount == 1)
+                return message + " in 1 file";
+            if (fileCount > 1)
+                return message + " in " + fileCount + " files";
+            return message;
+        }
+
+        /// <summary>
+        /// The statistic message of the replacements offered for confirmation.
+        /// </summary>
+        public string GetPromptStatisticMessage()
+        {
+            List<string> files = new List<string>();
+            int count = 0;
+            foreach (Replacement replacement in _Replacements)
+            {
+                if (replacement.Mode != ConfirmChangesMode.Prompt)
+                    continue;
+                count++;
+                string path = GetPath(replacement.Range);
+                if (path != null && !files.Exists(file => string.Equals(file, path, StringComparison.OrdinalIgnoreCase)))
+                    files.Add(path);
+            }
+            return GetStatisticMessage(files.Count, count);
         }
 
         public IEnumerable<FileSourceRange> Replacements
