@@ -140,7 +140,18 @@ namespace DevExpress.CodeRush.UserControls {
         ReferenceType = 6,
         Unknown = 7,
         // An element under a member: one duplicate of the duplicate-code window.
-        Element = 8
+        Element = 8,
+        /// <summary>A code issue, and the kind of issue that groups them.</summary>
+        Issue = 9,
+        IssueType = 10,
+        /// <summary>A node that shows a named icon and a text.</summary>
+        NamedIconAndText = 11,
+        SourceFile = File,
+        Files = File,
+        Class = Type,
+        ReferenceData = Reference,
+        CodeIssue = Issue,
+        IssueTypes = IssueType
     }
     public class Utils
     {

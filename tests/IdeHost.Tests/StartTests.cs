@@ -99,6 +99,9 @@ namespace IdeHost.Tests
 				"ValbeTix",
 				"WelbeVik",
 				"DXPlugInManager",
+				"CR_IntelliRush",
+				"ZenvoFen",
+				"CybeNia",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);

@@ -14,6 +14,8 @@ namespace DevExpress.CodeRush.Core{
 		Sticky,
 		Document,
 		// a marker that stays until collected (the consolidation's return point)
-		Persistent = Standard
+		Persistent = Standard,
+		/// <summary>The same as Standard: a marker the user drops.</summary>
+		UserMarker = Standard
 	}
 }

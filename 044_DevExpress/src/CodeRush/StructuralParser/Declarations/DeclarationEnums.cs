@@ -34,7 +34,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		Signal,
 		/// <summary>C++/CLI: no visibility written before a type at namespace level.</summary>
 		Undefined,
-		DefaultVisibility = Default
+		DefaultVisibility = Default,
+		/// <summary>The same as Friend.</summary>
+		FriendAssembly = Friend,
+		/// <summary>The same as ProtectedFriend.</summary>
+		ProtectedFriendAssembly = ProtectedFriend
 	}
 
 	/// <summary>
