@@ -364,7 +364,7 @@ namespace DevExpress.CodeRush.PlugInCore
 		{
 			if (_InitialCaretPos == null || null == _InitialCaretPos.TextDocument)
 				return;
-			CodeRushCore.Markers.Drop( _InitialCaretPos.TextDocument, _InitialCaretPos.ToSourcePoint(), MarkerStyle.filledBookmarkWithNumber);
+			CodeRushCore.Markers.Drop( _InitialCaretPos.TextDocument, _InitialCaretPos.ToSourcePoint(), MarkerStyle.Bookmark);
 		}
 
 		private void RestoreInitialCaretPos()
@@ -520,7 +520,7 @@ namespace DevExpress.CodeRush.PlugInCore
 			TextChangeArgs textEditChangeArgs = element.GetTextChangeArgs();
 			if (null == textEditChangeArgs.Document || textEditChangeArgs.Range.IsEmpty)
 				return;
-			CodeRushCore.Markers.Drop(textEditChangeArgs.Document, textEditChangeArgs.Range.Start, MarkerStyle.bookmark );
+			CodeRushCore.Markers.Drop(textEditChangeArgs.Document, textEditChangeArgs.Range.Start, MarkerStyle.Bookmark );
 		}
 
 		private void ExecuteCustomDocChangeElement(IDocChangeElement element)

@@ -15,7 +15,10 @@ namespace DevExpress.CodeRush.PlugInCore
 	{
 		BeforeTarget,
 		AfterTarget,
-		UsePicker
+		UsePicker,
+		// where the extractions put new code: after the caret (the selected code's end, or the caret itself)
+		AfterCaret_SelectedCode,
+		AfterCaret_Cursor
 	}
 
     public enum PickerPosition
@@ -34,7 +37,9 @@ namespace DevExpress.CodeRush.PlugInCore
 	public enum IterationMode
 	{
 		Default,
-		ByRequest
+		ByRequest,
+		/// <summary>Moves through every target in the range, coming round at its ends: the default walk.</summary>
+		Cyclic_Full = Default
 	}
 
 	public enum ControlButton

@@ -5,7 +5,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using Label = System.Windows.Forms.Label;
 
-namespace DevExpress.CodeRush.PlugInCore
+namespace DevExpress.CodeRush.Core
 {
 	/// <summary>
 	/// Asks before a change is applied to files under source control: it lists the files that
@@ -23,7 +23,7 @@ namespace DevExpress.CodeRush.PlugInCore
 			ShowInTaskbar = false;
 			MinimizeBox = false;
 			MaximizeBox = false;
-			ClientSize = new Size(420, 220);
+			ClientSize = new Size(420, 260);
 
 			Label prompt = new Label();
 			prompt.Text = "These files are under source control. Check out the selected files and go on?";
@@ -34,14 +34,35 @@ namespace DevExpress.CodeRush.PlugInCore
 			Button checkOut = new Button();
 			checkOut.Text = "Check Out";
 			checkOut.DialogResult = DialogResult.OK;
-			checkOut.SetBounds(236, 186, 84, 26);
+			checkOut.SetBounds(236, 226, 84, 26);
 			Button cancel = new Button();
 			cancel.Text = "Cancel";
 			cancel.DialogResult = DialogResult.Cancel;
-			cancel.SetBounds(328, 186, 84, 26);
+			cancel.SetBounds(328, 226, 84, 26);
 			Controls.AddRange(new Control[] { prompt, _Files, checkOut, cancel });
 			AcceptButton = checkOut;
 			CancelButton = cancel;
+			_Legend = CreateSCCLegend();
+		}
+
+		private readonly SCCHintLegend _Legend;
+
+		/// <summary>The legend of the check-out states, drawn at the dialog's bottom left.</summary>
+		protected virtual SCCHintLegend CreateSCCLegend()
+		{
+			return new SCCHintLegend();
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			if (_Legend == null)
+				return;
+			_Legend.Layout(e.Graphics);
+			System.Drawing.Drawing2D.GraphicsState state = e.Graphics.Save();
+			e.Graphics.TranslateTransform(8, ClientSize.Height - _Legend.Height - 4);
+			_Legend.Render(e.Graphics);
+			e.Graphics.Restore(state);
 		}
 
 		/// <summary>

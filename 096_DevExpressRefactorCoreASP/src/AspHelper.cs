@@ -1489,7 +1489,7 @@ namespace DevExpress.Refactor.Core.ASP {
 			if(method == null)
 				return string.Empty;
 			method.Visibility = MemberVisibility.Protected;
-			method.MethodType = MethodTypeEnum.Override;
+			method.IsOverride = true;
 			string senderType = CodeRush.Language.GetFullTypeName(PrimitiveType.Object);
 			builder.AddInParam(method, senderType, "sender");
 			string eventArgs = STR_EventArgs;

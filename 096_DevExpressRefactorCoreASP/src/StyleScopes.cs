@@ -7,11 +7,14 @@ namespace DevExpress.Refactor.Core.ASP {
     #region Styling Enums
 
     /// <summary>
-    /// Names whether a style scope is qualified or universal.
+    /// Names whether a style scope is qualified or universal: a style of one kind of element
+    /// (HtmlElement) or a class any element may take (Class).
     /// </summary>
     public enum StyleScopes {
         Qualified,
-        Universal
+        Universal,
+        HtmlElement = Qualified,
+        Class = Universal
     }
 
     #endregion

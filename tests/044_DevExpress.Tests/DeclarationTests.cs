@@ -133,8 +133,8 @@ namespace StructuralParser.Tests
 			Assert.True(indexer.IsIndexed);
 			Assert.False(t.Total.IsIndexed);
 			Assert.Equal("Count(string, params char[])", extension.Signature);
-			Assert.True(extension.IsExtensionMethod);
-			Assert.False(t.Add.IsExtensionMethod);
+			Assert.True(extension.IsExtensionMethod());
+			Assert.False(t.Add.IsExtensionMethod());
 		}
 
 		[Fact]

@@ -10,6 +10,12 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override bool GenerateElement(LanguageElement element)
 		{
+			SnippetCodeStatement statement = element as SnippetCodeStatement;
+			if (statement != null)
+			{
+				GenerateSnippetCodeStatement(statement);
+				return true;
+			}
 			SnippetCodeElement snippet = element as SnippetCodeElement;
 			if (snippet == null)
 				return false;
@@ -18,6 +24,42 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		protected abstract void GenerateSnippetCodeElement(SnippetCodeElement snippet);
+
+		/// <summary>The statement terminator written after a snippet statement that asks for one.</summary>
+		protected virtual string StatementTerminator { get { return string.Empty; } }
+
+		/// <summary>
+		/// A snippet statement: its lines as they are, less the indent they share after the first
+		/// (the writer indents them as deep as the statement stands), then the terminator if it
+		/// asks for one. One that needs a block is written as the language writes a block
+		/// holding it.
+		/// </summary>
+		protected virtual void GenerateSnippetCodeStatement(SnippetCodeStatement statement)
+		{
+			if (statement.NeedsBlock)
+			{
+				Block block = new Block();
+				block.ForceDelimiters = true;
+				block.AddNode(new SnippetCodeStatement(statement.Code, statement.AddTerminator, false));
+				CodeGen.GenerateElement(block);
+				return;
+			}
+			string[] lines = statement.Code.Replace("\r\n", "\n").Split('\n');
+			int sharedIndent = int.MaxValue;
+			for (int i = 1; i < lines.Length; i++)
+				if (lines[i].Trim().Length > 0)
+					sharedIndent = System.Math.Min(sharedIndent, lines[i].Length - lines[i].TrimStart().Length);
+			for (int i = 0; i < lines.Length; i++)
+			{
+				string line = i == 0 ? lines[i].Trim() : (lines[i].Trim().Length == 0 ? string.Empty : lines[i].Substring(sharedIndent).TrimEnd());
+				if (i == lines.Length - 1 && statement.AddTerminator)
+					line += StatementTerminator;
+				if (i == lines.Length - 1 && line.Length == 0 && lines.Length > 1)
+					break;
+				Code.Write(line);
+				Code.WriteLine();
+			}
+		}
 	}
 
 	/// <summary>The C family's snippets: the text as it is, ending its line.</summary>
@@ -33,5 +75,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			Code.Write(snippet.Code);
 			Code.WriteLine();
 		}
+
+		protected override string StatementTerminator { get { return ";"; } }
 	}
 }

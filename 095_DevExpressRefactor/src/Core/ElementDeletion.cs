@@ -18,9 +18,9 @@ namespace DevExpress.Refactor.Core {
 			if (document == null)
 				return SourceRange.Empty;
 
-			// The element must have a next sibling that is a DocumentElement, which
+			// The element must have a next sibling that is a LanguageElement, which
 			// GetDeletionRange ensures by calling this only when NextSibling is not null.
-			SourcePoint nextSiblingStart = (element.NextSibling as DocumentElement).RecoveredRange.Start;
+			SourcePoint nextSiblingStart = (element.NextSibling as LanguageElement).RecoveredRange.Start;
 			// If the next sibling starts on the same line or the next line, the deletion runs up
 			// to it. Otherwise it stops at the first non-blank column of the following line. For
 			// example, with four spaces of indent, the end becomes column 5.

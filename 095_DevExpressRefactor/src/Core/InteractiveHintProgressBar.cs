@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.DiagramObjects;
 
 namespace DevExpress.Refactor.Core {
     using CodeRush = DevExpress.CodeRush.Core.CodeRush;

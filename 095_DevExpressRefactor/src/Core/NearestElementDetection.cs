@@ -316,11 +316,11 @@ namespace DevExpress.Refactor.Core
             AssignmentAnalysisResult lResult = AssignmentAnalysis.Detect(lNodes, referenceName);
             // These results show the variable is assigned before it is read, or is not found at
             // all, so each pass starts fresh and the declaration can go inside the loop.
-            if (lResult == AssignmentAnalysisResult.AssignedAndUsedButNotAlways ||
-                lResult == AssignmentAnalysisResult.AssignedAndUsedAlways ||
-                lResult == AssignmentAnalysisResult.AssignNotPassedWhenUsed ||
-                lResult == AssignmentAnalysisResult.ReferenceNotFound ||
-                lResult == AssignmentAnalysisResult.LoopAssignedButExitsBranch)
+            if (lResult == AssignmentAnalysisResult.PossiblyAssigned ||
+                lResult == AssignmentAnalysisResult.AssignedBeforeReferenced ||
+                lResult == AssignmentAnalysisResult.FirstUseIsAssignment ||
+                lResult == AssignmentAnalysisResult.NotReferencedAndNotAssigned ||
+                lResult == AssignmentAnalysisResult.AssignedOnly)
                 return false;
 
             parentElement = lParentLoop;
@@ -537,11 +537,11 @@ namespace DevExpress.Refactor.Core
         /// <returns>true if reference is assigned, otherwise false.</returns>
         private static bool IsReferenceAssigned(AssignmentAnalysisResult lAnalysisResult)
         {
-            return lAnalysisResult == AssignmentAnalysisResult.AssignedAndUsedAlways ||
-                   lAnalysisResult == AssignmentAnalysisResult.AssignedAndUsedButNotAlways ||
-                   lAnalysisResult == AssignmentAnalysisResult.AssignNotPassedWhenUsed ||
-                   lAnalysisResult == AssignmentAnalysisResult.LoopAssignedButExitsBranch ||
-                   lAnalysisResult == AssignmentAnalysisResult.LoopAssignedButExitsEarlyInsideStatement;
+            return lAnalysisResult == AssignmentAnalysisResult.AssignedBeforeReferenced ||
+                   lAnalysisResult == AssignmentAnalysisResult.PossiblyAssigned ||
+                   lAnalysisResult == AssignmentAnalysisResult.FirstUseIsAssignment ||
+                   lAnalysisResult == AssignmentAnalysisResult.AssignedOnly ||
+                   lAnalysisResult == AssignmentAnalysisResult.AssignedOnly;
         }
 
         /// <summary>
@@ -551,9 +551,9 @@ namespace DevExpress.Refactor.Core
         /// <returns>true if reference is used, otherwise false.</returns>
         private static bool IsReferenceUsed(AssignmentAnalysisResult lAnalysisResult)
         {
-            // Every result other than AssignedButNotUsed counts as a use, including
-            // ReferenceNotFound.
-            return lAnalysisResult != AssignmentAnalysisResult.AssignedButNotUsed;
+            // Every result other than AssignedOnly counts as a use, including
+            // NotReferencedAndNotAssigned.
+            return lAnalysisResult != AssignmentAnalysisResult.AssignedOnly;
         }
 
         /// <summary>

@@ -150,6 +150,14 @@ namespace DevExpress.Refactor.Core {
             LanguageElement next = dippest.NextNode;
             return next == null || !next.IsParentedBy(parent);
         }
+        /// <summary>The nearest loop or member around the element; the file when there is neither.</summary>
+        LanguageElement GetParentLoopOrMethod(LanguageElement element) {
+            for (LanguageElement parent = element == null ? null : element.Parent; parent != null; parent = parent.Parent) {
+                if (parent.IsLoop || parent is Member || parent is SourceFile)
+                    return parent;
+            }
+            return null;
+        }
         LanguageElement GetParentScope(LanguageElement element) {
             LanguageElement loop = GetParentLoopOrMethod(element);
             // A plain source file as the scope means the if is not inside a loop or member, so
@@ -649,10 +657,10 @@ namespace DevExpress.Refactor.Core {
         bool ElementBreaksIteration(FlowBreakElementType flowBreak) {
             // Only break, continue, return and throw count as leaving the if. Any other detected
             // break kind does not.
-            return (flowBreak == FlowBreakElementType.BreakStatement ||
-              flowBreak == FlowBreakElementType.ContinueStatement ||
-              flowBreak == FlowBreakElementType.ReturnStatement ||
-              flowBreak == FlowBreakElementType.ThrowStatement);
+            return (flowBreak == FlowBreakElementType.Break ||
+              flowBreak == FlowBreakElementType.Continue ||
+              flowBreak == FlowBreakElementType.Return ||
+              flowBreak == FlowBreakElementType.Throw);
         }
         public bool ElementHasFlowBreak(LanguageElement element) {
             if (element == null)
@@ -661,7 +669,7 @@ namespace DevExpress.Refactor.Core {
             FlowBreakAnalysisResult detectBreakResult = FlowBreakAnalysis.Detect(element.Nodes, out flowBreak);
             // The break must happen on every path through the if body. A conditional break leaves
             // paths that would fall into the moved else code.
-            bool hasBreak = detectBreakResult == FlowBreakAnalysisResult.UnconditionalBreak;
+            bool hasBreak = detectBreakResult == FlowBreakAnalysisResult.Breaked;
             if (!hasBreak || !ElementBreaksIteration(flowBreak))
                 return false;
             return true;

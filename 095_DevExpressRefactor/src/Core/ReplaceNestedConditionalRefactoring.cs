@@ -6,7 +6,6 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser.VB;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.CodeRush.StructuralParser.Cpp;
 using DevExpress.ZenmeRix;
 using DevExpress.ZenmeRix.TextBuffers;
 
@@ -313,7 +312,7 @@ namespace DevExpress.Refactor.Core {
       // parent, so the appended body still ends somewhere that returns.
       if (!returnRange.IsEmpty) {
         FlowBreakAnalysisResult flowBreakResult = FlowBreakAnalysis.Detect(target.Nodes);
-        bool canBreak = flowBreakResult == FlowBreakAnalysisResult.CanBreak;
+        bool canBreak = flowBreakResult == FlowBreakAnalysisResult.Breaked;
         if (canBreak && breakSt != null && (breakSt.Parent == target.Parent)) {
           textDoc.DeleteText(returnRange);
           int line = returnRange.Start.Line;
@@ -387,7 +386,7 @@ namespace DevExpress.Refactor.Core {
       ea.AddCodePreview(target.Range.Top, guardCode);
 
       FlowBreakAnalysisResult flowBreakResult = FlowBreakAnalysis.Detect(target.Nodes);
-      bool canBreak = (flowBreakResult == FlowBreakAnalysisResult.CanBreak) && (breakSt != null && (breakSt.Parent == target.Parent));
+      bool canBreak = (flowBreakResult == FlowBreakAnalysisResult.Breaked) && (breakSt != null && (breakSt.Parent == target.Parent));
 
       if (!target.BlockStart.IsEmpty)
         ea.AddStrikethrough(target.BlockStart);

@@ -7,7 +7,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 #endregion
 
 

@@ -3,6 +3,7 @@ namespace DevExpress.Refactor.Core {
 	/// Lists the XML literal kinds a variable can be extracted from.
 	/// </summary>
 	public enum XmlLiteralExtractionType {
+		None,
 		XmlNode,
 		XmlAttribute,
 		XmlText

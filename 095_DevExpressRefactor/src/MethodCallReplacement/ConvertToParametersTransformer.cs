@@ -238,6 +238,14 @@ namespace DevExpress.Refactor.MethodCallReplacement {
             }
             return new SourcePoint(topParent.StartLine, topParent.StartOffset);
         }
+        /// <summary>Whether the element stands in a loop of its method or accessor.</summary>
+        static bool ElementInLoopStatement(LanguageElement element) {
+            for (LanguageElement parent = element == null ? null : element.Parent; parent != null && !(parent is Member); parent = parent.Parent) {
+                if (parent.IsLoop)
+                    return true;
+            }
+            return false;
+        }
         public static SourcePoint GetNewDeclarationPoint(LanguageElement element) {
             if (element == null)
                 return SourcePoint.Empty;

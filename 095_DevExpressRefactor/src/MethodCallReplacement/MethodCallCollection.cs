@@ -4,14 +4,12 @@ using System.Collections.Specialized;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.CodeAnalysis.DefinitionAccess;
 
 using DevExpress.CodeRush.Diagnostics;
 
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 
 using Log = DevExpress.CodeRush.Diagnostics.General.Log;
-using SearchOptions = DevExpress.CodeRush.StructuralParser.CodeAnalysis.SearchOptions;
 
 namespace DevExpress.Refactor.MethodCallReplacement
 {

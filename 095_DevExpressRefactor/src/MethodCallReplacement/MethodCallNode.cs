@@ -1,6 +1,5 @@
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using Resources = DevExpress.Refactor.Core.Properties.Resources;
 
 namespace DevExpress.Refactor.MethodCallReplacement {
 	/// <summary>

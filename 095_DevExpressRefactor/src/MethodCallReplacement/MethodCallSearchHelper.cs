@@ -106,7 +106,8 @@ namespace DevExpress.Refactor.MethodCallReplacement
                         }
                     }
                     break;
-                case MethodTypeEnum.Method:
+                case MethodTypeEnum.Void:
+                case MethodTypeEnum.Function:
                 case MethodTypeEnum.Property:
                     {
                         if (NeedMakeTotalSearching(method) && project != null)
@@ -151,7 +152,8 @@ namespace DevExpress.Refactor.MethodCallReplacement
                         result = MethodCallCollection.CreateInstanceFromScope(scope, method, objectCreationSearcher);
                         break;
                     }
-                case MethodTypeEnum.Method:
+                case MethodTypeEnum.Void:
+                case MethodTypeEnum.Function:
                 case MethodTypeEnum.Property:
                 // Events share the ordinary call searcher, so the caller gets a collection rather
                 // than null for an event.

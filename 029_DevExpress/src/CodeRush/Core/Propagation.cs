@@ -6,6 +6,8 @@ namespace DevExpress.CodeRush.Core {
     Always,
     Weak,
     Never,
-    Strong
+    Strong,
+    /// <summary>The links of a multi-file (library-wide) change: they always propagate.</summary>
+    Library = Always
   }
 }

@@ -73,5 +73,11 @@ namespace DevExpress.CodeRush.Core {
     /// The newest version, under the name the stand-alone duplicate-code engine registers its parser with.
     /// </summary>
     Comet = VS2015,
+    /// <summary>
+    /// The same versions under the names the refactorings use.
+    /// </summary>
+    vs2005 = VS2005,
+    vs2010 = VS2010,
+    vs2012 = VS2012,
   }
 }

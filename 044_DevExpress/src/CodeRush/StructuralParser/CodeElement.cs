@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>An element written in code (a declaration, a statement or an expression), as opposed to a file or project.</summary>
 	[Serializable]
-	public abstract class CodeElement : LanguageElement
+	public abstract partial class CodeElement : LanguageElement
 	{
 		/// <summary>
 		/// The XML documentation comment standing just before the element among the comments that

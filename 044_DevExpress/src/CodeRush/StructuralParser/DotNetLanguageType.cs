@@ -15,6 +15,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>Languages no language extension serves.</summary>
 		Pascal,
 		DC,
-		VB = Basic
+		VB = Basic,
+		CS = CSharp
 	}
 }

@@ -5,6 +5,22 @@ namespace DevExpress.CodeRush.Text {
 		public static bool IsNullOrEmpty(string value) {
 			return string.IsNullOrEmpty(value);
 		}
+		/// <summary>The letters and digits the text starts with ("value2:" gives "value2"); empty when it starts with neither.</summary>
+		public static string ExtractStartingWord(string text) {
+			if (string.IsNullOrEmpty(text))
+				return string.Empty;
+			int length = 0;
+			while (length < text.Length && char.IsLetterOrDigit(text[length]))
+				length++;
+			return text.Substring(0, length);
+		}
+		/// <summary>The text with the given part in upper case ("name", 0, 1 gives "Name").</summary>
+		public static string SubstringToUpper(string text, int start, int length) {
+			if (string.IsNullOrEmpty(text) || start < 0 || start >= text.Length)
+				return text;
+			length = System.Math.Min(length, text.Length - start);
+			return text.Substring(0, start) + text.Substring(start, length).ToUpper() + text.Substring(start + length);
+		}
 		/// <summary>The marks around a type name in generated code, which the expansion reads and removes (with the type made simple or full).</summary>
 		public const string TypeStartTag = "««type";
 		public const string TypeEndTag = "type»»";

@@ -773,7 +773,7 @@ namespace DevExpress.CodeRush.Core.Replacement {
       // For extension methods called with a source, or declared directly under a namespace, the
       // index shifts by one for the implicit this parameter. For example, argument 0 in x.Ext(a)
       // maps to parameter 1.
-      if (method.IsExtensionMethod) {
+      if (method.IsExtensionMethod()) {
         IMethodReferenceExpression methodReferenceElement = GetActiveMethodReference(target) as IMethodReferenceExpression;
         if (methodReferenceElement != null) {
           if (methodReferenceElement.Source != null || method.Parent.ElementType == LanguageElementType.Namespace)

@@ -90,6 +90,21 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public class Else : ParentingStatement, IElseStatement
 	{
+		/// <summary>Whether the else is part of a one-line if (If a Then b Else c).</summary>
+		public bool IsOneLine
+		{
+			get
+			{
+				for (LanguageElement previous = PreviousCodeSibling; previous != null; previous = previous.PreviousCodeSibling)
+				{
+					If owner = previous as If;
+					if (owner != null && !(owner is ElseIf))
+						return owner.IsOneLine;
+				}
+				return false;
+			}
+		}
+
 		public Else()
 		{
 		}

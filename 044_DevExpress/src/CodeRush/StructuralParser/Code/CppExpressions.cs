@@ -401,6 +401,21 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override LanguageElementType ElementType { get { return LanguageElementType.AssociativeContainerExpression; } }
 
 		public ExpressionCollection Expressions { get { return _Expressions; } }
+		/// <summary>
+		/// Gives the container the operands' common parent as its own, so that it stands in the
+		/// tree where they do (for resolving and lookups), without being among that parent's nodes.
+		/// </summary>
+		public void AttachToSourceTree()
+		{
+			if (_Expressions.Count == 0)
+				return;
+			SetParent(SourceModelUtils.GetCommonParent(_Expressions[0], _Expressions[_Expressions.Count - 1]));
+		}
+		/// <summary>Takes the container out of the tree again.</summary>
+		public void DetachFromSourceTree()
+		{
+			SetParent(null);
+		}
 		public override SourceRange Range
 		{
 			get

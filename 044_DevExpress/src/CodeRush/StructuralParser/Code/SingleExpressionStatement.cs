@@ -75,9 +75,22 @@ namespace DevExpress.CodeRush.StructuralParser
 		IExpression IThrowStatement.Expression { get { return Expression; } }
 	}
 
+	/// <summary>A yield statement of an iterator: yield return or yield break.</summary>
+	[Serializable]
+	public abstract class Yield : SingleExpressionStatement
+	{
+		protected Yield()
+		{
+		}
+		protected Yield(Expression expression)
+			: base(expression)
+		{
+		}
+	}
+
 	/// <summary>yield return value;</summary>
 	[Serializable]
-	public class YieldReturn : SingleExpressionStatement, IYieldReturnStatement
+	public class YieldReturn : Yield, IYieldReturnStatement
 	{
 		public YieldReturn()
 		{
@@ -94,7 +107,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>yield break;</summary>
 	[Serializable]
-	public class YieldBreak : Statement, IYieldBreakStatement
+	public class YieldBreak : Yield, IYieldBreakStatement
 	{
 		public override LanguageElementType ElementType { get { return LanguageElementType.YieldBreak; } }
 	}

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// generation writes the text as it is.
 	/// </summary>
 	[Serializable]
-	public class SnippetCodeElement : CodeElement
+	public class SnippetCodeElement : CodeElement, ISnippetCodeElement
 	{
 		string _Code;
 

@@ -9,6 +9,9 @@ namespace DevExpress.CodeRush.StructuralParser
 	public class Block : ParentingStatement, IBlockStatement
 	{
 		public override LanguageElementType ElementType { get { return LanguageElementType.Block; } }
+
+		/// <summary>Whether the block is written between its delimiters whatever it holds.</summary>
+		public bool ForceDelimiters { get { return HasDelimitedBlock; } set { HasDelimitedBlock = value; } }
 	}
 
 	/// <summary>try { body }, followed among its parent's nodes by its Catch and Finally sections.</summary>
@@ -380,6 +383,21 @@ namespace DevExpress.CodeRush.StructuralParser
 			MethodCall call = source as MethodCall;
 			_Qualifier = call == null ? null : GetClonedNode(call, call._Qualifier) as Expression;
 			_Arguments = CloneOwnedList(call, call == null ? null : call._Arguments);
+		}
+
+		/// <summary>
+		/// A call of another constructor of the class or of its base (MyBase.New(...),
+		/// Me.New(...) in Visual Basic).
+		/// </summary>
+		public bool IsBaseConstructorCall
+		{
+			get
+			{
+				ReferenceExpressionBase reference = _Qualifier as ReferenceExpressionBase;
+				if (reference == null || !string.Equals(reference.Name, "New", StringComparison.OrdinalIgnoreCase))
+					return false;
+				return reference.Qualifier is BaseReferenceExpression || reference.Qualifier is ThisReferenceExpression;
+			}
 		}
 
 		/// <summary>The type arguments written on what is called; empty where it has none.</summary>

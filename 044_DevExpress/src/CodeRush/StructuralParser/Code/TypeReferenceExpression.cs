@@ -83,6 +83,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (baseType != null)
 				Name = baseType.Name;
 		}
+		/// <summary>A type made of <paramref name="baseType"/>, whose form (TypeReferenceType) is set after.</summary>
+		public TypeReferenceExpression(TypeReferenceExpression baseType)
+			: this(baseType, TypeReferenceType.Normal)
+		{
+		}
 		/// <summary>A pointer, reference, managed handle or nullable form of <paramref name="baseType"/>.</summary>
 		public TypeReferenceExpression(TypeReferenceExpression baseType, TypeReferenceType typeReferenceType)
 			: this()

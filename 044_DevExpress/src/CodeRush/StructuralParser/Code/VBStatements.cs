@@ -50,6 +50,27 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return _ExitKind == ((Exit)other)._ExitKind;
 		}
+
+		/// <summary>Whether the element is the kind of construct this exit leaves (Exit For: a For or For Each).</summary>
+		public bool MatchesExitKind(LanguageElement element)
+		{
+			if (element == null)
+				return false;
+			switch (_ExitKind)
+			{
+				case ExitKind.Do: return element.ElementType == LanguageElementType.Do;
+				case ExitKind.For: return element.ElementType == LanguageElementType.For || element.ElementType == LanguageElementType.ForEach;
+				case ExitKind.While: return element.ElementType == LanguageElementType.While;
+				case ExitKind.Select: return element.ElementType == LanguageElementType.Switch;
+				case ExitKind.Try: return element.ElementType == LanguageElementType.Try || element.ElementType == LanguageElementType.Catch || element.ElementType == LanguageElementType.Finally;
+				case ExitKind.Sub:
+				case ExitKind.Function: return element.ElementType == LanguageElementType.Method;
+				case ExitKind.Property: return element.ElementType == LanguageElementType.Property || element.ElementType == LanguageElementType.Get || element.ElementType == LanguageElementType.Set;
+				case ExitKind.Break: return element.IsLoop || element.ElementType == LanguageElementType.Switch;
+				case ExitKind.Return: return element is Member;
+			}
+			return false;
+		}
 		protected override void CloneDataFrom(BaseElement source, ElementCloneOptions options)
 		{
 			base.CloneDataFrom(source, options);

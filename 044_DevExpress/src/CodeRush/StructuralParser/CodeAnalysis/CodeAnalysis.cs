@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 	/// </summary>
 	public enum ReturnState { None, PossiblyReturned, Returned }
 	[Flags]
-	public enum InitialzeOptions { None, UseLiteralInitializer = 1, UseNullInitializer = 2, ReferenceAsNull = UseNullInitializer }
+	public enum InitialzeOptions { None, UseLiteralInitializer = 1, UseNullInitializer = 2, ReferenceAsNull = UseNullInitializer, /* both kinds of initializer */ Complete = UseLiteralInitializer | UseNullInitializer, /* object creations written with their parentheses (new T()), which they always are */ AddParentheses = 4 }
 	/// <summary>
 	/// CanNotBeDetermined is the fallback when flow analysis cannot decide the order of uses and
 	/// assignments.

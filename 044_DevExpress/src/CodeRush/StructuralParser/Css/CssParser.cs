@@ -244,6 +244,19 @@ namespace DevExpress.CodeRush.StructuralParser.Css
 
 		#region Declarations
 		/// <summary>name: values [!important]; ... between start and end (comments and strings skipped).</summary>
+		/// <summary>
+		/// The declarations of an inline style (a style attribute's value: "color: red; margin: 0"),
+		/// with their ranges where the text stands, from <paramref name="start"/>.
+		/// </summary>
+		public CssPropertyDeclarationCollection ParseDeclarations(string text, SourcePoint start)
+		{
+			_Map = new SourceTextMap(text ?? string.Empty, start.Line, start.Offset);
+			CssPropertyDeclarationCollection result = new CssPropertyDeclarationCollection();
+			foreach (CssPropertyDeclaration property in ReadDeclarations(0, _Map.Text.Length))
+				result.Add(property);
+			return result;
+		}
+
 		List<CssPropertyDeclaration> ReadDeclarations(int start, int end)
 		{
 			List<CssPropertyDeclaration> result = new List<CssPropertyDeclaration>();

@@ -119,6 +119,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsExtern { get { return Get(Modifiers.Extern); } set { Set(Modifiers.Extern, value); } }
 		public bool IsPartial { get { return Get(Modifiers.Partial); } set { Set(Modifiers.Partial, value); } }
 		public virtual bool IsReadOnly { get { return Get(Modifiers.ReadOnly); } set { Set(Modifiers.ReadOnly, value); } }
+		/// <summary>A Visual Basic WriteOnly member.</summary>
+		public virtual bool IsWriteOnly { get { return Get(Modifiers.WriteOnly); } set { Set(Modifiers.WriteOnly, value); } }
 		public bool IsUnsafe { get { return Get(Modifiers.Unsafe); } set { Set(Modifiers.Unsafe, value); } }
 		public virtual bool IsVolatile { get { return Get(Modifiers.Volatile); } set { Set(Modifiers.Volatile, value); } }
 		public virtual bool IsConst { get { return Get(Modifiers.Const); } set { Set(Modifiers.Const, value); } }

@@ -13,7 +13,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A comment; Name holds its text without the comment marks.</summary>
 	[Serializable]
-	public class Comment : SupportElement
+	public partial class Comment : SupportElement
 	{
 		CommentType _CommentType;
 		[NonSerialized]

@@ -32,7 +32,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		Macro,
 		/// <summary>C++ (Qt): the members after a signals: label.</summary>
 		Signal,
-		DefaultVisibility = Default
+		DefaultVisibility = Default,
+		/// <summary>Internal (Friend in Visual Basic).</summary>
+		FriendOrInternal = Internal,
+		/// <summary>Protected internal (Protected Friend in Visual Basic).</summary>
+		FriendProtectedOrInternal = ProtectedInternal
 	}
 
 	/// <summary>
@@ -84,7 +88,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		DestructorMethod = Destructor,
 		/// <summary>Managed Extensions for C++: a method standing for a property (__property) or an event (__event).</summary>
 		Property,
-		Event
+		Event,
+		/// <summary>A method whose body yields its results (an iterator).</summary>
+		Iterator
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>

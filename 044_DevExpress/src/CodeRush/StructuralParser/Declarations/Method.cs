@@ -74,16 +74,32 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		/// <summary>A method has a body unless it is set otherwise (abstract, extern, interface members, partial declarations).</summary>
 		protected override bool HasDelimitedBlockByDefault { get { return true; } }
-		/// <summary>True when the first parameter is the extension's this parameter.</summary>
-		public bool IsExtensionMethod
+		/// <summary>
+		/// The method's declaration without a body (its name, kind, visibility, type, type
+		/// parameters and parameters, copied), as an interface or a header declares it.
+		/// </summary>
+		public MethodPrototype CreateMethodPrototype()
 		{
-			get
-			{
-				for (int i = 0; i < DetailNodeCount; i++)
-					if (DetailNodes[i] is Param)
-						return DetailNodes[i] is ExtensionMethodParam;
-				return false;
-			}
+			MethodPrototype result = new MethodPrototype();
+			result.Name = Name;
+			result.MethodType = MethodType;
+			result.Visibility = Visibility;
+			result.IsStatic = IsStatic;
+			if (MemberTypeReference != null)
+				result.MemberTypeReference = MemberTypeReference.Clone() as TypeReferenceExpression;
+			if (GenericModifier != null)
+				result.SetGenericModifier(GenericModifier.Clone() as GenericModifier);
+			foreach (Param parameter in Parameters)
+				result.AddParameter(parameter.Clone() as Param);
+			return result;
+		}
+		/// <summary>True when the first parameter is the extension's this parameter.</summary>
+		public bool IsExtensionMethod()
+		{
+			for (int i = 0; i < DetailNodeCount; i++)
+				if (DetailNodes[i] is Param)
+					return DetailNodes[i] is ExtensionMethodParam;
+			return false;
 		}
 		#endregion
 
@@ -124,8 +140,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		#region IMethodElement
-		bool IMethodElement.IsExtensionMethod() { return IsExtensionMethod; }
-		bool IMethodElement.IsExtensionMethod(ISourceTreeResolver resolver) { return IsExtensionMethod; }
+		bool IMethodElement.IsExtensionMethod(ISourceTreeResolver resolver) { return IsExtensionMethod(); }
 		ITypeReferenceExpression IHasType.Type { get { return MemberTypeReference; } }
 		ITypeParameterCollection IGenericElement.TypeParameters { get { return TypeParameters; } }
 		IGenericElement IGenericElement.GenericTemplate { get { return null; } }

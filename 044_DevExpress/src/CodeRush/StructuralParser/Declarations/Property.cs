@@ -46,7 +46,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return base.IsReadOnly || (HasGetter && !HasSetter); }
 			set { base.IsReadOnly = value; }
 		}
-		public bool IsWriteOnly { get { return HasSetter && !HasGetter; } }
+		public override bool IsWriteOnly
+		{
+			get { return base.IsWriteOnly || (HasSetter && !HasGetter); }
+			set { base.IsWriteOnly = value; }
+		}
 		/// <summary>An indexer: a property with parameters.</summary>
 		public bool IsIndexed { get { return ParameterList.CountOf(this) > 0; } }
 		public bool IsAutoImplemented { get { return _IsAutoImplemented; } set { _IsAutoImplemented = value; } }
@@ -322,6 +326,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		protected EventAccessor(string name)
 			: base(name)
 		{
+		}
+		/// <summary>The name of the event the accessor belongs to; null outside an event.</summary>
+		public string EventName
+		{
+			get
+			{
+				Event owner = Parent as Event;
+				return owner == null ? null : owner.Name;
+			}
 		}
 
 	}

@@ -152,6 +152,26 @@ namespace DevExpress.CodeRush.StructuralParser
 		public new Variable NextVariable { get { return base.NextVariable as Variable; } }
 		/// <summary>The variable declared before this one in the same declaration, or null.</summary>
 		public new Variable PreviousVariable { get { return base.PreviousVariable as Variable; } }
+		/// <summary>The first and last variables of the declaration list this one is part of (itself when alone).</summary>
+		public new Variable FirstVariable { get { return base.FirstVariable as Variable; } }
+		public Variable LastVariable
+		{
+			get
+			{
+				Variable result = this;
+				while (result.NextVariable != null && result.NextVariable != this)
+					result = result.NextVariable;
+				return result;
+			}
+		}
+		/// <summary>The variables declared together with this one (int a, b, c;), in order.</summary>
+		public System.Collections.ArrayList GetDeclarationList()
+		{
+			System.Collections.ArrayList result = new System.Collections.ArrayList();
+			for (Variable variable = FirstVariable; variable != null && !result.Contains(variable); variable = variable.NextVariable)
+				result.Add(variable);
+			return result;
+		}
 		IExpression IFieldElement.Expression { get { return InitializerExpression; } }
 		IExpression IFieldElement.NameQualifier { get { return NameQualifier; } }
 		/// <summary>The initializer of an initialized variable; null here.</summary>
@@ -176,6 +196,9 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public abstract class InitializedValue : Variable
 	{
+		/// <summary>Initialized in the C++ constructor form, int x(5), with no " = ".</summary>
+		public bool IsShortInitialize { get; set; }
+
 		Expression _Expression;
 
 		protected InitializedValue()
@@ -241,9 +264,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.InitializedVariable; } }
-
-		/// <summary>Initialized in the C++ constructor form, int x(5), with no " = ".</summary>
-		public bool IsShortInitialize { get; set; }
 	}
 
 	/// <summary>A local declared without a type, which its initializer gives (var x = 1; Dim x = 1).</summary>

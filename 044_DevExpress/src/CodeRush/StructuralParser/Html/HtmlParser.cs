@@ -163,6 +163,8 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 				return new HtmlScriptDefinition();
 			if (string.Equals(name, "style", StringComparison.OrdinalIgnoreCase))
 				return new HtmlStyleDefinition();
+			if (string.Equals(name, "asp:ContentPlaceHolder", StringComparison.OrdinalIgnoreCase))
+				return new ContentPlaceHolder(name);
 			if (name.IndexOf(':') > 0 || string.Equals(node.GetAttributeValue("runat", string.Empty), "server", StringComparison.OrdinalIgnoreCase))
 				return new ServerControlElement(name);
 			return new HtmlElement(name);
@@ -295,8 +297,10 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 				nameEnd++;
 			string name = _Map.Substring(nameStart, nameEnd);
 			AspDirective directive;
-			if (string.Equals(name, "Page", StringComparison.OrdinalIgnoreCase) || string.Equals(name, "Control", StringComparison.OrdinalIgnoreCase))
+			if (string.Equals(name, "Page", StringComparison.OrdinalIgnoreCase))
 				directive = new PageDirective();
+			else if (string.Equals(name, "Control", StringComparison.OrdinalIgnoreCase))
+				directive = new ControlDirective();
 			else if (string.Equals(name, "Register", StringComparison.OrdinalIgnoreCase))
 				directive = new RegisterDirective();
 			else if (string.Equals(name, "Master", StringComparison.OrdinalIgnoreCase))

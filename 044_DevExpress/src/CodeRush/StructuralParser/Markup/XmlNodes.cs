@@ -129,6 +129,16 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _ScriptLanguage; }
 			set { _ScriptLanguage = value; }
 		}
+		/// <summary>The CSS declarations of a style attribute's value, with their ranges; null for another attribute.</summary>
+		public CssPropertyDeclarationCollection StyleProperties
+		{
+			get
+			{
+				if (!string.Equals(Name, "style", StringComparison.OrdinalIgnoreCase) || Value == null)
+					return null;
+				return new Css.CssParser().ParseDeclarations(Value, ValueRange.Start);
+			}
+		}
 		/// <summary>The script elements parsed from the value, or null when the value holds none.</summary>
 		public LanguageElementCollection ScriptCode
 		{

@@ -292,7 +292,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normaliz
 			created.SetRange(GetLogicalRange(source));
 			return created;
 		}
-		static RelationalOperator GetOppositeOperator(RelationalOperator op) {
+		internal static RelationalOperator GetOppositeOperator(RelationalOperator op) {
 			switch (op) {
 				case RelationalOperator.Equality: return RelationalOperator.Inequality;
 				case RelationalOperator.Inequality: return RelationalOperator.Equality;
