@@ -365,13 +365,24 @@ namespace DevExpress.CodeRush.StructuralParser
 				return null;
 			}
 		}
+		/// <summary>
+		/// The innermost element at the point, searched from this one: from the nearest of it and
+		/// its parents that holds the point (so a search can start from an element near the point,
+		/// such as the one found last time); null when none holds it.
+		/// </summary>
 		public LanguageElement GetNodeAt(SourcePoint point)
 		{
-			return GetChildAt(point);
+			LanguageElement scope = this;
+			while (scope._Parent != null && !scope.Range.Contains(point))
+				scope = scope._Parent;
+			LanguageElement result = scope.GetChildAt(point);
+			if (result == null && scope.Range.Contains(point))
+				result = scope;
+			return result;
 		}
 		public LanguageElement GetNodeAt(int line, int offset)
 		{
-			return GetChildAt(line, offset);
+			return GetNodeAt(new SourcePoint(line, offset));
 		}
 		static LanguageElement FindInnermostAt(NodeList nodes, SourcePoint point)
 		{
