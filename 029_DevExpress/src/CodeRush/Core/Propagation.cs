@@ -14,6 +14,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>Links that propagate across the entire file and are broken when the replacement ends.</summary>
     EntireFile,
     /// <summary>The same as Never: the link propagates nothing, and older links in its range are broken.</summary>
-    Off = Never
+    Off = Never,
+    /// <summary>The links of a multi-file (library-wide) change: they always propagate.</summary>
+    Library = Always
   }
 }

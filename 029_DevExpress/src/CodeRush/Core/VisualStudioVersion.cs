@@ -82,5 +82,11 @@ namespace DevExpress.CodeRush.Core {
     /// The unknown version, under the name the stand-alone code-issue engine registers its parser with.
     /// </summary>
     Unknowned = Unknown,
+    /// <summary>
+    /// The same versions under the names the refactorings use.
+    /// </summary>
+    vs2005 = VS2005,
+    vs2010 = VS2010,
+    vs2012 = VS2012,
   }
 }

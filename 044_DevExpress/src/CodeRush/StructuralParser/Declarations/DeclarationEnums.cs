@@ -38,7 +38,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The same as Friend.</summary>
 		FriendAssembly = Friend,
 		/// <summary>The same as ProtectedFriend.</summary>
-		ProtectedFriendAssembly = ProtectedFriend
+		ProtectedFriendAssembly = ProtectedFriend,
+		/// <summary>Internal (Friend in Visual Basic).</summary>
+		FriendOrInternal = Internal,
+		/// <summary>Protected internal (Protected Friend in Visual Basic).</summary>
+		FriendProtectedOrInternal = ProtectedInternal
 	}
 
 	/// <summary>
@@ -90,7 +94,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		DestructorMethod = Destructor,
 		/// <summary>Managed Extensions for C++: a method standing for a property (__property) or an event (__event).</summary>
 		Property,
-		Event
+		Event,
+		/// <summary>A method whose body yields its results (an iterator).</summary>
+		Iterator
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>
