@@ -1,5 +1,4 @@
 using DevExpress.CodeAnalysis;
-using DevExpress.CodeAnalysis.VisualStudio;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.VisualStudio.QuickFileNav;
 using DevExpress.CodeRush.VisualStudio.Utils;

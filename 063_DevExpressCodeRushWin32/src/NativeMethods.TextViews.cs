@@ -135,9 +135,9 @@ namespace DevExpress.CodeRush.Win32 {
 		[DllImport("user32.dll", EntryPoint = "GetWindowLongW")]
 		static extern int GetWindowLongCore(IntPtr hWnd, int nIndex);
 		[DllImport("user32.dll", EntryPoint = "GetWindowTextLengthW")]
-		static extern int GetWindowTextLength(IntPtr hWnd);
+		public static extern int GetWindowTextLength(IntPtr hWnd);
 		[DllImport("user32.dll", EntryPoint = "GetWindowTextW", CharSet = CharSet.Unicode)]
-		static extern int GetWindowText(IntPtr hWnd, StringBuilder lpString, int nMaxCount);
+		public static extern int GetWindowText(IntPtr hWnd, StringBuilder lpString, int nMaxCount);
 		[DllImport("user32.dll", EntryPoint = "GetWindowRect")]
 		static extern bool GetWindowRectOf(IntPtr hWnd, out RECT rect);
 		[DllImport("user32.dll", EntryPoint = "SubtractRect")]

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using DevExpress.CodeRush.Foundation.Adornments;
-using DevExpress.CodeRush.Foundation.Events;
 using DevExpress.CodeRush.TextEditor;
 using DevExpress.CodeRush.TextEditor.Events;
 using DevExpress.CodeRush.VisualStudio.TextEditor;

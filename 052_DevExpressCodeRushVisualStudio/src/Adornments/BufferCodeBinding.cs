@@ -5,6 +5,8 @@ using DevExpress.CodeRush.VisualStudio.TextEditor;
 using Microsoft.CodeAnalysis.Text;
 using Microsoft.VisualStudio.Text;
 using System;
+using ITextBuffer = Microsoft.VisualStudio.Text.ITextBuffer;
+using ITrackingSpan = Microsoft.VisualStudio.Text.ITrackingSpan;
 
 namespace DevExpress.CodeRush.VisualStudio.Adornments {
     /// <summary>
@@ -90,7 +92,7 @@ namespace DevExpress.CodeRush.VisualStudio.Adornments {
             // start to end.
             this.span = buffer.CurrentSnapshot.CreateTrackingSpan(virtualSpan.Start.Position.Position,
                                                                   virtualSpan.End.Position.Position - virtualSpan.Start.Position.Position,
-                                                                  trackingMode);
+                                                                  trackingMode.ToSpanTrackingMode());
             InvalidateTextLineSpan();
         }
 

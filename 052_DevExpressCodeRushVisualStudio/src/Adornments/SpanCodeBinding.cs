@@ -40,7 +40,7 @@ namespace DevExpress.CodeRush.VisualStudio.Adornments {
 
                 // Unlike BufferCodeBinding, the stored span is not updated; it is translated from
                 // its original snapshot on every call, using the given tracking mode.
-                VirtualSnapshotSpan vs = virtualSpan.TranslateTo(snapshot, trackingMode);
+                VirtualSnapshotSpan vs = virtualSpan.TranslateTo(snapshot, trackingMode.ToSpanTrackingMode());
                 VirtualSnapshotPoint x1y1 = vs.Start;
                 VirtualSnapshotPoint x2y2 = vs.End;
 

@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using DevExpress.CodeRush.Platform.Composition;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.Foundation.Templates;
-using DevExpress.CodeRush.Foundation.CommandTargets;
 using DevExpress.CodeRush.Foundation.CommandHandler;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.OLE.Interop;

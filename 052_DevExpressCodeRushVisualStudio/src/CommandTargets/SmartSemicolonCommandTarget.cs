@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.Foundation.SmartSemicolon;
-using DevExpress.CodeRush.Foundation.CommandTargets;
 using DevExpress.CodeRush.Foundation.CommandHandler;
 using Microsoft.VisualStudio;
 

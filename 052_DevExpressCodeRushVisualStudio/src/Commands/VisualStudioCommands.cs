@@ -129,7 +129,7 @@ namespace DevExpress.CodeRush.VisualStudio.Commands
 
             // Only an exact zero HRESULT counts as existing, so a success code other than S_OK is
             // reported as false.
-            return nameMapping.MapGUIDIDToName(ref commandGroup, commandID, VSCMDNAMEOPTS.VSCMDNAMEOPTS_NoBindingInfo, out name) == 0;
+            return nameMapping.MapGUIDIDToName(ref commandGroup, commandID, VSCMDNAMEOPTS.CNO_GETENU, out name) == 0;
         }
         public bool CommandExists(string commandGroup, uint commandID)
         {
@@ -326,7 +326,7 @@ namespace DevExpress.CodeRush.VisualStudio.Commands
             Guid commandGroup;
             int commandID;
 
-            commandGroup = command.Guid;
+            commandGroup = new Guid(command.Guid);
             commandID = command.ID;
 
             return GetCommandName(commandGroup, commandID);
@@ -341,7 +341,7 @@ namespace DevExpress.CodeRush.VisualStudio.Commands
                 return string.Empty;
 
             string commandName;
-            if (ErrorHandler.Failed(nameMapping.MapGUIDIDToName(ref commandGroup, commandID, VSCMDNAMEOPTS.VSCMDNAMEOPTS_NoBindingInfo, out commandName)))
+            if (ErrorHandler.Failed(nameMapping.MapGUIDIDToName(ref commandGroup, commandID, VSCMDNAMEOPTS.CNO_GETENU, out commandName)))
                 commandName = string.Empty;
 
             return commandName;

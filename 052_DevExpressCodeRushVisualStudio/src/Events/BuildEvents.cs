@@ -22,6 +22,12 @@ namespace DevExpress.CodeRush.VisualStudio.Events
 			// With no services or no DTE, buildEvents stays null and no source is ever held.
 			if (vsServices != null && vsServices.DTE != null)
 				buildEvents = vsServices.DTE.Events.BuildEvents;
+			if (buildEvents == null)
+				return;
+			buildEvents.OnBuildBegin += BuildEvents_OnBuildBegin;
+			buildEvents.OnBuildDone += BuildEvents_OnBuildDone;
+			buildEvents.OnBuildProjConfigBegin += BuildEvents_OnBuildProjConfigBegin;
+			buildEvents.OnBuildProjConfigDone += BuildEvents_OnBuildProjConfigDone;
 		}
 
 		void BuildEvents_OnBuildBegin(vsBuildScope Scope, vsBuildAction Action)

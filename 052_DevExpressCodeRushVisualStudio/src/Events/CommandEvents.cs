@@ -20,7 +20,10 @@ namespace DevExpress.CodeRush.VisualStudio.Events
 
 			if (vsServices != null && vsServices.DTE != null)
 				commandEvents = vsServices.DTE.Events.CommandEvents[null, 0];
-			
+			if (commandEvents == null)
+				return;
+			commandEvents.BeforeExecute += ehBeforeExecute;
+			commandEvents.AfterExecute += ehAfterExecute;
 		}
 
 		private void ehAfterExecute(string guid, int id, object customIn, object customOut)

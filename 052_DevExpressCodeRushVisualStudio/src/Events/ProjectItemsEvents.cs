@@ -15,12 +15,12 @@ namespace DevExpress.CodeRush.VisualStudio.Events
 		private readonly IVSEvents vsEvents;
 		private readonly IVsServices vsServices;
 		/// <summary>
-		/// Holds the environment's event source object for project items; it is declared here but
-		/// nothing shown assigns it.
+		/// Holds the environment's event source object for project items of one language, named by
+		/// projectItemsEventsName (e.g. "CSharpProjectItemsEvents").
 		/// </summary>
 		private EnvDTE.ProjectItemsEvents projectItemsEvents;
 		/// <summary>
-		/// Stored from the constructor as given; nothing shown reads it back.
+		/// Stored from the constructor as given; the name of the DTE events object to listen to.
 		/// </summary>
 		private string projectItemsEventsName;
 
@@ -34,10 +34,14 @@ namespace DevExpress.CodeRush.VisualStudio.Events
 			// When vsServices is null the DTE is never read, and construction does not fail.
 			if (vsServices != null)
 			{
-				// The DTE value is read into a local and then dropped, so the only lasting effect
-				// is the property read itself.
 				var dte = vsServices.DTE;
+				projectItemsEvents = dte?.Events.GetObject(projectItemsEventsName) as EnvDTE.ProjectItemsEvents;
 			}
+			if (projectItemsEvents == null)
+				return;
+			projectItemsEvents.ItemAdded += ProjectItemsObject_ItemAdded;
+			projectItemsEvents.ItemRemoved += ProjectItemsObject_ItemRemoved;
+			projectItemsEvents.ItemRenamed += ProjectItemsObject_ItemRenamed;
 		}
 
 		/// <summary>

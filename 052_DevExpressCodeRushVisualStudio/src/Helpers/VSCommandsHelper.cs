@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.VisualStudio.Base;
 using EnvDTE;
 using EnvDTE80;
 using Microsoft.VisualStudio.Shell.Interop;

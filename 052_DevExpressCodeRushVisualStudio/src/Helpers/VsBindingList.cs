@@ -36,7 +36,7 @@ namespace DevExpress.CodeRush.VisualStudio.Helpers
             {
                 return false;
             }
-            string strKey = KeyboardUtils.GetName(key.KeyState, key.KeyCode, false, false, false);
+            string strKey = KeyboardUtils.GetName((int)key.KeyState, key.KeyCode, false, false, false);
             return (key.Ctrl == vsKey.Ctrl) && (key.Alt == vsKey.Alt) && (key.Shift == vsKey.Shift) && 
                 (string.Compare(strKey, VsShortcutKeyTranslator.FromVSName(vsKey.Key), true) == 0);
         }

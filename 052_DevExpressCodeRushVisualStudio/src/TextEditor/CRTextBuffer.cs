@@ -1,8 +1,6 @@
-using DevExpress.CodeRush.Foundation.Enums;
 using DevExpress.CodeRush.Foundation.Undo;
 using DevExpress.CodeRush.Platform.Collections;
 using DevExpress.CodeRush.Platform.Diagnostics;
-using DevExpress.CodeRush.Platform.Extensions;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.TextEditor;
 using DevExpress.CodeRush.Win32;
@@ -466,7 +464,7 @@ namespace DevExpress.CodeRush.VisualStudio.TextEditor {
 					return false;
 				ITextBufferUndoManager manager = GetTextBufferUndoManager(textBuffer);
 				var history = manager?.TextBufferUndoHistory;
-				return history != null && !history.State.Equals(Microsoft.VisualStudio.Text.Operations.UndoHistoryState.Idle);
+				return history != null && !history.State.Equals(Microsoft.VisualStudio.Text.Operations.TextUndoHistoryState.Idle);
 			}
 		}
 		public Microsoft.VisualStudio.Text.ITextBuffer VisualStudioTextBuffer { get { return textBuffer; } }

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using DevExpress.CodeRush.TextEditor;
-using DevExpress.CodeRush.Helpers.Text;
 
 namespace DevExpress.CodeRush.VisualStudio.TextEditor
 {
