@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using DevExpress.Utils;
-using DevExpress.XtraEditors;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Common;

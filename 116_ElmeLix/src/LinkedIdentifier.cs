@@ -245,10 +245,10 @@ namespace ElmeLix {
         }
         public bool Contains(SourcePoint point) {
             SourcePoint startPoint = _Start.ToSourcePoint();
-            // UnboundCompareTo is used for both ends, and the ends are inclusive, so a point
+            // CompareTo is used for both ends, and the ends are inclusive, so a point
             // exactly at the start or end counts as inside.
-            if(startPoint.UnboundCompareTo(point) > 0) return false;
-            if(_End.ToSourcePoint().UnboundCompareTo(point) < 0) return false;
+            if(startPoint.CompareTo(point) > 0) return false;
+            if(_End.ToSourcePoint().CompareTo(point) < 0) return false;
             return true;
         }
         /// <summary>
@@ -353,8 +353,8 @@ namespace ElmeLix {
                 // The field lookup is skipped when the document has no text fields, and the link
                 // counts as inside only if one field contains both its start and end.
                 if(TextDocument.TextFieldCount == 0) return false;
-                TextField field = TextDocument.TextFields.GetFieldAt(_Start.ToSourcePoint());
-                return field != null && field.Contains(_End.ToSourcePoint());
+                TextField @field = TextDocument.TextFields.GetFieldAt(_Start.ToSourcePoint());
+                return @field != null && @field.Contains(_End.ToSourcePoint());
             }
         }
 

@@ -297,7 +297,7 @@ namespace ElmeLix
 				SourceRange lidRange = lid.Range;
 				// A lid is broken when the range fully contains it, or, with IncludeBoundaries,
 				// when the two ranges merely intersect.
-				if (range.Contains(lidRange) || (includeBoundaries && range.Intersects(lidRange)))
+				if (range.Contains(lidRange) || (includeBoundaries && range.IntersectsWith(lidRange)))
 					lid.Dispose();
 			}
 		}
@@ -684,7 +684,7 @@ namespace ElmeLix
 			foreach (LinkedIdentifier lid in this)
 			{
 				SourceRange lidRange = lid.Range;
-				if (range.Contains(lidRange) || (includeBoundaries && range.Intersects(lidRange)))
+				if (range.Contains(lidRange) || (includeBoundaries && range.IntersectsWith(lidRange)))
 					foundIdentifiers.Add(lid);
 			}
 			return (ILinkedIdentifier[])(foundIdentifiers.ToArray(typeof(ILinkedIdentifier)));

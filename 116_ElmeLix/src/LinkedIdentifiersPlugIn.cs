@@ -3040,7 +3040,7 @@ namespace ElmeLix {
 			Guid guid = new Guid(command.Guid);
 			uint commandID = (uint)command.ID;
 			string commandName;
-            int retVal = DevExpress.CodeRush.Interop.Services.VsCmdNameMapping.MapGUIDIDToName(ref guid, commandID, DevExpress.CodeRush.Interop.VSIP.VSCMDNAMEOPTS.CNO_DEFAULT, out commandName);
+            int retVal = DevExpress.CodeRush.Interop.Services.VsCmdNameMapping.MapGUIDIDToName(ref guid, commandID, Microsoft.VisualStudio.Shell.Interop.VSCMDNAMEOPTS.CNO_GETENU, out commandName);
             if (!DevExpress.CodeRush.Win32.HRESULT.Succeeded(retVal))
 				return string.Empty;
 			return commandName;

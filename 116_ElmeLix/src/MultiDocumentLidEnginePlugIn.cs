@@ -9,6 +9,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.TextBuffers;
 using EnvDTE;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 
 namespace ElmeLix
 {

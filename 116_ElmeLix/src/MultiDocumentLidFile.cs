@@ -805,7 +805,7 @@ namespace ElmeLix
       {
         SourceRange closedIdentifierRange = closedIdentifier.Range;
         if (range.Contains(closedIdentifierRange)
-          || (findIntersectingRanges && range.Intersects(closedIdentifierRange)))
+          || (findIntersectingRanges && range.IntersectsWith(closedIdentifierRange)))
           infos.Add(closedIdentifier);
       }
 
@@ -839,7 +839,7 @@ namespace ElmeLix
       {
         SourceRange closedRange = _ClosedIdentifierCollection[i].Range;
         if (range.Contains(closedRange)
-          || (allowIntersecting && range.Intersects(closedRange)))
+          || (allowIntersecting && range.IntersectsWith(closedRange)))
         {
           ClosedFileLid lid = _ClosedIdentifierCollection[i];
           _ClosedIdentifierCollection.RemoveAt(i);

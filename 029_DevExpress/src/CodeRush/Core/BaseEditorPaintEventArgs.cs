@@ -93,6 +93,10 @@ namespace DevExpress.CodeRush.Core
 				return Point.Empty;
 			return TextView.GetPoint(line, column);
 		}
+		public Point GetPoint(SourcePoint point)
+		{
+			return GetPoint(point.Line, point.Offset);
+		}
 
 		/// <summary>
 		/// The client point of the given line and column; false when the position is hidden.

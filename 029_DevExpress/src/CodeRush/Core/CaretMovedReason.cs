@@ -9,7 +9,8 @@ namespace DevExpress.CodeRush.Core {
 	public enum CaretMovedReason { Unknown, MouseClick, TextChange, KeyboardNavigation,
 		/// <summary>The caret moved with the text typed (a text change).</summary>
 		CaretByTyping = TextChange,
-		CaretByDocumentNavigation }
+		CaretByDocumentNavigation,
+		Mouse = MouseClick }
 	#endregion
 	#region CaretMovedSource Enumeration
 	/// <summary>

@@ -213,6 +213,13 @@ namespace DevExpress.CodeRush.Core {
 			public void AttachObject(string name, object attachment) {
 				_Objects[name] = attachment;
 			}
+			public bool Contains(string name) {
+				return _Objects.ContainsKey(name);
+			}
+			public object this[string name] {
+				get { return GetObject(name); }
+				set { AttachObject(name, value); }
+			}
 			public object GetObject(string name) {
 				object result;
 				_Objects.TryGetValue(name, out result);

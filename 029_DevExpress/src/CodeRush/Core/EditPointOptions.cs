@@ -9,6 +9,7 @@ namespace DevExpress.CodeRush.Core {
 	public enum EditPointOptions {
 		Default = 0,
 		Pushable = 1,
+		IsPushable = Pushable,
 		Deletable = 2,
 		Anchorable = 4
 	}

@@ -6,6 +6,9 @@ namespace DevExpress.CodeRush.Core{
     Identifier,
     Type,
     Text,
-    Tag
+    Tag,
+    // The names the linked-identifier engine (116) gives the same kinds.
+    Normal = Identifier, General = Identifier, Regular = Identifier,
+    TypeAware = Type
   }
 }

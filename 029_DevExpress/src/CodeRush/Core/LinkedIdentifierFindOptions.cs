@@ -8,5 +8,11 @@ namespace DevExpress.CodeRush.Core {
     /// </summary>
     None = 0,
     IncludeIntersecting = 1,
+    // The names the linked-identifier engine (116) gives the same options.
+    IncludeBoundaries = IncludeIntersecting, IntersectSelection = IncludeIntersecting,
+    /// <summary>Only the links a range wholly contains (no option set).</summary>
+    MustContainEntireLink = None,
+    /// <summary>Leaves out the links of multi-document containers.</summary>
+    IgnoreMultiDocumentLids = 2,
   }
 }

@@ -7,6 +7,10 @@ namespace DevExpress.CodeRush.Core {
     /// None is 0, which makes this the default option.
     /// </summary>
     None=0,
-    AllowsOne=1
+    AllowsOne=1,
+    /// <summary>The list may keep a single link (the linked-identifier engine's name).</summary>
+    CanHaveASingleIdentifier = AllowsOne,
+    /// <summary>The list of a file of a multi-document container, whose links propagate into the others.</summary>
+    Propagating=2
   }
 }

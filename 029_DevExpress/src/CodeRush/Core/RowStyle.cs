@@ -22,6 +22,10 @@ namespace DevExpress.CodeRush.Core {
     /// Rows that the designer marks compact or minimal are drawn as normal rows.
     /// </summary>
     Compact = Normal,
+    /// <summary>
+    /// The last row of a group.
+    /// </summary>
+    EndOfGroup = LastRow,
     Minimal = Normal,
   }
 }

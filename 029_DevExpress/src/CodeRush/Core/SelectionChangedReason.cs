@@ -11,5 +11,6 @@ namespace DevExpress.CodeRush.Core {
 		MouseClick = 0x1,
 		TextChange = 0x2,
     KeyboardNavigation = 0x3,
+		Mouse = MouseClick,
 	}
 }

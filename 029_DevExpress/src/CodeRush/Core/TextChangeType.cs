@@ -18,6 +18,10 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>
     /// Indicates text was removed, then replaced.
     /// </summary>
-    Replacement
+    Replacement,
+    // The names the linked-identifier engine (116) gives the same kinds.
+    Delete = Deletion, DeleteSimple = Deletion,
+    Insert = Insertion, InsertSimple = Insertion,
+    Replace = Replacement, Substitution = Replacement
   }
 }

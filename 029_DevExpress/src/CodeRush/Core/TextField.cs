@@ -38,7 +38,7 @@ namespace DevExpress.CodeRush.Core {
 			_StartPoint.Dispose();
 			_EndPoint.Dispose();
 		}
-		internal bool Contains(SourcePoint point) {
+		public bool Contains(SourcePoint point) {
 			return Start <= point && point <= End;
 		}
 		public EditPoint StartPoint { get { return _StartPoint; } }

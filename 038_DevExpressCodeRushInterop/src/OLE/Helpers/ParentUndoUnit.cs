@@ -24,9 +24,27 @@ namespace DevExpress.CodeRush.Interop.OLE.Helpers
         readonly List<IOleUndoUnit> _Children = new List<IOleUndoUnit>();
         IOleParentUndoUnit _OpenChild;
 
+        public ParentUndoUnit()
+            : this(string.Empty)
+        {
+        }
         public ParentUndoUnit(string description)
         {
             _Description = description ?? string.Empty;
+        }
+
+        /// <summary>Runs before the group's units are undone (or redone).</summary>
+        protected virtual void BeforeDo()
+        {
+        }
+        /// <summary>Runs after the group's units are undone (or redone), also when one of them threw.</summary>
+        protected virtual void AfterDo()
+        {
+        }
+        /// <summary>The group that collects the reverse units: a unit of the same kind.</summary>
+        protected virtual IParentUndoUnit NewInstance(string description)
+        {
+            return new ParentUndoUnit(description);
         }
 
         internal override UndoUnitObject CreateUnitObject()
@@ -53,8 +71,9 @@ namespace DevExpress.CodeRush.Interop.OLE.Helpers
         /// </summary>
         internal override void Do(IOleUndoManager undoManager)
         {
-            ParentUndoUnit reverse = new ParentUndoUnit(_Description);
+            IParentUndoUnit reverse = NewInstance(_Description);
             IOleParentUndoUnit reverseObject = (IOleParentUndoUnit)reverse.UnitObject;
+            BeforeDo();
             if (undoManager != null)
                 undoManager.Open(reverseObject);
             try
@@ -66,6 +85,7 @@ namespace DevExpress.CodeRush.Interop.OLE.Helpers
             {
                 if (undoManager != null)
                     undoManager.Close(reverseObject, 1);
+                AfterDo();
             }
         }
 

@@ -23,6 +23,8 @@ namespace DevExpress.CodeRush.Menus {
 		Any,
 		/// <summary>The product's own menu, where its standard commands (such as Options) and tool windows go.</summary>
 		StandardCommonBarMenu = DevExpress,
-		MainToolbar = DevExpress
+		MainToolbar = DevExpress,
+		/// <summary>The text editor's context menu.</summary>
+		Text = EditorContext
 	}
 }
