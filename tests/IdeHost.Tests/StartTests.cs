@@ -102,6 +102,7 @@ namespace IdeHost.Tests
 				"CR_IntelliRush",
 				"ZenvoFen",
 				"CybeNia",
+				"ElmeLix",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);

@@ -10,6 +10,9 @@ namespace DevExpress.CodeRush.Core{
     /// <summary>A link that only navigates: its text follows no other.</summary>
     Navigation,
     /// <summary>A link whose text follows the others only while the replacement is kept.</summary>
-    Conditional
+    Conditional,
+    // The names the linked-identifier engine (116) gives the same kinds.
+    Normal = Identifier, General = Identifier, Regular = Identifier,
+    TypeAware = Type
   }
 }

@@ -16,6 +16,14 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The same as Never: the link propagates nothing, and older links in its range are broken.</summary>
     Off = Never,
     /// <summary>The links of a multi-file (library-wide) change: they always propagate.</summary>
-    Library = Always
+    Library = Always,
+    // The names the linked-identifier engine (116) gives the same values.
+    /// <summary>A link that sends its text to the others and takes theirs.</summary>
+    None = Always, Normal = Always, Automatic = Always, Default = Always, Text = Always, DestinationOnly = Always,
+    Multifile = Always,
+    /// <summary>A link that takes the others' text only until it is first visited.</summary>
+    NotYetTouched = Weak, All = Weak,
+    /// <summary>A link that neither sends nor takes text: a focused navigation link, a navigation field.</summary>
+    NavLinkFocused = Never, NavField = Never, NavigateOnly = Never
   }
 }

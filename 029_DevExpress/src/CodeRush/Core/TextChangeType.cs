@@ -26,6 +26,10 @@ namespace DevExpress.CodeRush.Core {
     // The text field engine's (138) names for deletions of a line, a character or several characters.
     LineDeletion = Deletion,
     CharacterDeletion = Deletion,
-    MultipleCharacterDeletion = Deletion
+    MultipleCharacterDeletion = Deletion,
+    // The names the linked-identifier engine (116) gives the same kinds.
+    Delete = Deletion, DeleteSimple = Deletion,
+    Insert = Insertion, InsertSimple = Insertion,
+    Replace = Replacement, Substitution = Replacement
   }
 }
