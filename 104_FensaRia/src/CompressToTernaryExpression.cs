@@ -1,6 +1,5 @@
 using System.ComponentModel.Design;
 using System.Collections.Generic;
-using DevExpress.CodeRush.Options;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;

@@ -132,7 +132,7 @@ namespace FensaRia {
 		bool IsValidLogicalOperationExpression(ILogicalOperationExpression expression) {
 			if (expression == null)
 				return false;
-			if (expression.LogicalOperator != LogicalOperator.LogicalAND)
+			if (expression.LogicalOperator != LogicalOperator.ShortCircuitAnd)
 				return false;
 			IExpression leftSide = expression.LeftSide;
 			IExpression rightSide = expression.RightSide;

@@ -4,7 +4,7 @@ namespace FensaRia {
 	/// <summary>
 	/// Base for all availability helpers; IsAvailable returns false unless a subclass overrides it.
 	/// </summary>
-	public class ContentAvailabilityHelperBase {
+	public partial class ContentAvailabilityHelperBase {
 		const string STR_InitializeComponent = "InitializeComponent";
 		internal ContentAvailabilityHelperBase() {
 		}

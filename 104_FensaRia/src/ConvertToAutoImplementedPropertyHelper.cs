@@ -21,7 +21,7 @@ namespace FensaRia {
           return false;
 
         IProjectElement project = element.Project;
-        if (project != null && project.IsWebSite && project.TargetFramework < IDEFramework.Fx40)
+        if (project != null && project.IsWebSite && project.TargetFramework < FrameworkVersion.Framework4_0)
           return false;
       }
       // An override or explicit interface member must keep both accessors, so one that has only a

@@ -6,7 +6,7 @@ namespace FensaRia {
 	/// Offered only for a non-const private instance field or a local whose initializer is a
 	/// string, int or bool literal.
 	/// </summary>
-	public class ConvertToConstantHelper : ContentAvailabilityHelperBase {
+	public partial class ConvertToConstantHelper : ContentAvailabilityHelperBase {
 		public override bool IsAvailable(ScopeResolveResult resolveResult, IElement element) {
 			IBaseVariable variable = element as IBaseVariable;
 			if (variable == null)
@@ -86,7 +86,7 @@ namespace FensaRia {
 				if (forStatement.Initializers.Contains(variable))
 					return false;
 			} else {
-				IForEachStatement foreachStatement = forStatement as IForEachStatement;
+				IForEachStatement foreachStatement = variable.Parent as IForEachStatement;
 				if (foreachStatement != null && foreachStatement.LoopVariable == variable)
 					return false;
 			}

@@ -6,10 +6,8 @@ namespace FensaRia {
 	using DevExpress.CodeRush.PlugInCore;
 	using DevExpress.CodeRush.StructuralParser;
 	using DevExpress.ZenmeRix.Common;
+	using VisualStudioVersion = DevExpress.ZenmeRix.Common.VisualStudioVersion;
 	using DevExpress.ZenmeRix.Parser;
-	using DevExpress.ZenmeRix.Parser.Elements;
-	using DevExpress.ZenmeRix.Parser.Elements.Statements;
-	using DevExpress.CodeRush.StructuralParser.ZenmeRix;
 
 
 
@@ -25,7 +23,7 @@ namespace FensaRia {
 	        IProjectElement project = element.Project;
 	        // Web site projects are compiled with the framework they target, so those below
 	        // version 4 are excluded.
-	        if(project != null && project.IsWebSite && (int)project.TargetFramework < 4)
+	        if(project != null && project.IsWebSite && project.TargetFramework < FrameworkVersion.Framework4_0)
 	            return false;
 	        // A variable in a using initializer list is not offered.
 	        if(IsUsingStatementInitializer(element))

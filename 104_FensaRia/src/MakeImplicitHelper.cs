@@ -394,7 +394,7 @@ namespace FensaRia
                 return false; // Infer is on by default for VB so the refactoring doesn't offer much help - Option Infer Off needed.
 
             ProjectElement projectElement = variable.Project as ProjectElement;
-            if (projectElement != null && projectElement.TargetFramework == FrameworkVersion.Version35)
+            if (projectElement != null && projectElement.TargetFramework == FrameworkVersion.Framework3_5)
             {
                 // Version 3.5 projects carrying this project type GUID are excluded.
                 if (projectElement.ContainsProjectTypeGuid("{68B1623D-7FB9-47D8-8664-7ECEA3297D4F}"))

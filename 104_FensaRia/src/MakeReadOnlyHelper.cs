@@ -4,7 +4,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 
 namespace FensaRia {
-  public class MakeReadOnlyHelper : ContentAvailabilityHelperBase {
+  public partial class MakeReadOnlyHelper : ContentAvailabilityHelperBase {
     /// <summary>
     /// Offered only for a private, writable, plain field that is never assigned or passed by ref or
     /// out, and that has no attributes.

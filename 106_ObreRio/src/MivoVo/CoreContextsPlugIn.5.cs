@@ -7,7 +7,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.VSCore;
-using DevExpress.ZenmeRix.Parser.VisualBasic;
 
 namespace MivoVo
 {

@@ -3,7 +3,6 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Parser;
-using DevExpress.CodeRush.StructuralParser.ElementsBridge;
 using System.ComponentModel;
 using EnvDTE;
 using DevExpress.CodeRush.Extensions;

@@ -187,7 +187,7 @@ namespace MivoVo
 		private void lineCountMetric_GetMetricValue(object sender, DevExpress.CodeRush.Extensions.GetMetricValueEventArgs e)
 		{
 			// The value is the line span of the element's range, blank and comment lines included.
-			e.Value = e.LanguageElement.Range.LineCount.NumLines;
+			e.Value = e.LanguageElement.Range.LineCount;
 		}
 
 		private void cyclomaticComplexityMetric_GetMetricValue(object sender, DevExpress.CodeRush.Extensions.GetMetricValueEventArgs e)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.Core.Parser;
 using EnvDTE;
 using System.IO;
 using DevExpress.ZenmeRix.Parser;

@@ -212,7 +212,7 @@ namespace ObreRio
         void InitializeComponent()
         {
             spField = new SearchProvider();
-            spField.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)spField).BeginInit();
             BeginInit();
             spField.Description = "";
             spField.ProviderName = "Field References Searcher";
@@ -226,7 +226,7 @@ namespace ObreRio
             this.spField.CheckAvailability += spField_CheckAvailability;
             this.spField.SearchReferences += spField_SearchReferences;
 
-            spField.EndInit();
+            ((System.ComponentModel.ISupportInitialize)spField).EndInit();
             EndInit();
         }
         private System.ComponentModel.IContainer components;

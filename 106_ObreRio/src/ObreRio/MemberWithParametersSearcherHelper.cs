@@ -5,7 +5,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.Common.Integration;
 
 namespace ObreRio 
 {

@@ -13,7 +13,6 @@ using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
-using DevExpress.ZenmeRix.Controls.XtraTreeList.Handler;
 using DevExpress.CodeRush.UserControls;
 
 namespace ObreRio {

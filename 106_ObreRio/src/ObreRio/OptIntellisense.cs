@@ -133,7 +133,7 @@ namespace ObreRio
         {
             // Only the first matching binding is shown; with no binding the label's bold
             // placeholder becomes empty.
-            ICommandKeyBinding[] bindings = CodeRush.Key.GetAllBindings(b => b.DisplayCommand == "TemplateExpand");
+            System.Collections.Generic.IEnumerable<ICommandKeyBinding> bindings = CodeRush.Key.GetAllBindings(b => b.DisplayCommand == "TemplateExpand");
             foreach (ICommandKeyBinding binding in bindings)
                 return binding.DisplayShortcut;
             return String.Empty;

@@ -1,7 +1,4 @@
-using DevExpress.CodeIssueProvider;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.DocumentModel;
-using DevExpress.Utils.Text;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,4 @@
-using DevExpress.CodeIssueProvider;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Utils.Text;
 using System;
 using System.Collections.Generic;
 

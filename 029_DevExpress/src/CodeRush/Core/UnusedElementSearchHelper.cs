@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.Core {
 	/// Rules shared by the unused-element issue searchers: which members may be reported unused,
 	/// and which members an interface requires (and so are used through it).
 	/// </summary>
-	public static class UnusedElementSearchHelper {
+	public static partial class UnusedElementSearchHelper {
 		/// <summary>
 		/// A member can be reported unused only when it is private and nothing outside its body can
 		/// require it: not abstract, virtual, override or extern, and implementing no interface member.

@@ -538,8 +538,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 		/// Each newly filtered project adds its files to the progress total.
 		/// </summary>
 		void AddToFilteredFiles(IProjectElement project, FilteredSourceFile[] files) {
-			_ProjectsFilteredFiles.Add(project, files);
-			_TotalCount += files.Length;
+			// A project filtered again (a null proxy rebuilds its files) replaces its files.
+			if (!_ProjectsFilteredFiles.ContainsKey(project))
+				_TotalCount += files.Length;
+			_ProjectsFilteredFiles[project] = files;
 		}
 		void SearchInDiskFiles(IProjectElement project) {
 			FilteredSourceFile[] files = FilterDiskFiles(project);

@@ -7,6 +7,7 @@ namespace ObreRio.Searchers {
     using DevExpress.CodeRush.Core;
     using DevExpress.CodeRush.PlugInCore;
     using DevExpress.CodeRush.StructuralParser;
+    using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 
     public class TypeSearcherPlugIn : StandardPlugIn {
         

@@ -1,7 +1,7 @@
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>An element with an expression it works on (the object a member is called on, an indexed value).</summary>
-	public interface IWithSource
+	public interface IWithSource : IElement
 	{
 		IExpression Source { get; }
 	}
@@ -61,6 +61,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool IsCharLiteral { get; }
 		bool IsVerbatimString { get; }
 		bool IsInterpolatedString { get; }
+		bool IsBooleanLiteral { get; }
 	}
 
 	public interface IOperatorExpression : IExpression

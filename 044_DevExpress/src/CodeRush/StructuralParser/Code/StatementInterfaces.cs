@@ -158,6 +158,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>Initialized by an object creation (Dim x As New T()).</summary>
 		bool IsObjectCreationInit { get; }
 		bool IsFixedSizeBuffer { get; }
+		/// <summary>True for a C++ bit field (int flags : 3).</summary>
+		bool IsBitField { get; }
+		bool IsVolatile { get; }
 		bool HasIterationExpression { get; }
 		/// <summary>The collection a query range variable walks (from x in items), or null.</summary>
 		IExpression IterationExpression { get; }

@@ -18,6 +18,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.BitFieldVariable; } }
+		public override bool IsBitField { get { return true; } }
 
 		/// <summary>The number of bits (3 in int flags : 3), or null.</summary>
 		public Expression BitFieldSize
@@ -72,6 +73,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.BitFieldConst; } }
+		public override bool IsBitField { get { return true; } }
 
 		/// <summary>The number of bits, or null.</summary>
 		public Expression BitFieldSize

@@ -11,6 +11,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>True for an operator or conversion declared in a class.</summary>
 		bool IsClassOperator { get; }
 		bool IsAsynchronous { get; }
+		/// <summary>True for a C++ member function declared const.</summary>
+		bool IsMemberFunctionConst { get; }
+		/// <summary>True for a web service method (marked WebMethod).</summary>
+		bool IsWebMethod { get; }
 		/// <summary>True when the method has a body in braces (or Sub ... End Sub), false for abstract and extern methods.</summary>
 		bool HasDelimitedBlock { get; }
 		/// <summary>The events of a Visual Basic Handles clause (Handles Button1.Click), in order.</summary>
@@ -80,6 +84,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>True for a fixed size buffer (fixed int Items[10]).</summary>
 		bool IsFixedSizeBuffer { get; }
 		new IExpression NameQualifier { get; }
+		/// <summary>True for a C++ bit field (int flags : 3).</summary>
+		bool IsBitField { get; }
+		/// <summary>True for a Visual Basic WithEvents field.</summary>
+		bool IsWithEvents { get; }
 	}
 
 	/// <summary>An item of an enumeration.</summary>

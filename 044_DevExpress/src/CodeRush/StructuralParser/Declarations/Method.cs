@@ -63,6 +63,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsExplicitCast { get { return _IsExplicitCast; } set { _IsExplicitCast = value; } }
 		/// <summary>True for a C++ member function declared const (int Get() const).</summary>
 		public bool IsMemberFunctionConst { get { return _IsMemberFunctionConst; } set { _IsMemberFunctionConst = value; } }
+		public bool IsWebMethod { get { return SourceModelUtils.IsWebMethod(this); } }
 		/// <summary>The library of a Visual Basic Declare statement (Lib "user32"), or null.</summary>
 		public string Lib { get { return _Lib; } set { _Lib = value; } }
 		/// <summary>The entry point's name in that library (Alias "MessageBoxA"), or null.</summary>

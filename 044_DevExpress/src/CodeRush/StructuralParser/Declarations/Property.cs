@@ -147,6 +147,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool IMethodElement.IsExtensionMethod(ISourceTreeResolver resolver) { return false; }
 		bool IMethodElement.IsClassOperator { get { return false; } }
 		bool IMethodElement.IsAsynchronous { get { return false; } }
+		bool IMethodElement.IsMemberFunctionConst { get { return false; } }
+		bool IMethodElement.IsWebMethod { get { return false; } }
 		bool IMethodElement.IsImplicitCast { get { return false; } }
 		bool IMethodElement.IsExplicitCast { get { return false; } }
 		bool IMethodElement.IsInitializeComponent() { return false; }

@@ -138,6 +138,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		public Variable()
 		{
 		}
+		public virtual bool IsBitField { get { return false; } }
 		public Variable(string name)
 			: base(name)
 		{

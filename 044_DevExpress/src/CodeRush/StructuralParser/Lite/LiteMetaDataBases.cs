@@ -730,6 +730,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsExplicitCast { get { return _IsExplicitCast; } }
 		/// <summary>Metadata does not say whether a method is async.</summary>
 		public bool IsAsynchronous { get { return false; } }
+		public bool IsMemberFunctionConst { get { return false; } }
+		public bool IsWebMethod { get { return SourceModelUtils.IsWebMethod(this); } }
 		/// <summary>Metadata holds no Handles clause.</summary>
 		public IExpressionCollection HandlesExpressions { get { return EmptyLiteElements.EmptyIExpressionCollection; } }
 		public IExpressionCollection ImplementsExpressions { get { return Implements; } }

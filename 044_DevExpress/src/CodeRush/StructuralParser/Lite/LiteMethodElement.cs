@@ -267,6 +267,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _IsMemberFunctionConst; }
 			set { _IsMemberFunctionConst = value; }
 		}
+		public bool IsWebMethod
+		{
+			get { return SourceModelUtils.IsWebMethod(this); }
+		}
 		public bool IsClassOperator
 		{
 			get { return _IsClassOperator; }

@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// files and projects that hold them): what kind of file an element lives in, names, namespaces,
 	/// type references, enumerations and selections of nodes.
 	/// </summary>
-	public static class SourceModelUtils
+	public static partial class SourceModelUtils
 	{
 		const string STR_XamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml";
 		const string STR_Xmlns = "xmlns";
