@@ -103,6 +103,8 @@ namespace IdeHost.Tests
 				"ZenvoFen",
 				"CybeNia",
 				"ElmeLix",
+				"FensaRia",
+				"ObreRio",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);

@@ -1,0 +1,45 @@
+using System.Linq;
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
+using FensaRia;
+using UnitTestPlugIns.Tests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace CoreTests {
+	public class ContentEngineTests {
+		const string Code = @"
+class Account {
+	private int _Fee;
+	public void Charge(bool vip) {
+		if (vip) _Fee = 1; else _Fee = 5;
+		if (vip) _Fee = 1; else _Fee += 5;
+		if (vip) _Fee = 1;
+		if (vip) { _Fee = 1; _Fee = 2; } else _Fee = 5;
+	}
+}";
+
+		[Fact]
+		public void TernaryIsOfferedForAnIfWhoseBranchesAssignAlike() {
+			Core.Start();
+			using (ParsedProject parsed = new ParsedProject(Code)) {
+				IIfStatement[] ifs = parsed.File.GetElementEnumerator(new ElementTypeFilter(LanguageElementType.If)).Cast<IIfStatement>().ToArray();
+				// The designer's EndInit initializes the plug-in, which registers it as the core's content engine.
+				ContentEnginePlugIn engine = new ContentEnginePlugIn();
+				try {
+					ContentServices content = CodeRush.Content;
+					Assert.True(content.IsAvailable("Compress to Ternary Expression", ifs[0]));
+					Assert.True(content.IsAvailable("Ternary expression can be used", ifs[0]));
+					// Another assignment operator in the else branch, no else, or two statements in a branch: not offered.
+					Assert.False(content.IsAvailable("Compress to Ternary Expression", ifs[1]));
+					Assert.False(content.IsAvailable("Compress to Ternary Expression", ifs[2]));
+					Assert.False(content.IsAvailable("Compress to Ternary Expression", ifs[3]));
+					Assert.False(content.IsAvailable("No Such Refactoring", ifs[0]));
+				}
+				finally {
+					engine.FinalizePlugIn();
+				}
+			}
+		}
+	}
+}
