@@ -6,6 +6,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using System.Drawing;
 using DevExpress.CodeRush.Diagnostics.General;
+using Action = System.Action;
 
 namespace JalmeVo {
     /// <summary>

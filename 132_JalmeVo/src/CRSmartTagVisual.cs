@@ -1,7 +1,6 @@
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using DevExpress.ZenmeRix.Adornments;
-using DevExpress.ZenmeRix.Platform.Data;
 
 namespace JalmeVo
 {

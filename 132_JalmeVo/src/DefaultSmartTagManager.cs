@@ -83,7 +83,7 @@ namespace JalmeVo {
 			if(_SmartTag != null)
 				return;
 			_SmartTag = new SmartTagWindow();
-			_SmartTag.IsTopmost = false;
+			_SmartTag.TopMost = false;
 			_SmartTag.Closed += new System.EventHandler(SmartTag_Closed);
 			_SmartTag.TagDeactivated += new System.EventHandler(SmartTag_TagDeactivated);
 			_SmartTag.MenuClosed += new System.EventHandler(SmartTag_MenuClosed);
@@ -358,7 +358,7 @@ namespace JalmeVo {
 			if(_LastSmartTagTile == null || _LastSmartTagTile.TextView == null)
 				return;
 			System.Drawing.Rectangle realRect = GetSmartTagScreenRectangle();
-			SmartTag.IsTopmost = true;
+			SmartTag.TopMost = true;
 			System.Drawing.Point point;
 			if(_LastSmartTagTile.TextView is IGdiTextView) {
 				point = new System.Drawing.Point(realRect.Location.X + 2, realRect.Location.Y + 1);

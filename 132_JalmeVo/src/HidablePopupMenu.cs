@@ -10,6 +10,7 @@ using DevExpress.CodeRush.VSCore;
 using DevExpress.ZenmeRix.Controls.XtraBars;
 using DevExpress.ZenmeRix.Controls.XtraBars.Controls;
 using DevExpress.ZenmeRix.Controls.XtraBars.Forms;
+using PopupMenu = DevExpress.ZenmeRix.Controls.XtraBars.PopupMenu;
 
 namespace JalmeVo
 {

@@ -12,6 +12,8 @@ using DevExpress.CodeRush.Extensions;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Win32;
+using KeyUpEventArgs = DevExpress.CodeRush.Core.KeyUpEventArgs;
+using KeyPressedEventArgs = DevExpress.CodeRush.Core.KeyPressedEventArgs;
 using DevExpress.CodeRush.Win32.Interfaces;
 using DevExpress.ZenmeRix.Threading;
 using Action = DevExpress.CodeRush.Core.Action;

@@ -5,9 +5,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using DevExpress.CodeRush.Core;
+using PopupMenu = DevExpress.ZenmeRix.Controls.XtraBars.PopupMenu;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Diagnostics;
+using General = DevExpress.CodeRush.Diagnostics.General;
 
 using DevExpress.ZenmeRix.Controls.XtraBars;
 
@@ -987,7 +989,7 @@ namespace JalmeVo
 			// Home/PageUp and End/PageDown jump within the level of the highlighted link, not
 			// across submenus.
 			BarItemLinkReadOnlyCollection linksLevelList = (link != null) ? link.Links : null;
-			switch(ea.KeyCode)
+			switch((Keys)ea.KeyCode)
 			{
 				case Keys.Home:
 				case Keys.PageUp:

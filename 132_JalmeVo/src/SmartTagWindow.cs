@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Win32;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using DevExpress.ZenmeRix.Platform;
 using DevExpress.CodeRush.Diagnostics.General;
 

@@ -80,12 +80,12 @@ namespace JalmeVo {
 				if (item != null) {
 					if (item is SubMenuItem) {
 						SubMenuItem subMenuItem = (SubMenuItem)item;
-						ISmartTagProvider provider = subMenuItem.Provider;
+						ISmartTagItem provider = subMenuItem.Provider;
 						provider.SelectMenuItem(item);
 						SetSelectedItem(provider, subMenuItem);
 					}
 					else {
-						ISmartTagProvider provider = (ISmartTagProvider)item;
+						ISmartTagItem provider = (ISmartTagItem)item;
 						provider.SelectMenuItem(null);
 						SetSelectedItem(provider, null);
 					}

@@ -8,6 +8,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Interop;
 using DevExpress.ZenmeRix.Win32;
+using HResult = DevExpress.ZenmeRix.Win32.HResult;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
 
@@ -145,7 +146,7 @@ namespace JalmeVo
 					case LanguageElementType.Property:
 					case LanguageElementType.Type:
 					case LanguageElementType.Expression:
-						contextRange = ((DocumentElement)element).NameRange;
+						contextRange = ((LanguageElement)element).NameRange;
 						break;
 					case LanguageElementType.ConstructorHeader:
 						SourceRange elementRange = element.Range;
@@ -226,12 +227,12 @@ namespace JalmeVo
 			// has been hidden, but the VS hasn't updated the status yet.  Building a non-detectable context due to an 
 			// active smart tag will result in an infinite loop.
 
-			// Check for MARKER_REFACTORING_POWERTIP
-			if (SpanContainsMarkersOfType(buffer, startLine, startOffset, endLine, endOffset, MARKERTYPE.MARKER_REFACTORING_POWERTIP))
+			// Check for the IDE's ephemeral smart tag markers (MARKER_REFACTORING_POWERTIP)
+			if (SpanContainsMarkersOfType(buffer, startLine, startOffset, endLine, endOffset, (MARKERTYPE)MARKERTYPE2.MARKER_SMARTTAG_EPHEMERAL))
 				return true;
 
-			// Check for MARKER_REFACTORING_FACTOID
-			if (SpanContainsMarkersOfType(buffer, startLine, startOffset, endLine, endOffset, MARKERTYPE.MARKER_REFACTORING_FACTOID))
+			// Check for the IDE's smart tag factoid markers (MARKER_REFACTORING_FACTOID)
+			if (SpanContainsMarkersOfType(buffer, startLine, startOffset, endLine, endOffset, (MARKERTYPE)MARKERTYPE2.MARKER_SMARTTAG_FACTOID))
 				return true;
 
 			return false;
@@ -314,7 +315,7 @@ namespace JalmeVo
 			}
 
 			IVsTextLineMarker[] marker = new IVsTextLineMarker[1];
-			int hr = buffer.CreateLineMarker((int)MARKERTYPE.MARKER_REFACTORING_FACTOID, startLine, startOffset, endLine, endOffset, this, marker);
+			int hr = buffer.CreateLineMarker((int)MARKERTYPE2.MARKER_SMARTTAG_FACTOID, startLine, startOffset, endLine, endOffset, this, marker);
 			if (HResult.Failed(hr))
 			{
 				Log.SendErrorWithStackTrace("WhidbeySmartTagManager.CreateFactoidMarker(): Bad HRESULT (0x{0:x8}) returned from IVsTextLine.CreateLineMarker.", hr);

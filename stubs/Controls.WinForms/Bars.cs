@@ -121,6 +121,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 	public class BarItemLink {
 		bool beginGroup;
 		internal BarItemLink(BarItem item, BarLinksHolder holder) { Item = item; Holder = holder; Visible = true; }
+		/// <summary>A link of the item among the links of linkedObject, the bar, menu or sub item that holds it.</summary>
+		public BarItemLink(BarItemLinkReadOnlyCollection links, BarItem item, object linkedObject) : this(item, (BarLinksHolder)linkedObject) { }
 		public BarItem Item { get; private set; }
 		internal BarLinksHolder Holder { get; private set; }
 		internal ToolStripItem StripItem { get; set; }
@@ -137,7 +139,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		/// <summary>The links this link is one of.</summary>
 		public BarItemLinkReadOnlyCollection Links { get { BarItemLinkReadOnlyCollection c = new BarItemLinkReadOnlyCollection(); foreach(BarItemLink l in Holder.ItemLinks) c.List.Add(l); return c; } }
 		/// <summary>The control that shows the link: the tool strip of a bar or the drop-down of a menu.</summary>
-		public Control BarControl { get { return StripItem == null ? null : StripItem.Owner; } }
+		public Controls.CustomControl BarControl { get { return StripItem == null ? null : StripItem.Owner as Controls.CustomControl; } }
 		public BarItemLink OwnerItemLink { get { return Holder is BarSubItem ? null : null; } }
 		public BarItem OwnerItem { get { return Holder as BarItem; } }
 		public object LinkedObject { get { return Holder; } }
@@ -164,12 +166,21 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public BarItemLink Add(BarItem item, bool beginGroup) { return Insert(links.Count, item, beginGroup); }
 		public BarItemLink Insert(int index, BarItem item) { return Insert(index, item, false); }
 		BarItemLink Insert(int index, BarItem item, bool beginGroup) {
-			BarItemLink link = new BarItemLink(item, owner);
+			BarManager manager = item.Manager ?? GetManager(owner);
+			BarItemLinkReadOnlyCollection readOnlyLinks = new BarItemLinkReadOnlyCollection();
+			readOnlyLinks.List.AddRange(links);
+			BarItemLink link = manager != null ? manager.Helpers.CreateLink(readOnlyLinks, item, owner) : new BarItemLink(item, owner);
 			links.Insert(index, link);
 			item.AddLink(link);
 			link.BeginGroup = beginGroup;
 			owner.OnLinksChanged();
 			return link;
+		}
+		static BarManager GetManager(BarLinksHolder owner) {
+			if(owner is Bar) return ((Bar)owner).Manager;
+			if(owner is PopupMenu) return ((PopupMenu)owner).Manager;
+			if(owner is BarItem) return ((BarItem)owner).Manager;
+			return null;
 		}
 		public void Remove(BarItemLink link) { if(links.Remove(link)) { link.Item.RemoveLink(link); owner.OnLinksChanged(); } }
 		public void RemoveAt(int index) { Remove(links[index]); }
@@ -420,17 +431,26 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public void AddItems(BarItem[] items) { foreach(BarItem i in items) ItemLinks.Add(i); }
 		public void ClearLinks() { ItemLinks.Clear(); }
 		public void OnLinksChanged() { Update(); }
+		internal void RaisePopup() {
+			if(GetItemData != null) GetItemData(this, EventArgs.Empty);
+			if(Popup != null) Popup(this, EventArgs.Empty);
+		}
+		internal void RaiseCloseUp() { if(CloseUp != null) CloseUp(this, EventArgs.Empty); }
 		protected internal override ToolStripItem CreateStripItem(BarItemLink link, bool inMenu) {
+			BarSubItemLink subLink = link as BarSubItemLink;
+			if(inMenu && subLink != null && subLink.HostedInPopup)
+				return new ToolStripMenuItem();
 			ToolStripDropDownItem dropDownItem = inMenu ? (ToolStripDropDownItem)new ToolStripMenuItem() : new ToolStripDropDownButton();
-			dropDownItem.DropDownOpening += delegate { if(GetItemData != null) GetItemData(this, EventArgs.Empty); if(Popup != null) Popup(this, EventArgs.Empty); BarManager.FillStripItems(dropDownItem.DropDownItems, ItemLinks, true); };
-			dropDownItem.DropDownClosed += delegate { if(CloseUp != null) CloseUp(this, EventArgs.Empty); };
+			dropDownItem.DropDownOpening += delegate { RaisePopup(); BarManager.FillStripItems(dropDownItem.DropDownItems, ItemLinks, true); };
+			dropDownItem.DropDownClosed += delegate { RaiseCloseUp(); };
 			dropDownItem.DropDownItems.Add(new ToolStripSeparator());
 			return dropDownItem;
 		}
 		protected internal override void UpdateStripItem(ToolStripItem stripItem) {
 			base.UpdateStripItem(stripItem);
 			ToolStripDropDownItem d = (ToolStripDropDownItem)stripItem;
-			if(!d.DropDown.Visible) BarManager.FillStripItems(d.DropDownItems, ItemLinks, true);
+			// A link shown in a popup control opens its menu itself and has no drop-down items.
+			if(d.DropDownItems.Count > 0 && !d.DropDown.Visible) BarManager.FillStripItems(d.DropDownItems, ItemLinks, true);
 		}
 	}
 
@@ -482,7 +502,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public void ClearLinks() { ItemLinks.Clear(); }
 		public void OnLinksChanged() { if(Manager != null) Manager.UpdateBar(this); }
 		internal ToolStrip CreateStrip() {
-			ToolStrip strip = IsMainMenu ? new MenuStrip() : IsStatusBar ? new StatusStrip() : new ToolStrip();
+			ToolStrip strip = IsMainMenu ? new MenuStrip() : IsStatusBar ? new StatusStrip() : new Controls.CustomControl();
 			strip.Text = text;
 			strip.Visible = visible;
 			strip.GripStyle = OptionsBar.DrawDragBorder ? ToolStripGripStyle.Visible : ToolStripGripStyle.Hidden;
@@ -557,6 +577,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public BarAndDockingController(IContainer container) : this() { container.Add(this); }
 		public UserLookAndFeel LookAndFeel { get; private set; }
 		public BarAndDockingControllerPropertiesBar PropertiesBar { get; private set; }
+		public BarManagerPaintStyle PaintStyle { get; } = new BarManagerPaintStyle();
 	}
 
 	/// <summary>A component whose controller is the default one that bars and docking follow.</summary>
@@ -591,6 +612,13 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public RepositoryItemCollection RepositoryItems { get; private set; }
 		public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
 		public BarAndDockingController Controller { get; set; }
+		/// <summary>The controller the bars follow: the manager's own, else the default one.</summary>
+		public BarAndDockingController GetController() { return Controller ?? BarAndDockingController.Default; }
+		Utils.BarManagerHelpers helpers;
+		/// <summary>The helpers that make the links of the items; made once, by CreateHelpers.</summary>
+		internal Utils.BarManagerHelpers Helpers { get { return helpers ?? (helpers = CreateHelpers()); } }
+		protected virtual Utils.BarManagerHelpers CreateHelpers() { return new Utils.BarManagerHelpers(this); }
+		public bool AllowItemAnimatedHighlighting { get; set; } = true;
 		/// <summary>The link under the mouse or chosen by the keyboard.</summary>
 		public BarItemLink HighlightedLink { get; private set; }
 		public void SelectLink(BarItemLink link) {
@@ -664,6 +692,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 				if(link.BeginGroup && target.Count > 0) target.Add(new ToolStripSeparator());
 				ToolStripItem stripItem = link.Item.CreateStripItem(link, inMenu);
 				link.StripItem = stripItem;
+				stripItem.Tag = link;
 				target.Add(stripItem);
 				link.Item.UpdateStripItem(stripItem);
 				if(link.UserCaption != null) stripItem.Text = link.UserCaption;
@@ -679,9 +708,12 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		}
 	}
 
-	/// <summary>A context menu of links, shown as a Windows Forms context menu strip.</summary>
+	/// <summary>
+	/// A context menu of links, shown by a popup bar control (SubControl) in a popup form at a point
+	/// of the screen. A click on a link or outside the menu closes it.
+	/// </summary>
 	public partial class PopupMenu : Component, BarLinksHolder, IDXDropDownControl {
-		ContextMenuStrip strip;
+		Controls.PopupMenuBarControl subControl;
 		public PopupMenu() {
 			ItemLinks = new BarItemLinkCollection(this);
 			LinksPersistInfo = new LinksInfo(this);
@@ -697,9 +729,11 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public LinksInfo LinksPersistInfo { get; private set; }
 		public string MenuCaption { get; set; }
 		public bool ShowCaption { get; set; }
-		public bool Visible { get { return strip != null && strip.Visible; } }
-		/// <summary>The drop-down that shows the menu while it is open; null before the first opening.</summary>
-		protected ContextMenuStrip Strip { get { return strip; } }
+		/// <summary>The control that shows the menu's links while it is open; null before the first opening.</summary>
+		public Controls.CustomPopupBarControl SubControl { get { return subControl; } }
+		public bool Visible { get { return subControl != null && subControl.IsOpened; } }
+		/// <summary>The screen bounds of the open menu.</summary>
+		public Rectangle Bounds { get { return Visible ? subControl.Form.Bounds : Rectangle.Empty; } }
 		/// <summary>True from the menu's opening until it closes.</summary>
 		public bool Opened { get; private set; }
 		int updateCount;
@@ -707,30 +741,40 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public void BeginUpdate() { updateCount++; }
 		public void EndUpdate() {
 			if(updateCount > 0) updateCount--;
-			if(updateCount == 0 && Opened) BarManager.FillStripItems(strip.Items, ItemLinks, true);
+			if(updateCount == 0 && Opened) subControl.FillLinks(ItemLinks);
 		}
 		public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
 		public void AddItems(BarItem[] items) { foreach(BarItem i in items) ItemLinks.Add(i); }
+		/// <summary>Adds the item before the link (at the end when the link is not the menu's).</summary>
+		public BarItemLink InsertItem(BarItemLink beforeLink, BarItem item) {
+			int index = beforeLink == null ? -1 : ItemLinks.IndexOf(beforeLink);
+			return ItemLinks.Insert(index < 0 ? ItemLinks.Count : index, item);
+		}
 		public void ClearLinks() { ItemLinks.Clear(); }
 		public void OnLinksChanged() { }
+		/// <summary>The form the menu's control shows in.</summary>
+		protected virtual Forms.SubMenuControlForm CreateForm(BarManager manager, Controls.PopupMenuBarControl pc) {
+			return new Forms.SubMenuControlForm(manager, pc);
+		}
 		/// <summary>Opens the menu at a point of the screen.</summary>
 		public void ShowPopup(Point screenPoint) {
 			CancelEventArgs e = new CancelEventArgs();
 			if(BeforePopup != null) BeforePopup(this, e);
 			if(e.Cancel) return;
-			if(strip == null) {
-				strip = new ContextMenuStrip();
-				strip.Closed += delegate { OnCloseUp(); };
-			}
-			BarManager.FillStripItems(strip.Items, ItemLinks, true);
+			HidePopup();
+			if(subControl != null) subControl.Dispose();
+			subControl = new Controls.PopupMenuBarControl(Manager, this);
+			subControl.Form = CreateForm(Manager, subControl);
+			subControl.FillLinks(ItemLinks);
 			OnPopup();
-			strip.Show(screenPoint);
+			subControl.OpenPopup(new ViewInfo.LocationInfo(screenPoint), null);
 		}
 		public void ShowPopup(BarManager manager, Point screenPoint) { Manager = manager; ShowPopup(screenPoint); }
-		public void HidePopup() { if(strip != null) strip.Close(); }
+		public void HidePopup() { if(subControl != null) subControl.ClosePopup(); }
+		internal void OnClosed(Controls.PopupMenuBarControl control) { if(control == subControl) OnCloseUp(); }
 		protected virtual void OnPopup() { Opened = true; if(Popup != null) Popup(this, EventArgs.Empty); }
 		protected virtual void OnCloseUp() { Opened = false; if(CloseUp != null) CloseUp(this, EventArgs.Empty); }
-		protected override void Dispose(bool disposing) { if(disposing && strip != null) strip.Dispose(); base.Dispose(disposing); }
+		protected override void Dispose(bool disposing) { if(disposing && subControl != null) subControl.Dispose(); base.Dispose(disposing); }
 	}
 
 	/// <summary>A control that a bar item shows in a drop-down.</summary>

@@ -266,6 +266,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		bool closing;
 		public event EventHandler Popup;
 		public event CloseUpEventHandler CloseUp;
+		public event DevExpress.ZenmeRix.Controls.XtraEditors.Controls.ClosedEventHandler Closed;
 		public event EventHandler QueryPopUp;
 		public event CancelEventHandler QueryCloseUp;
 		protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemPopupContainerEdit(); }
@@ -344,6 +345,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 				form.Dispose();
 				Properties.RaiseCloseUp(this);
 				if(CloseUp != null) CloseUp(this, new CloseUpEventArgs(closeMode));
+				if(Closed != null) Closed(this, new DevExpress.ZenmeRix.Controls.XtraEditors.Controls.ClosedEventArgs(closeMode));
 			}
 			finally {
 				closing = false;

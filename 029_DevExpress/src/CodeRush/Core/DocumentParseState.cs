@@ -8,7 +8,11 @@ namespace DevExpress.CodeRush.Core {
 		InSyncFromIncrementalParse,
 		OutOfSyncDueToUncommittedTextChanges,
 		OutOfSyncDueToCommittedChanges,
-		WaitingForFullParse
+		WaitingForFullParse,
+		/// <summary>The same as InSyncFromFullParse.</summary>
+		FinalParse = InSyncFromFullParse,
+		/// <summary>The same as InSyncFromIncrementalParse.</summary>
+		BareParse = InSyncFromIncrementalParse
 	}
 	#endregion
 }

@@ -13,7 +13,9 @@ namespace DevExpress.CodeRush.Core {
 		[Obsolete("Use ApplyProvider instead.")]
 		ApplyRefactoring,
 		ApplyProvider,
-		ShowMenu
+		ShowMenu,
+		/// <summary>The same as ApplyProvider: a lone available provider is applied at once.</summary>
+		Refactor = ApplyProvider
 	}
 	#endregion
 }

@@ -16,14 +16,14 @@ namespace DevExpress.CodeRush.Core
 
 		public void MakeOpaque()
 		{
-			if (Strip != null)
-				Strip.Opacity = 1;
+			if (SubControl != null && SubControl.Form != null)
+				SubControl.Form.Opacity = 1;
 		}
 
 		public void MakeTransparent()
 		{
-			if (Strip != null)
-				Strip.Opacity = 0;
+			if (SubControl != null && SubControl.Form != null)
+				SubControl.Form.Opacity = 0;
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace DevExpress.CodeRush.Core {
     void ClosePopupMenu();
     Point GetPopupMenuPoint();
     Point GetBigHintLocation();
-    PopupMenu GetContentProvidersPopupMenu();
+    DevExpress.ZenmeRix.Controls.XtraBars.PopupMenu GetContentProvidersPopupMenu();
     bool IsSmartTagVisible { get; }
     bool IsPopupMenuVisible { get; }
   }

@@ -4,6 +4,8 @@ namespace DevExpress.CodeRush.Core {
   /// </summary>
   public enum SmartTagItemType {
     Default,
-    Special
+    Special,
+    /// <summary>The same as Special: an item that runs an action, shown with its own glyph.</summary>
+    ActionItem = Special
   }
 }

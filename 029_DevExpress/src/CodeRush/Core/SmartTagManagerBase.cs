@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.Core
 	/// </summary>
 	public abstract class SmartTagManagerBase : DisposableObject, ISmartTagManager
 	{
-		protected enum SmartTagActionResult{Success, Failure};
+		protected enum SmartTagActionResult{Success, Failure, NoAction, Fail = Failure, Failed = Failure};
 
 		private TextView _TextView;
 		private TextDocument _TextDocument;

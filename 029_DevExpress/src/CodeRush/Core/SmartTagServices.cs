@@ -215,7 +215,7 @@ namespace DevExpress.CodeRush.Core {
 
         #region Properties
 
-        public PopupMenu GetContentProvidersPopupMenu() {
+        public DevExpress.ZenmeRix.Controls.XtraBars.PopupMenu GetContentProvidersPopupMenu() {
             return Engine != null ? Engine.GetContentProvidersPopupMenu() : null;
         }
 

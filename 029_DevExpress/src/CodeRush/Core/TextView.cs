@@ -835,6 +835,10 @@ namespace DevExpress.CodeRush.Core {
 			if (_AdornmentsHost != null)
 				_AdornmentsHost.AddAdornment(adornment);
 		}
+		/// <summary>Adds a tile (a visual the mouse can use) to the view's adornments.</summary>
+		public void AddTile(TileVisual tile) {
+			AddAdornment(tile);
+		}
 		public void AddAdornment(string holderName, TextViewAdornment adornment) {
 			if (_AdornmentsHost != null)
 				_AdornmentsHost.AddAdornment(holderName, adornment);

@@ -50,7 +50,7 @@ namespace DevExpress.ZenmeRix.Threading {
 				return control != null && control.InvokeRequired;
 			}
 		}
-		public static object Invoke(Delegate method, object[] args) {
+		public static object Invoke(Delegate method, params object[] args) {
 			if (method == null)
 				throw new ArgumentNullException("method");
 			if (!InvokeRequired)

@@ -73,6 +73,8 @@ namespace DevExpress.CodeRush.Menus {
 		IconAndWrapCaption = 6,
 		IconAndWrapCaptionBelow	= 7,
 		WrapCaption	= 8,
+		/// <summary>The same as IconAndCaption: the caption shows beside the icon.</summary>
+		CaptionAlways = IconAndCaption,
 	}//enum
 	#endregion
 

@@ -18,6 +18,8 @@ namespace DevExpress.CodeRush.Menus {
 		ProjectContext,
 		SolutionContext,
 		DevExpress,
-		ModulesWindowContext
+		ModulesWindowContext,
+		/// <summary>The same as EditorContext: the code editor's context menu.</summary>
+		Editor = EditorContext
 	}
 }

@@ -10,6 +10,9 @@ namespace DevExpress.CodeRush.Common {
 	public static class ProductIds {
 		public static readonly Guid RefactorForCSharp = new Guid("5d0c4c38-8f7b-4a55-9d8e-2f3b6a1c7e41");
 		public static readonly Guid Refactor = new Guid("9a3f6d21-5c7e-4b08-8e14-3d2a7f6c9b52");
+		public static readonly Guid RefactorForVB = new Guid("3ca88ed8-fba7-44dc-8aa5-247e06d6c8be");
+		public static readonly Guid RefactorForCPP = new Guid("def53d29-3fe7-4174-8564-2afa248c7b77");
+		public static readonly Guid RefactorForAsp = new Guid("1fb809c8-fb03-448d-b4db-10b737cd3067");
 		public static readonly Guid CodeRush = new Guid("c41e8b73-2d96-4f5a-b0c7-7e5d1a3f8264");
 		/// <summary>The engine itself, which is always installed.</summary>
 		public static readonly Guid ZenmeRix = new Guid("0b7e0d8e-3c2a-4f0e-9a51-6d1f2c4b8a10");
@@ -127,6 +130,24 @@ namespace DevExpress.CodeRush.Common {
 		static readonly Dictionary<Type, ProductModule> _Modules = new Dictionary<Type, ProductModule>();
 		static readonly HashSet<Assembly> _ScannedAssemblies = new HashSet<Assembly>();
 
+		/// <summary>
+		/// Whether a loaded product works in the language (its module lists it, or "All").
+		/// </summary>
+		public static bool SupportsLanguage(string language) {
+			foreach (ProductModule module in ProductModules)
+				if (IsProductLoaded(module.ID))
+					foreach (string supported in module.SupportedLanguages)
+						if (string.Equals(supported, "All", StringComparison.OrdinalIgnoreCase) || string.Equals(supported, language, StringComparison.OrdinalIgnoreCase))
+							return true;
+			return false;
+		}
+		/// <summary>
+		/// Whether the engine runs without a product's licence, so that only its own features are
+		/// open. The products' licence provider is not in this tree and grants none: restricted.
+		/// </summary>
+		public static bool RestrictedMode {
+			get { return true; }
+		}
 		public static bool IsProductLoaded(Guid productId) {
 			lock(_LoadedProducts)
 				return _LoadedProducts.Contains(productId);

@@ -100,7 +100,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public static bool IsXamlFile(IElement file) { return HasExtension(file, ".xaml"); }
 		public static bool IsJavaScriptFile(IElement file) { return HasExtension(file, ".js"); }
-		public static bool IsAspxFile(IElement file) { return HasExtension(file, AspxExtensions); }
+		public static bool IsAspxFile(this IElement file) { return HasExtension(file, AspxExtensions); }
 		public static bool IsRazorFile(IElement file) { return HasExtension(file, ".cshtml", ".vbhtml"); }
 		public static bool IsCssFile(IElement file) { return HasExtension(file, ".css"); }
 		public static bool IsHtmlFile(IElement file) { return HasExtension(file, ".htm", ".html"); }
