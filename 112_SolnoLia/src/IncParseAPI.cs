@@ -6,6 +6,8 @@ namespace SolnoLia {
   /// Order matters if stored as a number; Incremental is the first value.
   /// </summary>
   public enum ParsingMode{
-    Incremental, Full, None
+    Incremental, Full, None,
+    /// <summary>The same as Incremental: the engine decides when and how much to parse.</summary>
+    Automatic = Incremental
   };
 }

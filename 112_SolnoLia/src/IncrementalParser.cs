@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using ParserLog = DevExpress.CodeRush.Diagnostics.Parser.Log;
+using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 
 namespace SolnoLia
 {

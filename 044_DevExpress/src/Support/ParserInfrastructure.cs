@@ -65,6 +65,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public bool SaveUserFormat { get; set; }
 		/// <summary>The part of the document to parse again, for a parse of less than the whole file.</summary>
 		public SourceRange ParseRange { get; set; }
+		/// <summary>True for a parse of the changed part of a document that replaces some nodes of the tree.</summary>
+		public bool IsIncremental { get; set; }
+		/// <summary>The element the parse ended in, where a parser reports one; null when it stayed in Context.</summary>
+		public LanguageElement ContextAfterParse { get; set; }
 		readonly ErrorList _Errors = new ErrorList();
 		readonly CommentCollection _Comments = new CommentCollection();
 		/// <summary>The errors the parser reports while reading this context.</summary>
@@ -109,8 +113,14 @@ namespace DevExpress.CodeRush.StructuralParser {
 			TextStrings = parserContext.TextStrings;
 			CompilerDirectiveContext = parserContext.CompilerDirectiveContext;
 			_ParseErrors = parserContext.Errors;
+			LastParsingHasEOF = true;
 			return DoParse(parserContext, reader);
 		}
+		/// <summary>
+		/// Whether the last parse read its text to the end. A parser that can stop before the end
+		/// sets it in DoParse; the others read the whole text.
+		/// </summary>
+		public bool LastParsingHasEOF { get; protected set; }
 		ErrorList _ParseErrors = new ErrorList();
 		/// <summary>The errors of the last parse.</summary>
 		public ErrorList ParseErrors { get { return _ParseErrors; } }

@@ -28,7 +28,9 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 						break;
 					case SyntaxKind.MultiLineCommentTrivia:
 						string text = trivia.ToString();
-						AddComment(trivia, new Comment(), CommentType.MultiLine, text.Substring(2, Math.Max(0, text.Length - (text.EndsWith("*/", StringComparison.Ordinal) ? 4 : 2))));
+						Comment multiLine = new Comment();
+						multiLine.IsUnfinished = text.Length < 4 || !text.EndsWith("*/", StringComparison.Ordinal);
+						AddComment(trivia, multiLine, CommentType.MultiLine, text.Substring(2, Math.Max(0, text.Length - (text.EndsWith("*/", StringComparison.Ordinal) ? 4 : 2))));
 						break;
 					case SyntaxKind.SingleLineDocumentationCommentTrivia:
 					case SyntaxKind.MultiLineDocumentationCommentTrivia:

@@ -12,7 +12,17 @@ namespace DevExpress.CodeRush.Core {
 		/// <summary>The same as InSyncFromFullParse.</summary>
 		FinalParse = InSyncFromFullParse,
 		/// <summary>The same as InSyncFromIncrementalParse.</summary>
-		BareParse = InSyncFromIncrementalParse
+		BareParse = InSyncFromIncrementalParse,
+		/// <summary>Being parsed now: text changes made meanwhile are the parser's own.</summary>
+		Parsing,
+		/// <summary>The same as WaitingForFullParse: the document waits for its first (full) parse.</summary>
+		NotParsed = WaitingForFullParse,
+		/// <summary>The same as InSyncFromIncrementalParse.</summary>
+		Parsed = InSyncFromIncrementalParse,
+		/// <summary>The same as OutOfSyncDueToUncommittedTextChanges: the text changed on a line not yet committed.</summary>
+		ChangedCommittedPoorly = OutOfSyncDueToUncommittedTextChanges,
+		/// <summary>The same as OutOfSyncDueToCommittedChanges: changed lines have been committed.</summary>
+		ChangedCommittedInstantly = OutOfSyncDueToCommittedChanges
 	}
 	#endregion
 }

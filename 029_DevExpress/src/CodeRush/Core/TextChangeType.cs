@@ -18,6 +18,10 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>
     /// Indicates text was removed, then replaced.
     /// </summary>
-    Replacement
+    Replacement,
+    /// <summary>
+    /// The same as Replacement.
+    /// </summary>
+    Replace = Replacement
   }
 }

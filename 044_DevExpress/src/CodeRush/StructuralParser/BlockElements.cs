@@ -22,6 +22,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		Structure = 0x20,
 		/// <summary>The using directives inside the element (a file or namespace) stay in its range, as they always do.</summary>
 		KeepUsings = 0x40,
+		/// <summary>The comments written just before the element: Documentation.</summary>
+		IncludeLeadingComments = Documentation,
+		/// <summary>The attribute sections before the element; they lie in its range already.</summary>
+		IncludeLeadingAttributes = 0x80,
+		/// <summary>The preprocessor directives standing just before the element among its siblings.</summary>
+		IncludeLeadingDirectives = 0x100,
 		/// <summary>The whole member: its own range with the comments on its last line.</summary>
 		FullMethod = RightMost | Missing | BraceFormat | Structure,
 		/// <summary>Everything: the documentation, a wrapping region and the comments on the last line.</summary>

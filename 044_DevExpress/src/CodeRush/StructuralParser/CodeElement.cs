@@ -7,14 +7,38 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public abstract class CodeElement : LanguageElement
 	{
+		XmlDocComment _DocComment;
+		CommentCollection _Comments;
+		/// <summary>The comment SetDocComment linked to the element, or null.</summary>
+		protected XmlDocComment LinkedDocComment { get { return _DocComment; } }
+		public void SetDocComment(XmlDocComment comment)
+		{
+			if (_DocComment != null && _DocComment.TargetNode == this)
+				_DocComment.SetTarget(null);
+			_DocComment = comment;
+			if (comment != null)
+				comment.SetTarget(this);
+		}
+		/// <summary>A clone has no documentation comment or bound comments of its own until they are set.</summary>
+		protected override void ResetTreeLinks()
+		{
+			base.ResetTreeLinks();
+			_DocComment = null;
+			_Comments = null;
+		}
+		/// <summary>The comments bound to the element (SourceTreeCommenter), the doc comment left out.</summary>
+		public CommentCollection Comments { get { return _Comments ?? (_Comments = new CommentCollection()); } }
 		/// <summary>
-		/// The XML documentation comment standing just before the element among the comments that
-		/// precede it in the parent, or null. Members keep their own link (AccessSpecifiedElement).
+		/// The XML documentation comment linked to the element, else the one standing just before it
+		/// among the comments that precede it in the parent, or null. Members keep their link alone
+		/// (AccessSpecifiedElement).
 		/// </summary>
 		public virtual XmlDocComment DocComment
 		{
 			get
 			{
+				if (_DocComment != null)
+					return _DocComment;
 				for (LanguageElement sibling = PreviousSibling; sibling != null && (sibling is Comment || !(sibling is CodeElement)); sibling = sibling.PreviousSibling)
 					if (sibling is XmlDocComment)
 						return (XmlDocComment)sibling;

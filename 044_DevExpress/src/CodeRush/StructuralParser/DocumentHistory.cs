@@ -145,6 +145,43 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		/// <summary>
+		/// The ranges the text inserted since the slice was taken takes up now, each carried
+		/// through the edits made after it.
+		/// </summary>
+		public TextRange[] GetInsertions()
+		{
+			return GetEdits(true);
+		}
+		/// <summary>
+		/// The points where text was deleted since the slice was taken, as they stand now (each
+		/// carried through the edits made after it).
+		/// </summary>
+		public TextRange[] GetDeletions()
+		{
+			return GetEdits(false);
+		}
+		TextRange[] GetEdits(bool insertions)
+		{
+			List<TextRange> result = new List<TextRange>();
+			if (!IsValid)
+				return result.ToArray();
+			List<DocumentHistory.Edit> edits = _History.Edits;
+			for (int i = _Start; i < edits.Count; i++)
+			{
+				if (edits[i].IsInsertion != insertions)
+					continue;
+				SourceRange range = insertions ? edits[i].Range : new SourceRange(edits[i].Range.Top, edits[i].Range.Top);
+				for (int j = i + 1; j < edits.Count; j++)
+					if (edits[j].IsInsertion)
+						range.AdjustForInsertion(edits[j].Range);
+					else
+						range.AdjustForDeletion(edits[j].Range);
+				result.Add(range);
+			}
+			return result.ToArray();
+		}
+
+		/// <summary>
 		/// False once the history has been cleared after this slice was taken.
 		/// </summary>
 		public bool IsValid { get { return _Generation == _History.Generation; } }

@@ -91,6 +91,31 @@ namespace DevExpress.CodeRush.StructuralParser
 			foreach (LanguageElement child in EnumerateChildren())
 				child.SetHistory(history);
 		}
+		/// <summary>Ties the element, and its subtree when recursive, to the slice.</summary>
+		public void SetHistory(DocumentHistorySlice history, bool recursive)
+		{
+			if (recursive)
+				SetHistory(history);
+			else
+				_History = history;
+		}
+		/// <summary>Ties the child nodes from startIndex on (with their subtrees when recursive) to the slice.</summary>
+		public void SetHistory(int startIndex, DocumentHistorySlice history, bool recursive)
+		{
+			for (int i = Math.Max(0, startIndex); i < NodeCount; i++)
+			{
+				LanguageElement child = Nodes[i] as LanguageElement;
+				if (child != null)
+					child.SetHistory(history, recursive);
+			}
+		}
+		/// <summary>Unties the element from its history: its range stays as it was set.</summary>
+		public void ClearHistory()
+		{
+			if (_History != null)
+				_Range = Range;
+			_History = null;
+		}
 		/// <summary>The slice of its document's history the element follows; null when it follows none.</summary>
 		protected DocumentHistorySlice HistorySlice { get { return _History; } }
 		public virtual SourceRange NameRange

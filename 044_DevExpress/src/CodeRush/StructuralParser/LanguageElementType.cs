@@ -323,7 +323,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		FieldInitializer,
 		FieldReference,
 		FieldVariable,
-		File,
 		Finally,
 		FinallyClause,
 		FinallyClauseBlock,
@@ -843,5 +842,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		HTMLScriptDefinition = HtmlScriptDefinition,
 		HTMLStyleDefinition = HtmlStyleDefinition,
 		HTMLText = HtmlText,
+		// A file's kind: the same as SourceFile.
+		File = SourceFile,
 	}
 }

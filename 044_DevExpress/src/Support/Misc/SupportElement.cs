@@ -9,5 +9,20 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public abstract class SupportElement : CodeElement
 	{
+		[NonSerialized]
+		LanguageElement _TargetNode;
+
+		/// <summary>The element the support element documents or stands for, or null.</summary>
+		public virtual LanguageElement TargetNode { get { return _TargetNode; } }
+		public void SetTarget(LanguageElement target)
+		{
+			_TargetNode = target;
+		}
+		/// <summary>A clone has no target of its own until it is placed or one is set.</summary>
+		protected override void ResetTreeLinks()
+		{
+			base.ResetTreeLinks();
+			_TargetNode = null;
+		}
 	}
 }

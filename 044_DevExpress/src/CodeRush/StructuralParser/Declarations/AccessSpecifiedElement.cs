@@ -218,20 +218,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		#endregion
 
 		#region Documentation
-		XmlDocComment _DocComment;
 		/// <summary>
 		/// The XML documentation comment written for the element, or null. The comment stands
-		/// beside the element (before it in the parent); this is a link to it, not a child.
+		/// beside the element (before it in the parent); this is a link to it (SetDocComment), not a child.
 		/// </summary>
-		public override XmlDocComment DocComment { get { return _DocComment; } }
-		public void SetDocComment(XmlDocComment comment)
-		{
-			if (_DocComment != null && _DocComment.TargetNode == this)
-				_DocComment.SetTarget(null);
-			_DocComment = comment;
-			if (comment != null)
-				comment.SetTarget(this);
-		}
+		public override XmlDocComment DocComment { get { return LinkedDocComment; } }
 		#endregion
 
 		/// <summary>The same visibility (written or not) and the same modifiers.</summary>
@@ -243,12 +234,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		#region Tree links
-		/// <summary>A clone has no documentation comment of its own until one is set.</summary>
-		protected override void ResetTreeLinks()
-		{
-			base.ResetTreeLinks();
-			_DocComment = null;
-		}
 		/// <summary>For a clone made from <paramref name="source"/>, the clone's node standing where <paramref name="sourceNode"/> stands.</summary>
 		protected T GetClonedReference<T>(LanguageElement source, T sourceNode) where T : LanguageElement
 		{

@@ -4,10 +4,9 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>An attribute section ([Serializable, Obsolete("...")]); its attributes are its detail nodes.</summary>
 	[Serializable]
-	public class AttributeSection : CodeElement, IAttributeSectionElement
+	public class AttributeSection : SupportElement, IAttributeSectionElement
 	{
 		AttributeTargetType _TargetType;
-		LanguageElement _TargetNode;
 
 		public AttributeSection()
 		{
@@ -37,24 +36,14 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// The declaration the section is written for: the one set by SetTarget, else the element
 		/// that holds the section as a detail node; null for a section standing alone ([assembly: ...]).
 		/// </summary>
-		public LanguageElement TargetNode
+		public override LanguageElement TargetNode
 		{
 			get
 			{
-				if (_TargetNode != null)
-					return _TargetNode;
+				if (base.TargetNode != null)
+					return base.TargetNode;
 				return IsDetailNode ? Parent : null;
 			}
-		}
-		public void SetTarget(LanguageElement target)
-		{
-			_TargetNode = target;
-		}
-		/// <summary>A clone has no target of its own until it is placed or one is set.</summary>
-		protected override void ResetTreeLinks()
-		{
-			base.ResetTreeLinks();
-			_TargetNode = null;
 		}
 
 		bool IAttributeSectionElement.HasTargetNode { get { return TargetNode != null; } }

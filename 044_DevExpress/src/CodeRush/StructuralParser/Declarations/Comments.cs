@@ -16,8 +16,6 @@ namespace DevExpress.CodeRush.StructuralParser
 	public class Comment : SupportElement
 	{
 		CommentType _CommentType;
-		[NonSerialized]
-		LanguageElement _TargetNode;
 
 		public Comment()
 		{
@@ -25,17 +23,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.Comment; } }
 
-		/// <summary>The element the comment documents or stands for, or null.</summary>
-		public LanguageElement TargetNode { get { return _TargetNode; } }
-		public void SetTarget(LanguageElement target)
-		{
-			_TargetNode = target;
-		}
-		protected override void ResetTreeLinks()
-		{
-			base.ResetTreeLinks();
-			_TargetNode = null;
-		}
+		/// <summary>A multi-line comment whose closing mark is missing: it runs to the end of the text read.</summary>
+		public bool IsUnfinished { get; set; }
 
 		/// <summary>The offsets in the source text where the comment starts and ends.</summary>
 		public int StartPos { get; set; }

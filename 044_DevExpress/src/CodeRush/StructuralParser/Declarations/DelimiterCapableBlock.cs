@@ -27,17 +27,47 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 
-		/// <summary>The opening delimiter ({).</summary>
-		public SourceRange BlockStart { get { return _BlockStart; } set { _BlockStart = value; } }
+		/// <summary>The opening delimiter ({); like Range, carried through the edits of the element's history.</summary>
+		public SourceRange BlockStart { get { return Follow(_BlockStart); } set { SetBlockStart(value); } }
 		/// <summary>The closing delimiter (}).</summary>
-		public SourceRange BlockEnd { get { return _BlockEnd; } set { _BlockEnd = value; } }
+		public SourceRange BlockEnd { get { return Follow(_BlockEnd); } set { SetBlockEnd(value); } }
+		/// <summary>The delimiter's range as the text stands now.</summary>
 		public void SetBlockStart(SourceRange range)
 		{
+			SetRange(Range);
 			_BlockStart = range;
 		}
 		public void SetBlockEnd(SourceRange range)
 		{
+			SetRange(Range);
 			_BlockEnd = range;
+		}
+		SourceRange Follow(SourceRange range)
+		{
+			return HistorySlice == null ? range : (SourceRange)HistorySlice.Transform(range);
+		}
+		/// <summary>The delimiters are taken as they stand now too, since the new range starts a new branch of the history.</summary>
+		public override void SetRange(SourceRange range)
+		{
+			_BlockStart = Follow(_BlockStart);
+			_BlockEnd = Follow(_BlockEnd);
+			_BlockCodeRange = Follow(_BlockCodeRange);
+			base.SetRange(range);
+		}
+		/// <summary>The body with its delimiters: from the start of the opening one to the end of the closing one.</summary>
+		public SourceRange BlockRange
+		{
+			get
+			{
+				if (_BlockStart.IsEmpty || _BlockEnd.IsEmpty)
+					return SourceRange.Empty;
+				return new SourceRange(BlockStart.Start, BlockEnd.End);
+			}
+		}
+		/// <summary>How the body is delimited: braces where it has delimiters, else none.</summary>
+		public virtual DelimiterBlockType BlockType
+		{
+			get { return HasDelimitedBlock ? DelimiterBlockType.Brace : DelimiterBlockType.None; }
 		}
 		/// <summary>
 		/// The range of the body without its delimiters: the one set, else from the end of the
@@ -48,8 +78,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			get
 			{
 				if (!_BlockCodeRange.IsEmpty || _BlockStart.IsEmpty || _BlockEnd.IsEmpty)
-					return _BlockCodeRange;
-				return new SourceRange(_BlockStart.End, _BlockEnd.Start);
+					return Follow(_BlockCodeRange);
+				return new SourceRange(BlockStart.End, BlockEnd.Start);
 			}
 			set { _BlockCodeRange = value; }
 		}

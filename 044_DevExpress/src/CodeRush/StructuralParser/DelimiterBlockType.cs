@@ -1,0 +1,21 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>How the body of a block is delimited.</summary>
+	public enum DelimiterBlockType
+	{
+		/// <summary>No body, or a body with no delimiters of its own.</summary>
+		None,
+		/// <summary>Braces: { ... }.</summary>
+		Brace,
+		/// <summary>A body of one statement on the line of its header, with no delimiters.</summary>
+		SingleLine,
+		/// <summary>Keywords that open and close the body (Begin ... End).</summary>
+		BlockDelimiter,
+		/// <summary>A closing statement ends the body (End If, End Sub).</summary>
+		BlockTerminator,
+		/// <summary>A markup tag and its closing tag.</summary>
+		Tag,
+		/// <summary>The body is a statement.</summary>
+		Statement
+	}
+}
