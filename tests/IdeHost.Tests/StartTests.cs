@@ -105,6 +105,8 @@ namespace IdeHost.Tests
 				"ElmeLix",
 				"FensaRia",
 				"ObreRio",
+				"JalmeVo",
+				"SolnoLia",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);

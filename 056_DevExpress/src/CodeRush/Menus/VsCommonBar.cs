@@ -25,6 +25,8 @@ namespace DevExpress.CodeRush.Menus {
 		StandardCommonBarMenu = DevExpress,
 		MainToolbar = DevExpress,
 		/// <summary>The text editor's context menu.</summary>
-		Text = EditorContext
+		Text = EditorContext,
+		/// <summary>The same as EditorContext: the code editor's context menu.</summary>
+		Editor = EditorContext
 	}
 }
