@@ -16,3 +16,6 @@ using System.Security.Permissions;
 
 // The following GUID is for the ID of the typelib if this project is exposed to COM
 [assembly: Guid("3bef7c57-16ef-4b4b-84b0-cff3584d0270")]
+
+// Marks the assembly as a plug-in assembly, so that the loader loads it (it takes no assembly without this).
+[assembly: DevExpress.CodeRush.Common.ZenmeRixAssembly("CRImportNamespace", DevExpress.CodeRush.Common.ZenmeRixAssemblyType.Universal)]

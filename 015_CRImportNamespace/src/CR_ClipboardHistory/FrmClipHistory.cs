@@ -6,6 +6,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.CodeRush.Win32;
+using Timer = System.Windows.Forms.Timer;
 using DevExpress.ZenmeRix.PlugInCore;
 
 using BarManager = DevExpress.ZenmeRix.Controls.XtraBars.BarManager;

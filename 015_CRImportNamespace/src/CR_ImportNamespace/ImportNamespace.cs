@@ -8,6 +8,8 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.MetaData;
 using DevExpress.CodeRush.StructuralParser.Diagnostics;
+using DevExpress.CodeRush.Common;
+using FrameworkHelper = CR_ImportNamespace.CustomImplementation.FrameworkHelper;
 
 namespace CR_ImportNamespace {
 	public class ImportNamespace : IImportNamespace, ICachingServiceHost, IDisposable, IBackgroundTaskServiceHost, IImportNamespaceOptionsProvider {

@@ -15,6 +15,7 @@ using System.Diagnostics;
 using DevExpress.CodeRush.Interop.OLE.Helpers;
 using CR_ImportNamespace.UI;
 using CR_ImportNamespace.CustomImplementation;
+using FrameworkHelper = CR_ImportNamespace.CustomImplementation.FrameworkHelper;
 using System.Linq;
 using DevExpress.CodeRush.Common;
 using WinForms = System.Windows.Forms;
@@ -473,7 +474,7 @@ namespace CR_ImportNamespace {
 
       ITypeReferenceExpression root = GetRootTypeRef(activeElement as ITypeReferenceExpression);
       if (root != null) {
-        ITypeReferenceExpression rootNamespaceQualifier = root.FirstDetail as ITypeReferenceExpression;
+        ITypeReferenceExpression rootNamespaceQualifier = ((LanguageElement)root).FirstDetail as ITypeReferenceExpression;
         string namespaceName = rootNamespaceQualifier == null ? null : rootNamespaceQualifier.FullSignature;
         if (!string.IsNullOrEmpty(namespaceName)) {
           if (nsItem.Namespace == namespaceName)

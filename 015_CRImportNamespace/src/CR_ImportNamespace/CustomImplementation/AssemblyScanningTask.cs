@@ -155,6 +155,15 @@ namespace CR_ImportNamespace.CustomImplementation
             }
         }
 
+        /// <summary>
+        /// The row carries the type's raw visibility bits: 1 is public, 2 nested public; the rest
+        /// are not visible outside their assembly.
+        /// </summary>
+        static Visibility GetTypeVisibility(uint typeVisibility)
+        {
+            return typeVisibility == 1 || typeVisibility == 2 ? Visibility.Public : Visibility.Assembly;
+        }
+
         void ScopeManager_TypeDefRowLoaded(object sender, TypeDefRowLoadedEventArgs e)
         {
             // A cheap check first, then a second Aborted check under the locks, since abort can
@@ -178,7 +187,7 @@ namespace CR_ImportNamespace.CustomImplementation
 
                 record.LocationKey = _AssemblyRecord.Key;
                 record.Name = e.Name;
-                record.Visibility = e.Visiblility;
+                record.Visibility = GetTypeVisibility(e.Visiblility);
                 record.ParentKey = parent.Key;
 
                 _QualifiedNamesTable.AddRecord(record);
@@ -205,7 +214,7 @@ namespace CR_ImportNamespace.CustomImplementation
                 // The static event is detached in finally so this task stops receiving rows meant
                 // for other scans.
                 ScopeManager.TypeDefRowLoaded += new TypeDefRowLoadedEventHandler(ScopeManager_TypeDefRowLoaded);
-                IMetaDataScope scope = ScopeManager.FromBytes(bytes, ScopeOptions.OpenReadOnly | ScopeOptions.ForceDevExpressLoader, null, true);
+                IMetaDataScope scope = ScopeManager.FromBytes(bytes, ScopeOptions.RaiseTypeDefRowLoadedEvent, null, true);
                 RetrieveXmlnsDefinitions(scope);
             }
             finally

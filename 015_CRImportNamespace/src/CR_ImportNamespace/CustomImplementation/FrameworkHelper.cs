@@ -1,6 +1,7 @@
 using System;
 using DevExpress.CodeRush.Core;
 using EnvDTE;
+using Project = EnvDTE.Project;
 using System.IO;
 
 namespace CR_ImportNamespace.CustomImplementation 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CR_ImportNamespace.Caching;
 using CR_ImportNamespace.Threading;
-using DevExpress.CodeRush.MetalizingEngine;
 
 namespace CR_ImportNamespace.CustomImplementation
 {

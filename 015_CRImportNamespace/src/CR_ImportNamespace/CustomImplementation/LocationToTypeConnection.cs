@@ -44,7 +44,7 @@ namespace CR_ImportNamespace.CustomImplementation
 				primaryTable.BeginRead();
 
 				QualifiedNamesRecord qualifiedNamesRecord = (QualifiedNamesRecord)secondaryRecord;
-				return PrimaryTable.GetRecord(qualifiedNamesRecord.LocationKey);
+				return (ICachedRecord)PrimaryTable.GetRecord(qualifiedNamesRecord.LocationKey);
 			}
 			finally
 			{

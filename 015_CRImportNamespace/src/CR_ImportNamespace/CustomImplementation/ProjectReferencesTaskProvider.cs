@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.MetalizingEngine;
 using EnvDTE;
+using Project = EnvDTE.Project;
 
 using CR_ImportNamespace.Caching;
 using CR_ImportNamespace.Threading;

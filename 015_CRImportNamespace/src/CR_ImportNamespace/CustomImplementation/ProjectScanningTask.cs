@@ -49,7 +49,7 @@ namespace CR_ImportNamespace.CustomImplementation {
 				case MemberVisibility.Public:
 					return Visibility.Public;
 				default:
-					return Visibility.Unknown;
+					return Visibility.NotReferenceable;
 			}
 		}
 		/// <summary>

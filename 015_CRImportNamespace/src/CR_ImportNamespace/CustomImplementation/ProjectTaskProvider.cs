@@ -6,6 +6,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 
 using EnvDTE;
+using Project = EnvDTE.Project;
 
 using CR_ImportNamespace.Caching;
 using CR_ImportNamespace.Threading;

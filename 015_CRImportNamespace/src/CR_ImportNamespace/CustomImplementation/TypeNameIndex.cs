@@ -222,7 +222,7 @@ namespace CR_ImportNamespace.CustomImplementation
 								ICachedTable table = RequestTable(desc.TableName);
 								if (table != null)
 								{
-									ICachedRecord record = table.GetRecord(desc.RecordKey);
+									ICachedRecord record = (ICachedRecord)table.GetRecord(desc.RecordKey);
 									if (record != null)
 										result.Add(record);
 								}
