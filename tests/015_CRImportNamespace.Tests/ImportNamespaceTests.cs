@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Linq;
+using CoreTests;
+using CR_ImportNamespace;
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace ImportNamespaceTests {
+	public class ImportNamespaceTests : IDisposable {
+		readonly string _Home = Path.Combine(Path.GetTempPath(), "015tests-" + Guid.NewGuid().ToString("N"));
+
+		public void Dispose() {
+			ImportNamespace.FinalizeService();
+			if (Directory.Exists(_Home))
+				Directory.Delete(_Home, true);
+		}
+
+		/// <summary>
+		/// Turns the service on with one custom symbols location (a folder holding one assembly)
+		/// and the built-in locations off, as the options page would store them.
+		/// </summary>
+		void EnableWithCustomLocation(string assemblyPath) {
+			string symbols = Path.Combine(_Home, "symbols");
+			Directory.CreateDirectory(symbols);
+			File.Copy(assemblyPath, Path.Combine(symbols, Path.GetFileName(assemblyPath)));
+			ImportNamespaceOptions options = new ImportNamespaceOptions { Enabled = true, CacheLocation = Path.Combine(_Home, "cache") };
+			foreach (SymbolsLocation location in options.SymbolsLocationList)
+				location.Enabled = false;
+			SymbolsLocation custom = SymbolsLocation.CreateCustom();
+			custom.Description = symbols;
+			options.AddSymbolsLocation(custom);
+			ImportNamespaceOptions.Save(ImportNamespaceOptions.GetStorage(), options);
+		}
+
+		[Fact]
+		public void ScannedAssembly_GivesTheNamespaceOfAnUnresolvedTypeName() {
+			Core.Start();
+			EnableWithCustomLocation(typeof(Assert).Assembly.Location);
+			ImportNamespace.InitializeService();
+			((ImportNamespace)ImportNamespace.Instance).TaskService.WaitForAllTasksProcessed();
+
+			ImportNamespaceItem item = ImportNamespace.Instance.GetImportNamespaceItems("Assert").Single();
+			Assert.Equal("Xunit", item.Namespace);
+			Assert.Equal(Path.GetFileName(typeof(Assert).Assembly.Location), item.ReferenceName);
+		}
+	}
+}
