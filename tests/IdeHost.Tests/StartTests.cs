@@ -89,6 +89,7 @@ namespace IdeHost.Tests
 				"DXRegExAliasOptions",
 				"TelraTro",
 				"CR_DuplicateCodeUI",
+				"CRImportNamespace",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);
