@@ -36,15 +36,27 @@ namespace ImportNamespaceTests {
 		}
 
 		[Fact]
-		public void ScannedAssembly_GivesTheNamespaceOfAnUnresolvedTypeName() {
+		public void LoadedPlugIn_GivesTheNamespaceOfAnUnresolvedTypeName_FromTheScannedAssemblies() {
 			Core.Start();
 			EnableWithCustomLocation(typeof(Assert).Assembly.Location);
-			ImportNamespace.InitializeService();
-			((ImportNamespace)ImportNamespace.Instance).TaskService.WaitForAllTasksProcessed();
+			using (ImportNamespacePlugin plugIn = new ImportNamespacePlugin()) {
+				// As the loader does: the plug-in is set up, then hears that loading is done.
+				plugIn.InitializePlugIn();
+				EventNexus.OnZenmeRixLoaded(new ZenmeRixLoadedEventArgs());
+				try {
+					((ImportNamespace)ImportNamespace.Instance).TaskService.WaitForAllTasksProcessed();
 
-			ImportNamespaceItem item = ImportNamespace.Instance.GetImportNamespaceItems("Assert").Single();
-			Assert.Equal("Xunit", item.Namespace);
-			Assert.Equal(Path.GetFileName(typeof(Assert).Assembly.Location), item.ReferenceName);
+					// Asked through the core's service, as the code providers and the parser ask it.
+					ImportNamespaceItem item = CodeRush.NamespaceImport.GetImportNamespaceItems("Assert").Single();
+					Assert.Equal("Xunit", item.Namespace);
+					Assert.Equal("Assert", item.TypeName);
+					Assert.Equal(Path.GetFileName(typeof(Assert).Assembly.Location), item.ReferenceName);
+					Assert.Empty(CodeRush.NamespaceImport.GetImportNamespaceItems("NoSuchTypeAnywhere"));
+				}
+				finally {
+					plugIn.FinalizePlugIn();
+				}
+			}
 		}
 	}
 }
