@@ -58,5 +58,22 @@ namespace ImportNamespaceTests {
 				}
 			}
 		}
+
+		[Fact]
+		public void RestartedService_FindsTheTypeFromItsCacheOnDisk() {
+			Core.Start();
+			EnableWithCustomLocation(typeof(Assert).Assembly.Location);
+			ImportNamespace.InitializeService();
+			((ImportNamespace)ImportNamespace.Instance).TaskService.WaitForAllTasksProcessed();
+			ImportNamespace.FinalizeService();
+			Assert.NotEmpty(Directory.GetFiles(Path.Combine(_Home, "cache"), "*.cache"));
+
+			// The assembly is unchanged (same hash), so it is not scanned again: its names come
+			// from the tables stored in the cache folder.
+			ImportNamespace.InitializeService();
+			((ImportNamespace)ImportNamespace.Instance).TaskService.WaitForAllTasksProcessed();
+			ImportNamespaceItem item = ImportNamespace.Instance.GetImportNamespaceItems("Assert").Single();
+			Assert.Equal("Xunit", item.Namespace);
+		}
 	}
 }
