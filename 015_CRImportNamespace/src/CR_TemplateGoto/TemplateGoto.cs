@@ -328,6 +328,15 @@ namespace CR_TemplateGoto {
             }
         }
         public string LanguageId { get { return CodeRush.Language.Active; } }
+        /// <summary>
+        /// The class, struct or module that holds the caret (the active element itself when it is
+        /// one); null elsewhere and in an interface, which has no sections.
+        /// </summary>
+        static TypeDeclaration GetActiveClassOrStructOrModule() {
+            LanguageElement active = CodeRush.Source.Active;
+            TypeDeclaration type = active as TypeDeclaration ?? (active == null ? null : active.GetParentClassInterfaceStructOrModule());
+            return type is Class || type is Struct || type is Module ? type : null;
+        }
         string GetSectionHeader(Section section) {
             // Expects LoadValues to have stored the active language; only the section key is
             // checked.
