@@ -107,6 +107,7 @@ namespace IdeHost.Tests
 				"ObreRio",
 				"JalmeVo",
 				"SolnoLia",
+				"CRImportNamespace",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);
