@@ -62,7 +62,7 @@ namespace BriteLio
       // 
       bubbleHintInfo1.Active = false;
       bubbleHintInfo1.Caption = "";
-      bubbleHintInfo1.Content = "";
+      bubbleHintInfo1.Text = "";
       this.bubbleHintController1.SetBubbleHint(this.edPageName, bubbleHintInfo1);
       this.edPageName.EditValue = "";
       this.edPageName.Location = new System.Drawing.Point(96, 9);
@@ -88,7 +88,7 @@ namespace BriteLio
       this.lblTopicName.AutoSize = true;
       bubbleHintInfo3.Active = false;
       bubbleHintInfo3.Caption = "";
-      bubbleHintInfo3.Content = "";
+      bubbleHintInfo3.Text = "";
       this.bubbleHintController1.SetBubbleHint(this.lblTopicName, bubbleHintInfo3);
       this.lblTopicName.Location = new System.Drawing.Point(8, 13);
       this.lblTopicName.Name = "lblTopicName";
@@ -101,7 +101,7 @@ namespace BriteLio
       this.lblFileName.AutoSize = true;
       bubbleHintInfo4.Active = false;
       bubbleHintInfo4.Caption = "";
-      bubbleHintInfo4.Content = "";
+      bubbleHintInfo4.Text = "";
       this.bubbleHintController1.SetBubbleHint(this.lblFileName, bubbleHintInfo4);
       this.lblFileName.Location = new System.Drawing.Point(8, 43);
       this.lblFileName.Name = "lblFileName";
@@ -114,7 +114,7 @@ namespace BriteLio
       this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
       bubbleHintInfo5.Active = false;
       bubbleHintInfo5.Caption = "";
-      bubbleHintInfo5.Content = "";
+      bubbleHintInfo5.Text = "";
       this.bubbleHintController1.SetBubbleHint(this.btnOK, bubbleHintInfo5);
       this.btnOK.Location = new System.Drawing.Point(155, 70);
       this.btnOK.Name = "btnOK";
@@ -127,7 +127,7 @@ namespace BriteLio
       this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
       bubbleHintInfo6.Active = false;
       bubbleHintInfo6.Caption = "";
-      bubbleHintInfo6.Content = "";
+      bubbleHintInfo6.Text = "";
       this.bubbleHintController1.SetBubbleHint(this.btnCancel, bubbleHintInfo6);
       this.btnCancel.Location = new System.Drawing.Point(243, 70);
       this.btnCancel.Name = "btnCancel";
@@ -145,7 +145,7 @@ namespace BriteLio
       this.AutoScaleBaseSize = new System.Drawing.Size(5, 14);
       bubbleHintInfo7.Active = false;
       bubbleHintInfo7.Caption = "";
-      bubbleHintInfo7.Content = "";
+      bubbleHintInfo7.Text = "";
       this.bubbleHintController1.SetBubbleHint(this, bubbleHintInfo7);
       this.CancelButton = this.btnCancel;
       this.ClientSize = new System.Drawing.Size(330, 104);

@@ -1547,7 +1547,7 @@ namespace BriteLio
 				return null;
 
 			ProviderCollection providers = new ProviderCollection();
-			foreach (PlugInExtension extension in array)
+			foreach (ProviderBase extension in array)
 			{
 				if (extension == null)
 					continue;
@@ -1562,7 +1562,7 @@ namespace BriteLio
 				return null;
 
 			ProviderCollection providers = new ProviderCollection();
-			foreach (PlugInExtension extension in collection)
+			foreach (ProviderBase extension in collection)
 			{
 				if (extension == null)
 					continue;

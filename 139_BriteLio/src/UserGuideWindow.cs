@@ -1121,7 +1121,7 @@ namespace BriteLio
 
 		private void FillFilterMenu()
 		{
-			string[] knownLanguages = CodeRush.Language.AllKnownLanguages;
+			ArrayList knownLanguages = CodeRush.Language.AllKnownLanguages;
 			foreach (string l in knownLanguages)
 			{
 				MenuItem m = new MenuItem(l);                
@@ -1555,7 +1555,7 @@ namespace BriteLio
 		private string GetKeyCmd(string actionName)
 		{
 			string[] keys = CodeRush.Key.ActionToKeyNames(actionName);
-			return CodeRush.StrUtil.SeparateValues(keys, " or ", false);
+			return CodeRush.StrUtil.SeparateValues(keys, " or ");
 		}
 
         private string NodeToPath(TreeListNode aNode, string aStartWith)
@@ -2317,7 +2317,7 @@ namespace BriteLio
 					keys.Add(Html.CommandLink(actionName, _CustomKeyBindingTopic, keys20));
 				}
 			}
-			return CodeRush.StrUtil.SeparateValues(keys, " or ", false);
+			return CodeRush.StrUtil.SeparateValues(keys, " or ");
 		}
 
 		public void ReloadPage()

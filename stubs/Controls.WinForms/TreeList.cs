@@ -171,8 +171,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList.ViewInfo {
 			}
 			return Math.Max(1, rows);
 		}
-		public TreeListHitInfo GetHitTest(Point pt) {
-			TreeListHitInfo hit = new TreeListHitInfo { MousePoint = pt };
+		public TreeListHitTest GetHitTest(Point pt) {
+			TreeListHitTest hit = new TreeListHitTest { MousePoint = pt };
 			if(!ViewRects.Window.Contains(pt)) return hit;
 			if(ViewRects.ColumnPanel.Contains(pt)) {
 				if(pt.X < ViewRects.ColumnPanel.X + ViewRects.IndicatorWidth) { hit.HitInfoType = HitInfoType.ColumnButton; return hit; }
@@ -183,6 +183,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList.ViewInfo {
 			foreach(RowInfo row in RowsInfo.Rows) {
 				if(!row.Bounds.Contains(pt)) continue;
 				hit.Node = row.Node;
+				hit.RowInfo = row;
 				hit.Bounds = row.Bounds;
 				if(pt.X < row.Bounds.X + ViewRects.IndicatorWidth) hit.HitInfoType = HitInfoType.RowIndicator;
 				else if(row.ButtonBounds.Contains(pt) && row.Node.HasChildren) hit.HitInfoType = HitInfoType.Button;

@@ -18,6 +18,8 @@ namespace DevExpress.CodeRush.Menus {
 		ProjectContext,
 		SolutionContext,
 		DevExpress,
-		ModulesWindowContext
+		ModulesWindowContext,
+		/// <summary>Another release's name of the Help menu.</summary>
+		HelpMenuPopup = HelpMenu
 	}
 }

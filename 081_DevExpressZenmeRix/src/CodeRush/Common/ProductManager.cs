@@ -37,9 +37,22 @@ namespace DevExpress.CodeRush.Common {
 		public ZenmeRixProduct(Guid id, string name) {
 			ID = id;
 			Name = name;
+			Title = name;
+			Description = string.Empty;
+			ProductDocumentation = name;
+		}
+		/// <summary>A loaded product: its title, description and documentation name are its module's.</summary>
+		public ZenmeRixProduct(ProductModule module) : this(module.ID, module.Name) {
+			Title = module.Title;
+			Description = module.Description;
+			ProductDocumentation = module.ProductDocumentation;
 		}
 		public Guid ID { get; private set; }
 		public string Name { get; private set; }
+		public string Title { get; private set; }
+		public string Description { get; private set; }
+		/// <summary>The name of the product's documentation folder.</summary>
+		public string ProductDocumentation { get; private set; }
 	}
 
 	/// <summary>
@@ -227,7 +240,7 @@ namespace DevExpress.CodeRush.Common {
 				products.Add(new ZenmeRixProduct(ProductIds.ZenmeRix, "ZenmeRix"));
 				foreach (ProductModule module in ProductModules)
 					if (IsProductLoaded(module.ID))
-						products.Add(new ZenmeRixProduct(module.ID, module.Name));
+						products.Add(new ZenmeRixProduct(module));
 				return products.ToArray();
 			}
 		}

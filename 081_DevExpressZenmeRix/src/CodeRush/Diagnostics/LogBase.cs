@@ -20,9 +20,11 @@ namespace DevExpress.CodeRush.Diagnostics {
 			return string.Format(format, args);
 		}
 		static T _LogObject;
+		static int _Level;
 		static void Write(string kind, string text) {
 			if (!MasterLog.EnableLoggingMessages)
 				return;
+			text = new string(' ', 2 * _Level) + text;
 			MasterLog.Add(_Category, kind, text);
 			Trace.WriteLine(kind + ": " + text, _Category);
 		}
@@ -60,6 +62,19 @@ namespace DevExpress.CodeRush.Diagnostics {
 		/// <summary>A message with a block of data (e.g. a report) below its title.</summary>
 		public static void SendMsgData(string title, string data) {
 			Write("Message", title + Environment.NewLine + data);
+		}
+		/// <summary>Sends the message, then indents the messages that follow until DecreaseLevel.</summary>
+		public static void IncreaseLevel(string message) {
+			SendMsg(message);
+			_Level++;
+		}
+		public static void DecreaseLevel() {
+			if (_Level > 0)
+				_Level--;
+		}
+		/// <summary>A named string value: "name: value".</summary>
+		public static void SendString(string name, string value) {
+			Write("Message", name + ": " + value);
 		}
 		public static void SendInfo(string format, params object[] args) {
 			Write("Info", Format(format, args));

@@ -99,6 +99,10 @@ namespace DevExpress.CodeRush.Core.BubbleHints
 			base.Dispose(aDisposing);
 		}
 
+		/// <summary>The form whose controls carry the hints; the hints it shows stay above it.</summary>
+		[DefaultValue(null)]
+		public Form Owner { get; set; }
+
 		public bool CanExtend(object aExtendee)
 		{
 			return (aExtendee is System.Windows.Forms.Control);
@@ -412,9 +416,11 @@ namespace DevExpress.CodeRush.Core.BubbleHints
 				return;
 			BubbleHintInfo BHI = (BubbleHintInfo)(_Controls[_CurrentControl]);
 			// Controls with empty hint text never get a hint form.
-			if (BHI.Text != "")
+			if (BHI.Active && BHI.Text != "")
 			{
 				BubbleHintForm BH = BubbleHintManager.PointToCursor(BHI);
+				if (Owner != null)
+					BH.Owner = Owner;
 				// Assigning through the property subscribes to the form's Closed event so the
 				// watcher clears itself when the hint closes.
 				CW.BubbleHint = BH;

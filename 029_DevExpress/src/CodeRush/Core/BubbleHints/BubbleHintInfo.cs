@@ -303,6 +303,12 @@ namespace DevExpress.CodeRush.Core.BubbleHints {
       get { return _Caption; }
       set { _Caption = value; }
     }
+    [DefaultValue(true)]
+    [Description("Determines whether this bubble hint is shown.")]
+    public bool Active {
+      get { return _Active; }
+      set { _Active = value; }
+    }
     [DefaultValue("")]
     [Description("The bubble hint's text.")]
     [Editor(typeof(TextEditor), typeof(UITypeEditor))]
@@ -356,5 +362,6 @@ namespace DevExpress.CodeRush.Core.BubbleHints {
     int _VisibleTime;
     string _Caption;
     string _Text;
+    bool _Active = true;
   }
 }
