@@ -36,7 +36,16 @@ namespace DevExpress.CodeRush.Win32 {
 		SWP_NOZORDER = 0x0004,
 		SWP_NOACTIVATE = 0x0010,
 		SWP_SHOWWINDOW = 0x0040,
-		NoDefault = SWP_NOSIZE | SWP_NOACTIVATE
+		NoDefault = SWP_NOSIZE | SWP_NOACTIVATE,
+		// The same flags under another release's names, and the rest that its callers pass.
+		NoSize = SWP_NOSIZE,
+		NoMove = SWP_NOMOVE,
+		NoZOrder = SWP_NOZORDER,
+		NoActivate = SWP_NOACTIVATE,
+		FrameChanged = 0x0020,
+		ShowWindow = SWP_SHOWWINDOW,
+		HideWindow = 0x0080,
+		NoOwnerZOrder = 0x0200
 	}
 
 	/// <summary>

@@ -147,7 +147,7 @@ namespace CynoLin {
 				StopHintTimer();
 				// BeginInvoke runs the show on the control's UI thread without blocking the timer
 				// thread.
-				Dispatcher.BeginInvoke(new Action(ShowHintIfInactive));
+				Dispatcher.BeginInvoke(new System.Action(ShowHintIfInactive));
 			}
 			catch(Exception ex) {
 				Log.SendException(ex);

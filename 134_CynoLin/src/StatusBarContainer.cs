@@ -42,7 +42,7 @@ namespace CynoLin {
 			set {
 				// Moves and sizes the window only. NoZOrder and NoActivate leave stacking and
 				// focus unchanged.
-				NativeMethods.SetWindowPos(Handle, HWND.Empty, value.X, value.Y, value.Width, value.Height, WindowPosFlags.NoZOrder | WindowPosFlags.NoActivate);
+				NativeMethods.SetWindowPos((HWND)Handle, HWND.Empty, value.X, value.Y, value.Width, value.Height, WindowPosFlags.NoZOrder | WindowPosFlags.NoActivate);
 			}
 		}
 		public bool Visible {
@@ -54,7 +54,7 @@ namespace CynoLin {
 			set {
 				// Only the shown or hidden state changes. Position, size and z-order stay as they
 				// are.
-				NativeMethods.SetWindowPos(Handle, IntPtr.Zero, 0, 0, 0, 0, WindowPosFlags.NoMove | WindowPosFlags.NoSize | WindowPosFlags.NoZOrder | WindowPosFlags.NoActivate | WindowPosFlags.FrameChanged | WindowPosFlags.NoOwnerZOrder | (value ? WindowPosFlags.ShowWindow : WindowPosFlags.HideWindow));
+				NativeMethods.SetWindowPos((HWND)Handle, IntPtr.Zero, 0, 0, 0, 0, WindowPosFlags.NoMove | WindowPosFlags.NoSize | WindowPosFlags.NoZOrder | WindowPosFlags.NoActivate | WindowPosFlags.FrameChanged | WindowPosFlags.NoOwnerZOrder | (value ? WindowPosFlags.ShowWindow : WindowPosFlags.HideWindow));
 			}
 		}
 

@@ -96,7 +96,7 @@ namespace CynoLin {
 				part -= containerWidth + gap;
 				partsList[i] = part;
 			}
-			Rectangle rect = NativeMethods.GetClientRect(Handle);
+			Rectangle rect = NativeMethods.GetClientRect((HWND)Handle);
 			int containerOffset = 2;
 			containerBounds = new Rectangle(rect.Right - (containerWidth + gap), rect.Top + containerOffset, containerWidth, rect.Height);
 			partsList.Add(containerBounds.Left);

@@ -52,6 +52,8 @@ namespace DevExpress.CodeRush.Core {
     /// Version of VS 2010.
     /// </summary>
     VS2010 = 5,
+    /// <summary>Another release's name of VS2010.</summary>
+    VS_2010 = VS2010,
 
     /// <summary>
     /// Version of VS 2012.
