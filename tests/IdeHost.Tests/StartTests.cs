@@ -108,6 +108,8 @@ namespace IdeHost.Tests
 				"JalmeVo",
 				"SolnoLia",
 				"CRImportNamespace",
+				"BriteLio",
+				"CynoLin",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);

@@ -27,6 +27,8 @@ namespace DevExpress.CodeRush.Menus {
 		/// <summary>The text editor's context menu.</summary>
 		Text = EditorContext,
 		/// <summary>The same as EditorContext: the code editor's context menu.</summary>
-		Editor = EditorContext
+		Editor = EditorContext,
+		/// <summary>Another release's name of the Help menu.</summary>
+		HelpMenuPopup = HelpMenu
 	}
 }

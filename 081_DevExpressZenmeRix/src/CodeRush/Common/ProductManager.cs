@@ -46,6 +46,9 @@ namespace DevExpress.CodeRush.Common {
 			Name = name;
 			Version = new Version(ZenmeRixProductModule.Major, ZenmeRixProductModule.Minor, ZenmeRixProductModule.Build, ZenmeRixProductModule.Revision);
 			ReadCopyright(typeof(ZenmeRixProduct).Assembly);
+			Title = name;
+			Description = string.Empty;
+			ProductDocumentation = name;
 		}
 		/// <summary>
 		/// A product of a loaded module: its licence is its licence provider's to grant, which is not
@@ -56,6 +59,9 @@ namespace DevExpress.CodeRush.Common {
 			ExpirationDate = module.ExpirationDate;
 			Version = module.Version;
 			ReadCopyright(module.GetType().Assembly);
+			Title = module.Title;
+			Description = module.Description;
+			ProductDocumentation = module.ProductDocumentation;
 		}
 		/// <summary>The copyright and trademark lines the product's assembly states.</summary>
 		void ReadCopyright(Assembly assembly) {
@@ -72,6 +78,10 @@ namespace DevExpress.CodeRush.Common {
 		public Version Version { get; private set; }
 		public string Copyright1 { get; private set; }
 		public string Copyright2 { get; private set; }
+		public string Title { get; private set; }
+		public string Description { get; private set; }
+		/// <summary>The name of the product's documentation folder.</summary>
+		public string ProductDocumentation { get; private set; }
 	}
 
 	/// <summary>
