@@ -1,5 +1,5 @@
 using DevExpress.XamlTools.Metafile;
-using static GdiWrapper;
+using static DevExpress.XamlTools.Common.GdiWrapper;
 using System;
 using System.Windows;
 using System.Windows.Media;

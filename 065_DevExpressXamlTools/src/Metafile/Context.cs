@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using DevExpress.XamlTools.Common;
-using DevExpress.XamlTools.Common.GdiWrapper;
+using static DevExpress.XamlTools.Common.GdiWrapper;
 
 namespace DevExpress.XamlTools.Metafile
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
 using DevExpress.XamlTools.Common;
-using DevExpress.XamlTools.Common.GdiWrapper;
+using static DevExpress.XamlTools.Common.GdiWrapper;
 
 namespace DevExpress.XamlTools.Metafile
 {
@@ -13,9 +13,9 @@ namespace DevExpress.XamlTools.Metafile
         int _continuedRecordSizeStillToRead;
         int _bitmapOffset;
         List<EmdPlusContinuedRecordData> _continuedRecords;
-        ReaderWmf.EmbeddedImageData _lastImageData;
+        Common.ReaderWmf.EmbeddedImageData _lastImageData;
 
-        public ReaderWmf.EmbeddedImageData LastImageData
+        public Common.ReaderWmf.EmbeddedImageData LastImageData
         {
             get { return _lastImageData; }
             set { _lastImageData = value; }
@@ -108,7 +108,7 @@ namespace DevExpress.XamlTools.Metafile
                                 cur.Offset = _bitmapOffset;
                                 cur.DataLength = cur.Data.Length - _bitmapOffset;
                                 _continuedRecords.Add(cur);
-                                LastImageData = new ReaderWmf.EmbeddedImageData();
+                                LastImageData = new Common.ReaderWmf.EmbeddedImageData();
                                 LastImageData.ImageFormat = imageFormat;
 
                                 _continuedRecordSizeStillToRead = (int)_continuedRecordTotalSize - cur.DataLength;
@@ -122,7 +122,7 @@ namespace DevExpress.XamlTools.Metafile
                                     count = (int)dataSize - 12;
                                 byte[] data = new byte[count];
                                 Array.Copy(commentData, _bitmapOffset, data, 0, count);
-                                LastImageData = new ReaderWmf.EmbeddedImageData();
+                                LastImageData = new Common.ReaderWmf.EmbeddedImageData();
                                 LastImageData.ImageFormat = imageFormat;
                                 LastImageData.Data = data;
 

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using DevExpress.XamlTools.Common;
-using DevExpress.XamlTools.Common.GdiWrapper;
+using static DevExpress.XamlTools.Common.GdiWrapper;
 
 namespace DevExpress.XamlTools.Metafile
 {

@@ -67,7 +67,7 @@ namespace DevExpress.XamlTools.Metafile {
 			// under 30; for example a shift of 10 in each of R, G and B (total 30) breaks it.
 			return Math.Abs(c1.A - c2.A) + Math.Abs(c1.R - c2.R) + Math.Abs(c1.G - c2.G) + Math.Abs(c1.B - c2.B) < 30;
 		}
-		static bool GetBrushColor(Brush brush, out Color outColor) {
+		static bool GetBrushColor(System.Windows.Media.Brush brush, out Color outColor) {
 			return ColorUtils.GetBrushColor(brush, out outColor);
 		}
 		static bool HasNonZeroValue(double value) {

@@ -189,7 +189,7 @@ namespace DevExpress.XamlTools.ShapesConverter {
                     } else if(item is Image) {
                         ProcessImage(item as Image, group);
                     } else {
-                        MessagesText += string.Format("Unprocessed: {0}: {1}{2}", item.GetType().Name, XamlWriter.Save(item), Environment.NewLine);
+                        MessagesText += string.Format("Unprocessed: {0}: {1}{2}", item.GetType().Name, System.Windows.Markup.XamlWriter.Save(item), Environment.NewLine);
                     }
                     ReportNextElementConverted();
                 }

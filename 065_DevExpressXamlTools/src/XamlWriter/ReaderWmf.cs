@@ -20,8 +20,8 @@ namespace DevExpress.XamlTools.Common.ReaderWmf
     /// </summary>
     public delegate string ResolveResourceKeyDelegate(object resource, string recommendedKey);
 
-    public enum MetafileUnits { Pixel, Millimeter, Inch, GdiCompatible };
-    public enum GeometryTextExportType { RemoveText, GlyphRun, PathGeometry }
+    public enum MetafileUnits { Default, Pixel, Millimeter, Inch, GdiCompatible, Device };
+    public enum GeometryTextExportType { None, RemoveText, GlyphRun, PathGeometry }
     /// <summary>
     /// Limits and key formats used when brushes and pens are pulled out as named resources.
     /// </summary>

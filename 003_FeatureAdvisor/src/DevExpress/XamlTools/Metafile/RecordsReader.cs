@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DevExpress.XamlTools.Common;
-using DevExpress.XamlTools.Common.GdiWrapper;
+using static DevExpress.XamlTools.Common.GdiWrapper;
 using DevExpress.XamlTools.Common.ReaderWmf;
 using Point = System.Windows.Point;
 using Color = System.Windows.Media.Color;
@@ -590,7 +590,7 @@ namespace DevExpress.XamlTools.Metafile {
 				try {
 					EnsureCache();
 					string textGlyph = String.Empty;
-					GlyphCache.FontGlypgData cmapData = glyphCache.GetFontGlypgData(currentContext.CurrentFont.FontFamily);
+					GlyphCache.FontGlyphData cmapData = glyphCache.GetFontGlyphData(currentContext.CurrentFont.FontFamily);
 					for(int index = 0; index < text.Length; index++) {
 						char glyph = cmapData.GetChar(text[index]);
 						if(glyph == 0)

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Media.Imaging;
-using DevExpress.XamlTools.Common.GdiWrapper;
+using static DevExpress.XamlTools.Common.GdiWrapper;
 using GdiWrapper = DevExpress.XamlTools.Common.GdiWrapper;
 using POINT = DevExpress.XamlTools.Common.GdiWrapper.POINT;
 using POINTL = DevExpress.XamlTools.Common.GdiWrapper.POINTL;
@@ -23,6 +23,8 @@ namespace DevExpress.XamlTools.Metafile {
     /// run before any drawing call, and SetRootCanvasSize must run once at the end.
     /// </summary>
     class WpfShapesConverter {
+        // The GDI brush style of a brush that paints nothing.
+        public const int BS_NULL = 1;
         Canvas _rootCanvas;
         Viewbox _rootViewbox;
         Canvas _currentCanvas;
@@ -669,7 +671,7 @@ namespace DevExpress.XamlTools.Metafile {
                     textBlockDrawn.FontWeight = System.Windows.FontWeight.FromOpenTypeWeight(currentContext.CurrentFont.FontWeight);
                 if(currentContext.CurrentFont.FontItalic)
                     textBlockDrawn.FontStyle = System.Windows.FontStyles.Italic;
-                if(currentContext.CurrentFont.FontUndeline)
+                if(currentContext.CurrentFont.FontUnderline)
                     textBlockDrawn.TextDecorations = System.Windows.TextDecorations.Underline;
                 fontSize = currentContext.AdjustScaleY(fontSize);
                 if(fontSize < 0.0)

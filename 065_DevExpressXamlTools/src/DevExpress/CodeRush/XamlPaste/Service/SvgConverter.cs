@@ -135,6 +135,16 @@ namespace DevExpress.CodeRush.XamlPaste.Service
                 return false;
             return GradientStopsMatch(brush1.GradientStops, brush2.GradientStops);
         }
+        bool RadialGradientBrushesMatch(RadialGradientBrush brush1, RadialGradientBrush brush2)
+        {
+            if (brush1 == null || brush2 == null)
+                return false;
+            if (brush1.Center != brush2.Center || brush1.GradientOrigin != brush2.GradientOrigin)
+                return false;
+            if (brush1.RadiusX != brush2.RadiusX || brush1.RadiusY != brush2.RadiusY)
+                return false;
+            return GradientStopsMatch(brush1.GradientStops, brush2.GradientStops);
+        }
         bool GradientBrushesMatch(GradientBrush brush1, GradientBrush brush2)
         {
             // Any brush that is not linear is compared as radial, and a null from the "as" cast is
