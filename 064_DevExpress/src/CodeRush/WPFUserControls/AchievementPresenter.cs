@@ -221,7 +221,7 @@ namespace DevExpress.CodeRush.WPFUserControls {
         /// </summary>
         private void _HintTimer_Elapsed(object sender, ElapsedEventArgs e) {
             StopHintTimer();
-            Dispatcher.BeginInvoke(new Action(ShowHintIfInactive));
+            Dispatcher.BeginInvoke(new System.Action(ShowHintIfInactive));
         }
         protected virtual void OnFileLocationChanged(string oldValue, string newValue) {
             var value = newValue;

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using DevExpress.SolriNex.WPFUserControls.ColorProcessing;
+using DevExpress.CodeRush.WPFUserControls.ColorProcessing;
 using System.Timers;
 
 namespace DevExpress.SolriNex.WPFUserControls
