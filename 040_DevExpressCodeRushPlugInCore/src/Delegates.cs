@@ -31,7 +31,12 @@ namespace DevExpress.CodeRush.PlugInCore
 	public enum SelectorArrowType
 	{
 		Direct,
-		Bezier
+		Bezier,
+		// other versions' names: straight arrows along a line, curved ones over it
+		Line = Direct,
+		Horizontal = Direct,
+		Up = Bezier,
+		DoubleArrow = Bezier
 	}
 
 	public enum IterationMode
@@ -78,7 +83,13 @@ namespace DevExpress.CodeRush.PlugInCore
     {
         None,
         Forward,
-        Back
+        Back,
+        // other versions' names
+        Next = Forward,
+        Right = Forward,
+        Previous = Back,
+        Prev = Back,
+        Left = Back
     }
 
 	public enum SelectorPosition
@@ -86,7 +97,16 @@ namespace DevExpress.CodeRush.PlugInCore
 		None,
 		Left,
 		Middle,
-		Right
+		Right,
+		// other versions' names: the first of a list (moves on only), the last (moves back only),
+		// one between (both ways), and one that cannot move (alone, or a framed region)
+		Top = Left,
+		Bottom = Right,
+		Both = Middle,
+		Single = None,
+		Region = None,
+		Undefined = None,
+		Unknown = None
 	}
 
 	internal enum FillTriangleDirection

@@ -245,7 +245,7 @@ namespace RefactoringTests
 		public readonly IdeObject Window = new IdeObject(typeof(EnvDTE.Window));
 		int _CaretLine, _CaretColumn, _AnchorLine, _AnchorColumn;
 
-		public EditorDocument(string path, string text, uint cookie)
+		public EditorDocument(string path, string text, uint cookie, string language)
 		{
 			Path = path;
 			Cookie = cookie;
@@ -265,11 +265,11 @@ namespace RefactoringTests
 			Window.On("get_Document", args => Document.GetTransparentProxy());
 			Document.On("get_FullName", args => Path)
 				.On("get_Name", args => System.IO.Path.GetFileName(Path))
-				.On("get_Language", args => "CSharp")
+				.On("get_Language", args => language)
 				.On("get_ActiveWindow", args => Window.GetTransparentProxy())
 				.On("Object", args => "TextDocument".Equals(args[0]) ? TextDocumentObject.GetTransparentProxy() : null);
 			TextDocumentObject.On("get_Parent", args => Document.GetTransparentProxy())
-				.On("get_Language", args => "CSharp");
+				.On("get_Language", args => language);
 		}
 
 		/// <summary>The text as it stands now, lines ending with "\r\n".</summary>
@@ -426,9 +426,9 @@ namespace RefactoringTests
 		/// locks it in its running documents (the core's text buffers hear of it), then raises
 		/// the document's opening to the core.
 		/// </summary>
-		public static EditorDocument Open(string fileName, string text)
+		public static EditorDocument Open(string fileName, string text, string language = "CSharp")
 		{
-			EditorDocument document = new EditorDocument(System.IO.Path.Combine(System.IO.Path.GetTempPath(), fileName), text, ++_LastCookie);
+			EditorDocument document = new EditorDocument(System.IO.Path.Combine(System.IO.Path.GetTempPath(), fileName), text, ++_LastCookie, language);
 			_Documents.Add(document.Cookie, document);
 			_Active = document;
 			foreach (IVsRunningDocTableEvents sink in _DocumentTableSinks)
@@ -436,7 +436,7 @@ namespace RefactoringTests
 			RaiseDocumentOpened(document);
 			// The file is in no project, so the core hears of its language as the IDE tells it
 			// when the active document's language changes.
-			CodeRush.Language.ActivateLanguage("CSharp");
+			CodeRush.Language.ActivateLanguage(language);
 			return document;
 		}
 

@@ -58,6 +58,21 @@ namespace DevExpress.CodeRush.StructuralParser {
 		}
 		/// <summary>The code generator the builder's code is written by, where it is given one.</summary>
 		public CodeGen CodeGenerator { get; set; }
+		/// <summary>
+		/// The code of the top-level elements in the language named, to be inserted after indent
+		/// spaces: every line but the first starts with as many spaces.
+		/// </summary>
+		public string GenerateCode(string languageID, int indent) {
+			string code = GenerateCode(languageID);
+			if (indent <= 0 || string.IsNullOrEmpty(code))
+				return code;
+			string[] lines = code.Split('\n');
+			string prefix = new string(' ', indent);
+			for (int i = 1; i < lines.Length; i++)
+				if (lines[i].Trim('\r').Length > 0)
+					lines[i] = prefix + lines[i];
+			return string.Join("\n", lines);
+		}
 		/// <summary>The code of the top-level elements in the language named (the active one for null).</summary>
 		public string GenerateCode(string languageID) {
 			if (CodeGenerator != null && string.IsNullOrEmpty(languageID)) {

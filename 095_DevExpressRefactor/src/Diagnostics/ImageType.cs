@@ -27,6 +27,7 @@ namespace DevExpress.Refactor.Diagnostics {
 		Method,
 		Success,
 		Failure,
-		Font
+		Font,
+		SourceShapes
 	}
 }

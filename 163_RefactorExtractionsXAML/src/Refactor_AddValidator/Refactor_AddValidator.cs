@@ -6,9 +6,9 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
 using DevExpress.Refactor.Core.ASP;
-using Msg = DevExpress.ZenmeRix.Controls.XtraEditors.XtraMessageBox;
 using System.Web.UI;
 using System.Reflection;
+using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 
 namespace Refactor_AddValidator
 {

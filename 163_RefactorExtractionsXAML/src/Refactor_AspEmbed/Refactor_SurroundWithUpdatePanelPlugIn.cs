@@ -10,11 +10,8 @@ namespace Refactor_AspEmbed
 	using DevExpress.CodeRush.PlugInCore;
 	using DevExpress.Refactor.Core;
 	using DevExpress.Refactor.Core.ASP;
-	using DevExpress.Refactor.Core.Preview;
-	using DevExpress.Refactor.Core.Utils;
 	using DevExpress.CodeRush.Core.Replacement;
 	using DevExpress.CodeRush.StructuralParser;
-	using DevExpress.CodeRush.StructuralParser.ExtensionMethods;
 	using DevExpress.CodeRush.UserControls;
 	using DevExpress.ZenmeRix.TextBuffers;
 
@@ -22,12 +19,10 @@ namespace Refactor_AspEmbed
 	using XmlNode = System.Xml.XmlNode;
 	using XmlAttribute = System.Xml.XmlAttribute;
 	using XmlDocument = System.Xml.XmlDocument;
+	using XmlNodeType = System.Xml.XmlNodeType;
 
-	using DevExpress.ZenmeRix.Controls.Xtra;
-	using DevExpress.XtraEditors;
-	using DevExpress.XtraEditors.Controls;
 
-	using DevExpress.Refactor.Core.UI;
+	using static DevExpress.Refactor.Core.UI;
 	using DevExpress.CodeRush.Common;
 
 	/// <summary>
@@ -120,7 +115,7 @@ namespace Refactor_AspEmbed
 
 			string assemblyName = string.Empty;
 
-			foreach (RegisterDirective d in fileNode.GetNodes(typeof(RegisterDirective), true))
+			foreach (RegisterDirective d in new ElementEnumerable(fileNode, typeof(RegisterDirective), true))
 			{
 				if (d != null && (!CodeRush.StrUtil.IsNullOrEmpty(d.Assembly)))
 				{

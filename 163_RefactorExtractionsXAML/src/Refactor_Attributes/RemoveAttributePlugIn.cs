@@ -7,7 +7,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
 using DevExpress.Refactor.Core.ASP;
-using Msg = DevExpress.ZenmeRix.Controls.XtraEditors.XtraMessageBox;
+using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 
 namespace Refactor_Attributes
 {

@@ -3,7 +3,7 @@ namespace Refactor_ConvertToPixels {
    using System.ComponentModel;
    using DevExpress.CodeRush.Core;
    using DevExpress.CodeRush.PlugInCore;
-   using DevExpress.Refactor.Core.UI;
+   using static DevExpress.Refactor.Core.UI;
    using DevExpress.Refactor.Core.ASP.ASPHelpers;
 
    /// <summary>

@@ -9,6 +9,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.Refactor.Core;
 using DevExpress.Refactor.Core.ASP;
+using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 
 namespace Refactor_ConvertToSkin {
     public partial class ConvertToSkinPlugIn : StandardPlugIn {
@@ -73,7 +74,7 @@ namespace Refactor_ConvertToSkin {
         /// </summary>
         private bool FindPropertiesToMove(CssStyleRule active) {
             _PropertiesToMove.Clear();
-            foreach (CssPropertyDeclaration declaration in ((CssPageStyle)active).Properties) {
+            foreach (CssPropertyDeclaration declaration in active.Properties) {
                 if (PropertyHelper.IsStyleProperty(declaration)) {
                     _PropertiesToMove.Add(declaration);
                 }
@@ -211,7 +212,7 @@ namespace Refactor_ConvertToSkin {
             element.AddAttribute("runat", "server");
             // When only some declarations move, the skin keeps CssClass so the remaining CSS still
             // applies.
-            if (((CssPageStyle)active).Properties.Count != _PropertiesToMove.Count) {
+            if (active.Properties.Count != _PropertiesToMove.Count) {
                 element.AddAttribute("CssClass", ((CssStyleRule)active).Selectors[0].Name);
             }
             foreach (object o in _PropertiesToMove) {
@@ -227,12 +228,12 @@ namespace Refactor_ConvertToSkin {
             }
             // Counts match only when every declaration is a style property, so removing the whole
             // rule loses nothing.
-            if (((CssPageStyle)active).Properties.Count == _PropertiesToMove.Count) {
+            if (active.Properties.Count == _PropertiesToMove.Count) {
                 //we just want to delete the whole thing
                 document.DeleteText(active.Range);
                 return;
             }
-            foreach (CssPropertyDeclaration declaration in ((CssPageStyle)active).Properties) {
+            foreach (CssPropertyDeclaration declaration in active.Properties) {
                 if (_PropertiesToMove.Contains(declaration)) {
                     document.DeleteText(declaration.Range);
                 }
@@ -341,7 +342,7 @@ namespace Refactor_ConvertToSkin {
                         // attributes gets the text right after its name instead.
                         insertPoint = ((HtmlElement)directive).Attributes[((NodeList)directive.Attributes).Count - 1].Range.End;
                     } else {
-                        insertPoint = ((DocumentElement)directive).NameRange.End;
+                        insertPoint = ((LanguageElement)directive).NameRange.End;
                     }
                     TextDocument doc = (TextDocument)((LanguageElement)control).FileNode.Document;
                     SourceRange rg = doc.InsertText(insertPoint, text);

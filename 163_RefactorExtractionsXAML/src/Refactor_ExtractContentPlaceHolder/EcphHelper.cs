@@ -108,9 +108,9 @@ namespace Refactor_ExtractContentPlaceHolder {
         /// <summary>
         /// Creates new design master page directive code element. 
         /// </summary>
-        public static AspDirective CreateMasterDirective(string codeFileName, string pageLngID)
+        public static PageDirective CreateMasterDirective(string codeFileName, string pageLngID)
         {
-            AspDirective htmlDirective = new AspDirective();
+            PageDirective htmlDirective = new MasterDirective();
             htmlDirective.Name = "Master";
             htmlDirective.AddAttribute("CodeFile", GetMasterCodeBehindFileName(codeFileName, pageLngID));
             htmlDirective.AddAttribute("Language", AspHelper.GetLanguageString(pageLngID));

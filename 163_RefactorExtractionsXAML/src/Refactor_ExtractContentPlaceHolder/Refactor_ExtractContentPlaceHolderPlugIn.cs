@@ -155,7 +155,7 @@ namespace Refactor_ExtractContentPlaceHolder
 
             // The page directive is added first, so it leads the generated file ahead of the
             // Content element that wraps the extracted markup.
-            PageDirectiveElement directiveElement = EcphHelper.CreatePageDirectiveForContentPage(masterPageFileName, codeFileName, pageLngID);
+            PageDirective directiveElement = EcphHelper.CreatePageDirectiveForContentPage(masterPageFileName, codeFileName, pageLngID);
             elementBuilder.AddNode(null, directiveElement);
 
             ServerControlElement content = AspHelper.CreateContentElement(contentPlaceHolderId);

@@ -10,7 +10,7 @@ using DevExpress.CodeRush.Core; //P:Project
 using DevExpress.ZenmeRix.TextBuffers; //P:ICompoundAction
 using DevExpress.Refactor.Core.ASP;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.Refactor.Diagnostics;
 
 namespace Refactor_ExtractContentPlaceHolder

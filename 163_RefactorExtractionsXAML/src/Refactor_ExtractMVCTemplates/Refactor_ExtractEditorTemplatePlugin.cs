@@ -10,12 +10,10 @@ using System.IO;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource;
 
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core.ASP;
 using DevExpress.Refactor.Diagnostics;
-using DevExpress.CodeRush.Core.FileTypes;
 using DevExpress.CodeRush.Core.Replacement;
 
 namespace Refactor_ExtractMVCTemplates

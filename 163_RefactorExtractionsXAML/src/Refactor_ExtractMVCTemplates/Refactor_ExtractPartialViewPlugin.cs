@@ -9,10 +9,8 @@ using DevExpress.Refactor.Core;
 using DevExpress.Refactor.Core.ASP;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.Diagnostics;
-using DevExpress.CodeRush.PlugIns;
 using DevExpress.ZenmeRix.TextBuffers;
 using System.IO;
-using DevExpress.CodeRush.Aspx.Providers;
 
 namespace Refactor_ExtractMVCTemplates {
     /// <summary>

@@ -7,6 +7,7 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor.Core.ASP;
+using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 
 namespace Refactor_ExtractStyle
 {

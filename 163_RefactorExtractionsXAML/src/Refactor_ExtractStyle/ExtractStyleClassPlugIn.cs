@@ -5,6 +5,7 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor.Core.ASP;
+using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 using DevExpress.ZenmeRix.TextBuffers;
 
 namespace Refactor_ExtractStyle

@@ -4,10 +4,10 @@ namespace Refactor_ExtractStyle {
   using DevExpress.CodeRush.Core;
   using DevExpress.CodeRush.PlugInCore;
   using DevExpress.CodeRush.StructuralParser;
-  using DevExpress.CodeRush.Structure;
   using DevExpress.Refactor;
   using DevExpress.Refactor.Core;
   using DevExpress.Refactor.Core.ASP;
+  using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 
   /// <summary>
   /// Refactoring provider that moves an element's inline style into a rule named after the

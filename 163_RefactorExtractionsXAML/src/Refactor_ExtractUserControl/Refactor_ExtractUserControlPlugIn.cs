@@ -14,6 +14,8 @@ using DevExpress.Refactor.Core.ASP;
 using DevExpress.Refactor.Diagnostics;
 using System.Text;
 using System.Collections;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using Constants = EnvDTE.Constants;
 
 namespace Refactor_ExtractUserControl
 {

@@ -22,7 +22,7 @@ namespace Refactor_ExtractionsXAML {
 		/// edits to one copy update the others.
 		/// </summary>
 		public string LinkedKey {
-			get { return Constants.TextCommands.MultiLink(Key); }
+			get { return DevExpress.ZenmeRix.Constants.TextCommands.MultiLink(Key); }
 		}
 		public string StaticLinkedKey {
 			get { return "{StaticResource " + LinkedKey + "}"; }

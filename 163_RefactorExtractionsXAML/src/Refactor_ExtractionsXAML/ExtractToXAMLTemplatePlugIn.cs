@@ -8,7 +8,7 @@ namespace Refactor_ExtractionsXAML {
     using DevExpress.CodeRush.PlugInCore;
 
     using DevExpress.CodeRush.StructuralParser;
-    using DevExpress.Refactor.Core.UI;
+    using static DevExpress.Refactor.Core.UI;
     using DevExpress.ZenmeRix.Constants;
     using DevExpress.CodeRush.Core.Replacement;
 

@@ -4,6 +4,8 @@ using System.Collections;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using EnvDTE;
+using Project = EnvDTE.Project;
+using Property = EnvDTE.Property;
 
 namespace Refactor_ExtractionsXAML
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.Expressions;
 
 namespace Refactor_MoveStyleAttributesToTheme {
 	public class AspHelper {
@@ -35,6 +34,13 @@ namespace Refactor_MoveStyleAttributesToTheme {
 		public static LanguageElement GetHtmlElementOrParent(LanguageElement element, LanguageElementType[] types) {
 			ElementTypeFilter filter = new ElementTypeFilter(types);
 			return GetHtmlElementOrParent(element, filter);
+		}
+		/// <summary>The element, or the nearest of its parents, that is a T; null when none is.</summary>
+		public static T GetHtmlElementOrParent<T>(LanguageElement element) where T : LanguageElement {
+			LanguageElement result = element;
+			while (result != null && !(result is T))
+				result = result.Parent;
+			return result as T;
 		}
 		public static LanguageElement GetHtmlElementOrParent(LanguageElement element, Type type) {
 			ElementTypeFilter filter = new ElementTypeFilter(type);

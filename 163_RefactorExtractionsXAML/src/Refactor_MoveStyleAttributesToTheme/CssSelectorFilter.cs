@@ -1,5 +1,4 @@
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.Expressions;
 
 namespace Refactor_MoveStyleAttributesToTheme {
 	public class CssSelectorFilter : ElementFilterBase {

@@ -3,8 +3,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.Refactor.Core;
 using DevExpress.Refactor.Core.ASP;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Refactor.Core.Base;
-using DevExpress.Refactor.Core.Preview;
 namespace Refactor_MoveStyleAttributesToTheme {
 	using System;
 

@@ -340,7 +340,7 @@ namespace Refactor_MoveStyleToCss
             if (newProperties == null || newProperties.Count == 0)
                 return string.Empty;
 
-            LanguageElement en = AspHelper.GetStyleDefinition(fileNode);
+            HtmlStyleDefinition en = AspHelper.GetStyleDefinition(fileNode);
             CssSelectorCollection selectors = AspHelper.GetCssSelectors(en);
             if (selectors == null || selectors.Count == 0)
                 return string.Empty;

@@ -4,10 +4,8 @@ namespace Refactor_MoveToCodeBehind {
    using DevExpress.CodeRush.StructuralParser;
    using DevExpress.CodeRush.Core;
    using DevExpress.CodeRush.Menus;
-   using DevExpress.CodeRush.CSharp;
-   using DevExpress.CodeRush.VisualBasic;
    using DevExpress.Refactor.Core;
-   using DevExpress.Refactor.Core.UI;
+   using static DevExpress.Refactor.Core.UI;
    using DevExpress.Refactor.Core.ASP.ASPHelpers;
 
    public partial class MoveToCodeBehindPlugIn : StandardPlugIn {

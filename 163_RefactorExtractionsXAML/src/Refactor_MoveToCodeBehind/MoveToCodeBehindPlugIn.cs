@@ -642,7 +642,7 @@ namespace Refactor_MoveToCodeBehind
             if (doc == null)
                 Log.SendWarningWithStackTrace("Can't get a TextDocument for a WebForm file.");
             else
-                _FileNode = doc.FileNode;
+                _FileNode = doc.FileNode as SourceFile;
             
             return CodeRush.Documents.GetTextDocument(cbFilePath);
         }
@@ -1074,7 +1074,7 @@ namespace Refactor_MoveToCodeBehind
             if (_CodeBehindDoc == null)
                 return;
 
-            TextViews codeBehindViews = CodeRush.TextViews.Get(_CodeBehindDoc);
+            TextView[] codeBehindViews = CodeRush.TextViews.Get(_CodeBehindDoc);
             // The first view of the code-behind is used; the file was just activated, so it is
             // expected to have one.
             codeBehindView = codeBehindViews[0];

@@ -5,8 +5,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.StructuralParser;
-using Refactor_ASPNET;
-using Language = DevExpress.CodeRush.StructuralParser.Language;
 using Refactor_Tags;
 using DevExpress.CodeRush.Menus;
 using DevExpress.Refactor.Core.ASP;

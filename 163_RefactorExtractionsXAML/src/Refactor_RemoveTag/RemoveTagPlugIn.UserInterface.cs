@@ -3,8 +3,6 @@ using DevExpress.CodeRush.PlugInCore;
 using System.ComponentModel;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using Refactor_ASPNET;
-using Language = DevExpress.CodeRush.StructuralParser.Language;
 using Refactor_Tags;
 using DevExpress.CodeRush.Menus;
 using DevExpress.Refactor.Core.ASP;

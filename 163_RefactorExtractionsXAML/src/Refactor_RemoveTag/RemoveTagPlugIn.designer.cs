@@ -3,7 +3,6 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor.Core;
 using System.ComponentModel;
 using DevExpress.CodeRush.StructuralParser;
-using Refactor_ASPNET;
 using Refactor_Tags;
 using DevExpress.Refactor.Core.ASP;
 using DevExpress.ZenmeRix.TextBuffers;

@@ -4,10 +4,11 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using AspHelper = Refactor_MoveStyleAttributesToTheme.AspHelper;
 
 namespace Refactor_ReorderAttributes
 {

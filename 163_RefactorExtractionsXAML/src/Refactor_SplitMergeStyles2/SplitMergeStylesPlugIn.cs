@@ -204,7 +204,7 @@ namespace Refactor_SplitMergeStyles2 {
 			// The selection is refused unless every selected property belongs to the active rule
 			// and at least one property stays behind. Its first and last lines must also match the
 			// lines the properties span.
-			if (!properties.TrueForAll(delegate(CssPropertyDeclaration prop) { return AspHelper.GetHtmlElementParent(prop, typeof(CssStyleRule)) == activeStyle; }) || activeStyle.PropertiesCount == properties.Count || !IsValidSelection(properties, selection))
+			if (!properties.TrueForAll(delegate(CssPropertyDeclaration prop) { return AspHelper.GetHtmlElementParent(prop, typeof(CssStyleRule)) == activeStyle; }) || activeStyle.PropertyCount == properties.Count || !IsValidSelection(properties, selection))
 				return null;
 			return properties;
 		}

@@ -2,7 +2,6 @@ namespace Refactor_Tags {
    using System.ComponentModel;
    using DevExpress.CodeRush.PlugInCore;
    using DevExpress.CodeRush.StructuralParser;
-   using DevExpress.CodeRush.Structure;
    using DevExpress.Refactor.Core;
    using DevExpress.Refactor.Core.ASP.ASPHelpers;
     using DevExpress.CodeRush.Core;

@@ -93,7 +93,7 @@ namespace Refactor_ToggleViewState {
         /// Only direct children are checked, so server controls nested deeper are not collected. A
         /// null parent gives an empty list, never null.
         /// </summary>
-        public static IEnumerable<HtmlElement> GetNestedServerControls(HtmlElement parent) {
+        public static List<HtmlElement> GetNestedServerControls(HtmlElement parent) {
             List<HtmlElement> result = new List<HtmlElement>();
             if(parent == null)
                 return result;

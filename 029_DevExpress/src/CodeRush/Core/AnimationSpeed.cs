@@ -3,6 +3,8 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// Normal is zero and is the value of an unset field.
 	/// </summary>
-	public enum AnimationSpeed { Normal, Fast, None }
+	public enum AnimationSpeed { Normal,
+    /// <summary>The normal speed, under the name the designers of some plug-ins write.</summary>
+    Slow = Normal, Fast, None }
 	#endregion
 }

@@ -3,6 +3,6 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// None is zero and is the value of an unset field.
 	/// </summary>
-	public enum BehaviorIcon { None, Commit, Cancel, Custom }
+	public enum BehaviorIcon { None, Commit, Cancel, Custom, /* the product's own icon, and the accepting one, as the plug-ins' designers name them */ CRIcon = Custom, Input = Commit, Accept = Commit }
 	#endregion
 }

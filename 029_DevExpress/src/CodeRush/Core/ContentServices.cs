@@ -102,7 +102,7 @@ namespace DevExpress.CodeRush.Core
         {
             get
             {
-                PlugInExtension[] plugInExtensions = CodeRush.PlugInExtensions[ContentExtensionName];
+                PlugInExtension[] plugInExtensions = CodeRush.PlugInExtensions[Name];
                 if (plugInExtensions == null)
                     yield break;
                 foreach (PlugInExtension extension in plugInExtensions)

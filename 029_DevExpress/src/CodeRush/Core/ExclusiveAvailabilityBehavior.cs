@@ -13,7 +13,9 @@ namespace DevExpress.CodeRush.Core {
 		[Obsolete("Use ApplyProvider instead.")]
 		ApplyRefactoring,
 		ApplyProvider,
-		ShowMenu
+		ShowMenu,
+		/// <summary>The menu is shown, with the provider in it: as ShowMenu.</summary>
+		Visible = ShowMenu
 	}
 	#endregion
 }

@@ -6,6 +6,8 @@ namespace DevExpress.CodeRush.Core{
     Identifier,
     Type,
     Text,
-    Tag
+    Tag,
+    /// <summary>An identifier link, the default kind.</summary>
+    Default = Identifier
   }
 }

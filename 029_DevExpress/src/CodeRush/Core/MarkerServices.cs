@@ -193,6 +193,11 @@ namespace DevExpress.CodeRush.Core
             return Drop(document, point, style, lifeSpan, DEFAULT_Hidden);
         }
 
+        public IMarker Drop(TextDocument document, SourcePoint point, MarkerStyle style, bool hidden, bool undoable)
+        {
+            return Drop(document, point, style, DEFAULT_LifeSpan, hidden, undoable);
+        }
+
         public IMarker Drop(TextDocument document, SourcePoint point, MarkerStyle style, bool hidden)
         {
             return Drop(document, point, style, DEFAULT_LifeSpan, hidden);

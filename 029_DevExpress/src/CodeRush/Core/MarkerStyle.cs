@@ -12,6 +12,12 @@ namespace DevExpress.CodeRush.Core{
 		// and one kept with the document that draws nothing
 		Member,
 		Sticky,
-		Document
+		Document,
+		/// <summary>The small marker a refactoring leaves where it began: a standard marker.</summary>
+		TinyCheck = Standard,
+		/// <summary>A marker that draws nothing: as SystemHidden.</summary>
+		Hidden = SystemHidden,
+		/// <summary>A marker drawn in full where it is dropped: as Standard.</summary>
+		Expanded = Standard
 	}
 }

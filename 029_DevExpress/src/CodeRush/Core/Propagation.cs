@@ -8,6 +8,8 @@ namespace DevExpress.CodeRush.Core {
     Never,
     Strong,
     /// <summary>The links of a multi-file (library-wide) change: they always propagate.</summary>
-    Library = Always
+    Library = Always,
+    /// <summary>The links don't propagate: as Never.</summary>
+    Off = Never
   }
 }

@@ -10,6 +10,8 @@ namespace DevExpress.CodeRush.Core {
 		NotAvailable = 0x00,
 		/// <summary>The name the refactoring core checks against; the same value as NotAvailable.</summary>
 		Unavailable = NotAvailable,
+		/// <summary>Not available: the name the markup refactorings use.</summary>
+		None = NotAvailable,
 
 		/// <summary>
 		/// The obsolete members keep values 1, 3 and 4 taken, and only NotAvailable and Available
@@ -35,5 +37,9 @@ namespace DevExpress.CodeRush.Core {
 		/// </summary>
 		SoftUnavailable = 0x05,
 		HardUnavailable = 0x06,
+		/// <summary>Available (offered through the smart tag): as Available.</summary>
+		SmartTag = Available,
+		/// <summary>Available in full: as Available.</summary>
+		FullyAvailable = Available,
 	};
 }

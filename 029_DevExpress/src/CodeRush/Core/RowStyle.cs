@@ -18,5 +18,9 @@ namespace DevExpress.CodeRush.Core {
     /// </summary>
     LastRow,
     Standard = Normal,
+    /// <summary>A row of lesser weight (cancelling): drawn as a normal row.</summary>
+    Dimmed = Normal,
+    /// <summary>The last row of a group: as LastRow.</summary>
+    GroupEnd = LastRow,
   }
 }

@@ -62,6 +62,46 @@ namespace DevExpress.CodeRush.Core
             return result;
         }
 
+        /// <summary>The letters and digits the text starts with ("value2:" gives "value2").</summary>
+        public string ExtractStartingWord(string text)
+        {
+            return StringUtils.ExtractStartingWord(text);
+        }
+
+        /// <summary>
+        /// The text as a preview shows it: without its name, expression and type marks, and each
+        /// text command («Caret», «Link(text)») left out, or replaced by its first argument (the
+        /// text it stands for).
+        /// </summary>
+        public void RemoveTagsForPreview(ref string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return;
+            RemoveNameTags(ref text);
+            RemoveExpressionTags(ref text);
+            RemoveTypeTags(ref text);
+            string begin = CodeRush.Constants.TextCommandBegin.ToString();
+            string end = CodeRush.Constants.TextCommandEnd.ToString();
+            int start = text.IndexOf(begin, StringComparison.Ordinal);
+            while (start >= 0)
+            {
+                int close = text.IndexOf(end, start + begin.Length, StringComparison.Ordinal);
+                if (close < 0)
+                    break;
+                string command = text.Substring(start + begin.Length, close - start - begin.Length);
+                string shown = string.Empty;
+                int open = command.IndexOf('(');
+                if (open >= 0 && command.EndsWith(")"))
+                {
+                    string arguments = command.Substring(open + 1, command.Length - open - 2);
+                    int comma = arguments.IndexOf(',');
+                    shown = comma < 0 ? arguments : arguments.Substring(0, comma);
+                }
+                text = text.Substring(0, start) + shown + text.Substring(close + end.Length);
+                start = text.IndexOf(begin, start + shown.Length, StringComparison.Ordinal);
+            }
+        }
+
         /// <summary>Index in text where the line (one-based) starts.</summary>
         public int GetLineStartIndex(string text, int line)
         {

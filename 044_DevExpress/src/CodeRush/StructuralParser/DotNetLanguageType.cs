@@ -16,6 +16,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Pascal,
 		DC,
 		VB = Basic,
-		CS = CSharp
+		CS = CSharp,
+		JScript = JavaScript
 	}
 }

@@ -22,6 +22,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		JScriptParser,
 		XamlParser,
 		XmlParser,
-		CssParser
+		CssParser,
+		// The markup languages under the names the refactorings use: HTML pages (ASP.NET, XHTML) and CSS.
+		ASP = Html,
+		HTML = Html,
+		XHTML = Html,
+		Hypertext = Html,
+		CSS = Css
 	}
 }

@@ -35,6 +35,17 @@ namespace DevExpress.CodeRush.StructuralParser
 					return true;
 			return false;
 		}
+		/// <summary>The first child node that is not a comment (a comment too, with includeComments).</summary>
+		public LanguageElement GetFirstCodeChild(bool includeComments)
+		{
+			for (int i = 0; i < NodeCount; i++)
+			{
+				LanguageElement child = Nodes[i] as LanguageElement;
+				if (child != null && (includeComments || !(child is Comment)))
+					return child;
+			}
+			return null;
+		}
 		/// <summary>Whether the element stands in a method's body.</summary>
 		public bool InsideMethod { get { return HasParentOfType(LanguageElementType.Method); } }
 		/// <summary>Whether the element stands in a property (its accessors).</summary>

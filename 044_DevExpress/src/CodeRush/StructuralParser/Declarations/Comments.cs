@@ -8,7 +8,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		SingleLine,
 		MultiLine,
 		/// <summary>Not chosen: the code generator writes the language's default comment form.</summary>
-		Undefined
+		Undefined,
+		/// <summary>A comment standing for code in a preview ("selection goes here"): a single-line comment.</summary>
+		Snippet = SingleLine
 	}
 
 	/// <summary>A comment; Name holds its text without the comment marks.</summary>

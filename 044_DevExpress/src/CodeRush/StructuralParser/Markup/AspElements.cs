@@ -10,7 +10,22 @@ namespace DevExpress.CodeRush.StructuralParser
 			: base("Page")
 		{
 		}
+		protected PageDirective(string name)
+			: base(name)
+		{
+		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.PageDirective; } }
+		/// <summary>The master page and the code file the directive names (its MasterPageFile and CodeFile attributes).</summary>
+		public string MasterPageFile { get { return GetAttributeValue("MasterPageFile"); } set { SetAttribute("MasterPageFile", value); } }
+		public string CodeFile { get { return GetAttributeValue("CodeFile"); } set { SetAttribute("CodeFile", value); } }
+		void SetAttribute(string name, string value)
+		{
+			HtmlAttribute attribute = Attributes[name];
+			if (attribute != null)
+				attribute.Value = value;
+			else
+				AddAttribute(name, value);
+		}
 	}
 
 	/// <summary>&lt;%@ Register TagPrefix=... %&gt;: a tag prefix for user controls (TagName, Src) or for a namespace (Namespace, Assembly).</summary>
@@ -22,6 +37,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.RegisterDirective; } }
+		public string TagPrefix { get { return GetAttributeValue("TagPrefix"); } }
+		public string TagName { get { return GetAttributeValue("TagName"); } }
+		public string Namespace { get { return GetAttributeValue("Namespace"); } }
+		public string Assembly { get { return GetAttributeValue("Assembly"); } }
 	}
 
 	/// <summary>The &lt;%@ Import Namespace="..." %&gt; directive; Namespace is the imported namespace.</summary>

@@ -322,7 +322,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		public SourceRange InnerRange { get; set; }
 		public SourceRange CloseTagNameRange { get; set; }
 		public bool IsEmptyTag { get; set; }
-		public bool HasCloseTag { get { return !IsEmptyTag && !CloseTagNameRange.IsEmpty; } }
+		bool? _HasCloseTag;
+		/// <summary>Whether the element is closed by an end tag: as parsed, or as set for code to be generated.</summary>
+		public bool HasCloseTag
+		{
+			get { return _HasCloseTag ?? (!IsEmptyTag && !CloseTagNameRange.IsEmpty); }
+			set { _HasCloseTag = value; IsEmptyTag = !value; }
+		}
+		/// <summary>The end tag (&lt;/name&gt;): from the end of the content to the end of the element; empty without one.</summary>
+		public SourceRange BlockEnd { get { return HasCloseTag && !InnerRange.IsEmpty ? new SourceRange(InnerRange.End, Range.End) : SourceRange.Empty; } }
 		/// <summary>The attributes, in order; a live list (never null).</summary>
 		public HtmlAttributeCollection Attributes { get { return _Attributes; } }
 		public bool HasAttributes { get { return _Attributes.Count > 0; } }
@@ -335,6 +343,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			HtmlAttribute attribute = new HtmlAttribute(name, value);
 			AddAttribute(attribute);
+			return attribute;
+		}
+		/// <summary>Adds an attribute written between these quotes.</summary>
+		public HtmlAttribute AddAttribute(string name, string value, QuoteType quoteType)
+		{
+			HtmlAttribute attribute = AddAttribute(name, value);
+			attribute.AttributeQuoteType = quoteType;
 			return attribute;
 		}
 		public void RemoveAttribute(HtmlAttribute attribute)
@@ -390,7 +405,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>The &lt;%@ Master %&gt; directive of a master page.</summary>
 	[Serializable]
-	public class MasterDirective : AspDirective
+	public class MasterDirective : PageDirective
 	{
 		public MasterDirective()
 			: base("Master")

@@ -11,6 +11,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		static readonly string[] Names = { "CSharp", "Basic", "C/C++", "JavaScript", "XAML", "XML", "F#", "HTML", "CSS" };
 		static readonly ParserLanguageID[] IDs = { ParserLanguageID.CSharp, ParserLanguageID.VisualBasic, ParserLanguageID.C_Cpp, ParserLanguageID.JavaScript, ParserLanguageID.Xaml, ParserLanguageID.Xml, ParserLanguageID.FSharp, ParserLanguageID.Html, ParserLanguageID.Css };
 
+		/// <summary>The ID of the language of files with the extension (".xaml" or "xaml"); Unknown for one no parser here reads.</summary>
+		public static ParserLanguageID FromFileExtension(string extension)
+		{
+			LanguageUtils language = string.IsNullOrEmpty(extension) ? null : LanguageUtils.Create(extension);
+			return language == null ? ParserLanguageID.Unknown : language.LanguageID;
+		}
 		/// <summary>The ID of a language name, ignoring case; None for an empty name, Unknown for one not known.</summary>
 		public static ParserLanguageID FromString(string language)
 		{

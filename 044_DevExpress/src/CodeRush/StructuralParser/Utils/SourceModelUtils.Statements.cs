@@ -28,6 +28,11 @@ namespace DevExpress.CodeRush.StructuralParser
 					result.Add(node);
 			return result.ToArray();
 		}
+		/// <summary>Whether the declarations match; extensive also matches a member with the interface member it implements.</summary>
+		public static bool DeclarationsMatch(ISourceTreeResolver resolver, IElement first, IElement second, bool extensive)
+		{
+			return extensive ? LiteModelUtils.ExtensiveDeclarationsMatch(resolver, first, second) : DeclarationsMatch(resolver, first, second);
+		}
 		/// <summary>Of the nodes, those that none of the others holds (no ancestor among them), in order.</summary>
 		public static LanguageElement[] GetTopLevelNodes(LanguageElement[] nodes)
 		{

@@ -88,13 +88,13 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 					CodeGen.GenerateElement(node as LanguageElement);
 			}
 
-			/// <summary>name="value", quoted as it was; an attribute without a value is its name alone.</summary>
+			/// <summary>name="value", quoted as it was (one built in code, in double quotes); an attribute without a value is its name alone.</summary>
 			protected override void GenerateXmlAttribute(XmlAttribute attribute)
 			{
 				Code.Write(attribute.Name);
 				if (attribute.Value.Length == 0 && attribute.ValueRange.IsEmpty && !attribute.Range.IsEmpty)
 					return;
-				string quote = attribute.AttributeQuoteType == QuoteType.SingleQuote ? "'" : attribute.AttributeQuoteType == QuoteType.None && IsPlainValue(attribute.Value) ? string.Empty : "\"";
+				string quote = attribute.AttributeQuoteType == QuoteType.SingleQuote ? "'" : attribute.AttributeQuoteType == QuoteType.None && !attribute.Range.IsEmpty && IsPlainValue(attribute.Value) ? string.Empty : "\"";
 				Code.Write("=" + quote + Escape(attribute.Value, quote) + quote);
 			}
 

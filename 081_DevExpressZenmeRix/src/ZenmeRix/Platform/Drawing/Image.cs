@@ -67,6 +67,11 @@ namespace DevExpress.ZenmeRix.Platform.Drawing {
 			return PlatformEngine.ConvertBack<T>(this);
 		}
 
+		/// <summary>The image's platform image of type T (null for a null image).</summary>
+		public static T ConvertTo<T>(Image image) where T : class {
+			return image == null ? null : image.ConvertTo<T>();
+		}
+
 		public static Image ConvertFrom(object platformImage) {
 			if (platformImage == null)
 				return null;
