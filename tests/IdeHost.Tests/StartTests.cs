@@ -110,6 +110,7 @@ namespace IdeHost.Tests
 				"CRImportNamespace",
 				"BriteLio",
 				"CynoLin",
+				"Refactor_ASPNET_All",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);

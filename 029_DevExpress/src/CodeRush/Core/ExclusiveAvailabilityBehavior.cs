@@ -15,7 +15,9 @@ namespace DevExpress.CodeRush.Core {
 		ApplyProvider,
 		ShowMenu,
 		/// <summary>The same as ApplyProvider: a lone available provider is applied at once.</summary>
-		Refactor = ApplyProvider
+		Refactor = ApplyProvider,
+		/// <summary>The menu is shown, with the provider in it: as ShowMenu.</summary>
+		Visible = ShowMenu
 	}
 	#endregion
 }

@@ -13,6 +13,8 @@ namespace DevExpress.CodeRush.Core{
     Conditional,
     // The names the linked-identifier engine (116) gives the same kinds.
     Normal = Identifier, General = Identifier, Regular = Identifier,
-    TypeAware = Type
+    TypeAware = Type,
+    /// <summary>An identifier link, the default kind.</summary>
+    Default = Identifier
   }
 }

@@ -16,6 +16,12 @@ namespace DevExpress.CodeRush.Core{
 		// a marker that stays until collected (the consolidation's return point)
 		Persistent = Standard,
 		/// <summary>The same as Standard: a marker the user drops.</summary>
-		UserMarker = Standard
+		UserMarker = Standard,
+		/// <summary>The small marker a refactoring leaves where it began: a standard marker.</summary>
+		TinyCheck = Standard,
+		/// <summary>A marker that draws nothing: as SystemHidden.</summary>
+		Hidden = SystemHidden,
+		/// <summary>A marker drawn in full where it is dropped: as Standard.</summary>
+		Expanded = Standard
 	}
 }

@@ -30,5 +30,7 @@ namespace DevExpress.CodeRush.Core {
     /// </summary>
     EndOfGroup = LastRow,
     Minimal = Normal,
+    /// <summary>A row of lesser weight (cancelling): drawn as a normal row.</summary>
+    Dimmed = Normal
   }
 }

@@ -26,6 +26,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		// The names the code-issue workers use.
 		XAML = Xaml,
 		Basic = VisualBasic,
-		HTML = Html
+		HTML = Html,
+		// The markup languages under the names the refactorings use: HTML pages (ASP.NET, XHTML) and CSS.
+		ASP = Html,
+		XHTML = Html,
+		Hypertext = Html,
+		CSS = Css
 	}
 }
