@@ -17,6 +17,7 @@ using DevExpress.CodeAnalysis.Workspaces;
 using DevExpress.CodeAnalysis.Diagnostics;
 using Microsoft.CodeAnalysis;
 using System.Runtime.CompilerServices;
+using TextDocumentEventArgs = DevExpress.CodeRush.TextEditor.Events.TextDocumentEventArgs;
 
 namespace DevExpress.CodeRush.CodeMetric {
     [Export(typeof(ICodeMetricEngine)), Export(typeof(IStartable))]
