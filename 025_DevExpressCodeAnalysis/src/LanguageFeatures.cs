@@ -8,7 +8,7 @@ using Microsoft.CodeAnalysis;
 namespace DevExpress.CodeAnalysis {
 	/// <summary>
 	/// The engine's features per language (syntax facts and the like): each registered under its type and the
-	/// language's name, read back by both. The C# and Visual Basic syntax facts are there from the start.
+	/// language's name, read back by both. The C# and Visual Basic syntax facts and C#'s syntax services are there from the start.
 	/// </summary>
 	public static class LanguageFeatures {
 		static readonly ConcurrentDictionary<Tuple<Type, string>, object> features = new ConcurrentDictionary<Tuple<Type, string>, object>();
@@ -16,6 +16,7 @@ namespace DevExpress.CodeAnalysis {
 		static LanguageFeatures() {
 			Register<SyntaxNodeFacts>(LanguageNames.CSharp, new CSharpSyntaxNodeFacts());
 			Register<SyntaxNodeFacts>(LanguageNames.VisualBasic, new VisualBasicSyntaxNodeFacts());
+			Register<LanguageSyntax.LanguageSyntaxService>(LanguageNames.CSharp, new CSharp.LanguageSyntax.CSharpLanguageSyntaxService());
 		}
 
 		public static void Register<T>(string language, T feature) where T : class {

@@ -5,9 +5,11 @@ namespace DevExpress.CodeRush.CodeCompletion.NamingSuggestions {
 	/// </summary>
 	[System.Flags]
 	public enum CaseKind {
+		Undefined = 0,
 		Camel = 1,
 		Pascal = 2,
-		Both = 3
+		Both = 3,
+		UpperCamel = Pascal
 	}
 
 	public enum DeclarationType {

@@ -1,0 +1,8 @@
+using Microsoft.CodeAnalysis.CSharp;
+
+namespace DevExpress.CodeAnalysis.CSharp.LanguageSyntax {
+	/// <summary>The C# syntax of one language version.</summary>
+	public interface ICSharpSyntaxService {
+		LanguageVersion LanguageVersion { get; }
+	}
+}
