@@ -45,6 +45,9 @@ namespace CoreTests {
 		public void OnLoadTheDefaultCommunityFolderIsMadeWithItsPlugInAndSystemFolders() {
 			Core.Start();
 			ZenmeRixPaths paths = ZenmeRixPaths.GetInstance();
+			// A path another run stored (the program's start stores one) is not the default.
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(paths.RegistryRoot))
+				key.DeleteValue("CommunityPath", false);
 			// The designer's EndInit initializes the plug-in, which waits for the core's load.
 			AboutPlugIn plugIn = new AboutPlugIn();
 			try {
