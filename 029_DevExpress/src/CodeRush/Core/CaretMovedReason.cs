@@ -9,7 +9,8 @@ namespace DevExpress.CodeRush.Core {
 	public enum CaretMovedReason { Unknown, MouseClick, TextChange, KeyboardNavigation,
 		/// <summary>The caret moved with the text typed (a text change).</summary>
 		CaretByTyping = TextChange,
-		CaretByDocumentNavigation,
+		/// <summary>The caret moved through the document by navigation keys.</summary>
+		CaretByDocumentNavigation = KeyboardNavigation,
 		Mouse = MouseClick }
 	#endregion
 	#region CaretMovedSource Enumeration

@@ -23,19 +23,6 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	public abstract partial class CodeElement
 	{
-		[NonSerialized]
-		CommentCollection _Comments;
-
-		/// <summary>The comments attached to the element (kept with it when it is moved or regenerated).</summary>
-		public CommentCollection Comments
-		{
-			get
-			{
-				if (_Comments == null)
-					_Comments = new CommentCollection();
-				return _Comments;
-			}
-		}
 		public int CommentCount { get { return _Comments == null ? 0 : _Comments.Count; } }
 
 		/// <summary>Attaches the comment to the element.</summary>

@@ -9,13 +9,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		Brace,
 		/// <summary>A body of one statement on the line of its header, with no delimiters.</summary>
 		SingleLine,
-		/// <summary>Keywords that open and close the body (Begin ... End).</summary>
-		BlockDelimiter,
 		/// <summary>A closing statement ends the body (End If, End Sub).</summary>
 		BlockTerminator,
 		/// <summary>A markup tag and its closing tag.</summary>
 		Tag,
 		/// <summary>The body is a statement.</summary>
-		Statement
+		Statement,
+		/// <summary>The same as Brace: the body is closed by a delimiter (}).</summary>
+		BlockDelimiter = Brace
 	}
 }

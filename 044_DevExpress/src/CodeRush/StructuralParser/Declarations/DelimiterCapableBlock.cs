@@ -64,11 +64,6 @@ namespace DevExpress.CodeRush.StructuralParser
 				return new SourceRange(BlockStart.Start, BlockEnd.End);
 			}
 		}
-		/// <summary>How the body is delimited: braces where it has delimiters, else none.</summary>
-		public virtual DelimiterBlockType BlockType
-		{
-			get { return HasDelimitedBlock ? DelimiterBlockType.Brace : DelimiterBlockType.None; }
-		}
 		/// <summary>
 		/// The range of the body without its delimiters: the one set, else from the end of the
 		/// opening delimiter to the start of the closing one; empty while either is unknown.
@@ -83,21 +78,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			set { _BlockCodeRange = value; }
 		}
-		/// <summary>The body with its delimiters (from the opening one to the end of the closing one); the body alone while they are unknown.</summary>
-		public SourceRange BlockRange
-		{
-			get
-			{
-				if (_BlockStart.IsEmpty || _BlockEnd.IsEmpty)
-					return BlockCodeRange;
-				return new SourceRange(_BlockStart.Start, _BlockEnd.End);
-			}
-		}
 		/// <summary>
 		/// How the body is closed: none without a delimited body, a terminator when the closing
 		/// delimiter is a word (End If), else a delimiter.
 		/// </summary>
-		public DelimiterBlockType BlockType
+		public virtual DelimiterBlockType BlockType
 		{
 			get
 			{
