@@ -21,27 +21,7 @@ namespace DevExpress.CodeAnalysis.Workspaces {
 		public static string GetLanguage(this ITextDocument textDocument) {
 			if(textDocument == null)
 				return null;
-			return textDocument.GetCodeAnalysisDocument()?.Project?.Language ?? GetLanguageFromExtension(textDocument.FilePath);
-		}
-
-		static string GetLanguageFromExtension(string filePath) {
-			switch(Path.GetExtension(filePath ?? string.Empty).ToLowerInvariant()) {
-				case ".cs": return LanguageNames.CSharp;
-				case ".vb": return LanguageNames.VisualBasic;
-				case ".xaml": return "XAML";
-				case ".htm":
-				case ".html":
-				case ".aspx":
-				case ".ascx":
-				case ".master":
-				case ".cshtml":
-				case ".vbhtml": return "HTML";
-				case ".xml":
-				case ".config": return "XML";
-				case ".js": return "JavaScript";
-				case ".css": return "CSS";
-				default: return null;
-			}
+			return textDocument.GetCodeAnalysisDocument()?.Project?.Language ?? DevExpress.CodeRush.Platform.KnownLanguageNames.GetLanguageFromFileNameOrExtension(textDocument.FilePath);
 		}
 
 		/// <summary>The path of the file whose editor document holds the buffer (through the editor's document services), or null.</summary>

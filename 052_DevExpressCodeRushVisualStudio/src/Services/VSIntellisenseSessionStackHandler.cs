@@ -15,7 +15,7 @@ namespace DevExpress.CodeRush.VisualStudio.Services {
         public VSIntellisenseSessionStackHandler(IIntellisenseSessionStack intellisenseSessionsStack) {
             this.Stack = intellisenseSessionsStack;
             if (Stack.Sessions != null)
-                Stack.Sessions.CollectionChanged += new NotifyCollectionChangedEventHandler(ehSessionsCollectionChanged);
+                ((INotifyCollectionChanged)Stack.Sessions).CollectionChanged += new NotifyCollectionChangedEventHandler(ehSessionsCollectionChanged);
         }
         void ehSessionsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {
             if (Stack == null)
@@ -40,7 +40,7 @@ namespace DevExpress.CodeRush.VisualStudio.Services {
             if (Stack == null)
                 return;
             if (Stack.Sessions != null)
-                Stack.Sessions.CollectionChanged -= ehSessionsCollectionChanged;
+                ((INotifyCollectionChanged)Stack.Sessions).CollectionChanged -= ehSessionsCollectionChanged;
             Stack = null;
             isClosed = true;
         }

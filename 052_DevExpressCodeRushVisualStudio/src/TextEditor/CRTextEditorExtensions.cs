@@ -36,6 +36,13 @@ namespace DevExpress.CodeRush.VisualStudio.TextEditor {
 			return textBuffer.Properties.GetOrCreateSingletonProperty(CRTextDocument.PropertyName, () => new CRTextDocument(textDocument));
 		}
 
+		/// <summary>The document over an editor's text document, made once and kept in the properties of its buffer.</summary>
+		public static ITextDocument ToCRTextDocument(this Microsoft.VisualStudio.Text.ITextDocument textDocument) {
+			if (textDocument == null)
+				return null;
+			return textDocument.TextBuffer.Properties.GetOrCreateSingletonProperty(CRTextDocument.PropertyName, () => new CRTextDocument(textDocument));
+		}
+
 		/// <summary>The engine's view of an editor view, once the view is attached (null before).</summary>
 		public static CRTextView ToCRTextView(this Microsoft.VisualStudio.Text.Editor.ITextView textView) {
 			TextViewObjects objects;

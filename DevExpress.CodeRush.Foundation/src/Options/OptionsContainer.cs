@@ -83,6 +83,14 @@ namespace DevExpress.CodeRush.Platform.Options {
 			OnPropertyChanged(name);
 		}
 
+		/// <summary>Sets an option kept in a field of its own, and tells bindings when it changed.</summary>
+		protected void SetProperty<T>(ref T field, T value, string propertyName) {
+			if (EqualityComparer<T>.Default.Equals(field, value))
+				return;
+			field = value;
+			OnPropertyChanged(propertyName);
+		}
+
 		protected void OnPropertyChanged(string propertyName) {
 			OnPropertyChanged(propertyName, true);
 		}
