@@ -25,6 +25,7 @@ namespace DevExpress.CodeAnalysis.Workspaces {
 		Threads,
 		Toolbox,
 		ToolWindow,
-		Watch
+		Watch,
+		Other
 	}
 }

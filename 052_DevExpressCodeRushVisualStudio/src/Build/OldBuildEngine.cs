@@ -225,7 +225,7 @@ namespace DevExpress.CodeRush.VisualStudio.Build
             foreach (var item in activeWorkspace.CurrentSolution.Projects)
                 if (item.OutputFilePath == outputObj)
                 {
-                    foreach (var project in Dte.Solution.GetProjects())
+                    foreach (var project in EnvDTEUtils.GetProjects(Dte.Solution))
                     {
                         try
                         {

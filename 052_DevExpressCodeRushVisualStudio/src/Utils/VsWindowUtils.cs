@@ -131,7 +131,7 @@ namespace DevExpress.CodeRush.VisualStudio.Utils {
     /// One-to-one mapping; any vsWindowType without a case, including ones added later, becomes
     /// Unknown.
     /// </summary>
-    public static DevExpress.CodeAnalysis.Workspaces.WindowType ConvertWindowType(EnvDTE.vsWindowType windowType) {
+    public static DevExpress.CodeAnalysis.Workspaces.WindowType ConvertWindowType(this EnvDTE.vsWindowType windowType) {
       switch (windowType) {
         case EnvDTE.vsWindowType.vsWindowTypeAutos:
           return CodeAnalysis.Workspaces.WindowType.Autos;
@@ -282,7 +282,7 @@ namespace DevExpress.CodeRush.VisualStudio.Utils {
         return false;
       return value is EnvDTE.TextWindow;
     }
-    public static bool IsDesigner(EnvDTE.Window window) {
+    public static bool IsDesigner(this EnvDTE.Window window) {
       var value = GetObjectFromWindow(window);
       if (value == null)
         return false;

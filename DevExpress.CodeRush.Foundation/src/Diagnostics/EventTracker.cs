@@ -61,6 +61,10 @@ namespace DevExpress.CodeRush.Platform.Diagnostics {
 		public static void ClearTracker() {
 			tracker = null;
 		}
+		/// <summary>Sends an event of the engine's windows (a tool window made, ...).</summary>
+		public static void SendWindows(string eventAction) {
+			Send("Windows_" + eventAction);
+		}
 		public static void Send(string eventAction) {
 			IEventTracker current = tracker;
 			if (current != null)

@@ -1,6 +1,6 @@
-namespace DevExpress.SolriNex.VisualStudio {
+namespace DevExpress.CodeRush.VisualStudio {
     using DevExpress.CodeAnalysis.Workspaces;
-    using DevExpress.SolriNex.VisualStudio.Utils;
+    using DevExpress.CodeRush.VisualStudio.Utils;
     using EnvDTE;
 
     class CRWindow : IWindow {

@@ -1,5 +1,5 @@
-namespace DevExpress.SolriNex.VisualStudio {
-    using DevExpress.SolriNex.VisualStudio.Utils;
+namespace DevExpress.CodeRush.VisualStudio {
+    using DevExpress.CodeRush.VisualStudio.Utils;
     using System.ComponentModel.Composition;
     using DevExpress.CodeAnalysis.Workspaces;
 
