@@ -54,6 +54,11 @@ namespace DevExpress.CodeRush.Foundation.Actions {
 			EventTracker.Send("Action_" + ActionName);
 		}
 
+		/// <summary>Tracks a run of an action that toggles a setting, with the setting's new state.</summary>
+		protected void TrackToggleEvent(string name, bool value) {
+			EventTracker.Send(string.Format("Action_{0}_{1}", name, value ? "On" : "Off"));
+		}
+
 		public virtual bool GetAvailability(string parameters) {
 			return true;
 		}
