@@ -62,7 +62,7 @@ namespace IdeHost.Tests
 
 			Assert.Contains("Package sited: DevExpress.ZenmeRix.Shell.ZenmeRixPackage", output);
 			Assert.Contains("Core loaded: True", output);
-			foreach (string plugIn in new string[] { "RallaTo", "DXJavaScriptLanguage", "DXXmlLanguage", "CR_MbUnitTesting", "BradaLor", "DXContextResolver", "DXExpressionLab", "JalbeRo", "DXProfiling", "DXSourceTreeResolver", "DXSystemSettings", "VeldeTro", "DXUserInfo", "RalsaBex", "DXXPOSupport", "CR_xUnitTesting", "CR_NUnitTesting", "CR_MSpecTesting", "DXMemoryLab", "TorsaTix", "DXMessageLog", "DXProgressEngine", "DXProgressVisualizer", "DXRegExAliasOptions", "TelraTro" })
+			foreach (string plugIn in new string[] { "RallaTo", "DXJavaScriptLanguage", "DXXmlLanguage", "CR_MbUnitTesting", "BradaLor", "DXContextResolver", "DXExpressionLab", "JalbeRo", "DXProfiling", "DXSourceTreeResolver", "DXSystemSettings", "VeldeTro", "DXUserInfo", "RalsaBex", "DXXPOSupport", "CR_xUnitTesting", "CR_NUnitTesting", "CR_MSpecTesting", "DXMemoryLab", "TorsaTix", "DXMessageLog", "DXProgressEngine", "DXProgressVisualizer", "DXRegExAliasOptions", "TelraTro", "CRNavigation" })
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);
 			Assert.Contains("Method Length", output);

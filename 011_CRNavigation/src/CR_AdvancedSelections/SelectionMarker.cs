@@ -2,6 +2,7 @@ using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using EnvDTE;
+using EditPoint = DevExpress.CodeRush.Core.EditPoint;
 
 namespace CR_AdvancedSelections
 {

@@ -11,6 +11,8 @@ using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Platform;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using DevExpress.ZenmeRix.Adornments;
+using KeyDownEventArgs = DevExpress.CodeRush.Core.KeyDownEventArgs;
+using KeyUpEventArgs = DevExpress.CodeRush.Core.KeyUpEventArgs;
 namespace CR_ClickIdentifer
 {
   public class ClickIdentifierPlugIn : StandardPlugIn

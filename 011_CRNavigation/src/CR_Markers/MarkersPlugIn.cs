@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Xml.Serialization;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
-using StringParser = DevExpress.CodeRush.Common.StringParser;
 
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Common;

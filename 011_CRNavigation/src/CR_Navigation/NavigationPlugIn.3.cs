@@ -5,15 +5,11 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.Refactor.Core;
-using DevExpress.Utils;
 using CR_Navigation.NavExt;
 using DevExpress.CodeRush.VSCore;
-using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Registrator;
 using EnvDTE;
 using DevExpress.ZenmeRix.Controls.XtraBars;
 using DevExpress.CodeRush.Common;
-using DevExpress.XtraBars;
 using DevExpress.CodeRush.Extensions;
 
 namespace CR_Navigation {

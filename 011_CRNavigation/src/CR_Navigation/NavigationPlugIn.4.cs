@@ -8,10 +8,10 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.ZenmeRix.Shell.Extensions;
 
 using CR_Navigation.NavExt;
-using CR_Navigation.ProgressUI;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
+using TextRange = DevExpress.CodeRush.StructuralParser.TextRange;
 
 namespace CR_Navigation {
 	public partial class NavigationPlugIn : StandardPlugIn {
@@ -488,7 +488,7 @@ namespace CR_Navigation {
 			FindCorrespondingRenderSection(ea.Caret, ea.Element, out layoutPagePath, out renderSectionPos);
 			if (!String.IsNullOrEmpty(layoutPagePath)) {
 				DropMarker();
-				SourceFile file = CodeRush.File.Activate(layoutPagePath);
+				SourceFile file = (CodeRush.File.Activate(layoutPagePath) as DevExpress.CodeRush.Core.TextDocument)?.FileNode as SourceFile;
 				// The caret moves only when the layout file actually opened, so it is never placed
 				// in the wrong document.
 				if (file != null)
@@ -556,7 +556,7 @@ namespace CR_Navigation {
 			if (string.IsNullOrEmpty(docPath))
 				return;
 			DropMarker();
-			SourceFile sourceFile = CodeRush.File.Activate(docPath);
+			SourceFile sourceFile = (CodeRush.File.Activate(docPath) as DevExpress.CodeRush.Core.TextDocument)?.FileNode as SourceFile;
 			if (sourceFile != null)
 				CodeRush.Caret.MoveTo(sectionDeclaration.Range.Start);
 		}

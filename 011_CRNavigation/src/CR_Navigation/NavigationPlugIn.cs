@@ -9,14 +9,10 @@ using EnvDTE;
 
 using DevExpress.CodeRush.Library;
 
-using CR_Navigation.Managers;
 using CR_Navigation.NavExt;
-using AD.Ctrl.ReferencesListControl;
-using VSCodeRushHelper;
-using CR_Navigation.FrameCtrl;
 using Microsoft.VisualStudio.TextManager.Interop;
-using DevExpress.CodeRush.StructuralParser.CodeIssues;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
+using Action = DevExpress.CodeRush.Core.Action;
 
 namespace CR_Navigation {
 	/// <summary>

@@ -6,7 +6,6 @@ using DevExpress.CodeRush.Common.Processing;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics.Core;
 using DevExpress.CodeRush.Library;
-using DevExpress.CodeRush.Library.Miscellaneous;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.UserControls;

@@ -5,7 +5,6 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Menus;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.Schemas;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.CodeRush.UserControls;
 using System.Drawing;

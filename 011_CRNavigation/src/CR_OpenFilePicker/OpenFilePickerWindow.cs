@@ -9,10 +9,6 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Controls.XtraBars;
-using DevExpress.ZenmeRix.Controls.XtraBars.Docking;
-using DevExpress.ZenmeRix.Controls.XtraBars.Helpers;
-using DevExpress.ZenmeRix.Controls.XtraBars.Ribbon;
-using DevExpress.ZenmeRix.Controls.XtraBars.Ribbon.Gallery;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
@@ -20,7 +16,6 @@ using DevExpress.ZenmeRix.Controls.XtraEditors.ViewInfo;
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
-using DevExpress.ZenmeRix.Controls.XtraTreeList.StyleFormatConditions;
 
 using EnvDTE;
 using DevExpress.CodeRush.Common;
@@ -29,6 +24,7 @@ using DevExpress.CodeRush.StructuralParser;
 
 using Document = DevExpress.CodeRush.Core.Document;
 using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using TextPoint = EnvDTE.TextPoint;
 
 namespace CR_OpenFilePicker {
 	[

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Resources;
 
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Utils;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Common;

@@ -6,6 +6,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
+using Label = System.Windows.Forms.Label;
 
 namespace CR_QuickNav {
   [UserLevel(UserLevel.Advanced)]

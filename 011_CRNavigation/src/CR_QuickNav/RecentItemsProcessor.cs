@@ -13,6 +13,8 @@ using DevExpress.CodeRush.UserControls;
 using System.Linq;
 using System.Collections;
 using System.Globalization;
+using XmlElement = System.Xml.XmlElement;
+using XmlNode = System.Xml.XmlNode;
 
 namespace CR_QuickNav {
 	/// <summary>

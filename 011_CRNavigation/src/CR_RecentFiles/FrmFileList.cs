@@ -20,6 +20,8 @@ namespace CR_RecentFiles
 	using DevExpress.CodeRush.Diagnostics.General;
 	using DevExpress.CodeRush.Diagnostics;
 	using DevExpress.CodeRush.Win32;
+	using KeyPressedEventArgs = DevExpress.CodeRush.Core.KeyPressedEventArgs;
+	using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 	public class FrmFileList : DevExpress.ZenmeRix.Controls.XtraEditors.XtraForm
 	{

@@ -1,7 +1,6 @@
 using DevExpress.CodeRush.Core;
 using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Utils;
 
 namespace CR_Navigation.NavExt
 {

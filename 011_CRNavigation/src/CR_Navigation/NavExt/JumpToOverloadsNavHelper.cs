@@ -1,5 +1,4 @@
 using DevExpress.CodeRush.Core;
-using DevExpress.Utils;
 using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser;
 

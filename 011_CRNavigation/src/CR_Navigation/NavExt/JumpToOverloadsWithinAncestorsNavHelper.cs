@@ -1,4 +1,3 @@
-using DevExpress.Utils;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 

@@ -1,6 +1,5 @@
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Utils;
 using System.Collections.Generic;
 
 namespace CR_Navigation.NavExt

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Utils;
 
 namespace CR_Navigation.NavExt
 {

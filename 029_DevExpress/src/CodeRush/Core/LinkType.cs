@@ -6,6 +6,8 @@ namespace DevExpress.CodeRush.Core{
     Identifier,
     Type,
     Text,
-    Tag
+    Tag,
+    /// <summary>A reference of the element at the caret, which the user steps through.</summary>
+    Reference
   }
 }

@@ -5,6 +5,7 @@ namespace DevExpress.CodeRush.Core {
   public enum VisualizerType {
     Simple,
     WithProgressBar,
-    WithProgressBarAndAbort
+    WithProgressBarAndAbort,
+    OverlappedDialogAnimation
   }
 }

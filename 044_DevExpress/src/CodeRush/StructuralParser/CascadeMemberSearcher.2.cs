@@ -419,6 +419,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 		void RegisterMatchingMember(TypesHash list, CheckDirection checkDirection, ITypeElement memberType, IMemberElement member, ITypeElement type, string implementedMemberName, bool checkExplicitMembers, SearchTarget target) {
 			if (memberType == null || type == null || member == null)
 				return;
+			// A member matched in a descendant type is one of the descendants' members.
+			if (checkDirection == CheckDirection.Down)
+				target |= SearchTarget.DescendantClasses;
 			IMemberElement activatedMember = member;
 			ITypeElement activatedType = type;
 			switch (checkDirection) {

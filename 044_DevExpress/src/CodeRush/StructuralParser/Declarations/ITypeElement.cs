@@ -28,6 +28,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>True when this is the type with that full name or descends from it, ancestors found through the resolver.</summary>
 		bool Is(ISourceTreeResolver resolver, string fullTypeName);
 		bool Is(ISourceTreeResolver resolver, System.Type type);
+		/// <summary>True when this is <paramref name="type"/> or descends from it, ancestors found through the resolver.</summary>
+		bool Is(ISourceTreeResolver resolver, ITypeElement type);
 		/// <summary>The base class (the primary ancestor, when it is no interface), or null when it can't be found.</summary>
 		ITypeElement GetBaseType();
 		ITypeElement GetBaseType(ISourceTreeResolver resolver);

@@ -181,6 +181,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return type != null && Is(resolver, type.FullName);
 		}
+		public bool Is(ISourceTreeResolver resolver, ITypeElement type)
+		{
+			return type != null && Is(resolver, type.FullName);
+		}
 		public bool DescendsFrom(ITypeElement type)
 		{
 			return type != null && DescendsFrom(type.FullName);

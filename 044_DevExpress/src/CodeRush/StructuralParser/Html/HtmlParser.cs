@@ -403,6 +403,8 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 					return AddRazorBlock(parent, embedding, start, brace, limit);
 				}
 			}
+			if (word == "section")
+				return AddRazorSection(parent, start, wordEnd, limit);
 			if (word == "model" || word == "inherits" || (word == "ModelType" && _CodeLanguage == DotNetLanguageType.Basic) || (word == "Inherits" && _CodeLanguage == DotNetLanguageType.Basic))
 				return AddRazorTypeDirective(parent, word, start, wordEnd, limit);
 			int expressionEnd = wordEnd;
@@ -439,8 +441,26 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 		{
 			embedding.SetRange(_Map.GetRange(start, end));
 			embedding.InnerRange = _Map.GetRange(codeStart, codeEnd);
+			embedding.SetNameRange(embedding.InnerRange);
 			embedding.Name = _Map.Substring(codeStart, codeEnd);
 			parent.AddNode(embedding);
+			return end;
+		}
+
+		/// <summary>@section Name {: the section's header; its body's markup is read after it, as the page's.</summary>
+		int AddRazorSection(LanguageElement parent, int start, int wordEnd, int limit)
+		{
+			int nameStart = _Map.SkipWhiteSpace(wordEnd);
+			int nameEnd = nameStart;
+			while (nameEnd < limit && (char.IsLetterOrDigit(_Map.Text[nameEnd]) || _Map.Text[nameEnd] == '_'))
+				nameEnd++;
+			int brace = _Map.SkipWhiteSpace(nameEnd);
+			int end = brace < limit && _Map.Text[brace] == '{' ? brace + 1 : nameEnd;
+			RazorSection section = new RazorSection();
+			section.Name = _Map.Substring(nameStart, nameEnd);
+			section.SetNameRange(_Map.GetRange(nameStart, nameEnd));
+			section.SetRange(_Map.GetRange(start, end));
+			parent.AddNode(section);
 			return end;
 		}
 

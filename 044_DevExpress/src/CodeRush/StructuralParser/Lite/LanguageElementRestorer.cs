@@ -56,7 +56,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			if (scope == null)
 				return null;
-			if (scope.ElementType == elementType && (TextRange)scope.NameRange == nameRange)
+			if (IsKind(scope, elementType) && (TextRange)scope.NameRange == nameRange)
 				return scope;
 			foreach (object node in scope.Nodes)
 			{
@@ -91,6 +91,16 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (exactRange && scope.Range != range)
 				return null;
 			return scope;
+		}
+
+		/// <summary>Whether the parsed element is of that kind; the symbols name a field or parameter by other kinds than the parsed tree does.</summary>
+		static bool IsKind(LanguageElement element, LanguageElementType elementType)
+		{
+			if (element.ElementType == elementType)
+				return true;
+			if (elementType == LanguageElementType.Field || elementType == LanguageElementType.InitializedField || elementType == LanguageElementType.ConstField)
+				return element is IFieldElement;
+			return elementType == LanguageElementType.Parameter && element is IParameterElement;
 		}
 
 		static void AddIfFound(LanguageElementCollection result, LanguageElement element)

@@ -466,6 +466,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return type != null && Is(resolver, type.FullName);
 		}
+		public bool Is(ISourceTreeResolver resolver, ITypeElement type)
+		{
+			return type != null && Is(resolver, type.FullName);
+		}
 		public IMemberElement FindMember(string name, bool searchInAncestors)
 		{
 			return LiteTypeElement.FindMember(this, name, null, searchInAncestors, new List<ITypeElement>());

@@ -424,6 +424,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return type != null && Is(resolver, type.FullName);
 		}
+		public bool Is(ISourceTreeResolver resolver, ITypeElement type)
+		{
+			return type != null && Is(resolver, type.FullName);
+		}
 		/// <summary>True when <paramref name="type"/> derives from, or implements, the type with that full name.</summary>
 		public static bool DescendsFrom(ITypeElement type, string fullTypeName)
 		{

@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// files and projects that hold them): what kind of file an element lives in, names, namespaces,
 	/// type references, enumerations and selections of nodes.
 	/// </summary>
-	public static class SourceModelUtils
+	public static partial class SourceModelUtils
 	{
 		const string STR_XamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml";
 		const string STR_Xmlns = "xmlns";
@@ -53,6 +53,16 @@ namespace DevExpress.CodeRush.StructuralParser
 				return null;
 			foreach (MacroInfo info in file.MacroRanges.Values)
 				if (info.MacroNameRange.Contains(point))
+					return info;
+			return null;
+		}
+		/// <summary>The macro use whose expansion holds <paramref name="range"/> in the file; null when there is none.</summary>
+		public static MacroInfo GetMacroInfo(SourceFile file, SourceRange range)
+		{
+			if (file == null || range.IsEmpty || file.MacroRanges == null)
+				return null;
+			foreach (MacroInfo info in file.MacroRanges.Values)
+				if (info.MacroFullRange.Contains(range))
 					return info;
 			return null;
 		}
