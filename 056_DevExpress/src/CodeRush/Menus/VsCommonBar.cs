@@ -18,6 +18,9 @@ namespace DevExpress.CodeRush.Menus {
 		ProjectContext,
 		SolutionContext,
 		DevExpress,
-		ModulesWindowContext
+		ModulesWindowContext,
+		// the names 011's commands give the code window's context menu and the File menu
+		Code = EditorContext,
+		File = FileMenu
 	}
 }
