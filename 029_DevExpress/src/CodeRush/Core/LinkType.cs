@@ -11,6 +11,8 @@ namespace DevExpress.CodeRush.Core{
     Navigation,
     /// <summary>A link whose text follows the others only while the replacement is kept.</summary>
     Conditional,
+    /// <summary>A reference of the element at the caret, which the user steps through.</summary>
+    Reference,
     // The names the linked-identifier engine (116) gives the same kinds.
     Normal = Identifier, General = Identifier, Regular = Identifier,
     TypeAware = Type,

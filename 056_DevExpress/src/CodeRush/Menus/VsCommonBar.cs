@@ -29,6 +29,9 @@ namespace DevExpress.CodeRush.Menus {
 		/// <summary>The same as EditorContext: the code editor's context menu.</summary>
 		Editor = EditorContext,
 		/// <summary>Another release's name of the Help menu.</summary>
-		HelpMenuPopup = HelpMenu
+		HelpMenuPopup = HelpMenu,
+		// the names 011's commands give the code window's context menu and the File menu
+		Code = EditorContext,
+		File = FileMenu
 	}
 }

@@ -56,6 +56,16 @@ namespace DevExpress.CodeRush.StructuralParser
 					return info;
 			return null;
 		}
+		/// <summary>The macro use whose expansion holds <paramref name="range"/> in the file; null when there is none.</summary>
+		public static MacroInfo GetMacroInfo(SourceFile file, SourceRange range)
+		{
+			if (file == null || range.IsEmpty || file.MacroRanges == null)
+				return null;
+			foreach (MacroInfo info in file.MacroRanges.Values)
+				if (info.MacroFullRange.Contains(range))
+					return info;
+			return null;
+		}
 		public static bool IsDXViewFile(string fileName)
 		{
 			return HasExtension(fileName, ".viewxml");
