@@ -1,3 +1,4 @@
+using Microsoft.CodeAnalysis.Text;
 using System;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,7 @@ namespace DevExpress.CodeAnalysis {
 		public static string GetLanguageSync(this Document document) => document?.Project?.Language;
 		public static SyntaxNode GetSyntaxRootSync(this Document document) => document?.GetSyntaxRootAsync().WaitForResult();
 		public static SemanticModel GetSemanticModelSync(this Document document) => document?.GetSemanticModelAsync().WaitForResult();
+		public static SourceText GetTextSync(this Document document) => document?.GetTextAsync().WaitForResult();
 
 		static readonly string[] codeBehindMarkups = { ".xaml", ".aspx", ".ascx", ".asax", ".ashx", ".asmx", ".master", ".svc" };
 		/// <summary>Whether the document is the code behind a markup file (Page.xaml.cs, Default.aspx.vb, ...).</summary>

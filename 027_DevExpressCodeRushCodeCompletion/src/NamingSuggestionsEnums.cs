@@ -24,6 +24,10 @@ namespace DevExpress.CodeRush.CodeCompletion.NamingSuggestions {
 	public enum TriggerType {
 		Whitespace,
 		TypeChar,
-		Command
+		Command,
+		// The names the IDE integration (053) triggers a session with.
+		Space = Whitespace,
+		CharTyped = TypeChar,
+		VisualStudioIntellisense = Command
 	}
 }

@@ -14,6 +14,13 @@ namespace DevExpress.CodeRush.CodeCompletion.NamingSuggestions.Statistics {
 			return repository;
 		}
 
+		/// <summary>The counts kept for a kind and a type name, or null when none was seen.</summary>
+		public Dictionary<string, int> GetTypeRepository(DeclarationType declarationType, string typeName) {
+			Dictionary<string, int> repository;
+			repositories.TryGetValue(Tuple.Create(declarationType, typeName), out repository);
+			return repository;
+		}
+
 		public void AddOrIncrementValue(Dictionary<string, int> repository, string name, int count) {
 			int current;
 			repository.TryGetValue(name, out current);
