@@ -83,31 +83,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			set { _BlockCodeRange = value; }
 		}
-		/// <summary>The body with its delimiters (from the opening one to the end of the closing one); the body alone while they are unknown.</summary>
-		public SourceRange BlockRange
-		{
-			get
-			{
-				if (_BlockStart.IsEmpty || _BlockEnd.IsEmpty)
-					return BlockCodeRange;
-				return new SourceRange(_BlockStart.Start, _BlockEnd.End);
-			}
-		}
-		/// <summary>
-		/// How the body is closed: none without a delimited body, a terminator when the closing
-		/// delimiter is a word (End If), else a delimiter.
-		/// </summary>
-		public DelimiterBlockType BlockType
-		{
-			get
-			{
-				if (!HasDelimitedBlock)
-					return DelimiterBlockType.None;
-				if (!_BlockEnd.IsEmpty && (_BlockEnd.Start.Line != _BlockEnd.End.Line || _BlockEnd.End.Offset - _BlockEnd.Start.Offset > 1))
-					return DelimiterBlockType.BlockTerminator;
-				return DelimiterBlockType.BlockDelimiter;
-			}
-		}
 		/// <summary>True when the element has a body between delimiters; the value set, else what the element's kind implies.</summary>
 		public bool HasDelimitedBlock
 		{
