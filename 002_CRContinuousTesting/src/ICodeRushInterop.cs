@@ -1,5 +1,4 @@
 using CR_ContinuousTesting.CodeCoverage;
-using CR_ContinuousTesting.Properties;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using System;
