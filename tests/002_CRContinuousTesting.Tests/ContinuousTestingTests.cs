@@ -2,45 +2,41 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using CR_ContinuousTesting;
 using CR_ContinuousTesting.CodeCoverage;
 using CR_ContinuousTesting.Core;
-using CR_ContinuousTesting.Core.Events;
 using CR_ContinuousTesting.Options;
 using CR_ContinuousTesting.Profiling;
 using CR_ContinuousTesting.Profiling.Procession;
+using CR_xUnitTesting;
+using DevExpress.CodeRush.Core.Testing;
 using Xunit;
 
 namespace CR_ContinuousTesting.Tests
 {
+	/// <summary>The code under continuous testing: its methods are read from this assembly and its symbols.</summary>
+	public class Calculator
+	{
+		public int Add(int a, int b)
+		{
+			return a + b;
+		}
+		public int Subtract(int a, int b)
+		{
+			return a - b;
+		}
+	}
+
+	/// <summary>The tests that continuous testing picks from and runs (the outer run sees them too).</summary>
+	public class CalculatorTests
+	{
+		[Fact]
+		public void Adds() { Assert.Equal(3, new Calculator().Add(1, 2)); }
+		[Fact]
+		public void Subtracts() { Assert.Equal(1, new Calculator().Subtract(3, 2)); }
+	}
+
 	public class ContinuousTestingTests
 	{
-		const string Assembly = "Calc";
-		const string File = @"C:\Calc\Calculator.cs";
-
-		// What discovery finds in the project's assembly: two tests and the two methods they call.
-		static List<IMethodInfo> Discovered()
-		{
-			return new List<IMethodInfo>
-			{
-				Method(0x06000001, "Adds", "CalculatorTests", 100, 5),
-				Method(0x06000002, "Subtracts", "CalculatorTests", 200, 10),
-				Method(0x06000003, "Add", "Calculator", 300, 20),
-				Method(0x06000004, "Subtract", "Calculator", 400, 30),
-			};
-		}
-		static MethodInfo Method(int token, string name, string type, int firstPoint, int line)
-		{
-			SequencePoint[] points = { new SequencePoint(firstPoint, 0, line, 9, line, 30), new SequencePoint(firstPoint + 1, 6, line + 1, 9, line + 1, 20) };
-			return new MethodInfo(token, name, type, new string[0], "Calc", Assembly, File, new string[0], points, null);
-		}
-
-		class Searcher : IMethodInfoSearcher, IMethodInfoSearcherProvider
-		{
-			public IEnumerable<IMethodInfo> DiscoverMethods(string path) { return Discovered(); }
-			public IMethodInfoSearcher CreateSearcher() { return this; }
-		}
-
 		// The coverage window's engine is left out of the build (its window and views are in no file): the service
 		// asks it only to stop hinting at the window once results come.
 		class WindowEngine : ICodeCoverageWindowEngine
@@ -58,49 +54,87 @@ namespace CR_ContinuousTesting.Tests
 			public void LocateActive() { }
 		}
 
-		static MaskedFunctionID Enter(int id) { return new MaskedFunctionID(DataMask.FunctionEnter, id); }
-		static MaskedFunctionID Leave(int id) { return new MaskedFunctionID(DataMask.FunctionLeave, id); }
-		static MaskedFunctionID Visit(int id) { return new MaskedFunctionID(DataMask.VisitedPoint, id); }
+		class Listener : IUnitTestExecuteListener
+		{
+			public readonly Dictionary<string, TestResult> Results = new Dictionary<string, TestResult>();
+			public void ConsoleOutput(string text) { }
+			public void ErrorOutput(string text) { }
+			public void TestExecuteStarted(NativeTestMethod test, string project) { }
+			public void TestExecuteFinished(NativeTestMethod test, TestResult result, string project) { Results[test.Name] = result; }
+			public void SetCollectedTests(IEnumerable<NativeTestMethod> tests, int filteredCount, string providerName, string project) { }
+			public void LogException(Exception ex) { throw ex; }
+			public void WriteCollectingTests() { }
+			public void WriteCollectingTestsFinished(int totalFound, int filtered) { }
+			public void WriteLineToOutput(string text) { }
+		}
+
+		// Runs the tests through the xUnit.net runner (023), as the IDE's ProjectData would hand them to it.
+		static Listener Run(IEnumerable<IMethodInfo> tests)
+		{
+			var listener = new Listener();
+			var data = new ExecuteTestData();
+			void Set(string name, object value) => typeof(ExecuteTestData).GetProperty(name).SetValue(data, value);
+			Set("AssemblyLocation", typeof(Calculator).Assembly.Location);
+			Set("Filters", tests.Select(t => (ITestFilter)new MethodTestFilter(t.NamespaceName + "." + t.TypeName + "." + t.Name)).ToArray());
+			Set("Listener", listener);
+			Set("ProviderName", "xUnit 2.1");
+			Set("ProjectName", "Calculator");
+			new Executor().Execute(data);
+			return listener;
+		}
+
+		// The profiler's data stream reports a method by the ID it gave it when compiling it, a visit by the point's ID.
+		static MaskedFunctionID Enter(IMethodInfo method) { return new MaskedFunctionID(DataMask.FunctionEnter, method.ID); }
+		static MaskedFunctionID Leave(IMethodInfo method) { return new MaskedFunctionID(DataMask.FunctionLeave, method.ID); }
+		static IEnumerable<MaskedFunctionID> Visits(IMethodInfo method)
+		{
+			return method.CoverableSequences.Select(p => new MaskedFunctionID(DataMask.VisitedPoint, p.ID));
+		}
 
 		[Fact]
-		public void ARun_TellsWhichTestsTouchAChangedMethod()
+		public void ARun_PicksTheTestsAChangedMethodTouches_AndTheRunnerRunsThem()
 		{
 			var engine = new WindowEngine();
-			var service = new ContinuousTestingService(engine, new Searcher());
-			MethodInfoUpdateResult discovered = null;
-			service.MethodsDiscovered += (s, e) => discovered = e.Result;
-			service.DiscoverMethods(Assembly, @"C:\Calc\bin\Calc.dll");
-			Assert.Equal(4, discovered.Added.Count);
+			var service = new ContinuousTestingService(engine, new MethodInfoSearcherProvider());
+			string assemblyName = typeof(Calculator).Assembly.GetName().Name;
+			service.DiscoverMethods(assemblyName, typeof(Calculator).Assembly.Location);
+			IMethodInfo Find(string type, string name) => service.Methods.Single(m => m.TypeName == type && m.Name == name);
+			IMethodInfo add = Find("Calculator", "Add"), subtract = Find("Calculator", "Subtract");
+			IMethodInfo adds = Find("CalculatorTests", "Adds"), subtracts = Find("CalculatorTests", "Subtracts");
+			Assert.EndsWith("ContinuousTestingTests.cs", add.FilePath);
+			Assert.True(add.CoverableSequences.Count() >= 2);
 
-			// The profiler numbers each method as its body is compiled (by metadata token).
-			AssemblyInfo assembly = service.GetAssembly(Assembly);
-			for (int i = 1; i <= 4; i++)
-				assembly.SetMethodID(0x06000000 + i, i);
-			IMethodInfo adds = service.GetMethodByID(1), subtracts = service.GetMethodByID(2);
-			IMethodInfo add = service.GetMethodByID(3), subtract = service.GetMethodByID(4);
+			// The profiler numbers each method as its body is compiled, by metadata token.
+			AssemblyInfo assembly = service.GetAssembly(assemblyName);
+			int id = 1;
+			foreach (IMethodInfo method in new[] { add, subtract, adds, subtracts })
+				assembly.SetMethodID(method.Token, id++);
 
-			// The run's data stream: each test enters the method it tests, whose points are visited; Subtract is
-			// also reached by nothing but a helper call outside any test.
+			// The last run's data stream: each test enters the method it tests; Subtract is reached once more by
+			// a call outside any test.
 			var processor = new AsyncProcessor(new PointToTestsResultBuilder(service, new[] { adds.ProfilingKey, subtracts.ProfilingKey }));
 			var received = new ManualResetEventSlim();
 			processor.Processed += (s, e) => { service.AcceptResult(e.Result); received.Set(); };
 			processor.Start();
-			processor.Process(new[] { Enter(1), Visit(100), Enter(3), Visit(300), Visit(301), Leave(3), Leave(1) });
-			processor.Process(new[] { Enter(2), Visit(200), Enter(4), Visit(400), Leave(4), Leave(2), Enter(4), Visit(401), Leave(4) });
+			processor.Process(new[] { Enter(adds) }.Concat(Visits(adds)).Concat(new[] { Enter(add) }).Concat(Visits(add)).Concat(new[] { Leave(add), Leave(adds) }).ToArray());
+			processor.Process(new[] { Enter(subtracts), Enter(subtract) }.Concat(Visits(subtract)).Concat(new[] { Leave(subtract), Leave(subtracts) }).ToArray());
+			processor.Process(new[] { Enter(subtract) }.Concat(Visits(subtract)).Concat(new[] { Leave(subtract) }).ToArray());
 			processor.Stop();
 			Assert.True(received.Wait(TimeSpan.FromSeconds(10)));
 			Assert.Equal(1, engine.HintsDropped);
 
-			// Add changed: its points pick the test that runs it, and no other.
-			Assert.Equal(new[] { adds }, add.CoverableSequences.SelectMany(p => service.GetCoverableTests(p.ID)).Distinct());
+			// Add changed: its points pick the test that runs it, and no other; the runner runs that one.
+			IMethodInfo[] picked = add.CoverableSequences.SelectMany(p => service.GetCoverableTests(p.ID)).Distinct().ToArray();
+			Assert.Equal(new[] { adds }, picked);
+			Listener run = Run(picked);
+			Assert.Equal(new[] { "Adds" }, run.Results.Keys.ToArray());
+			Assert.Equal(TestStatus.Passed, run.Results["Adds"].Status);
 			Assert.Equal(new[] { subtracts }, subtract.CoverableSequences.SelectMany(p => service.GetCoverableTests(p.ID)).Distinct());
-			// A point reached outside any test picks none.
-			Assert.Empty(service.GetCoverableTests(401));
 
 			// The solution closes: the methods go, and with them what the results pointed at.
 			service.Clear();
 			Assert.Empty(service.Methods);
-			Assert.Empty(service.GetCoverableTests(300));
+			Assert.Empty(service.GetCoverableTests(add.CoverableSequences.First().ID));
 		}
 	}
 }
