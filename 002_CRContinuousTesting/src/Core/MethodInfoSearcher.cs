@@ -42,13 +42,4 @@ namespace CR_ContinuousTesting.Core
             return methods;
         }
     }
-
-    /// <summary>Hands out a searcher over built assemblies and their symbols.</summary>
-    public class MethodInfoSearcherProvider : IMethodInfoSearcherProvider
-    {
-        public IMethodInfoSearcher CreateSearcher()
-        {
-            return new MethodInfoSearcher();
-        }
-    }
 }
