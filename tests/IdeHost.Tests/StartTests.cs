@@ -112,6 +112,7 @@ namespace IdeHost.Tests
 				"CynoLin",
 				"Refactor_ASPNET_All",
 				"CRNavigation",
+				"CR_ContinuousTesting",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);
