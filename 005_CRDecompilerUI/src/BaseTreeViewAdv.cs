@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Security.Permissions;
-using DevExpress.Utils;
 using System.Collections;
 
 namespace CR_DecompilerUI {

@@ -25,7 +25,7 @@ namespace CR_DecompilerUI {
 				LanguageElement cur = el as LanguageElement;
 				if (cur == null)
 					return false;
-				return filter(cur.GetFullName());
+				return filter(cur.FullName);
 			}));
 		}
 		List<LanguageElement> GetNavigationDeclarations(LanguageElement element, Predicate<string> filter) {
@@ -54,7 +54,7 @@ namespace CR_DecompilerUI {
 			if (CodeRush.VSSettings != null) {
 				ITabSettings tabSetting = CodeRush.VSSettings.GetTabSettings(languageID);
 				if (tabSetting != null)
-					tab = new String(' ', tabSetting.TabSize);
+					tab = new String(' ', tabSetting.IndentationSize);
 			}
 			foreach (LanguageElement node in nodes) {
 				string nodeCode = GetFormattedCode(node, languageID, parent, navigateFilter, codeGen, parser);
@@ -173,7 +173,7 @@ namespace CR_DecompilerUI {
 			// their members are formatted separately, and the members' text is spliced in where
 			// the placeholder was.
 			if (languageElement.ElementType == LanguageElementType.Method ||
-				(!SourceModelUtils.IsTypeDeclarationOrNamespace(languageElement) && languageElement.ElementType != LanguageElementType.Property)) {
+				(!LiteModelUtils.IsTypeDeclarationOrNamespace(languageElement) && languageElement.ElementType != LanguageElementType.Property)) {
 				return GetFormattedCode(languageElement, languageID, navigateFilter, codeGen, parser);
 			}
 			LanguageElementCollection collection = new LanguageElementCollection();

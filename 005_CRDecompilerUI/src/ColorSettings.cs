@@ -20,7 +20,7 @@ namespace CR_DecompilerUI
         /// </summary>
         public static string GetHtmlColorCode(string categoryName)
         {
-            SyntaxPaintTextPalette palette = SyntaxPainter.GetTextPalette(categoryName);
+            TextPalette palette = SyntaxPainter.GetTextPalette(categoryName);
             return GetColorClause(palette.TextBrush.Color);
         }
     }

@@ -108,7 +108,7 @@ namespace CR_DecompilerUI {
 			}
 			if(newsList.Count == 0) 
 				return;
-			foreach(var node in method.Nodes) {
+			foreach(LanguageElement node in method.Nodes) {
 				if(node.ElementType == LanguageElementType.Variable) {
 					variableList.Add(node);
 				}

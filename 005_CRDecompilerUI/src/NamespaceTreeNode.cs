@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.MetaData;
+using DevExpress.ZenmeRix.Decompiler;
 
 namespace CR_DecompilerUI {
 	/// <summary>
@@ -68,7 +69,7 @@ namespace CR_DecompilerUI {
 				var typeDeclaration = MetaDataHelper.GetTypeDeclaration(childTypeNode.Info as ITypeInfo, languageID, cache) as TypeDeclaration;
 				if(typeDeclaration == null) continue;
 				// Only declaration headers are emitted, without bodies or trailing semicolons.
-				typeDeclaration.GenerateBlock = false;
+				typeDeclaration.GenerateCodeBlock = false;
 				typeDeclaration.HasEndingSemicolon = false;
 				SetAttributesParent(nsElement, typeDeclaration);
 				AddMemberSurroundedIfNeed(nsElement, typeDeclaration);

@@ -570,7 +570,7 @@ valuesDictionary = [");
 				return string.Format(@"<a class = '{0}'{1} href='{2}'>{3}</a>", 
 					_CssCategoryNames[tokenCategory],
 					GetEventHandling(tokenCategory, false),
-					element.GetFullName(),
+					element.FullName,
 					token_value);
 			}
 

@@ -32,7 +32,7 @@ namespace CR_DecompilerUI {
       if (typeDeclaration == null)
         return null;
       // Only the declaration header is shown as detail: no member block and no trailing semicolon.
-      typeDeclaration.GenerateBlock = false;
+      typeDeclaration.GenerateCodeBlock = false;
       typeDeclaration.HasEndingSemicolon = false;
       return typeDeclaration;
     }

@@ -8,9 +8,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Base;
 using DevExpress.CodeRush.Common;
 using DevExpress.Refactor;
-using DevExpress.CodeRush.TextEditor;
 using DevExpress.CodeRush.VSCore;
-using VSCEProject;
 using DevExpress.ZenmeRix.Collections;
 
 namespace CR_DecompilerUI
@@ -254,16 +252,16 @@ namespace CR_DecompilerUI
                 if (nodeInfo != null)
                     cache.Add(node.Adder, nodeInfo.AddMethod);
             }
-            if (node.RemoveMethod != null)
+            if (node.Remover != null)
             {
-                EventRemove remove = node.RemoveMethod as EventRemove;
+                EventRemove remove = node.Remover as EventRemove;
                 if (remove != null)
                 {
                     remove.GenerateCodeBlock = false;
                     remove.HasEndingSemicolon = true;
                 }
                 if (nodeInfo != null)
-                    cache.Add(node.RemoveMethod as LanguageElement, nodeInfo.RemoveMethod);
+                    cache.Add(node.Remover as LanguageElement, nodeInfo.RemoveMethod);
             }
             if (node.Raise != null)
             {
@@ -276,7 +274,7 @@ namespace CR_DecompilerUI
         void ProcessMethod(Method method, ParserLanguageID languageID)
         {
             // VB methods keep their generated block. Every other language gets a signature only.
-            if (method != null && languageID != ParserLanguageID.VB)
+            if (method != null && languageID != ParserLanguageID.VisualBasic)
             {
                 method.GenerateCodeBlock = false;
             }
@@ -317,7 +315,7 @@ namespace CR_DecompilerUI
         }
         void DoVBSpecificChangesIfNeeded(LanguageElement element, ParserLanguageID languageID, ElementsCache cache)
         {
-            if (languageID != ParserLanguageID.VB)
+            if (languageID != ParserLanguageID.VisualBasic)
                 return;
             
             DelegateDefinition delegateDef = element as DelegateDefinition;
@@ -362,7 +360,7 @@ namespace CR_DecompilerUI
                     
                     if (newType != null)
                     {
-                        newType.GenerateBlock = false;
+                        newType.GenerateCodeBlock = false;
                         newType.HasEndingSemicolon = false;
                         AddMemberSurroundedIfNeed(type, newType);
                         cache.Add(newType, nested.Info);

@@ -81,6 +81,7 @@ namespace IdeHost.Tests
 				"CR_xUnitTesting",
 				"CR_NUnitTesting",
 				"CR_MSpecTesting",
+				"CR_DecompilerUI",
 				"DXMemoryLab",
 				"TorsaTix",
 				"DXMessageLog",

@@ -99,6 +99,18 @@ namespace DevExpress.ZenmeRix.MetaData {
 		IncludeCustomModifiers = 4,
 		UseGenericParameterNames = 8,
 		UseFullAssemblyNames = 16,
-		All = FullNames | QualifyNames | IncludeCustomModifiers | UseGenericParameterNames | UseFullAssemblyNames
+		All = FullNames | QualifyNames | IncludeCustomModifiers | UseGenericParameterNames | UseFullAssemblyNames,
+		/// <summary>The names the decompiler window asks for: the plain name, the qualified name, the generic parameters.</summary>
+		NameOnly = None,
+		FullyQualifiedName = FullNames | QualifyNames,
+		TypeParameters = UseGenericParameterNames,
+		/// <summary>Parts of a member's display text (parameters, modifiers, type, visibility and kind prefixes, C# spelling): read by the display text that knows them, else ignored.</summary>
+		Parameters = 32,
+		ModifierList = 64,
+		TypeInfo = 128,
+		USE_VISIBLITY_PREFIX = 256,
+		USE_CLASS_KIND_PREFIX = 512,
+		USE_MEMBER_KIND_PREFIX = 1024,
+		USE_CSHARP = 2048
 	}
 }

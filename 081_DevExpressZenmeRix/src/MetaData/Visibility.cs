@@ -14,5 +14,7 @@ namespace DevExpress.ZenmeRix.MetaData {
 		Protected = Family,
 		Internal = Assembly,
 		ProtectedInternal = FamilyOrAssembly,
+		/// <summary>A member only the compiler refers to: it can't be referenced.</summary>
+		CompilerControlled = NotReferenceable,
 	}
 }

@@ -24,9 +24,13 @@ namespace DevExpress.CodeRush.StructuralParser {
 		protected override void CloneDataFrom(Token source, ElementCloneOptions options) {
 			base.CloneDataFrom(source, options);
 			CategorizedToken categorizedSource = source as CategorizedToken;
-			if (categorizedSource != null)
+			if (categorizedSource != null) {
 				Category = categorizedSource.Category;
+				Language = categorizedSource.Language;
+			}
 		}
 		public TokenCategory Category { get; set; }
+		/// <summary>The language of the code the token was read from.</summary>
+		public ParserLanguageID Language { get; set; }
 	}
 }

@@ -281,6 +281,14 @@ namespace DevExpress.CodeRush.StructuralParser
 			Flags = flags;
 		}
 		internal int Flags { get; set; }
+		/// <summary>Sets or clears the modifier of the flag's name; a flag with no such modifier (Public) leaves the specifiers as they are.</summary>
+		public void SetSpecifierValue(AccessSpecifiersFlags flag, bool value)
+		{
+			AccessSpecifiedElement.Modifiers modifier;
+			if (!System.Enum.TryParse(flag.ToString(), out modifier))
+				return;
+			Flags = value ? Flags | (int)modifier : Flags & ~(int)modifier;
+		}
 		bool Has(AccessSpecifiedElement.Modifiers modifier)
 		{
 			return (Flags & (int)modifier) != 0;

@@ -124,6 +124,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return HasDelimitedBlock; }
 			set { HasDelimitedBlock = value; }
 		}
+		/// <summary>Whether code generated for the element ends in a semicolon (an accessor or a declaration written without its body: "get;").</summary>
+		public bool HasEndingSemicolon { get; set; }
 		/// <summary>Without a value set: true when both delimiters are known.</summary>
 		protected virtual bool HasDelimitedBlockByDefault { get { return !_BlockStart.IsEmpty && !_BlockEnd.IsEmpty; } }
 	}

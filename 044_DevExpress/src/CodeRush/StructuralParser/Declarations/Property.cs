@@ -28,6 +28,13 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public Get Getter { get { return FindAccessor<Get>(); } }
 		public Set Setter { get { return FindAccessor<Set>(); } }
+		/// <summary>An indexed property that implements an interface's (IList.Item) takes the name without the interface's qualifier (Item).</summary>
+		public void SetIndexedPropertyNameWithoutImplementsQualifier()
+		{
+			int dot = Name == null ? -1 : Name.LastIndexOf('.');
+			if (ParameterCount > 0 && dot >= 0)
+				Name = Name.Substring(dot + 1);
+		}
 		T FindAccessor<T>() where T : PropertyAccessor
 		{
 			for (int i = 0; i < NodeCount; i++)
@@ -284,6 +291,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public EventAdd Adder { get { return FindAccessor<EventAdd>(); } }
+		/// <summary>Whether code generated for the event writes its add, remove and raise accessors; true until set.</summary>
+		public bool GenerateAccessors { get; set; } = true;
 		public EventRemove Remover { get { return FindAccessor<EventRemove>(); } }
 		public EventRaise Raise { get { return FindAccessor<EventRaise>(); } }
 		T FindAccessor<T>() where T : Accessor

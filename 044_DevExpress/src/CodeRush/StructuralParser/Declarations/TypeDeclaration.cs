@@ -430,7 +430,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			return false;
 		}
 
-		public TypeReferenceExpression MemberTypeReference { get { return _MemberTypeReference; } }
+		public TypeReferenceExpression MemberTypeReference { get { return _MemberTypeReference; } set { SetMemberTypeReference(value); } }
 		public void SetMemberTypeReference(TypeReferenceExpression type)
 		{
 			if (_MemberTypeReference != null)

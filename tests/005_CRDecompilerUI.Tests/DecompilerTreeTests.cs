@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CR_DecompilerUI;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.ZenmeRix.Decompiler;
+using DevExpress.ZenmeRix.StandAlone;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace CoreTests {
+	public class DecompilerTreeTests {
+		const string Source = @"namespace Samples {
+	public class Calculator {
+		public int Larger(int a, int b) {
+			if (a > b)
+				return a;
+			return b;
+		}
+	}
+	public interface IShape {
+		double Area();
+	}
+}";
+
+		static string BuildAssembly() {
+			string path = Path.Combine(Path.GetTempPath(), "005tests-" + Guid.NewGuid().ToString("N") + ".dll");
+			CSharpCompilation compilation = CSharpCompilation.Create(Path.GetFileNameWithoutExtension(path),
+				new[] { CSharpSyntaxTree.ParseText(Source) },
+				new[] { MetadataReference.CreateFromFile(typeof(object).Assembly.Location) },
+				new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary, optimizationLevel: OptimizationLevel.Release));
+			Assert.True(compilation.Emit(path).Success);
+			return path;
+		}
+
+		static CR_DecompilerUI.TreeNode Child(CR_DecompilerUI.TreeNode node, Func<string, bool> name) {
+			return node.Children.FirstOrDefault(n => n != null && name(n.Name));
+		}
+
+		[Fact]
+		public void TreeOfALoadedAssemblyListsItsTypesAndShowsAMethodDecompiled() {
+			ParserServicesManager.Instance.Register(LanguageID.CSharp);
+			string path = BuildAssembly();
+			try {
+				// As the window's loader loads an assembly: the item reads it and builds its tree.
+				AssemblyItem item = new AssemblyItem(path);
+				item.Load();
+				CR_DecompilerUI.TreeNode samples = Child(item.Tree, name => name == "Samples");
+				Assert.NotNull(samples);
+				Assert.Equal(new[] { "Calculator", "IShape" }, samples.Children.Select(n => n.Name));
+
+				CR_DecompilerUI.TreeNode larger = Child(Child(samples, name => name == "Calculator"), name => name.Contains("Larger"));
+				Assert.NotNull(larger);
+				ElementsCache cache;
+				Method method = Assert.IsType<Method>(larger.GetLanguageElement(ParserLanguageID.CSharp, new InstructionProcessor(), out cache));
+				Assert.Equal("Larger", method.Name);
+				// The body compares the parameters and returns one of them.
+				Assert.Contains(method.Nodes.Cast<LanguageElement>(), e => e is If || e is Return);
+			}
+			finally {
+				ParserServicesManager.Instance.UnRegister();
+				File.Delete(path);
+			}
+		}
+	}
+}
