@@ -8,7 +8,6 @@ namespace DevExpress.CodeRush.StructuralParser
 	public abstract partial class CodeElement : LanguageElement
 	{
 		XmlDocComment _DocComment;
-		CommentCollection _Comments;
 		/// <summary>The comment SetDocComment linked to the element, or null.</summary>
 		protected XmlDocComment LinkedDocComment { get { return _DocComment; } }
 		public void SetDocComment(XmlDocComment comment)
@@ -26,8 +25,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			_DocComment = null;
 			_Comments = null;
 		}
-		/// <summary>The comments bound to the element (SourceTreeCommenter), the doc comment left out.</summary>
-		public CommentCollection Comments { get { return _Comments ?? (_Comments = new CommentCollection()); } }
 		/// <summary>
 		/// The XML documentation comment linked to the element, else the one standing just before it
 		/// among the comments that precede it in the parent, or null. Members keep their link alone

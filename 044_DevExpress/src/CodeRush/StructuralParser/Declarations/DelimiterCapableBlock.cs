@@ -54,21 +54,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			_BlockCodeRange = Follow(_BlockCodeRange);
 			base.SetRange(range);
 		}
-		/// <summary>The body with its delimiters: from the start of the opening one to the end of the closing one.</summary>
-		public SourceRange BlockRange
-		{
-			get
-			{
-				if (_BlockStart.IsEmpty || _BlockEnd.IsEmpty)
-					return SourceRange.Empty;
-				return new SourceRange(BlockStart.Start, BlockEnd.End);
-			}
-		}
-		/// <summary>How the body is delimited: braces where it has delimiters, else none.</summary>
-		public virtual DelimiterBlockType BlockType
-		{
-			get { return HasDelimitedBlock ? DelimiterBlockType.Brace : DelimiterBlockType.None; }
-		}
 		/// <summary>
 		/// The range of the body without its delimiters: the one set, else from the end of the
 		/// opening delimiter to the start of the closing one; empty while either is unknown.
@@ -97,7 +82,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// How the body is closed: none without a delimited body, a terminator when the closing
 		/// delimiter is a word (End If), else a delimiter.
 		/// </summary>
-		public DelimiterBlockType BlockType
+		public virtual DelimiterBlockType BlockType
 		{
 			get
 			{

@@ -27,12 +27,6 @@ namespace DevExpress.CodeRush.StructuralParser
 					return IDs[i];
 			return ParserLanguageID.Unknown;
 		}
-		/// <summary>The ID of the language of files with the extension (".cs" or "cs"); Unknown for one not known.</summary>
-		public static ParserLanguageID FromFileExtension(string extension)
-		{
-			LanguageUtils utils = LanguageUtils.Create(extension);
-			return utils == null ? ParserLanguageID.Unknown : utils.LanguageID;
-		}
 		/// <summary>The language name of an ID; empty for an ID with no name.</summary>
 		public static string ToString(ParserLanguageID language)
 		{
