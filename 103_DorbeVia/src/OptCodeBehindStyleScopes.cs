@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.UserControls;
+using Label = System.Windows.Forms.Label;
 
 #endregion
 

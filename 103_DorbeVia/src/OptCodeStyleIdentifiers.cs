@@ -1,5 +1,6 @@
 using System;
 using DevExpress.CodeRush.Core;
+using Label = System.Windows.Forms.Label;
 
 
 namespace DorbeVia

@@ -7,6 +7,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
+using Label = System.Windows.Forms.Label;
 
 namespace DorbeVia
 {

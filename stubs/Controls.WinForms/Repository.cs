@@ -39,6 +39,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Controls {
 		public int Width { get; set; }
 		public bool IsDefaultButton { get; set; }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
+		internal EditorButtonCollection Collection { get; set; }
+		/// <summary>The button's place among its editor's buttons; -1 while it is in none.</summary>
+		public int Index { get { return Collection == null ? -1 : Collection.IndexOf(this); } }
 		/// <summary>The text shown on the button: its caption, else a sign for its kind.</summary>
 		internal string DisplayText {
 			get {
@@ -64,7 +67,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Controls {
 		public int Add(EditorButton button) { return List.Add(button); }
 		public void AddRange(EditorButton[] buttons) { foreach(EditorButton b in buttons) List.Add(b); }
 		public int IndexOf(EditorButton button) { return List.IndexOf(button); }
-		protected override void OnInsertComplete(int index, object value) { Changed(); }
+		protected override void OnInsertComplete(int index, object value) { ((EditorButton)value).Collection = this; Changed(); }
 		protected override void OnRemoveComplete(int index, object value) { Changed(); }
 		protected override void OnClearComplete() { Changed(); }
 		void Changed() { if(CollectionChanged != null) CollectionChanged(this, EventArgs.Empty); }

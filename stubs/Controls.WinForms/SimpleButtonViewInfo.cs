@@ -10,7 +10,7 @@ using DevExpress.ZenmeRix.Controls.XtraEditors.ViewInfo;
 
 namespace DevExpress.ZenmeRix.Controls.XtraEditors.Drawing {
 	/// <summary>A button being painted.</summary>
-	public class EditorButtonObjectInfoArgs {
+	public partial class EditorButtonObjectInfoArgs {
 		public EditorButtonObjectInfoArgs(Control owner) { Owner = owner; }
 		public Control Owner { get; private set; }
 	}

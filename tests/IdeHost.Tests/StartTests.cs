@@ -111,6 +111,7 @@ namespace IdeHost.Tests
 				"BriteLio",
 				"CynoLin",
 				"Refactor_ASPNET_All",
+				"DorbeVia",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);

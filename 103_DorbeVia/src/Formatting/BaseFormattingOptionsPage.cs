@@ -405,7 +405,7 @@ namespace DorbeVia.Formatting {
         return;
       Rectangle r = e.Bounds;
       e.Graphics.FillRectangle(
-        new LinearGradientBrush(e.Bounds, TreeListNodeUtils.GetSelectionColor(treeList), e.Appearance.BackColor, 0), r);
+        new LinearGradientBrush(e.Bounds, TreeListNodeUtils.GetSelectionColor(treeList), e.Appearance.BackColor, 0f), r);
       e.Graphics.DrawRectangle(new Pen(e.Appearance.BackColor), e.Bounds);
       // A fixed sample string gives the line height, so the caption is centred vertically in the
       // row whatever its text.

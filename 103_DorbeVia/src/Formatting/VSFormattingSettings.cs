@@ -41,7 +41,7 @@ namespace DorbeVia.Formatting
                 if (dte == null)
                     return false;
                 // Reads the C# text-editor options page from the IDE's automation model.
-                Properties properties = dte.Properties["TextEditor", "CSharp-Specific"];
+                EnvDTE.Properties properties = dte.Properties["TextEditor", "CSharp-Specific"];
                 if (properties == null)
                     return false;
                 // A rule that fails to load is skipped so that the other rules still load.

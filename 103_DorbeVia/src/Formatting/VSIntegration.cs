@@ -252,12 +252,12 @@ namespace DorbeVia.Formatting
 				string line = buffer.GetLine(range.Start.Line);
 				string trimmedLine = line.TrimStart();
 				if (line.Length > trimmedLine.Length)
-					result.Start.Offset += (line.Length - trimmedLine.Length);
+					result = new SourceRange(result.Start.Line, result.Start.Offset + (line.Length - trimmedLine.Length), result.End.Line, result.End.Offset);
 			}
 			string lineEnd = buffer.GetLine(range.End.Line);
 			string trimmedLineEnd = lineEnd.TrimEnd();
 			if (lineEnd.Length > trimmedLineEnd.Length)
-				result.End.Offset -= (lineEnd.Length - trimmedLineEnd.Length);
+				result = new SourceRange(result.Start.Line, result.Start.Offset, result.End.Line, result.End.Offset - (lineEnd.Length - trimmedLineEnd.Length));
 			return result;
 		}
 		/// <summary>
@@ -441,7 +441,7 @@ namespace DorbeVia.Formatting
 				return document.FileNode as SourceFile;
 			}
 			buffer = CodeRush.TextBuffers.Open(file.Name);
-			return file.GetParsedFile();
+			return file.GetParsedFile(ParsingMode.Normal);
 		}
 
 		public void Init()

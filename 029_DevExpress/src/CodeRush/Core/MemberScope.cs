@@ -10,6 +10,13 @@ namespace DevExpress.CodeRush.Core {
     FamilyOrAssembly,
     Public,
     MatchParentScope,
+    // The name 103 gives it.
+    Parent = MatchParentScope,
+    // The names 103's scope options give the others.
+    None = Default,
+    Protected = Family,
+    Internal = Assembly,
+    ProtectedInternal = FamilyOrAssembly,
     Unknown
   }
 }

@@ -330,6 +330,12 @@ namespace DevExpress.CodeRush.Core
             return text.Substring(0, index);
         }
 
+        /// <summary>The last count characters of the text.</summary>
+        public string RightString(string text, int count)
+        {
+            return text.Substring(text.Length - count);
+        }
+
         /// <summary>
         /// The characters from start to end, both included (as the line readers and the text
         /// buffer's Center ask: a line ends one character before its terminator); an end before

@@ -9,6 +9,9 @@ namespace DevExpress.CodeRush.Core {
 		// The name 140's options page gives the first level.
 		Beginner = NewUser,
 		// The name 007's options page gives it.
-		NewUsers = NewUser
+		NewUsers = NewUser,
+		// The names 103's options pages give the first two levels.
+		Normal = NewUser,
+		PowerUser = Advanced
 	}// enum UserLevel
 }// namespace DevExpress.CodeRush.Core

@@ -14,5 +14,9 @@ namespace DevExpress.CodeRush.StructuralParser {
     FileBeforeNamespace = FileStart,
     /// <summary>Inside the namespace, after its opening: the same place as NamespaceStart.</summary>
     FileAfterNamespace = NamespaceStart,
+    /// <summary>At the top of the file: the same place as FileStart (103's name).</summary>
+    FileTop = FileStart,
+    /// <summary>At the start of the namespace: the same place as NamespaceStart (103's name).</summary>
+    FirstInNamespace = NamespaceStart,
   }
 }

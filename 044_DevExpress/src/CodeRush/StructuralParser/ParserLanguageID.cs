@@ -26,6 +26,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		// The names the code-issue workers use.
 		XAML = Xaml,
 		Basic = VisualBasic,
+		// The names 103's formatting service uses.
+		VBNet = VisualBasic,
+		XML = Xml,
 		HTML = Html,
 		// The markup languages under the names the refactorings use: HTML pages (ASP.NET, XHTML) and CSS.
 		ASP = Html,

@@ -12,5 +12,11 @@ namespace DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting {
 		/// values back when the changer is disposed.
 		/// </summary>
 		IRuleChanger GetRuleChanger(ParserLanguageID language);
+		/// <summary>The language's formatting rules, with the user's values.</summary>
+		FormattingRuleCollection GetRules(ParserLanguageID languageId);
+		/// <summary>The language's formatting rules, with the user's values.</summary>
+		FormattingRuleCollection this[ParserLanguageID languageId] { get; }
+		/// <summary>Writes the language's rule values to the options storage.</summary>
+		void Save(ParserLanguageID languageId);
 	}
 }

@@ -1,0 +1,42 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting;
+using DorbeVia;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace CoreTests {
+	public class FormattingRulesTests {
+		const string ElseOnNewLine = "Place 'else' statement on new line";
+
+		[Fact]
+		public void RuleValueIsStoredAndChangedForAWhile() {
+			Core.Start();
+			CodeStylePlugIn plugIn = new CodeStylePlugIn();
+			IFormattingService formatting = CodeRush.CodeStyle.Formatting;
+			BaseFormattingRule rule = formatting.GetRules(ParserLanguageID.CSharp)[ElseOnNewLine];
+			Assert.True(rule.Enabled);
+			try {
+				rule.Value = false;
+				formatting.Save(ParserLanguageID.CSharp);
+				// The plug-in loaded again reads the value stored in the options.
+				plugIn.FinalizePlugIn();
+				plugIn = new CodeStylePlugIn();
+				formatting = CodeRush.CodeStyle.Formatting;
+				BaseFormattingRule stored = formatting[ParserLanguageID.CSharp][ElseOnNewLine];
+				Assert.False(stored.Enabled);
+				using (IRuleChanger changer = formatting.GetRuleChanger(ParserLanguageID.CSharp)) {
+					Assert.True(changer.AddRuleValue(ElseOnNewLine, true));
+					Assert.False(changer.AddRuleValue("No such rule", true));
+					Assert.True(stored.Enabled);
+				}
+				Assert.False(stored.Enabled);
+			}
+			finally {
+				formatting.GetRules(ParserLanguageID.CSharp)[ElseOnNewLine].Value = true;
+				formatting.Save(ParserLanguageID.CSharp);
+				plugIn.FinalizePlugIn();
+			}
+		}
+	}
+}
