@@ -114,6 +114,7 @@ namespace IdeHost.Tests
 				"Refactor_ASPNET_All",
 				"CRNavigation",
 				"CR_ContinuousTesting",
+				"DorbeVia",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);
