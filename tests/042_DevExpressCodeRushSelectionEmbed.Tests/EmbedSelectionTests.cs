@@ -53,5 +53,13 @@ namespace DevExpress.CodeRush.Selection.Embeddings.Tests {
 			Assert.Equal("class C\r\n{\r\n    void M()\r\n    {\r\n        try\r\n        {\r\n            int a = 1;\r\n            a++;\r\n        }\r\n" +
 				"        catch (System.Exception ex)\r\n        {\r\n        }\r\n    }\r\n}\r\n", text);
 		}
+
+		[Fact]
+		public void ASelectionEndingAtALineStartLeavesThatLineOutOfTheRegion() {
+			int start = Code.IndexOf("        int a");
+			string text = Run("EmbedRegion", TextSpan.FromBounds(start, Code.IndexOf("        a++;")));
+			Assert.Equal("class C\r\n{\r\n    void M()\r\n    {\r\n        #region Region\r\n        int a = 1;\r\n        #endregion\r\n" +
+				"        a++;\r\n    }\r\n}\r\n", text);
+		}
 	}
 }
