@@ -1,6 +1,7 @@
 using DevExpress.CodeAnalysis.LanguageSyntax;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
+using Microsoft.CodeAnalysis.CSharp.Syntax;
 
 namespace DevExpress.CodeAnalysis.CSharp.LanguageSyntax {
 	/// <summary>C#'s syntax services: one ICSharpSyntaxService per language version (the latest when no options are given).</summary>
@@ -10,6 +11,8 @@ namespace DevExpress.CodeAnalysis.CSharp.LanguageSyntax {
 				LanguageVersion = languageVersion;
 			}
 			public LanguageVersion LanguageVersion { get; }
+			public bool IsLocalFunctionStatement(SyntaxNode node) => node is LocalFunctionStatementSyntax;
+			public SyntaxToken GetLocalFunctionIdentifier(CSharpSyntaxNode node) => (node as LocalFunctionStatementSyntax)?.Identifier ?? default(SyntaxToken);
 		}
 
 		protected override object CreateSyntaxVersionService(ParseOptions options) {

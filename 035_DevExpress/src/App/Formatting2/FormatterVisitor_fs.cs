@@ -189,7 +189,7 @@ internal class FirstTokenSelector : FSharpFunc<TokenStreamItem, FSharpOption<Syn
 }
 
     [System.Serializable]
-    internal class FullStringAccumulator : OptimizedClosures.FSharpFunc<string, TokenStreamItem, string>
+    internal partial class FullStringAccumulator : OptimizedClosures.FSharpFunc<string, TokenStreamItem, string>
     {
         public TokenStream @this;
         public override string Invoke(string acc, TokenStreamItem elem)
@@ -384,7 +384,7 @@ internal class ItemLongMapper : FSharpFunc<TokenStreamItem, TokenStreamItem>
 }
 
     [System.Serializable]
-    internal class RecursiveVisitAction : FSharpFunc<SyntaxNode, Unit>
+    internal partial class RecursiveVisitAction : FSharpFunc<SyntaxNode, Unit>
     {
         public RecursiveVisitor @this;
 
@@ -421,7 +421,7 @@ internal class NodeTypeTest<T> : FSharpFunc<SyntaxNode, bool> where T : SyntaxNo
     }
 
 [System.Serializable]
-internal class MemberAccessIndentSelector : FSharpFunc<MemberAccessExpressionSyntax, FSharpOption<int>>
+internal partial class MemberAccessIndentSelector : FSharpFunc<MemberAccessExpressionSyntax, FSharpOption<int>>
 {
     public IndentLevelVisitor @this;
     public override FSharpOption<int> Invoke(MemberAccessExpressionSyntax memberAccess)
@@ -433,7 +433,7 @@ internal class MemberAccessIndentSelector : FSharpFunc<MemberAccessExpressionSyn
 }
 
     [System.Serializable]
-    internal sealed class TokenIndentGetter
+    internal sealed partial class TokenIndentGetter
     {
         [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
         public IndentLevelVisitor @this;
@@ -455,7 +455,7 @@ internal class MemberAccessIndentSelector : FSharpFunc<MemberAccessExpressionSyn
     }
 
 [System.Serializable]
-internal class ChildIndentAdjuster : FSharpFunc<SyntaxNode, Unit>
+internal partial class ChildIndentAdjuster : FSharpFunc<SyntaxNode, Unit>
 {
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     public IndentLevelVisitor @this;
@@ -479,7 +479,7 @@ internal class ChildIndentAdjuster : FSharpFunc<SyntaxNode, Unit>
 }
 
 [System.Serializable]
-internal class TokenTriviaAccumulator : OptimizedClosures.FSharpFunc<FSharpList<TokenStreamItem>, int, FSharpList<TokenStreamItem>>
+internal partial class TokenTriviaAccumulator : OptimizedClosures.FSharpFunc<FSharpList<TokenStreamItem>, int, FSharpList<TokenStreamItem>>
 {
     public FormatterVisitor @this;
     public ISyntaxTokenStream tokenStream;
@@ -556,7 +556,7 @@ internal partial class UpdateChildrenCollector<TMargin> : OptimizedClosures.FSha
     }
 
     [System.Serializable]
-    internal class NodeOrTokenStreamFolder : OptimizedClosures.FSharpFunc<FSharpList<TokenStreamItem>, SyntaxNodeOrToken, FSharpList<TokenStreamItem>>
+    internal partial class NodeOrTokenStreamFolder : OptimizedClosures.FSharpFunc<FSharpList<TokenStreamItem>, SyntaxNodeOrToken, FSharpList<TokenStreamItem>>
     {
         public FormatterVisitor @this;
         public override FSharpList<TokenStreamItem> Invoke(FSharpList<TokenStreamItem> state, SyntaxNodeOrToken nodeOrToken)

@@ -18,7 +18,7 @@ namespace App.Formatting2 {
             return Tuple.Create<FSharpFunc<TValue, bool>, FSharpFunc<TItem, SyntaxToken>>(new SyntaxFallbacks.AlwaysFalsePredicate<TValue>(), new SyntaxFallbacks.DefaultTokenProvider<TItem>());
         }
         [Serializable]
-        internal class TabSettingsLookup : FSharpFunc<Document, FSharpOption<bool>> {
+        internal partial class TabSettingsLookup : FSharpFunc<Document, FSharpOption<bool>> {
             public FormattingService @this;
             /// <summary>
             /// Empty when no tab settings are available, because the nullable bind skips the
@@ -29,7 +29,7 @@ namespace App.Formatting2 {
             }
         }
         [Serializable]
-        internal class LanguageTabSettingsProvider : FSharpFunc<string, FSharpOption<ILanguageTabSettings>> {
+        internal partial class LanguageTabSettingsProvider : FSharpFunc<string, FSharpOption<ILanguageTabSettings>> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public FormattingService @this;
             /// <summary>
@@ -135,7 +135,7 @@ namespace App.Formatting2 {
             }
         }
         [Serializable]
-        internal class ActiveProjectResolver<TNode, TIdentifierNode> : FSharpFunc<string, FSharpOption<Tuple<FSharpFunc<TNode, bool>, FSharpFunc<TIdentifierNode, SyntaxToken>>>> where TNode : SyntaxNode {
+        internal partial class ActiveProjectResolver<TNode, TIdentifierNode> : FSharpFunc<string, FSharpOption<Tuple<FSharpFunc<TNode, bool>, FSharpFunc<TIdentifierNode, SyntaxToken>>>> where TNode : SyntaxNode {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public FormattingService @this;
             /// <summary>

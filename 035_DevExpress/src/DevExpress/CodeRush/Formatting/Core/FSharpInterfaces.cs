@@ -7,10 +7,7 @@ namespace DevExpress.CodeRush.Formatting.Core
     using System.Collections;
     using System.Collections.Generic;
 
-    /// <summary>
-    /// AllowNullLiteral lets F# code assign and test null for implementations of this interface.
-    /// </summary>
-    [AllowNullLiteral, CompilationMapping(SourceConstructFlags.ObjectType)]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
     public interface IFormattingOptionsProvider
     {
         /// <summary>
@@ -20,7 +17,7 @@ namespace DevExpress.CodeRush.Formatting.Core
         FormattingOptions GetOptions(string relativePath);
     }
 
-    [AllowNullLiteral, CompilationMapping(SourceConstructFlags.ObjectType)]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
     public interface IFormattingService
     {
         void FormatActiveDocument();

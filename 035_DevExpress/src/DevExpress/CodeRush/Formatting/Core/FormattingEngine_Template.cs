@@ -1,8 +1,4 @@
 using App.Formatting2;
-using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Logs;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
@@ -190,7 +186,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
 			visitor.setChildrenIndent(node, 0);
 		}
 	}
-	public class FormatterVisitor : CSharpSyntaxVisitor<TokenStream> {
+	public partial class FormatterVisitor : CSharpSyntaxVisitor<TokenStream> {
 		internal FormattingContext context;
 		internal HashSet<SyntaxNode> updateChildrenSet;
 

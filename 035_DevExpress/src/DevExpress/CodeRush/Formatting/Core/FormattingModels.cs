@@ -9,7 +9,7 @@ using App.Formatting2;
 
 namespace DevExpress.CodeRush.Formatting.Core {
     [Serializable]
-    public class FormattingOptions {
+    public partial class FormattingOptions {
         internal FormattingOptions() { }
 
         internal int rightMargin;

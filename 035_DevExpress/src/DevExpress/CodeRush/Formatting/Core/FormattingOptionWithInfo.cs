@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.Formatting.Core
     /// together.
     /// </summary>
     [Serializable, CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class FormattingOptionWithInfo
+    public partial class FormattingOptionWithInfo
     {
         internal FormattingOption option;
         internal FormattingOptionInfo info;

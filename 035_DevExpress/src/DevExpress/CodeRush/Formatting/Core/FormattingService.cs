@@ -13,7 +13,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     /// </summary>
     [Export(typeof(IFormattingService))]
     [Export(typeof(ICodeFormattingService))]
-    public class FormattingService : ICodeFormattingService, IFormattingService {
+    public partial class FormattingService : ICodeFormattingService, IFormattingService {
         [Import]
         internal IActiveContextServices activeContext;
         [Import]

@@ -394,11 +394,11 @@ namespace DevExpress.CodeRush.Formatting.Core {
             FSharpFunc<UserTrivia, bool> isIndent = new FormattingTrivia.IsIndentUserTrivia();
             int rightMargin = context.options.rightMargin;
             // Uses the second part of token1's user trivia and the first part of token2's.
-            Tuple<FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>>, FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>>> tuple = DomainHelpers.getTokenUserTrivia<int, SyntaxToken>(isLongOrMultiline, rightMargin, token1, token1Options);
+            Tuple<FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>>, FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>>> tuple = DomainHelpers.getTokenUserTrivia<int>(isLongOrMultiline, rightMargin, token1, token1Options);
             FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>> tokenUserTrivias1 = tuple.Item2;
-            Tuple<FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>>, FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>>> tuple2 = DomainHelpers.getTokenUserTrivia<int, SyntaxToken>(isLongOrMultiline, rightMargin, token2, token2Options);
+            Tuple<FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>>, FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>>> tuple2 = DomainHelpers.getTokenUserTrivia<int>(isLongOrMultiline, rightMargin, token2, token2Options);
             FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>> tokenUserTrivias2 = tuple2.Item1;
-            FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>> targetUserTrivias = FormattingTrivia.mergeUserTrivia<Tuple<FSharpList<UserTrivia>, SyntaxToken>>(tokenUserTrivias1, tokenUserTrivias2);
+            FSharpList<Tuple<FSharpList<UserTrivia>, SyntaxToken>> targetUserTrivias = FormattingTrivia.mergeUserTrivia(tokenUserTrivias1, tokenUserTrivias2);
             // With no user layout on either side, nothing changes and the existing trivia is left
             // alone.
             if (targetUserTrivias.IsEmpty) {

@@ -16,7 +16,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
     [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
     [global::Microsoft.FSharp.Core.CompilationMapping((global::Microsoft.FSharp.Core.SourceConstructFlags)1)]
-    public abstract class SpacesOption : global::System.IEquatable<SpacesOption>, global::System.Collections.IStructuralEquatable, global::System.IComparable<SpacesOption>, global::System.IComparable, global::System.Collections.IStructuralComparable {
+    public abstract partial class SpacesOption : global::System.IEquatable<SpacesOption>, global::System.Collections.IStructuralEquatable, global::System.IComparable<SpacesOption>, global::System.IComparable, global::System.Collections.IStructuralComparable {
         /// <summary>
         /// _tag is set once by the case constructor and never changes afterwards. It is serialized
         /// with the instance, so renumbering a case changes stored data, sort order and hash codes

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.Formatting.Core
     /// Pairs a spaces option value with its descriptive info, so the two always travel together.
     /// </summary>
     [Serializable, CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class SpacesOptionWithInfo
+    public partial class SpacesOptionWithInfo
     {
         internal SpacesOption option;
         internal FormattingOptionInfo info;
