@@ -15,6 +15,8 @@ namespace DevExpress.CodeRush.Formatting.UI.Options.Conversion {
       OptionName = name;
       OptionEnabled = enabled;
     }
+    /// <summary>The rule's id (its FormattingOptionInfo.Id).</summary>
+    public String ItemId { get; set; }
     [Option]
     public String OptionName { get; set; }
     [Option]

@@ -1,6 +1,8 @@
 using DevExpress.CodeRush.Formatting.Core;
 using DevExpress.CodeRush.Formatting.UI.Options.Conversion;
 using System;
+using AlignKind = DevExpress.CodeRush.Formatting.Core.AlignKind;
+using WrapOption = DevExpress.CodeRush.Formatting.Core.WrapOption;
 
 namespace DevExpress.CodeRush.Formatting.UI.Options.ViewModel {
     /// <summary>

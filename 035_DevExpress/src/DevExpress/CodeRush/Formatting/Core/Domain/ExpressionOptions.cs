@@ -16,7 +16,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class TernaryExpressionOptions {
+    public sealed partial class TernaryExpressionOptions {
         public TernaryExpressionOptions(WrapOption wrapQuestion, WrapOption wrapColon, Tuple<AlignKind, int> align) {
             WrapQuestion = wrapQuestion;
             WrapColon = wrapColon;
@@ -33,7 +33,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class QueryExpressionOptions {
+    public sealed partial class QueryExpressionOptions {
         public QueryExpressionOptions(WrapOption wrapClauses, Tuple<AlignKind, int> align) {
             WrapClauses = wrapClauses;
             Align = align;
@@ -49,7 +49,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class BinaryExpressionOptions {
+    public sealed partial class BinaryExpressionOptions {
         public BinaryExpressionOptions(WrapOption wrapBinary, Tuple<AlignKind, int> align) {
             WrapBinary = wrapBinary;
             Align = align;
@@ -72,7 +72,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class AssignmentExpressionOptions {
+    public sealed partial class AssignmentExpressionOptions {
         public AssignmentExpressionOptions(WrapOption wrapAssignment, Tuple<AlignKind, int> align) {
             WrapAssignment = wrapAssignment;
             Align = align;
@@ -96,7 +96,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class LogicalExpressionOptions {
+    public sealed partial class LogicalExpressionOptions {
         public LogicalExpressionOptions(WrapOption wrapLogical, Tuple<AlignKind, int> align) {
             WrapLogical = wrapLogical;
             Align = align;
@@ -111,7 +111,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class DeclarationParameterListOptions {
+    public sealed partial class DeclarationParameterListOptions {
         public DeclarationParameterListOptions(int paramCountTolerance, WrapOption wrapOpenParen, Tuple<AlignKind, int> alignOpenParen, WrapOption wrapParamSeparator, Tuple<AlignKind, int> alignParamSeparator) {
             ParamCountTolerance = paramCountTolerance;
             WrapOpenParen = wrapOpenParen;
@@ -133,7 +133,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class InvocationArgumentListOptions {
+    public sealed partial class InvocationArgumentListOptions {
         public InvocationArgumentListOptions(int argCountTolerance, WrapOption wrapOpenParen, Tuple<AlignKind, int> alignOpenParen, WrapOption wrapArgSeparator, Tuple<AlignKind, int> alignArgSeparator) {
             ArgCountTolerance = argCountTolerance;
             WrapOpenParen = wrapOpenParen;
@@ -154,7 +154,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class ChainedMethodCallsOptions {
+    public sealed partial class ChainedMethodCallsOptions {
         public ChainedMethodCallsOptions(WrapOption wrapDot, Tuple<AlignKind, int> alignDot) {
             WrapDot = wrapDot;
             AlignDot = alignDot;
@@ -168,7 +168,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class LambdaExpressionOptions {
+    public sealed partial class LambdaExpressionOptions {
         public LambdaExpressionOptions(WrapOption wrapArrow, Tuple<AlignKind, int> alignArrow, WrapOption wrapOpenBrace, Tuple<AlignKind, int> alignOpenBrace, WrapOption wrapCloseBrace, Tuple<AlignKind, int> alignCloseBrace) {
             WrapArrow = wrapArrow;
             AlignArrow = alignArrow;
@@ -195,7 +195,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class ArrowExpressionOptions {
+    public sealed partial class ArrowExpressionOptions {
         public ArrowExpressionOptions(WrapOption wrapArrow, Tuple<AlignKind, int> alignArrow) {
             WrapArrow = wrapArrow;
             AlignArrow = alignArrow;
@@ -209,7 +209,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class InitializerExpressionOptions {
+    public sealed partial class InitializerExpressionOptions {
         public InitializerExpressionOptions(int exprCountTolerance, WrapOption wrapOpenBrace, Tuple<AlignKind, int> alignOpenBrace, WrapOption wrapInitSeparator, Tuple<AlignKind, int> alignInitSeparator, WrapOption wrapCloseBrace, Tuple<AlignKind, int> alignCloseBrace) {
             ExprCountTolerance = exprCountTolerance;
             WrapOpenBrace = wrapOpenBrace;
@@ -239,7 +239,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
 
     /// <summary>One wrapping rule of the options page; tags as FormattingOptionVisitor dispatches them.</summary>
     [Serializable, CompilationMapping(SourceConstructFlags.SumType)]
-    public abstract class FormattingOption {
+    public abstract partial class FormattingOption {
         internal FormattingOption(int tag) { Tag = tag; }
         public int Tag { get; }
         /// <summary>The trivia providers of the rule's options.</summary>

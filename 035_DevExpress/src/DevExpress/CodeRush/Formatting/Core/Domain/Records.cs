@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
 
     /// <summary>The name, id and enabled flag of a rule on the options page.</summary>
     [Serializable, CompilationMapping(SourceConstructFlags.RecordType)]
-    public sealed class FormattingOptionInfo {
+    public sealed partial class FormattingOptionInfo {
         public FormattingOptionInfo(string name, string id, bool enabled) {
             Name = name;
             Id = id;

@@ -43,7 +43,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     }
 
     [Serializable, CompilationMapping(SourceConstructFlags.SumType)]
-    public abstract class WrapOption {
+    public abstract partial class WrapOption {
         internal WrapOption(int tag) { Tag = tag; }
         public int Tag { get; }
         public static WrapOption NoWrap { get; } = new NoWrapCase();
