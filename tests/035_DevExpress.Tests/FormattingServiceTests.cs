@@ -63,5 +63,18 @@ namespace DevExpress.CodeRush.Formatting.Core.Tests {
 			Assert.Equal("class C\r\n{\r\n    int M(bool c)\r\n    {\r\n        return c\r\n            ? 1\r\n            : 2;\r\n    }\r\n}\r\n",
 				service.FormatDocumentWithOptions(document, Options(20, option)).GetTextAsync().Result.ToString());
 		}
+
+		[Fact]
+		public void WithNoWrappingRuleTheSpacingRulesSetTheSpaces() {
+			var document = CreateDocument("class C\r\n{\r\n    bool M(bool a, bool b)\r\n    {\r\n        return !  a&&b;\r\n    }\r\n}\r\n");
+			var info = new FormattingOptionInfo("Spaces", "spaces", true);
+			var spaces = new[] {
+				new SpacesOptionWithInfo(info, SpacesOption.NewAroundTokenSpaces(AroundTokenSpacesOption.NewArroundLogicalOperators(new AroundLogicalOperatorsOption(SpacesKind.Space)))),
+				new SpacesOptionWithInfo(info, SpacesOption.NewAfterTokenSpaces(AfterTokenSpaceOption.NewAfterLogicalNotOperator(new AfterLogicalNotOperatorOption(SpacesKind.NoSpace))))
+			};
+			var formatted = CreateService(document).FormatDocumentWithOptions(document, new FormattingOptions(120, new FormattingOptionWithInfo[0], spaces));
+			Assert.Equal("class C\r\n{\r\n    bool M(bool a, bool b)\r\n    {\r\n        return !a && b;\r\n    }\r\n}\r\n",
+				formatted.GetTextAsync().Result.ToString());
+		}
 	}
 }
