@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     // (a function of whether the line is long), whether that depends on the length (WrapIfLong), and the
     // item count the rule needs (list tolerance).
 
-    public static class TriviaProviders {
+    internal static class TriviaProviders {
         internal static Tuple<TokenKind, FSharpFunc<bool, Tuple<FSharpList<UserTrivia>, FSharpList<UserTrivia>>>, bool, int> Create(TokenKind kind, SpacesKind lead, SpacesKind trail, WrapOption wrap, Tuple<AlignKind, int> align, int tolerance) {
             var trivia = FormattingDomainHelpers.getTrivia(lead, trail).Invoke(wrap).Invoke(align);
             return Tuple.Create(kind, trivia, wrap.IsWrapIfLong, tolerance);

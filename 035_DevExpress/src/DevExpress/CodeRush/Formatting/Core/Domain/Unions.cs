@@ -78,7 +78,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
 
     /// <summary>The trivia a rule asks for. Tags as FormattingTrivia.toTrivia reads them.</summary>
     [Serializable, CompilationMapping(SourceConstructFlags.SumType)]
-    public abstract class UserTrivia : IEquatable<UserTrivia> {
+    public abstract class UserTrivia {
         internal UserTrivia(int tag) { Tag = tag; }
         public int Tag { get; }
         public static UserTrivia NewWhitespace(int item) => new Whitespace(item);
@@ -86,34 +86,26 @@ namespace DevExpress.CodeRush.Formatting.Core {
         public static UserTrivia NewSingleComment(string item) => new SingleComment(item);
         public static UserTrivia NewMultiComment(string item) => new MultiComment(item);
         public static UserTrivia NewIndent(Tuple<BasedOnKind, int> item) => new Indent(item);
-        protected abstract object Field { get; }
-        public bool Equals(UserTrivia other) => other != null && other.Tag == Tag && Equals(other.Field, Field);
-        public override bool Equals(object obj) => Equals(obj as UserTrivia);
-        public override int GetHashCode() => Tag ^ (Field?.GetHashCode() ?? 0);
-        sealed class EndOfLineCase : UserTrivia { internal EndOfLineCase() : base(1) { } protected override object Field => null; }
+        sealed class EndOfLineCase : UserTrivia { internal EndOfLineCase() : base(1) { } }
         public sealed class Whitespace : UserTrivia {
             internal readonly int item;
             internal Whitespace(int item) : base(0) { this.item = item; }
             public int Item => item;
-            protected override object Field => item;
         }
         public sealed class SingleComment : UserTrivia {
             internal readonly string item;
             internal SingleComment(string item) : base(2) { this.item = item; }
             public string Item => item;
-            protected override object Field => item;
         }
         public sealed class MultiComment : UserTrivia {
             internal readonly string item;
             internal MultiComment(string item) : base(3) { this.item = item; }
             public string Item => item;
-            protected override object Field => item;
         }
         public sealed class Indent : UserTrivia {
             internal readonly Tuple<BasedOnKind, int> item;
             internal Indent(Tuple<BasedOnKind, int> item) : base(4) { this.item = item; }
             public Tuple<BasedOnKind, int> Item => item;
-            protected override object Field => item;
         }
     }
 
