@@ -65,6 +65,10 @@ namespace DevExpress.CodeRush.Platform.Diagnostics {
 		public static void SendWindows(string eventAction) {
 			Send("Windows_" + eventAction);
 		}
+		/// <summary>Sends an event of the engine's menus (a menu item chosen, ...).</summary>
+		public static void SendMenus(string eventAction) {
+			Send("Menus_" + eventAction);
+		}
 		public static void Send(string eventAction) {
 			IEventTracker current = tracker;
 			if (current != null)

@@ -69,6 +69,25 @@ namespace DevExpress.CodeRush.Platform.Options {
 			return member.Member.Name;
 		}
 
+		/// <summary>The option of that name (a property of the container), as the setup wizard reads it.</summary>
+		public T GetProperty<T>(string propertyName) {
+			return (T)GetType().GetProperty(propertyName).GetValue(this);
+		}
+
+		/// <summary>Sets the option of that name (a property of the container), as the setup wizard writes it.</summary>
+		public void SetProperty<T>(string propertyName, T value) {
+			GetType().GetProperty(propertyName).SetValue(this, value);
+		}
+
+		/// <summary>
+		/// The options whose values the last save changed, on the container that OptionsChanged hands on after a
+		/// save; null on a container read otherwise.
+		/// </summary>
+		public string[] GetChangedProperties() {
+			return changedProperties;
+		}
+		internal string[] changedProperties;
+
 		protected T GetProperty<T>(Expression<Func<T>> property) {
 			object value;
 			return values.TryGetValue(GetName(property), out value) ? (T)value : default(T);

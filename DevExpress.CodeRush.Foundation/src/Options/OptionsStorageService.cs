@@ -107,6 +107,7 @@ namespace DevExpress.CodeRush.Platform.Options {
 			if (String.IsNullOrEmpty(language))
 				language = CRCOptionLanguages.Neutral;
 			XDocument document = solution ?? user;
+			OptionsContainer previous = GetOptions(options.GetType(), language);
 			string key = OptionsContainer.GetStorageKey(options.GetType());
 			XElement container = FindContainer(document, key, language);
 			if (container != null)
@@ -120,7 +121,11 @@ namespace DevExpress.CodeRush.Platform.Options {
 			else
 				Save(user, userFile);
 			options.IsModified = false;
-			RaiseOptionsChanged(new[] { GetOptions(options.GetType(), language) });
+			OptionsContainer saved = GetOptions(options.GetType(), language);
+			saved.changedProperties = OptionsContainer.GetOptionProperties(options.GetType())
+				.Where(p => !XNode.DeepEquals(WriteValue(p.Name, p.PropertyType, p.GetValue(previous)), WriteValue(p.Name, p.PropertyType, p.GetValue(saved))))
+				.Select(p => p.Name).ToArray();
+			RaiseOptionsChanged(new[] { saved });
 		}
 
 		static bool IsText(Type type) {

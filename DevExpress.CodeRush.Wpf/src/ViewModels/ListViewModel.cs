@@ -18,5 +18,9 @@ namespace DevExpress.CodeRush.Wpf.ViewModels {
 				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SelectedItem)));
 			}
 		}
+		/// <summary>Selects the first item (none when the list is empty).</summary>
+		public void SelectFirst() {
+			SelectedItem = Items.Count > 0 ? Items[0] : default(T);
+		}
 	}
 }

@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Foundation;
 using DevExpress.CodeRush.Foundation.Adornments;
 using System;

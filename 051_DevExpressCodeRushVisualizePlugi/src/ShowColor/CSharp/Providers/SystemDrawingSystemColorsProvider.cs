@@ -189,7 +189,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
             var semantic = document.GetSemanticModelAsync(new CancellationToken()).WaitForResult();
             if (semantic == null)
                 return null;
-            TypeInfo info = semantic.GetTypeInfo(statement);
+            Microsoft.CodeAnalysis.TypeInfo info = semantic.GetTypeInfo(statement);
             ITypeSymbol type = info.Type;
             if (type == null)
                 return null;

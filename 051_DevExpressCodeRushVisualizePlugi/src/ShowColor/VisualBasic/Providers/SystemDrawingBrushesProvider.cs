@@ -33,7 +33,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers
             if (iSymbol.Kind != SymbolKind.Property && iSymbol.Kind != SymbolKind.Field)
                 return null;
             INamedTypeSymbol containingType = iSymbol.ContainingType;
-            if (containingType == null || containingType.Kind == SymbolKind.Error)
+            if (containingType == null || containingType.Kind == SymbolKind.ErrorType)
                 return null;
             // Requires the symbol to belong to the type passed to the base constructor, so an
             // unrelated identifier that happens to be named Red is not treated as a colour.
@@ -73,7 +73,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers
             if (iSymbol == null)
                 return null;
             INamedTypeSymbol containingType = iSymbol.ContainingType;
-            if (containingType == null || containingType.Kind == SymbolKind.Error)
+            if (containingType == null || containingType.Kind == SymbolKind.ErrorType)
                 return null;
             TextSpan containingTypeReferenceSpan = node.Span;
             return new ColorInfo(color, containingTypeReferenceSpan, Name);
@@ -180,7 +180,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers
             SemanticModel semanticModel = document.GetSemanticModelAsync().WaitForResult();
             if (semanticModel == null)
                 return null;
-            TypeInfo typeInfo = semanticModel.GetTypeInfo(contextNode);
+            Microsoft.CodeAnalysis.TypeInfo typeInfo = semanticModel.GetTypeInfo(contextNode);
             ITypeSymbol containingType = typeInfo.Type;
             if (containingType == null)
                 return null;

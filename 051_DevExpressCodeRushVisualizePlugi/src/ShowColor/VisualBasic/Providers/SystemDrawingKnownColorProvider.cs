@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using DevExpress.CodeRush.Core;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
 using Microsoft.CodeAnalysis.VisualBasic;
@@ -19,6 +18,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
        /// lookup and never cleared. Names are matched case-sensitively by the dictionary.
        /// </summary>
        static Dictionary<string, ArgbColor> _NamedColors;
+       const string STR_SystemDrawingKnownColor = "System.Drawing.KnownColor";
        public SystemDrawingKnownColorProvider()
             : base(STR_SystemDrawingKnownColor, STR_SystemDrawingKnownColor) {
 

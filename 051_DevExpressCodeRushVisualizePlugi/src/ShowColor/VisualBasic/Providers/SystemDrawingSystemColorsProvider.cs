@@ -222,7 +222,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
 
             // The type of the whole expression, System.Drawing.Color, becomes the qualifier of the
             // generated code, shortened for the position of the original reference.
-            TypeInfo ti = semanticModel.GetTypeInfo(expressionNode);
+            Microsoft.CodeAnalysis.TypeInfo ti = semanticModel.GetTypeInfo(expressionNode);
             ITypeSymbol type = ti.Type;
             if (type == null) {
                 return null;

@@ -198,7 +198,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
                 return null;
             }
 
-            TypeInfo ti = semanticModel.GetTypeInfo(expressionNode);
+            Microsoft.CodeAnalysis.TypeInfo ti = semanticModel.GetTypeInfo(expressionNode);
             ITypeSymbol type = ti.Type;
             if (type == null) {
                 return null;

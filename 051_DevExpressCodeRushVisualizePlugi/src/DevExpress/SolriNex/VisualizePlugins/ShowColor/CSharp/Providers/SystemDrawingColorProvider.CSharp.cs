@@ -8,7 +8,7 @@ using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 using Microsoft.CodeAnalysis.Text;
 
-namespace DevExpress.SolriNex.VisualizePlugins.ShowColor.CSharp.Providers {
+namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
     [Export(typeof(ColorProvider))]
     internal sealed class SystemDrawingColorProvider : BaseColorProvider {
         private const string STR_SystemDrawingColor = "System.Drawing.Color";

@@ -1,0 +1,68 @@
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.Linq;
+using DevExpress.CodeAnalysis.Workspaces;
+using DevExpress.CodeRush.Foundation.Adornments;
+using DevExpress.CodeRush.Platform;
+using DevExpress.CodeRush.Platform.Options;
+using DevExpress.CodeRush.TextEditor;
+using DevExpress.CodeRush.VisualizePlugins.ShowColor;
+using DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.Text;
+using Moq;
+using Xunit;
+
+namespace DevExpress.CodeRush.VisualizePlugins.Tests {
+	public class ShowColorTests {
+		const string Code = @"using System.Drawing;
+class Palette {
+	const int Half = 128;
+	Color background = Color.Red;
+	Color shade = Color.FromArgb(Half, 20, 30);
+	Color glass = Color.FromArgb(64, Color.Blue);
+	Color unknown = Color.FromName(""NoSuchColor"");
+	string name = ""Red"";
+	int Red = 5;
+}";
+
+		// The active editor document stands for a C# document of an AdhocWorkspace built from the text above.
+		static ITextDocument CreateDocument() {
+			var workspace = new AdhocWorkspace();
+			Project project = workspace.AddProject(ProjectInfo.Create(ProjectId.CreateNewId(), VersionStamp.Create(), "Colors", "Colors", LanguageNames.CSharp,
+				metadataReferences: new[] { typeof(object), typeof(System.Drawing.Color) }.Select(t => MetadataReference.CreateFromFile(t.Assembly.Location))));
+			Document document = workspace.AddDocument(project.Id, "Palette.cs", SourceText.From(Code));
+			var buffer = new Mock<ITextBuffer>();
+			buffer.Setup(b => b.Length).Returns(Code.Length);
+			var textDocument = new Mock<ITextDocument>();
+			textDocument.Setup(d => d.FilePath).Returns("/src/Palette.cs");
+			textDocument.Setup(d => d.TextBuffer).Returns(buffer.Object);
+			textDocument.As<ICodeAnalysisDocumentProvider>().Setup(p => p.GetDocument()).Returns(document);
+			return textDocument.Object;
+		}
+
+		[Fact]
+		public void TheColorsOfTheActiveDocumentAreFound() {
+			var documents = new Mock<ITextDocumentServices>();
+			documents.Setup(s => s.ActiveTextDocument).Returns(CreateDocument());
+			// The feature's exports by type: its colour bars are WPF elements, which Mono can't load.
+			var container = new CompositionContainer(new TypeCatalog(typeof(ColorServices), typeof(SystemDrawingColorProvider)));
+			container.ComposeExportedValue(documents.Object);
+			container.ComposeExportedValue(new Mock<ITextViewAdornmentServices>().Object);
+			container.ComposeExportedValue(new Mock<IOptionsStorageService>().Object);
+			Assert.Single(container.GetExportedValues<IStartable>().OfType<ColorServices>());
+
+			// In document order: a named colour, an ARGB call with a constant, an alpha over a named colour (and that
+			// colour itself), a colour by an unknown name (all zero); a string or a field named like a colour is none.
+			ArgbColor[] colors = ColorServices.GetActiveDocumentColors().ToArray();
+
+			Assert.Equal(new[] {
+				new ArgbColor(255, 255, 0, 0),
+				new ArgbColor(255, 128, 20, 30),
+				new ArgbColor(64, 0, 0, 255),
+				new ArgbColor(255, 0, 0, 255),
+				new ArgbColor(0, 0, 0, 0),
+			}, colors);
+		}
+	}
+}
