@@ -41,16 +41,21 @@ class Palette {
 			return textDocument.Object;
 		}
 
-		[Fact]
-		public void TheColorsOfTheActiveDocumentAreFound() {
+		// The colour service as the engine's composition makes it, over an editor whose active document is the one given.
+		static ColorServices Compose(ITextDocument activeDocument) {
 			var documents = new Mock<ITextDocumentServices>();
-			documents.Setup(s => s.ActiveTextDocument).Returns(CreateDocument());
+			documents.Setup(s => s.ActiveTextDocument).Returns(activeDocument);
 			// The feature's exports by type: its colour bars are WPF elements, which Mono can't load.
 			var container = new CompositionContainer(new TypeCatalog(typeof(ColorServices), typeof(SystemDrawingColorProvider)));
 			container.ComposeExportedValue(documents.Object);
 			container.ComposeExportedValue(new Mock<ITextViewAdornmentServices>().Object);
 			container.ComposeExportedValue(new Mock<IOptionsStorageService>().Object);
-			Assert.Single(container.GetExportedValues<IStartable>().OfType<ColorServices>());
+			return Assert.Single(container.GetExportedValues<IStartable>().OfType<ColorServices>());
+		}
+
+		[Fact]
+		public void TheColorsOfTheActiveDocumentAreFound() {
+			Compose(CreateDocument());
 
 			// In document order: a named colour, an ARGB call with a constant, an alpha over a named colour (and that
 			// colour itself), a colour by an unknown name (all zero); a string or a field named like a colour is none.
@@ -63,6 +68,20 @@ class Palette {
 				new ArgbColor(255, 0, 0, 255),
 				new ArgbColor(0, 0, 0, 0),
 			}, colors);
+		}
+
+		[Fact]
+		public void APickedColorRewritesItsReference() {
+			ITextDocument textDocument = CreateDocument();
+			ColorServices services = Compose(textDocument);
+			Workspace workspace = textDocument.GetCodeAnalysisDocument().Project.Solution.Workspace;
+			ColorInfo[] found = ColorSearcher.GetColorSearcher("C#").GetAllColors(textDocument).ToArray();
+
+			// The colour picked has a name on the same type: the reference is written with it.
+			services.ChangeColor(found[0], new ColorDialogResult(new ArgbColor(255, 0, 128, 0), null));
+			string text = workspace.CurrentSolution.Projects.Single().Documents.Single().GetTextAsync().Result.ToString();
+			Assert.Contains("Color background = Color.Green;", text);
+			Assert.DoesNotContain("Color.Red", text);
 		}
 	}
 }
