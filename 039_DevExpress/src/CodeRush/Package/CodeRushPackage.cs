@@ -8,12 +8,12 @@ using Microsoft.VisualStudio.Shell.Settings;
 using Microsoft.VisualStudio.Settings;
 using Microsoft.VisualStudio;
 using DevExpress.CodeRush.Package.Trial;
-using DevExpress.CodeRush.References;
+//using DevExpress.CodeRush.References;
 using DevExpress.CodeRush.TextEditor;
 using DevExpress.CodeRush.VisualStudio;
 using DevExpress.CodeRush.VisualStudio.ToolWindows;
-using DevExpress.CodeRush.VSContinuousTesting.CodeCoverage;
-using DevExpress.CodeRush.VSTestRunner;
+//using DevExpress.CodeRush.VSContinuousTesting.CodeCoverage;
+//using DevExpress.CodeRush.VSTestRunner;
 using DevExpress.CodeRush.Engine;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Composition;
@@ -31,7 +31,7 @@ using System.Threading;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using DevExpress.CodeAnalysis.Workspaces;
-using DevExpress.CodeRush.VSCodeIssues;
+//using DevExpress.CodeRush.VSCodeIssues;
 using DevExpress.CodeRush.Package.Restorer;
 using EnvDTE;
 using Microsoft.CodeAnalysis;
@@ -70,16 +70,18 @@ namespace DevExpress.CodeRush.Package {
 	[Export(typeof(IOleServiceProvider))]
 	[Export(typeof(IVsServiceProvider))]
 	[Export(typeof(ICompositionServiceProvider))]
-	[ProvideToolWindow(typeof(TestRunnerToolWindow), 
-		Style = VsDockStyle.none)]
-	[ProvideToolWindow(typeof(CodeCoverageToolWindow), 
-		Style = VsDockStyle.none)]
-	[ProvideToolWindow(typeof(ReferencesToolWindow), 
-		Style = VsDockStyle.none)]
-	[ProvideToolWindow(typeof(Decompiler.Plugin.DecompilerToolWindow), 
-		Style = VsDockStyle.none)]
-	[ProvideToolWindow(typeof(CodeIssuesToolWindow), 
-		Style = VsDockStyle.none)]
+	// Left out until their parts build (062, 055, 041, 032, 054: each window stands on its part's engine and views):
+	// the registrations of their tool windows, which the IDE reads from the package's registry entries only.
+	//[ProvideToolWindow(typeof(TestRunnerToolWindow), 
+	//	Style = VsDockStyle.none)]
+	//[ProvideToolWindow(typeof(CodeCoverageToolWindow), 
+	//	Style = VsDockStyle.none)]
+	//[ProvideToolWindow(typeof(ReferencesToolWindow), 
+	//	Style = VsDockStyle.none)]
+	//[ProvideToolWindow(typeof(Decompiler.Plugin.DecompilerToolWindow), 
+	//	Style = VsDockStyle.none)]
+	//[ProvideToolWindow(typeof(CodeIssuesToolWindow), 
+	//	Style = VsDockStyle.none)]
 	public sealed class CodeRushPackage : AsyncPackage, ICodeRushPackage, IPackageToolWindowService, 
 		IOleServiceProvider, IOleCommandTarget, IVsServiceProvider, 
 		IVsShellPropertyEvents, IVsPersistSolutionOpts, ICompositionServiceProvider, 
@@ -868,6 +870,10 @@ namespace DevExpress.CodeRush.Package {
 
 		public ToolWindowPane ShowToolWindow(Type type) {
 			return ShowToolWindow(type, 0, true);
+		}
+
+		public TToolWindowType ShowToolWindow<TToolWindowType>(TToolWindowType toolWindow) where TToolWindowType : ToolWindowPane {
+			return ShowToolWindow(toolWindow != null ? toolWindow.GetType() : typeof(TToolWindowType)) as TToolWindowType;
 		}
 
 		/// <summary>

@@ -11,7 +11,7 @@ using DevExpress.CodeRush.VisualStudio;
 using DevExpress.CodeRush.VisualStudio.Commands;
 using DevExpress.CodeRush.VisualStudio.Helpers;
 using DevExpress.CodeRush.VisualStudio.Menus;
-using DevExpress.CodeRush.VSTestRunner;
+//using DevExpress.CodeRush.VSTestRunner;
 using EnvDTE;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell;
@@ -20,7 +20,9 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Runtime.InteropServices;
-using DevExpress.CodeRush.VisualStudio.ErrorList;
+// The IDE integration's error list namespace is in no part, and nothing here uses it.
+//using DevExpress.CodeRush.VisualStudio.ErrorList;
+using IServiceProvider = System.IServiceProvider;
 
 namespace DevExpress.CodeRush.Package {
 	/// <summary>
@@ -355,17 +357,17 @@ namespace DevExpress.CodeRush.Package {
 			// The name reads inverted: it is true when no parent menu is given, meaning the button
 			// goes directly on the bar.
 			bool isMenuBarSpecified = string.IsNullOrEmpty(parentMenu);
-			VsCommonBar commonBar = VsCommonBar.Unspecified;
+			VsCommonBar commonBar = VsCommonBar.None;
 			if (string.IsNullOrEmpty(action.CommonMenu))
-				commonBar = VsCommonBar.Main;
+				commonBar = VsCommonBar.MainMenu;
 			else if (!Enum.TryParse<VsCommonBar>(action.CommonMenu, out commonBar))
 				return;
 			// With neither a common bar nor a parent menu there is nowhere to place the button.
-			if (commonBar == VsCommonBar.Unspecified && isMenuBarSpecified)
+			if (commonBar == VsCommonBar.None && isMenuBarSpecified)
 				return;
 			// Find menu container
 			IMenuContainer container = null;
-			if (commonBar != VsCommonBar.Unspecified)
+			if (commonBar != VsCommonBar.None)
 				container = FindMenuBar(action, commonBar);
 			IMenuServices menus = Menus;
 			if (menus == null)

@@ -1,10 +1,10 @@
-using DevExpress.SolriNex.Platform;
-using DevExpress.SolriNex.Platform.Diagnostics;
-using DevExpress.SolriNex.Platform.Setup;
-using DevExpress.Utils.About;
+using DevExpress.CodeRush.Platform;
+using DevExpress.CodeRush.Platform.Diagnostics;
+using DevExpress.CodeRush.Platform.Setup;
+using DevExpress.ZenmeRix.Controls.Utils.About;
 using System.ComponentModel.Composition;
 
-namespace DevExpress.SolriNex.Package {
+namespace DevExpress.CodeRush.Package {
     class CREventTrackerProvider : IEventTrackerProvider {
         public IEventTracker CreateEventTracker() {
             return new CREventTracker();

@@ -4,12 +4,12 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
-using DevExpress.SolriNex.VisualStudio;
-using DevExpress.SolriNex.VisualStudio.Commands;
-using DevExpress.SolriNex.Foundation.Actions;
-using DevExpress.SolriNex.Platform;
+using DevExpress.CodeRush.VisualStudio;
+using DevExpress.CodeRush.VisualStudio.Commands;
+using DevExpress.CodeRush.Foundation.Actions;
+using DevExpress.CodeRush.Platform;
 
-namespace DevExpress.SolriNex.Package {
+namespace DevExpress.CodeRush.Package {
     [Export(typeof(IOleCommandListener))]
     class EmergencyCommandListener : IOleCommandListener, IHasOrder {
         [ImportMany]
@@ -68,7 +68,7 @@ namespace DevExpress.SolriNex.Package {
             {
                 typeof(DefaultOleCommandListenerChain),
                 typeof(EmergencyCommandListener),
-                typeof(DevExpress.SolriNex.Foundation.About.ShowAboutDialogAction)
+                typeof(DevExpress.CodeRush.Foundation.About.ShowAboutDialogAction)
             }).CreateCompositionService();
             EmergencyImporter importer = new EmergencyImporter();
             container.SatisfyImportsOnce(importer);

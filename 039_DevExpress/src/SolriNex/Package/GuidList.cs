@@ -1,6 +1,6 @@
 using System;
 
-namespace DevExpress.SolriNex.Package {
+namespace DevExpress.CodeRush.Package {
   /// <summary>
   /// These strings must stay identical to the identifiers declared where the package, commands and
   /// UI contexts are defined. Changing one side alone breaks the match.

@@ -1,9 +1,9 @@
-using DevExpress.SolriNex.Platform.Diagnostics;
+using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.Logify.Win;
 using System;
 using Microsoft.Win32;
 
-namespace DevExpress.SolriNex.Package {
+namespace DevExpress.CodeRush.Package {
     static class LogifyService {
         const string MiniDumpServiceUrl = "";
         const string ApiKey = "YOUR_LOGIFY_API_KEY";

@@ -1,10 +1,10 @@
-using DevExpress.SolriNex.Platform;
+using DevExpress.CodeRush.Platform;
 using System.Collections.Generic;
 
-namespace DevExpress.SolriNex.Package {
+namespace DevExpress.CodeRush.Package {
     class PackageAssemblyResolver : BaseAssemblyResolver {
         List<string> controlsAssemblies = new List<string>() { "DevExpress.Data", "DevExpress.Printing", "DevExpress.Xpf.Core", "DevExpress.Xpf", "DevExpress.Mvvm", "DevExpress.SpellChecker" };
-        List<string> componentsAssemblies = new List<string>() { "DevExpress.CodeAnalysis", "DevExpress.SolriNex" };
+        List<string> componentsAssemblies = new List<string>() { "DevExpress.CodeAnalysis", "DevExpress.CodeRush" };
         public PackageAssemblyResolver(string folder) : base(folder) { }
         protected override bool CanResolveAssembly(string assemblyName) {
             return IsComponentsAssembly(assemblyName);

@@ -9,6 +9,9 @@ namespace DevExpress.ZenmeRix.Controls.Utils.About {
 			get { return _Default; }
 		}
 
+		/// <summary>The version the events are told under (a product's own, beside the suite's).</summary>
+		public static int VersionIdExt { get; set; }
+
 		/// <summary>Takes an event of the given kind and action; nothing is sent.</summary>
 		public void DoEvent(int kind, int action, string name) {
 		}
