@@ -63,9 +63,11 @@ namespace IdeHost
 			if (hr < 0)
 				throw new InvalidOperationException(string.Format("The package refused its site (0x{0:x8}).", hr));
 			_Out.WriteLine("Package sited: {0}", _Package.GetType().FullName);
+			LoadEnginePackage();
 			_Shell.SetProperty((int)__VSSPROPID.VSSPROPID_Zombie, false);
 			_Thread.RunPosted();
 			_Out.WriteLine("Core loaded: {0}", CodeRush.IsLoaded);
+			ReportEnginePackage();
 			ReportPlugIns();
 		}
 
@@ -145,6 +147,7 @@ namespace IdeHost
 			if (_Package == null)
 				return;
 			_Package.Close();
+			CloseEnginePackage();
 			_Thread.RunPosted();
 			_Package = null;
 			_Out.WriteLine("Package closed; core loaded: {0}", CodeRush.IsLoaded);
