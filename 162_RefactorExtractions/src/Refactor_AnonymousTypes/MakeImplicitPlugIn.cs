@@ -6,16 +6,15 @@ using System.Xml;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.UserControls;
-using DevExpress.CodeRush.UserControls.Helpers;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.VSCore;
-using DevExpress.CodeRush.UserControls.PlugInCore;
 
-using DevExpress.XtraEditors;
+using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.Refactor.Core;
 using DevExpress.Refactor.Diagnostics;
-using DevExpress.Refactor.Core.LightweightRefactorings;
 using EnvDTE;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 
 namespace Refactor_AnonymousTypes
 {

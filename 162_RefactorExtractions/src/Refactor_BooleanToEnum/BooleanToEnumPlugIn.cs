@@ -7,9 +7,7 @@ using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.Elements;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.CodeRush.VSCore.Creators;
 
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.Refactor.Diagnostics;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Linq;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.ParserLoader;
 using DevExpress.CodeRush.PlugInCore;
 
 namespace Refactor_CombineConditionals

@@ -4,7 +4,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.Preview;
 using System;
 using System.ComponentModel;
 
@@ -528,7 +527,7 @@ namespace Refactor_CombineConditionals
             return result;
         }
 
-        LanguageElementCollection GetNodesFromStatement(IfElse statement, TextDocument textDocument, bool withReplace)
+        LanguageElementCollection GetNodesFromStatement(ParentingStatement statement, TextDocument textDocument, bool withReplace)
         {
             if (statement == null || statement.NodeCount != 1)
                 return null;

@@ -10,6 +10,7 @@ using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Popup;
 
 
 namespace Refactor_ComplexityMetrics

@@ -6,9 +6,8 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource;
 using DevExpress.CodeRush.Extensions;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 
 namespace Refactor_ConvertNullableTypes
 {

@@ -4,7 +4,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
 using DevExpress.ZenmeRix.Constants;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.Refactor.Diagnostics;
 
 namespace Refactor_ConvertTypes

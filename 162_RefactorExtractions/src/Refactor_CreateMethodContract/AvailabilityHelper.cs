@@ -4,7 +4,6 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
 
 using Assignment = DevExpress.CodeRush.StructuralParser.Assignment;
-using MemberReferenceExpression = DevExpress.CodeRush.StructuralParser.MemberReferenceExpression;
 using MethodReferenceExpression = DevExpress.CodeRush.StructuralParser.MethodReferenceExpression;
 using PrimitiveExpression = DevExpress.CodeRush.StructuralParser.PrimitiveExpression;
 using ThisReferenceExpression = DevExpress.CodeRush.StructuralParser.ThisReferenceExpression;

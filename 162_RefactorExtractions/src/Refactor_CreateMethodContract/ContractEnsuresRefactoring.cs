@@ -1,14 +1,13 @@
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Replacement;
-using DevExpress.CodeRush.Extensions.XtraEditors;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
-using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Controls;
+using static DevExpress.Refactor.Core.UI;
+using DevExpress.ZenmeRix.Controls.XtraEditors;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
 using System;
 using System.Collections.Generic;
 using System.Drawing.Design;

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Extensions.XtraEditors;
-using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Controls;
+using DevExpress.ZenmeRix.Controls.XtraEditors;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
-using DevExpress.XtraEditors.DXErrorProvider;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.CodeRush.Core.Replacement;
 
 namespace Refactor_CreateMethodContract {

@@ -5,11 +5,9 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.ZenmeRix.TextBuffers;
 using System.Collections.Generic;
-using DevExpress.CodeAnalysis.Runtime;
 using System.Collections.Specialized;
 using DevExpress.Refactor.Core;
 using DevExpress.Refactor;
-using CR_NameManipulator;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using Refactor_Strings;
 

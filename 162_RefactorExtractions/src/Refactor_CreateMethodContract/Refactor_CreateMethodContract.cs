@@ -10,10 +10,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.Presenters;
-using DevExpress.Refactor.Core.RefactoringSource;
-using DevExpress.Refactor.Core.UI;
-using DevExpress.Refactor.Core.Presenters.Base;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.CodeRush.Core.Replacement;
 using System.Collections.Generic;
 

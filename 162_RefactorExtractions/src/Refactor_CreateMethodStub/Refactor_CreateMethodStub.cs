@@ -4,20 +4,16 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.InlineAssist;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.ThinkBox;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.CodeRush.Extensions;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.Presenters;
-using DevExpress.Refactor.Core.RefactoringSource;
 using System.Collections.Generic;
 using System.IO;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 
 namespace Refactor_CreateMethodStub
 {

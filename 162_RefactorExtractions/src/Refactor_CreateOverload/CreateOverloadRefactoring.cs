@@ -4,7 +4,6 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
 using DevExpress.ZenmeRix.TextBuffers;
 using TextView = DevExpress.CodeRush.Core.TextView;
-using TextViewPosition = DevExpress.CodeRush.Core.TextViewPosition;
 using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 using DevExpress.CodeRush.Core;
 using DevExpress.Refactor.Diagnostics;

@@ -10,7 +10,8 @@ using DevExpress.ZenmeRix;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.General;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
+using Color = System.Drawing.Color;
 
 namespace Refactor_CreateOverload
 {

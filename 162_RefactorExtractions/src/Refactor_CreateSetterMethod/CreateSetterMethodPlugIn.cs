@@ -3,12 +3,12 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using DevExpress.Utils;
-using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraTreeList;
-using DevExpress.XtraTreeList.Columns;
-using DevExpress.XtraTreeList.Nodes;
+using DevExpress.ZenmeRix.Controls.Utils;
+using DevExpress.ZenmeRix.Controls.XtraEditors;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
+using DevExpress.ZenmeRix.Controls.XtraTreeList;
+using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
+using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.ZenmeRix;
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.CodeRush.Core;
@@ -16,7 +16,6 @@ using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.Finders;
 using DevExpress.Refactor.Core;
 
 namespace Refactor_CreateSetterMethod {

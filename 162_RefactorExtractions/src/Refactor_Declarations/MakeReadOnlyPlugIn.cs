@@ -2,14 +2,13 @@ using System;
 using System.ComponentModel;
 
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 
-using SR = DevExpress.Refactor.Core.UI.MakeReadOnly;
 
 using DevExpress.ZenmeRix.Constants;
 

@@ -9,7 +9,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 
 using SR = DevExpress.Refactor.Core.UI.MergeDuplicateLocalDeclarations;
 

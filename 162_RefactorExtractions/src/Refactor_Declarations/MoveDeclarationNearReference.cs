@@ -4,7 +4,6 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource.StructuralInfo;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;

@@ -7,7 +7,6 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
 using DevExpress.ZenmeRix.Adornments;
-using DevExpress.Refactor.Core.Options;
 using DevExpress.CodeRush.Common;
 
 namespace Refactor_Declarations

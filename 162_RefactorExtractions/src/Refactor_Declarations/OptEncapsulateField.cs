@@ -4,7 +4,6 @@ using System.Drawing;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.ZenmeRix.BaseObjects;
 using DevExpress.ZenmeRix.Parser;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;

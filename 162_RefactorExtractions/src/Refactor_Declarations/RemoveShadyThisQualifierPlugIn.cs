@@ -6,17 +6,15 @@ using System.Windows.Forms;
 namespace Refactor_Declarations {
 	#region Using Directives
 
-	using DevExpress.CodeRush.ContentLibrary;
 	using DevExpress.CodeRush.Core;
 	using DevExpress.CodeRush.PlugInCore;
 	using DevExpress.CodeRush.Common;
 	using DevExpress.CodeRush.Core.Replacement;
-	using DevExpress.CodeRush.Refactoring.Refactorings;
 	using DevExpress.CodeRush.StructuralParser;
 
 	using DevExpress.CodeRush.Helpers;
 	using DevExpress.Refactor.Core;
-	using DevExpress.Refactor.Core.UI;
+	using static DevExpress.Refactor.Core.UI;
 
 	#endregion
 

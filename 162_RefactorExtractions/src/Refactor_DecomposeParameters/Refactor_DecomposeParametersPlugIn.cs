@@ -6,8 +6,6 @@ using DevExpress.CodeRush.StructuralParser;
 
 using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.Core.Replacement;
-using DevExpress.CodeRush.Interop.Caret;
-using DevExpress.CodeRush.Core.Boxing;
 
 namespace Refactor_DecomposeParameters
 {

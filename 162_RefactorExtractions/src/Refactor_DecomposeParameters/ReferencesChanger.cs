@@ -5,7 +5,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.Common;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSourceProviders;
 using System.Collections;
 namespace Refactor_DecomposeParameters {
 	public class ReferencesChanger {

@@ -6,9 +6,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Refactor.Core.PlugInHelpers;
 using DevExpress.Refactor;
-using DevExpress.Refactor.Core.RootConstants;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.Refactor.Diagnostics;
 

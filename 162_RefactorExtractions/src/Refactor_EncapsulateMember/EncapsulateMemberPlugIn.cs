@@ -6,7 +6,6 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Core;
-using DevExpress.Refactor.Core.SourceIssues;
 using DevExpress.CodeRush.Interop.OLE.Helpers;
 using DevExpress.ZenmeRix.TextBuffers;
 using Cmds = DevExpress.ZenmeRix.Constants.TextCommands;

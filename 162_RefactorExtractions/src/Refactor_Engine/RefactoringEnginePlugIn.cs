@@ -11,15 +11,11 @@ namespace Refactor_Engine {
   using DevExpress.CodeRush.PlugInCore;
   using DevExpress.CodeRush.StructuralParser;
   using DevExpress.CodeRush.UserControls;
-  using DevExpress.Diagnostics.Debug;
   using DevExpress.Refactor.Core;
-  using DevExpress.Refactor.Core.Editor;
-  using DevExpress.Refactor.Core.Structural;
   using Debugger = EnvDTE.Debugger;
   using DevExpress.Refactor.Diagnostics;
   using DevExpress.CodeRush.Win32;
-  using DevExpress.Refactor.Core.Templates;
-  using DevExpress.Refactor.Core.Dialogs;
+  using KeyPressedEventArgs = DevExpress.CodeRush.Core.KeyPressedEventArgs;
 
   public class RefactoringEnginePlugIn : StandardPlugIn, IRefactoringEngine {
     #region VS Generated

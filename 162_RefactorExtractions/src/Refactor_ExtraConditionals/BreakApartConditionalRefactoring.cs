@@ -1,10 +1,9 @@
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSourceProvider;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using EnvDTE80;
 using DevExpress.Refactor.Diagnostics;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.ZenmeRix.Constants;
 
 namespace Refactor_ExtraConditionals

@@ -4,11 +4,9 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.ZenmeRix.Constants;
-using DevExpress.Refactor.Core.Forms.DefaultUI;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using System.Text;
 
 namespace Refactor_ExtraConditionals {

@@ -6,7 +6,7 @@ using System.Resources;
 using System.Diagnostics;
 using EnvDTE;
 using System.Windows.Forms;
-using DevExpress.XtraEditors;
+using DevExpress.ZenmeRix.Controls.XtraEditors;
 using System.ComponentModel;
 using System.Reflection;
 using DevExpress.Refactor;
@@ -15,19 +15,15 @@ using DevExpress.CodeRush;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Interop.VSIP;
-using DevExpress.ZenmeRix.Extensions;
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Controls;
 using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI.FormAutomation;
 using DevExpress.CodeRush.Core.Replacement;
-using DevExpress.CodeRush.UserControls.TreeListAutomation;
-using DevExpress.CodeRush.Core.Replacement.TextBuffers;
 using CheckAvailabilityEventArgs = DevExpress.Refactor.Core.CheckAvailabilityEventArgs;
-using ApplyContentEventArgs = DevExpress.Refactor.Core.ApplyContentEventArgs;
+using ApplyContentEventArgs = DevExpress.CodeRush.Core.ApplyContentEventArgs;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 
@@ -36,7 +32,8 @@ using DevExpress.CodeRush.Extensions;
 
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.ZenmeRix.Constants;
-using DevExpress.CodeRush.AddIn;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using MemberFilter = DevExpress.CodeRush.StructuralParser.MemberFilter;
 
 #endregion
 

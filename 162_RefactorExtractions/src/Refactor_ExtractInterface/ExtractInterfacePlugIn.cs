@@ -6,7 +6,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Diagnostics;
-using DevExpress.CodeRush.Options;
 
 namespace Refactor_ExtractInterface
 {

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 
 using DevExpress.CodeRush.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 
 namespace Refactor_Extractions
 {

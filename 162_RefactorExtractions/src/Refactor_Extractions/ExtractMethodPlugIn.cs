@@ -8,19 +8,16 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Extensions;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.UserControls.Layouts;
 
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.GraphicUtils;
-using DevExpress.Refactor.Core.Preferences;
 
 using EnvDTE;
 using System.Drawing;
 using DevExpress.Refactor.Diagnostics;
-using DevExpress.CodeRush.Shared.Utilities;
 using DevExpress.ZenmeRix.TextBuffers;
 using Task1=System.Threading.Tasks;
 using DevExpress.ZenmeRix.Controls;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 
 namespace Refactor_Extractions
 {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor.Diagnostics;

@@ -10,7 +10,7 @@ namespace Refactor_Extractions {
 	using DevExpress.CodeRush.PlugInCore;
 	using DevExpress.CodeRush.StructuralParser;
 	using DevExpress.Refactor.Core;
-	using DevExpress.Refactor.Core.UI;
+	using static DevExpress.Refactor.Core.UI;
 	using DevExpress.Refactor.Diagnostics;
 	using DevExpress.ZenmeRix.Constants;
 	using DevExpress.CodeRush.Extensions;

@@ -2,7 +2,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource;
 using System;
 using System.Collections;
 

@@ -3,7 +3,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
-using Resources;
 
 namespace Refactor_Extractions {
 	public class OptExtractMethod : OptionsPage {

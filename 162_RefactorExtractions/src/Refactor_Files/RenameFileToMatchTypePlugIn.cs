@@ -1,11 +1,9 @@
 using System;
 using System.ComponentModel;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Interop.VSForms;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.CodeProvidersOptionsSupport;
 using System.Collections.Generic;
 using EnvDTE;
 using System.IO;

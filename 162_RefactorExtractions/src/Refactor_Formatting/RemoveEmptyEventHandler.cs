@@ -7,6 +7,8 @@ using DevExpress.Refactor.Core;
 using EnvDTE;
 using DevExpress.ZenmeRix.TextBuffers;
 using UI = DevExpress.Refactor.Core.UI;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 
 namespace Refactor_Formatting
 {

@@ -5,7 +5,6 @@ namespace Refactor_Formatting {
 	using DevExpress.CodeRush.StructuralParser;
 	using DevExpress.Refactor.Core;
 	using DevExpress.Refactor.Diagnostics;
-  using DevExpress.Refactor.Support;
 	using DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting;
 
 	public class TogglePropertyAccessorsPlugIn:StandardPlugIn {

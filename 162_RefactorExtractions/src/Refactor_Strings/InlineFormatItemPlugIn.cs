@@ -8,7 +8,7 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 
 namespace Refactor_Strings {
     public partial class InlineFormatItemPlugIn : StandardPlugIn {

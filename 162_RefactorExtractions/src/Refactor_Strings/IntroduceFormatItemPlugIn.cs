@@ -11,7 +11,6 @@ using DevExpress.CodeRush.Extensions;
 
 using DevExpress.Refactor;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.CodeRush.VSCore;
 using System.Collections;

@@ -3,7 +3,6 @@ using System.Collections;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.Languages.CSharp;
 using DevExpress.Refactor.Core;
 using System.ComponentModel;
 using System.Resources;

@@ -6,7 +6,6 @@ namespace Refactor_Strings {
     using DevExpress.CodeRush.Diagnostics;
     using DevExpress.CodeRush.PlugInCore;
     using DevExpress.CodeRush.StructuralParser;
-    using DevExpress.Diagnostics.Debug;
     using DevExpress.Refactor.Core;
     using CR = DevExpress.CodeRush.Core.CodeRush;
     using UI = DevExpress.Refactor.Core.UI;

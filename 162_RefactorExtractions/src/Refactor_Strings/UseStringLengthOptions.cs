@@ -4,7 +4,6 @@ namespace Refactor_Strings {
     using DevExpress.CodeRush.Diagnostics;
     using DevExpress.CodeRush.PlugInCore;
     using DevExpress.CodeRush.StructuralParser;
-    using DevExpress.Diagnostics.Debug;
     using CR = DevExpress.CodeRush.Core.CodeRush;
     using UI = DevExpress.Refactor.Core.UI;
 

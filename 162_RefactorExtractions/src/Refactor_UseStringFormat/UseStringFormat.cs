@@ -11,7 +11,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.XtraEditors;
+using DevExpress.ZenmeRix.Controls.XtraEditors;
 
 namespace Refactor_UseStringFormat
 {
