@@ -112,6 +112,7 @@ namespace IdeHost.Tests
 				"BriteLio",
 				"CynoLin",
 				"Refactor_ASPNET_All",
+				"Refactor_All",
 				"CRNavigation",
 				"CR_ContinuousTesting",
 				"DorbeVia",

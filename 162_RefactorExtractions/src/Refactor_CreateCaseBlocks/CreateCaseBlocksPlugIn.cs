@@ -93,14 +93,14 @@ namespace Refactor_CreateCaseBlocks
 
             // A switch statement can only be inserted into executable code, so fields, parameters
             // of type members and other type-level elements are rejected.
-            if (!active.InsideMethod && !active.InsideProperty && !active.InsideEventAccessor)
+            if (!active.InsideMethod && !active.InsideProperty && !active.InsideEvent)
                 return false;
 
             LanguageElement parent = active.Parent;
             ForEach forEach = parent as ForEach;
             if (forEach != null)
             {
-                BaseVariable loopVariable = forEach.LoopVariable;
+                BaseVariable loopVariable = forEach.LoopVariable as BaseVariable;
                 if (loopVariable != null)
                 {
                     // The foreach loop variable, or anything inside its declaration, has no

@@ -526,13 +526,13 @@ namespace Refactor_CreateMultivariableDeclaration
 
             Comment comment = (Comment) commentNode;
 
-            if (comment.CommentType == CommentType.BlockComment)
+            if (comment.CommentType == CommentType.MultiLine)
                 return document.GetText (comment.Range);
             else
             {
                 Comment fullComment = new Comment ();
                 fullComment.Name = comment.Name;
-                fullComment.CommentType = CommentType.BlockComment;
+                fullComment.CommentType = CommentType.MultiLine;
 
                 return CodeRush.StrUtil.RemoveLastLineTerminator(CodeRush.Language.GenerateElement (fullComment));
             }
@@ -700,7 +700,7 @@ namespace Refactor_CreateMultivariableDeclaration
 
             ElementBuilder builder = CodeRush.Language.GetActiveElementBuilder ();
             
-            Variable declaration = builder.BuildVariable (typeRef, name);
+            Variable declaration = builder.BuildVariable (typeRef.ToString(), name);
 
             if (scope == null && !CodeRush.Language.IsCPlusPlus)
                 declaration.Visibility = firstVar.Visibility;

@@ -101,7 +101,7 @@ namespace Refactor_DefineDirectives {
             if (!constRange.Contains(ea.Caret))
                 return RefactoringAvailability.None;
 
-            return RefactoringAvailability.Full;
+            return RefactoringAvailability.FullyAvailable;
         }
         #endregion
         #region Code Generation
