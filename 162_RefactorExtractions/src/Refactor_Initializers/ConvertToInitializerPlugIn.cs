@@ -10,8 +10,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.Refactor.Core;
 using DevExpress.Refactor.Diagnostics;
-using DevExpress.Refactor.Core.LayoutStrategies;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 
 namespace Refactor_Initializers
 {

@@ -6,7 +6,6 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Properties;
 #endregion
 
 namespace Refactor_InlineMacro

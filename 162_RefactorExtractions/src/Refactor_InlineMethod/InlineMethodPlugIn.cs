@@ -1,4 +1,5 @@
 using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.Refactor.Core;

@@ -8,7 +8,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Extensions;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Properties;
 
 #endregion
 

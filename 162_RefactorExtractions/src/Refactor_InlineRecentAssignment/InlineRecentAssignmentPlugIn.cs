@@ -734,7 +734,7 @@ namespace Refactor_InlineRecentAssignment{
 			// The statements between the assignment and the reference are examined. Any of them
 			// touching a variable read by the assigned expression, or the variable itself, would
 			// change the value seen at the reference.
-			ArrayList nodes = NearestElementDetection.GetNodesBetweenTarget(active.GetParentingStatementParent(), assignment, active);
+			ArrayList nodes = NearestElementDetection.GetNodesBetweenTarget(active.GetParentCodeBlock(), assignment, active);
 			if (nodes == null || nodes.Count == 0) return true;
 			if(NearestElementDetection.AnalyzeElementReferencesUse(nodes, references)) return false;  
 			return true;

@@ -6,8 +6,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.Refactor.Core.UI;
-using DevExpress.Refactor.Core.Wrappers;
+using static DevExpress.Refactor.Core.UI;
 
 namespace Refactor_InlineResult {
 	public partial class InlineResultPlugIn : StandardPlugIn {

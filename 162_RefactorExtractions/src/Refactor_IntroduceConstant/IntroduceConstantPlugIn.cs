@@ -6,7 +6,7 @@ using System.Drawing;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.Refactor.Diagnostics;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Constants;

@@ -9,17 +9,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSources;
-using DevExpress.Refactor.Core.Utils;
-using DevExpress.Refactor.Core.Options;
-using ListExtensions = DevExpress.CodeRush.Common.ListExtensions;
-using DevExpress.Refactor.Core.Wizard;
-using DevExpress.Refactor.Core.QA;
-using DevExpress.CodeRush.StructuralParser.SourceAST;
-using DevExpress.CodeRush.StructuralParser.NodeConstraints;
-using DevExpress.CodeRush.StructuralParser.CSAST;
 using DevExpress.CodeRush.Core.Replacement;
-using DevExpress.CodeRush.StructuralParser.VBAST;
 
 namespace Refactor_IntroduceParameterObject {
     public class IntroduceParameterObjectPlugIn : StandardPlugIn {

@@ -5,21 +5,14 @@ using System.Drawing;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.Serialization;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.EventArguments;
-using DevExpress.Refactor.Core.PreviewGenerator;
-using DevExpress.Refactor.Core.UI;
-using DevExpress.Refactor.Core.ErrorReporter;
-using DevExpress.Refactor.Core.Utils;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.Refactor.Diagnostics;
 using DevExpress.CodeRush.Extensions;
 using System.IO;
 using System.Windows.Forms;
-using DevExpress.Refactor.Core.Preferences;
 
-using DevExpress.Refactor.Core.Options;
 using DevExpress.CodeRush.Core.Replacement;
 
 namespace Refactor_IntroduceUsing {

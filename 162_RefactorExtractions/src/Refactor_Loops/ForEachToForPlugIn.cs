@@ -12,8 +12,6 @@ namespace Refactor_Loops
     using DevExpress.CodeRush.Core.Replacement;    
     using DevExpress.CodeRush.PlugInCore;
     using DevExpress.CodeRush.UserControls;
-    using DevExpress.CodeRush.Refactoring;
-    using DevExpress.CodeRush.UserControls.DesignerSupport;
     using DevExpress.ZenmeRix.Constants;
     using DevExpress.ZenmeRix.TextBuffers;
 

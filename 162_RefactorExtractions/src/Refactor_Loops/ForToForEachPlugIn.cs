@@ -1,13 +1,14 @@
 using System;
 using System.ComponentModel;
 using System.Collections;
-using DevExpress.ZenmeRix.PlatformSpecific.UI;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using EnvDTE;
 using EnvDTE80;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor.Core;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 
 namespace Refactor_Loops
 {

@@ -7,7 +7,6 @@ using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource;
 using DevExpress.CodeRush.Common;
 
 namespace Refactor_MethodToProperty {

@@ -15,8 +15,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
-using DevExpress.CodeRush.Core.CustomShortcutRunners;
+using static DevExpress.Refactor.Core.UI;
 namespace Refactor_MoveMembers
 {
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using EnvDTE;
-using DevExpress.CodeRush.Native;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.CodeRush.Core;
@@ -10,9 +9,9 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Extensions;
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.Refactor.Diagnostics;
-using DevExpress.CodeRush.UserControls.CommandFiltering;
 using System.IO;
 using System.Windows.Forms;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 
 namespace Refactor_MoveMethod {
 	public class MoveMethodToHeader : StandardPlugIn {

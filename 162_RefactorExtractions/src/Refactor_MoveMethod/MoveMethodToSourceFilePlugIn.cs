@@ -7,7 +7,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.ZenmeRix.TextBuffers;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.Refactor.Diagnostics;
 

@@ -7,7 +7,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource;
 
 using DevExpress.ZenmeRix;
 

@@ -10,14 +10,11 @@ using DevExpress.CodeRush.Menus;
 
 using DevExpress.Refactor;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.CheckProviders;
 using DevExpress.CodeRush.UserControls;
-using DevExpress.Refactor.Core.Skins;
 using DevExpress.Refactor.Diagnostics;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.CodeRush.VSCore;
 using DevExpress.CodeRush.Core.Replacement;
-using DevExpress.Refactor.Core.Helpers;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.ZenmeRix.TextBuffers;
 

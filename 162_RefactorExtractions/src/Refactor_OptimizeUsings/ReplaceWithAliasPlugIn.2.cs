@@ -3,9 +3,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.CodeRush.StructuralParser.Highlighting;
-using DevExpress.Refactor.Core.RefactoringSource;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.Refactor.Diagnostics;
 
 namespace Refactor_OptimizeUsings

@@ -3,7 +3,6 @@ namespace Refactor_OptimizeUsings
 	using DevExpress.Refactor.Core;
 
 	using DevExpress.CodeRush.Core;
-	using DevExpress.CodeRush.Interop.DocumentModel;
 	using DevExpress.CodeRush.PlugInCore;
 	using DevExpress.CodeRush.StructuralParser;
 
@@ -13,29 +12,23 @@ namespace Refactor_OptimizeUsings
 
 	using ParserLanguage = DevExpress.CodeRush.StructuralParser.ParserLanguage;
 	using ParserLanguageID = DevExpress.CodeRush.StructuralParser.ParserLanguageID;
-	using DevExpress.CodeRush.Interop.SourceEditor;
 
 	using System;
 	using System.Collections.Generic;
 
 	using StringBuilder = System.Text.StringBuilder;
-	using TextChangeEventHandler = DevExpress.CodeRush.PlugInCore.TextChangeEventHandler;
 
 	using FileChange = DevExpress.CodeRush.Core.Replacement.FileChange;
 	using FileChangeCollection = DevExpress.CodeRush.Core.Replacement.FileChangeCollection;
 
 	using LanguageElement = DevExpress.CodeRush.StructuralParser.LanguageElement;
-	using LanguageDetailsEventHandler = DevExpress.CodeRush.Core.LanguageDetailsEventHandler;
 
 	using LanguageElementCollection = DevExpress.CodeRush.StructuralParser.LanguageElementCollection;
 
 	using SourcePoint = DevExpress.CodeRush.StructuralParser.SourcePoint;
 	using SourceRange = DevExpress.CodeRush.StructuralParser.SourceRange;
-	using SourceRangeCollection = DevExpress.CodeRush.StructuralParser.SourceRangeCollection;
 
 	using TextDocument = DevExpress.CodeRush.Core.TextDocument;
-	using IA = DevExpress.CodeRush.Core.IntelliArgs;
-	using IL = DevExpress.CodeRush.Core.IntelliLanguage;
 
 	using SR = DevExpress.CodeRush.StructuralParser;
 

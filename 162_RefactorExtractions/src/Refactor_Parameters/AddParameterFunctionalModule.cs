@@ -6,7 +6,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 namespace Refactor_Parameters
 {
     class StartAddParameterUndoUnit : SaveSelectionUndoUnit

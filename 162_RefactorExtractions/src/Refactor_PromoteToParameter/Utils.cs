@@ -3,7 +3,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSourceLocations;
 using DevExpress.CodeRush.VSCore;
 using DevExpress.CodeRush.Extensions;
 

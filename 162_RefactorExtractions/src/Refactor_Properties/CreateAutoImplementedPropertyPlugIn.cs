@@ -3,7 +3,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Core;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using System.Collections.Generic;
 using DevExpress.Refactor.Diagnostics;
 using DevExpress.CodeRush.Core.Replacement;

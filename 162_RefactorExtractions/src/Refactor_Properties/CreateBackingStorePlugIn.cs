@@ -7,7 +7,6 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Diagnostics;
-using DevExpress.CodeRush.Options;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 

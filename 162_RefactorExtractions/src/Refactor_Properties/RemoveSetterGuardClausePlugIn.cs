@@ -2,7 +2,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using System;
 namespace Refactor_Properties {
 	/// <summary>

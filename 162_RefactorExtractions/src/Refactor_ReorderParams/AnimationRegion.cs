@@ -5,7 +5,6 @@ using System.Collections;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics.General;
-using DevExpress.XtraEditors;
 using DevExpress.CodeRush.Diagnostics;
 
 namespace Refactor_ReorderParams

@@ -22,8 +22,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.Core.Replacement;
-using DevExpress.CodeRush.Interop.SourceControl;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 
 #endregion
 

@@ -4,7 +4,6 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
 
 using DevExpress.CodeRush.Core;
-using DevExpress.Refactor.Core._Legacy;
 using DevExpress.CodeRush.Diagnostics.General;
 
 namespace Refactor_ReorderParams

@@ -7,9 +7,7 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.Common;
 using System.Collections;
-using DevExpress.CodeRush.Extensions.Scripting;
 using System.IO;
-using DevExpress.Refactor.Core._Legacy;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Text;
 

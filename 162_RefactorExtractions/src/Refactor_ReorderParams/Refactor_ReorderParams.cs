@@ -6,10 +6,9 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using EnvDTE;
 using System.Windows.Forms;
-using Config = DevExpress.CodeRush.Core.Config;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.Win32;
 

@@ -4,7 +4,6 @@ using System.Collections;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics.General;
-using DevExpress.XtraEditors;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Common;
 using DevExpress.ZenmeRix.Adornments;

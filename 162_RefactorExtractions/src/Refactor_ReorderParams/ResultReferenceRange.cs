@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics.General;
-using DevExpress.XtraEditors;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
 

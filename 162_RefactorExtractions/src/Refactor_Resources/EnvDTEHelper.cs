@@ -6,6 +6,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using System.IO;
 using DevExpress.Refactor.Diagnostics;
+using Project = EnvDTE.Project;
 
 namespace Refactor_Resources
 {

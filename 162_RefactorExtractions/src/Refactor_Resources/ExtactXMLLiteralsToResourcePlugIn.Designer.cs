@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Core;
-using DevExpress.Refactor.Core.Options;
 using DevExpress.Refactor.Core;
 namespace Refactor_Resources{
 	partial class ExtactXMLLiteralsToResourcePlugIn{

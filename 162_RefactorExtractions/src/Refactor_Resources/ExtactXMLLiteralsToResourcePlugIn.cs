@@ -8,9 +8,7 @@ namespace Refactor_Resources {
 	using DevExpress.CodeRush.PlugInCore;
 	using DevExpress.CodeRush.StructuralParser;
 	using DevExpress.Refactor.Core;
-	using DevExpress.Refactor.Core.Options;
-	using DevExpress.Refactor.Core.RefactoringSource;
-	using DevExpress.Refactor.Core.UI;
+	using static DevExpress.Refactor.Core.UI;
 	using DevExpress.Refactor.Diagnostics;
 
 	public partial class ExtactXMLLiteralsToResourcePlugIn : StandardPlugIn {

@@ -1,6 +1,5 @@
 namespace Refactor_Resources {
 	using DevExpress.CodeRush.Core;
-	using DevExpress.Refactor.Core.Options;
 	using DevExpress.Refactor.Core;
 
 	/// <summary>

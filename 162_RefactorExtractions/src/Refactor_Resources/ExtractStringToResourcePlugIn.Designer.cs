@@ -4,14 +4,11 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.Options;
 using DevExpress.Refactor.Diagnostics;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.TextBuffers;
-using DevExpress.Refactor.Core.RefactoringSource;
-using DevExpress.Refactor.Core.ModuleHandlers;
 using DevExpress.CodeRush.PlugInCore;
 
 partial class ExtractStringToResourcePlugIn

@@ -2,12 +2,10 @@ namespace Refactor_Resources
 {
 using System.Windows.Forms;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.Options;
 using DevExpress.Refactor.Diagnostics;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Refactor.Core.RefactoringSource;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.CodeRush.Extensions;
 using ST = DevExpress.CodeRush.PlugInCore.StandardPlugIn;

@@ -15,10 +15,9 @@ namespace Refactor_Resources {
 	using DevExpress.CodeRush.PlugInCore;
 	using DevExpress.CodeRush.StructuralParser;
 	using DevExpress.Refactor.Core;
-	using DevExpress.Refactor.Core.Options;
-	using DevExpress.Refactor.Core.RefactoringSource;
-	using DevExpress.Refactor.Core.UI;
+	using static DevExpress.Refactor.Core.UI;
 	using DevExpress.Refactor.Diagnostics;
+	using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 
 	partial class ExtactXMLLiteralsToResourcePlugIn {
 		#region RefactoringInfo

@@ -17,6 +17,8 @@ using Microsoft.VisualStudio.Shell.Interop;
 using DevExpress.Refactor;
 using DevExpress.ZenmeRix.Win32;
 using DevExpress.Refactor.Diagnostics;
+using XmlNode = System.Xml.XmlNode;
+using XmlAttribute = System.Xml.XmlAttribute;
 
 
 namespace Refactor_Resources {

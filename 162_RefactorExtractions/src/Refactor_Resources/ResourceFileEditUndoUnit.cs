@@ -5,10 +5,9 @@ using Microsoft.VisualStudio.Shell.Interop;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Interop.VSIP;
 using DevExpress.CodeRush.Interop.OLE.Helpers;
-using DevExpress.CodeRush.Interop.Services;
+using static DevExpress.CodeRush.Interop.Services;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.TextBuffers;
-using DevExpress.ZenmeRix.Editor;
 
 namespace Refactor_Resources {
   /// <summary>

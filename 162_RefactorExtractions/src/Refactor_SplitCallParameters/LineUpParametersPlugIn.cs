@@ -3,7 +3,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.Refactor.Diagnostics;
 using System;
 using System.ComponentModel;

@@ -16,7 +16,7 @@ namespace Refactor_Statements
 
     using DevExpress.CodeRush.Common;
 
-    using DevExpress.Refactor.Core.UI;
+    using static DevExpress.Refactor.Core.UI;
 
     using DevExpress.CodeRush.PlugInCore;
 

@@ -3,12 +3,9 @@ using System.Drawing;
 
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.InlineWindow;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.Menus;
-using DevExpress.CodeRush.PlugInCore.UI;
 
 namespace Refactor_Statements
 {

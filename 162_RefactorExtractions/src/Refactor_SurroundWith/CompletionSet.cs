@@ -2,6 +2,7 @@ using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Interop.VSIP;
 using DevExpress.CodeRush.Interop.VSIP8;
+using UpdateCompletionFlags = Microsoft.VisualStudio.TextManager.Interop.UpdateCompletionFlags;
 
 namespace Refactor_SurroundWith
 {

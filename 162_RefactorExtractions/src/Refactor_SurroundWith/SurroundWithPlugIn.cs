@@ -3,7 +3,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor;
 using System.ComponentModel;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Interop.Services;
+using static DevExpress.CodeRush.Interop.Services;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.CodeRush.Interop.VSIP;
 using DevExpress.CodeRush.Win32;

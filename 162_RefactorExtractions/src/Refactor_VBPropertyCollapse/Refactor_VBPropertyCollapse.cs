@@ -2,25 +2,18 @@ using System;
 using System.Text;
 using System.Drawing;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Interop;
-using DevExpress.ZenmeRix.Generators;
 using DevExpress.ZenmeRix.Platform;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using SD = System.Drawing;
 using wList = DevExpress.ZenmeRix.Platform.Drawing;
-using DevExpress.CodeRush.UserControls.Common;
-using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraTreeList;
-using DevExpress.XtraTreeList.Nodes;
-using DevExpress.CodeRush.UserControls.Forms;
+using Property = DevExpress.CodeRush.StructuralParser.Property;
 
 
 namespace Refactor_VBPropertyCollapse {

@@ -1,8 +1,6 @@
 using System;
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.CodeRush.Core;
-using DevExpress.ZenmeRix.Framework.Core;
-using DevExpress.ZenmeRix.Win32.OleAut;
 using DevExpress.ZenmeRix.Win32;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;

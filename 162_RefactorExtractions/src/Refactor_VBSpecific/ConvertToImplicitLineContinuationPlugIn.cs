@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.ComponentModel;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource;
 using System.Linq;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 
 namespace Refactor_VBSpecific {
     /// <summary>

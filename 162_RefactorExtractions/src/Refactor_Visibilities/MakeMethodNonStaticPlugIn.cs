@@ -5,7 +5,6 @@ using System.ComponentModel;
 
 using System.Windows.Forms;
 
-using DevExpress.Diagnostics;
 using DevExpress.ZenmeRix.Interop;
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.ZenmeRix.Platform;
@@ -19,8 +18,7 @@ using DevExpress.Refactor.Diagnostics;
 using DevExpress.CodeRush.VSCore;
 
 using DevExpress.CodeRush.Core.Replacement;
-using DevExpress.Refactor.Core.UI;
-using DevExpress.Refactor.ObjectModel;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 
 namespace Refactor_Visibilities

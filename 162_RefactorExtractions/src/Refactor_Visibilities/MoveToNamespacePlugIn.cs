@@ -10,10 +10,10 @@ using DevExpress.CodeRush.StructuralParser;
 using StringComparison = System.StringComparison;
 using DevExpress.CodeRush.Interop;
 using DevExpress.CodeRush.Interop.OLE.Helpers;
-using DevExpress.CodeRush.Interop.OLE.Proxies;
 using EnvDTE;
 using EnvDTE80;
 using DevExpress.Refactor.Core;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 
 namespace Refactor_Visibilities
 {

@@ -5,9 +5,8 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.Refactor.Diagnostics;
-using DevExpress.Refactor.Core.Algorithms;
 
 namespace Refactor_Visibilities
 {

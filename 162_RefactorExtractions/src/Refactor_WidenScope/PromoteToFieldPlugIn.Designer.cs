@@ -1,16 +1,11 @@
 namespace Refactor_WidenScope {
     using System;
-    using DevExpress.Utils;
     using DevExpress.CodeRush.Core;
     using DevExpress.Refactor.Core;
-    using DevExpress.Refactor.Core.RefactoringSourceProviders;
-    using DevExpress.Diagnostics;
     using DevExpress.CodeRush.StructuralParser;
     using DevExpress.CodeRush.PlugInCore;
     using DevExpress.ZenmeRix;
     using DevExpress.CodeRush.Common;
-    using DevExpress.Refactor.Core.CodeProviders;
-    using DevExpress.Xml;
     
     public partial class PromoteToFieldPlugIn {
         

@@ -1,18 +1,14 @@
 namespace Refactor_WidenScope
 {
     using System;
-    using DevExpress.Utils;
     using System.Collections.Generic;
     using DevExpress.CodeRush.Core;
     using DevExpress.Refactor.Core;
-    using DevExpress.Diagnostics;
     using DevExpress.CodeRush.StructuralParser;
     using DevExpress.CodeRush.PlugInCore;
     using System.Collections;
     using DevExpress.ZenmeRix;
     using DevExpress.CodeRush.Common;
-    using DevExpress.Refactor.Core.CodeProviders;
-    using DevExpress.Xml;
     using TextCommands = DevExpress.ZenmeRix.Constants.TextCommands;
 
     public partial class PromoteToFieldPlugIn : DevExpress.CodeRush.PlugInCore.StandardPlugIn

@@ -635,7 +635,7 @@ namespace Refactor_WidenScope {
             if (variable == null) {
                 return null;
             }
-            if (Options.VariableScope == VariableScope.Minimum) {
+            if (Options.VariableScope == VariableScope.IncreaseByOneLevel) {
                 result = GetNextParentStatement(variable);
             } else if (Options.VariableScope == VariableScope.MaximumVisibility) {
                 result = GetTopParentStatement(variable);

@@ -181,6 +181,23 @@ namespace DevExpress.CodeRush.Common {
 			return false;
 		}
 		/// <summary>
+		/// Whether a feature works in the language: a feature that a product restricts, when that
+		/// product is loaded and lists the language (or "All"); any other feature is the engine's,
+		/// which works in every language.
+		/// </summary>
+		public static bool IsLanguageSupported(string featureName, string language) {
+			foreach (ProductModule module in ProductModules)
+				if (module.Owns(null, featureName)) {
+					if (!IsProductLoaded(module.ID))
+						return false;
+					foreach (string supported in module.SupportedLanguages)
+						if (string.Equals(supported, "All", StringComparison.OrdinalIgnoreCase) || string.Equals(supported, language, StringComparison.OrdinalIgnoreCase))
+							return true;
+					return false;
+				}
+			return true;
+		}
+		/// <summary>
 		/// Whether the engine runs without a product's licence, so that only its own features are
 		/// open. The products' licence provider is not in this tree and grants none: restricted.
 		/// </summary>

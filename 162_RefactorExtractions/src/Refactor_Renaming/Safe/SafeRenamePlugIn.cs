@@ -13,6 +13,9 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.ZenmeRix.TextBuffers;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using EditPoint = DevExpress.CodeRush.Core.EditPoint;
+using Property = DevExpress.CodeRush.StructuralParser.Property;
 namespace Refactor_Renaming.Safe
 {
   public partial class SafeRenamePlugIn : StandardPlugIn

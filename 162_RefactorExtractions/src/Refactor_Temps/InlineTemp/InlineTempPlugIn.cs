@@ -7,7 +7,7 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using System.Collections.Generic;
 
 namespace Refactor_Temps.InlineTemp {
@@ -601,7 +601,7 @@ namespace Refactor_Temps.InlineTemp {
 			if (nodesForCheck.Count == 0)
 				return true;
 
-			LanguageElement parentParenting = active.GetParentingStatementParent();
+			LanguageElement parentParenting = active.GetParentCodeBlock();
 			ArrayList nodes = new ArrayList();
 			if (_Assignment != null)
 				nodes = NearestElementDetection.GetNodesBetweenTarget(parentParenting, _Declaration, _Assignment);
@@ -666,6 +666,51 @@ namespace Refactor_Temps.InlineTemp {
 
 			if (ChangedInsideMethodCalls(subExpressionReferences))
 				return false;
+			return true;
+		}
+
+		/// <summary>
+		/// A variable that the initial value reads and that a call between the declaration and
+		/// the last reference takes by ref or out may change there: the inlined value would not
+		/// see that change.
+		/// </summary>
+		private bool ChangedInsideMethodCalls(ArrayList subExpressionReferences) {
+			LanguageElement lastReference = GetLastReference();
+			if (subExpressionReferences == null || _Declaration == null || lastReference == null)
+				return false;
+			LanguageElement scope = _Declaration.GetParentCodeBlock();
+			if (scope == null)
+				return false;
+			foreach (LanguageElement element in new ElementEnumerable(scope, LanguageElementType.ArgumentDirectionExpression, true)) {
+				ArgumentDirectionExpression argument = element as ArgumentDirectionExpression;
+				if (argument == null || (argument.Direction != ArgumentDirection.Ref && argument.Direction != ArgumentDirection.Out))
+					continue;
+				if (argument.Range.Start < _Declaration.Range.End || argument.Range.End > lastReference.Range.Start)
+					continue;
+				foreach (LanguageElement reference in subExpressionReferences)
+					if (reference != null && argument.Expression != null && argument.Expression.Name == reference.Name)
+						return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// A reference that is passed by ref or out, incremented, decremented or whose address is
+		/// taken needs a variable: a value can't stand in its place.
+		/// </summary>
+		private bool AreValidReferenceParents(ArrayList references) {
+			if (references == null)
+				return true;
+			foreach (LanguageElement reference in references) {
+				if (reference == null)
+					continue;
+				LanguageElement parent = reference.Parent;
+				ArgumentDirectionExpression argument = parent as ArgumentDirectionExpression;
+				if (argument != null && (argument.Direction == ArgumentDirection.Ref || argument.Direction == ArgumentDirection.Out))
+					return false;
+				if (parent is UnaryIncrement || parent is UnaryDecrement || parent is AddressOfExpression)
+					return false;
+			}
 			return true;
 		}
 
@@ -923,7 +968,7 @@ namespace Refactor_Temps.InlineTemp {
 			if (active is IBaseVariable)
 				variable = active;
 			else if (active is IReferenceExpression)
-				variable = SourceModelUtils.GetDeclaration(active) as LanguageElement;
+				variable = LiteModelUtils.GetDeclaration(active) as LanguageElement;
 			
 			if (variable == null)
 				return false;
@@ -1114,32 +1159,32 @@ namespace Refactor_Temps.InlineTemp {
 
 		private BinaryOperatorType ConvertToBinaryOperator(AssignmentOperatorType assignmentOperator) {
 			switch (assignmentOperator) {
-				case AssignmentOperatorType.AssignAddition:
+				case AssignmentOperatorType.PlusEquals:
 					return BinaryOperatorType.Add;
-				case AssignmentOperatorType.AssignSubtraction:
+				case AssignmentOperatorType.MinusEquals:
 					return BinaryOperatorType.Subtract;
-				case AssignmentOperatorType.AssignBitwiseXOR:
-					return BinaryOperatorType.BitwiseExclusiveOr;
-				case AssignmentOperatorType.AssignMultiplication:
+				case AssignmentOperatorType.XorEquals:
+					return BinaryOperatorType.ExclusiveOr;
+				case AssignmentOperatorType.StarEquals:
 					return BinaryOperatorType.Multiply;
 				case AssignmentOperatorType.Assign:
 					return BinaryOperatorType.Assign;
-				case AssignmentOperatorType.AssignBitwiseBinaryAND:
+				case AssignmentOperatorType.BitAndEquals:
 					return BinaryOperatorType.BitwiseAnd;
-				case AssignmentOperatorType.AssignBitwiseOR:
+				case AssignmentOperatorType.BitOrEquals:
 					return BinaryOperatorType.BitwiseOr;
-				case AssignmentOperatorType.AssignDivision:
+				case AssignmentOperatorType.SlashEquals:
 					return BinaryOperatorType.Divide;
-				case AssignmentOperatorType.AssignModulus:
+				case AssignmentOperatorType.PercentEquals:
 					return BinaryOperatorType.Modulus;
-				case AssignmentOperatorType.AssignModulusAlt:
+				case AssignmentOperatorType.ShiftLeftEquals:
 					// AssignModulusAlt means the Basic Mod operator only when the language is
 					// Basic. Otherwise it maps to a left shift.
 					if (CodeRush.Language.IsBasic)
 						return BinaryOperatorType.VBModulus;
 					else
 						return BinaryOperatorType.LeftShift;
-				case AssignmentOperatorType.AssignRightShift:
+				case AssignmentOperatorType.ShiftRightEquals:
 					return BinaryOperatorType.RightShift;
 			}
 			// Any operator not listed maps to Unknown.
@@ -1581,7 +1626,7 @@ namespace Refactor_Temps.InlineTemp {
 			// y 19950
 			if (expression == null || _Declaration == null)
 				return _VariableValue;
-			BaseElementBuilder el = CodeRush.Language.GetActiveElementBuilder();
+			ElementBuilder el = CodeRush.Language.GetActiveElementBuilder();
 			ArrayInitializerExpression clonedExpression = expression.Clone() as ArrayInitializerExpression;
 			if (clonedExpression == null)
 				return _VariableValue;

@@ -1,6 +1,5 @@
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
-using DevExpress.ZenmeRix.Platform.Settings;
 
 namespace Refactor_Temps.ReplaceTempWithQuery {
     /// <summary>

@@ -1,9 +1,6 @@
 using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
-using DevExpress.Refactor.Core.CodeProviders;
-using DevExpress.Refactor.Core.RefactoringSource;
-using DevExpress.Refactor.Core.Preview;
 using DevExpress.CodeRush.Common;
 using System;
 using System.ComponentModel;

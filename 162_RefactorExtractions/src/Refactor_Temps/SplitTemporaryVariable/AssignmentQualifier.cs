@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using Refactor_Temps.Utils;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;

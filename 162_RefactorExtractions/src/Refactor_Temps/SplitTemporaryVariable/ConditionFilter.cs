@@ -3,17 +3,15 @@ using System.Diagnostics;
 using System.Collections;
 using System.Windows.Forms;
 
-using Refactor_Temps.Utils;
 
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.RefactoringSource;
 
-using DevExpress.ZenmeRix.Package;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
 using DevExpress.ZenmeRix.Controls.XtraEditors.ViewInfo;
+using Switch = DevExpress.CodeRush.StructuralParser.Switch;
 
 
 namespace Refactor_Temps.SplitTemporaryVariable

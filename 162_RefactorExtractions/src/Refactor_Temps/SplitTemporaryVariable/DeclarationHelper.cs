@@ -1,6 +1,5 @@
 using System.Collections;
 
-using Refactor_Temps.Utils;
 
 using DevExpress.CodeRush.StructuralParser;
 

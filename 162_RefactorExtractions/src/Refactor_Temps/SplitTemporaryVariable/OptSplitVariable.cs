@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Common;
+using Label = System.Windows.Forms.Label;
     
 namespace Refactor_Temps.SplitTemporaryVariable 
 {

@@ -1,7 +1,6 @@
 using DevExpress.CodeRush.StructuralParser;
 using System.Collections;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Core.Refactoring.Executors;
 using DevExpress.CodeRush.Core.Replacement;
 
 namespace Refactor_Temps.SplitTemporaryVariable {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Core.Refactoring;
-using DevExpress.CodeRush.Core.Refactoring.Executors;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core.Replacement;
 using System.Windows.Forms;

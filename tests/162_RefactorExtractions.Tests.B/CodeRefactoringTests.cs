@@ -1,0 +1,35 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.Refactor.Core;
+using RefactoringTests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Refactor_All.Tests
+{
+	/// <summary>The refactorings on code, through their providers as the core asks them, on C# open in the editor.</summary>
+	public class CodeRefactoringTests
+	{
+		static RefactoringAvailability AvailabilityAtCaret(RefactoringProvider provider)
+		{
+			CodeRush.SmartTags.UpdateContext();
+			return provider.GetAvailability();
+		}
+
+		[Fact]
+		public void InlineTemp_IsOfferedAtALocalsDeclaration_AndPutsItsValueInPlaceOfItsReferences()
+		{
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new Refactor_Temps.InlineTemp.InlineTempPlugIn());
+			RefactoringProvider provider = (RefactoringProvider)CodeRush.Refactoring.Get("Inline Temp");
+			EditorDocument document = Editor.Open("Temp.cs",
+				"class C\n{\n  int F(int a)\n  {\n    int x = a + 2;\n    return x * 3;\n  }\n}");
+			document.SetCaret(6, 5);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 9);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { int F(int a) { return (a + 2) * 3; } }", document.Code);
+		}
+	}
+}
