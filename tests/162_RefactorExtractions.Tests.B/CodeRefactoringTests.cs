@@ -18,7 +18,9 @@ namespace Refactor_All.Tests
 		[Fact]
 		public void InlineTemp_IsOfferedAtALocalsDeclaration_AndPutsItsValueInPlaceOfItsReferences()
 		{
-			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new Refactor_Temps.InlineTemp.InlineTempPlugIn());
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(), () => new Refactor_Temps.InlineTemp.InlineTempPlugIn());
+			// The IDE's editor settings are read through the program's own stand-alone replacement (088).
+			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
 			RefactoringProvider provider = (RefactoringProvider)CodeRush.Refactoring.Get("Inline Temp");
 			EditorDocument document = Editor.Open("Temp.cs",
 				"class C\n{\n  int F(int a)\n  {\n    int x = a + 2;\n    return x * 3;\n  }\n}");
