@@ -686,7 +686,7 @@ namespace Refactor_InlineRecentAssignment{
 					if (element is ArgumentDirectionExpression) {
 						// Passing the variable by out or ref between the assignment and the
 						// reference may change its value, so inlining is refused.
-						if (((ArgumentDirectionExpression)element).Direction == ArgumentDirection.Out || ((ArgumentDirectionExpression)element).Direction == ArgumentDirection.Reference) return false;
+						if (((ArgumentDirectionExpression)element).Direction == ArgumentDirection.Out || ((ArgumentDirectionExpression)element).Direction == ArgumentDirection.Ref) return false;
 					}
 					if (element.ElementType == LanguageElementType.TypeOfExpression) return false;
 					if (element is UnaryOperatorExpression || element is DevExpress.CodeRush.StructuralParser.UnaryIncrement || element is DevExpress.CodeRush.StructuralParser.UnaryDecrement) {

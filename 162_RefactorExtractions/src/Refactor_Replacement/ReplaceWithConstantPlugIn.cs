@@ -151,7 +151,7 @@ namespace Refactor_Replacement {
                 _ConstName = GetStringEmpty();
                 _ReplaceWithStringEmpty = true;
                 SetupDisplayName(this._ConstName, ea);
-                return RefactoringAvailability.Full;
+                return RefactoringAvailability.FullyAvailable;
             }
 
             LanguageElement constDeclaration = GetConstantDeclaration(ea.TextDocument, activeElement);
@@ -159,7 +159,7 @@ namespace Refactor_Replacement {
                 return RefactoringAvailability.None;
             _ConstName = GetConstantName(constDeclaration);
             SetupDisplayName(constDeclaration, ea);
-            return RefactoringAvailability.Full;
+            return RefactoringAvailability.FullyAvailable;
         }
 
         private LanguageElement GetActiveElement(LanguageElement element) {

@@ -258,6 +258,18 @@ namespace Refactor_Replacement
       
       return true;
     }
+    /// <summary>
+    /// The local is visible only inside the block that declares it: the expression must lie there.
+    /// </summary>
+    private bool IsValidReferenceLocation(LanguageElement declaration, Expression expression)
+    {
+      if(declaration == null || expression == null)
+        return false;
+      LanguageElement scope = declaration.GetParentCodeBlock();
+      if(scope == null)
+        scope = declaration.Parent;
+      return scope != null && scope.Range.Contains(expression.Range);
+    }
     private void SetupDisplayName(LanguageElement declaration, CheckAvailabilityEventArgs ea)
     {
       if(declaration == null)

@@ -621,7 +621,7 @@ namespace Refactor_SwitchStatementToConditionals
       ParentingStatement parentStatement = statement as ParentingStatement;
       if (parentStatement != null)
       {
-        if (parentStatement.BlockType == DelimiterBlockType.Braces)
+        if (parentStatement.BlockType == DelimiterBlockType.Brace)
         {
           SourceRange nodesRange = new SourceRange(parentStatement.BlockStart.End, parentStatement.BlockEnd.Start);
           string nodesText = TextDocument.GetText(nodesRange).Trim();
