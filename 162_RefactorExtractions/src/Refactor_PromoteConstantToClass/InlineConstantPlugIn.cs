@@ -94,7 +94,7 @@ namespace Refactor_PromoteConstantToClass {
 			// Only a const declaration makes the action available. Fields and locals that are not
 			// const are excluded.
 			if(declaration.IsConst)
-				return RefactoringAvailability.Full_1;
+				return RefactoringAvailability.FullyAvailable;
 			return RefactoringAvailability.None;
 		}
 		private bool CanRemoveDeclaration(ElementReferenceExpression reference) {
@@ -192,7 +192,7 @@ namespace Refactor_PromoteConstantToClass {
 				return;
 			}
 
-			SourceRange declarationRange = declaration.GetCutRange();
+			SourceRange declarationRange = ElementDeletion.GetDeletionRange(declaration);
 			document.DeleteText(declarationRange);
 		}
 		private void InlineConstant(TextDocument document, ElementReferenceExpression reference, string expressionCode) {

@@ -330,7 +330,7 @@ namespace Refactor_PromoteConstantToClass
             if (document == null || active == null
                 || CodeRush.StrUtil.IsNullOrEmpty(constCode))
                 return;
-            SourceRange constRange = active.GetCutRange().Clone();
+            SourceRange constRange = ElementDeletion.GetDeletionRange(active).Clone();
             SourcePoint markerPoint = GetMarkerPoint(active, constRange);
             // The marker point is bound so it tracks the edits below; bindings are removed once
             // the marker is dropped.

@@ -1014,7 +1014,7 @@ namespace Refactor_WithStatement {
 				Variable locale = obj as Variable;
 				if (locale != null && locale.PreviousVariable == null && !MemberAccessExpressionPresent(locale, reference)) {
 					string declString = document.GetText(locale.Range);
-					SourceRange localeRange = locale.GetCutRange();
+					SourceRange localeRange = ElementDeletion.GetDeletionRange(locale);
 					if (locale.IsInDeclarationList) {
 						// For a declaration list the cut covers every variable in it, and i is
 						// advanced past the extra variables so the last-node test stays aligned.

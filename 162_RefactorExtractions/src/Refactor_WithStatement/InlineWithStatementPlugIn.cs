@@ -155,7 +155,7 @@ namespace Refactor_WithStatement {
             if (withExpression is ObjectCreationExpression && accessPoints.Count > 1)
                 return availability;
             return IsValidSelection(context, activeWith) ?
-                RefactoringAvailability.SelectedActionAvailable :
+                RefactoringAvailability.Available :
                 availability;
         }
         /// <summary>
