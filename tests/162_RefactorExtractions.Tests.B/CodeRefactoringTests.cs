@@ -9,6 +9,18 @@ namespace Refactor_All.Tests
 	/// <summary>The refactorings on code, through their providers as the core asks them, on C# open in the editor.</summary>
 	public class CodeRefactoringTests
 	{
+		/// <summary>
+		/// Starts the core once with the C# language, the source tree resolver and the plug-ins
+		/// under test, and gives the provider of the name as the core holds it.
+		/// </summary>
+		static RefactoringProvider Provider(string name)
+		{
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(),
+				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn());
+			// The IDE's editor settings are read through the program's own stand-alone replacement (088).
+			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
+			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
+		}
 		static RefactoringAvailability AvailabilityAtCaret(RefactoringProvider provider)
 		{
 			CodeRush.SmartTags.UpdateContext();
@@ -18,10 +30,7 @@ namespace Refactor_All.Tests
 		[Fact]
 		public void InlineTemp_IsOfferedAtALocalsDeclaration_AndPutsItsValueInPlaceOfItsReferences()
 		{
-			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(), () => new Refactor_Temps.InlineTemp.InlineTempPlugIn());
-			// The IDE's editor settings are read through the program's own stand-alone replacement (088).
-			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
-			RefactoringProvider provider = (RefactoringProvider)CodeRush.Refactoring.Get("Inline Temp");
+			RefactoringProvider provider = Provider("Inline Temp");
 			EditorDocument document = Editor.Open("Temp.cs",
 				"class C\n{\n  int F(int a)\n  {\n    int x = a + 2;\n    return x * 3;\n  }\n}");
 			document.SetCaret(6, 5);
