@@ -25,6 +25,16 @@ namespace Refactor_VBSpecific {
             base.FinalizePlugIn();
         }
         /// <summary>
+        /// The call the element is part of: the element itself or its nearest parent that is a
+        /// call statement or a call expression.
+        /// </summary>
+        private LanguageElement GetActiveMethodCall(LanguageElement element) {
+            for(LanguageElement current = element; current != null; current = current.Parent)
+                if(current is MethodCall || current is MethodCallExpression)
+                    return current;
+            return null;
+        }
+        /// <summary>
         /// Matching is by name only, so any call named IsNothing qualifies regardless of which
         /// method it resolves to.
         /// </summary>

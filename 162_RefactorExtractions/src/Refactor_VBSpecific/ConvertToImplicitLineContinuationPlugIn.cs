@@ -8,6 +8,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using static DevExpress.Refactor.Core.UI;
+using Switch = DevExpress.CodeRush.StructuralParser.Switch;
 
 namespace Refactor_VBSpecific {
     /// <summary>
@@ -483,7 +484,7 @@ namespace Refactor_VBSpecific {
         }
         private void rpConvertToImplicitLineContinuation_VisualStudioSupported(VisualStudioSupportedEventArgs ea) {
             // Offered only from Visual Studio 2010 onward.
-            ea.Handled = CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.dev10);
+            ea.Handled = CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2010);
         #endregion
 
         }
