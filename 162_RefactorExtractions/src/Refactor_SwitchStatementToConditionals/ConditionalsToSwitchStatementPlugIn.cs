@@ -5,7 +5,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 
 namespace Refactor_SwitchStatementToConditionals
 {
@@ -621,7 +621,7 @@ namespace Refactor_SwitchStatementToConditionals
       ParentingStatement parentStatement = statement as ParentingStatement;
       if (parentStatement != null)
       {
-        if (parentStatement.BlockType == DelimiterBlockType.Braces)
+        if (parentStatement.BlockType == DelimiterBlockType.Brace)
         {
           SourceRange nodesRange = new SourceRange(parentStatement.BlockStart.End, parentStatement.BlockEnd.Start);
           string nodesText = TextDocument.GetText(nodesRange).Trim();

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.Refactor.Core;
-using DevExpress.Refactor.Core.UI;
+using static DevExpress.Refactor.Core.UI;
 using DevExpress.Refactor.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
 using System.Collections;
@@ -1014,7 +1014,7 @@ namespace Refactor_WithStatement {
 				Variable locale = obj as Variable;
 				if (locale != null && locale.PreviousVariable == null && !MemberAccessExpressionPresent(locale, reference)) {
 					string declString = document.GetText(locale.Range);
-					SourceRange localeRange = locale.GetCutRange();
+					SourceRange localeRange = ElementDeletion.GetDeletionRange(locale);
 					if (locale.IsInDeclarationList) {
 						// For a declaration list the cut covers every variable in it, and i is
 						// advanced past the extra variables so the last-node test stays aligned.
