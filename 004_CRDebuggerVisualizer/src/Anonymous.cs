@@ -81,6 +81,7 @@ namespace CR_DebuggerVisualizer {
     CanCallToString = 2,
     UseClrTypeNames = 4,
     NoQuotes = 8,
+    DereferenceForString = 16,
   }
   public enum ExpressionTreeNodeFocus {
     NotFocused,
@@ -420,6 +421,7 @@ namespace CR_DebuggerVisualizer {
   public enum ProcessingStage {
     PreviousStatement,
     CurrentStatement,
+    StatementChanged,
   }
   /// <summary>
   /// Purity values are bit flags, so one result can carry several at once, for example Pure |
@@ -432,6 +434,7 @@ namespace CR_DebuggerVisualizer {
     PureTree = 4,
     CannotEvaluateWithDebugger = 8,
     CannotBeCleared = 16,
+    CannotBeClearedPerSideEffectSettings = 32,
   }
   /// <summary>
   /// Describes how control arrived at a statement; INextStatementVisitor.FindNextStatement receives
@@ -449,6 +452,8 @@ namespace CR_DebuggerVisualizer {
     UnknownCondition,
     Incrementor,
     Variable,
+    Keyword,
+    Start,
   }
   enum Timeout : uint {
     /// <summary>
@@ -487,6 +492,8 @@ namespace CR_DebuggerVisualizer {
     EVAL110_SHOW_VALUERAW = 0x00080000,
     EVAL110_FORCE_REAL_FUNCEVAL = 0x00100000,
     EVAL110_ILINTERPRETER_BEING_USED = 0x00200000,
+    None110 = 0,
+    EvaluateSideEffects110 = EVAL110_ALLOW_FUNC_EVALS_EVEN_IF_NO_SIDE_EFFECTS,
   }
   /// <summary>
   /// Attribute bits reported for an evaluated value. The groups are masks: ACCESS_ALL (0x001F0000)

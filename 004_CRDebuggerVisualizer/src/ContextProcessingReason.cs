@@ -7,6 +7,7 @@ namespace CR_DebuggerVisualizer
 	{
 		LeaveContext,
 		EnterContext,
-		ReprocessContext
+		ReprocessContext,
+		ProcessPreviousFrame
 	}
 }

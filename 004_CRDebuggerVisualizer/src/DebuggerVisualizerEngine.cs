@@ -1,3 +1,4 @@
+using VisualStudioServices = DevExpress.ZenmeRix.Interop.VisualStudioServices;
 using System;
 using System.Collections.Generic;
 using System.Linq;

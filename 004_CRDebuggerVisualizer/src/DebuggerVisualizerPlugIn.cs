@@ -11,7 +11,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using CR_DebuggerVisualizer.Options;
-using CR_DebuggerVisualizer.UserForms;
 using CR_DebuggerVisualizer.ExpressionProcessors;
 
 namespace CR_DebuggerVisualizer {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Extensions.DebugVisualizer;
 using DevExpress.CodeRush.StructuralParser;
 
 namespace CR_DebuggerVisualizer

@@ -1,6 +1,5 @@
 using CR_DebuggerVisualizer.Options;
 using DevExpress.ZenmeRix.Platform.Drawing;
-using DevExpress.ZenmeRix.Platform.Drawing.Paths;
 using Color = DevExpress.ZenmeRix.Platform.Drawing.Color;
 
 namespace CR_DebuggerVisualizer

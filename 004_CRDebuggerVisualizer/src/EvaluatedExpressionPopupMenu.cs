@@ -1,5 +1,6 @@
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Controls.XtraBars;
+using PopupMenu = DevExpress.CodeRush.Core.PopupMenu;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

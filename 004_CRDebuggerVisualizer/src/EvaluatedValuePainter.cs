@@ -10,7 +10,6 @@ using Rect = DevExpress.ZenmeRix.Platform.Drawing.Rect;
 using Point = DevExpress.ZenmeRix.Platform.Drawing.Point;
 using Size = DevExpress.ZenmeRix.Platform.Drawing.Size;
 using Color = DevExpress.ZenmeRix.Platform.Drawing.Color;
-using Brush = DevExpress.ZenmeRix.Platform.Drawing.Brush;
 using DevExpress.CodeRush.Common;
 
 namespace CR_DebuggerVisualizer

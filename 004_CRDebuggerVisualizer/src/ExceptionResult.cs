@@ -21,7 +21,7 @@ namespace CR_DebuggerVisualizer {
 		/// The debugger's exception variable name, when given, is evaluated in preference to the
 		/// name written in source.
 		/// </summary>
-		public override string GetCodeToEvaluate(Microsoft.VisualStudio.Debugger.Interop.IVSDebuggerEngine vsDebugger, DevExpress.CodeRush.StructuralParser.IDeclarationCache cache) {
+		public override string GetCodeToEvaluate(IVSDebuggerEngine vsDebugger, IDeclarationCache cache) {
 			if(!string.IsNullOrEmpty(_DebuggerExceptionVariableName))
 				return _DebuggerExceptionVariableName;
 			return _ExceptionName;

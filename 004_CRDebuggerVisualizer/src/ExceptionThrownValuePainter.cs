@@ -4,11 +4,6 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using Color = DevExpress.ZenmeRix.Platform.Drawing.Color;
-using Pen = DevExpress.ZenmeRix.Platform.Drawing.Pen;
-using Brush = DevExpress.ZenmeRix.Platform.Drawing.Brush;
-using Path = DevExpress.ZenmeRix.Platform.Drawing.Paths.Path;
-using PathItem = DevExpress.ZenmeRix.Platform.Drawing.Paths.PathItem;
-using SolidBrush = DevExpress.ZenmeRix.Platform.Drawing.SolidBrush;
 using DevExpress.ZenmeRix.Platform.Drawing;
 
 namespace CR_DebuggerVisualizer

@@ -11,6 +11,7 @@ using DevExpress.ZenmeRix.Controls.XtraBars;
 using DevExpress.ZenmeRix.Controls.XtraTab.ViewInfo;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Controls.XtraTab;
+using PopupMenu = DevExpress.ZenmeRix.Controls.XtraBars.PopupMenu;
 
 namespace CR_DebuggerVisualizer
 {

@@ -67,7 +67,7 @@ namespace CR_DebuggerVisualizer {
 		public PrimitiveLiteralResult(ExpressionInfo expressionInfo, bool canAutomaticallyEvaluateWithDebugger)
 			: base(expressionInfo.SourceCode, canAutomaticallyEvaluateWithDebugger) {
 		}
-		public override string GetCodeToEvaluate(Microsoft.VisualStudio.Debugger.Interop.IVSDebuggerEngine vsDebugger, DevExpress.CodeRush.StructuralParser.IDeclarationCache cache) {
+		public override string GetCodeToEvaluate(IVSDebuggerEngine vsDebugger, IDeclarationCache cache) {
 			return SourceCode;
 		}
 		/// <summary>

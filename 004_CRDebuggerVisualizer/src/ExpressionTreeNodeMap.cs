@@ -1,3 +1,4 @@
+using DebugMode = DevExpress.CodeRush.Diagnostics.DebugMode;
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -6,6 +7,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Win32;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Diagnostics;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 namespace CR_DebuggerVisualizer
 {

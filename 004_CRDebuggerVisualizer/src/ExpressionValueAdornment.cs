@@ -1,7 +1,6 @@
 namespace CR_DebuggerVisualizer {
     using System;
     using System.Collections.Generic;
-    using DevExpress.Data.Filtering;
     using DevExpress.CodeRush.Core;
     using DevExpress.CodeRush.StructuralParser;
     using DevExpress.ZenmeRix.Adornments;

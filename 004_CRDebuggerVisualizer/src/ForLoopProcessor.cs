@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CSharp;
-using DevExpress.ZenmeRix.Platform.CodeRush;
 
 namespace CR_DebuggerVisualizer
 {

@@ -11,6 +11,31 @@ namespace CR_DebuggerVisualizer
     class LocalsCache : VariablesCacheBase
     {
 
+        /// <summary>
+        /// Collects the variables declared in the active anonymous method, or else the active member
+        /// (parameters aside), and the query variables of the active query.
+        /// </summary>
+        protected override void FillFromActiveScope(HashSet<DebugLocalInfo> result, IDebuggerContext context)
+        {
+            LanguageElement scope = (LanguageElement)context.ActiveAnonymousMethod ?? context.ActiveMember;
+            if (scope == null)
+                return;
+
+            foreach (LanguageElement element in new ElementEnumerable(scope, typeof(BaseVariable), true))
+            {
+                var variable = element as BaseVariable;
+                if (variable == null || variable is Param || variable is QueryIdent || result.Any(x => x.Range == variable.Range))
+                    continue;
+                var newInfo = DebugLocalInfo.FromVariable(variable, context);
+                if (newInfo != null)
+                    result.Add(newInfo);
+            }
+
+            var query = context.ActiveElement == null ? null : context.ActiveElement.GetParent(LanguageElementType.QueryExpression) as QueryExpression;
+            if (query != null)
+                FillFromQueryExpression(result, context, query);
+        }
+
         protected override bool AcceptsInfo(DebugLocalInfo info, IDebuggerContext context)
         {
             // Parameters are never included; locals must be declared inside the current statement

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using CR_DebuggerVisualizer.Expressions;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.ParserServices;
 
 namespace CR_DebuggerVisualizer
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
-using DevExpress.Utils;
-using DevExpress.XtraEditors.Controls;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using Image = DevExpress.ZenmeRix.Platform.Drawing.Image;
 

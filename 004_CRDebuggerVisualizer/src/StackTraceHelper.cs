@@ -4,6 +4,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.CallStack;
 using DevExpress.CodeRush.StructuralParser;
 using EnvDTE;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 
 namespace CR_DebuggerVisualizer
 {

@@ -5,6 +5,7 @@ using System.Threading;
 using DevExpress.CodeRush.Core;
 using System.Windows.Forms;
 using Timer = System.Windows.Forms.Timer;
+using Action = System.Action;
 
 namespace CR_DebuggerVisualizer
 {

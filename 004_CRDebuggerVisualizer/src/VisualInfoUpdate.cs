@@ -1,3 +1,4 @@
+using DebugMode = DevExpress.CodeRush.Diagnostics.DebugMode;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.ZenmeRix.Adornments;

@@ -15,8 +15,8 @@ namespace CR_DebuggerVisualizer {
 		public XamlBindingErrorExpressionResult()
 			: base(string.Empty) {
 		}
-		public override void Evaluate(IExpressionEvaluator evaluator, IVSDebuggerEngine vsDebugger, IDeclarationCache cache, Options.EvaluateExpressionReason reason, EvaluationOptions options) {
-			if(reason == Options.EvaluateExpressionReason.ManualRefresh)
+		public override void Evaluate(IExpressionEvaluator evaluator, IVSDebuggerEngine vsDebugger, IDeclarationCache cache, EvaluateExpressionReason reason, EvaluationOptions options) {
+			if(reason == EvaluateExpressionReason.ManualRefresh)
 				options |= EvaluationOptions.AllowSideEffects;
 			Result = evaluator.EvaluateExpression(STR_ErrorCheck, "Error", options);
 			// When the error is an exception, its message replaces the exception object, but only
@@ -31,7 +31,7 @@ namespace CR_DebuggerVisualizer {
 		/// The expressions are fixed constants, so there is no source-derived code to evaluate or
 		/// emit.
 		/// </summary>
-		public override string GetCodeToEvaluate(Microsoft.VisualStudio.Debugger.Interop.IVSDebuggerEngine vsDebugger, DevExpress.CodeRush.StructuralParser.IDeclarationCache cache) {
+		public override string GetCodeToEvaluate(IVSDebuggerEngine vsDebugger, IDeclarationCache cache) {
 			return string.Empty;
 		}
 	}

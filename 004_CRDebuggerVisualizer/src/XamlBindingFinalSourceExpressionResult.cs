@@ -10,9 +10,9 @@ namespace CR_DebuggerVisualizer {
 		const string STR_FinalSourceCheck = @"((System.Windows.Data.Debugging.BindingDebugState)BindingState).FinalSource";
 		public XamlBindingFinalSourceExpressionResult()
 			: base(string.Empty) { }
-		public override void Evaluate(IExpressionEvaluator evaluator, IVSDebuggerEngine vsDebugger, IDeclarationCache cache, Options.EvaluateExpressionReason reason, EvaluationOptions options) {
+		public override void Evaluate(IExpressionEvaluator evaluator, IVSDebuggerEngine vsDebugger, IDeclarationCache cache, EvaluateExpressionReason reason, EvaluationOptions options) {
 			// A manual refresh allows side effects, matching the other result types.
-			if(reason == Options.EvaluateExpressionReason.ManualRefresh)
+			if(reason == EvaluateExpressionReason.ManualRefresh)
 				options |= EvaluationOptions.AllowSideEffects;
 			Result = evaluator.EvaluateExpression(STR_FinalSourceCheck, "FinalSource", options);
 		}
@@ -20,7 +20,7 @@ namespace CR_DebuggerVisualizer {
 		/// The expression is a fixed constant, so there is no source-derived code to evaluate or
 		/// emit.
 		/// </summary>
-		public override string GetCodeToEvaluate(Microsoft.VisualStudio.Debugger.Interop.IVSDebuggerEngine vsDebugger, DevExpress.CodeRush.StructuralParser.IDeclarationCache cache) {
+		public override string GetCodeToEvaluate(IVSDebuggerEngine vsDebugger, IDeclarationCache cache) {
 			return string.Empty;
 		}
 	}

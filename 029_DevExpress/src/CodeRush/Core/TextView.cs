@@ -802,8 +802,8 @@ namespace DevExpress.CodeRush.Core {
 			InvalidateSizeData();
 		}
 		/// <summary>
-		/// Keeps the anchor line where it is on screen after lines above it changed height. Lines of
-		/// this view never change height (see GetLineTransformation), so nothing moves.
+		/// Keeps the anchor line where it is on screen after lines above it changed height. This view
+		/// lays out no lines on a screen of its own, so nothing moves.
 		/// </summary>
 		public virtual void ApplyLineTransformationsIfPossible(int anchorLine) {
 		}
@@ -816,12 +816,27 @@ namespace DevExpress.CodeRush.Core {
 			get { return GetDpiY() / 72d; }
 		}
 		/// <summary>
-		/// The spacing and scale of a line. A view that reserves no space between lines draws every
-		/// line at its own height.
+		/// The spacing and scale of a line, as last set; a line never set is drawn at its own height.
 		/// </summary>
 		public virtual LineTransformation GetLineTransformation(int line) {
+			LineTransformation transformation;
+			if (_LineTransformations.TryGetValue(line, out transformation))
+				return transformation;
 			return new LineTransformation(1.0D);
 		}
+		/// <summary>
+		/// Sets the spacing and scale of a line (an empty one gives the line back its own height);
+		/// with <paramref name="applyNow"/> the view lays its lines out again at once.
+		/// </summary>
+		public virtual void SetLineTransformation(int line, LineTransformation transformation, bool applyNow) {
+			if (transformation.IsEmpty)
+				_LineTransformations.Remove(line);
+			else
+				_LineTransformations[line] = transformation;
+			if (applyNow)
+				ApplyLineTransformationsIfPossible(line);
+		}
+		readonly System.Collections.Generic.Dictionary<int, LineTransformation> _LineTransformations = new System.Collections.Generic.Dictionary<int, LineTransformation>();
 		#endregion
 
 		#region Adornments

@@ -10,13 +10,13 @@ namespace DevExpress.CodeRush.Core.CallStack {
 		public string Value { get; private set; } 
 		public StructuralParser.ArgumentDirection[] Direction { get; private set; } 
 		public bool IsRef { 
-			get { return Direction.Contains(StructuralParser.ArgumentDirection.By); } 
+			get { return Direction.Contains(StructuralParser.ArgumentDirection.ByRef); } 
 			set { 
 				if (value == true) { 
-					Direction = new StructuralParser.ArgumentDirection[] { StructuralParser.ArgumentDirection.By }; 
+					Direction = new StructuralParser.ArgumentDirection[] { StructuralParser.ArgumentDirection.ByRef }; 
 					return; 
 				} 
-				RemoveDirection(StructuralParser.ArgumentDirection.By);
+				RemoveDirection(StructuralParser.ArgumentDirection.ByRef);
 			} 
 		} 
 		public bool IsOut { 
@@ -284,7 +284,7 @@ namespace DevExpress.CodeRush.Core.CallStack {
 			if (typeElements == null) 
 				return result; 
 			foreach (StructuralParser.ITypeElement typeElement in typeElements) { 
-				StructuralParser.IMemberElementCollection members = typeElement.FindMembers(NavigationMemberName, StructuralParser.ElementFilters.Member, true); 
+				StructuralParser.IMemberElementCollection members = StructuralParser.LiteModelUtils.FindMembers(typeElement, NavigationMemberName, StructuralParser.ElementFilters.Member, true); 
 				if (members == null || members.Count == 0) 
 					continue; 
 				foreach (StructuralParser.IMemberElement member in members) { 
