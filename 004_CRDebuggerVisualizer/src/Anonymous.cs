@@ -51,6 +51,7 @@ namespace CR_DebuggerVisualizer {
     ThreadDestroy,
     ThreadNameChanged,
     StatementChanged,
+    AfterStatement,
     ProcessContinue,
     /// <summary>
     /// Unknown is not the last member, so it cannot be used as an upper bound when you enumerate
@@ -374,6 +375,9 @@ namespace CR_DebuggerVisualizer {
     FalseBranch = 1,
     NextStep = 2,
     LoopIterator = 3,
+    Purple = 4,
+    Red = 5,
+    Two = 6,
   }
   /// <summary>
   /// Start and End can be combined, and Inclusive means both ends of the range overlap. Unknown is

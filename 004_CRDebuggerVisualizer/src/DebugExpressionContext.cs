@@ -43,7 +43,7 @@ namespace CR_DebuggerVisualizer
                 var options = evaluateSideEffects ? enum_EVALFLAGS110.EvaluateSideEffects110 : enum_EVALFLAGS110.None110;
                 // The wait is capped at 5000 ms so a slow or hung evaluation cannot stall the
                 // editor indefinitely.
-                hr = debugExpression.EvaluateSync((uint)options, 5000, null, out debugProperty);
+                hr = debugExpression.EvaluateSync((VSDebug.enum_EVALFLAGS)options, 5000, null, out debugProperty);
                 if (hr != VSConstants.S_OK || debugProperty == null)
                     return null;
 

@@ -49,8 +49,7 @@ namespace CR_DebuggerVisualizer
 
             IEnumDebugFrameInfo2 collection;
             // The radix argument 10 asks for decimal values in the formatted names and arguments.
-            if (pThread.EnumFrameInfo(enum_FRAMEINFO_FLAGS.FIF_FILENAME |
-                                             enum_FRAMEINFO_FLAGS.FIF_FUNCNAME |
+            if (pThread.EnumFrameInfo(enum_FRAMEINFO_FLAGS.FIF_FUNCNAME |
                                              enum_FRAMEINFO_FLAGS.FIF_RETURNTYPE |
                                              enum_FRAMEINFO_FLAGS.FIF_ARGS |
                                              enum_FRAMEINFO_FLAGS.FIF_LANGUAGE |
