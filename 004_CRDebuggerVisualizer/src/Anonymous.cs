@@ -426,6 +426,7 @@ namespace CR_DebuggerVisualizer {
     PreviousStatement,
     CurrentStatement,
     StatementChanged,
+    AfterStatement,
   }
   /// <summary>
   /// Purity values are bit flags, so one result can carry several at once, for example Pure |

@@ -541,7 +541,7 @@ namespace CR_DebuggerVisualizer
 
             var anon = activeElement as AnonymousMethodExpression;
             if (anon == null)
-                anon = activeElement.GetParentAnonymousExpression();
+                anon = activeElement.GetParentAnonymousExpression() as AnonymousMethodExpression;
 
             return anon;
         }

@@ -1,6 +1,7 @@
 namespace CR_DebuggerVisualizer {
     using DevExpress.CodeRush.Core;
     using DevExpress.CodeRush.Diagnostics;
+    using DebugMode = DevExpress.CodeRush.Diagnostics.DebugMode;
     using DevExpress.CodeRush.StructuralParser;
     using DevExpress.ZenmeRix.Adornments;
     using System;
@@ -34,7 +35,7 @@ namespace CR_DebuggerVisualizer {
         TextClassification[] _TextClassifications;
         int[] _AffectedLines;
         public ElementVisualInfo(IElementLocation location)
-            : this(location, null, null, null, null, null) { }
+            : this(location, null, null, null, null, (TextClassification[])null) { }
         public ElementVisualInfo(IElementLocation location, params IAdornmentFactory[] adornments)
             : this(location, null, null, adornments, null, null) { }
         public ElementVisualInfo(IElementLocation location, params TextClassification[] textClassifications)
@@ -45,6 +46,7 @@ namespace CR_DebuggerVisualizer {
         /// </summary>
         public ElementVisualInfo(IElementLocation location, IAdornmentFactory adornment, TextClassification textClassification) : this(location, null, null, adornment != null ? new[] { adornment } : null, null, textClassification != null ? new[] { textClassification } : null) { }
         public ElementVisualInfo(IElementLocation location, IAdornmentFactory adornment, params TextClassification[] textClassifications) : this(location, null, null, adornment != null ? new[] { adornment } : null, null, textClassifications) { }
+        public ElementVisualInfo(IElementLocation location, IAdornmentFactory[] foregroundAdornments, IAdornmentFactory[] outliningAdornments, IAdornmentFactory[] adornments, IAdornmentFactory[] backgroundAdornments) : this(location, foregroundAdornments, outliningAdornments, adornments, backgroundAdornments, null) { }
         public ElementVisualInfo(IElementLocation location, IAdornmentFactory[] foregroundAdornments, IAdornmentFactory[] outliningAdornments, IAdornmentFactory[] adornments, IAdornmentFactory[] backgroundAdornments, TextClassification[] textClassifications) {
             _Location = location;
             _ForegroundAdornmentFactories = foregroundAdornments;

@@ -7,6 +7,21 @@ using Microsoft.VisualStudio.Debugger.Interop;
 
 namespace CR_DebuggerVisualizer {
     internal static class ExpressionUtils {
+        /// <summary>
+        /// The left side of the assignment (statement or expression) whose right side is the
+        /// expression, or null when the expression is assigned to nothing.
+        /// </summary>
+        public static Expression FindLeftSideOfAssignment(Expression expression) {
+            if (expression == null)
+                return null;
+            var assignment = expression.Parent as Assignment;
+            if (assignment != null && assignment.Expression == expression)
+                return assignment.LeftSide;
+            var assignmentExpression = expression.Parent as AssignmentExpression;
+            if (assignmentExpression != null && assignmentExpression.RightSide == expression)
+                return assignmentExpression.LeftSide;
+            return null;
+        }
         static IExpressionProcessorsProvider _ExpressionProcessorsProvider;
 
         public static void SetExpressionProcessorsProvider(IExpressionProcessorsProvider provider) {

@@ -173,7 +173,7 @@ namespace CR_DebuggerVisualizer
 
                 // Runs after every tree is evaluated, since a second-phase node can depend on a
                 // parent evaluated in the same pass.
-                this.CalculateSecondPassOfNestedExpressions(context, currentTrees);
+                CalculateSecondPassOfNestedExpressions(context, currentTrees);
 
                 // Saved here, and not earlier, so RemoveRightSideOfAssignment on the next
                 // StatementChanged searches this statement's trees.
@@ -194,7 +194,7 @@ namespace CR_DebuggerVisualizer
         {
             foreach (ExpressionTree tree in trees)
             {
-                tree.Invalidate(restoreExpanded: true);
+                tree.Invalidate(true);
 
                 foreach (ElementVisualInfo info in tree.ExpressionVisuals)
                     result.AddElementVisualInfo(info);

@@ -96,7 +96,7 @@ namespace CR_DebuggerVisualizer
         public event CursorEventHandler CursorSetter;
         public event CursorEventHandler CursorGetter;
 
-        public Cursor Cursor { get { return Cursor.Hand; } }
+        Cursor IMouseSensitive.Cursor { get { return Cursor.Hand; } }
 
         public virtual void OnMouseEnter(EditorMouseEventArgs ea)
         {

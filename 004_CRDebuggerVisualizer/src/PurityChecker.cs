@@ -258,7 +258,7 @@ namespace CR_DebuggerVisualizer
 						// The Nullable`1 member is pure only if the wrapped type is known pure,
 						// for example int? but not a nullable user struct.
 						ITypeReferenceExpression genericTypeArgument = parentGeneric.TypeParameters[0].ActivatedType;
-						ITypeElement type = SourceTreeResolver.ResolveExpression(genericTypeArgument) as ITypeElement;
+						ITypeElement type = DebuggerVisualizerPlugIn.Resolver.ResolveExpression(genericTypeArgument) as ITypeElement;
 						if (type == null)
 							return NotPure(vsDebugger);
 							

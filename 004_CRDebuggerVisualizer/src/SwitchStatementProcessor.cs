@@ -31,7 +31,7 @@ namespace CR_DebuggerVisualizer {
       // An empty evaluated value is treated like an unevaluated one and nothing is faded.
       if (switchExpressionTree == null || !switchExpressionTree.TopNode.IsEvaluated || string.IsNullOrEmpty(switchExpressionTree.TopNode.EvaluatedValue))
         return null;
-      ICaseStatementCollection caseStatements = switchStatement.CaseStatements;
+      ICaseStatementCollection caseStatements = ((ISwitchStatement)switchStatement).CaseStatements;
       if (caseStatements == null || caseStatements.Count == 0)
         return null;
       // Cases with clauses are the Select Case form, left to the case processor.

@@ -177,7 +177,7 @@ namespace CR_DebuggerVisualizer.ExpressionProcessors
                 int index = withArguments.Args.IndexOf(expression);
                 if (index == -1) return false;
 
-                IWithParameters methodDeclaration = cache.FindDeclaration(withArguments) as IWithParameters;
+                IWithParameters methodDeclaration = cache.FindDeclaration(withArguments as IElement) as IWithParameters;
                 if (methodDeclaration != null && methodDeclaration.Parameters != null && methodDeclaration.Parameters.Count > 0)
                 {
                     if (!string.IsNullOrEmpty(argumentName))
