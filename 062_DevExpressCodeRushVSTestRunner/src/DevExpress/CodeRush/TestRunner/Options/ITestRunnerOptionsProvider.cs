@@ -1,0 +1,5 @@
+namespace DevExpress.CodeRush.TestRunner.Options {
+	public interface ITestRunnerOptionsProvider {
+		TestRunnerOptions Options { get; }
+	}
+}
