@@ -18,7 +18,7 @@ namespace DevExpress.CodeRush.Platform {
 		}
 
 		/// <summary>The language of a file name, path or extension (".cs"), or null when its extension names none.</summary>
-		public static string GetLanguageFromFileNameOrExtension(string fileNameOrExtension) {
+		public static string GetLanguageFromFileNameOrExtension(this string fileNameOrExtension) {
 			if (String.IsNullOrEmpty(fileNameOrExtension))
 				return null;
 			switch (Path.GetExtension(fileNameOrExtension).ToLowerInvariant()) {

@@ -15,7 +15,7 @@ namespace DevExpress.CodeRush.XamlPaste
     {
         bool ClipboardHasWmf();
         string GetSvgFromWmfOnClipboard(IXamlPasteProjectServices services);
-        string GetXamlFromWmfOnClipboard(IXamlPasteProjectServices services, bool cleanUpNamespaces);
+        string GetXamlFromWmfOnClipboard(IXamlPasteProjectServices services, bool pasteAsXaml);
     }
 }
 namespace DevExpress.CodeRush.XamlPaste.Service
