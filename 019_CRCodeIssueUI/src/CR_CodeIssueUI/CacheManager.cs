@@ -190,7 +190,7 @@ namespace CR_CodeIssueUI
         }
         void SerializeSourceFile(string projectRoot, string path, IElementCollection nodes, BinaryWriter nodesWriter, BinaryWriter signatureWriter)
         {
-            if (!File.Exists(path))
+            if (!System.IO.File.Exists(path))
             {
                 // A true flag marks a missing source file. Nothing is written to the content file
                 // for it, yet it still counts toward the signature count.
@@ -208,7 +208,7 @@ namespace CR_CodeIssueUI
         }
         void SerializeSourceFile(string projectRoot, string path, byte[] nodes, BinaryWriter nodesWriter, BinaryWriter signatureWriter)
         {
-            if (!File.Exists(path))
+            if (!System.IO.File.Exists(path))
             {
                 signatureWriter.Write(true);
                 return;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StaticAnalysis;
 
 
 namespace CR_CodeIssueUI { 

@@ -1,7 +1,6 @@
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StaticAnalysis;
 
 namespace CR_CodeIssueUI { 
   public class CannotCreateInstanceOfStaticClassSearcher : BaseInstanceCreationCodeIssueSearcher { 

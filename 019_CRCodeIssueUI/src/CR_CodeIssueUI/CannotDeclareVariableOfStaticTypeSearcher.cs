@@ -2,7 +2,6 @@ using System;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StaticAnalysis;
 
 namespace CR_CodeIssueUI { 
   public class CannotDeclareVariableOfStaticTypeSearcher : BaseVariablesCodeIssueSearcher { 

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StaticAnalysis;
 
 namespace CR_CodeIssueUI {
   public class CaseStatementCanBeUsedSearcher : BaseCodeIssueSearcher {

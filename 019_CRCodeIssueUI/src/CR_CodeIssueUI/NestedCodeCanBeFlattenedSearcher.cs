@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 
@@ -11,7 +12,7 @@ namespace CR_CodeIssueUI {
 			IElementCollection list = new IElementCollection();
 			if (scope == null)
 				return list;
-			IElementEnumerator enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IIfStatement)));
+			IEnumerator<IElement> enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IIfStatement))).GetEnumerator();
 			while (enumerator.MoveNext()) {
 				IIfStatement ifStatement = enumerator.Current as IIfStatement;
 				// Fewer than two children is skipped before the costlier availability query runs.

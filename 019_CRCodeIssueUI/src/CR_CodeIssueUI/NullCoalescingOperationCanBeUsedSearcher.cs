@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 
@@ -11,7 +12,7 @@ namespace CR_CodeIssueUI {
 			IElementCollection list = new IElementCollection();
 			if (scope == null)
 				return list;
-			IElementEnumerator enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IConditionalExpression)));
+			IEnumerator<IElement> enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IConditionalExpression))).GetEnumerator();
 			while (enumerator.MoveNext()) {
 				IConditionalExpression conditionalExpression = enumerator.Current as IConditionalExpression;
 				if (conditionalExpression != null && ParserServices.ContentService.IsAvailable("Null coalescing operation can be used", conditionalExpression, false)) {

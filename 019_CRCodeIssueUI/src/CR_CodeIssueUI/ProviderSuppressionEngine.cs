@@ -4,6 +4,9 @@ using DevExpress.CodeRush.StructuralParser;
 using STR = DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Diagnostics.General;
 using System.Xml;
+using XmlNode = System.Xml.XmlNode;
+using XmlElement = System.Xml.XmlElement;
+using XmlAttribute = System.Xml.XmlAttribute;
 using System.IO;
 using DevExpress.ZenmeRix.IO;
 
@@ -132,7 +135,7 @@ namespace CR_CodeIssueUI
 				string filePath = GetSupressionsXmlFilePath(solution);
 				if (filePath == null)
 					return ;
-				if (!File.Exists(filePath))
+				if (!System.IO.File.Exists(filePath))
 					return ;
 				Log.Send("LoadSuppressions: " + filePath);
 				

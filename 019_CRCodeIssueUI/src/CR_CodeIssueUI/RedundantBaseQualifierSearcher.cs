@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 
@@ -11,7 +12,7 @@ namespace CR_CodeIssueUI {
 			IElementCollection list = new IElementCollection();
 			if (scope == null)
 				return list;
-			IElementEnumerator enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IBaseReferenceExpression)));
+			IEnumerator<IElement> enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IBaseReferenceExpression))).GetEnumerator();
 			while (enumerator.MoveNext()) {
 				if (ParserServices.ContentService.IsAvailable("Redundant base qualifier", enumerator.Current, false))
 					list.Add(enumerator.Current);

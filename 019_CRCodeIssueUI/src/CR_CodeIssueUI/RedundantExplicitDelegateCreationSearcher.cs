@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 
@@ -12,7 +13,7 @@ namespace CR_CodeIssueUI {
 			if (scope == null)
 				return list;
 			// A null scope yields an empty list, so callers need no null check.
-			IElementEnumerator enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter((LanguageElementType)LanguageElementType.ObjectCreationExpression));
+			IEnumerator<IElement> enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter((LanguageElementType)LanguageElementType.ObjectCreationExpression)).GetEnumerator();
 			while (enumerator.MoveNext()) {
 				IObjectCreationExpression objectCreationExpression = enumerator.Current as IObjectCreationExpression;
 				if (objectCreationExpression != null && ParserServices.ContentService.IsAvailable("Redundant delegate creation", resolveResult, objectCreationExpression, false)) {

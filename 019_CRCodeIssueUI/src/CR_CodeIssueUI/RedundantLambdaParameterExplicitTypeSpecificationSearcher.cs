@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
@@ -11,7 +12,7 @@ namespace CR_CodeIssueUI {
 			IElementCollection list = new IElementCollection();
 			if (scope == null)
 				return list;
-			IElementEnumerator enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter((LanguageElementType)LanguageElementType.LambdaExpression));
+			IEnumerator<IElement> enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter((LanguageElementType)LanguageElementType.LambdaExpression)).GetEnumerator();
 			while (enumerator.MoveNext()) {
 				ILambdaExpression lambdaExpression = enumerator.Current as ILambdaExpression;
 				if (lambdaExpression != null && ParserServices.ContentService.IsAvailable("Lambda parameter has redundant type specification", lambdaExpression, false)) {

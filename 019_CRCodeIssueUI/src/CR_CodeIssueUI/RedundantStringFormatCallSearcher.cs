@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
@@ -11,7 +12,7 @@ namespace CR_CodeIssueUI {
 			IElementCollection list = new IElementCollection();
 			if (scope == null)
 				return list;
-			IElementEnumerator enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IMethodCallExpression)));
+			IEnumerator<IElement> enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IMethodCallExpression))).GetEnumerator();
 			while (enumerator.MoveNext()) {
 				IMethodCallExpression methodCallExpression = enumerator.Current as IMethodCallExpression;
 				if (methodCallExpression != null && ParserServices.ContentService.IsAvailable("Redundant String.Format call", methodCallExpression, false)) {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 
@@ -10,7 +11,7 @@ namespace CR_CodeIssueUI {
 			IElementCollection list = new IElementCollection();
 			if (scope == null)
 				return list;
-			IElementEnumerator enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IMethodCallExpression)));
+			IEnumerator<IElement> enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IMethodCallExpression))).GetEnumerator();
 			while (enumerator.MoveNext()) {
 				IMethodCallExpression methodCallExpression = enumerator.Current as IMethodCallExpression;
 				if (methodCallExpression != null && ParserServices.ContentService.IsAvailable("Redundant ToString() call", methodCallExpression, false)) {

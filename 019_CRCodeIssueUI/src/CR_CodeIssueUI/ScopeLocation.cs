@@ -1,5 +1,7 @@
 using System;
 using System.Xml;
+using XmlNode = System.Xml.XmlNode;
+using XmlElement = System.Xml.XmlElement;
 using System.IO;
 using DevExpress.CodeRush.StructuralParser;
 using EnvDTE;

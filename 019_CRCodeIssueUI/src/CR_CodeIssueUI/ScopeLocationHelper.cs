@@ -2,6 +2,7 @@ using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using EnvDTE;
+using Project = EnvDTE.Project;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.Messages;
 using System.Collections;

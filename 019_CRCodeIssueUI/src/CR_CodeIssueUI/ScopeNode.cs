@@ -1,5 +1,8 @@
 using System;
 using System.Xml;
+using XmlNode = System.Xml.XmlNode;
+using XmlElement = System.Xml.XmlElement;
+using XmlAttribute = System.Xml.XmlAttribute;
 using DevExpress.CodeRush.StructuralParser;
 
 namespace CR_CodeIssueUI

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
@@ -16,7 +17,7 @@ namespace CR_CodeIssueUI
             IElementCollection result = new IElementCollection();
             if (scope == null)
                 return result;
-            IElementEnumerator elements = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IRelationalOperationExpression)));
+            IEnumerable<IElement> elements = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IRelationalOperationExpression)));
             foreach (IElement element in elements)
             {
                 IRelationalOperationExpression relop = element as IRelationalOperationExpression;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using CR_CodeIssueUI;
@@ -14,7 +15,7 @@ namespace CR_CodeIssueUI
             IElementCollection result = new IElementCollection();
             if (scope == null)
                 return result;
-            IElementEnumerator elements = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IIfStatement)));
+            IEnumerable<IElement> elements = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IIfStatement)));
             foreach (IElement element in elements)
             {
                 IIfStatement ifStatement = element as IIfStatement;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.CodeRush.StructuralParser.Editor;
 
 namespace CR_CodeIssueUI
 {

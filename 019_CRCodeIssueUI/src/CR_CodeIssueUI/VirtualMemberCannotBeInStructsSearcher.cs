@@ -1,7 +1,6 @@
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.CodeRush.StructuralParser.Editor;
 
 namespace CR_CodeIssueUI
 {

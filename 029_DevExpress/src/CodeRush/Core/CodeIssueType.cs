@@ -13,7 +13,18 @@ namespace DevExpress.CodeRush.Core {
 		CodeSmell,
 		DuplicateCode,
 		// A warning about the code's logic, as the duplicate-code issue is raised.
-		LogicalWarning = Warning
+		LogicalWarning = Warning,
+		// The names the code issue providers (019) give their issues, each one of the kinds above.
+		InvalidSyntax = Error,
+		CompilerWarning = Warning,
+		LikelyBug = Warning,
+		Important = Warning,
+		OptionalWarning = Warning,
+		StaticAnalysisIssue = Warning,
+		Suggestion = Hint,
+		OptionalHint = Hint,
+		CodeRedundancies = DeadCode,
+		ComplexCode = CodeSmell
 	}
 	#endregion
 }

@@ -5,7 +5,10 @@ namespace DevExpress.CodeRush.Core {
     /// </summary>
     public enum ProviderSuppressionScopeChangeType {
         ScopeEnabled = 0,
-        ScopeDisabled = 1
+        ScopeDisabled = 1,
+        // The names the suppression engine (019) sets.
+        Enable = ScopeEnabled,
+        Suppress = ScopeDisabled
     }
 
 }
