@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Controls.XtraSpellChecker;
-using DevExpress.CodeRush.Options;
 using System.Security;
 using DevExpress.CodeRush.Diagnostics;
 

@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using System.IO;
+using CR_CodeIssueUI;
+using CR_SpellChecker;
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.CSharp;
+using DevExpress.ZenmeRix.Controls.XtraSpellChecker;
+using DevExpress.ZenmeRix.StandAlone;
+using Xunit;
+using Assert = Xunit.Assert;
+using File = System.IO.File;
+
+namespace CodeIssueUITests
+{
+	public class CodeIssueTests
+	{
+		const string Code =
+			"class Cart {\n" +
+			"  // Adds the totl of the items to the sum\n" +
+			"  int Add(bool b, int sum) {\n" +
+			"    if (b) { sum++; }\n" +
+			"    else { }\n" +
+			"    return sum;\n" +
+			"  }\n" +
+			"  private virtual int Total() { return 0; }\n" +
+			"}\n";
+
+		static SourceFile Parse() {
+			SourceFile file = (SourceFile)new CSharp30Parser().ParseString(Code);
+			file.Name = "/src/Cart.cs";
+			return file;
+		}
+
+		// The virtual-member-cannot-be-private searcher, run for its provider over a parsed file, reports the member at
+		// its name (and not the other, non-virtual method);
+		// the suppression list the engine keeps (by provider and scope location) holds it as suppressed in
+		// that file only, until it is enabled again.
+		[Fact]
+		public void PrivateVirtualMember_IsReportedAtItsName_AndSuppressedPerFile() {
+			SourceFile file = Parse();
+			CodeIssueProvider provider = new CodeIssueProvider { ProviderName = "Virtual member cannot be private" };
+			CheckCodeIssuesEventArgs ea = new CheckCodeIssuesEventArgs(provider, file);
+			ParserServicesManager.Instance.Register(LanguageID.CSharp);
+			try {
+				new VirtualMemberCannotBePrivateSearcher().CheckCodeIssues(ea);
+			}
+			finally {
+				ParserServicesManager.Instance.UnRegister();
+			}
+
+			CodeIssue issue = Assert.Single(ea.Issues);
+			Assert.Equal(new SourceRange(8, 23, 8, 28), issue.Range);
+			Assert.Equal("Virtual member cannot be private", issue.Message);
+
+			string here = FileScope("Cart.cs"), elsewhere = FileScope("Order.cs");
+			ProviderSuppressionList suppressions = new ProviderSuppressionList();
+			suppressions.Suppress(provider.ProviderName, here);
+			Assert.True(suppressions.IsSuppressed(provider.ProviderName, here));
+			Assert.False(suppressions.IsSuppressed(provider.ProviderName, elsewhere));
+			Assert.False(suppressions.IsSuppressed("Redundant finally block", here));
+			suppressions.Enable(provider.ProviderName, here);
+			Assert.False(suppressions.IsSuppressed(provider.ProviderName, here));
+		}
+
+		static string FileScope(string name) {
+			ScopeLocation location = new ScopeLocation();
+			location.Add(new FileScopeNode { Name = name });
+			return location.GetLocationString();
+		}
+
+		// The comment's text is checked against the dictionaries the plug-in's dictionary list hands the checker
+		// (the standard word list shipped in Dictionaries, and a custom list): the misspelt word is reported at its
+		// place with suggestions, the known words and the custom list's word are not.
+		[Fact]
+		public void MisspeltWordInAComment_IsReported_KnownWordsAreNot() {
+			Comment comment = null;
+			foreach (object node in Parse().AllComments)
+				comment = comment ?? node as Comment;
+			Assert.NotNull(comment);
+
+			string folder = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Dictionaries");
+			string custom = Path.GetTempFileName();
+			File.WriteAllText(custom, "Cart\n");
+			SpellDictionaryCollection dictionaries = new SpellDictionaryCollection();
+			dictionaries.Add(new SpellDictionary("En-Us", SpellDictionaryType.Standard) {
+				DictionaryPath = Path.Combine(folder, "us-en.xlg"), AlphabetPath = Path.Combine(folder, "us-en.txt") });
+			dictionaries.Add(new SpellDictionary("Custom", SpellDictionaryType.Custom) { DictionaryPath = custom });
+			SpellCheckerBase checker = new SpellCheckerBase();
+			checker.Dictionaries.AddRange(dictionaries.ToDictionaryCollection());
+
+			List<WrongWordRecord> wrong = checker.CheckText(comment.Name + " Cart");
+			WrongWordRecord record = Assert.Single(wrong);
+			Assert.Equal("totl", record.Word);
+			Assert.Equal(comment.Name.IndexOf("totl"), ((DevExpress.ZenmeRix.Controls.XtraSpellChecker.Parser.IntPosition)record.Position).ActualIntPosition);
+			Assert.Contains("total", record.Suggestions);
+			File.Delete(custom);
+		}
+	}
+}
