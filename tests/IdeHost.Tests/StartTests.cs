@@ -115,6 +115,7 @@ namespace IdeHost.Tests
 				"CRNavigation",
 				"CR_ContinuousTesting",
 				"DorbeVia",
+				"CR_CodeIssueUI",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);
