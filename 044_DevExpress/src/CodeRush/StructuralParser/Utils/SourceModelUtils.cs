@@ -392,6 +392,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return element != null && ParserServices.HasLanguageService && ParserServices.LanguageService.IsOptionExplicitOff(element);
 		}
+		/// <summary>Whether two names are the same name, with or without case as the language compares them.</summary>
+		public static bool NamesMatch(string name1, string name2, bool caseSensitive)
+		{
+			return string.Compare(name1, name2, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase) == 0;
+		}
 		#endregion
 
 		#region Enumeration and parents
