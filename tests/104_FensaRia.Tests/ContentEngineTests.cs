@@ -11,6 +11,8 @@ namespace CoreTests {
 		const string Code = @"
 class Account {
 	private int _Fee;
+	private int _Rate;
+	public int Rate() { return _Rate; }
 	public void Charge(bool vip) {
 		if (vip) _Fee = 1; else _Fee = 5;
 		if (vip) _Fee = 1; else _Fee += 5;
@@ -19,9 +21,13 @@ class Account {
 	}
 }";
 
+		// The core starts once; each parsed project then joins it.
+		static ContentEngineTests() {
+			Core.Start();
+		}
+
 		[Fact]
 		public void TernaryIsOfferedForAnIfWhoseBranchesAssignAlike() {
-			Core.Start();
 			using (ParsedProject parsed = new ParsedProject(Code)) {
 				IIfStatement[] ifs = parsed.File.GetElementEnumerator(new ElementTypeFilter(LanguageElementType.If)).Cast<IIfStatement>().ToArray();
 				// The designer's EndInit initializes the plug-in, which registers it as the core's content engine.
@@ -37,6 +43,25 @@ class Account {
 					Assert.False(content.IsAvailable("No Such Refactoring", ifs[0]));
 				}
 				finally {
+					engine.FinalizePlugIn();
+				}
+			}
+		}
+
+		[Fact]
+		public void MakeReadOnlyIsOfferedForAFieldThatNothingWrites() {
+			using (ParsedProject parsed = new ParsedProject(Code)) {
+				IFieldElement[] fields = parsed.File.GetElementEnumerator(new ElementTypeFilter(LanguageElementType.Variable)).Cast<IFieldElement>().ToArray();
+				ContentEnginePlugIn engine = new ContentEnginePlugIn();
+				// as 133's plug-in registers the core's resolver
+				ParserServices.RegisterSourceTreeResolver(parsed.Resolver);
+				try {
+					// _Fee is written in Charge, found by the reference search of the project's file
+					Assert.False(CodeRush.Content.IsAvailable("Make Read-only", fields[0]));
+					Assert.True(CodeRush.Content.IsAvailable("Make Read-only", fields[1]));
+				}
+				finally {
+					ParserServices.UnregisterSourceTreeResolver();
 					engine.FinalizePlugIn();
 				}
 			}

@@ -47,20 +47,22 @@ namespace UnitTestPlugIns.Tests
 
 		public ParsedProject(string code, params string[] references)
 		{
-			File = new SourceFile("/src/Tests.cs");
+			SolutionElement solution = new SolutionElement("Shop");
+			ParserServices.RegisterSourceModelService(Host<ISourceModelService>.Make(solution));
+			ParserServices.RegisterLanguageService(Host<ILanguageService>.Make(solution));
+			ParserServices.RegisterProfilingService(Host<IProfilingService>.Make(solution));
+			Project = new ProjectElement("Shop.Tests", "/src/Shop.Tests.csproj");
+			// a file of the project on disk, as the project's loader adds it: the symbols and the
+			// reference search find the file's elements through it
+			File = Project.AddDiskFile("/src/Tests.cs", false);
 			ParserContext context = new ParserContext();
 			context.SourceFile = File;
 			using (SourceStringReader reader = new SourceStringReader(code))
 				new CSharp30Parser().Parse(context, reader);
-			SolutionElement solution = new SolutionElement("Shop");
-			Project = new ProjectElement("Shop.Tests", "/src/Shop.Tests.csproj");
 			Project.AddSourceFile(File);
 			foreach (string reference in references)
 				Project.AddDetailNode(new AssemblyReference(new AssemblyName(reference)));
 			solution.AddProject(Project);
-			ParserServices.RegisterSourceModelService(Host<ISourceModelService>.Make(solution));
-			ParserServices.RegisterLanguageService(Host<ILanguageService>.Make(solution));
-			ParserServices.RegisterProfilingService(Host<IProfilingService>.Make(solution));
 			// as the host does for a project: its core library (for System.Attribute) and the symbols
 			// of the parsed file
 			ProjectSourceModelCache sourceModel = (ProjectSourceModelCache)Project.SourceModel;
