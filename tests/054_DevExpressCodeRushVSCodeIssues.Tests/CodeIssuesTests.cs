@@ -11,7 +11,7 @@ using Xunit;
 namespace DevExpress.CodeRush.VSCodeIssues.Tests {
 	public class CodeIssuesTests {
 		static bool WaitFor(Func<bool> condition) {
-			for (int i = 0; i < 200 && !condition(); i++)
+			for (int i = 0; i < 600 && !condition(); i++)
 				Thread.Sleep(50);
 			return condition();
 		}

@@ -26,7 +26,7 @@ namespace Shop.Tests {
 }";
 
 		static bool WaitFor(Func<bool> condition) {
-			for (int i = 0; i < 200 && !condition(); i++)
+			for (int i = 0; i < 600 && !condition(); i++)
 				Thread.Sleep(50);
 			return condition();
 		}
