@@ -1,11 +1,11 @@
 using System;
 using System.ComponentModel.Composition;
-using DevExpress.SolriNex.Intellisense;
-using DevExpress.SolriNex.Platform.Diagnostics;
-using DevExpress.SolriNex.VisualStudio.Utils;
+using DevExpress.CodeRush.Intellisense;
+using DevExpress.CodeRush.Platform.Diagnostics;
+using DevExpress.CodeRush.VisualStudio.Utils;
 using Microsoft.VisualStudio.Language.Intellisense;
 using Microsoft.VisualStudio.Text.Editor;
-namespace DevExpress.SolriNex.VSIntelliRush {
+namespace DevExpress.CodeRush.VSIntelliRush {
     /// <summary>
     /// Shared by the expansion services to open parameter help after a commit and to select the
     /// signature that matches the committed overload.

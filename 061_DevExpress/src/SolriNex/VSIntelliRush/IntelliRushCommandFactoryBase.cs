@@ -2,14 +2,14 @@ using System;
 using System.ComponentModel.Composition;
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.Workspaces;
-using DevExpress.SolriNex.Foundation.Intellisense;
-using DevExpress.SolriNex.Intellisense;
-using DevExpress.SolriNex.Platform.Diagnostics;
+using DevExpress.CodeRush.Foundation.Intellisense;
+using DevExpress.CodeRush.Intellisense;
+using DevExpress.CodeRush.Platform.Diagnostics;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 using Microsoft.CodeAnalysis.VisualBasic.Syntax;
 using Microsoft.VisualStudio;
 
-namespace DevExpress.SolriNex.VSIntelliRush {
+namespace DevExpress.CodeRush.VSIntelliRush {
     internal class IntelliRushCommandFactoryBase {
         [Import]
         internal IActiveContextServices ActiveContextServices { get; set; }

@@ -1,15 +1,15 @@
 using System;
 using System.ComponentModel.Composition;
 using DevExpress.CodeAnalysis.Workspaces;
-using DevExpress.SolriNex.Foundation.Intellisense;
-using DevExpress.SolriNex.Intellisense;
-using DevExpress.SolriNex.Platform;
-using DevExpress.SolriNex.VisualStudio;
+using DevExpress.CodeRush.Foundation.Intellisense;
+using DevExpress.CodeRush.Intellisense;
+using DevExpress.CodeRush.Platform;
+using DevExpress.CodeRush.VisualStudio;
 using DevExpress.IntelliRush.Options;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.OLE.Interop;
 
-namespace DevExpress.SolriNex.VSIntelliRush {
+namespace DevExpress.CodeRush.VSIntelliRush {
     /// <summary>
     /// Routes editor commands to the completion command handler while the options allow it.
     /// </summary>

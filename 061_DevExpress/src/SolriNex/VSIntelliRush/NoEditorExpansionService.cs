@@ -1,9 +1,9 @@
 using System.Text;
-using DevExpress.SolriNex.Foundation.CodeCompletion;
-using DevExpress.SolriNex.Intellisense;
+using DevExpress.CodeRush.Foundation.CodeCompletion;
+using DevExpress.CodeRush.Intellisense;
 using Microsoft.VisualStudio.Language.Intellisense;
 using Microsoft.VisualStudio.Text.Editor;
-namespace DevExpress.SolriNex.VSIntelliRush {
+namespace DevExpress.CodeRush.VSIntelliRush {
     /// <summary>
     /// Builds a Visual Studio XML snippet and never opens parameter help afterwards.
     /// </summary>
@@ -69,7 +69,7 @@ namespace DevExpress.SolriNex.VSIntelliRush {
 </CodeSnippets>";
             return data;
         }
-        public NoEditorExpansionService(DevExpress.SolriNex.Foundation.CodeCompletion.ICompletionSession session, IIntelliRushExpansionClient expansionClient,
+        public NoEditorExpansionService(DevExpress.CodeRush.Foundation.CodeCompletion.ICompletionSession session, IIntelliRushExpansionClient expansionClient,
                                         ITextView textView, IIntellisenseSessionStackMapService sessionStackMapService)
             : base(session, expansionClient, textView, sessionStackMapService) { }
     }

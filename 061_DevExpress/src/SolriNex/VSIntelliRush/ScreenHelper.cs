@@ -5,12 +5,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
-using DevExpress.SolriNex.Foundation.CodeCompletion;
-using DevExpress.SolriNex.Intellisense.UI;
+using DevExpress.CodeRush.Foundation.CodeCompletion;
+using DevExpress.CodeRush.Intellisense.UI;
 using Microsoft.VisualStudio.Utilities;
 using Microsoft.VisualStudio.Text.Editor;
 
-namespace DevExpress.SolriNex.VSIntelliRush {
+namespace DevExpress.CodeRush.VSIntelliRush {
     /// <summary>
     /// Sizes the completion popup to its content, capped at half the screen width.
     /// </summary>

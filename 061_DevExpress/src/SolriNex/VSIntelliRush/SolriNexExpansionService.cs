@@ -1,16 +1,16 @@
 using System;
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.Workspaces;
-using DevExpress.SolriNex.Foundation.CodeCompletion;
-using DevExpress.SolriNex.Foundation.Templates;
-using DevExpress.SolriNex.Foundation.TextCommands;
-using DevExpress.SolriNex.Intellisense;
-using DevExpress.SolriNex.Platform.Diagnostics;
-using DevExpress.SolriNex.TextEditor;
-using DevExpress.SolriNex.VisualStudio.Utils;
+using DevExpress.CodeRush.Foundation.CodeCompletion;
+using DevExpress.CodeRush.Foundation.Templates;
+using DevExpress.CodeRush.Foundation.TextCommands;
+using DevExpress.CodeRush.Intellisense;
+using DevExpress.CodeRush.Platform.Diagnostics;
+using DevExpress.CodeRush.TextEditor;
+using DevExpress.CodeRush.VisualStudio.Utils;
 using EnvDTE;
 using Microsoft.VisualStudio.Language.Intellisense;
-namespace DevExpress.SolriNex.VSIntelliRush {
+namespace DevExpress.CodeRush.VSIntelliRush {
     /// <summary>
     /// Commits a chosen method as a template: removes the typed prefix, expands the call text, then
     /// opens parameter help.
@@ -18,7 +18,7 @@ namespace DevExpress.SolriNex.VSIntelliRush {
     internal class SolriNexExpansionService : ExpansionServiceBase, IExpansionService {
         private bool useTextFields;
         private IExpansionFactory expansionFactory;
-        private DevExpress.SolriNex.Foundation.CodeCompletion.ICompletionSession session;
+        private DevExpress.CodeRush.Foundation.CodeCompletion.ICompletionSession session;
         private IActiveContextServices activeContext;
         private ITemplateEngine templateEngine;
         private ILanguageFeatures languageFeatures;
@@ -27,7 +27,7 @@ namespace DevExpress.SolriNex.VSIntelliRush {
         /// Only expansionFactory and session are checked here; the other services may be null and
         /// are checked where used, except templateEngine and languageFeatures.
         /// </summary>
-        public SolriNexExpansionService(IExpansionFactory expansionFactory, Microsoft.VisualStudio.Text.Editor.ITextView textView, DevExpress.SolriNex.Foundation.CodeCompletion.ICompletionSession session, bool useTextFields, IIntellisenseSessionStackMapService sessionStackMapService, ITemplateEngine templateEngine, IActiveContextServices activeContext, ILanguageFeatures languageFeatures) 
+        public SolriNexExpansionService(IExpansionFactory expansionFactory, Microsoft.VisualStudio.Text.Editor.ITextView textView, DevExpress.CodeRush.Foundation.CodeCompletion.ICompletionSession session, bool useTextFields, IIntellisenseSessionStackMapService sessionStackMapService, ITemplateEngine templateEngine, IActiveContextServices activeContext, ILanguageFeatures languageFeatures) 
             : base(sessionStackMapService) {
             if(expansionFactory == null)
                 throw new ArgumentNullException("expansionFactory");

@@ -1,12 +1,12 @@
 using System;
 using System.ComponentModel.Composition;
-using DevExpress.SolriNex.Intellisense;
-using DevExpress.SolriNex.Platform;
-using DevExpress.SolriNex.Platform.Diagnostics;
-using DevExpress.SolriNex.Win32.Hooks;
-using DevExpress.SolriNex.Win32.Messages;
+using DevExpress.CodeRush.Intellisense;
+using DevExpress.CodeRush.Platform;
+using DevExpress.CodeRush.Platform.Diagnostics;
+using DevExpress.CodeRush.Win32.Hooks;
+using DevExpress.CodeRush.Win32.Messages;
 
-namespace DevExpress.SolriNex.VSIntelliRush {
+namespace DevExpress.CodeRush.VSIntelliRush {
     /// <summary>
     /// A global mouse hook turns wheel messages into a scroll event for the completion list.
     /// </summary>
@@ -54,7 +54,7 @@ namespace DevExpress.SolriNex.VSIntelliRush {
             }
         }
         internal bool IsHookInstalled { get { return mouseHook != null; } }
-        internal DevExpress.SolriNex.Win32.Hooks.MouseHook MouseHook { get { return mouseHook; } }
+        internal DevExpress.CodeRush.Win32.Hooks.MouseHook MouseHook { get { return mouseHook; } }
         #region IStartable
         public void Start() {
             InstallMouseHook();
