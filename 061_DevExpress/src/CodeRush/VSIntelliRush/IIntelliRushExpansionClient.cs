@@ -1,5 +1,3 @@
-using DevExpress.CodeRush.Foundation.Intellisense.PlacementCoordinator;
-using DevExpress.CodeRush.Intellisense.PlacementCoordinator;
 using Microsoft.VisualStudio.TextManager.Interop;
 
 namespace DevExpress.CodeRush.VSIntelliRush {

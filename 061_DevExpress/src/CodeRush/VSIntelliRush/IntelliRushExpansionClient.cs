@@ -40,7 +40,7 @@ namespace DevExpress.CodeRush.VSIntelliRush {
         }
 
         IXMLDOMNode GetSnippet(string snippetText) {
-            DOMDocumentClass document = new DOMDocumentClass();
+            IXMLDOMDocument document = (IXMLDOMDocument)new DOMDocumentClass();
             document.loadXML(snippetText);
             // InsertSpecificExpansion receives the parent of the root element, which is the
             // document node itself.
