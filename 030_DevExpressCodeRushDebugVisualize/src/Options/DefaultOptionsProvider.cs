@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.Composition;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Options;
 using DevExpress.CodeRush.Wpf;

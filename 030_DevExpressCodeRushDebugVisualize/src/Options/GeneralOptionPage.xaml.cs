@@ -7,7 +7,6 @@ using DevExpress.CodeRush.Platform.Options;
 using System.ComponentModel.Composition;
 using DevExpress.CodeRush.Wpf;
 using DevExpress.CodeRush.Platform.Debugger;
-using DevExpress.CodeRush.Platform.Breakpoints;
 using DevExpress.CodeRush.Platform.Diagnostics;
 
 namespace DevExpress.CodeRush.DebugVisualizer.Options {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.Composition;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Foundation.Options;
 
 namespace DevExpress.CodeRush.DebugVisualizer.Options {
