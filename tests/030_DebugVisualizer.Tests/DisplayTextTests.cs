@@ -9,13 +9,14 @@ using System.Windows.Media;
 using DevExpress.CodeRush.DebugVisualizer;
 using DevExpress.CodeRush.Foundation.Debugger;
 using DevExpress.CodeRush.Platform.Debugger;
+using DevExpress.CodeRush.VisualStudio.Debugger;
 using Xunit;
 using FormattableString = DevExpress.CodeRush.Foundation.Debugger.FormattableString;
 
 namespace DebugVisualizer.Tests {
 	/// <summary>
 	/// A value's display text as the debug visualizer builds it: the providers and formatters that 030 exports, composed
-	/// as its service imports them, run in their order over the values the debugger (here the test) gives.
+	/// as its service imports them, run in their order over the values the test gives as the IDE's debugger does (its property interface), read by the IDE integration.
 	/// </summary>
 	public class DisplayTextTests {
 		/// <summary>WPF's PresentationCore, which Mono lacks (a formatted text holds its colours and font kinds), is its stand-in.</summary>
@@ -30,7 +31,7 @@ namespace DebugVisualizer.Tests {
 
 		[Fact]
 		public async Task AnArrayShowsItsCountAndItsFirstItems_TheSeparatorsFaded() {
-			var list = new DebuggerValue("numbers", "{int[3]}", "int[]", "System.Int32[]", new DebuggerValue("[0]", "1", "int"), new DebuggerValue("[1]", "2", "int"), new DebuggerValue("[2]", "3", "int"));
+			var list = new DebuggerProperty("numbers", "int[]", "{int[3]}", new DebuggerProperty("[0]", "int", "1"), new DebuggerProperty("[1]", "int", "2"), new DebuggerProperty("[2]", "int", "3"));
 			FormattableString text = await DisplayText(list);
 			Assert.Equal("[3] { 1, 2, 3 }", text.Text);
 			Assert.Equal(0.5, text.GetOpacityAt(0));   // [
@@ -40,24 +41,24 @@ namespace DebugVisualizer.Tests {
 			Assert.Equal(0.5, text.GetOpacityAt(7));   // ,
 			Assert.Equal(0.5, text.GetOpacityAt(14));  // }
 
-			var longList = new DebuggerValue("numbers", "{int[7]}", "int[]", "System.Int32[]",
-				Enumerable.Range(0, 7).Select(i => new DebuggerValue($"[{i}]", i.ToString(), "int")).ToArray());
+			var longList = new DebuggerProperty("numbers", "int[]", "{int[7]}",
+				Enumerable.Range(0, 7).Select(i => new DebuggerProperty($"[{i}]", "int", i.ToString())).ToArray());
 			Assert.Equal("[7] { 0, 1, 2, 3, 4… }", (await DisplayText(longList)).Text);
 		}
 
 		[Fact]
 		public async Task AnObjectThatOnlyNamesItsTypeShowsTheTypeWithoutItsNamespace_TheBracesFaded() {
-			var order = new DebuggerValue("order", "{Shop.Models.Order}", "Shop.Models.Order", "Shop.Models.Order");
+			var order = new DebuggerProperty("order", "Shop.Models.Order", "{Shop.Models.Order}");
 			FormattableString text = await DisplayText(order);
 			Assert.Equal("{Order}", text.Text);
 			Assert.Equal(0.5, text.GetOpacityAt(0));
 			Assert.Equal(1.0, text.GetOpacityAt(1));
 			Assert.Equal(0.5, text.GetOpacityAt(6));
 
-			var orders = new DebuggerValue("orders", "{System.Collections.Generic.List<Shop.Models.Order>}", "System.Collections.Generic.List<Shop.Models.Order>", null);
+			var orders = new DebuggerProperty("orders", "System.Collections.Generic.List<Shop.Models.Order>", "{System.Collections.Generic.List<Shop.Models.Order>}");
 			Assert.Equal("{List<Order>}", (await DisplayText(orders)).Text);
 			// A value with text of its own is shown as the debugger gives it.
-			var named = new DebuggerValue("customer", "{Ann Lee}", "Shop.Models.Customer", "Shop.Models.Customer");
+			var named = new DebuggerProperty("customer", "Shop.Models.Customer", "{Ann Lee}");
 			Assert.Equal("{Ann Lee}", (await DisplayText(named)).Text);
 		}
 
@@ -65,7 +66,9 @@ namespace DebugVisualizer.Tests {
 		/// The display text of the debug visualizer service: the debugger's text, one format part over all of it, given
 		/// to each available provider in ascending order, then each available formatter in ascending order.
 		/// </summary>
-		static async Task<FormattableString> DisplayText(IRuntimeValue value) {
+		static async Task<FormattableString> DisplayText(DebuggerProperty property) {
+			// The value as the IDE integration reads it from the debugger's property.
+			IRuntimeValue value = DebugProperty.CreateFrom(property, KnownVsDebuggerEngines.CSharp, false).EvaluationResult;
 			var container = new CompositionContainer(new TypeCatalog(ValueFormatters(typeof(RuntimeContext).Assembly)));
 			RuntimeContext context = RuntimeContext.Create(new Evaluator(), null, value, false, false, false, false, false, false);
 			var text = new DisplayText(value.Value, new[] { Tuple.Create(0, value.Value.Length) });
@@ -96,31 +99,6 @@ namespace DebugVisualizer.Tests {
 			public string Language => "C#";
 			public Task<IEvaluationResult> EvaluateExpressionAsync(string codeToEvaluate, string sourceCode, EvaluationOptions options) => Task.FromResult<IEvaluationResult>(null);
 			public Task<IEvaluationResult> EvaluateVariableAsync(string variable, EvaluationOptions options) => Task.FromResult<IEvaluationResult>(null);
-		}
-
-		/// <summary>A value of the debugged program, as the IDE's debugger reports it.</summary>
-		class DebuggerValue : IRuntimeValue {
-			readonly DebuggerValue[] children;
-			public DebuggerValue(string name, string value, string type, string clrType = null, params DebuggerValue[] children) {
-				Name = name;
-				this.Value = value;
-				Type = type;
-				ClrType = clrType;
-				this.children = children;
-			}
-			public string Name { get; }
-			public string Value { get; }
-			public string Type { get; }
-			public string ClrType { get; }
-			public string DeclaredType => Type;
-			public string DeclaredClrType => ClrType;
-			public bool IsError => false;
-			public bool IsNull => Value == "null";
-			public Task<IRuntimeValue> GetChildValueAsync(string name, bool exactTypeMatchRequired) => Task.FromResult<IRuntimeValue>(children.FirstOrDefault(c => c.Name == name));
-			public Task<IRuntimeValue[]> GetChildValuesAsync(int count, bool evaluate) => Task.FromResult(children.Take(count).ToArray<IRuntimeValue>());
-			public Task<IRuntimeValue[]> GetChildValuesAsync(bool evaluate) => Task.FromResult(children.ToArray<IRuntimeValue>());
-			public Task<int> GetChildValuesCountAsync() => Task.FromResult(children.Length);
-			public byte[] GetMemoryBytes() => null;
 		}
 	}
 }
