@@ -1,6 +1,5 @@
 using System;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Platform;
 
 namespace DevExpress.CodeRush.VisualStudio.Debugger
