@@ -387,6 +387,7 @@ namespace DevExpress.CodeRush.Win32 {
 	/// Tests of COM result codes: negative values are failures.
 	/// </summary>
 	public static class HResult {
+		public const int S_OK = 0;
 		public static bool Succeeded(int hr) {
 			return hr >= 0;
 		}

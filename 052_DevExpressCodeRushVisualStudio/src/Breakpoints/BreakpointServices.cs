@@ -165,13 +165,13 @@ namespace DevExpress.CodeRush.VisualStudio.Breakpoints {
         1,
         1,
         condition,
-        conditionType,
+        (dbgBreakpointConditionType)conditionType,
         "",
         "",
         1,
         "",
         hitCount,
-        hitCountType);
+        (dbgHitCountType)hitCountType);
 
         foreach (Breakpoint2 breakpoint in breakpoints) {
           // BreakWhenHit is only written when it is false, so the value that Add sets is kept for
@@ -216,13 +216,13 @@ namespace DevExpress.CodeRush.VisualStudio.Breakpoints {
         line + 1,
         column + 1,
         condition,
-        conditionType,
+        (dbgBreakpointConditionType)conditionType,
         "",
         "",
         1,
         "",
         hitCount,
-        hitCountType);
+        (dbgHitCountType)hitCountType);
 
         foreach (Breakpoint2 breakpoint in breakpoints) {
           if (breakWhenHit == false)
@@ -295,7 +295,7 @@ namespace DevExpress.CodeRush.VisualStudio.Breakpoints {
         breakpoint.FunctionColumnOffset,
         breakpoint.FunctionLineOffset,
         breakpoint.FunctionName,
-        breakpoint.LocationType);
+        (BreakpointLocationType)breakpoint.LocationType);
     }
   }
 }

@@ -67,7 +67,7 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger
 				if (property != null)
 				{
 					var propertyEvaluationResult = property.EvaluationResult;
-					output?.WriteEvaluationResult(codeToEvaluate, propertyEvaluationResult.Type, propertyEvaluationResult.Value, property.Attributes.ToString());
+					output?.WriteEvaluationResult(codeToEvaluate, propertyEvaluationResult.Type, propertyEvaluationResult.Value.Value, property.Attributes.ToString());
 				}
 				else
 				{
