@@ -18,6 +18,8 @@ namespace DebugVisualizer.Tests {
 			this.children = children;
 		}
 
+		public string Name => name;
+
 		DEBUG_PROPERTY_INFO Info => new DEBUG_PROPERTY_INFO {
 			bstrName = name, bstrFullName = name, bstrType = type, bstrValue = value, pProperty = this,
 			dwAttrib = children.Length > 0 ? enum_DBG_ATTRIB_FLAGS.DBG_ATTRIB_OBJ_IS_EXPANDABLE : 0

@@ -8,7 +8,9 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using DevExpress.CodeRush.DebugVisualizer;
 using DevExpress.CodeRush.Foundation.Debugger;
+using DevExpress.CodeRush.Platform.CallStack;
 using DevExpress.CodeRush.Platform.Debugger;
+using Microsoft.VisualStudio.Debugger.Interop;
 using DevExpress.CodeRush.VisualStudio.Debugger;
 using Xunit;
 using FormattableString = DevExpress.CodeRush.Foundation.Debugger.FormattableString;
@@ -16,7 +18,8 @@ using FormattableString = DevExpress.CodeRush.Foundation.Debugger.FormattableStr
 namespace DebugVisualizer.Tests {
 	/// <summary>
 	/// A value's display text as the debug visualizer builds it: the providers and formatters that 030 exports, composed
-	/// as its service imports them, run in their order over the values the test gives as the IDE's debugger does (its property interface), read by the IDE integration.
+	/// as its service imports them, run in their order over the values the test gives as the IDE's debugger does (a stopped thread, its frame, the frame's expressions and
+	/// their properties), read by the IDE integration.
 	/// </summary>
 	public class DisplayTextTests {
 		/// <summary>WPF's PresentationCore, which Mono lacks (a formatted text holds its colours and font kinds), is its stand-in.</summary>
@@ -62,15 +65,47 @@ namespace DebugVisualizer.Tests {
 			Assert.Equal("{Ann Lee}", (await DisplayText(named)).Text);
 		}
 
+		[Fact]
+		public void TheFrameTheDebuggerStoppedInNamesItsTypeMemberAndAnonymousMethod() {
+			IStackFrame frame = StoppedFrame("Shop.Checkout<T>.Total.AnonymousMethod__2");
+			Assert.Equal("C#", frame.Language);
+			Assert.Equal("Shop.Checkout<T>", frame.StackLineInfo.Type.ToString());
+			Assert.Equal("Total", frame.StackLineInfo.MemberName);
+			Assert.Equal("2", frame.StackLineInfo.AnonymousMethodCounter);
+			StackLineInfo generic = StoppedFrame("Shop.Checkout.Sum<int, decimal>").StackLineInfo;
+			Assert.Equal(new[] { "int", "decimal" }, generic.MemberGenericArguments.Select(t => t.ToString()));
+			// The same member at another statement can be unwound to; another overload's generic arguments can't.
+			Assert.True(generic.CanUnwindTo(StoppedFrame("Shop.Checkout.Sum<int, decimal>").StackLineInfo));
+			Assert.False(generic.CanUnwindTo(StoppedFrame("Shop.Checkout.Sum<int, int>").StackLineInfo));
+		}
+
+		/// <summary>
+		/// The call stack's first frame as the IDE integration's listener hands it on when the debugger stops in a C#
+		/// frame of that name, where the names of the given values evaluate to them.
+		/// </summary>
+		static IStackFrame StoppedFrame(string functionName, params DebuggerProperty[] values) {
+			var listener = new DebuggerEventsListener();
+			ICallStack callStack = null;
+			listener.CurrentStatementChanged += (sender, e) => callStack = e.CallStack;
+			var thread = new DebuggerThread(functionName, "C#", values);
+			Guid processContinue = new Guid("C703EBEA-42E7-4768-85A9-692EECBA567B"), statementChanged = new Guid("ce6f92d3-4222-4b1e-830d-3ecff112bf22");
+			((IDebugEventCallback2)listener).Event(null, null, null, thread, new DebuggerEvent(), ref processContinue, 0);
+			((IDebugEventCallback2)listener).Event(null, null, null, thread, new DebuggerEvent(), ref statementChanged, 0);
+			return callStack.FirstFrame;
+		}
+
 		/// <summary>
 		/// The display text of the debug visualizer service: the debugger's text, one format part over all of it, given
 		/// to each available provider in ascending order, then each available formatter in ascending order.
 		/// </summary>
 		static async Task<FormattableString> DisplayText(DebuggerProperty property) {
-			// The value as the IDE integration reads it from the debugger's property.
-			IRuntimeValue value = DebugProperty.CreateFrom(property, KnownVsDebuggerEngines.CSharp, false).EvaluationResult;
+			// The value is evaluated by its name in the frame the debugger stopped in.
+			IStackFrame frame = StoppedFrame("Shop.Checkout.Total", property);
+			IEvaluationResult evaluation = await frame.EvaluateExpressionAsync(property.Name, property.Name, EvaluationOptions.PopulateClrTypeName);
+			IRuntimeValue value = evaluation.Value;
+
 			var container = new CompositionContainer(new TypeCatalog(ValueFormatters(typeof(RuntimeContext).Assembly)));
-			RuntimeContext context = RuntimeContext.Create(new Evaluator(), null, value, false, false, false, false, false, false);
+			RuntimeContext context = RuntimeContext.Create(frame, null, value, false, false, evaluation.HasSideEffects, evaluation.EvaluationThrewException, evaluation.IsEvaluationEngineError, false);
 			var text = new DisplayText(value.Value, new[] { Tuple.Create(0, value.Value.Length) });
 			foreach (var provider in container.GetExportedValues<IRuntimeValueDisplayTextProvider>().OrderBy(p => p.Order))
 				if (provider.IsAvailable(context))
@@ -93,12 +128,6 @@ namespace DebugVisualizer.Tests {
 				types = e.Types.Where(t => t != null);
 			}
 			return types.Where(t => t.Namespace == "DevExpress.CodeRush.DebugVisualizer.RuntimeValueFormatters");
-		}
-
-		class Evaluator : IExpressionEvaluator {
-			public string Language => "C#";
-			public Task<IEvaluationResult> EvaluateExpressionAsync(string codeToEvaluate, string sourceCode, EvaluationOptions options) => Task.FromResult<IEvaluationResult>(null);
-			public Task<IEvaluationResult> EvaluateVariableAsync(string variable, EvaluationOptions options) => Task.FromResult<IEvaluationResult>(null);
 		}
 	}
 }
