@@ -3,20 +3,17 @@ using DevExpress.CodeRush.Platform.Debugger;
 namespace DevExpress.CodeRush.DebugVisualizer {
 	/// <summary>
 	/// What the display-text providers and formatters know of a value: the value, the frame's evaluator (and so the
-	/// language), what the value was evaluated for (an expression or a variable) and how the evaluation went.
+	/// language) and how the evaluation went.
 	/// </summary>
 	public class RuntimeContext {
-		readonly object info;
-
-		RuntimeContext(IExpressionEvaluator evaluator, object info, IRuntimeValue runtimeValue) {
+		RuntimeContext(IExpressionEvaluator evaluator, IRuntimeValue runtimeValue) {
 			Evaluator = evaluator;
-			this.info = info;
 			RuntimeValue = runtimeValue;
 		}
 
 		public static RuntimeContext Create(IExpressionEvaluator evaluator, object info, IRuntimeValue runtimeValue, bool isModified, bool isConclusiveBoolean,
 			bool evaluationHasSideEffects, bool evaluationThrewException, bool evaluationIsEngineError, bool isLeftSideOfAssignment) {
-			return new RuntimeContext(evaluator, info, runtimeValue) {
+			return new RuntimeContext(evaluator, runtimeValue) {
 				IsValueModified = isModified,
 				IsValueConclusiveBoolean = isConclusiveBoolean,
 				EvaluationHasSideEffects = evaluationHasSideEffects,

@@ -29,14 +29,12 @@ namespace DevExpress.CodeRush.Foundation.Debugger {
 		public string Text { get; }
 		public FormattedStringFont DefaultFont { get; private set; }
 		public Color DefaultColor { get; private set; }
-		public EvaluationIcon Icons => icons;
 
 		public void AddIcon(EvaluationIcon icon) => icons |= icon;
 		public void RemoveIcon(EvaluationIcon icon) => icons &= ~icon;
 		public bool HasIcon(EvaluationIcon icon) => icon != EvaluationIcon.None && (icons & icon) == icon;
 
 		public FormattedStringFont GetFontAt(int index) => index >= 0 && index < fonts.Length ? fonts[index] : DefaultFont;
-		public Color GetColorAt(int index) => index >= 0 && index < colors.Length ? colors[index] : DefaultColor;
 		public double GetOpacityAt(int index) => index >= 0 && index < opacities.Length ? opacities[index] : 1.0;
 
 		public void SetOpacity(double opacity) => SetOpacity(opacity, 0, Text.Length);

@@ -9,7 +9,6 @@ namespace DevExpress.CodeRush.Platform.CallStack {
 	/// </summary>
 	public interface IStackFrame : IExpressionEvaluator, IDisposable {
 		string Name { get; }
-		string Module { get; }
 		StackLineInfo StackLineInfo { get; }
 		IList<ParameterInfo> Arguments { get; }
 		string SourceFileName { get; }
