@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.SourceEditor;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;

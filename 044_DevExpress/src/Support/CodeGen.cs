@@ -248,7 +248,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		void GenerateElement(LanguageElement element, LanguageElementCodeGenBase generator)
 		{
-			if (element == null)
+			if (element == null || element.IsRemoved)
 				return;
 			CodeWriter code = _Code;
 			code.BeginElement(element);

@@ -46,7 +46,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		/// <summary>
 		/// Writes the elements with the delimiter between them, and with newLine, a line break
-		/// between them too; elements marked with AddSkiped are left out.
+		/// between them too; elements marked with AddSkiped or marked removed are left out.
 		/// </summary>
 		public void GenerateElementCollection(ICollection elements, string delimiter, bool newLine)
 		{
@@ -56,7 +56,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			foreach (object item in elements)
 			{
 				LanguageElement element = item as LanguageElement;
-				if (element == null || _CodeGen.TakeSkipped(element))
+				if (element == null || _CodeGen.TakeSkipped(element) || element.IsRemoved)
 					continue;
 				if (!first)
 				{

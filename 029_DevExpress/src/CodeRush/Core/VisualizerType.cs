@@ -6,6 +6,8 @@ namespace DevExpress.CodeRush.Core {
     Simple,
     WithProgressBar,
     WithProgressBarAndAbort,
-    OverlappedDialogAnimation
+    OverlappedDialogAnimation,
+    // Progress shown in the IDE's status bar (the code cleanup's undo).
+    StatusBar
   }
 }

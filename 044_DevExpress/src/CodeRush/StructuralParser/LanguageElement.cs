@@ -676,6 +676,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Range = element._Range;
 			_NameRange = element._NameRange;
 			_IsFakeNode = element._IsFakeNode;
+			IsRemoved = element.IsRemoved;
 			for (int i = 0; i < element.DetailNodeCount; i++)
 				AddDetailNode(CloneNode(element.DetailNodes[i] as LanguageElement, options));
 			bool cloneNodes = options.CloneNodes && !(options.CloneUpToMembers && element.IsMember);

@@ -35,9 +35,11 @@ namespace DevExpress.CodeRush.StructuralParser {
 
 	/// <summary>
 	/// Controls how a normalization rule walks the source tree: once, once in post-order recursion,
-	/// or repeatedly.
+	/// or repeatedly. The code cleanup rules name their own walks: None (the source file alone), Postorder
+	/// (children before their parent, the result in the element's place), LeavesOnly (each supported
+	/// element changed in place), AllElements (every element) and Statement (the statements only).
 	/// </summary>
-	public enum SourceTreeEnumerationMode { SinglePass, SingleRecursivePostOrderPass, MultiRecursivePass }
+	public enum SourceTreeEnumerationMode { SinglePass, SingleRecursivePostOrderPass, MultiRecursivePass, None, Postorder, LeavesOnly, AllElements, Statement }
 
 	/// <summary>
 	/// Backed by byte so the value stays one byte wide where it is stored.
