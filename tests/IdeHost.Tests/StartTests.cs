@@ -117,6 +117,7 @@ namespace IdeHost.Tests
 				"CR_ContinuousTesting",
 				"DorbeVia",
 				"CR_CodeIssueUI",
+				"FeatureAdvisor",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);

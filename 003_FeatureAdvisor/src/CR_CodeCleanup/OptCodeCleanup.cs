@@ -48,12 +48,12 @@ namespace CR_CodeCleanup
 
 		private ParserLanguageID GetLanguageId(string language)
 		{
-			// A null or empty name maps to NullID.
+			// A null or empty name maps to None.
 			if (string.IsNullOrEmpty(language))
-				return ParserLanguageID.NullID;
+				return ParserLanguageID.None;
 			// "C/C++" is mapped explicitly rather than passed to FromString.
 			if (language == "C/C++")
-				return ParserLanguageID.CPlusPlus;
+				return ParserLanguageID.C_Cpp;
 			return ParserLanguage.FromString(language);
 		}
 
