@@ -1,5 +1,4 @@
 using System.Linq;
-using CoreTests;
 using CR_CodeCleanup;
 using CR_CodeCleanup.Rules.Xaml;
 using DevExpress.CodeRush.StructuralParser;
@@ -12,7 +11,7 @@ namespace FeatureAdvisorTests
 		[Fact]
 		public void RulesOfALanguage_KeepTheStateAndOrderTheOptionsPageSaved()
 		{
-			Core.Start();
+			CodeProviderTests.Start();
 			CodeCleanupService service = new CodeCleanupService();
 			CodeCleanupRuleBase[] rules = service.GetCleanupRules(ParserLanguageID.CSharp).ToArray();
 			Assert.Contains(rules, rule => rule is ForceBracesInIfElseStatements);
