@@ -8,7 +8,7 @@ using DevExpress.CodeRush.Metadata.MethodBody;
 using DevExpress.CodeRush.Metadata.Resolving;
 
 namespace DevExpress.CodeRush.Metadata {
-	public static class MetadataExt {
+	public static partial class MetadataExt {
 		/// <summary>
 		/// Opens an assembly file for reading: a copy in memory when asked (the file isn't kept open),
 		/// else the file itself, shared with other readers and writers.

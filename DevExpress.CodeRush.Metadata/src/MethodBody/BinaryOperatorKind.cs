@@ -1,4 +1,4 @@
-namespace DevExpress.CodeRush.Metadata.MethodBody {
+namespace DevExpress.CodeRush.Metadata {
 	/// <summary>The binary operators an operator method or an IL instruction stands for.</summary>
 	public enum BinaryOperatorKind {
 		None,

@@ -1,4 +1,4 @@
-namespace DevExpress.CodeRush.Metadata.MethodBody {
+namespace DevExpress.CodeRush.Metadata {
 	/// <summary>The unary operators an operator method stands for (Addition and Subtraction are unary plus and minus).</summary>
 	public enum UnaryOperatorKind {
 		None,

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Reflection.Metadata;
+using DevExpress.CodeRush.Metadata.Signatures.Types;
 using System.Reflection.Metadata.Ecma335;
 
 namespace DevExpress.CodeRush.Metadata.Signatures {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Metadata;
+using DevExpress.CodeRush.Metadata.Signatures.Types;
 
 namespace DevExpress.CodeRush.Metadata.Signatures {
 	/// <summary>

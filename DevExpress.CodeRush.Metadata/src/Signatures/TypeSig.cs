@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Metadata;
+using DevExpress.CodeRush.Metadata.Signatures;
 
-namespace DevExpress.CodeRush.Metadata.Signatures {
+namespace DevExpress.CodeRush.Metadata.Signatures.Types {
 	/// <summary>
 	/// The base of the signature types: none names a definition, reference or specification
 	/// unless it says so.

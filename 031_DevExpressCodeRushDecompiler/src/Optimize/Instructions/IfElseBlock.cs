@@ -5,7 +5,7 @@ using Microsoft.CodeAnalysis;
 
 namespace DevExpress.CodeRush.Decompiler.Optimize.Instructions {
     struct IfElseBlock : IIfElseBlock {
-        public IfElseBlock(int start, int end, Condition condition, BlockList trueBlocks, BlockList falseBlocks) {
+        public IfElseBlock(int start, int end, Condition condition, BlockList trueBlocks, BlockList falseBlocks = null) {
             this.Start = start;
             this.End = end;
             this.condition = condition;

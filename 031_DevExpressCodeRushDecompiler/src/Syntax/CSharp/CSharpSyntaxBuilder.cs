@@ -80,6 +80,29 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp {
 			yield return new RenameLocalVariableRule(PdbHelper.GetLocalVariablesNamesMap(handle));
 		}
 
+		/// <summary>
+		/// The name token of a declaration: a field's first variable's; other declaration kinds throw.
+		/// </summary>
+		public override SyntaxToken ExtractIdentifier(SyntaxNode declaration) {
+			if (declaration is BaseTypeDeclarationSyntax)
+				return ((BaseTypeDeclarationSyntax)declaration).Identifier;
+			if (declaration is DelegateDeclarationSyntax)
+				return ((DelegateDeclarationSyntax)declaration).Identifier;
+			if (declaration is BaseFieldDeclarationSyntax)
+				return ((BaseFieldDeclarationSyntax)declaration).Declaration.Variables.First().Identifier;
+			if (declaration is EnumMemberDeclarationSyntax)
+				return ((EnumMemberDeclarationSyntax)declaration).Identifier;
+			if (declaration is MethodDeclarationSyntax)
+				return ((MethodDeclarationSyntax)declaration).Identifier;
+			if (declaration is ConstructorDeclarationSyntax)
+				return ((ConstructorDeclarationSyntax)declaration).Identifier;
+			if (declaration is PropertyDeclarationSyntax)
+				return ((PropertyDeclarationSyntax)declaration).Identifier;
+			if (declaration is EventDeclarationSyntax)
+				return ((EventDeclarationSyntax)declaration).Identifier;
+			throw new System.Exception();
+		}
+
 		protected override SyntaxNode AddStatements(SyntaxNode method, IEnumerable<SyntaxNode> statements) {
 			// Statements are appended to the first child block. A method without a body is
 			// returned unchanged.

@@ -1,0 +1,5 @@
+namespace DevExpress.CodeRush.Wpf.TreeView.Navigation {
+	/// <summary>An item a tree list can navigate to.</summary>
+	public interface ISupportNavigation {
+	}
+}
