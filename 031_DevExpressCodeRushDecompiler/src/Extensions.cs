@@ -199,7 +199,7 @@ namespace DevExpress.CodeRush.Decompiler {
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static Accessibility GetAccessibility(TypeAttributes attributes) {
+        public static Accessibility GetAccessibility(this TypeAttributes attributes) {
             switch (attributes & TypeAttributes.VisibilityMask) {
                 case TypeAttributes.NestedPrivate:
                     return Accessibility.Private;
@@ -221,7 +221,7 @@ namespace DevExpress.CodeRush.Decompiler {
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static Accessibility GetAccessibility(FieldAttributes attributes) {
+        public static Accessibility GetAccessibility(this FieldAttributes attributes) {
             switch (attributes & FieldAttributes.FieldAccessMask) {
                 case FieldAttributes.Private:
                     return Accessibility.Private;

@@ -112,7 +112,7 @@ namespace Shapes {
 			AssemblyReference mscorlib = assembly.Reader.GetAssemblyReference(assembly.Reader.AssemblyReferences.Single());
 			IAssemblyItem core = resolver.Resolve(assembly.GetDirectory(), resolver.CreateAssemblyInfo(mscorlib, assembly.Reader));
 			Assert.NotNull(core);
-			Assert.True(core.IsMscorlib);
+			Assert.True(core.IsMscorlib());
 			Assert.Equal(core.FullName, assembly.GetMscorlibFullName());
 
 			TypeDefinition? type = resolver.Resolve(assembly, "System.EventHandler", out IAssemblyItem owner);

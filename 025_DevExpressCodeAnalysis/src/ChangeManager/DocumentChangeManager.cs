@@ -26,6 +26,10 @@ namespace DevExpress.CodeAnalysis {
 			if (node != null)
 				deletions[node] = keepTrivia;
 		}
+		/// <summary>A token of the node (its name) gives way to newToken.</summary>
+		public void RegisterTokenReplacement(SyntaxNode node, SyntaxToken token, SyntaxToken newToken) {
+			RegisterTokenReplacement(token, newToken);
+		}
 		public void RegisterTokenReplacement(SyntaxToken token, SyntaxToken newToken) {
 			tokenReplacements.Add(new KeyValuePair<SyntaxToken, SyntaxToken>(token, newToken));
 		}

@@ -83,14 +83,19 @@ namespace DevExpress.CodeAnalysis.Editing {
 		public SyntaxNode InterfaceDeclaration(string name, IEnumerable<string> typeParameters, Accessibility accessibility, IEnumerable<SyntaxNode> interfaceTypes) => Generator.InterfaceDeclaration(name, typeParameters, accessibility, interfaceTypes);
 		public SyntaxNode EnumDeclaration(string name, Accessibility accessibility) => Generator.EnumDeclaration(name, accessibility);
 		public SyntaxNode EnumMember(string name, SyntaxNode expression) => Generator.EnumMember(name, expression);
+		/// <summary>An enum member named by the token given (which keeps its annotations).</summary>
+		public abstract SyntaxNode EnumMember(SyntaxToken name, SyntaxNode expression);
 		public SyntaxNode DelegateDeclaration(string name, IEnumerable<SyntaxNode> parameters, IEnumerable<string> typeParameters, SyntaxNode returnType, Accessibility accessibility) => Generator.DelegateDeclaration(name, parameters, typeParameters, returnType, accessibility);
 		public SyntaxNode FieldDeclaration(string name, SyntaxNode type, Accessibility accessibility, DeclarationModifiers modifiers, SyntaxNode initializer) => Generator.FieldDeclaration(name, type, accessibility, modifiers, initializer);
+		/// <summary>A field named by the token given (which keeps its annotations).</summary>
+		public abstract SyntaxNode FieldDeclaration(SyntaxToken name, SyntaxNode type, Accessibility accessibility, DeclarationModifiers modifiers, SyntaxNode initializer);
 		public SyntaxNode EventDeclaration(string name, SyntaxNode type, Accessibility accessibility, DeclarationModifiers modifiers) => Generator.EventDeclaration(name, type, accessibility, modifiers);
 		public SyntaxNode ConstructorDeclaration(string containingTypeName, IEnumerable<SyntaxNode> parameters, Accessibility accessibility, DeclarationModifiers modifiers, IEnumerable<SyntaxNode> statements) => Generator.ConstructorDeclaration(containingTypeName, parameters, accessibility, modifiers, null, statements);
 		public SyntaxNode WithTypeConstraint(SyntaxNode declaration, string typeParameterName, SpecialTypeConstraintKind kinds, IEnumerable<SyntaxNode> types) => Generator.WithTypeConstraint(declaration, typeParameterName, kinds, types);
 		public SyntaxNode AddMembers(SyntaxNode declaration, params SyntaxNode[] members) => Generator.AddMembers(declaration, members);
 		public SyntaxNode AddMembers(SyntaxNode declaration, IEnumerable<SyntaxNode> members) => Generator.AddMembers(declaration, members);
 		public SyntaxNode AddAttributes(SyntaxNode declaration, IEnumerable<SyntaxNode> attributes) => Generator.AddAttributes(declaration, attributes);
+		public SyntaxNode AddAttributes(SyntaxNode declaration, params SyntaxNode[] attributes) => Generator.AddAttributes(declaration, attributes);
 		public SyntaxNode AddReturnAttributes(SyntaxNode declaration, IEnumerable<SyntaxNode> attributes) => Generator.AddReturnAttributes(declaration, attributes);
 		public SyntaxNode AddAttributeArguments(SyntaxNode attributeDeclaration, IEnumerable<SyntaxNode> arguments) => Generator.AddAttributeArguments(attributeDeclaration, arguments);
 		public SyntaxNode AttributeArgument(SyntaxNode expression) => Generator.AttributeArgument(expression);

@@ -47,7 +47,7 @@ namespace DevExpress.CodeRush.Decompiler.Optimize {
 		/// entries are never removed from the list. The address is -1 for temporaries that are not
 		/// present in the local signature.
 		/// </summary>
-		public string AddLocalVariable(StackItemType variableType, int address = -1) {
+		public string AddLocalVariable(StackItemType variableType = null, int address = -1) {
 			string name = "var_" + localVariables.Count;
 			localVariables.Add(new Tuple<string, StackItemType, int>(name, variableType, address));
 			return name;

@@ -31,19 +31,19 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
             return new SyntaxAnnotation(DeclarationAnnotationKind, definitionName);
         }
 
-        public static SyntaxAnnotation DeclarationAnnotation(IAssemblyItem assembly, MethodDefinition definition) {
+        public static SyntaxAnnotation DeclarationAnnotation(this IAssemblyItem assembly, MethodDefinition definition) {
             return DeclarationAnnotation(MetadataPathBuilder.DeclarationName(definition, assembly));
         }
 
-        public static SyntaxAnnotation DeclarationAnnotation(IAssemblyItem assembly, PropertyDefinition definition) {
+        public static SyntaxAnnotation DeclarationAnnotation(this IAssemblyItem assembly, PropertyDefinition definition) {
             return DeclarationAnnotation(MetadataPathBuilder.DeclarationName(definition, assembly));
         }
 
-        public static SyntaxAnnotation DeclarationAnnotation(IAssemblyItem assembly, FieldDefinition definition) {
+        public static SyntaxAnnotation DeclarationAnnotation(this IAssemblyItem assembly, FieldDefinition definition) {
             return DeclarationAnnotation(MetadataPathBuilder.DeclarationName(definition, assembly));
         }
 
-        public static SyntaxAnnotation DeclarationAnnotation(IAssemblyItem assembly, TypeDefinition definition) {
+        public static SyntaxAnnotation DeclarationAnnotation(this IAssemblyItem assembly, TypeDefinition definition) {
             return DeclarationAnnotation(MetadataPathBuilder.DeclarationName(definition, assembly));
         }
 
@@ -63,7 +63,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
         /// Every typed overload uses the same options, implemented type plus namespace, so links
         /// made from definitions and from references to the same member produce equal text.
         /// </summary>
-        public static SyntaxAnnotation NavLinkAnnotation(IAssemblyItem assembly, MethodDefinition definition) {
+        public static SyntaxAnnotation NavLinkAnnotation(this IAssemblyItem assembly, MethodDefinition definition) {
             return NavLinkAnnotation(
                 assembly.FullName,
                 MetadataPathBuilder.NavName(
@@ -71,7 +71,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
                     assembly,DisplayTextOptions.WithImplementedType | DisplayTextOptions.DisplayNamespace));
         }
 
-        public static SyntaxAnnotation NavLinkAnnotation(IAssemblyItem assembly, TypeDefinition definition) {
+        public static SyntaxAnnotation NavLinkAnnotation(this IAssemblyItem assembly, TypeDefinition definition) {
             return NavLinkAnnotation(
                 assembly.FullName,
                 MetadataPathBuilder.NavName(
@@ -80,7 +80,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
                     DisplayTextOptions.WithImplementedType | DisplayTextOptions.DisplayNamespace));
         }
 
-        public static SyntaxAnnotation NavLinkAnnotation(IAssemblyItem assembly, PropertyDefinition definition) {
+        public static SyntaxAnnotation NavLinkAnnotation(this IAssemblyItem assembly, PropertyDefinition definition) {
             return NavLinkAnnotation(
                 assembly.FullName,
                 MetadataPathBuilder.NavName(
@@ -88,7 +88,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
                     assembly,DisplayTextOptions.WithImplementedType | DisplayTextOptions.DisplayNamespace));
         }
 
-        public static SyntaxAnnotation NavLinkAnnotation(IAssemblyItem assembly, FieldDefinition definition) {
+        public static SyntaxAnnotation NavLinkAnnotation(this IAssemblyItem assembly, FieldDefinition definition) {
             return NavLinkAnnotation(
                 assembly.FullName,
                 MetadataPathBuilder.NavName(
@@ -96,7 +96,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
                     assembly,DisplayTextOptions.WithImplementedType | DisplayTextOptions.DisplayNamespace));
         }
 
-        public static SyntaxAnnotation NavLinkAnnotation(IAssemblyItem assembly, MemberReference reference)
+        public static SyntaxAnnotation NavLinkAnnotation(this IAssemblyItem assembly, MemberReference reference)
         {
             return NavLinkAnnotation(
                 assembly.FullName,

@@ -263,6 +263,15 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
                 return CodeGenerator.CastExpression(Builder.TypeExpressionBuilder.Build(resolvingResult.Definition, resolvingResult.Assembly), Build(resolvingResult.UnderlyingType, value));
             return Build(resolvingResult.UnderlyingType, value);
         }
+        /// <summary>
+        /// An enum type's value by its members; a type that is no enum gives the value's literal.
+        /// </summary>
+        protected SyntaxNode EnumElementAccessInternal(object value, ITypeSignature type, IAssemblyItem assembly, EnumElementAccessArgs args) {
+            EnumResolvingResult resolvingResult;
+            if(!assembly.IsEnum(type, out resolvingResult))
+                return CodeGenerator.LiteralExpression(value);
+            return EnumElementAccessInternal(value, resolvingResult, args);
+        }
         public SyntaxNode EnumElementAccess(IArgument argument, IAssemblyItem assembly) {
             if(argument.ArgumentType != ArgumentType.FieldReference)
                 throw new Exception();

@@ -637,7 +637,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
 		public void AddSyntaxTree(SyntaxTree tree) {
 			Compilation = Compilation.AddSyntaxTrees(new SyntaxTree[] { tree });
 		}
-		public SyntaxNode Attribute(IAttributeInfo info, string currentNamespace) {
+		public SyntaxNode Attribute(IAttributeInfo info, string currentNamespace = null) {
 			// Implicit attributes have no metadata handle, so their namespace is recorded against
 			// mscorlib directly.
 			if (info is ImplicitAttributeInfo impliciInfo)

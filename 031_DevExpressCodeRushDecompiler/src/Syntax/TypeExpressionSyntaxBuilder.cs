@@ -327,7 +327,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
 				// Unresolved signatures are resolved by full name against Builder.Assembly, not
 				// context.Assembly, and the definition is built in whichever assembly the resolver
 				// reports.
-				TypeDefinition typeDef = Builder.Resolver.Resolve(Builder.Assembly, ((IUnresolvedSignature)type).FullName, out typeAssembly);
+				TypeDefinition typeDef = Builder.Resolver.Resolve(Builder.Assembly, ((IUnresolvedSignature)type).FullName, out typeAssembly).GetValueOrDefault();
 				return Build(typeDef, typeAssembly);
 			}
 			throw new Exception();

@@ -69,12 +69,12 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel
             _NavigationHistory.Clear();
             // ToArray lists a stack top first, so pushing in reverse keeps the order. Bottom A, B,
             // top C gives [C,B,A], which is pushed back as A, B, C.
-            foreach (var item in navigationItems.Reverse())
+            foreach (var item in Enumerable.Reverse(navigationItems))
                 if (!deletedItems.Contains(item))
                     _NavigationHistory.Push(item);
             PageHistoryItem[] abandonedItems = _AbandonedItems.ToArray();
             _AbandonedItems.Clear();
-            foreach (var item in abandonedItems.Reverse())
+            foreach (var item in Enumerable.Reverse(abandonedItems))
                 if (!deletedItems.Contains(item))
                     _AbandonedItems.Push(item);
             FireHistoryUpdate();

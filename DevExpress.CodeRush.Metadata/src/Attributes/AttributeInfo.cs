@@ -122,6 +122,15 @@ namespace DevExpress.CodeRush.Metadata.Attributes {
 		public override IEnumerable<Handle> Dependencies => Enumerable.Empty<Handle>();
 	}
 
+	/// <summary>[Out] of a by-reference parameter that metadata marks with the Out flag.</summary>
+	public class OutInfo : ImplicitAttributeInfo {
+		public OutInfo() : base("System.Runtime.InteropServices", "OutAttribute") {
+		}
+	}
+}
+namespace DevExpress.CodeRush.Metadata {
+	using DevExpress.CodeRush.Metadata.Attributes;
+
 	/// <summary>The custom attributes of metadata items.</summary>
 	public static class AttributeExt {
 		public static IEnumerable<IAttributeInfo> Enumerate(this IAssemblyItem assembly, CustomAttributeHandleCollection collection) {
@@ -148,6 +157,7 @@ namespace DevExpress.CodeRush.Metadata.Attributes {
 		public static IEnumerable<IAttributeInfo> GetParamCustomAttributes(this MethodDefinition definition, IAssemblyItem assembly) {
 			return definition.GetParameters().Select(h => assembly.Reader.GetParameter(h)).Where(p => p.SequenceNumber > 0).SelectMany(p => p.GetCustomAttributes(assembly)).ToList();
 		}
+		public static bool IsParamArray(this IAttributeInfo info) => info.FullName == "System.ParamArrayAttribute";
 		/// <summary>The first metadata item an attribute stands on, with its assembly's full name; nil for none.</summary>
 		public static Handle FirstDependency(this IAssemblyItem assembly, IAttributeInfo info, out string assemblyFullName) {
 			assemblyFullName = assembly.FullName;

@@ -121,6 +121,14 @@ namespace DevExpress.CodeRush.Metadata.DisplayText {
 			return string.Empty;
 		}
 
+		public string Build(NamespaceDefinition definition, DisplayTextOptions options) {
+			string name = Reader.GetString(definition.Name);
+			if ((options & DisplayTextOptions.DisplayNamespace) == 0 || definition.Parent.IsNil)
+				return name;
+			string parent = BuildNamespace(definition.Parent, options);
+			return string.IsNullOrEmpty(parent) ? name : parent + "." + name;
+		}
+
 		GenericContext CreateContext(MethodDefinition? method, Handle type) {
 			ImmutableArray<GenericParameterHandle> typeParameters = ImmutableArray<GenericParameterHandle>.Empty;
 			if (!type.IsNil && type.Kind == HandleKind.TypeDefinition)

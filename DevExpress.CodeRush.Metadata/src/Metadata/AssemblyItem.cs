@@ -82,24 +82,15 @@ namespace DevExpress.CodeRush.Metadata {
 		}
 		public virtual string DisplayName => Name;
 		/// <summary>True for the core library (mscorlib, System.Private.CoreLib, netstandard, System.Runtime).</summary>
-		public bool IsMscorlib {
-			get {
-				switch (Name) {
-					case "mscorlib":
-					case "System.Private.CoreLib":
-					case "netstandard":
-					case "System.Runtime":
-						return true;
-				}
-				return false;
-			}
+		public bool IsMscorlib() {
+			return MetadataExt.IsMscorlibName(Name);
 		}
 		public string GetDirectory() {
 			return string.IsNullOrEmpty(FilePath) ? string.Empty : Path.GetDirectoryName(Path.GetFullPath(FilePath));
 		}
 		/// <summary>The full name of the core library this assembly references (itself when it is one); null for none.</summary>
 		public string GetMscorlibFullName() {
-			if (IsMscorlib)
+			if (IsMscorlib())
 				return FullName;
 			if (!HasMetadata)
 				return null;

@@ -23,7 +23,8 @@ namespace DevExpress.CodeRush.Metadata {
 		AssemblyDefinition Definition { get; }
 		IAssemblyResolver Resolver { get; }
 		DisplayTextBuilder NameBuilder { get; }
-		bool IsMscorlib { get; }
+		/// <summary>Whether this is the runtime's core library (mscorlib, System.Private.CoreLib, netstandard, System.Runtime).</summary>
+		bool IsMscorlib();
 		string GetDirectory();
 		string GetMscorlibFullName();
 	}

@@ -17,6 +17,14 @@ namespace DevExpress.CodeRush.Metadata {
 		LessThan,
 		LessThanOrEqual,
 		GreaterThan,
-		GreaterThanOrEqual
+		GreaterThanOrEqual,
+		// The operator methods' names for the same operators (op_Subtraction, op_Division, ...).
+		Subtraction = Subtract,
+		Division = Divide,
+		Modulus = Modulo,
+		Equality = Equal,
+		Inequality = NotEqual,
+		/// <summary>No binary operator: a unary one, or none.</summary>
+		Is = None
 	}
 }

@@ -24,6 +24,15 @@ namespace DevExpress.CodeAnalysis.CSharp.CodeGeneration {
 			return expression is IdentifierNameSyntax || expression is LiteralExpressionSyntax || expression is ParenthesizedExpressionSyntax || expression is MemberAccessExpressionSyntax || expression is InvocationExpressionSyntax
 				? expression : SyntaxFactory.ParenthesizedExpression(expression);
 		}
+		public override SyntaxNode FieldDeclaration(SyntaxToken name, SyntaxNode type, Accessibility accessibility, DeclarationModifiers modifiers, SyntaxNode initializer) {
+			var field = (FieldDeclarationSyntax)Generator.FieldDeclaration(name.ValueText, type, accessibility, modifiers, initializer);
+			var variable = field.Declaration.Variables[0];
+			return field.ReplaceToken(variable.Identifier, name);
+		}
+		public override SyntaxNode EnumMember(SyntaxToken name, SyntaxNode expression) {
+			var member = SyntaxFactory.EnumMemberDeclaration(name);
+			return expression == null ? member : member.WithEqualsValue(SyntaxFactory.EqualsValueClause((ExpressionSyntax)expression));
+		}
 		public override SyntaxNode ExclusiveOrExpression(SyntaxNode left, SyntaxNode right) => SyntaxFactory.BinaryExpression(SyntaxKind.ExclusiveOrExpression, Parenthesize(left), Parenthesize(right));
 		public override SyntaxNode LeftShiftExpression(SyntaxNode left, SyntaxNode right) => SyntaxFactory.BinaryExpression(SyntaxKind.LeftShiftExpression, Parenthesize(left), Parenthesize(right));
 		public override SyntaxNode RightShiftExpression(SyntaxNode left, SyntaxNode right) => SyntaxFactory.BinaryExpression(SyntaxKind.RightShiftExpression, Parenthesize(left), Parenthesize(right));

@@ -21,6 +21,15 @@ namespace DevExpress.CodeAnalysis.VisualBasic.CodeGeneration {
 			return expression is IdentifierNameSyntax || expression is LiteralExpressionSyntax || expression is ParenthesizedExpressionSyntax || expression is MemberAccessExpressionSyntax || expression is InvocationExpressionSyntax
 				? expression : SyntaxFactory.ParenthesizedExpression(expression);
 		}
+		public override SyntaxNode FieldDeclaration(SyntaxToken name, SyntaxNode type, Accessibility accessibility, DeclarationModifiers modifiers, SyntaxNode initializer) {
+			var field = (FieldDeclarationSyntax)Generator.FieldDeclaration(name.ValueText, type, accessibility, modifiers, initializer);
+			var identifier = field.Declarators[0].Names[0].Identifier;
+			return field.ReplaceToken(identifier, name);
+		}
+		public override SyntaxNode EnumMember(SyntaxToken name, SyntaxNode expression) {
+			var member = SyntaxFactory.EnumMemberDeclaration(name);
+			return expression == null ? member : member.WithInitializer(SyntaxFactory.EqualsValue((ExpressionSyntax)expression));
+		}
 		public override SyntaxNode ExclusiveOrExpression(SyntaxNode left, SyntaxNode right) => SyntaxFactory.ExclusiveOrExpression(Parenthesize(left), Parenthesize(right));
 		public override SyntaxNode LeftShiftExpression(SyntaxNode left, SyntaxNode right) => SyntaxFactory.LeftShiftExpression(Parenthesize(left), Parenthesize(right));
 		public override SyntaxNode RightShiftExpression(SyntaxNode left, SyntaxNode right) => SyntaxFactory.RightShiftExpression(Parenthesize(left), Parenthesize(right));

@@ -103,7 +103,7 @@ namespace DevExpress.CodeRush.Decompiler.Optimize.Instructions {
                         // store in the handler consumes the exception without emitting an
                         // assignment.
                         identifierName = context.RemoveLocalVariable(instruction, out varAddress);
-                        context.Push(null);
+                        context.Push((SyntaxNode)null);
                     }
                 }
             }

@@ -9,6 +9,7 @@ using DevExpress.Xpf.CodeView.Categorized;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
+using Microsoft.CodeAnalysis.Classification;
 
 namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp {
 	public class CSharpSyntaxBuilder : SyntaxBuilder {

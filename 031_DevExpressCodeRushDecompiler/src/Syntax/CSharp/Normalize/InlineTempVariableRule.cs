@@ -121,6 +121,31 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
 		/// Variables declared by a using statement are never inlined, since removing them would
 		/// change what gets disposed.
 		/// </summary>
+		/// <summary>
+		/// The temp's value may stand at its uses: none is written to (assigned, incremented, passed
+		/// by ref or out), and none sits in a loop or lambda that doesn't also hold the declaration
+		/// (where the value would be computed again on each pass).
+		/// </summary>
+		bool IsValidReferenceParents(IEnumerable<SyntaxNode> references, Context context) {
+			foreach(var reference in references) {
+				if(reference.Parent is AssignmentExpressionSyntax assignment && assignment.Left == reference)
+					return false;
+				if(reference.Parent is PrefixUnaryExpressionSyntax || reference.Parent is PostfixUnaryExpressionSyntax) {
+					var kind = reference.Parent.Kind();
+					if(kind == SyntaxKind.PreIncrementExpression || kind == SyntaxKind.PreDecrementExpression || kind == SyntaxKind.PostIncrementExpression || kind == SyntaxKind.PostDecrementExpression || kind == SyntaxKind.AddressOfExpression)
+						return false;
+				}
+				if(reference.Parent is ArgumentSyntax argument && !argument.RefKindKeyword.IsKind(SyntaxKind.None))
+					return false;
+				foreach(var ancestor in reference.Ancestors()) {
+					if(ancestor.Span.Contains(context.Declarator.Span))
+						break;
+					if(ancestor is WhileStatementSyntax || ancestor is DoStatementSyntax || ancestor is ForStatementSyntax || ancestor is ForEachStatementSyntax || ancestor is AnonymousFunctionExpressionSyntax)
+						return false;
+				}
+			}
+			return true;
+		}
 		bool IsValidDeclaratorParent(VariableDeclaratorSyntax declarator) {
 			var del = declarator.GetParentOrSelf<UsingStatementSyntax>();
 			return del == null || !declarator.IsParentedBy(del.Declaration);
@@ -176,7 +201,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
 					if(VariableValue == null)
 						return -1;
 					return VariableValue.DescendantTokens()
-							.Where(x => x.IsKind(SyntaxKind.Identifier))
+							.Where(x => x.IsKind(SyntaxKind.IdentifierToken))
 							.Count();
 				}
 			}

@@ -1,0 +1,7 @@
+// Namespaces that files of 031 import but whose types (if any) are used by no file in the build:
+// declared here so that the using directives compile (see the README, "Decompiler (031, 032, 024)").
+namespace DevExpress.CodeRush.Decompiler.Language { }
+namespace DevExpress.CodeRush.Metadata.Blob { }
+namespace DevExpress.CodeAnalysis.CSharp.Symbols { }
+namespace DevExpress.CodeRush.Core { }
+namespace DevExpress.CodeRush.Wpf.ViewModel { }
