@@ -34,7 +34,7 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings {
 				return false;
 			if (declarator.Initializer != null && !(declarator.Initializer.Value is LiteralExpressionSyntax))
 				return false;
-			var list = references.Where(r => r.SpanStart > declaration.Span.End || r.Span.End < declaration.SpanStart).OrderBy(r => r.SpanStart).ToList();
+			var list = references.Where(r => r.SpanStart >= declaration.Span.End || r.Span.End <= declaration.SpanStart).OrderBy(r => r.SpanStart).ToList();
 			if (list.Count == 0 || list[0].SpanStart < declaration.SpanStart)
 				return false;
 			BlockSyntax block = TargetBlock(declaration, list, intoNestedBlocks);
@@ -47,7 +47,7 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings {
 			return !(block == declaration.Parent && block.Statements.IndexOf(target) == block.Statements.IndexOf(declaration) + 1);
 		}
 		public static void MoveDeclarationNearReference(DevExpress.CodeAnalysis.DocumentChangeManager changeManager, LocalDeclarationStatementSyntax declaration, VariableDeclaratorSyntax declarator, IEnumerable<SyntaxNode> references, SemanticModel model, bool intoNestedBlocks) {
-			var list = references.Where(r => r.SpanStart > declaration.Span.End).OrderBy(r => r.SpanStart).ToList();
+			var list = references.Where(r => r.SpanStart >= declaration.Span.End).OrderBy(r => r.SpanStart).ToList();
 			BlockSyntax block = TargetBlock(declaration, list, intoNestedBlocks);
 			StatementSyntax target = TargetStatement(block, list[0]);
 			var moved = declaration.WithoutTrivia().WithAdditionalAnnotations(Microsoft.CodeAnalysis.Formatting.Formatter.Annotation);

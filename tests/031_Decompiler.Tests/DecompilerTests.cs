@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection.Metadata;
+using DevExpress.CodeRush.Decompiler.Options;
+using DevExpress.CodeRush.Decompiler.Syntax;
+using DevExpress.CodeRush.Decompiler.Syntax.CSharp;
+using DevExpress.CodeRush.Metadata;
+using DevExpress.CodeRush.Metadata.Resolving;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp;
+using Xunit;
+
+namespace DevExpress.CodeRush.Decompiler.Tests {
+	/// <summary>
+	/// The decompiler program's job below its window: a method of an assembly is read and written
+	/// as C#, as its view builder does (the method's syntax in a compilation unit, added to the
+	/// builder's compilation, the builder's tree read back).
+	/// </summary>
+	public class DecompilerTests : IDisposable {
+		const string Source = @"
+namespace Sample {
+	public static class Numbers {
+		public static int SumOfEven(int[] values) {
+			int sum = 0;
+			for (int i = 0; i < values.Length; i++) {
+				if (values[i] % 2 == 0)
+					sum += values[i];
+			}
+			return sum;
+		}
+		public static string Sign(int value) {
+			if (value > 0)
+				return ""plus"";
+			else if (value < 0)
+				return ""minus"";
+			return ""zero"";
+		}
+		public static int CountDown(int start) {
+			int steps = 0;
+			while (start > 0) {
+				start = start / 2;
+				steps++;
+			}
+			return steps;
+		}
+	}
+}";
+		readonly string directory;
+		readonly string path;
+
+		public DecompilerTests() {
+			directory = Path.Combine(Path.GetTempPath(), "DecompilerTests" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(directory);
+			path = Path.Combine(directory, "Sample.dll");
+			CSharpCompilation compilation = CSharpCompilation.Create("Sample", new[] { CSharpSyntaxTree.ParseText(Source) },
+				new[] { MetadataReference.CreateFromFile(typeof(object).Assembly.Location) },
+				new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary, optimizationLevel: OptimizationLevel.Release));
+			var result = compilation.Emit(path);
+			Assert.True(result.Success, string.Join(Environment.NewLine, result.Diagnostics));
+		}
+		public void Dispose() {
+			try {
+				Directory.Delete(directory, true);
+			} catch (IOException) {
+			}
+		}
+
+		string Decompile(string methodName) {
+			using (IAssemblyItem assembly = AssemblyItem.FromStream(new AssemblyResolver { UseMemoryStreams = true }, path)) {
+				MetadataReader reader = assembly.Reader;
+				MethodDefinitionHandle handle = reader.MethodDefinitions.Single(h => reader.GetString(reader.GetMethodDefinition(h).Name) == methodName);
+				// The view options the program starts with (DecompilerOptions' defaults), as its view builder copies them.
+				var builder = new CSharpSyntaxBuilder(assembly, new Context()) {
+					ErrorMessaging = ErrorMessaging.ExceptionCallStack,
+					ShowMembersWithBodyForType = true,
+					HideCompilerGeneratedCode = true
+				};
+				SyntaxNode node = builder.CompilationUnit(builder.BuildMethodDef(reader.GetMethodDefinition(handle), handle));
+				builder.AddSyntaxTree(node.SyntaxTree);
+				builder.EndBuild();
+				return builder.GetTree(0).ToString();
+			}
+		}
+
+		[Fact]
+		public void AMethodWithALoopAndABranchIsWrittenAsCSharp() {
+			string code = Decompile("SumOfEven");
+			Assert.Contains("public static int SumOfEven(int[] values)", code);
+			Assert.Matches(@"(for|while)\s*\(", code);
+			Assert.Contains("if (", code);
+			Assert.Contains("% 2", code);
+			Assert.Contains("return ", code);
+		}
+
+		[Fact]
+		public void LoopsAndReturningBranchesAreRebuiltFromTheirJumps() {
+			string loop = Decompile("CountDown");
+			Assert.Matches(@"while \(start > 0\)\s*\{\s*start /= 2;\s*\w+\+\+;\s*\}", loop);
+			Assert.DoesNotContain("goto", loop);
+			string branches = Decompile("Sign");
+			Assert.Contains("return \"plus\";", branches);
+			Assert.Contains("return \"minus\";", branches);
+			Assert.Contains("return \"zero\";", branches);
+			Assert.True(branches.IndexOf("> 0") < branches.IndexOf("\"plus\"") && branches.IndexOf("< 0") < branches.IndexOf("\"minus\"")
+				&& branches.IndexOf("\"minus\"") < branches.IndexOf("\"zero\""), branches);
+			Assert.DoesNotContain("goto", branches);
+		}
+	}
+}
