@@ -5,3 +5,5 @@ namespace DevExpress.CodeRush.Metadata.Blob { }
 namespace DevExpress.CodeAnalysis.CSharp.Symbols { }
 namespace DevExpress.CodeRush.Core { }
 namespace DevExpress.CodeRush.Wpf.ViewModel { }
+namespace DevExpress.CodeRush.Helpers { }
+namespace DevExpress.CodeRush.Decompiler.VisualBasic { }

@@ -5,6 +5,7 @@ using System.Reflection.Metadata;
 using DevExpress.CodeRush.Decompiler.Options;
 using DevExpress.CodeRush.Decompiler.Syntax;
 using DevExpress.CodeRush.Decompiler.Syntax.CSharp;
+using DevExpress.CodeRush.Decompiler.Syntax.VisualBasic;
 using DevExpress.CodeRush.Metadata;
 using DevExpress.CodeRush.Metadata.Resolving;
 using Microsoft.CodeAnalysis;
@@ -66,16 +67,15 @@ namespace Sample {
 			}
 		}
 
-		string Decompile(string methodName) {
+		string Decompile(string methodName, bool visualBasic = false) {
 			using (IAssemblyItem assembly = AssemblyItem.FromStream(new AssemblyResolver { UseMemoryStreams = true }, path)) {
 				MetadataReader reader = assembly.Reader;
 				MethodDefinitionHandle handle = reader.MethodDefinitions.Single(h => reader.GetString(reader.GetMethodDefinition(h).Name) == methodName);
 				// The view options the program starts with (DecompilerOptions' defaults), as its view builder copies them.
-				var builder = new CSharpSyntaxBuilder(assembly, new Context()) {
-					ErrorMessaging = ErrorMessaging.ExceptionCallStack,
-					ShowMembersWithBodyForType = true,
-					HideCompilerGeneratedCode = true
-				};
+				SyntaxBuilder builder = visualBasic ? (SyntaxBuilder)new VisualBasicSyntaxBuilder(assembly, new Context()) : new CSharpSyntaxBuilder(assembly, new Context());
+				builder.ErrorMessaging = ErrorMessaging.ExceptionCallStack;
+				builder.ShowMembersWithBodyForType = true;
+				builder.HideCompilerGeneratedCode = true;
 				SyntaxNode node = builder.CompilationUnit(builder.BuildMethodDef(reader.GetMethodDefinition(handle), handle));
 				builder.AddSyntaxTree(node.SyntaxTree);
 				builder.EndBuild();
@@ -105,6 +105,15 @@ namespace Sample {
 			Assert.True(branches.IndexOf("> 0") < branches.IndexOf("\"plus\"") && branches.IndexOf("< 0") < branches.IndexOf("\"minus\"")
 				&& branches.IndexOf("\"minus\"") < branches.IndexOf("\"zero\""), branches);
 			Assert.DoesNotContain("goto", branches);
+		}
+
+		[Fact]
+		public void TheVisualBasicViewWritesTheSameMethodInVisualBasic() {
+			string code = Decompile("CountDown", true);
+			Assert.Contains("Public Shared Function CountDown(start As Integer) As Integer", code);
+			Assert.Matches(@"While start > 0[\s\S]*End While", code);
+			Assert.Contains("Return ", code);
+			Assert.DoesNotContain("GoTo", code);
 		}
 	}
 }

@@ -555,7 +555,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
 		/// With one use the temp is replaced by its value; with several, the first use becomes the
 		/// assignment and later uses keep the name. Null means nothing was inlined.
 		/// </summary>
-		protected SyntaxNode InlineTempVariable(SyntaxNode node, SyntaxNode identifier, SyntaxNode value, SyntaxNode assignmentExpression) {
+		protected SyntaxNode InlineTempVariable(SyntaxNode node, SyntaxNode identifier, SyntaxNode value, SyntaxNode assignmentExpression = null) {
 			string name = ExpressionBuilder.GetIdentifierName(identifier);
 			IEnumerable<SyntaxNode> identifiers = node.DescendantNodesAndSelf().Where(descendant => ExpressionBuilder.IsIdentifierName(descendant, name));
 			if (identifiers == null)

@@ -5,6 +5,7 @@ using System.Reflection.Metadata;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.VisualBasic;
 using Microsoft.CodeAnalysis.VisualBasic.Syntax;
+using Microsoft.CodeAnalysis.Classification;
 
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.VisualBasic;

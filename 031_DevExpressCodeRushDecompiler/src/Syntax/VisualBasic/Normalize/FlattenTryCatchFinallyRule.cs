@@ -1,6 +1,7 @@
 using DevExpress.CodeAnalysis.VisualBasic;
 using DevExpress.CodeRush.Core;
 using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.VisualBasic;
 using Microsoft.CodeAnalysis.VisualBasic.Syntax;
 using System.Linq;
 

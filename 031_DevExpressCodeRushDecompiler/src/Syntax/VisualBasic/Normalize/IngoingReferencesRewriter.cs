@@ -1,6 +1,7 @@
 using DevExpress.CodeRush.Helpers;
 using Microsoft.CodeAnalysis;
 using DevExpress.CodeAnalysis.VisualBasic;
+using Microsoft.CodeAnalysis.VisualBasic;
 using Microsoft.CodeAnalysis.VisualBasic.Syntax;
 using System;
 using System.Linq;

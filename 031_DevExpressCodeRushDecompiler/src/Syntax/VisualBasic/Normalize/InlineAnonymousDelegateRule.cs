@@ -50,7 +50,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
             return true;
         }
         ExpressionSyntax GenerateLambdaExpression(IEnumerable<SyntaxNode> body, ParameterListSyntax paramList, bool isFunction) {
-            SyntaxList<SyntaxNode> bodySyntaxNodes = body.ToSyntaxList();
+            SyntaxList<StatementSyntax> bodySyntaxNodes = body.ToSyntaxList<StatementSyntax>();
             // One node becomes a single-line lambda; zero or several nodes need a multi-line form
             // with an End Sub or End Function.
             if(bodySyntaxNodes.Count() == 1) {
