@@ -9,8 +9,10 @@ namespace DevExpress.CodeAnalysis.CSharp.Simplification.Rules {
 		/// <summary>The rule applied to the expression's subexpressions first (innermost first), then to the expression.</summary>
 		public ExpressionSyntax ApplyRecursively(ExpressionSyntax expression) {
 			var rewritten = (ExpressionSyntax)new Rewriter(this).Visit(expression);
-			return rewritten;
+			return ApplyToRoot(expression, rewritten);
 		}
+		/// <summary>The rule's last step on the whole expression, which knows where the original stands (a rewritten node has no parent).</summary>
+		protected virtual ExpressionSyntax ApplyToRoot(ExpressionSyntax original, ExpressionSyntax rewritten) => rewritten;
 		class Rewriter : Microsoft.CodeAnalysis.CSharp.CSharpSyntaxRewriter {
 			readonly SimplificationRule rule;
 			public Rewriter(SimplificationRule rule) {
