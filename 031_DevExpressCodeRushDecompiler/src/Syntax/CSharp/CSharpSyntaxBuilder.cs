@@ -9,6 +9,7 @@ using DevExpress.Xpf.CodeView.Categorized;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
+using Microsoft.CodeAnalysis.Classification;
 
 namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp {
 	public class CSharpSyntaxBuilder : SyntaxBuilder {
@@ -78,6 +79,29 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp {
 			yield return new IfToConditionalExpressionRule();
 			yield return new InlineTempVariableRule();
 			yield return new RenameLocalVariableRule(PdbHelper.GetLocalVariablesNamesMap(handle));
+		}
+
+		/// <summary>
+		/// The name token of a declaration: a field's first variable's; other declaration kinds throw.
+		/// </summary>
+		public override SyntaxToken ExtractIdentifier(SyntaxNode declaration) {
+			if (declaration is BaseTypeDeclarationSyntax)
+				return ((BaseTypeDeclarationSyntax)declaration).Identifier;
+			if (declaration is DelegateDeclarationSyntax)
+				return ((DelegateDeclarationSyntax)declaration).Identifier;
+			if (declaration is BaseFieldDeclarationSyntax)
+				return ((BaseFieldDeclarationSyntax)declaration).Declaration.Variables.First().Identifier;
+			if (declaration is EnumMemberDeclarationSyntax)
+				return ((EnumMemberDeclarationSyntax)declaration).Identifier;
+			if (declaration is MethodDeclarationSyntax)
+				return ((MethodDeclarationSyntax)declaration).Identifier;
+			if (declaration is ConstructorDeclarationSyntax)
+				return ((ConstructorDeclarationSyntax)declaration).Identifier;
+			if (declaration is PropertyDeclarationSyntax)
+				return ((PropertyDeclarationSyntax)declaration).Identifier;
+			if (declaration is EventDeclarationSyntax)
+				return ((EventDeclarationSyntax)declaration).Identifier;
+			throw new System.Exception();
 		}
 
 		protected override SyntaxNode AddStatements(SyntaxNode method, IEnumerable<SyntaxNode> statements) {
