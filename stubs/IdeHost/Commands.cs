@@ -4,6 +4,7 @@
 // a command.
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using EnvDTE;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -39,7 +40,9 @@ namespace IdeHost
 	{
 		const int E_FAIL = unchecked((int)0x80004005);
 		readonly List<NamedCommand> _Commands = new List<NamedCommand>();
-		uint _LastId = 0x100;
+		// Named commands get ids above those that packages' command tables (.vsct) define in their
+		// groups, so that the two never meet.
+		uint _LastId = 0x100000;
 
 		public NamedCommand Find(string name)
 		{
@@ -135,10 +138,11 @@ namespace IdeHost
 
 		/// <summary>
 		/// Runs a command by its name (or its name under the CodeRush prefix) as the IDE does when
-		/// the user picks it: the priority command targets are asked, in the order they registered,
-		/// until one handles it. Tells whether one did.
+		/// the user picks it, or types it with its arguments: the priority command targets are
+		/// asked, in the order they registered, until one handles it. The arguments go to them as
+		/// the command's input value (a string). Tells whether one did.
 		/// </summary>
-		public bool RunCommand(string name)
+		public bool RunCommand(string name, string arguments = null)
 		{
 			NamedCommand command = _Dte.CommandTable.Find(name) ?? _Dte.CommandTable.Find("CodeRush." + name);
 			if (command == null)
@@ -148,24 +152,39 @@ namespace IdeHost
 			}
 			Guid group = command.Group;
 			// Handlers of the IDE's command events hear of it first, and may cancel it.
-			object[] before = { command.get_Guid(), (int)command.Id, null, null, false };
+			object[] before = { command.get_Guid(), (int)command.Id, arguments, null, false };
 			_Dte.EventsObject.Raise("Command", "BeforeExecute", before);
 			if ((bool)before[4])
 			{
 				_Out.WriteLine("{0} was cancelled.", command.Name);
 				return false;
 			}
-			foreach (IOleCommandTarget target in new List<IOleCommandTarget>(_CommandTargets.Targets.Values))
+			// The input value is a VARIANT (16 bytes; 24 on 64-bit platforms), as the IDE hands it.
+			IntPtr input = IntPtr.Zero;
+			if (arguments != null)
 			{
-				int hr = target.Exec(ref group, command.Id, 0, IntPtr.Zero, IntPtr.Zero);
-				_Thread.RunPosted();
-				if (hr != OLECMDERR_E_NOTSUPPORTED && hr != (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP)
+				input = Marshal.AllocCoTaskMem(24);
+				Marshal.GetNativeVariantForObject(arguments, input);
+			}
+			try
+			{
+				foreach (IOleCommandTarget target in new List<IOleCommandTarget>(_CommandTargets.Targets.Values))
 				{
-					_Dte.EventsObject.Raise("Command", "AfterExecute", command.get_Guid(), (int)command.Id, null, null);
+					int hr = target.Exec(ref group, command.Id, 0, input, IntPtr.Zero);
 					_Thread.RunPosted();
-					_Out.WriteLine("Ran {0}.", command.Name);
-					return hr >= 0;
+					if (hr != OLECMDERR_E_NOTSUPPORTED && hr != (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP)
+					{
+						_Dte.EventsObject.Raise("Command", "AfterExecute", command.get_Guid(), (int)command.Id, arguments, null);
+						_Thread.RunPosted();
+						_Out.WriteLine("Ran {0}.", command.Name);
+						return hr >= 0;
+					}
 				}
+			}
+			finally
+			{
+				if (input != IntPtr.Zero)
+					Marshal.FreeCoTaskMem(input);
 			}
 			_Out.WriteLine("No command target handled {0}.", command.Name);
 			return false;

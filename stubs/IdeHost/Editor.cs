@@ -109,6 +109,58 @@ namespace IdeHost
 			return 0;
 		}
 
+		readonly List<LineMarker> _Markers = new List<LineMarker>();
+
+		/// <summary>A marker over the span (IVsTextLineMarker) that follows the text's changes.</summary>
+		public int CreateLineMarker(int iMarkerType, int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, IVsTextMarkerClient pClient, IVsTextLineMarker[] ppMarker)
+		{
+			if (!Valid(iStartLine, iStartIndex) || !Valid(iEndLine, iEndIndex))
+				return E_INVALIDARG;
+			LineMarker marker = new LineMarker(_Markers, iMarkerType, pClient);
+			marker.ResetSpan(iStartLine, iStartIndex, iEndLine, iEndIndex);
+			_Markers.Add(marker);
+			if (ppMarker != null && ppMarker.Length > 0)
+				ppMarker[0] = ComStandIn.Create<IVsTextLineMarker>(marker);
+			return 0;
+		}
+
+		/// <summary>The text from a position on (IVsTextStream), copied with a closing null to the caller's memory.</summary>
+		public int GetStream(int iPos, int iLength, IntPtr pszText)
+		{
+			string text = Text;
+			if (iPos < 0 || iLength < 0 || iPos + iLength > text.Length)
+				return E_INVALIDARG;
+			Marshal.Copy((text.Substring(iPos, iLength) + "\0").ToCharArray(), 0, pszText, iLength + 1);
+			return 0;
+		}
+
+		/// <summary>Replaces the text from a position on (IVsTextStream), as the lines are replaced.</summary>
+		public int ReplaceStream(int iPos, int iOldLen, IntPtr pszText, int iNewLen)
+		{
+			int startLine, startIndex, endLine, endIndex;
+			if (GetLineIndexOfPosition(iPos, out startLine, out startIndex) != 0 || GetLineIndexOfPosition(iPos + iOldLen, out endLine, out endIndex) != 0)
+				return E_INVALIDARG;
+			return ReplaceLines(startLine, startIndex, endLine, endIndex, pszText, iNewLen, null);
+		}
+
+		/// <summary>A line's text, in memory the caller gives back with ReleaseLineData, and its line break.</summary>
+		public int GetLineData(int iLine, LINEDATA[] pLineData, MARKERDATA[] pMarkerData)
+		{
+			if (iLine < 0 || iLine >= _Lines.Count)
+				return E_INVALIDARG;
+			pLineData[0].pszText = Marshal.StringToCoTaskMemUni(_Lines[iLine]);
+			pLineData[0].iLength = _Lines[iLine].Length;
+			pLineData[0].iEolType = iLine == _Lines.Count - 1 ? EOLTYPE.eolNONE : _NewLine == "\n" ? EOLTYPE.eolLF : EOLTYPE.eolCRLF;
+			return 0;
+		}
+
+		public int ReleaseLineData(LINEDATA[] pLineData)
+		{
+			Marshal.FreeCoTaskMem(pLineData[0].pszText);
+			pLineData[0].pszText = IntPtr.Zero;
+			return 0;
+		}
+
 		/// <summary>
 		/// Replaces the span with the text; tells the span the new text takes, and the sinks of
 		/// IVsTextLinesEvents which lines changed.
@@ -120,9 +172,21 @@ namespace IdeHost
 			string inserted = pszText == IntPtr.Zero ? string.Empty : Marshal.PtrToStringUni(pszText, iNewLen);
 			string text = Text;
 			int start = Position(iStartLine, iStartIndex);
-			string newText = text.Substring(0, start) + inserted + text.Substring(Position(iEndLine, iEndIndex));
+			int oldEnd = Position(iEndLine, iEndIndex);
+			string newText = text.Substring(0, start) + inserted + text.Substring(oldEnd);
+			List<int[]> spans = new List<int[]>();
+			foreach (LineMarker marker in _Markers)
+				spans.Add(new[] { marker.Track(Position(marker.Span.iStartLine, marker.Span.iStartIndex), start, oldEnd, inserted.Length, true),
+					marker.Track(Position(marker.Span.iEndLine, marker.Span.iEndIndex), start, oldEnd, inserted.Length, false) });
 			_Lines.Clear();
 			_Lines.AddRange(newText.Replace("\r\n", "\n").Split('\n'));
+			for (int i = 0; i < spans.Count; i++)
+			{
+				int startLine, startIndex, endLine, endIndex;
+				GetLineIndexOfPosition(spans[i][0], out startLine, out startIndex);
+				GetLineIndexOfPosition(spans[i][1], out endLine, out endIndex);
+				_Markers[i].ResetSpan(startLine, startIndex, endLine, endIndex);
+			}
 			int newEndLine, newEndIndex;
 			GetLineIndexOfPosition(start + inserted.Length, out newEndLine, out newEndIndex);
 			if (pChangedSpan != null && pChangedSpan.Length > 0)
@@ -244,6 +308,62 @@ namespace IdeHost
 		}
 	}
 
+	/// <summary>A marker over a span of a document's text (IVsTextLineMarker), moved as the text changes.</summary>
+	public class LineMarker
+	{
+		const uint MB_LEFTEDGE_LEFTTRACK = 1, MB_RIGHTEDGE_RIGHTTRACK = 2;
+		readonly List<LineMarker> _Markers;
+		readonly int _Type;
+		IVsTextMarkerClient _Client;
+		uint _Behavior;
+		public TextSpan Span;
+
+		public LineMarker(List<LineMarker> markers, int type, IVsTextMarkerClient client)
+		{
+			_Markers = markers;
+			_Type = type;
+			_Client = client;
+		}
+
+		/// <summary>
+		/// Where a position of an edge goes when the text from start to oldEnd is replaced by text
+		/// of the length: after the change it moves by the difference; inside the replaced text it
+		/// goes to the change's start; at an insertion it stays before the new text when the edge
+		/// tracks left (a start edge with MB_LEFTEDGE_LEFTTRACK, an end edge without MB_RIGHTEDGE_RIGHTTRACK).
+		/// </summary>
+		public int Track(int position, int start, int oldEnd, int length, bool startEdge)
+		{
+			if (position < start)
+				return position;
+			if (position > oldEnd || (position == oldEnd && oldEnd > start))
+				return position + length - (oldEnd - start);
+			if (position > start)
+				return start;
+			bool tracksLeft = startEdge ? (_Behavior & MB_LEFTEDGE_LEFTTRACK) != 0 : (_Behavior & MB_RIGHTEDGE_RIGHTTRACK) == 0;
+			return tracksLeft || oldEnd > start ? start : start + length;
+		}
+
+		public int GetCurrentSpan(TextSpan[] pSpan) { pSpan[0] = Span; return 0; }
+
+		public int ResetSpan(int iStartLine, int iStartIndex, int iEndLine, int iEndIndex)
+		{
+			Span = new TextSpan { iStartLine = iStartLine, iStartIndex = iStartIndex, iEndLine = iEndLine, iEndIndex = iEndIndex };
+			return 0;
+		}
+
+		public int GetType(out int piMarkerType) { piMarkerType = _Type; return 0; }
+		public int SetBehavior(uint dwBehavior) { _Behavior = dwBehavior; return 0; }
+		public int GetBehavior(out uint pdwBehavior) { pdwBehavior = _Behavior; return 0; }
+		public int UnadviseClient() { _Client = null; return 0; }
+
+		/// <summary>The marker leaves the text: it no longer follows its changes.</summary>
+		public int Invalidate()
+		{
+			_Markers.Remove(this);
+			return 0;
+		}
+	}
+
 	/// <summary>A view of a document (IVsTextView): its caret and selection over the text.</summary>
 	public class TextViewStandIn
 	{
@@ -277,6 +397,54 @@ namespace IdeHost
 			_AnchorColumn = iAnchorCol;
 			_CaretLine = iEndLine;
 			_CaretColumn = iEndCol;
+			return 0;
+		}
+
+		/// <summary>The buffer position of a line and column; a column past the line's end is that many virtual spaces after it.</summary>
+		public int GetNearestPosition(int iLine, int iCol, out int piPos, out int piVirtualSpaces)
+		{
+			int length;
+			_Lines.GetLengthOfLine(iLine, out length);
+			_Lines.GetPositionOfLineIndex(iLine, Math.Min(iCol, length), out piPos);
+			piVirtualSpaces = Math.Max(0, iCol - length);
+			return 0;
+		}
+
+		/// <summary>Empties the selection at the caret, or at the anchor when asked.</summary>
+		public int ClearSelection(int fMoveToAnchor)
+		{
+			if (fMoveToAnchor != 0)
+				return SetCaretPos(_AnchorLine, _AnchorColumn);
+			return SetCaretPos(_CaretLine, _CaretColumn);
+		}
+
+		public int GetLineAndColumn(int iPos, out int piLine, out int piIndex) { return _Lines.GetLineIndexOfPosition(iPos, out piLine, out piIndex); }
+
+		public int GetSelectedText(out string pbstrText)
+		{
+			bool anchorFirst = _AnchorLine < _CaretLine || (_AnchorLine == _CaretLine && _AnchorColumn <= _CaretColumn);
+			return anchorFirst ? _Lines.GetLineText(_AnchorLine, _AnchorColumn, _CaretLine, _CaretColumn, out pbstrText)
+				: _Lines.GetLineText(_CaretLine, _CaretColumn, _AnchorLine, _AnchorColumn, out pbstrText);
+		}
+
+		/// <summary>Selections are streams: the stand-in has no box selection.</summary>
+		public TextSelMode GetSelectionMode() { return TextSelMode.SM_STREAM; }
+
+		/// <summary>The view has no window and shows the whole text: its vertical bar (1) spans the lines, its horizontal one the longest line.</summary>
+		public int GetScrollInfo(int iBar, out int piMinUnit, out int piMaxUnit, out int piVisibleUnits, out int piFirstVisibleUnit)
+		{
+			int count;
+			_Lines.GetLineCount(out count);
+			int longest = 0;
+			for (int line = 0; line < count; line++)
+			{
+				int length;
+				_Lines.GetLengthOfLine(line, out length);
+				longest = Math.Max(longest, length);
+			}
+			piMinUnit = piFirstVisibleUnit = 0;
+			piVisibleUnits = iBar == 1 ? count : longest;
+			piMaxUnit = Math.Max(0, piVisibleUnits - 1);
 			return 0;
 		}
 
@@ -415,6 +583,22 @@ namespace IdeHost
 			else
 				ActiveViews.TryGetValue(pBuffer, out ppView);
 			return ppView == null ? HResult.E_INVALIDARG : 0;
+		}
+
+		/// <summary>
+		/// The user's editor settings for a language (IVsTextManager2): the stand-in has no options
+		/// dialog, so they are the IDE's defaults (tabs of 4, indents of 4 spaces, smart indenting).
+		/// </summary>
+		public int GetUserPreferences2(VIEWPREFERENCES2[] pViewPrefs, FRAMEPREFERENCES2[] pFramePrefs, LANGPREFERENCES2[] pLangPrefs, FONTCOLORPREFERENCES2[] pColorPrefs)
+		{
+			if (pLangPrefs != null && pLangPrefs.Length > 0)
+			{
+				pLangPrefs[0].uTabSize = 4;
+				pLangPrefs[0].uIndentSize = 4;
+				pLangPrefs[0].fInsertTabs = 0;
+				pLangPrefs[0].IndentStyle = vsIndentStyle.vsIndentStyleSmart;
+			}
+			return 0;
 		}
 
 		/// <summary>The views of a buffer (one each here).</summary>

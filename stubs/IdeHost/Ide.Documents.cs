@@ -33,7 +33,7 @@ namespace IdeHost
 		public void OpenDocument(string path, int line, int column)
 		{
 			TextLines text = new TextLines(File.ReadAllText(path));
-			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer));
+			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(IVsTextStream), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer));
 			RunningDocumentTable.Entry entry = _RunningDocuments.Register(path, text.Proxy);
 			TextViewStandIn view = new TextViewStandIn(text);
 			view.SetCaretPos(line - 1, column - 1);

@@ -3,7 +3,8 @@
 // the package posts (the loader's start), then reports the loaded plug-ins and opens the file
 // named on the command line with the core's parser for its language (or the solution, with its
 // projects). A command named after it runs as when the user picks it in the file, opened in a view
-// with the caret at the line and column given; the file's text is printed after it.
+// with the caret at the line and column given, with its arguments if any; the file's text is
+// printed after it.
 using System;
 using System.IO;
 
@@ -13,9 +14,9 @@ namespace IdeHost
 	{
 		static int Main(string[] args)
 		{
-			if (args.Length < 1 || args.Length > 3)
+			if (args.Length < 1 || args.Length > 4)
 			{
-				Console.Error.WriteLine("usage: IdeHost.exe <file or .sln to open> [<command> [<line>:<column>]]");
+				Console.Error.WriteLine("usage: IdeHost.exe <file or .sln to open> [<command> [<line>:<column> [<arguments>]]]");
 				return 2;
 			}
 			Ide ide = new Ide(Console.Out);
@@ -39,7 +40,7 @@ namespace IdeHost
 					}
 					if (!solution)
 						ide.OpenDocument(path, line, column);
-					ide.RunCommand(args[1]);
+					ide.RunCommand(args[1], args.Length > 3 ? args[3] : null);
 					if (!solution)
 					{
 						Console.WriteLine("Text of {0}:", path);

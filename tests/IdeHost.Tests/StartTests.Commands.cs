@@ -22,6 +22,20 @@ namespace IdeHost.Tests
 		}
 
 		[Fact]
+		public void RunsARefactoringByNameAtTheCaret_AndChangesTheFile()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Temp.cs");
+			File.WriteAllText(file, "class C\n{\n  int F(int a)\n  {\n    int x = a + 2;\n    return x * 3;\n  }\n}");
+
+			// 132's command takes the refactoring's name as its argument; 162's Inline Temp runs at the local's declaration.
+			string output = Run(file, "SmartTagExecute", "5:9", "Inline Temp");
+
+			Assert.Contains("Ran CodeRush.SmartTagExecute.", output);
+			Assert.Contains("Text of " + file + ":\nclass C\n{\n  int F(int a)\n  {\n    return (a + 2) * 3;\n  }\n}", output.Replace("\r\n", "\n"));
+		}
+
+		[Fact]
 		public void AnUnknownCommand_IsReportedAndLeavesTheFile()
 		{
 			Directory.CreateDirectory(_Home);

@@ -355,10 +355,14 @@ namespace DevExpress.CodeRush.Core {
         promptOption = ActionPromptOption.DoNotPrompt;
       else if (commandExecOption == OLECMDEXECOPT.OLECMDEXECOPT_PROMPTUSER)
         promptOption = ActionPromptOption.PromptUser;
-      // Parameter values are cleared before every entry point that takes no parameter strings.
-      // This stops values assigned by an earlier string-parameter call from leaking into this
-      // execution.
-      Parameters.ClearValues();
+      // The IDE hands the arguments given after the command's name in varIn, as one string of
+      // comma-separated values: they are the parameters' values. Without them the values are
+      // cleared, so that values assigned by an earlier call don't leak into this execution.
+      string arguments = varIn as string;
+      if (string.IsNullOrEmpty(arguments))
+        Parameters.ClearValues();
+      else
+        Parameters.AssignValues(arguments);
       DoExecute(promptOption, ref varIn, ref varOut, ref handled);
     }
 

@@ -96,20 +96,25 @@ namespace DevExpress.CodeRush.Core
 
         #region Providers
         /// <summary>
-        /// The providers registered under this service's extension category.
+        /// The content providers of every kind: each kind (refactorings, code providers, navigation,
+        /// contracts, plain content providers) registers under its own extension category.
         /// </summary>
         public virtual IEnumerable<ContentProvider> Providers
         {
             get
             {
-                PlugInExtension[] plugInExtensions = CodeRush.PlugInExtensions[Name];
-                if (plugInExtensions == null)
-                    yield break;
-                foreach (PlugInExtension extension in plugInExtensions)
+                string[] categories = { Name, RefactoringServices.ExtensionName, CodeModServices.ExtensionName, NavigationServices.ExtensionName, ContractServices.ExtensionName };
+                foreach (string category in categories)
                 {
-                    ContentProvider provider = extension as ContentProvider;
-                    if (provider != null)
-                        yield return provider;
+                    PlugInExtension[] plugInExtensions = CodeRush.PlugInExtensions[category];
+                    if (plugInExtensions == null)
+                        continue;
+                    foreach (PlugInExtension extension in plugInExtensions)
+                    {
+                        ContentProvider provider = extension as ContentProvider;
+                        if (provider != null)
+                            yield return provider;
+                    }
                 }
             }
         }
