@@ -17,6 +17,8 @@ namespace DevExpress.CodeAnalysis {
 			Register<SyntaxNodeFacts>(LanguageNames.CSharp, new CSharpSyntaxNodeFacts());
 			Register<SyntaxNodeFacts>(LanguageNames.VisualBasic, new VisualBasicSyntaxNodeFacts());
 			Register<LanguageSyntax.LanguageSyntaxService>(LanguageNames.CSharp, new CSharp.LanguageSyntax.CSharpLanguageSyntaxService());
+			Register(LanguageNames.CSharp, new ReferenceLocationClassifier());
+			Register(LanguageNames.VisualBasic, new ReferenceLocationClassifier());
 		}
 
 		public static void Register<T>(string language, T feature) where T : class {

@@ -8,7 +8,6 @@ using DevExpress.CodeAnalysis.Navigation;
 using DevExpress.CodeAnalysis.Workspaces;
 using DevExpress.CodeAnalysis.Xaml;
 using DevExpress.CodeAnalysis.Xaml.Markup;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.References.UI;
 using DevExpress.CodeRush.Foundation.References;
 using DevExpress.CodeRush.Foundation.References.Extensions;
@@ -43,7 +42,7 @@ namespace DevExpress.CodeRush.References
         [Import] public ISolutionServices Solutions { get; set; }
         [Import] public Platform.Options.IOptionsStorageService OptionsStorage { get; set; }
         [Import] public Wpf.IFontAndColorServices FontAndColorServices { get; set; }
-        [Import] public Workspaces.Formatting.IFormattingOptionsService FormattingOptionsService { get; set; }
+        [Import] public CodeAnalysis.Workspaces.Formatting.IFormattingOptionsService FormattingOptionsService { get; set; }
         [Import] public VisualStudio.ToolWindows.IPackageToolWindowService ToolWindows { get; set; }
         [Import] public IDecompileServices Decompiler { get; set; }
         [Import] public Foundation.Actions.IActionServices ActionServices { get; set; }
@@ -284,11 +283,11 @@ namespace DevExpress.CodeRush.References
             return null;
         }
 
-        void ehTextDocumentRegistered(object sender, TextDocumentEventArgs e)
+        void ehTextDocumentRegistered(object sender, TextEditor.Events.TextDocumentEventArgs e)
         {
             e.TextDocument.TextBuffer.Changed += ehTextBufferChanged;
         }
-        void ehTextDocumentUnregistered(object sender, TextDocumentEventArgs e)
+        void ehTextDocumentUnregistered(object sender, TextEditor.Events.TextDocumentEventArgs e)
         {
             e.TextDocument.TextBuffer.Changed -= ehTextBufferChanged;
         }

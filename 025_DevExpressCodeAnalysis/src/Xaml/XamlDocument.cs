@@ -1,5 +1,6 @@
 using System.Xml;
 using System.Xml.Linq;
+using DevExpress.CodeAnalysis.Xaml.Markup;
 
 namespace DevExpress.CodeAnalysis.Xaml {
 	/// <summary>
@@ -24,5 +25,11 @@ namespace DevExpress.CodeAnalysis.Xaml {
 		public string Text { get; }
 		public XDocument Document { get; }
 		public XmlException ParseError { get; }
+
+		MarkupElement objectModel;
+		/// <summary>The document's elements as a tree with their spans in the text: its root element, null when it isn't XML.</summary>
+		public MarkupElement ObjectModel => objectModel ?? (objectModel = MarkupElement.Create(Text, Document));
+		/// <summary>The root of the document's tree (its root element).</summary>
+		public MarkupElement GetSyntaxRoot() => ObjectModel;
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.CodeAnalysis;
 
 namespace DevExpress.CodeAnalysis.Xaml {
@@ -29,6 +30,13 @@ namespace DevExpress.CodeAnalysis.Xaml {
 			lock (documents)
 				documents[filePath] = result;
 			return result;
+		}
+
+		public System.Threading.Tasks.Task<XamlProject> GetXamlProjectAsync(string projectName) {
+			IXamlProjectFilesHelper helper = ProjectFilesHelper;
+			if (helper == null || projectName == null || !helper.GetProjectNames().Contains(projectName, StringComparer.OrdinalIgnoreCase))
+				return System.Threading.Tasks.Task.FromResult<XamlProject>(null);
+			return System.Threading.Tasks.Task.Run(() => new XamlProject(this, projectName, helper.GetXamlFilePaths(projectName)));
 		}
 
 		void Forget(string filePath) {

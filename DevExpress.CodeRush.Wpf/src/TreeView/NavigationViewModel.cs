@@ -1,0 +1,77 @@
+using System;
+using System.Linq;
+using System.Windows.Input;
+using DevExpress.CodeRush.Wpf.TreeView.DataModel;
+
+namespace DevExpress.CodeRush.Wpf.TreeView.Navigation {
+	/// <summary>Splits a row's path into the display names of the rows from the root down.</summary>
+	public interface INavigationPathBuilder {
+		string[] Split(string path);
+	}
+	public class NavigationPathBuilder : INavigationPathBuilder {
+		public virtual string[] Delimiters { get { return new[] { "\\" }; } }
+		public string[] Split(string path) {
+			return (path ?? string.Empty).Split(Delimiters, StringSplitOptions.None);
+		}
+	}
+	/// <summary>An item that knows the path of its row in a tree list.</summary>
+	public interface ISupportNavigation {
+		string NavigationPath(INavigationPathBuilder builder);
+	}
+	public class NavigationCommandArgs {
+		public NavigationCommandArgs(ISupportNavigation target, INavigationViewModel navigationModel, bool activate) {
+			Target = target;
+			NavigationModel = navigationModel;
+			Activate = activate;
+		}
+		public ISupportNavigation Target { get; }
+		public INavigationViewModel NavigationModel { get; }
+		public bool Activate { get; }
+	}
+	/// <summary>Navigates a tree list to a row named by its path: Navigate takes <see cref="NavigationCommandArgs"/>.</summary>
+	public interface INavigationViewModel {
+		ICommand Navigate { get; }
+	}
+	/// <summary>
+	/// Finds the row of a path in the provider's tree, by display name from the roots down, expanding each row on the
+	/// way, and makes it the selected row; a path that leads nowhere selects nothing.
+	/// </summary>
+	public class NavigationViewModel : INavigationViewModel {
+		readonly IScopeProvider<ITreeListRow> provider;
+		ICommand navigate;
+
+		public NavigationViewModel(IScopeProvider<ITreeListRow> provider) {
+			this.provider = provider;
+		}
+		protected virtual INavigationPathBuilder CreateNavigationPathBuilder() {
+			return new NavigationPathBuilder();
+		}
+		public ICommand Navigate => navigate ?? (navigate = new Command(this));
+
+		public ITreeListRow NavigateTo(ISupportNavigation target) {
+			if (target == null || provider == null)
+				return null;
+			INavigationPathBuilder builder = CreateNavigationPathBuilder();
+			ITreeListRow row = null;
+			var rows = provider.RootRows;
+			foreach (string name in builder.Split(target.NavigationPath(builder))) {
+				row = rows?.FirstOrDefault(r => r.DisplayName == name);
+				if (row == null)
+					return null;
+				provider.Expand(row);
+				rows = provider.GetChildren(row);
+			}
+			if (row != null)
+				provider.SelectedRow = row;
+			return row;
+		}
+
+		class Command : ICommand {
+			readonly NavigationViewModel owner;
+			public Command(NavigationViewModel owner) { this.owner = owner; }
+			public event EventHandler CanExecuteChanged { add { } remove { } }
+			public bool CanExecute(object parameter) => parameter is NavigationCommandArgs;
+			public void Execute(object parameter) => owner.NavigateTo((parameter as NavigationCommandArgs)?.Target);
+		}
+	}
+}
