@@ -1,6 +1,5 @@
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.TextEditor;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpressColor = DevExpress.ZenmeRix.Platform.Drawing.Color;
 using DevExpressPoint = DevExpress.ZenmeRix.Platform.Drawing.Point;

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using DevExpress.CodeRush.Core.Testing;
-using DevExpress.ZenmeRix.Parser.VSScripting;
 
 namespace CR_UnitTestRunner {
   /// <summary>

@@ -9,11 +9,7 @@ using DevExpress.ZenmeRix.Controls.XtraEditors;
 
 using DevExpress.CodeRush.Core.Testing;
 using DevExpress.CodeRush.UserControls;
-using DevExpress.CodeRush.StructuralParser.Languages;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.Interop.PackageInterfaces;
-using DevExpress.CodeRush.Interop.UserControlSites;
-using DevExpress.CodeRush.StructuralParser.Shared;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
 using System.IO;

@@ -9,8 +9,6 @@ using DevExpress.CodeRush.Interop;
 using EnvDTE;
 using DevExpress.ZenmeRix.Platform;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Parser.VSScripting;
-using DevExpress.ZenmeRix.Parser.VSCore;
 using DevExpress.CodeRush.Core.Testing;
 
 namespace CR_UnitTestRunner {

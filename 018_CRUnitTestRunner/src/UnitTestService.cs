@@ -2,7 +2,6 @@ using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.ZenmeRix.Parser;
-using DevExpress.Utils;
 using System;
 using System.Collections;
 using System.CodeDom;
@@ -24,13 +23,10 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Common.Processing;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Testing;
-using DevExpress.CodeRush.CodeProvider;
 using DevExpress.CodeRush.Interop;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Platform;
-using DevExpress.ZenmeRix.Settings;
 using DevExpress.ZenmeRix.Utils;
-using DevExpress.XtraEditors;
 using OutputWindowPane = EnvDTE.OutputWindowPane;
 using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 using LogAgent = DevExpress.CodeRush.Diagnostics.Core.Log;
@@ -441,7 +437,7 @@ namespace CR_UnitTestRunner
 		/// Yields the selected projects. A selected project item counts only when its Object is
 		/// itself a Project.
 		/// </summary>
-		private IEnumerable<Project> GetSelectedEnvDTEProject()
+		private IEnumerable<EnvDTE.Project> GetSelectedEnvDTEProject()
 		{
 			IEnumerable<UIHierarchyItem> items = GetSelectedItemInSolutionExplorer();
 			if (items == null)
@@ -450,8 +446,8 @@ namespace CR_UnitTestRunner
 			}
 			foreach (UIHierarchyItem item in items)
 			{
-				Project project = null;
-				project = item.Object as Project;
+				EnvDTE.Project project = null;
+				project = item.Object as EnvDTE.Project;
 				if (project != null)
 				{
 					yield return project;
@@ -460,7 +456,7 @@ namespace CR_UnitTestRunner
 				ProjectItem projectItem = item.Object as ProjectItem;
 				if (projectItem != null)
 				{
-					project = projectItem.Object as Project;
+					project = projectItem.Object as EnvDTE.Project;
 				}
 				if (project != null)
 				{
@@ -471,7 +467,7 @@ namespace CR_UnitTestRunner
 
 		private string GetSelectedProjectName()
 		{
-			Project project = GetSelectedEnvDTEProject().FirstOrDefault();
+			EnvDTE.Project project = GetSelectedEnvDTEProject().FirstOrDefault();
 			if (project == null || string.IsNullOrEmpty(project.FullName))
 			{
 				return string.Empty;
@@ -525,7 +521,7 @@ namespace CR_UnitTestRunner
 		/// </summary>
 		private IEnumerable<IProjectElement> GetSelectedProjects()
 		{
-			foreach (Project selectedProject in GetSelectedEnvDTEProject())
+			foreach (EnvDTE.Project selectedProject in GetSelectedEnvDTEProject())
 			{
 				if (string.IsNullOrEmpty(selectedProject.FullName))
 				{
