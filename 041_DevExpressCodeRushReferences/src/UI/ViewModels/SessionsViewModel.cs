@@ -82,6 +82,9 @@ namespace DevExpress.CodeRush.References.UI.ViewModels {
 			Manager.SearchReferences(source.Token, result => Post(() => {
 				if (source.IsCancellationRequested || !sessions.Contains(session))
 					return;
+				// The search is over: cancelling later leaves its session as it is.
+				if (search == source)
+					search = null;
 				string identifier = result.Identifier.ValueText;
 				if (!string.IsNullOrEmpty(identifier))
 					session.Name = identifier;
