@@ -4,19 +4,12 @@ using System.Windows.Input;
 using DevExpress.CodeRush.Wpf.TreeView.DataModel;
 
 namespace DevExpress.CodeRush.Wpf.TreeView.Navigation {
-	/// <summary>Splits a row's path into the display names of the rows from the root down.</summary>
-	public interface INavigationPathBuilder {
-		string[] Split(string path);
-	}
+	/// <summary>Splits a row's path into the display names of the rows from the root down, at its delimiters.</summary>
 	public class NavigationPathBuilder : INavigationPathBuilder {
 		public virtual string[] Delimiters { get { return new[] { "\\" }; } }
 		public string[] Split(string path) {
 			return (path ?? string.Empty).Split(Delimiters, StringSplitOptions.None);
 		}
-	}
-	/// <summary>An item that knows the path of its row in a tree list.</summary>
-	public interface ISupportNavigation {
-		string NavigationPath(INavigationPathBuilder builder);
 	}
 	public class NavigationCommandArgs {
 		public NavigationCommandArgs(ISupportNavigation target, INavigationViewModel navigationModel, bool activate) {
@@ -52,9 +45,12 @@ namespace DevExpress.CodeRush.Wpf.TreeView.Navigation {
 			if (target == null || provider == null)
 				return null;
 			INavigationPathBuilder builder = CreateNavigationPathBuilder();
+			string path = target.NavigationPath(builder);
+			// A builder of another kind gives a path of one name.
+			string[] names = (builder as NavigationPathBuilder)?.Split(path) ?? new[] { path };
 			ITreeListRow row = null;
 			var rows = provider.RootRows;
-			foreach (string name in builder.Split(target.NavigationPath(builder))) {
+			foreach (string name in names) {
 				row = rows?.FirstOrDefault(r => r.DisplayName == name);
 				if (row == null)
 					return null;

@@ -5,10 +5,6 @@ using System.Linq;
 using DevExpress.CodeRush.Wpf.TreeView.DataModel;
 
 namespace DevExpress.CodeRush.Wpf.TreeView.DataModel {
-	/// <summary>A row of a tree list, as the list shows it.</summary>
-	public interface ITreeListRow {
-		string DisplayName { get; }
-	}
 	/// <summary>
 	/// The rows a tree list shows and navigates: its roots, each row's children, and the row that is active
 	/// (selected); expanding a row shows its children.
