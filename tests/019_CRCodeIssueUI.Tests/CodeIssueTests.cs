@@ -63,6 +63,37 @@ namespace CodeIssueUITests
 			Assert.False(suppressions.IsSuppressed(provider.ProviderName, here));
 		}
 
+		// The code issue providers' plug-in, made as the loader makes it, registers its providers with the core; the
+		// core's provider list hands out the one it asks for, which takes C# (not XAML) and, asked for the issues of a
+		// parsed file, reports the static abstract class at its name through the searcher the plug-in wrapped it with.
+		[Fact]
+		public void LoadedProvidersPlugIn_ReportsAStaticAbstractClass_WhenTheCoreAsksItsProvider() {
+			SourceFile file = (SourceFile)new CSharp30Parser().ParseString("static abstract class Cart { }\nstatic class Order { }\n");
+			file.Name = "/src/Cart.cs";
+			// Made as the loader makes it: the designer's part sets the plug-in up (its EndInit runs InitializePlugIn).
+			using (CodeIssueProviders plugIn = new CodeIssueProviders()) {
+				try {
+					CodeIssueProvider provider = CodeIssueProviderList.Get("Static class cannot be abstract");
+					Assert.True(provider.IsLanguageSupported("CSharp"));
+					Assert.False(provider.IsLanguageSupported("XAML"));
+					ParserServicesManager.Instance.Register(LanguageID.CSharp);
+					List<CodeIssue> issues;
+					try {
+						issues = new List<CodeIssue>(provider.GetCodeIssues(file));
+					}
+					finally {
+						ParserServicesManager.Instance.UnRegister();
+					}
+					CodeIssue issue = Assert.Single(issues);
+					Assert.Equal(new SourceRange(1, 23, 1, 27), issue.Range);
+					Assert.Equal("Static class cannot be abstract", issue.Message);
+				}
+				finally {
+					plugIn.FinalizePlugIn();
+				}
+			}
+		}
+
 		static string FileScope(string name) {
 			ScopeLocation location = new ScopeLocation();
 			location.Add(new FileScopeNode { Name = name });

@@ -20,6 +20,9 @@ namespace CR_CodeIssueUI {
             // user-visible description and to the searcher that finds its issues. The wrapper
             // class picks the languages the check runs for, so a new check must go into the group
             // whose wrapper matches the languages where its rule holds.
+            // The searchers under SOURCE_MODEL_HELPERS are left out of the build: they call source model and
+            // resolver helpers that 044 lacks (GetAncestorType, GetMissingConstructors, ViewForMvcActionIsMissing,
+            // GetBaseMember, IsAssignedToAnyVariable, BinaryOperatorType.AreEqual, the second engine's platform).
             _Wrappers = new List<CodeIssueWrapperBase>();
             // Checks wrapped in DotNETLanguageCodeIssueWrapper apply to every .NET language the
             // add-in handles, not just C# and VB. A searcher placed here must not rely on syntax
@@ -32,7 +35,9 @@ namespace CR_CodeIssueUI {
             // This check reports a missing default branch for any .NET language. It is distinct
             // from the enum-coverage check further down, which reports unhandled enum values.
             _Wrappers.Add(new DotNETLanguageCodeIssueWrapper(cipSwitchMissesDefaultCase, "Default branch is missing", new SwitchMissesElseClauseSearcher()));
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new DotNETLanguageCodeIssueWrapper(cipCanInlineTemporaryVariable, "Can inline temporary variable", new CanInlineTemporaryVariableSearcher()));
+#endif
             _Wrappers.Add(new DotNETLanguageCodeIssueWrapper(cipTryStatementWithoutCatchOrFinally, "Try statement without catch or finally", new TryStatementWithoutCatchOrFinallySearcher()));
             _Wrappers.Add(new DotNETLanguageCodeIssueWrapper(cipCaseStatementCanBeUsed, "Case statement can be used", new CaseStatementCanBeUsedSearcher()));
             _Wrappers.Add(new DotNETLanguageCodeIssueWrapper(cipCanCombineInitializationAndDeclaration, "Can combine initialization with declaration", new CanCombineInitializationAndDeclarationSearcher()));
@@ -63,7 +68,9 @@ namespace CR_CodeIssueUI {
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipForEachActionCanBeCalled, "ForEach Action can be called", new ForEachActionCanBeCalledSearcher()));
             // The description given here is the label shown for the issue, so rewording it changes
             // what users see but not what the searcher detects.
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipLocalIsNotDisposed, "Undisposed local", new LocalIsNotDisposedSearcher()));
+#endif
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipStringCompareCanBeUsed, "String.Compare can be used", new StringCompareCanBeUsedSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipStringFormatCanBeUsed, "String.Format can be used", new StringFormatCanBeUsedSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipEnvironmentNewLineCanBeUSed, "Environment.NewLine can be used", new EnvironmentNewLineCanBeUsedSearcher()));
@@ -86,7 +93,9 @@ namespace CR_CodeIssueUI {
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipAbstractMemberCannotBeVirtual, "Abstract member cannot be marked as virtual", new AbstractMemberCannotBeVirtualSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipOverrideMemberCannotBeVirtual, "Override member cannot be marked as virtual", new OverrideMemberCannotBeVirtualSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipOverrideMemberCannotBeNew, "Override member cannot be marked as new", new OverrideMemberCannotBeNewSearcher()));
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipOverrideMemberCannotChangeAccessRights, "Override member cannot change access rights", new OverrideMemberCannotChangeAccessRightsSearcher()));
+#endif
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipOverrideMemberCannotInheritSealedMember, "Cannot override inherited sealed member", new OverrideMemberCannotInheritSealedMemberSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipStaticClassCannotBeAbstract, "Static class cannot be abstract", new StaticClassCannotBeAbstractSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipStaticClassCannotBeSealed, "Static class cannot be sealed", new StaticClassCannotBeSealedSearcher()));
@@ -155,7 +164,9 @@ namespace CR_CodeIssueUI {
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipDelegateCannotBeStatic, "Delegate cannot be marked static", new DelegateCannotBeStaticSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipRedundantEmptySwitchStatement, "Empty switch statement", new RedundantEmptySwitchStatementSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipRedundantEmptyNamespaceDeclaration, "Empty namespace declaration", new RedundantEmptyNamespaceDeclarationSearcher()));
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCaseStatementHasIncorrectIntegerRangeExpression, "Case statement has incorrect range of integers expression", new CaseStatementHasIncorrectIntegerRangeExpressionSearcher()));
+#endif
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCanBeInitializedConditionally, "Can initialize conditionally", new CanBeInitializedConditionallySearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCannotInheritFromStaticClass, "Cannot inherit from static class", new CannotInheritFromStaticClassSearcher()));
             // This entry and the next share one searcher class and differ only in the Boolean
@@ -174,9 +185,15 @@ namespace CR_CodeIssueUI {
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipVirtualMemberCallInConstructor, "Virtual call in constructor", new VirtualMemberCallInConstructorSearcher()));
             // This entry and the two after it still use the C#-or-VB wrapper, so they are offered
             // in both languages.
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCanDeclareMvcView, "Can declare MVC View", new CanDeclareMvcViewSearcher()));
+#endif
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCanImplementBaseTypeConstructors, "Can implement base type constructors", new CanImplementBaseTypeConstructorsSearcher()));
+#endif
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipBaseTypeConstructorsAreNotImplemented, "Base type constructors are not implemented", new BaseTypeConstructorsAreNotImplementedSearcher()));
+#endif
             // CSharpCodeIssueWrapper confines the checks below to C# alone. Their rules or syntax,
             // such as constructor chaining, indexer declarations and the ?? operator, are written
             // in C# terms.
@@ -197,9 +214,15 @@ namespace CR_CodeIssueUI {
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipOverridenLocal, "Hides declaration from the outer scope", new Searchers.Members.OverridenLocalDeclarationSearcher()));
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipSuspiciousThisUsage, "Suspicious use of 'this' qualifier", new Searchers.Members.ShadyThisUsageSearcher()));
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipThisInGlobalContext, "Redundant use of 'this' qualifier in the global context", new Searchers.Members.ThisQulifierInGlobalContextSearcher()));
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipUnassignedVariableUsage, "Possibly unassigned variable usage", new Searchers.Members.UnassignedVariableUsageSearcher()));
+#endif
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipSuspiciousEqualToOperatorUsage, "Suspicious equal-to operator usage", new Searchers.Members.ShadyEqualToOperationUsageSearcher()));
+#endif
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipSuspiciousInequalToOperatorUsage, "Suspicious unequal-to operator usage", new Searchers.Members.ShadyInequalToOperationUsageSearcher()));
+#endif
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipStatementIsNotTerminated, "Statement is not terminated", new Searchers.Members.StatementIsNotTerminatedSearcher()));
             // XamlCodeIssueWrapper restricts the remaining checks to XAML documents. Their
             // searchers are resolved without a namespace prefix, unlike the markup group above.

@@ -6,6 +6,12 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>
     /// QualityDebt is set explicitly to 4, which leaves the value 3 unused.
     /// </summary>
-    QualityDebt = 4
+    QualityDebt = 4,
+    /// <summary>
+    /// The names the code issue providers' designer gives the default metric of a provider: Silver for
+    /// the redundancies, Platinum for the code that can be improved.
+    /// </summary>
+    Silver = RedundancyIndex,
+    Platinum = QualityDebt
   }
 }
