@@ -94,6 +94,44 @@ namespace CodeIssueUITests
 			}
 		}
 
+		static List<CodeIssue> Check(BaseCodeIssueSearcher searcher, string code, string fileName) {
+			SourceFile file = (SourceFile)new CSharp30Parser().ParseString(code);
+			file.Name = fileName;
+			CheckCodeIssuesEventArgs ea = new CheckCodeIssuesEventArgs(new CodeIssueProvider(), file);
+			ParserServicesManager.Instance.Register(LanguageID.CSharp);
+			try {
+				searcher.CheckCodeIssues(ea);
+			}
+			finally {
+				ParserServicesManager.Instance.UnRegister();
+			}
+			return new List<CodeIssue>(ea.Issues);
+		}
+
+		// A type parameter that no type reference of its declaration names (parameter, return, field or argument
+		// types) is reported at its name; one used only as a type argument (List<U>) is not.
+		[Fact]
+		public void UnusedTypeParameter_IsReportedAtItsName_UsedOnesAreNot() {
+			const string code =
+				"class Box<T, U> {\n" +
+				"  System.Collections.Generic.List<U> items;\n" +
+				"  V Get<V, W>(V value) { return value; }\n" +
+				"}\n";
+			List<CodeIssue> issues = Check(new UnusedTypeParameterSearcher(), code, "/src/Box.cs");
+			Assert.Equal(new[] { new SourceRange(1, 11, 1, 12), new SourceRange(3, 12, 3, 13) }, issues.ConvertAll(i => i.Range));
+		}
+
+		// The only type of a file is reported when it is named unlike the file (Form1.Designer.cs goes with Form1);
+		// of several types, those not named like the file can move to files of their own.
+		[Fact]
+		public void TypeNamesAgainstTheFileName() {
+			Assert.Single(Check(new TypeNameDoesNotCorrespondToFileNameSearcher(), "class Cart { }", "/src/Order.cs"));
+			Assert.Empty(Check(new TypeNameDoesNotCorrespondToFileNameSearcher(), "namespace N { partial class Cart { } }", "/src/Cart.Designer.cs"));
+			Assert.Empty(Check(new TypeNameDoesNotCorrespondToFileNameSearcher(), "class Cart { } class Order { }", "/src/Order.cs"));
+			CodeIssue moved = Assert.Single(Check(new TypeCanBeMovedToSeparateFileSearcher(), "class Cart { class Line { } }\nclass Order { }", "/src/Order.cs"));
+			Assert.Equal(new SourceRange(1, 7, 1, 11), moved.Range);
+		}
+
 		static string FileScope(string name) {
 			ScopeLocation location = new ScopeLocation();
 			location.Add(new FileScopeNode { Name = name });
