@@ -8,6 +8,10 @@ namespace DevExpress.CodeAnalysis {
 	/// feature (C# and Visual Basic), read through <c>GetFeature&lt;ReferenceLocationClassifier&gt;</c>.
 	/// </summary>
 	public class ReferenceLocationClassifier {
+		/// <summary>A Visual Basic assignment of any kind (=, +=, -=, &amp;=, ...); false for null.</summary>
+		public static bool IsAnyAssignStatement(Microsoft.CodeAnalysis.VisualBasic.Syntax.AssignmentStatementSyntax statement) {
+			return statement != null && Microsoft.CodeAnalysis.VisualBasic.SyntaxFacts.IsAssignmentStatement(Microsoft.CodeAnalysis.VisualBasic.VisualBasicExtensions.Kind(statement));
+		}
 		public virtual UsageType GetUsageType(SemanticModel model, SyntaxToken token) {
 			SyntaxNode node = token.Parent;
 			if (model == null || node == null)

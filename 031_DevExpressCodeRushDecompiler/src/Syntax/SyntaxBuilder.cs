@@ -24,6 +24,7 @@ using DevExpress.CodeRush.Metadata.Signatures;
 using DevExpress.CodeRush.Wpf;
 using DevExpress.Xpf.CodeView;
 using DevExpress.Xpf.CodeView.Categorized;
+using Span = DevExpress.Xpf.CodeView.Span;
 
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
