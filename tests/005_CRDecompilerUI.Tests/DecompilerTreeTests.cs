@@ -59,6 +59,9 @@ namespace CoreTests {
 				Assert.Equal("Larger", method.Name);
 				// The body compares the parameters and returns one of them.
 				Assert.Contains(method.Nodes.Cast<LanguageElement>(), e => e is If || e is Return);
+				// Its signature keeps the compiled method's parameters in the code the code browser is given.
+				string code = CodeGenFactory.CreateCodeGen(ParserLanguageID.CSharp).GenerateCode(method);
+				Assert.Contains("Larger(int a, int b)", code);
 			}
 			finally {
 				ParserServicesManager.Instance.UnRegister();

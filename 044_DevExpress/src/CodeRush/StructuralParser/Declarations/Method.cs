@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// body's statements are its nodes.
 	/// </summary>
 	[Serializable]
-	public class Method : MemberWithParameters, IMethodElement
+	public class Method : MemberWithParameters, IMethodElement, IMethodElementModifier
 	{
 		MethodTypeEnum _MethodType;
 		bool _IsClassOperator;
@@ -161,6 +161,31 @@ namespace DevExpress.CodeRush.StructuralParser
 		IExpressionCollection IMethodElement.HandlesExpressions { get { return HandlesExpressions; } }
 		IExpressionCollection IMethodElement.ImplementsExpressions { get { return ImplementsExpressions; } }
 		IBaseVariable IMethodElement.ImplicitVariable { get { return ImplicitVariable; } }
+		#endregion
+
+		#region IMethodElementModifier (the metadata converter fills a decompiled method through it)
+		void IMemberElementModifier.SetIsAbstract(bool isAbstract) { IsAbstract = isAbstract; }
+		void IMemberElementModifier.SetIsSealed(bool isSealed) { IsSealed = isSealed; }
+		void IMemberElementModifier.SetIsStatic(bool isStatic) { IsStatic = isStatic; }
+		void IMemberElementModifier.SetIsExtern(bool isExtern) { IsExtern = isExtern; }
+		void IMemberElementModifier.SetIsOverride(bool isOverride) { IsOverride = isOverride; }
+		void IMemberElementModifier.SetIsReadOnly(bool isReadOnly) { IsReadOnly = isReadOnly; }
+		void IMemberElementModifier.SetIsVirtual(bool isVirtual) { IsVirtual = isVirtual; }
+		void IMemberElementModifier.SetVisibility(MemberVisibility visibility) { SetVisibility(visibility); }
+		void IHasAttributesModifier.AddAttribute(IAttributeElement attribute)
+		{
+			AttributeSection section = new AttributeSection();
+			section.AddAttribute(attribute as Attribute);
+			AddAttributeSection(section);
+		}
+		void IHasAttributesModifier.RemoveAttribute(IAttributeElement attribute) { RemoveDetailNode(attribute.Parent as LanguageElement); }
+		void IGenericElementModifier.AddTypeParameter(ITypeParameter typeParameter) { AddTypeParameter(typeParameter as TypeParameter); }
+		void IWithParametersModifier.AddParameter(IParameterElement parameter) { AddParameter(parameter as Param); }
+		void IWithParametersModifier.InsertParameter(int index, IParameterElement parameter) { InsertParameter(index, parameter as Param); }
+		void IWithParametersModifier.RemoveParameter(IParameterElement parameter) { RemoveParameter(parameter as Param); }
+		void IMethodElementModifier.SetIsClassOperator(bool isClassOperator) { IsClassOperator = isClassOperator; }
+		void IMethodElementModifier.SetIsImplicitCast(bool isImplicitCast) { IsImplicitCast = isImplicitCast; }
+		void IMethodElementModifier.SetIsExplicitCast(bool isExplicitCast) { IsExplicitCast = isExplicitCast; }
 		#endregion
 	}
 
