@@ -18,7 +18,16 @@ namespace DevExpress.CodeRush.PlugInCore
 		UsePicker,
 		// where the extractions put new code: after the caret (the selected code's end, or the caret itself)
 		AfterCaret_SelectedCode,
-		AfterCaret_Cursor
+		AfterCaret_Cursor,
+		// the extractions' names: before or after the method or member the code comes from, and the
+		// place picked by the user (the default of extract method and extract property)
+		BeforeSourceMethod = BeforeTarget,
+		AfterSourceMethod = AfterTarget,
+		BeforeCurrentMember = BeforeTarget,
+		AfterCurrentMember = AfterTarget,
+		ExtractedFunction = UsePicker,
+		CallToExtractedFunction = UsePicker,
+		AtCaret = UsePicker
 	}
 
     public enum PickerPosition
@@ -44,7 +53,11 @@ namespace DevExpress.CodeRush.PlugInCore
 		Default,
 		ByRequest,
 		/// <summary>Moves through every target in the range, coming round at its ends: the default walk.</summary>
-		Cyclic_Full = Default
+		Cyclic_Full = Default,
+		/// <summary>The walk that comes round at the range's ends, as the introduce-local picker names it.</summary>
+		Wrap = Default,
+		/// <summary>The picker stays where it starts: moving up or down does nothing.</summary>
+		None = 2
 	}
 
 	public enum ControlButton

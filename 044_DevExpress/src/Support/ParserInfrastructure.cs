@@ -99,7 +99,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// The base of the language parsers. Parse takes the context's roots, then DoParse reads the
 	/// text into the element model.
 	/// </summary>
-	public abstract class ParserBase {
+	public abstract partial class ParserBase {
 		public abstract string Language { get; }
 		public abstract bool SupportsFileExtension(string fileExtension);
 		protected abstract LanguageElement DoParse(ParserContext parserContext, ISourceReader reader);

@@ -41,7 +41,7 @@ namespace Refactor_Extractions
         {
             get 
             {  
-                return Element.GetParentParentingStatement(); 
+                return Element.GetParentParentingStatement() as ParentingStatement; 
             }
         }
 

@@ -18,6 +18,8 @@ using DevExpress.ZenmeRix.TextBuffers;
 using Task1=System.Threading.Tasks;
 using DevExpress.ZenmeRix.Controls;
 using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
+using EditPoint = EnvDTE.EditPoint;
 
 namespace Refactor_Extractions
 {
@@ -703,7 +705,7 @@ namespace Refactor_Extractions
 				if (!string.IsNullOrEmpty(terminator))
 				{
 					if (text.EndsWith(terminator))
-						result.End.Offset -= terminator.Length;
+						result = new SourceRange(result.Start, new SourcePoint(result.End.Line, result.End.Offset - terminator.Length));
 				}
 			}
 			return result;
@@ -812,6 +814,24 @@ namespace Refactor_Extractions
 							return false;
 					}
 				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// False when the selection uses this or base (Me, MyBase, MyClass) of the scope: a function
+		/// extracted from it has no instance to refer to.
+		/// </summary>
+		private bool CheckThisBaseReferences(AccessSpecifiedElement scope, SourceRange range)
+		{
+			if (scope == null)
+				return true;
+			foreach (LanguageElement element in new ElementEnumerable(scope, true))
+			{
+				if (!(element is ThisReferenceExpression || element is BaseReferenceExpression))
+					continue;
+				if (range.Contains(element.Range))
+					return false;
 			}
 			return true;
 		}

@@ -2497,15 +2497,15 @@ namespace Refactor_Extractions {
         /// extraction into a type.
         /// </summary>
         private void SetStaticIdNeed(ExtractMethodInfo info) {
-            if(MustBeStatic(this._Target)) {
+            if(MustBeStatic(_Target)) {
                 info.ExtractedMethod.IsStatic = true;
                 return;
             }
             if(!Options.IsStaticMethod)
                 return;
-            if(this._Target.Parent is Module)
+            if(_Target.Parent is Module)
                 return;
-            if(!SourceModelUtils.CheckCanBeStatic(this._Target, this._SelectionRange))
+            if(!SourceModelUtils.CheckCanBeStatic(_Target, this._SelectionRange))
                 return;
             if(this._ExtractToTargetType != null && !this._ExtractToTargetType.NeedCreateStaticMethod)
                 return;

@@ -70,6 +70,27 @@ namespace Refactor_Extractions
             return expr.RightSide.Contains(expression.Range);
         }
         /// <summary>
+        /// The last reference of the local that changes it before the expression is evaluated: a
+        /// modified reference that starts before the expression, but not the left side of an
+        /// assignment whose value holds the expression (x = x + 1 changes x after reading it).
+        /// Null when the local is not changed before the expression.
+        /// </summary>
+        private LanguageElement GetNearestModifiedReference(ArrayList references, Expression expression)
+        {
+            if (references == null || expression == null) return null;
+            LanguageElement result = null;
+            for (int i = 0; i < references.Count; i++)
+            {
+                ElementReferenceExpression reference = references[i] as ElementReferenceExpression;
+                if (reference == null || !reference.IsModified) continue;
+                if (!reference.StartsBefore(expression)) continue;
+                if (IsLeftSideAssignment(expression, reference) || IsLeftSideAssignmentExpression(expression, reference)) continue;
+                if (result == null || reference.StartsAfter(result))
+                    result = reference;
+            }
+            return result;
+        }
+        /// <summary>
         /// For each local used by the expression, collects the nearest modifying reference found
         /// for it. Locals with none add nothing, so the result can be shorter than the list of
         /// locals.

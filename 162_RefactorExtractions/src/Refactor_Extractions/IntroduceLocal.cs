@@ -12,6 +12,7 @@ using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.Refactor.Core;
 using DevExpress.Refactor.Diagnostics;
+using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 
 namespace Refactor_Extractions
 {
@@ -507,7 +508,7 @@ namespace Refactor_Extractions
 				if (blockInfo.BlockEndTag.StartsWith(";"))
 					end = document.InsertText(blockInfo.BlockEndPoint, blockInfo.BlockEndTag);
 				else
-					end = document.InsertText(blockInfo.BlockEndPoint, StrUtil.CreateCRLFPair() + blockInfo.BlockEndTag);
+					end = document.InsertText(blockInfo.BlockEndPoint, CodeRush.StrUtil.CreateCRLFPair() + blockInfo.BlockEndTag);
 			}
 			CodeRush.Caret.MoveTo(point.Point);
 			end = CodeRush.TextExpansions.Insert(code);
@@ -515,7 +516,7 @@ namespace Refactor_Extractions
 			// keep it in line with the text; the binding is removed once the result is built.
 			end.BindToCode(document);
 			if (!blockInfo.BlockStartPoint.IsEmpty)
-				declRange = document.InsertText(blockInfo.BlockStartPoint, blockInfo.BlockStartTag + StrUtil.CreateCRLFPair());
+				declRange = document.InsertText(blockInfo.BlockStartPoint, blockInfo.BlockStartTag + CodeRush.StrUtil.CreateCRLFPair());
 			SourceRange result = new SourceRange(declRange.Start, end.End);
 			end.RemoveAllBindings();
 			return result;

@@ -346,7 +346,7 @@ namespace Refactor_Extractions
 
                 // The count includes the selected expression itself, so 2 means one more match
                 // besides the selection.
-                ExpressionCollection expressions = IntroduceLocal.GetExpressionsToReplace(scope, expression);
+                LanguageElementCollection expressions = IntroduceLocal.GetExpressionsToReplace(scope, expression);
                 if (expressions.Count >= 2)
                 {
                     _ActiveExpression = expression;

@@ -398,6 +398,42 @@ namespace Refactor_Extractions {
 			AddThisReferences(range, declaredType);
 		}
 
+		/// <summary>
+		/// this used on its own in the range (passed on, returned, compared): code extracted into
+		/// another type reaches the instance through a parameter of the declaring type, so each
+		/// such use is a qualified reference whose text becomes that parameter's name. this as the
+		/// qualifier of a member goes with the member's reference.
+		/// </summary>
+		private void AddThisReferences(SourceRange range, TypeDeclaration declaredType) {
+			foreach (LanguageElement element in new ElementEnumerable(_Target, typeof(ThisReferenceExpression), true)) {
+				if (element == null || !range.Contains(element.Range))
+					continue;
+				IHasQualifier parent = element.Parent as IHasQualifier;
+				if (parent != null && parent.Qualifier == element)
+					continue;
+				SourceRange sourceRange = element.Range.ExtractFromDocument(Target.Range.Start);
+				LocalReference reference = new LocalReference(Buffer, sourceRange, string.Empty) {
+					Element = element, OriginalRange = element.Range
+				};
+				reference.Declaration = new LocalDeclaration(declaredType);
+				reference.DeclarationParentType = declaredType;
+				reference.QualifierName = GetQualifiedName(declaredType.Name, true);
+				_QualifiedReferences.Add(reference);
+			}
+		}
+
+		/// <summary>
+		/// True when the element lies in an anonymous method or lambda inside the target (the
+		/// innermost method, accessor or anonymous method that holds the selection): its flow
+		/// breaks leave that body, not the extracted code.
+		/// </summary>
+		private bool IsInsideSelectedAnonymousMethodOrLambda(LanguageElement target, LanguageElement element) {
+			for (LanguageElement parent = element.Parent; parent != null && parent != target; parent = parent.Parent)
+				if (parent is AnonymousMethodExpression)
+					return true;
+			return false;
+		}
+
 		private void FillLocalReferences(SourceRange range, bool checkNamespace) {
 			Hashtable hash = GetPossibleUsedLocalsHash(_Target, range);
 			ISourceTreeResolver resolver = ParserServices.SourceTreeResolver;

@@ -5,6 +5,8 @@ namespace DevExpress.CodeRush.Core {
 	/// </summary>
 	public enum AnimationSpeed { Normal,
     /// <summary>The normal speed, under the name the designers of some plug-ins write.</summary>
-    Slow = Normal, Fast, None }
+    Slow = Normal, Fast, None,
+    /// <summary>The extractions' designers' names: no animation, and the fast one.</summary>
+    Instant = None, Fastest = Fast }
 	#endregion
 }

@@ -7,7 +7,9 @@ namespace DevExpress.CodeRush.Core {
 		// The context resolver's (105) names for the same answers.
 		Available = Satisfied, Unavailable = NotSatisfied, Unknown = DoesNotExist,
 		// The text field engine's (138) name.
-		Yes = Satisfied }
+		Yes = Satisfied,
+		// The extractions' names.
+		True = Satisfied, No = NotSatisfied }
 	#endregion
 	#region ContextSatisfiedEventHandler Event Arguments
 	/// <summary>

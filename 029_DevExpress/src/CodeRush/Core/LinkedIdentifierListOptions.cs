@@ -11,6 +11,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The list may keep a single link (the linked-identifier engine's name).</summary>
     CanHaveASingleIdentifier = AllowsOne,
     /// <summary>The list of a file of a multi-document container, whose links propagate into the others.</summary>
-    Propagating=2
+    Propagating=2,
+    /// <summary>Set by introduce local while it adds the links of the replaced expressions.</summary>
+    AutoDismissAll=4
   }
 }

@@ -31,6 +31,14 @@ namespace DevExpress.CodeRush.Core {
     EndOfGroup = LastRow,
     Minimal = Normal,
     /// <summary>A row of lesser weight (cancelling): drawn as a normal row.</summary>
-    Dimmed = Normal
+    Dimmed = Normal,
+    /// <summary>The extractions' designers' row styles (shaded, alternate, altered, required, warning, error): drawn as normal rows.</summary>
+    Default = Normal,
+    Alternate = Normal,
+    Shaded = Normal,
+    Altered = Normal,
+    Required = Normal,
+    Warning = Normal,
+    Error = Normal
   }
 }

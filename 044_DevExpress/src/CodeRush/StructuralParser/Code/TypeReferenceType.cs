@@ -27,5 +27,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Unknown = Normal,
 		PointerType = Pointer,
 		ReferenceType = Reference,
+		/// <summary>An array type (with its rank), as extract method names it.</summary>
+		TypeReferenceWithRank = Array,
 	}
 }

@@ -36,8 +36,12 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 	/// CanNotBeDetermined is the fallback when flow analysis cannot decide the order of uses and
 	/// assignments.
 	/// </summary>
-	public enum AssignmentAnalysisResult { NotReferencedAndNotAssigned, ReferencedOnly, AssignedOnly, FirstUseIsAssignment, FirstUseIsReference, ReferencedBeforeAssigned, AssignedBeforeReferenced, PossiblyAssigned, CanNotBeDetermined}
-	public enum FlowBreakAnalysisResult { Breaked, NotBreaked, CanNotBeDetermined }
+	public enum AssignmentAnalysisResult { NotReferencedAndNotAssigned, ReferencedOnly, AssignedOnly, FirstUseIsAssignment, FirstUseIsReference, ReferencedBeforeAssigned, AssignedBeforeReferenced, PossiblyAssigned, CanNotBeDetermined,
+		// extract method's names: no use at all, only assigned, assigned before it is read
+		NotFound = NotReferencedAndNotAssigned, OnlyInitializationDetected = AssignedOnly, AssignmentBeforeInitializationDetected = AssignedBeforeReferenced}
+	public enum FlowBreakAnalysisResult { Breaked, NotBreaked, CanNotBeDetermined,
+		/// <summary>Every path of the (conditional) statements breaks the flow: extract method's name for Breaked.</summary>
+		ConditionalStatementWithBreaksDetected = Breaked }
 	public enum FlowBreakElementType { Continue, Break, Return, Throw, None, CanNotBeDetermined, Breaked}
 
 	enum PGConstructorCalculationMode { Sequence, Parallel }

@@ -289,20 +289,26 @@ namespace DevExpress.CodeRush.StructuralParser
 				return;
 			Flags = value ? Flags | (int)modifier : Flags & ~(int)modifier;
 		}
+		void Set(AccessSpecifiedElement.Modifiers modifier, bool value)
+		{
+			Flags = value ? Flags | (int)modifier : Flags & ~(int)modifier;
+		}
 		bool Has(AccessSpecifiedElement.Modifiers modifier)
 		{
 			return (Flags & (int)modifier) != 0;
 		}
-		public bool IsStatic { get { return Has(AccessSpecifiedElement.Modifiers.Static); } }
+		public bool IsStatic { get { return Has(AccessSpecifiedElement.Modifiers.Static); } set { Set(AccessSpecifiedElement.Modifiers.Static, value); } }
 		public bool IsAbstract { get { return Has(AccessSpecifiedElement.Modifiers.Abstract); } }
 		public bool IsVirtual { get { return Has(AccessSpecifiedElement.Modifiers.Virtual); } }
 		public bool IsOverride { get { return Has(AccessSpecifiedElement.Modifiers.Override); } }
 		public bool IsNew { get { return Has(AccessSpecifiedElement.Modifiers.New); } }
 		public bool IsSealed { get { return Has(AccessSpecifiedElement.Modifiers.Sealed); } }
 		public bool IsExtern { get { return Has(AccessSpecifiedElement.Modifiers.Extern); } }
-		public bool IsUnsafe { get { return Has(AccessSpecifiedElement.Modifiers.Unsafe); } }
+		public bool IsUnsafe { get { return Has(AccessSpecifiedElement.Modifiers.Unsafe); } set { Set(AccessSpecifiedElement.Modifiers.Unsafe, value); } }
 		public bool IsVolatile { get { return Has(AccessSpecifiedElement.Modifiers.Volatile); } }
-		public bool IsConst { get { return Has(AccessSpecifiedElement.Modifiers.Const); } }
+		/// <summary>C++: both const and volatile.</summary>
+		public bool IsConstVolatile { get { return IsConst && IsVolatile; } set { Set(AccessSpecifiedElement.Modifiers.Const | AccessSpecifiedElement.Modifiers.Volatile, value); } }
+		public bool IsConst { get { return Has(AccessSpecifiedElement.Modifiers.Const); } set { Set(AccessSpecifiedElement.Modifiers.Const, value); } }
 		public bool IsWithEvents { get { return Has(AccessSpecifiedElement.Modifiers.WithEvents); } }
 		public bool IsAuto { get { return Has(AccessSpecifiedElement.Modifiers.Auto); } }
 		public bool IsRegister { get { return Has(AccessSpecifiedElement.Modifiers.Register); } }

@@ -42,7 +42,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>Internal (Friend in Visual Basic).</summary>
 		FriendOrInternal = Internal,
 		/// <summary>Protected internal (Protected Friend in Visual Basic).</summary>
-		FriendProtectedOrInternal = ProtectedInternal
+		FriendProtectedOrInternal = ProtectedInternal,
+		/// <summary>A visibility none of the others names (extract method's name for Unknown).</summary>
+		Other = Unknown
 	}
 
 	/// <summary>
@@ -84,6 +86,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Action = Void,
 		/// <summary>A method that returns a value.</summary>
 		NonVoid = Function,
+		/// <summary>A method that returns a value, as extract method names it.</summary>
+		Simple = Function,
 		/// <summary>An ordinary method, whether it returns a value is not told (metadata).</summary>
 		Regular,
 		/// <summary>No kind given: the element is not generated as an ordinary method.</summary>
