@@ -41,7 +41,7 @@ namespace Refactor_All.Tests
 			get
 			{
 				return _Document ?? (_Document = Editor.Open("Code.cs",
-					"class C\n{\n  int F(string s)\n  {\n    return s.Length + \"text\".Length;\n  }\n  int a;\n  int b;\n  string t;\n}"));
+					"class C\n{\n  int F(string s)\n  {\n    return s.Length + \"text\".Length;\n  }\n  void G()\n  {\n    int y = 6 * 2;\n    System.Console.WriteLine(y);\n  }\n  int a;\n  int b;\n  string t;\n}"));
 			}
 		}
 
@@ -51,15 +51,15 @@ namespace Refactor_All.Tests
 			RefactoringProviderBase provider = Provider("Create Multi-variable Declaration");
 			EditorDocument document = Document;
 
-			document.Select(7, 3, 9, 12);
+			document.Select(12, 3, 14, 12);
 			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider));
 
-			document.Select(7, 3, 8, 9);
+			document.Select(12, 3, 13, 9);
 			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
 			provider.Execute();
 
 			// The declaration is generated with the first one's visibility, written out.
-			Assert.Equal("class C { int F(string s) { return s.Length + \"text\".Length; } private int a, b; string t; }", document.Code);
+			Assert.Equal("class C { int F(string s) { return s.Length + \"text\".Length; } void G() { int y = 6 * 2; System.Console.WriteLine(y); } private int a, b; string t; }", document.Code);
 		}
 
 		[Fact]
@@ -89,6 +89,27 @@ namespace Refactor_All.Tests
 			Assert.Equal("string «Caret»«Link(" + name + ")»«BlockAnchor» = \"text\";", declaration.Trim());
 			Assert.Equal(new SourcePoint(5, 5), point.Point);
 			Assert.Single(replaced);
+		}
+	
+		[Fact]
+		public void ExtractMethod_IsOfferedOnSelectedStatements_AndMovesThemIntoAMethod()
+		{
+			RefactoringProviderBase provider = Provider("Extract Method");
+			EditorDocument document = Document;
+
+			document.SetCaret(9, 9);
+			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider));
+
+			document.Select(9, 5, 10, 33);
+			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
+
+			// What applying it writes (see above: the edit itself needs the editor's line markers).
+			Refactor_Extractions.ExtractMethodInfo info = new Refactor_Extractions.ExtractMethodRefactoring(new Refactor_Extractions.ExtractMethodOptions(),
+				CodeRush.Source.ActiveMethod, CodeRush.TextViews.Active.Selection.Range).BuildExtractMethodInfo();
+			// The new method, named after the one the code comes from, holds the statements; a call replaces them.
+			Assert.Equal("private static void «Caret»«MultiLink(GExtracted)»«BlockAnchor»() { int y = 6 * 2; System.Console.WriteLine(y); }",
+				System.Text.RegularExpressions.Regex.Replace(info.BuildExtractedMethodExpansion(), @"\s+", " ").Trim());
+			Assert.Equal("«MultiLink(GExtracted)»();", info.GetCallingSideString().Trim());
 		}
 	}
 }
