@@ -208,8 +208,8 @@ namespace CR_CamelCaseNav {
 				var selection = CodeRush.TextViews.Active.Selection;
 				// A multi-line block selection stays block; anything else is forced to stream so
 				// the extend or delete acts on a run of characters.
-				if ((selection.Exists) && (selection.Mode == TextSelectionMode.Block) && (selection.StartLine != selection.EndLine))
-					selection.Mode = TextSelectionMode.Block;
+				if ((selection.Exists) && (selection.Mode == TextSelectionMode.Box) && (selection.StartLine != selection.EndLine))
+					selection.Mode = TextSelectionMode.Box;
 				else
 					selection.Mode = TextSelectionMode.Stream;
 			}
@@ -226,7 +226,7 @@ namespace CR_CamelCaseNav {
 			var selection = CodeRush.TextViews.Active.Selection;
 			// Ensure selection mode is correct (after wordleft/wordright this is an issue).
 			if (changedActiveLine)
-				selection.Mode = (selection.StartLine == selection.EndLine) ? TextSelectionMode.Stream : TextSelectionMode.Block;
+				selection.Mode = (selection.StartLine == selection.EndLine) ? TextSelectionMode.Stream : TextSelectionMode.Box;
 		}
 
 		private void WordLeft(bool shouldExtend) {
