@@ -1,3 +1,4 @@
+using DevExpress.CodeRush.StructuralParser;
 using RefactoringTests;
 
 namespace CR_Navigation.Tests
@@ -15,8 +16,11 @@ namespace CR_Navigation.Tests
 			get
 			{
 				Editor.Start(() => new RallaTo.CSharpLanguage());
-				if (_Document == null)
-					_Document = Editor.Open("Navigation.cs",
+				if (_Document != null)
+					return _Document;
+				// the declarations are resolved as the source tree resolver plug-in (133) registers it
+				ParserServices.RegisterSourceTreeResolver(new SourceTreeResolver());
+				_Document = Editor.Open("Navigation.cs",
 						"class C\n{\n  int orderTotalCount;\n  void M()\n  {\n    int first = 1;\n    Call(first, 2);\n  }\n}");
 				return _Document;
 			}

@@ -412,7 +412,7 @@ namespace CR_ClickIdentifer
       System.Drawing.Point clientPosition;
       try
       {
-        clientPosition = textView.ToClientPoint(Cursor.Position);
+        clientPosition = textView.ToClientPoint(System.Windows.Forms.Cursor.Position);
       }
       catch
       {
@@ -455,12 +455,12 @@ namespace CR_ClickIdentifer
 
     private static bool ValidContext()
     {
-      return CodeRush.Context.Satisfied("System\\Menu Active") == ContextResult.No &&
-             CodeRush.Context.Satisfied("Focus\\Documents\\Source\\Code Editor") == ContextResult.Yes &&
-              CodeRush.Context.Satisfied ("System\\In Linked Identifier") == ContextResult.No &&
-              CodeRush.Context.Satisfied ("System\\In Nav Field") == ContextResult.No && 
-              CodeRush.Context.Satisfied ("System\\In Nav Link") == ContextResult.No && 
-              CodeRush.Context.Satisfied ("System\\In TextField") == ContextResult.No ;
+      return CodeRush.Context.Satisfied("System\\Menu Active") == ContextResult.NotSatisfied &&
+             CodeRush.Context.Satisfied("Focus\\Documents\\Source\\Code Editor") == ContextResult.Satisfied &&
+              CodeRush.Context.Satisfied ("System\\In Linked Identifier") == ContextResult.NotSatisfied &&
+              CodeRush.Context.Satisfied ("System\\In Nav Field") == ContextResult.NotSatisfied && 
+              CodeRush.Context.Satisfied ("System\\In Nav Link") == ContextResult.NotSatisfied && 
+              CodeRush.Context.Satisfied ("System\\In TextField") == ContextResult.NotSatisfied ;
     }
 
 

@@ -22,6 +22,8 @@ namespace DevExpress.CodeRush.Core{
 		/// <summary>A marker that draws nothing: as SystemHidden.</summary>
 		Hidden = SystemHidden,
 		/// <summary>A marker drawn in full where it is dropped: as Standard.</summary>
-		Expanded = Standard
+		Expanded = Standard,
+		/// <summary>The marker a click on an identifier leaves where the jump began: as Standard.</summary>
+		Beacon = Standard
 	}
 }
