@@ -1,8 +1,8 @@
 namespace DevExpress.CodeRush.Core {
 	#region FeatureProduct Enumeration
 	/// <summary>
-	/// An unset field reads as ZenmeRix (0). All marks a feature of every product.
+	/// Unknown is last (3), so an unset field reads as ZenmeRix.
 	/// </summary>
-	public enum FeatureProduct { ZenmeRix, CodeRush, Refactor, Unknown, All }
+	public enum FeatureProduct { ZenmeRix, CodeRush, Refactor, Unknown }
 	#endregion
 }
