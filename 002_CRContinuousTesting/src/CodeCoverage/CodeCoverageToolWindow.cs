@@ -12,9 +12,6 @@ using CR_ContinuousTesting.UI.ViewModel;
 using CR_ContinuousTesting.UI;
 using DevExpress.CodeRush.Diagnostics.Core;
 using CR_ContinuousTesting.Core;
-using CR_ContinuousTesting.UI.ViewModel.ExecutionMode;
-using CR_ContinuousTesting.Properties;
-using CR_ContinuousTesting.Common;
 using CR_ContinuousTesting.UI.View;
 
 namespace CR_ContinuousTesting.CodeCoverage

@@ -2,8 +2,8 @@ using System.Linq;
 using CR_ContinuousTesting.Core;
 using CR_ContinuousTesting.Options;
 using CR_ContinuousTesting.Profiling;
-using CR_ContinuousTesting.Properties;
 using DevExpress.CodeRush.Core;
+using IProfilingEngine = CR_ContinuousTesting.Profiling.IProfilingEngine;
 
 namespace CR_ContinuousTesting.CodeCoverage
 {

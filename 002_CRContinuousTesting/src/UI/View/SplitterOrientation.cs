@@ -7,6 +7,8 @@ namespace CR_ContinuousTesting.UI.View
     {
         Collapsed,
         Horizontal,
-        Vertical
+        Vertical,
+        /// <summary>The split container's name for Collapsed.</summary>
+        None = Collapsed
     }
 }

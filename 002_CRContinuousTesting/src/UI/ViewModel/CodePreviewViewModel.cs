@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Media;
 using System.Windows.Media;
+using DevExpress.Mvvm;
 namespace CR_ContinuousTesting.UI.ViewModel
 {
 
