@@ -4,11 +4,13 @@ using System.Linq;
 using System.Threading;
 using CR_ContinuousTesting.CodeCoverage;
 using CR_ContinuousTesting.Core;
-using CR_ContinuousTesting.Options;
 using CR_ContinuousTesting.Profiling;
 using CR_ContinuousTesting.Profiling.Procession;
 using CR_xUnitTesting;
+using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Testing;
+using DevExpress.CodeRush.StructuralParser;
+using Assert = Xunit.Assert;
 using Xunit;
 
 namespace CR_ContinuousTesting.Tests
@@ -37,23 +39,6 @@ namespace CR_ContinuousTesting.Tests
 
 	public class ContinuousTestingTests
 	{
-		// The coverage window's engine is left out of the build (its window and views are in no file): the service
-		// asks it only to stop hinting at the window once results come.
-		class WindowEngine : ICodeCoverageWindowEngine
-		{
-			public int HintsDropped;
-			public IContinuousTestingService CTService { get { return null; } }
-			public INavigationService NavigationService { get { return null; } }
-			public IProfilingEngine ProfilingEngine { get { return null; } }
-			public ICodeRushInterop Interop { get { return null; } }
-			public ContinuousTestingOptions Options { get { return null; } }
-			public void Start(IContinuousTestingService ctService, IProfilingEngine profilingEngine, ICodeRushInterop interop, INavigationService navigationService) { }
-			public void Stop() { }
-			public void ShowCodeCoverageWindow() { }
-			public void ShouldNotShowWindowHint() { HintsDropped++; }
-			public void LocateActive() { }
-		}
-
 		class Listener : IUnitTestExecuteListener
 		{
 			public readonly Dictionary<string, TestResult> Results = new Dictionary<string, TestResult>();
@@ -92,12 +77,29 @@ namespace CR_ContinuousTesting.Tests
 		}
 
 		[Fact]
-		public void ARun_PicksTheTestsAChangedMethodTouches_AndTheRunnerRunsThem()
+		public void ThePlugInStartsContinuousTesting_ARunPicksTheTestsAChangedMethodTouches_AndTheRunnerRunsThem()
 		{
-			var engine = new WindowEngine();
-			var service = new ContinuousTestingService(engine, new MethodInfoSearcherProvider());
+			// The core as the host starts it, then the plug-in as the loader loads it.
+			CodeRush.SetupServiceManager(new ServiceManager());
+			CodeRush.AddState(CodeRushState.Initialized, CodeRushStateCause.Host);
+			var plugIn = new ContinuousTestingPlugIn();
+			plugIn.InitializePlugIn();
+			CodeCoverageWindowEngine engine = CodeCoverageWindowEngine.Instance;
+			Assert.NotNull(engine);
+			IContinuousTestingService service = engine.CTService;
+
+			// The solution holds this test project, whose build put out this assembly.
 			string assemblyName = typeof(Calculator).Assembly.GetName().Name;
-			service.DiscoverMethods(assemblyName, typeof(Calculator).Assembly.Location);
+			ProjectElement project = new ProjectElement(assemblyName, "/src/" + assemblyName + ".csproj");
+			CodeRush.Source.ActiveSolution.AddProject(project);
+			AssemblySearcher.Cache[project.Name] = typeof(Calculator).Assembly.Location;
+
+			// A run with coverage starts a session: it reads the methods of each project's assembly from its symbols.
+			int sessionEvents = 0;
+			engine.ProfilingEngine.StartSessionBegin += (s, e) => sessionEvents++;
+			engine.ProfilingEngine.StartSessionEnd += (s, e) => sessionEvents++;
+			engine.ProfilingEngine.StartSession();
+			Assert.Equal(2, sessionEvents);
 			IMethodInfo Find(string type, string name) => service.Methods.Single(m => m.TypeName == type && m.Name == name);
 			IMethodInfo add = Find("Calculator", "Add"), subtract = Find("Calculator", "Subtract");
 			IMethodInfo adds = Find("CalculatorTests", "Adds"), subtracts = Find("CalculatorTests", "Subtracts");
@@ -110,8 +112,11 @@ namespace CR_ContinuousTesting.Tests
 			foreach (IMethodInfo method in new[] { add, subtract, adds, subtracts })
 				assembly.SetMethodID(method.Token, id++);
 
-			// The last run's data stream: each test enters the method it tests; Subtract is reached once more by
-			// a call outside any test.
+			// The window hints at how to get coverage until some comes.
+			engine.Options.ShowWindowHint = true;
+
+			// The run's data stream: each test enters the method it tests; Subtract is reached once more by a call
+			// outside any test.
 			var processor = new AsyncProcessor(new PointToTestsResultBuilder(service, new[] { adds.ProfilingKey, subtracts.ProfilingKey }));
 			var received = new ManualResetEventSlim();
 			processor.Processed += (s, e) => { service.AcceptResult(e.Result); received.Set(); };
@@ -121,7 +126,8 @@ namespace CR_ContinuousTesting.Tests
 			processor.Process(new[] { Enter(subtract) }.Concat(Visits(subtract)).Concat(new[] { Leave(subtract) }).ToArray());
 			processor.Stop();
 			Assert.True(received.Wait(TimeSpan.FromSeconds(10)));
-			Assert.Equal(1, engine.HintsDropped);
+			// Coverage came: the window stops hinting at how to get it.
+			Assert.False(engine.Options.ShowWindowHint);
 
 			// Add changed: its points pick the test that runs it, and no other; the runner runs that one.
 			IMethodInfo[] picked = add.CoverableSequences.SelectMany(p => service.GetCoverableTests(p.ID)).Distinct().ToArray();
@@ -131,10 +137,12 @@ namespace CR_ContinuousTesting.Tests
 			Assert.Equal(TestStatus.Passed, run.Results["Adds"].Status);
 			Assert.Equal(new[] { subtracts }, subtract.CoverableSequences.SelectMany(p => service.GetCoverableTests(p.ID)).Distinct());
 
-			// The solution closes: the methods go, and with them what the results pointed at.
-			service.Clear();
+			// The plug-in unloads: the methods go, and with them what the results pointed at.
+			plugIn.FinalizePlugIn();
+			Assert.Null(CodeCoverageWindowEngine.Instance);
 			Assert.Empty(service.Methods);
 			Assert.Empty(service.GetCoverableTests(add.CoverableSequences.First().ID));
+			CodeRush.RemoveState(CodeRushState.Initialized, CodeRushStateCause.Host);
 		}
 	}
 }
