@@ -388,7 +388,7 @@ namespace DevExpress.CodeRush.Decompiler {
         /// On success, name holds the matched assembly name; otherwise it is null. Null or empty
         /// input, or an assembly without a resolver, returns false at once.
         /// </summary>
-        public static bool StartsWithAssemblyFullName(string metadataFullName, IAssemblyItem initialAssembly, out string name) {
+        public static bool StartsWithAssemblyFullName(this string metadataFullName, IAssemblyItem initialAssembly, out string name) {
             if (string.IsNullOrEmpty(metadataFullName) || initialAssembly == null || initialAssembly.Resolver == null) {
                 name = null;
                 return false;

@@ -7,3 +7,7 @@ namespace DevExpress.CodeRush.Core { }
 namespace DevExpress.CodeRush.Wpf.ViewModel { }
 namespace DevExpress.CodeRush.Helpers { }
 namespace DevExpress.CodeRush.Decompiler.VisualBasic { }
+namespace DevExpress.CodeRush.Metadata.DataModel { }
+namespace DevExpress.CodeRush.Metadata.DataModel.Collectors { }
+namespace DevExpress.CodeRush.Wpf.Controls.ThemedIcons { }
+namespace DevExpress.CodeRush.Decompiler.Common { }

@@ -23,7 +23,7 @@ namespace DevExpress.CodeRush.Decompiler.DataModel
     /// Placeholder node for a file without metadata; it is its own owner, and every metadata member
     /// returns null or default.
     /// </summary>
-    public class AssemblyNoMetadataItem : ItemBase, IAssemblyItem
+    public partial class AssemblyNoMetadataItem : ItemBase, IAssemblyItem
     {
         readonly string name;
         public AssemblyNoMetadataItem(string path)
@@ -51,7 +51,6 @@ namespace DevExpress.CodeRush.Decompiler.DataModel
         public string Culture => null;
         public byte[] PublicKeyOrToken => null;
         public Version Version => null;
-        public TypeCodes TypeCodes => default(TypeCodes);
         public DisplayTextBuilder NameBuilder => null;
 
         #endregion

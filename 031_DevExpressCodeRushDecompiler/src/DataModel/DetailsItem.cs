@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using DevExpress.CodeRush.Wpf.TreeView.DataModel;
 using DevExpress.CodeRush.Metadata;
+using DevExpress.CodeRush.Decompiler.DataModel.DisassemblerTreeList;
 using DevExpress.CodeRush.Metadata.DataModel;
 using DevExpress.CodeRush.Decompiler.DataModel.Analyze;
 using DevExpress.CodeAnalysis;

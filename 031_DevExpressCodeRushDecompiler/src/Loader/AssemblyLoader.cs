@@ -1,6 +1,7 @@
 using DevExpress.CodeRush.Decompiler.DataModel;
 using DevExpress.CodeRush.Decompiler.DataModel.Analyze;
 using DevExpress.CodeRush.Metadata;
+using AssemblyItem = DevExpress.CodeRush.Decompiler.DataModel.AssemblyItem;
 using DevExpress.CodeRush.Metadata.Resolving;
 using DevExpress.CodeRush.Platform.Extensions;
 using Microsoft.CodeAnalysis;
@@ -16,7 +17,7 @@ namespace DevExpress.CodeRush.Decompiler.Loader {
 	/// through events. Most public members take syncObj, so calls from one thread may nest while
 	/// other threads wait.
 	/// </summary>
-	public class AssemblyLoader : IMetadataOptionProvider, Wpf.TreeView.Navigation.IScopeProvider<Wpf.TreeView.DataModel.ITreeListRow>, IDisposable {
+	public class AssemblyLoader : IMetadataOptionProvider, IDisposable {
 		/// <summary>
 		/// Set only while a project MetadataReference is loading. It lets Resolver_Resolved skip
 		/// assemblies that hold nothing but exported definitions.

@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.Metadata {
 	/// item's namespace-qualified name) and a declaration name (the same text for a definition, so
 	/// that a link and the declaration it points at match).
 	/// </summary>
-	public class MetadataPathBuilder {
+	public partial class MetadataPathBuilder {
 		/// <summary>The options of a type's qualified name in a caption.</summary>
 		public const DisplayTextOptions TypeQualifedNameCaptionOption = DisplayTextOptions.FullName;
 		const DisplayTextOptions DeclarationOptions = DisplayTextOptions.WithImplementedType | DisplayTextOptions.DisplayNamespace;
