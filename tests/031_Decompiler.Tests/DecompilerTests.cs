@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection.Metadata;
+using System.Collections.Generic;
+using DevExpress.CodeRush.Decompiler.DataModel;
+using DevExpress.CodeRush.Decompiler.DataModel.DisassemblerTreeList;
+using DevExpress.CodeRush.Decompiler.Loader;
 using DevExpress.CodeRush.Decompiler.Options;
 using DevExpress.CodeRush.Decompiler.Syntax;
 using DevExpress.CodeRush.Decompiler.Syntax.CSharp;
@@ -68,19 +72,21 @@ namespace Sample {
 		}
 
 		string Decompile(string methodName, bool visualBasic = false) {
-			using (IAssemblyItem assembly = AssemblyItem.FromStream(new AssemblyResolver { UseMemoryStreams = true }, path)) {
+			using (IAssemblyItem assembly = Metadata.AssemblyItem.FromStream(new AssemblyResolver { UseMemoryStreams = true }, path)) {
 				MetadataReader reader = assembly.Reader;
-				MethodDefinitionHandle handle = reader.MethodDefinitions.Single(h => reader.GetString(reader.GetMethodDefinition(h).Name) == methodName);
-				// The view options the program starts with (DecompilerOptions' defaults), as its view builder copies them.
-				SyntaxBuilder builder = visualBasic ? (SyntaxBuilder)new VisualBasicSyntaxBuilder(assembly, new Context()) : new CSharpSyntaxBuilder(assembly, new Context());
-				builder.ErrorMessaging = ErrorMessaging.ExceptionCallStack;
-				builder.ShowMembersWithBodyForType = true;
-				builder.HideCompilerGeneratedCode = true;
-				SyntaxNode node = builder.CompilationUnit(builder.BuildMethodDef(reader.GetMethodDefinition(handle), handle));
-				builder.AddSyntaxTree(node.SyntaxTree);
-				builder.EndBuild();
-				return builder.GetTree(0).ToString();
+				return Decompile(assembly, reader.MethodDefinitions.Single(h => reader.GetString(reader.GetMethodDefinition(h).Name) == methodName), visualBasic);
 			}
+		}
+		static string Decompile(IAssemblyItem assembly, MethodDefinitionHandle handle, bool visualBasic = false) {
+			// The view options the program starts with (DecompilerOptions' defaults), as its view builder copies them.
+			SyntaxBuilder builder = visualBasic ? (SyntaxBuilder)new VisualBasicSyntaxBuilder(assembly, new Context()) : new CSharpSyntaxBuilder(assembly, new Context());
+			builder.ErrorMessaging = ErrorMessaging.ExceptionCallStack;
+			builder.ShowMembersWithBodyForType = true;
+			builder.HideCompilerGeneratedCode = true;
+			SyntaxNode node = builder.CompilationUnit(builder.BuildMethodDef(assembly.Reader.GetMethodDefinition(handle), handle));
+			builder.AddSyntaxTree(node.SyntaxTree);
+			builder.EndBuild();
+			return builder.GetTree(0).ToString();
 		}
 
 		[Fact]
@@ -114,6 +120,40 @@ namespace Sample {
 			Assert.Matches(@"While start > 0[\s\S]*End While", code);
 			Assert.Contains("Return ", code);
 			Assert.DoesNotContain("GoTo", code);
+		}
+
+		static IMetadataTreeListRow Child(IMetadataTreeListRow row, string displayName) {
+			return ((IHasChildRows)row).Children.Single(child => child.DisplayName == displayName);
+		}
+
+		[Fact]
+		public void TheLoaderListsTheTypesAndMembersOfAnAssemblyAndItsMethodIsDecompiled() {
+			var loader = new AssemblyLoader { UseMemoryStreams = true };
+			var loaded = new List<IAssemblyItem>();
+			loader.LoadAssemblies += items => loaded.AddRange(items);
+			loader.Load(path);
+			var assembly = (IMetadataTreeListRow)Assert.Single(loaded);
+			var rows = ((IHasChildRows)assembly).Children.Select(row => row.DisplayName).ToList();
+			Assert.Equal("References", rows.First());
+			Assert.Contains("Sample", rows);
+			Assert.DoesNotContain("", rows);
+			Assert.Contains("mscorlib", ((IHasChildRows)Child(assembly, "References")).Children.Select(row => row.DisplayName));
+			var type = Child(Child(assembly, "Sample"), "Numbers");
+			Assert.Equal(new[] { "CountDown(int)", "Sign(int)", "SumOfEven(int[])" }, ((IHasChildRows)type).Children.Select(row => row.DisplayName).OrderBy(name => name));
+			var method = (MethodDefItem)Child(type, "CountDown(int)");
+			Assert.Matches(@"while \(start > 0\)", Decompile(method.Owner, method.Handle));
+			Assert.Same(assembly, Assert.Single(loader.LoadedAssemblies));
+		}
+
+		[Fact]
+		public void AFileThatIsMissingIsListedAsAnAssemblyThatCantLoad() {
+			var loader = new AssemblyLoader();
+			var loaded = new List<IAssemblyItem>();
+			loader.LoadAssemblies += items => loaded.AddRange(items);
+			loader.Load(Path.Combine(directory, "Missing.dll"));
+			var item = Assert.IsType<AssemblyLoadingErrorItem>(Assert.Single(loaded));
+			Assert.Equal("Missing (can't load)", item.DisplayName);
+			Assert.False(item.HasMetadata);
 		}
 	}
 }

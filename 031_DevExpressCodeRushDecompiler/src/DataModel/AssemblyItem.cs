@@ -38,7 +38,7 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 				yield return item;
 		}
 		void CollectNamespaces(NamespaceDefinition definition, List<IMetadataTreeListRow> result) {
-			if (definition.TypeDefinitions.Length > 0)
+			if (definition.TypeDefinitions.Any(handle => !NamespaceItem.IsModuleType(handle)))
 				result.Add(new NamespaceItem(this, definition));
 			foreach (var handle in definition.NamespaceDefinitions)
 				CollectNamespaces(Reader.GetNamespaceDefinition(handle), result);

@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 		public override IconKind IconKind => IconKind.Reference;
 	}
 
-	/// <summary>A namespace of an assembly (by its full name): its types that no other type nests.</summary>
+	/// <summary>A namespace of an assembly (by its full name): its types that no other type nests (but the module's type).</summary>
 	public class NamespaceItem : ItemWithChildrenBase {
 		public NamespaceItem(IAssemblyItem owner, NamespaceDefinition definition) : base(owner, CollectTypes) {
 			Definition = definition;
@@ -39,10 +39,12 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 		public NamespaceDefinition Definition { get; }
 		public override string Name => Owner.NameBuilder.Build(Definition, DisplayTextOptions.FullName);
 		public override IconKind IconKind => IconKind.Namespace;
+		/// <summary>The first type of each module (&lt;Module&gt;) holds its global members, not a type of the code.</summary>
+		public static bool IsModuleType(TypeDefinitionHandle handle) => System.Reflection.Metadata.Ecma335.MetadataTokens.GetRowNumber(handle) == 1;
 		static IEnumerable<IMetadataTreeListRow> CollectTypes(IMetadataTreeListRow row, IAssemblyItem assembly) {
 			var reader = assembly.Reader;
 			return ((NamespaceItem)row).Definition.TypeDefinitions
-				.Where(handle => reader.GetTypeDefinition(handle).GetDeclaringType().IsNil)
+				.Where(handle => reader.GetTypeDefinition(handle).GetDeclaringType().IsNil && !IsModuleType(handle))
 				.Select(handle => (IMetadataTreeListRow)new TypeDefItem(assembly, handle)).Sort();
 		}
 	}
