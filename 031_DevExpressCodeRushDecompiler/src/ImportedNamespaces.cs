@@ -11,3 +11,4 @@ namespace DevExpress.CodeRush.Metadata.DataModel { }
 namespace DevExpress.CodeRush.Metadata.DataModel.Collectors { }
 namespace DevExpress.CodeRush.Wpf.Controls.ThemedIcons { }
 namespace DevExpress.CodeRush.Decompiler.Common { }
+namespace DevExpress.CodeRush.Decompiler.TreeViewMetadata.Analyze { }

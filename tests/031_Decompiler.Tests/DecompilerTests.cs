@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection.Metadata;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Decompiler.DataModel;
+using DevExpress.CodeRush.Decompiler.DataModel.Analyze;
 using DevExpress.CodeRush.Decompiler.DataModel.DisassemblerTreeList;
 using DevExpress.CodeRush.Decompiler.Loader;
 using DevExpress.CodeRush.Decompiler.Options;
@@ -48,6 +49,9 @@ namespace Sample {
 				steps++;
 			}
 			return steps;
+		}
+		public static int Twice(int value) {
+			return CountDown(value) * 2;
 		}
 	}
 }";
@@ -139,10 +143,25 @@ namespace Sample {
 			Assert.DoesNotContain("", rows);
 			Assert.Contains("mscorlib", ((IHasChildRows)Child(assembly, "References")).Children.Select(row => row.DisplayName));
 			var type = Child(Child(assembly, "Sample"), "Numbers");
-			Assert.Equal(new[] { "CountDown(int)", "Sign(int)", "SumOfEven(int[])" }, ((IHasChildRows)type).Children.Select(row => row.DisplayName).OrderBy(name => name));
+			var members = ((IHasChildRows)type).Children;
+			Assert.Equal(BaseTypeCollectorItem.NAME, members.First().DisplayName);
+			Assert.Equal(new[] { "CountDown(int)", "Sign(int)", "SumOfEven(int[])", "Twice(int)" }, members.OfType<MethodDefItem>().Select(row => row.DisplayName).OrderBy(name => name));
 			var method = (MethodDefItem)Child(type, "CountDown(int)");
 			Assert.Matches(@"while \(start > 0\)", Decompile(method.Owner, method.Handle));
 			Assert.Same(assembly, Assert.Single(loader.LoadedAssemblies));
+		}
+
+		[Fact]
+		public void AnalyzingAMethodListsTheMethodsThatCallIt() {
+			var loader = new AssemblyLoader { UseMemoryStreams = true };
+			loader.Load(path);
+			var assembly = (IMetadataTreeListRow)loader.LoadedAssemblies.Single();
+			var method = Child(Child(Child(assembly, "Sample"), "Numbers"), "CountDown(int)");
+			var analyze = (AnalyzedItemBase)((ISupportAnalyze)method).GetAnalyzeItem((IMetadataScopeProvider)loader.Resolver);
+			analyze.StartCollecting().Wait();
+			var usages = analyze.Children.OfType<MethodUsagesItem>().Single();
+			usages.StartCollecting().Wait();
+			Assert.Equal(new[] { "Twice(int)" }, usages.Children.Select(row => row.DisplayName));
 		}
 
 		[Fact]

@@ -3,8 +3,10 @@ using System.Linq;
 using System.Reflection.Metadata;
 using System.Windows.Media;
 using DevExpress.CodeAnalysis;
+using DevExpress.CodeRush.Decompiler.DataModel.Analyze;
 using DevExpress.CodeRush.Decompiler.DataModel.DisassemblerTreeList;
 using DevExpress.CodeRush.Metadata;
+using DevExpress.CodeRush.Metadata.Attributes;
 using DevExpress.CodeRush.Metadata.Resolving;
 
 namespace DevExpress.CodeRush.Decompiler.DataModel {
@@ -12,7 +14,7 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 	/// A loaded assembly as the root row of the assembly tree: its references, its exported (forwarded) types and
 	/// its namespaces that hold types, by name.
 	/// </summary>
-	public class AssemblyItem : Metadata.AssemblyItem, IMetadataTreeListRow, IHasChildRows {
+	public class AssemblyItem : Metadata.AssemblyItem, IMetadataTreeListRow, IHasChildRows, IHasAttributes, ISupportAnalyze {
 		List<IMetadataTreeListRow> children;
 
 		public AssemblyItem(IAssemblyResolver resolver, string path) : base(resolver, path) { }
@@ -24,6 +26,7 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 		public IconKind IconKind => IconKind.Assembly;
 		public ImageSource Icon => DecompilerIconService.GetImage(IconKind);
 		public bool HasChildren => HasMetadata;
+		public IMetadataTreeListRow GetAnalyzeItem(IMetadataScopeProvider provider) => new AssemblyAnalyzeItem(this, provider);
 		public IEnumerable<IMetadataTreeListRow> Children => children ?? (children = CollectChildren().ToList());
 
 		IEnumerable<IMetadataTreeListRow> CollectChildren() {
@@ -43,6 +46,8 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 			foreach (var handle in definition.NamespaceDefinitions)
 				CollectNamespaces(Reader.GetNamespaceDefinition(handle), result);
 		}
+		/// <summary>The assembly's own attributes (none without metadata).</summary>
+		public IEnumerable<IAttributeInfo> EnumerateCustomAttributes() => HasMetadata ? this.Enumerate(Definition.GetCustomAttributes()) : Enumerable.Empty<IAttributeInfo>();
 		/// <summary>The types this assembly forwards to others, each resolved to its definition.</summary>
 		public IEnumerable<IMetadataTreeListRow> EnumerateExportedTypes() {
 			foreach (var handle in Reader.ExportedTypes) {

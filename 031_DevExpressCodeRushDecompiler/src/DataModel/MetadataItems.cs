@@ -3,7 +3,9 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Metadata;
 using DevExpress.CodeAnalysis;
+using DevExpress.CodeRush.Decompiler.DataModel.Analyze;
 using DevExpress.CodeRush.Decompiler.DataModel.DisassemblerTreeList;
+using DevExpress.CodeRush.Metadata.Analyze;
 using DevExpress.CodeRush.Metadata;
 using DevExpress.CodeRush.Metadata.DisplayText;
 
@@ -49,8 +51,11 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 		}
 	}
 
-	/// <summary>A type: its nested types, fields, methods (but property and event accessors), properties and events.</summary>
-	public class TypeDefItem : ItemWithChildrenBase, ISupportMetadataNavigation {
+	/// <summary>
+	/// A type: its base and derived types (groups collected in the background), its nested types, fields, methods (but
+	/// property and event accessors), properties and events.
+	/// </summary>
+	public class TypeDefItem : ItemWithChildrenBase, ISupportMetadataNavigation, ISupportAnalyze {
 		public TypeDefItem(IAssemblyItem owner, TypeDefinitionHandle handle) : base(owner, CollectMembers) {
 			Handle = handle;
 			Definition = owner.Reader.GetTypeDefinition(handle);
@@ -63,22 +68,28 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 		public string NavigationPath(Wpf.TreeView.Navigation.INavigationPathBuilder builder)
 			=> NavigationPathBuilder.NavPath(TargetAssembly, MetadataPathBuilder.NavName(Definition, TargetAssembly));
 
+		public IMetadataTreeListRow GetAnalyzeItem(IMetadataScopeProvider provider) => new TypeAnalyzeItem(Owner, Definition, provider);
 		static IEnumerable<IMetadataTreeListRow> CollectMembers(IMetadataTreeListRow row, IAssemblyItem assembly) {
 			var type = (TypeDefItem)row;
 			var reader = assembly.Reader;
 			var definition = type.Definition;
+			var groups = new List<IMetadataTreeListRow>();
+			if (assembly.ValidForBaseType(definition))
+				groups.Add(new BaseTypeCollectorItem(assembly, definition));
+			if (assembly.ValidForDerivedType(definition))
+				groups.Add(new DerivedTypeCollectorItem(assembly, definition));
 			var nested = definition.GetNestedTypes().Select(handle => (IMetadataTreeListRow)new TypeDefItem(assembly, handle));
 			var fields = definition.GetFields().Select(handle => (IMetadataTreeListRow)new FieldDefItem(assembly, reader.GetFieldDefinition(handle)));
 			var methods = definition.GetMethods().Where(handle => !handle.IsAccessorMethod(reader, definition))
 				.Select(handle => (IMetadataTreeListRow)new MethodDefItem(assembly, handle));
 			var properties = definition.GetProperties().Select(handle => (IMetadataTreeListRow)new PropertyDefItem(assembly, reader.GetPropertyDefinition(handle), definition));
 			var events = definition.GetEvents().Select(handle => (IMetadataTreeListRow)new EventDefItem(assembly, reader.GetEventDefinition(handle), definition));
-			return nested.Sort().Concat(fields.Sort()).Concat(methods.Sort()).Concat(properties.Sort()).Concat(events.Sort()).ToList();
+			return groups.Concat(nested.Sort()).Concat(fields.Sort()).Concat(methods.Sort()).Concat(properties.Sort()).Concat(events.Sort()).ToList();
 		}
 	}
 
 	/// <summary>A method, shown with its parameter types.</summary>
-	public class MethodDefItem : ItemBase {
+	public class MethodDefItem : ItemBase, ISupportAnalyze {
 		public MethodDefItem(IAssemblyItem owner, MethodDefinitionHandle handle) {
 			Owner = owner;
 			Handle = handle;
@@ -87,20 +98,22 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 		public MethodDefinitionHandle Handle { get; }
 		public MethodDefinition Definition { get; }
 		public override string Name => Owner.NameBuilder.Build(Definition, DisplayTextOptions.DisplayName);
+		public IMetadataTreeListRow GetAnalyzeItem(IMetadataScopeProvider provider) => new MethodAnalyzeItem(Owner, Definition, provider);
 		public override IconKind IconKind => Definition.GetIconKind();
 	}
 
-	public class FieldDefItem : ItemBase {
+	public class FieldDefItem : ItemBase, ISupportAnalyze {
 		public FieldDefItem(IAssemblyItem owner, FieldDefinition definition) {
 			Owner = owner;
 			Definition = definition;
 		}
 		public FieldDefinition Definition { get; }
 		public override string Name => Owner.NameBuilder.Build(Definition, DisplayTextOptions.Name);
+		public IMetadataTreeListRow GetAnalyzeItem(IMetadataScopeProvider provider) => new FieldAnalyzeItem(Owner, Definition, provider);
 		public override IconKind IconKind => Definition.GetIconKind(Owner);
 	}
 
-	public class PropertyDefItem : ItemBase {
+	public class PropertyDefItem : ItemBase, ISupportAnalyze {
 		public PropertyDefItem(IAssemblyItem owner, PropertyDefinition definition, TypeDefinition parentTypeDefinition) {
 			Owner = owner;
 			Definition = definition;
@@ -109,10 +122,11 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 		public PropertyDefinition Definition { get; }
 		public TypeDefinition ParentTypeDefinition { get; }
 		public override string Name => Owner.NameBuilder.Build(Definition, DisplayTextOptions.Name);
+		public IMetadataTreeListRow GetAnalyzeItem(IMetadataScopeProvider provider) => new PropertyAnalyzeItem(Owner, Definition, provider);
 		public override IconKind IconKind => Definition.GetIconKind(Owner.Reader);
 	}
 
-	public class EventDefItem : ItemBase {
+	public class EventDefItem : ItemBase, ISupportAnalyze {
 		public EventDefItem(IAssemblyItem owner, EventDefinition definition, TypeDefinition parentTypeDefinition) {
 			Owner = owner;
 			Definition = definition;
@@ -121,6 +135,7 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 		public EventDefinition Definition { get; }
 		public TypeDefinition ParentTypeDefinition { get; }
 		public override string Name => Owner.NameBuilder.Build(Definition, DisplayTextOptions.Name);
+		public IMetadataTreeListRow GetAnalyzeItem(IMetadataScopeProvider provider) => new EventAnalyzeItem(Owner, Definition, provider);
 		public override IconKind IconKind => Definition.GetIconKind(Owner.Reader);
 	}
 }

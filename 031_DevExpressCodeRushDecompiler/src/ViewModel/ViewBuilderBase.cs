@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DevExpress.CodeRush.Wpf.TreeView.DataModel;
 using DevExpress.Mvvm.UI;
 using System.Reflection.Metadata;
@@ -15,13 +16,6 @@ using DevExpress.CodeRush.Metadata.DisplayText;
 
 namespace DevExpress.CodeRush.Decompiler.ViewModel
 {
-    public interface IViewBuilder
-    {
-        string Name { get; }
-        IViewOptions Options { get; }
-        object Build(ITreeListRow item, Context context = null);
-        object Build(IAssemblyItem assembly, Stack<Handle> handle, Context context = null);
-    }
     /// <summary>
     /// Shared pipeline for the language views: a subclass supplies only the SyntaxBuilder, and this
     /// class picks what to render and handles failures.

@@ -36,7 +36,7 @@ namespace DevExpress.CodeRush.Decompiler.DataModel.Analyze {
             }
         }
         #endregion
-        public static IEnumerable<IMetadataTreeListRow> BaseTypesCollector(IMetadataTreeListRow currentItem, IAssemblyItem assemblyItem) {
+        public static IEnumerable<IMetadataTreeListRow> BaseTypesCollector(this IMetadataTreeListRow currentItem, IAssemblyItem assemblyItem) {
             var item = (TypeCollectorItemBase)currentItem;
             // Each expansion runs a fresh analysis against the node's own Definition, so results
             // are recomputed rather than cached on the row.

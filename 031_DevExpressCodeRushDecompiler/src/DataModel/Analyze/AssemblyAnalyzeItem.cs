@@ -40,7 +40,7 @@ namespace DevExpress.CodeRush.Decompiler.DataModel.Analyze {
         /// The builder argument is ignored; the path depends only on the assembly.
         /// </summary>
         public string NavigationPath(INavigationPathBuilder builder) {
-            return NavigationPathBuilder.NavPath(TargetAssembly, null);
+            return DataModel.NavigationPathBuilder.NavPath(TargetAssembly, null);
         }
         #endregion
     }
