@@ -8,6 +8,8 @@ using DevExpress.CodeRush.Decompiler.DataModel.Analyze;
 using DevExpress.CodeRush.Decompiler.DataModel.DisassemblerTreeList;
 using DevExpress.CodeRush.Decompiler.Loader;
 using DevExpress.CodeRush.Decompiler.Options;
+using DevExpress.CodeRush.Decompiler.ViewModel;
+using DevExpress.CodeRush.Decompiler.ViewModel.CSharp;
 using DevExpress.CodeRush.Decompiler.Syntax;
 using DevExpress.CodeRush.Decompiler.Syntax.CSharp;
 using DevExpress.CodeRush.Decompiler.Syntax.VisualBasic;
@@ -126,6 +128,16 @@ namespace Sample {
 			Assert.DoesNotContain("GoTo", code);
 		}
 
+		/// <summary>The options the decompiler's view model hands its view builders: DecompilerOptions' defaults.</summary>
+		class OptionProvider : IOptionProvider {
+			public IDecompilerOptions Options { get; set; } = new DecompilerOptions();
+			public event EventHandler OptionsChanged { add { } remove { } }
+			public event EventHandler<RequestOptionServiceEventArgs> RequestOptionService { add { } remove { } }
+			public void TriggerRequestOptionService(RequestOptionServiceEventArgs e) { }
+			public void TriggerOptionsChanged() { }
+			public void Restore() { }
+			public void Save() { }
+		}
 		static IMetadataTreeListRow Child(IMetadataTreeListRow row, string displayName) {
 			return ((IHasChildRows)row).Children.Single(child => child.DisplayName == displayName);
 		}
@@ -147,7 +159,11 @@ namespace Sample {
 			Assert.Equal(BaseTypeCollectorItem.NAME, members.First().DisplayName);
 			Assert.Equal(new[] { "CountDown(int)", "Sign(int)", "SumOfEven(int[])", "Twice(int)" }, members.OfType<MethodDefItem>().Select(row => row.DisplayName).OrderBy(name => name));
 			var method = (MethodDefItem)Child(type, "CountDown(int)");
-			Assert.Matches(@"while \(start > 0\)", Decompile(method.Owner, method.Handle));
+			// The selected row is built as the window's C# view builds it, with the options the program starts with.
+			var view = (SyntaxBuilder)new CSharpViewBuilder(new OptionProvider()).Build(method);
+			string code = view.GetTree(0).ToString();
+			Assert.Contains("public static class Numbers", code);
+			Assert.Matches(@"while \(start > 0\)", code);
 			Assert.Same(assembly, Assert.Single(loader.LoadedAssemblies));
 		}
 

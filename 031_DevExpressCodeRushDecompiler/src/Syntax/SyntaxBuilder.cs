@@ -388,8 +388,8 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
 			SyntaxNode syntax = null;
 			System.Reflection.Metadata.TypeDefinition typeDef = typeInfo.Definition;
 			var declarationModifiers = new DeclarationModifiers()
-				.WithIsAbstract(typeDef.IsAbstract())
-				.WithIsSealed(typeDef.IsSealed())
+				.WithIsAbstract(typeDef.IsAbstract() && !typeDef.IsStatic())
+				.WithIsSealed(typeDef.IsSealed() && !typeDef.IsStatic())
 				.WithIsStatic(typeDef.IsStatic());
 			switch(typeInfo.Kind) {
 				case TypeDefinitionKind.Interface: {
