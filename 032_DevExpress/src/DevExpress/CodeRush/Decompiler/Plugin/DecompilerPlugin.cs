@@ -24,7 +24,7 @@ namespace DevExpress.CodeRush.Decompiler.Plugin
             // Skipped when the import was not satisfied; Stop is guarded the same way.
             if (DecompilerWindowEngine != null)
             {
-                Action action = DecompilerWindowEngine.Start;
+                System.Action action = DecompilerWindowEngine.Start;
                 Application application = Application.Current;
 
                 // Without a WPF application there is no dispatcher to queue on, so Start runs
