@@ -28,6 +28,8 @@ namespace DevExpress.CodeRush.Decompiler.Tests {
 	public class DecompilerTests : IDisposable {
 		const string Source = @"
 namespace Sample {
+	public class Shape { }
+	public class Circle : Shape { }
 	public static class Numbers {
 		public static int SumOfEven(int[] values) {
 			int sum = 0;
@@ -178,6 +180,20 @@ namespace Sample {
 			var usages = analyze.Children.OfType<MethodUsagesItem>().Single();
 			usages.StartCollecting().Wait();
 			Assert.Equal(new[] { "Twice(int)" }, usages.Children.Select(row => row.DisplayName));
+		}
+
+		[Fact]
+		public void TheDerivedTypesOfATypeAreCollectedFromTheLoadedAssemblies() {
+			var loader = new AssemblyLoader { UseMemoryStreams = true };
+			loader.Load(path);
+			var sample = Child((IMetadataTreeListRow)loader.LoadedAssemblies.Single(), "Sample");
+			var shape = Child(sample, "Shape");
+			var derived = ((IHasChildRows)shape).Children.OfType<DerivedTypeCollectorItem>().Single();
+			derived.StartCollecting().Wait();
+			Assert.Equal(new[] { "Circle" }, derived.Children.Select(row => row.DisplayName));
+			var none = ((IHasChildRows)Child(sample, "Circle")).Children.OfType<DerivedTypeCollectorItem>().Single();
+			none.StartCollecting().Wait();
+			Assert.Empty(none.Children);
 		}
 
 		[Fact]
