@@ -1,5 +1,5 @@
 // Namespaces that files of 031 import but whose types (if any) are used by no file in the build:
-// declared here so that the using directives compile (see the README, "Decompiler (031, 032, 024)").
+// declared here so that the using directives compile (see the README, "Decompiler (031)").
 namespace DevExpress.CodeRush.Decompiler.Language { }
 namespace DevExpress.CodeRush.Metadata.Blob { }
 namespace DevExpress.CodeAnalysis.CSharp.Symbols { }
