@@ -2,7 +2,14 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection.Metadata;
+using System.Collections.Generic;
+using DevExpress.CodeRush.Decompiler.DataModel;
+using DevExpress.CodeRush.Decompiler.DataModel.Analyze;
+using DevExpress.CodeRush.Decompiler.DataModel.DisassemblerTreeList;
+using DevExpress.CodeRush.Decompiler.Loader;
 using DevExpress.CodeRush.Decompiler.Options;
+using DevExpress.CodeRush.Decompiler.ViewModel;
+using DevExpress.CodeRush.Decompiler.ViewModel.CSharp;
 using DevExpress.CodeRush.Decompiler.Syntax;
 using DevExpress.CodeRush.Decompiler.Syntax.CSharp;
 using DevExpress.CodeRush.Decompiler.Syntax.VisualBasic;
@@ -21,6 +28,8 @@ namespace DevExpress.CodeRush.Decompiler.Tests {
 	public class DecompilerTests : IDisposable {
 		const string Source = @"
 namespace Sample {
+	public class Shape { }
+	public class Circle : Shape { }
 	public static class Numbers {
 		public static int SumOfEven(int[] values) {
 			int sum = 0;
@@ -45,6 +54,9 @@ namespace Sample {
 			}
 			return steps;
 		}
+		public static int Twice(int value) {
+			return CountDown(value) * 2;
+		}
 	}
 }";
 		readonly string directory;
@@ -68,19 +80,21 @@ namespace Sample {
 		}
 
 		string Decompile(string methodName, bool visualBasic = false) {
-			using (IAssemblyItem assembly = AssemblyItem.FromStream(new AssemblyResolver { UseMemoryStreams = true }, path)) {
+			using (IAssemblyItem assembly = Metadata.AssemblyItem.FromStream(new AssemblyResolver { UseMemoryStreams = true }, path)) {
 				MetadataReader reader = assembly.Reader;
-				MethodDefinitionHandle handle = reader.MethodDefinitions.Single(h => reader.GetString(reader.GetMethodDefinition(h).Name) == methodName);
-				// The view options the program starts with (DecompilerOptions' defaults), as its view builder copies them.
-				SyntaxBuilder builder = visualBasic ? (SyntaxBuilder)new VisualBasicSyntaxBuilder(assembly, new Context()) : new CSharpSyntaxBuilder(assembly, new Context());
-				builder.ErrorMessaging = ErrorMessaging.ExceptionCallStack;
-				builder.ShowMembersWithBodyForType = true;
-				builder.HideCompilerGeneratedCode = true;
-				SyntaxNode node = builder.CompilationUnit(builder.BuildMethodDef(reader.GetMethodDefinition(handle), handle));
-				builder.AddSyntaxTree(node.SyntaxTree);
-				builder.EndBuild();
-				return builder.GetTree(0).ToString();
+				return Decompile(assembly, reader.MethodDefinitions.Single(h => reader.GetString(reader.GetMethodDefinition(h).Name) == methodName), visualBasic);
 			}
+		}
+		static string Decompile(IAssemblyItem assembly, MethodDefinitionHandle handle, bool visualBasic = false) {
+			// The view options the program starts with (DecompilerOptions' defaults), as its view builder copies them.
+			SyntaxBuilder builder = visualBasic ? (SyntaxBuilder)new VisualBasicSyntaxBuilder(assembly, new Context()) : new CSharpSyntaxBuilder(assembly, new Context());
+			builder.ErrorMessaging = ErrorMessaging.ExceptionCallStack;
+			builder.ShowMembersWithBodyForType = true;
+			builder.HideCompilerGeneratedCode = true;
+			SyntaxNode node = builder.CompilationUnit(builder.BuildMethodDef(assembly.Reader.GetMethodDefinition(handle), handle));
+			builder.AddSyntaxTree(node.SyntaxTree);
+			builder.EndBuild();
+			return builder.GetTree(0).ToString();
 		}
 
 		[Fact]
@@ -114,6 +128,83 @@ namespace Sample {
 			Assert.Matches(@"While start > 0[\s\S]*End While", code);
 			Assert.Contains("Return ", code);
 			Assert.DoesNotContain("GoTo", code);
+		}
+
+		/// <summary>The options the decompiler's view model hands its view builders: DecompilerOptions' defaults.</summary>
+		class OptionProvider : IOptionProvider {
+			public IDecompilerOptions Options { get; set; } = new DecompilerOptions();
+			public event EventHandler OptionsChanged { add { } remove { } }
+			public event EventHandler<RequestOptionServiceEventArgs> RequestOptionService { add { } remove { } }
+			public void TriggerRequestOptionService(RequestOptionServiceEventArgs e) { }
+			public void TriggerOptionsChanged() { }
+			public void Restore() { }
+			public void Save() { }
+		}
+		static IMetadataTreeListRow Child(IMetadataTreeListRow row, string displayName) {
+			return ((IHasChildRows)row).Children.Single(child => child.DisplayName == displayName);
+		}
+
+		[Fact]
+		public void TheLoaderListsTheTypesAndMembersOfAnAssemblyAndItsMethodIsDecompiled() {
+			var loader = new AssemblyLoader { UseMemoryStreams = true };
+			var loaded = new List<IAssemblyItem>();
+			loader.LoadAssemblies += items => loaded.AddRange(items);
+			loader.Load(path);
+			var assembly = (IMetadataTreeListRow)Assert.Single(loaded);
+			var rows = ((IHasChildRows)assembly).Children.Select(row => row.DisplayName).ToList();
+			Assert.Equal("References", rows.First());
+			Assert.Contains("Sample", rows);
+			Assert.DoesNotContain("", rows);
+			Assert.Contains("mscorlib", ((IHasChildRows)Child(assembly, "References")).Children.Select(row => row.DisplayName));
+			var type = Child(Child(assembly, "Sample"), "Numbers");
+			var members = ((IHasChildRows)type).Children;
+			Assert.Equal(BaseTypeCollectorItem.NAME, members.First().DisplayName);
+			Assert.Equal(new[] { "CountDown(int)", "Sign(int)", "SumOfEven(int[])", "Twice(int)" }, members.OfType<MethodDefItem>().Select(row => row.DisplayName).OrderBy(name => name));
+			var method = (MethodDefItem)Child(type, "CountDown(int)");
+			// The selected row is built as the window's C# view builds it, with the options the program starts with.
+			var view = (SyntaxBuilder)new CSharpViewBuilder(new OptionProvider()).Build(method);
+			string code = view.GetTree(0).ToString();
+			Assert.Contains("public static class Numbers", code);
+			Assert.Matches(@"while \(start > 0\)", code);
+			Assert.Same(assembly, Assert.Single(loader.LoadedAssemblies));
+		}
+
+		[Fact]
+		public void AnalyzingAMethodListsTheMethodsThatCallIt() {
+			var loader = new AssemblyLoader { UseMemoryStreams = true };
+			loader.Load(path);
+			var assembly = (IMetadataTreeListRow)loader.LoadedAssemblies.Single();
+			var method = Child(Child(Child(assembly, "Sample"), "Numbers"), "CountDown(int)");
+			var analyze = (AnalyzedItemBase)((ISupportAnalyze)method).GetAnalyzeItem((IMetadataScopeProvider)loader.Resolver);
+			analyze.StartCollecting().Wait();
+			var usages = analyze.Children.OfType<MethodUsagesItem>().Single();
+			usages.StartCollecting().Wait();
+			Assert.Equal(new[] { "Twice(int)" }, usages.Children.Select(row => row.DisplayName));
+		}
+
+		[Fact]
+		public void TheDerivedTypesOfATypeAreCollectedFromTheLoadedAssemblies() {
+			var loader = new AssemblyLoader { UseMemoryStreams = true };
+			loader.Load(path);
+			var sample = Child((IMetadataTreeListRow)loader.LoadedAssemblies.Single(), "Sample");
+			var shape = Child(sample, "Shape");
+			var derived = ((IHasChildRows)shape).Children.OfType<DerivedTypeCollectorItem>().Single();
+			derived.StartCollecting().Wait();
+			Assert.Equal(new[] { "Circle" }, derived.Children.Select(row => row.DisplayName));
+			var none = ((IHasChildRows)Child(sample, "Circle")).Children.OfType<DerivedTypeCollectorItem>().Single();
+			none.StartCollecting().Wait();
+			Assert.Empty(none.Children);
+		}
+
+		[Fact]
+		public void AFileThatIsMissingIsListedAsAnAssemblyThatCantLoad() {
+			var loader = new AssemblyLoader();
+			var loaded = new List<IAssemblyItem>();
+			loader.LoadAssemblies += items => loaded.AddRange(items);
+			loader.Load(Path.Combine(directory, "Missing.dll"));
+			var item = Assert.IsType<AssemblyLoadingErrorItem>(Assert.Single(loaded));
+			Assert.Equal("Missing (can't load)", item.DisplayName);
+			Assert.False(item.HasMetadata);
 		}
 	}
 }
