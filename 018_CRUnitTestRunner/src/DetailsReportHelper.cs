@@ -211,7 +211,7 @@ namespace CR_UnitTestRunner
 		{
 			if (testResult == null)
 				return;
-			if (testResult.Status != TestStatus.Aborted && testResult.Status != TestStatus.Failed)
+			if (testResult.Status != TestStatus.Failed)
 				return;
 			// Fills the %COLOR% placeholder left in the link by GetLinkToElement, so the test name
 			// takes the status colour.
@@ -223,7 +223,7 @@ namespace CR_UnitTestRunner
 		{
 			if (testResult == null)
 				return;
-			if (testResult.Status != TestStatus.Passed && testResult.Status != TestStatus.Inconclusive)
+			if (testResult.Status != TestStatus.Passed)
 				return;
 			formattedTestName = formattedTestName.Replace(STR_ColorReplacer, PassedColor);
 			builder.AppendFormat(STR_ResultTitle, PassedColor, formattedTestName, "has passed");
@@ -560,11 +560,11 @@ namespace CR_UnitTestRunner
 				// changes take effect on the next report. If no Show option is set, the mask is 0.
 				TestStatus matches = 0;
 				if (Options.DetailsShowFailed)
-					matches |= TestStatus.Aborted | TestStatus.Failed;
+					matches |= TestStatus.Failed;
 				if(Options.DetailsShowIgnored)
 					matches |= TestStatus.Ignored;
 				if (Options.DetailsShowPassed)
-					matches |= TestStatus.Passed | TestStatus.Inconclusive;
+					matches |= TestStatus.Passed;
 				_StatusFilter =  new TestStatusFilter(matches);
 				return _StatusFilter;
 			}

@@ -23,8 +23,12 @@ namespace CR_UnitTestRunner {
 			if (textDocument != null) {
 				LanguageElement foundNode = textDocument.GetNodeAt(sourcePoint);
 				// When the node here is collapsed, the point moves two columns right.
-				if (foundNode != null && foundNode.Collapsed)
-					sourcePoint.Offset += 2;
+				if (foundNode != null)
+				{
+					CollapsibleRegion region = textDocument.GetCollapsibleRegion(foundNode.Range, view);
+					if (region != null && region.Collapsed)
+						sourcePoint.Offset += 2;
+				}
 			}
 			TileElementFrame rightElementStyle = new TileElementFrame(view, new SourceRange(sourcePoint));
 			// Non-namespace icons sit one tile width left of the point.

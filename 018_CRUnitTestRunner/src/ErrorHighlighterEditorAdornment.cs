@@ -14,7 +14,7 @@ namespace CR_UnitTestRunner {
     private DevExpressColor _Color;
 
     public ErrorHighlighterEditorAdornment(int line, System.Drawing.Color color)
-      : base("CR_UnitTestRunner", new DocPoint(new SourcePoint(line, 1))) {
+      : base("CR_UnitTestRunner", DocPoint.From(new SourcePoint(line, 1))) {
       _Line = line;
       _Color = DevExpressColor.ConvertFrom(color);
     }

@@ -23,7 +23,7 @@ namespace CR_UnitTestRunner
 
         public override void Render(IDrawingSurface context)
         {
-            ElementFrame frame = CalculateGeometry();
+            ElementFrameGeometry frame = CalculateGeometry();
             Point location = frame.ToLocation().Location;
 
             // Drawing starts at the surface origin; only the width and height of the stored

@@ -7,7 +7,7 @@ namespace CR_UnitTestRunner {
   /// <summary>
   /// Maps a test status to an image index. GetIndex points into the large shared image list, while
   /// GetIndexPlatform points into a six-image list ordered Failed, Ignored, NotRun, Error, Success,
-  /// Inconclusive.
+  /// Inconclusive. The core's Error is its Failed and it has no inconclusive status, so those two images go unused.
   /// </summary>
   public static class ImagesHelper {
     public static int GetIndex(TestStatus status) {
@@ -16,14 +16,10 @@ namespace CR_UnitTestRunner {
           return 468;
         case TestStatus.Ignored:
           return 459;
-        case TestStatus.NotRun:
+        case TestStatus.Pending:
           return 462;
-        case TestStatus.Error:
-          return 470;
-        case TestStatus.Success:
+        case TestStatus.Passed:
           return 460;
-        case TestStatus.Inconclusive:
-          return 463;
         default:
           return 0;
       }
@@ -34,14 +30,10 @@ namespace CR_UnitTestRunner {
           return 0;
         case TestStatus.Ignored:
           return 1;
-        case TestStatus.NotRun:
+        case TestStatus.Pending:
           return 2;
-        case TestStatus.Error:
-          return 3;
-        case TestStatus.Success:
+        case TestStatus.Passed:
           return 4;
-        case TestStatus.Inconclusive:
-          return 5;
         // An unknown status falls back to 0, the same index as Failed.
         default:
           return 0;

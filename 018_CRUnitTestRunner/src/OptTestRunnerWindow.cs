@@ -72,7 +72,7 @@ namespace CR_UnitTestRunner{
     }
 
     private TestMethod GetTestMethod(string name, string type, UnitTestProvider provider) {
-      return new TestMethod(new Method(name), provider, new TypeDeclaration(type), string.Empty, string.Empty, string.Empty);
+      return new TestMethod(new Method(name), provider, new TypeDeclaration(type), string.Empty, new string[0], string.Empty);
     }
 
     private void UpdateBrowser() {
@@ -126,7 +126,7 @@ namespace CR_UnitTestRunner{
       e.Handled = true;
 
       Color lColor = LookAndFeelHelper.GetSystemColor(UserLookAndFeel.Default.ActiveLookAndFeel, SystemColors.Highlight);
-      using (Brush l = new Drawing.Drawing2D.LinearGradientBrush(e.Bounds, lColor, lbColors.BackColor, 0))
+      using (Brush l = new Drawing.Drawing2D.LinearGradientBrush(e.Bounds, lColor, lbColors.BackColor, 0f))
         e.Graphics.FillRectangle(l, e.Bounds);
 
       Color textColor = LookAndFeelHelper.GetSystemColor(UserLookAndFeel.Default.ActiveLookAndFeel, SystemColors.HighlightText);

@@ -198,8 +198,7 @@ namespace CR_UnitTestRunner
 			if (_ExecutedTests != null)
 				_ExecutedTests.Clear();
 			_ExecutedTests = new Hashtable();
-			Timer.Reset();
-			Timer.Start();
+			_Timer = HighResolutionTimer.StartNew();
 		}
 
 		public void WriteFinishTestMessage(bool aborted)

@@ -26,7 +26,7 @@ namespace CR_UnitTestRunner
             {
                 switch (first.FilterType)
                 {
-                    case TestFilterType.All:
+                    case TestFilterType.Assembly:
                         return true;
                     case TestFilterType.Namespace:
                         return ((NamespaceTestFilter)first).NamespaceName == ((NamespaceTestFilter)second).NamespaceName;
@@ -36,7 +36,7 @@ namespace CR_UnitTestRunner
                         // Two Tests filters never compare equal, so each one passed to Add is
                         // stored; Add(TestMethod) reuses the first existing one instead.
                         return false;
-                    case TestFilterType.Test:
+                    case TestFilterType.Method:
                         return ((MethodTestFilter)first).FullName == ((MethodTestFilter)second).FullName;
                     case TestFilterType.Category:
                         IEnumerable<string> firstCategories = ((CategoryTestFilter)first).Categories;
@@ -105,7 +105,7 @@ namespace CR_UnitTestRunner
             {
                 switch (filter.FilterType)
                 {
-                    case TestFilterType.All:
+                    case TestFilterType.Assembly:
                         return true;
                     case TestFilterType.Namespace:
                         string namespaceName = ((NamespaceTestFilter)filter).NamespaceName;
@@ -122,7 +122,7 @@ namespace CR_UnitTestRunner
                             if (test.EqualsTo(nativeTest, test.ProjectName))
                                 return true;
                         return false;
-                    case TestFilterType.Test:
+                    case TestFilterType.Method:
                         return ((MethodTestFilter)filter).FullName == test.FullName;
                     case TestFilterType.Category:
                         return ((CategoryTestFilter)filter).ContainsAny(test.Categories);

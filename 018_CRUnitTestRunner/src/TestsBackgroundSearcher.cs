@@ -115,7 +115,7 @@ namespace CR_UnitTestRunner
             if (td == null)
                 return false;
 
-            return td.ParseState == DocumentParseState.Full;
+            return td.ParseState == DocumentParseState.WaitingForFullParse;
         }
 
         private bool EnqueueFirstInternal(IElement item, bool needPartialClassSearch)

@@ -38,7 +38,7 @@ namespace CR_UnitTestRunner
             FillOpacityProperty.Value = Data.TileOpacity;
 
             // Create geometry that defines the area we want the image to cover
-            TileData tileData = CalculateTileRenderGeometry();
+            ElementFrameGeometry tileData = CalculateTileRenderGeometry();
 
             // Draw the image
             Rect destinationRect = tileData.Bounds;

@@ -52,7 +52,7 @@ namespace CR_UnitTestRunner
 		private void actRunSolutionTests_Execute(ExecuteEventArgs ea)
 		{
 			// Refused while tests are still being collected or a run is already in progress.
-			if (_Updating || ServiceState == DevExpress.CodeRush.Core.Testing.TestServiceState.InProgress)
+			if (_Updating || ServiceState == DevExpress.CodeRush.Core.Testing.TestServiceState.TestsStarted)
 				return;
 
 			ISolutionElement solution = CodeRush.Source.ActiveSolution;
@@ -64,7 +64,7 @@ namespace CR_UnitTestRunner
 
 		private void actRunProjectTests_Execute(ExecuteEventArgs ea)
 		{
-			if (_Updating || ServiceState == DevExpress.CodeRush.Core.Testing.TestServiceState.InProgress)
+			if (_Updating || ServiceState == DevExpress.CodeRush.Core.Testing.TestServiceState.TestsStarted)
 				return;
 
 			Execute(GetSelectedProject());
@@ -72,7 +72,7 @@ namespace CR_UnitTestRunner
 
 		private void actRunMultiProject_Execute(ExecuteEventArgs ea)
 		{
-			if (_Updating || ServiceState == DevExpress.CodeRush.Core.Testing.TestServiceState.InProgress)
+			if (_Updating || ServiceState == DevExpress.CodeRush.Core.Testing.TestServiceState.TestsStarted)
 				return;
 
 			IEnumerable<IProjectElement> projects = GetSelectedProjects();
@@ -95,7 +95,7 @@ namespace CR_UnitTestRunner
 		/// </summary>
 		private void actRunFileTests_Execute(ExecuteEventArgs ea)
 		{
-			if (_Updating || ServiceState == DevExpress.CodeRush.Core.Testing.TestServiceState.InProgress)
+			if (_Updating || ServiceState == DevExpress.CodeRush.Core.Testing.TestServiceState.TestsStarted)
 				return;
 
 			List<SourceFile> files = GetSelectedProjectItemsWithTests(true);
@@ -161,6 +161,9 @@ namespace CR_UnitTestRunner
 			AbortTestRun();
 		}
 
+		// Left out of the build (with its wiring in the designer) while 002 leaves CodeCoverageWindowEngine out:
+		// its coverage window's views are in no file. Define CODE_COVERAGE_WINDOW once that engine is built.
+#if CODE_COVERAGE_WINDOW
 		private void actShowCoverageAtCursor_Execute(ExecuteEventArgs ea)
 		{
 			try
@@ -180,5 +183,6 @@ namespace CR_UnitTestRunner
 				ea.Handled = false;
 			}
 		}
+#endif
 	}
 }

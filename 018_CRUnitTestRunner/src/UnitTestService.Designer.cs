@@ -191,7 +191,7 @@ namespace CR_UnitTestRunner
 			// 
 			this.actRepeatLastTests.ActionName = "RepeatLastTests";
 			this.actRepeatLastTests.ButtonText = "Repeat last test(s)";
-			this.actRepeatLastTests.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.CodeWindow;
+			this.actRepeatLastTests.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.EditorContext;
 			this.actRepeatLastTests.Description = "Repeat last executed or debugged tests";
 			this.actRepeatLastTests.ImageBackColor = System.Drawing.Color.Empty;
 			this.actRepeatLastTests.ImageIndex = 469;
@@ -238,7 +238,7 @@ namespace CR_UnitTestRunner
 			// 
 			this.actRunSolutionTests.ActionName = "UnitTestsRunSolution";
 			this.actRunSolutionTests.ButtonText = "Run test(s)";
-			this.actRunSolutionTests.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.Solution;
+			this.actRunSolutionTests.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.SolutionContext;
 			this.actRunSolutionTests.Description = "Execute all tests for the active solution";
 			this.actRunSolutionTests.ImageBackColor = System.Drawing.Color.Empty;
 			this.actRunSolutionTests.ImageIndex = 458;
@@ -259,7 +259,7 @@ namespace CR_UnitTestRunner
 			// 
 			this.actRunProjectTests.ActionName = "UnitTestsRunProject";
 			this.actRunProjectTests.ButtonText = "Run test(s)";
-			this.actRunProjectTests.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.Project;
+			this.actRunProjectTests.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.ProjectContext;
 			this.actRunProjectTests.Description = "Execute tests for the project selected in the Solution Explorer";
 			this.actRunProjectTests.ImageBackColor = System.Drawing.Color.Empty;
 			this.actRunProjectTests.ImageIndex = 458;
@@ -274,7 +274,7 @@ namespace CR_UnitTestRunner
 			// 
 			this.actRunTestsAtCursor.ActionName = "UnitTestsRunAtCursor";
 			this.actRunTestsAtCursor.ButtonText = "Run test(s)";
-			this.actRunTestsAtCursor.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.CodeWindow;
+			this.actRunTestsAtCursor.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.EditorContext;
 			this.actRunTestsAtCursor.Description = "Execute test(s) at cursor (method, fixture, namespace)";
 			this.actRunTestsAtCursor.ImageBackColor = System.Drawing.Color.Empty;
 			this.actRunTestsAtCursor.ImageIndex = 458;
@@ -311,7 +311,7 @@ namespace CR_UnitTestRunner
 			// 
 			this.actDebugTestsAtCursor.ActionName = "UnitTestsDebugAtCursor";
 			this.actDebugTestsAtCursor.ButtonText = "Debug test(s)";
-			this.actDebugTestsAtCursor.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.CodeWindow;
+			this.actDebugTestsAtCursor.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.EditorContext;
 			this.actDebugTestsAtCursor.Description = "Start debugging test(s) at cursor (method, fixture, namespace)";
 			this.actDebugTestsAtCursor.ImageBackColor = System.Drawing.Color.Empty;
 			this.actDebugTestsAtCursor.ImageIndex = 504;
@@ -452,7 +452,7 @@ namespace CR_UnitTestRunner
 			// 
 			this.actShowCoverageAtCursor.ActionName = "ShowCoverageAtCursor";
 			this.actShowCoverageAtCursor.ButtonText = "Show coverage";
-			this.actShowCoverageAtCursor.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.CodeWindow;
+			this.actShowCoverageAtCursor.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.EditorContext;
 			this.actShowCoverageAtCursor.Description = "Show coverage at cursor";
 			this.actShowCoverageAtCursor.ImageBackColor = System.Drawing.Color.Empty;
 			this.actShowCoverageAtCursor.ImageIndex = 514;
@@ -462,7 +462,9 @@ namespace CR_UnitTestRunner
 			this.actShowCoverageAtCursor.ToolbarItem.Caption = null;
 			this.actShowCoverageAtCursor.ToolbarItem.Enabled = true;
 			this.actShowCoverageAtCursor.ToolbarItem.Image = null;
+#if CODE_COVERAGE_WINDOW
 			this.actShowCoverageAtCursor.Execute += new DevExpress.CodeRush.Core.CommandExecuteEventHandler(this.actShowCoverageAtCursor_Execute);
+#endif
 			this.actShowCoverageAtCursor.PositionMenuButton += new DevExpress.CodeRush.Core.PositionMenuButtonEventHandler(this.actCodeViewButton_PositionMenuButton);
 			// 
 			// actRunMultiProject

@@ -81,11 +81,11 @@ namespace CR_UnitTestRunner
 		}
 
 		/// <summary>
-		/// Ignored unless a run is in progress. The state returns to Standby on the main thread.
+		/// Ignored unless a run is in progress. The state returns to Pending on the main thread.
 		/// </summary>
 		public void OnExecuteTestsFinished(bool aborted)
 		{
-			if (ServiceState != TestServiceState.InProgress)
+			if (ServiceState != TestServiceState.TestsStarted)
 			{
 				return;
 			}
@@ -104,7 +104,7 @@ namespace CR_UnitTestRunner
 			}
 			InvokeInMainThread((state) =>
 			{
-				_ServiceState = TestServiceState.Standby;
+				_ServiceState = TestServiceState.Pending;
 				_TestsRunned = 0;
 				_TotalTestCount.Clear();
 				OnTestsExecuted(_ExecutedTests);
@@ -221,7 +221,7 @@ namespace CR_UnitTestRunner
 			{
 				return;
 			}
-			if (wasPending && ServiceState == TestServiceState.InProgress)
+			if (wasPending && ServiceState == TestServiceState.TestsStarted)
 			{
 				int totalCount = _TotalTestCount.Count;
 				if (totalCount == 0)
@@ -300,12 +300,12 @@ namespace CR_UnitTestRunner
 					continue;
 				}
 				// Obsolete results are reset before the new result is applied.
-				if (test.Status == TestStatus.ObsoleteFailed ||
-					test.Status == TestStatus.ObsoleteSuccess)
+				if (test.Status == TestStatus.FailedWithChanges ||
+					test.Status == TestStatus.PassedWithChanges)
 				{
 					test.Reset();
 				}
-				bool wasPending = test.Status == TestStatus.ReadyToRun;
+				bool wasPending = test.Status == TestStatus.Pending;
 				test.SetResult(executedTest.Result);
 				OnTestExecuted(test, executedTest.Result, wasPending);
 				tests.Add(test);
@@ -389,7 +389,7 @@ namespace CR_UnitTestRunner
 
 		public void AbortTestRun()
 		{
-			if (ServiceState != TestServiceState.InProgress)
+			if (ServiceState != TestServiceState.TestsStarted)
 			{
 				return;
 			}

@@ -162,7 +162,7 @@ namespace CR_UnitTestRunner
 			Namespace ns = element as Namespace;
 			if (ns != null)
 			{
-				element = ns.GetSourceFile();
+				element = ns.FileNode;
 			}
 			// Collects files whose tests have their method in this file, so those fixtures are
 			// searched again too.
@@ -221,7 +221,7 @@ namespace CR_UnitTestRunner
 				!Options.EnableTiles ||
 				args.LanguageElement == null ||
 				!_SolutionParsed ||
-				_ServiceState == TestServiceState.CollectingTest)
+				_ServiceState == TestServiceState.TestsSearching)
 			{
 				return;
 			}
@@ -264,7 +264,7 @@ namespace CR_UnitTestRunner
 			tileData.IsNamespace = isNamespace;
 			tileData.TileOpacity = _TileOpacity;
 			// Namespace tiles anchor at the start of the range; all others anchor at its end.
-			DocumentTileIcon tileIcon = new DocumentTileIcon(new DocPoint(isNamespace ? tileRange.Start : tileRange.End), this);
+			DocumentTileIcon tileIcon = new DocumentTileIcon(DocPoint.From(isNamespace ? tileRange.Start : tileRange.End), this);
 			tileIcon.Object = tileData;
 			args.AddAdornment(tileIcon);
 			foreach (int errorLine in errorLines)
@@ -509,11 +509,11 @@ namespace CR_UnitTestRunner
 			bool canCopyMessage = false;
 			try
 			{
-				bool canRun = ServiceState == TestServiceState.Standby && !_BuildManually;
+				bool canRun = ServiceState == TestServiceState.Pending && !_BuildManually;
 				ctxTileDebugItem.Enabled = canRun;
 				ctxTileRunItem.Enabled = canRun;
 				ctxTileCoverageItem.Enabled = canRun;
-				ctxTileStopTests.Enabled = ServiceState == TestServiceState.InProgress;
+				ctxTileStopTests.Enabled = ServiceState == TestServiceState.TestsStarted;
 				IElement element = GetElementAtTile(_ActiveTile);
 				if (element == null)
 				{
@@ -551,7 +551,7 @@ namespace CR_UnitTestRunner
 					TestMethod test = InternalTests[fullName];
 					if (test != null)
 					{
-						if (test.Status == TestStatus.ObsoleteFailed ||
+						if (test.Status == TestStatus.FailedWithChanges ||
 							test.Status == TestStatus.Failed ||
 							test.Status == TestStatus.Ignored)
 						{
@@ -651,7 +651,7 @@ namespace CR_UnitTestRunner
 
 		private void ctxTileStopTests_Click(object sender, EventArgs e)
 		{
-			if (ServiceState != TestServiceState.InProgress)
+			if (ServiceState != TestServiceState.TestsStarted)
 			{
 				return;
 			}
@@ -791,7 +791,7 @@ namespace CR_UnitTestRunner
 				_ProgressVisualizer.ProcessingFinished();
 				_ProgressVisualizer = null;
 			}
-			_ServiceState = TestServiceState.Standby;
+			_ServiceState = TestServiceState.Pending;
 			OnCollectingTestsFinished();
 		}
 

@@ -53,7 +53,7 @@ namespace CR_UnitTestRunner
 		private IProgressVisualizer _ProgressVisualizer = null;
 		private System.Threading.SynchronizationContext _MainThreadContext = null;
 
-		private TestServiceState _ServiceState = TestServiceState.Standby;
+		private TestServiceState _ServiceState = TestServiceState.Pending;
 		private int _TestsRunned = 0;
 		private TotalTestsCounter _TotalTestCount = null;
 		private bool _SolutionParsed = false;
@@ -697,7 +697,7 @@ namespace CR_UnitTestRunner
 			{
 				return false;
 			}
-			return fileNode.BuildAction == SourceFileBuildAction.Compile;
+			return CodeRush.Source.GetBuildAction(fileNode) == SourceFileBuildAction.Compile;
 		}
 
 
@@ -786,7 +786,7 @@ namespace CR_UnitTestRunner
 			{
 				return false;
 			}
-			if (ServiceState == TestServiceState.BuildInProgress)
+			if (ServiceState == TestServiceState.Building)
 			{
 				return false;
 			}
@@ -846,9 +846,9 @@ namespace CR_UnitTestRunner
 			}
 			task = CodeRush.Profiling.Task("Build projects before run tests.");
 			TestServiceState oldServiceState = ServiceState;
-			// BuildInProgress makes any nested SetupStartTests return false during the build;
+			// Building makes any nested SetupStartTests return false during the build;
 			// finally restores the previous state.
-			_ServiceState = TestServiceState.BuildInProgress;
+			_ServiceState = TestServiceState.Building;
 			StringBuilder sb = new StringBuilder("Build projects for filters:\r\n");
 			foreach (string project in filters.Projects)
 			{
@@ -858,13 +858,13 @@ namespace CR_UnitTestRunner
 					sb.AppendLine(string.Format("    Filter type: {0}", filter.FilterType));
 				}
 			}
-			LogAgent.SendMsgData(DevExpress.CodeRush.Diagnostics.ImageType.Warning, "Build projects for filters", sb.ToString());
+			LogAgent.SendStrings(DevExpress.CodeRush.Diagnostics.ImageTypeClass.Warning, "Build projects for filters", sb.ToString());
 			try
 			{
 				// With DisableBuild nothing is built and the run goes ahead.
 				if (Options.DisableBuild)
 				{
-					LogAgent.SendMsg(DevExpress.CodeRush.Diagnostics.ImageType.Warning, "Build disabled.");
+					LogAgent.SendMsg(DevExpress.CodeRush.Diagnostics.ImageTypeClass.Warning, "Build disabled.");
 					return true;
 				}
 				return BuildHelper.BuildProjects(filters.Projects);
@@ -990,7 +990,7 @@ namespace CR_UnitTestRunner
 			TestMethodCollection failedTests = new TestMethodCollection();
 			foreach (TestMethod test in InternalTests)
 			{
-				if (test.Status == TestStatus.ObsoleteFailed ||
+				if (test.Status == TestStatus.FailedWithChanges ||
 					test.Status == TestStatus.Failed)
 				{
 					failedTests.Add(test);
@@ -1085,7 +1085,7 @@ namespace CR_UnitTestRunner
 		{
 			if (element == null ||
 				_Updating ||
-				ServiceState == TestServiceState.InProgress)
+				ServiceState == TestServiceState.TestsStarted)
 			{
 				return;
 			}
@@ -1254,7 +1254,7 @@ namespace CR_UnitTestRunner
 			List<TestResult> failedResults = new List<TestResult>();
 			foreach (TestResult result in results)
 			{
-				if (result.Status == TestStatus.ObsoleteFailed ||
+				if (result.Status == TestStatus.FailedWithChanges ||
 					result.Status == TestStatus.Failed)
 				{
 					count++;
@@ -1308,7 +1308,7 @@ namespace CR_UnitTestRunner
 			}
 			switch (test.Status)
 			{
-				case TestStatus.ReadyToRun:
+				case TestStatus.Pending:
 					return new ToolTipData("Test is ready to run.");
 				case TestStatus.Passed:
 					return new ToolTipData("Test has passed.");
@@ -1316,9 +1316,9 @@ namespace CR_UnitTestRunner
 					return GetFailedTooltipText(test, false);
 				case TestStatus.Ignored:
 					return GetIgnoredTooltipText(test);
-				case TestStatus.ObsoleteSuccess:
+				case TestStatus.PassedWithChanges:
 					return new ToolTipData("Test has passed however there have\nbeen changes to code since the last run.");
-				case TestStatus.ObsoleteFailed:
+				case TestStatus.FailedWithChanges:
 					return GetFailedTooltipText(test, true);
 			}
 			return null;
@@ -1421,9 +1421,12 @@ namespace CR_UnitTestRunner
 				{
 					return null;
 				}
-				if (attr.TargetNode is Member || attr.TargetNode is Class)
+				// The declaration an attribute is written for is its section's target.
+				AttributeSection section = attr.Parent as AttributeSection;
+				LanguageElement target = section == null ? null : section.TargetNode;
+				if (target is Member || target is Class)
 				{
-					languageElement = attr.TargetNode;
+					languageElement = target;
 				}
 			}
 			return languageElement;
@@ -1516,7 +1519,7 @@ namespace CR_UnitTestRunner
 				{
 					continue;
 				}
-				if (test.Status == TestStatus.ObsoleteFailed ||
+				if (test.Status == TestStatus.FailedWithChanges ||
 					test.Status == TestStatus.Failed)
 				{
 					failedTests.Add(test);
@@ -1700,8 +1703,8 @@ namespace CR_UnitTestRunner
 			}
 
 			// Not started during a build or a test run.
-			if (ServiceState != TestServiceState.Standby &&
-				ServiceState != TestServiceState.CollectingTest)
+			if (ServiceState != TestServiceState.Pending &&
+				ServiceState != TestServiceState.TestsSearching)
 			{
 				return;
 			}
@@ -1809,9 +1812,9 @@ namespace CR_UnitTestRunner
 				// raises the start event once.
 				if (_TestsSearcher.EnqueueUnique(file, false))
 				{
-					if (_ServiceState != TestServiceState.CollectingTest)
+					if (_ServiceState != TestServiceState.TestsSearching)
 					{
-						_ServiceState = TestServiceState.CollectingTest;
+						_ServiceState = TestServiceState.TestsSearching;
 						OnCollectingTestsStarted();
 					}
 				}
@@ -1871,7 +1874,7 @@ namespace CR_UnitTestRunner
 		public void Coverage(TestFiltersByProject filters)
 		{
 			if (filters == null || filters.IsEmpty
-				|| ServiceState != TestServiceState.Standby || _BuildManually)
+				|| ServiceState != TestServiceState.Pending || _BuildManually)
 				return;
 
 			if (filters.Projects.Count() == 1)
@@ -1890,7 +1893,7 @@ namespace CR_UnitTestRunner
 		public void Run(TestFiltersByProject filters, bool debug, bool coverage)
 		{
 			if (filters == null || filters.IsEmpty
-				|| ServiceState != TestServiceState.Standby || _BuildManually)
+				|| ServiceState != TestServiceState.Pending || _BuildManually)
 				return;
 
 			// Stored before setup, so RepeatLastTests replays these settings even when the build
@@ -1921,14 +1924,14 @@ namespace CR_UnitTestRunner
 				res = TestRunner.Run(filters);
 			}
 
-			// InProgress only when the runner reports a start; otherwise the state stays as it
+			// TestsStarted only when the runner reports a start; otherwise the state stays as it
 			// was.
 			if (res)
-				_ServiceState = TestServiceState.InProgress;
+				_ServiceState = TestServiceState.TestsStarted;
 		}
 
 		/// <summary>
-		/// Unlike Run, this does not require Standby. A profiling session is started only when
+		/// Unlike Run, this does not require Pending. A profiling session is started only when
 		/// first is true.
 		/// </summary>
 		public bool RunCoverage(TestFiltersByProject filters, bool first)
@@ -1951,7 +1954,7 @@ namespace CR_UnitTestRunner
 			bool res = TestRunner.Coverage(filters);
 
 			if (res)
-				_ServiceState = TestServiceState.InProgress;
+				_ServiceState = TestServiceState.TestsStarted;
 			return res;
 		}
 
@@ -1979,7 +1982,7 @@ namespace CR_UnitTestRunner
 			{
 				customItem.SetData(null as IElement, null as TestMethodCollection);
 			}
-			_ServiceState = TestServiceState.Standby;
+			_ServiceState = TestServiceState.Pending;
 			if (_ProgressVisualizer != null)
 			{
 				_ProgressVisualizer.ProcessingFinished();
@@ -2177,7 +2180,7 @@ namespace CR_UnitTestRunner
 			if (@namespace == null ||
 				@namespace.Project == null ||
 				filters == null ||
-				ServiceState != TestServiceState.Standby || _BuildManually)
+				ServiceState != TestServiceState.Pending || _BuildManually)
 			{
 				return;
 			}
@@ -2214,7 +2217,7 @@ namespace CR_UnitTestRunner
 		{
 			if (categories == null ||
 				filters == null ||
-				ServiceState != TestServiceState.Standby || _BuildManually)
+				ServiceState != TestServiceState.Pending || _BuildManually)
 			{
 				return;
 			}
@@ -2245,7 +2248,7 @@ namespace CR_UnitTestRunner
 		{
 			if (type == null ||
 				type.Project == null ||
-				ServiceState != TestServiceState.Standby || _BuildManually)
+				ServiceState != TestServiceState.Pending || _BuildManually)
 			{
 				return;
 			}
@@ -2280,7 +2283,7 @@ namespace CR_UnitTestRunner
 		{
 			if (method == null ||
 				method.Project == null ||
-				ServiceState != TestServiceState.Standby || _BuildManually)
+				ServiceState != TestServiceState.Pending || _BuildManually)
 			{
 				return;
 			}
@@ -2307,7 +2310,7 @@ namespace CR_UnitTestRunner
 		{
 			if (project == null ||
 				filters == null ||
-				ServiceState != TestServiceState.Standby ||
+				ServiceState != TestServiceState.Pending ||
 				_BuildManually)
 			{
 				return;
@@ -2328,7 +2331,7 @@ namespace CR_UnitTestRunner
 		{
 			if (solution == null ||
 				filters == null ||
-				ServiceState != TestServiceState.Standby ||
+				ServiceState != TestServiceState.Pending ||
 				_BuildManually)
 			{
 				return;
@@ -2398,14 +2401,14 @@ namespace CR_UnitTestRunner
 		/// </summary>
 		public void RepeatLastTests()
 		{
-			if (ServiceState != TestServiceState.Standby || _BuildManually)
+			if (ServiceState != TestServiceState.Pending || _BuildManually)
 				return;
 
 			if (!SetupStartTests(TestRunner.LastRunnedFilters))
 				return;
 
 			if (TestRunner.Repeat())
-				_ServiceState = TestServiceState.InProgress;
+				_ServiceState = TestServiceState.TestsStarted;
 		}
 
 		public bool CanRepeatLastTests()
@@ -2458,7 +2461,7 @@ namespace CR_UnitTestRunner
 					// repainted.
 					if (nativeTest.Explicit)
 					{
-						if (testMethod.Status == TestStatus.ReadyToRun)
+						if (testMethod.Status == TestStatus.Pending)
 						{
 							testMethod.SetResult(new TestResult(TestStatus.Ignored, "Explicit"));
 							InvokeInMainThread((state) =>
@@ -2517,7 +2520,7 @@ namespace CR_UnitTestRunner
 
 		public void LogException(string message, Exception ex)
 		{
-			LogAgent.SendExceptionSync(message, ex);
+			LogAgent.SendException(message, ex);
 			OutputFeedback.WriteException(ex);
 		}
 

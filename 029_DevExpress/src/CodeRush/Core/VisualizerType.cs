@@ -8,6 +8,8 @@ namespace DevExpress.CodeRush.Core {
     WithProgressBarAndAbort,
     OverlappedDialogAnimation,
     // Progress shown in the IDE's status bar (the code cleanup's undo).
-    StatusBar
+    StatusBar,
+    // Progress shown in the unit-test runner's tool window (018's test search).
+    ToolWindow
   }
 }

@@ -70,7 +70,7 @@ namespace DevExpress.CodeRush.Core.Testing {
 	/// <summary>
 	/// Pending comes first and is the idle state.
 	/// </summary>
-	public enum TestServiceState { Pending, TestsStarted, TestsSearching, Building }
+	public enum TestServiceState { Pending, TestsStarted, TestsSearching, Building, Loading }
 
 	/// <summary>
 	/// Every Execute overload has a matching Debug overload with the same argument kinds. Keep them
