@@ -278,7 +278,8 @@ namespace CR_UnitTestRunner
             if (file == null)
                 return;
 
-            ElementTypeFilter filter = new ElementTypeFilter(LanguageElementType.Type);
+            // every type element: the parser's types report their own kind (class, struct...), none LanguageElementType.Type
+            ElementTypeFilter filter = new ElementTypeFilter(typeof(ITypeElement));
             foreach (ITypeElement type in file.GetElementEnumerator(filter))
             {
                 // Only types spread over more than one file are partial candidates.
@@ -333,7 +334,7 @@ namespace CR_UnitTestRunner
             // qualifies at the file check.
             string fileName = scope is ISourceFile ? scope.Name : string.Empty;
 
-            ElementTypeFilter filter = new ElementTypeFilter(LanguageElementType.Type);
+            ElementTypeFilter filter = new ElementTypeFilter(typeof(ITypeElement));
             foreach (ITypeElement type in scope.GetElementEnumerator(filter))
             {
                 CollectTestMethods(providers, type, scope as ISourceFile, result, fileName);

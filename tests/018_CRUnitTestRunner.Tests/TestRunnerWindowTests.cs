@@ -1,5 +1,8 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using System.Windows.Forms;
 using CR_NUnitTesting;
@@ -30,12 +33,26 @@ namespace CR_UnitTestRunner.Tests
 			"  }\n" +
 			"}\n";
 
+		// The IDE, which answers every call with the default value: nothing here asks it more.
+		class IdeDouble<T> : RealProxy
+		{
+			IdeDouble() : base(typeof(T)) { }
+			public static T Make() { return (T)new IdeDouble<T>().GetTransparentProxy(); }
+			public override IMessage Invoke(IMessage msg)
+			{
+				IMethodCallMessage call = (IMethodCallMessage)msg;
+				Type type = ((MethodInfo)call.MethodBase).ReturnType;
+				object result = type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+				return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+			}
+		}
+
 		// The IDE's thread: the service hands its results to it through the synchronization context.
-		static void PumpUntil(Func<bool> done)
+		static void PumpUntil(Func<bool> done, string what)
 		{
 			for (DateTime end = DateTime.Now.AddSeconds(30); !done() && DateTime.Now < end; Thread.Sleep(20))
 				Application.DoEvents();
-			Assert.True(done());
+			Assert.True(done(), what);
 		}
 
 		[Fact]
@@ -44,6 +61,14 @@ namespace CR_UnitTestRunner.Tests
 			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 			using (ParsedProject project = new ParsedProject(Code, "nunit.framework, Version=2.6.4.0, Culture=neutral"))
 			{
+				// The core's 16x16 icon set ships empty (its icons are not in the first commit); the runner takes its
+				// status icons from it by index, so the test gives it blank ones.
+				var icons = DevExpress.CodeRush.StructuralParser.SharedImages.Images16x16.Images;
+				while (icons.Count < 520)
+					icons.Add(new System.Drawing.Bitmap(16, 16));
+				// the core's event hub and the loader the plug-ins register with, as at the start
+				EventNexus.Start(IdeDouble<EnvDTE.DTE>.Make());
+				CodeRush.RegisterLoaderEngine(new DevExpress.ZenmeRix.Loader.LoaderEngine(new Feedback(IDEState.Loading)));
 				NUnitExtension nunit = new NUnitExtension();
 				UnitTestService service = new UnitTestService();
 				try
@@ -53,17 +78,18 @@ namespace CR_UnitTestRunner.Tests
 						// the solution is parsed, then the loader parses the project's file: the service searches it
 						CodeRush.Source.OnSolutionParsed();
 						CodeRush.Source.OnProjectItemParsed(project.Project, project.File.Name);
-						PumpUntil(() => model.Groups.Count > 0);
+						PumpUntil(() => model.Groups.Count > 0, "the tests found");
 						TestGroup group = model.Groups.Single();
 						Assert.Equal("Shop.Tests.csproj", System.IO.Path.GetFileName(group.Name));
 						Assert.Equal(new[] { "Shop.Tests.CartTests.Adds", "Shop.Tests.CartTests.Counts" }, group.Tests.Select(t => t.FullName).ToArray());
 						Assert.Equal("2 tests: 0 passed, 0 failed, 0 ignored, 2 not run", model.Summary);
 
-						// a run: the runner reports each test's result to the service
+						// a run: the framework's runner reports each test's result to the service as it finishes
 						TestMethod adds = group.Tests[0], counts = group.Tests[1];
 						service.TestExecuteFinished(adds.ToNativeTestMethod(), new TestResult(TestStatus.Passed, string.Empty), adds.ProjectName);
+						PumpUntil(() => model.Count(TestStatus.Passed) == 1, "the first result");
 						service.TestExecuteFinished(counts.ToNativeTestMethod(), new TestResult(TestStatus.Failed, "Expected: 1\r\n  But was:  2"), counts.ProjectName);
-						PumpUntil(() => model.Count(TestStatus.Failed) == 1);
+						PumpUntil(() => model.Count(TestStatus.Failed) == 1, "the second result");
 						Assert.Equal("2 tests: 1 passed, 1 failed, 0 ignored, 0 not run", model.Summary);
 						model.StatusFilter = new TestStatusFilter(TestStatus.Failed);
 						Assert.Equal(new[] { counts }, model.Groups.Single().Tests.ToArray());
@@ -73,6 +99,8 @@ namespace CR_UnitTestRunner.Tests
 				{
 					service.FinalizePlugIn();
 					nunit.Dispose();
+					CodeRush.UnregisterLoaderEngine();
+					EventNexus.Stop();
 				}
 			}
 		}

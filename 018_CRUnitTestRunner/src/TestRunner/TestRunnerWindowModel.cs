@@ -19,7 +19,7 @@ namespace CR_UnitTestRunner.UI
 
 	/// <summary>
 	/// What the test runner window shows: the tests the unit-test service knows (those the test-framework plug-ins
-	/// found), grouped as the window's options say (by project, namespace, category, or in one list) and filtered by
+	/// found in the source, candidates until a run collects them from the built assembly, and those a run collected), grouped as the window's options say (by project, namespace, category, or in one list) and filtered by
 	/// status, with each test's state and the totals of the last run's results. It follows the service: tests added,
 	/// removed, reset or cleared, and results as they come in, each raising <see cref="Changed"/>.
 	/// </summary>
@@ -53,7 +53,7 @@ namespace CR_UnitTestRunner.UI
 		{
 			get
 			{
-				IEnumerable<TestMethod> tests = _Service.InternalTests.Where(t => !(t is TestMethodCandidate));
+				IEnumerable<TestMethod> tests = _Service.InternalTests;
 				return StatusFilter == null ? tests : tests.Where(StatusFilter.Match);
 			}
 		}
@@ -91,7 +91,7 @@ namespace CR_UnitTestRunner.UI
 		}
 		public int Count(TestStatus status)
 		{
-			return _Service.InternalTests.Count(t => !(t is TestMethodCandidate) && (t.Status & status) != 0);
+			return _Service.InternalTests.Count(t => (t.Status & status) != 0);
 		}
 		/// <summary>The totals, as the window's status line shows them.</summary>
 		public string Summary
@@ -99,7 +99,7 @@ namespace CR_UnitTestRunner.UI
 			get
 			{
 				return string.Format("{0} tests: {1} passed, {2} failed, {3} ignored, {4} not run",
-					_Service.InternalTests.Count(t => !(t is TestMethodCandidate)),
+					_Service.InternalTests.Count,
 					Count(TestStatus.Passed | TestStatus.PassedWithChanges),
 					Count(TestStatus.Failure | TestStatus.FailedWithChanges),
 					Count(TestStatus.Ignored),
