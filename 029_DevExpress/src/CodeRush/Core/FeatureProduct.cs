@@ -1,8 +1,8 @@
 namespace DevExpress.CodeRush.Core {
 	#region FeatureProduct Enumeration
 	/// <summary>
-	/// Unknown is last (3), so an unset field reads as ZenmeRix.
+	/// An unset field reads as ZenmeRix (0). All marks a feature of every product.
 	/// </summary>
-	public enum FeatureProduct { ZenmeRix, CodeRush, Refactor, Unknown }
+	public enum FeatureProduct { ZenmeRix, CodeRush, Refactor, Unknown, All }
 	#endregion
 }
