@@ -33,9 +33,9 @@ namespace CR_Navigation.Tests
 			typeof(ClickIdentifierPlugIn).GetField("_ElementAtCursor", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(plugIn, reference);
 
 			Call(plugIn, "ExecuteNavigation");
-			// the caret is on the local's name where it is declared
+			// the local's name where it is declared is selected
 			Assert.Equal(6, CodeRush.Caret.Line);
-			Assert.InRange(CodeRush.Caret.Offset, 9, 14);
+			Assert.Equal("first", CodeRush.Selection.Text);
 
 			// the declaration's own name links to nothing
 			Assert.False((bool)Call(plugIn, "SetElementAtCursorDeclaration", CodeRush.Source.GetNodeAt(new SourcePoint(6, 10))));

@@ -45,6 +45,10 @@ namespace CR_Navigation.Tests
 			SolutionElement solution = new SolutionElement("Shop");
 			ProjectElement project = new ProjectElement("Shop", "/src/Shop.csproj");
 			solution.AddProject(project);
+			// the core's services, when another test started it, are put back after
+			ISourceModelService sourceModel = ParserServices.HasSourceModelService ? ParserServices.SourceModelService : null;
+			ILanguageService language = ParserServices.HasLanguageService ? ParserServices.LanguageService : null;
+			IProfilingService profiling = ParserServices.HasProfilingService ? ParserServices.ProfilingService : null;
 			ParserServices.RegisterSourceModelService(Host<ISourceModelService>.Make(solution));
 			ParserServices.RegisterLanguageService(Host<ILanguageService>.Make(solution));
 			ParserServices.RegisterProfilingService(Host<IProfilingService>.Make(solution));
@@ -79,9 +83,9 @@ namespace CR_Navigation.Tests
 			}
 			finally
 			{
-				ParserServices.UnregisterSourceModelService();
-				ParserServices.UnregisterLanguageService();
-				ParserServices.UnregisterProfilingService();
+				if (sourceModel == null) ParserServices.UnregisterSourceModelService(); else ParserServices.RegisterSourceModelService(sourceModel);
+				if (language == null) ParserServices.UnregisterLanguageService(); else ParserServices.RegisterLanguageService(language);
+				if (profiling == null) ParserServices.UnregisterProfilingService(); else ParserServices.RegisterProfilingService(profiling);
 			}
 		}
 	}
