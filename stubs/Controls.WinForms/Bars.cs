@@ -379,7 +379,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 	}
 
 	/// <summary>An editor on a bar; Edit says which editor, EditValue is its value.</summary>
-	public class BarEditItem : BarItem {
+	public partial class BarEditItem : BarItem {
 		object editValue;
 		readonly List<BaseEdit> editors = new List<BaseEdit>();
 		public event EventHandler EditValueChanged;
@@ -591,7 +591,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 	/// Owns the items and bars of a form. Each bar becomes a tool strip in the dock control of its
 	/// side (or on the form itself); a popup menu set for a control opens on its right click.
 	/// </summary>
-	public class BarManager : Component, ISupportInitialize {
+	public class BarManager : DevExpress.ZenmeRix.Controls.XtraEditors.Container.ComponentEditorContainer, ISupportInitialize {
 		Control form;
 		Bar mainMenu, statusBar;
 		int lockUpdate;
@@ -600,7 +600,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 			Bars = new BarManagerBars(this);
 			Items = new BarManagerItems(this);
 			DockControls = new BarManagerDockControls(this);
-			RepositoryItems = new RepositoryItemCollection();
 		}
 		public BarManager(IContainer container) : this() { container.Add(this); }
 		public event ItemClickEventHandler ItemClick;
@@ -609,7 +608,6 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public BarManagerBars Bars { get; private set; }
 		public BarManagerItems Items { get; private set; }
 		public BarManagerDockControls DockControls { get; private set; }
-		public RepositoryItemCollection RepositoryItems { get; private set; }
 		public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
 		public BarAndDockingController Controller { get; set; }
 		/// <summary>The controller the bars follow: the manager's own, else the default one.</summary>

@@ -10,6 +10,7 @@ using CR_RecentFiles;
 using System.IO;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Win32;
+using DevExpress.CodeRush.Win32.Structs;
 
 namespace CR_RecentFiles {
 	/// <summary>

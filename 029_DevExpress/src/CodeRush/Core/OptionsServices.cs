@@ -10,7 +10,7 @@ using DevExpress.CodeRush.Diagnostics.Core;
 using DevExpress.CodeRush.Diagnostics;
 
 namespace DevExpress.CodeRush.Core {
-	public sealed class OptionsServices : Service {
+	public sealed partial class OptionsServices : Service {
 		const string STR_OptionsServices = "Options Services";
 		const string STR_Registered = "Registered";
 		const string STR_Categories = "Categories";
