@@ -422,7 +422,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 			base.OnEditValueChanged();
 		}
 		void SyncSelection() {
-			int index = comboBox.Items.IndexOf(EditValue);
+			int index = EditValue == null ? -1 : comboBox.Items.IndexOf(EditValue);
 			if(index >= 0) comboBox.SelectedIndex = index;
 			else if(comboBox.DropDownStyle == ComboBoxStyle.DropDown) comboBox.Text = Convert.ToString(EditValue);
 		}
