@@ -8,7 +8,8 @@ using Microsoft.CodeAnalysis;
 namespace DevExpress.CodeAnalysis {
 	/// <summary>
 	/// The engine's features per language (syntax facts and the like): each registered under its type and the
-	/// language's name, read back by both. The C# and Visual Basic syntax facts and C#'s syntax services are there from the start.
+	/// language's name, read back by both. The C# and Visual Basic syntax facts and C#'s syntax services, interpolated-string facts
+	/// and current-statement analyzer are there from the start.
 	/// </summary>
 	public static class LanguageFeatures {
 		static readonly ConcurrentDictionary<Tuple<Type, string>, object> features = new ConcurrentDictionary<Tuple<Type, string>, object>();
@@ -19,6 +20,8 @@ namespace DevExpress.CodeAnalysis {
 			Register<LanguageSyntax.LanguageSyntaxService>(LanguageNames.CSharp, new CSharp.LanguageSyntax.CSharpLanguageSyntaxService());
 			Register(LanguageNames.CSharp, new ReferenceLocationClassifier());
 			Register(LanguageNames.VisualBasic, new ReferenceLocationClassifier());
+			Register<InterpolatedStringFacts>(LanguageNames.CSharp, new CSharpInterpolatedStringFacts());
+			Register<Debugger.CurrentStatementAnalyzer>(LanguageNames.CSharp, new Debugger.CSharp.CSharpCurrentStatementAnalyzer());
 		}
 
 		public static void Register<T>(string language, T feature) where T : class {

@@ -1,19 +1,24 @@
+using DevExpress.CodeAnalysis.Debugger;
 using DevExpress.CodeRush.Platform.Debugger;
 
 namespace DevExpress.CodeRush.DebugVisualizer {
 	/// <summary>
-	/// What the display-text providers and formatters know of a value: the value, the frame's evaluator (and so the
-	/// language) and how the evaluation went.
+	/// What the display-text providers and formatters know of a value: the value and what it is of, the frame's evaluator (and so
+	/// the language) and how the evaluation went.
 	/// </summary>
 	public class RuntimeContext {
-		RuntimeContext(IExpressionEvaluator evaluator, IRuntimeValue runtimeValue) {
+		/// <summary>What the value is of: an expression of the current statement, or a variable.</summary>
+		readonly object info;
+
+		RuntimeContext(IExpressionEvaluator evaluator, object info, IRuntimeValue runtimeValue) {
 			Evaluator = evaluator;
+			this.info = info;
 			RuntimeValue = runtimeValue;
 		}
 
 		public static RuntimeContext Create(IExpressionEvaluator evaluator, object info, IRuntimeValue runtimeValue, bool isModified, bool isConclusiveBoolean,
 			bool evaluationHasSideEffects, bool evaluationThrewException, bool evaluationIsEngineError, bool isLeftSideOfAssignment) {
-			return new RuntimeContext(evaluator, runtimeValue) {
+			return new RuntimeContext(evaluator, info, runtimeValue) {
 				IsValueModified = isModified,
 				IsValueConclusiveBoolean = isConclusiveBoolean,
 				EvaluationHasSideEffects = evaluationHasSideEffects,
@@ -33,5 +38,8 @@ namespace DevExpress.CodeRush.DebugVisualizer {
 		public bool EvaluationThrewException { get; private set; }
 		public bool EvaluationIsEngineError { get; private set; }
 		public bool IsValueLeftSideOfAssignment { get; private set; }
+
+		/// <summary>The expression the value is of, or null when it is a variable's.</summary>
+		public ExpressionInfo GetCorrespondingExpression() => info as ExpressionInfo;
 	}
 }
