@@ -83,7 +83,7 @@ namespace DebugVisualizer.Tests {
 		/// The call stack's first frame as the IDE integration's listener hands it on when the debugger stops in a C#
 		/// frame of that name, where the names of the given values evaluate to them.
 		/// </summary>
-		static IStackFrame StoppedFrame(string functionName, params DebuggerProperty[] values) {
+		internal static IStackFrame StoppedFrame(string functionName, params DebuggerProperty[] values) {
 			var listener = new DebuggerEventsListener();
 			ICallStack callStack = null;
 			listener.CurrentStatementChanged += (sender, e) => callStack = e.CallStack;
@@ -102,10 +102,13 @@ namespace DebugVisualizer.Tests {
 			// The value is evaluated by its name in the frame the debugger stopped in.
 			IStackFrame frame = StoppedFrame("Shop.Checkout.Total", property);
 			IEvaluationResult evaluation = await frame.EvaluateExpressionAsync(property.Name, property.Name, EvaluationOptions.PopulateClrTypeName);
-			IRuntimeValue value = evaluation.Value;
+			return await DisplayText(frame, null, evaluation.Value, evaluation.HasSideEffects, evaluation.EvaluationThrewException, evaluation.IsEvaluationEngineError);
+		}
 
+		/// <summary>The display text of a value of the frame, of what the value is of (an expression, a variable).</summary>
+		internal static async Task<FormattableString> DisplayText(IExpressionEvaluator frame, object info, IRuntimeValue value, bool hasSideEffects, bool threwException, bool isEngineError) {
 			var container = new CompositionContainer(new TypeCatalog(ValueFormatters(typeof(RuntimeContext).Assembly)));
-			RuntimeContext context = RuntimeContext.Create(frame, null, value, false, false, evaluation.HasSideEffects, evaluation.EvaluationThrewException, evaluation.IsEvaluationEngineError, false);
+			RuntimeContext context = RuntimeContext.Create(frame, info, value, false, false, hasSideEffects, threwException, isEngineError, false);
 			var text = new DisplayText(value.Value, new[] { Tuple.Create(0, value.Value.Length) });
 			foreach (var provider in container.GetExportedValues<IRuntimeValueDisplayTextProvider>().OrderBy(p => p.Order))
 				if (provider.IsAvailable(context))

@@ -1,15 +1,19 @@
 using DevExpress.CodeRush.Platform.Debugger;
 
 namespace DevExpress.CodeAnalysis.Debugger {
-	/// <summary>An expression's evaluation: the debugger's last result for it (none until it is evaluated).</summary>
+	/// <summary>
+	/// An expression's evaluation: the debugger's last result for it. An expression that the debugger couldn't evaluate
+	/// at all (it gave no result) is an error.
+	/// </summary>
 	public class EvaluationInfo : IEvaluationInfo {
 		IEvaluationResult result;
+		bool evaluated;
 
-		/// <summary>True once the debugger gave a result, a failed one too.</summary>
-		public bool HasValue => result != null;
+		/// <summary>True once the expression was evaluated, whatever came of it.</summary>
+		public bool HasValue => evaluated;
 		/// <summary>The value's text as the debugger gives it (an error's message for an error).</summary>
 		public string Value => result?.Value?.Value;
-		public bool IsError => result != null && (result.IsError || result.Value?.IsError == true);
+		public bool IsError => evaluated && (result == null || result.IsError || result.Value?.IsError == true);
 		public bool HasSideEffects => result?.HasSideEffects == true;
 		public bool ThrewException => result?.EvaluationThrewException == true;
 		public bool IsEvaluationEngineError => result?.IsEvaluationEngineError == true;
@@ -17,6 +21,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 
 		internal void SetResult(IEvaluationResult result) {
 			this.result = result;
+			evaluated = true;
 		}
 	}
 }

@@ -1,0 +1,69 @@
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Windows.Media;
+using DevExpress.CodeAnalysis;
+using DevExpress.CodeAnalysis.Debugger;
+using DevExpress.CodeRush.Platform.CallStack;
+using DevExpress.CodeRush.Platform.Debugger;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.Text;
+using Xunit;
+using FormattableString = DevExpress.CodeRush.Foundation.Debugger.FormattableString;
+
+namespace DebugVisualizer.Tests {
+	/// <summary>
+	/// The statement the debugger stopped at, read by the engine's analyzer for the frame's language into its expressions,
+	/// evaluated in the frame, and shown with the display text of the debug visualizer's formatters.
+	/// </summary>
+	public class CurrentStatementTests {
+		const string Code = "class Checkout {\n  string Total(int count, string name) {\n    var text = $\"Total {count} of {name}\";\n    return text;\n  }\n}";
+		const string Statement = "var text = $\"Total {count} of {name}\";";
+
+		/// <summary>WPF's stand-in, which the colours need, is handed in by the display text's tests.</summary>
+		static CurrentStatementTests() {
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DisplayTextTests).TypeHandle);
+		}
+
+		[Fact]
+		public async Task AnInterpolatedStringOfTheStatementShowsItsInterpolationsInAlternatingColours() {
+			var count = new DebuggerProperty("count", "int", "3");
+			var whole = new DebuggerProperty("$\"Total {count} of {name}\"", "string", "\"Total 3 of Ann\"");
+			FormattableString text = await CurrentStatementValue(count, new DebuggerProperty("name", "string", "\"Ann\""), whole);
+			Assert.Equal("\"Total 3 of Ann\"", text.Text);
+			const string black = "#FF000000", red = "#FFC44444", blue = "#FF2B91AF";
+			Assert.Equal(new[] { black, red, black, blue, blue, blue, black }, ColoursAt(text, 6, 7, 8, 12, 13, 14, 15));
+
+			// An interpolation the debugger can't evaluate leaves the offsets unknown: nothing is coloured.
+			text = await CurrentStatementValue(count, whole);
+			Assert.All(ColoursAt(text, Enumerable.Range(0, text.Text.Length).ToArray()), colour => Assert.Equal(black, colour));
+		}
+
+		/// <summary>
+		/// The statement's one expression, read by the analyzer (its interpolations are its sub-expressions) and evaluated
+		/// in the frame the debugger stopped in with the given values, then its display text.
+		/// </summary>
+		static async Task<FormattableString> CurrentStatementValue(params DebuggerProperty[] values) {
+			Document document = new AdhocWorkspace().AddProject("Shop", LanguageNames.CSharp)
+				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location))
+				.AddDocument("Checkout.cs", Code);
+			var statementSpan = new TextSpan(Code.IndexOf(Statement), Statement.Length);
+			IStackFrame frame = DisplayTextTests.StoppedFrame("Shop.Checkout.Total", values);
+
+			CurrentStatementAnalyzer analyzer = LanguageFeatures.GetFeature<CurrentStatementAnalyzer>(frame.Language);
+			SyntaxNode statement = analyzer.GetActiveNode(document, statementSpan);
+			ISymbolCache cache = analyzer.CreateSymbolCache(await document.GetSemanticModelAsync(), document.Project.Solution);
+			ExpressionInfo expression = Assert.Single(await analyzer.GetExpressionsAsync(statement, cache, statementSpan, true));
+			Assert.Equal(new[] { "count", "name" }, expression.SubExpressions.Select(e => e.SourceCode));
+			await expression.EvaluateAsync(frame, analyzer.CodeGenerator, cache, EvaluationOptions.None);
+			IEvaluationInfo evaluation = expression.Evaluation;
+			return await DisplayTextTests.DisplayText(frame, expression, evaluation.GetRuntimeValue(), evaluation.HasSideEffects, evaluation.ThrewException, evaluation.IsEvaluationEngineError);
+		}
+
+		/// <summary>The characters' colours (the formatted text keeps them for the view that draws it), as #AARRGGBB.</summary>
+		static string[] ColoursAt(FormattableString text, params int[] indices) {
+			var colours = (Color[])typeof(FormattableString).GetField("colors", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(text);
+			return indices.Select(i => $"#{colours[i].A:X2}{colours[i].R:X2}{colours[i].G:X2}{colours[i].B:X2}").ToArray();
+		}
+	}
+}
