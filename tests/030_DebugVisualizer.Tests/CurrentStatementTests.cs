@@ -39,14 +39,44 @@ namespace DebugVisualizer.Tests {
 			Assert.All(ColoursAt(text, Enumerable.Range(0, text.Text.Length).ToArray()), colour => Assert.Equal(black, colour));
 		}
 
+		[Fact]
+		public void StepIntoMemberEntersTheCallAtTheCaret_SameMemberCallsTakenInTheOrderTheyRun() {
+			const string code = "class Order { public Order(int n) { } public int Sum() => 0; }\n" +
+				"class Checkout {\n  int Price(int n) => n;\n  int Total() {\n    var total = Price(Price(1)) + new Order(2).Sum();\n    return total;\n  }\n}";
+			const string statement = "var total = Price(Price(1)) + new Order(2).Sum();";
+			Document document = Document(code);
+			var statementSpan = new TextSpan(code.IndexOf(statement), statement.Length);
+			// The calls a step into can enter, as the debugger lists them: in the order they run.
+			var paths = new[] { "Checkout.Price(int)", "Checkout.Price(int)", "Order.Order(int)", "Order.Sum()" }.Select((name, i) => new CodePath(name, i)).ToArray();
+			CurrentStatementAnalyzer analyzer = LanguageFeatures.GetFeature<CurrentStatementAnalyzer>(LanguageNames.CSharp);
+			int? PathAt(string caretBefore) {
+				SyntaxNode root = document.GetSyntaxRootAsync().Result;
+				SyntaxNode node = root.FindToken(code.IndexOf(caretBefore, statementSpan.Start)).Parent;
+				return analyzer.SelectMatchingCodePath(node, paths, document, statementSpan)?.Index;
+			}
+			Assert.Equal(1, PathAt("Price(Price"));  // the outer call runs after the one in its argument
+			Assert.Equal(0, PathAt("Price(1)"));
+			Assert.Equal(2, PathAt("Order(2)"));
+			Assert.Equal(3, PathAt("Sum"));
+			Assert.Null(PathAt("total"));
+		}
+
+		class CodePath : ICodePath {
+			public CodePath(string name, int index) { Name = name; Index = index; }
+			public string Name { get; }
+			public int Index { get; }
+		}
+
+		static Document Document(string code) => new AdhocWorkspace().AddProject("Shop", LanguageNames.CSharp)
+			.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location))
+			.AddDocument("Checkout.cs", code);
+
 		/// <summary>
 		/// The statement's one expression, read by the analyzer (its interpolations are its sub-expressions) and evaluated
 		/// in the frame the debugger stopped in with the given values, then its display text.
 		/// </summary>
 		static async Task<FormattableString> CurrentStatementValue(params DebuggerProperty[] values) {
-			Document document = new AdhocWorkspace().AddProject("Shop", LanguageNames.CSharp)
-				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location))
-				.AddDocument("Checkout.cs", Code);
+			Document document = Document(Code);
 			var statementSpan = new TextSpan(Code.IndexOf(Statement), Statement.Length);
 			IStackFrame frame = DisplayTextTests.StoppedFrame("Shop.Checkout.Total", values);
 

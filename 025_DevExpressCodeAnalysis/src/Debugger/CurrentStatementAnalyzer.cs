@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using DevExpress.CodeRush.Platform.CallStack;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
 
@@ -58,6 +60,36 @@ namespace DevExpress.CodeAnalysis.Debugger {
 			}
 		}
 
+		/// <summary>
+		/// The call of the statement that a step into should enter for the node at the caret (the innermost call in the
+		/// statement's span that holds it): the debugger's paths named after the called method or constructor, taken in the
+		/// order the statement's calls to that member run (innermost and leftmost first); null when there is none.
+		/// </summary>
+		public ICodePath SelectMatchingCodePath(SyntaxNode node, IEnumerable<ICodePath> paths, Document document, TextSpan statementSpan) {
+			SyntaxNode call = node?.AncestorsAndSelf().FirstOrDefault(n => statementSpan.Contains(n.Span) && IsCall(n));
+			SemanticModel model = call == null ? null : document?.GetSemanticModelAsync().Result;
+			ISymbol member = model?.GetSymbolInfo(call).Symbol;
+			if(member == null || paths == null)
+				return null;
+			SyntaxNode statement = GetStatement(call) ?? call;
+			List<SyntaxNode> calls = statement.DescendantNodesAndSelf(statementSpan)
+				.Where(n => statementSpan.Contains(n.Span) && IsCall(n) && SymbolEqualityComparer.Default.Equals(model.GetSymbolInfo(n).Symbol, member))
+				.OrderBy(n => n.Span.End).ThenBy(n => n.Span.Length).ToList();
+			string name = member is IMethodSymbol method && method.MethodKind == MethodKind.Constructor ? member.ContainingType.Name : member.Name;
+			List<ICodePath> named = paths.Where(path => NamesMember(path?.Name, name)).ToList();
+			int place = calls.IndexOf(call);
+			return place >= 0 && place < named.Count ? named[place] : null;
+		}
+
+		/// <summary>Whether the debugger's name of a path (<c>Shop.Checkout.GetPrice&lt;int&gt;(int)</c>) is of the member.</summary>
+		static bool NamesMember(string pathName, string memberName) {
+			if(string.IsNullOrEmpty(pathName))
+				return false;
+			int end = pathName.IndexOfAny(new[] { '(', '<' });
+			string[] parts = (end < 0 ? pathName : pathName.Substring(0, end)).Split('.');
+			return parts[parts.Length - 1] == memberName;
+		}
+
 		bool HasValue(SyntaxNode expression, ISymbolCache cache, bool excludeLiterals) {
 			if(IsTransparent(expression) || (excludeLiterals && IsLiteral(expression)))
 				return false;
@@ -72,6 +104,8 @@ namespace DevExpress.CodeAnalysis.Debugger {
 		/// <summary>The statement's own expressions, in source order (null for a part it lacks).</summary>
 		protected abstract IEnumerable<SyntaxNode> GetTopExpressions(SyntaxNode statement);
 		protected abstract bool IsExpression(SyntaxNode node);
+		/// <summary>A call that a step into can enter: a method's or a constructor's.</summary>
+		protected abstract bool IsCall(SyntaxNode node);
 		protected abstract bool IsLiteral(SyntaxNode node);
 		/// <summary>An expression whose value is its inner expression's (parentheses).</summary>
 		protected abstract bool IsTransparent(SyntaxNode node);
