@@ -38,7 +38,7 @@ namespace CR_DebuggerVisualizer {
       SourcePoint caseGatewayCall = caseStatement.FirstNode != null ? caseStatement.FirstNode.Range.Start : SourcePoint.Empty;
       // The second detail node marks where the condition starts; with one or no detail nodes the
       // point stays empty.
-      SourcePoint caseGatewayCallCondition = caseStatement.DetailNodeCount > 1 ? caseStatement.DetailNodes[1].Range.Start : SourcePoint.Empty;
+      SourcePoint caseGatewayCallCondition = caseStatement.DetailNodeCount > 1 ? ((LanguageElement)caseStatement.DetailNodes[1]).Range.Start : SourcePoint.Empty;
       CaseClause matchingClause;
       bool allClausesEvaluated;
       FindMatchingClause(context, caseStatement, switchStatement, out matchingClause, out allClausesEvaluated);
@@ -131,7 +131,7 @@ namespace CR_DebuggerVisualizer {
     /// </summary>
     static bool? CheckExpression(IDebuggerContext context, SourceRange clauseRange, Expression leftSide, RelationalOperator relationalOperator, Expression rightSide) {
       RelationalOperation relationalOperation = ElementBuilderFactory.CreateElementBuilder().BuildRelationalOperation(
-          leftSide.Clone(), relationalOperator, rightSide);
+          (Expression)leftSide.Clone(), relationalOperator, rightSide);
       ExpressionTree expressionTree = ExpressionTreeBuilder.BuildExpressionTree(context, relationalOperation,
           clauseRange, SourceRange.Empty, context.GetDeclarationCache(), SimpleExpressionResultFactory.Instance, TreeBuilderOptions.TopNodeOnly);
       if (expressionTree == null)

@@ -46,7 +46,7 @@ namespace CR_DebuggerVisualizer {
       if (catchStatement.Condition == null || !filterConditionValue.HasValue)
         return null;
       SourcePoint catchGatewayCall = catchStatement.FirstNode != null ? catchStatement.FirstNode.Range.Start : SourcePoint.Empty;
-      SourcePoint catchGatewayCondition = catchStatement.DetailNodeCount > 1 ? catchStatement.DetailNodes[1].Range.Start : SourcePoint.Empty;
+      SourcePoint catchGatewayCondition = catchStatement.DetailNodeCount > 1 ? ((LanguageElement)catchStatement.DetailNodes[1]).Range.Start : SourcePoint.Empty;
       SourcePoint conditionEnd = GetConditionEnd(catchStatement);
       return GetBooleanConditionAdornment(filterConditionValue.Value, conditionEnd, catchStatement.BlockStart, catchStatement.BlockEnd, catchGatewayCall, catchGatewayCondition);
     }
@@ -57,12 +57,12 @@ namespace CR_DebuggerVisualizer {
     SourcePoint GetConditionEnd(Catch catchStatement) {
       SourcePoint conditionEnd = SourcePoint.Empty;
       if (catchStatement.Condition != null) {
-        if (catchStatement.Condition.Range.EndsAfter(conditionEnd.Line, conditionEnd.Offset))
+        if (catchStatement.Condition.Range.EndsAfter(conditionEnd))
           conditionEnd = catchStatement.Condition.Range.End;
       }
-      if (catchStatement.Exception != null) {
-        if (catchStatement.Exception.Range.EndsAfter(conditionEnd.Line, conditionEnd.Offset))
-          conditionEnd = catchStatement.Exception.Range.End;
+      if (catchStatement.ExceptionVariable != null) {
+        if (catchStatement.ExceptionVariable.Range.EndsAfter(conditionEnd))
+          conditionEnd = catchStatement.ExceptionVariable.Range.End;
       }
       return conditionEnd;
     }

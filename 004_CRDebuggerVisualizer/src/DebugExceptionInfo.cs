@@ -22,7 +22,7 @@ namespace CR_DebuggerVisualizer
             _Value = value;
             // A catch without a declared variable leaves Name null and passes a null variable to
             // the location.
-            BaseVariable variable = catchElement.Exception as BaseVariable;
+            BaseVariable variable = catchElement.ExceptionVariable as BaseVariable;
             if (variable != null)
                 Name = variable.Name;
             _Ranges = new ExceptionLocation(catchElement, variable);
@@ -41,7 +41,7 @@ namespace CR_DebuggerVisualizer
             string typeName = null;
             string variableName = null;
             string handle = null;
-            BaseVariable caughtExceptionVariable = catchElement.Exception as BaseVariable;
+            BaseVariable caughtExceptionVariable = catchElement.ExceptionVariable as BaseVariable;
             // Type and variable names stay null for a catch with no variable.
             if (caughtExceptionVariable != null)
             {

@@ -42,6 +42,44 @@ namespace CR_DebuggerVisualizer
             return new DebugLocalInfo(context.TextDocument, variable, value);
         }
 
+        /// <summary>
+        /// The variable's kind is read from where it is declared; the value's ranges are bound to
+        /// the document, so they follow its edits. An initialized variable's value keeps to the
+        /// left of its initializer (its right side is locked), as an assignment target's does.
+        /// </summary>
+        DebugLocalInfo(TextDocument document, BaseVariable variable, IExpressionResult value)
+        {
+            _Value = value;
+            _Ranges = new VariableLocation(variable);
+            Name = variable.Name;
+            LanguageElement parent = variable.Parent;
+
+            Param param = variable as Param;
+            IsParam = param != null;
+            if (param != null)
+            {
+                IsOutParam = param.Direction == ArgumentDirection.Out;
+                IsReferenceParam = param.Direction == ArgumentDirection.Ref;
+                LambdaExpression lambda = parent as LambdaExpression;
+                IsExpressionLambdaParam = lambda != null && lambda.Expression != null;
+                IsStatementLambdaParam = parent is AnonymousMethodExpression && !IsExpressionLambdaParam;
+                IHasBlock owner = parent as IHasBlock;
+                BlockStartOfParamOwner = owner != null ? owner.BlockStart : SourceRange.Empty;
+            }
+            IsQueryIdent = variable is QueryIdent;
+            IsInExpressionQueryIdent = IsQueryIdent && parent is InExpression;
+            IsLetExpressionQueryIdent = IsQueryIdent && parent is LetExpression;
+            ForEach forEach = parent as ForEach;
+            IsForeachIterator = forEach != null && forEach.LoopVariable == variable;
+            IsInReadOnlyCode = variable.IsInReadOnlyCode();
+
+            InitializedVariable initialized = variable as InitializedVariable;
+            _LockLeft = false;
+            _LockRight = initialized != null && initialized.Expression != null;
+
+            BindToCode(document);
+        }
+
         public string Name { get; private set; }
         public SourceRange Range
         {

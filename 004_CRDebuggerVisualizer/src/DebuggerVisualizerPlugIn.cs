@@ -707,7 +707,7 @@ namespace CR_DebuggerVisualizer {
 				changedRange = ea.Deletion;
 			} else if (ea.ChangeType == TextChangeType.Insertion) {
 				changedRange = ea.Insertion;
-			} else if (ea.ChangeType == TextChangeType.InsertionAndDeletion) {
+			} else if (ea.ChangeType == TextChangeType.Replacement) {
 				// When the insertion range contains the deletion range, the insertion is used.
 				// Otherwise the deletion is used. Only one range is ever checked against the
 				// active range below.
@@ -750,7 +750,7 @@ namespace CR_DebuggerVisualizer {
 					// putting the caret back where it was. A mouse click instead closes the
 					// visualizer and leaves the caret at the click point, unless a selection
 					// exists.
-					if (ea.Reason == CaretMovedReason.Ctrl)
+					if (ea.Reason == CaretMovedReason.KeyboardNavigation)
 						oldPosition.TextView.Caret.MoveTo(oldPosition.SourcePoint);
 					if (ea.Reason == CaretMovedReason.Mouse) {
 						// Focus on new location
@@ -936,7 +936,7 @@ namespace CR_DebuggerVisualizer {
 				ea.Button.MoveTo(ea.Button.Index < breakOnException.Index ? breakOnException.Index : breakOnException.Index + 1);
 		}
 		void actToggleTempBreakpoint_CheckAvailability(CheckActionAvailabilityEventArgs ea) {
-			ea.Available = CodeRush.Windows.ActiveType == DevExpress.CodeRush.Core.WindowType.Editor;
+			ea.Available = CodeRush.Windows.ActiveType == DevExpress.CodeRush.Core.WindowType.CodeWindow;
 		}
 		void actToggleTempBreakpoint_BeforeQueryStatus(QueryStatusEventArgs ea) {
 			SolutionElement solution = CodeRush.Source.ActiveSolution;
@@ -944,7 +944,7 @@ namespace CR_DebuggerVisualizer {
 			if (ea.Action.Invisible)
 				ea.Action.Enabled = false;
 			else
-				ea.Action.Enabled = CodeRush.Windows.ActiveType == DevExpress.CodeRush.Core.WindowType.Editor;
+				ea.Action.Enabled = CodeRush.Windows.ActiveType == DevExpress.CodeRush.Core.WindowType.CodeWindow;
 			// The caption depends on the mode: temp breakpoint in design mode, thread-scoped
 			// breakpoint while debugging.
 			ea.Text = CodeRush.Debugger.InDesignMode ? "Toggle Temp Breakpoint" : "Toggle Breakpoint Scoped To Current Thread";
@@ -1371,7 +1371,7 @@ namespace CR_DebuggerVisualizer {
 			// 
 			this.actStepOverNoBreakpoints.ActionName = "StepOverNoBreakpoints";
 			this.actStepOverNoBreakpoints.ButtonText = "Step Over Ignoring Breakpoints";
-			this.actStepOverNoBreakpoints.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.Debug;
+			this.actStepOverNoBreakpoints.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.DebugMenu;
 			this.actStepOverNoBreakpoints.Description = "Steps over current statement ignoring all breakpoints";
 			this.actStepOverNoBreakpoints.ImageBackColor = System.Drawing.Color.Empty;
 			this.actStepOverNoBreakpoints.ImageIndex = 512;
@@ -1395,7 +1395,7 @@ namespace CR_DebuggerVisualizer {
 			// 
 			this.actStepOutNoBreakpoints.ActionName = "StepOutNoBreakpoints";
 			this.actStepOutNoBreakpoints.ButtonText = "Step Out Ignoring Breakpoints";
-			this.actStepOutNoBreakpoints.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.Debug;
+			this.actStepOutNoBreakpoints.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.DebugMenu;
 			this.actStepOutNoBreakpoints.Description = "Steps out of current call ignoring all breakpoints";
 			this.actStepOutNoBreakpoints.ImageBackColor = System.Drawing.Color.Empty;
 			this.actStepOutNoBreakpoints.ImageIndex = 511;
@@ -1417,7 +1417,7 @@ namespace CR_DebuggerVisualizer {
 			// 
 			this.actRunToCursorNoBreakpoints.ActionName = "RunToCursorNoBreakpoints";
 			this.actRunToCursorNoBreakpoints.ButtonText = "Run To Cursor Ignoring Breakpoints";
-			this.actRunToCursorNoBreakpoints.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.CodeWindow;
+			this.actRunToCursorNoBreakpoints.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.EditorContext;
 			this.actRunToCursorNoBreakpoints.Description = "Runs program to cursor position ignoring all breakpoints";
 			this.actRunToCursorNoBreakpoints.ImageBackColor = System.Drawing.Color.Empty;
 			this.actRunToCursorNoBreakpoints.ImageIndex = 510;
@@ -1438,7 +1438,7 @@ namespace CR_DebuggerVisualizer {
 			// 
 			this.actToggleBreakOnException.ActionName = "ToggleBreakOnExceptions";
 			this.actToggleBreakOnException.ButtonText = "Break On All CLR Exceptions";
-			this.actToggleBreakOnException.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.Debug;
+			this.actToggleBreakOnException.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.DebugMenu;
 			this.actToggleBreakOnException.Description = "Toggles \"Break on all CLR exceptions\" VS setting";
 			this.actToggleBreakOnException.ImageBackColor = System.Drawing.Color.Empty;
 			this.actToggleBreakOnException.ImageIndex = 506;
@@ -1461,7 +1461,7 @@ namespace CR_DebuggerVisualizer {
 			// 
 			this.actToggleTempBreakpoint.ActionName = "ToggleTempBreakpoint";
 			this.actToggleTempBreakpoint.ButtonText = "Toggle Temp Breakpoint";
-			this.actToggleTempBreakpoint.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.Debug;
+			this.actToggleTempBreakpoint.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.DebugMenu;
 			this.actToggleTempBreakpoint.Description = "Toggles breakpoint scoped to current thread and debug session";
 			this.actToggleTempBreakpoint.ImageBackColor = System.Drawing.Color.Empty;
 			this.actToggleTempBreakpoint.ImageIndex = 471;
@@ -1522,7 +1522,7 @@ namespace CR_DebuggerVisualizer {
 			// 
 			this.actUseCustomExpression.ActionName = "UseCustomExpression";
 			this.actUseCustomExpression.ButtonText = "Use Custom Expression";
-			this.actUseCustomExpression.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.CodeWindow;
+			this.actUseCustomExpression.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.EditorContext;
 			this.actUseCustomExpression.Description = "Allows to define custom expression for type visualization";
 			this.actUseCustomExpression.ImageBackColor = System.Drawing.Color.Empty;
 			typeNameParameter.DefaultValue = "";

@@ -25,7 +25,7 @@ namespace CR_DebuggerVisualizer {
             if(document != null) {
                 LanguageElement node = document.GetNodeAt(sp);
                 if(node != null)
-                    if(node.Collapsed)
+                    if(document.InCollapsedRange(node, view))
                         sp.Offset = sp.Offset + 2;
             }
             TileElementFrame f = new TileElementFrame(view, new SourceRange(sp));

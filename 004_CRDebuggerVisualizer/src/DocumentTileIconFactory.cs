@@ -22,7 +22,7 @@ namespace CR_DebuggerVisualizer {
     protected override TextDocumentAdornment CreateCore() {
       // The icon is anchored at the start of the tile range and carries the icon data as its
       // object.
-      return new DocumentTileIcon(new DevExpress.CodeRush.Core.DocPoint(_TileRange.Start), null, _Painter) { Object = _IconData };
+      return new DocumentTileIcon(DevExpress.CodeRush.Core.DocPoint.From(_TileRange.Start), null, _Painter) { Object = _IconData };
     }
   }
 }

@@ -103,7 +103,7 @@ namespace CR_DebuggerVisualizer
             // the cursor, offset 5 pixels up and to the left.
             if (_TooltipX.HasValue && _TooltipY.HasValue)
                 return new Point((Coordinate)_TooltipX.Value, (Coordinate)_TooltipY.Value);
-            System.Drawing.Point point = Cursor.Position;
+            System.Drawing.Point point = System.Windows.Forms.Cursor.Position;
             return new Point(point.X - 5, point.Y - 5);
         }
 

@@ -19,7 +19,7 @@ namespace CR_DebuggerVisualizer
     {
         private static PropertyInfo _HResultProperty;
 
-        public static ExceptionInfo ToExceptionInfo(Exception ex)
+        public static ExceptionInfo ToExceptionInfo(this Exception ex)
         {
             if (ex == null)
             {

@@ -129,7 +129,7 @@ namespace CR_DebuggerVisualizer
 		private void ShowWindow(IWin32Window window, Point position)
 		{
 			//Show window but do not activate
-			NativeMethods.SetWindowPos(window, Constants.HWND_TOPMOST, position.X, position.Y, 0, 0, WindowPosFlags.SWP_NOSIZE | WindowPosFlags.SWP_NOACTIVATE | WindowPosFlags.SWP_SHOWWINDOW);
+			NativeMethods.SetWindowPos(window, DevExpress.CodeRush.Win32.Constants.HWND_TOPMOST, position.X, position.Y, 0, 0, WindowPosFlags.SWP_NOSIZE | WindowPosFlags.SWP_NOACTIVATE | WindowPosFlags.SWP_SHOWWINDOW);
 		}
 
         /// <summary>
@@ -312,7 +312,7 @@ namespace CR_DebuggerVisualizer
 				return;
 
 			// Only moves of the main IDE window shift the text view on screen.
-			if (window.HWnd == CodeRush.IDE.Handle.ToInt32())
+			if (window.HWnd.ToInt32() == CodeRush.IDE.Handle.ToInt32())
 			{
 				UpdateLocation();
 			}

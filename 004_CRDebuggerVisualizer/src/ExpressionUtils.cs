@@ -268,7 +268,7 @@ namespace CR_DebuggerVisualizer {
                     // A single-line comment always runs to line end, and a block comment that
                     // continues onto the next line does too, so both cut the range at the comment
                     // start.
-                    if(comment.CommentType == CommentType.Singleline || comment.EndLine > line || comment.Range.End == workingRange.End) {
+                    if(comment.CommentType == CommentType.SingleLine || comment.EndLine > line || comment.Range.End == workingRange.End) {
                         workingRange = new SourceRange(workingRange.Start, comment.Range.Start);
                         return SkipClosingWhitespace(document, workingRange);
                     }

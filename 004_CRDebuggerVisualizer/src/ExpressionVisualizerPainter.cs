@@ -62,7 +62,7 @@ namespace CR_DebuggerVisualizer {
     public void DrawExpressionVisualizerCode(IDrawingSurface context, string code, Rect rectangle) {
       System.Drawing.Font fTextFont = CodeRush.VSSettings.Font;
       // Uses the editor font with its style, in the configurable code color.
-      context.DrawString(code, fTextFont.Name, fTextFont.Size, fTextFont.Style, CodeColorProperty, rectangle.TopLeft);
+      context.DrawString(code, fTextFont.Name, fTextFont.Size, (DevExpress.ZenmeRix.Platform.Drawing.FontStyle)fTextFont.Style, CodeColorProperty, rectangle.TopLeft);
     }
 
     /// <summary>
@@ -83,7 +83,7 @@ namespace CR_DebuggerVisualizer {
     public void DrawExpressionVisualizerRepeatedCode(IDrawingSurface context, string code, Rect rectangle) {
       System.Drawing.Font fTextFont = CodeRush.VSSettings.Font;
       // Same as the code text but in the repeated code color for the shadow copy.
-      context.DrawString(code, fTextFont.Name, fTextFont.Size, fTextFont.Style, RepeatedCodeColorProperty, rectangle.TopLeft);
+      context.DrawString(code, fTextFont.Name, fTextFont.Size, (DevExpress.ZenmeRix.Platform.Drawing.FontStyle)fTextFont.Style, RepeatedCodeColorProperty, rectangle.TopLeft);
     }
 
     /// <summary>

@@ -326,7 +326,7 @@ namespace CR_DebuggerVisualizer
         {
             LanguageElement firstNode = GetFirstNode(vbForLoop);
             Expression toExpression = vbForLoop.ToExpression;
-            LanguageElementList initializers = vbForLoop.Initializers;
+            LanguageElementCollection initializers = vbForLoop.Initializers;
             if (initializers == null || initializers.Count == 0)
                 return null;
             LanguageElement initializer = initializers[0];

@@ -103,13 +103,13 @@ namespace CR_DebuggerVisualizer {
 		/// </summary>
 		Expression ExpandExceptionVariable(Expression expression, Expression result) {
 			Catch parentCatch = expression.GetParent(LanguageElementType.Catch) as Catch;
-			if(parentCatch == null || parentCatch.Exception == null)
+			if(parentCatch == null || parentCatch.ExceptionVariable == null)
 				return result;
 			if(!_VsDebugger.SupportsExceptionVariable)
 				return result;
 			if(parentCatch.Condition == null || !expression.IsParentedBy(parentCatch.Condition))
 				return result;
-			string exceptionName = parentCatch.Exception.Name;
+			string exceptionName = parentCatch.ExceptionVariable.Name;
 			ElementEnumerable refs = new ElementEnumerable(result,
 					new PredicateElementFilter(delegate(IElement e) {
 						return e.ElementType == LanguageElementType.ElementReferenceExpression && e.Name == exceptionName;

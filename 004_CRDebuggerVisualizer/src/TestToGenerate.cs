@@ -31,7 +31,7 @@ namespace CR_DebuggerVisualizer
             }
             _MethodName = method.Name;
             _IsStatic = method.IsStatic;
-            ITypeElement returnType = DebuggerVisualizerPlugIn.Resolver.FindFirstElementDeclaration(method.Type) as ITypeElement;
+            ITypeElement returnType = DebuggerVisualizerPlugIn.Resolver.FindFirstElementDeclaration(method.MemberTypeReference) as ITypeElement;
             if (returnType != null)
             {
                 _ReturnTypeName = returnType.Name;

@@ -72,7 +72,7 @@ namespace CR_DebuggerVisualizer
 			return typeName.Substring(0, genericIndexOf) + typeTypes;
 		}
 
-		public static string GetNullableClrTypeName(string name, string language)
+		public static string GetNullableClrTypeName(this string name, string language)
 		{ 
 			if (CodeRush.Language.IsBasicLanguage(language))
 				return GetNullableClrTypeName(name, "(Of ", ")");

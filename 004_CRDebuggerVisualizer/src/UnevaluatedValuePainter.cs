@@ -25,7 +25,7 @@ namespace CR_DebuggerVisualizer
                 return;
             // The border is drawn as a square whose side is the rectangle height, so the button
             // keeps its shape whatever the rectangle width.
-            RenderValueBorder(context, new Rect(rectangle.Left, rectangle.Top, rectangle.Height, rectangle.Height), false, false, false, end: false);
+            RenderValueBorder(context, new Rect(rectangle.Left, rectangle.Top, rectangle.Height, rectangle.Height), false, false, false, roundRightBottom: false);
             RenderArrows(context, rectangle.TopLeft, rectangle.Height);
         }
 

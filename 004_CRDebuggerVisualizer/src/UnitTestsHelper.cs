@@ -127,12 +127,12 @@ namespace CR_DebuggerVisualizer
         if (provider.TypeIsTestFixture(type, resolver))
         {
           int fields = 0;
-          foreach (Field field in new ElementEnumerable(type, ElementFilters.Field, true))
+          foreach (IFieldElement field in new ElementEnumerable(type, ElementFilters.Field, true))
             if (field.Type.Is(testedTypeFullName))
               fields++;
 
           int locals = 0;
-          foreach (Local local in new ElementEnumerable(type, ElementFilters.Local, true))
+          foreach (ILocalDeclaration local in new ElementEnumerable(type, ElementFilters.Local, true))
             if (local.Is(testedTypeFullName))
               locals++;
 

@@ -180,7 +180,7 @@ namespace CR_DebuggerVisualizer
                     foreach (AdornmentRect visual in visuals)
                     {
                         visual.UpdateBounds(view);
-                        Rect currentVisualRect = visual.CalculateBorderRect(view, withFadeOutSpace: true);
+                        Rect currentVisualRect = visual.CalculateBorderRect(view);
                         // Only overlays with a value parent get free space assigned, but every
                         // overlay still advances the previous-overlay pointer.
                         bool topLevelVisual = (visual.Level == 1 ?

@@ -91,7 +91,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Controls {
 
 namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
 	/// <summary>A drop-down editor over a data source: it shows DisplayMember and edits ValueMember.</summary>
-	public class RepositoryItemLookUpEdit : RepositoryItemButtonEdit {
+	public partial class RepositoryItemLookUpEdit : RepositoryItemButtonEdit {
 		public RepositoryItemLookUpEdit() {
 			Columns = new LookUpColumnInfoCollection();
 			Buttons.Clear();
@@ -134,7 +134,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
 
 namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	/// <summary>A look-up editor over a Windows Forms combo box bound to Properties.DataSource.</summary>
-	public class LookUpEdit : BaseEdit {
+	public partial class LookUpEdit : BaseEdit {
 		readonly ComboBox comboBox = new ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList };
 		bool syncing;
 		public LookUpEdit() {

@@ -54,7 +54,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTab {
 	}
 
 	/// <summary>A tab control over the Windows Forms one; SelectedPageChanged tells of a new page.</summary>
-	public class XtraTabControl : TabControl {
+	public partial class XtraTabControl : TabControl {
 		XtraTabPage lastSelected;
 		public XtraTabControl() {
 			TabPages = new XtraTabPageCollection(this);

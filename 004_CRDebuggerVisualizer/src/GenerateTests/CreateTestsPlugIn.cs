@@ -67,7 +67,7 @@ namespace CR_DebuggerVisualizer.GenerateTests
 		private void ProcessStep(TestFixture fixture)
 		{
 			TextView textView = (CodeRush.File.Activate(fixture.File.Name) as TextDocument).ActiveView;
-			if (_Options.MethodPosition == MemberPosition.Auto)
+			if (_Options.MethodPosition == MemberPosition.UsePicker)
 				StartTargetPicker(fixture, textView);
 			else
 			{
@@ -113,7 +113,7 @@ namespace CR_DebuggerVisualizer.GenerateTests
 			}
 			hintCreateTests.ChangeBehaviorDescription("Refactor Accept", Messages.PlaceNewTests(fixture.TestedClassName, fixture.NewTestsCount));
 			hintCreateTests.ChangeBehaviorDescription("Refactor Cancel", Messages.SkipTests(fixture.TestedClassName));
-			tpCreateTests.Start(textView, pickedTestMember, InsertCode.Class, fixture);
+			tpCreateTests.Start(textView, pickedTestMember, InsertCode.UsePicker, fixture);
 		}
 		private void tpCreateTests_TargetSelected(object sender, TargetSelectedEventArgs ea)
 		{

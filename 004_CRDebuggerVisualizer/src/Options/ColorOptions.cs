@@ -35,7 +35,7 @@ namespace CR_DebuggerVisualizer.Options
 			get
 			{
 				if (_Current == null)
-					_Current = LoadOptions(OptDebuggerVisualizerPainting.Storage);
+					_Current = (IColorOptions)LoadOptions(OptDebuggerVisualizerPainting.Storage);
 				return _Current;
 			}
 		}
@@ -135,7 +135,7 @@ namespace CR_DebuggerVisualizer.Options
 
 			// Saving makes the saved object the one returned by Current, so callers holding
 			// Current see the new values on their next read.
-			_Current = options;
+			_Current = (IColorOptions)options;
 		}
 
 		#endregion

@@ -108,7 +108,7 @@ namespace CR_DebuggerVisualizer.Options
 
             // Only the first binding for the command that is not Escape is used. With no such
             // binding, the designer captions mentioning Ctrl stay.
-            foreach (DevExpress.CodeRush.Core.ICommandKeyBinding binding in DevExpress.CodeRush.Core.CodeRush.Key.GetAllBindings(delegate(ICommandKeyBinding b) { return b.Command == "ToggleHiddenExpressionValues" && b.Key1.KeyCode != System.Windows.Forms.Keys.Escape; }))
+            foreach (DevExpress.CodeRush.Core.ICommandKeyBinding binding in DevExpress.CodeRush.Core.CodeRush.Key.GetAllBindings(delegate(ICommandKeyBinding b) { return b.Command == "ToggleHiddenExpressionValues" && b.Key1.KeyCode != (int)System.Windows.Forms.Keys.Escape; }))
             {
                 ceShowValuesOnDemand.Text = string.Format("Only on demand ({0} to reveal expression previews)", binding.DisplayShortcut);
                 ceShowValuesWhenThereIsRoom.Text = string.Format("Only when room is available ({0} to reveal expression previews)", binding.DisplayShortcut);

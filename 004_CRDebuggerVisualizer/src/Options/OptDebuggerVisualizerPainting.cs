@@ -626,7 +626,7 @@ namespace CR_DebuggerVisualizer.Options {
         private void pnlPreviewDebuggerVisualizer_Paint(object sender, PaintEventArgs e) {
             e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
             IDrawingSurface surface = PlatformEngine.CreateDrawingSurface<GdiDrawingSurfaceContext>(new GdiDrawingSurfaceContext(e.Graphics, this));
-            TileIconData iconData = new TileIconData(SourceRange.Empty, SourcePoint.Empty, IconImage.Loops);
+            TileIconData iconData = new TileIconData(SourceRange.Empty, SourcePoint.Empty, IconImage.Red);
             iconData.TextValue = "1";
             double tileHeight = 16 * e.Graphics.DpiY / 96d;
             _LoopIterationPainter.DrawTileIcon(surface, new Rect(10, 10, tileHeight, tileHeight), iconData);

@@ -11,6 +11,7 @@ namespace CR_DebuggerVisualizer.Options
         /// </summary>
         OnDemand = 0,
         OnlyWhenThereIsPlace,
-        UseLineTransformation
+        UseLineTransformation,
+        InPlace = UseLineTransformation
     }
 }

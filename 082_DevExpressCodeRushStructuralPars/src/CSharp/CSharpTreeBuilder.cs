@@ -589,6 +589,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				result = new ImplicitVariable(name, value);
 			else
 				result = new InitializedVariable(null, name, value);
+			result.OperatorRange = GetRange(declarator.Initializer.EqualsToken);
 			return result;
 		}
 

@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.Core {
 	/// of a row's height and of a column's width to move from their top left corner. Adornments hold
 	/// their ends as DocPoints and dispose of them when they are removed.
 	/// </summary>
-	public class DocPoint : DisposableObject {
+	public partial class DocPoint : DisposableObject {
 		int _Row;
 		int _Column;
 		float _PercentageOfRowHeight;

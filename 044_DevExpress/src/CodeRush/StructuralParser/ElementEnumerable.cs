@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// its children and detail nodes before child nodes. A filter's SkipChildren stops the descent
 	/// below an element.
 	/// </summary>
-	public class ElementEnumerable : IEnumerable
+	public partial class ElementEnumerable : IEnumerable
 	{
 		readonly IElement _Scope;
 		readonly IElementFilter _Filter;
@@ -51,6 +51,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			if (_Scope == null)
 				yield break;
+			if (!SkipScope && (_Filter == null || _Filter.Apply(_Scope)))
+				yield return _Scope;
 			Stack<IEnumerator<IElement>> pending = new Stack<IEnumerator<IElement>>();
 			pending.Push(Children(_Scope));
 			while (pending.Count > 0)

@@ -20,7 +20,7 @@ namespace DevExpress.CodeRush.StructuralParser
     /// the assembly references as detail nodes, and reaches disk files and symbols through a lazily
     /// created source model cache.
     /// </summary>
-    public class ProjectElement : PathElement, IProjectElement, IHasAttributes
+    public partial class ProjectElement : PathElement, IProjectElement, IHasAttributes
     {
         private static bool _UsingCodeModel;
         private static bool _UseSourceModelCache = true;

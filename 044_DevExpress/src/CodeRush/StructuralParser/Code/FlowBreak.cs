@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// return or throw carries its value as the statement's expression.
 	/// </summary>
 	[Serializable]
-	public abstract class FlowBreak : SingleExpressionStatement
+	public abstract partial class FlowBreak : SingleExpressionStatement
 	{
 		protected FlowBreak()
 		{

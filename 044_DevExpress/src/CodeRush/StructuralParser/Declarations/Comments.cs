@@ -66,7 +66,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// #region to the end of #endregion; nested regions are its nodes.
 	/// </summary>
 	[Serializable]
-	public class RegionDirective : PreprocessorDirective
+	public partial class RegionDirective : PreprocessorDirective
 	{
 		public RegionDirective()
 		{

@@ -100,7 +100,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		Property,
 		Event,
 		/// <summary>A method whose body yields its results (an iterator).</summary>
-		Iterator
+		Iterator,
+		/// <summary>An anonymous delegate, an anonymous method, and a plain routine, as the debugger visualizer tells them apart.</summary>
+		AnonymousDelegate,
+		AnonymousMethod,
+		StandardRoutine
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>
