@@ -30,13 +30,13 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			GenerateExpressionList(arguments);
 			Code.Write(close);
 		}
-		/// <summary>The qualifier and the dot in front of a name, where there is one.</summary>
+		/// <summary>The qualifier and the dot in front of a name, where there is one; an alias (global) is followed by ::.</summary>
 		void WriteQualifier(Expression qualifier, string delimiter)
 		{
 			if (qualifier == null)
 				return;
 			CodeGen.GenerateElement(qualifier);
-			Code.Write(delimiter);
+			Code.Write(qualifier is QualifiedAliasExpression ? "::" : delimiter);
 		}
 		void WriteTypeArguments(ReferenceExpressionBase reference)
 		{
@@ -138,7 +138,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		protected override void GenerateQualifiedAliasExpression(QualifiedAliasExpression expression)
 		{
 			WriteQualifier(expression.Qualifier, "::");
-			Code.Write(expression.Name);
+			Code.Write(expression.IsGlobal && string.IsNullOrEmpty(expression.Name) ? "global" : expression.Name);
 		}
 		protected override void GenerateQualifiedElementReference(QualifiedElementReference expression)
 		{
