@@ -118,6 +118,7 @@ namespace IdeHost.Tests
 				"DorbeVia",
 				"CR_CodeIssueUI",
 				"FeatureAdvisor",
+				"CR_DebuggerVisualizer",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);
