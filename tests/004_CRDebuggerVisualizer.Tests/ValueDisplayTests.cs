@@ -67,6 +67,18 @@ namespace CR_DebuggerVisualizer.Tests {
 		}
 
 		[Fact]
+		public void AtAReturnTheNextStatementIsTheEndOfTheMethod() {
+			EditorDocument document = Open();
+			var values = new Dictionary<string, DebuggerProperty>();
+			DebuggerContext context = StoppedAt(new StoppedThread("Shop.Total", document.Path, 6, 5, 26, values), new ArgumentsCache());
+
+			DebugContextProcessorResult result = new FlowBreaksProcessor().ProcessContext(ProcessingStage.CurrentStatement, context, true, true);
+
+			// the method the return leaves (its closing brace gets the next-statement mark)
+			Assert.Equal(context.ActiveMember.Range, result.NextStatementInfo.Location.Range);
+		}
+
+		[Fact]
 		public void TheStatementsExpressionAndItsPartsShowTheValuesTheDebuggerHolds() {
 			EditorDocument document = Open();
 			// the debugger evaluates the parts, then the whole with the parts' values in their place (free of side effects)
