@@ -539,6 +539,21 @@ namespace DevExpress.ZenmeRix.Loader
             return ProductManager.GetEvaluationStatus(StartDate, ExpirationDate);
         }
 
+		// The types that load: where some types of the assembly can't (their base is in an assembly this runtime
+		// lacks), the others are still looked at.
+		private Type[] GetLoadableTypes()
+		{
+			try
+			{
+				return _Assembly.GetTypes();
+			}
+			catch (ReflectionTypeLoadException ex)
+			{
+				Log.SendException("Some types could not be loaded", ex);
+				return Array.FindAll(ex.Types, type => type != null);
+			}
+		}
+
 		private void LoadTypes()
 		{
 			if (_Assembly == null)
@@ -555,7 +570,7 @@ namespace DevExpress.ZenmeRix.Loader
 				ArrayList viewTypeList = new ArrayList();
 				try
 				{
-					foreach (Type type in _Assembly.GetTypes())
+					foreach (Type type in GetLoadableTypes())
 					{
 						// The tests run in order, so a type that matches several kinds falls into
 						// only the first. For example, a tool window that also implements IPlugIn

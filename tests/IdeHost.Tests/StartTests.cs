@@ -119,6 +119,7 @@ namespace IdeHost.Tests
 				"CR_CodeIssueUI",
 				"FeatureAdvisor",
 				"CR_DebuggerVisualizer",
+				"CR_UnitTestRunner",
 			})
 				Assert.Contains("Plug-in " + plugIn + ".dll: loaded", output);
 			Assert.Contains("Class Point", output);
