@@ -57,7 +57,12 @@ namespace RefactoringTests
 			object[] args = call.Args;
 			Func<object[], object> handler;
 			object result = null;
-			if (Handlers.TryGetValue(method.Name, out handler))
+			// The object's own methods answer for the object itself, as the core keeps views and
+			// markers in dictionaries and lists.
+			if (method.DeclaringType == typeof(object))
+				result = method.Name == "Equals" ? (object)(args[0] != null && RemotingServices.IsTransparentProxy(args[0]) && RemotingServices.GetRealProxy(args[0]) == this)
+					: method.Name == "GetHashCode" ? (object)System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this) : null;
+			else if (Handlers.TryGetValue(method.Name, out handler))
 				result = handler(args);
 			else if (method.ReturnType == typeof(int) && method.DeclaringType.Namespace.StartsWith("Microsoft.VisualStudio"))
 				result = VSConstants.E_NOTIMPL;
@@ -103,6 +108,68 @@ namespace RefactoringTests
 		const int E_NOTIMPL = VSConstants.E_NOTIMPL;
 		public readonly List<string> Lines = new List<string>();
 
+		/// <summary>
+		/// A line marker: a span of the text (positions in it) that follows the edits around it,
+		/// as the core's edit points keep their places with them. Text put in at a left edge that
+		/// tracks left (or a right edge that tracks right) goes into the span, else beside it.
+		/// </summary>
+		class Marker
+		{
+			public int Start, End;
+			public uint Behavior;
+			public IVsTextMarkerClient Client;
+			public IdeObject Object;
+		}
+		readonly List<Marker> _Markers = new List<Marker>();
+		static int Moved(int position, int start, int end, int newLength, bool trackLeft)
+		{
+			if (position < start)
+				return position;
+			if (position > end || (position == end && end > start))
+				return position + newLength - (end - start);
+			if (position > start || end > start || trackLeft)
+				return start;
+			return start + newLength;
+		}
+		void MoveMarkers(int start, int end, int newLength)
+		{
+			foreach (Marker marker in _Markers.ToArray())
+			{
+				int markerStart = Moved(marker.Start, start, end, newLength, (marker.Behavior & (uint)MARKERBEHAVIORFLAGS.MB_LEFTEDGE_LEFTTRACK) != 0);
+				int markerEnd = Math.Max(markerStart, Moved(marker.End, start, end, newLength, (marker.Behavior & (uint)MARKERBEHAVIORFLAGS.MB_RIGHTEDGE_RIGHTTRACK) == 0));
+				if (markerStart == marker.Start && markerEnd == marker.End)
+					continue;
+				marker.Start = markerStart;
+				marker.End = markerEnd;
+				if (marker.Client != null)
+					marker.Client.OnAfterMarkerChange(marker.Object.Get<IVsTextMarker>());
+			}
+		}
+		public int CreateLineMarker(int iMarkerType, int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, IVsTextMarkerClient pClient, IVsTextLineMarker[] ppMarker)
+		{
+			Marker marker = new Marker { Start = Position(iStartLine, iStartIndex), End = Position(iEndLine, iEndIndex), Client = pClient };
+			marker.Object = new IdeObject(typeof(IVsTextLineMarker), typeof(IVsTextMarker))
+				.On("GetCurrentSpan", args => {
+					int startLine, startColumn, endLine, endColumn;
+					LineOf(marker.Start, out startLine, out startColumn);
+					LineOf(marker.End, out endLine, out endColumn);
+					((TextSpan[])args[0])[0] = new TextSpan { iStartLine = startLine, iStartIndex = startColumn, iEndLine = endLine, iEndIndex = endColumn };
+					return VSConstants.S_OK;
+				})
+				.On("ResetSpan", args => {
+					marker.Start = Position((int)args[0], (int)args[1]);
+					marker.End = Position((int)args[2], (int)args[3]);
+					return VSConstants.S_OK;
+				})
+				.On("SetBehavior", args => { marker.Behavior = (uint)args[0]; return VSConstants.S_OK; })
+				.On("GetBehavior", args => { args[0] = marker.Behavior; return VSConstants.S_OK; })
+				.On("UnadviseClient", args => { marker.Client = null; return VSConstants.S_OK; })
+				.On("Invalidate", args => { _Markers.Remove(marker); return VSConstants.S_OK; });
+			_Markers.Add(marker);
+			ppMarker[0] = marker.Object.Get<IVsTextLineMarker>();
+			return VSConstants.S_OK;
+		}
+
 		public EditorBuffer(string text) { Lines.AddRange(text.Replace("\r\n", "\n").Split('\n')); }
 
 		public string Text { get { return string.Join("\r\n", Lines); } }
@@ -141,6 +208,7 @@ namespace RefactoringTests
 		public int GetLineText(int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, out string pbstrBuf) { pbstrBuf = Between(iStartLine, iStartIndex, iEndLine, iEndIndex); return VSConstants.S_OK; }
 		public int GetLineData(int iLine, LINEDATA[] pLineData, MARKERDATA[] pMarkerData)
 		{
+			if (iLine >= Lines.Count || iLine < 0) System.Console.WriteLine("DBG GetLineData " + iLine + " of " + Lines.Count + " " + Environment.StackTrace);
 			string line = Lines[iLine];
 			pLineData[0].pszText = Marshal.StringToHGlobalUni(line);
 			pLineData[0].iLength = line.Length;
@@ -158,6 +226,7 @@ namespace RefactoringTests
 			text = text.Substring(0, start) + newText + text.Substring(end);
 			Lines.Clear();
 			Lines.AddRange(text.Replace("\r\n", "\n").Split('\n'));
+			MoveMarkers(start, end, newText.Length);
 			if (pChangedSpan != null && pChangedSpan.Length > 0)
 			{
 				int line, column;
@@ -190,7 +259,6 @@ namespace RefactoringTests
 		public int GetMarkerData(int iTopLine, int iBottomLine, MARKERDATA[] pMarkerData) { return E_NOTIMPL; }
 		public int ReleaseMarkerData(MARKERDATA[] pMarkerData) { return E_NOTIMPL; }
 		public int CopyLineText(int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, IntPtr pszBuf, ref int pcchBuf) { return E_NOTIMPL; }
-		public int CreateLineMarker(int iMarkerType, int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, IVsTextMarkerClient pClient, IVsTextLineMarker[] ppMarker) { return E_NOTIMPL; }
 		public int EnumMarkers(int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, int iMarkerType, uint dwFlags, out IVsEnumLineMarkers ppEnum) { ppEnum = null; return E_NOTIMPL; }
 		public int FindMarkerByLineIndex(int iMarkerType, int iStartingLine, int iStartingIndex, uint dwFlags, out IVsTextLineMarker ppMarker) { ppMarker = null; return E_NOTIMPL; }
 		public int AdviseTextLinesEvents(IVsTextLinesEvents pSink, out uint pdwCookie) { pdwCookie = 0; return E_NOTIMPL; }
@@ -293,7 +361,9 @@ namespace RefactoringTests
 
 		void SetUpView()
 		{
+			// Each view has a window of its own (the core finds its views by their windows too).
 			View.On("GetBuffer", args => { args[0] = Buffer; return VSConstants.S_OK; })
+				.On("GetWindowHandle", args => new IntPtr(0x10000 + (int)Cookie))
 				.On("GetCaretPos", args => { args[0] = _CaretLine; args[1] = _CaretColumn; return VSConstants.S_OK; })
 				.On("SetCaretPos", args => { _CaretLine = _AnchorLine = (int)args[0]; _CaretColumn = _AnchorColumn = (int)args[1]; return VSConstants.S_OK; })
 				.On("GetSelection", args => {

@@ -50,6 +50,9 @@ namespace Refactor_All.Tests
 		{
 			RefactoringProviderBase provider = Provider("Create Multi-variable Declaration");
 			EditorDocument document = Document;
+			System.Console.WriteLine("DBG " + CodeRush.Documents.ActiveTextDocument.FullName + " " + CodeRush.TextViews.Active.GetHashCode() + " " + CodeRush.Documents.ActiveTextDocument.LineCount);
+			document.Select(12, 3, 14, 12);
+			System.Console.WriteLine("DBG " + CodeRush.Caret.Line + " " + CodeRush.TextViews.Active.Caret.Line+ " " + CodeRush.TextViews.Active.GetHashCode());
 
 			document.Select(12, 3, 14, 12);
 			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider));
@@ -66,7 +69,7 @@ namespace Refactor_All.Tests
 		public void IntroduceLocal_IsOfferedOnASelectedExpression_AndDeclaresALocalForIt()
 		{
 			RefactoringProviderBase provider = Provider("Introduce Local");
-			EditorDocument document = Document;
+			EditorDocument document = Editor.Open("Local.cs", "class C\n{\n  int F(string s)\n  {\n    return s.Length + \"text\".Length;\n  }\n}");
 
 			// Without a selection it is offered on a string literal only.
 			document.SetCaret(5, 12);
@@ -89,6 +92,8 @@ namespace Refactor_All.Tests
 			Assert.Equal("string «Caret»«Link(" + name + ")»«BlockAnchor» = \"text\";", declaration.Trim());
 			Assert.Equal(new SourcePoint(5, 5), point.Point);
 			Assert.Single(replaced);
+			provider.Execute();
+			System.Console.WriteLine("APPLIED: " + document.Text);
 		}
 	
 		[Fact]
