@@ -208,7 +208,6 @@ namespace RefactoringTests
 		public int GetLineText(int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, out string pbstrBuf) { pbstrBuf = Between(iStartLine, iStartIndex, iEndLine, iEndIndex); return VSConstants.S_OK; }
 		public int GetLineData(int iLine, LINEDATA[] pLineData, MARKERDATA[] pMarkerData)
 		{
-			if (iLine >= Lines.Count || iLine < 0) System.Console.WriteLine("DBG GetLineData " + iLine + " of " + Lines.Count + " " + Environment.StackTrace);
 			string line = Lines[iLine];
 			pLineData[0].pszText = Marshal.StringToHGlobalUni(line);
 			pLineData[0].iLength = line.Length;
@@ -412,7 +411,7 @@ namespace RefactoringTests
 	{
 		static readonly Dictionary<uint, EditorDocument> _Documents = new Dictionary<uint, EditorDocument>();
 		static readonly IdeObject _RunningDocuments = new IdeObject(typeof(IVsRunningDocumentTable));
-		static readonly IdeObject _TextManager = new IdeObject(typeof(IVsTextManager));
+		static readonly IdeObject _TextManager = new IdeObject(typeof(IVsTextManager), typeof(IVsTextManager2));
 		static readonly IdeObject _Selection = new IdeObject(typeof(IVsMonitorSelection));
 		static readonly List<IVsRunningDocTableEvents> _DocumentTableSinks = new List<IVsRunningDocTableEvents>();
 		static EditorDocument _Active;
@@ -447,6 +446,12 @@ namespace RefactoringTests
 			if (_Started)
 				return;
 			_Started = true;
+			// The IDE's settings are read under its registry root, in a machine registry of the
+			// tests' own (Mono's registry folder); it knows no language service.
+			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", System.IO.Path.Combine(Core.SettingsHome, "registry"));
+			const string registryRoot = @"Software\Microsoft\VisualStudio\14.0";
+			Microsoft.Win32.Registry.LocalMachine.CreateSubKey(registryRoot + @"\Languages\Language Services").Close();
+			Core.Host.Answers["get_RegistryRoot"] = registryRoot;
 			_RunningDocuments
 				.On("AdviseRunningDocTableEvents", args => { _DocumentTableSinks.Add((IVsRunningDocTableEvents)args[0]); args[1] = (uint)_DocumentTableSinks.Count; return VSConstants.S_OK; })
 				.On("FindAndLockDocument", args => {
@@ -470,6 +475,23 @@ namespace RefactoringTests
 				if (_Active == null)
 					return VSConstants.E_FAIL;
 				args[2] = _Active.View.GetTransparentProxy();
+				return VSConstants.S_OK;
+			});
+			// The views of a buffer: each document has one.
+			_TextManager.On("EnumViews", args => {
+				List<IVsTextView> views = new List<IVsTextView>();
+				foreach (EditorDocument document in _Documents.Values)
+					if (document.Buffer == args[0])
+						views.Add(document.View.Get<IVsTextView>());
+				args[1] = new IdeObject(typeof(IVsEnumTextViews))
+					.On("GetCount", a => { a[0] = (uint)views.Count; return VSConstants.S_OK; })
+					.On("Next", a => {
+						IVsTextView[] result = (IVsTextView[])a[1];
+						int count = Math.Min((int)(uint)a[0], views.Count);
+						views.CopyTo(0, result, 0, count);
+						a[2] = (uint)count;
+						return VSConstants.S_OK;
+					}).Get<IVsEnumTextViews>();
 				return VSConstants.S_OK;
 			});
 			_Selection.On("GetCurrentElementValue", args => {

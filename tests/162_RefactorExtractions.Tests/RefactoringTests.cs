@@ -31,38 +31,21 @@ namespace Refactor_All.Tests
 			CodeRush.SmartTags.UpdateContext();
 			return provider.GetAvailability();
 		}
-		/// <summary>
-		/// The one document the tests share (the editor stand-in keeps the first it opens active):
-		/// a method, then fields that one test joins, below the lines the other reads.
-		/// </summary>
-		static EditorDocument _Document;
-		static EditorDocument Document
-		{
-			get
-			{
-				return _Document ?? (_Document = Editor.Open("Code.cs",
-					"class C\n{\n  int F(string s)\n  {\n    return s.Length + \"text\".Length;\n  }\n  void G()\n  {\n    int y = 6 * 2;\n    System.Console.WriteLine(y);\n  }\n  int a;\n  int b;\n  string t;\n}"));
-			}
-		}
-
 		[Fact]
 		public void CreateMultivariableDeclaration_IsOfferedOnTwoSelectedDeclarationsOfOneType_AndJoinsThem()
 		{
 			RefactoringProviderBase provider = Provider("Create Multi-variable Declaration");
-			EditorDocument document = Document;
-			System.Console.WriteLine("DBG " + CodeRush.Documents.ActiveTextDocument.FullName + " " + CodeRush.TextViews.Active.GetHashCode() + " " + CodeRush.Documents.ActiveTextDocument.LineCount);
-			document.Select(12, 3, 14, 12);
-			System.Console.WriteLine("DBG " + CodeRush.Caret.Line + " " + CodeRush.TextViews.Active.Caret.Line+ " " + CodeRush.TextViews.Active.GetHashCode());
+			EditorDocument document = Editor.Open("Fields.cs", "class C\n{\n  int a;\n  int b;\n  string t;\n}");
 
-			document.Select(12, 3, 14, 12);
+			document.Select(3, 3, 5, 12);
 			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider));
 
-			document.Select(12, 3, 13, 9);
+			document.Select(3, 3, 4, 9);
 			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
 			provider.Execute();
 
 			// The declaration is generated with the first one's visibility, written out.
-			Assert.Equal("class C { int F(string s) { return s.Length + \"text\".Length; } void G() { int y = 6 * 2; System.Console.WriteLine(y); } private int a, b; string t; }", document.Code);
+			Assert.Equal("class C { private int a, b; string t; }", document.Code);
 		}
 
 		[Fact]
@@ -77,38 +60,29 @@ namespace Refactor_All.Tests
 
 			document.Select(5, 23, 5, 29);
 			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
-
-			// What applying it writes (the editor stand-in has no line markers for the core's
-			// edit points, so the edit itself is not made here): a declaration of the
-			// expression's type, its name linked, before the statement that uses the expression,
-			// and the one occurrence replaced by the name.
-			Expression expression = SourceUtils.GetSelectedExpression(CodeRush.Source.ActiveMethod, CodeRush.TextViews.Active.Selection.Range);
-			LanguageElement scope;
-			LanguageElementCollection replaced;
-			Refactor_Extractions.CodeInsertionPoint point;
-			string name, declaration;
-			new Refactor_Extractions.IntroduceLocal(new Refactor_Extractions.IntroduceLocalOptions()).GetRefactoringInfo(
-				expression, CodeRush.Documents.ActiveTextDocument, false, out scope, out replaced, out point, out name, out declaration);
-			Assert.Equal("string «Caret»«Link(" + name + ")»«BlockAnchor» = \"text\";", declaration.Trim());
-			Assert.Equal(new SourcePoint(5, 5), point.Point);
-			Assert.Single(replaced);
 			provider.Execute();
-			System.Console.WriteLine("APPLIED: " + document.Text);
+
+			// A declaration of the expression's type before the statement that uses it, and the
+			// expression replaced by the local's name. The declaration is a text expansion: the
+			// plug-ins of its caret, link and anchor commands (106, 116) are not loaded here, so
+			// the expansion engine leaves those fields (and the name the link would write) as they stand.
+			Assert.Equal("class C { int F(string s) { string «Caret»«Link»«BlockAnchor» = \"text\"; return s.Length + newVariable.Length; } }", document.Code);
 		}
 	
 		[Fact]
 		public void ExtractMethod_IsOfferedOnSelectedStatements_AndMovesThemIntoAMethod()
 		{
 			RefactoringProviderBase provider = Provider("Extract Method");
-			EditorDocument document = Document;
+			EditorDocument document = Editor.Open("Method.cs", "class C\n{\n  void G()\n  {\n    int y = 6 * 2;\n    System.Console.WriteLine(y);\n  }\n}");
 
-			document.SetCaret(9, 9);
+			document.SetCaret(5, 9);
 			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider));
 
-			document.Select(9, 5, 10, 33);
+			document.Select(5, 5, 6, 33);
 			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
 
-			// What applying it writes (see above: the edit itself needs the editor's line markers).
+			// What applying it writes (applying it opens the target picker, where the user picks
+			// the place of the new method).
 			Refactor_Extractions.ExtractMethodInfo info = new Refactor_Extractions.ExtractMethodRefactoring(new Refactor_Extractions.ExtractMethodOptions(),
 				CodeRush.Source.ActiveMethod, CodeRush.TextViews.Active.Selection.Range).BuildExtractMethodInfo();
 			// The new method, named after the one the code comes from, holds the statements; a call replaces them.
