@@ -73,7 +73,7 @@ namespace Refactor_All.Tests
 		public void ExtractMethod_IsOfferedOnSelectedStatements_AndMovesThemIntoAMethod()
 		{
 			RefactoringProviderBase provider = Provider("Extract Method");
-			EditorDocument document = Editor.Open("Method.cs", "class C\n{\n  void G()\n  {\n    int y = 6 * 2;\n    System.Console.WriteLine(y);\n  }\n}");
+			EditorDocument document = Editor.Open("Method.cs", "class C\n{\n  void G(int a)\n  {\n    int y = a * 2;\n    System.Console.WriteLine(y);\n  }\n}");
 
 			document.SetCaret(5, 9);
 			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider));
@@ -85,10 +85,11 @@ namespace Refactor_All.Tests
 			// the place of the new method).
 			Refactor_Extractions.ExtractMethodInfo info = new Refactor_Extractions.ExtractMethodRefactoring(new Refactor_Extractions.ExtractMethodOptions(),
 				CodeRush.Source.ActiveMethod, CodeRush.TextViews.Active.Selection.Range).BuildExtractMethodInfo();
-			// The new method, named after the one the code comes from, holds the statements; a call replaces them.
-			Assert.Equal("private static void «Caret»«MultiLink(GExtracted)»«BlockAnchor»() { int y = 6 * 2; System.Console.WriteLine(y); }",
+			// The new method, named after the one the code comes from, holds the statements and takes
+			// the parameter of the method they come from that they use; a call passing it replaces them.
+			Assert.Equal("private static void «Caret»«MultiLink(GExtracted)»«BlockAnchor»(int «MultiLink(a)») { int y = «MultiLink(a)» * 2; System.Console.WriteLine(y); }",
 				System.Text.RegularExpressions.Regex.Replace(info.BuildExtractedMethodExpansion(), @"\s+", " ").Trim());
-			Assert.Equal("«MultiLink(GExtracted)»();", info.GetCallingSideString().Trim());
+			Assert.Equal("«Marker»«MultiLink(GExtracted)»(a);", Refactor_Extractions.EmExpansionBuilder.BuildCallingSideExpansion(info).Trim());
 		}
 	}
 }

@@ -23,14 +23,16 @@ namespace DevExpress.CodeRush.StructuralParser {
 			ArrayList list = new ArrayList();
 			if (ParserServices.HasSourceTreeResolver) {
 				ReferenceSearcher searcher = new ReferenceSearcher(ParserServices.SourceTreeResolver);
-				// For a local the search is limited to the enclosing code block, and for a field
-				// to the enclosing type. Any other variable, such as a parameter, leaves scope
-				// null, which is passed to FindReferences as it is.
+				// For a local the search is limited to the enclosing code block, for a field to
+				// the enclosing type, and for a parameter to the member, accessor or lambda that
+				// declares it. Any other variable leaves scope null, which finds nothing.
 				LanguageElement scope = null;
 				if (variable.IsLocal)
 					scope = ((LanguageElement)variable).GetParentCodeBlock();
 				else if (variable.IsField) 
 					scope = ((LanguageElement)variable).GetParentClassInterfaceStructOrModule();
+				else if (variable.IsParameter)
+					scope = SourceModelUtils.GetParent(variable) as LanguageElement;
 				LanguageElementCollection refs = searcher.FindReferences(scope, (LanguageElement)variable);
 				list = NodeList.ToArrayList(refs);
 			}

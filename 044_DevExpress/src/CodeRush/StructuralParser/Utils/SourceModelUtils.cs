@@ -992,14 +992,17 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (!string.IsNullOrEmpty(codeAfter))
 				body.AddNode(new SnippetCodeElement(codeAfter));
 		}
-		/// <summary>The local variables and constants declared anywhere in target.</summary>
+		/// <summary>
+		/// The local variables and constants declared anywhere in target, with the parameters of
+		/// target and of the members, accessors and lambdas in it (each is local to its member).
+		/// </summary>
 		public static ArrayList CollectLocalDeclarations(LanguageElement target)
 		{
 			ArrayList result = new ArrayList();
 			foreach (IElement element in GetAllChildrenEnumerator(target, null))
 			{
 				BaseVariable variable = element as BaseVariable;
-				if (variable != null && variable.IsLocal)
+				if (variable != null && (variable.IsLocal || variable.IsParameter))
 					result.Add(variable);
 			}
 			return result;
