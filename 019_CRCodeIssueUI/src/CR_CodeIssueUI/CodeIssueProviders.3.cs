@@ -62,9 +62,6 @@ namespace CR_CodeIssueUI
             #endregion CodeRush Generated Code            
         }
 
-        // Left out until 044's ElementBuilder has AddBlock, AddCase and AddBreak (ELEMENT_BUILDER_SWITCH_MEMBERS): the helper these
-        // handlers call builds the case statements with them.
-#if ELEMENT_BUILDER_SWITCH_MEMBERS
         private void cpDeclareMissingCaseStatements_CheckAvailability(object sender, CheckContentAvailabilityEventArgs ea)
         {
             #region CodeRush Generated Code
@@ -148,7 +145,6 @@ namespace CR_CodeIssueUI
 
             #endregion CodeRush Generated Code
         }
-#endif
 
 
     }

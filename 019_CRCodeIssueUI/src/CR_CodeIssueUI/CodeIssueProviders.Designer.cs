@@ -1443,14 +1443,10 @@ namespace CR_CodeIssueUI
             this.cpDeclareMissingCaseStatements.Register = true;
             this.cpDeclareMissingCaseStatements.RequiresSubMenuChoice = false;
             this.cpDeclareMissingCaseStatements.SupportsAsyncMode = false;
-            // Left out until 044's ElementBuilder has AddBlock, AddCase and AddBreak (ELEMENT_BUILDER_SWITCH_MEMBERS): the providers that add
-            // missing case statements and a default branch build them with those members.
-#if ELEMENT_BUILDER_SWITCH_MEMBERS
             this.cpDeclareMissingCaseStatements.CheckAvailability += new DevExpress.Refactor.Core.CheckAvailabilityEventHandler(this.cpDeclareMissingCaseStatements_CheckAvailability);
             this.cpDeclareMissingCaseStatements.Apply += new DevExpress.Refactor.Core.ApplyRefactoringEventHandler(this.cpDeclareMissingCaseStatements_Apply);
             this.cpDeclareMissingCaseStatements.PreparePreview += new DevExpress.Refactor.Core.PrepareRefactoringPreviewEventHandler(this.cpDeclareMissingCaseStatements_PreparePreview);
             this.cpDeclareMissingCaseStatements.HidePreview += new DevExpress.Refactor.Core.HideRefactoringPreviewEventHandler(this.cpDeclareMissingCaseStatements_HidePreview);
-#endif
             // 
             // cpDeclareDefaultCaseBranch
             // 
@@ -1469,12 +1465,10 @@ namespace CR_CodeIssueUI
             this.cpDeclareDefaultCaseBranch.Register = true;
             this.cpDeclareDefaultCaseBranch.RequiresSubMenuChoice = false;
             this.cpDeclareDefaultCaseBranch.SupportsAsyncMode = false;
-#if ELEMENT_BUILDER_SWITCH_MEMBERS
             this.cpDeclareDefaultCaseBranch.CheckAvailability += new DevExpress.Refactor.Core.CheckAvailabilityEventHandler(this.cpDeclareDefaultCaseBranch_CheckAvailability);
             this.cpDeclareDefaultCaseBranch.Apply += new DevExpress.Refactor.Core.ApplyRefactoringEventHandler(this.cpDeclareDefaultCaseBranch_Apply);
             this.cpDeclareDefaultCaseBranch.PreparePreview += new DevExpress.Refactor.Core.PrepareRefactoringPreviewEventHandler(this.cpDeclareDefaultCaseBranch_PreparePreview);
             this.cpDeclareDefaultCaseBranch.HidePreview += new DevExpress.Refactor.Core.HideRefactoringPreviewEventHandler(this.cpDeclareDefaultCaseBranch_HidePreview);
-#endif
             // 
             // cipCatchBlockSimlyReThrow
             // 

@@ -28,8 +28,6 @@ namespace CR_CodeIssueUI {
             public string ActionName { get { return _ActionName; } set { _ActionName = value; } }
             public bool FormatRange { get { return _FormatRange; } set { _FormatRange = value; } }
         }
-        // Left out until 044's ElementBuilder has AddBlock, AddCase and AddBreak (ELEMENT_BUILDER_SWITCH_MEMBERS).
-#if ELEMENT_BUILDER_SWITCH_MEMBERS
         private class DeclareMissingCaseStatementsHelper : BaseSwitchCodeIssueSearcher {
             private void AddMissingDefaultCaseStatement(ElementBuilder builder, Switch switchStmt) {
                 if (switchStmt == null || builder == null)
@@ -279,7 +277,6 @@ namespace CR_CodeIssueUI {
                 ApplyCodeInsertion(document, codeInsertion, SourceRange.Empty);
             }
         }
-#endif
 
         private IEnumerable<CodeIssueProvider> CodeIssueProviderList
         {
