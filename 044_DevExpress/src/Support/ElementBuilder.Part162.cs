@@ -1,8 +1,12 @@
+using System.Collections;
+
 namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// The builder's blocks, switch cases and flow breaks, as the code providers that add missing
-	/// case statements (019) build them: a case's expression is an expression, or its code; an
-	/// empty one (or none) makes the default case.
+	/// case statements (019) build them (a case's expression is an expression, or its code; an
+	/// empty one, or none, makes the default case), and the references, calls, comparisons and
+	/// assignments the refactorings on code (162) build. A source or operand given as object is
+	/// an expression itself, or a name (a reference to it) or code.
 	/// </summary>
 	public partial class ElementBuilder {
 		/// <summary>{ }: a block of its own, its statements added as child nodes.</summary>
@@ -28,6 +32,31 @@ namespace DevExpress.CodeRush.StructuralParser {
 		}
 		public Break AddBreak(LanguageElement parent) {
 			return (Break)AddNode(parent, BuildBreak());
+		}
+	
+		public Continue AddContinue(LanguageElement parent) {
+			return (Continue)AddNode(parent, new Continue());
+		}
+
+		/// <summary>A reference to the element named (a name, or a dotted path as it is written).</summary>
+		public virtual ElementReferenceExpression BuildElementReference(string name) {
+			return new ElementReferenceExpression(name);
+		}
+		/// <summary>A call of what the source refers to (a method reference, or a name), without arguments.</summary>
+		public MethodCallExpression BuildMethodCallExpression(object source) {
+			return BuildMethodCallExpression(source, null);
+		}
+		/// <summary>A call of what the source refers to (a method reference, or a name) with the argument expressions.</summary>
+		public virtual MethodCallExpression BuildMethodCallExpression(object source, ICollection arguments) {
+			return new MethodCallExpression(GetExpression(source), arguments ?? new ExpressionCollection());
+		}
+		/// <summary>left op right, each side an expression, or a name or code.</summary>
+		public virtual RelationalOperation BuildRelationalOperation(object left, RelationalOperator relationalOperator, object right) {
+			return new RelationalOperation(GetExpressionOrSnippet(left), relationalOperator, GetExpressionOrSnippet(right));
+		}
+		/// <summary>target op value (=, +=, ...): the target an expression, or the name of the element assigned to.</summary>
+		public virtual Assignment BuildAssignment(object target, object value, AssignmentOperatorType operatorType) {
+			return new Assignment(GetExpression(target), operatorType, GetExpressionOrSnippet(value));
 		}
 	}
 }

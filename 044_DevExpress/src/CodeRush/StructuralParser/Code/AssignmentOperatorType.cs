@@ -28,6 +28,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Assign = Assignment,
 		EqualAssign = Assignment,
 		EqualAssignment = Assignment,
+		Equal = Assignment,
 		AddAssign = PlusEquals,
 		AddAndAssign = PlusEquals,
 		PlusAssign = PlusEquals,
