@@ -19,6 +19,7 @@ namespace Refactor_All.Tests
 		{
 			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(), () => new DorbeVia.CodeStylePlugIn(), () => new VeldeTro.TextExpansionEnginePlugin(),
 				() => new Refactor_CreateMultivariableDeclaration.CreateMultivariableDeclarationPlugIn(),
+				() => new Refactor_SplitMultivariableDeclaration.SplitMultivariableDeclarationPlugIn(),
 				() => new Refactor_Extractions.IntroduceLocalPlugIn(),
 				// the extract method plug-in is internal, as the loader creates plug-ins by reflection
 				() => System.Activator.CreateInstance(typeof(Refactor_Extractions.IntroduceLocalPlugIn).Assembly.GetType("Refactor_Extractions.ExtractMethodPlugIn"), true));
@@ -46,6 +47,22 @@ namespace Refactor_All.Tests
 
 			// The declaration is generated with the first one's visibility, written out.
 			Assert.Equal("class C { private int a, b; string t; }", document.Code);
+		}
+
+		[Fact]
+		public void SplitMultivariableDeclaration_IsOfferedOnADeclarationOfTwo_AndWritesOnePerVariable()
+		{
+			RefactoringProviderBase provider = Provider("Split Multi-variable Declaration");
+			EditorDocument document = Editor.Open("Split.cs", "class C\n{\n  int a, b = 2;\n  string t;\n}");
+
+			document.SetCaret(4, 11);
+			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider));
+
+			document.SetCaret(3, 8);
+			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { int a; int b = 2; string t; }", document.Code);
 		}
 
 		[Fact]

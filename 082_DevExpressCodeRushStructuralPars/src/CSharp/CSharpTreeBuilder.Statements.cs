@@ -227,6 +227,9 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			{
 				if (variables.Count == 1)
 					variable.SetRange(GetRange(syntax));
+				// The last of several ends where the statement does, so the first to the last cover it whole.
+				else if (variable == variables[variables.Count - 1])
+					variable.SetRange(new SourceRange(variable.Range.Start, GetRange(syntax).End));
 				if (isConst)
 					variable.IsConst = true;
 				parent.AddNode(variable);

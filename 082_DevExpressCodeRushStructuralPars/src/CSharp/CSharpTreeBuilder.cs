@@ -565,9 +565,11 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				else
 					member = CreateVariable(declarator, isConst, false);
 				SetDeclaration(member, syntax, declarator.Identifier);
-				// Of several fields declared together, the first starts at the declaration, the others at their names.
+				// Of several fields declared together, the first starts at the declaration, the others at their names;
+				// the last ends where the declaration does, so the first to the last cover it whole.
 				if (syntax.Declaration.Variables.Count > 1)
-					member.SetRange(declarator == syntax.Declaration.Variables[0] ? GetRange(syntax.GetFirstToken(), declarator) : GetRange(declarator));
+					member.SetRange(declarator == syntax.Declaration.Variables[0] ? GetRange(syntax.GetFirstToken(), declarator)
+						: declarator == syntax.Declaration.Variables.Last() ? new SourceRange(GetRange(declarator).Start, GetRange(syntax).End) : GetRange(declarator));
 				member.SetMemberTypeReference(BuildType(syntax.Declaration.Type));
 				member.TypeRange = GetRange(syntax.Declaration.Type);
 				parent.AddNode(member);
