@@ -58,5 +58,24 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public virtual Assignment BuildAssignment(object target, object value, AssignmentOperatorType operatorType) {
 			return new Assignment(GetExpression(target), operatorType, GetExpressionOrSnippet(value));
 		}
+	
+		/// <summary>
+		/// for (int counter = 0; condition; counter++): a loop over a counter from zero while the
+		/// condition (an expression, or code) holds.
+		/// </summary>
+		public virtual For BuildFor(string counterName, object condition) {
+			For result = new For();
+			result.AddInitializer(BuildInitializedVariable("int", counterName, BuildPrimitiveFromObject(0)));
+			result.Condition = GetExpressionOrSnippet(condition);
+			result.AddIncrementor(new UnaryIncrement(BuildElementReference(counterName), true));
+			return result;
+		}
+		public For AddFor(LanguageElement parent, string counterName, object condition) {
+			return (For)AddNode(parent, BuildFor(counterName, condition));
+		}
+		/// <summary>foreach (type name in expression): the expression an expression, or code.</summary>
+		public virtual ForEach BuildForEach(string type, string name, object expression) {
+			return new ForEach(BuildVariable(type, name), GetExpressionOrSnippet(expression));
+		}
 	}
 }

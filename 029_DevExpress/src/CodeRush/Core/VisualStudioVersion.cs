@@ -22,6 +22,11 @@ namespace DevExpress.CodeRush.Core {
     VS2003 = 2,
 
     /// <summary>
+    /// VS 2003, under the name the loop refactorings use.
+    /// </summary>
+    Visual_Studio_2003 = VS2003,
+
+    /// <summary>
     /// Version of VS 2005.
     /// </summary>
     VS2005 = 3,
