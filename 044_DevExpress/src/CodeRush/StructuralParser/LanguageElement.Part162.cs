@@ -2,6 +2,15 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	public partial class LanguageElement
 	{
+		/// <summary>The text on the element's first line before it (its indent where the element starts the line); empty without the document's text.</summary>
+		public string GetStartString()
+		{
+			IDocument document = Document;
+			if (document == null || Range.IsEmpty)
+				return string.Empty;
+			return document.GetText(StartLine, 1, StartLine, StartOffset) ?? string.Empty;
+		}
+
 		/// <summary>
 		/// The text to delete when the element is cut out with the comments written just before
 		/// it (GetFullBlockRange): widened to its whole lines, line break included, where only

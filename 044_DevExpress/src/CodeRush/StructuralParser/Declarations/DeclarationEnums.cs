@@ -100,7 +100,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		Property,
 		Event,
 		/// <summary>A method whose body yields its results (an iterator).</summary>
-		Iterator
+		Iterator,
+		/// <summary>Managed Extensions for C++: the method that reads a property (__property get_Name).</summary>
+		Getter
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>
