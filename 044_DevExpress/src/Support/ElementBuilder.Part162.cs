@@ -77,5 +77,20 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public virtual ForEach BuildForEach(string type, string name, object expression) {
 			return new ForEach(BuildVariable(type, name), GetExpressionOrSnippet(expression));
 		}
+	
+		/// <summary>A call standing as a statement of what the source refers to (a method reference, or a name), without arguments.</summary>
+		public virtual MethodCall BuildMethodCall(object source) {
+			return new MethodCall(GetExpression(source));
+		}
+		public MethodCall AddMethodCall(LanguageElement parent, object source) {
+			return (MethodCall)AddNode(parent, BuildMethodCall(source));
+		}
+		/// <summary>try { }, its statements added as child nodes; its finally is added after it (AddFinally).</summary>
+		public Try AddTry(LanguageElement parent) {
+			return (Try)AddNode(parent, new Try());
+		}
+		public Finally AddFinally(LanguageElement parent) {
+			return (Finally)AddNode(parent, new Finally());
+		}
 	}
 }
