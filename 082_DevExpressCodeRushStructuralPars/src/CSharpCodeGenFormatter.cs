@@ -154,7 +154,9 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp.New
                     return; // do not remove any formatting element
                 }
 
-                foreach (FormattingElement element in existingTokens.GetRange(existingTokens.Count - count - 1, existingTokens.Count - count))
+                // The elements past the first count go (none where fewer elements hold more than one unit each).
+                int surplus = System.Math.Max(0, existingTokens.Count - System.Math.Max(0, count));
+                foreach (FormattingElement element in existingTokens.GetRange(existingTokens.Count - surplus, surplus))
                 {
                     // Elements added by the formatting engine are never removed here; only ones
                     // that came with the source can go.

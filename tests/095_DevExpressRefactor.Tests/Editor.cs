@@ -364,7 +364,13 @@ namespace RefactoringTests
 			View.On("GetBuffer", args => { args[0] = Buffer; return VSConstants.S_OK; })
 				.On("GetWindowHandle", args => new IntPtr(0x10000 + (int)Cookie))
 				.On("GetCaretPos", args => { args[0] = _CaretLine; args[1] = _CaretColumn; return VSConstants.S_OK; })
-				.On("SetCaretPos", args => { _CaretLine = _AnchorLine = (int)args[0]; _CaretColumn = _AnchorColumn = (int)args[1]; return VSConstants.S_OK; })
+				.On("SetCaretPos", args => {
+					// As the IDE, a place outside the text is refused.
+					if ((int)args[0] < 0 || (int)args[0] >= Buffer.Lines.Count || (int)args[1] < 0)
+						return VSConstants.E_INVALIDARG;
+					_CaretLine = _AnchorLine = (int)args[0]; _CaretColumn = _AnchorColumn = (int)args[1];
+					return VSConstants.S_OK;
+				})
 				.On("GetSelection", args => {
 					args[0] = _AnchorLine; args[1] = _AnchorColumn; args[2] = _CaretLine; args[3] = _CaretColumn;
 					// S_FALSE: nothing is selected (the anchor is at the caret).

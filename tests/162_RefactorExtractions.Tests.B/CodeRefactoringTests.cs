@@ -16,7 +16,7 @@ namespace Refactor_All.Tests
 		static RefactoringProvider Provider(string name)
 		{
 			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(),
-				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn());
+				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn(), () => new Refactor_Statements.LockToTryFinallyPlugIn());
 			// The IDE's editor settings are read through the program's own stand-alone replacement (088).
 			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
@@ -41,6 +41,25 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			Assert.Equal("class C { int F(int a) { return (a + 2) * 3; } }", document.Code);
+		}
+
+		[Fact]
+		public void LockToTryFinally_IsOfferedOnTheLockKeyword_AndEntersAndExitsTheMonitor()
+		{
+			RefactoringProvider provider = Provider("Lock to Try/Finally");
+			EditorDocument document = Editor.Open("Lock.cs",
+				"class C\n{\n  void F()\n  {\n    lock (this)\n    {\n      G();\n    }\n  }\n  void G() { }\n}");
+			document.SetCaret(7, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 6);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The monitor entered before a try whose finally exits it, the lock's body in the try
+			// (compared without the layout, which the IDE's formatter sets).
+			Assert.Equal("classC{voidF(){System.Threading.Monitor.Enter(this);try{G();}finally{System.Threading.Monitor.Exit(this);}}voidG(){}}",
+				System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", ""));
 		}
 	}
 }
