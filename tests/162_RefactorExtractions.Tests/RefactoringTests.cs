@@ -19,6 +19,7 @@ namespace Refactor_All.Tests
 		{
 			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(), () => new DorbeVia.CodeStylePlugIn(), () => new VeldeTro.TextExpansionEnginePlugin(),
 				() => new Refactor_CreateMultivariableDeclaration.CreateMultivariableDeclarationPlugIn(),
+				() => new Refactor_SplitMultivariableDeclaration.SplitMultivariableDeclarationPlugIn(),
 				() => new Refactor_Extractions.IntroduceLocalPlugIn(),
 				// the extract method plug-in is internal, as the loader creates plug-ins by reflection
 				() => System.Activator.CreateInstance(typeof(Refactor_Extractions.IntroduceLocalPlugIn).Assembly.GetType("Refactor_Extractions.ExtractMethodPlugIn"), true));
@@ -31,42 +32,44 @@ namespace Refactor_All.Tests
 			CodeRush.SmartTags.UpdateContext();
 			return provider.GetAvailability();
 		}
-		/// <summary>
-		/// The one document the tests share (the editor stand-in keeps the first it opens active):
-		/// a method, then fields that one test joins, below the lines the other reads.
-		/// </summary>
-		static EditorDocument _Document;
-		static EditorDocument Document
-		{
-			get
-			{
-				return _Document ?? (_Document = Editor.Open("Code.cs",
-					"class C\n{\n  int F(string s)\n  {\n    return s.Length + \"text\".Length;\n  }\n  void G()\n  {\n    int y = 6 * 2;\n    System.Console.WriteLine(y);\n  }\n  int a;\n  int b;\n  string t;\n}"));
-			}
-		}
-
 		[Fact]
 		public void CreateMultivariableDeclaration_IsOfferedOnTwoSelectedDeclarationsOfOneType_AndJoinsThem()
 		{
 			RefactoringProviderBase provider = Provider("Create Multi-variable Declaration");
-			EditorDocument document = Document;
+			EditorDocument document = Editor.Open("Fields.cs", "class C\n{\n  int a;\n  int b;\n  string t;\n}");
 
-			document.Select(12, 3, 14, 12);
+			document.Select(3, 3, 5, 12);
 			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider));
 
-			document.Select(12, 3, 13, 9);
+			document.Select(3, 3, 4, 9);
 			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
 			provider.Execute();
 
 			// The declaration is generated with the first one's visibility, written out.
-			Assert.Equal("class C { int F(string s) { return s.Length + \"text\".Length; } void G() { int y = 6 * 2; System.Console.WriteLine(y); } private int a, b; string t; }", document.Code);
+			Assert.Equal("class C { private int a, b; string t; }", document.Code);
+		}
+
+		[Fact]
+		public void SplitMultivariableDeclaration_IsOfferedOnADeclarationOfTwo_AndWritesOnePerVariable()
+		{
+			RefactoringProviderBase provider = Provider("Split Multi-variable Declaration");
+			EditorDocument document = Editor.Open("Split.cs", "class C\n{\n  int a, b = 2;\n  string t;\n}");
+
+			document.SetCaret(4, 11);
+			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider));
+
+			document.SetCaret(3, 8);
+			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { int a; int b = 2; string t; }", document.Code);
 		}
 
 		[Fact]
 		public void IntroduceLocal_IsOfferedOnASelectedExpression_AndDeclaresALocalForIt()
 		{
 			RefactoringProviderBase provider = Provider("Introduce Local");
-			EditorDocument document = Document;
+			EditorDocument document = Editor.Open("Local.cs", "class C\n{\n  int F(string s)\n  {\n    return s.Length + \"text\".Length;\n  }\n}");
 
 			// Without a selection it is offered on a string literal only.
 			document.SetCaret(5, 12);
@@ -74,42 +77,36 @@ namespace Refactor_All.Tests
 
 			document.Select(5, 23, 5, 29);
 			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
+			provider.Execute();
 
-			// What applying it writes (the editor stand-in has no line markers for the core's
-			// edit points, so the edit itself is not made here): a declaration of the
-			// expression's type, its name linked, before the statement that uses the expression,
-			// and the one occurrence replaced by the name.
-			Expression expression = SourceUtils.GetSelectedExpression(CodeRush.Source.ActiveMethod, CodeRush.TextViews.Active.Selection.Range);
-			LanguageElement scope;
-			LanguageElementCollection replaced;
-			Refactor_Extractions.CodeInsertionPoint point;
-			string name, declaration;
-			new Refactor_Extractions.IntroduceLocal(new Refactor_Extractions.IntroduceLocalOptions()).GetRefactoringInfo(
-				expression, CodeRush.Documents.ActiveTextDocument, false, out scope, out replaced, out point, out name, out declaration);
-			Assert.Equal("string «Caret»«Link(" + name + ")»«BlockAnchor» = \"text\";", declaration.Trim());
-			Assert.Equal(new SourcePoint(5, 5), point.Point);
-			Assert.Single(replaced);
+			// A declaration of the expression's type before the statement that uses it, and the
+			// expression replaced by the local's name. The declaration is a text expansion: the
+			// plug-ins of its caret, link and anchor commands (106, 116) are not loaded here, so
+			// the expansion engine leaves those fields (and the name the link would write) as they stand.
+			Assert.Equal("class C { int F(string s) { string «Caret»«Link»«BlockAnchor» = \"text\"; return s.Length + newVariable.Length; } }", document.Code);
 		}
 	
 		[Fact]
 		public void ExtractMethod_IsOfferedOnSelectedStatements_AndMovesThemIntoAMethod()
 		{
 			RefactoringProviderBase provider = Provider("Extract Method");
-			EditorDocument document = Document;
+			EditorDocument document = Editor.Open("Method.cs", "class C\n{\n  void G(int a)\n  {\n    int y = a * 2;\n    System.Console.WriteLine(y);\n  }\n}");
 
-			document.SetCaret(9, 9);
+			document.SetCaret(5, 9);
 			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider));
 
-			document.Select(9, 5, 10, 33);
+			document.Select(5, 5, 6, 33);
 			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
 
-			// What applying it writes (see above: the edit itself needs the editor's line markers).
+			// What applying it writes (applying it opens the target picker, where the user picks
+			// the place of the new method).
 			Refactor_Extractions.ExtractMethodInfo info = new Refactor_Extractions.ExtractMethodRefactoring(new Refactor_Extractions.ExtractMethodOptions(),
 				CodeRush.Source.ActiveMethod, CodeRush.TextViews.Active.Selection.Range).BuildExtractMethodInfo();
-			// The new method, named after the one the code comes from, holds the statements; a call replaces them.
-			Assert.Equal("private static void «Caret»«MultiLink(GExtracted)»«BlockAnchor»() { int y = 6 * 2; System.Console.WriteLine(y); }",
+			// The new method, named after the one the code comes from, holds the statements and takes
+			// the parameter of the method they come from that they use; a call passing it replaces them.
+			Assert.Equal("private static void «Caret»«MultiLink(GExtracted)»«BlockAnchor»(int «MultiLink(a)») { int y = «MultiLink(a)» * 2; System.Console.WriteLine(y); }",
 				System.Text.RegularExpressions.Regex.Replace(info.BuildExtractedMethodExpansion(), @"\s+", " ").Trim());
-			Assert.Equal("«MultiLink(GExtracted)»();", info.GetCallingSideString().Trim());
+			Assert.Equal("«Marker»«MultiLink(GExtracted)»(a);", Refactor_Extractions.EmExpansionBuilder.BuildCallingSideExpansion(info).Trim());
 		}
 	}
 }

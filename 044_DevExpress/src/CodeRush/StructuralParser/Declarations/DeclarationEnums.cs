@@ -104,7 +104,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>An anonymous delegate, an anonymous method, and a plain routine, as the debugger visualizer tells them apart.</summary>
 		AnonymousDelegate,
 		AnonymousMethod,
-		StandardRoutine
+		StandardRoutine,
+		/// <summary>Managed Extensions for C++: the method that reads a property (__property get_Name).</summary>
+		Getter
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>
