@@ -38,7 +38,7 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel {
             IEnumerable<string> files;
             // The dialog is filtered to files named after the missing assembly. Returns if the
             // dialog is cancelled.
-            if(!DevExpress.CodeRush.Decompiler.ViewModel.Extensions.OpenAssemblyDialog(out files, null, String.Format("{0}.*", Info.Name), false)) return;
+            if(!DevExpress.CodeRush.Decompiler.Extensions.OpenAssemblyDialog(out files, null, String.Format("{0}.*", Info.Name), false)) return;
             // Only the first chosen file is used.
             var fileName = files.First();
             SelectedInfo = Resolver.CreateAssemblyInfo(new PEStream(fileName, MetadataExt.OpenStream, (IMetadataOptionProvider)Resolver, 1000));
