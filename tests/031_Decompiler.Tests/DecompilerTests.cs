@@ -130,16 +130,6 @@ namespace Sample {
 			Assert.DoesNotContain("GoTo", code);
 		}
 
-		/// <summary>The options the decompiler's view model hands its view builders: DecompilerOptions' defaults.</summary>
-		class OptionProvider : IOptionProvider {
-			public IDecompilerOptions Options { get; set; } = new DecompilerOptions();
-			public event EventHandler OptionsChanged { add { } remove { } }
-			public event EventHandler<RequestOptionServiceEventArgs> RequestOptionService { add { } remove { } }
-			public void TriggerRequestOptionService(RequestOptionServiceEventArgs e) { }
-			public void TriggerOptionsChanged() { }
-			public void Restore() { }
-			public void Save() { }
-		}
 		static IMetadataTreeListRow Child(IMetadataTreeListRow row, string displayName) {
 			return ((IHasChildRows)row).Children.Single(child => child.DisplayName == displayName);
 		}
@@ -161,8 +151,8 @@ namespace Sample {
 			Assert.Equal(BaseTypeCollectorItem.NAME, members.First().DisplayName);
 			Assert.Equal(new[] { "CountDown(int)", "Sign(int)", "SumOfEven(int[])", "Twice(int)" }, members.OfType<MethodDefItem>().Select(row => row.DisplayName).OrderBy(name => name));
 			var method = (MethodDefItem)Child(type, "CountDown(int)");
-			// The selected row is built as the window's C# view builds it, with the options the program starts with.
-			var view = (SyntaxBuilder)new CSharpViewBuilder(new OptionProvider()).Build(method);
+			// The selected row is built as the window's C# view builds it, with the options its options view model gives (no host storage: the defaults).
+			var view = (SyntaxBuilder)new CSharpViewBuilder(new OptionsViewModel()).Build(method);
 			string code = view.GetTree(0).ToString();
 			Assert.Contains("public static class Numbers", code);
 			Assert.Matches(@"while \(start > 0\)", code);
