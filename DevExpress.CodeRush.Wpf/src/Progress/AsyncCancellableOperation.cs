@@ -44,6 +44,7 @@ namespace DevExpress.CodeRush.Wpf.Progress {
 	public interface IAsyncCancellableOperation : INotifyPropertyChanged {
 		AsyncCancellableOperationStatus Status { get; }
 		AsyncProgressInfo ProgressInfo { get; }
+		bool WaitForFinished(int milliseconds);
 	}
 
 	/// <summary>
@@ -80,6 +81,10 @@ namespace DevExpress.CodeRush.Wpf.Progress {
 			Cancel();
 			if (!BeforeExecute())
 				return;
+			Start();
+		}
+		/// <summary>Starts a run without asking BeforeExecute (a derived operation's own Execute has asked).</summary>
+		protected void Start() {
 			SynchronizationContext context = SynchronizationContext.Current;
 			var current = new AsyncSession(context, p => ProgressInfo = p);
 			lock (sync)
