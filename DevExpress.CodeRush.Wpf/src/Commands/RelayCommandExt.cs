@@ -1,13 +1,8 @@
 using System;
 using System.Windows.Input;
+using DevExpress.Mvvm;
 
 namespace DevExpress.CodeRush.Wpf {
-	/// <summary>A command whose parameter is of one type.</summary>
-	public interface ICommand<T> : ICommand {
-		bool CanExecute(T parameter);
-		void Execute(T parameter);
-	}
-
 	/// <summary>
 	/// Commands made of an execute and a can-execute delegate. With useCommandManager the command's CanExecuteChanged
 	/// follows WPF's CommandManager (raised when the input changes); without it, it is raised only by RaiseCanExecuteChanged.

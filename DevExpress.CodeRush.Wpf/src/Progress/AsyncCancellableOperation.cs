@@ -83,8 +83,8 @@ namespace DevExpress.CodeRush.Wpf.Progress {
 				return;
 			Start();
 		}
-		/// <summary>Starts a run without asking BeforeExecute (a derived operation's own Execute has asked).</summary>
-		protected void Start() {
+		
+		void Start() {
 			SynchronizationContext context = SynchronizationContext.Current;
 			var current = new AsyncSession(context, p => ProgressInfo = p);
 			lock (sync)

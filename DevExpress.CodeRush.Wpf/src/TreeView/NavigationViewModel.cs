@@ -11,7 +11,7 @@ namespace DevExpress.CodeRush.Wpf.TreeView.Navigation {
 			return (path ?? string.Empty).Split(Delimiters, StringSplitOptions.None);
 		}
 	}
-	public class NavigationCommandArgs {
+	public partial class NavigationCommandArgs {
 		public NavigationCommandArgs(ISupportNavigation target, INavigationViewModel navigationModel, bool activate) {
 			Target = target;
 			NavigationModel = navigationModel;
