@@ -212,7 +212,7 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel {
             }
         }
 
-        public override IEnumerable<ITreeListRow> Scope { get { return ((IScopeProvider<ITreeListRow>)Model.AssemblyTreeViewModel).Scope; } }
+        public override IEnumerable<ITreeListRow> Scope { get { return ((TreeListViewModelBase)Model.AssemblyTreeViewModel).Scope; } }
 
         public AnalyzeOptions Options { get; private set; }
 

@@ -23,6 +23,7 @@ using DevExpress.Mvvm;
 using DevExpress.Xpf.CodeView.HyperLinks;
 
 using Microsoft.CodeAnalysis;
+using AssemblyItem = DevExpress.CodeRush.Decompiler.DataModel.AssemblyItem;
 
 namespace DevExpress.CodeRush.Decompiler.ViewModel {
     public class DecompilerViewModel : ViewModelBase, IDecompilerViewModel {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace DevExpress.CodeRush.Wpf.Progress {
+namespace DevExpress.CodeRush.Wpf {
 	/// <summary>Where an operation stands: not started, running, finished or canceled.</summary>
 	public enum AsyncCancellableOperationStatus { None, Running, Finished, Canceled }
 

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace DevExpress.CodeRush.Wpf.Progress {
+namespace DevExpress.CodeRush.Wpf {
 	/// <summary>
 	/// An operation over a list of items, shared out among up to MaxThreadCount tasks that fill one result
 	/// (ProcessTaskItem adds to it under SyncObj); the progress runs from 0 to the number of items.

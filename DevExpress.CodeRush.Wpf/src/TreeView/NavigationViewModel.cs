@@ -22,14 +22,14 @@ namespace DevExpress.CodeRush.Wpf.TreeView.Navigation {
 		public bool Activate { get; }
 	}
 	/// <summary>Navigates a tree list to a row named by its path: Navigate takes <see cref="NavigationCommandArgs"/>.</summary>
-	public interface INavigationViewModel {
+	public partial interface INavigationViewModel {
 		ICommand Navigate { get; }
 	}
 	/// <summary>
 	/// Finds the row of a path in the provider's tree, by display name from the roots down, expanding each row on the
 	/// way, and makes it the selected row; a path that leads nowhere selects nothing.
 	/// </summary>
-	public class NavigationViewModel : INavigationViewModel {
+	public partial class NavigationViewModel : INavigationViewModel {
 		readonly IScopeProvider<ITreeListRow> provider;
 		ICommand navigate;
 
@@ -67,7 +67,7 @@ namespace DevExpress.CodeRush.Wpf.TreeView.Navigation {
 			public Command(NavigationViewModel owner) { this.owner = owner; }
 			public event EventHandler CanExecuteChanged { add { } remove { } }
 			public bool CanExecute(object parameter) => parameter is NavigationCommandArgs;
-			public void Execute(object parameter) => owner.NavigateTo((parameter as NavigationCommandArgs)?.Target);
+			public void Execute(object parameter) => owner.NavigateTo((parameter as NavigationCommandArgs)?.Node);
 		}
 	}
 }

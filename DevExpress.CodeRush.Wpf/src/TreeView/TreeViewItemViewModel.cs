@@ -81,7 +81,7 @@ namespace DevExpress.CodeRush.Wpf.TreeView.ViewModel {
 		public RowViewModel(string displayName) : base(displayName) { }
 	}
 	/// <summary>A tree list's view model: the row selected in it.</summary>
-	public interface ITreeListViewModel {
+	public partial interface ITreeListViewModel {
 		object SelectedRow { get; }
 	}
 }
