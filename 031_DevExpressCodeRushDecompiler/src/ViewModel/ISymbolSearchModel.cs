@@ -10,8 +10,6 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel {
     /// <summary>
     /// The symbol search pane; BeforeNavigationRequested comes before NavigationRequested.
     /// </summary>
-    public interface ISymbolSearchModel : ITreeListViewModel, IScopeProvider<ITreeListRow>, INotifyPropertyChanged, IMetadataFilteringViewModel {
-        event EventHandler<INavigationCommandArgs> BeforeNavigationRequested;
-        event EventHandler<INavigationCommandArgs> NavigationRequested;
+    public partial interface ISymbolSearchModel : ITreeListViewModel, IScopeProvider<ITreeListRow>, INotifyPropertyChanged, IMetadataFilteringViewModel {
     }
 }

@@ -13,7 +13,7 @@ using DevExpress.CodeRush.Wpf.Progress;
 
 namespace DevExpress.CodeRush.Decompiler.ViewModel
 {
-    public interface ISymbolSearchModel
+    public partial interface ISymbolSearchModel
     {
         bool Active { get; set; }
         event EventHandler<INavigationCommandArgs> BeforeNavigationRequested;
