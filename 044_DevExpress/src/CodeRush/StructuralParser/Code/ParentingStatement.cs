@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// The block ranges are where the parser found the braces.
 	/// </summary>
 	[Serializable]
-	public abstract class ParentingStatement : Statement
+	public abstract partial class ParentingStatement : Statement
 	{
 		Expression _HeadExpression;
 
