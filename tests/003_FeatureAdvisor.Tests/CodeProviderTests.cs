@@ -1,3 +1,4 @@
+using System;
 using DevExpress.CodeRush.Core;
 using RefactoringTests;
 using Xunit;
@@ -8,29 +9,92 @@ namespace FeatureAdvisorTests
 	/// <summary>The code providers of the assembly, as the core asks them, on C# open in the editor.</summary>
 	public class CodeProviderTests
 	{
-		/// <summary>The editor and core, started once for every test of the assembly, with the C# language and the plug-ins tested.</summary>
+		/// <summary>The editor and core, started once for every test of the assembly, with the C# language, the text expansion engine and the plug-ins tested.</summary>
 		internal static void Start()
 		{
-			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new Code_Deletions.RemoveRegionDirectivesPlugIn());
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new VeldeTro.TextExpansionEnginePlugin(),
+				() => new Code_Deletions.RemoveRegionDirectivesPlugIn(), () => new Code_Helpers.MakeMemberPrivatePlugIn(),
+				() => new Code_Creation.AddElseStatementPlugIn());
+		}
+		/// <summary>
+		/// The one document the tests share (the editor stand-in keeps the first it opens active): a class
+		/// for each provider; each test finds its lines by their text, as the others' edits move them.
+		/// </summary>
+		static EditorDocument _Document;
+		static EditorDocument Document
+		{
+			get
+			{
+				Start();
+				return _Document ?? (_Document = Editor.Open("Code.cs",
+					"class R\n{\n  #region Fields\n  int a;\n  #endregion\n  int b;\n}\n" +
+					"sealed class S\n{\n  protected int M() { return 1; }\n}\n" +
+					"class E\n{\n  void M(bool a)\n  {\n    try\n    {\n      if (a)\n        M(false);\n    }\n    catch { }\n  }\n}"));
+			}
+		}
+		/// <summary>The line (from 1) that holds the text.</summary>
+		static int Line(string text)
+		{
+			string[] lines = Document.Text.Split(new[] { "\r\n" }, StringSplitOptions.None);
+			return Array.FindIndex(lines, line => line.Contains(text)) + 1;
+		}
+		static ContentProvider Provider(string name)
+		{
+			Start();
+			return CodeRush.CodeMod.Get(name);
+		}
+		static RefactoringAvailability Availability(ContentProvider provider, int line, int column)
+		{
+			Document.SetCaret(line, column);
+			// The parse the IDE's text change events start (the editor stand-in raises none), so
+			// the core's context reads the text after the other tests' edits.
+			TextDocument text = CodeRush.Documents.ActiveTextDocument;
+			text.ParseState = DocumentParseState.OutOfSyncDueToCommittedChanges;
+			text.FullParse();
+			CodeRush.SmartTags.UpdateContext();
+			string rec = "none";
+			provider.CheckAvailability += (o, e) => { var ea = (CheckContentAvailabilityEventArgs)e; rec = "avail=" + ea.Available + " el=" + ea.Element?.ElementType + " caret=" + ea.Caret + " mp=" + ea.MethodOrProperty?.Name; };
+			var r = provider.GetAvailability();
+			System.IO.File.AppendAllText("/tmp/w003dbg.txt", rec + " => " + r + "\n");
+			return r;
 		}
 
 		[Fact]
 		public void RemoveRegionDirectives_IsOfferedOnARegionLine_AndDeletesBothDirectives()
 		{
-			Start();
-			ContentProvider provider = CodeRush.CodeMod.Get("Remove Region Directives");
-			EditorDocument document = Editor.Open("Regions.cs", "class C\n{\n  #region Fields\n  int a;\n  #endregion\n  int b;\n}");
+			ContentProvider provider = Provider("Remove Region Directives");
+			EditorDocument document = Document;
 
-			document.SetCaret(4, 4);
-			CodeRush.SmartTags.UpdateContext();
-			Assert.Equal(RefactoringAvailability.NotAvailable, provider.GetAvailability());
-
-			document.SetCaret(3, 5);
-			CodeRush.SmartTags.UpdateContext();
-			Assert.Equal(RefactoringAvailability.Available, provider.GetAvailability());
+			Assert.Equal(RefactoringAvailability.NotAvailable, Availability(provider, Line("int a;"), 4));
+			Assert.Equal(RefactoringAvailability.Available, Availability(provider, Line("#region"), 5));
 			provider.Execute();
 
-			Assert.Equal("class C { int a; int b; }", document.Code);
+			Assert.Contains("class R { int a; int b; } sealed class S", document.Code);
+		}
+
+		[Fact]
+		public void MakeMemberPrivate_WritesPrivateForTheProtectedKeyword()
+		{
+			ContentProvider provider = Provider("Make Member Private");
+			EditorDocument document = Document;
+
+			Assert.Equal(RefactoringAvailability.Available, Availability(provider, Line("protected int M"), 14));
+			provider.Execute();
+
+			Assert.Contains("sealed class S { private int M() { return 1; } }", document.Code);
+		}
+
+		[Fact]
+		public void AddElse_KeepsAnIfInsideATry_AndAddsTheElse()
+		{
+			ContentProvider provider = Provider("Add Else Statement");
+			EditorDocument document = Document;
+
+			Assert.Equal(RefactoringAvailability.Available, Availability(provider, Line("if (a)"), 8));
+			provider.Execute();
+
+			System.IO.File.AppendAllText("/tmp/w003dbg.txt", document.Text + "\n");
+			Assert.Contains("void M(bool a) { try { if (a) M(false); else { } } catch { } } }", document.Code);
 		}
 	}
 }

@@ -5,9 +5,10 @@ using DevExpress.CodeRush.StructuralParser;
 namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// Changes the visibility of members through the active language: the language says which
-	/// visibilities it has a keyword for, and its extension rewrites each element's section.
+	/// visibilities it has a keyword for; a language of visibility sections (C++) has its extension
+	/// move each element to the section, any other has the element's own keyword rewritten.
 	/// </summary>
-	public class VisibilityChanger {
+	public partial class VisibilityChanger {
 		/// <summary>The visibilities the active language can write.</summary>
 		public MemberVisibility[] GetSupportedVisibilities(AccessSpecifiedElement element) {
 			List<MemberVisibility> result = new List<MemberVisibility>();
@@ -37,7 +38,10 @@ namespace DevExpress.CodeRush.Core {
 					continue;
 				if (Array.IndexOf(GetSupportedVisibilities(element), newVisibility) < 0)
 					continue;
-				CodeRush.Language.ChangeElementSectionVisibility(element, newVisibility);
+				if (CodeRush.Language.SupportsVisibilitySections)
+					CodeRush.Language.ChangeElementSectionVisibility(element, newVisibility);
+				else
+					ChangeVisibilityKeyword(element, newVisibility);
 			}
 		}
 	}
