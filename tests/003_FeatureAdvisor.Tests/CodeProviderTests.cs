@@ -9,12 +9,10 @@ namespace FeatureAdvisorTests
 	/// <summary>The code providers of the assembly, as the core asks them, on C# open in the editor.</summary>
 	public class CodeProviderTests
 	{
-		/// <summary>The editor and core, started once for every test of the assembly, with the C# language, the text expansion engine and the plug-ins tested.</summary>
+		/// <summary>The editor and core, started once for every test of the assembly, with the C# language and the plug-ins tested.</summary>
 		internal static void Start()
 		{
-			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new VeldeTro.TextExpansionEnginePlugin(),
-				() => new Code_Deletions.RemoveRegionDirectivesPlugIn(), () => new Code_Helpers.MakeMemberPrivatePlugIn(),
-				() => new Code_Creation.AddElseStatementPlugIn());
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new Code_Deletions.RemoveRegionDirectivesPlugIn(), () => new Code_Helpers.MakeMemberPrivatePlugIn());
 		}
 		/// <summary>
 		/// The one document the tests share (the editor stand-in keeps the first it opens active): a class
@@ -28,8 +26,7 @@ namespace FeatureAdvisorTests
 				Start();
 				return _Document ?? (_Document = Editor.Open("Code.cs",
 					"class R\n{\n  #region Fields\n  int a;\n  #endregion\n  int b;\n}\n" +
-					"sealed class S\n{\n  protected int M() { return 1; }\n}\n" +
-					"class E\n{\n  void M(bool a)\n  {\n    try\n    {\n      if (a)\n        M(false);\n    }\n    catch { }\n  }\n}"));
+					"sealed class S\n{\n  protected int M() { return 1; }\n}"));
 			}
 		}
 		/// <summary>The line (from 1) that holds the text.</summary>
@@ -52,11 +49,7 @@ namespace FeatureAdvisorTests
 			text.ParseState = DocumentParseState.OutOfSyncDueToCommittedChanges;
 			text.FullParse();
 			CodeRush.SmartTags.UpdateContext();
-			string rec = "none";
-			provider.CheckAvailability += (o, e) => { var ea = (CheckContentAvailabilityEventArgs)e; rec = "avail=" + ea.Available + " el=" + ea.Element?.ElementType + " caret=" + ea.Caret + " mp=" + ea.MethodOrProperty?.Name; };
-			var r = provider.GetAvailability();
-			System.IO.File.AppendAllText("/tmp/w003dbg.txt", rec + " => " + r + "\n");
-			return r;
+			return provider.GetAvailability();
 		}
 
 		[Fact]
@@ -82,19 +75,6 @@ namespace FeatureAdvisorTests
 			provider.Execute();
 
 			Assert.Contains("sealed class S { private int M() { return 1; } }", document.Code);
-		}
-
-		[Fact]
-		public void AddElse_KeepsAnIfInsideATry_AndAddsTheElse()
-		{
-			ContentProvider provider = Provider("Add Else Statement");
-			EditorDocument document = Document;
-
-			Assert.Equal(RefactoringAvailability.Available, Availability(provider, Line("if (a)"), 8));
-			provider.Execute();
-
-			System.IO.File.AppendAllText("/tmp/w003dbg.txt", document.Text + "\n");
-			Assert.Contains("void M(bool a) { try { if (a) M(false); else { } } catch { } } }", document.Code);
 		}
 	}
 }

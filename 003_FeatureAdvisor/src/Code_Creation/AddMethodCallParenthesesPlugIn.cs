@@ -1,12 +1,8 @@
 using System;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Extensions.DX;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.Serialization;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.Diagnostics.Debug;
 using DevExpress.ZenmeRix.Constants;
-using DevExpress.ZenmeRix.Parser.Backtracking;
 using DevExpress.ZenmeRix.TextBuffers;
 
 namespace Code_Creation

@@ -140,7 +140,7 @@ namespace Code_Helpers
 			var ranges = GetProtectedMembersVisibilityRanges( activeClass );
 			string visibility;
 			CodeRush.Language.GetVisibility( MemberVisibility.Private, out visibility );
-			foreach ( var range in ranges )
+			foreach ( SourceRange range in ranges )
 				ea.TextDocument.SetText( range, visibility );
 			CodeRush.TextExpansions.Insert( ea.TextDocument, insertionPoint, sealedKeyword, false, false );
 		}
@@ -197,7 +197,7 @@ namespace Code_Helpers
 			string visibility;
 			CodeRush.Language.GetVisibility( MemberVisibility.Private, out visibility );
 			// Only members on lines the view can show get the strikethrough and replacement text.
-			foreach ( var range in ranges )
+			foreach ( SourceRange range in ranges )
 				if ( ea.TextView.LineOffsetIsVisible( range.Start ) || ea.TextView.LineOffsetIsVisible( range.End ) )
 				{
 					ea.AddStrikethrough( range );

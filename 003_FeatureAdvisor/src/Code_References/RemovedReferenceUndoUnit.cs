@@ -2,7 +2,6 @@ using System;
 using DevExpress.CodeRush.Core;
 using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 using DevExpress.CodeRush.Interop;
-using DevExpress.CodeRush.Interop.OLE.Core;
 using DevExpress.CodeRush.Interop.OLE.Helpers;
 
 namespace Code_References {
