@@ -192,7 +192,7 @@ namespace CR_SmartEnter
             if (init != null)
                 return init.Parent as DelimiterCapableBlock;
 
-            return activeElement.GetParentParentingStatement();
+            return activeElement.GetParentParentingStatement() as DelimiterCapableBlock;
         }
         SourcePoint GetDestinationPoint(DelimiterCapableBlock block)
         {

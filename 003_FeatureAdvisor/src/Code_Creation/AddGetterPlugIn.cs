@@ -1,8 +1,6 @@
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.Refactoring.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Parser.Backtracking;
 
 namespace Code_Creation
 {

@@ -170,7 +170,7 @@ namespace Code_Creation
                 return true;
             }
             // When both accessors exist the getter's range is the one checked.
-            PropertyAccessor methodElement = property.Getter ?? property.Setter;
+            PropertyAccessor methodElement = (PropertyAccessor)property.Getter ?? property.Setter;
             if (methodElement == null)
             {
                 return false;

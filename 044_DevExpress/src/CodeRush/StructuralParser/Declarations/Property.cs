@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// detail nodes.
 	/// </summary>
 	[Serializable]
-	public class Property : MemberWithParameters, IPropertyElement
+	public partial class Property : MemberWithParameters, IPropertyElement
 	{
 		bool _IsAutoImplemented;
 		Expression _Initializer;
