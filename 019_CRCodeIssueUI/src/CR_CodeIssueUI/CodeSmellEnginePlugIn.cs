@@ -6,8 +6,11 @@ using System.Windows.Forms;
 using EnvDTE;
 using EnvDTE80;
 using Project = EnvDTE.Project;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using Property = EnvDTE.Property;
 
 using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.Core.CodeIssues;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Menus;
@@ -47,6 +50,7 @@ namespace CR_CodeIssueUI
 			CodeRush.Interfaces.RegisterCodeSmellEngine(this);
 			// From VS2010 on the WPF UI is used, otherwise the GDI UI. Start is given the shared
 			// options instance, so option changes reach whichever UI was created.
+#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
 			if (CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2010)) {
 				_WpfCodeIssueUI = this.CreateWpfCodeIssueUI();
 				_WpfCodeIssueUI.Start(this.Options);
@@ -54,6 +58,7 @@ namespace CR_CodeIssueUI
 				_GdiCodeIssueUI = this.CreateGdiCodeIssueUI();
 				_GdiCodeIssueUI.Start(this.Options);
 			}
+#endif
 			// Each handler subscribed here is removed in FinalizePlugIn. A new subscription needs
 			// a matching removal there, or the handler outlives the plug-in.
 			EventNexus.DocumentOpened += EventNexus_DocumentOpened;
@@ -195,7 +200,9 @@ namespace CR_CodeIssueUI
 			EventNexus.ProjectItemAdded -= EventNexus_ProjectItemAdded;
 			EventNexus.ProjectItemRemoved -= EventNexus_ProjectItemRemoved;
 			EventNexus.ProjectItemRenamed -= EventNexus_ProjectItemRenamed;
+#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
 			CodeFixHintManager.ClearInstance();
+#endif
 			base.FinalizePlugIn();
 		}
 		#endregion
@@ -205,6 +212,7 @@ namespace CR_CodeIssueUI
 		}
 		#endregion
 		#region ICodeSmellEngine implementation
+#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
 		bool ICodeSmellEngine.CodeFixHintIsActive {
 			get { return CodeFixHintManager.Instance.HintIsVisible; }
 		}
@@ -247,14 +255,28 @@ namespace CR_CodeIssueUI
 		public void NavigateToIssue(string targetFilePath, SourcePoint targetPoint, CodeIssue issue, bool moveHintAboveTheCode, TargetButtonMouseCursorPosition mouseCursorPosition) {
 			CodeFixHintManager.Instance.NavigateToIssue(targetFilePath, targetPoint, issue, moveHintAboveTheCode, mouseCursorPosition);
 		}
+#else
+		// Without the code fix hint (not built yet) no hint is ever shown, and navigation has no hint to move.
+		bool ICodeSmellEngine.CodeFixHintIsActive { get { return false; } }
+		Point ICodeSmellEngine.CodeFixHintLocation { get { return Point.Empty; } }
+		Size ICodeSmellEngine.CodeFixHintSize { get { return Size.Empty; } }
+		ICodeFixHint ICodeSmellEngine.CodeFixHint { get { return null; } }
+		void ICodeSmellEngine.CloseCodeFixHint() { }
+		public void NavigateToIssue(CodeIssue nextIssue) { }
+		public void NavigateToIssue(string targetFilePath, SourcePoint targetPoint, bool setMouseCursorPos, bool moveHintAboveTheCode) { }
+		public void NavigateToIssue(string targetFilePath, SourcePoint targetPoint, CodeIssue issue, bool setMouseCursorPos, bool moveHintAboveTheCode) { }
+		public void NavigateToIssue(string targetFilePath, SourcePoint targetPoint, CodeIssue issue, bool moveHintAboveTheCode, TargetButtonMouseCursorPosition mouseCursorPosition) { }
+#endif
 		#endregion
 		#region CreateCodeIssueUI
+#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
 		ICodeIssueUI CreateGdiCodeIssueUI() {
 			return new CR_CodeIssueUI.WindowCodeIssueUI();
 		}
 		ICodeIssueUI CreateWpfCodeIssueUI() {
 			return new CR_CodeIssueUI.WpfCodeIssuesUI();
 		}
+#endif
 		#endregion
 		#region Options
 		void StartOptions() {
@@ -465,8 +487,10 @@ namespace CR_CodeIssueUI
 			UpdateCodeIssues();
 		}
 		void EventNexus_VisualStudioDeactivated() {
+#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
 			FileHint.HideHint();
 			FileZoomWindow.HideWindow(true);
+#endif
 		}
 		/// <summary>
 		/// The toolbar button appears pressed while code issues are enabled.
@@ -484,7 +508,9 @@ namespace CR_CodeIssueUI
 			// We need this to avoid show while disabled
 			if (!Options.IsEnabled || !Options.ShowCodeFixHint)
 				return;
+#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
 			CR_CodeIssueUI.CodeFixShowPlugin.ShowCodeFixHintAtCaret();
+#endif
 		}
 		private void actPreviousIssue_Execute(ExecuteEventArgs ea) {
 			Predicate<CodeIssue> predicate = GetNavigationPredicate(ea);
@@ -511,7 +537,11 @@ namespace CR_CodeIssueUI
 			CodeRush.Issues.RefreshActiveDocumentIssues();
 		}
 		public bool ZoomWindowHintIsActive {
+#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
 			get { return DocumentBarZoomWindow.IsActive; }
+#else
+			get { return false; }
+#endif
 		}
 
 		#endregion
@@ -830,7 +860,7 @@ namespace CR_CodeIssueUI
 			// 
 			this.actProjectCodeIssuesToggle.ActionName = "ProjectContextToggleIssues";
 			this.actProjectCodeIssuesToggle.ButtonText = "Disable Code Issues";
-			this.actProjectCodeIssuesToggle.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.ContextProject;
+			this.actProjectCodeIssuesToggle.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.ProjectContext;
 			this.actProjectCodeIssuesToggle.Description = "Toggles code issues.";
 			this.actProjectCodeIssuesToggle.ImageBackColor = System.Drawing.Color.Empty;
 			this.actProjectCodeIssuesToggle.Position = 0;
