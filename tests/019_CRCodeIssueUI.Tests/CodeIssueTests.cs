@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.IO;
 using CR_CodeIssueUI;
 using CR_SpellChecker;
@@ -90,6 +92,47 @@ namespace CodeIssueUITests
 				}
 				finally {
 					plugIn.FinalizePlugIn();
+				}
+			}
+		}
+
+		// The plug-ins made as the loader makes them: the providers', the suppression plug-in and the code smell engine,
+		// which registers with the core. The provider the core's list gives reports the private virtual member of a parsed
+		// file at its name; where a SuppressMessage attribute names that provider on the member, the searcher asks the
+		// core, the core asks the engine plug-in, its suppression engine finds the attribute, and nothing is reported.
+		[Fact]
+		public void SuppressionThroughTheEnginePlugIn_HidesTheProvidersIssue() {
+			SourceFile file = Parse();
+			// as the IDE core starts: its menus (the engine puts its toggles on Solution Explorer's), then the core
+			// (the IDE-version build of VSCore with its solution and menu managers is not here: the manager is marked
+			// started without it, with the menu manager it falls back to when that build doesn't load)
+			Type manager = typeof(DevExpress.CodeRush.VSCore.Manager);
+			DevExpress.CodeRush.VSCore.Manager.Initialize(CoreTests.Core.Dte);
+			FieldInfo state = manager.GetField("g_State", BindingFlags.NonPublic | BindingFlags.Static);
+			state.SetValue(null, Enum.Parse(state.FieldType, "Initialized"));
+			manager.GetField("g_MenuManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new DevExpress.CodeRush.Menus.DefaultMenuManager());
+			CoreTests.Core.Start();
+			using (CodeIssueProviders providers = new CodeIssueProviders())
+			using (IssueSuppressionPlugIn suppression = new IssueSuppressionPlugIn())
+			using (CodeSmellEnginePlugIn engine = new CodeSmellEnginePlugIn()) {
+				ParserServicesManager.Instance.Register(LanguageID.CSharp);
+				try {
+					CodeIssueProvider provider = CodeIssueProviderList.Get("Virtual member cannot be private");
+					CodeIssue issue = Assert.Single(provider.GetCodeIssues(file));
+					Assert.Equal(new SourceRange(8, 23, 8, 28), issue.Range);
+
+					// the same member, suppressed for this provider by the attribute the engine reads
+					SourceFile suppressed = (SourceFile)new CSharp30Parser().ParseString(Code.Replace("  private virtual",
+						"  [SuppressMessage(\"CodeRush\", \"Virtual member cannot be private\")] private virtual"));
+					suppressed.Name = "/src/Cart.cs";
+					Assert.Empty(provider.GetCodeIssues(suppressed));
+				}
+				finally {
+					ParserServicesManager.Instance.UnRegister();
+					engine.FinalizePlugIn();
+					suppression.FinalizePlugIn();
+					providers.FinalizePlugIn();
+					CoreTests.Core.Stop(Extensibility.ext_DisconnectMode.ext_dm_UserClosed);
 				}
 			}
 		}
