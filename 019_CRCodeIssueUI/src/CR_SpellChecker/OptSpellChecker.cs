@@ -8,7 +8,6 @@ using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
 using System.Collections.Generic;
 using DevExpress.ZenmeRix.Controls;
 using System.Globalization;
-using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Rows;
 using DevExpress.ZenmeRix.Controls.XtraVerticalGrid;
 using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Events;
 using DevExpress.ZenmeRix.Controls.XtraSpellChecker;

@@ -90,6 +90,7 @@ namespace CR_SpellChecker
             string myBasePath = Assembly.GetExecutingAssembly().Location;
             if (!string.IsNullOrEmpty(myBasePath))
                 myPath = Path.GetDirectoryName(myBasePath);
+#if PRODUCT_MODULE_PLUGINS // the product modules' plug-in lookup is in no part yet: see README (019)
             else
             {
                 ProductModulePlugIn plugIn = ProductManager.GetPlugIn("CR_SpellChecker.dll");
@@ -103,6 +104,7 @@ namespace CR_SpellChecker
                         myPath = paths.GetPlugInsPath(plugIn.Product.Name);
                 }
             }
+#endif
             return Path.Combine(myPath, STR_DictionariesFolder);
         }
 

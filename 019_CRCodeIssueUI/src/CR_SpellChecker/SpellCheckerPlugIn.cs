@@ -4,16 +4,14 @@ using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Threading;
-using DevExpress.ZenmeRix.Language.Helpers.Html;
-using DevExpress.ZenmeRix.StaticAnalysisTools.Core;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.Core.Replacement;
+using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.Search.Helpers;
 using DevExpress.ZenmeRix.Controls.XtraSpellChecker;
 using DevExpress.Refactor.Core;
 using DevExpress.ZenmeRix.Adornments;
-using DevExpress.CodeRush.Core.XAF;
 
 namespace CR_SpellChecker
 {
@@ -368,7 +366,7 @@ namespace CR_SpellChecker
 					// the separating space. So "the the" becomes "the" and not "the ". The range
 					// is left alone when the start offset is 0 or 1.
 					if (range.Start.Offset > 1)
-						range.Start.Offset--;
+						range = new SourceRange(range.Start.Line, range.Start.Offset - 1, range.End.Line, range.End.Offset);
 				}
 				changes.Add(new FileChange(marker.File, range, replaceText));
 				return changes;

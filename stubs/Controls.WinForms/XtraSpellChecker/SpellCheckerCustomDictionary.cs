@@ -8,6 +8,10 @@ namespace DevExpress.ZenmeRix.Controls.XtraSpellChecker {
 		public SpellCheckerCustomDictionary() { }
 		public SpellCheckerCustomDictionary(string dictionaryPath, CultureInfo culture) : base(dictionaryPath, culture) { }
 
+		public bool FindWord(string word) {
+			return Contains(word);
+		}
+
 		public void AddWord(string word) {
 			if (string.IsNullOrEmpty(word) || Contains(word))
 				return;
