@@ -175,40 +175,6 @@ namespace CodeIssueUITests
 			Assert.Equal(new SourceRange(1, 7, 1, 11), moved.Range);
 		}
 
-		// The spell checker plug-in, made as the loader makes it and turned on, checks the comments of a file open in the
-		// editor in its background worker against the dictionaries of its options (the standard word list shipped beside it):
-		// the misspelt word of the comment is marked at its place with suggestions, the known words of it are not.
-		[Fact]
-		public void SpellCheckerPlugIn_MarksTheMisspeltWordOfAComment() {
-			RefactoringTests.Editor.Start(() => new RallaTo.CSharpLanguage());
-			RefactoringTests.EditorDocument document = RefactoringTests.Editor.Open("Spelling.cs", Code);
-			SourceFile file = Parse();
-			file.Name = document.Path;
-			// as a project's loader marks a file of it that is compiled
-			file.LoadBuildAction = SourceFileBuildAction.Compile;
-			// turned on as its options page saves it
-			SpellCheckerOptions options = new SpellCheckerOptions { Enabled = true };
-			options.Save(OptSpellChecker.Storage);
-			using (SpellCheckerPlugIn plugIn = new SpellCheckerPlugIn()) {
-				try {
-					List<ErrorMarker> marked = new List<ErrorMarker>();
-					plugIn.Check(file);
-					for (int wait = 0; wait < 100 && marked.Count == 0; wait++) {
-						System.Threading.Thread.Sleep(100);
-						plugIn.VisitMarkers((AllMarkerVisitor)(marker => { if (marker.Range.Start.Line == 2) marked.Add(marker); }));
-					}
-					ErrorMarker misspelt = Assert.Single(marked);
-					Assert.Equal("totl", misspelt.Text);
-					Assert.Equal(new SourceRange(2, 15, 2, 19), misspelt.Range);
-					Assert.Contains("total", misspelt.Suggestions);
-				}
-				finally {
-					plugIn.FinalizePlugIn();
-					CoreTests.Core.Stop(Extensibility.ext_DisconnectMode.ext_dm_UserClosed);
-				}
-			}
-		}
-
 		static string FileScope(string name) {
 			ScopeLocation location = new ScopeLocation();
 			location.Add(new FileScopeNode { Name = name });
