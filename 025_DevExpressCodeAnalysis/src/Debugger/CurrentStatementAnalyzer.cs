@@ -10,7 +10,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 	/// A language's reading of the statement the debugger stopped at (a language feature, see
 	/// <see cref="LanguageFeatures"/>): the statement's node and the expressions whose values the debug visualizer shows.
 	/// </summary>
-	public abstract class CurrentStatementAnalyzer {
+	public abstract partial class CurrentStatementAnalyzer {
 		public abstract ICodeGenerator CodeGenerator { get; }
 
 		/// <summary>The innermost statement of the document that holds the debugger's current statement span, or null.</summary>

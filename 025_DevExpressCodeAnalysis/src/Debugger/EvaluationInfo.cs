@@ -5,7 +5,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 	/// An expression's evaluation: the debugger's last result for it. An expression that the debugger couldn't evaluate
 	/// at all (it gave no result) is an error.
 	/// </summary>
-	public class EvaluationInfo : IEvaluationInfo {
+	public partial class EvaluationInfo : IEvaluationInfo {
 		IEvaluationResult result;
 		bool evaluated;
 
