@@ -5,16 +5,16 @@ using Microsoft.CodeAnalysis;
 namespace DevExpress.CodeAnalysis.Debugger {
 	public abstract partial class CurrentStatementAnalyzer {
 		/// <summary>
-		/// The locals of the member that holds the active statement, declared before the statement ends (the ones the
-		/// frame can hold), in source order; those of a lambda or local function inside it are nested.
+		/// The locals of the member that holds the active statement (its query range variables too), in source order;
+		/// those of a lambda or local function inside it are nested.
 		/// </summary>
 		public IEnumerable<VariableInfo> GetLocals(SyntaxNode activeNode, ISymbolCache cache) {
 			SyntaxNode body = GetMemberNode(activeNode, cache, out ISymbol member);
 			if(body == null)
 				return Enumerable.Empty<VariableInfo>();
-			return body.DescendantNodes().Where(node => node.SpanStart < activeNode.Span.End)
-				.Select(node => cache.SemanticModel.GetDeclaredSymbol(node)).OfType<ILocalSymbol>().Distinct(SymbolEqualityComparer.Default)
-				.Select(local => new VariableInfo(local, !SymbolEqualityComparer.Default.Equals(local.ContainingSymbol, member))).ToList();
+			return body.DescendantNodes().Select(node => cache.SemanticModel.GetDeclaredSymbol(node))
+				.Where(symbol => symbol is ILocalSymbol || symbol is IRangeVariableSymbol).Distinct(SymbolEqualityComparer.Default)
+				.Select(local => new VariableInfo(local, !SymbolEqualityComparer.Default.Equals(local.ContainingSymbol, member), IsFromQueryClause)).ToList();
 		}
 
 		/// <summary>The parameters of the member that holds the active statement, in order.</summary>
@@ -23,6 +23,9 @@ namespace DevExpress.CodeAnalysis.Debugger {
 			IEnumerable<IParameterSymbol> parameters = (member as IMethodSymbol)?.Parameters ?? (member as IPropertySymbol)?.Parameters ?? Enumerable.Empty<IParameterSymbol>();
 			return parameters.Where(parameter => parameter.Locations.Any(location => location.IsInSource)).Select(parameter => new ArgumentInfo(parameter, false)).ToList();
 		}
+
+		/// <summary>A query's from clause (the declaration of a range variable that it introduces).</summary>
+		protected abstract bool IsFromQueryClause(SyntaxNode declaration);
 
 		/// <summary>
 		/// The member's declaration (a method, accessor, constructor, expression-bodied property, ...) that holds the node,

@@ -13,7 +13,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 	public class VariableInfo : IEvaluationInfo {
 		readonly EvaluationInfo evaluation = new EvaluationInfo();
 
-		public VariableInfo(ISymbol symbol, bool isNested) {
+		public VariableInfo(ISymbol symbol, bool isNested, Func<SyntaxNode, bool> isFromQueryClause = null) {
 			Symbol = symbol ?? throw new ArgumentNullException(nameof(symbol));
 			IsNested = isNested;
 			Location name = symbol.Locations.First(location => location.IsInSource);
@@ -22,12 +22,19 @@ namespace DevExpress.CodeAnalysis.Debugger {
 			NameLineSpan = name.GetLineSpan().Span;
 			Span = declaration.Span;
 			LineSpan = declaration.SyntaxTree.GetLineSpan(declaration.Span).Span;
+			IsFromQueryClauseIdentifier = IsQueryIdentifier && isFromQueryClause?.Invoke(declaration) == true;
 		}
 
 		public ISymbol Symbol { get; }
 		public string Name => Symbol.Name;
 		/// <summary>Declared in a function inside the member (a lambda, a local function).</summary>
 		public bool IsNested { get; }
+		/// <summary>The variable of a foreach loop.</summary>
+		public bool IsForeachIterator => (Symbol as ILocalSymbol)?.IsForEach == true;
+		/// <summary>A query's range variable.</summary>
+		public bool IsQueryIdentifier => Symbol is IRangeVariableSymbol;
+		/// <summary>A range variable that a query's from clause introduces.</summary>
+		public bool IsFromQueryClauseIdentifier { get; }
 		public TextSpan NameSpan { get; }
 		public LinePositionSpan NameLineSpan { get; }
 		public TextSpan Span { get; }

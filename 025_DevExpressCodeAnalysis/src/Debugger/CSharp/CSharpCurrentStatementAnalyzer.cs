@@ -34,6 +34,7 @@ namespace DevExpress.CodeAnalysis.Debugger.CSharp {
 
 		protected override bool IsExpression(SyntaxNode node) => node is ExpressionSyntax;
 		protected override bool IsCall(SyntaxNode node) => node is InvocationExpressionSyntax || node is BaseObjectCreationExpressionSyntax;
+		protected override bool IsFromQueryClause(SyntaxNode declaration) => declaration is FromClauseSyntax;
 		protected override bool IsLiteral(SyntaxNode node) => node is LiteralExpressionSyntax;
 		protected override bool IsTransparent(SyntaxNode node) => node is ParenthesizedExpressionSyntax;
 		protected override bool IsInvokedMember(SyntaxNode node) => node.Parent is InvocationExpressionSyntax invocation && invocation.Expression == node;
