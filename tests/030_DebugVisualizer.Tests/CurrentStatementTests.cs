@@ -61,6 +61,26 @@ namespace DebugVisualizer.Tests {
 			Assert.Null(PathAt("total"));
 		}
 
+		[Fact]
+		public async Task TheBranchThatTheConditionsValueLeavesOutIsDeadCode() {
+			const string code = "class Checkout {\n  int Total(int count) {\n    if (count > 5) { count = 5; } else { count++; }\n    return count;\n  }\n}";
+			Document document = Document(code);
+			int start = code.IndexOf("if ("), end = code.IndexOf("return");
+			var statementSpan = new TextSpan(start, code.LastIndexOf('}', end) + 1 - start);
+			CurrentStatementAnalyzer analyzer = LanguageFeatures.GetFeature<CurrentStatementAnalyzer>(LanguageNames.CSharp);
+			SyntaxNode statement = analyzer.GetActiveNode(document, statementSpan);
+			ISymbolCache cache = analyzer.CreateSymbolCache(await document.GetSemanticModelAsync(), document.Project.Solution);
+			async Task<string[]> DeadCode(params DebuggerProperty[] values) {
+				IStackFrame frame = DisplayTextTests.StoppedFrame("Shop.Checkout.Total", values);
+				var expressions = await analyzer.GetExpressionsAsync(statement, cache, statementSpan, true);
+				return (await analyzer.GetDeadCodeInfoAsync(statement, cache, statementSpan, expressions, frame, EvaluationOptions.None))
+					.SelectMany(info => info.Spans).Select(span => code.Substring(span.Start, span.Length)).ToArray();
+			}
+			Assert.Equal(new[] { "{ count = 5; }" }, await DeadCode(new DebuggerProperty("count > 5", "bool", "false"), new DebuggerProperty("count", "int", "2")));
+			Assert.Equal(new[] { "{ count++; }" }, await DeadCode(new DebuggerProperty("count > 5", "bool", "true"), new DebuggerProperty("count", "int", "7")));
+			Assert.Empty(await DeadCode(new DebuggerProperty("count", "int", "7")));  // the debugger can't evaluate the condition
+		}
+
 		class CodePath : ICodePath {
 			public CodePath(string name, int index) { Name = name; Index = index; }
 			public string Name { get; }

@@ -34,6 +34,16 @@ namespace DevExpress.CodeAnalysis.Debugger.CSharp {
 
 		protected override bool IsExpression(SyntaxNode node) => node is ExpressionSyntax;
 		protected override bool IsCall(SyntaxNode node) => node is InvocationExpressionSyntax || node is BaseObjectCreationExpressionSyntax;
+		protected override bool GetBranches(SyntaxNode statement, out SyntaxNode condition, out SyntaxNode whenTrue, out SyntaxNode whenFalse) {
+			condition = whenTrue = whenFalse = null;
+			switch(statement) {
+				case IfStatementSyntax @if: condition = @if.Condition; whenTrue = @if.Statement; whenFalse = @if.Else?.Statement; return true;
+				case WhileStatementSyntax @while: condition = @while.Condition; whenTrue = @while.Statement; return true;
+				case ForStatementSyntax @for: condition = @for.Condition; whenTrue = @for.Statement; return true;
+				default: return false;
+			}
+		}
+
 		protected override bool IsFromQueryClause(SyntaxNode declaration) => declaration is FromClauseSyntax;
 		protected override bool IsLiteral(SyntaxNode node) => node is LiteralExpressionSyntax;
 		protected override bool IsTransparent(SyntaxNode node) => node is ParenthesizedExpressionSyntax;
