@@ -12,3 +12,4 @@ namespace DevExpress.CodeRush.Metadata.DataModel.Collectors { }
 namespace DevExpress.CodeRush.Wpf.Controls.ThemedIcons { }
 namespace DevExpress.CodeRush.Decompiler.Common { }
 namespace DevExpress.CodeRush.Decompiler.TreeViewMetadata.Analyze { }
+namespace DevExpress.CodeAnalysis.UI.CodeView.RoslynImpl { }

@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
 	/// The navigation path of a metadata item: its assembly's full name, a line break, and the
 	/// item's navigation name (as the navigation links of the decompiled code hold them).
 	/// </summary>
-	public class NavigationPathBuilder : INavigationPathBuilder {
+	public partial class NavigationPathBuilder : INavigationPathBuilder {
 		public static string NavPath(IAssemblyItem assembly, string navName) {
 			return assembly.FullName + System.Environment.NewLine + navName;
 		}

@@ -18,15 +18,15 @@ using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.Linq;
 using System.Windows.Input;
+using NavigationViewModel = DevExpress.CodeRush.Decompiler.ViewModel.Navigation.NavigationViewModel;
 
 namespace DevExpress.CodeRush.Decompiler.ViewModel
 {
-    public interface IAssemblyTreeViewModel
+    public partial interface IAssemblyTreeViewModel
     {
-        IProgressViewModel ProgressViewModel { get; }
         IEnumerable<IAssemblyItem> SelectedAssemblies { get; set; }
-        ICommand Unload { get; }
-        ICommand Analyze { get; }
+        IEnumerable<ITreeListRow> SelectedRows { get; set; }
+        new ITreeListRow SelectedRow { get; set; }
         event EventHandler<INavigationCommandArgs> BeforeNavigationRequested;
         event EventHandler<INavigationCommandArgs> NavigationRequested;
     }

@@ -38,20 +38,9 @@ using DevExpress.CodeAnalysis.XmlDocumentation;
 
 namespace DevExpress.CodeRush.Decompiler.ViewModel
 {
-    public interface ICodeViewModel
+    // ICodeViewModel's members are declared in ICodeViewModel.cs.
+    public partial interface ICodeViewModel
     {
-        bool Active { get; set; }
-        PageHistoryManager HistoryManager { get; }
-        IProgressViewModel ProgressViewModel { get; }
-        IEnumerable<IHyperLinkProvider> LinkProviders { get; }
-        IDocumentViewModel DocumentViewModel { get; set; }
-        IDocument Document { get; }
-        object Content { get; set; }
-        ISyntaxViewOptionServices OptionServices { get; }
-        event EventHandler<RequestSyntaxViewOptionServicesEventArgs> RequestSyntaxOptionServices;
-
-        event EventHandler<IHyperLink> LinkExecuted;
-        void RaiseLinkExecuted(IHyperLink link);
     }
 
     public class CodeViewModel : ViewModelBase, ICodeViewModel

@@ -24,6 +24,8 @@ using DevExpress.Xpf.CodeView.HyperLinks;
 
 using Microsoft.CodeAnalysis;
 using AssemblyItem = DevExpress.CodeRush.Decompiler.DataModel.AssemblyItem;
+using NavigationPathBuilder = DevExpress.CodeRush.Decompiler.DataModel.NavigationPathBuilder;
+using NavigationViewModel = DevExpress.CodeRush.Decompiler.ViewModel.Navigation.NavigationViewModel;
 
 namespace DevExpress.CodeRush.Decompiler.ViewModel {
     public class DecompilerViewModel : ViewModelBase, IDecompilerViewModel {

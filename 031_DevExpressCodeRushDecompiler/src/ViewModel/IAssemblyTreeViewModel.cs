@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel {
     /// <summary>
     /// The tree of loaded assemblies; ProgressViewModel shows how loading is going.
     /// </summary>
-    public interface IAssemblyTreeViewModel : ITreeListViewModel, IScopeProvider<ITreeListRow>, INotifyPropertyChanged {
+    public partial interface IAssemblyTreeViewModel : ITreeListViewModel, IScopeProvider<ITreeListRow>, INotifyPropertyChanged {
         IProgressViewModel ProgressViewModel { get; }
         ICommand Unload { get; }
         ICommand Analyze { get; }

@@ -9,7 +9,7 @@ using DevExpress.Xpf.CodeView.HyperLinks;
 using DevExpress.Xpf.CodeView.ViewModel;
 
 namespace DevExpress.CodeRush.Decompiler.ViewModel {
-    public interface ICodeViewModel : INotifyPropertyChanged {
+    public partial interface ICodeViewModel : INotifyPropertyChanged {
         bool Active { get; set; }
         PageHistoryManager HistoryManager { get; }
         IProgressViewModel ProgressViewModel { get; }

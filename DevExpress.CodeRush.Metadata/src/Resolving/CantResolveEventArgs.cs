@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.Metadata.Resolving {
 	/// An assembly the resolver didn't find, with the files of the same name it found instead; a
 	/// handler picks one (or another) by setting ResolvedInfo.
 	/// </summary>
-	public class CantResolveEventArgs {
+	public partial class CantResolveEventArgs {
 		public CantResolveEventArgs(IAssemblyInfo info, IList<IAssemblyInfo> candidates) {
 			Info = info;
 			Candidates = candidates ?? new List<IAssemblyInfo>();

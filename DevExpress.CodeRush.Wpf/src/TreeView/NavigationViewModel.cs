@@ -67,7 +67,7 @@ namespace DevExpress.CodeRush.Wpf.TreeView.Navigation {
 			public Command(NavigationViewModel owner) { this.owner = owner; }
 			public event EventHandler CanExecuteChanged { add { } remove { } }
 			public bool CanExecute(object parameter) => parameter is NavigationCommandArgs;
-			public void Execute(object parameter) => owner.NavigateTo((parameter as NavigationCommandArgs)?.Node);
+			public void Execute(object parameter) => owner.Execute(parameter as NavigationCommandArgs);
 		}
 	}
 }

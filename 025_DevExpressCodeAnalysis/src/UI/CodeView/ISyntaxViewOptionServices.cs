@@ -16,6 +16,6 @@ namespace DevExpress.CodeAnalysis.UI.CodeView {
 		public IFormattingOptionsService FormattingOptionsService { get; }
 	}
 	/// <summary>The content a code preview shows (set on the references window as its preview data).</summary>
-	public interface ISyntaxData {
+	public partial interface ISyntaxData {
 	}
 }

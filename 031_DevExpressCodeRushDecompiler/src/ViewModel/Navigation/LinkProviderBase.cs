@@ -13,6 +13,7 @@ using System.Collections;
 using DevExpress.CodeRush.Wpf.TreeView.DataModel;
 using DevExpress.CodeRush.Metadata.DisplayText;
 using DevExpress.CodeRush.Metadata;
+using NavigationPathBuilder = DevExpress.CodeRush.Decompiler.DataModel.NavigationPathBuilder;
 
 namespace DevExpress.CodeRush.Decompiler.ViewModel.Navigation
 {
@@ -100,6 +101,8 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel.Navigation
         public string TargetAssemblyFullName { get; private set; }
         public ICodeViewModel ActiveCodeView { get; set; }
         public bool SaveToHistory { get; set; }
+        /// <summary>The rows that lead to MetadataPath, its destination on top (SetPath builds it).</summary>
+        public Stack<ITreeListRow> Path { get; private set; } = new Stack<ITreeListRow>();
 
         public override ISupportNavigation Node { get {
                 return base.Node ?? new MetadataLink(TargetAssemblyFullName, MetadataPath);

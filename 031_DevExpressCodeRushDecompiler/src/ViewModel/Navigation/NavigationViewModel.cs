@@ -13,6 +13,15 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel.Navigation {
             return new DataModel.NavigationPathBuilder();
         }
 
+        /// <summary>A metadata request whose path found rows goes along them (from the assembly down).</summary>
+        protected override void Execute(NavigationCommandArgs args) {
+            var metadata = args as MetadataNavigationCommandArgs;
+            if(metadata != null && metadata.Path.Count != 0)
+                NavigateAlong(System.Linq.Enumerable.Reverse(metadata.Path));
+            else
+                base.Execute(args);
+        }
+
         protected override INavigationCommandArgs CreateArgs(ISupportNavigation item) {
             // This is a hard cast, so an item that does not implement the metadata navigation
             // interface throws here and never reaches the null check below; only a null item gives
