@@ -160,6 +160,25 @@ namespace Sample {
 		}
 
 		[Fact]
+		public void TheProgramsViewModelShowsTheSelectedMethodDecompiledInItsCodeView() {
+			// The program's own join: its view model's loader loads the assembly into the tree, the selected row is built
+			// on the background by the current (C#) view builder and handed to the code view.
+			var model = new DecompilerViewModel();
+			try {
+				model.AssemblyLoader.Load(path);
+				var assembly = (IMetadataTreeListRow)Assert.Single(model.AssemblyTreeViewModel.RootRows);
+				model.AssemblyTreeViewModel.SelectedRow = Child(Child(Child(assembly, "Sample"), "Numbers"), "CountDown(int)");
+				model.WaitForCodeViewUpdated();
+				string code = Assert.IsAssignableFrom<SyntaxBuilder>(model.CodeViewModel.Content).GetTree(0).ToString();
+				Assert.Contains("public static int CountDown(int start)", code);
+				Assert.Matches(@"while \(start > 0\)", code);
+			} finally {
+				model.AssemblyLoader.Unload(model.AssemblyLoader.LoadedAssemblies.ToList());
+				model.Cleanup();
+			}
+		}
+
+		[Fact]
 		public void AnalyzingAMethodListsTheMethodsThatCallIt() {
 			var loader = new AssemblyLoader { UseMemoryStreams = true };
 			loader.Load(path);
