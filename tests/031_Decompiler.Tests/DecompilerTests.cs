@@ -162,7 +162,10 @@ namespace Sample {
 		[Fact]
 		public void TheProgramsViewModelShowsTheSelectedMethodDecompiledInItsCodeView() {
 			// The program's own join: its view model's loader loads the assembly into the tree, the selected row is built
-			// on the background by the current (C#) view builder and handed to the code view.
+			// on the background by the current (C#) view builder and handed to the code view. The first start owns the
+			// argument handoff: the program's Main serves it on an IPC channel, which Mono can't secure; here the served
+			// object is set as CreateRemoteObject sets it, without the channel.
+			typeof(ArgsRemoteObject).GetField("Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new ArgsRemoteObject());
 			var model = new DecompilerViewModel();
 			try {
 				model.AssemblyLoader.Load(path);
