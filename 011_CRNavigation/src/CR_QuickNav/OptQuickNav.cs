@@ -393,16 +393,16 @@ namespace CR_QuickNav {
         rbnThickLines.Checked = DS.ReadBoolean("Options", "ThickSelectionBars", true);
         // If the stored value matches no case, the positioning radio buttons keep whatever state
         // they already had.
-        PreviewPosition previewPosition = (PreviewPosition)DS.ReadInt32("Options", "PreviewPosition", (int)PreviewPosition.NotHodeCode);
+        PreviewPosition previewPosition = (PreviewPosition)DS.ReadInt32("Options", "PreviewPosition", (int)PreviewPosition.NotHideCode);
         switch (previewPosition)
         {
-          case PreviewPosition.MoveWindow:
+          case PreviewPosition.Move:
             rbnMoveWindow.Checked = true;
             break;
-          case PreviewPosition.NotHodeCode:
+          case PreviewPosition.NotHideCode:
             rbnNotHodeCode.Checked = true;
             break;
-          case PreviewPosition.NotMoveWindow:
+          case PreviewPosition.NotMove:
             rbnNotMoveWindow.Checked = true;
             break;
         }
@@ -442,11 +442,11 @@ namespace CR_QuickNav {
         // If no positioning button is checked, nothing is written and the stored value stays as it
         // was.
         if (rbnMoveWindow.Checked)
-          DS.WriteInt32("Options", "PreviewPosition", (int)PreviewPosition.MoveWindow);
+          DS.WriteInt32("Options", "PreviewPosition", (int)PreviewPosition.Move);
         else if (rbnNotHodeCode.Checked)
-          DS.WriteInt32("Options", "PreviewPosition", (int)PreviewPosition.NotHodeCode);
+          DS.WriteInt32("Options", "PreviewPosition", (int)PreviewPosition.NotHideCode);
         else if (rbnNotMoveWindow.Checked)
-          DS.WriteInt32("Options", "PreviewPosition", (int)PreviewPosition.NotMoveWindow);
+          DS.WriteInt32("Options", "PreviewPosition", (int)PreviewPosition.NotMove);
       }
     }
 

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// body's statements are its nodes.
 	/// </summary>
 	[Serializable]
-	public class Method : MemberWithParameters, IMethodElement, IMethodElementModifier
+	public partial class Method : MemberWithParameters, IMethodElement, IMethodElementModifier
 	{
 		MethodTypeEnum _MethodType;
 		bool _IsClassOperator;
