@@ -293,7 +293,7 @@ namespace CR_QuickNav
             // On Visual Studio 2015 the dialog is shown modally and focus is handed back to the
             // active editor window afterward, even if ShowDialog throws; other versions show it
             // modelessly and return at once.
-            if (CodeRush.VSSettings.VisualStudioVersion == VisualStudioVersion.vs2015)
+            if (CodeRush.VSSettings.VisualStudioVersion == VisualStudioVersion.VS2015)
             {
                 try
                 {
