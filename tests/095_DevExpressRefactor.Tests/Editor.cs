@@ -103,9 +103,14 @@ namespace RefactoringTests
 	/// The IDE's text buffer of one file: its lines in memory, read and replaced as the core asks
 	/// (a class of its own, as the core asks the buffer for its interfaces through COM).
 	/// </summary>
-	class EditorBuffer : IVsTextLines, IVsTextStream
+	class EditorBuffer : IVsTextLines, IVsTextStream, IVsCompoundAction
 	{
 		const int E_NOTIMPL = VSConstants.E_NOTIMPL;
+		// The buffer's compound actions (the core's edits grouped as one undo step): it keeps no undo.
+		public int OpenCompoundAction(string pszDescription) { return VSConstants.S_OK; }
+		public int AbortCompoundAction() { return VSConstants.S_OK; }
+		public int CloseCompoundAction() { return VSConstants.S_OK; }
+		public int FlushEditActions() { return VSConstants.S_OK; }
 		public readonly List<string> Lines = new List<string>();
 
 		/// <summary>
@@ -419,6 +424,10 @@ namespace RefactoringTests
 		static readonly IdeObject _RunningDocuments = new IdeObject(typeof(IVsRunningDocumentTable));
 		static readonly IdeObject _TextManager = new IdeObject(typeof(IVsTextManager), typeof(IVsTextManager2));
 		static readonly IdeObject _Selection = new IdeObject(typeof(IVsMonitorSelection));
+		// The IDE's linked undo (the core's edits across files as one undo step): the editor keeps
+		// no undo, so opening, closing and aborting one succeed.
+		static readonly IdeObject _LinkedUndo = new IdeObject(typeof(IVsLinkedUndoTransactionManager))
+			.On("OpenLinkedUndo", args => VSConstants.S_OK).On("CloseLinkedUndo", args => VSConstants.S_OK).On("AbortLinkedUndo", args => VSConstants.S_OK);
 		static readonly List<IVsRunningDocTableEvents> _DocumentTableSinks = new List<IVsRunningDocTableEvents>();
 		static EditorDocument _Active;
 		static uint _LastCookie;
@@ -436,6 +445,8 @@ namespace RefactoringTests
 					service = _TextManager;
 				else if (guidService == typeof(SVsShellMonitorSelection).GUID)
 					service = _Selection;
+				else if (guidService == typeof(SVsLinkedUndoTransactionManager).GUID)
+					service = _LinkedUndo;
 				if (service == null)
 				{
 					ppvObject = IntPtr.Zero;

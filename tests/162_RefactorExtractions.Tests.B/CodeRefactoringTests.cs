@@ -16,7 +16,10 @@ namespace Refactor_All.Tests
 		static RefactoringProvider Provider(string name)
 		{
 			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(),
-				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn(), () => new Refactor_Statements.LockToTryFinallyPlugIn());
+				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn(), () => new Refactor_Statements.LockToTryFinallyPlugIn(),
+				() => new Refactor_Loops.ForEachToForPlugIn(), () => new Refactor_IntroduceConstant.IntroduceConstantPlugIn(),
+				// the linked identifiers the refactorings link names with (116), the text expansions they write with (137)
+				() => new ElmeLix.LinkedIdentifiersPlugIn(), () => new VeldeTro.TextExpansionEnginePlugin());
 			// The IDE's editor settings are read through the program's own stand-alone replacement (088).
 			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
@@ -60,6 +63,48 @@ namespace Refactor_All.Tests
 			// (compared without the layout, which the IDE's formatter sets).
 			Assert.Equal("classC{voidF(){System.Threading.Monitor.Enter(this);try{G();}finally{System.Threading.Monitor.Exit(this);}}voidG(){}}",
 				System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", ""));
+		}
+
+		[Fact]
+		public void ForEachToFor_IsOfferedOnAForEachOverAnArray_AndWalksItByIndex()
+		{
+			RefactoringProvider provider = Provider("ForEach to For");
+			EditorDocument document = Editor.Open("ForEach.cs",
+				"class C\n{\n  void F(int[] items)\n  {\n    foreach (int item in items)\n    {\n      G(item);\n    }\n  }\n  void G(int a) { }\n}");
+			document.SetCaret(7, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 6);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The header written over the foreach up to its closing parenthesis, the element read by
+			// index. The index's uses are written as multi-link fields, which the core links once the
+			// change is formatted: it formats the files of the solution, and the editor's file is in none.
+			Assert.Equal("class C { void F(int[] items) { for (int «MultiLink(i)» = 0; «MultiLink(i)» < items.Length; «MultiLink(i)»++) { G((int)items[«MultiLink(i)»]); } } void G(int a) { } }",
+				System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " "));
+		}
+
+		[Fact]
+		public void IntroduceConstant_IsOfferedOnALiteral_AndDeclaresAConstantForIt()
+		{
+			RefactoringProvider provider = Provider("Introduce Constant");
+			EditorDocument document = Editor.Open("Constant.cs",
+				"class C\n{\n  int F(int a)\n  {\n    return a * 42;\n  }\n}");
+			// The IDE activates the document's window: the linked identifiers take its storage.
+			EventNexus.OnDocumentActivated(CodeRush.Documents.ActiveTextDocument);
+			document.SetCaret(5, 12);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 17);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The literal replaced by the constant named after its type, declared with the literal's
+			// value before the statement that uses it. (The declaration's name is written by the
+			// link text command of 116, which nothing starts for an expansion yet: it is not compared.)
+			string code = System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " ");
+			Assert.Matches(@"\{ const int \w* ?= 42;\s*return a \* INT_Constant; \}", code);
 		}
 	}
 }

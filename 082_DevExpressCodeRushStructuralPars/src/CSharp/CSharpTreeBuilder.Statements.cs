@@ -64,6 +64,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			if (result == null)
 				return;
 			result.SetRange(GetRange(syntax));
+			SetParens(result, syntax);
 			parent.AddNode(result);
 			StatementSyntax body = GetBody(syntax);
 			if (body != null)
@@ -89,6 +90,35 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				case SyntaxKind.UnsafeStatement: return ((UnsafeStatementSyntax)syntax).Block;
 			}
 			return null;
+		}
+
+		/// <summary>The parentheses of a statement's head (while (...), foreach (...)): its ParensRange.</summary>
+		void SetParens(Statement statement, StatementSyntax syntax)
+		{
+			switch (syntax.Kind())
+			{
+				case SyntaxKind.WhileStatement: SetParens(statement, ((WhileStatementSyntax)syntax).OpenParenToken, ((WhileStatementSyntax)syntax).CloseParenToken); return;
+				case SyntaxKind.DoStatement: SetParens(statement, ((DoStatementSyntax)syntax).OpenParenToken, ((DoStatementSyntax)syntax).CloseParenToken); return;
+				case SyntaxKind.ForStatement: SetParens(statement, ((ForStatementSyntax)syntax).OpenParenToken, ((ForStatementSyntax)syntax).CloseParenToken); return;
+				case SyntaxKind.ForEachStatement:
+				case SyntaxKind.ForEachVariableStatement: SetParens(statement, ((CommonForEachStatementSyntax)syntax).OpenParenToken, ((CommonForEachStatementSyntax)syntax).CloseParenToken); return;
+				case SyntaxKind.UsingStatement: SetParens(statement, ((UsingStatementSyntax)syntax).OpenParenToken, ((UsingStatementSyntax)syntax).CloseParenToken); return;
+				case SyntaxKind.LockStatement: SetParens(statement, ((LockStatementSyntax)syntax).OpenParenToken, ((LockStatementSyntax)syntax).CloseParenToken); return;
+				case SyntaxKind.SwitchStatement: SetParens(statement, ((SwitchStatementSyntax)syntax).OpenParenToken, ((SwitchStatementSyntax)syntax).CloseParenToken); return;
+				case SyntaxKind.FixedStatement: SetParens(statement, ((FixedStatementSyntax)syntax).OpenParenToken, ((FixedStatementSyntax)syntax).CloseParenToken); return;
+			}
+		}
+		void SetParens(Statement statement, SyntaxToken open, SyntaxToken close)
+		{
+			ParentingStatement parenting = statement as ParentingStatement;
+			if (parenting == null || open.IsMissing || close.IsMissing)
+				return;
+			parenting.SetParensRange(ToToken(open), ToToken(close));
+		}
+		Token ToToken(SyntaxToken token)
+		{
+			SourceRange range = GetRange(token);
+			return new Token(range.Start.Line, range.Start.Offset, range.End.Line, range.End.Offset, 0, token.Text);
 		}
 
 		/// <summary>The element of a statement, without its body; null for a statement the model has no element for.</summary>
@@ -256,6 +286,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		{
 			If result = elseKeyword.HasValue ? new ElseIf(BuildExpression(syntax.Condition)) : new If(BuildExpression(syntax.Condition));
 			result.SetRange(elseKeyword.HasValue ? GetRange(elseKeyword.Value, syntax.Statement) : GetRange(syntax.IfKeyword, syntax.Statement));
+			SetParens(result, syntax.OpenParenToken, syntax.CloseParenToken);
 			parent.AddNode(result);
 			AddEmbedded(result, syntax.Statement);
 			ElseClauseSyntax elseClause = syntax.Else;
