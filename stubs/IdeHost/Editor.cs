@@ -111,6 +111,16 @@ namespace IdeHost
 
 		readonly List<LineMarker> _Markers = new List<LineMarker>();
 
+		/// <summary>A point that follows the text's changes (both edges after text inserted at it), as a view's caret and anchor do.</summary>
+		public LineMarker Track(int line, int index)
+		{
+			LineMarker marker = new LineMarker(_Markers, 0, null);
+			marker.SetBehavior(2);
+			marker.ResetSpan(line, index, line, index);
+			_Markers.Add(marker);
+			return marker;
+		}
+
 		/// <summary>A marker over the span (IVsTextLineMarker) that follows the text's changes.</summary>
 		public int CreateLineMarker(int iMarkerType, int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, IVsTextMarkerClient pClient, IVsTextLineMarker[] ppMarker)
 		{
@@ -169,7 +179,8 @@ namespace IdeHost
 		{
 			if (!Valid(iStartLine, iStartIndex) || !Valid(iEndLine, iEndIndex))
 				return E_INVALIDARG;
-			string inserted = pszText == IntPtr.Zero ? string.Empty : Marshal.PtrToStringUni(pszText, iNewLen);
+			// The buffer keeps one line end: the inserted text's line ends take it, so the positions below count them as the text holds them.
+			string inserted = pszText == IntPtr.Zero ? string.Empty : Marshal.PtrToStringUni(pszText, iNewLen).Replace("\r\n", "\n").Replace("\n", _NewLine);
 			string text = Text;
 			int start = Position(iStartLine, iStartIndex);
 			int oldEnd = Position(iEndLine, iEndIndex);
@@ -368,9 +379,14 @@ namespace IdeHost
 	public class TextViewStandIn
 	{
 		readonly TextLines _Lines;
-		int _AnchorLine, _AnchorColumn, _CaretLine, _CaretColumn;
+		// The caret and the anchor follow the buffer's changes, as the IDE's view moves them when text is replaced.
+		readonly LineMarker _Anchor, _Caret;
+		int _AnchorLine { get { return _Anchor.Span.iStartLine; } set { _Anchor.Span.iStartLine = _Anchor.Span.iEndLine = value; } }
+		int _AnchorColumn { get { return _Anchor.Span.iStartIndex; } set { _Anchor.Span.iStartIndex = _Anchor.Span.iEndIndex = value; } }
+		int _CaretLine { get { return _Caret.Span.iStartLine; } set { _Caret.Span.iStartLine = _Caret.Span.iEndLine = value; } }
+		int _CaretColumn { get { return _Caret.Span.iStartIndex; } set { _Caret.Span.iStartIndex = _Caret.Span.iEndIndex = value; } }
 
-		public TextViewStandIn(TextLines lines) { _Lines = lines; }
+		public TextViewStandIn(TextLines lines) { _Lines = lines; _Anchor = lines.Track(0, 0); _Caret = lines.Track(0, 0); }
 
 		public int GetBuffer(out IVsTextLines ppBuffer) { ppBuffer = _Lines.Proxy; return 0; }
 		public int GetCaretPos(out int piLine, out int piColumn) { piLine = _CaretLine; piColumn = _CaretColumn; return 0; }
@@ -388,7 +404,7 @@ namespace IdeHost
 			piAnchorCol = _AnchorColumn;
 			piEndLine = _CaretLine;
 			piEndCol = _CaretColumn;
-			return 0;
+			return _AnchorLine == _CaretLine && _AnchorColumn == _CaretColumn ? 1 : 0;
 		}
 
 		public int SetSelection(int iAnchorLine, int iAnchorCol, int iEndLine, int iEndCol)

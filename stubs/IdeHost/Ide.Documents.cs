@@ -18,6 +18,14 @@ namespace IdeHost
 		/// <summary>The services of the IDE's editor and of its solution's builds.</summary>
 		void AddEditorServices()
 		{
+			// The IDE's install registers its editor's language services by name under its registry root (in Mono's
+			// machine registry here), where the core looks a language's service up for its editor settings.
+			using (Microsoft.Win32.RegistryKey services = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(_Dte.get_RegistryRoot() + @"\Languages\Language Services"))
+			{
+				foreach (string[] service in new[] { new[] { "CSharp", "{694DD9B6-B865-4C5B-AD85-86356E9C88DC}" }, new[] { "Basic", "{E34ACDC0-BAAE-11D0-88BF-00A0C9110049}" } })
+					using (Microsoft.Win32.RegistryKey language = services.CreateSubKey(service[0]))
+						language.SetValue(string.Empty, service[1]);
+			}
 			_Services.Add<SVsSolutionBuildManager>(ComStandIn.Create<IVsSolutionBuildManager>(new VsSolutionBuildManager()));
 			_Services.Add<SVsRunningDocumentTable>(ComStandIn.Create<IVsRunningDocumentTable>(_RunningDocuments));
 			_Services.Add<SVsUIShell>(ComStandIn.Create<IVsUIShell>(_UIShell));
