@@ -36,6 +36,19 @@ namespace IdeHost.Tests
 		}
 
 		[Fact]
+		public void ACodeProviderInsertsThroughTheExpansionEngine_AndItsCaretCommandIsExpanded()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Branch.cs");
+			File.WriteAllText(file, "class C\n{\n  void F(bool b)\n  {\n    if (b)\n    {\n      F(b);\n    }\n  }\n}");
+
+			// 003's Add Else deletes the if and inserts it again with an else through 137's engine; 106's «Caret» places the caret.
+			string output = Run(file, "SmartTagExecute", "5:6", "Add Else Statement");
+
+			Assert.Contains("Text of " + file + ":\nclass C\n{\n  void F(bool b)\n  {\n    if (b)\n    {\n    \tF(b);\n    }else\n    {\n    \t\n    }\n  }\n}", output.Replace("\r\n", "\n"));
+		}
+
+		[Fact]
 		public void AnUnknownCommand_IsReportedAndLeavesTheFile()
 		{
 			Directory.CreateDirectory(_Home);
