@@ -161,9 +161,6 @@ namespace CR_UnitTestRunner
 			AbortTestRun();
 		}
 
-		// Left out of the build (with its wiring in the designer) while 002 leaves CodeCoverageWindowEngine out:
-		// its coverage window's views are in no file. Define CODE_COVERAGE_WINDOW once that engine is built.
-#if CODE_COVERAGE_WINDOW
 		private void actShowCoverageAtCursor_Execute(ExecuteEventArgs ea)
 		{
 			try
@@ -183,6 +180,5 @@ namespace CR_UnitTestRunner
 				ea.Handled = false;
 			}
 		}
-#endif
 	}
 }

@@ -462,9 +462,7 @@ namespace CR_UnitTestRunner
 			this.actShowCoverageAtCursor.ToolbarItem.Caption = null;
 			this.actShowCoverageAtCursor.ToolbarItem.Enabled = true;
 			this.actShowCoverageAtCursor.ToolbarItem.Image = null;
-#if CODE_COVERAGE_WINDOW
 			this.actShowCoverageAtCursor.Execute += new DevExpress.CodeRush.Core.CommandExecuteEventHandler(this.actShowCoverageAtCursor_Execute);
-#endif
 			this.actShowCoverageAtCursor.PositionMenuButton += new DevExpress.CodeRush.Core.PositionMenuButtonEventHandler(this.actCodeViewButton_PositionMenuButton);
 			// 
 			// actRunMultiProject

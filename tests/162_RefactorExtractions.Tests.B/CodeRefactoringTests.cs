@@ -101,10 +101,10 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			// The literal replaced by the constant named after its type, declared with the literal's
-			// value before the statement that uses it. (The declaration's name is written by the
-			// link text command of 116, which nothing starts for an expansion yet: it is not compared.)
+			// value before the statement that uses it (the declaration's name is written by the link text
+			// command of 116, which hears of the expansion's start through the core's text commands).
 			string code = System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " ");
-			Assert.Matches(@"\{ const int \w* ?= 42;\s*return a \* INT_Constant; \}", code);
+			Assert.Matches(@"\{ const int INT_Constant = 42;\s*return a \* INT_Constant; \}", code);
 		}
 	}
 }

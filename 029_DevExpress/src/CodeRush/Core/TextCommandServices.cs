@@ -45,11 +45,42 @@ namespace DevExpress.CodeRush.Core
 			// The collection exists only between initialize and finalize; members that touch it
 			// fail with NullReferenceException outside that window.
 			_TextCommands = new TextCommandCollection();
+			EventNexus.BeforeTextExpansion += ehBeforeTextExpansion;
+			EventNexus.AfterTextExpansion += ehAfterTextExpansion;
 		}
 		
 		protected internal override void FinalizeService(DevExpress.CodeRush.Core.FinalizeCause cause)
 		{
+			EventNexus.BeforeTextExpansion -= ehBeforeTextExpansion;
+			EventNexus.AfterTextExpansion -= ehAfterTextExpansion;
 			_TextCommands = null;
+		}
+
+		// The commands that an expansion holds hear of its start (BeforeExpand) and, once the
+		// outermost expansion ends, of its end (AfterExpand).
+		private readonly ArrayList _Participants = new ArrayList();
+
+		private void ehBeforeTextExpansion(BeforeTextExpansionEventArgs ea)
+		{
+			foreach (TextCommand command in GetAll())
+			{
+				if (_Participants.Contains(command) || !command.ParticipatesInExpansion(ea.Expansions))
+					continue;
+				_Participants.Add(command);
+				command.ParticipatingInExpansion = true;
+				command.OnBeforeExpand(ea);
+			}
+		}
+
+		private void ehAfterTextExpansion(AfterTextExpansionEventArgs ea)
+		{
+			TextCommand[] participants = (TextCommand[])_Participants.ToArray(typeof(TextCommand));
+			_Participants.Clear();
+			foreach (TextCommand command in participants)
+			{
+				command.ParticipatingInExpansion = false;
+				command.OnAfterExpand(ea);
+			}
 		}
 		
 		protected internal override string Name
