@@ -10,12 +10,18 @@ namespace DevExpress.CodeAnalysis.Metadata {
 	[Flags]
 	public enum DecompileOptions {
 		None = 0,
-		Bodies = 1,
-		All = Bodies
+		ShowBodyForType = 1,
+		Bodies = ShowBodyForType,
+		WrapToNamespace = 2,
+		HideParents = 4,
+		ShowAssemblyInfo = 8,
+		ShowMemberFullName = 16,
+		ShowDecompilationInfo = 32,
+		All = ShowBodyForType | WrapToNamespace | HideParents | ShowAssemblyInfo | ShowMemberFullName | ShowDecompilationInfo
 	}
 	/// <summary>The decompiler: a symbol of a referenced assembly as source of a language, with the span of its declaration.</summary>
 	public interface IDecompileServices {
-		SyntaxTree Decompile(ISymbol symbol, string language, DecompileOptions options, out TextSpan span, object context);
+		SyntaxTree Decompile(ISymbol symbol, string language, DecompileOptions options, out TextSpan span, string assemblyFilePath = null);
 	}
 	/// <summary>Makes a document of the solution that holds a symbol's source, and the span of its declaration there.</summary>
 	public interface ISymbolDocumentGenerator {

@@ -2,6 +2,7 @@ using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.UI;
 using DevExpress.CodeAnalysis.UI.CodeView;
 using DevExpress.CodeAnalysis.Workspaces;
+using DevExpress.CodeAnalysis.Metadata;
 using DevExpress.CodeAnalysis.VisualBasic;
 using DevExpress.CodeRush.Decompiler.Options;
 using DevExpress.CodeRush.Decompiler.Syntax;

@@ -18,18 +18,24 @@ namespace DevExpress.CodeRush.Metadata {
 		public StringComparison ComparisonType { get; set; } = StringComparison.Ordinal;
 
 		public Stack<Handle> BuildPath(string name) {
-			var path = new Stack<Handle>();
+			var path = lastPath = new Stack<Handle>();
 			MetadataReader reader = assembly?.Reader;
 			if (reader == null || string.IsNullOrEmpty(name))
 				return path;
-			TypeDefinitionHandle type = FindType(reader, name);
+			string signature = null;
+			int parenthesis = name.IndexOf('(');
+			if (parenthesis > 0) {
+				signature = name.Substring(parenthesis);
+				name = name.Substring(0, parenthesis);
+			}
+			TypeDefinitionHandle type = signature == null ? FindType(reader, name) : default(TypeDefinitionHandle);
 			Handle member = default(Handle);
 			int dot = name.LastIndexOf('.');
 			if (type.IsNil && dot > 0) {
 				type = FindType(reader, name.Substring(0, dot));
 				if (type.IsNil)
 					return path;
-				member = FindMember(reader, reader.GetTypeDefinition(type), name.Substring(dot + 1));
+				member = FindMember(reader, reader.GetTypeDefinition(type), name.Substring(dot + 1), signature);
 				if (member.IsNil)
 					return path;
 			}
@@ -56,11 +62,13 @@ namespace DevExpress.CodeRush.Metadata {
 			string ns = reader.GetString(definition.Namespace);
 			return ns.Length == 0 ? name : ns + "." + name;
 		}
-		Handle FindMember(MetadataReader reader, TypeDefinition type, string name) {
+		Handle FindMember(MetadataReader reader, TypeDefinition type, string name, string signature) {
 			Func<StringHandle, bool> named = handle => string.Equals(reader.GetString(handle), name, ComparisonType);
-			foreach (MethodDefinitionHandle handle in type.GetMethods())
-				if (named(reader.GetMethodDefinition(handle).Name))
-					return handle;
+			List<MethodDefinitionHandle> methods = type.GetMethods().Where(handle => named(reader.GetMethodDefinition(handle).Name)).ToList();
+			if (signature != null && methods.Count > 1)
+				return FindOverload(reader, methods, name + signature);
+			if (methods.Count > 0)
+				return methods[0];
 			foreach (FieldDefinitionHandle handle in type.GetFields())
 				if (named(reader.GetFieldDefinition(handle).Name))
 					return handle;

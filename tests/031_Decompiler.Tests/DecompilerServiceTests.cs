@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Linq;
+using DevExpress.CodeAnalysis.Metadata;
+using DevExpress.CodeRush.Decompiler.Service;
+using DevExpress.CodeRush.Decompiler.ViewModel;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp;
+using Microsoft.CodeAnalysis.Text;
+using Xunit;
+
+namespace DevExpress.CodeRush.Decompiler.Tests {
+	/// <summary>The decompiler service as the references window asks it: a symbol of a referenced assembly as C#, with its declaration's span.</summary>
+	public class DecompilerServiceTests : IDisposable {
+		readonly string directory = Path.Combine(Path.GetTempPath(), "DecompilerServiceTests" + Guid.NewGuid().ToString("N"));
+
+		public void Dispose() {
+			try {
+				Directory.Delete(directory, true);
+			} catch (IOException) {
+			}
+		}
+
+		[Fact]
+		public void AnOverloadOfAReferencedAssemblyIsDecompiledWithItsBody_AndTheSpanIsItsDeclaration() {
+			Directory.CreateDirectory(directory);
+			string path = Path.Combine(directory, "Library.dll");
+			var mscorlib = MetadataReference.CreateFromFile(typeof(object).Assembly.Location);
+			var library = CSharpCompilation.Create("Library", new[] { CSharpSyntaxTree.ParseText(@"
+namespace Library {
+	public static class Halves {
+		public static int Count(string text) { return text.Length; }
+		public static int Count(int start) {
+			int steps = 0;
+			while (start > 0) {
+				start = start / 2;
+				steps++;
+			}
+			return steps;
+		}
+	}
+}") }, new[] { mscorlib }, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+			Assert.True(library.Emit(path).Success);
+			var user = CSharpCompilation.Create("User", new SyntaxTree[0], new[] { mscorlib, MetadataReference.CreateFromFile(path) });
+			IMethodSymbol count = user.GetTypeByMetadataName("Library.Halves").GetMembers("Count").OfType<IMethodSymbol>()
+				.Single(m => m.Parameters[0].Type.SpecialType == SpecialType.System_Int32);
+
+			// The service's view model reads the argument handoff, which Mono can't serve on its IPC channel (see DecompilerTests).
+			typeof(ArgsRemoteObject).GetField("Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new ArgsRemoteObject());
+			var service = new DecompilerService();
+			try {
+				TextSpan span;
+				SyntaxTree tree = service.Decompile(count, LanguageNames.CSharp, DecompileOptions.ShowBodyForType, out span, path);
+				string text = tree.ToString();
+				Assert.Contains("while", text);
+				Assert.NotEqual(0, span.Length);
+				Assert.StartsWith("Count(int start)", text.Substring(span.Start));
+			} finally {
+				service.Cleanup();
+			}
+		}
+	}
+}
