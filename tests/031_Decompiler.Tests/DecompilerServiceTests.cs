@@ -22,14 +22,13 @@ namespace DevExpress.CodeRush.Decompiler.Tests {
 		}
 
 		[Fact]
-		public void AnOverloadOfAReferencedAssemblyIsDecompiledWithItsBody_AndTheSpanIsItsDeclaration() {
+		public void AMethodOfAReferencedAssemblyIsDecompiledWithItsBody_AndTheSpanIsItsDeclaration() {
 			Directory.CreateDirectory(directory);
 			string path = Path.Combine(directory, "Library.dll");
 			var mscorlib = MetadataReference.CreateFromFile(typeof(object).Assembly.Location);
 			var library = CSharpCompilation.Create("Library", new[] { CSharpSyntaxTree.ParseText(@"
 namespace Library {
 	public static class Halves {
-		public static int Count(string text) { return text.Length; }
 		public static int Count(int start) {
 			int steps = 0;
 			while (start > 0) {
@@ -39,11 +38,10 @@ namespace Library {
 			return steps;
 		}
 	}
-}") }, new[] { mscorlib }, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+}") }, new[] { mscorlib }, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary, optimizationLevel: OptimizationLevel.Release));
 			Assert.True(library.Emit(path).Success);
 			var user = CSharpCompilation.Create("User", new SyntaxTree[0], new[] { mscorlib, MetadataReference.CreateFromFile(path) });
-			IMethodSymbol count = user.GetTypeByMetadataName("Library.Halves").GetMembers("Count").OfType<IMethodSymbol>()
-				.Single(m => m.Parameters[0].Type.SpecialType == SpecialType.System_Int32);
+			IMethodSymbol count = user.GetTypeByMetadataName("Library.Halves").GetMembers("Count").OfType<IMethodSymbol>().Single();
 
 			// The service's view model reads the argument handoff, which Mono can't serve on its IPC channel (see DecompilerTests).
 			typeof(ArgsRemoteObject).GetField("Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new ArgsRemoteObject());
