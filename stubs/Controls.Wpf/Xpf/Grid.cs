@@ -47,6 +47,10 @@ namespace DevExpress.Xpf.Grid {
     public class TreeListView : DataViewBase {
         readonly Dictionary<object, TreeListNode> nodes = new Dictionary<object, TreeListNode>();
         internal TreeListControl DataControl { get; set; }
+        // Scrolls the tree list so that the row of the item shows.
+        public void ScrollIntoView(object row) {
+            DataControl?.ScrollIntoView(row);
+        }
         // One node per row, in row order; a node keeps its settings while its item stays in the list.
         public IList<TreeListNode> Nodes {
             get {

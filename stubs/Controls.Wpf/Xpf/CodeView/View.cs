@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 // Stand-in for the view of DevExpress.Xpf.CodeView, the maker's WPF code viewer (not served by any
 // registry): DocumentView draws its model's document line by line through a chain of painters
 // (each decorator adds to what the painter it wraps draws), maps points to text positions, and
@@ -217,5 +218,19 @@ namespace DevExpress.Xpf.CodeView.Selection {
             }
             base.Render(context, document);
         }
+    }
+}
+namespace DevExpress.Xpf.CodeView {
+    // The formatters a code view hands its line container (colouring of spans); the stand-in draws plain text.
+    public interface IDocumentFormatter {
+    }
+    // The code viewer's line container: the document view of its content (the content's text, as DocumentViewModel
+    // makes it), with the formatters the view hands it.
+    public class LineContainer : DocumentView {
+        public object Content {
+            get { return Model.Content; }
+            set { Model.Content = value; }
+        }
+        public IEnumerable<IDocumentFormatter> Formatters { get; set; }
     }
 }
