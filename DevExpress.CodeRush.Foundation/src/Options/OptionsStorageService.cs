@@ -21,7 +21,7 @@ namespace DevExpress.CodeRush.Platform.Options {
 	/// </summary>
 	[Export(typeof(IOptionsStorageService))]
 	[Export(typeof(ISolutionPersistEngine))]
-	public class OptionsStorageService : IOptionsStorageService, ISolutionPersistEngine {
+	public partial class OptionsStorageService : IOptionsStorageService, ISolutionPersistEngine {
 		const string SolutionSettingsSuffix = ".CodeRushSettings.xml";
 		readonly string userFile;
 		XDocument user;

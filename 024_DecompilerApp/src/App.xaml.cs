@@ -1,0 +1,4 @@
+namespace DecompilerApp {
+    public partial class App : System.Windows.Application {
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.IO;
+
+namespace DevExpress.CodeRush.Platform.Options {
+	/// <summary>
+	/// Where an options storage keeps its files (in no file of the first commit; written from the decompiler program's
+	/// call): the user's settings folder, or the program's own folder that it names. The program gives no solution
+	/// folder: its solution values are the storage's own (ISolutionPersistEngine).
+	/// </summary>
+	public class FileStorageStreamer {
+		public FileStorageStreamer(string solutionFolder, string userSettingsFolder) {
+			UserSettingsFolder = userSettingsFolder ?? throw new ArgumentNullException(nameof(userSettingsFolder));
+		}
+		public string UserSettingsFolder { get; }
+	}
+
+	public partial class OptionsStorageService {
+		/// <summary>A storage whose user values are kept in the streamer's folder.</summary>
+		public OptionsStorageService(FileStorageStreamer streamer)
+			: this(streamer.UserSettingsFolder) {
+		}
+	}
+}
