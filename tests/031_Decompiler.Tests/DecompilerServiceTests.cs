@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using DevExpress.CodeAnalysis.Metadata;
+using DevExpress.CodeAnalysis.XmlDocumentation;
 using DevExpress.CodeRush.Decompiler.Service;
 using DevExpress.CodeRush.Decompiler.ViewModel;
 using Microsoft.CodeAnalysis;
@@ -29,6 +30,7 @@ namespace DevExpress.CodeRush.Decompiler.Tests {
 			var library = CSharpCompilation.Create("Library", new[] { CSharpSyntaxTree.ParseText(@"
 namespace Library {
 	public static class Halves {
+		/// <summary>How often start halves to zero.</summary>
 		public static int Count(int start) {
 			int steps = 0;
 			while (start > 0) {
@@ -38,8 +40,10 @@ namespace Library {
 			return steps;
 		}
 	}
-}") }, new[] { mscorlib }, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary, optimizationLevel: OptimizationLevel.Release));
-			Assert.True(library.Emit(path).Success);
+}", new CSharpParseOptions(documentationMode: DocumentationMode.Diagnose)) }, new[] { mscorlib }, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary, optimizationLevel: OptimizationLevel.Release));
+			using (var dll = File.Create(path))
+			using (var xml = File.Create(Path.ChangeExtension(path, ".xml")))
+				Assert.True(library.Emit(dll, xmlDocumentationStream: xml).Success);
 			var user = CSharpCompilation.Create("User", new SyntaxTree[0], new[] { mscorlib, MetadataReference.CreateFromFile(path) });
 			IMethodSymbol count = user.GetTypeByMetadataName("Library.Halves").GetMembers("Count").OfType<IMethodSymbol>().Single();
 
@@ -56,6 +60,9 @@ namespace Library {
 			} finally {
 				service.Cleanup();
 			}
+			// The decompiler program's documentation service reads the member's comment from the XML file beside the assembly.
+			Assert.Contains("How often start halves to zero.", new XmlDocumentationService().GetXmlDocComment(count.GetDocumentationCommentId(), path));
+			Assert.Null(new XmlDocumentationService().GetXmlDocComment("M:Library.Halves.Missing", path));
 		}
 	}
 }
