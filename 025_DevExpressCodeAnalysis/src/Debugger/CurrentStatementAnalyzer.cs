@@ -39,7 +39,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 				foreach(SyntaxNode node in GetTopExpressions(activeNode)) {
 					if(node == null || !statementSpan.Contains(node.Span) || !HasValue(node, cache, excludeLiterals))
 						continue;
-					var expression = new ExpressionInfo(node);
+					var expression = new ExpressionInfo(node) { ReferencedVariable = GetReferencedVariable(node, cache) };
 					AddSubExpressions(expression, node, cache, excludeLiterals);
 					expressions.Add(expression);
 				}
@@ -52,7 +52,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 				if(!CanBeEvaluatedHere(node, child))
 					continue;
 				if(IsExpression(child) && HasValue(child, cache, excludeLiterals)) {
-					var subExpression = new ExpressionInfo(child);
+					var subExpression = new ExpressionInfo(child) { ReferencedVariable = GetReferencedVariable(child, cache) };
 					parent.AddSubExpression(subExpression);
 					AddSubExpressions(subExpression, child, cache, excludeLiterals);
 				} else

@@ -10,12 +10,14 @@ namespace DevExpress.CodeAnalysis.Debugger {
 	/// An expression of the current statement whose value the debug visualizer shows: its node, its sub-expressions (the
 	/// parts with a value of their own, found by the language's <see cref="CurrentStatementAnalyzer"/>) and its evaluation.
 	/// </summary>
-	public class ExpressionInfo {
+	public partial class ExpressionInfo {
 		readonly List<ExpressionInfo> subExpressions = new List<ExpressionInfo>();
 		readonly EvaluationInfo evaluation = new EvaluationInfo();
 
 		public ExpressionInfo(SyntaxNode node) {
 			Node = node ?? throw new ArgumentNullException(nameof(node));
+			evaluation.SourceCode = SourceCode;
+			evaluation.DependsOnParent = Analyzer?.DependsOnParent(node) == true;
 		}
 
 		public SyntaxNode Node { get; }
@@ -26,6 +28,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 		public bool IsInterpolatedString => LanguageFeatures.GetFeature<InterpolatedStringFacts>(Node.Language)?.IsInterpolatedString(Node) == true;
 
 		internal void AddSubExpression(ExpressionInfo expression) {
+			expression.Parent = this;
 			subExpressions.Add(expression);
 		}
 

@@ -6,7 +6,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 	/// (the debugger's text, or its error), and whether the debugger refused it for its side effects, it threw, or the
 	/// debugger's engine failed.
 	/// </summary>
-	public interface IEvaluationInfo {
+	public partial interface IEvaluationInfo {
 		bool HasValue { get; }
 		string Value { get; }
 		bool IsError { get; }

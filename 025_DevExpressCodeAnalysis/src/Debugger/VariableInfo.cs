@@ -10,7 +10,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 	/// A local variable of the scope the debugger stopped in, whose value the debug visualizer shows at its name: its
 	/// symbol, its name's and its declaration's spans, and its evaluation in the frame (by its name).
 	/// </summary>
-	public class VariableInfo : IEvaluationInfo {
+	public partial class VariableInfo : IEvaluationInfo {
 		readonly EvaluationInfo evaluation = new EvaluationInfo();
 
 		public VariableInfo(ISymbol symbol, bool isNested, Func<SyntaxNode, bool> isFromQueryClause = null) {

@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.Foundation.Debugger {
 	/// A value's text with a font, a colour and an opacity for each character, and the icons shown before it. The
 	/// debug visualizer's formatters set them on spans of the text; a span past the text's end is cut at the end.
 	/// </summary>
-	public class FormattableString {
+	public partial class FormattableString {
 		readonly FormattedStringFont[] fonts;
 		readonly Color[] colors;
 		readonly double[] opacities;

@@ -5,7 +5,7 @@ using Microsoft.CodeAnalysis.CSharp.Syntax;
 
 namespace DevExpress.CodeAnalysis.Debugger.CSharp {
 	/// <summary>C#'s reading of the current statement.</summary>
-	public class CSharpCurrentStatementAnalyzer : CurrentStatementAnalyzer {
+	public partial class CSharpCurrentStatementAnalyzer : CurrentStatementAnalyzer {
 		public override ICodeGenerator CodeGenerator { get; } = new CSharpCodeGenerator();
 
 		protected override SyntaxNode GetStatement(SyntaxNode node) => node?.AncestorsAndSelf().OfType<StatementSyntax>().FirstOrDefault();

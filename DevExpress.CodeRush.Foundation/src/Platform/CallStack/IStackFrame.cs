@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.Platform.CallStack {
 	/// A frame of the debugged program's call stack: its method (parsed from the debugger's frame name), arguments,
 	/// source location and language; expressions are evaluated in it.
 	/// </summary>
-	public interface IStackFrame : IExpressionEvaluator, IDisposable {
+	public partial interface IStackFrame : IExpressionEvaluator, IDisposable {
 		string Name { get; }
 		StackLineInfo StackLineInfo { get; }
 		IList<ParameterInfo> Arguments { get; }

@@ -1,5 +1,5 @@
 namespace DevExpress.CodeRush.Platform.Text {
-	public static class StringExt {
+	public static partial class StringExt {
 		/// <summary>The text with its first letter lowered ("Name" gives "name", "_Value" gives "_value").</summary>
 		public static string ToCamelCase(this string text) {
 			if(string.IsNullOrWhiteSpace(text))

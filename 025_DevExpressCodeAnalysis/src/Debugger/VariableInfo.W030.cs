@@ -1,0 +1,16 @@
+namespace DevExpress.CodeAnalysis.Debugger {
+	public partial class VariableInfo {
+		public string Type => evaluation.Type;
+		public bool IsModified => evaluation.IsModified;
+		public bool WaitingForSecondPhase => evaluation.WaitingForSecondPhase;
+		/// <summary>A variable is read by its name alone.</summary>
+		public bool DependsOnParent => false;
+		public bool IsFullyEvaluated => evaluation.IsFullyEvaluated;
+		public bool IsBooleanTrueValue => evaluation.IsBooleanTrueValue;
+		public bool IsBooleanFalseValue => evaluation.IsBooleanFalseValue;
+		public void Initialize(IEvaluationInfo source) => evaluation.Initialize(source);
+		public void ClearValue() => evaluation.ClearValue();
+		public string GetSourceCode() => Name;
+		public bool IsMeaningful(string value) => evaluation.IsMeaningful(value);
+	}
+}
