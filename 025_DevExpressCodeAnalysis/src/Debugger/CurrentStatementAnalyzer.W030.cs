@@ -58,6 +58,8 @@ namespace DevExpress.CodeAnalysis.Debugger {
 		/// <summary>Code that runs later than the expression around it (a lambda, an anonymous method).</summary>
 		protected abstract bool IsDeferred(SyntaxNode node);
 		internal abstract bool DependsOnParent(SyntaxNode node);
+		/// <summary>A variable's declaration whose initial value is a literal.</summary>
+		internal abstract bool IsInitializedWithLiteral(SyntaxNode declaration);
 		internal abstract TextSpan GetAssignedToSpan(SyntaxNode node);
 		internal abstract bool CanChangeValue(SyntaxNode node);
 		internal abstract bool IsCondition(SyntaxNode node);

@@ -1,5 +1,12 @@
 namespace DevExpress.CodeAnalysis.Debugger {
 	public partial class VariableInfo {
+		/// <summary>The variable is declared with a literal as its initial value (its value only repeats the code).</summary>
+		public bool IsInitializedWithLiteral {
+			get {
+				Microsoft.CodeAnalysis.SyntaxNode declaration = System.Linq.Enumerable.FirstOrDefault(Symbol.DeclaringSyntaxReferences)?.GetSyntax();
+				return declaration != null && LanguageFeatures.GetFeature<CurrentStatementAnalyzer>(declaration.Language)?.IsInitializedWithLiteral(declaration) == true;
+			}
+		}
 		public string Type => evaluation.Type;
 		public bool IsModified => evaluation.IsModified;
 		public bool WaitingForSecondPhase => evaluation.WaitingForSecondPhase;

@@ -2,7 +2,6 @@ using DevExpress.CodeRush.DebugVisualizer.Core;
 using DevExpress.CodeRush.DebugVisualizer.ExpressionTrees;
 using DevExpress.CodeRush.Platform.Composition;
 using DevExpress.CodeRush.Platform.Debugger;
-using Order = DevExpress.CodeRush.Platform.Composition.OrderAttribute;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,6 +1,5 @@
 using DevExpress.CodeRush.DebugVisualizer.Core;
 using DevExpress.CodeRush.DebugVisualizer.Variables;
-using DevExpress.CodeRush.DebugVisualizer.VisualInfos;
 using DevExpress.CodeRush.Platform.Composition;
 using DevExpress.CodeRush.Platform.Debugger;
 using DevExpress.CodeRush.VisualStudio;

@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Breakpoints;
 using DevExpress.CodeRush.Platform.Debugger;

@@ -101,9 +101,9 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core {
 			UIThemeHolder.Instance.ThemeChanged += ThemeChanged;
 			debugVisualizerEngine.Initialize();
 		}
-		void IService.ServicesInitialized() {
+		void ServicesInitialized() {
 		}
-		void IService.ServicesFinalized() {
+		void ServicesFinalized() {
 		}
 		#endregion IService implementation
 		private void OptionsProvider_GeneralOptionsChanged(object sender, OptionsChangedEventArgs e) {

@@ -11,7 +11,6 @@ using Microsoft.CodeAnalysis.CSharp;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using Microsoft.CodeAnalysis;
 using System.Windows;
-using System.Collections.Generic.Extensions;
 using DevExpress.CodeRush.Foundation.Debugger;
 using DevExpress.CodeRush.DebugVisualizer.Options;
 using DevExpress.CodeAnalysis;
@@ -41,7 +40,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core
         /// Collection properties below return empty sequences when these arrays are null, so a bare
         /// location is a valid, empty info.
         /// </summary>
-        public ElementVisualInfo(IElementLocation location): this(location, null, null, null) { }
+        public ElementVisualInfo(IElementLocation location): this(location, null, (ITextRelativeAdornmentModel[])null, (TextClassification[])null) { }
         public ElementVisualInfo(IElementLocation location, IVisualInfoOwner owner, params ITextRelativeAdornmentModel[] adornmentModels): this(location, owner, adornmentModels, null) { }
         public ElementVisualInfo(IElementLocation location, IVisualInfoOwner owner, params TextClassification[] textClassifications): this(location, owner, null, textClassifications) { }
         public ElementVisualInfo(IElementLocation location, IVisualInfoOwner owner, ITextRelativeAdornmentModel[] adornmentModels, TextClassification[] textClassifications)

@@ -1,4 +1,3 @@
-using DevExpress.CodeRush.DebugVisualizer.Annotations;
 using DevExpress.CodeRush.DebugVisualizer.Options;
 using DevExpress.CodeRush.DebugVisualizer.UI;
 using DevExpress.CodeRush.DebugVisualizer.UI.Caches;

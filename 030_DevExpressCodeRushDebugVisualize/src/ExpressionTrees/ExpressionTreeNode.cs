@@ -1,7 +1,4 @@
-using DevExpress.CodeAnalysis.CSharp.ExpressionEvaluators;
 using DevExpress.CodeAnalysis.Debugger;
-using DevExpress.CodeAnalysis.STToClrConversion;
-using DevExpress.CodeAnalysis.Utils;
 using DevExpress.CodeRush.DebugVisualizer.Core;
 using DevExpress.CodeRush.DebugVisualizer.Options;
 using DevExpress.CodeRush.DebugVisualizer.UI;

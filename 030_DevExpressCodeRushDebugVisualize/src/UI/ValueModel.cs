@@ -9,6 +9,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI {
 	using DevExpress.CodeRush.DebugVisualizer.Options;
 	using DevExpress.CodeRush.Foundation.Adornments;
 	using DevExpress.CodeRush.Foundation.Debugger;
+	using FormattableString = DevExpress.CodeRush.Foundation.Debugger.FormattableString;
 	using DevExpress.CodeRush.Platform.Diagnostics;
 	using DevExpress.CodeRush.TextEditor;
 	using Microsoft.CodeAnalysis;

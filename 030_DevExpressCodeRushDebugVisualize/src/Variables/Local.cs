@@ -33,6 +33,10 @@ namespace DevExpress.CodeRush.DebugVisualizer.Variables {
 			get { return Info.IsFromQueryClauseIdentifier; }
 		}
 
+		public bool IsInitializedWithLiteral {
+			get { return Info.IsInitializedWithLiteral; }
+		}
+
 		internal static Local Create(ITextBuffer buffer, VariableInfo info) {
 			return info is null ? null : new Local(buffer, info);
 		}

@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace DevExpress.CodeRush.Foundation.Debugger {
 	/// <summary>The font of a span of a <see cref="FormattableString"/>.</summary>
-	public class FormattedStringFont {
+	public partial class FormattedStringFont {
 		public FormattedStringFont(string name, double size)
 			: this(name, size, FontStyles.Normal, FontWeights.Normal, FontStretches.Normal) {
 		}

@@ -29,6 +29,8 @@ namespace DevExpress.CodeAnalysis.Debugger.CSharp {
 
 		internal override bool DependsOnParent(SyntaxNode node) => node.Parent is ConditionalAccessExpressionSyntax access && access.WhenNotNull == node;
 
+		internal override bool IsInitializedWithLiteral(SyntaxNode declaration) => (declaration as VariableDeclaratorSyntax)?.Initializer?.Value is LiteralExpressionSyntax;
+
 		internal override TextSpan GetAssignedToSpan(SyntaxNode node) {
 			SyntaxNode value = node;
 			while(value.Parent is ParenthesizedExpressionSyntax)

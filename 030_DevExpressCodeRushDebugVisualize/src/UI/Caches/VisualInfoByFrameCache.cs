@@ -1,7 +1,6 @@
 namespace DevExpress.CodeRush.DebugVisualizer.UI.Caches {
     using DevExpress.CodeAnalysis;
     using DevExpress.CodeRush.DebugVisualizer.Core;
-    using DevExpress.CodeRush.DebugVisualizer.LineTransformations;
     using DevExpress.CodeRush.DebugVisualizer.Options;
     using DevExpress.CodeRush.DebugVisualizer.UI.DisplayStrategies;
     using DevExpress.CodeRush.Foundation;

@@ -90,7 +90,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI.Converters
             IColorOptions options = (IColorOptions)values[0];
             ExpressionTreeNodeFocus focus = (ExpressionTreeNodeFocus)values[1];
 
-            bool hasFocus = (focus != ExpressionTreeNodeFocus.None);
+            bool hasFocus = (focus != ExpressionTreeNodeFocus.NotFocused);
             return hasFocus ? options.NodeMapParentLine : options.NodeMapLine;
         }
 

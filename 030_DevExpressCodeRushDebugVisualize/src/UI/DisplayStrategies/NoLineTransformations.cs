@@ -1,4 +1,5 @@
 using DevExpress.CodeRush.DebugVisualizer.Core;
+using DevExpress.CodeRush.Foundation.LineTransformations;
 
 namespace DevExpress.CodeRush.DebugVisualizer.UI.DisplayStrategies
 {

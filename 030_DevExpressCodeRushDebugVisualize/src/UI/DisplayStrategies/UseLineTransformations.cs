@@ -1,4 +1,5 @@
 using DevExpress.CodeRush.DebugVisualizer.Core;
+using DevExpress.CodeRush.Foundation.LineTransformations;
 using DevExpress.CodeRush.DebugVisualizer.Options;
 using DevExpress.CodeRush.DebugVisualizer.Variables;
 

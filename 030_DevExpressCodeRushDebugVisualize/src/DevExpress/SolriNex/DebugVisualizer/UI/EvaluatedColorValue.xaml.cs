@@ -1,14 +1,13 @@
-using DevExpress.SolriNex.Core;
-using DevExpress.SolriNex.DebugVisualizer.Core;
-using DevExpress.SolriNex.DebugVisualizer.ExpressionTrees;
-using DevExpress.SolriNex.Foundation.Debugger;
-using DevExpress.SolriNex.Platform.Diagnostics;
+using DevExpress.CodeRush.DebugVisualizer.Core;
+using DevExpress.CodeRush.DebugVisualizer.ExpressionTrees;
+using DevExpress.CodeRush.Foundation.Debugger;
+using DevExpress.CodeRush.Platform.Diagnostics;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace DevExpress.SolriNex.DebugVisualizer.UI
+namespace DevExpress.CodeRush.DebugVisualizer.UI
 {
     public partial class EvaluatedColorValue : UserControl
     {

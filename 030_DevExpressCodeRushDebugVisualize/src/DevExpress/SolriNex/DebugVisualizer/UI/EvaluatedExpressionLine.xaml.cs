@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace DevExpress.SolriNex.DebugVisualizer.UI
+namespace DevExpress.CodeRush.DebugVisualizer.UI
 {
     public partial class EvaluatedExpressionLine : UserControl
     {

@@ -1,12 +1,14 @@
-using DevExpress.SolriNex.Foundation.Debugger;
-using DevExpress.SolriNex.Platform.Diagnostics;
+using DevExpress.CodeRush.Foundation.Debugger;
+using DevExpress.CodeRush.Foundation.UI.Text;
+using FormattableString = DevExpress.CodeRush.Foundation.Debugger.FormattableString;
+using DevExpress.CodeRush.Platform.Diagnostics;
 using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace DevExpress.SolriNex.DebugVisualizer.UI
+namespace DevExpress.CodeRush.DebugVisualizer.UI
 {
     public partial class EvaluatedValueText : UserControl
     {

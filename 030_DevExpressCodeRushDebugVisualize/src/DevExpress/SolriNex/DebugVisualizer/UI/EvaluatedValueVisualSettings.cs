@@ -1,8 +1,7 @@
-using DevExpress.SolriNex.Core;
-using DevExpress.SolriNex.DebugVisualizer.ExpressionTrees;
+using DevExpress.CodeRush.DebugVisualizer.ExpressionTrees;
 using System.ComponentModel;
 
-namespace DevExpress.SolriNex.DebugVisualizer.UI
+namespace DevExpress.CodeRush.DebugVisualizer.UI
 {
     class EvaluatedValueVisualSettings : INotifyPropertyChanged
     {

@@ -1,18 +1,18 @@
 using DevExpress.CodeAnalysis.Debugger;
-using DevExpress.SolriNex.DebugVisualizer.Core;
-using DevExpress.SolriNex.DebugVisualizer.ExpressionTrees;
-using DevExpress.SolriNex.Foundation.Adornments;
-using DevExpress.SolriNex.TextEditor;
+using DevExpress.CodeRush.DebugVisualizer.Core;
+using DevExpress.CodeRush.DebugVisualizer.ExpressionTrees;
+using DevExpress.CodeRush.Foundation.Adornments;
+using DevExpress.CodeRush.TextEditor;
 using System;
 using System.ComponentModel;
 using System.Windows;
 
-namespace DevExpress.SolriNex.DebugVisualizer.UI
+namespace DevExpress.CodeRush.DebugVisualizer.UI
 {
     /// <summary>
     /// Adornment model for one value line drawn below a text line.
     /// </summary>
-    class ExpressionLineModel : INotifyPropertyChanged, ITextRelativeAdornmentModel
+    class ExpressionLineModel : INotifyPropertyChanged, ITextRelativeAdornmentModel, IBelowText
     {
         bool waitingForLineTransformation;
         /// <summary>
@@ -65,7 +65,7 @@ namespace DevExpress.SolriNex.DebugVisualizer.UI
 
         public TextLineGeometryKind Geometry
         {
-            get { return TextLineGeometryKind.BelowThis; }
+            get { return TextLineGeometryKind.NextLine; }
         }
 
         public VerticalAlignment VerticalAlignment
