@@ -20,6 +20,8 @@ namespace DebugVisualizer.Tests {
 		}
 
 		public FRAMEINFO FrameInfo { get; }
+		/// <summary>The statement the thread stopped at (zero-based lines and columns), or null for none.</summary>
+		public TEXT_POSITION[] Statement { get; set; }
 
 		public int EnumFrameInfo(enum_FRAMEINFO_FLAGS dwFieldSpec, uint nRadix, out IEnumDebugFrameInfo2 ppEnum) {
 			ppEnum = new Frames(new[] { FrameInfo });
@@ -67,7 +69,10 @@ namespace DebugVisualizer.Tests {
 
 			// What else a frame offers is not asked for here.
 			public int GetCodeContext(out IDebugCodeContext2 ppCodeCxt) { ppCodeCxt = null; return E_NOTIMPL; }
-			public int GetDocumentContext(out IDebugDocumentContext2 ppCxt) { ppCxt = null; return E_NOTIMPL; }
+			public int GetDocumentContext(out IDebugDocumentContext2 ppCxt) {
+				ppCxt = thread.Statement == null ? null : new StatementContext(thread.Statement);
+				return ppCxt == null ? E_NOTIMPL : 0;
+			}
 			public int GetName(out string pbstrName) { pbstrName = null; return E_NOTIMPL; }
 			public int GetInfo(enum_FRAMEINFO_FLAGS dwFieldSpec, uint nRadix, FRAMEINFO[] pFrameInfo) => E_NOTIMPL;
 			public int GetPhysicalStackRange(out ulong paddrMin, out ulong paddrMax) { paddrMin = paddrMax = 0; return E_NOTIMPL; }
@@ -75,6 +80,24 @@ namespace DebugVisualizer.Tests {
 			public int GetDebugProperty(out IDebugProperty2 ppProperty) { ppProperty = null; return E_NOTIMPL; }
 			public int EnumProperties(enum_DEBUGPROP_INFO_FLAGS dwFields, uint nRadix, ref Guid guidFilter, uint dwTimeout, out uint pcelt, out IEnumDebugPropertyInfo2 ppEnum) { pcelt = 0; ppEnum = null; return E_NOTIMPL; }
 			int IDebugExpressionContext2.GetName(out string pbstrName) { pbstrName = null; return E_NOTIMPL; }
+		}
+
+		/// <summary>The document context of the stop: the statement's start and end.</summary>
+		class StatementContext : IDebugDocumentContext2 {
+			readonly TEXT_POSITION[] statement;
+			public StatementContext(TEXT_POSITION[] statement) { this.statement = statement; }
+			public int GetStatementRange(TEXT_POSITION[] pBegSourcePos, TEXT_POSITION[] pEndSourcePos) {
+				pBegSourcePos[0] = statement[0];
+				pEndSourcePos[0] = statement[1];
+				return 0;
+			}
+			public int GetName(enum_GETNAME_TYPE gnType, out string pbstrFileName) { pbstrFileName = "Checkout.cs"; return 0; }
+			public int GetDocument(out IDebugDocument2 ppDocument) { ppDocument = null; return E_NOTIMPL; }
+			public int EnumCodeContexts(out IEnumDebugCodeContexts2 ppEnumCodeCxts) { ppEnumCodeCxts = null; return E_NOTIMPL; }
+			public int GetLanguageInfo(ref string pbstrLanguage, ref Guid pguidLanguage) => E_NOTIMPL;
+			public int GetSourceRange(TEXT_POSITION[] pBegSourcePos, TEXT_POSITION[] pEndSourcePos) => E_NOTIMPL;
+			public int Compare(enum_DOCCONTEXT_COMPARE Compare, IDebugDocumentContext2[] rgpDocContextSet, uint dwDocContextSetLen, out uint pdwDocContext) { pdwDocContext = 0; return E_NOTIMPL; }
+			public int Seek(int nCount, out IDebugDocumentContext2 ppDocContext) { ppDocContext = null; return E_NOTIMPL; }
 		}
 
 		class Expression : IDebugExpression2 {

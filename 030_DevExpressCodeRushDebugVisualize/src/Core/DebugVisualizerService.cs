@@ -101,9 +101,9 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core {
 			UIThemeHolder.Instance.ThemeChanged += ThemeChanged;
 			debugVisualizerEngine.Initialize();
 		}
-		void ServicesInitialized() {
+		void IService.ServicesInitialized() {
 		}
-		void ServicesFinalized() {
+		void IService.ServicesFinalized() {
 		}
 		#endregion IService implementation
 		private void OptionsProvider_GeneralOptionsChanged(object sender, OptionsChangedEventArgs e) {

@@ -1,0 +1,89 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using DevExpress.CodeAnalysis;
+using DevExpress.CodeAnalysis.Debugger;
+using DevExpress.CodeRush.DebugVisualizer.Core;
+using DevExpress.CodeRush.DebugVisualizer.ExpressionTrees;
+using DevExpress.CodeRush.DebugVisualizer.Variables;
+using DevExpress.CodeRush.Platform.CallStack;
+using DevExpress.CodeRush.Platform.Debugger;
+using DevExpress.CodeRush.VisualStudio.Debugger;
+using DevExpress.CodeRush.VisualStudio.TextEditor;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.Text;
+using Microsoft.VisualStudio.Debugger.Interop;
+using Xunit;
+
+namespace DebugVisualizer.Tests {
+	/// <summary>
+	/// The debugger's context of a stop, built over the engine's caches as the debug visualizer's engine builds it when the
+	/// IDE's debugger stops at a statement of an open document: its scope, arguments, expression trees and dead code.
+	/// </summary>
+	public class DebuggerContextTests {
+		const string Code = "class Checkout {\n  int Total(int count, string name) {\n    if (count > 5 && name != null) { count = 5; } else { count++; }\n" +
+			"    return count;\n  }\n}";
+		const string Statement = "if (count > 5 && name != null)";
+
+		static DebuggerContextTests() {
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DisplayTextTests).TypeHandle);
+		}
+
+		/// <summary>The context of the stop at the if statement, where the frame holds the given values.</summary>
+		static IDebuggerContext Stop(params DebuggerProperty[] values) {
+			var listener = new DebuggerEventsListener();
+			ICallStack callStack = null;
+			listener.CurrentStatementChanged += (sender, e) => callStack = e.CallStack;
+			var thread = new DebuggerThread("Shop.Checkout.Total", "C#", values) {
+				Statement = new[] { new TEXT_POSITION { dwLine = 2, dwColumn = 4 }, new TEXT_POSITION { dwLine = 2, dwColumn = 4 + (uint)Statement.Length } }
+			};
+			Guid processContinue = new Guid("C703EBEA-42E7-4768-85A9-692EECBA567B"), statementChanged = new Guid("ce6f92d3-4222-4b1e-830d-3ecff112bf22");
+			((IDebugEventCallback2)listener).Event(null, null, null, thread, new DebuggerEvent(), ref processContinue, 0);
+			((IDebugEventCallback2)listener).Event(null, null, null, thread, new DebuggerEvent(), ref statementChanged, 0);
+			Document document = new AdhocWorkspace().AddProject("Shop", LanguageNames.CSharp)
+				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location)).AddDocument("Checkout.cs", Code);
+			var textDocument = new EditorTextModel.TextDocument("Checkout.cs", new EditorTextModel.TextBuffer(Code)).ToCRTextDocument();
+			CurrentStatementAnalyzer analyzer = LanguageFeatures.GetFeature<CurrentStatementAnalyzer>(callStack.FirstFrame.Language);
+			return new DebuggerContext(callStack, new LocalsCache(), new ArgumentsCache(), new ExpressionTreeCache(), new DeclarationsCache(), document, textDocument, analyzer);
+		}
+
+		static string TextOf(TextSpan span) => Code.Substring(span.Start, span.Length);
+
+		[Fact]
+		public async Task TheStopGivesItsScopeArgumentsAndTheConditionsTree() {
+			IDebuggerContext context = Stop(new DebuggerProperty("count > 5 && name != null", "bool", "false"),
+				new DebuggerProperty("count > 5", "bool", "false"), new DebuggerProperty("name != null", "bool", "true"),
+				new DebuggerProperty("count", "int", "3"), new DebuggerProperty("name", "string", "\"Ann\""));
+			Assert.Equal(Statement, TextOf(context.CurrentStatementSpan));
+			Assert.StartsWith("int Total(", TextOf(context.Scope.Span));
+			Assert.Null(context.NestedScope);
+			Assert.Equal("(int count, string name)", TextOf(context.ArgumentsSpan));
+			Assert.Equal(new[] { "count", "name" }, (await context.GetArgumentsInfoAsync()).Select(a => a.Name));
+
+			// The statement's trees, analyzed as the expressions' processor asks for them, are kept for the scope.
+			ExpressionTree tree = Assert.Single(await context.GetActiveExpressionTreesAsync(true));
+			Assert.Same(tree, Assert.Single(await context.GetExpressionTreesAsync()));
+			ExpressionTreeNode condition = tree.TopNode;
+			Assert.Equal("count > 5 && name != null", condition.SourceCode);
+			Assert.True(condition.IsCondition);
+			Assert.Equal(new[] { "count > 5", "name != null" }, condition.GetChildren().Select(c => c.SourceCode));
+			Assert.Equal(new[] { "count" }, condition.GetChildren().First().GetChildren().Select(c => c.SourceCode));
+
+			// Evaluated in the frame: the false left operand alone decides the and; the right one is skipped.
+			await condition.Expression.EvaluateAsync(context.StackFrame, context.CodeGenerator, context.GetSymbolCache(), EvaluationOptions.None);
+			Assert.True(condition.IsBooleanFalseValue);
+			Assert.Equal(BooleanConclusiveness.SingleConclusive, condition.BooleanConclusive);
+			Assert.Equal("name != null", TextOf(condition.Expression.UnevaluatedSpan));
+		}
+
+		[Fact]
+		public async Task TheConditionsValueInTheFrameMakesABranchDeadCode() {
+			IDebuggerContext context = Stop(new DebuggerProperty("count > 5 && name != null", "bool", "false"));
+			DeadCodeInfo dead = Assert.Single(await context.GetDeadCodeInfoAsync(EvaluationOptions.None));
+			Assert.Equal("{ count = 5; }", TextOf(Assert.Single(dead.Spans)));
+
+			context = Stop(new DebuggerProperty("count > 5 && name != null", "bool", "true"));
+			Assert.Equal("{ count++; }", TextOf(Assert.Single(Assert.Single(await context.GetDeadCodeInfoAsync(EvaluationOptions.None)).Spans)));
+		}
+	}
+}
