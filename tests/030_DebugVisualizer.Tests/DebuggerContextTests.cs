@@ -30,7 +30,10 @@ namespace DebugVisualizer.Tests {
 		}
 
 		/// <summary>The context of the stop at the if statement, where the frame holds the given values.</summary>
-		static IDebuggerContext Stop(params DebuggerProperty[] values) {
+		static IDebuggerContext Stop(params DebuggerProperty[] values) => Stop(new ExpressionTreeCache(), values);
+
+		/// <summary>The same over the expression trees the engine keeps from the stops before.</summary>
+		static IDebuggerContext Stop(ExpressionTreeCache trees, params DebuggerProperty[] values) {
 			var listener = new DebuggerEventsListener();
 			ICallStack callStack = null;
 			listener.CurrentStatementChanged += (sender, e) => callStack = e.CallStack;
@@ -44,7 +47,7 @@ namespace DebugVisualizer.Tests {
 				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location)).AddDocument("Checkout.cs", Code);
 			var textDocument = new EditorTextModel.TextDocument("Checkout.cs", new EditorTextModel.TextBuffer(Code)).ToCRTextDocument();
 			CurrentStatementAnalyzer analyzer = LanguageFeatures.GetFeature<CurrentStatementAnalyzer>(callStack.FirstFrame.Language);
-			return new DebuggerContext(callStack, new LocalsCache(), new ArgumentsCache(), new ExpressionTreeCache(), new DeclarationsCache(), document, textDocument, analyzer);
+			return new DebuggerContext(callStack, new LocalsCache(), new ArgumentsCache(), trees, new DeclarationsCache(), document, textDocument, analyzer);
 		}
 
 		static string TextOf(TextSpan span) => Code.Substring(span.Start, span.Length);
@@ -74,6 +77,24 @@ namespace DebugVisualizer.Tests {
 			Assert.True(condition.IsBooleanFalseValue);
 			Assert.Equal(BooleanConclusiveness.SingleConclusive, condition.BooleanConclusive);
 			Assert.Equal("name != null", TextOf(condition.Expression.UnevaluatedSpan));
+		}
+
+		[Fact]
+		public async Task AValueThatChangedSinceTheStopBeforeIsModified() {
+			var trees = new ExpressionTreeCache();
+			IDebuggerContext first = Stop(trees, new DebuggerProperty("count > 5 && name != null", "bool", "false"),
+				new DebuggerProperty("count > 5", "bool", "false"), new DebuggerProperty("name != null", "bool", "true"));
+			ExpressionTree before = Assert.Single(await first.GetActiveExpressionTreesAsync(true));
+			await before.TopNode.Expression.EvaluateAsync(first.StackFrame, first.CodeGenerator, first.GetSymbolCache(), EvaluationOptions.None);
+
+			// The next stop at the statement takes the values over from the trees before, then evaluates in its frame.
+			IDebuggerContext second = Stop(trees, new DebuggerProperty("count > 5 && name != null", "bool", "true"),
+				new DebuggerProperty("count > 5", "bool", "true"), new DebuggerProperty("name != null", "bool", "true"));
+			ExpressionTree after = Assert.Single(await second.GetActiveExpressionTreesAsync(true, new[] { before }));
+			Assert.False(after.TopNode.IsEvaluatedValueModified);
+			await after.TopNode.Expression.EvaluateAsync(second.StackFrame, second.CodeGenerator, second.GetSymbolCache(), EvaluationOptions.None);
+			Assert.Equal(new[] { true, true, false }, new[] { after.TopNode }.Concat(after.TopNode.GetChildren()).Select(n => n.IsEvaluatedValueModified));
+			Assert.Equal(BooleanConclusiveness.NotConclusive, after.TopNode.BooleanConclusive);
 		}
 
 		[Fact]
