@@ -5,13 +5,13 @@ using DevExpress.Mvvm;
 namespace DevExpress.CodeRush.Intellisense.UI {
     /// <summary>
     /// One completion list (tab) of the session: an entry model for each of the list's completions, which collect
-    /// their overloads through the list's collector.
+    /// their overloads in the background, in order, through the list's own collector.
     /// </summary>
     public class CompletionSetViewModel : ViewModelBase {
         bool canCommit;
-        public CompletionSetViewModel(IIntelliRushService service, ICompletionSet completionSet, IOverloadsCollector overloadsCollector) {
+        public CompletionSetViewModel(IIntelliRushService service, ICompletionSet completionSet) {
             CompletionSet = completionSet;
-            OverloadsCollector = overloadsCollector;
+            OverloadsCollector = new OverloadsCollector();
             Completions = new Dictionary<ICompletion, CompletionModel>();
             foreach (ICompletion completion in completionSet.Completions)
                 if (!Completions.ContainsKey(completion))
