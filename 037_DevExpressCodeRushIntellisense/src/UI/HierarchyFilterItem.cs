@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
 using DevExpress.Mvvm;
-using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Foundation.CodeCompletion;
 using System.Collections.Immutable;
 #if CLR45

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Foundation.CodeCompletion;
 using System.Linq.Expressions;
 using DevExpress.Mvvm;
