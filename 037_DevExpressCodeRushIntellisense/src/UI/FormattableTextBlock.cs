@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Media.TextFormatting;
 
 namespace DevExpress.CodeRush.Intellisense.UI {
@@ -13,6 +14,19 @@ namespace DevExpress.CodeRush.Intellisense.UI {
         public TextRunProperties TextRunProperties {
             get { return (TextRunProperties)GetValue(TextRunPropertiesProperty); }
             set { SetValue(TextRunPropertiesProperty, value); }
+        }
+        /// <summary>
+        /// The first inline that starts below the first line once the text has wrapped; null while it fits on one line.
+        /// </summary>
+        public Inline GetFirstElementOfSecondLine() {
+            Inline first = Inlines.FirstInline;
+            if (first == null)
+                return null;
+            double firstLineTop = first.ContentStart.GetCharacterRect(LogicalDirection.Forward).Top;
+            foreach (Inline inline in Inlines)
+                if (inline.ContentStart.GetCharacterRect(LogicalDirection.Forward).Top > firstLineTop)
+                    return inline;
+            return null;
         }
         static void OnTextRunPropertiesChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             FormattableTextBlock textBlock = (FormattableTextBlock)d;
