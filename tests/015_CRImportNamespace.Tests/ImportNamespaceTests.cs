@@ -9,7 +9,7 @@ using Xunit;
 using Assert = Xunit.Assert;
 
 namespace ImportNamespaceTests {
-	public class ImportNamespaceTests : IDisposable {
+	public partial class ImportNamespaceTests : IDisposable {
 		readonly string _Home = Path.Combine(Path.GetTempPath(), "015tests-" + Guid.NewGuid().ToString("N"));
 
 		public void Dispose() {
@@ -37,7 +37,7 @@ namespace ImportNamespaceTests {
 
 		[Fact]
 		public void LoadedPlugIn_GivesTheNamespaceOfAnUnresolvedTypeName_FromTheScannedAssemblies() {
-			Core.Start();
+			StartEditor();
 			EnableWithCustomLocation(typeof(Assert).Assembly.Location);
 			using (ImportNamespacePlugin plugIn = new ImportNamespacePlugin()) {
 				// As the loader does: the plug-in is set up, then hears that loading is done.
@@ -61,7 +61,7 @@ namespace ImportNamespaceTests {
 
 		[Fact]
 		public void RestartedService_FindsTheTypeFromItsCacheOnDisk() {
-			Core.Start();
+			StartEditor();
 			EnableWithCustomLocation(typeof(Assert).Assembly.Location);
 			ImportNamespace.InitializeService();
 			((ImportNamespace)ImportNamespace.Instance).TaskService.WaitForAllTasksProcessed();

@@ -53,9 +53,10 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		/// <summary>
 		/// Ties the point to the document's code through an edit point, so that it moves with the
-		/// document's edits. Binding a bound point again counts one more binding, which one more
-		/// RemoveBinding takes off. An empty point, or a document that makes no edit points, stays
-		/// unbound.
+		/// document's edits; text inserted exactly at it pushes it after the text, unless its anchor
+		/// is made not pushable (IsAnchorPushable, as the core's Tabify keeps a selection's start).
+		/// Binding a bound point again counts one more binding, which one more RemoveBinding takes
+		/// off. An empty point, or a document that makes no edit points, stays unbound.
 		/// </summary>
 		public void BindToCode(IDisposableEditPointFactory factory)
 		{
@@ -68,7 +69,10 @@ namespace DevExpress.CodeRush.StructuralParser
 				return;
 			IDisposableEditPoint editPoint = factory.CreateDisposableEditPoint(Line, Offset);
 			if (editPoint != null)
+			{
+				editPoint.IsPushable = true;
 				_Anchor = new SourcePointAnchor(editPoint);
+			}
 		}
 		/// <summary>Takes off one binding; the last one keeps the point where the code has moved it.</summary>
 		public void RemoveBinding()
