@@ -16,7 +16,7 @@ using Assert = Xunit.Assert;
 
 namespace CR_UnitTestRunner.Tests
 {
-	public class TestRunnerWindowTests
+	public partial class TestRunnerWindowTests
 	{
 		const string Code =
 			"using NUnit.Framework;\n" +
@@ -61,11 +61,6 @@ namespace CR_UnitTestRunner.Tests
 			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 			using (ParsedProject project = new ParsedProject(Code, "nunit.framework, Version=2.6.4.0, Culture=neutral"))
 			{
-				// The core's 16x16 icon set ships empty (its icons are not in the first commit); the runner takes its
-				// status icons from it by index, so the test gives it blank ones.
-				var icons = DevExpress.CodeRush.StructuralParser.SharedImages.Images16x16.Images;
-				while (icons.Count < 520)
-					icons.Add(new System.Drawing.Bitmap(16, 16));
 				// the core's event hub and the loader the plug-ins register with, as at the start
 				EventNexus.Start(IdeDouble<EnvDTE.DTE>.Make());
 				CodeRush.RegisterLoaderEngine(new DevExpress.ZenmeRix.Loader.LoaderEngine(new Feedback(IDEState.Loading)));
