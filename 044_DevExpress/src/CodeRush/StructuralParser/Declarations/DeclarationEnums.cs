@@ -10,6 +10,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Illegal,
 		Private,
 		Public,
+		/// <summary>The public members (the member organizer's first group, "Public members...").</summary>
+		StaticPublic = Public,
 		Protected,
 		Internal,
 		ProtectedInternal,
