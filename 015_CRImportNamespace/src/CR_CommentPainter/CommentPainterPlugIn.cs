@@ -193,7 +193,8 @@ namespace CR_CommentPainter
             if (comment == null)
                 return false;
 
-            if (comment.ElementType != LanguageElementType.SingleLineComment)
+            // The parser's single-line comment: a Comment element of the single-line kind.
+            if (comment.ElementType != LanguageElementType.Comment || comment.CommentType != CommentType.SingleLine)
                 return false;
             if (comment.CommentType == CommentType.XmlDoc)
                 return false;

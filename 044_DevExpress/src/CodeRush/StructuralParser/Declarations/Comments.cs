@@ -9,6 +9,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		MultiLine,
 		/// <summary>Not chosen: the code generator writes the language's default comment form.</summary>
 		Undefined,
+		/// <summary>An XML documentation comment (the comment painter leaves it out).</summary>
+		XmlDoc,
 		/// <summary>A comment standing for code in a preview ("selection goes here"): a single-line comment.</summary>
 		Snippet = SingleLine
 	}
