@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using DevExpress.ZenmeRix.Controls.XtraBars;
-using DevExpress.Utils.Drawing;
 using System.ComponentModel;
 using DevExpress.ZenmeRix.Controls.LookAndFeel;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
