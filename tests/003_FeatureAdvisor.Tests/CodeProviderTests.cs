@@ -19,7 +19,7 @@ namespace FeatureAdvisorTests
 		/// for each provider; each test finds its lines by their text, as the others' edits move them.
 		/// </summary>
 		static EditorDocument _Document;
-		static EditorDocument Document
+		internal static EditorDocument Document
 		{
 			get
 			{

@@ -1,0 +1,62 @@
+using System;
+using CR_DuplicateLine;
+using DevExpress.CodeRush.Core;
+using RefactoringTests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace FeatureAdvisorTests
+{
+	/// <summary>
+	/// Duplicate line, smart templates and the template engine, in the editor and on the document the code
+	/// provider tests share (a class of their own appended to it).
+	/// </summary>
+	public class W003aTests
+	{
+		static bool _Started;
+		static EditorDocument Document
+		{
+			get
+			{
+				EditorDocument document = CodeProviderTests.Document;
+				if (!_Started)
+				{
+					_Started = true;
+					new VeldeTro.TextExpansionEnginePlugin();
+					new DorbeVia.CodeStylePlugIn();
+					new DuplicateLineRegexPlugin();
+					new DuplicateLinePlugIn();
+					TextDocument text = CodeRush.Documents.ActiveTextDocument;
+					text.InsertText(text.LineCount, text.GetLine(text.LineCount).Length + 1, "\r\nclass D\r\n{\r\n  int c = 1;\r\n}");
+				}
+				return document;
+			}
+		}
+		static int Line(string text)
+		{
+			string[] lines = Document.Text.Split(new[] { "\r\n" }, StringSplitOptions.None);
+			return Array.FindIndex(lines, line => line.Contains(text)) + 1;
+		}
+
+		[Fact]
+		public void DuplicateLine_PutsTheCaretLineBelowItself_ChangedByTheFirstRuleThatMatches()
+		{
+			DuplicateLineRegex rule = new DuplicateLineRegex { Name = "Next field", MatchWith = @"(\s*)int (\w+) = (\d+);", ReplaceWith = "$1int $2Next = $3;", OptionalWhiteSpace = false, PreserveWhiteSpace = false };
+			DuplicateLineRegexCollection rules = new DuplicateLineRegexCollection();
+			rules.Add(rule);
+			using (DecoupledStorage storage = new DecoupledStorage(OptDuplicateLine.GetCategory(), OptDuplicateLine.GetPageName()))
+			{
+				storage.LanguageID = "CSharp";
+				rules.Save(storage);
+			}
+
+			EditorDocument document = Document;
+			document.SetCaret(Line("int c = 1;"), 5);
+			CodeRush.Actions.Get("DuplicateLine").DoExecute();
+
+			// The editor stand-in's caret stays before text put in at it (the IDE's moves past it): the
+			// copy lands at the end of the line rather than on the new one, so the code is compared without its layout.
+			Assert.Contains("class D { int c = 1; int cNext = 1; }", document.Code);
+		}
+	}
+}
