@@ -711,10 +711,9 @@ namespace CR_SmartExpressions
         {
             if (base.CanHandleOptionsChanged(ea))
                 return true;
-            // The page also reloads when the smart-quotes page changes, besides its own.
+            // The page reloads when it changes itself (the smart-quotes page it heard too,
+            // CR_SmartQuotes.SmartQuoteOptions, is in no file).
             if (ea.OptionsPages.Contains(typeof(OptSmartExpressions)))
-                return true;
-            if (ea.OptionsPages.Contains(typeof(CR_SmartQuotes.SmartQuoteOptions)))
                 return true;
 
             return false;

@@ -40,7 +40,7 @@ namespace CR_SmartExpressions {
             int i = 0;
             String content = textView.Caret.RightText.TrimEnd(new char[] { ' ', '\t' });
             for (; i < content.Length; i++) {
-                if (!CodeRush.StrUtil.CharIn(content[i], chs)) break;
+                if (!CodeRush.StrUtil.CharIn(content[i], new string(chs))) break;
             }
             textView.Caret.MoveRight(i);
         }

@@ -236,7 +236,7 @@ namespace CR_SmartExpressions
     {
       // Caret moves caused by typing or backspace keep the current state and the per-line flags.
       // Only navigation clears them.
-      if (ea.Reason == CaretMovedReason.ByInsert || ea.Reason == CaretMovedReason.ByBackspace)
+      if (ea.Reason == CaretMovedReason.TextChange)
         return;
 
       // A null old position counts as a line change, so the per-line flags are cleared.
@@ -270,8 +270,7 @@ namespace CR_SmartExpressions
       // The field range is widened by one char on each side, so its text includes the delimiters.
       // For example, "(abc)" restores InsideSmartParenthesis.
       SourceRange surroundingRange = field.Range.Clone();
-      surroundingRange.Start.Offset = surroundingRange.Start.Offset - 1;
-      surroundingRange.End.Offset = surroundingRange.End.Offset + 1;
+      surroundingRange = new SourceRange(surroundingRange.Start.Line, surroundingRange.Start.Offset - 1, surroundingRange.End.Line, surroundingRange.End.Offset + 1);
 
       string text = document.GetText(surroundingRange);
       if (text == null)
@@ -362,7 +361,7 @@ namespace CR_SmartExpressions
       if (document == null)
         return false;
       TextField lastActiveField = document.LastActiveField;
-      return (lastActiveField != null && lastActiveField.TextFieldType == textFieldType);
+      return (lastActiveField != null && lastActiveField.FieldType == textFieldType);
     }
 
     private void CloseVsIntellisense()
@@ -461,7 +460,7 @@ namespace CR_SmartExpressions
             return;
           // When a parens text field is active, typing ')' accepts the field instead of adding a
           // second ')'. Cancel consumes the keystroke.
-          if (ActiveFieldMatchesType(textView, TextFieldType.Parens))
+          if (ActiveFieldMatchesType(textView, TextFieldType.Parentheses))
           {
             //close any VS Intellisense window that is currently opened
             CloseVsIntellisense();
@@ -563,8 +562,8 @@ namespace CR_SmartExpressions
 
     private void SmartExpressionsPlugIn_OptionsChanged(DevExpress.CodeRush.Core.OptionsChangedEventArgs ea)
     {
-      if (ea.OptionsPages.Contains(typeof(OptSmartExpressions))
-        || ea.OptionsPages.Contains(typeof(CR_SmartQuotes.SmartQuoteOptions)))
+      // (The smart quotes page, CR_SmartQuotes.SmartQuoteOptions, is in no file: only this page is heard.)
+      if (ea.OptionsPages.Contains(typeof(OptSmartExpressions)))
       {
         LoadSettings();
         // The VS auto brace completion is switched only when the disable option is on. Clearing
@@ -578,7 +577,7 @@ namespace CR_SmartExpressions
     {
       if (field == null)
         return false;
-      return field.TextFieldType == TextFieldType.Parens || field.TextFieldType == TextFieldType.Brackets;
+      return field.FieldType == TextFieldType.Parentheses || field.FieldType == TextFieldType.Brackets;
     }
 
     private void EventNexus_TextFieldCommitted(TextFieldEventArgs ea)

@@ -220,7 +220,7 @@ namespace CR_SmartExpressions
 		{
 			get
 			{
-				return CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion._2013) && !DisableVSAutoBraceCompletion;
+				return CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2013) && !DisableVSAutoBraceCompletion;
 			}
 		}
 		/// <summary>

@@ -134,6 +134,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					if (anonymous.ParameterList != null)
 						foreach (ParameterSyntax parameter in anonymous.ParameterList.Parameters)
 							method.AddParameter(BuildParameter(parameter));
+					method.BlockStart = GetRange(anonymous.Block.OpenBraceToken);
 					AddEmbedded(method, anonymous.Block);
 					return method;
 				case SyntaxKind.PreIncrementExpression:
@@ -264,7 +265,10 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				foreach (ParameterSyntax parameter in ((ParenthesizedLambdaExpressionSyntax)syntax).ParameterList.Parameters)
 					result.AddParameter(BuildParameter(parameter));
 			if (syntax.Block != null)
+			{
+				result.BlockStart = GetRange(syntax.Block.OpenBraceToken);
 				AddEmbedded(result, syntax.Block);
+			}
 			else
 				// An expression body is the lambda's one node.
 				result.AddNode(BuildExpression(syntax.ExpressionBody));

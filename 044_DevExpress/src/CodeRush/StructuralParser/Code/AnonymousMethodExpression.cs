@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// child nodes.
 	/// </summary>
 	[Serializable]
-	public class AnonymousMethodExpression : Expression, IAnonymousMethodExpression, IHasParameters
+	public partial class AnonymousMethodExpression : Expression, IAnonymousMethodExpression, IHasParameters
 	{
 		bool _IsAsynchronous;
 		bool _ParameterListOmitted;
