@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.PlugInCore
 	/// while the view scrolls.
 	/// </summary>
 	[Designer(typeof(BigHintDesigner)), ToolboxItem(true)]
-	public class BigHint : BigHintBase, ISupportInitialize
+	public partial class BigHint : BigHintBase, ISupportInitialize
 	{
 		MessageHintBase _StuckHint;
 		TextView _StuckView;
