@@ -8,7 +8,7 @@ using Assert = Xunit.Assert;
 namespace FeatureAdvisorTests
 {
 	/// <summary>
-	/// Duplicate line, smart templates and the template engine, in the editor and on the document the code
+	/// Duplicate line and smart templates, in the editor and on the document the code
 	/// provider tests share (a class of their own appended to it).
 	/// </summary>
 	public class W003aTests
@@ -26,8 +26,9 @@ namespace FeatureAdvisorTests
 					new DorbeVia.CodeStylePlugIn();
 					new DuplicateLineRegexPlugin();
 					new DuplicateLinePlugIn();
+					new CR_SmartTemplates.SmartTemplatesPlugIn();
 					TextDocument text = CodeRush.Documents.ActiveTextDocument;
-					text.InsertText(text.LineCount, text.GetLine(text.LineCount).Length + 1, "\r\nclass D\r\n{\r\n  int c = 1;\r\n}");
+					text.InsertText(text.LineCount, text.GetLine(text.LineCount).Length + 1, "\r\nclass D\r\n{\r\n  int c = 1;\r\n  void V()\r\n  {\r\n    \r\n  }\r\n}");
 				}
 				return document;
 			}
@@ -56,7 +57,22 @@ namespace FeatureAdvisorTests
 
 			// The editor stand-in's caret stays before text put in at it (the IDE's moves past it): the
 			// copy lands at the end of the line rather than on the new one, so the code is compared without its layout.
-			Assert.Contains("class D { int c = 1; int cNext = 1; }", document.Code);
+			Assert.Contains("class D { int c = 1; int cNext = 1; void V()", document.Code);
+		}
+
+		[Fact]
+		public void SmartReturn_WritesABareReturnInAVoidMethod()
+		{
+			EditorDocument document = Document;
+			document.SetCaret(Line("void V()") + 2, 5);
+			// The parse the IDE's text change events start (the editor stand-in raises none).
+			TextDocument text = CodeRush.Documents.ActiveTextDocument;
+			text.ParseState = DocumentParseState.OutOfSyncDueToCommittedChanges;
+			text.FullParse();
+
+			CodeRush.TextExpansions.Insert("\u00abSmartReturn\u00bb");
+
+			Assert.Contains("void V() { return; }", document.Code);
 		}
 	}
 }
