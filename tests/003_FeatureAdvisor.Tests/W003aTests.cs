@@ -74,5 +74,27 @@ namespace FeatureAdvisorTests
 
 			Assert.Contains("void V() { return; }", document.Code);
 		}
+
+		[Fact]
+		public void DuplicateLineRules_TakeTheRulesKeptOnThePagesFormerPlace_Once()
+		{
+			CodeProviderTests.Start();
+			DuplicateLineRegexCollection old = new DuplicateLineRegexCollection();
+			old.Add(new DuplicateLineRegex { Name = "Old", MatchWith = "a", ReplaceWith = "b" });
+			using (DecoupledStorage storage = new DecoupledStorage(@"Editor\Refactoring", "Duplicate Line"))
+			{
+				storage.LanguageID = "Basic";
+				old.Save(storage);
+			}
+			DuplicateLineRegexCollection rules = new DuplicateLineRegexCollection();
+			rules.Add(new DuplicateLineRegex { Name = "New", MatchWith = "c", ReplaceWith = "d" });
+
+			OptDuplicateLine.AddOldItems(rules, "Basic");
+			OptDuplicateLine.AddOldItems(rules, "Basic");
+
+			Assert.Equal(2, rules.Count);
+			Assert.Equal("Old", rules[1].Name);
+			Assert.Equal("b", rules[1].ReplaceWith);
+		}
 	}
 }
