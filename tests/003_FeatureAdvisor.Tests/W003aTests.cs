@@ -22,6 +22,14 @@ namespace FeatureAdvisorTests
 				if (!_Started)
 				{
 					_Started = true;
+					// A duplicate line rule of C#, stored before its handler loads the rules.
+					DuplicateLineRegexCollection rules = new DuplicateLineRegexCollection();
+					rules.Add(new DuplicateLineRegex { Name = "Next field", MatchWith = @"(\s*)int (\w+) = (\d+);", ReplaceWith = "$1int $2Next = $3;", OptionalWhiteSpace = false, PreserveWhiteSpace = false });
+					using (DecoupledStorage storage = new DecoupledStorage(OptDuplicateLine.GetCategory(), OptDuplicateLine.GetPageName()))
+					{
+						storage.LanguageID = "CSharp";
+						rules.Save(storage);
+					}
 					new VeldeTro.TextExpansionEnginePlugin();
 					new DorbeVia.CodeStylePlugIn();
 					new DuplicateLineRegexPlugin();
@@ -42,15 +50,6 @@ namespace FeatureAdvisorTests
 		[Fact]
 		public void DuplicateLine_PutsTheCaretLineBelowItself_ChangedByTheFirstRuleThatMatches()
 		{
-			DuplicateLineRegex rule = new DuplicateLineRegex { Name = "Next field", MatchWith = @"(\s*)int (\w+) = (\d+);", ReplaceWith = "$1int $2Next = $3;", OptionalWhiteSpace = false, PreserveWhiteSpace = false };
-			DuplicateLineRegexCollection rules = new DuplicateLineRegexCollection();
-			rules.Add(rule);
-			using (DecoupledStorage storage = new DecoupledStorage(OptDuplicateLine.GetCategory(), OptDuplicateLine.GetPageName()))
-			{
-				storage.LanguageID = "CSharp";
-				rules.Save(storage);
-			}
-
 			EditorDocument document = Document;
 			document.SetCaret(Line("int c = 1;"), 5);
 			CodeRush.Actions.Get("DuplicateLine").DoExecute();
