@@ -1,6 +1,7 @@
 namespace Code_Declare
 {
     using DevExpress.CodeRush.Core;
+    using DevExpress.CodeRush.PlugInCore;
     using DevExpress.CodeRush.Diagnostics;
     using DevExpress.CodeRush.Diagnostics.General;
     using DevExpress.CodeRush.StructuralParser;

@@ -115,7 +115,7 @@ namespace Code_References
 			string typeName = string.Empty;
 			LanguageElement activeElement = CodeRush.Source.Active;
 			if (activeElement is NamespaceReference)
-				typeName = (activeElement as DocumentElement).Name;
+				typeName = activeElement.Name;
 			else if (activeElement is TypeReferenceExpression)
 				typeName = activeElement.ToString();
 			// A "global." qualifier would stop any assembly prefix from matching.

@@ -8,6 +8,7 @@ using DevExpress.CodeRush.Interop;
 using DevExpress.CodeRush.Common;
 using DevExpress.Refactor;
 using DevExpress.Refactor.Core;
+using Replacement = DevExpress.CodeRush.Core.Replacement;
 
 namespace Code_Rotate
 {

@@ -195,7 +195,12 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		{
 			AssignmentExpressionSyntax assignment = syntax as AssignmentExpressionSyntax;
 			if (assignment != null)
-				return new Assignment(BuildAssigned(assignment.Left), Assignment.GetAssignmentOperatorType(assignment.OperatorToken.Text), BuildExpression(assignment.Right));
+			{
+				Assignment result = new Assignment(BuildAssigned(assignment.Left), Assignment.GetAssignmentOperatorType(assignment.OperatorToken.Text), BuildExpression(assignment.Right));
+				result.Operator = new Token { StartPosition = assignment.OperatorToken.SpanStart, EndPosition = assignment.OperatorToken.Span.End,
+					Range = GetRange(assignment.OperatorToken), Type = assignment.OperatorToken.RawKind, Value = assignment.OperatorToken.Text };
+				return result;
+			}
 			InvocationExpressionSyntax invocation = syntax as InvocationExpressionSyntax;
 			if (invocation != null)
 			{

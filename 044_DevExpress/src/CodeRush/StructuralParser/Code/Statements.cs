@@ -213,7 +213,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>target = value; (or a compound assignment such as target += value;).</summary>
 	[Serializable]
-	public class Assignment : Statement, IAssignmentStatement
+	public partial class Assignment : Statement, IAssignmentStatement
 	{
 		static readonly string[] _OperatorTexts = { "=", "+=", "-=", "*=", "/=", "\\=", "%=", "&=", "|=", "^=", "<<=", ">>=" };
 		static readonly AssignmentOperatorType[] _Operators = { AssignmentOperatorType.Assignment, AssignmentOperatorType.PlusEquals,
