@@ -210,8 +210,7 @@ namespace Code_Declare
             {
                 if (project == null)
                     return false;
-                List<string> projectTypeGuids = project.ProjectTypeGuids;
-                bool isWinRTProject = projectTypeGuids.Contains("{BC8A1FFA-BEE3-4634-8014-F334798102B3}");
+                bool isWinRTProject = project.ContainsProjectTypeGuid("{BC8A1FFA-BEE3-4634-8014-F334798102B3}");
                 return isWinRTProject;
             }
 
@@ -813,12 +812,12 @@ namespace Code_Declare
                 return new Reference(element.Name, name, element);
             }
 
-            // Only unqualified references count here (Source is null). Built-in extensions such as
+            // Only unqualified references count here (no qualifier). Built-in extensions such as
             // Binding are skipped.
             if (reference is ElementReferenceExpression)
             {
                 ElementReferenceExpression element = (ElementReferenceExpression)reference;
-                if (element.Source != null)
+                if (element.Qualifier != null)
                     return null;
                 //Exclude standard extensions
                 if (IsStandardMarkupExtension(element.Name))
