@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// method or delegate (and an indexer) the parameter types in parentheses, each after its
 	/// direction (ref, out, params): Add(int, ref string).
 	/// </summary>
-	public static class SignatureBuilder
+	public static partial class SignatureBuilder
 	{
 		public static string GetSignature(IElement element)
 		{

@@ -72,5 +72,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			return true;
 		}
+		/// <summary>The interface member the member implements, or null.</summary>
+		public static IMemberElement GetInterfaceImplementedMember(IMemberElement member)
+		{
+			IMemberElement interfaceMember;
+			return IsInterfaceImplementedMember(member, out interfaceMember) ? interfaceMember : null;
+		}
 	}
 }
