@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// The text fields of one document, in the order they were added.
 	/// </summary>
-	public class TextFields : IEnumerable {
+	public partial class TextFields : IEnumerable {
 		readonly ArrayList _Fields = new ArrayList();
 
 		public void Add(TextField field) {

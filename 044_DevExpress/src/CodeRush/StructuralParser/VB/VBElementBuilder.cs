@@ -398,6 +398,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				asClause = method.AsClause;
 				result.MethodType = method.Kind() == SyntaxKind.FunctionStatement ? MethodTypeEnum.Function : MethodTypeEnum.Void;
 				result.IsAsynchronous = method.Modifiers.Any(SyntaxKind.AsyncKeyword);
+				result.MethodKeyWordRange = GetRange(method.SubOrFunctionKeyword);
 				AddTypeParameters(result, method.TypeParameterList);
 				if (method.HandlesClause != null)
 					foreach (HandlesClauseItemSyntax item in method.HandlesClause.Events)
