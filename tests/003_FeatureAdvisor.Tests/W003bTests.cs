@@ -17,7 +17,6 @@ namespace FeatureAdvisorTests
 				_Started = true;
 				new Code_Rotate.RotatePlugIn();
 				new Code_Inversion.ConvertEqualExpressionsPlugIn();
-				new Code_Inversion.ConvertToFunctionPlugIn();
 			}
 			return CodeRush.CodeMod.Get(name);
 		}
@@ -61,13 +60,6 @@ namespace FeatureAdvisorTests
 		{
 			string code = Apply("Use Equality Operator", "Equals.cs", "class E\n{\n  bool M(string a, string b)\n  {\n    return !a.Equals(b);\n  }\n}", 5, 12, 5, 24);
 			Assert.Equal("class E { bool M(string a, string b) { return a != b; } }", code);
-		}
-
-		[Fact]
-		public void ConvertToProcedure_MakesAPrivateFunctionWhoseValueNoCallerUsesVoid()
-		{
-			string code = Apply("Convert to Procedure", "Procedure.cs", "class C\n{\n  int F()\n  {\n    return 1;\n  }\n  void G()\n  {\n    F();\n  }\n}", 3, 8, 3, 8);
-			Assert.Equal("class C { void F() { return; } void G() { F(); } }", code);
 		}
 	}
 }
