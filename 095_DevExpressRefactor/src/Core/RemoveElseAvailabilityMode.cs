@@ -5,6 +5,8 @@ namespace DevExpress.Refactor.Core {
 	public enum RemoveElseAvailabilityMode {
 		OnIfStatement,
 		OnElseStatement,
-		OnBothStatements
+		OnBothStatements,
+		// on the if or the else, its branches in braces or not (flatten conditional): no mode checks braces
+		WithOrWithoutBraces
 	}
 }

@@ -683,6 +683,8 @@ namespace DevExpress.Refactor.Core {
             // The refactoring is never offered while text is selected.
             if (context.SelectionExists)
                 return false;
+            if (availabilityMode == RemoveElseAvailabilityMode.WithOrWithoutBraces)
+                availabilityMode = RemoveElseAvailabilityMode.OnBothStatements;
             If element = context.CodeActive as If;
             // An else-if chain cannot be flattened this way, whether the caret is on an ElseIf or
             // the if's else is an ElseIf.

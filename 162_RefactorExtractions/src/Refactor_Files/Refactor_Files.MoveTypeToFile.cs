@@ -387,13 +387,13 @@ public class MoveTypeToFilePlugIn : StandardPlugIn
         {
             PrimitiveExpression primitiveExpression = newLiterals[i] as PrimitiveExpression;
             string value = string.Empty;
-            if (primitiveExpression.PrimitiveType == PrimitiveType.@string)
+            if (primitiveExpression.PrimitiveType == PrimitiveType.String)
             {
                 value = primitiveExpression.PrimitiveValue as string;
             }
             PrimitiveExpression primitiveExpression2 = originalLiterals[i] as PrimitiveExpression;
             string value2 = string.Empty;
-            if (primitiveExpression2.PrimitiveType == PrimitiveType.@string)
+            if (primitiveExpression2.PrimitiveType == PrimitiveType.String)
             {
                 value2 = primitiveExpression2.PrimitiveValue as string;
             }
@@ -498,7 +498,7 @@ public class MoveTypeToFilePlugIn : StandardPlugIn
                     // one type parameter.
                     if (count == templateModifier2.Parameters.Count && count == 1)
                     {
-                        Parameter parameter = templateModifier2.Parameters[0];
+                        LanguageElement parameter = templateModifier2.Parameters[0];
                         if (parameter.Name == parameter.Name)
                         {
                             SourceRange fullBlockCutRange2 = templateModifier2.GetFullBlockCutRange();
@@ -731,7 +731,7 @@ public class MoveTypeToFilePlugIn : StandardPlugIn
             UpdateCodeIssuesIfNeeded(document);
             CodeRush.Solution.AddFileToProject(activeProject.Name, newFilePath);
             string projectName;
-            string[] assignedProjectNamesForLinkedFile = TypeUtils.GetAssignedProjectNamesForLinkedFile(type, out projectName);
+            string[] assignedProjectNamesForLinkedFile = TypeUtils.GetAssignedProjectNamesForLinkedFile(type, out projectName).ToArray();
             foreach (string text in assignedProjectNamesForLinkedFile)
             {
                 // The active project was already given the file above, so it is skipped here to

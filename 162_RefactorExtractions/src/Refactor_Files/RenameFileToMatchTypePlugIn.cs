@@ -77,7 +77,7 @@ namespace Refactor_Files
 			{
 				// If the "IsLink" property is missing, the item is treated as not linked. Failures
 				// while reading the property are logged and also give false.
-				Property property = EnvDTEUtils.GetProperty(projectItem.Properties, "IsLink");
+				EnvDTE.Property property = EnvDTEUtils.GetProperty(projectItem.Properties, "IsLink");
 				return((property != null)&& ((bool)property.Value));
 			}
 			catch(Exception e)

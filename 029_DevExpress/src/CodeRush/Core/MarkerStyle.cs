@@ -24,6 +24,10 @@ namespace DevExpress.CodeRush.Core{
 		/// <summary>A marker drawn in full where it is dropped: as Standard.</summary>
 		Expanded = Standard,
 		/// <summary>The marker a click on an identifier leaves where the jump began: as Standard.</summary>
-		Beacon = Standard
+		Beacon = Standard,
+		/// <summary>The marker a refactoring leaves on the line where it took code away: as Standard.</summary>
+		Line = Standard,
+		/// <summary>The marker a refactoring leaves where the selection was before it moved code: as Standard.</summary>
+		Selection = Standard
 	}
 }
