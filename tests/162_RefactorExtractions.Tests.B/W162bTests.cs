@@ -1,0 +1,58 @@
+using System.Text.RegularExpressions;
+using DevExpress.CodeRush.Core;
+using DevExpress.Refactor.Core;
+using RefactoringTests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Refactor_All.Tests
+{
+	/// <summary>Refactorings of the folders brought in by w162b, through their providers as the core asks them.</summary>
+	public class W162bTests
+	{
+		static bool _PlugInsCreated;
+		/// <summary>
+		/// Starts the core as the other tests of this project do (whichever runs first starts it),
+		/// creates the plug-ins under test once, and gives the provider of the name.
+		/// </summary>
+		static RefactoringProvider Provider(string name)
+		{
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(),
+				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn(), () => new Refactor_Statements.LockToTryFinallyPlugIn(),
+				() => new Refactor_Loops.ForEachToForPlugIn(), () => new Refactor_IntroduceConstant.IntroduceConstantPlugIn(),
+				() => new ElmeLix.LinkedIdentifiersPlugIn(), () => new VeldeTro.TextExpansionEnginePlugin());
+			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
+			if (!_PlugInsCreated)
+			{
+				_PlugInsCreated = true;
+				new Refactor_FlattenConditional.FlattenConditional();
+			}
+			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
+		}
+		static RefactoringAvailability AvailabilityAtCaret(RefactoringProvider provider)
+		{
+			CodeRush.SmartTags.UpdateContext();
+			return provider.GetAvailability();
+		}
+		static string Flat(string text)
+		{
+			return Regex.Replace(text, @"\s+", " ");
+		}
+
+		[Fact]
+		public void FlattenConditional_IsOfferedOnAnIfThatReturns_AndDropsTheRedundantElse()
+		{
+			RefactoringProvider provider = Provider("Flatten Conditional");
+			EditorDocument document = Editor.Open("Flatten.cs",
+				"class C\n{\n  int F(int a)\n  {\n    if (a > 0)\n    {\n      return 1;\n    }\n    else\n    {\n      G();\n    }\n    return 2;\n  }\n  void G() { }\n}");
+			document.SetCaret(7, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 6);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { int F(int a) { if (a > 0) { return 1; } G(); return 2; } void G() { } }", Flat(document.Text));
+		}
+	}
+}
