@@ -835,7 +835,7 @@ namespace Refactor_IntroduceUsing {
             if (usingStatement == null) {
                 return;
             }
-            Try tryElement = usingStatement.LastNode as Try;
+            Try tryElement = usingStatement.LastChild as Try;
             if (tryElement == null) {
                 return;
             }
@@ -1000,7 +1000,7 @@ namespace Refactor_IntroduceUsing {
             }
             else if ((resultNodeesCount == 3) && (usingStatement.Nodes[0] is Try) && (usingStatement.Nodes[1] is Catch) && (usingStatement.Nodes[2] is Finally)) {
                 if ((usingStatement.Nodes[2] as Finally).NodeCount == 0) {
-                    usingStatement.RemoveNode(usingStatement.Nodes[2]);
+                    usingStatement.RemoveNode((LanguageElement)usingStatement.Nodes[2]);
                 }
             }
         }

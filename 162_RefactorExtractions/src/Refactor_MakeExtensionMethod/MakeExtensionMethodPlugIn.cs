@@ -584,7 +584,7 @@ namespace Refactor_MakeExtensionMethod {
 				return item.Index;
 			// Named arguments are looked for only on VS2010 or later; earlier versions use the
 			// parameter's position.
-			if (!CodeRush.VSSettings.VersionAtLeast(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010))
+			if (!CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2010))
 				return item.Index;
 			for (int i = 0; i < args.Count; i++) {
 				AttributeVariableInitializer namedExpression = args[i] as AttributeVariableInitializer;
