@@ -19,9 +19,9 @@ namespace Refactor_InlineDelegate
 		#region public void LoadUserInterfaceText()
 		public void LoadUserInterfaceText()
 		{
-			rpInlineDelegate.DisplayName = Refactor.Core.UI.InlineDelegate.Name;
-			rpInlineDelegate.Description = Refactor.Core.UI.InlineDelegate.Description;
-			rpInlineDelegate.ActionHintText = Refactor.Core.UI.InlineDelegate.Name;
+			rpInlineDelegate.DisplayName = DevExpress.Refactor.Core.UI.InlineDelegate.Name;
+			rpInlineDelegate.Description = DevExpress.Refactor.Core.UI.InlineDelegate.Description;
+			rpInlineDelegate.ActionHintText = DevExpress.Refactor.Core.UI.InlineDelegate.Name;
 		}
 		#endregion
 		#region Overrides of PlugInBase
@@ -130,7 +130,7 @@ namespace Refactor_InlineDelegate
 		private LanguageElementCollection GetMethodLocals(LanguageElement method)
 		{
 			LanguageElementCollection locals = new LanguageElementCollection();
-			IElementFilter varFilter        = new VariableFilter();
+			IElementFilter varFilter        = ElementFilters.Local;
 			SourceTreeEnumerator enumerator = new SourceTreeEnumerator(method, varFilter);
 			while(enumerator.MoveNext())
 			{
@@ -401,7 +401,7 @@ namespace Refactor_InlineDelegate
 		private void rpInlineDelegate_CheckAvailability(object sender, DevExpress.Refactor.Core.CheckAvailabilityEventArgs ea)
 		{
 			ea.Availability = RefactoringAvailability.None; //we assume it is not available
-			if(!CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS10)) //not supporting older versions
+			if(!CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2010)) //not supporting older versions
 				return;
 
 			// With a real selection, the refactoring is offered only when a selected node
@@ -430,7 +430,7 @@ namespace Refactor_InlineDelegate
 		/// </summary>
 		private void PreparePreview(PrepareContentPreviewEventArgs ea)
 		{
-			TextDocument doc=ea.TextView as TextDocument;
+			TextDocument doc=ea.TextView.TextDocument;
 
 			bool shouldReturn;
 			string code;

@@ -12,5 +12,22 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			get { return SourceModelUtils.HasDllImportAttribute(this); }
 		}
+		/// <summary>
+		/// An anonymous method with copies of this method's parameters and statements: the method
+		/// written in place where a delegate to it is created (inline delegate).
+		/// </summary>
+		public AnonymousMethodExpression CreateAnonymousMethod()
+		{
+			AnonymousMethodExpression result = new AnonymousMethodExpression();
+			foreach (LanguageElement parameter in Parameters)
+				result.AddParameter((Param)parameter.Clone());
+			for (int i = 0; i < NodeCount; i++)
+			{
+				LanguageElement node = Nodes[i] as LanguageElement;
+				if (node != null)
+					result.AddNode((LanguageElement)node.Clone());
+			}
+			return result;
+		}
 	}
 }
