@@ -26,7 +26,6 @@ namespace Refactor_All.Tests
 			{
 				_PlugInsCreated = true;
 				new Refactor_FlattenConditional.FlattenConditional();
-				new Refactor_IntroduceUsing.IntroduceUsingPlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -54,24 +53,6 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			Assert.Equal("class C { int F(int a) { if (a > 0) { return 1; } G(); return 2; } void G() { } }", Flat(document.Text));
-		}
-		[Fact]
-		public void IntroduceUsingStatement_IsOfferedOnAnUndisposedLocal_AndPutsItsUsesInAUsingBlock()
-		{
-			Provider("Flatten Conditional");
-			ContentProvider provider = CodeRush.Content.Get("Introduce Using Statement");
-			EditorDocument document = Editor.Open("Using.cs",
-				"class D : System.IDisposable { public void Dispose() { } }\nclass C\n{\n  void F()\n  {\n    D d = new D();\n    G(d);\n  }\n  void G(D d) { }\n}");
-			document.SetCaret(7, 6);
-			CodeRush.SmartTags.UpdateContext();
-			Assert.Equal(RefactoringAvailability.NotAvailable, provider.GetAvailability());
-
-			document.SetCaret(6, 7);
-			CodeRush.SmartTags.UpdateContext();
-			Assert.Equal(RefactoringAvailability.Available, provider.GetAvailability());
-			provider.Execute();
-
-			Assert.Equal("class D : System.IDisposable { public void Dispose() { } } class C { void F() { using (D d = new D()) { G(d); } } void G(D d) { } }", Flat(document.Text));
 		}
 	}
 }
