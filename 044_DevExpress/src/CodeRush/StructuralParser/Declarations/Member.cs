@@ -189,6 +189,8 @@ namespace DevExpress.CodeRush.StructuralParser
 				result |= MethodCharacteristics.Override;
 			if (IsExtern)
 				result |= MethodCharacteristics.Extern;
+			if (IsIterator)
+				result |= MethodCharacteristics.Iterator;
 			Method method = this as Method;
 			if (method != null)
 			{
@@ -200,6 +202,8 @@ namespace DevExpress.CodeRush.StructuralParser
 					result |= MethodCharacteristics.Destructor;
 				if (SourceModelUtils.IsEventHandler(method))
 					result |= MethodCharacteristics.EventHandler;
+				if (method.IsClassOperator)
+					result |= MethodCharacteristics.OperatorOverload;
 			}
 			if (this is Get)
 				result |= MethodCharacteristics.GetAccessor | MethodCharacteristics.Access;

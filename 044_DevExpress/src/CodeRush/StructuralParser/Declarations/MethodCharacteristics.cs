@@ -28,5 +28,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		Access = 0x0800,
 		/// <summary>A method with the shape of an event handler (sender and event arguments).</summary>
 		EventHandler = 0x1000,
+		/// <summary>An operator declared by a class (operator +, a conversion).</summary>
+		OperatorOverload = 0x2000,
+		/// <summary>A method whose body yields its results one by one.</summary>
+		Iterator = 0x4000,
 	}
 }
