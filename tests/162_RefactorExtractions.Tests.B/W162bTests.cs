@@ -26,6 +26,8 @@ namespace Refactor_All.Tests
 			{
 				_PlugInsCreated = true;
 				new Refactor_FlattenConditional.FlattenConditional();
+				// the plug-in class is internal: created as the loader creates it
+				System.Activator.CreateInstance(typeof(Refactor_PromoteToParameter.AvailabilityHelper).Assembly.GetType("Refactor_PromoteToParameter.PromoteToParameterPlugIn"), true);
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -53,6 +55,21 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			Assert.Equal("class C { int F(int a) { if (a > 0) { return 1; } G(); return 2; } void G() { } }", Flat(document.Text));
+		}
+		[Fact]
+		public void PromoteToParameter_IsOfferedOnALocalsDeclaration_NotOnItsUse()
+		{
+			// Only where it is offered: the change itself is made by the cascade manager over the
+			// method's declarations and callers in the solution, and the tests' editor file is in none
+			// (applied here it leaves the file unchanged).
+			RefactoringProvider provider = Provider("Promote to Parameter");
+			EditorDocument document = Editor.Open("Promote.cs",
+				"class C\n{\n  int F(int a)\n  {\n    int b = 5;\n    return a + b;\n  }\n  int G() { return F(1); }\n}");
+			document.SetCaret(6, 6);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 9);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 		}
 	}
 }
