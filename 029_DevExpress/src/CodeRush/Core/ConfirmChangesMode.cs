@@ -9,7 +9,9 @@ namespace DevExpress.CodeRush.Core {
 		Silent, Prompt, Default,
 		OFF = Silent, DontConfirm = Silent, Silently = Silent, DontShowCodePreview = Silent, ChangePreview = Silent,
 		ASK = Prompt, ConfirmBeforeApply = Prompt, ShowCodePreview = Prompt, Replace = Prompt,
-		USE_DEFAULT = Default, UseDefault = Default
+		USE_DEFAULT = Default, UseDefault = Default,
+		// the rename's names: applied at once (None), shown first (Show), or linked in the editor (Link)
+		None = Silent, Show = Prompt, Link
 	}
 	#endregion
 }

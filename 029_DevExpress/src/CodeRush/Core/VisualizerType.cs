@@ -7,6 +7,8 @@ namespace DevExpress.CodeRush.Core {
     WithProgressBar,
     WithProgressBarAndAbort,
     OverlappedDialogAnimation,
+    // the rename's name for the overlapped dialog's animation
+    Animation = OverlappedDialogAnimation,
     // Progress shown in the IDE's status bar (the code cleanup's undo).
     StatusBar,
     // Progress shown in the unit-test runner's tool window (018's test search).

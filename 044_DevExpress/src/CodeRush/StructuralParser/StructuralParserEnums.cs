@@ -30,7 +30,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 		None = 0, Renaming = 1, DeclarationChange = 2, Navigation = 3, References = 4, Declaration = 8,
 		All = Navigation | References | Declaration, Word = 16, SearchEngineSelectedWord = 32,
 		// members found in the descendants of the searched member's type; references in the active document only
-		DescendantClasses = 64, CurrentDocument = 128
+		DescendantClasses = 64, CurrentDocument = 128,
+		// the rename's ranges: the declarations with their references in the source
+		ElementsAndSource = References | Declaration
 	}
 
 	/// <summary>

@@ -99,11 +99,16 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public class Else : ParentingStatement, IElseStatement
 	{
-		/// <summary>Whether the else is part of a one-line if (If a Then b Else c).</summary>
+		bool? _IsOneLine;
+		/// <summary>Whether the else is part of a one-line if (If a Then b Else c): as set on it (a clone
+		/// written apart from its If), else from the If it completes.</summary>
 		public bool IsOneLine
 		{
+			set { _IsOneLine = value; }
 			get
 			{
+				if (_IsOneLine.HasValue)
+					return _IsOneLine.Value;
 				for (LanguageElement previous = PreviousCodeSibling; previous != null; previous = previous.PreviousCodeSibling)
 				{
 					If owner = previous as If;
