@@ -79,9 +79,9 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			// The header written over the foreach up to its closing parenthesis, the element read by
-			// index. The index's uses are written as multi-link fields, which the core links once the
-			// change is formatted: it formats the files of the solution, and the editor's file is in none.
-			Assert.Equal("class C { void F(int[] items) { for (int «MultiLink(i)» = 0; «MultiLink(i)» < items.Length; «MultiLink(i)»++) { G((int)items[«MultiLink(i)»]); } } void G(int a) { } }",
+			// index. The index's uses are written as multi-link text commands, which the core takes out
+			// of the text as it applies the change (and links their places).
+			Assert.Equal("class C { void F(int[] items) { for (int i = 0; i < items.Length; i++) { G((int)items[i]); } } void G(int a) { } }",
 				System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " "));
 		}
 

@@ -53,5 +53,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		RightShiftAssign = ShiftRightEquals,
 		ShiftRightAndAssign = ShiftRightEquals,
 		ConcatenationAndAssign = ConcatenateAssign,
+		// conditional to if's name for the plain assignment
+		Equals = Assignment,
 	}
 }

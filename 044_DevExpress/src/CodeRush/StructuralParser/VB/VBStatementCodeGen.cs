@@ -119,6 +119,14 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		{
 			Write("If ");
 			CodeGen.GenerateElement(statement.Condition);
+			if (statement.IsOneLine && !(statement is ElseIf))
+			{
+				// A single-line if: its statements after Then on the same line, then its Else, no End If.
+				Write(" Then ");
+				GenerateElementCollection(statement.Nodes, ": ");
+				WriteFollowingParts(statement);
+				return;
+			}
 			Write(" Then");
 			VBCodeGen.WriteBody(this, statement.Nodes);
 			if (!(statement is ElseIf))
@@ -134,6 +142,12 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		}
 		protected override void GenerateElseStatement(Else statement)
 		{
+			if (statement.IsOneLine)
+			{
+				Write(" Else ");
+				GenerateElementCollection(statement.Nodes, ": ");
+				return;
+			}
 			Write("Else");
 			VBCodeGen.WriteBody(this, statement.Nodes);
 		}

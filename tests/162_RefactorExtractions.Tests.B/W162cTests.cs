@@ -1,0 +1,79 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.Refactor.Core;
+using RefactoringTests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Refactor_All.Tests
+{
+	/// <summary>The refactorings of w162c's folders, through their providers as the core asks them, on code open in the editor.</summary>
+	public class W162cTests
+	{
+		static bool _Created;
+		/// <summary>
+		/// Starts the core as the other tests of the project do (once for all), then creates this
+		/// class's plug-ins once: Visual Basic and the refactorings under test.
+		/// </summary>
+		static RefactoringProvider Provider(string name)
+		{
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(),
+				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn(), () => new Refactor_Statements.LockToTryFinallyPlugIn(),
+				() => new Refactor_Loops.ForEachToForPlugIn(), () => new Refactor_IntroduceConstant.IntroduceConstantPlugIn(),
+				() => new ElmeLix.LinkedIdentifiersPlugIn(), () => new VeldeTro.TextExpansionEnginePlugin());
+			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
+			if (!_Created)
+			{
+				_Created = true;
+				new RalsaBex.VBLanguagePlugIn();
+				new MivoVo.CoreTextCommandsPlugIn();
+				new Refactor_Statements.ConditionalToIfPlugIn();
+				new Refactor_VBSpecific.CollapseExpandConditionalPlugIn();
+			}
+			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
+		}
+		static RefactoringAvailability AvailabilityAtCaret(RefactoringProvider provider)
+		{
+			CodeRush.SmartTags.UpdateContext();
+			return provider.GetAvailability();
+		}
+		static string Flat(EditorDocument document)
+		{
+			return System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " ");
+		}
+
+		[Fact]
+		public void ExpandTernaryExpression_IsOfferedOnAReturnOfAConditional_AndReturnsFromAnIfAndItsElse()
+		{
+			RefactoringProvider provider = Provider("Expand Ternary Expression");
+			EditorDocument document = Editor.Open("Ternary.cs",
+				"class C\n{\n  int F(bool a)\n  {\n    return a ? 1 : 2;\n  }\n}");
+			// From the return up to the end of the condition, not in the branches.
+			document.SetCaret(5, 20);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// Compared without the layout, which the IDE's formatter sets.
+			Assert.Equal("classC{intF(boola){if(a)return1;elsereturn2;}}", System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", ""));
+		}
+
+		[Fact]
+		public void CollapseConditional_IsOfferedOnAnIfOfOneStatement_AndWritesItOnOneLine()
+		{
+			RefactoringProvider collapse = Provider("Collapse Conditional");
+			EditorDocument document = Editor.Open("Collapse.vb",
+				"Module M\n  Sub F(a As Boolean)\n    If a Then\n      G()\n    End If\n  End Sub\n  Sub G()\n  End Sub\nEnd Module", "Basic");
+			// On the If keyword, not in its body.
+			document.SetCaret(4, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(collapse));
+
+			document.SetCaret(3, 6);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(collapse));
+			collapse.Execute();
+
+			Assert.Equal("Module M Sub F(a As Boolean) If a Then G() End Sub Sub G() End Sub End Module", Flat(document));
+		}
+	}
+}
