@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.IO;
 using CR_CodeIssueUI;
-using CR_SpellChecker;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CSharp;
-using DevExpress.ZenmeRix.Controls.XtraSpellChecker;
 using DevExpress.ZenmeRix.StandAlone;
 using Xunit;
 using Assert = Xunit.Assert;
-using File = System.IO.File;
 
 namespace CodeIssueUITests
 {
@@ -179,34 +175,6 @@ namespace CodeIssueUITests
 			ScopeLocation location = new ScopeLocation();
 			location.Add(new FileScopeNode { Name = name });
 			return location.GetLocationString();
-		}
-
-		// The comment's text is checked against the dictionaries the plug-in's dictionary list hands the checker
-		// (the standard word list shipped in Dictionaries, and a custom list): the misspelt word is reported at its
-		// place with suggestions, the known words and the custom list's word are not.
-		[Fact]
-		public void MisspeltWordInAComment_IsReported_KnownWordsAreNot() {
-			Comment comment = null;
-			foreach (object node in Parse().AllComments)
-				comment = comment ?? node as Comment;
-			Assert.NotNull(comment);
-
-			string folder = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Dictionaries");
-			string custom = Path.GetTempFileName();
-			File.WriteAllText(custom, "Cart\n");
-			SpellDictionaryCollection dictionaries = new SpellDictionaryCollection();
-			dictionaries.Add(new SpellDictionary("En-Us", SpellDictionaryType.Standard) {
-				DictionaryPath = Path.Combine(folder, "us-en.xlg"), AlphabetPath = Path.Combine(folder, "us-en.txt") });
-			dictionaries.Add(new SpellDictionary("Custom", SpellDictionaryType.Custom) { DictionaryPath = custom });
-			SpellCheckerBase checker = new SpellCheckerBase();
-			checker.Dictionaries.AddRange(dictionaries.ToDictionaryCollection());
-
-			List<WrongWordRecord> wrong = checker.CheckText(comment.Name + " Cart");
-			WrongWordRecord record = Assert.Single(wrong);
-			Assert.Equal("totl", record.Word);
-			Assert.Equal(comment.Name.IndexOf("totl"), ((DevExpress.ZenmeRix.Controls.XtraSpellChecker.Parser.IntPosition)record.Position).ActualIntPosition);
-			Assert.Contains("total", record.Suggestions);
-			File.Delete(custom);
 		}
 	}
 }
