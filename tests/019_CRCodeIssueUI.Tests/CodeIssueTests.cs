@@ -171,6 +171,29 @@ namespace CodeIssueUITests
 			Assert.Equal(new SourceRange(1, 7, 1, 11), moved.Range);
 		}
 
+		// An override whose visibility differs from the member it overrides (found through the resolver) is reported at
+		// its name; one that keeps it is not.
+		[Fact]
+		public void OverrideChangingAccessRights_IsReportedAtItsName() {
+			const string code =
+				"class Base { public virtual void Run() { } protected virtual void Stop() { } }\n" +
+				"class Derived : Base { protected override void Run() { } protected override void Stop() { } }\n";
+			CodeIssue issue = Assert.Single(Check(new OverrideMemberCannotChangeAccessRightsSearcher(), code, "/src/Base.cs"));
+			Assert.Equal(new SourceRange(2, 48, 2, 51), issue.Range);
+		}
+
+		// A class whose base class has only constructors with parameters is reported when it declares no constructor or
+		// one that calls the base without arguments; one passing arguments to the base is not.
+		[Fact]
+		public void BaseTypeConstructorsNotImplemented_IsReportedAtTheClassName() {
+			const string code =
+				"class Base { public Base(int size) { } }\n" +
+				"class Empty : Base { }\n" +
+				"class Sized : Base { public Sized() : base(1) { } }\n";
+			CodeIssue issue = Assert.Single(Check(new BaseTypeConstructorsAreNotImplementedSearcher(), code, "/src/Base.cs"));
+			Assert.Equal(new SourceRange(2, 7, 2, 12), issue.Range);
+		}
+
 		static string FileScope(string name) {
 			ScopeLocation location = new ScopeLocation();
 			location.Add(new FileScopeNode { Name = name });

@@ -20,9 +20,9 @@ namespace CR_CodeIssueUI {
             // user-visible description and to the searcher that finds its issues. The wrapper
             // class picks the languages the check runs for, so a new check must go into the group
             // whose wrapper matches the languages where its rule holds.
-            // The searchers under SOURCE_MODEL_HELPERS are left out of the build: they call source model and
-            // resolver helpers that 044 lacks (GetAncestorType, GetMissingConstructors, ViewForMvcActionIsMissing,
-            // GetBaseMember, IsAssignedToAnyVariable, BinaryOperatorType.AreEqual, the second engine's platform).
+            // The searchers under SOURCE_MODEL_HELPERS are left out of the build: they call source model
+            // helpers that 044 lacks (GetMissingConstructors, IsAssignedToAnyVariable, BinaryOperatorType.AreEqual,
+            // the second engine's platform).
             _Wrappers = new List<CodeIssueWrapperBase>();
             // Checks wrapped in DotNETLanguageCodeIssueWrapper apply to every .NET language the
             // add-in handles, not just C# and VB. A searcher placed here must not rely on syntax
@@ -93,9 +93,7 @@ namespace CR_CodeIssueUI {
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipAbstractMemberCannotBeVirtual, "Abstract member cannot be marked as virtual", new AbstractMemberCannotBeVirtualSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipOverrideMemberCannotBeVirtual, "Override member cannot be marked as virtual", new OverrideMemberCannotBeVirtualSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipOverrideMemberCannotBeNew, "Override member cannot be marked as new", new OverrideMemberCannotBeNewSearcher()));
-#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipOverrideMemberCannotChangeAccessRights, "Override member cannot change access rights", new OverrideMemberCannotChangeAccessRightsSearcher()));
-#endif
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipOverrideMemberCannotInheritSealedMember, "Cannot override inherited sealed member", new OverrideMemberCannotInheritSealedMemberSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipStaticClassCannotBeAbstract, "Static class cannot be abstract", new StaticClassCannotBeAbstractSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipStaticClassCannotBeSealed, "Static class cannot be sealed", new StaticClassCannotBeSealedSearcher()));
@@ -185,15 +183,11 @@ namespace CR_CodeIssueUI {
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipVirtualMemberCallInConstructor, "Virtual call in constructor", new VirtualMemberCallInConstructorSearcher()));
             // This entry and the two after it still use the C#-or-VB wrapper, so they are offered
             // in both languages.
-#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCanDeclareMvcView, "Can declare MVC View", new CanDeclareMvcViewSearcher()));
-#endif
 #if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCanImplementBaseTypeConstructors, "Can implement base type constructors", new CanImplementBaseTypeConstructorsSearcher()));
 #endif
-#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipBaseTypeConstructorsAreNotImplemented, "Base type constructors are not implemented", new BaseTypeConstructorsAreNotImplementedSearcher()));
-#endif
             // CSharpCodeIssueWrapper confines the checks below to C# alone. Their rules or syntax,
             // such as constructor chaining, indexer declarations and the ?? operator, are written
             // in C# terms.
