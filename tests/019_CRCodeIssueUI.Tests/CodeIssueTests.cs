@@ -192,6 +192,9 @@ namespace CodeIssueUITests
 				"class Sized : Base { public Sized() : base(1) { } }\n";
 			CodeIssue issue = Assert.Single(Check(new BaseTypeConstructorsAreNotImplementedSearcher(), code, "/src/Base.cs"));
 			Assert.Equal(new SourceRange(2, 7, 2, 12), issue.Range);
+			// the class that calls the base with arguments can still declare the base's constructor
+			CodeIssue hint = Assert.Single(Check(new CanImplementBaseTypeConstructorsSearcher(), code, "/src/Base.cs"));
+			Assert.Equal(new SourceRange(3, 7, 3, 12), hint.Range);
 		}
 
 		static string FileScope(string name) {

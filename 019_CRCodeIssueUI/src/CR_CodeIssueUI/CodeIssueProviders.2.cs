@@ -21,7 +21,7 @@ namespace CR_CodeIssueUI {
             // class picks the languages the check runs for, so a new check must go into the group
             // whose wrapper matches the languages where its rule holds.
             // The searchers under SOURCE_MODEL_HELPERS are left out of the build: they call source model
-            // helpers that 044 lacks (GetMissingConstructors, IsAssignedToAnyVariable, BinaryOperatorType.AreEqual,
+            // helpers that 044 lacks (IsAssignedToAnyVariable, BinaryOperatorType.AreEqual,
             // the second engine's platform).
             _Wrappers = new List<CodeIssueWrapperBase>();
             // Checks wrapped in DotNETLanguageCodeIssueWrapper apply to every .NET language the
@@ -184,9 +184,7 @@ namespace CR_CodeIssueUI {
             // This entry and the two after it still use the C#-or-VB wrapper, so they are offered
             // in both languages.
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCanDeclareMvcView, "Can declare MVC View", new CanDeclareMvcViewSearcher()));
-#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCanImplementBaseTypeConstructors, "Can implement base type constructors", new CanImplementBaseTypeConstructorsSearcher()));
-#endif
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipBaseTypeConstructorsAreNotImplemented, "Base type constructors are not implemented", new BaseTypeConstructorsAreNotImplementedSearcher()));
             // CSharpCodeIssueWrapper confines the checks below to C# alone. Their rules or syntax,
             // such as constructor chaining, indexer declarations and the ?? operator, are written
