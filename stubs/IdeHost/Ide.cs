@@ -37,6 +37,7 @@ namespace IdeHost
 			_Services.Add<SProfferService>(ComStandIn.Create<IProfferService>(new VsProfferService(_Services)));
 			_Services.Add<SDTE>(_Dte.Object);
 			AddEditorServices();
+			AddFontAndColorStorage();
 		}
 
 		/// <summary>
