@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 
 using UserControl = System.Windows.Forms.UserControl;
-using DevExpress.Utils;
-using Resources = CR_CodeIssueUI.Properties.Resources;
 
 namespace CR_CodeIssueUI
 {
