@@ -21,7 +21,7 @@ namespace CR_CodeIssueUI {
             // class picks the languages the check runs for, so a new check must go into the group
             // whose wrapper matches the languages where its rule holds.
             // The searchers under SOURCE_MODEL_HELPERS are left out of the build: they call source model
-            // helpers that 044 lacks (IsAssignedToAnyVariable, BinaryOperatorType.AreEqual,
+            // helpers that 044 lacks (BinaryOperatorType.AreEqual and Colon,
             // the second engine's platform).
             _Wrappers = new List<CodeIssueWrapperBase>();
             // Checks wrapped in DotNETLanguageCodeIssueWrapper apply to every .NET language the
@@ -35,9 +35,7 @@ namespace CR_CodeIssueUI {
             // This check reports a missing default branch for any .NET language. It is distinct
             // from the enum-coverage check further down, which reports unhandled enum values.
             _Wrappers.Add(new DotNETLanguageCodeIssueWrapper(cipSwitchMissesDefaultCase, "Default branch is missing", new SwitchMissesElseClauseSearcher()));
-#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new DotNETLanguageCodeIssueWrapper(cipCanInlineTemporaryVariable, "Can inline temporary variable", new CanInlineTemporaryVariableSearcher()));
-#endif
             _Wrappers.Add(new DotNETLanguageCodeIssueWrapper(cipTryStatementWithoutCatchOrFinally, "Try statement without catch or finally", new TryStatementWithoutCatchOrFinallySearcher()));
             _Wrappers.Add(new DotNETLanguageCodeIssueWrapper(cipCaseStatementCanBeUsed, "Case statement can be used", new CaseStatementCanBeUsedSearcher()));
             _Wrappers.Add(new DotNETLanguageCodeIssueWrapper(cipCanCombineInitializationAndDeclaration, "Can combine initialization with declaration", new CanCombineInitializationAndDeclarationSearcher()));
@@ -68,9 +66,7 @@ namespace CR_CodeIssueUI {
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipForEachActionCanBeCalled, "ForEach Action can be called", new ForEachActionCanBeCalledSearcher()));
             // The description given here is the label shown for the issue, so rewording it changes
             // what users see but not what the searcher detects.
-#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipLocalIsNotDisposed, "Undisposed local", new LocalIsNotDisposedSearcher()));
-#endif
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipStringCompareCanBeUsed, "String.Compare can be used", new StringCompareCanBeUsedSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipStringFormatCanBeUsed, "String.Format can be used", new StringFormatCanBeUsedSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipEnvironmentNewLineCanBeUSed, "Environment.NewLine can be used", new EnvironmentNewLineCanBeUsedSearcher()));
