@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	public static partial class SourceModelUtils
 	{
 		/// <summary>
-		/// The instance constructors of the type's base class, other than its private ones, that the type
+		/// The instance constructors of the type's base class with parameters, other than its private ones, that the type
 		/// declares no constructor for with the same parameter types: the constructors it can take over.
 		/// With <paramref name="stopAtFirst"/> the search ends at the first one found (enough to tell that one is missing).
 		/// </summary>
@@ -43,7 +43,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			foreach (IElement element in GetConstructors(baseType, true))
 			{
 				IMethodElement constructor = (IMethodElement)element;
-				if (constructor.Visibility == MemberVisibility.Private || HasConstructorLike(declared, constructor))
+				if (constructor.Visibility == MemberVisibility.Private || IsDefaultConstructor(constructor) || HasConstructorLike(declared, constructor))
 					continue;
 				result.Add(constructor);
 				if (stopAtFirst)
