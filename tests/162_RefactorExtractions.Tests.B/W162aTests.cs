@@ -1,0 +1,62 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.Refactor.Core;
+using RefactoringTests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Refactor_All.Tests
+{
+	/// <summary>The refactorings of half A's folders (w162a), through their providers as the core asks them, on C# open in the editor.</summary>
+	public class W162aTests
+	{
+		static bool _Created;
+		/// <summary>
+		/// Starts the core as the other tests of the project do (once for all), then creates this
+		/// class's plug-ins once: the code style (the conversions of types follow its choice of
+		/// built-in names) and the refactorings under test.
+		/// </summary>
+		static RefactoringProvider Provider(string name)
+		{
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(),
+				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn(), () => new Refactor_Statements.LockToTryFinallyPlugIn(),
+				() => new Refactor_Loops.ForEachToForPlugIn(), () => new Refactor_IntroduceConstant.IntroduceConstantPlugIn(),
+				() => new ElmeLix.LinkedIdentifiersPlugIn(), () => new VeldeTro.TextExpansionEnginePlugin());
+			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
+			if (!_Created)
+			{
+				_Created = true;
+				new DorbeVia.CodeStylePlugIn();
+				new Refactor_ConvertTypes.ConvertTypesPlugIn();
+			}
+			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
+		}
+		static RefactoringAvailability AvailabilityAtCaret(RefactoringProvider provider)
+		{
+			CodeRush.SmartTags.UpdateContext();
+			return provider.GetAvailability();
+		}
+		static string Flat(EditorDocument document)
+		{
+			return System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " ");
+		}
+
+		[Fact]
+		public void ConvertToBuiltInType_IsOfferedOnASystemTypeName_AndWritesItsKeyword()
+		{
+			RefactoringProvider provider = Provider("Convert to Built-in Type");
+			// The file is in no project, so no assembly declares the system types: the file declares the one it names.
+			EditorDocument document = Editor.Open("ConvertTypes.cs",
+				"class C\n{\n  System.Int32 F(C a)\n  {\n    return 1;\n  }\n}\nnamespace System { struct Int32 { } }");
+			document.SetCaret(3, 18);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(3, 12);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The keyword written through a text expansion that leaves the caret before it (the
+			// caret's text command is a plug-in of its own, 106, not loaded here).
+			Assert.Equal("class C { «Caret»int F(C a) { return 1; } } namespace System { struct Int32 { } }", Flat(document));
+		}
+	}
+}
