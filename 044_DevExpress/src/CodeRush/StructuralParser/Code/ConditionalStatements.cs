@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A statement with a condition (its first part) and a body.</summary>
 	[Serializable]
-	public abstract class ConditionalStatement : ParentingStatement
+	public abstract class ConditionalStatement : ParentToSingleStatement
 	{
 		protected ConditionalStatement()
 		{
@@ -97,7 +97,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>else { body }, following an If or an ElseIf.</summary>
 	[Serializable]
-	public class Else : ParentingStatement, IElseStatement
+	public class Else : ParentToSingleStatement, IElseStatement
 	{
 		/// <summary>Whether the else is part of a one-line if (If a Then b Else c).</summary>
 		public bool IsOneLine
@@ -321,7 +321,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// (the statement's Expression), then in Visual Basic the variable after Next.
 	/// </summary>
 	[Serializable]
-	public class ForEach : ParentingStatement, IForEachStatement
+	public class ForEach : ParentToSingleStatement, IForEachStatement
 	{
 		LanguageElement _LoopVariable;
 		Expression _NextExpression;

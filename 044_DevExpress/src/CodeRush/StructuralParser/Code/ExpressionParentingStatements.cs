@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>lock (expression) { body }</summary>
 	[Serializable]
-	public class Lock : ParentingStatement, ILockStatement
+	public class Lock : ParentToSingleStatement, ILockStatement
 	{
 		public Lock()
 		{

@@ -122,11 +122,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			return element != null && element.IsParentedBy(this);
 		}
 		/// <summary>The nearest anonymous method or lambda this element is in, or null.</summary>
-		public LanguageElement GetParentAnonymousExpression()
+		public AnonymousMethodExpression GetParentAnonymousExpression()
 		{
 			for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
 				if (parent is AnonymousMethodExpression)
-					return parent;
+					return (AnonymousMethodExpression)parent;
 			return null;
 		}
 		/// <summary>

@@ -37,7 +37,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>fixed (initializers) { body }: the pinned variables are the parts.</summary>
 	[Serializable]
-	public class Fixed : ParentingStatement
+	public class Fixed : ParentToSingleStatement
 	{
 		LanguageElementCollection _Initializers = new LanguageElementCollection();
 

@@ -159,7 +159,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>using (initializers) { body }: the resources are the parts, the body the child nodes.</summary>
 	[Serializable]
-	public class UsingStatement : ParentingStatement, IUsingStatement
+	public class UsingStatement : ParentToSingleStatement, IUsingStatement
 	{
 		LanguageElementCollection _Initializers = new LanguageElementCollection();
 
