@@ -27,6 +27,8 @@ namespace Refactor_All.Tests
 				_Created = true;
 				new DorbeVia.CodeStylePlugIn();
 				new Refactor_ConvertTypes.ConvertTypesPlugIn();
+				new Refactor_Conditionals.BlockDelimitersHelperPlugIn();
+				new Refactor_Conditionals.ReverseConditionalPlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -57,6 +59,38 @@ namespace Refactor_All.Tests
 			// The keyword written through a text expansion that leaves the caret before it (the
 			// caret's text command is a plug-in of its own, 106, not loaded here).
 			Assert.Equal("class C { «Caret»int F(C a) { return 1; } } namespace System { struct Int32 { } }", Flat(document));
+		}
+
+		[Fact]
+		public void AddBlockDelimiters_IsOfferedAtTheStartOfAnIfsSingleStatement_AndWrapsItInBraces()
+		{
+			RefactoringProvider provider = Provider("Add Block Delimiters");
+			EditorDocument document = Editor.Open("Delimiters.cs",
+				"class C\n{\n  void F(bool a)\n  {\n    if (a)\n      G();\n  }\n  void G() { }\n}");
+			document.SetCaret(6, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(6, 7);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { void F(bool a) { if (a) { G(); } } void G() { } }", Flat(document));
+		}
+
+		[Fact]
+		public void ReverseConditional_IsOfferedOnAnIfWithAnElse_AndSwapsItsBranchesUnderTheNegatedCondition()
+		{
+			RefactoringProvider provider = Provider("Reverse Conditional");
+			EditorDocument document = Editor.Open("Reverse.cs",
+				"class C\n{\n  void F(bool a)\n  {\n    if (a)\n      G(1);\n    else\n      G(2);\n  }\n  void G(int b) { }\n}");
+			document.SetCaret(6, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { void F(bool a) { if (!a) G(2); else G(1); } void G(int b) { } }", Flat(document));
 		}
 	}
 }
