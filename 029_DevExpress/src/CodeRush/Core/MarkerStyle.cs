@@ -24,6 +24,10 @@ namespace DevExpress.CodeRush.Core{
 		/// <summary>A marker drawn in full where it is dropped: as Standard.</summary>
 		Expanded = Standard,
 		/// <summary>The marker a click on an identifier leaves where the jump began: as Standard.</summary>
-		Beacon = Standard
+		Beacon = Standard,
+		/// <summary>The marker a refactoring leaves at the element it changed, to come back to: as Standard.</summary>
+		Reference = Standard,
+		/// <summary>The style a marker gets when none is chosen: Standard.</summary>
+		Default = Standard
 	}
 }

@@ -26,6 +26,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		Unknown,
 
 		Assign = Assignment,
+		/// <summary>The compound assignments under their operators' names (+=, -=, &amp;= in Visual Basic).</summary>
+		Add = PlusEquals,
+		Subtract = MinusEquals,
+		Concatenate = ConcatenateAssign,
 		EqualAssign = Assignment,
 		EqualAssignment = Assignment,
 		Equal = Assignment,

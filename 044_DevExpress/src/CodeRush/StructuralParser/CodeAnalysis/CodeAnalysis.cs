@@ -40,6 +40,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 		// extract method's names: no use at all, only assigned, assigned before it is read
 		NotFound = NotReferencedAndNotAssigned, OnlyInitializationDetected = AssignedOnly, AssignmentBeforeInitializationDetected = AssignedBeforeReferenced}
 	public enum FlowBreakAnalysisResult { Breaked, NotBreaked, CanNotBeDetermined,
+		/// <summary>No path breaks the flow: the name of NotBreaked the conditional refactorings use.</summary>
+		None = NotBreaked,
 		/// <summary>Every path of the (conditional) statements breaks the flow: extract method's name for Breaked.</summary>
 		ConditionalStatementWithBreaksDetected = Breaked }
 	public enum FlowBreakElementType { Continue, Break, Return, Throw, None, CanNotBeDetermined, Breaked}

@@ -44,7 +44,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>Protected internal (Protected Friend in Visual Basic).</summary>
 		FriendProtectedOrInternal = ProtectedInternal,
 		/// <summary>A visibility none of the others names (extract method's name for Unknown).</summary>
-		Other = Unknown
+		Other = Unknown,
+		/// <summary>Private and Internal under their C# keywords (boolean to enum).</summary>
+		@private = Private,
+		@internal = Internal
 	}
 
 	/// <summary>

@@ -200,6 +200,10 @@ namespace DevExpress.CodeRush.StructuralParser
 					result |= MethodCharacteristics.Destructor;
 				if (SourceModelUtils.IsEventHandler(method))
 					result |= MethodCharacteristics.EventHandler;
+				if (method.MethodType == MethodTypeEnum.Property || method.MethodType == MethodTypeEnum.Event)
+					result |= MethodCharacteristics.Resolver;
+				if (method.MethodType == MethodTypeEnum.Getter)
+					result |= MethodCharacteristics.Getter;
 			}
 			if (this is Get)
 				result |= MethodCharacteristics.GetAccessor | MethodCharacteristics.Access;

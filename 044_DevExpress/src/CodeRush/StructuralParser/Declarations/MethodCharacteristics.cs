@@ -28,5 +28,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		Access = 0x0800,
 		/// <summary>A method with the shape of an event handler (sender and event arguments).</summary>
 		EventHandler = 0x1000,
+		/// <summary>Managed Extensions for C++: a method standing for a property or an event (__property, __event), through which the member's uses resolve.</summary>
+		Resolver = 0x2000,
+		/// <summary>Managed Extensions for C++: the method that reads a property (MethodTypeEnum.Getter).</summary>
+		Getter = 0x4000,
 	}
 }
