@@ -29,6 +29,7 @@ namespace Refactor_All.Tests
 				new Refactor_ConvertTypes.ConvertTypesPlugIn();
 				new Refactor_Conditionals.BlockDelimitersHelperPlugIn();
 				new Refactor_Conditionals.ReverseConditionalPlugIn();
+				new Refactor_BooleanToEnum.BooleanToEnumPlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -91,6 +92,26 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			Assert.Equal("class C { void F(bool a) { if (!a) G(2); else G(1); } void G(int b) { } }", Flat(document));
+		}
+
+		[Fact]
+		public void BooleanToEnum_IsOfferedOnABoolParameter_AndDeclaresAnEnumForIt()
+		{
+			RefactoringProvider provider = Provider("Boolean to Enum");
+			EditorDocument document = Editor.Open("BoolEnum.cs",
+				"class C\n{\n  int F(bool a)\n  {\n    if (a)\n      return 1;\n    return 2;\n  }\n  int G()\n  {\n    return F(true);\n  }\n}");
+			document.SetCaret(7, 6);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(3, 9);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The parameter typed with a new internal enum of two members, the test of the flag
+			// compared with one of them; the enum's name and members are fields the user types, linked
+			// where they stand (the fields' text commands are not loaded here). The calls are looked up
+			// in the solution, and the editor's file is in none: F(true) stays.
+			Assert.Equal("class C { int F(«MultiLink» a) { if (a == «MultiLink».«MultiLink») return 1; return 2; } int G() { return F(true); } } internal enum «Caret»«MultiLink»«BlockAnchor» { «MultiLink», «MultiLink» }", Flat(document));
 		}
 	}
 }
