@@ -272,7 +272,12 @@ namespace RefactoringTests
 		public int IVsTextLinesReserved1(int iLine, LINEDATA[] pLineData, int fAttributes) { return E_NOTIMPL; }
 		public int GetLineDataEx(uint dwFlags, int iLine, int iStartIndex, int iEndIndex, LINEDATAEX[] pLineData, MARKERDATA[] pMarkerData) { return E_NOTIMPL; }
 		public int ReleaseLineDataEx(LINEDATAEX[] pLineData) { return E_NOTIMPL; }
-		public int CreateEditPoint(int iLine, int iIndex, out object ppEditPoint) { ppEditPoint = null; return E_NOTIMPL; }
+		/// <summary>The IDE's automation point at a place of the buffer (one-based line and column), as a target picker drops its target.</summary>
+		public int CreateEditPoint(int iLine, int iIndex, out object ppEditPoint)
+		{
+			ppEditPoint = new IdeObject(typeof(EnvDTE.EditPoint)).On("get_Line", a => iLine + 1).On("get_LineCharOffset", a => iIndex + 1).GetTransparentProxy();
+			return VSConstants.S_OK;
+		}
 		public int ReplaceLinesEx(uint dwFlags, int iStartLine, int iStartIndex, int iEndLine, int iEndIndex, IntPtr pszText, int iNewLen, TextSpan[] pChangedSpan) { return E_NOTIMPL; }
 		public int CreateTextPoint(int iLine, int iIndex, out object ppTextPoint) { ppTextPoint = null; return E_NOTIMPL; }
 

@@ -30,6 +30,7 @@ namespace Refactor_All.Tests
 				new Refactor_Conditionals.BlockDelimitersHelperPlugIn();
 				new Refactor_Conditionals.ReverseConditionalPlugIn();
 				new Refactor_BooleanToEnum.BooleanToEnumPlugIn();
+				new Refactor_EncapsulateMember.EncapsulateMemberPlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -112,6 +113,31 @@ namespace Refactor_All.Tests
 			// where they stand (the fields' text commands are not loaded here). The calls are looked up
 			// in the solution, and the editor's file is in none: F(true) stays.
 			Assert.Equal("class C { int F(«MultiLink» a) { if (a == «MultiLink».«MultiLink») return 1; return 2; } int G() { return F(true); } } internal enum «Caret»«MultiLink»«BlockAnchor» { «MultiLink», «MultiLink» }", Flat(document));
+		}
+
+		[Fact]
+		public void EncapsulateProperty_IsOfferedOnAFieldOfAType_AndAddsAPropertyReadingAndWritingThrough()
+		{
+			RefactoringProvider provider = Provider("Encapsulate Property");
+			EditorDocument document = Editor.Open("Encapsulate.cs",
+				"class D\n{\n  public E P { get; set; }\n}\nclass E { }\nclass C\n{\n  D d;\n}");
+			// The IDE activates the document's window: the linked identifiers take its storage.
+			EventNexus.OnDocumentActivated(CodeRush.Documents.ActiveTextDocument);
+			document.SetCaret(3, 5);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(8, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			// The submenu offers the type's public properties; the user picks P.
+			provider.SetSelectedSubMenuItem(provider.GetSubMenuItem("P"));
+			provider.Execute();
+			// Applying it starts the target picker where the user picks the new member's place;
+			// Enter accepts the place it starts at.
+			CodeRush.Refactoring.ActivePicker.Accept();
+
+			// A property of P's type before the field, reading and writing P through it, named after
+			// P and the field (a selected link, 116).
+			Assert.Equal("class D { public E P { get; set; } } class E { } class C { public E «Caret»PD«BlockAnchor» { get { return d.P; } set { d.P = value; } }D d; }", Flat(document));
 		}
 	}
 }

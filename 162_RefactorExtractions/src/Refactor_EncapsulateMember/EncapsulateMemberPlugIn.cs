@@ -316,7 +316,7 @@ namespace Refactor_EncapsulateMember {
 				return string.Empty;
 			string encapsulatedMemberName;
 			if (Options.UseFieldName) {
-				if (Options.FieldNamePosition == EncapsulateMemberOptions.FieldNamePositionTypes.Beginning) {
+				if (Options.FieldNamePosition == FieldNamePosition.Begin) {
 					// The field name is turned into a property-style name before joining. With the
 					// separator option, a name part F and member Name give "F_Name" at the
 					// beginning or "Name_F" at the end.

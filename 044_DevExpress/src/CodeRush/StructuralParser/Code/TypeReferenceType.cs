@@ -23,6 +23,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		LeftBrace,
 
 		None = Normal,
+		/// <summary>A type named plainly (not an array, pointer or other form): Normal, as encapsulate member names it.</summary>
+		TypeName = Normal,
 		/// <summary>C++: a declarator level with no pointer or reference of its own (the const of "* const").</summary>
 		Unknown = Normal,
 		PointerType = Pointer,
