@@ -56,8 +56,8 @@ namespace DevExpress.CodeRush.PlugInCore
 		Cyclic_Full = Default,
 		/// <summary>The walk that comes round at the range's ends, as the introduce-local picker names it.</summary>
 		Wrap = Default,
-		/// <summary>The picker stays where it starts: moving up or down does nothing.</summary>
-		None = 2
+		/// <summary>No walk into blocks: the picker moves among the members, as for Default (the name the member-placing pickers use).</summary>
+		None = Default
 	}
 
 	public enum ControlButton

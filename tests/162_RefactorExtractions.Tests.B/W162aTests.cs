@@ -31,6 +31,7 @@ namespace Refactor_All.Tests
 				new Refactor_Conditionals.ReverseConditionalPlugIn();
 				new Refactor_BooleanToEnum.BooleanToEnumPlugIn();
 				new Refactor_EncapsulateMember.EncapsulateMemberPlugIn();
+				System.Activator.CreateInstance(typeof(Refactor_Extractions.IntroduceLocalPlugIn).Assembly.GetType("Refactor_Extractions.ExtractMethodPlugIn"), true);
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -138,6 +139,27 @@ namespace Refactor_All.Tests
 			// A property of P's type before the field, reading and writing P through it, named after
 			// P and the field (a selected link, 116).
 			Assert.Equal("class D { public E P { get; set; } } class E { } class C { public E «Caret»PD«BlockAnchor» { get { return d.P; } set { d.P = value; } }D d; }", Flat(document));
+		}
+
+		[Fact]
+		public void ExtractMethod_AppliedAtThePickersFirstTarget_MovesTheStatementsIntoAMethod()
+		{
+			RefactoringProvider provider = Provider("Extract Method");
+			EditorDocument document = Editor.Open("Extract.cs",
+				"class C\n{\n  void G(int a)\n  {\n    int y = a * 2;\n    System.Console.WriteLine(y);\n  }\n}");
+			document.Select(5, 5, 6, 33);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+			// Applying it starts the target picker, where the user picks the place of the new
+			// method; Enter accepts the place it starts at.
+			CodeRush.Refactoring.ActivePicker.Accept();
+
+			// The statements leave G; the call passing a and the new method holding them are written as
+			// one expansion whose text commands (formatting, the jump to the picked place: 106) are not
+			// loaded here, so it stands where the selection ended, commands and all.
+			string code = Flat(document);
+			Assert.StartsWith("class C { void G(int a) { } «BeginFormat»«Marker»«MultiLink»(a);«EndFormat»«GotoInsertionPoint»", code);
+			Assert.Contains("private static void «Caret»«MultiLink»«BlockAnchor»(int «MultiLink») { int y = «MultiLink» * 2; System.Console.WriteLine(y); }", code);
 		}
 	}
 }
