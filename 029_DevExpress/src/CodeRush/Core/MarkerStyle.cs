@@ -28,6 +28,10 @@ namespace DevExpress.CodeRush.Core{
 		/// <summary>The marker a refactoring leaves on the line where it took code away: as Standard.</summary>
 		Line = Standard,
 		/// <summary>The marker a refactoring leaves where the selection was before it moved code: as Standard.</summary>
-		Selection = Standard
+		Selection = Standard,
+		/// <summary>The marker a refactoring leaves at the element it changed, to come back to: as Standard.</summary>
+		Reference = Standard,
+		/// <summary>The style a marker gets when none is chosen: Standard.</summary>
+		Default = Standard
 	}
 }

@@ -204,6 +204,10 @@ namespace DevExpress.CodeRush.StructuralParser
 					result |= MethodCharacteristics.EventHandler;
 				if (method.IsClassOperator)
 					result |= MethodCharacteristics.OperatorOverload;
+				if (method.MethodType == MethodTypeEnum.Property || method.MethodType == MethodTypeEnum.Event)
+					result |= MethodCharacteristics.Resolver;
+				if (method.MethodType == MethodTypeEnum.Getter)
+					result |= MethodCharacteristics.Getter;
 			}
 			if (this is Get)
 				result |= MethodCharacteristics.GetAccessor | MethodCharacteristics.Access;

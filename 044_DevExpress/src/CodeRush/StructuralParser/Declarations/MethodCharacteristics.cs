@@ -32,5 +32,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		OperatorOverload = 0x2000,
 		/// <summary>A method whose body yields its results one by one.</summary>
 		Iterator = 0x4000,
+		/// <summary>Managed Extensions for C++: a method standing for a property or an event (__property, __event), through which the member's uses resolve.</summary>
+		Resolver = 0x8000,
+		/// <summary>Managed Extensions for C++: the method that reads a property (MethodTypeEnum.Getter).</summary>
+		Getter = 0x10000,
 	}
 }

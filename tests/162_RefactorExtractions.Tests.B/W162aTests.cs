@@ -1,0 +1,165 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.Refactor.Core;
+using RefactoringTests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Refactor_All.Tests
+{
+	/// <summary>The refactorings of half A's folders (w162a), through their providers as the core asks them, on C# open in the editor.</summary>
+	public class W162aTests
+	{
+		static bool _Created;
+		/// <summary>
+		/// Starts the core as the other tests of the project do (once for all), then creates this
+		/// class's plug-ins once: the code style (the conversions of types follow its choice of
+		/// built-in names) and the refactorings under test.
+		/// </summary>
+		static RefactoringProvider Provider(string name)
+		{
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(),
+				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn(), () => new Refactor_Statements.LockToTryFinallyPlugIn(),
+				() => new Refactor_Loops.ForEachToForPlugIn(), () => new Refactor_IntroduceConstant.IntroduceConstantPlugIn(),
+				() => new ElmeLix.LinkedIdentifiersPlugIn(), () => new VeldeTro.TextExpansionEnginePlugin());
+			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
+			if (!_Created)
+			{
+				_Created = true;
+				new DorbeVia.CodeStylePlugIn();
+				new Refactor_ConvertTypes.ConvertTypesPlugIn();
+				new Refactor_Conditionals.BlockDelimitersHelperPlugIn();
+				new Refactor_Conditionals.ReverseConditionalPlugIn();
+				new Refactor_BooleanToEnum.BooleanToEnumPlugIn();
+				new Refactor_EncapsulateMember.EncapsulateMemberPlugIn();
+				System.Activator.CreateInstance(typeof(Refactor_Extractions.IntroduceLocalPlugIn).Assembly.GetType("Refactor_Extractions.ExtractMethodPlugIn"), true);
+			}
+			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
+		}
+		static RefactoringAvailability AvailabilityAtCaret(RefactoringProvider provider)
+		{
+			CodeRush.SmartTags.UpdateContext();
+			return provider.GetAvailability();
+		}
+		static string Flat(EditorDocument document)
+		{
+			return System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " ");
+		}
+
+		[Fact]
+		public void ConvertToBuiltInType_IsOfferedOnASystemTypeName_AndWritesItsKeyword()
+		{
+			RefactoringProvider provider = Provider("Convert to Built-in Type");
+			// The file is in no project, so no assembly declares the system types: the file declares the one it names.
+			EditorDocument document = Editor.Open("ConvertTypes.cs",
+				"class C\n{\n  System.Int32 F(C a)\n  {\n    return 1;\n  }\n}\nnamespace System { struct Int32 { } }");
+			document.SetCaret(3, 18);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(3, 12);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The keyword written through a text expansion that leaves the caret before it (the
+			// caret's text command is a plug-in of its own, 106, not loaded here).
+			Assert.Equal("class C { «Caret»int F(C a) { return 1; } } namespace System { struct Int32 { } }", Flat(document));
+		}
+
+		[Fact]
+		public void AddBlockDelimiters_IsOfferedAtTheStartOfAnIfsSingleStatement_AndWrapsItInBraces()
+		{
+			RefactoringProvider provider = Provider("Add Block Delimiters");
+			EditorDocument document = Editor.Open("Delimiters.cs",
+				"class C\n{\n  void F(bool a)\n  {\n    if (a)\n      G();\n  }\n  void G() { }\n}");
+			document.SetCaret(6, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(6, 7);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { void F(bool a) { if (a) { G(); } } void G() { } }", Flat(document));
+		}
+
+		[Fact]
+		public void ReverseConditional_IsOfferedOnAnIfWithAnElse_AndSwapsItsBranchesUnderTheNegatedCondition()
+		{
+			RefactoringProvider provider = Provider("Reverse Conditional");
+			EditorDocument document = Editor.Open("Reverse.cs",
+				"class C\n{\n  void F(bool a)\n  {\n    if (a)\n      G(1);\n    else\n      G(2);\n  }\n  void G(int b) { }\n}");
+			document.SetCaret(6, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { void F(bool a) { if (!a) G(2); else G(1); } void G(int b) { } }", Flat(document));
+		}
+
+		[Fact]
+		public void BooleanToEnum_IsOfferedOnABoolParameter_AndDeclaresAnEnumForIt()
+		{
+			RefactoringProvider provider = Provider("Boolean to Enum");
+			EditorDocument document = Editor.Open("BoolEnum.cs",
+				"class C\n{\n  int F(bool a)\n  {\n    if (a)\n      return 1;\n    return 2;\n  }\n  int G()\n  {\n    return F(true);\n  }\n}");
+			document.SetCaret(7, 6);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(3, 9);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The parameter typed with a new internal enum of two members, the test of the flag
+			// compared with one of them; the enum's name and members are fields the user types, linked
+			// where they stand (the fields' text commands are not loaded here). The calls are looked up
+			// in the solution, and the editor's file is in none: F(true) stays.
+			Assert.Equal("class C { int F(«MultiLink» a) { if (a == «MultiLink».«MultiLink») return 1; return 2; } int G() { return F(true); } } internal enum «Caret»«MultiLink»«BlockAnchor» { «MultiLink», «MultiLink» }", Flat(document));
+		}
+
+		[Fact]
+		public void EncapsulateProperty_IsOfferedOnAFieldOfAType_AndAddsAPropertyReadingAndWritingThrough()
+		{
+			RefactoringProvider provider = Provider("Encapsulate Property");
+			EditorDocument document = Editor.Open("Encapsulate.cs",
+				"class D\n{\n  public E P { get; set; }\n}\nclass E { }\nclass C\n{\n  D d;\n}");
+			// The IDE activates the document's window: the linked identifiers take its storage.
+			EventNexus.OnDocumentActivated(CodeRush.Documents.ActiveTextDocument);
+			document.SetCaret(3, 5);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(8, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			// The submenu offers the type's public properties; the user picks P.
+			provider.SetSelectedSubMenuItem(provider.GetSubMenuItem("P"));
+			provider.Execute();
+			// Applying it starts the target picker where the user picks the new member's place;
+			// Enter accepts the place it starts at.
+			CodeRush.Refactoring.ActivePicker.Accept();
+
+			// A property of P's type before the field, reading and writing P through it, named after
+			// P and the field (a selected link, 116).
+			Assert.Equal("class D { public E P { get; set; } } class E { } class C { public E «Caret»PD«BlockAnchor» { get { return d.P; } set { d.P = value; } }D d; }", Flat(document));
+		}
+
+		[Fact]
+		public void ExtractMethod_AppliedAtThePickersFirstTarget_MovesTheStatementsIntoAMethod()
+		{
+			RefactoringProvider provider = Provider("Extract Method");
+			EditorDocument document = Editor.Open("Extract.cs",
+				"class C\n{\n  void G(int a)\n  {\n    int y = a * 2;\n    System.Console.WriteLine(y);\n  }\n}");
+			document.Select(5, 5, 6, 33);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+			// Applying it starts the target picker, where the user picks the place of the new
+			// method; Enter accepts the place it starts at.
+			CodeRush.Refactoring.ActivePicker.Accept();
+
+			// The statements leave G; the call passing a and the new method holding them are written as
+			// one expansion whose text commands (formatting, the jump to the picked place: 106) are not
+			// loaded here, so it stands where the selection ended, commands and all.
+			string code = Flat(document);
+			Assert.StartsWith("class C { void G(int a) { } «BeginFormat»«Marker»«MultiLink»(a);«EndFormat»«GotoInsertionPoint»", code);
+			Assert.Contains("private static void «Caret»«MultiLink»«BlockAnchor»(int «MultiLink») { int y = «MultiLink» * 2; System.Console.WriteLine(y); }", code);
+		}
+	}
+}
