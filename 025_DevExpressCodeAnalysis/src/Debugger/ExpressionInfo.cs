@@ -18,6 +18,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 			Node = node ?? throw new ArgumentNullException(nameof(node));
 			evaluation.SourceCode = SourceCode;
 			evaluation.DependsOnParent = Analyzer?.DependsOnParent(node) == true;
+			evaluation.IsLeftSideOfAssignment = Analyzer?.IsLeftSideOfAssignment(node) == true;
 		}
 
 		public SyntaxNode Node { get; }

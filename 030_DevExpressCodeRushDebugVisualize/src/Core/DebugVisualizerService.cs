@@ -1,10 +1,8 @@
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.DebugVisualizer.ExpressionTrees;
 using DevExpress.CodeRush.DebugVisualizer.UI;
 using DevExpress.CodeRush.Foundation;
 using DevExpress.CodeRush.Foundation.Adornments;
 using DevExpress.CodeRush.Foundation.Debugger;
-using DevExpress.CodeRush.Foundation.Images;
 using DevExpress.CodeRush.Foundation.LineTransformations;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Debugger;

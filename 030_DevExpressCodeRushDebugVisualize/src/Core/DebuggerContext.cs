@@ -229,6 +229,10 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core
         {
             return expressionsCache.GetExpressionTreesAsync(this);
         }
+        public Task<IEnumerable<ExpressionTree>> GetActiveExpressionTreesAsync()
+        {
+            return GetActiveExpressionTreesAsync(false);
+        }
         public Task<IEnumerable<ExpressionTree>> GetActiveExpressionTreesAsync(bool analyzeScope)
         {
             return expressionsCache.GetActiveExpressionTreesAsync(this, analyzeScope);

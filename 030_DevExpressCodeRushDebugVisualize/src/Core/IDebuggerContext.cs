@@ -64,6 +64,8 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core
 		/// known trees are returned.
 		/// </summary>
 		Task<IEnumerable<ExpressionTree>> GetActiveExpressionTreesAsync(bool analyzeScope);
+		/// <summary>The known trees of the current statement, not analyzed again (what the visualizer shows).</summary>
+		Task<IEnumerable<ExpressionTree>> GetActiveExpressionTreesAsync();
 		Task<IEnumerable<ExpressionTree>> GetActiveExpressionTreesAsync(bool analyzeScope, IEnumerable<ExpressionTree> previousExpressionTrees);
 		Task<IEvaluationResult> EvaluateExpressionAsync(string expression, EvaluationOptions options);
 		Task<ExpressionTree> GetKnownTopExpressionTreeAsync(TextSpan expressionSpan);

@@ -83,8 +83,8 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI {
 
 			return new ElementVisualInfo(
 				treeLocation,
-				visFactory: null,
-				textRelativeModels: textSpans.ToArray());
+				owner: null,
+				adornmentModels: textSpans.ToArray());
 		}
 
 		static Microsoft.CodeAnalysis.SyntaxToken[] EmptyTokens = new Microsoft.CodeAnalysis.SyntaxToken[0];
@@ -118,9 +118,9 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI {
 																parentState,
 																level == 1 || isNestedTopNode,
 																formattableString,
-																hasIcon: (additionalData != null) || formattableString.HasIcon(EvaluationIcon.ERROR) || formattableString.HasIcon(EvaluationIcon.SIDE_EFFECT),
-																isLastLine: lastLine,
-																ignoreAdherence: expression.AdheresToReadOnlyCode);
+																drawIcon: (additionalData != null) || formattableString.HasIcon(EvaluationIcon.ERROR) || formattableString.HasIcon(EvaluationIcon.SIDE_EFFECT),
+																drawValue: lastLine,
+																needsAdditionalBottomGap: expression.AdheresToReadOnlyCode);
 				if (expression.LockLeft)
 					valueAdornmentRect.LockLeftIfNotFirst();
 				if (expression.LockRight)
@@ -197,11 +197,11 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI {
 			var valueAdornmentRect = new ValueAdornmentRect(location,
 															level: 1,
 															parentState: null,
-															isTopLevel: true,
-															formattableString: formattableString,
-															hasIcon: (additionalData != null) || formattableString.HasIcon(EvaluationIcon.ERROR) || formattableString.HasIcon(EvaluationIcon.SIDE_EFFECT),
-															isLastLine: true,
-															ignoreAdherence: variable.AdheresToReadOnlyCode);
+															isTopNode: true,
+															formattableDisplayValue: formattableString,
+															drawIcon: (additionalData != null) || formattableString.HasIcon(EvaluationIcon.ERROR) || formattableString.HasIcon(EvaluationIcon.SIDE_EFFECT),
+															drawValue: true,
+															needsAdditionalBottomGap: variable.AdheresToReadOnlyCode);
 
 			if (lockLeft)
 				valueAdornmentRect.LockLeftIfNotFirst();
@@ -242,11 +242,11 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI {
 					FormattableString valueString = await DebugVisualizerService.Instance.GetFormattedValue(evaluator,
 																											info,
 																											currentValue,
-																											isModifiedValue: currentAndFutureValues.IsModifiedCurrentValue,
+																											isModified: currentAndFutureValues.IsModifiedCurrentValue,
 																											isConclusiveBoolean: false,
-																											hasSideEffects: currentAndFutureValues.HasSideEffects,
-																											threwException: currentAndFutureValues.ThrewException,
-																											isEvaluationEngineError: evaluationInfo.IsEvaluationEngineError,
+																											evaluationHasSideEffects: currentAndFutureValues.HasSideEffects,
+																											evaluationThrewException: currentAndFutureValues.ThrewException,
+																											evaluationIsEngineError: evaluationInfo.IsEvaluationEngineError,
 																											isLeftSideOfAssignment: evaluationInfo.IsLeftSideOfAssignment).ConfigureAwait(false);
 					IRuntimeValue futureValue = currentAndFutureValues.GetFutureRuntimeValue();
 					// The arrow and the future part are added only when a future value exists or
@@ -266,11 +266,11 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI {
 																													  futureValue, 
 																													  currentAndFutureValues.IsModifiedFutureValue, 
 																													  isConclusiveBoolean: false, 
-																													  hasSideEffects: currentAndFutureValues.HasSideEffects,
-																													  threwException: currentAndFutureValues.ThrewException, 
-																													  isEvaluationEngineError: evaluationInfo.IsEvaluationEngineError,
+																													  evaluationHasSideEffects: currentAndFutureValues.HasSideEffects,
+																													  evaluationThrewException: currentAndFutureValues.ThrewException, 
+																													  evaluationIsEngineError: evaluationInfo.IsEvaluationEngineError,
 																													  isLeftSideOfAssignment: evaluationInfo.IsLeftSideOfAssignment,
-																													  emptyValueString: colorOptions.QuestionMarkFormattedString).ConfigureAwait(false);
+																													  fallbackValue: colorOptions.QuestionMarkFormattedString).ConfigureAwait(false);
 						if (valueString == null) {
 							valueString = futureValueString;
 						} else {
@@ -283,11 +283,11 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI {
 			return await DebugVisualizerService.Instance.GetFormattedValue(evaluator,
 																		   info, 
 																		   evaluationInfo.GetRuntimeValue(),
-																		   isModifiedValue: evaluationInfo.IsModified,
+																		   isModified: evaluationInfo.IsModified,
 																		   isConclusiveBoolean: isConclusiveBoolean,
-																		   hasSideEffects: evaluationInfo.HasSideEffects,
-																		   threwException: evaluationInfo.ThrewException,
-																		   isEvaluationEngineError: evaluationInfo.IsEvaluationEngineError,
+																		   evaluationHasSideEffects: evaluationInfo.HasSideEffects,
+																		   evaluationThrewException: evaluationInfo.ThrewException,
+																		   evaluationIsEngineError: evaluationInfo.IsEvaluationEngineError,
 																		   isLeftSideOfAssignment: evaluationInfo.IsLeftSideOfAssignment).ConfigureAwait(false);
 		}
 		

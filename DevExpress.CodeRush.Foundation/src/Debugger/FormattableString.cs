@@ -7,9 +7,9 @@ namespace DevExpress.CodeRush.Foundation.Debugger {
 	/// debug visualizer's formatters set them on spans of the text; a span past the text's end is cut at the end.
 	/// </summary>
 	public partial class FormattableString {
-		readonly FormattedStringFont[] fonts;
-		readonly Color[] colors;
-		readonly double[] opacities;
+		FormattedStringFont[] fonts;
+		Color[] colors;
+		double[] opacities;
 		EvaluationIcon icons;
 
 		public FormattableString(string text, FormattedStringFont font, Color color) {
@@ -26,7 +26,7 @@ namespace DevExpress.CodeRush.Foundation.Debugger {
 			DefaultColor = color;
 		}
 
-		public string Text { get; }
+		public string Text { get; private set; }
 		public FormattedStringFont DefaultFont { get; private set; }
 		public Color DefaultColor { get; private set; }
 

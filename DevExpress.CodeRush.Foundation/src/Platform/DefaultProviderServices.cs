@@ -15,6 +15,10 @@ namespace DevExpress.CodeRush.Platform {
 		}
 		public virtual void FinalizeService() {
 		}
+		public virtual void ServicesInitialized() {
+		}
+		public virtual void ServicesFinalized() {
+		}
 
 		/// <summary>The provider of that name for the language; null when none serves it.</summary>
 		public T GetProvider(string name, string language) {

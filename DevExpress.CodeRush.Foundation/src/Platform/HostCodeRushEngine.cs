@@ -44,6 +44,13 @@ namespace DevExpress.CodeRush.Platform {
 				catch (Exception ex) {
 					Log.SendException(String.Format("Service {0} failed to initialize.", service.Name), ex);
 				}
+			foreach (IService service in GetServices().ToList())
+				try {
+					service.ServicesInitialized();
+				}
+				catch (Exception ex) {
+					Log.SendException(ex);
+				}
 			foreach (IStartable startable in GetStartables().ToList())
 				try {
 					startable.Start();
@@ -73,6 +80,13 @@ namespace DevExpress.CodeRush.Platform {
 				}
 				catch (Exception ex) {
 					Log.SendException(String.Format("Service {0} failed to finalize.", service.Name), ex);
+				}
+			foreach (IService service in GetServices().Reverse().ToList())
+				try {
+					service.ServicesFinalized();
+				}
+				catch (Exception ex) {
+					Log.SendException(ex);
 				}
 			UnRegisterEngine();
 			NotifyListeners(l => l.EngineStopped());

@@ -7,5 +7,9 @@ namespace DevExpress.CodeRush.Platform {
 		string Name { get; }
 		void InitializeService();
 		void FinalizeService();
+		/// <summary>Called once every service is initialized.</summary>
+		void ServicesInitialized();
+		/// <summary>Called once every service is finalized.</summary>
+		void ServicesFinalized();
 	}
 }

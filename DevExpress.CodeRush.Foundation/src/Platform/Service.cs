@@ -8,5 +8,9 @@ namespace DevExpress.CodeRush.Platform {
 		}
 		public virtual void FinalizeService() {
 		}
+		public virtual void ServicesInitialized() {
+		}
+		public virtual void ServicesFinalized() {
+		}
 	}
 }

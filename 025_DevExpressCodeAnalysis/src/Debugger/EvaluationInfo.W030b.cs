@@ -1,0 +1,5 @@
+namespace DevExpress.CodeAnalysis.Debugger {
+	public partial class EvaluationInfo {
+		public bool IsLeftSideOfAssignment { get; internal set; }
+	}
+}
