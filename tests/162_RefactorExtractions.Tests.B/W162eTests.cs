@@ -23,11 +23,16 @@ namespace Refactor_All.Tests
 				_Created = true;
 				new RalsaBex.VBLanguagePlugIn();
 				new Refactor_Properties.IntroduceSetterGuardClausePlugIn();
+				new Refactor_Properties.RemoveSetterGuardClausePlugIn();
 			}
 			return CodeRush.CodeMod.Get(name);
 		}
 		static RefactoringAvailability AvailabilityAtCaret(ContentProvider provider)
 		{
+			// The parse the IDE's text change events start (the editor stand-in raises none).
+			TextDocument text = CodeRush.Documents.ActiveTextDocument;
+			text.ParseState = DocumentParseState.OutOfSyncDueToCommittedChanges;
+			text.FullParse();
 			CodeRush.SmartTags.UpdateContext();
 			return provider.GetAvailability();
 		}
@@ -38,20 +43,30 @@ namespace Refactor_All.Tests
 		}
 
 		[Fact]
-		public void IntroduceSetterGuardClause_IsOfferedOnASetter_AndReturnsEarlyWhenTheValueIsUnchanged()
+		public void SetterGuardClause_IsIntroducedOnASetter_AndRemovedAgain()
 		{
-			ContentProvider provider = Provider("Introduce Setter Guard Clause");
+			ContentProvider introduce = Provider("Introduce Setter Guard Clause");
+			ContentProvider remove = Provider("Remove Setter Guard Clause");
 			// Visual Basic: its setter declares the value parameter that the assignment must read (C#'s is implicit, and the C# parser declares none).
 			EditorDocument document = Editor.Open("Guard.vb",
 				"Class C\n  Dim a As Integer\n  Public Property B As Integer\n    Get\n      Return a\n    End Get\n    Set(ByVal value As Integer)\n      a = value\n    End Set\n  End Property\nEnd Class", "Basic");
+			string before = Flat(document);
 			document.SetCaret(5, 8);
-			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
-
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(introduce));
+			// No guard clause to remove yet.
 			document.SetCaret(7, 6);
-			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
-			provider.Execute();
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(remove));
 
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(introduce));
+			introduce.Execute();
 			Assert.Equal("Class C Dim a As Integer Public Property B As Integer Get Return a End Get Set(ByVal value As Integer) If a = value Then Return End If a = value End Set End Property End Class", Flat(document));
+
+			// Guarded now: not offered twice, and its removal is.
+			document.SetCaret(7, 6);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(introduce));
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(remove));
+			remove.Execute();
+			Assert.Equal(before, Flat(document));
 		}
 	}
 }
