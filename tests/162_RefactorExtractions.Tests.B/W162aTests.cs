@@ -25,6 +25,7 @@ namespace Refactor_All.Tests
 			if (!_Created)
 			{
 				_Created = true;
+				W162cTests.CoreTextCommands();
 				new DorbeVia.CodeStylePlugIn();
 				new Refactor_ConvertTypes.ConvertTypesPlugIn();
 				new Refactor_Conditionals.BlockDelimitersHelperPlugIn();
@@ -59,9 +60,8 @@ namespace Refactor_All.Tests
 			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 			provider.Execute();
 
-			// The keyword written through a text expansion that leaves the caret before it (the
-			// caret's text command is a plug-in of its own, 106, not loaded here).
-			Assert.Equal("class C { «Caret»int F(C a) { return 1; } } namespace System { struct Int32 { } }", Flat(document));
+			// The keyword written through a text expansion (its caret command, 106, leaves the caret before it).
+			Assert.Equal("class C { int F(C a) { return 1; } } namespace System { struct Int32 { } }", Flat(document));
 		}
 
 		[Fact]
@@ -111,9 +111,9 @@ namespace Refactor_All.Tests
 
 			// The parameter typed with a new internal enum of two members, the test of the flag
 			// compared with one of them; the enum's name and members are fields the user types, linked
-			// where they stand (the fields' text commands are not loaded here). The calls are looked up
+			// where they stand (the link fields are expanded by no command loaded here). The calls are looked up
 			// in the solution, and the editor's file is in none: F(true) stays.
-			Assert.Equal("class C { int F(«MultiLink» a) { if (a == «MultiLink».«MultiLink») return 1; return 2; } int G() { return F(true); } } internal enum «Caret»«MultiLink»«BlockAnchor» { «MultiLink», «MultiLink» }", Flat(document));
+			Assert.Equal("class C { int F(«MultiLink» a) { if (a == «MultiLink».«MultiLink») return 1; return 2; } int G() { return F(true); } } internal enum «MultiLink» { «MultiLink», «MultiLink» }", Flat(document));
 		}
 
 		[Fact]
@@ -138,7 +138,7 @@ namespace Refactor_All.Tests
 
 			// A property of P's type before the field, reading and writing P through it, named after
 			// P and the field (a selected link, 116).
-			Assert.Equal("class D { public E P { get; set; } } class E { } class C { public E «Caret»PD«BlockAnchor» { get { return d.P; } set { d.P = value; } }D d; }", Flat(document));
+			Assert.Equal("class D { public E P { get; set; } } class E { } class C { public E PD { get { return d.P; } set { d.P = value; } }D d; }", Flat(document));
 		}
 
 		[Fact]
@@ -154,12 +154,11 @@ namespace Refactor_All.Tests
 			// method; Enter accepts the place it starts at.
 			CodeRush.Refactoring.ActivePicker.Accept();
 
-			// The statements leave G; the call passing a and the new method holding them are written as
-			// one expansion whose text commands (formatting, the jump to the picked place: 106) are not
-			// loaded here, so it stands where the selection ended, commands and all.
+			// The statements leave G; the new method holding them goes to the picked place (the jump to the
+			// insertion point, 106), and the call passing a is written (its name a link field).
 			string code = Flat(document);
-			Assert.StartsWith("class C { void G(int a) { } «BeginFormat»«Marker»«MultiLink»(a);«EndFormat»«GotoInsertionPoint»", code);
-			Assert.Contains("private static void «Caret»«MultiLink»«BlockAnchor»(int «MultiLink») { int y = «MultiLink» * 2; System.Console.WriteLine(y); }", code);
+			Assert.StartsWith("class C { private static void «MultiLink»(int «MultiLink») { int y = «MultiLink» * 2; System.Console.WriteLine(y); } void G(int a) {", code);
+			Assert.Contains("«MultiLink»(a);", code);
 		}
 	}
 }

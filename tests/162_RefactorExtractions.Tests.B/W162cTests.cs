@@ -9,7 +9,15 @@ namespace Refactor_All.Tests
 	/// <summary>The refactorings of w162c's folders, through their providers as the core asks them, on code open in the editor.</summary>
 	public class W162cTests
 	{
-		static bool _Created;
+		static bool _Created, _TextCommandsCreated;
+		/// <summary>The core's text commands («Caret», «BlockAnchor»), created once for the test classes that need them, whichever runs first.</summary>
+		internal static void CoreTextCommands()
+		{
+			if (_TextCommandsCreated)
+				return;
+			_TextCommandsCreated = true;
+			new MivoVo.CoreTextCommandsPlugIn();
+		}
 		/// <summary>
 		/// Starts the core as the other tests of the project do (once for all), then creates this
 		/// class's plug-ins once: Visual Basic and the refactorings under test.
@@ -25,7 +33,7 @@ namespace Refactor_All.Tests
 			{
 				_Created = true;
 				new RalsaBex.VBLanguagePlugIn();
-				new MivoVo.CoreTextCommandsPlugIn();
+				CoreTextCommands();
 				new Refactor_Statements.ConditionalToIfPlugIn();
 				new Refactor_VBSpecific.CollapseExpandConditionalPlugIn();
 			}
