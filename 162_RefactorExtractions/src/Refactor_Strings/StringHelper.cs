@@ -1,0 +1,83 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
+
+namespace Refactor_Strings
+{
+	/// <summary>
+	/// The string plug-ins' helpers on the text of a string literal (its name: the literal as written,
+	/// quotes and a verbatim @ included) and on inserting text with text commands.
+	/// </summary>
+	public static class StringHelper
+	{
+		const string STR_Verbatim = "@";
+
+		/// <summary>True when the literal as written starts with the verbatim @.</summary>
+		public static bool IsVerbatimString(string literal)
+		{
+			return literal != null && literal.StartsWith(STR_Verbatim);
+		}
+
+		/// <summary>Index of the first character after the opening quote (and an @ before it).</summary>
+		static int ContentStart(string literal)
+		{
+			return IsVerbatimString(literal) ? 2 : 1;
+		}
+
+		/// <summary>
+		/// True when position (an index in the literal as written) falls between the two quotes of a
+		/// doubled quote ("" stands for one quote in verbatim and Basic strings).
+		/// </summary>
+		public static bool IsSplitDoubleQuotes(string literal, int position)
+		{
+			if (literal == null)
+				return false;
+			for (int i = ContentStart(literal); i < literal.Length - 2; i++)
+			{
+				if (literal[i] != '"' || literal[i + 1] != '"')
+					continue;
+				if (position == i + 1)
+					return true;
+				i++;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// True when position (an index in the literal as written) falls inside an escape sequence
+		/// (\n, \\, \x41, \u0041, \U00000041...).
+		/// </summary>
+		public static bool IsSplitEscapeSequence(string literal, int position)
+		{
+			if (literal == null)
+				return false;
+			for (int i = ContentStart(literal); i < literal.Length - 1; i++)
+			{
+				if (literal[i] != '\\')
+					continue;
+				int length = EscapeSequenceLength(literal, i);
+				if (position > i && position < i + length)
+					return true;
+				i += length - 1;
+			}
+			return false;
+		}
+
+		static int EscapeSequenceLength(string literal, int start)
+		{
+			if (start + 1 >= literal.Length)
+				return 1;
+			char kind = literal[start + 1];
+			int maxDigits = kind == 'x' ? 4 : kind == 'u' ? 4 : kind == 'U' ? 8 : 0;
+			int length = 2;
+			while (maxDigits-- > 0 && start + length < literal.Length && System.Uri.IsHexDigit(literal[start + length]))
+				length++;
+			return length;
+		}
+
+		/// <summary>Inserts text at point through the text expansions, so its text commands (the caret, the block anchor) act.</summary>
+		public static SourceRange InsertText(string text, TextDocument textDocument, SourcePoint point)
+		{
+			return CodeRush.TextExpansions.Insert(textDocument, point, text);
+		}
+	}
+}
