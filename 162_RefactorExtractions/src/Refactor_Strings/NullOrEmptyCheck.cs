@@ -90,7 +90,7 @@ namespace Refactor_Strings {
 				if (expression.Name == "Empty" && expression.NodeCount == 1) {
 					// Lower-casing lets "String", "string" and the bracketed Basic form all match
 					// as the qualifier of Empty.
-					string qualifier = expression.Nodes[0].Name.ToLower();
+					string qualifier = ((LanguageElement)expression.Nodes[0]).Name.ToLower();
 					if (qualifier == "string" || qualifier == "[string]") {
 						_CheckType = NullOrEmptyCheckType.StringReferenceEmpty;
 					}

@@ -74,6 +74,28 @@ namespace Refactor_Strings
 			return length;
 		}
 
+		/// <summary>
+		/// The call of string's static method name as the code style writes the type: the language's
+		/// built-in name (string.IsNullOrEmpty) or the type's own (String.IsNullOrEmpty, which needs System).
+		/// </summary>
+		public static string GetStringMethodCall(string name)
+		{
+			string typeName = CodeRush.CodeStyle.UseBuiltInTypes ? CodeRush.Language.GetSimpleTypeName("System.String") : "String";
+			return typeName + "." + name;
+		}
+
+		/// <summary>
+		/// Declares System in the active file after a string method call was written. With
+		/// onlyForStringTypeName the reference is needed only when the call names String (the code style
+		/// does not use built-in types); without it (String.Compare with StringComparison) it is always needed.
+		/// </summary>
+		public static void DeclareSystemNamespaceReference(bool onlyForStringTypeName)
+		{
+			if (onlyForStringTypeName && CodeRush.CodeStyle.UseBuiltInTypes)
+				return;
+			CodeRush.Source.DeclareNamespaceReference("System");
+		}
+
 		/// <summary>Inserts text at point through the text expansions, so its text commands (the caret, the block anchor) act.</summary>
 		public static SourceRange InsertText(string text, TextDocument textDocument, SourcePoint point)
 		{

@@ -37,6 +37,11 @@ namespace DevExpress.CodeRush.Core {
     Whidbey = VS2005,
 
     /// <summary>
+    /// VS 2005, under the name the string refactorings use.
+    /// </summary>
+    VisualStudio2005 = VS2005,
+
+    /// <summary>
     /// Version of VS 2008.
     /// </summary>
     VS2008 = 4,
