@@ -15,10 +15,15 @@ namespace Refactor_All.Tests
 		{
 			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(),
 				() => new ElmeLix.LinkedIdentifiersPlugIn(), () => new VeldeTro.TextExpansionEnginePlugin());
+			// Use IsNullOrEmpty asks for an IDE of 2005 or later (the method came with .NET 2.0).
+			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
 			if (!_Created)
 			{
 				_Created = true;
+				// The code style, whose choice of built-in type names the string calls follow.
+				new DorbeVia.CodeStylePlugIn();
 				new Refactor_Strings.SplitStringLiteralPlugIn();
+				new Refactor_Strings.UseIsNullOrEmptyPlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -51,5 +56,24 @@ namespace Refactor_All.Tests
 
 			Assert.Equal("class C { string F() { return \"a\" «Caret»+ \"b\\tcd\"; } string G() { return @\"x\"\"y\"; } }", Flat(document));
 		}
-	}
+	
+		[Fact]
+		public void UseIsNullOrEmpty_IsOfferedOnANullAndEmptyCheckButNotOnAnotherComparison_AndWritesTheCall()
+		{
+			RefactoringProvider provider = Provider("Use IsNullOrEmpty");
+			// The file is in no project, so no assembly declares the string type: the file declares it.
+			EditorDocument document = Editor.Open("NullOrEmpty.cs",
+				"class C\n{\n  bool F(string s)\n  {\n    bool a = s == \"a\";\n    return s == null || s == \"\";\n  }\n}\nnamespace System { class String { } }");
+			document.SetCaret(5, 14);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(6, 22);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// Each check becomes the call; the expression simplifier that merges the two equal calls is
+			// Refactor_Engine's (not in the build), so both stay.
+			Assert.Equal("class C { bool F(string s) { bool a = s == \"a\"; return string.IsNullOrEmpty(s) || string.IsNullOrEmpty(s); } } namespace System { class String { } }", Flat(document));
+		}
+}
 }

@@ -109,11 +109,11 @@ namespace Refactor_Strings {
 				case NullOrEmptyCheckType.StringReferenceEmpty:
 					switch (relationalOperator) {
 						//mys == null
-						case RelationalOperator.ValueEquality:
+						case RelationalOperator.Equality:
 							_IsInvertion = false;
 							break;
 						//mys != null
-						case RelationalOperator.ValueInequality:
+						case RelationalOperator.Inequality:
 							_IsInvertion = true;
 							break;
 						default:
@@ -123,10 +123,10 @@ namespace Refactor_Strings {
 				case NullOrEmptyCheckType.IntReferenceAndZero:
 					#region Case int
 					switch (relationalOperator) {
-						case RelationalOperator.ValueEquality:
+						case RelationalOperator.Equality:
 							_IsInvertion = false;
 							break;
-						case RelationalOperator.ValueInequality:
+						case RelationalOperator.Inequality:
 							_IsInvertion = true;
 							break;
 						// "> 0" reads as the inverse of "== 0", and "<= 0" as the same test as "!=
@@ -360,12 +360,12 @@ namespace Refactor_Strings {
 			// stays invalid.
 			if (operation is Is) {
 				_CheckType = NullOrEmptyCheckType.StringReferenceNull;
-				_Operator = RelationalOperator.ValueEquality;
+				_Operator = RelationalOperator.Equality;
 				_IsInvertion = false;
 
 			} else if (operation is IsNot) {
 				_CheckType = NullOrEmptyCheckType.StringReferenceNull;
-				_Operator = RelationalOperator.ValueInequality;
+				_Operator = RelationalOperator.Inequality;
 				_IsInvertion = true;
 			}
 
