@@ -25,7 +25,7 @@ namespace Refactor_All.Tests
 			if (!_Created)
 			{
 				_Created = true;
-				new DorbeVia.CodeStylePlugIn();
+				W162dTests.CreateCodeStyle();
 				new Refactor_ConvertTypes.ConvertTypesPlugIn();
 				new Refactor_Conditionals.BlockDelimitersHelperPlugIn();
 				new Refactor_Conditionals.ReverseConditionalPlugIn();

@@ -21,11 +21,26 @@ namespace Refactor_All.Tests
 			{
 				_Created = true;
 				// The code style, whose choice of built-in type names the string calls follow.
-				new DorbeVia.CodeStylePlugIn();
+				CreateCodeStyle();
 				new Refactor_Strings.SplitStringLiteralPlugIn();
 				new Refactor_Strings.UseIsNullOrEmptyPlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
+		}
+		static readonly object _CodeStyleLock = new object();
+		/// <summary>
+		/// Creates the code style plug-in once for the process: its engine registers only once, and
+		/// the test classes that need it (W162aTests too) run in any order.
+		/// </summary>
+		internal static void CreateCodeStyle()
+		{
+			lock (_CodeStyleLock)
+			{
+				System.Reflection.FieldInfo engine = typeof(CodeRush).Assembly.GetType("DevExpress.CodeRush.Core.CodeStyleServices")
+					.GetField("_Engine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+				if (engine.GetValue(null) == null)
+					new DorbeVia.CodeStylePlugIn();
+			}
 		}
 		static RefactoringAvailability AvailabilityAtCaret(RefactoringProvider provider)
 		{
