@@ -26,7 +26,7 @@ namespace Refactor_All.Tests
 			{
 				_Created = true;
 				W162cTests.CoreTextCommands();
-				new DorbeVia.CodeStylePlugIn();
+				W162dTests.CreateCodeStyle();
 				new Refactor_ConvertTypes.ConvertTypesPlugIn();
 				new Refactor_Conditionals.BlockDelimitersHelperPlugIn();
 				new Refactor_Conditionals.ReverseConditionalPlugIn();
