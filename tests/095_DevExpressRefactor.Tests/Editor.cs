@@ -554,6 +554,13 @@ namespace RefactoringTests
 			return document;
 		}
 
+		/// <summary>Makes an open document the active one again, as the user switching to its window.</summary>
+		public static void Activate(EditorDocument document, string language = "CSharp")
+		{
+			_Active = document;
+			CodeRush.Language.ActivateLanguage(language);
+		}
+
 		static void RaiseDocumentOpened(EditorDocument document)
 		{
 			InterfaceDouble events = (InterfaceDouble)RemotingServices.GetRealProxy(Core.Host.Answers["get_Events"]);
