@@ -15,7 +15,7 @@ namespace FeatureAdvisorTests
 			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new Code_Deletions.RemoveRegionDirectivesPlugIn(), () => new Code_Helpers.MakeMemberPrivatePlugIn());
 		}
 		/// <summary>
-		/// The one document the tests share (the editor stand-in keeps the first it opens active): a class
+		/// The one document the tests share, made active again when other tests opened documents of their own: a class
 		/// for each provider; each test finds its lines by their text, as the others' edits move them.
 		/// </summary>
 		static EditorDocument _Document;
@@ -24,6 +24,8 @@ namespace FeatureAdvisorTests
 			get
 			{
 				Start();
+				if (_Document != null)
+					Editor.Activate(_Document);
 				return _Document ?? (_Document = Editor.Open("Code.cs",
 					"class R\n{\n  #region Fields\n  int a;\n  #endregion\n  int b;\n}\n" +
 					"sealed class S\n{\n  protected int M() { return 1; }\n}"));

@@ -19,8 +19,6 @@ namespace FeatureAdvisorTests
 			get
 			{
 				EditorDocument document = CodeProviderTests.Document;
-				// Other test classes open documents of their own: this one is made active again.
-				Editor.Activate(document);
 				if (!_Started)
 				{
 					_Started = true;
