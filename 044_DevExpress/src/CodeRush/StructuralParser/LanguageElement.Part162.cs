@@ -19,7 +19,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// </summary>
 		public SourceRange GetFullBlockCutRange()
 		{
-			SourceRange range = GetFullBlockRange();
+			return WidenToWholeLines(GetFullBlockRange());
+		}
+
+		/// <summary>The range widened to its whole lines, line break included, where only white space stands before and after it on them; else the range.</summary>
+		SourceRange WidenToWholeLines(SourceRange range)
+		{
 			IDocument document = Document;
 			if (document == null || range.IsEmpty)
 				return range;

@@ -10,19 +10,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// </summary>
 		public SourceRange GetCutRange()
 		{
-			SourceRange range = Range;
-			IDocument document = Document;
-			if (document == null || range.IsEmpty)
-				return range;
-			SourcePoint start = range.Start;
-			SourcePoint end = range.End;
-			if (document.GetText(start.Line, 1, start.Line, start.Offset).Trim().Length > 0)
-				return range;
-			SourceRange whole = document.Range;
-			SourcePoint nextLine = end.Line < whole.End.Line ? new SourcePoint(end.Line + 1, 1) : whole.End;
-			if (document.GetText(new SourceRange(end, nextLine)).Trim().Length > 0)
-				return range;
-			return new SourceRange(new SourcePoint(start.Line, 1), nextLine);
+			return WidenToWholeLines(Range);
 		}
 	}
 }
