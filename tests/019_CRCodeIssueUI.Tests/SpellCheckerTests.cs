@@ -26,8 +26,10 @@ namespace CodeIssueUITests
 			file.Name = document.Path;
 			// as a project's loader marks a file of it that is compiled
 			file.LoadBuildAction = SourceFileBuildAction.Compile;
-			// turned on as its options page's quick setting does: the stored options loaded, Enabled set, saved
+			// turned on as its options page's quick setting does: the stored options loaded, Enabled set, saved; reset to their
+			// defaults first (the standard word list beside the plug-in), as the stored list may name another build's folder
 			SpellCheckerOptions options = SpellCheckerOptions.LoadFrom(OptSpellChecker.Storage);
+			options.ResetToDefaults();
 			options.Enabled = true;
 			options.Save(OptSpellChecker.Storage);
 			using (SpellCheckerPlugIn plugIn = new SpellCheckerPlugIn()) {
