@@ -20,8 +20,7 @@ namespace CR_ContinuousTesting
             base.InitializePlugIn();
             engine = new CodeCoverageWindowEngine();
             var service = new ContinuousTestingService(engine, new MethodInfoSearcherProvider());
-            // No communication provider: the profiler's communications wait for its JIT-time injection.
-            var profiling = new ProfilingEngine(engine, new ProfilingRegistration(), null);
+            var profiling = new ProfilingEngine(engine, new ProfilingRegistration(), new ProfilingCommunicationProvider());
             engine.Start(service, profiling, new CodeRushInterop(), new NavigationService());
         }
 

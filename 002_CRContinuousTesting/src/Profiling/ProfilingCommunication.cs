@@ -1,5 +1,4 @@
 using CR_ContinuousTesting.Core;
-using CR_ContinuousTesting.Core.Categories;
 using CR_ContinuousTesting.Core.Events;
 using CR_ContinuousTesting.Options;
 using CR_ContinuousTesting.Profiling.Injection;

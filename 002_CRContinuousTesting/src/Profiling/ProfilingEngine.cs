@@ -11,8 +11,8 @@ namespace CR_ContinuousTesting.Profiling
     /// methods and sequence points of each project's built assembly into the service; each profiled process gets
     /// a communication, through which the profiler numbers the methods it compiles and sends what the tests reach.
     /// The profiler itself is native code loaded by the runtime into the test process (registered as a COM class,
-    /// named in the process's environment); it is not in this build, and neither are the communications, which
-    /// wait for its JIT-time injection (README, "Continuous testing").
+    /// named in the process's environment); it is not in this build: stubs/CoverageProfiler stands in for it
+    /// (README, "Continuous testing").
     /// </summary>
     public class ProfilingEngine : IProfilingEngine
     {
@@ -65,8 +65,6 @@ namespace CR_ContinuousTesting.Profiling
         /// </summary>
         public IProfilingCommunication AddCommunication(string id, bool x64)
         {
-            if (provider == null)
-                throw new NotSupportedException("The profiler's communication (its JIT-time injection) is not in this build.");
             if (registration.NeedRegisterDll(DllPath, DllGUID, x64))
                 registration.RegisterViaRegsvr32(DllPath);
             IProfilingCommunication communication = provider.CreateProfilingCommunication(engine.CTService, engine.Options, id);

@@ -4,7 +4,7 @@ namespace DevExpress.ZenmeRix.MetaData {
 	/// <summary>
 	/// One IL instruction of a method body.
 	/// </summary>
-	public class Instruction {
+	public partial class Instruction {
 		internal Instruction(int offset, OpCode opCode, int size, byte[] rawArgument, object argument) {
 			Offset = offset;
 			OpCode = opCode;

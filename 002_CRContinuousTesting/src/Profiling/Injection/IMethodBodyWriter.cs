@@ -1,3 +1,4 @@
+using DevExpress.ZenmeRix.AssemblyParser;
 using DevExpress.ZenmeRix.MetaData;
 using System.Collections.Generic;
 
