@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.Export;
 using DevExpress.CodeRush.Menus;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
@@ -9,7 +8,6 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.Core.Replacement;
-using DevExpress.CodeRush.Core.Search;
 using DevExpress.CodeRush.Common;
 using System.Linq;
 

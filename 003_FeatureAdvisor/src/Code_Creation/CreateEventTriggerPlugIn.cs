@@ -8,14 +8,12 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.CodeRush.Diagnostics;
-using DevExpress.Diagnostics.Core.UI;
 using DevExpress.ZenmeRix.Diagnostics;
 using DevExpress.ZenmeRix.Platform;
 using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.VSCore;
 using DevExpress.ZenmeRix;
 using DevExpress.ZenmeRix.Constants;
-using DevExpress.CodeRush.Core.CrEvents;
 
 namespace Code_Creation {
     /// <summary>

@@ -146,8 +146,8 @@ namespace Code_Creation {
             // element ending at offset 20 with an applicable range from 15 to 18 gives an
             // expansion range ending at 17. Multi-line cases, or an applicable range ending on
             // another line, keep the full element range.
-            expansionRange.End.Offset -= (applicableTo.End.Offset - applicableTo.Start.Offset);
-            return expansionRange;
+            return new SourceRange(expansionRange.Start.Line, expansionRange.Start.Offset, expansionRange.End.Line,
+                expansionRange.End.Offset - (applicableTo.End.Offset - applicableTo.Start.Offset));
         }
         void InsertExpansionText(IntellisenseCompletionCommitEventArgs ea)
         {

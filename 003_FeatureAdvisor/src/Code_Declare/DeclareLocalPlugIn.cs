@@ -13,7 +13,6 @@ using DevExpress.ZenmeRix.TextBuffers;
 using System.Collections;
 using System.Linq;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.CodeRush.Core.VSFeatures;
 using T = DevExpress.ZenmeRix.Constants.TextCommands;
 
 namespace Code_Declare {

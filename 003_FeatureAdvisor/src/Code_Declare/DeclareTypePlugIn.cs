@@ -5,6 +5,7 @@ using System.Drawing;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
+using DevExpress.Refactor.Core;
 using DevExpress.ZenmeRix.TextBuffers;
 using Attribute = DevExpress.CodeRush.StructuralParser.Attribute;
 

@@ -13,7 +13,6 @@ using DevExpress.ZenmeRix;
 using DevExpress.ZenmeRix.Controls;
 using DevExpress.ZenmeRix.Controls.XtraBars;
 using DevExpress.CodeRush.UserControls;
-using DevExpress.CodeRush.UserControls.XtraTreeList;
 using DevExpress.CodeRush.Extensions;
 
 namespace Code_Inversion {
@@ -605,7 +604,7 @@ namespace Code_Inversion {
 				return null;
 			// Only the first name range is replaced, so any qualifier such as `other.` stays as
 			// written.
-			return new FileChange(fileNode.Name, reference.NameRanges[0], propertyName);
+			return new FileChange(fileNode.Name, reference.NameRange, propertyName);
 		}
 
 		private bool IsValidReference(LanguageElement reference, Property property) {
@@ -672,9 +671,9 @@ namespace Code_Inversion {
 		private void cpConvertToAutoProperty_CheckAvailability(object sender, CheckContentAvailabilityEventArgs ea) {
 			// Auto mode is never offered below Visual Studio 2008, or below 2010 for languages
 			// other than C#.
-			if(CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.vsVersion2008))
+			if(CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VS2008))
 				return;
-			if(!CodeRush.Language.IsCSharp && CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.vsVersion2010))
+			if(!CodeRush.Language.IsCSharp && CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VS2010))
 				return;
 			ea.Available = IsAvailable(ea, ImplementMode.AutoProperty);
 		}

@@ -253,7 +253,7 @@ namespace Code_Inversion
         /// <summary>
         /// Проверяет условие приращения.
         /// </summary>
-        private bool IsValidIteration(LanguageElementList iteration, string nameInitializer)
+        private bool IsValidIteration(ExpressionCollection iteration, string nameInitializer)
         {
             if (iteration == null || iteration.Count != 1)
                 return false;

@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>An operator applied to one operand (-a, !a, i++); the name is the operator as C# writes it.</summary>
 	[Serializable]
-	public class UnaryOperatorExpression : Expression, IUnaryOperatorExpression
+	public class UnaryOperatorExpression : OperatorExpression, IUnaryOperatorExpression
 	{
 		Expression _Expression;
 		UnaryOperatorType _UnaryOperator;

@@ -111,7 +111,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		AnonymousMethod,
 		StandardRoutine,
 		/// <summary>Managed Extensions for C++: the method that reads a property (__property get_Name).</summary>
-		Getter
+		Getter,
+		/// <summary>A method that raises an event (OnChanged): it returns nothing.</summary>
+		EventTrigger = Void
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>

@@ -1,0 +1,10 @@
+using System;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>An expression an operator makes of its operands: the binary (with type checks and conditional casts) and unary operator expressions.</summary>
+	[Serializable]
+	public abstract class OperatorExpression : Expression
+	{
+	}
+}
