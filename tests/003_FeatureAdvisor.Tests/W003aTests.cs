@@ -30,7 +30,7 @@ namespace FeatureAdvisorTests
 						storage.LanguageID = "CSharp";
 						rules.Save(storage);
 					}
-					new VeldeTro.TextExpansionEnginePlugin();
+					W003cTests.StartExpansionEngine();
 					new DorbeVia.CodeStylePlugIn();
 					new DuplicateLineRegexPlugin();
 					new DuplicateLinePlugIn();

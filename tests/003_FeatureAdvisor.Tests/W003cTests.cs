@@ -8,14 +8,22 @@ namespace FeatureAdvisorTests
 	/// <summary>The code providers of Code_Inversion and Code_Creation brought in last, as the core asks them, on C# open in the editor.</summary>
 	public class W003cTests
 	{
-		static bool _Started;
+		static bool _Started, _EngineStarted;
+		/// <summary>The text expansion engine (137) the providers insert through; the core takes one engine only, for all the test classes.</summary>
+		internal static void StartExpansionEngine()
+		{
+			if (_EngineStarted)
+				return;
+			_EngineStarted = true;
+			new VeldeTro.TextExpansionEnginePlugin();
+		}
 		static ContentProvider Provider(string name)
 		{
 			CodeProviderTests.Start();
 			if (!_Started)
 			{
 				_Started = true;
-				new VeldeTro.TextExpansionEnginePlugin();
+				StartExpansionEngine();
 				new Code_Inversion.ReverseForLoopPlugIn();
 				new Code_Creation.CreateEventTriggerPlugIn();
 			}
