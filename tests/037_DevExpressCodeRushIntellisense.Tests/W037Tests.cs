@@ -3,7 +3,10 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using DevExpress.CodeRush.IntelliRush;
+using DevExpress.IntelliRush.Options;
 using Microsoft.CodeAnalysis;
+using Microsoft.VisualStudio.Utilities;
+using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.Intellisense.Tests {
@@ -23,6 +26,28 @@ namespace DevExpress.CodeRush.Intellisense.Tests {
 			Assert.Equal(new[] { SymbolDisplayPartKind.Text, SymbolDisplayPartKind.Space, SymbolDisplayPartKind.Text, SymbolDisplayPartKind.Space,
 				SymbolDisplayPartKind.ClassName, SymbolDisplayPartKind.Space, SymbolDisplayPartKind.Text, SymbolDisplayPartKind.Text },
 				parts.Select(p => p.Kind).ToArray());
+		}
+
+		static IContentType ContentType(string typeName, string displayName) {
+			var contentType = new Mock<IContentType>();
+			contentType.SetupGet(c => c.TypeName).Returns(typeName);
+			contentType.SetupGet(c => c.DisplayName).Returns(displayName);
+			return contentType.Object;
+		}
+
+		[Fact]
+		public void TheDisabledLanguagesListHoldsTheKnownContentTypesByTypeNameWithTheirStoredState() {
+			IContentType unknown = ContentType("UNKNOWN", "Unknown");
+			var registry = new Mock<IContentTypeRegistryService>();
+			registry.SetupGet(r => r.UnknownContentType).Returns(unknown);
+			registry.SetupGet(r => r.ContentTypes).Returns(new[] { ContentType("CSharp", "C#"), unknown, ContentType("text", "Plain Text"), ContentType("Basic", "Visual Basic") });
+			var model = new DisabledLanguagesViewModel();
+			model.Init(new[] { "Basic" }, registry.Object);
+
+			Assert.Equal(new[] { "Visual Basic:True", "C#:False" }, model.Items.Select(i => i.DisplayName + ":" + i.IsDisabled).ToArray());
+			Assert.DoesNotContain(model.Items, i => i.HasChanges);
+			model.Items.Last().IsDisabled = true;
+			Assert.True(model.Items.Last().HasChanges);
 		}
 	}
 }
