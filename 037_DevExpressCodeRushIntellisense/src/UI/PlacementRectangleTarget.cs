@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
+using DevExpress.Xpf.Core.Native;
 
 namespace DevExpress.CodeRush.Intellisense.UI {
     /// <summary>

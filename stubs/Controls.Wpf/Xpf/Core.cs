@@ -61,7 +61,7 @@ namespace DevExpress.Xpf.Core {
     }
 }
 namespace DevExpress.Xpf.Core.Native {
-    public static class LayoutHelper {
+    public static partial class LayoutHelper {
         static DependencyObject GetParent(DependencyObject element) {
             if(element is Visual || element is System.Windows.Media.Media3D.Visual3D)
                 return VisualTreeHelper.GetParent(element) ?? LogicalTreeHelper.GetParent(element);

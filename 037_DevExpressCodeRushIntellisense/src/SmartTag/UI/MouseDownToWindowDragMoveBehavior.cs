@@ -5,6 +5,7 @@ using System.Windows.Input;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.Mvvm.UI.Interactivity;
+using DevExpress.Xpf.Core.Native;
 
 namespace DevExpress.CodeRush.Intellisense.SmartTag.UI {
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
+using DevExpress.CodeRush.Wpf;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.Win32;
 using DevExpress.Mvvm.UI;

@@ -3,6 +3,7 @@ using DevExpress.Xpf.CodeView;
 using DevExpress.Xpf.CodeView.Editing;
 using DevExpress.Xpf.CodeView.ViewModel;
 using System.Windows.Input;
+using RelayCommandExt = DevExpress.CodeRush.Wpf.RelayCommandExt;
 using System.Windows;
 
 namespace DevExpress.CodeRush.Intellisense.SmartTag.UI.FilterEdit {
@@ -72,7 +73,7 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag.UI.FilterEdit {
         public ICommand InsertLineFromClipboard {
             get {
                 if(insertLineFromClipboard == null)
-                    insertLineFromClipboard = RelayCommandExt.Command(new Action<object>(DoInsertFromClipboard), new Predicate<object>(CanInsertFromClipboard), false);
+                    insertLineFromClipboard = RelayCommandExt.Command(new Action<object>(DoInsertFromClipboard), new Func<object, bool>(CanInsertFromClipboard), false);
                 return insertLineFromClipboard;
             }
         }

@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using DevExpress.CodeRush.Wpf;
 using DevExpress.Xpf.CodeView;
 using DevExpress.Xpf.CodeView.Editing;
 using DevExpress.Xpf.CodeView.View;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
+using DevExpress.CodeRush.Wpf;
 using System.Windows.Media;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.Mvvm.UI;
