@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using DevExpress.CodeRush.Core;
 
 namespace DevExpress.CodeRush.Intellisense.UI {
 	public partial class TestCallHint:UserControl {
