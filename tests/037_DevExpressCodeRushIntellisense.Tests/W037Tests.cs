@@ -1,8 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using DevExpress.CodeRush.IntelliRush;
+using DevExpress.CodeRush.Intellisense.SmartTag.Options;
+using DevExpress.CodeRush.Platform.Options;
 using DevExpress.IntelliRush.Options;
 using Microsoft.CodeAnalysis;
 using Microsoft.VisualStudio.Utilities;
@@ -48,6 +52,30 @@ namespace DevExpress.CodeRush.Intellisense.Tests {
 			Assert.DoesNotContain(model.Items, i => i.HasChanges);
 			model.Items.Last().IsDisabled = true;
 			Assert.True(model.Items.Last().HasChanges);
+		}
+
+		[Fact]
+		public void TheSmartTagOptionsContainerFollowsOptionsSavedElsewhere() {
+			string folder = Path.Combine(Path.GetTempPath(), "smarttag-" + Guid.NewGuid().ToString("N"));
+			try {
+				var storage = new OptionsStorageService(folder);
+				var container = new DefaultOptionsContainer { OptionsService = storage };
+				Assert.Equal(3000, container.Options.TapDelay);
+
+				// The options page saves its own copy; the smart tag's container takes it up.
+				SmartTagOptions edited = storage.GetOptions<SmartTagOptions>("Neutral");
+				edited.TapDelay = 500;
+				storage.SaveOptions(edited, "Neutral");
+				Assert.Equal(500, container.Options.TapDelay);
+
+				container.Options.UserDefinedWidth = 320;
+				container.SaveOptions();
+				Assert.Equal(320, new OptionsStorageService(folder).GetOptions<SmartTagOptions>("Neutral").UserDefinedWidth);
+			}
+			finally {
+				if (Directory.Exists(folder))
+					Directory.Delete(folder, true);
+			}
 		}
 	}
 }
