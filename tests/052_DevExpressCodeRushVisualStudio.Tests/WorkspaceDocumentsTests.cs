@@ -23,9 +23,10 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void HandIn() {
 			AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => {
-				if (new AssemblyName(args.Name).Name != "PresentationFramework")
+				string name = new AssemblyName(args.Name).Name;
+				if (name != "PresentationFramework" && name != "PresentationCore")
 					return null;
-				string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WpfStandIn", "PresentationFramework.dll");
+				string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WpfStandIn", name + ".dll");
 				return File.Exists(path) ? Assembly.LoadFrom(path) : null;
 			};
 		}

@@ -17,7 +17,7 @@ namespace DevExpress.CodeRush.Foundation.CodeCompletion {
 	/// <summary>
 	/// One completion list (a tab) of a session.
 	/// </summary>
-	public interface ICompletionSet {
+	public partial interface ICompletionSet {
 		string DisplayName { get; }
 		IList<ICompletion> Completions { get; }
 		void SelectCompletion(ICompletion completion, bool isSelected, bool isUnique);
@@ -25,7 +25,7 @@ namespace DevExpress.CodeRush.Foundation.CodeCompletion {
 	/// <summary>
 	/// A completion session: its selected list and whether it was dismissed.
 	/// </summary>
-	public interface ICompletionSession {
+	public partial interface ICompletionSession {
 		ICompletionSet SelectedCompletionSet { get; }
 		bool IsDismissed { get; }
 	}

@@ -5,14 +5,14 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
-using DevExpress.SolriNex.Foundation.CodeCompletion;
+using DevExpress.CodeRush.Foundation.CodeCompletion;
 using Microsoft.VisualStudio.Language.Intellisense;
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Text.Utilities;
 using Microsoft.VisualStudio.Utilities;
 using ICompletionSession = Microsoft.VisualStudio.Language.Intellisense.ICompletionSession;
 
-namespace DevExpress.SolriNex.VisualStudio.CodeCompletion
+namespace DevExpress.CodeRush.VisualStudio.CodeCompletion
 {
   /// <summary>
   /// Builds one merged presenter style for a session from every registered style whose content

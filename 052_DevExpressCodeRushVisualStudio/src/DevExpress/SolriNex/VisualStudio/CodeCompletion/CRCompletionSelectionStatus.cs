@@ -1,8 +1,8 @@
 using System;
-using DevExpress.SolriNex.Foundation.CodeCompletion;
+using DevExpress.CodeRush.Foundation.CodeCompletion;
 using Microsoft.VisualStudio.Language.Intellisense;
 
-namespace DevExpress.SolriNex.VisualStudio.CodeCompletion
+namespace DevExpress.CodeRush.VisualStudio.CodeCompletion
 {
   /// <summary>
   /// Pairs the IDE's selection status with the matching wrapped completion. The completion may be

@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DevExpress.SolriNex.Foundation.CodeCompletion;
-using DevExpress.SolriNex.TextEditor;
+using DevExpress.CodeRush.Foundation.CodeCompletion;
+using DevExpress.CodeRush.TextEditor;
 using Microsoft.VisualStudio.Language.Intellisense;
 using ICompletionSession = Microsoft.VisualStudio.Language.Intellisense.ICompletionSession;
 
-namespace DevExpress.SolriNex.VisualStudio.CodeCompletion
+namespace DevExpress.CodeRush.VisualStudio.CodeCompletion
 {
   /// <summary>
   /// Wraps an IDE completion session and relays its selected-set changes and its dismissal. Only
   /// the selected set is activated, so only that set tracks its completions and selection status.
   /// </summary>
-  internal class CRCompletionSession : DevExpress.SolriNex.Foundation.CodeCompletion.ICompletionSession
+  internal class CRCompletionSession : DevExpress.CodeRush.Foundation.CodeCompletion.ICompletionSession
   {
     #region Fields
 
@@ -88,8 +88,8 @@ namespace DevExpress.SolriNex.VisualStudio.CodeCompletion
 
       selectedCompletionSet = newCompletionSet;
 
-      DevExpress.SolriNex.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSet> ea
-        = new DevExpress.SolriNex.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSet>(oldCompletionSet, newCompletionSet);
+      DevExpress.CodeRush.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSet> ea
+        = new DevExpress.CodeRush.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSet>(oldCompletionSet, newCompletionSet);
       OnSelectedCompletionSetChanged(this, ea);
     }
 
@@ -114,14 +114,14 @@ namespace DevExpress.SolriNex.VisualStudio.CodeCompletion
 
     protected virtual void OnDismissed(object sender, EventArgs e) =>  Dismissed?.Invoke(sender, e);
     protected virtual void OnSelectedCompletionSetChanged(object sender,
-      DevExpress.SolriNex.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSet> e) =>  SelectedCompletionSetChanged?.Invoke(sender, e);
+      DevExpress.CodeRush.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSet> e) =>  SelectedCompletionSetChanged?.Invoke(sender, e);
     public void Start() => session.Start();
     public void Commit() => session.Commit();
     public void Dismiss() => session.Dismiss();
 
     public event EventHandler Dismissed;
 
-    public event EventHandler<DevExpress.SolriNex.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSet>> SelectedCompletionSetChanged;
+    public event EventHandler<DevExpress.CodeRush.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSet>> SelectedCompletionSetChanged;
 
     #endregion Methods
 

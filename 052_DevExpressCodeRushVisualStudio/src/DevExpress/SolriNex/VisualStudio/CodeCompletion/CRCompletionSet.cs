@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using DevExpress.SolriNex.Foundation.CodeCompletion;
-using DevExpress.SolriNex.TextEditor;
+using DevExpress.CodeRush.Foundation.CodeCompletion;
+using DevExpress.CodeRush.TextEditor;
 using Microsoft.VisualStudio.Language.Intellisense;
 
-namespace DevExpress.SolriNex.VisualStudio.CodeCompletion
+namespace DevExpress.CodeRush.VisualStudio.CodeCompletion
 {
   /// <summary>
   /// Wraps an IDE completion set. Completions and builders are wrapped eagerly. Live updates arrive
@@ -69,8 +69,8 @@ namespace DevExpress.SolriNex.VisualStudio.CodeCompletion
       ICompletionSelectionStatus newSelectionStatus = CreateSelectionStatus(e.NewValue);
       selectionStatus = newSelectionStatus;
 
-      DevExpress.SolriNex.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSelectionStatus> ea
-        = new DevExpress.SolriNex.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSelectionStatus>(oldSelectionStatus, newSelectionStatus);
+      DevExpress.CodeRush.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSelectionStatus> ea
+        = new DevExpress.CodeRush.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSelectionStatus>(oldSelectionStatus, newSelectionStatus);
       OnSelectionStatusChanged(this, ea);
     }
 
@@ -114,7 +114,7 @@ namespace DevExpress.SolriNex.VisualStudio.CodeCompletion
     }
 
     public event System.Collections.Specialized.NotifyCollectionChangedEventHandler CompletionsChanged;
-    public event EventHandler<DevExpress.SolriNex.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSelectionStatus>> SelectionStatusChanged;
+    public event EventHandler<DevExpress.CodeRush.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSelectionStatus>> SelectionStatusChanged;
 
     protected virtual void OnCompletionsChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
     {
@@ -124,9 +124,9 @@ namespace DevExpress.SolriNex.VisualStudio.CodeCompletion
         handler(sender, e);
     }
 
-    protected virtual void OnSelectionStatusChanged(object sender, DevExpress.SolriNex.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSelectionStatus> e)
+    protected virtual void OnSelectionStatusChanged(object sender, DevExpress.CodeRush.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSelectionStatus> e)
     {
-      EventHandler<DevExpress.SolriNex.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSelectionStatus>> handler = SelectionStatusChanged;
+      EventHandler<DevExpress.CodeRush.Foundation.CodeCompletion.ValueChangedEventArgs<ICompletionSelectionStatus>> handler = SelectionStatusChanged;
       if (handler != null)
         handler(sender, e);
     }

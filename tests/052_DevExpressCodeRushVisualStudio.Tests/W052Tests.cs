@@ -1,0 +1,78 @@
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel.Composition;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using DevExpress.CodeAnalysis.Workspaces;
+using DevExpress.CodeRush.Foundation.CodeCompletion;
+using DevExpress.CodeRush.TextEditor;
+using DevExpress.CodeRush.VisualStudio.CodeCompletion;
+using DevExpress.CodeRush.VisualStudio.TextEditor;
+using EditorTextModel;
+using Microsoft.VisualStudio.Language.Intellisense;
+using Moq;
+using Xunit;
+using ICompletionSession = DevExpress.CodeRush.Foundation.CodeCompletion.ICompletionSession;
+using IIdeCompletionSession = Microsoft.VisualStudio.Language.Intellisense.ICompletionSession;
+
+namespace DevExpress.CodeRush.VisualStudio.Tests {
+	public class W052Tests {
+		/// <summary>A language's completion list, which adds entries as it learns them.</summary>
+		class GrowingCompletionSet : CompletionSet {
+			public GrowingCompletionSet(params Completion[] completions) : base("All", "All", null, completions, new Completion[0]) { }
+			public void Add(string text, string kind) => WritableCompletions.Add(new Completion(text, text, null, null, kind));
+		}
+
+		/// <summary>
+		/// A part of 052 with its imports filled as the IDE's MEF fills them (its lists of many exports empty: the
+		/// framework's own MEF can't fill a list-typed import that the IDE's can).
+		/// </summary>
+		static T Compose<T>(string typeName, params object[] exports) {
+			Type type = typeof(ICompletionFactory).Assembly.GetType("DevExpress.CodeRush.VisualStudio." + typeName, true);
+			object part = Activator.CreateInstance(type, true);
+			foreach (PropertyInfo property in type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+				if (property.IsDefined(typeof(ImportManyAttribute)))
+					property.SetValue(part, Activator.CreateInstance(typeof(List<>).MakeGenericType(property.PropertyType.GetGenericArguments())));
+				else if (property.IsDefined(typeof(ImportAttribute)))
+					property.SetValue(part, exports.FirstOrDefault(property.PropertyType.IsInstanceOfType));
+			}
+			return (T)part;
+		}
+
+		[Fact]
+		public void ACompletionSessionFollowsTheIdeListUntilItIsDismissed() {
+			var buffer = new TextBuffer("<div class=\"a\"></div>");
+			new EditorTextModel.TextDocument("/src/Page.html", buffer);
+			var documents = new Mock<ITextDocumentServices>();
+			documents.Setup(d => d.ActiveTextDocument).Returns(buffer.ToCRTextDocument());
+			var activeContext = new Mock<IActiveContextServices>();
+			activeContext.Setup(c => c.GetActiveDocumentLanguage()).Returns("HTML");
+			ICompletionFactory factory = Compose<ICompletionFactory>("CodeCompletion.CompletionFactory", documents.Object, activeContext.Object);
+
+			var members = new GrowingCompletionSet(new Completion("onclick", "onclick", null, null, "2"), new Completion("class", "class", null, null, "3"));
+			var ideSession = new Mock<IIdeCompletionSession>();
+			ideSession.Setup(s => s.CompletionSets).Returns(new ReadOnlyObservableCollection<CompletionSet>(new ObservableCollection<CompletionSet> { members }));
+			ideSession.Setup(s => s.SelectedCompletionSet).Returns(members);
+			ICompletionSession session = factory.CreateSession(ideSession.Object);
+
+			ICompletionSet set = session.SelectedCompletionSet;
+			Assert.Equal("All", set.DisplayName);
+			Assert.Equal(new[] { CompletionType.Delegate, CompletionType.Field }, set.Completions.Select(c => c.Type).ToArray());
+			set.SelectCompletion(set.Completions[1], true, true);
+			Assert.Equal("class", members.SelectionStatus.Completion.DisplayText);
+			Assert.True(members.SelectionStatus.IsSelected);
+
+			// The selected list follows the IDE's list: it is rebuilt on each change.
+			members.Add("id", "3");
+			Assert.Equal(new[] { "onclick", "class", "id" }, set.Completions.Select(c => c.DisplayText));
+
+			int dismissed = 0;
+			session.Dismissed += (sender, e) => dismissed++;
+			ideSession.Raise(s => s.Dismissed += null, EventArgs.Empty);
+			Assert.Equal(1, dismissed);
+			members.Add("style", "3");
+			Assert.Equal(3, set.Completions.Count);
+		}
+	}
+}
