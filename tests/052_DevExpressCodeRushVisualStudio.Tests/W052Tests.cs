@@ -2,15 +2,20 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using DevExpress.CodeAnalysis.Workspaces;
+using DevExpress.CodeRush.Foundation;
 using DevExpress.CodeRush.Foundation.CodeCompletion;
 using DevExpress.CodeRush.TextEditor;
 using DevExpress.CodeRush.VisualStudio.CodeCompletion;
+using DevExpress.CodeRush.VisualStudio.Services;
 using DevExpress.CodeRush.VisualStudio.TextEditor;
 using EditorTextModel;
+using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Language.Intellisense;
+using Microsoft.VisualStudio.Shell.Interop;
 using Moq;
 using Xunit;
 using ICompletionSession = DevExpress.CodeRush.Foundation.CodeCompletion.ICompletionSession;
@@ -73,6 +78,41 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 			Assert.Equal(1, dismissed);
 			members.Add("style", "3");
 			Assert.Equal(3, set.Completions.Count);
+		}
+	
+		[Fact]
+		public void AProgramStartsUnderTheDebuggerWithTheEnvironmentItsConfigAdds() {
+			string folder = Path.Combine(Path.GetTempPath(), "debug-engine-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try {
+				string program = Path.Combine(folder, "Runner.exe");
+				File.WriteAllText(program + ".config", "<configuration><appsettings><environment name=\"B\" value=\"config\"/><environment value=\"x\"/></appsettings></configuration>");
+				VsDebugTargetInfo3 launched = default(VsDebugTargetInfo3);
+				var debugger = new Mock<IVsDebugger3>();
+				debugger.Setup(d => d.LaunchDebugTargets3(1, It.IsAny<VsDebugTargetInfo3[]>(), It.IsAny<VsDebugTargetProcessInfo[]>()))
+					.Callback((uint count, VsDebugTargetInfo3[] targets, VsDebugTargetProcessInfo[] results) => { launched = targets[0]; results[0].dwProcessId = 4242; })
+					.Returns(0);
+				var services = new Mock<IVsServices>();
+				services.Setup(s => s.Query<SVsShellDebugger, IVsDebugger3>()).Returns(debugger.Object);
+				IDebugEngine engine = new DebugEngine { VsServices = services.Object };
+
+				int processId;
+				Assert.True(engine.StartDebug(program, "--all", false, new Dictionary<string, string> { { "A", "1" }, { "B", "caller" } }, out processId));
+				Assert.Equal(4242, processId);
+				Assert.Equal(program, launched.bstrExe);
+				Assert.Equal(folder, launched.bstrCurDir);
+				Assert.Equal("--all", launched.bstrArg);
+				Assert.Equal("A=1\0B=config\0\0", launched.bstrEnv);
+				Assert.Equal(VSConstants.DebugEnginesGuids.ManagedOnlyEngineV4_guid, launched.guidLaunchDebugEngine);
+
+				// No arguments at all is no launch; a debugger that refuses gives no process.
+				Assert.False(engine.StartDebug(program, null, false, out processId));
+				debugger.Setup(d => d.LaunchDebugTargets3(1, It.IsAny<VsDebugTargetInfo3[]>(), It.IsAny<VsDebugTargetProcessInfo[]>())).Returns(VSConstants.E_FAIL);
+				Assert.False(engine.StartDebug(program, string.Empty, true, out processId));
+				Assert.Equal(-1, processId);
+			} finally {
+				Directory.Delete(folder, true);
+			}
 		}
 	}
 }

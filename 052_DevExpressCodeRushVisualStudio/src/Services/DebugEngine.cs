@@ -115,7 +115,7 @@ namespace DevExpress.CodeRush.VisualStudio.Services {
                 bstrExe = file,
                 bstrCurDir = !string.IsNullOrEmpty(workingFolder) ? workingFolder : Path.GetDirectoryName(file),
                 bstrArg = args,
-                fSendToOutputWindow = 0,
+                fSendToOutputWindow = false,
                 dwDebugEngineCount = 0,
                 bstrEnv = GetEnvironmentString(GetEnvironments(environment, file)),
                 pStartupInfo = GetStartupInfo(type),
