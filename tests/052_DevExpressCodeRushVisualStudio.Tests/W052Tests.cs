@@ -5,10 +5,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using DevExpress.CodeAnalysis.CodeStyle.Options;
 using DevExpress.CodeAnalysis.Workspaces;
 using DevExpress.CodeRush.Foundation;
 using DevExpress.CodeRush.Foundation.CodeCompletion;
 using DevExpress.CodeRush.TextEditor;
+using DevExpress.CodeRush.Services;
 using DevExpress.CodeRush.VisualStudio.CodeCompletion;
 using DevExpress.CodeRush.VisualStudio.Services;
 using DevExpress.CodeRush.VisualStudio.TextEditor;
@@ -113,6 +115,44 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 			} finally {
 				Directory.Delete(folder, true);
 			}
+		}
+	
+		static EnvDTE.Property Option(string name, object value) {
+			var property = new Mock<EnvDTE.Property>();
+			property.Setup(p => p.Name).Returns(name);
+			property.Setup(p => p.Value).Returns(value);
+			return property.Object;
+		}
+
+		[Fact]
+		public void TheIdesCodeStyleOptionsOfALanguageAreReadAsTheEngineAsksThem() {
+			var page = new[] {
+				Option("SortUsings_PlaceSystemFirst", 1),
+				Option("Style_UseImplicitTypeWhereApparent", "<CodeStyleOption Value=\"false\" />"),
+				Option("Style_UseImplicitTypeForIntrinsicTypes", false),
+				Option("Style_UseImplicitTypeWherePossible", 0),
+				Option("Style_QualifyMemberAccessWithThisOrMe", 1),
+				Option("Style_QualifyEventAccess", "<CodeStyleOption Value=\"false\" />"),
+				Option("Style_PreferIntrinsicPredefinedTypeKeywordInDeclaration_CodeStyle", "<CodeStyleOption Value=\"false\" />"),
+				Option("Style_PreferIntrinsicPredefinedTypeKeywordInMemberAccess", "not xml"),
+			};
+			var properties = new Mock<EnvDTE.Properties>();
+			properties.Setup(p => p.GetEnumerator()).Returns(() => page.GetEnumerator());
+			var dte = new Mock<EnvDTE80.DTE2>();
+			dte.Setup(d => d.get_Properties("TextEditor", "CSharp-Specific")).Returns(properties.Object);
+			var services = new Mock<IVsServices>();
+			services.Setup(s => s.DTE).Returns(dte.Object);
+			var settings = Compose<ILanguageSpecificSettingsService>("Services.VSLanguageSpecificSettingsService", services.Object);
+
+			Assert.True(settings.GetPlaceSystemReferencesFirstValue("C#"));
+			Assert.Equal(LocalDeclarationStyle.Inline, settings.GetLocalDeclarationStyle("C#"));
+			Assert.True(settings.GetQualifyAccess("C#", AccessKind.Field));
+			Assert.False(settings.GetQualifyAccess("C#", AccessKind.Event));
+			Assert.False(settings.UseKeywordForTypeReferences("C#"));
+			Assert.True(settings.UseKeywordForStatic("C#"));
+			// Visual Basic's own page holds none of them: the defaults.
+			Assert.Equal(LocalDeclarationStyle.Full, settings.GetLocalDeclarationStyle("Visual Basic"));
+			Assert.False(settings.GetQualifyAccess("Visual Basic", AccessKind.Field));
 		}
 	}
 }
