@@ -3,7 +3,7 @@ using DevExpress.CodeRush.Platform.Collections;
 
 namespace DevExpress.CodeAnalysis.Navigation {
 	/// <summary>Values a search attaches to a listed place under keys (such as its "UsageType"); a key is added once.</summary>
-	public class LocationProperties : IPropertyCollection {
+	public partial class LocationProperties : IPropertyCollection {
 		readonly Dictionary<object, object> properties = new Dictionary<object, object>();
 
 		public void AddProperty(object key, object property) {

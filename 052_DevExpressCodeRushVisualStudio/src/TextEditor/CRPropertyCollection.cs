@@ -12,5 +12,11 @@ namespace DevExpress.CodeRush.VisualStudio.TextEditor {
 			property = default(T);
 			return properties != null && properties.TryGetProperty(key, out property);
 		}
+		public void AddProperty(object key, object property) {
+			properties.AddProperty(key, property);
+		}
+		public bool RemoveProperty(object key) {
+			return properties != null && properties.RemoveProperty(key);
+		}
 	}
 }

@@ -14,6 +14,10 @@ using DevExpress.CodeRush.TextEditor.Events;
 
 namespace DevExpress.CodeRush.VisualStudio.Debugger.PerformanceTip
 {
+    // The editor layer's view services and view events, not 052's own of the same names.
+    using ITextViewServices = DevExpress.CodeRush.TextEditor.ITextViewServices;
+    using TextViewEventArgs = DevExpress.CodeRush.TextEditor.Events.TextViewEventArgs;
+
     [Export(typeof(IPerformanceTipServices))]
     [Export(typeof(IStartable))]
     class PerformanceTipService : IPerformanceTipServices, IStartable
