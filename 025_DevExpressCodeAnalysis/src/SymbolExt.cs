@@ -5,7 +5,7 @@ using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
 
 namespace DevExpress.CodeAnalysis {
-	public static class SymbolExt {
+	public static partial class SymbolExt {
 		static readonly SymbolDisplayFormat fullNameFormat = new SymbolDisplayFormat(
 			globalNamespaceStyle: SymbolDisplayGlobalNamespaceStyle.Omitted,
 			typeQualificationStyle: SymbolDisplayTypeQualificationStyle.NameAndContainingTypesAndNamespaces);

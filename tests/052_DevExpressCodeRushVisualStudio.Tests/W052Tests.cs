@@ -36,12 +36,14 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 		/// framework's own MEF can't fill a list-typed import that the IDE's can).
 		/// </summary>
 		static T Compose<T>(string typeName, params object[] exports) {
-			Type type = typeof(ICompletionFactory).Assembly.GetType("DevExpress.CodeRush.VisualStudio." + typeName, true);
+			Type type = typeof(ICompletionFactory).Assembly.GetType(typeName.StartsWith("DevExpress.") ? typeName : "DevExpress.CodeRush.VisualStudio." + typeName, true);
 			object part = Activator.CreateInstance(type, true);
 			foreach (PropertyInfo property in type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-				if (property.IsDefined(typeof(ImportManyAttribute)))
+				// Either MEF's attributes (the framework's or the portable one).
+				string[] imports = property.GetCustomAttributes(true).Select(a => a.GetType().Name).ToArray();
+				if (imports.Contains("ImportManyAttribute"))
 					property.SetValue(part, Activator.CreateInstance(typeof(List<>).MakeGenericType(property.PropertyType.GetGenericArguments())));
-				else if (property.IsDefined(typeof(ImportAttribute)))
+				else if (imports.Contains("ImportAttribute"))
 					property.SetValue(part, exports.FirstOrDefault(property.PropertyType.IsInstanceOfType));
 			}
 			return (T)part;
@@ -153,6 +155,56 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 			// Visual Basic's own page holds none of them: the defaults.
 			Assert.Equal(LocalDeclarationStyle.Full, settings.GetLocalDeclarationStyle("Visual Basic"));
 			Assert.False(settings.GetQualifyAccess("Visual Basic", AccessKind.Field));
+		}
+	
+		static T[] Items<T>(params T[] items) => items;
+
+		[Fact]
+		public void AResourceIsAddedToAProjectsResourceFileAndItsUndoRestoresTheFile() {
+			string folder = Path.Combine(Path.GetTempPath(), "resources-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try {
+				string resx = Path.Combine(folder, "Resources.resx");
+				using (var writer = new System.Resources.ResXResourceWriter(resx))
+					writer.AddResource("Title", "Orders");
+				string original = File.ReadAllText(resx);
+				Microsoft.CodeAnalysis.Project project = new Microsoft.CodeAnalysis.AdhocWorkspace().AddProject("Shop", Microsoft.CodeAnalysis.LanguageNames.CSharp);
+
+				// The IDE's project "Shop", which holds the resource file.
+				var item = new Mock<EnvDTE.ProjectItem>();
+				item.Setup(i => i.get_FileNames(0)).Returns(resx);
+				var items = new Mock<EnvDTE.ProjectItems>();
+				items.Setup(i => i.GetEnumerator()).Returns(() => Items(item.Object).GetEnumerator());
+				var ideProject = new Mock<EnvDTE.Project>();
+				ideProject.Setup(p => p.Name).Returns("Shop");
+				ideProject.Setup(p => p.FileName).Returns(Path.Combine(folder, "Shop.csproj"));
+				ideProject.Setup(p => p.ProjectItems).Returns(items.Object);
+				var projects = new Mock<EnvDTE.Projects>();
+				projects.Setup(p => p.GetEnumerator()).Returns(() => Items(ideProject.Object).GetEnumerator());
+				var dte = new Mock<EnvDTE80.DTE2>();
+				dte.Setup(d => d.Solution.Projects).Returns(projects.Object);
+				var services = new Mock<IVsServices>();
+				services.Setup(s => s.DTE).Returns(dte.Object);
+				var helper = Compose<DevExpress.CodeAnalysis.Resources.IResourcesProjectHelper>("DevExpress.CodeAnalysis.Resources.ResourceProjectHelper", services.Object, new Mock<ITextDocumentServices>().Object);
+				var undoSteps = new List<IUndoUnit>();
+				var undo = new Mock<DevExpress.CodeAnalysis.Undo.IRefactoringUndoUnitFactory>();
+				undo.Setup(u => u.RegisterUndoUnit(It.IsAny<IUndoUnit>())).Callback<IUndoUnit>(undoSteps.Add);
+				var resources = Compose<DevExpress.CodeAnalysis.Resources.IResourceServices>("Services.ResourceServices", helper, undo.Object);
+
+				Assert.False(resources.IsUniqueResourceName("Title", resx, "Shop"));
+				Assert.Equal("Title1", resources.GetUniqueResourceName("Title", resx, "Shop"));
+				Assert.True(resources.AddResource("Caption", "Order list", resx, project));
+				Assert.False(resources.IsUniqueResourceName("Caption", resx, "Shop"));
+				Microsoft.CodeAnalysis.Text.TextSpan span = resources.GetResourceNameSpan(resx, "Shop", "Caption");
+				Assert.Equal("Caption", File.ReadAllText(resx).Substring(span.Start, span.Length));
+
+				var step = Assert.IsAssignableFrom<DevExpress.CodeRush.Foundation.Undo.UndoUnit>(Assert.Single(undoSteps));
+				step.OnExecute();
+				Assert.Equal(original, File.ReadAllText(resx));
+				Assert.True(resources.IsUniqueResourceName("Caption", resx, "Shop"));
+			} finally {
+				Directory.Delete(folder, true);
+			}
 		}
 	}
 }

@@ -12,12 +12,17 @@ namespace DevExpress.CodeRush.VisualStudio.Services {
 	class RefactoringUndoUnitFactory : IRefactoringUndoUnitFactory {
 		[Import]
 		public IServiceProviderFactory ServiceProviderFactory { get; set; }
+		[Import]
+		public IUndoServices UndoServices { get; set; }
 
 		public IUndoUnit CreateAddFileToProjectUndoUnit(string projectFilePath, string filePath) {
 			return new ProjectFileUndoUnit(ServiceProviderFactory, projectFilePath, filePath, true);
 		}
 		public IUndoUnit CreateRemoveFileFromProjectUndoUnit(string projectFilePath, string filePath) {
 			return new ProjectFileUndoUnit(ServiceProviderFactory, projectFilePath, filePath, false);
+		}
+		public void RegisterUndoUnit(IUndoUnit unit) {
+			UndoServices?.AddUndo(unit);
 		}
 
 		/// <summary>Undoes a file's addition (takes the file out of the project) or its removal (adds it again); its reverse redoes it.</summary>

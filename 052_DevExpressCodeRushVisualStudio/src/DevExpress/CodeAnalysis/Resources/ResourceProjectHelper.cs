@@ -119,7 +119,7 @@ namespace DevExpress.CodeAnalysis.Resources
 					int length = document.TextBuffer.GetText().Length;
 					using (ITextEdit edit = document.TextBuffer.CreateEdit(this))
 					{
-						edit.Replace(new TextSpan(0, length), text);
+						edit.Replace(0, length, text);
 						edit.Apply();
 					}
 					return;

@@ -1,0 +1,8 @@
+using DevExpress.CodeRush.TextEditor;
+
+namespace DevExpress.CodeAnalysis.Undo {
+	public partial interface IRefactoringUndoUnitFactory {
+		/// <summary>Records a step made elsewhere (a resource file written, ...) in the IDE's undo history.</summary>
+		void RegisterUndoUnit(IUndoUnit unit);
+	}
+}
