@@ -206,5 +206,50 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 				Directory.Delete(folder, true);
 			}
 		}
+	
+		delegate void NextHierarchy(uint count, IVsHierarchy[] hierarchies, out uint fetched);
+
+		[Fact]
+		public void ADocumentIsRenamedThroughItsProjectAndItsUndoRenamesItBack() {
+			const string projectPath = "/src/Shop/Shop.csproj", filePath = "/src/Shop/Order.cs";
+			var item = new Mock<EnvDTE.ProjectItem>();
+			item.SetupProperty(i => i.Name, "Order.cs");
+			// The IDE's solution with its one loaded project, which holds the file as its item 7, under the item's name.
+			var project = new Mock<IVsHierarchy>();
+			object extObject = item.Object;
+			project.Setup(p => p.GetProperty(7, (int)__VSHPROPID.VSHPROPID_ExtObject, out extObject)).Returns(VSConstants.S_OK);
+			string mkDocument = projectPath;
+			project.As<IVsProject>().Setup(p => p.GetMkDocument(VSConstants.VSITEMID_ROOT, out mkDocument)).Returns(VSConstants.S_OK);
+			int found = 1;
+			uint itemId = 7;
+			project.As<IVsProject>().Setup(p => p.IsDocumentInProject(It.Is<string>(path => path == "/src/Shop/" + item.Object.Name), out found, It.IsAny<VSDOCUMENTPRIORITY[]>(), out itemId)).Returns(VSConstants.S_OK);
+			int listed = 0;
+			var projects = new Mock<IEnumHierarchies>();
+			projects.Setup(e => e.Next(1, It.IsAny<IVsHierarchy[]>(), out It.Ref<uint>.IsAny))
+				.Callback(new NextHierarchy((uint count, IVsHierarchy[] hierarchies, out uint fetched) => { fetched = listed++ == 0 ? 1u : 0u; hierarchies[0] = project.Object; }))
+				.Returns(VSConstants.S_OK);
+			IEnumHierarchies projectEnum = projects.Object;
+			var solution = new Mock<IVsSolution>();
+			solution.Setup(s => s.GetProjectEnum(It.IsAny<uint>(), ref It.Ref<Guid>.IsAny, out projectEnum)).Returns(VSConstants.S_OK);
+			var ide = new Mock<IServiceProvider>();
+			ide.Setup(p => p.GetService(typeof(SVsSolution))).Returns(solution.Object);
+			var serviceProviderFactory = new Mock<DevExpress.CodeRush.Platform.IServiceProviderFactory>();
+			serviceProviderFactory.Setup(f => f.GetGlobalServiceProvider()).Returns(ide.Object);
+			var undoSteps = new List<IUndoUnit>();
+			var undo = new Mock<DevExpress.CodeAnalysis.Undo.IUndoServices>();
+			undo.Setup(u => u.AddUndo(It.IsAny<IUndoUnit>())).Callback<IUndoUnit>(undoSteps.Add);
+			var undoStepsFactory = Compose<DevExpress.CodeAnalysis.Undo.IRefactoringUndoUnitFactory>("Services.RefactoringUndoUnitFactory", serviceProviderFactory.Object);
+			var renames = Compose<DevExpress.CodeAnalysis.IDocumentRenameService>("Services.VSDocumentRenameService", serviceProviderFactory.Object, undoStepsFactory, undo.Object);
+
+			Assert.True(renames.RenameDocument(projectPath, filePath, "PurchaseOrder", withUndo: true));
+			Assert.Equal("PurchaseOrder.cs", item.Object.Name);
+			var step = Assert.IsAssignableFrom<DevExpress.CodeRush.Foundation.Undo.UndoUnit>(Assert.Single(undoSteps));
+			listed = 0;
+			step.OnExecute();
+			Assert.Equal("Order.cs", item.Object.Name);
+			// A file of no project of the solution is no rename.
+			listed = 0;
+			Assert.False(renames.RenameDocument("/src/Other/Other.csproj", "/src/Other/Order.cs", "PurchaseOrder"));
+		}
 	}
 }
