@@ -1,6 +1,4 @@
 using System.ComponentModel.Composition;
-using DevExpress.CodeAnalysis.Classification;
-using DevExpress.CodeRush.Foundation.Intellisense.Navigation;
 using Microsoft.VisualStudio.Language.Intellisense;
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Text.Adornments;
