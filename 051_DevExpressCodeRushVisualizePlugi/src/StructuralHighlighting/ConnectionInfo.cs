@@ -1,5 +1,4 @@
 using System.Windows.Media;
-using DevExpress.CodeAnalysis.StructuralHighlighting;
 
 namespace DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting {
 	/// <summary>

@@ -1,4 +1,3 @@
-using DevExpress.CodeAnalysis.StructuralHighlighting;
 using Microsoft.CodeAnalysis.Text;
 
 namespace DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting {

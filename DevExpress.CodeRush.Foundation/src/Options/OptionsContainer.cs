@@ -11,7 +11,7 @@ namespace DevExpress.CodeRush.Platform.Options {
 	/// its value here (GetProperty/SetProperty, which tell bindings of each change) or in a field
 	/// of its own; either way a new container starts from the declared defaults.
 	/// </summary>
-	public abstract class OptionsContainer : INotifyPropertyChanged {
+	public abstract partial class OptionsContainer : INotifyPropertyChanged {
 		readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
 		public event PropertyChangedEventHandler PropertyChanged;

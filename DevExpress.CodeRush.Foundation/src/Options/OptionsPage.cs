@@ -44,7 +44,7 @@ namespace DevExpress.CodeRush.Foundation.Options {
 	/// A page of the options dialog: it shows the options container LoadOptions reads (its data
 	/// context), and Save writes it back through the storage.
 	/// </summary>
-	public class OptionsPage : UserControl {
+	public partial class OptionsPage : UserControl {
 		[Import]
 		public IOptionsStorageService OptionsStorage { get; set; }
 

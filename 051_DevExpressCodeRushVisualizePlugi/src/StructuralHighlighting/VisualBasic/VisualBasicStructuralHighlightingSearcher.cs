@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using DevExpress.CodeAnalysis;
-using DevExpress.CodeAnalysis.ZenmeRix;
 using DevExpress.CodeAnalysis.Workspaces;
 using DevExpress.CodeRush.TextEditor;
 using Microsoft.CodeAnalysis;
