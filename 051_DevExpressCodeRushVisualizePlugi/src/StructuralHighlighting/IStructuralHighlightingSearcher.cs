@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting {
 	/// Finds the structures to connect in one language's documents; the service imports every searcher and picks one by
 	/// the document's language.
 	/// </summary>
-	interface IStructuralHighlightingSearcher {
+	public interface IStructuralHighlightingSearcher {
 		string Language { get; }
 		IReadOnlyList<StructuralHighlightingInfo> GetInfos(ITextDocument document, IReadOnlyList<TextSpan> spans);
 	}

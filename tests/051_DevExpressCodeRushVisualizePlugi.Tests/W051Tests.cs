@@ -1,0 +1,69 @@
+using System.ComponentModel.Composition.Hosting;
+using System.Linq;
+using DevExpress.CodeAnalysis.Workspaces;
+using DevExpress.CodeRush.TextEditor;
+using DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.Text;
+using Moq;
+using Xunit;
+
+namespace DevExpress.CodeRush.VisualizePlugins.Tests {
+	public class W051Tests {
+		// An editor document standing for a document of an AdhocWorkspace built from the text.
+		static ITextDocument CreateDocument(string language, string fileName, string code) {
+			var workspace = new AdhocWorkspace();
+			Project project = workspace.AddProject(ProjectInfo.Create(ProjectId.CreateNewId(), VersionStamp.Create(), "P", "P", language,
+				metadataReferences: new[] { MetadataReference.CreateFromFile(typeof(object).Assembly.Location) }));
+			Document document = workspace.AddDocument(project.Id, fileName, SourceText.From(code));
+			var textDocument = new Mock<ITextDocument>();
+			textDocument.Setup(d => d.FilePath).Returns("/src/" + fileName);
+			textDocument.As<ICodeAnalysisDocumentProvider>().Setup(p => p.GetDocument()).Returns(document);
+			return textDocument.Object;
+		}
+
+		// The structural highlighting searcher the service picks for the language, from the engine's composition (its
+		// exports by type: the assembly's WPF types can't load under Mono).
+		static IStructuralHighlightingSearcher GetSearcher(string language) {
+			const string ns = "DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting.";
+			var assembly = typeof(IStructuralHighlightingSearcher).Assembly;
+			var container = new CompositionContainer(new TypeCatalog(assembly.GetType(ns + "CSharp.CSharpStructuralHighlightingSearcher"),
+				assembly.GetType(ns + "VisualBasic.VisualBasicStructuralHighlightingSearcher")));
+			return container.GetExportedValues<IStructuralHighlightingSearcher>().Single(s => s.Language == language);
+		}
+
+		static string[] Describe(IStructuralHighlightingSearcher searcher, ITextDocument document, string code, int start = 0) {
+			return searcher.GetInfos(document, new[] { TextSpan.FromBounds(start, code.Length) })
+				.Select(i => i.Name + " " + i.Style + " " + code.Substring(i.Span.Start, i.Span.Length).Split('\n')[0].Trim()).ToArray();
+		}
+
+		[Fact]
+		public void StructuralHighlightingConnectsTheBracesOfCSharpBlocks() {
+			const string code = "namespace N {\nclass C {\nint P { get; set; }\nvoid M(int a) {\nif (a > 0) {\na++;\n}\nelse {\n}\nvar l = new[] { 1 };\n}\n}\n}";
+			string[] found = Describe(GetSearcher("C#"), CreateDocument(LanguageNames.CSharp, "C.cs", code), code);
+
+			// Each pair runs from its open brace to its close brace; a single-line pair too.
+			Assert.Equal(new[] { "Namespace Inside {", "Class Inside {", "Property Inside { get; set;", "Method Inside {", "If Inside {",
+				"Else Inside {", "Array initializer Inside { 1" }, found);
+		}
+
+		[Fact]
+		public void StructuralHighlightingOnlyReportsBlocksInTheVisibleSpan() {
+			const string code = "class C {\nvoid M() {\nwhile (true) {\n}\n}\n}";
+			IStructuralHighlightingSearcher searcher = GetSearcher("C#");
+			ITextDocument document = CreateDocument(LanguageNames.CSharp, "C.cs", code);
+
+			// A span that begins inside the while block still reaches the blocks around it, not those before.
+			var infos = searcher.GetInfos(document, new[] { new TextSpan(code.IndexOf("while"), 2) });
+			Assert.Equal(new[] { "Class", "Method" }, infos.Select(i => i.Name).ToArray());
+		}
+
+		[Fact]
+		public void StructuralHighlightingConnectsVisualBasicBlocksToTheirEnds() {
+			const string code = "Class C\n  Sub M(a As Integer)\n    If a > 0 Then\n      a = 1\n    End If\n  End Sub\nEnd Class";
+			string[] found = Describe(GetSearcher("Visual Basic"), CreateDocument(LanguageNames.VisualBasic, "C.vb", code), code);
+
+			Assert.Equal(new[] { "Class Outside Class C", "Method Outside Sub M(a As Integer)", "If Outside If a > 0 Then" }, found);
+		}
+	}
+}
