@@ -1,6 +1,4 @@
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.DocumentModel;
 using DevExpress.CodeRush.TextEditor;
 using DevExpress.CodeRush.VisualizePlugins.Regions.Options;
 using System;

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Media;
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.Regions;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Foundation.Adornments;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Diagnostics;

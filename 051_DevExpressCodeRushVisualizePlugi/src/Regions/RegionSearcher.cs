@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.Regions;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.TextEditor;
 using Microsoft.CodeAnalysis.Text;

@@ -3,7 +3,6 @@ using DevExpress.CodeAnalysis.CSharp;
 using DevExpress.CodeAnalysis.Regions;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Foundation.Adornments;
-using DevExpress.CodeRush.Foundation.ScriptCompartments;
 using DevExpress.CodeRush.TextEditor;
 using System;
 using System.Globalization;

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using DevExpress.CodeAnalysis.Regions;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Foundation.Adornments;
 
 namespace DevExpress.CodeRush.VisualizePlugins.Regions.Adornments

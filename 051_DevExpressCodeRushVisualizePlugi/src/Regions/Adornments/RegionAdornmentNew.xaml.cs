@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DevExpress.CodeAnalysis.Regions;
 using DevExpress.CodeRush.Common;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Foundation.Adornments;
 using DevExpress.CodeRush.TextEditor;
 

@@ -1,4 +1,3 @@
-using DevExpress.CodeAnalysis.UI.Glyphs;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
@@ -10,7 +9,6 @@ using DevExpress.CodeAnalysis.Regions;
 namespace DevExpress.CodeRush.VisualizePlugins.Regions.CSharp {
 	using System.Collections.Generic;
 	using System.ComponentModel.Composition;
-	using DevExpress.CodeAnalysis.UI.Glyphs;
 	using DevExpress.CodeRush.TextEditor;
 	using DevExpress.CodeAnalysis.Workspaces;
 	using Microsoft.CodeAnalysis;
