@@ -2,6 +2,7 @@ using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using DevExpress.CodeAnalysis.Workspaces;
 using DevExpress.CodeRush.TextEditor;
+using DevExpress.CodeRush.VisualizePlugins.Regions;
 using DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
@@ -64,6 +65,42 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 			string[] found = Describe(GetSearcher("Visual Basic"), CreateDocument(LanguageNames.VisualBasic, "C.vb", code), code);
 
 			Assert.Equal(new[] { "Class Outside Class C", "Method Outside Sub M(a As Integer)", "If Outside If a > 0 Then" }, found);
+		}
+
+		// The region searcher the painting service picks for the language, from the engine's composition.
+		static RegionSearcher GetRegionSearcher(string language) {
+			const string ns = "DevExpress.CodeRush.VisualizePlugins.Regions.";
+			var assembly = typeof(RegionSearcher).Assembly;
+			var container = new CompositionContainer(new TypeCatalog(assembly.GetType(ns + "CSharp.CSharpRegionSearcher"),
+				assembly.GetType(ns + "VisualBasic.VisualBasicRegionSearcher")));
+			return container.GetExportedValues<RegionSearcher>().Single(s => s.Language == language);
+		}
+
+		[Fact]
+		public void RegionPaintingFindsCSharpRegionsWithTheirNames() {
+			const string code = "class C {\n  #region  Private fields \n  int a;\n  #region Nested\n  #endregion\n  #endregion\n  #region\n  #endregion\n}";
+			ITextDocument document = CreateDocument(LanguageNames.CSharp, "C.cs", code);
+
+			// A region without a name is not painted; nested ones are, each with its own end.
+			var regions = GetRegionSearcher("C#").GetInfos(document, new[] { new TextSpan(0, code.Length) });
+
+			Assert.Equal(new[] { "Private fields 1-5", "Nested 3-4" }, regions.Select(r => r.Name + " " + r.LineStart + "-" + r.LineEnd).ToArray());
+			Assert.Equal("Private fields", code.Substring(regions[0].NameSpan.Start, regions[0].NameSpan.Length));
+			// The region runs from its start directive to the end of its own end directive, past the nested one.
+			Assert.Equal(TextSpan.FromBounds(code.IndexOf("#region"), code.IndexOf("#endregion\n  #region") + "#endregion".Length), regions[0].FullSpan);
+		}
+
+		[Fact]
+		public void RegionPaintingFindsVisualBasicRegionsOnlyInTheVisibleSpan() {
+			const string code = "Class C\n#Region \"Fields\"\n  Dim a As Integer\n#End Region\n#Region \"Methods\"\n#End Region\nEnd Class";
+			ITextDocument document = CreateDocument(LanguageNames.VisualBasic, "C.vb", code);
+
+			// The span reaches the first region's end only: the second region, below it, is not searched.
+			var regions = GetRegionSearcher("Visual Basic").GetInfos(document, new[] { new TextSpan(code.IndexOf("Dim"), 25) });
+
+			RegionInfo region = Assert.Single(regions);
+			Assert.Equal("Fields", code.Substring(region.NameSpan.Start, region.NameSpan.Length));
+			Assert.Equal("#Region \"Fields\"\n  Dim a As Integer\n#End Region", code.Substring(region.FullSpan.Start, region.FullSpan.Length));
 		}
 	}
 }
