@@ -13,7 +13,6 @@ using DevExpress.CodeRush.Platform.Diagnostics;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Wpf.Controls;
 using DevExpress.CodeRush.TextEditor;
-using DevExpress.CodeAnalysis.UI.MemberIcons;
 using DevExpress.CodeRush.Foundation.Actions;
 
 namespace DevExpress.CodeRush.VisualizePlugins.MemberIcons {

@@ -96,7 +96,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.MemberIcons
 		}
 		public Document Document { get; }
 		public SyntaxNodeFacts SyntaxNodeFacts { get; }
-		public ContextMenuType MenuType => ContextMenuType.Normal;
+		public ContextMenuType MenuType => ContextMenuType.MemberIconContextMenu;
 		public SemanticModel Model { get; }
 		public SyntaxNode SelectedNode { get; }
 		public ISymbol SelectedSymbol { get; }

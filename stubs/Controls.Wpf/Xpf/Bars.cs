@@ -89,6 +89,7 @@ namespace DevExpress.Xpf.Bars {
                 menu.Items.Add(CreateMenuEntry(item));
             Child = new Border { Child = menu, Background = SystemColors.MenuBrush, BorderBrush = SystemColors.ActiveBorderBrush, BorderThickness = new Thickness(1) };
             PlacementTarget = placementTarget;
+            SingleContextMenu.SetActive(this);
             IsOpen = true;
         }
         public void ClosePopup() {
