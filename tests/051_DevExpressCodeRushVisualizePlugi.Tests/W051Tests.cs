@@ -1,7 +1,17 @@
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using DevExpress.CodeAnalysis;
+using DevExpress.CodeAnalysis.Accessibilities;
 using DevExpress.CodeAnalysis.Workspaces;
+using DevExpress.CodeRush.Foundation.Accessibilities;
 using DevExpress.CodeRush.TextEditor;
+using DevExpress.CodeRush.VisualizePlugins.MemberIcons;
+using DevExpress.CodeRush.VisualizePlugins.MemberIcons.CSharp;
+using DevExpress.CodeRush.VisualizePlugins.MemberIcons.VisualBasic;
+using DevExpress.CodeRush.Wpf;
 using DevExpress.CodeRush.VisualizePlugins.Regions;
 using DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting;
 using Microsoft.CodeAnalysis;
@@ -101,6 +111,70 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 			RegionInfo region = Assert.Single(regions);
 			Assert.Equal("Fields", code.Substring(region.NameSpan.Start, region.NameSpan.Length));
 			Assert.Equal("#Region \"Fields\"\n  Dim a As Integer\n#End Region", code.Substring(region.FullSpan.Start, region.FullSpan.Length));
+		}
+
+		static string[] DescribeIcons(MemberIconDecorator decorator, ITextDocument document, string code) {
+			return decorator.GetInfos(document.GetCodeAnalysisDocument(), new[] { new TextSpan(0, code.Length) }, CancellationToken.None).Result
+				.OrderBy(i => i.IconPosition).Select(i => i.IconKind + " " + code.Substring(i.MemberLocation, 1)).ToArray();
+		}
+
+		[Fact]
+		public void MemberIconsShowEachVisualBasicMembersKindAndAccess() {
+			const string code = "Public Class A\n  Private x As Integer\n  Protected Sub B()\n  End Sub\n  Friend Property C As Integer\n  Function D() As Integer\n    Return 0\n  End Function\nEnd Class\nStructure E\nEnd Structure";
+			ITextDocument document = CreateDocument(LanguageNames.VisualBasic, "A.vb", code);
+
+			// Each icon stands for its member's kind and access; a member without an access keyword is public, a type friend.
+			Assert.Equal(new[] { "Class A", "Private_Field x", "Protected_Method B", "Internal_Property C", "Method D", "Internal_Structure E" },
+				DescribeIcons(new VisualBasicDecorator(), document, code));
+		}
+
+		[Fact]
+		public void MemberIconsShowEachCSharpMembersKindAndAccess() {
+			const string code = "class A {\n  const int X = 1;\n  protected internal void B() { int local = 0; }\n  public event System.EventHandler C;\n  interface I { void D(); }\n}";
+			ITextDocument document = CreateDocument(LanguageNames.CSharp, "A.cs", code);
+
+			// Without an access keyword a type is internal, a member private, an interface's member public; locals get none.
+			Assert.Equal(new[] { "Internal_Class A", "Private_Constant X", "Protected_Method B", "Event C", "Private_Interface I", "Method D" },
+				DescribeIcons(new CSharpDecorator(), document, code));
+		}
+
+		[Fact]
+		public async Task AMemberIconsMenuMakesAMethodProtectedWithItsOverrides() {
+			const string code = "class A {\n  public virtual void M() { }\n}\nclass B : A {\n  public override void M() { }\n}";
+			Document document = CreateDocument(LanguageNames.CSharp, "A.cs", code).GetCodeAnalysisDocument();
+			IAccessibilityService service = new CompositionContainer(new TypeCatalog(typeof(AccessibilityService))).GetExportedValue<IAccessibilityService>();
+
+			// The menu of the base method's icon, as a click on it gathers it (the menu items' glyphs are WPF images, which
+			// Mono can't load: the protected item's change is asked of the service as the item asks it).
+			SyntaxNode root = await document.GetSyntaxRootAsync();
+			SemanticModel model = await document.GetSemanticModelAsync();
+			SyntaxNode node = root.FindNode(new TextSpan(code.IndexOf("M()"), 1));
+			var context = new MemberIconMenuContext(document, LanguageFeatures.GetFeature<SyntaxNodeFacts>(LanguageNames.CSharp), model, root, node, model.GetDeclaredSymbol(node));
+			context.AccessibilityContext = await service.CanChangeAccessibility(context.Document, context.SelectedNode, context.SelectedSymbol, context.CancellationToken);
+			Assert.Contains(Accessibility.Protected, context.AccessibilityInfo.SupportedAccessibilities);
+			context.TryApplyChanges(await service.ChangeAccessibility(context.AccessibilityContext, Accessibility.Protected));
+
+			// An override keeps its base's access: both change.
+			string text = document.Project.Solution.Workspace.CurrentSolution.GetDocument(document.Id).GetTextAsync().Result.ToString();
+			Assert.Equal(code.Replace("public", "protected"), text);
+		}
+
+		[Fact]
+		public async Task AMemberIconsMenuOffersNoAccessForAnInterfaceMember() {
+			const string code = "interface I {\n  void M();\n}\nstruct S {\n  public int F, G;\n  public int H;\n}";
+			Document document = CreateDocument(LanguageNames.CSharp, "A.cs", code).GetCodeAnalysisDocument();
+			IAccessibilityService service = new CompositionContainer(new TypeCatalog(typeof(AccessibilityService))).GetExportedValue<IAccessibilityService>();
+			SyntaxNode root = await document.GetSyntaxRootAsync();
+			SemanticModel model = await document.GetSemanticModelAsync();
+			async Task<IChangeAccessibilityContext> Ask(string name) {
+				SyntaxNode node = root.FindNode(new TextSpan(code.IndexOf(name), 1));
+				return await service.CanChangeAccessibility(document, node, model.GetDeclaredSymbol(node), CancellationToken.None);
+			}
+
+			// No menu for an interface's member or a field declared with another; a struct's field can't be protected.
+			Assert.Null(await Ask("M()"));
+			Assert.Null(await Ask("F,"));
+			Assert.Equal(new[] { Accessibility.Public, Accessibility.Internal, Accessibility.Private }, (await Ask("H;")).AccessibilityInfo.SupportedAccessibilities);
 		}
 	}
 }

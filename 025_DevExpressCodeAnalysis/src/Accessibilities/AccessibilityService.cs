@@ -136,6 +136,20 @@ namespace DevExpress.CodeAnalysis.Accessibilities {
 			return syntax;
 		}
 
+		/// <summary>The generator's new modifiers stand without spaces ("protectedvirtual"): a space goes between two such words.</summary>
+		static SyntaxNode SeparateWords(SyntaxNode declaration, SyntaxTrivia space) {
+			List<SyntaxToken> tokens = declaration.DescendantTokens().ToList();
+			var joined = new HashSet<SyntaxToken>();
+			for (int i = 0; i + 1 < tokens.Count; i++) {
+				SyntaxToken token = tokens[i], next = tokens[i + 1];
+				if (token.TrailingTrivia.FullSpan.Length == 0 && next.LeadingTrivia.FullSpan.Length == 0 && token.Text.Length > 0 && next.Text.Length > 0
+					&& IsWordCharacter(token.Text[token.Text.Length - 1]) && IsWordCharacter(next.Text[0]))
+					joined.Add(token);
+			}
+			return declaration.ReplaceTokens(joined, (original, rewritten) => rewritten.WithTrailingTrivia(space));
+		}
+		static bool IsWordCharacter(char c) => char.IsLetterOrDigit(c) || c == '_';
+
 		public async Task<Solution> ChangeAccessibility(IChangeAccessibilityContext context, Accessibility accessibility) {
 			if (context?.Symbol == null || context.Solution == null)
 				return null;
@@ -149,7 +163,8 @@ namespace DevExpress.CodeAnalysis.Accessibilities {
 				SyntaxNode root = await declarations.Key.GetRootAsync().ConfigureAwait(false);
 				SyntaxGenerator generator = SyntaxGenerator.GetGenerator(document);
 				var owners = declarations.Select(r => GetModifiersOwner(r.GetSyntax())).Distinct();
-				root = root.ReplaceNodes(owners, (original, rewritten) => generator.WithAccessibility(rewritten, accessibility));
+				SyntaxTrivia space = document.Project.Language == LanguageNames.VisualBasic ? Microsoft.CodeAnalysis.VisualBasic.SyntaxFactory.Space : Microsoft.CodeAnalysis.CSharp.SyntaxFactory.Space;
+				root = root.ReplaceNodes(owners, (original, rewritten) => SeparateWords(generator.WithAccessibility(rewritten, accessibility), space));
 				solution = solution.WithDocumentSyntaxRoot(document.Id, root);
 			}
 			return solution;
