@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting.Options {
     /// Per-block appearance settings. Each Preview* value falls back to the parent's default unless
     /// the matching UseCustom* flag is set or there is no parent.
     /// </summary>
-    public sealed class NodeHighlightingOptions : OptionsContainer {
+    public sealed partial class NodeHighlightingOptions : OptionsContainer {
         StructuralHighlightingOptions parentOptions;
 
         void ehParentPropertyChanged(object sender, PropertyChangedEventArgs e) {
