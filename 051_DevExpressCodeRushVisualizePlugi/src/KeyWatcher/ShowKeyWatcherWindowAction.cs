@@ -1,13 +1,9 @@
 using System.ComponentModel.Composition;
 using System.Windows;
-using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Foundation;
 using DevExpress.CodeRush.Foundation.Actions;
-using DevExpress.CodeRush.Foundation.EventArguments;
-using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Xpf.Core;
 using DevExpress.CodeRush.Wpf;
-using DevExpress.CodeRush.Native.Windows.Input;
 
 namespace DevExpress.CodeRush.VisualizePlugins.KeyWatcher
 {
