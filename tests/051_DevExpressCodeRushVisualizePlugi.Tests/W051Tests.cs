@@ -1,12 +1,16 @@
+using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.Accessibilities;
 using DevExpress.CodeAnalysis.Workspaces;
 using DevExpress.CodeRush.Foundation.Accessibilities;
+using DevExpress.CodeRush.Foundation.ContextMenu;
 using DevExpress.CodeRush.TextEditor;
 using DevExpress.CodeRush.VisualizePlugins.MemberIcons;
 using DevExpress.CodeRush.VisualizePlugins.MemberIcons.CSharp;
@@ -21,6 +25,16 @@ using Xunit;
 
 namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 	public class W051Tests {
+		/// <summary>WPF's PresentationCore, which Mono lacks (the member icon menu's items hold its image type), is its stand-in.</summary>
+		static W051Tests() {
+			AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => {
+				if (new AssemblyName(args.Name).Name != "PresentationCore")
+					return null;
+				string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WpfStandIn", "PresentationCore.dll");
+				return File.Exists(path) ? Assembly.LoadFrom(path) : null;
+			};
+		}
+
 		// An editor document standing for a document of an AdhocWorkspace built from the text.
 		static ITextDocument CreateDocument(string language, string fileName, string code) {
 			var workspace = new AdhocWorkspace();
@@ -142,17 +156,23 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 		public async Task AMemberIconsMenuMakesAMethodProtectedWithItsOverrides() {
 			const string code = "class A {\n  public virtual void M() { }\n}\nclass B : A {\n  public override void M() { }\n}";
 			Document document = CreateDocument(LanguageNames.CSharp, "A.cs", code).GetCodeAnalysisDocument();
-			IAccessibilityService service = new CompositionContainer(new TypeCatalog(typeof(AccessibilityService))).GetExportedValue<IAccessibilityService>();
+			var assembly = typeof(MemberIconDecorator).Assembly;
+			var container = new CompositionContainer(new TypeCatalog(typeof(AccessibilityService),
+				assembly.GetType("DevExpress.CodeRush.VisualizePlugins.MemberIcons.ContextMenuItems.CSharp.VisibilityProtectedItem")));
+			container.ComposeExportedValue<IGlyphService>(null);
+			IAccessibilityService service = container.GetExportedValue<IAccessibilityService>();
 
-			// The menu of the base method's icon, as a click on it gathers it (the menu items' glyphs are WPF images, which
-			// Mono can't load: the protected item's change is asked of the service as the item asks it).
+			// The menu of the base method's icon, as a click on it gathers it (the icon factory's click handling holds WPF
+			// controls, which Mono can't load).
 			SyntaxNode root = await document.GetSyntaxRootAsync();
 			SemanticModel model = await document.GetSemanticModelAsync();
 			SyntaxNode node = root.FindNode(new TextSpan(code.IndexOf("M()"), 1));
-			var context = new MemberIconMenuContext(document, LanguageFeatures.GetFeature<SyntaxNodeFacts>(LanguageNames.CSharp), model, root, node, model.GetDeclaredSymbol(node));
+			var context = new MemberIconMenuContext(document, LanguageFeatures.GetFeature<SyntaxNodeFacts>(LanguageNames.CSharp), model, root, node, model.GetDeclaredSymbol(node)) {
+				ActiveLanguage = model.Language
+			};
 			context.AccessibilityContext = await service.CanChangeAccessibility(context.Document, context.SelectedNode, context.SelectedSymbol, context.CancellationToken);
 			Assert.Contains(Accessibility.Protected, context.AccessibilityInfo.SupportedAccessibilities);
-			context.TryApplyChanges(await service.ChangeAccessibility(context.AccessibilityContext, Accessibility.Protected));
+			await container.GetExportedValues<IContextMenuItem>().Single().Execute(context);
 
 			// An override keeps its base's access: both change.
 			string text = document.Project.Solution.Workspace.CurrentSolution.GetDocument(document.Id).GetTextAsync().Result.ToString();
