@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using CR_CodeIssueUI;
+using CR_CodeIssueUI.Searchers.Members;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CSharp;
+using DevExpress.CodeRush.StructuralParser.JavaScript;
 using DevExpress.ZenmeRix.StandAlone;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -12,10 +14,13 @@ namespace CodeIssueUITests
 	public class W019Tests
 	{
 		static List<CodeIssue> Check(BaseCodeIssueSearcher searcher, string code) {
-			SourceFile file = (SourceFile)new CSharp30Parser().ParseString(code);
-			file.Name = "/src/Cart.cs";
+			return Check(searcher, new CSharp30Parser(), LanguageID.CSharp, code, "/src/Cart.cs");
+		}
+		static List<CodeIssue> Check(BaseCodeIssueSearcher searcher, ParserBase parser, LanguageID language, string code, string fileName) {
+			SourceFile file = (SourceFile)parser.ParseString(code);
+			file.SetFilePath(fileName);
 			CheckCodeIssuesEventArgs ea = new CheckCodeIssuesEventArgs(new CodeIssueProvider(), file);
-			ParserServicesManager.Instance.Register(LanguageID.CSharp);
+			ParserServicesManager.Instance.Register(language);
 			try {
 				searcher.CheckCodeIssues(ea);
 			}
@@ -43,6 +48,24 @@ namespace CodeIssueUITests
 			CodeIssue issue = Assert.Single(Check(new CanInlineTemporaryVariableSearcher(), code));
 			Assert.Equal(new SourceRange(4, 9, 4, 14), issue.Range);
 			Assert.Equal("Can inline temporary variable", issue.Message);
+		}
+
+		// The suspicious operator searchers (the markup languages' providers) report a loose == in an if's condition of a
+		// parsed script (not one outside a condition, nor ===), and a loose != in another.
+		[Fact]
+		public void LooseOperatorsInConditions_AreReportedForAScript() {
+			const string code =
+				"function same(a, b) {\n" +
+				"  var c = a == b;\n" +
+				"  if (a == b && c) { return 1; }\n" +
+				"  if (a === b) { return 2; }\n" +
+				"  if (a != b) { return 3; }\n" +
+				"}\n";
+			CodeIssue equal = Assert.Single(Check(new ShadyEqualToOperationUsageSearcher(), new JavaScriptParser(), LanguageID.JavaScript, code, "/src/same.js"));
+			Assert.Equal(new SourceRange(3, 7, 3, 13), equal.Range);
+			Assert.Equal("Suspicious equal-to operator usage", equal.Message);
+			CodeIssue unequal = Assert.Single(Check(new ShadyInequalToOperationUsageSearcher(), new JavaScriptParser(), LanguageID.JavaScript, code, "/src/same.js"));
+			Assert.Equal(new SourceRange(5, 7, 5, 13), unequal.Range);
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace CR_CodeIssueUI.Searchers.Members {
         protected override bool CheckOpertor(IBinaryOperatorExpression expr)
         {
             // Matches the loose equality operator, which converts types before comparing.
-            return expr.BinaryOperator == BinaryOperatorType.AreEqual;
+            return expr.BinaryOperator == BinaryOperatorType.ValueEquality;
         }
 
         public override string IssueMessage {

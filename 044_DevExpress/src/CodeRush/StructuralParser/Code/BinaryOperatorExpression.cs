@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// second; the name is the operator as C# writes it.
 	/// </summary>
 	[Serializable]
-	public class BinaryOperatorExpression : Expression, IBinaryOperatorExpression
+	public partial class BinaryOperatorExpression : Expression, IBinaryOperatorExpression
 	{
 		static readonly string[] _OperatorTexts = { "+", "Add", "-", "Subtract", "*", "Multiply", "/", "Divide",
 			"%", "Modulus", "\\", "IntegerDivision", "^", "Exponentiation", "&", "Concatenation", "<<", "ShiftLeft", ">>", "ShiftRight",

@@ -42,6 +42,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Use,
 		NotUse,
 		Unknown,
+		/// <summary>Two values joined by a colon where a range is meant (a case label's 1:5).</summary>
+		Colon,
 
 		Plus = Add,
 		Sub = Subtract,
