@@ -14,11 +14,11 @@ namespace CR_CodeIssueUI {
         // A range may be the case expression itself, or the start expression when there is exactly
         // one case clause. A binary colon operator is the form reported as an incorrect integer
         // range.
-        IBinaryOperatorExpression rangeExp = (caseStmt.Expression as IBinaryOperatorExpression);
+        IBinaryOperatorExpressionType rangeExp = (caseStmt.Expression as IBinaryOperatorExpressionType);
         if ((rangeExp == null && caseStmt.CaseClauses != null)) { 
           ICaseClauseCollection clauses = caseStmt.CaseClauses.Clauses; 
           if ((clauses != null && clauses.Count == 1)) { 
-            rangeExp = (clauses[0].StartExpression as IBinaryOperatorExpression); 
+            rangeExp = (clauses[0].StartExpression as IBinaryOperatorExpressionType); 
           } 
         } 
         if ((rangeExp != null 

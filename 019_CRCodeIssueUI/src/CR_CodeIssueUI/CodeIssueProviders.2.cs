@@ -20,8 +20,8 @@ namespace CR_CodeIssueUI {
             // user-visible description and to the searcher that finds its issues. The wrapper
             // class picks the languages the check runs for, so a new check must go into the group
             // whose wrapper matches the languages where its rule holds.
-            // The searcher under SOURCE_MODEL_HELPERS is left out of the build: it calls the second
-            // engine's assignment analysis, in no file.
+            // The searchers under SOURCE_MODEL_HELPERS are left out of the build: they call the second
+            // engine's assignment analysis, or BinaryOperatorType.Colon, in no file.
             _Wrappers = new List<CodeIssueWrapperBase>();
             // Checks wrapped in DotNETLanguageCodeIssueWrapper apply to every .NET language the
             // add-in handles, not just C# and VB. A searcher placed here must not rely on syntax
@@ -157,7 +157,9 @@ namespace CR_CodeIssueUI {
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipDelegateCannotBeStatic, "Delegate cannot be marked static", new DelegateCannotBeStaticSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipRedundantEmptySwitchStatement, "Empty switch statement", new RedundantEmptySwitchStatementSearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipRedundantEmptyNamespaceDeclaration, "Empty namespace declaration", new RedundantEmptyNamespaceDeclarationSearcher()));
+#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCaseStatementHasIncorrectIntegerRangeExpression, "Case statement has incorrect range of integers expression", new CaseStatementHasIncorrectIntegerRangeExpressionSearcher()));
+#endif
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCanBeInitializedConditionally, "Can initialize conditionally", new CanBeInitializedConditionallySearcher()));
             _Wrappers.Add(new CSharpOrVbCodeIssueWrapper(cipCannotInheritFromStaticClass, "Cannot inherit from static class", new CannotInheritFromStaticClassSearcher()));
             // This entry and the next share one searcher class and differ only in the Boolean

@@ -42,8 +42,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		Use,
 		NotUse,
 		Unknown,
-		/// <summary>Two values joined by a colon where a range is meant (a case label's 1:5).</summary>
-		Colon,
 
 		Plus = Add,
 		Sub = Subtract,
