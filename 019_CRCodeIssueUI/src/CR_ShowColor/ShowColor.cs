@@ -3,13 +3,11 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 
 using Size = System.Drawing.Size;
-using ComboBoxItem = DevExpress.XtraEditors.Repository.ImageComboBoxItem;
 using CheckBox = DevExpress.ZenmeRix.Controls.XtraEditors.CheckEdit;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using ParentPlugIn = DevExpress.CodeRush.PlugInCore.OptionsPagePlugIn;
 using System.Drawing.Imaging;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.UserControls;
