@@ -378,7 +378,7 @@ namespace Refactor_Initializers {
                     cmt.CommentType = CommentType.SingleLine;
                     cmt.IsDetailNode = true;
                     cmt.SetTarget(assignment);
-                    assignment.AddComment(cmt);
+                    assignment.AddCommentNode(cmt);
                 }
             }
             return assignment;

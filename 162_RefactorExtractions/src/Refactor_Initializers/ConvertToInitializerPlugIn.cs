@@ -228,7 +228,7 @@ namespace Refactor_Initializers
                         comment.IsDetailNode = true;
                         comment.SetTarget(memberInitializer);
 
-                        memberInitializer.AddComment(comment);
+                        memberInitializer.AddCommentNode(comment);
                     }
                     else
                         comments.Add(comment);
@@ -370,6 +370,37 @@ namespace Refactor_Initializers
             memberInitializer.Value = assignment.Expression.Clone() as Expression;
 
             return memberInitializer;
+        }
+
+        /// <summary>
+        /// The declaration or assignment the element stands in whose object creation takes the
+        /// initializers: a variable initialized with a creation, an assignment of a creation (or,
+        /// when it assigns a variable declared bare just before it, that declaration), or a bare
+        /// declaration. Null for anything else.
+        /// </summary>
+        private LanguageElement GetActiveVariableOrAssignment(LanguageElement element)
+        {
+            for (LanguageElement current = element; current != null && !(current is Member); current = current.Parent)
+            {
+                InitializedVariable initializedVariable = current as InitializedVariable;
+                if (initializedVariable != null)
+                    return initializedVariable.Expression is ObjectCreationExpression ? initializedVariable : null;
+                if (current is Variable)
+                    return current;
+                Assignment assignment = current as Assignment;
+                if (assignment != null)
+                {
+                    if (!(assignment.Expression is ObjectCreationExpression) || assignment.LeftSide == null)
+                        return null;
+                    Variable declaration = assignment.PreviousCodeSibling as Variable;
+                    if (declaration != null && !(declaration is InitializedVariable) && declaration.Name == assignment.LeftSide.Name)
+                        return declaration;
+                    return assignment;
+                }
+                if (current is Statement)
+                    return null;
+            }
+            return null;
         }
 
         private string GetActiveElementName(LanguageElement activeElement)
@@ -624,7 +655,7 @@ namespace Refactor_Initializers
 
             // This also accepts the bare "name = new ..." that follows an uninitialized
             // declaration. That assignment supplies the creation expression.
-            if (!(activeVar is InitializedVariable) && leftSide.Source == null && assignment.LeftSide.Name == activeElementName && assignment.Expression is ObjectCreationExpression)
+            if (!(activeVar is InitializedVariable) && leftSide.Qualifier == null && assignment.LeftSide.Name == activeElementName && assignment.Expression is ObjectCreationExpression)
                 return true;
 
             return false;

@@ -152,11 +152,14 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Parent = parent;
 		}
 
-		/// <summary>True when this element is one of its parent's detail nodes.</summary>
+		/// <summary>True when this element is one of its parent's detail nodes, or is marked as one (a comment
+		/// attached to an element as its support element).</summary>
 		public bool IsDetailNode
 		{
-			get { return _Parent != null && _Parent.DetailNodeCount > 0 && _Parent.DetailNodes.Contains(this); }
+			get { return _MarkedDetailNode || _Parent != null && _Parent.DetailNodeCount > 0 && _Parent.DetailNodes.Contains(this); }
+			set { _MarkedDetailNode = value; }
 		}
+		bool _MarkedDetailNode;
 
 		public void AddNode(LanguageElement node)
 		{
