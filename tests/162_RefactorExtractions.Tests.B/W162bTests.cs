@@ -28,11 +28,18 @@ namespace Refactor_All.Tests
 				new Refactor_FlattenConditional.FlattenConditional();
 				// the plug-in class is internal: created as the loader creates it
 				System.Activator.CreateInstance(typeof(Refactor_PromoteToParameter.AvailabilityHelper).Assembly.GetType("Refactor_PromoteToParameter.PromoteToParameterPlugIn"), true);
+				new Refactor_Initializers.ConvertToCreateSetPlugIn();
+				// the code style, which decompose initializer asks whether to declare with var
+				W162dTests.CreateCodeStyle();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
+		/// <summary>The provider's availability at the caret after the parse that the IDE's text change events start (the editor stand-in raises none).</summary>
 		static RefactoringAvailability AvailabilityAtCaret(RefactoringProvider provider)
 		{
+			TextDocument text = CodeRush.Documents.ActiveTextDocument;
+			text.ParseState = DocumentParseState.OutOfSyncDueToCommittedChanges;
+			text.FullParse();
 			CodeRush.SmartTags.UpdateContext();
 			return provider.GetAvailability();
 		}
@@ -70,6 +77,24 @@ namespace Refactor_All.Tests
 
 			document.SetCaret(5, 9);
 			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+		}
+		[Fact]
+		public void DecomposeInitializer_IsOfferedOnACreationWithAnInitializer_AndAssignsEachMemberAfterIt()
+		{
+			RefactoringProvider provider = Provider("Decompose Initializer");
+			EditorDocument document = Editor.Open("Initializer.cs",
+				"class P\n{\n  public int A;\n  public int B;\n}\nclass C\n{\n  P p;\n  void F()\n  {\n    p = new P();\n    p = new P { A = 1, B = 2 };\n  }\n}");
+			// An assignment: the parsers' local declarations are no statements (IStatement), so a
+			// declaration's creation finds no statement to put the assignments after.
+			document.SetCaret(11, 12);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(12, 12);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+			// The creation without its initializer, then an assignment of each member (compared without
+			// the layout, which the IDE's formatter sets).
+			Assert.Equal("classP{publicintA;publicintB;}classC{Pp;voidF(){p=newP();p=newP();p.A=1;p.B=2;}}", Regex.Replace(document.Text, @"\s+", ""));
 		}
 	}
 }

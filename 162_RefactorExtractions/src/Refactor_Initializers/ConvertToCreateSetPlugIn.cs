@@ -541,8 +541,10 @@ namespace Refactor_Initializers {
             if(parentStatement == null)
                 return null;
             // For these statement kinds the new statements must go into the container, so the
-            // lookup moves up one level.
-            if(parentStatement.ElementType == LanguageElementType.Block ||
+            // lookup moves up one level; so too for a statement with no body of its own (an
+            // assignment, a call), which the source model also makes a delimiter-capable block.
+            if(!(parentStatement is ParentingStatement) ||
+                parentStatement.ElementType == LanguageElementType.Block ||
                 parentStatement.ElementType == LanguageElementType.Switch ||
                 parentStatement.ElementType == LanguageElementType.BreakStatement ||
                 parentStatement is IFlowBreakStatement ||
