@@ -161,6 +161,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			{
 				result.SetRange(GetRange(syntax));
 				SetBlock(result, block.OpenBraceToken, block.CloseBraceToken);
+				if (!block.OpenBraceToken.IsMissing && !block.CloseBraceToken.IsMissing)
+					result.BlockCodeRange = GetRange(TextSpan.FromBounds(block.OpenBraceToken.Span.End, block.CloseBraceToken.SpanStart));
 			}
 			else
 				// A file-scoped namespace holds the rest of the file.

@@ -93,7 +93,7 @@ namespace Refactor_OptimizeUsings {
             if ((references == null) || (references.Count == 0)) {
                 return RefactoringAvailability.NotAvailable;
             }
-            return RefactoringAvailability.IsAvailableToExecute;
+            return RefactoringAvailability.Available;
         }
         private IElementCollection FindReferences(LanguageElement active) {
             // Only an element reference can be resolved to a declaration. Any other detail yields

@@ -333,7 +333,7 @@ namespace Refactor_OptimizeUsings
                 if (param != null)
                     scope = param;
                 else
-                    scope = active.GetParentingStatementParent();
+                    scope = active.GetParentCodeBlock();
             }
 
             if (scope == null)

@@ -322,7 +322,7 @@ namespace Refactor_OptimizeUsings
         /// </summary>
         /// <param name="document">Document</param>
         /// <returns><c>true</c> if large file, <c>false</c> otherwise, also <c>false</c> if <paramref name="document"/> is <c>null</c></returns>
-        private bool IsLargeFile(IDocument document)
+        private bool IsLargeFile(TextDocument document)
         {
             if (document == null)
                 return false;
@@ -597,7 +597,7 @@ namespace Refactor_OptimizeUsings
             if (activeNamespaceReference == null)
                 return;
 
-            LanguageElementCollection references = NamespaceReferencesHelper.GetNamespaceReferencesFromNode((activeNamespaceReference.Parent != null) ? activeNamespaceReference.Parent : ((IHasSource)activeNamespaceReference).Source, false);
+            LanguageElementCollection references = NamespaceReferencesHelper.GetNamespaceReferencesFromNode((activeNamespaceReference.Parent != null) ? activeNamespaceReference.Parent : activeNamespaceReference.FileNode, false);
             if (references == null)
                 return;
 

@@ -458,17 +458,10 @@ namespace Refactor_OptimizeUsings
     }
 
 
-    [Serializable]
-    public enum RemoveTypeMethod
-    {
-        Qualification,
-        Aliasing
-    }
-
     public class RemoveRedundantTypeOptions
     {
         /// <summary>
-        /// Never assigned, so the default is the enum's zero value, Qualification.
+        /// Never assigned, so the default is the enum's zero value, OnlyCurrent.
         /// </summary>
         static RemoveTypeMethod ENUM_RemoveTypeMethodDefault;
         private RemoveTypeMethod _RemoveTypeMethod;

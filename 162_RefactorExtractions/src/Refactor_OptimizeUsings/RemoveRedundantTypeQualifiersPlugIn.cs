@@ -289,7 +289,7 @@ namespace Refactor_OptimizeUsings
             // enclosing member or type, or otherwise the namespace or file.
             switch (Options.RemoveTypeMethod)
             {
-                case RemoveTypeMethod.Line:
+                case RemoveTypeMethod.OnlyCurrent:
                     scope = active.GetParentStatementOrVariable();
                     if (scope == null)
                         scope = active.GetParentParentingStatement();
@@ -300,7 +300,7 @@ namespace Refactor_OptimizeUsings
                         if (referencingElement != null)
                             scope = referencingElement;
                         else
-                            scope = active.GetParentingStatementParent();
+                            scope = active.GetParentCodeBlock();
                     }
 
                     // As a last resort the scope climbs to the outermost expression that contains

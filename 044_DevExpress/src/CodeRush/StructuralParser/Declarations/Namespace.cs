@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A namespace declaration; its namespaces, types and namespace references are its nodes.</summary>
 	[Serializable]
-	public class Namespace : CodeElement, INamespaceElement, IDisposable
+	public partial class Namespace : CodeElement, INamespaceElement, IDisposable
 	{
 		public Namespace()
 		{

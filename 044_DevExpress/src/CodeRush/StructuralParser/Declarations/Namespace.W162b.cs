@@ -1,0 +1,53 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	public partial class Namespace
+	{
+		/// <summary>The code between the namespace's braces (empty for a file-scoped namespace): where a namespace without members takes its imports.</summary>
+		public SourceRange BlockCodeRange { get; set; }
+	}
+
+	public partial class SourceFile
+	{
+		/// <summary>What the alias of the name that the file declares (using Name = ...;) stands for, or null.</summary>
+		public Expression GetAlias(string name)
+		{
+			return string.IsNullOrEmpty(name) ? null : FindAlias(this, name);
+		}
+		static Expression FindAlias(LanguageElement scope, string name)
+		{
+			for (int i = 0; i < scope.NodeCount; i++)
+			{
+				NamespaceReference reference = scope.Nodes[i] as NamespaceReference;
+				if (reference != null && reference.IsAlias && reference.AliasName == name)
+					return ((INamespaceReference)reference).Expression as Expression;
+				Namespace inner = scope.Nodes[i] as Namespace;
+				if (inner != null)
+				{
+					Expression result = FindAlias(inner, name);
+					if (result != null)
+						return result;
+				}
+			}
+			return null;
+		}
+	}
+
+	public partial class LanguageElement
+	{
+		/// <summary>The innermost region (#region ... #endregion) of the file that holds the element, or null.</summary>
+		public RegionDirective ParentRegion
+		{
+			get
+			{
+				SourceFile file = FileNode;
+				if (file == null)
+					return null;
+				RegionDirective result = null;
+				foreach (RegionDirective region in file.Regions)
+					if (region.Range.Contains(Range) && (result == null || result.Range.Contains(region.Range)))
+						result = region;
+				return result;
+			}
+		}
+	}
+}
