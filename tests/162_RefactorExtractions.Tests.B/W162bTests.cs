@@ -29,6 +29,7 @@ namespace Refactor_All.Tests
 				// the plug-in class is internal: created as the loader creates it
 				System.Activator.CreateInstance(typeof(Refactor_PromoteToParameter.AvailabilityHelper).Assembly.GetType("Refactor_PromoteToParameter.PromoteToParameterPlugIn"), true);
 				new Refactor_Initializers.ConvertToCreateSetPlugIn();
+				new Refactor_OptimizeUsings.OptimizeReferencesPlugIn();
 				// the code style, which decompose initializer asks whether to declare with var
 				W162dTests.CreateCodeStyle();
 			}
@@ -95,6 +96,22 @@ namespace Refactor_All.Tests
 			// The creation without its initializer, then an assignment of each member (compared without
 			// the layout, which the IDE's formatter sets).
 			Assert.Equal("classP{publicintA;publicintB;}classC{Pp;voidF(){p=newP();p=newP();p.A=1;p.B=2;}}", Regex.Replace(document.Text, @"\s+", ""));
+		}
+		[Fact]
+		public void SortNamespaceReferences_IsOfferedOnUnsortedImports_AndSortsThem()
+		{
+			RefactoringProvider provider = Provider("Sort Namespace References");
+			EditorDocument document = Editor.Open("Sorted.cs", "using System;\nusing System.Text;\nclass C\n{\n}");
+			document.SetCaret(2, 9);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document = Editor.Open("Unsorted.cs", "using System.Text;\nusing System;\nclass C\n{\n}");
+			document.SetCaret(3, 3);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+			document.SetCaret(1, 9);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+			Assert.Equal("using System; using System.Text; class C { }", Flat(document.Text));
 		}
 	}
 }
