@@ -27,6 +27,24 @@ namespace Refactor_Temps.SplitTemporaryVariable
 			return FindParentBlock(element.Parent);
 		}
 
+		/// <summary>The method or accessor whose body holds the element (where its references are searched), or null.</summary>
+		public static LanguageElement GetActiveMember(LanguageElement element){
+			for(LanguageElement current = element; current != null; current = current.Parent)
+				if(current is Method || current is Accessor)
+					return current;
+			return null;
+		}
+
+		/// <summary>
+		/// Whether the caret is on what an assignment assigns: the active element is the left side
+		/// of an assignment (or an out argument) and holds the caret.
+		/// </summary>
+		public static bool CaretIsOnAssignment(LanguageElement active, SourcePoint caret){
+			if(active == null || GetParentAssignment(active) == null)
+				return false;
+			return ElementIsAssigned(active) && active.Range.Contains(caret);
+		}
+
 		public static bool CaretIsOnAssignmentOrParameter(LanguageElement active, SourcePoint caret){
 
 			if(CaretIsOnAssignment(active, caret))

@@ -364,6 +364,26 @@ namespace Refactor_Temps.SplitTemporaryVariable
 				}
 			}
 		}
+		/// <summary>
+		/// Where the element stands in the arguments of a call, the references elsewhere in that
+		/// call keep the old name: the call reads them together with the value the element assigns.
+		/// </summary>
+		public static void FilterReferencesInParentMethodCall(LanguageElement element, ArrayList referenceDescriptions)
+		{
+			if( element == null || referenceDescriptions == null )
+				return;
+			LanguageElement call = element.GetParent(LanguageElementType.MethodCallExpression);
+			if( call == null )
+				call = element.GetParent(LanguageElementType.MethodCall);
+			if( call == null )
+				return;
+			for( int i = 0; i < referenceDescriptions.Count; i++ )
+			{
+				ReferenceDescription description = referenceDescriptions[i] as ReferenceDescription;
+				if( description != null && description.Reference != null && description.Reference != element && call.Range.Contains(description.Reference.Range) )
+					description.MakeReplacement = false;
+			}
+		}
 		public static void DisableReferencesInAssignmentExpression(LanguageElement element, ArrayList referenceDescriptions)
 		{
 			if( element == null || referenceDescriptions == null )

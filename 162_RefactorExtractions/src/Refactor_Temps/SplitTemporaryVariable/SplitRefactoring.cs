@@ -143,7 +143,7 @@ namespace Refactor_Temps.SplitTemporaryVariable {
 			LanguageElement currentElement = _ActiveDocument.FileNode.GetChildAt(insPos);
 			if(currentElement == null)
 				return;
-			ParentingStatement parent = currentElement.GetParentParentingStatement();
+			ParentingStatement parent = currentElement.GetParentParentingStatement() as ParentingStatement;
 			if(parent == null)
 				return;
 			BlockInformationArgs args = CodeRush.Language.GetBlockNecessityInformation(parent);

@@ -31,23 +31,4 @@ namespace DevExpress.CodeRush.StructuralParser
 			return null;
 		}
 	}
-
-	public partial class LanguageElement
-	{
-		/// <summary>The innermost region (#region ... #endregion) of the file that holds the element, or null.</summary>
-		public RegionDirective ParentRegion
-		{
-			get
-			{
-				SourceFile file = FileNode;
-				if (file == null)
-					return null;
-				RegionDirective result = null;
-				foreach (RegionDirective region in file.Regions)
-					if (region.Range.Contains(Range) && (result == null || result.Range.Contains(region.Range)))
-						result = region;
-				return result;
-			}
-		}
-	}
 }
