@@ -30,6 +30,7 @@ namespace Refactor_All.Tests
 				System.Activator.CreateInstance(typeof(Refactor_PromoteToParameter.AvailabilityHelper).Assembly.GetType("Refactor_PromoteToParameter.PromoteToParameterPlugIn"), true);
 				new Refactor_Initializers.ConvertToCreateSetPlugIn();
 				new Refactor_OptimizeUsings.OptimizeReferencesPlugIn();
+				new Refactor_Temps.SplitTemporaryVariable.SplitTemporaryVariablePlugIn();
 				// the code style, which decompose initializer asks whether to declare with var
 				W162dTests.CreateCodeStyle();
 			}
@@ -112,6 +113,23 @@ namespace Refactor_All.Tests
 			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 			provider.Execute();
 			Assert.Equal("using System; using System.Text; class C { }", Flat(document.Text));
+		}
+		[Fact]
+		public void SplitTemporaryVariable_IsOfferedOnAReassignment_AndDeclaresANewVariableFromThere()
+		{
+			RefactoringProvider provider = Provider("Split Temporary Variable");
+			EditorDocument document = Editor.Open("Split.cs",
+				"class C\n{\n  void F()\n  {\n    int a = 1;\n    G(a);\n    a = 2;\n    G(a);\n  }\n  void G(int b) { }\n}");
+			// The document's window activated, as the IDE tells the core (the plug-in keeps its state per active document).
+			EventNexus.OnDocumentActivated(CodeRush.Documents.ActiveTextDocument);
+			document.SetCaret(6, 7);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(7, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+			// The reassignment declares a new variable, and the uses after it read that one.
+			Assert.Equal("class C { void F() { int a = 1; G(a); int splitA = 2; G(splitA); } void G(int b) { } }", Flat(document.Text));
 		}
 	}
 }
