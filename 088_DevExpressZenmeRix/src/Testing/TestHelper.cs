@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using EnvDTE;
 
 using DevExpress.CodeRush.Core;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 
 namespace DevExpress.ZenmeRix.Testing {
     /// <summary>

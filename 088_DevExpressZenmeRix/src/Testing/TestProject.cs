@@ -4,6 +4,8 @@ using System.Reflection;
 using EnvDTE;
 using VSLangProj;
 using DevExpress.CodeRush.Core;
+using Project = EnvDTE.Project;
+using VSProject = VSLangProj.VSProject;
 
 namespace DevExpress.ZenmeRix.Testing {
     /// <summary>

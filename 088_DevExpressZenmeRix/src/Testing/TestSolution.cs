@@ -11,7 +11,7 @@ namespace DevExpress.ZenmeRix.Testing {
     public class TestSolution {
         private const string SolutionName = "TestSolution.sln";
         private string m_DirectoryPath;
-        private Solution m_Solution;
+        private EnvDTE.Solution m_Solution;
         private bool _SaveFirst = false;
         private int _ProjectCount = 0;
         private string _DefaultName = SolutionName;
@@ -101,7 +101,7 @@ namespace DevExpress.ZenmeRix.Testing {
             get { return _ProjectCount; }
             set { _ProjectCount = value; }
         }
-        public Solution Solution {
+        public EnvDTE.Solution Solution {
             get { return m_Solution; }
         }
     }
