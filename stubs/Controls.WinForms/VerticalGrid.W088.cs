@@ -53,3 +53,30 @@ namespace DevExpress.ZenmeRix.Controls {
 namespace DevExpress.ZenmeRix.Controls.XtraGrid.Blending {
 	public delegate void CheckSerializeEventHandler(object sender, DevExpress.ZenmeRix.Controls.CheckSerializeEventArgs e);
 }
+
+namespace DevExpress.ZenmeRix.Controls.Data.Native {
+	using System.Data;
+
+	/// <summary>Reads a bound data source (a data set, table or view) as a data set and a table name.</summary>
+	public static class BindingHelper {
+		public static DataSet ConvertToDataSet(object dataSource) {
+			DataSet dataSet = dataSource as DataSet;
+			if(dataSet != null) return dataSet;
+			DataTable table = ConvertToTable(dataSource);
+			return table == null ? null : table.DataSet;
+		}
+		/// <summary>The member names the table of a data set; else the source's own table is named.</summary>
+		public static string ConvertToTableName(object dataSource, string dataMember) {
+			if(!string.IsNullOrEmpty(dataMember)) return dataMember;
+			DataTable table = ConvertToTable(dataSource);
+			return table == null ? null : table.TableName;
+		}
+		public static IDataAdapter ConvertToIDataAdapter(object adapter) {
+			return adapter as IDataAdapter;
+		}
+		static DataTable ConvertToTable(object dataSource) {
+			DataView view = dataSource as DataView;
+			return view != null ? view.Table : dataSource as DataTable;
+		}
+	}
+}
