@@ -19,7 +19,6 @@ using Stream = System.IO.Stream;
 
 namespace DevExpress.ZenmeRix.Testing
 {
-	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	public abstract class TestFixture : StandardPlugIn
 	{
 		#region inner classes
