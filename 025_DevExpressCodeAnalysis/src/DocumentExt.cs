@@ -7,7 +7,7 @@ using DevExpress.CodeRush.Platform;
 using Microsoft.CodeAnalysis;
 
 namespace DevExpress.CodeAnalysis {
-	public static class DocumentExt {
+	public static partial class DocumentExt {
 		public static Task<string> GetLanguage(this Document document) => Task.FromResult(document?.Project?.Language);
 		public static string GetLanguageSync(this Document document) => document?.Project?.Language;
 		public static SyntaxNode GetSyntaxRootSync(this Document document) => document?.GetSyntaxRootAsync().WaitForResult();
