@@ -18,6 +18,9 @@ namespace DevExpress.CodeAnalysis {
 			Register<SyntaxNodeFacts>(LanguageNames.CSharp, new CSharpSyntaxNodeFacts());
 			Register<SyntaxNodeFacts>(LanguageNames.VisualBasic, new VisualBasicSyntaxNodeFacts());
 			Register<LanguageSyntax.LanguageSyntaxService>(LanguageNames.CSharp, new CSharp.LanguageSyntax.CSharpLanguageSyntaxService());
+			Register<LanguageSyntax.LanguageSyntaxService>(LanguageNames.VisualBasic, new VisualBasic.LanguageSyntax.VisualBasicLanguageSyntaxService());
+			Register(LanguageNames.CSharp, new NameHelper());
+			Register(LanguageNames.VisualBasic, new NameHelper());
 			Register(LanguageNames.CSharp, new ReferenceLocationClassifier());
 			Register(LanguageNames.VisualBasic, new ReferenceLocationClassifier());
 			Register<InterpolatedStringFacts>(LanguageNames.CSharp, new CSharpInterpolatedStringFacts());

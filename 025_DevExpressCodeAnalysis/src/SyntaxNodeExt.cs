@@ -5,7 +5,7 @@ using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
 
 namespace DevExpress.CodeAnalysis {
-	public static class SyntaxNodeExt {
+	public static partial class SyntaxNodeExt {
 		/// <summary>The nearest ancestor (the node itself not counted) of the type or a kind of it.</summary>
 		public static SyntaxNode GetParent(this SyntaxNode node, Type type) {
 			if(node == null || type == null)

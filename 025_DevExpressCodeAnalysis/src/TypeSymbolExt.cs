@@ -3,7 +3,7 @@ using Microsoft.CodeAnalysis;
 
 namespace DevExpress.CodeAnalysis {
 	/// <summary>What kind of type a symbol is, in the same terms for C# and Visual Basic.</summary>
-	public static class TypeSymbolExt {
+	public static partial class TypeSymbolExt {
 		public static bool IsAnyKind(this ISymbol symbol, params SymbolKind[] kinds) {
 			return symbol != null && kinds.Contains(symbol.Kind);
 		}

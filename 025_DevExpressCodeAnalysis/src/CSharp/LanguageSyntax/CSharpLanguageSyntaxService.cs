@@ -5,8 +5,8 @@ using Microsoft.CodeAnalysis.CSharp.Syntax;
 
 namespace DevExpress.CodeAnalysis.CSharp.LanguageSyntax {
 	/// <summary>C#'s syntax services: one ICSharpSyntaxService per language version (the latest when no options are given).</summary>
-	public class CSharpLanguageSyntaxService : LanguageSyntaxService {
-		class CSharpSyntaxService : ICSharpSyntaxService {
+	public partial class CSharpLanguageSyntaxService : LanguageSyntaxService {
+		partial class CSharpSyntaxService : ICSharpSyntaxService {
 			public CSharpSyntaxService(LanguageVersion languageVersion) {
 				LanguageVersion = languageVersion;
 			}

@@ -3,7 +3,7 @@ using Microsoft.CodeAnalysis.CSharp;
 
 namespace DevExpress.CodeAnalysis.CSharp.LanguageSyntax {
 	/// <summary>The C# syntax of one language version.</summary>
-	public interface ICSharpSyntaxService {
+	public partial interface ICSharpSyntaxService {
 		LanguageVersion LanguageVersion { get; }
 		bool IsLocalFunctionStatement(SyntaxNode node);
 		SyntaxToken GetLocalFunctionIdentifier(CSharpSyntaxNode node);

@@ -43,7 +43,7 @@ namespace DevExpress.CodeAnalysis.Refactorings.AddParameter {
 		/// lowered. "System.String" gives "systemString", "IList&lt;int&gt;" gives "iListInt". A
 		/// null or empty input is returned as is.
 		/// </summary>
-		public static string GetParamName(string typeName) {
+		public static string GetParamName(this string typeName) {
 			if(string.IsNullOrEmpty(typeName))
 				return typeName;
 			var sb = new System.Text.StringBuilder();
@@ -136,7 +136,7 @@ namespace DevExpress.CodeAnalysis.Refactorings.AddParameter {
 			return symbol.IsInterfaceImplementor(true);
 		}
 
-		public static bool HasErrorDiagnostics(SyntaxNode node) {
+		public static bool HasErrorDiagnostics(this SyntaxNode node) {
 			if(node == null || !node.ContainsDiagnostics)
 				return false;
 			return node.GetDiagnostics().Any(d => d.Severity == DiagnosticSeverity.Error);

@@ -9,6 +9,7 @@ using Microsoft.CodeAnalysis.Text;
 using DevExpress.CodeAnalysis.TextFields;
 using DevExpress.CodeRush.Services;
 using DevExpress.CodeAnalysis;
+using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.UI;
 using DevExpress.CodeRush.TextEditor;
 using System;
@@ -434,7 +435,7 @@ namespace DevExpress.CodeAnalysis.Refactorings.AddParameter {
                 if(languageService == null) 
                     return false;
                 SyntaxNode parameterList = languageService.FindParameterListSyntax(root, e.FieldInfo.Span);
-                return parameterList != null && !parameterList.HasSyntaxErrors();
+                return parameterList != null && !parameterList.HasErrorDiagnostics();
             } catch { }
             return false;
         }

@@ -13,7 +13,7 @@ using Microsoft.CodeAnalysis.FindSymbols;
 using Microsoft.CodeAnalysis.Text;
 
 namespace DevExpress.CodeAnalysis.CSharp.Refactorings.AddParameter {
-	class AddParameterCSharpHelper : IAddParameterLanguageHelper {
+	partial class AddParameterCSharpHelper : IAddParameterLanguageHelper {
 		public Type MethodDeclarationSyntaxType => typeof(MethodDeclarationSyntax);
 		public Type InvocationExpressionSyntaxType => typeof(InvocationExpressionSyntax);
 		public Type ConstructorDeclarationSyntaxType => typeof(ConstructorDeclarationSyntax);

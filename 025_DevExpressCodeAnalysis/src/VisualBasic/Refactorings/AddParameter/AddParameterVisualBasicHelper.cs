@@ -17,7 +17,7 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
     /// Supplies the Visual Basic syntax and semantic lookups for the add-parameter refactoring;
     /// members return null or an empty list when a node is not of the expected Visual Basic kind.
     /// </summary>
-    class AddParameterVisualBasicHelper : IAddParameterLanguageHelper {
+    partial class AddParameterVisualBasicHelper : IAddParameterLanguageHelper {
         public Type MethodDeclarationSyntaxType => typeof(MethodStatementSyntax);
         public Type InvocationExpressionSyntaxType => typeof(InvocationExpressionSyntax);
         public Type ConstructorDeclarationSyntaxType => typeof(SubNewStatementSyntax);

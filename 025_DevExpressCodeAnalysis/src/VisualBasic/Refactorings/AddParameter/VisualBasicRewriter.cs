@@ -121,12 +121,12 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
                 if(namedArgsUsed)
                     newArgument = newArgument.WithNameColonEquals(NameColonEquals((IdentifierNameSyntax)IdentifierName(info.ParamName(LanguageNames.VisualBasic))));
                 if(NeedAddLinks)
-                    newArgument = newArgument.WithAdditionalAnnotations(new SyntaxAnnotation[] { LinksAnnotation.CreateNavLinkAnnotation("ArgumentGroup", false, null), SelectionAnnotations.SelectionForInitAnnotation });
+                    newArgument = newArgument.WithAdditionalAnnotations(new SyntaxAnnotation[] { LinksAnnotation.CreateNavLinkAnnotation("ArgumentGroup", false), SelectionAnnotations.SelectionForInitAnnotation });
             }
             else
                 newArgument = newArgument.WithAdditionalAnnotations(new SyntaxAnnotation[] {
                     SelectionAnnotations.InitSpanAnnotation,
-                    Annotations.MarkersAnnotation.MarkerAnnotation
+                    MarkersAnnotation.MarkerAnnotation
                 });
             // When an activator is present, the argument becomes an interactive field bound
             // through Binder, and the deactivator is passed along with it.
@@ -255,7 +255,7 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
                 var generatedNode = ParseTypeName(GetParamType(info.ParamTypeName(LanguageNames.VisualBasic))).WithAdditionalAnnotations(Simplifier.Annotation, Formatter.Annotation, AddUsingOrImportAnnotations.Annotation, Annotations.CodeStyle.ApplyCodeStyleAnnotation.Annotation);
                 var parameterIdentifier = Identifier(info.ParamName(LanguageNames.VisualBasic));
                 if(NeedAddLinks)
-                    parameterIdentifier = parameterIdentifier.WithAdditionalAnnotations(new SyntaxAnnotation[] { LinksAnnotation.CreateNavLinkAnnotation("ParamGroup", false, null), SelectionAnnotations.SelectionForInitAnnotation });
+                    parameterIdentifier = parameterIdentifier.WithAdditionalAnnotations(new SyntaxAnnotation[] { LinksAnnotation.CreateNavLinkAnnotation("ParamGroup", false), SelectionAnnotations.SelectionForInitAnnotation });
                 oldNode = Parameter(ModifiedIdentifier(parameterIdentifier)).WithAsClause(SimpleAsClause(generatedNode));
                 if(refOutToken != null)
                     oldNode = oldNode.AddModifiers(refOutToken.Value);
@@ -263,7 +263,7 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
             else
                 oldNode = oldNode.WithAdditionalAnnotations(new SyntaxAnnotation[] {
                     SelectionAnnotations.InitSpanAnnotation,
-                    Annotations.MarkersAnnotation.MarkerAnnotation
+                    MarkersAnnotation.MarkerAnnotation
                 }
 );
             // When a text field is requested, the type and the name become two interactive steps,
