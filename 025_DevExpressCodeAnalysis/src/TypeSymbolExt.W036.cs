@@ -7,9 +7,8 @@ namespace DevExpress.CodeAnalysis {
 	public static partial class TypeSymbolExt {
 		/// <summary>
 		/// The expression of the type's default value in the semantic model's language, as written at the position:
-		/// false for a Boolean, 0 for a number, null (Nothing) for a reference or nullable type, the default of the
-		/// type (default(T), New T() in Visual Basic's Nothing) otherwise. From C# 7.1 a struct's default is the
-		/// default literal; before, default(T).
+		/// false for a Boolean, 0 for a number, null for a reference or nullable type, and otherwise the default literal
+		/// (from C# 7.1, as the syntax service's language version says) or default(T); Visual Basic's is Nothing.
 		/// </summary>
 		public static SyntaxNode GetDefaultValueExpression<TService>(this ITypeSymbol type, SemanticModel semantic, TService syntaxService, int position) where TService : class {
 			bool isVisualBasic = semantic?.Language == LanguageNames.VisualBasic;

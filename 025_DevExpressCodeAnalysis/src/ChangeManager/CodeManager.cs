@@ -19,7 +19,7 @@ namespace DevExpress.CodeAnalysis.ChangeManager {
 	/// imports its annotated names ask for, is simplified and formatted where annotated, and loses the weak imports the
 	/// compiler reports unused or repeated.
 	/// </summary>
-	public class CodeManager : ICodeManager {
+	public partial class CodeManager : ICodeManager {
 		enum ChangeKind { Replace, InsertBefore, InsertAfter, InsertAtStart }
 
 		sealed class Change {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using DevExpress.CodeAnalysis.TextFields;
+using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using Microsoft.CodeAnalysis;
 
@@ -19,6 +20,7 @@ namespace DevExpress.CodeAnalysis.Refactorings {
 				return false;
 			if(solution == workspace.CurrentSolution)
 				return true;
+			solution = ChangeManager.CodeManager.CompleteChangedDocuments(solution, workspace.CurrentSolution, cancellationToken).WaitForResult();
 			if(!workspace.TryApplyChanges(solution)) {
 				Log.SendWarning("{0}: the workspace did not take the changes.", description);
 				return false;
