@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.Services {
 	/// registered under its type (by <see cref="ServiceLocatorRegistration"/> from the engine's composition, or by the
 	/// host), and read back by that type.
 	/// </summary>
-	public static class ServiceLocator {
+	public static partial class ServiceLocator {
 		static readonly ConcurrentDictionary<Type, object> services = new ConcurrentDictionary<Type, object>();
 
 		public static void Register(Type serviceType, object service) {
