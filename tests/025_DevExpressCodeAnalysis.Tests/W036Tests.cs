@@ -21,18 +21,28 @@ namespace DevExpress.CodeAnalysis.Tests {
 		public void AddParameterAddsAnObjectParameterWhereTheCaretIsInTheDeclaration() {
 			string text = "class Calc\n{\n    int Twice(int a)\n    {\n        return a * 2;\n    }\n    int Use()\n    {\n        return Twice(1);\n    }\n}\n";
 			var (workspace, id) = Workspace(text);
-			var context = RefactoringContext.Setup(workspace.CurrentSolution.GetDocument(id), new TextSpan(text.IndexOf("a)") + 1, 0));
+			Assert.Contains("int Twice(int a, object name)", AddParameterAt(workspace, id, text, text.IndexOf("a)") + 1));
+		}
+
+		[Fact]
+		public void AddParameterAddsAnArgumentWhereTheCaretIsInACall() {
+			string text = "class Calc\n{\n    int Twice(int a)\n    {\n        return a * 2;\n    }\n    int Use()\n    {\n        return Twice(1);\n    }\n}\n";
+			var (workspace, id) = Workspace(text);
+			Assert.Contains("return Twice(1, null);", AddParameterAt(workspace, id, text, text.IndexOf("1)") + 1));
+		}
+
+		// The refactoring applies its change to the workspace on its own (then its text fields follow).
+		static string AddParameterAt(AdhocWorkspace workspace, DocumentId id, string text, int caret) {
+			var context = RefactoringContext.Setup(workspace.CurrentSolution.GetDocument(id), new TextSpan(caret, 0));
 			var refactoring = new AddParameterRefactoring();
 			Assert.True(refactoring.IsAvailable(context).Result);
 			refactoring.Apply(context).Wait();
-
-			// The refactoring applies its change to the workspace on its own (then its text fields follow).
 			string result = text;
 			for(int i = 0; i < 100 && result == text; i++) {
 				System.Threading.Thread.Sleep(50);
 				result = workspace.CurrentSolution.GetDocument(id).GetTextAsync().Result.ToString();
 			}
-			Assert.Contains("int Twice(int a, object name)", result);
+			return result;
 		}
 	}
 }
