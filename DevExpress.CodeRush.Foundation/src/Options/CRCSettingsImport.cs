@@ -24,7 +24,7 @@ namespace DevExpress.CodeRush.Platform.Options {
 		public abstract void Import(ICRCSettings settings, IOptionsStorageService optionsService);
 	}
 
-	public static class CRCSettingsExt {
+	public static partial class CRCSettingsExt {
 		/// <summary>A classic settings key: its parts (feature, language, section, name) joined by backslashes.</summary>
 		public static string Combine(params string[] parts) {
 			return string.Join("\\", parts);
