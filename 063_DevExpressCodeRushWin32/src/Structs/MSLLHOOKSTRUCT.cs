@@ -12,6 +12,6 @@ namespace DevExpress.CodeRush.Win32.Structs
         public uint mouseData;
         public uint flags;
         public uint time;
-        public nint dwExtraInfo;
+        public IntPtr dwExtraInfo;
     }
 }

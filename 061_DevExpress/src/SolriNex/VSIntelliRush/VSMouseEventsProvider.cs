@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using DevExpress.CodeRush.Intellisense;
+using DevExpress.CodeRush.Intellisense.IntelliRush;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.Win32.Hooks;
