@@ -236,6 +236,16 @@ namespace CR_ConvertToInteger
             }
             return methodCallClone.GetDeclaration();
         }
+        private LanguageElement GetPossibleConvertMethodCallArgument(LanguageElement activeElement)
+        {
+            LanguageElement methodCall = activeElement.GetParent(LanguageElementType.MethodCall, LanguageElementType.MethodCallExpression);
+            int argumentNumber;
+            Expression argument = GetActiveArgument(methodCall, activeElement, out argumentNumber);
+            // A floating-point argument where the call, with an integer in its place, finds a declaration.
+            if (argument == null || !IsExpressionFloat(argument) || GetPossibleMethodDeclaration(methodCall, argumentNumber) == null)
+                return null;
+            return argument;
+        }
         private bool LeftSideIsInteger(LanguageElement statement)
         {
             if (statement == null)

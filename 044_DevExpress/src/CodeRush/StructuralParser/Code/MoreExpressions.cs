@@ -147,7 +147,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>x as T.</summary>
 	[Serializable]
-	public class CastTargetExpression : TypeCastExpression, ICastTargetExpression
+	public partial class CastTargetExpression : TypeCastExpression, ICastTargetExpression
 	{
 		public CastTargetExpression()
 		{
