@@ -4,7 +4,8 @@ namespace DevExpress.CodeRush.StructuralParser
 	{
 		/// <summary>
 		/// Whether the expression's value is of the type of the full name given: the type the
-		/// resolver finds for it, else the type the code itself tells (a literal's, a cast's).
+		/// resolver finds for it, else the type its declaration is written with, else the type the code
+		/// itself tells (a literal's, a cast's).
 		/// </summary>
 		public bool Is(string fullTypeName)
 		{
@@ -13,6 +14,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			ITypeElement type = Resolve(ParserServices.SourceTreeResolver) as ITypeElement;
 			if (type != null)
 				return type.Is(fullTypeName);
+			// Where the type is not found (its assembly not read), the type its declaration is written with.
+			IHasType declaration = GetDeclaration() as IHasType;
+			if (declaration != null)
+				return declaration.Type != null && declaration.Type.Is(fullTypeName);
 			return ExpressionTypeName == fullTypeName;
 		}
 	}

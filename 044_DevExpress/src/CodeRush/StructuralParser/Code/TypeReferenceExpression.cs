@@ -161,10 +161,13 @@ namespace DevExpress.CodeRush.StructuralParser
 			BaseType = baseType;
 		}
 
-		/// <summary>True when the type is written with that full name (Is(resolver, name) also finds it through usings and aliases).</summary>
+		/// <summary>True when the type is written with that full name, or with the keyword of that built-in type (int for System.Int32); Is(resolver, name) also finds it through usings and aliases.</summary>
 		public bool Is(string fullTypeName)
 		{
-			return !string.IsNullOrEmpty(fullTypeName) && !HasElementType && !IsGeneric && FullSignature == fullTypeName;
+			if (string.IsNullOrEmpty(fullTypeName) || HasElementType || IsGeneric)
+				return false;
+			PrimitiveType primitive = PrimitiveTypeUtils.ToPrimitiveType(FullSignature);
+			return FullSignature == fullTypeName || (primitive != PrimitiveType.Unknown && primitive == PrimitiveTypeUtils.ToPrimitiveType(fullTypeName));
 		}
 		public bool Is(Type type)
 		{

@@ -1,0 +1,49 @@
+using System.Linq;
+using CR_ConvertToInteger;
+using DevExpress.CodeRush.Core;
+using DevExpress.Refactor.Core;
+using RefactoringTests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace ImportNamespaceTests {
+	/// <summary>The folder's other plug-ins, as the core asks and applies their providers, on C# open in the editor.</summary>
+	public class W015Tests {
+		static MivoVo.CoreTextCommandsPlugIn _TextCommands;
+
+		/// <summary>The editor, with the core text commands that the providers' expansions hold.</summary>
+		static void StartEditor() {
+			ImportNamespaceTests.StartEditor();
+			if (_TextCommands == null)
+				_TextCommands = new MivoVo.CoreTextCommandsPlugIn();
+		}
+
+		[Fact]
+		public void ConvertToInteger_IsOfferedOnAFloatAssignedToAnInteger_AndWritesTheCast() {
+			StartEditor();
+			using (ConvertToInteger plugIn = new ConvertToInteger()) {
+				plugIn.InitializePlugIn();
+				try {
+					EditorDocument document = Editor.Open("Convert.cs", "class C\n{\n  int F(double d, int i)\n  {\n    int n = d;\n    int m = i;\n    return n;\n  }\n}");
+					Editor.Activate(document);
+					ContentProvider provider = CodeRush.CodeMod.Get("Convert to Integer");
+
+					document.SetCaret(6, 14);
+					CodeRush.SmartTags.UpdateContext();
+					Assert.Equal(RefactoringAvailability.NotAvailable, provider.GetAvailability());
+
+					document.SetCaret(5, 14);
+					CodeRush.SmartTags.UpdateContext();
+					Assert.Equal(RefactoringAvailability.Available, provider.GetAvailability());
+					SubMenuItem floor = provider.GetSubMenuItems().Single(item => item.Caption == "Math.Floor");
+					provider.SetSelectedSubMenuItem(floor);
+					provider.Execute();
+					Assert.Equal("class C { int F(double d, int i) { int n = (int)Math.Floor(d); int m = i; return n; } }", document.Code);
+				}
+				finally {
+					plugIn.FinalizePlugIn();
+				}
+			}
+		}
+	}
+}
