@@ -469,7 +469,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 
 	/// <summary>A tool bar, main menu or status bar; shown as a tool strip on its manager's form.</summary>
 	[DesignTimeVisible(false), ToolboxItem(false)]
-	public class Bar : Component, BarLinksHolder {
+	public partial class Bar : Component, BarLinksHolder {
 		bool visible = true;
 		string text = string.Empty;
 		internal ToolStrip Strip;
@@ -502,7 +502,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 		public void ClearLinks() { ItemLinks.Clear(); }
 		public void OnLinksChanged() { if(Manager != null) Manager.UpdateBar(this); }
 		internal ToolStrip CreateStrip() {
-			ToolStrip strip = IsMainMenu ? new MenuStrip() : IsStatusBar ? new StatusStrip() : new Controls.CustomControl();
+			ToolStrip strip = IsMainMenu ? new MenuStrip() : (ToolStrip)(barControl = new Controls.CustomBarControl());
 			strip.Text = text;
 			strip.Visible = visible;
 			strip.GripStyle = OptionsBar.DrawDragBorder ? ToolStripGripStyle.Visible : ToolStripGripStyle.Hidden;

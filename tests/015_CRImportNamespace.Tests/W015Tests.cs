@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using System.Reflection;
+using CR_ClipboardHistory;
 using CR_ConvertToInteger;
 using DevExpress.CodeRush.Core;
 using DevExpress.Refactor.Core;
@@ -43,6 +46,38 @@ namespace ImportNamespaceTests {
 				finally {
 					plugIn.FinalizePlugIn();
 				}
+			}
+		}
+	
+		/// <summary>Copies the text, and raises the core's clipboard change as its clipboard window does on the system's notice.</summary>
+		static void Copy(string text) {
+			System.Windows.Forms.Clipboard.SetText(text);
+			using (ClipboardEntry entry = new ClipboardEntry()) {
+				object args = Activator.CreateInstance(typeof(ClipboardChangedEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { entry }, null);
+				typeof(EventNexus).GetMethod("OnClipboardChanged", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { args });
+			}
+		}
+
+		[Fact]
+		public void ClipboardHistory_PutsEachCopyFirst_AndRestoresTheHistoryAfterARestart() {
+			StartEditor();
+			using (DecoupledStorage storage = OptClipboardHistory.Storage)
+				storage.WriteBoolean("Settings", "PersistClipboardHistory", true);
+			ClipboardHistoryPlugIn plugIn = new ClipboardHistoryPlugIn();
+			plugIn.InitializePlugIn();
+			ClipboardHistory.Entries = new ClipboardHistoryEntry[ClipboardHistory.LastIndex + 1];
+			Copy("first");
+			Copy("second");
+			Copy("first");
+			Assert.Equal(new[] { "first", "second", "" }, new[] { ClipboardHistory.GetText(0), ClipboardHistory.GetText(1), ClipboardHistory.GetText(2) });
+			plugIn.FinalizePlugIn();
+			plugIn.Dispose();
+
+			ClipboardHistory.Entries = new ClipboardHistoryEntry[ClipboardHistory.LastIndex + 1];
+			using (ClipboardHistoryPlugIn restarted = new ClipboardHistoryPlugIn()) {
+				restarted.InitializePlugIn();
+				Assert.Equal(new[] { "first", "second" }, new[] { ClipboardHistory.GetText(0), ClipboardHistory.GetText(1) });
+				restarted.FinalizePlugIn();
 			}
 		}
 	}

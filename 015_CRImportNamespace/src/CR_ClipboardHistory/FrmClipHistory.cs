@@ -95,6 +95,12 @@ namespace CR_ClipboardHistory
                 Paste();
         }
 
+        /// <summary>Pastes the clipboard's text (the chosen entry) into the active editor.</summary>
+        static void Paste()
+        {
+            CodeRush.Clipboard.Paste();
+        }
+
         static Rectangle AllViewsRect
         {
             get
