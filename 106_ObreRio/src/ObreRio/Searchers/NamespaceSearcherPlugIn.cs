@@ -129,7 +129,7 @@ namespace ObreRio.Searchers
             // Cut the stripped suffix off the end of the value range so the range covers only the
             // namespace part. For example, with a value of "A.B.C" (length 5) and a kept part of
             // "A.B" (length 3), the end moves back 2 characters.
-            value_range.End.Offset -= attr_value.Length - value.Length;
+            value_range = new SourceRange(value_range.Start, new SourcePoint(value_range.End.Line, value_range.End.Offset - (attr_value.Length - value.Length)));
             if (!value_range.Contains(caret)) return null;
             // When there is a selection, it must match the namespace part of the value exactly. A
             // partial selection or one that runs past it gives no namespace.
@@ -250,7 +250,7 @@ namespace ObreRio.Searchers
                 nsp_name = SourceModelUtils.ReplaceAccessOperators(nsp_name);
                 int pos = nsp_name.LastIndexOf('.');
 
-                SourcePoint end = ((DocumentElement)element).NameRange.End;
+                SourcePoint end = element.NameRange.End;
                 // Select only the last segment of the namespace name, which ends where NameRange
                 // ends. For example, with "A.B.Cd" (length 6, last '.' at 3), the start is
                 // end.Offset - 2, which covers "Cd". When there is no dot, pos is -1, and the

@@ -59,7 +59,7 @@ namespace ObreRio.Searchers {
 
             // Every element reaching here has passed CanBeTypeParameterReference, so it is
             // expected to be a DocumentElement with a name range.
-            nameRange = ((DocumentElement)element).NameRange;
+            nameRange = element.NameRange;
 
             ITypeParameter iTypeParameter = CodeRush.Source.GetDeclaration((IElement)element) as ITypeParameter;
             if(iTypeParameter == null)
