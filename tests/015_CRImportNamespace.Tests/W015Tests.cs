@@ -3,6 +3,8 @@ using System.Linq;
 using System.Reflection;
 using CR_ClipboardHistory;
 using CR_ConvertToInteger;
+using DevExpress.CodeRush.StructuralParser;
+using ObreRio.Searchers;
 using DevExpress.CodeRush.Core;
 using DevExpress.Refactor.Core;
 using RefactoringTests;
@@ -78,6 +80,37 @@ namespace ImportNamespaceTests {
 				restarted.InitializePlugIn();
 				Assert.Equal(new[] { "first", "second" }, new[] { ClipboardHistory.GetText(0), ClipboardHistory.GetText(1) });
 				restarted.FinalizePlugIn();
+			}
+		}
+
+		/// <summary>The ranges the searcher finds from the caret, as "line,column-line,column"; null where it is not offered.</summary>
+		static string[] Search(string providerName, EditorDocument document, int line, int column) {
+			Editor.Activate(document);
+			document.SetCaret(line, column);
+			CodeRush.SmartTags.UpdateContext();
+			SearchProvider provider = (SearchProvider)CodeRush.Searchers.Get(providerName);
+			if (!provider.Available())
+				return null;
+			SourceRange selection = provider.GetSelectionRange();
+			return provider.SearchReferenceRanges().Cast<FileSourceRange>().Select(r => r.Range).Concat(new[] { selection })
+				.Select(r => string.Format("{0},{1}-{2},{3}", r.Start.Line, r.Start.Offset, r.End.Line, r.End.Offset)).ToArray();
+		}
+
+		// 106's type parameter searcher, here beside the editor (106's own tests parse their code with
+		// 149's ParsedProject, which replaces the core's services that the editor starts).
+		[Fact]
+		public void TypeParameterSearcher_IsOfferedOnAUseOfATypeParameter_AndFindsItsDeclaration() {
+			StartEditor();
+			using (TypeParameterPlugIn plugIn = new TypeParameterPlugIn()) {
+				plugIn.InitializePlugIn();
+				EditorDocument document = Editor.Open("TypeParameter.cs", "class Box<T>\n{\n  T item;\n  T Get() { return item; }\n}");
+				Assert.Null(Search("Type Parameter References Searcher", document, 3, 5));
+				// The declaration is found and the use at the caret selected. (The core's reference
+				// search finds no uses in the editor of the tests, for fields neither.)
+				string[] found = Search("Type Parameter References Searcher", document, 4, 3);
+				Assert.Equal("1,11-1,12", found.First());
+				Assert.Equal("4,3-4,4", found.Last());
+				plugIn.FinalizePlugIn();
 			}
 		}
 	}
