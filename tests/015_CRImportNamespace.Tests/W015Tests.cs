@@ -4,6 +4,7 @@ using System.Reflection;
 using CR_ClipboardHistory;
 using CR_ConvertToInteger;
 using DevExpress.CodeRush.StructuralParser;
+using ObreRio;
 using ObreRio.Searchers;
 using DevExpress.CodeRush.Core;
 using DevExpress.Refactor.Core;
@@ -105,11 +106,25 @@ namespace ImportNamespaceTests {
 				plugIn.InitializePlugIn();
 				EditorDocument document = Editor.Open("TypeParameter.cs", "class Box<T>\n{\n  T item;\n  T Get() { return item; }\n}");
 				Assert.Null(Search("Type Parameter References Searcher", document, 3, 5));
-				// The declaration is found and the use at the caret selected. (The core's reference
-				// search finds no uses in the editor of the tests, for fields neither.)
+				// The declaration is found and the use at the caret selected. (The uses are not
+				// compared: 044's reference search finds none for a type parameter here.)
 				string[] found = Search("Type Parameter References Searcher", document, 4, 3);
 				Assert.Equal("1,11-1,12", found.First());
 				Assert.Equal("4,3-4,4", found.Last());
+				plugIn.FinalizePlugIn();
+			}
+		}
+
+		// 106's local searcher (its parameter tags of doc comments need XmlElement.XmlElementType, 044).
+		[Fact]
+		public void LocalSearcher_FromAUseOfAParameter_FindsItsDeclarationUsesAndTheExceptionsNamingIt() {
+			StartEditor();
+			using (LocalSearcherPlugIn plugIn = new LocalSearcherPlugIn()) {
+				plugIn.InitializePlugIn();
+				EditorDocument document = Editor.Open("Local.cs", "class C\n{\n  int F(int value)\n  {\n    if (value < 0) throw new System.ArgumentOutOfRangeException(\"value\");\n    return value;\n  }\n}");
+				Assert.Null(Search("Local References Searcher", document, 3, 7));
+				// The declaration, the uses, the exception's string naming the parameter, then the selection.
+				Assert.Equal(new[] { "3,13-3,18", "5,9-5,14", "6,12-6,17", "5,66-5,71", "6,12-6,17" }, Search("Local References Searcher", document, 6, 13));
 				plugIn.FinalizePlugIn();
 			}
 		}

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// its attributes are its detail nodes, its content (text and elements) its nodes.
 	/// </summary>
 	[Serializable]
-	public class XmlElement : XmlNode
+	public partial class XmlElement : XmlNode
 	{
 		public XmlElement()
 		{

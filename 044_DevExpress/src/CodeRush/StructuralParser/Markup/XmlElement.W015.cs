@@ -1,0 +1,30 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>The kind of an element of an XML documentation comment, by its tag.</summary>
+	public enum XmlElementType
+	{
+		/// <summary>A tag of no kind below.</summary>
+		GenericElement,
+		/// <summary>&lt;param name="x"&gt;.</summary>
+		Param,
+		/// <summary>&lt;paramref name="x"/&gt;.</summary>
+		ParamRef
+	}
+
+	public partial class XmlElement
+	{
+		/// <summary>The kind of the element, by its tag's name.</summary>
+		public XmlElementType XmlElementType
+		{
+			get
+			{
+				switch (Name)
+				{
+					case "param": return XmlElementType.Param;
+					case "paramref": return XmlElementType.ParamRef;
+					default: return XmlElementType.GenericElement;
+				}
+			}
+		}
+	}
+}
