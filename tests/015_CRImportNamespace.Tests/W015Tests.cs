@@ -128,5 +128,26 @@ namespace ImportNamespaceTests {
 				plugIn.FinalizePlugIn();
 			}
 		}
+
+		[Fact]
+		public void MemberMover_OffersTheRegionsOfTheType_AndMovesTheMemberToTheBottomOfTheOneChosen() {
+			StartEditor();
+			using (CR_MemberMover.MemberMoverPlugIn plugIn = new CR_MemberMover.MemberMoverPlugIn()) {
+				plugIn.InitializePlugIn();
+				try {
+					EditorDocument document = Editor.Open("Mover.cs", "class C\n{\n  #region Methods\n  void B() { }\n  #endregion\n\n  void A() { }\n}");
+					Editor.Activate(document);
+					document.SetCaret(7, 9);
+					CodeRush.SmartTags.UpdateContext();
+					System.Windows.Forms.MenuItem moveTo = CodeRush.Menus.GetMemberPopupMenuItems(CodeRush.Source.ActiveMember).Cast<System.Windows.Forms.MenuItem>().Single(item => item.Text == "Move To Region");
+					System.Windows.Forms.MenuItem methods = moveTo.MenuItems.Cast<System.Windows.Forms.MenuItem>().Single(item => item.Text == "Methods");
+					methods.PerformClick();
+					Assert.Equal("class C { #region Methods void B() { } void A() { } #endregion }", document.Code);
+				}
+				finally {
+					plugIn.FinalizePlugIn();
+				}
+			}
+		}
 	}
 }

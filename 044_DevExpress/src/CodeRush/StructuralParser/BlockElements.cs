@@ -32,5 +32,17 @@ namespace DevExpress.CodeRush.StructuralParser
 		FullMethod = RightMost | Missing | BraceFormat | Structure,
 		/// <summary>Everything: the documentation, a wrapping region and the comments on the last line.</summary>
 		All = Documentation | Regions | FullMethod,
+		/// <summary>The XML doc comment and comments just before the element: Documentation.</summary>
+		XmlDocumentation = Documentation,
+		/// <summary>The attribute sections before the element: IncludeLeadingAttributes.</summary>
+		Attributes = IncludeLeadingAttributes,
+		/// <summary>The element's modifiers; they lie in its range already.</summary>
+		Modifiers = 0x200,
+		/// <summary>The element's body; it lies in its range already.</summary>
+		Implementation = 0x400,
+		/// <summary>The blank lines just before the element, which a cut range (GetFullBlockCutRange) takes too.</summary>
+		LeadingBlankLines = 0x800,
+		/// <summary>The blank lines just after the element, which a cut range (GetFullBlockCutRange) takes too.</summary>
+		TrailingBlankLines = 0x1000,
 	}
 }
