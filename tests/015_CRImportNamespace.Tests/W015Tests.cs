@@ -149,5 +149,28 @@ namespace ImportNamespaceTests {
 				}
 			}
 		}
+
+		[Fact]
+		public void IdentifierAssist_SuggestsTheIdentifiersInScopeThatStartWithTheTypedText_WithWhereTheyStand() {
+			StartEditor();
+			using (CR_Intellassist.IntellassistPlugIn plugIn = new CR_Intellassist.IntellassistPlugIn()) {
+				plugIn.InitializePlugIn();
+				try {
+					EditorDocument document = Editor.Open("Assist.cs", "class C\n{\n  int count;\n  int total;\n  void F()\n  {\n    int cost = 0;\n    \n  }\n}");
+					Editor.Activate(document);
+					document.SetCaret(8, 5);
+					CodeRush.SmartTags.UpdateContext();
+					DevExpress.CodeRush.Extensions.IntellassistExtension extension = CodeRush.PlugInExtensions["Intellassist"].OfType<DevExpress.CodeRush.Extensions.IntellassistExtension>().Single(e => e.ExtensionName == "IntellassistCore");
+					DevExpress.CodeRush.Extensions.GetIntellassistSuggestionsEventArgs ea = new DevExpress.CodeRush.Extensions.GetIntellassistSuggestionsEventArgs();
+					ea.SetValues("co", "co", "", false, DevExpress.CodeRush.Extensions.CaretContext.Empty);
+					extension.OnGetSuggestions(ea);
+					string[] suggestions = Enumerable.Range(0, ea.StandardPriorityList.Count).Select(i => ea.StandardPriorityList[i].Text + " (" + ea.StandardPriorityList[i].Hint + ")").OrderBy(text => text).ToArray();
+					Assert.Equal(new[] { "cost (C.F - cost)", "count (C - count)" }, suggestions);
+				}
+				finally {
+					plugIn.FinalizePlugIn();
+				}
+			}
+		}
 	}
 }

@@ -23,7 +23,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// <summary>
 	/// The symbol cache of a project, as the project hands it out.
 	/// </summary>
-	public interface IProjectSourceModelCache {
+	public partial interface IProjectSourceModelCache {
 	}
 
 	/// <summary>

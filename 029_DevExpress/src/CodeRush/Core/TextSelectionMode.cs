@@ -10,6 +10,10 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>
     /// Indicates the vertical/block selection mode is enabled.
     /// </summary>
-		Box = 0x1
+		Box = 0x1,
+    /// <summary>
+    /// Indicates the smart selection mode; Intellassist offers no suggestions while it is on.
+    /// </summary>
+		Smart = 0x2
 	}
 }

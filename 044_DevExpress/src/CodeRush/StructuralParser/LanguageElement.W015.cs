@@ -1,7 +1,26 @@
+using System.Collections.Generic;
+
 namespace DevExpress.CodeRush.StructuralParser
 {
 	public partial class LanguageElement
 	{
+		/// <summary>The names of the namespaces, types and members that hold the element, outermost first, joined by dots (N.C.F for a local of F).</summary>
+		public string ParentPath
+		{
+			get
+			{
+				List<string> names = new List<string>();
+				for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
+					if (parent is Namespace || parent is TypeDeclaration || parent is Member)
+						names.Insert(0, parent.Name);
+				return string.Join(".", names);
+			}
+		}
+		/// <summary>The class the element stands in (the nearest enclosing class), or null.</summary>
+		public Class GetDeclaringType()
+		{
+			return GetAncestor<Class>();
+		}
 		/// <summary>
 		/// The text to delete when the element is cut out with what the flags ask for
 		/// (GetFullBlockRange), widened to its whole lines as GetFullBlockCutRange() does, and over
