@@ -36,6 +36,9 @@ namespace Refactor_All.Tests
 				CoreTextCommands();
 				new Refactor_Statements.ConditionalToIfPlugIn();
 				new Refactor_VBSpecific.CollapseExpandConditionalPlugIn();
+				new Refactor_Initializers.ConvertToInitializerPlugIn();
+				// the content engine, whose check Convert to Initializer asks
+				new FensaRia.ContentEnginePlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -82,6 +85,23 @@ namespace Refactor_All.Tests
 			collapse.Execute();
 
 			Assert.Equal("Module M Sub F(a As Boolean) If a Then G() End Sub Sub G() End Sub End Module", Flat(document));
+		}
+
+		[Fact]
+		public void ConvertToInitializer_IsOfferedOnADeclarationFollowedByAssignments_AndMovesThemIntoAnInitializer()
+		{
+			RefactoringProvider provider = Provider("Convert to Initializer");
+			EditorDocument document = Editor.Open("ToInitializer.cs",
+				"class P\n{\n  public int A;\n  public int B;\n}\nclass C\n{\n  void F()\n  {\n    P p = new P();\n    p.A = 1;\n    p.B = 2;\n  }\n}");
+			// On the declaration (a statement of the lite model since 044's Variable is one), not on an assignment to a member of the new object.
+			document.SetCaret(11, 6);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(10, 7);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("classP{publicintA;publicintB;}classC{voidF(){Pp=newP(){A=1,B=2};}}", System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", ""));
 		}
 	}
 }

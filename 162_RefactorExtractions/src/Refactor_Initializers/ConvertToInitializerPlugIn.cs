@@ -380,7 +380,7 @@ namespace Refactor_Initializers
         /// </summary>
         private LanguageElement GetActiveVariableOrAssignment(LanguageElement element)
         {
-            for (LanguageElement current = element; current != null && !(current is Member); current = current.Parent)
+            for (LanguageElement current = element; current != null && (!(current is Member) || current is Variable); current = current.Parent)
             {
                 InitializedVariable initializedVariable = current as InitializedVariable;
                 if (initializedVariable != null)
