@@ -32,6 +32,9 @@ namespace Refactor_All.Tests
 				new Refactor_Conditionals.ReverseConditionalPlugIn();
 				new Refactor_BooleanToEnum.BooleanToEnumPlugIn();
 				new Refactor_EncapsulateMember.EncapsulateMemberPlugIn();
+				new Refactor_ExtraConditionals.BreakApartConditionalPlugIn();
+				new Refactor_UseStringFormat.UseStringFormat();
+				new Refactor_Strings.UseStringCompare();
 				System.Activator.CreateInstance(typeof(Refactor_Extractions.IntroduceLocalPlugIn).Assembly.GetType("Refactor_Extractions.ExtractMethodPlugIn"), true);
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
@@ -159,6 +162,78 @@ namespace Refactor_All.Tests
 			string code = Flat(document);
 			Assert.StartsWith("class C { private static void «MultiLink»(int «MultiLink») { int y = «MultiLink» * 2; System.Console.WriteLine(y); } void G(int a) {", code);
 			Assert.Contains("«MultiLink»(a);", code);
+		}
+
+		[Fact]
+		public void SplitConditional_IsOfferedOnAnIfJoiningTwoConditions_AndNestsOneIfInTheOther()
+		{
+			RefactoringProvider provider = Provider("Split Conditional");
+			EditorDocument document = Editor.Open("Split.cs",
+				"class C\n{\n  void F(bool a, bool b)\n  {\n    if (a && b)\n      G();\n  }\n  void G() { }\n}");
+			document.SetCaret(6, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { void F(bool a, bool b) { if (a) if (b) G(); } void G() { } }", Flat(document).Replace("«Caret»", ""));
+		}
+
+		[Fact]
+		public void ReverseConditional_WithTheExpressionSimplifierRegistered_WritesTheNegatedConditionSimplified()
+		{
+			RefactoringProvider provider = Provider("Reverse Conditional");
+			// The engine's simplifier plug-in registers its simplifier with the parser services, which the
+			// refactorings' Simplify calls go through; it is taken back after the test.
+			Refactor_Engine.ExpressionSimplifierPlugIn simplifier = new Refactor_Engine.ExpressionSimplifierPlugIn();
+			simplifier.InitializePlugIn();
+			try
+			{
+				EditorDocument document = Editor.Open("ReverseSimplified.cs",
+					"class C\n{\n  void F(bool a, bool b)\n  {\n    if (a && !b)\n      G(1);\n    else\n      G(2);\n  }\n  void G(int c) { }\n}");
+				document.SetCaret(5, 5);
+				Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+				provider.Execute();
+
+				Assert.Equal("class C { void F(bool a, bool b) { if (!a || b) G(2); else G(1); } void G(int c) { } }", Flat(document));
+			}
+			finally
+			{
+				simplifier.FinalizePlugIn();
+			}
+		}
+
+		[Fact]
+		public void UseStringFormat_IsOfferedOnAConcatenationWithAVariable_AndWritesTheFormatCall()
+		{
+			RefactoringProvider provider = Provider("Use String.Format");
+			EditorDocument document = Editor.Open("Format.cs",
+				"class C\n{\n  string F(string s)\n  {\n    string a = \"x\" + \"y\";\n    return \"a\" + s + \"b\";\n  }\n}\nnamespace System { class String { } }");
+			document.SetCaret(5, 17);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(6, 16);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { string F(string s) { string a = \"x\" + \"y\"; return string.Format(\"a{0}b\", s); } } namespace System { class String { } }", Flat(document));
+		}
+
+		[Fact]
+		public void UseStringCompare_IsOfferedOnASelectedComparison_AndComparesThroughTheCall()
+		{
+			RefactoringProvider provider = Provider("Use String.Compare");
+			EditorDocument document = Editor.Open("Compare.cs",
+				"class C\n{\n  bool F(string s, string t)\n  {\n    return s == t;\n  }\n}\nnamespace System { class String { } }");
+			document.SetCaret(5, 12);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.Select(5, 12, 5, 18);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { bool F(string s, string t) { return string.Compare(s, t, false) == 0; } } namespace System { class String { } }", Flat(document));
 		}
 	}
 }

@@ -20,5 +20,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		public virtual Set BuildSetter() {
 			return new Set();
 		}
+		/// <summary>left op right, a comparison: each side an expression, or code; any other value (0) a literal of it.</summary>
+		public RelationalOperation Op(Expression left, RelationalOperator relationalOperator, object right) {
+			if (!(right is Expression) && !(right is string) && right != null)
+				right = BuildPrimitiveFromObject(right);
+			return BuildRelationalOperation(left, relationalOperator, right);
+		}
 	}
 }

@@ -15,6 +15,7 @@ using DevExpress.ZenmeRix.Controls.XtraEditors;
 
 namespace Refactor_UseStringFormat
 {
+	using StringHelper = Refactor_Strings.StringHelper;
 	public partial class UseStringFormat : StandardPlugIn
 	{
 		private const string STR_String = "String";

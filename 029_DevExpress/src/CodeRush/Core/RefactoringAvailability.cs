@@ -41,5 +41,9 @@ namespace DevExpress.CodeRush.Core {
 		SmartTag = Available,
 		/// <summary>Available in full: as Available.</summary>
 		FullyAvailable = Available,
+		/// <summary>Available: the names the string and formatting refactorings use (w162a).</summary>
+		Enabled = Available,
+		Default = Available,
+		SelectionAvailable = Available,
 	};
 }

@@ -42,6 +42,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		Use,
 		NotUse,
 		Unknown,
+		// The expression simplifier's operator kinds apart from the parsers' (w162a): a boolean xor, and the
+		// conditional and/or as kinds of their own beside LogicalAnd/LogicalOr.
+		LogicalXOr,
+		ConditionalAnd,
+		ConditionalOr,
 
 		Plus = Add,
 		Sub = Subtract,
@@ -63,8 +68,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		Inequality = ValueInequality,
 		LogicalAnd = BooleanAnd,
 		LogicalOr = BooleanOr,
-		ConditionalAnd = BooleanAnd,
-		ConditionalOr = BooleanOr,
 		TypeCheck = Is,
+		Less = LessThan,
+		LessOrEqual = LessThanOrEqual,
+		More = GreaterThan,
+		MoreOrEqual = GreaterThanOrEqual,
 	}
 }

@@ -28,6 +28,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		IntPtr,
 		Void,
 		Any,
+		// a literal of an enumeration type (w162a: the string format refactoring takes it as text)
+		Enum,
 
 		Undefined = Unknown,
 		Nothing = Null,

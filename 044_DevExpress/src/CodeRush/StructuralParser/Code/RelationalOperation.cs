@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A comparison (a == b, a &lt; b): a binary operation whose operator is a relational one.</summary>
 	[Serializable]
-	public class RelationalOperation : BinaryOperatorExpression, IRelationalOperationExpression
+	public partial class RelationalOperation : BinaryOperatorExpression, IRelationalOperationExpression
 	{
 		RelationalOperator _RelationalOperator;
 
