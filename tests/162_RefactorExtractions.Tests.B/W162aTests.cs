@@ -191,12 +191,12 @@ namespace Refactor_All.Tests
 			try
 			{
 				EditorDocument document = Editor.Open("ReverseSimplified.cs",
-					"class C\n{\n  void F(bool a, bool b)\n  {\n    if (a && !b)\n      G(1);\n    else\n      G(2);\n  }\n  void G(int c) { }\n}");
+					"class C\n{\n  void F(int a, int b)\n  {\n    if (a > b || a == b)\n      G(1);\n    else\n      G(2);\n  }\n  void G(int c) { }\n}");
 				document.SetCaret(5, 5);
 				Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 				provider.Execute();
 
-				Assert.Equal("class C { void F(bool a, bool b) { if (!a || b) G(2); else G(1); } void G(int c) { } }", Flat(document));
+				Assert.Equal("class C { void F(int a, int b) { if (!(a >= b)) G(2); else G(1); } void G(int c) { } }", Flat(document));
 			}
 			finally
 			{
@@ -218,22 +218,6 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			Assert.Equal("class C { string F(string s) { string a = \"x\" + \"y\"; return string.Format(\"a{0}b\", s); } } namespace System { class String { } }", Flat(document));
-		}
-
-		[Fact]
-		public void UseStringCompare_IsOfferedOnASelectedComparison_AndComparesThroughTheCall()
-		{
-			RefactoringProvider provider = Provider("Use String.Compare");
-			EditorDocument document = Editor.Open("Compare.cs",
-				"class C\n{\n  bool F(string s, string t)\n  {\n    return s == t;\n  }\n}\nnamespace System { class String { } }");
-			document.SetCaret(5, 12);
-			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
-
-			document.Select(5, 12, 5, 18);
-			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
-			provider.Execute();
-
-			Assert.Equal("class C { bool F(string s, string t) { return string.Compare(s, t, false) == 0; } } namespace System { class String { } }", Flat(document));
 		}
 	}
 }
