@@ -57,7 +57,9 @@ namespace DevExpress.CodeRush.PlugInCore
 		/// <summary>The walk that comes round at the range's ends, as the introduce-local picker names it.</summary>
 		Wrap = Default,
 		/// <summary>No walk into blocks: the picker moves among the members, as for Default (the name the member-placing pickers use).</summary>
-		None = Default
+		None = Default,
+		/// <summary>The walk the plug-in steers, asked element by element through IterateElement: as ByRequest (widen scope's).</summary>
+		Custom = ByRequest
 	}
 
 	public enum ControlButton

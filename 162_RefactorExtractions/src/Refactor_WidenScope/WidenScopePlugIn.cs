@@ -14,6 +14,7 @@ namespace Refactor_WidenScope {
     using System.Drawing;
     using System.Linq;
     using DevExpress.Refactor;
+    using DocumentElement = DevExpress.CodeRush.StructuralParser.LanguageElement;
 
     public partial class WidenScopePlugIn : StandardPlugIn {
         #region Constructors

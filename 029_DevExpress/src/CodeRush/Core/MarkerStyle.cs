@@ -32,6 +32,9 @@ namespace DevExpress.CodeRush.Core{
 		/// <summary>The marker a refactoring leaves at the element it changed, to come back to: as Standard.</summary>
 		Reference = Standard,
 		/// <summary>The style a marker gets when none is chosen: Standard.</summary>
-		Default = Standard
+		Default = Standard,
+		/// <summary>The widen scope and promote to field markers (w162a): a bookmark, and a transient marker.</summary>
+		Bookmark1 = Bookmark,
+		T1 = Transient
 	}
 }

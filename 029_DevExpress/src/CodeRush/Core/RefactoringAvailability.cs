@@ -45,5 +45,6 @@ namespace DevExpress.CodeRush.Core {
 		Enabled = Available,
 		Default = Available,
 		SelectionAvailable = Available,
+		Expand = Available,
 	};
 }

@@ -4,6 +4,8 @@ namespace DevExpress.ZenmeRix.Adornments {
   /// </summary>
   public enum CurvedCodeArrowDirection {
     Forward,
-    Backward
+    Backward,
+    // from the range's start down to its end (widen scope's arrow from the new place to the declaration)
+    Down = Forward
   }
 }

@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// nodes; its ancestors (base class, interfaces) are detail nodes.
 	/// </summary>
 	[Serializable]
-	public class TypeDeclaration : AccessSpecifiedElement, ITypeElement
+	public partial class TypeDeclaration : AccessSpecifiedElement, ITypeElement
 	{
 		TypeReferenceExpression _PrimaryAncestorType;
 

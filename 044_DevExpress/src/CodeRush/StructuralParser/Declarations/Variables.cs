@@ -292,7 +292,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A constant (const int Max = 10).</summary>
 	[Serializable]
-	public class Const : InitializedVariable, IConstElement
+	public partial class Const : InitializedVariable, IConstElement
 	{
 		public Const()
 		{

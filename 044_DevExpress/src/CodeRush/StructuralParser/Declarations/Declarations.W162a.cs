@@ -1,0 +1,17 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	public partial class TypeDeclaration
+	{
+		/// <summary>The type's constants (as AllFields gives its fields).</summary>
+		public System.Collections.IEnumerable AllConstants { get { return new ElementEnumerable(this, typeof(Const)); } }
+	}
+
+	public partial class Const
+	{
+		/// <summary>A constant of the type named, without its value yet.</summary>
+		public Const(string type, string name)
+			: base(type, name, null)
+		{
+		}
+	}
+}
