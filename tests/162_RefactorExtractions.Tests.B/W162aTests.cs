@@ -35,6 +35,8 @@ namespace Refactor_All.Tests
 				new Refactor_ExtraConditionals.BreakApartConditionalPlugIn();
 				new Refactor_UseStringFormat.UseStringFormat();
 				new Refactor_Strings.UseStringCompare();
+				new Refactor_Strings.InlineFormatItemPlugIn();
+				new Refactor_WidenScope.WidenScopePlugIn();
 				System.Activator.CreateInstance(typeof(Refactor_Extractions.IntroduceLocalPlugIn).Assembly.GetType("Refactor_Extractions.ExtractMethodPlugIn"), true);
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
@@ -218,6 +220,43 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			Assert.Equal("class C { string F(string s) { string a = \"x\" + \"y\"; return string.Format(\"a{0}b\", s); } } namespace System { class String { } }", Flat(document));
+		}
+
+		[Fact]
+		public void WidenScope_IsOfferedOnALocalsName_AndMovesItsDeclarationALevelOut()
+		{
+			RefactoringProvider provider = Provider("Widen Scope");
+			EditorDocument document = Editor.Open("Widen.cs",
+				"class C\n{\n  void F(bool a)\n  {\n    if (a)\n    {\n      int x = 1;\n      G(x);\n    }\n  }\n  void G(int b) { }\n}");
+			document.SetCaret(8, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(7, 11);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The declaration moves a level out, before the if, with its initialization (no loop re-runs it); the
+			// line break the IDE's formatting would add after it is not written here.
+			Assert.Equal("class C { void F(bool a) { int x = 1;if (a) { G(x); } } void G(int b) { } }", Flat(document));
+		}
+
+		[Fact]
+		public void InlineFormatItem_IsOfferedOnAnItemWhoseArgumentIsAStringLiteral_AndWritesItIntoTheFormatString()
+		{
+			RefactoringProvider provider = Provider("Inline Format Item");
+			EditorDocument document = Editor.Open("InlineFormat.cs",
+				"class C\n{\n  string F(string s)\n  {\n    return string.Format(\"a{0}b{1}\", \"x\", s);\n  }\n}");
+			// In {1}, whose argument is no literal.
+			document.SetCaret(5, 33);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			// In {0}.
+			document.SetCaret(5, 29);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// "x" written where {0} stood, its argument dropped, and the later item renumbered.
+			Assert.Equal("class C { string F(string s) { return string.Format(\"axb{0}\", s); } }", Flat(document));
 		}
 	}
 }

@@ -32,7 +32,9 @@ namespace Refactor_Strings
 			// A call is only recognised when its single child node is the method reference.
 			if(parent.NodeCount==1)
 				return parent.Nodes[0] as MethodReferenceExpression;
-			return null;
+			// The source model holds a call's method reference as its qualifier (a detail node).
+			Expression qualifier = parent is MethodCallExpression ? ((MethodCallExpression)parent).Qualifier : parent is MethodCall ? ((MethodCall)parent).Qualifier : null;
+			return qualifier as MethodReferenceExpression;
 		}
 		public static LanguageElement CloneMethodCall(LanguageElement parent)
 		{
@@ -132,7 +134,9 @@ namespace Refactor_Strings
 		{
 			if (parentMethodCall == null)
 				return null;
-			PrimitiveExpression el = parentMethodCall.FirstDetail as PrimitiveExpression;
+			// The call's first argument (the source model's detail nodes start with the call's qualifier).
+			ExpressionCollection arguments = parentMethodCall is MethodCallExpression ? ((MethodCallExpression)parentMethodCall).Arguments : parentMethodCall is MethodCall ? ((MethodCall)parentMethodCall).Arguments : null;
+			PrimitiveExpression el = (arguments != null && arguments.Count > 0 ? arguments[0] : parentMethodCall.FirstDetail) as PrimitiveExpression;
 			if (el == null || el.PrimitiveType != PrimitiveType.String)
 				return null;
 			return el;
