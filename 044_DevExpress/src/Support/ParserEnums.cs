@@ -41,6 +41,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 		Framework3_5,
 		Framework4_0,
 		Framework4_5,
+		// The LINQ conversion's name (w162a).
+		Framework35 = Framework3_5,
 		// The names the consolidation plug-in (006) gives the versions (1.1 is a version of its own).
 		v10 = Framework1_0, v20 = Framework2_0, v30 = Framework3_0, v35 = Framework3_5, v40 = Framework4_0, v11,
 	}

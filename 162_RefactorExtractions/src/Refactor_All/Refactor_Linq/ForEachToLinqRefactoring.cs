@@ -7,6 +7,9 @@ using System.Collections.Generic;
 
 namespace Refactor_All.Refactor_Linq
 {
+	// The source model's names for the file node and the framework versions.
+	using FileNode = DevExpress.CodeRush.StructuralParser.SourceFile;
+	using DotNetFramework = DevExpress.CodeRush.StructuralParser.FrameworkVersion;
     /// <summary>
     /// Offers one refactoring with two shapes. Spec1 folds "declare default; foreach { if (c) { x =
     /// e; break; } }" into a FirstOrDefault query. Spec2 folds "foreach { if (c) list.Add(item); }"
@@ -278,7 +281,9 @@ namespace Refactor_All.Refactor_Linq
 
 		private bool IsSimpleSpecification1(ForEach forEach)
 		{
-			BaseVariable loopVariable = forEach.LoopVariable;
+			BaseVariable loopVariable = forEach.LoopVariable as BaseVariable;
+			if (loopVariable == null)
+				return false;
 			TypeReferenceExpression variableType = GetVariableTypeFromForEach(loopVariable);
 			// For an explicitly typed loop variable, the element type of the collection must be
 			// the declared type or derive from it. If it did not, the loop's implicit cast would
@@ -321,7 +326,7 @@ namespace Refactor_All.Refactor_Linq
 			if (breakStatement == null)
 				return false;
 			// A Break can still be an Exit node, so any exit other than break is rejected.
-			if (breakStatement.ElementType == LanguageElementType.Exit && (breakStatement as Exit).ExitKind != ExitKind.Break)
+			if (breakStatement.ElementType == LanguageElementType.Exit && ((LanguageElement)breakStatement as Exit).ExitKind != ExitKind.Break)
 				return false;
 			Assignment assignment = ifStatement.Nodes[0] as Assignment;
 			if (assignment == null || assignment.LeftSide == null || assignment.Expression == null)
@@ -365,7 +370,9 @@ namespace Refactor_All.Refactor_Linq
 
 		private bool IsSimpleSpecificaton2(ForEach forEach)
 		{
-			BaseVariable loopVariable = forEach.LoopVariable;
+			BaseVariable loopVariable = forEach.LoopVariable as BaseVariable;
+			if (loopVariable == null)
+				return false;
 			TypeReferenceExpression variableType = GetVariableTypeFromForEach(loopVariable);
 			if (loopVariable.ElementType != LanguageElementType.ForEachControlVariable)
 			{
