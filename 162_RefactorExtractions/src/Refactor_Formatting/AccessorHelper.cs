@@ -283,7 +283,7 @@ namespace Refactor_Formatting
             // cursor at open curly brace on same line as accessor start,  e.g. get {|
             if (accessor.ElementType == LanguageElementType.PropertyGet && 
                 accessor.NodeCount > 0 &&
-                accessor.Nodes[0].Range.Start == caret)
+                ((LanguageElement)accessor.Nodes[0]).Range.Start == caret)
                 return true;
 
             return false;

@@ -100,5 +100,7 @@ namespace DevExpress.CodeRush.Core {
     vs2005 = VS2005,
     vs2010 = VS2010,
     vs2012 = VS2012,
+    /// <summary>VS2005 as the formatting refactorings name it (8.0).</summary>
+    v80_2005 = VS2005,
   }
 }

@@ -152,11 +152,14 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Parent = parent;
 		}
 
-		/// <summary>True when this element is one of its parent's detail nodes.</summary>
+		/// <summary>True when this element is one of its parent's detail nodes; an element without a parent yet says what it was marked (a comment to bind as a detail of a statement).</summary>
 		public bool IsDetailNode
 		{
-			get { return _Parent != null && _Parent.DetailNodeCount > 0 && _Parent.DetailNodes.Contains(this); }
+			get { return _Parent != null ? _Parent.DetailNodeCount > 0 && _Parent.DetailNodes.Contains(this) : _MarkedDetailNode; }
+			set { _MarkedDetailNode = value; }
 		}
+		[NonSerialized]
+		bool _MarkedDetailNode;
 
 		public void AddNode(LanguageElement node)
 		{

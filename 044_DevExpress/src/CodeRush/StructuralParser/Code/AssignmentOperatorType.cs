@@ -36,6 +36,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		AddAssign = PlusEquals,
 		AddAndAssign = PlusEquals,
 		PlusAssign = PlusEquals,
+		PlusAssignment = PlusEquals,
 		MinusAssign = MinusEquals,
 		SubtractAssign = MinusEquals,
 		SubtractAndAssign = MinusEquals,

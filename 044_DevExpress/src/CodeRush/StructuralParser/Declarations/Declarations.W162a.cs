@@ -15,3 +15,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 }
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	public abstract partial class CodeElement
+	{
+		/// <summary>Binds the comment to the element (AddCommentNode, as the accessor refactorings name it).</summary>
+		public void AddComment(Comment comment)
+		{
+			AddCommentNode(comment);
+		}
+	}
+}
