@@ -37,6 +37,7 @@ namespace Refactor_All.Tests
 				new Refactor_Strings.UseStringCompare();
 				new Refactor_Strings.InlineFormatItemPlugIn();
 				new Refactor_WidenScope.WidenScopePlugIn();
+				new Refactor_Formatting.CollapseAccessorsPlugIn();
 				System.Activator.CreateInstance(typeof(Refactor_Extractions.IntroduceLocalPlugIn).Assembly.GetType("Refactor_Extractions.ExtractMethodPlugIn"), true);
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
@@ -257,6 +258,22 @@ namespace Refactor_All.Tests
 
 			// "x" written where {0} stood, its argument dropped, and the later item renumbered.
 			Assert.Equal("class C { string F(string s) { return string.Format(\"axb{0}\", s); } }", Flat(document));
+		}
+
+		[Fact]
+		public void CollapseGetter_IsOfferedOnAGetterOverSeveralLines_AndWritesItOnOne()
+		{
+			RefactoringProvider provider = Provider("Collapse Getter");
+			EditorDocument document = Editor.Open("Collapse.cs",
+				"class C\n{\n  int _a;\n  int A\n  {\n    get\n    {\n      return _a;\n    }\n  }\n}");
+			document.SetCaret(3, 7);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(6, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C\n{\n  int _a;\n  int A\n  {\n    get { return _a; }\n  }\n}", document.Text.Replace("\r\n", "\n"));
 		}
 	}
 }

@@ -361,7 +361,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		Get,
 		GetAccessor,
 		GetXmlNamespaceOperator,
-		Getter,
 		Goto,
 		GroupByExpression,
 		HTMLComment,
@@ -672,7 +671,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		ServerControlElement,
 		Set,
 		SetAccessor,
-		Setter,
 		ShortInitializeExpression,
 		SimpleName,
 		SimpleNameExpression,
@@ -849,5 +847,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		HTMLText = HtmlText,
 		// A file's kind: the same as SourceFile.
 		File = SourceFile,
+		// A property's accessors as the accessor refactorings and smart tags name them (w162a).
+		Getter = PropertyAccessorGet,
+		Setter = PropertyAccessorSet,
 	}
 }
