@@ -2,12 +2,13 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix;
+using Constants = DevExpress.ZenmeRix.Constants;
 
 namespace Refactor_AnonymousTypes {
     /// <summary>
     /// Помощник для работы с анонимными переменными.
     /// </summary>
-    public sealed class VariableHelper
+    public sealed partial class VariableHelper
     {
         #region Fields
         

@@ -46,5 +46,6 @@ namespace DevExpress.CodeRush.Core {
 		Default = Available,
 		SelectionAvailable = Available,
 		Expand = Available,
+		Active = Available,
 	};
 }

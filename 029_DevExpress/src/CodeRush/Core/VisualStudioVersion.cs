@@ -102,5 +102,7 @@ namespace DevExpress.CodeRush.Core {
     vs2012 = VS2012,
     /// <summary>VS2005 as the formatting refactorings name it (8.0).</summary>
     v80_2005 = VS2005,
+    /// <summary>VS2010 as make implicit names it.</summary>
+    VisualStudio2010 = VS2010,
   }
 }

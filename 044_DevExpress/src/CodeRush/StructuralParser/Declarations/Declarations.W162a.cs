@@ -27,3 +27,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 }
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	public partial class Variable
+	{
+		/// <summary>Where a Visual Basic declaration's As clause stands (Dim x As New T), as a parser records it; empty without one.</summary>
+		public SourceRange AsRange { get; set; }
+	}
+}

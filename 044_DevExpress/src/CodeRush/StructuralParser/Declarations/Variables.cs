@@ -133,7 +133,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A field or local variable without an initializer.</summary>
 	[Serializable]
-	public class Variable : BaseVariable, IFieldElement
+	public partial class Variable : BaseVariable, IFieldElement
 	{
 		public Variable()
 		{
