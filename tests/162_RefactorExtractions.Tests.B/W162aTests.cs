@@ -38,6 +38,7 @@ namespace Refactor_All.Tests
 				new Refactor_Strings.InlineFormatItemPlugIn();
 				new Refactor_WidenScope.WidenScopePlugIn();
 				new Refactor_Formatting.CollapseAccessorsPlugIn();
+				new Refactor_AnonymousTypes.MakeExplicitPlugIn();
 				System.Activator.CreateInstance(typeof(Refactor_Extractions.IntroduceLocalPlugIn).Assembly.GetType("Refactor_Extractions.ExtractMethodPlugIn"), true);
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
@@ -274,6 +275,24 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			Assert.Equal("class C\n{\n  int _a;\n  int A\n  {\n    get { return _a; }\n  }\n}", document.Text.Replace("\r\n", "\n"));
+		}
+
+		[Fact]
+		public void MakeExplicit_IsOfferedOnAnImplicitlyTypedLocal_AndWritesItsType()
+		{
+			RefactoringProvider provider = Provider("Make Explicit");
+			// The file is in no project, so no assembly declares the system types: the file declares the one it uses.
+			EditorDocument document = Editor.Open("Explicit.cs",
+				"class C\n{\n  void F()\n  {\n    var a = 1;\n    G(a);\n  }\n  void G(int b) { }\n}\nnamespace System { struct Int32 { } }");
+			document.SetCaret(6, 5);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 9);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The type resolved from the initializer, written as the code style's built-in name.
+			Assert.Equal("class C { void F() { int a = 1; G(a); } void G(int b) { } } namespace System { struct Int32 { } }", Flat(document));
 		}
 	}
 }
