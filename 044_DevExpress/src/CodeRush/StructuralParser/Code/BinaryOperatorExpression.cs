@@ -133,11 +133,11 @@ namespace DevExpress.CodeRush.StructuralParser
 				case BinaryOperatorType.IdentityInequality: return "!=";
 				case BinaryOperatorType.None: return string.Empty;
 			}
-			string name = binaryOperator.ToString();
+			// The operator is compared by value: its name alone may be any of its aliases (LessThan, Less).
 			for (int i = 1; i < _OperatorTexts.Length; i += 2)
-				if (_OperatorTexts[i] == name)
+				if ((BinaryOperatorType)Enum.Parse(typeof(BinaryOperatorType), _OperatorTexts[i]) == binaryOperator)
 					return _OperatorTexts[i - 1];
-			return name;
+			return binaryOperator.ToString();
 		}
 
 		protected override void GetOwnedParts(List<LanguageElement> parts)
