@@ -32,6 +32,13 @@ namespace Refactor_All.Tests
 				new Refactor_Conditionals.ReverseConditionalPlugIn();
 				new Refactor_BooleanToEnum.BooleanToEnumPlugIn();
 				new Refactor_EncapsulateMember.EncapsulateMemberPlugIn();
+				new Refactor_ExtraConditionals.BreakApartConditionalPlugIn();
+				new Refactor_UseStringFormat.UseStringFormat();
+				new Refactor_Strings.UseStringCompare();
+				new Refactor_Strings.InlineFormatItemPlugIn();
+				new Refactor_WidenScope.WidenScopePlugIn();
+				new Refactor_Formatting.CollapseAccessorsPlugIn();
+				new Refactor_AnonymousTypes.MakeExplicitPlugIn();
 				System.Activator.CreateInstance(typeof(Refactor_Extractions.IntroduceLocalPlugIn).Assembly.GetType("Refactor_Extractions.ExtractMethodPlugIn"), true);
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
@@ -159,6 +166,133 @@ namespace Refactor_All.Tests
 			string code = Flat(document);
 			Assert.StartsWith("class C { private static void «MultiLink»(int «MultiLink») { int y = «MultiLink» * 2; System.Console.WriteLine(y); } void G(int a) {", code);
 			Assert.Contains("«MultiLink»(a);", code);
+		}
+
+		[Fact]
+		public void SplitConditional_IsOfferedOnAnIfJoiningTwoConditions_AndNestsOneIfInTheOther()
+		{
+			RefactoringProvider provider = Provider("Split Conditional");
+			EditorDocument document = Editor.Open("Split.cs",
+				"class C\n{\n  void F(bool a, bool b)\n  {\n    if (a && b)\n      G();\n  }\n  void G() { }\n}");
+			document.SetCaret(6, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { void F(bool a, bool b) { if (a) if (b) G(); } void G() { } }", Flat(document).Replace("«Caret»", ""));
+		}
+
+		[Fact]
+		public void ReverseConditional_WithTheExpressionSimplifierRegistered_WritesTheNegatedConditionSimplified()
+		{
+			RefactoringProvider provider = Provider("Reverse Conditional");
+			// The engine's simplifier plug-in registers its simplifier with the parser services, which the
+			// refactorings' Simplify calls go through; it is taken back after the test.
+			Refactor_Engine.ExpressionSimplifierPlugIn simplifier = new Refactor_Engine.ExpressionSimplifierPlugIn();
+			simplifier.InitializePlugIn();
+			try
+			{
+				EditorDocument document = Editor.Open("ReverseSimplified.cs",
+					"class C\n{\n  void F(int a, int b)\n  {\n    if (a > b || a == b)\n      G(1);\n    else\n      G(2);\n  }\n  void G(int c) { }\n}");
+				document.SetCaret(5, 5);
+				Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+				provider.Execute();
+
+				Assert.Equal("class C { void F(int a, int b) { if (!(a >= b)) G(2); else G(1); } void G(int c) { } }", Flat(document));
+			}
+			finally
+			{
+				simplifier.FinalizePlugIn();
+			}
+		}
+
+		[Fact]
+		public void UseStringFormat_IsOfferedOnAConcatenationWithAVariable_AndWritesTheFormatCall()
+		{
+			RefactoringProvider provider = Provider("Use String.Format");
+			EditorDocument document = Editor.Open("Format.cs",
+				"class C\n{\n  string F(string s)\n  {\n    string a = \"x\" + \"y\";\n    return \"a\" + s + \"b\";\n  }\n}\nnamespace System { class String { } }");
+			document.SetCaret(5, 17);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(6, 16);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { string F(string s) { string a = \"x\" + \"y\"; return string.Format(\"a{0}b\", s); } } namespace System { class String { } }", Flat(document));
+		}
+
+		[Fact]
+		public void WidenScope_IsOfferedOnALocalsName_AndMovesItsDeclarationALevelOut()
+		{
+			RefactoringProvider provider = Provider("Widen Scope");
+			EditorDocument document = Editor.Open("Widen.cs",
+				"class C\n{\n  void F(bool a)\n  {\n    if (a)\n    {\n      int x = 1;\n      G(x);\n    }\n  }\n  void G(int b) { }\n}");
+			document.SetCaret(8, 8);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(7, 11);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The declaration moves a level out, before the if, with its initialization (no loop re-runs it); the
+			// line break the IDE's formatting would add after it is not written here.
+			Assert.Equal("class C { void F(bool a) { int x = 1;if (a) { G(x); } } void G(int b) { } }", Flat(document));
+		}
+
+		[Fact]
+		public void InlineFormatItem_IsOfferedOnAnItemWhoseArgumentIsAStringLiteral_AndWritesItIntoTheFormatString()
+		{
+			RefactoringProvider provider = Provider("Inline Format Item");
+			EditorDocument document = Editor.Open("InlineFormat.cs",
+				"class C\n{\n  string F(string s)\n  {\n    return string.Format(\"a{0}b{1}\", \"x\", s);\n  }\n}");
+			// In {1}, whose argument is no literal.
+			document.SetCaret(5, 33);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			// In {0}.
+			document.SetCaret(5, 29);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// "x" written where {0} stood, its argument dropped, and the later item renumbered.
+			Assert.Equal("class C { string F(string s) { return string.Format(\"axb{0}\", s); } }", Flat(document));
+		}
+
+		[Fact]
+		public void CollapseGetter_IsOfferedOnAGetterOverSeveralLines_AndWritesItOnOne()
+		{
+			RefactoringProvider provider = Provider("Collapse Getter");
+			EditorDocument document = Editor.Open("Collapse.cs",
+				"class C\n{\n  int _a;\n  int A\n  {\n    get\n    {\n      return _a;\n    }\n  }\n}");
+			document.SetCaret(3, 7);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(6, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C\n{\n  int _a;\n  int A\n  {\n    get { return _a; }\n  }\n}", document.Text.Replace("\r\n", "\n"));
+		}
+
+		[Fact]
+		public void MakeExplicit_IsOfferedOnAnImplicitlyTypedLocal_AndWritesItsType()
+		{
+			RefactoringProvider provider = Provider("Make Explicit");
+			// The file is in no project, so no assembly declares the system types: the file declares the one it uses.
+			EditorDocument document = Editor.Open("Explicit.cs",
+				"class C\n{\n  void F()\n  {\n    var a = 1;\n    G(a);\n  }\n  void G(int b) { }\n}\nnamespace System { struct Int32 { } }");
+			document.SetCaret(6, 5);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(5, 9);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The type resolved from the initializer, written as the code style's built-in name.
+			Assert.Equal("class C { void F() { int a = 1; G(a); } void G(int b) { } } namespace System { struct Int32 { } }", Flat(document));
 		}
 	}
 }

@@ -159,6 +159,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _MarkedDetailNode || _Parent != null && _Parent.DetailNodeCount > 0 && _Parent.DetailNodes.Contains(this); }
 			set { _MarkedDetailNode = value; }
 		}
+		[NonSerialized]
 		bool _MarkedDetailNode;
 
 		public void AddNode(LanguageElement node)
