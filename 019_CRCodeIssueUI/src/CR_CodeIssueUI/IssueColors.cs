@@ -26,7 +26,7 @@ namespace CR_CodeIssueUI {
                 return Color.DarkGray;
             if (issueType == CodeIssueType.CodeSmell)
                 return CRTextMarkerColors.LightCodeSmellIssueColor;
-            if (issueType == CodeIssueType.Duplicate)
+            if (issueType == CodeIssueType.DuplicateCode)
                 return CRTextMarkerColors.DuplicateCodeIssueColor;
             // Any kind not listed above, including Unknown, falls back to red.
             return Color.Red;

@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
 using DevExpress.CodeRush.TextMarkers;
-using DevExpress.CodeRush.Peek;
 using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
 
 namespace CR_CodeIssueUI
 {

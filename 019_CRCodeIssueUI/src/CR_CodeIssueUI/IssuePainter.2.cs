@@ -1,14 +1,11 @@
 using DevExpress.CodeRush.Core;
-using DevExpress.CodeRush.SyntaxEditor;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Diagnostics;
-using DevExpress.CodeRush.Diagnostics.UserControls;
 
 using Rectangle = System.Drawing.Rectangle;
 using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
-using CR_ShowColor;
 
 namespace CR_CodeIssueUI
 {

@@ -4,8 +4,10 @@ using System.Linq;
 using System.Drawing;
 using DevExpress.CodeRush.TextMarkers;
 using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Platform;
 using DevExpress.ZenmeRix.Platform.Drawing;
+using Point = System.Drawing.Point;
 
 namespace CR_CodeIssueUI
 {

@@ -12,6 +12,11 @@ namespace DevExpress.CodeRush.Core {
     /// the redundancies, Platinum for the code that can be improved.
     /// </summary>
     Silver = RedundancyIndex,
-    Platinum = QualityDebt
+    Platinum = QualityDebt,
+    // The counts the issue types' page colours (019's IssueColors).
+    CyclomaticComplexity = 5,
+    SourceLinesCount,
+    MethodsCount,
+    ClassesCount
   }
 }
