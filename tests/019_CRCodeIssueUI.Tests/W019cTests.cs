@@ -16,6 +16,7 @@ namespace CodeIssueUITests
 		public void ViewOutline_TintsTheBandOfTheVisibleLines() {
 			const string code = "class Bar {\n\n\n\n\n\n\n\n}\n";
 			RefactoringTests.Editor.Start(() => new RallaTo.CSharpLanguage());
+			CR_DebuggerVisualizer.Tests.FontStorage.Serve();
 			try {
 				RefactoringTests.Editor.Open("Bar.cs", code);
 				TextDocument document = CodeRush.Documents.ActiveTextDocument;
