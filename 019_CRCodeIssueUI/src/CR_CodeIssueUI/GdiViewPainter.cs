@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using DevExpress.CodeRush.Core;
-using CR_Commons_Colors;
 
 namespace CR_CodeIssueUI
 {
