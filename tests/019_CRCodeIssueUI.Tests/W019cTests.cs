@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Drawing;
+using System.Reflection;
 using CR_CodeIssueUI;
 using DevExpress.CodeRush.Core;
 using Xunit;
@@ -15,7 +17,7 @@ namespace CodeIssueUITests
 		[Fact]
 		public void ViewOutline_TintsTheBandOfTheVisibleLines() {
 			const string code = "class Bar {\n\n\n\n\n\n\n\n}\n";
-			RefactoringTests.Editor.Start(() => new RallaTo.CSharpLanguage());
+			StartEditor();
 			CR_DebuggerVisualizer.Tests.FontStorage.Serve();
 			try {
 				RefactoringTests.Editor.Open("Bar.cs", code);
@@ -39,6 +41,20 @@ namespace CodeIssueUITests
 			finally {
 				CoreTests.Core.Stop(Extensibility.ext_DisconnectMode.ext_dm_UserClosed);
 			}
+		}
+
+		/// <summary>
+		/// 095's editor starts the core once for the test process; the tests here stop the core when they end, so a later
+		/// test starts the editor again, with the running documents' event sinks of the new core only.
+		/// </summary>
+		internal static void StartEditor() {
+			const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
+			FieldInfo started = typeof(RefactoringTests.Editor).GetField("_Started", statics);
+			if ((bool)started.GetValue(null) && !CodeRush.Initialized) {
+				((IList)typeof(RefactoringTests.Editor).GetField("_DocumentTableSinks", statics).GetValue(null)).Clear();
+				started.SetValue(null, false);
+			}
+			RefactoringTests.Editor.Start(() => new RallaTo.CSharpLanguage());
 		}
 	}
 }
