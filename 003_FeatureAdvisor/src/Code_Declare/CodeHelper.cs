@@ -164,8 +164,8 @@ namespace Code_Declare
             {
                 // Accessors are taken as the first two child nodes. Each existing accessor body is
                 // replaced by the throw statement.
-                LanguageElement node1 = (element.NodeCount > 0) ? element.Nodes[0] : null;
-                LanguageElement node2 = (element.NodeCount > 1) ? element.Nodes[1] : null;
+                LanguageElement node1 = (element.NodeCount > 0) ? element.Nodes[0] as LanguageElement : null;
+                LanguageElement node2 = (element.NodeCount > 1) ? element.Nodes[1] as LanguageElement : null;
 
                 if (node1 != null)
                 {
@@ -479,7 +479,7 @@ namespace Code_Declare
                         newMember.SetParent(newTypeElement);
                         if (newMember is Method)
                         {
-                            ((newMember as Method).GenerateCodeBlock = true);
+                            (newMember as Method).GenerateCodeBlock = true;
                         }
 
                         CorrectMemberTypes(member.ToLanguageElement() as Member, newMember, nsReferences);
@@ -1642,7 +1642,7 @@ namespace Code_Declare
                             if (insertionPosition == DeclareFieldPosition.AtTop)
                                 return field.GetFullBlockRange().Start;
 
-                            if (insertionPosition == DeclareFieldPosition.AlphabeticalOrder)
+                            if (insertionPosition == DeclareFieldPosition.Alphabetically)
                                 if (String.Compare(field.Name, element.Name, isAlphabTmp) > 0)
                                     return field.GetFullBlockRange().Start;
                         }
@@ -1797,7 +1797,7 @@ namespace Code_Declare
         {
             Method initializeComponent = new Method(STR_InitializeComponent);
             initializeComponent.Visibility = MemberVisibility.Private;
-            initializeComponent.MethodType = MethodTypeEnum.Method;
+            initializeComponent.MethodType = MethodTypeEnum.Void;
             return initializeComponent;
         }
         /// <summary>
@@ -2259,6 +2259,21 @@ namespace Code_Declare
             }
 
             return true;
+        }
+
+        /// <summary>The constraints that name a type (where T : Base, IFace), in their order; null without constraints.</summary>
+        private static List<INamedTypeParameterConstraint> GetNamedTypeParameterConstraints(ITypeParameterConstraintCollection constraints)
+        {
+            if (constraints == null)
+                return null;
+            List<INamedTypeParameterConstraint> result = new List<INamedTypeParameterConstraint>();
+            for (int i = 0; i < constraints.Count; i++)
+            {
+                INamedTypeParameterConstraint named = constraints[i] as INamedTypeParameterConstraint;
+                if (named != null)
+                    result.Add(named);
+            }
+            return result;
         }
 
         private static void AddTypePropertiesFromNamedParameters(LanguageElement type, LanguageElement active)

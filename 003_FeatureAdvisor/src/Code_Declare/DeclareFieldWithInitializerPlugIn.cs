@@ -597,7 +597,7 @@ namespace Code_Declare
 			else
 				markerPoint = firstParam.NameRange.Start;
 
-			CodeRush.Markers.Drop(document, markerPoint, MarkerStyle.Style1, 0, false, true);
+			CodeRush.Markers.Drop(document, markerPoint, MarkerStyle.Standard, 0, false, true);
 
 			DeclareObjectWithInitializer(document, declarationPoint, initializerPoint, allObjectCode, allInitializerCode);
 		}

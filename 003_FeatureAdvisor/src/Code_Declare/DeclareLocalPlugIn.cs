@@ -13,6 +13,7 @@ using DevExpress.ZenmeRix.TextBuffers;
 using System.Collections;
 using System.Linq;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
+using DevExpress.CodeRush.Core.VSFeatures;
 using T = DevExpress.ZenmeRix.Constants.TextCommands;
 
 namespace Code_Declare {
@@ -283,7 +284,7 @@ namespace Code_Declare {
                 // Accepts a selection that stops just before the statement terminator. With C#'s
                 // ";", a statement ending at column 20 also matches a selection ending at column
                 // 19.
-                tRange.End.Offset -= CodeRush.Language.StatementTerminator.Length;
+                tRange = new SourceRange(range.Start, range.End.OffsetPoint(0, -CodeRush.Language.StatementTerminator.Length));
                 if (selectionRange == tRange) return true;
                 return false;
             } else {
@@ -843,6 +844,18 @@ namespace Code_Declare {
             }
         }
         /// <summary>
+        /// The type of the value the statement gives, as a local's type: the type of an expression statement's
+        /// expression, or the return type of the called method; empty where none resolves (a void call).
+        /// </summary>
+        private string GetStatementType(LanguageElement statement) {
+            if (statement == null) return string.Empty;
+            LanguageElement typed = statement;
+            SingleExpressionStatement expressionStatement = statement as SingleExpressionStatement;
+            if (expressionStatement != null && expressionStatement.Expression != null)
+                typed = expressionStatement.Expression;
+            return ResolveStatementType(statement, CodeRush.Refactoring.GetElementType(typed));
+        }
+        /// <summary>
         /// First try to evaluate the result type then resolve type.
         /// </summary>
         private string ResolveStatementType(LanguageElement statement, IElement element) {
@@ -869,7 +882,7 @@ namespace Code_Declare {
                 return ResolveStatementType(statement, ((IHasType)type).Type);
             // A void call produces no variable, and the empty result disables the action.
             if (type.FullName == "System.Void") return string.Empty;
-            TypeReferenceExpression resultType = SourceModelUtils.CreateTypeReference(type, true);
+            TypeReferenceExpression resultType = SourceModelUtils.CreateTypeReferenceExpression(type, true);
             // A declaration written with global:: keeps that qualifier and skips simplification,
             // so the result still resolves when names shadow each other.
             if (HasGlobalQualifier(statement)) {
@@ -1096,7 +1109,7 @@ namespace Code_Declare {
         #region Local implicit variable declaration
         private void rpDeclareLocalImplicit_CheckAvailability(object sender, CheckContentAvailabilityEventArgs ea) {
             // Implicit typing is hidden on earlier Visual Studio versions and for C++.
-            if (CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VisualStudio2010))
+            if (CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VS2010))
                 return;
             if (CodeRush.Language.IsCPlusPlus) return;
 

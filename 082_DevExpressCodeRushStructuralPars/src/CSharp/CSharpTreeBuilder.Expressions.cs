@@ -52,6 +52,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					MethodCallExpression call = new MethodCallExpression(BuildCalledReference(invocation.Expression));
 					foreach (ArgumentSyntax argument in invocation.ArgumentList.Arguments)
 						call.AddArgument(BuildArgument(argument));
+					call.ParensRange = GetRange(invocation.ArgumentList);
 					return call;
 				case SyntaxKind.ThisExpression:
 					return new ThisReferenceExpression("this", GetRange(syntax));
@@ -238,6 +239,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			if (syntax.ArgumentList != null)
 				foreach (ArgumentSyntax argument in syntax.ArgumentList.Arguments)
 					result.AddArgument(BuildArgument(argument));
+			if (syntax.ArgumentList != null)
+				result.ParensRange = GetRange(syntax.ArgumentList);
 			if (syntax.Initializer != null)
 			{
 				ObjectInitializerExpression initializer = BuildExpression(syntax.Initializer) as ObjectInitializerExpression;

@@ -207,6 +207,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				MethodCall call = new MethodCall(BuildCalledReference(invocation.Expression));
 				foreach (ArgumentSyntax argument in invocation.ArgumentList.Arguments)
 					call.AddArgument(BuildArgument(argument));
+				call.ParensRange = GetRange(invocation.ArgumentList);
 				return call;
 			}
 			return new ExpressionStatement(BuildExpression(syntax));

@@ -15,7 +15,7 @@ namespace DevExpress.CodeRush.Core
     /// answers for a provider at an element. Between BeginUpdate and EndUpdate each provider checks
     /// its availability once; EndUpdate forgets the cached answers.
     /// </summary>
-    public class ContentServices : Service
+    public partial class ContentServices : Service
     {
         public const string ContentExtensionName = "Content";
 

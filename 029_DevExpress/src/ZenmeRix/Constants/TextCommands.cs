@@ -6,7 +6,7 @@ namespace DevExpress.ZenmeRix.Constants
 	/// Text commands for expansion text. Each member formats its command through
 	/// CodeRush.TextCommands.Format on each call, so it follows the current command delimiters.
 	/// </summary>
-	public sealed class TextCommands
+	public sealed partial class TextCommands
 	{
 		private TextCommands() { }
 

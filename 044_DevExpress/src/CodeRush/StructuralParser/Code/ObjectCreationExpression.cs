@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>new T(arguments) { initializer }: the created type, the arguments, then the object initializer.</summary>
 	[Serializable]
-	public class ObjectCreationExpression : Expression, IObjectCreationExpression, IHasArguments
+	public partial class ObjectCreationExpression : Expression, IObjectCreationExpression, IHasArguments
 	{
 		TypeReferenceExpression _ObjectType;
 		ExpressionCollection _Arguments;

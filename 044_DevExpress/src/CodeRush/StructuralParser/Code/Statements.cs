@@ -321,7 +321,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A call standing as a statement (Foo(1);): what is called, then the arguments.</summary>
 	[Serializable]
-	public class MethodCall : Statement, IMethodCallStatement, IHasArguments, IHasQualifier
+	public partial class MethodCall : Statement, IMethodCallStatement, IHasArguments, IHasQualifier
 	{
 		Expression _Qualifier;
 		ExpressionCollection _Arguments;
