@@ -424,13 +424,13 @@ namespace Code_Creation {
             if (activeSnapshotElement == null || resolvingResult == null)
                 return false;
 
-            IObjectInitializerExpression objectInitializer = null;
+            IExpressionCollection initializers = null;
             if (resolvingResult.MarkupExpression != null)
-                objectInitializer = resolvingResult.MarkupExpression;
-            if (resolvingResult.ControlCreation != null)
-                objectInitializer = resolvingResult.ControlCreation.ObjectInitializer;
-            if (objectInitializer != null && resolvingResult.IsBinding()) {
-                foreach (IElement initializer in objectInitializer.Initializers) {
+                initializers = resolvingResult.MarkupExpression.Initializers;
+            if (resolvingResult.ControlCreation != null && resolvingResult.ControlCreation.ObjectInitializer != null)
+                initializers = resolvingResult.ControlCreation.ObjectInitializer.Initializers;
+            if (initializers != null && resolvingResult.IsBinding()) {
+                foreach (IElement initializer in initializers) {
                     IElement leftSide = XamlResolvingHelper.GetXamlPropertyInitializerLeftSide(initializer);
                     if (leftSide != null && leftSide.Name == "Path") {
                         IElement rightSide = XamlResolvingHelper.GetXamlPropertyInitializerRightSide(initializer);
@@ -554,9 +554,9 @@ namespace Code_Creation {
         /// </summary>
         bool NeedActivateCompletionSet() {
             VisualStudioVersion visualStudioVersion = CodeRush.VSSettings.VisualStudioVersion;
-            if (visualStudioVersion == VisualStudioVersion.VisualStudio2010)
+            if (visualStudioVersion == VisualStudioVersion.VS2010)
                 return CodeRush.Intellisense.Options.ActivateDxTabInXAMLforVS2010;
-            if (visualStudioVersion == VisualStudioVersion.VisualStudio2012)
+            if (visualStudioVersion == VisualStudioVersion.VS2012)
                 return CodeRush.Intellisense.Options.ActivateDxTabInXAMLforVS2012;
             return CodeRush.Intellisense.Options.ActivateDxTabInXAMLforVS2013andLater;
         }
@@ -581,7 +581,7 @@ namespace Code_Creation {
                 return true;
 
             if (markupExpression.Initializers != null)
-                foreach (var initializer in markupExpression.Initializers)
+                foreach (IElement initializer in markupExpression.Initializers)
                     if (XamlResolvingHelper.IsXamlPropertyInitializerLeftSide(initializer, reference))
                         return true;
 

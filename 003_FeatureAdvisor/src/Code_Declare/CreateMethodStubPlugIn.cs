@@ -503,7 +503,7 @@ namespace Code_Declare
 				Assignment assignment = activeReference.GetParent(LanguageElementType.AssignmentStatement) as Assignment;
 				if (assignment == null)
 					return false;
-				if (assignment.AssignmentOperator != AssignmentOperatorType.AddAssignment) //+=
+				if (assignment.AssignmentOperator != AssignmentOperatorType.PlusEquals) //+=
 					return false;
 				if (!assignment.LeftSide.Range.Contains(activeReference.Range))
 					return false; //insertion point is not at the left side
@@ -1065,6 +1065,58 @@ namespace Code_Declare
 					return null;
 				return methodCall.Nodes[0] as MethodReferenceExpression;
 			}
+		}
+		/// <summary>
+		/// A call through a variable or member whose type is a delegate invokes that delegate: there is no method to declare.
+		/// </summary>
+		private bool IsExistingDelegateMethod(LanguageElement activeReference)
+		{
+			Expression exp = GetMethodReferenceExpression(activeReference);
+			if (exp == null)
+				exp = activeReference as Expression;
+			if (exp == null)
+				return false;
+			IElement declaration = Resolver.FindFirstDeclaration(exp);
+			if (declaration == null)
+				return false;
+			if (declaration is IDelegateElement)
+				return true;
+			IVariableDeclarationStatement variable = declaration as IVariableDeclarationStatement;
+			return variable != null && Resolver.ResolveType(((IHasType)variable).Type) is IDelegateElement;
+		}
+		/// <summary>
+		/// An unqualified name, or one qualified by this, goes into the current type; a qualified one only where the
+		/// qualifier resolves to a type with source in the solution, where the stub is written.
+		/// </summary>
+		private bool IsValidReferenceLevel(LanguageElement activeReference, DeclareObject declareObject)
+		{
+			Expression exp = GetMethodReferenceExpression(activeReference);
+			if (exp == null)
+				exp = activeReference as Expression;
+			if (exp == null)
+				return false;
+			IHasQualifier qualified = exp as IHasQualifier;
+			if (qualified == null)
+				return exp.Level == 1;
+			if (qualified.Qualifier == null || qualified.Qualifier is ThisReferenceExpression)
+				return true;
+			TypeDeclaration typeDeclaration = GetTypeFromQualifier(activeReference);
+			return typeDeclaration != null && typeDeclaration.FileNode != null;
+		}
+		/// <summary>
+		/// Whether the reference has no qualifier; for a call, whether the called reference has none.
+		/// </summary>
+		private bool IsFirstLevelReference(LanguageElement activeReference)
+		{
+			IHasQualifier hasQualifier = activeReference as IHasQualifier;
+			if (activeReference is IMethodCallStatement || activeReference is IMethodCallExpression)
+			{
+				if (hasQualifier == null || hasQualifier.Qualifier == null)
+					return true;
+				IHasQualifier called = hasQualifier.Qualifier as IHasQualifier;
+				return called == null || called.Qualifier == null;
+			}
+			return hasQualifier == null || hasQualifier.Qualifier == null;
 		}
 		private Member GetParentMember(LanguageElement element)
 		{
@@ -2333,7 +2385,7 @@ namespace Code_Declare
 					cursorLoc = view.Caret.SourcePoint;
 				else
 					cursorLoc = activeReference.NameRange.Start;
-				CodeRush.Markers.Drop((TextDocument)activeReference.Document, cursorLoc, MarkerStyle.ReplaceWith, 0, false, true);
+				CodeRush.Markers.Drop((TextDocument)activeReference.Document, cursorLoc, MarkerStyle.Standard, 0, false, true);
 			}
 			InsertElementCode(activeDocument, activeReference, typeDeclaration, insertPoint, elementCode, isNestedProvider);
 		}
@@ -2408,9 +2460,8 @@ namespace Code_Declare
 			// The selection is saved before the picker moves the caret, so ApplyRefactoring can
 			// restore it within the undo action.
 			activeView.Selection.Get(out _SavedSelection);
-			// A nested provider may insert anywhere inside code. A top-level run inserts only at
-			// the beginning of the chosen element.
-			InsertCode insertionTarget = isNestedProvider ? InsertCode.AnywhereInsideCode : InsertCode.AtItsBeginning; 
+			// The target picker (040) moves over the members in one way, for a nested provider and a top-level run alike.
+			InsertCode insertionTarget = InsertCode.UsePicker;
 			tpCreateMethodStub.Start(view, activeView, currentElement, insertionTarget, null);
 		}
 		private void ApplyRefactoring(LanguageElement activeReference, ViewPosition initialViewPosition, bool isNestedProvider)
@@ -2637,7 +2688,7 @@ namespace Code_Declare
 			ea.Handled = true;
 			if (CodeHelper.IsAspLanguage(ea.LanguageID))
 				ea.Handled = false; //ASP (HTML, XML, JScript) syntax elements
-			if (ea.LanguageID == LanguageID.JavaScript)
+			if (ea.LanguageID == "JavaScript")
 				ea.Handled = false; //JScript native
 		}
 		#endregion
@@ -2645,7 +2696,7 @@ namespace Code_Declare
 		#region Event Handler (VS2010)
 		private bool IsDeclarePropertyAutoAvailable(CheckContentAvailabilityEventArgs ea)
 		{
-			if (CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VisualStudio2010))
+			if (CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VS2010))
 				return false;
 			if (!CodeRush.Language.IsCSharp)
 				return false;
@@ -2679,7 +2730,7 @@ namespace Code_Declare
 			InitializeFields();
 			// Properties are declared from initializers only in C# and from Visual Studio 2010 on.
 			// Returning early leaves Available at its default.
-			if (CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VisualStudio2010))
+			if (CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VS2010))
 				return;
 			if (!CodeRush.Language.IsCSharp)
 				return;
@@ -2721,7 +2772,7 @@ namespace Code_Declare
 		}
 		private void cpVSCodeGenerators_LanguageSupported(LanguageSupportedEventArgs ea)
 		{
-			ea.Handled = (ea.LanguageID == LanguageID.CSharp || ea.LanguageID == LanguageID.Basic);
+			ea.Handled = (ea.LanguageID == "CSharp" || ea.LanguageID == "Basic");
 		}
 		#endregion
 

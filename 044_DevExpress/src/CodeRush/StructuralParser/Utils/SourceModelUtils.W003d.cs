@@ -7,5 +7,23 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return Helpers.MemberImplementationHelper.ImplementMember(args);
 		}
+		/// <summary>The whole range of the element: a parsed element's Range, else the union of the element's ranges (empty without any).</summary>
+		public static SourceRange GetFullRange(IElement element)
+		{
+			if (element == null)
+				return SourceRange.Empty;
+			LanguageElement languageElement = element as LanguageElement;
+			if (languageElement != null)
+				return languageElement.Range;
+			SourceRange result = SourceRange.Empty;
+			if (element.Ranges != null)
+				foreach (TextRange textRange in element.Ranges)
+				{
+					SourceRange range = textRange;
+					if (!range.IsEmpty)
+						result = result.IsEmpty ? range : SourceRange.Union(result, range);
+				}
+			return result;
+		}
 	}
 }
