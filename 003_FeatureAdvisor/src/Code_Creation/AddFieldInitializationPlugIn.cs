@@ -248,7 +248,7 @@ namespace Code_Creation
             if (document == null || linkRanges == null || linkRanges.Count == 0)
                 return;
 
-            CodeRush.LinkedIdentifiers.NewMultiDocumentContainer().AddRange(linkRanges, LinkType.Text, Propagation.Selective);
+            CodeRush.LinkedIdentifiers.NewMultiDocumentContainer().AddRange(linkRanges, LinkType.Text, Propagation.Always);
             CodeRush.LinkedIdentifiers.Invalidate(document);
             SourceRange firstLinkRange = linkRanges[0].Range;
             // The first inserted value is selected, so typing replaces it straight away.
@@ -391,7 +391,7 @@ namespace Code_Creation
         {
             // Locals are checked against the derived parameter name, not the member name.
             string paramName = GetFormattedPropertyNameFromField(memberElement.Name);
-            IElementCollection locals = CodeRush.Refactoring.CollectLocalDeclarations(method);
+            System.Collections.ICollection locals = CodeRush.Refactoring.CollectLocalDeclarations(method);
             foreach (IElement element in locals)
             {
                 if (string.Compare(paramName, element.Name, !CodeRush.Language.IsCaseSensitive) == 0)
@@ -507,7 +507,7 @@ namespace Code_Creation
 
         private string AddMultiLinkToText(string text)
         {
-            return CodeRush.StrUtil.AddMultiLinkTagsToText(text, Propagation.Multiple.ToString(), "parameters");
+            return CodeRush.StrUtil.AddMultiLinkTagsToText(text, Propagation.Always.ToString(), "parameters");
         }
 
         private string GetParamCode(Param parameter)
