@@ -24,6 +24,7 @@ namespace FeatureAdvisorTests
 				new Code_Declare.DeclareTypePlugIn().InitializePlugIn();
 				EventNexus.OnSolutionParsed();
 				new Code_Declare.CreateMethodStubPlugIn();
+				new Code_Creation.AddFieldInitializationPlugIn();
 			}
 			return CodeRush.CodeMod.Get(name) ?? CodeRush.Refactoring.Get(name) as ContentProvider;
 		}
@@ -72,6 +73,16 @@ namespace FeatureAdvisorTests
 			ContentProvider provider = At("Declare Property", "DeclareProperty.cs", "class S\n{\n  void M()\n  {\n    this.Size = 1;\n    M();\n  }\n}", 5, 11, out document);
 			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
 			document.SetCaret(6, 5);
+			Assert.NotEqual(RefactoringAvailability.Available, Availability(provider));
+		}
+
+		[Fact]
+		public void AddInitialization_IsOfferedOnAFieldOfAClassWithAConstructor_NotWithoutOne()
+		{
+			EditorDocument document;
+			ContentProvider provider = At("Add Initialization", "AddInit.cs", "class A\n{\n  int count;\n  public A(int c)\n  {\n  }\n}\nclass D\n{\n  int sum;\n}", 3, 8, out document);
+			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
+			document.SetCaret(10, 8);
 			Assert.NotEqual(RefactoringAvailability.Available, Availability(provider));
 		}
 	}
