@@ -280,7 +280,7 @@ namespace Code_Declare {
             DropMarker(activeDoc, position);
         }
         private void DropMarker(TextDocument doc, SourcePoint position) {
-            CodeRush.Markers.Drop(doc, position, MarkerStyle.UnnamedTask, 0, false, true);
+            CodeRush.Markers.Drop(doc, position, MarkerStyle.Standard, 0, false, true);
         }
 
         void ApplyDeclareController(IElement activeElement, SourcePoint caret) {
@@ -311,7 +311,7 @@ namespace Code_Declare {
                     case DotNetLanguageType.CSharp:
                         fileExtension = ".cs";
                         break;
-                    case DotNetLanguageType.VisualBasic:
+                    case DotNetLanguageType.Basic:
                         fileExtension = ".vb";
                         break;
                     default:
