@@ -570,7 +570,7 @@ namespace CR_CreateCode_All.CR_Implements
             {
                 SourceRange range = ea.TextDocument.InsertText(insertionPoint, code);
                 // The range is widened by one line before the inserted text is formatted.
-                range.End.Line += 1;
+                range = new SourceRange(range.Start, range.End.OffsetPoint(1, 0));
                 ea.TextDocument.Format(range);
                 CodeRush.Source.ImplementInterface(typeDeclaration, new Interface("ISerializable"));
                 CodeRush.Source.DeclareNamespaceReference("System.Runtime.Serialization");
@@ -782,7 +782,7 @@ namespace CR_CreateCode_All.CR_Implements
             using (ea.TextDocument.NewCompoundAction(cpImplementComparable.DisplayName))
             {
                 SourceRange range = ea.TextDocument.InsertText(insertionPoint, code);
-                range.End.Line += 1;
+                range = new SourceRange(range.Start, range.End.OffsetPoint(1, 0));
                 ea.TextDocument.Format(range);
                 CodeRush.Source.ImplementInterface(typeDeclaration, new Interface("IComparable"));
                 // The tree is reparsed after the edits, and the type is looked up again at the
@@ -906,7 +906,7 @@ namespace CR_CreateCode_All.CR_Implements
             LanguageElement condition1 = GetNullCompareCondition(elementBuilder, first);
             LanguageElement condition2 = GetNullCompareCondition(elementBuilder, second);
 
-            If ifNode = elementBuilder.BuildIf(condition1);
+            If ifNode = elementBuilder.BuildIf((Expression)condition1);
             ifNode.AddNode(elementBuilder.BuildReturn(condition2));
             equalityOperator.AddNode(ifNode);
 
@@ -946,7 +946,7 @@ namespace CR_CreateCode_All.CR_Implements
         {
             Expression lastExpression = null;
             if (fields.Count == 0)
-                equals.AddNode(elementBuilder.BuildComment("TODO: add a comparison of properties and fields here.", CommentType.Default));
+                equals.AddNode(elementBuilder.BuildComment("TODO: add a comparison of properties and fields here.", CommentType.Undefined));
 
             for (int i = 0; i < fields.Count; i++)
             {
@@ -962,7 +962,7 @@ namespace CR_CreateCode_All.CR_Implements
                 if (typeOfField == null && !fieldWithType.Type.IsArrayType && !fieldWithType.Type.IsNullable)
                     continue;
                 if (fieldWithType.Type.IsArrayType)
-                    equals.AddNode(elementBuilder.BuildComment("TODO: add structural comparison for arrays.", CommentType.Default));
+                    equals.AddNode(elementBuilder.BuildComment("TODO: add structural comparison for arrays.", CommentType.Undefined));
                 ElementReferenceExpression left1 = elementBuilder.BuildQualifiedElementReference(elementBuilder.BuildThisReferenceExpression(), field.Name);
                 // "other" must match the parameter name that AddTypedEquals gives the typed
                 // Equals.
@@ -1137,7 +1137,7 @@ namespace CR_CreateCode_All.CR_Implements
         {
             if (fields.Count == 0)
             {
-                parent.AddNode(elementBuilder.BuildComment("TODO: add a hash code calculation of properties and fields here.", CommentType.Default));
+                parent.AddNode(elementBuilder.BuildComment("TODO: add a hash code calculation of properties and fields here.", CommentType.Undefined));
                 return;
             }
             for (int i = 0; i < fields.Count; i++)
@@ -1152,7 +1152,7 @@ namespace CR_CreateCode_All.CR_Implements
                 if (typeOfField == null && !fieldWithType.Type.IsArrayType && !fieldWithType.Type.IsNullable)
                     continue;
                 if (fieldWithType.Type.IsArrayType)
-                    parent.AddNode(elementBuilder.BuildComment("TODO: add hash code calculation for array content.", CommentType.Default));
+                    parent.AddNode(elementBuilder.BuildComment("TODO: add hash code calculation for array content.", CommentType.Undefined));
 
                 // Each member folds in as hashCode = (hashCode * 53) ^ member.GetHashCode(),
                 // starting from 47 or the base hash. With seed 47 and a member hash of 10: 47 * 53
@@ -1171,7 +1171,7 @@ namespace CR_CreateCode_All.CR_Implements
                 {
                     LanguageElement ifCondition = null;
                     ifCondition = GetNotNullCompareCondition(elementBuilder, left);
-                    If nullCheck = elementBuilder.BuildIf(ifCondition);
+                    If nullCheck = elementBuilder.BuildIf((Expression)ifCondition);
                     nullCheck.AddNode(assignment);
                     parent.AddNode(nullCheck);
                 }
@@ -1191,7 +1191,7 @@ namespace CR_CreateCode_All.CR_Implements
         {
             if (fields.Count == 0)
             {
-                parent.AddNode(elementBuilder.BuildComment("TODO: add a hash code calculation of properties and fields here.", CommentType.Default));
+                parent.AddNode(elementBuilder.BuildComment("TODO: add a hash code calculation of properties and fields here.", CommentType.Undefined));
                 return;
             }
             for (int i = 0; i < fields.Count; i++)
@@ -1206,7 +1206,7 @@ namespace CR_CreateCode_All.CR_Implements
                 if (typeOfField == null && !fieldWithType.Type.IsArrayType && !fieldWithType.Type.IsNullable)
                     continue;
                 if (fieldWithType.Type.IsArrayType)
-                    parent.AddNode(elementBuilder.BuildComment("TODO: add hash code calculation for array content.", CommentType.Default));
+                    parent.AddNode(elementBuilder.BuildComment("TODO: add hash code calculation for array content.", CommentType.Undefined));
 
                 // Basic checks integer overflow, so each step is (hashCode * 53 + member hash) And
                 // &H7FFFFFFF. The mask keeps the value between 0 and Int32.MaxValue, so the CInt
@@ -1227,7 +1227,7 @@ namespace CR_CreateCode_All.CR_Implements
                 {
                     LanguageElement ifCondition = null;
                     ifCondition = GetNotNullCompareCondition(elementBuilder, left);
-                    If nullCheck = elementBuilder.BuildIf(ifCondition);
+                    If nullCheck = elementBuilder.BuildIf((Expression)ifCondition);
                     nullCheck.AddNode(assignment);
                     parent.AddNode(nullCheck);
                 }
@@ -1306,7 +1306,7 @@ namespace CR_CreateCode_All.CR_Implements
             using (ea.TextDocument.NewCompoundAction(cpImplementIEquatable.DisplayName))
             {
                 SourceRange range = ea.TextDocument.InsertText(insertionPoint, code);
-                range.End.Line += 1;
+                range = new SourceRange(range.Start, range.End.OffsetPoint(1, 0));
                 ea.TextDocument.Format(range);
                 // Only the generic interface is added; the generated Equals(object) and the
                 // operators don't need one.
