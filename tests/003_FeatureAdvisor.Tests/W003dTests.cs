@@ -25,6 +25,7 @@ namespace FeatureAdvisorTests
 				EventNexus.OnSolutionParsed();
 				new Code_Declare.CreateMethodStubPlugIn();
 				new Code_Creation.AddFieldInitializationPlugIn();
+				new CR_CreateCode_All.CR_Implements.ImplementsPlugIn();
 			}
 			return CodeRush.CodeMod.Get(name) ?? CodeRush.Refactoring.Get(name) as ContentProvider;
 		}
@@ -84,6 +85,18 @@ namespace FeatureAdvisorTests
 			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
 			document.SetCaret(10, 8);
 			Assert.NotEqual(RefactoringAvailability.Available, Availability(provider));
+		}
+
+		[Fact]
+		public void ImplementIEquatable_WritesTheEqualsOverloadsAndGetHashCode()
+		{
+			EditorDocument document;
+			ContentProvider provider = At("Implement IEquatable", "Equatable.cs", "class P\n{\n  int x;\n}", 1, 8, out document);
+			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
+			provider.Execute();
+			Assert.Contains("public override bool Equals(object obj)", document.Code);
+			Assert.Contains("public bool Equals(P other)", document.Code);
+			Assert.Contains("public override int GetHashCode()", document.Code);
 		}
 	}
 }
