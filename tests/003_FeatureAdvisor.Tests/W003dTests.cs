@@ -88,7 +88,7 @@ namespace FeatureAdvisorTests
 		}
 
 		[Fact]
-		public void ImplementIEquatable_WritesTheEqualsOverloadsAndGetHashCode()
+		public void ImplementIEquatable_WritesTheEqualsOverloadsTheEqualityOperatorAndGetHashCode()
 		{
 			EditorDocument document;
 			ContentProvider provider = At("Implement IEquatable", "Equatable.cs", "class P\n{\n  int x;\n}", 1, 8, out document);
@@ -97,6 +97,7 @@ namespace FeatureAdvisorTests
 			Assert.Contains("public override bool Equals(object obj)", document.Code);
 			Assert.Contains("public bool Equals(P other)", document.Code);
 			Assert.Contains("public override int GetHashCode()", document.Code);
+			Assert.Contains("public static bool operator ==(P first, P second)", document.Code);
 		}
 	}
 }

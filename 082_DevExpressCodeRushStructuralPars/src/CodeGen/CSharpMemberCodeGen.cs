@@ -177,11 +177,19 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				return method.NodeCount > 0;
 			return true;
 		}
+		/// <summary>The C# token of the binary operator a method overloads, named by its metadata name (op_Equality: ==); else the method's name.</summary>
+		static string GetOperatorToken(Method method)
+		{
+			OperatorType op = method.OverloadsOperator != OperatorType.None ? method.OverloadsOperator : CSharpOperatorHelper.GetOperatorTypeByMethodName(method.Name);
+			BinaryOperatorExpression binary = op == OperatorType.None ? null : CSharpOperatorHelper.GetBinaryOperator(null, op, null);
+			return binary == null ? method.Name : TokensHelper.GetOperatorText(binary);
+		}
 		protected override void GenerateMethod(Method method)
 		{
 			CodeGenHelper.WriteAttributes(CodeGen, method);
 			CodeGenHelper.WriteModifiers(Code, method);
-			switch (method.MethodType)
+			// A method built as an operator's overload (IsClassOperator, OverloadsOperator) is an operator, whatever its kind says.
+			switch (method.IsClassOperator && method.OverloadsOperator != OperatorType.None && method.MethodType != MethodTypeEnum.Conversion ? MethodTypeEnum.Operator : method.MethodType)
 			{
 				case MethodTypeEnum.Constructor:
 					CodeGenHelper.WriteName(Code, method.Name);
@@ -200,7 +208,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				case MethodTypeEnum.Operator:
 					CodeGenHelper.WriteMemberType(CodeGen, method, "void");
 					Code.Write(" ");
-					Code.Write(method.Name.StartsWith("operator") ? method.Name : "operator " + method.Name);
+					Code.Write(method.Name.StartsWith("operator") ? method.Name : "operator " + GetOperatorToken(method));
 					break;
 				default:
 					CodeGenHelper.WriteMemberType(CodeGen, method, method.MethodType == MethodTypeEnum.Void ? "void" : "object");
