@@ -192,7 +192,18 @@ namespace RallaTo
 		{
 			if (element == null)
 				return string.Empty;
-			return (isFirstImplements ? " : " : ", ") + element.Name;
+			return (isFirstImplements ? " : " : ", ") + element.Name + TypeArgumentsText(element);
+		}
+		/// <summary>A generic interface's type arguments as written after its name (&lt;P&gt;), empty for one that has none.</summary>
+		static string TypeArgumentsText(Interface element)
+		{
+			GenericModifier modifier = element.GenericModifier;
+			if (modifier == null || modifier.TypeParameters == null || modifier.TypeParameters.Count == 0)
+				return string.Empty;
+			string[] names = new string[modifier.TypeParameters.Count];
+			for (int i = 0; i < names.Length; i++)
+				names[i] = modifier.TypeParameters[i].Name;
+			return "<" + string.Join(", ", names) + ">";
 		}
 		/// <summary>The text that names the ancestor as a type's base class.</summary>
 		public override string GenerateInheritsCode(TypeDeclaration type, TypeDeclaration ancestor)

@@ -95,6 +95,7 @@ namespace FeatureAdvisorTests
 			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
 			provider.Execute();
 			Assert.Contains("public override bool Equals(object obj)", document.Code);
+			Assert.Contains("class P : IEquatable<P>", document.Code);
 			Assert.Contains("public bool Equals(P other)", document.Code);
 			Assert.Contains("public override int GetHashCode()", document.Code);
 			Assert.Contains("public static bool operator ==(P first, P second)", document.Code);
