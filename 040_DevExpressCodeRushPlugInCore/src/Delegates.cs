@@ -27,7 +27,10 @@ namespace DevExpress.CodeRush.PlugInCore
 		AfterCurrentMember = AfterTarget,
 		ExtractedFunction = UsePicker,
 		CallToExtractedFunction = UsePicker,
-		AtCaret = UsePicker
+		AtCaret = UsePicker,
+		// the markup extractions' names: before or after the target
+		Before = BeforeTarget,
+		After = AfterTarget
 	}
 
     public enum PickerPosition
@@ -57,7 +60,11 @@ namespace DevExpress.CodeRush.PlugInCore
 		/// <summary>The walk that comes round at the range's ends, as the introduce-local picker names it.</summary>
 		Wrap = Default,
 		/// <summary>No walk into blocks: the picker moves among the members, as for Default (the name the member-placing pickers use).</summary>
-		None = Default
+		None = Default,
+		/// <summary>The walk by request through the elements at every depth: each one the picker's IterateElement accepts is a target.</summary>
+		Recursive = ByRequest,
+		/// <summary>No walk: the picker stays at the element it starts at (the block location's moves do nothing).</summary>
+		Inside = 2
 	}
 
 	public enum ControlButton

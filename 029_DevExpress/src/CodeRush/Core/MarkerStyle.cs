@@ -32,6 +32,8 @@ namespace DevExpress.CodeRush.Core{
 		/// <summary>The marker a refactoring leaves at the element it changed, to come back to: as Standard.</summary>
 		Reference = Standard,
 		/// <summary>The style a marker gets when none is chosen: Standard.</summary>
-		Default = Standard
+		Default = Standard,
+		/// <summary>The marker a refactoring leaves where the selection ended, to come back to: as Standard.</summary>
+		SelectionEnd = Standard
 	}
 }

@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>&lt;%@ Control ... %&gt;: the directive of a user control (.ascx), with its language, base class and code file as attributes.</summary>
 	[Serializable]
-	public class ControlDirective : AspDirective
+	public partial class ControlDirective : AspDirective
 	{
 		public ControlDirective()
 			: base("Control")

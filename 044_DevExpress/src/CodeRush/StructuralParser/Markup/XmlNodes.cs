@@ -420,7 +420,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// whose members belong to the page's class.
 	/// </summary>
 	[Serializable]
-	public class AspCodeEmbedding : HtmlElement, IAspCodeEmbedding
+	public partial class AspCodeEmbedding : HtmlElement, IAspCodeEmbedding
 	{
 		public AspCodeEmbedding()
 		{
