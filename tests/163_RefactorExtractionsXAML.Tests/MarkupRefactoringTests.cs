@@ -11,7 +11,7 @@ namespace Refactor_ASPNET.Tests
 		[Fact]
 		public void AddRunAt_IsOfferedOnATagWithoutIt_AndAddsTheAttributeAfterTheLast()
 		{
-			Editor.Start(() => new BradaLor.HtmlLanguagePlugin(), () => new Refactor_AddRanAt.AddRunAtPlugIn());
+			Editor.Start(() => new BradaLor.HtmlLanguagePlugin(), () => new Refactor_AddRanAt.AddRunAtPlugIn(), () => new Refactor_ExtractMVCTemplates.Refactor_ExtractPartialViewPlugin());
 			ContentProvider provider = CodeRush.CodeMod.Get("Add RunAt Attribute");
 			EditorDocument document = Editor.Open("Default.aspx",
 				"<html>\n<body>\n  <div id=\"menu\">x</div>\n  <p id=\"end\" runat=\"server\">y</p>\n</body>\n</html>", "HTML");
