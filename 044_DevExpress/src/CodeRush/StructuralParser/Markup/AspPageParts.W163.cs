@@ -19,6 +19,13 @@ namespace DevExpress.CodeRush.StructuralParser
 	public partial class AspCodeEmbedding
 	{
 		/// <summary>The embedded code, as the markup generator writes it (the embedding's name).</summary>
-		public string Code { get { return Name; } set { Name = value; } }
+		public virtual string Code { get { return Name; } set { Name = value; } }
+	}
+
+	public partial class RazorSection
+	{
+		string _Code = string.Empty;
+		/// <summary>The markup of the section's body (its name is the section's).</summary>
+		public override string Code { get { return _Code; } set { _Code = value ?? string.Empty; } }
 	}
 }

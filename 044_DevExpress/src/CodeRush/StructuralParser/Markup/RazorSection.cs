@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// section's body follows it in the file). A layout renders it by that name (RenderSection).
 	/// </summary>
 	[Serializable]
-	public class RazorSection : AspCodeEmbedding
+	public partial class RazorSection : AspCodeEmbedding
 	{
 		public RazorSection()
 		{

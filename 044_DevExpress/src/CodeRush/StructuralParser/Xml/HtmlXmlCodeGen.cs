@@ -48,6 +48,8 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 					Code.Write("<!--" + element.Name + "-->");
 				else if (element is RazorTypeDirective)
 					Code.Write("@" + element.Name + " " + ((RazorTypeDirective)element).Model);
+				else if (element is RazorSection)
+					Code.Write("@section " + element.Name + " {\r\n" + ((RazorSection)element).Code + "\r\n}");
 				else if (element is AspDirective)
 					GenerateAspDirective((AspDirective)element);
 				else if (element is AspCodeEmbedding)
