@@ -100,36 +100,5 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return SourceModelUtils.CreateTypeReferenceExpression(type, useFullName);
 		}
-		/// <summary>The nodes under scope that the range covers: the children of the deepest node holding the range that lie in it (with partly, also those it only crosses); the node itself where it is covered by no child.</summary>
-		public static LanguageElementCollection GetExtractionNodes(this LanguageElement scope, SourceRange range, bool partly)
-		{
-			LanguageElementCollection result = new LanguageElementCollection();
-			if (scope == null || range.IsEmpty)
-				return result;
-			LanguageElement holder = scope;
-			for (bool deeper = true; deeper; )
-			{
-				deeper = false;
-				for (int i = 0; i < holder.NodeCount; i++)
-				{
-					LanguageElement node = holder.Nodes[i] as LanguageElement;
-					if (node != null && node.Range.Contains(range) && node.Range != range)
-					{
-						holder = node;
-						deeper = true;
-						break;
-					}
-				}
-			}
-			for (int i = 0; i < holder.NodeCount; i++)
-			{
-				LanguageElement node = holder.Nodes[i] as LanguageElement;
-				if (node != null && (range.Contains(node.Range) || (partly && node.Range.IntersectsWith(range))))
-					result.Add(node);
-			}
-			if (result.Count == 0 && holder != scope)
-				result.Add(holder);
-			return result;
-		}
 	}
 }
