@@ -33,8 +33,10 @@ namespace DevExpress.CodeRush.Core{
 		Reference = Standard,
 		/// <summary>The style a marker gets when none is chosen: Standard.</summary>
 		Default = Standard,
-		/// <summary>The widen scope and promote to field markers (w162a): a bookmark, and a transient marker.</summary>
+		/// <summary>The widen scope and promote to field markers: a bookmark, and a transient marker.</summary>
 		Bookmark1 = Bookmark,
-		T1 = Transient
+		T1 = Transient,
+		/// <summary>The marker a refactoring leaves where the selection ended, to come back to: as Standard.</summary>
+		SelectionEnd = Standard
 	}
 }
