@@ -45,6 +45,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 		Framework35 = Framework3_5,
 		// The names the consolidation plug-in (006) gives the versions (1.1 is a version of its own).
 		v10 = Framework1_0, v20 = Framework2_0, v30 = Framework3_0, v35 = Framework3_5, v40 = Framework4_0, v11,
+		// The contexts plug-in's names (106): Unknown sorts below every version.
+		Unknown = Undefined, Framework_4_5 = Framework4_5,
 	}
 
 	/// <summary>

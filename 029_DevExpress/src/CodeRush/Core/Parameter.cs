@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.Core
     /// left out, and the value a call assigned (parsed by its ParameterType). A parameter with no
     /// value assigned has a null Value, and its ValueAs* read DefaultValue instead.
     /// </summary>
-    public class Parameter : ICloneable
+    public partial class Parameter : ICloneable
     {
         private ParameterType _Type;
         private string _Name = string.Empty;
@@ -27,10 +27,12 @@ namespace DevExpress.CodeRush.Core
 
         internal void AssignValue(string text)
         {
+            _OriginalValue = text;
             _Value = _Type.ValueFromString(text);
         }
         internal void ClearValue()
         {
+            _OriginalValue = null;
             _Value = null;
         }
 
@@ -47,6 +49,7 @@ namespace DevExpress.CodeRush.Core
             result._Optional = _Optional;
             result._DefaultValue = _DefaultValue;
             result._Value = _Value;
+            result._OriginalValue = _OriginalValue;
             return result;
         }
         object ICloneable.Clone()

@@ -22,5 +22,11 @@ namespace DevExpress.CodeRush.Core {
     /// Selection starts and ends on different lines of the view.
     /// </summary>
     MultipleLines,
+
+    // The names the contexts plug-in (106) gives the states.
+    None = NoSelection,
+    Partial = LineFragment,
+    WholeLines = WholeLine,
+    MultiLine = MultipleLines,
   }
 }

@@ -31,6 +31,13 @@ namespace DevExpress.CodeRush.Core {
     Toolbox,
     ToolWindow,
     Watch,
-    ModalDialog
+    ModalDialog,
+    // The names the contexts plug-in (106) asks for: three kinds of their own, and the others' aliases.
+    Other,
+    Command,
+    Errors,
+    Solutions = SolutionExplorer,
+    Modal = ModalDialog,
+    ThreadView = Threads
   }
 }

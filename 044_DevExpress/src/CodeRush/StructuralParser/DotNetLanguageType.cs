@@ -17,6 +17,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		DC,
 		VB = Basic,
 		CS = CSharp,
-		JScript = JavaScript
+		JScript = JavaScript,
+		VisualBasic = Basic
 	}
 }

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.Diagnostics {
 	/// <c>class Log : LogBase&lt;Log&gt;</c>, and messages go to System.Diagnostics.Trace under
 	/// that namespace's last segment as the category, e.g. "MetaData" or "Interop".
 	/// </summary>
-	public abstract class LogBase<T> where T : LogBase<T> {
+	public abstract partial class LogBase<T> where T : LogBase<T> {
 		static readonly string _Category = GetCategory();
 
 		static string GetCategory() {

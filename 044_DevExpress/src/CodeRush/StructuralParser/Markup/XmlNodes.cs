@@ -300,7 +300,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	}
 
 	[Serializable]
-	public class HtmlElement : XmlNode, IHtmlElement
+	public class HtmlElement : XmlElement, IHtmlElement
 	{
 		HtmlAttributeCollection _Attributes;
 
@@ -320,8 +320,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return string.Equals(Name, "html", StringComparison.OrdinalIgnoreCase) ? HtmlElementType.Html : HtmlElementType.Unknown; }
 		}
 		public SourceRange InnerRange { get; set; }
-		public SourceRange CloseTagNameRange { get; set; }
-		public bool IsEmptyTag { get; set; }
 		bool? _HasCloseTag;
 		/// <summary>Whether the element is closed by an end tag: as parsed, or as set for code to be generated.</summary>
 		public bool HasCloseTag
@@ -357,7 +355,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Attributes.Remove(attribute);
 		}
 		/// <summary>The attribute with this name (case-insensitive), or null.</summary>
-		public XmlAttribute GetAttribute(string name)
+		public new XmlAttribute GetAttribute(string name)
 		{
 			return _Attributes[name];
 		}
