@@ -555,10 +555,13 @@ namespace MivoVo
 					 return false;
 
 				LanguageElementType type = element.ElementType;
+				// The source tree's loops are Do, ForEach, For and While; the *Statement types are the lite tree's.
 				return type == LanguageElementType.DoWhileStatement
 					 || type == LanguageElementType.ForEachStatement
 					 || type == LanguageElementType.ForStatement
-					 || type == LanguageElementType.WhileStatement;
+					 || type == LanguageElementType.WhileStatement
+					 || type == LanguageElementType.Do || type == LanguageElementType.ForEach
+					 || type == LanguageElementType.For || type == LanguageElementType.While;
 		  }
 
 		  private void ctxHasMultipleLines_ContextSatisfied(ContextSatisfiedEventArgs ea)
