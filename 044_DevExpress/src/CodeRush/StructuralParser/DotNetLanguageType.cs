@@ -18,6 +18,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		VB = Basic,
 		CS = CSharp,
 		JScript = JavaScript,
-		VBDotNet = Basic
+		VBDotNet = Basic,
+		VisualBasic = Basic
 	}
 }
