@@ -100,6 +100,38 @@ namespace CR_ForEach {
 			return MemberVisibility.Any;
 		}
 
+		/// <summary>
+		/// The kind of element a target word names, singular or plural: Local, Field, Member,
+		/// Statement and Element (all elements) are the plug-in's own kinds; any other word
+		/// (Method, Property, Event, Class, Parameter...) is the element type of that name, Unknown
+		/// when there is none. TargetMatches has no case of its own for Parameters, so a parameter
+		/// is looked for by its element type.
+		/// </summary>
+		void GetTargetDetails(string targetItem, out LanguageElementType targetElementType, out TargetType targetType) {
+			targetElementType = LanguageElementType.Unknown;
+			targetType = TargetType.Other;
+			string singular = targetItem;
+			if (singular.EndsWith("ies", StringComparison.OrdinalIgnoreCase))
+				singular = singular.Substring(0, singular.Length - 3) + "y";
+			else if (singular.EndsWith("s", StringComparison.OrdinalIgnoreCase) && !singular.EndsWith("ss", StringComparison.OrdinalIgnoreCase))
+				singular = singular.Substring(0, singular.Length - 1);
+			if (IgnoreCaseMatch(singular, "Local"))
+				targetType = TargetType.Locals;
+			else if (IgnoreCaseMatch(singular, "Field"))
+				targetType = TargetType.Fields;
+			else if (IgnoreCaseMatch(singular, "Member"))
+				targetType = TargetType.Members;
+			else if (IgnoreCaseMatch(singular, "Statement"))
+				targetType = TargetType.Statements;
+			else if (IgnoreCaseMatch(singular, "Element") || IgnoreCaseMatch(singular, "AllElement"))
+				targetType = TargetType.AllElements;
+			else {
+				LanguageElementType elementType;
+				if (Enum.TryParse(singular, true, out elementType) || Enum.TryParse(targetItem, true, out elementType))
+					targetElementType = elementType;
+			}
+		}
+
       /// <summary>
       /// An empty scope means the active type. Any word that is not a keyword is looked up as a
       /// type name, and an unknown name yields null, which means nothing is iterated.

@@ -15,6 +15,7 @@ namespace CR_ForEach {
 		Fields,
 		Members,
 		AllElements,
-		Other
+		Other,
+		Statements
 	}
 }

@@ -49,7 +49,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		Other = Unknown,
 		/// <summary>Private and Internal under their C# keywords (boolean to enum).</summary>
 		@private = Private,
-		@internal = Internal
+		@internal = Internal,
+		/// <summary>No visibility asked for: a filter that takes members of any visibility (for each).</summary>
+		Any = Undefined + 1,
+		/// <summary>The same as ProtectedInternal (for each's filter).</summary>
+		ProtectedOrInternal = ProtectedInternal
 	}
 
 	/// <summary>
