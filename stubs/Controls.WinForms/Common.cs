@@ -160,7 +160,9 @@ namespace DevExpress.ZenmeRix.Controls.Utils {
 		public ContentAlignment ImageAlign { get; set; }
 		public int ImageIndex { get; set; } = -1;
 		public object ImageList { get; set; }
-		public object PageClient { get; set; }
+		AppearanceObject pageClient;
+		/// <summary>A tab page's client area's appearance.</summary>
+		public AppearanceObject PageClient { get { return pageClient ?? (pageClient = new AppearanceObject()); } set { pageClient = value; } }
 		public TextOptions GetTextOptions() { return TextOptions; }
 		public Pen GetForePen(object cache) { return new Pen(GetForeColor()); }
 		public void DrawBackground(object cache, Rectangle bounds) { FillRectangle(cache, bounds); }

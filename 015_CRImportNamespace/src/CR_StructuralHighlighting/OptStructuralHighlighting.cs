@@ -8,6 +8,7 @@ namespace CR_StructuralHighlighting
 
   using System.Collections;
   using System.Windows.Forms;
+  using Label = System.Windows.Forms.Label;
   using System.Drawing;
   using DevExpress.CodeRush.Common;
   using DevExpress.CodeRush.UserControls;

@@ -136,6 +136,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 						foreach (ParameterSyntax parameter in anonymous.ParameterList.Parameters)
 							method.AddParameter(BuildParameter(parameter));
 					method.BlockStart = GetRange(anonymous.Block.OpenBraceToken);
+					method.BlockEnd = GetRange(anonymous.Block.CloseBraceToken);
 					AddEmbedded(method, anonymous.Block);
 					return method;
 				case SyntaxKind.PreIncrementExpression:
@@ -270,6 +271,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			if (syntax.Block != null)
 			{
 				result.BlockStart = GetRange(syntax.Block.OpenBraceToken);
+				result.BlockEnd = GetRange(syntax.Block.CloseBraceToken);
 				AddEmbedded(result, syntax.Block);
 			}
 			else

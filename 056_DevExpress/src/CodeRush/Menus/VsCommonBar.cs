@@ -32,6 +32,8 @@ namespace DevExpress.CodeRush.Menus {
 		HelpMenuPopup = HelpMenu,
 		// the names 011's commands give the code window's context menu and the File menu
 		Code = EditorContext,
-		File = FileMenu
+		File = FileMenu,
+		/// <summary>The product's own toolbar (structural highlighting's toggle).</summary>
+		CRDefault = DevExpress
 	}
 }

@@ -15,7 +15,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// declaration or a statement. It keeps the ranges of the opening and closing delimiters.
 	/// </summary>
 	[Serializable]
-	public abstract class DelimiterCapableBlock : CodeElement, IHasBlock
+	public abstract partial class DelimiterCapableBlock : CodeElement, IHasBlock
 	{
 		SourceRange _BlockStart;
 		SourceRange _BlockEnd;
