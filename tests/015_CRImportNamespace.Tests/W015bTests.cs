@@ -1,4 +1,5 @@
 using CR_ForEach;
+using CR_StructuralHighlighting;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using RefactoringTests;
@@ -12,7 +13,7 @@ namespace ImportNamespaceTests {
 		public void ForEach_DeclareOverrideItem_WritesTheOverrideOfTheIteratedMember() {
 			ImportNamespaceTests.StartEditor();
 			using (ForEachPlugIn plugIn = new ForEachPlugIn()) {
-				plugIn.InitializePlugIn();
+				// Set up by its own EndInit, as the loader creates it.
 				try {
 					EditorDocument document = Editor.Open("ForEach.cs", "abstract class B\n{\n  public abstract int F(int x);\n}\nclass C : B\n{\n}");
 					Editor.Activate(document);
@@ -27,6 +28,26 @@ namespace ImportNamespaceTests {
 					CodeRush.Templates.ForEachElement = null;
 					plugIn.FinalizePlugIn();
 				}
+			}
+		}
+		[Fact]
+		public void StructuralHighlighting_Settings_KeepACustomLineAndASwitchedOffElementOverASaveAndLoad() {
+			ImportNamespaceTests.StartEditor();
+			StructuralElementSettingCollection settings = new StructuralElementSettingCollection();
+			settings.InitializeWithDefaults();
+			StructuralElementSetting method = settings.Find(LanguageElementType.Method);
+			Assert.Equal(System.Drawing.Color.FromArgb(50, System.Drawing.Color.DarkRed), method.GetLineColor());
+			Assert.False(settings.Find(LanguageElementType.Class).ShouldPaint);
+			method.Color = System.Drawing.Color.Green;
+			method.ShouldPaint = false;
+			using (DecoupledStorage storage = OptStructuralHighlighting.Storage) {
+				settings.Save("W015b", storage);
+				StructuralElementSettingCollection loaded = new StructuralElementSettingCollection();
+				loaded.Load("W015b", storage);
+				StructuralElementSetting loadedMethod = loaded.Find(LanguageElementType.Method);
+				Assert.False(loadedMethod.ShouldPaint);
+				Assert.Equal(System.Drawing.Color.FromArgb(50, System.Drawing.Color.Green).ToArgb(), loadedMethod.GetLineColor().ToArgb());
+				Assert.Equal(StructuralElementSetting.DefaultThickness, loadedMethod.Thickness);
 			}
 		}
 	}
