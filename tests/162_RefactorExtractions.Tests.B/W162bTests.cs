@@ -118,7 +118,7 @@ namespace Refactor_All.Tests
 		public void SplitTemporaryVariable_IsOfferedOnAReassignment_AndDeclaresANewVariableFromThere()
 		{
 			RefactoringProvider provider = Provider("Split Temporary Variable");
-			EditorDocument document = Editor.Open("Split.cs",
+			EditorDocument document = Editor.Open("SplitTemporary.cs",
 				"class C\n{\n  void F()\n  {\n    int a = 1;\n    G(a);\n    a = 2;\n    G(a);\n  }\n  void G(int b) { }\n}");
 			// The document's window activated, as the IDE tells the core (the plug-in keeps its state per active document).
 			EventNexus.OnDocumentActivated(CodeRush.Documents.ActiveTextDocument);
