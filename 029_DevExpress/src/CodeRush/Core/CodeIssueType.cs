@@ -24,7 +24,17 @@ namespace DevExpress.CodeRush.Core {
 		Suggestion = Hint,
 		OptionalHint = Hint,
 		CodeRedundancies = DeadCode,
-		ComplexCode = CodeSmell
+		ComplexCode = CodeSmell,
+		// The kinds the solution, project and file painters (019) colour by: Unknown (a file whose issues aren't
+		// counted yet), HighlightedWarning and Success have sprite rows of their own; the others name kinds above
+		// (Critical the worst, as GetWorst ranks errors; Information and Info a hint; NoIssue none).
+		Unknown = DuplicateCode + 1,
+		Information = Hint,
+		HighlightedWarning,
+		Success,
+		NoIssue = None,
+		Critical = Error,
+		Info = Hint
 	}
 	#endregion
 }
