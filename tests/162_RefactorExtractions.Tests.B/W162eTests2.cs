@@ -24,6 +24,7 @@ namespace Refactor_All.Tests
 				W162cTests.CoreTextCommands();
 				new Refactor_RemoveRedundantElement.RemoveRedundantConstructorPlugIn();
 				new Refactor_RemoveRedundantElement.RemoveRedundantCallPlugIn();
+				new Refactor_RemoveRedundantElement.RemoveRedundantDelegateCreationPlugIn();
 				// the content engine (stateless: a second one, as another class may make, registers the same answers)
 				new FensaRia.ContentEnginePlugIn();
 			}
@@ -71,6 +72,23 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			Assert.Equal("classB{publicB(){}publicB(inta){}}classC:B{publicC(inta):base(a){}publicC(){}}", Flat(document));
+		}
+
+		[Fact]
+		public void RemoveRedundantDelegateCreation_IsOfferedOnANewDelegateOfAMethod_AndLeavesTheMethod()
+		{
+			RefactoringProvider provider = Provider("Remove Redundant Delegate Creation");
+			EditorDocument document = Editor.Open("W162eRedundantDelegate.cs",
+				"delegate void D();\nclass C\n{\n  void F() { }\n  void G()\n  {\n    D d = new D(F);\n  }\n}");
+			// A delegate type of the source (the tests load no framework assemblies); not on the declared variable's type.
+			document.SetCaret(7, 5);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(7, 13);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("delegatevoidD();classC{voidF(){}voidG(){Dd=F;}}", Flat(document));
 		}
 	}
 }
