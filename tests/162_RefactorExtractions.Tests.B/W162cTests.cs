@@ -9,7 +9,15 @@ namespace Refactor_All.Tests
 	/// <summary>The refactorings of w162c's folders, through their providers as the core asks them, on code open in the editor.</summary>
 	public class W162cTests
 	{
-		static bool _Created, _TextCommandsCreated;
+		static bool _Created, _TextCommandsCreated, _ContentEngineCreated;
+		/// <summary>The content engine (104), created once for the test classes that ask it, whichever runs first (a second one may not register).</summary>
+		internal static void ContentEngine()
+		{
+			if (_ContentEngineCreated)
+				return;
+			_ContentEngineCreated = true;
+			new FensaRia.ContentEnginePlugIn();
+		}
 		/// <summary>The core's text commands («Caret», «BlockAnchor»), created once for the test classes that need them, whichever runs first.</summary>
 		internal static void CoreTextCommands()
 		{
@@ -38,7 +46,7 @@ namespace Refactor_All.Tests
 				new Refactor_VBSpecific.CollapseExpandConditionalPlugIn();
 				new Refactor_Initializers.ConvertToInitializerPlugIn();
 				// the content engine, whose check Convert to Initializer asks
-				new FensaRia.ContentEnginePlugIn();
+				ContentEngine();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}

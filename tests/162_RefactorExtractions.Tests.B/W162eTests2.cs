@@ -25,8 +25,8 @@ namespace Refactor_All.Tests
 				new Refactor_RemoveRedundantElement.RemoveRedundantConstructorPlugIn();
 				new Refactor_RemoveRedundantElement.RemoveRedundantCallPlugIn();
 				new Refactor_RemoveRedundantElement.RemoveRedundantDelegateCreationPlugIn();
-				// the content engine (stateless: a second one, as another class may make, registers the same answers)
-				new FensaRia.ContentEnginePlugIn();
+				// the content engine, which says what is redundant
+				W162cTests.ContentEngine();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
