@@ -34,6 +34,8 @@ namespace DevExpress.CodeRush.Menus {
 		Code = EditorContext,
 		File = FileMenu,
 		/// <summary>The product's own toolbar (structural highlighting's toggle).</summary>
-		CRDefault = DevExpress
+		CRDefault = DevExpress,
+		/// <summary>The editor's Refactor menu.</summary>
+		Refactor
 	}
 }
