@@ -31,7 +31,7 @@ namespace FeatureAdvisorTests
 						rules.Save(storage);
 					}
 					W003cTests.StartExpansionEngine();
-					new DorbeVia.CodeStylePlugIn();
+					W003eTests.StartCodeStyle();
 					new DuplicateLineRegexPlugin();
 					new DuplicateLinePlugIn();
 					new CR_SmartTemplates.SmartTemplatesPlugIn();

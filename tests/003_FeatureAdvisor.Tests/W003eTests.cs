@@ -10,6 +10,16 @@ namespace FeatureAdvisorTests
 	public class W003eTests
 	{
 		static SelectionInversionPlugIn _PlugIn;
+		static bool _CodeStyleStarted;
+
+		/// <summary>The code style engine (103) registers once: the tests that need it start it here.</summary>
+		internal static void StartCodeStyle()
+		{
+			if (_CodeStyleStarted)
+				return;
+			_CodeStyleStarted = true;
+			new DorbeVia.CodeStylePlugIn();
+		}
 
 		/// <summary>Stores one rule (swap the sides of an assignment) for the active language and starts the plug-in, which loads it.</summary>
 		static void StartPlugIn()
@@ -28,7 +38,7 @@ namespace FeatureAdvisorTests
 				rules.Save(storage);
 			}
 			// the code style engine says whether inverted lines are formatted
-			new DorbeVia.CodeStylePlugIn();
+			StartCodeStyle();
 			_PlugIn = new SelectionInversionPlugIn();
 			_PlugIn.InitializePlugIn();
 		}
