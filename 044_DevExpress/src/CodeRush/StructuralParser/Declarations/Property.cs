@@ -189,7 +189,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>The get or set accessor of a property.</summary>
 	[Serializable]
-	public abstract class PropertyAccessor : Accessor
+	public abstract partial class PropertyAccessor : Accessor
 	{
 		TypeReferenceExpression _AccessorType;
 
