@@ -83,5 +83,27 @@ namespace FeatureAdvisorTests
 			Assert.DoesNotContain(":=", document.Text);
 			Assert.DoesNotContain("then", document.Text);
 		}
+	
+		static bool _ScopeHelperStarted;
+
+		[Fact]
+		public void ScopeCycleUp_WidensThePrivateMemberAtTheCaret()
+		{
+			CodeProviderTests.Start();
+			if (!_ScopeHelperStarted)
+			{
+				_ScopeHelperStarted = true;
+				new CR_ScopeHelper.ScopeHelperPlugIn();
+			}
+			EditorDocument document = Editor.Open("ScopeHelper.cs", "class S\n{\n  private void M()\n  {\n  }\n}");
+			document.SetCaret(3, 17);
+			TextDocument text = CodeRush.Documents.ActiveTextDocument;
+			text.ParseState = DocumentParseState.OutOfSyncDueToCommittedChanges;
+			text.FullParse();
+			CodeRush.SmartTags.UpdateContext();
+			CodeRush.Actions.Get("ScopeCycleUp").DoExecute();
+			Assert.Contains("public void M()", document.Text);
+			Assert.DoesNotContain("private", document.Text);
+		}
 	}
 }

@@ -16,7 +16,8 @@ namespace DevExpress.CodeRush.Core {
 				return result.ToArray();
 			foreach (MemberVisibility visibility in Enum.GetValues(typeof(MemberVisibility))) {
 				string name;
-				if (CodeRush.Language.GetVisibility(visibility, out name))
+				// the enum has aliases (StaticPublic, _default): each visibility once
+				if (!result.Contains(visibility) && CodeRush.Language.GetVisibility(visibility, out name))
 					result.Add(visibility);
 			}
 			return result.ToArray();
