@@ -280,7 +280,8 @@ namespace ElmeLix
 		{
 			ArrayList result = new ArrayList();
 			foreach(ILinkedIdentifierList list in this)
-				result.AddRange(list.Find(range, options));
+				if ((options & LinkedIdentifierFindOptions.ActiveOnly) == 0 || ((LinkedIdentifierList)list).Active)
+					result.AddRange(list.Find(range, options));
 			return (ILinkedIdentifier[])result.ToArray(typeof(ILinkedIdentifier));
 		}
 

@@ -53,7 +53,7 @@ namespace Refactor_Parameters
                 return false;
             if (IsEventHandler(method))
                 return false;
-            if (method.IsSerializationConstructor)
+            if (SourceModelUtils.IsSerializationConstructor(method))
                 return false;
             // A lone parameter on an extension method is the extended instance, so there is
             // nothing else to remove.

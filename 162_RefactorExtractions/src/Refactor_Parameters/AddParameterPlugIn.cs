@@ -563,8 +563,7 @@ namespace Refactor_Parameters
             // line's end.
             if (result.LineCount > 1)
             {
-                result.End.Line = result.Start.Line;
-                result.End.Offset = buffer.GetLineLength(result.End.Line);
+                result = new SourceRange(result.Start, new SourcePoint(result.Start.Line, buffer.GetLineLength(result.Start.Line)));
             }
             return result;
         }
@@ -698,7 +697,7 @@ namespace Refactor_Parameters
             if (leftArg == null)
                 return parensStart;
             _ParamIndex = arguments.IndexOf(leftArg);
-            if (leftArg.FirstRange.End == caretPos)
+            if ((SourcePoint)leftArg.FirstRange.End == caretPos)
             {
                 _ParamIndex++;
                 _ParameterLocation = ParameterLocation.End;
@@ -877,7 +876,7 @@ namespace Refactor_Parameters
         }
         bool NeedCreateDefaultConstructor(IMethodElement method)
         {
-            ITypeElement[] derivedTypes = method.ParentType.GetAllDescendants();
+            ITypeElement[] derivedTypes = LiteModelUtils.GetAllDescendants(method.ParentType);
             if (derivedTypes == null || derivedTypes.Length == 0)
                 return false;
             foreach (ITypeElement declaration in derivedTypes)
@@ -1125,12 +1124,12 @@ namespace Refactor_Parameters
                 return;
             switch (activationResult)
             {
-                case ReplacementActivationResult.ActivationFailed:
+                case ReplacementActivationResult.NotActivated:
                     break;
-                case ReplacementActivationResult.DeclarationActivated:
+                case ReplacementActivationResult.ActivatedForDeclaration:
                     ActivateUIForDeclaration(_AppliedTextDocument, CascadeReplacementManager.GetActiveMethod(element), caret);
                     break;
-                case ReplacementActivationResult.ReferenceActivated:
+                case ReplacementActivationResult.ActivatedForReference:
                     ActivateUIForReference(_AppliedTextDocument, CascadeReplacementManager.GetActiveMethodReference(element), caret);
                     break;
             }

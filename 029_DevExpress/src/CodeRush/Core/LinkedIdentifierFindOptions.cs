@@ -14,5 +14,7 @@ namespace DevExpress.CodeRush.Core {
     MustContainEntireLink = None,
     /// <summary>Leaves out the links of multi-document containers.</summary>
     IgnoreMultiDocumentLids = 2,
+    /// <summary>Only the links of the lists now active (those at the caret).</summary>
+    ActiveOnly = 4,
   }
 }

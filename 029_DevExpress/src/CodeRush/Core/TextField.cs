@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.Core {
 	/// edit points, which follow the edits made around them. The start point is pushed by text
 	/// typed at it only if it is pushable; the field grows at its end once EndIsPushable is set.
 	/// </summary>
-	public class TextField {
+	public partial class TextField {
 		readonly EditPoint _StartPoint;
 		readonly EditPoint _EndPoint;
 		readonly string _Description;

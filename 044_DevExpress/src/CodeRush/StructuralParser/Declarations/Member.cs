@@ -208,6 +208,8 @@ namespace DevExpress.CodeRush.StructuralParser
 					result |= MethodCharacteristics.Resolver;
 				if (method.MethodType == MethodTypeEnum.Getter)
 					result |= MethodCharacteristics.Getter;
+				if (method.InsideInterface)
+					result |= MethodCharacteristics.Signature;
 			}
 			if (this is Get)
 				result |= MethodCharacteristics.GetAccessor | MethodCharacteristics.Access;

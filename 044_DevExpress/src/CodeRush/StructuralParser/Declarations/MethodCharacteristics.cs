@@ -36,5 +36,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Resolver = 0x8000,
 		/// <summary>Managed Extensions for C++: the method that reads a property (MethodTypeEnum.Getter).</summary>
 		Getter = 0x10000,
+		/// <summary>A declaration with no body of its own: an interface's member.</summary>
+		Signature = 0x20000,
 	}
 }
