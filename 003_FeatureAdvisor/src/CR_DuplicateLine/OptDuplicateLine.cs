@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 
 namespace CR_DuplicateLine
@@ -9,23 +8,11 @@ namespace CR_DuplicateLine
     /// active language.
     /// </summary>
     [UserLevel(UserLevel.Advanced)]
-    public class OptDuplicateLine : OptionsPage
+    public class OptDuplicateLine : RegexRulesPage
     {
-        private ListBox lstRules;
-
-        public OptDuplicateLine()
+        protected override System.Collections.IEnumerable GetRules(string languageID)
         {
-            lstRules = new ListBox();
-            lstRules.Dock = DockStyle.Fill;
-            Controls.Add(lstRules);
-            PreparePage += new PreparePageEventHandler(OptDuplicateLine_PreparePage);
-        }
-
-        private void OptDuplicateLine_PreparePage(object sender, OptionsPageStorageEventArgs ea)
-        {
-            lstRules.Items.Clear();
-            foreach (DuplicateLineRegex regex in new DuplicateLineLanguages(this)[CodeRush.Language.Active])
-                lstRules.Items.Add(regex);
+            return new DuplicateLineLanguages(this)[languageID];
         }
 
         public static string GetCategory()
@@ -59,26 +46,9 @@ namespace CR_DuplicateLine
         /// </summary>
         public static void AddOldItems(DuplicateLineRegexCollection collection, string languageID)
         {
-            foreach (DuplicateLineRegex regex in new OldDuplicateLineLanguages()[languageID])
+            foreach (DuplicateLineRegex regex in GetOldItems<DuplicateLineRegexCollection>(@"Editor\Refactoring", "Duplicate Line", languageID))
                 if (!collection.Contains(regex))
                     collection.Add(regex);
-        }
-
-        private class OldDuplicateLineLanguages : LanguageStorage
-        {
-            public OldDuplicateLineLanguages() : base(@"Editor\Refactoring", "Duplicate Line")
-            {
-            }
-
-            protected override object NewItem()
-            {
-                return new DuplicateLineRegexCollection();
-            }
-
-            public DuplicateLineRegexCollection this[string languageID]
-            {
-                get { return (DuplicateLineRegexCollection)GetValue(languageID); }
-            }
         }
     }
 }

@@ -1,5 +1,5 @@
-using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
+using CR_DuplicateLine;
 
 namespace CR_SmartPaste
 {
@@ -9,23 +9,11 @@ namespace CR_SmartPaste
     /// (SmartPasteLanguages) and the document's last language; the page lists the rules of the active language.
     /// </summary>
     [UserLevel(UserLevel.Advanced)]
-    public class optSmartPaste : OptionsPage
+    public class optSmartPaste : RegexRulesPage
     {
-        private ListBox lstRules;
-
-        public optSmartPaste()
+        protected override System.Collections.IEnumerable GetRules(string languageID)
         {
-            lstRules = new ListBox();
-            lstRules.Dock = DockStyle.Fill;
-            Controls.Add(lstRules);
-            PreparePage += new PreparePageEventHandler(optSmartPaste_PreparePage);
-        }
-
-        private void optSmartPaste_PreparePage(object sender, OptionsPageStorageEventArgs ea)
-        {
-            lstRules.Items.Clear();
-            foreach (SmartPasteRegex regex in new SmartPasteLanguages(this)[CodeRush.Language.Active])
-                lstRules.Items.Add(regex);
+            return new SmartPasteLanguages(this)[languageID];
         }
 
         public static string GetCategory()
@@ -59,26 +47,9 @@ namespace CR_SmartPaste
         /// </summary>
         public static void AddOldItems(SmartPasteRegexCollection collection, string languageID)
         {
-            foreach (SmartPasteRegex regex in new OldSmartPasteLanguages()[languageID])
+            foreach (SmartPasteRegex regex in GetOldItems<SmartPasteRegexCollection>(GetCategory(), "Smart Paste", languageID))
                 if (!collection.Contains(regex))
                     collection.Add(regex);
-        }
-
-        private class OldSmartPasteLanguages : LanguageStorage
-        {
-            public OldSmartPasteLanguages() : base(GetCategory(), "Smart Paste")
-            {
-            }
-
-            protected override object NewItem()
-            {
-                return new SmartPasteRegexCollection();
-            }
-
-            public SmartPasteRegexCollection this[string languageID]
-            {
-                get { return (SmartPasteRegexCollection)GetValue(languageID); }
-            }
         }
     }
 }
