@@ -649,7 +649,7 @@ namespace IdeHost
 	}
 
 	/// <summary>The shell's UI (IVsUIShell): the frames of its document windows.</summary>
-	public class VsUIShell
+	public partial class VsUIShell
 	{
 		public readonly List<IVsWindowFrame> DocumentFrames = new List<IVsWindowFrame>();
 

@@ -16,7 +16,7 @@ namespace IdeHost
 		{
 			if (args.Length < 1 || args.Length > 4)
 			{
-				Console.Error.WriteLine("usage: IdeHost.exe <file or .sln to open> [<command> [<line>:<column> [<arguments>]]]");
+				Console.Error.WriteLine("usage: IdeHost.exe <file or .sln to open> [<command> [<line>:<column>[-<line>:<column>] [<arguments>]]]");
 				return 2;
 			}
 			Ide ide = new Ide(Console.Out);
@@ -32,14 +32,20 @@ namespace IdeHost
 				if (args.Length > 1)
 				{
 					int line = 1, column = 1;
+					string[] anchor = null;
 					if (args.Length > 2)
 					{
-						string[] caret = args[2].Split(':');
+						// line:column, or line:column-line:column for a selection from its anchor to the caret.
+						string[] range = args[2].Split('-');
+						anchor = range.Length > 1 ? range[0].Split(':') : null;
+						string[] caret = range[range.Length - 1].Split(':');
 						line = int.Parse(caret[0]);
 						column = caret.Length > 1 ? int.Parse(caret[1]) : 1;
 					}
 					if (!solution)
 						ide.OpenDocument(path, line, column);
+					if (!solution && anchor != null)
+						ide.Select(int.Parse(anchor[0]), anchor.Length > 1 ? int.Parse(anchor[1]) : 1, line, column);
 					ide.RunCommand(args[1], args.Length > 3 ? args[3] : null);
 					if (!solution)
 					{

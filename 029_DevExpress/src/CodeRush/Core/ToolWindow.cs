@@ -164,7 +164,14 @@ namespace DevExpress.CodeRush.Core {
 			}
 			// The picture is loaded back from a temp .bmp file. When loading fails, the throw
 			// happens before File.Delete runs.
-			obj = (stdole.IPictureDisp)NativeMethods.OleLoadPictureFile(tempFile);
+			try {
+				obj = (stdole.IPictureDisp)NativeMethods.OleLoadPictureFile(tempFile);
+			} catch (DllNotFoundException) {
+				// No OLE pictures where oleaut32 is missing (Mono): the window keeps the tab's default picture.
+				Log.SendWarning("Could not load tab picture for tool window, \"{0}\"", _Title);
+				System.IO.File.Delete(tempFile);
+				return;
+			}
 			if (obj != null) {
 				try {
 					window.SetTabPicture(obj);
