@@ -36,7 +36,7 @@ namespace IdeHost
 	}
 
 	/// <summary>The IDE's named commands.</summary>
-	public class CommandTable
+	public partial class CommandTable
 	{
 		const int E_FAIL = unchecked((int)0x80004005);
 		readonly List<NamedCommand> _Commands = new List<NamedCommand>();
@@ -52,7 +52,7 @@ namespace IdeHost
 			return null;
 		}
 
-		NamedCommand Find(Guid group, uint id)
+		internal NamedCommand Find(Guid group, uint id)
 		{
 			foreach (NamedCommand command in _Commands)
 				if (command.Group == group && command.Id == id)
@@ -109,16 +109,17 @@ namespace IdeHost
 	}
 
 	/// <summary>The IDE's commands as the automation model lists them (DTE.Commands).</summary>
-	public class DteCommands
+	public partial class DteCommands
 	{
 		readonly CommandTable _Table;
 
 		public DteCommands(CommandTable table) { _Table = table; }
 
-		/// <summary>A command by its name; an unknown name throws, as in the IDE.</summary>
+		/// <summary>A command by its name, or by its group and id; an unknown one throws, as in the IDE.</summary>
 		public Command Item(object index, int ID)
 		{
-			NamedCommand command = _Table.Find(index as string);
+			Guid group;
+			NamedCommand command = Guid.TryParse(index as string, out group) ? _Table.Find(group, (uint)ID) : _Table.Find(index as string);
 			if (command == null)
 				throw new ArgumentException(string.Format("No command named {0}.", index));
 			return ComStandIn.Create<Command>(command);
@@ -147,6 +148,8 @@ namespace IdeHost
 			NamedCommand command = _Dte.CommandTable.Find(name) ?? _Dte.CommandTable.Find("CodeRush." + name);
 			if (command == null)
 			{
+				if (PickMenuItem(name))
+					return true;
 				_Out.WriteLine("No command named {0}.", name);
 				return false;
 			}

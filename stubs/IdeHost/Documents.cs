@@ -141,7 +141,7 @@ namespace IdeHost
 		public Document get_Document() { return _Document.Proxy; }
 		public string get_Caption() { return _Document.Name; }
 		public bool get_Visible() { return true; }
-		public int get_HWnd() { return 0; }
+		public IntPtr get_HWnd() { return IntPtr.Zero; }
 		public string get_Kind() { return "Document"; }
 		public vsWindowType get_Type() { return vsWindowType.vsWindowTypeDocument; }
 

@@ -35,7 +35,7 @@ namespace IdeHost
 	}
 
 	/// <summary>The text of a document (IVsTextLines), as lines without their line breaks.</summary>
-	public class TextLines
+	public partial class TextLines
 	{
 		const int E_INVALIDARG = unchecked((int)0x80070057);
 		readonly List<string> _Lines = new List<string>();
@@ -376,7 +376,7 @@ namespace IdeHost
 	}
 
 	/// <summary>A view of a document (IVsTextView): its caret and selection over the text.</summary>
-	public class TextViewStandIn
+	public partial class TextViewStandIn
 	{
 		readonly TextLines _Lines;
 		// The caret and the anchor follow the buffer's changes, as the IDE's view moves them when text is replaced.

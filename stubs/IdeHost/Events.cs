@@ -45,7 +45,7 @@ namespace IdeHost
 	/// The IDE's events object (DTE.Events): one event source for each group, made when first
 	/// asked for. A filter (a window, a document, a command) is not kept: every handler hears all.
 	/// </summary>
-	public class DteEvents
+	public partial class DteEvents
 	{
 		readonly Dictionary<string, object> _Groups = new Dictionary<string, object>();
 		readonly Dictionary<string, EventSource> _Sources = new Dictionary<string, EventSource>();

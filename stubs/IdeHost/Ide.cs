@@ -28,7 +28,7 @@ namespace IdeHost
 		{
 			_Out = output;
 			_Dte = new Dte(string.Empty, _Services);
-			_Dte.Object = ComStandIn.Create<DTE>(_Dte, typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider), typeof(DevExpress.CodeRush.Interop.OLE.IServiceProvider));
+			_Dte.Object = ComStandIn.Create<DTE>(_Dte, typeof(EnvDTE80.DTE2), typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider), typeof(DevExpress.CodeRush.Interop.OLE.IServiceProvider));
 			_Services.Add<SVsShell>(ComStandIn.Create<IVsShell>(_Shell));
 			_Services.Add<SVsShellMonitorSelection>(ComStandIn.Create<IVsMonitorSelection>(_Selection));
 			_Services.Add<SVsRegisterPriorityCommandTarget>(ComStandIn.Create<IVsRegisterPriorityCommandTarget>(_CommandTargets));
@@ -39,6 +39,8 @@ namespace IdeHost
 			AddEditorServices();
 			AddFontAndColorStorage();
 			AddToolWindows();
+			AddCommandBars();
+			AddLinkedUndo();
 		}
 
 		/// <summary>

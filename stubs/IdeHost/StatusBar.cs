@@ -28,7 +28,7 @@ namespace IdeHost
 	/// <summary>The IDE's main window (DTE.MainWindow): no native window stands behind it here.</summary>
 	public class DteMainWindow
 	{
-		public int get_HWnd() { return 0; }
+		public IntPtr get_HWnd() { return IntPtr.Zero; }
 		public bool get_Visible() { return true; }
 		public string get_Caption() { return "IdeHost"; }
 	}

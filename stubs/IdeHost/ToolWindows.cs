@@ -130,7 +130,7 @@ namespace IdeHost
 				Control control = Control;
 				if (control == null)
 					return HResult.E_INVALIDARG;
-				_Form = new Form { Text = Caption, ShowInTaskbar = false, StartPosition = FormStartPosition.Manual, Bounds = _Bounds };
+				_Form = new Form { Text = Caption, ShowInTaskbar = false, StartPosition = FormStartPosition.Manual, Bounds = _Bounds, Tag = this };
 				control.Dock = DockStyle.Fill;
 				_Form.Controls.Add(control);
 				// The user's close hides a tool window, as in the IDE.

@@ -758,6 +758,14 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
         }
 
         public override void SetFocus() {
+            // A view without the IDE's WPF editor (a host that has none) has nothing to focus; the
+            // WPF calls are apart, so such a host needs no WPF to get here.
+            if (VsWpfTextView == null)
+                return;
+            FocusVisualElement();
+        }
+
+        void FocusVisualElement() {
             FrameworkElement content = GetTextViewVisualElement();
             if (content == null)
                 return;

@@ -69,10 +69,10 @@ namespace DevExpress.CodeRush.Core {
         public string Category { get { return _Category; } }
         public string PageName { get { return _PageName; } }
         /// <summary>
-        /// Path.Combine("Editor", "Formatting") gives "Editor\Formatting" on Windows. With an empty
-        /// category it gives just the page name.
+        /// "Editor" and "Formatting" give "Editor\Formatting", as the page's own FullName (on every
+        /// platform: a page's name is no file path). With an empty category it is just the page name.
         /// </summary>
-        public string FullName { get { return Path.Combine(Category, PageName); } }
+        public string FullName { get { return string.IsNullOrEmpty(Category) ? PageName : Category + @"\" + PageName; } }
         public UserLevel Level { get { return _Level; } }
         public bool SupportsQuickSettings { get { return _SupportsQuickSettings; } }
 

@@ -342,7 +342,7 @@ namespace DevExpress.CodeRush.Core {
 				fullName = pageName;
 			}
 			else {
-				fullName = System.IO.Path.Combine(category, pageName);
+				fullName = category + @"\" + pageName;
 			}
 			this.Show(fullName);
 		}
@@ -365,12 +365,12 @@ namespace DevExpress.CodeRush.Core {
 		}
 
 		/// <summary>
-		/// Path.Combine joins with the directory separator, so "Editor" and "Braces" give
-		/// "Editor\Braces". Null parts throw.
+		/// The category and page name are joined as a page's FullName, so "Editor" and "Braces"
+		/// give "Editor\Braces".
 		/// </summary>
 		public OptionsPageType this[string category, string pageName] {
 			get {
-				return this[System.IO.Path.Combine(category, pageName)];
+				return this[category + @"\" + pageName];
 			}
 		}
 		#endregion

@@ -1,0 +1,91 @@
+// Stand-in for the IDE's text editor (the IDE can't run here), continued: edit points (EnvDTE.EditPoint
+// over a text buffer, IVsTextLines.CreateEditPoint), points of a document's text that follow its
+// changes as the buffer's markers do (lines and columns 1-based, as in the automation model); and a
+// view's scrolling, which its whole text always shows; and the linked undo of edits that span
+// documents (IVsLinkedUndoTransactionManager).
+using EnvDTE;
+using Microsoft.VisualStudio.TextManager.Interop;
+using Microsoft.VisualStudio.Shell.Interop;
+
+namespace IdeHost
+{
+	public partial class TextLines
+	{
+		/// <summary>An edit point at the 0-based line and index, following the text's changes.</summary>
+		public int CreateEditPoint(int iLine, int iIndex, out object ppEditPoint)
+		{
+			ppEditPoint = null;
+			if (!Valid(iLine, iIndex))
+				return E_INVALIDARG;
+			ppEditPoint = ComStandIn.Create<EditPoint>(new DteEditPoint(Track(iLine, iIndex)));
+			return 0;
+		}
+	}
+
+	/// <summary>A point of a document's text (EnvDTE.EditPoint) kept by a marker of its buffer.</summary>
+	public class DteEditPoint
+	{
+		readonly LineMarker _Marker;
+
+		public DteEditPoint(LineMarker marker) { _Marker = marker; }
+
+		public int get_Line() { return _Marker.Span.iStartLine + 1; }
+		public int get_LineCharOffset() { return _Marker.Span.iStartIndex + 1; }
+	}
+
+	public partial class TextViewStandIn
+	{
+		/// <summary>The view shows the whole text (see GetScrollInfo): its first line stays the top one.</summary>
+		public int SetTopLine(int iBaseLine) { return 0; }
+
+		/// <summary>Every span of the text is visible already.</summary>
+		public int EnsureSpanVisible(TextSpan span) { return 0; }
+	}
+
+	/// <summary>
+	/// The IDE's linked undo (IVsLinkedUndoTransactionManager): the transactions open around edits
+	/// that may span documents, nested, and whether the last one was aborted. Each document's
+	/// buffer keeps the undo units of its own edits.
+	/// </summary>
+	public class LinkedUndoTransactions
+	{
+		const int E_UNEXPECTED = unchecked((int)0x8000FFFF);
+		int _Open;
+		bool _Aborted, _Strict;
+
+		public int OpenLinkedUndo(uint dwFlags, string pszDescription)
+		{
+			if (_Open == 0)
+			{
+				_Aborted = false;
+				_Strict = (dwFlags & (uint)LinkedTransactionFlags.mdtStrict) != 0;
+			}
+			_Open++;
+			return 0;
+		}
+
+		public int CloseLinkedUndo() { return End(false); }
+		public int AbortLinkedUndo() { return End(true); }
+
+		int End(bool abort)
+		{
+			if (_Open == 0)
+				return E_UNEXPECTED;
+			_Open--;
+			_Aborted |= abort;
+			return 0;
+		}
+
+		public int IsAborted(out int pfAborted) { pfAborted = _Aborted ? 1 : 0; return 0; }
+		public int IsStrict(out int pfStrict) { pfStrict = _Strict ? 1 : 0; return 0; }
+		public int CountOpenTransactions(out int pCount) { pCount = _Open; return 0; }
+	}
+
+	public partial class Ide
+	{
+		void AddLinkedUndo()
+		{
+			_Services.Add<SVsLinkedUndoTransactionManager>(ComStandIn.Create<IVsLinkedUndoTransactionManager>(new LinkedUndoTransactions()));
+		}
+	}
+}
