@@ -6,7 +6,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Windows.Forms;
 using EnvDTE;
 using Microsoft.VisualStudio.CommandBars;
@@ -25,7 +24,7 @@ namespace IdeHost
 		int _LastInstanceId;
 
 		// The main menu's menus, by the names of their bars, and the context menus the core asks for.
-		static readonly string[] MainMenus = { "File", "Edit", "View", "Project", "Build", "Debug", "Tools", "Window", "Help" };
+		static readonly string[] MainMenus = { "File", "Edit", "Debug", "Tools", "Window", "Help" };
 		static readonly string[] ContextMenus = { "Code Window", "Project", "Solution", "Script Context", "ASPX Context", "ASPX Code Context", "XAML Editor", "CSS Context", "Modules Window", "Folder", "Item" };
 
 		internal CommandBarsStandIn(Ide ide)
@@ -36,8 +35,7 @@ namespace IdeHost
 			foreach (string name in MainMenus)
 				main.ControlList.Add(new CommandBarControlStandIn(main, MsoControlType.msoControlPopup, "&" + name, AddBar(name, MsoBarType.msoBarTypePopup, MsoBarPosition.msoBarPopup)));
 			foreach (string name in ContextMenus)
-				if (Find(name) == null)
-					AddBar(name, MsoBarType.msoBarTypePopup, MsoBarPosition.msoBarPopup);
+				AddBar(name, MsoBarType.msoBarTypePopup, MsoBarPosition.msoBarPopup);
 		}
 
 		internal int NextInstanceId() { return ++_LastInstanceId; }
@@ -84,8 +82,6 @@ namespace IdeHost
 			return AddBar(Name as string ?? string.Empty, position == MsoBarPosition.msoBarPopup ? MsoBarType.msoBarTypePopup : MsoBarType.msoBarTypeNormal, position).Proxy;
 		}
 
-		public IEnumerator GetEnumerator() { return Bars.ConvertAll(bar => bar.Proxy).GetEnumerator(); }
-
 		/// <summary>
 		/// The visible control at the end of a path of captions ("&" aside) that starts at a main
 		/// menu's caption or a bar's name; where several controls of a bar bear a caption, each is tried.
@@ -121,10 +117,10 @@ namespace IdeHost
 		readonly MsoBarType _Type;
 		readonly int _InstanceId;
 		public readonly CommandBar Proxy;
-		string _Name;
+		readonly string _Name;
 		MsoBarPosition _Position;
 		bool _Visible = true, _Enabled = true;
-		/// <summary>The popup whose menu this bar is, if any: the bar is named after its caption until named otherwise.</summary>
+		/// <summary>The popup whose menu this bar is, if any: a bar the program makes so is named after the popup's caption.</summary>
 		internal CommandBarControlStandIn Popup;
 
 		internal CommandBarStandIn(CommandBarsStandIn bars, string name, MsoBarType type, MsoBarPosition position)
@@ -139,10 +135,8 @@ namespace IdeHost
 
 		internal CommandBarsStandIn Owner { get { return _Bars; } }
 		public string get_Name() { return _Name ?? (Popup == null ? string.Empty : Popup.Caption); }
-		public void set_Name(string pbstrName) { _Name = pbstrName; }
 		/// <summary>The name the user sees: a menu's is its caption.</summary>
 		public string get_NameLocal() { return Popup != null ? Popup.Caption : get_Name(); }
-		public void set_NameLocal(string pbstrNameLocal) { _Name = pbstrNameLocal; }
 		public int get_Id() { return _InstanceId; }
 		public int get_InstanceId() { return _InstanceId; }
 		public int get_Index() { return _Bars.Bars.IndexOf(this) + 1; }
@@ -235,11 +229,9 @@ namespace IdeHost
 		public string Tag = string.Empty;
 		public bool Visible = true;
 		bool _Enabled = true, _BeginGroup;
-		string _Parameter = string.Empty, _OnAction = string.Empty, _TooltipText = string.Empty;
-		int _Priority, _FaceId;
+		string _OnAction = string.Empty;
 		MsoButtonStyle _Style = MsoButtonStyle.msoButtonAutomatic;
-		MsoButtonState _State = MsoButtonState.msoButtonUp;
-		object _Picture, _Mask;
+		stdole.StdPicture _Picture;
 
 		public CommandBarControlStandIn(CommandBarStandIn parent, MsoControlType type, string caption, CommandBarStandIn bar)
 		{
@@ -274,15 +266,7 @@ namespace IdeHost
 		public int get_Id() { return Command != null ? (int)Command.Id : 1; }
 		public int get_Index() { return Parent.ControlList.IndexOf(this) + 1; }
 		public CommandBar get_Parent() { return Parent.Proxy; }
-		public string get_Parameter() { return _Parameter; }
-		public void set_Parameter(string pbstrParam) { _Parameter = pbstrParam ?? string.Empty; }
-		public string get_OnAction() { return _OnAction; }
 		public void set_OnAction(string pbstrOnAction) { _OnAction = pbstrOnAction ?? string.Empty; }
-		public string get_TooltipText() { return _TooltipText; }
-		public void set_TooltipText(string pbstrTooltip) { _TooltipText = pbstrTooltip ?? string.Empty; }
-		public int get_Priority() { return _Priority; }
-		public void set_Priority(int pnPri) { _Priority = pnPri; }
-		public bool get_IsPriorityDropped() { return false; }
 
 		// CommandBarPopup
 		public CommandBar get_CommandBar() { return Bar.Proxy; }
@@ -291,16 +275,8 @@ namespace IdeHost
 		// CommandBarButton
 		public MsoButtonStyle get_Style() { return _Style; }
 		public void set_Style(MsoButtonStyle pstyle) { _Style = pstyle; }
-		public MsoButtonState get_State() { return _State; }
-		public void set_State(MsoButtonState pstate) { _State = pstate; }
-		public int get_FaceId() { return _FaceId; }
-		public void set_FaceId(int pid) { _FaceId = pid; }
-		public bool get_BuiltInFace() { return _Picture == null && _FaceId == 0; }
-		public void set_BuiltInFace(bool pvarfBuiltIn) { if (pvarfBuiltIn) { _Picture = _Mask = null; _FaceId = 0; } }
-		public stdole.StdPicture get_Picture() { return (stdole.StdPicture)_Picture; }
+		/// <summary>The button's face (an action's image): the stand-in's menus are not drawn.</summary>
 		public void set_Picture(stdole.StdPicture ppdispPicture) { _Picture = ppdispPicture; }
-		public stdole.StdPicture get_Mask() { return (stdole.StdPicture)_Mask; }
-		public void set_Mask(stdole.StdPicture ppipictMask) { _Mask = ppipictMask; }
 
 		/// <summary>Moves the control into the bar (its own when missing) before the 1-based position; the moved control is handed back.</summary>
 		public CommandBarControl Move(object Bar = null, object Before = null)

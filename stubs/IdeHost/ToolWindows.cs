@@ -48,21 +48,7 @@ namespace IdeHost
 			return frame == null ? 1 : 0;
 		}
 
-		/// <summary>The tool windows' frames (IVsUIShell.GetToolWindowEnum).</summary>
-		public int GetToolWindowEnum(out IEnumWindowFrames ppenum)
-		{
-			ppenum = ComStandIn.Create<IEnumWindowFrames>(new Enumerator<IVsWindowFrame>(_ToolWindows.ConvertAll(f => f.Proxy)));
-			return 0;
-		}
-
 		internal void Closed(ToolWindowFrame frame) { _ToolWindows.Remove(frame); }
-
-		/// <summary>Closes the tool windows, as the IDE does when it exits.</summary>
-		internal void CloseToolWindows()
-		{
-			foreach (ToolWindowFrame frame in _ToolWindows.ToArray())
-				frame.CloseFrame(0);
-		}
 	}
 
 	/// <summary>
