@@ -416,17 +416,7 @@ namespace IdeHost
 				return true;
 			}
 			List<Form> before = new List<Form>(System.Linq.Enumerable.Cast<Form>(Application.OpenForms));
-			Timer closer = new Timer { Interval = 100 };
-			closer.Tick += delegate { CloseDialogs(); };
-			closer.Start();
-			try
-			{
-				Click(control);
-			}
-			finally
-			{
-				closer.Dispose();
-			}
+			CloseDialogsWhile(() => { Click(control); return 0; });
 			// The windows it opened (tool windows report themselves) stay up until the run ends.
 			foreach (Form form in System.Linq.Enumerable.Cast<Form>(Application.OpenForms))
 				if (form.Visible && !before.Contains(form) && !(form.Tag is ToolWindowFrame))
@@ -435,7 +425,22 @@ namespace IdeHost
 			return true;
 		}
 
-		/// <summary>Reports each modal dialog that is up and closes it, as the user would.</summary>
+		/// <summary>Runs the work; each modal dialog it opens meanwhile is reported and closed, as the user would.</summary>
+		T CloseDialogsWhile<T>(Func<T> work)
+		{
+			Timer closer = new Timer { Interval = 100 };
+			closer.Tick += delegate { CloseDialogs(); };
+			closer.Start();
+			try
+			{
+				return work();
+			}
+			finally
+			{
+				closer.Dispose();
+			}
+		}
+
 		void CloseDialogs()
 		{
 			foreach (Form form in new List<Form>(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)))

@@ -141,7 +141,9 @@ namespace IdeHost
 		/// Runs a command by its name (or its name under the CodeRush prefix) as the IDE does when
 		/// the user picks it, or types it with its arguments: the priority command targets are
 		/// asked, in the order they registered, until one handles it. The arguments go to them as
-		/// the command's input value (a string). Tells whether one did.
+		/// the command's input value (a string); a modal dialog it opens is reported and closed, as the
+		/// user would. A name that is no command but a menu path picks that menu item. Tells whether
+		/// one did.
 		/// </summary>
 		public bool RunCommand(string name, string arguments = null)
 		{
@@ -173,7 +175,7 @@ namespace IdeHost
 			{
 				foreach (IOleCommandTarget target in new List<IOleCommandTarget>(_CommandTargets.Targets.Values))
 				{
-					int hr = target.Exec(ref group, command.Id, 0, input, IntPtr.Zero);
+					int hr = CloseDialogsWhile(() => target.Exec(ref group, command.Id, 0, input, IntPtr.Zero));
 					_Thread.RunPosted();
 					if (hr != OLECMDERR_E_NOTSUPPORTED && hr != (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP)
 					{
