@@ -130,7 +130,7 @@ namespace IdeHost
 			marker.ResetSpan(iStartLine, iStartIndex, iEndLine, iEndIndex);
 			_Markers.Add(marker);
 			if (ppMarker != null && ppMarker.Length > 0)
-				ppMarker[0] = ComStandIn.Create<IVsTextLineMarker>(marker);
+				ppMarker[0] = marker.Proxy = ComStandIn.Create<IVsTextLineMarker>(marker, typeof(IVsTextMarker));
 			return 0;
 		}
 
@@ -191,13 +191,17 @@ namespace IdeHost
 					marker.Track(Position(marker.Span.iEndLine, marker.Span.iEndIndex), start, oldEnd, inserted.Length, false) });
 			_Lines.Clear();
 			_Lines.AddRange(newText.Replace("\r\n", "\n").Split('\n'));
+			List<LineMarker> moved = new List<LineMarker>();
 			for (int i = 0; i < spans.Count; i++)
 			{
 				int startLine, startIndex, endLine, endIndex;
 				GetLineIndexOfPosition(spans[i][0], out startLine, out startIndex);
 				GetLineIndexOfPosition(spans[i][1], out endLine, out endIndex);
-				_Markers[i].ResetSpan(startLine, startIndex, endLine, endIndex);
+				if (_Markers[i].Move(startLine, startIndex, endLine, endIndex))
+					moved.Add(_Markers[i]);
 			}
+			foreach (LineMarker marker in moved)
+				marker.NotifyMoved();
 			int newEndLine, newEndIndex;
 			GetLineIndexOfPosition(start + inserted.Length, out newEndLine, out newEndIndex);
 			if (pChangedSpan != null && pChangedSpan.Length > 0)
@@ -220,8 +224,8 @@ namespace IdeHost
 
 		public int GetStateFlags(out uint pdwReadOnlyFlags) { pdwReadOnlyFlags = 0; return 0; }
 
-		/// <summary>The buffer's language service: none, as no language service runs in this stand-in.</summary>
-		public int GetLanguageServiceID(out Guid pguidLangService) { pguidLangService = Guid.Empty; return 0; }
+		/// <summary>The buffer's language service: C#'s or Visual Basic's for their files, else none (LanguageServices.W45.cs).</summary>
+		public int GetLanguageServiceID(out Guid pguidLangService) { pguidLangService = LanguageService; return 0; }
 
 		// IConnectionPointContainer
 		public void FindConnectionPoint(ref Guid riid, out System.Runtime.InteropServices.ComTypes.IConnectionPoint ppCP)
@@ -320,7 +324,7 @@ namespace IdeHost
 	}
 
 	/// <summary>A marker over a span of a document's text (IVsTextLineMarker), moved as the text changes.</summary>
-	public class LineMarker
+	public partial class LineMarker
 	{
 		const uint MB_LEFTEDGE_LEFTTRACK = 1, MB_RIGHTEDGE_RIGHTTRACK = 2;
 		readonly List<LineMarker> _Markers;

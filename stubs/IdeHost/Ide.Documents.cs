@@ -31,6 +31,7 @@ namespace IdeHost
 			_Services.Add<SVsUIShell>(ComStandIn.Create<IVsUIShell>(_UIShell));
 			_Services.Add<Microsoft.VisualStudio.ComponentModelHost.SComponentModel>(ComStandIn.Create<Microsoft.VisualStudio.ComponentModelHost.IComponentModel>(new ComponentModel()));
 			_Services.Add<SVsTextManager>(ComStandIn.Create<IVsTextManager>(_TextManager, typeof(IVsTextManager2)));
+			AddLanguageServices();
 		}
 
 		/// <summary>
@@ -41,7 +42,8 @@ namespace IdeHost
 		public void OpenDocument(string path, int line, int column)
 		{
 			TextLines text = new TextLines(File.ReadAllText(path));
-			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(IVsTextStream), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer));
+			text.LanguageService = LanguageService.ForFile(path);
+			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(IVsTextStream), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer), typeof(IVsTextLayer));
 			RunningDocumentTable.Entry entry = _RunningDocuments.Register(path, text.Proxy);
 			TextViewStandIn view = new TextViewStandIn(text);
 			view.SetCaretPos(line - 1, column - 1);

@@ -1,0 +1,150 @@
+// Stand-in for the IDE's C# and Visual Basic language services (the IDE can't run here): a buffer
+// of a .cs or .vb file names its language's service (IVsTextLines.GetLanguageServiceID), and the
+// service formats a span of the buffer when the core asks (IVsLanguageTextOps.Format, which the
+// core calls on the code a refactoring or another edit writes), as the IDE's editor does: Roslyn's
+// formatter lays the lines of the span out, with the tab settings of the language's page of the
+// text editor options (DTE.Properties["TextEditor", language]). The edits go into the buffer
+// through its own ReplaceLines, so its markers and change sinks follow them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.Formatting;
+using Microsoft.CodeAnalysis.Options;
+using Microsoft.CodeAnalysis.Text;
+using Microsoft.VisualStudio.TextManager.Interop;
+using RoslynTextSpan = Microsoft.CodeAnalysis.Text.TextSpan;
+using TextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
+
+namespace IdeHost
+{
+	public partial class TextLines
+	{
+		/// <summary>The language service of the document's language; empty for a language no service here formats.</summary>
+		public Guid LanguageService;
+	}
+
+	public partial class LineMarker
+	{
+		/// <summary>The marker as the core holds it (IVsTextLineMarker, IVsTextMarker).</summary>
+		public IVsTextLineMarker Proxy;
+
+		/// <summary>Puts the marker over the span a change moved it to; true when it moved.</summary>
+		public bool Move(int iStartLine, int iStartIndex, int iEndLine, int iEndIndex)
+		{
+			TextSpan old = Span;
+			ResetSpan(iStartLine, iStartIndex, iEndLine, iEndIndex);
+			return old.iStartLine != iStartLine || old.iStartIndex != iStartIndex || old.iEndLine != iEndLine || old.iEndIndex != iEndIndex;
+		}
+
+		/// <summary>Tells the marker's client that an edit moved it, as the editor does (IVsTextMarkerClient.OnAfterMarkerChange).</summary>
+		public void NotifyMoved()
+		{
+			if (_Client != null && Proxy != null)
+				_Client.OnAfterMarkerChange((IVsTextMarker)Proxy);
+		}
+	}
+
+	/// <summary>A language service of the IDE (IVsLanguageInfo, IVsLanguageTextOps) for C# or Visual Basic.</summary>
+	public class LanguageService
+	{
+		public static readonly Guid CSharp = new Guid("{694DD9B6-B865-4C5B-AD85-86356E9C88DC}");
+		public static readonly Guid Basic = new Guid("{E34ACDC0-BAAE-11D0-88BF-00A0C9110049}");
+		static Workspace _Workspace;
+
+		readonly string _Name;
+		readonly string _Extension;
+		readonly string _RoslynLanguage;
+		readonly Dte _Dte;
+
+		public LanguageService(string name, string extension, string roslynLanguage, Dte dte)
+		{
+			_Name = name;
+			_Extension = extension;
+			_RoslynLanguage = roslynLanguage;
+			_Dte = dte;
+		}
+
+		/// <summary>The language service of a file, by its extension (empty when none).</summary>
+		public static Guid ForFile(string path)
+		{
+			string extension = Path.GetExtension(path).ToLowerInvariant();
+			return extension == ".cs" ? CSharp : extension == ".vb" ? Basic : Guid.Empty;
+		}
+
+		public int GetLanguageName(out string bstrName) { bstrName = _Name; return 0; }
+		public int GetFileExtensions(out string pbstrExtensions) { pbstrExtensions = _Extension; return 0; }
+
+		object Option(string name)
+		{
+			return _Dte.get_Properties("TextEditor", _Name).Item(name).Value;
+		}
+
+		/// <summary>
+		/// Lays out the lines of the span (0-based lines and indexes) as the language's formatter does,
+		/// with the editor's tab settings of the language.
+		/// </summary>
+		public int Format(IVsTextLayer pTextLayer, TextSpan[] ptsSel)
+		{
+			if (pTextLayer == null || ptsSel == null || ptsSel.Length == 0)
+				return HResult.E_INVALIDARG;
+			int lastLine, lastIndex;
+			string text;
+			pTextLayer.GetLastLineIndex(out lastLine, out lastIndex);
+			int hr = pTextLayer.GetLineText(0, 0, lastLine, lastIndex, out text);
+			if (hr != 0)
+				return hr;
+			SourceText source = SourceText.From(text);
+			TextSpan span = ptsSel[0];
+			if (span.iStartLine < 0 || span.iEndLine >= source.Lines.Count)
+				return HResult.E_INVALIDARG;
+			int start = Math.Min(source.Lines[span.iStartLine].Start + span.iStartIndex, source.Lines[span.iStartLine].End);
+			int end = Math.Min(source.Lines[span.iEndLine].Start + span.iEndIndex, source.Lines[span.iEndLine].End);
+			if (end < start)
+				return HResult.E_INVALIDARG;
+			SyntaxNode root = _RoslynLanguage == LanguageNames.CSharp
+				? Microsoft.CodeAnalysis.CSharp.CSharpSyntaxTree.ParseText(source).GetRoot()
+				: Microsoft.CodeAnalysis.VisualBasic.VisualBasicSyntaxTree.ParseText(source).GetRoot();
+			Workspace workspace = _Workspace ?? (_Workspace = new AdhocWorkspace());
+#pragma warning disable CS0618 // the per-language options of the workspace's option set are what the formatter reads
+			OptionSet options = workspace.Options
+				.WithChangedOption(FormattingOptions.UseTabs, _RoslynLanguage, Convert.ToBoolean(Option("InsertTabs")))
+				.WithChangedOption(FormattingOptions.TabSize, _RoslynLanguage, Convert.ToInt32(Option("TabSize")))
+				.WithChangedOption(FormattingOptions.IndentationSize, _RoslynLanguage, Convert.ToInt32(Option("IndentSize")))
+				.WithChangedOption(FormattingOptions.NewLine, _RoslynLanguage, text.Contains("\r\n") ? "\r\n" : "\n");
+#pragma warning restore CS0618
+			List<TextChange> changes = new List<TextChange>(Formatter.GetFormattedTextChanges(root, RoslynTextSpan.FromBounds(start, end), workspace, options));
+			// The last change first, so that the positions of the others still hold.
+			changes.Sort((a, b) => b.Span.Start.CompareTo(a.Span.Start));
+			foreach (TextChange change in changes)
+			{
+				LinePosition from = source.Lines.GetLinePosition(change.Span.Start);
+				LinePosition to = source.Lines.GetLinePosition(change.Span.End);
+				string newText = change.NewText ?? string.Empty;
+				IntPtr buffer = Marshal.StringToCoTaskMemUni(newText);
+				try
+				{
+					hr = pTextLayer.ReplaceLines(from.Line, from.Character, to.Line, to.Character, buffer, newText.Length, null);
+				}
+				finally
+				{
+					Marshal.FreeCoTaskMem(buffer);
+				}
+				if (hr != 0)
+					return hr;
+			}
+			return 0;
+		}
+	}
+
+	public partial class Ide
+	{
+		/// <summary>The C# and Visual Basic language services, by the ids the IDE's install registers them under.</summary>
+		void AddLanguageServices()
+		{
+			_Services.Add(LanguageService.CSharp, ComStandIn.Create<IVsLanguageInfo>(new LanguageService("CSharp", ".cs", LanguageNames.CSharp, _Dte), typeof(IVsLanguageTextOps)));
+			_Services.Add(LanguageService.Basic, ComStandIn.Create<IVsLanguageInfo>(new LanguageService("Basic", ".vb", LanguageNames.VisualBasic, _Dte), typeof(IVsLanguageTextOps)));
+		}
+	}
+}
