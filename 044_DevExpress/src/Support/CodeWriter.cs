@@ -13,7 +13,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// and line breaks before the text is put out. Flush writes the text to the underlying writer;
 	/// every line but the first starts with the line prefix, then the indent.
 	/// </summary>
-	public class CodeWriter
+	public partial class CodeWriter
 	{
 		readonly TextWriter _Writer;
 		readonly CodeGenOptions _Options;

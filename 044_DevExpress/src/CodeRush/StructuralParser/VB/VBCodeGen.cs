@@ -87,7 +87,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			generator.Code.IncreaseIndent();
 			generator.GenerateElementCollection(nodes, string.Empty, true);
 			generator.Code.DecreaseIndent();
-			generator.Code.WriteLine();
+			if (!generator.Code.AtLineStart)
+				generator.Code.WriteLine();
 		}
 		/// <summary>The generic part of a declaration: "(Of T, U As IComparable)".</summary>
 		internal static void WriteTypeParameters(LanguageElementCodeGenBase generator, AccessSpecifiedElement element)
