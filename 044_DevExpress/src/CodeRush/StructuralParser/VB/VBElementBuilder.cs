@@ -1364,6 +1364,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					{
 						IdentifierNameSyntax name = (IdentifierNameSyntax)syntax;
 						ElementReferenceExpression result = new ElementReferenceExpression(name.Identifier.ValueText, GetRange(name.Identifier));
+						result.NameRange = GetRange(name.Identifier);
 						result.SetRange(GetRange(syntax));
 						return result;
 					}
