@@ -99,7 +99,8 @@ namespace IdeHost
 			TextSpan span = ptsSel[0];
 			if (span.iStartLine < 0 || span.iEndLine >= source.Lines.Count)
 				return HResult.E_INVALIDARG;
-			int start = Math.Min(source.Lines[span.iStartLine].Start + span.iStartIndex, source.Lines[span.iStartLine].End);
+			// From the start of the span's first line, so that the line's indent is laid out with the rest.
+			int start = source.Lines[span.iStartLine].Start;
 			int end = Math.Min(source.Lines[span.iEndLine].Start + span.iEndIndex, source.Lines[span.iEndLine].End);
 			if (end < start)
 				return HResult.E_INVALIDARG;
