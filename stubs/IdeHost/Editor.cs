@@ -196,7 +196,7 @@ namespace IdeHost
 				int startLine, startIndex, endLine, endIndex;
 				GetLineIndexOfPosition(spans[i][0], out startLine, out startIndex);
 				GetLineIndexOfPosition(spans[i][1], out endLine, out endIndex);
-				_Markers[i].ResetSpan(startLine, startIndex, endLine, endIndex);
+				_Markers[i].Move(startLine, startIndex, endLine, endIndex);
 			}
 			int newEndLine, newEndIndex;
 			GetLineIndexOfPosition(start + inserted.Length, out newEndLine, out newEndIndex);
@@ -320,7 +320,7 @@ namespace IdeHost
 	}
 
 	/// <summary>A marker over a span of a document's text (IVsTextLineMarker), moved as the text changes.</summary>
-	public class LineMarker
+	public partial class LineMarker
 	{
 		const uint MB_LEFTEDGE_LEFTTRACK = 1, MB_RIGHTEDGE_RIGHTTRACK = 2;
 		readonly List<LineMarker> _Markers;

@@ -171,7 +171,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public void AddDetailNode(LanguageElement node)
 		{
-			if (node == null)
+			if (node == null || DetailNodeCount > 0 && OwnDetailNodes.Contains(node))
 				return;
 			OwnDetailNodes.Add(node);
 			node.SetParent(this);
