@@ -43,7 +43,7 @@ namespace IdeHost
 			TextLines text = new TextLines(File.ReadAllText(path));
 			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(IVsTextStream), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer));
 			RunningDocumentTable.Entry entry = _RunningDocuments.Register(path, text.Proxy);
-			TextViewStandIn view = new TextViewStandIn(text);
+			TextViewStandIn view = _ActiveView = new TextViewStandIn(text);
 			view.SetCaretPos(line - 1, column - 1);
 			IVsTextView viewProxy = ComStandIn.Create<IVsTextView>(view);
 			_TextManager.ActiveViews[text.Proxy] = viewProxy;

@@ -41,6 +41,7 @@ namespace IdeHost
 			AddToolWindows();
 			AddCommandBars();
 			AddLinkedUndo();
+			AddKeyboard();
 		}
 
 		/// <summary>

@@ -4,7 +4,7 @@
 // named on the command line with the core's parser for its language (or the solution, with its
 // projects). A command named after it runs as when the user picks it in the file, opened in a view
 // with the caret at the line and column given, with its arguments if any; the file's text is
-// printed after it.
+// printed after it; or, for Keys, the keys are pressed (or the text typed) there.
 using System;
 using System.IO;
 
@@ -16,7 +16,7 @@ namespace IdeHost
 		{
 			if (args.Length < 1 || args.Length > 4)
 			{
-				Console.Error.WriteLine("usage: IdeHost.exe <file or .sln to open> [<command> [<line>:<column>[-<line>:<column>] [<arguments>]]]");
+				Console.Error.WriteLine("usage: IdeHost.exe <file or .sln to open> [<command> [<line>:<column>[-<line>:<column>] [<arguments>]]]; Keys <line>:<column> <keys or text>");
 				return 2;
 			}
 			Ide ide = new Ide(Console.Out);
@@ -31,6 +31,14 @@ namespace IdeHost
 					ide.OpenFile(path);
 				if (args.Length > 1)
 				{
+					System.Text.RegularExpressions.Match inSolution = System.Text.RegularExpressions.Regex.Match(args.Length > 2 && solution ? args[2] : string.Empty, @"^(.+?):(\d+:\d+(-\d+:\d+)?)$");
+					if (inSolution.Success)
+					{
+						// In a solution the caret names its file: <file of the solution>:<line>:<column>, the file from the solution's folder.
+						path = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(path), inSolution.Groups[1].Value));
+						args[2] = inSolution.Groups[2].Value;
+						solution = false;
+					}
 					int line = 1, column = 1;
 					string[] anchor = null;
 					if (args.Length > 2)
@@ -46,7 +54,10 @@ namespace IdeHost
 						ide.OpenDocument(path, line, column);
 					if (!solution && anchor != null)
 						ide.Select(int.Parse(anchor[0]), anchor.Length > 1 ? int.Parse(anchor[1]) : 1, line, column);
-					ide.RunCommand(args[1], args.Length > 3 ? args[3] : null);
+					if (args[1] == "Keys" && args.Length > 3)
+						ide.PressKeys(args[3]);
+					else
+						ide.RunCommand(args[1], args.Length > 3 ? args[3] : null);
 					if (!solution)
 					{
 						Console.WriteLine("Text of {0}:", path);

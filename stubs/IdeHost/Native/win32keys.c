@@ -1,0 +1,28 @@
+/* Stand-in for the part of Windows (user32, kernel32) that the core's keyboard calls and that Mono on Linux lacks:
+   thread hooks, the keyboard's state, key names and codes. Each function only hands its arguments on to the IDE
+   stand-in's keyboard (Keyboard.cs), which does the work; the core's assemblies' configs (*.dll.config, copied beside
+   them) point their calls here, and the stand-in gives each function its procedure at its start (IdeHost_SetProcedure). Built by IdeHost.csproj. */
+#include <stdint.h>
+
+typedef intptr_t (*Procedure)(intptr_t, intptr_t, intptr_t, intptr_t, intptr_t, intptr_t);
+
+static Procedure procedures[16];
+
+void IdeHost_SetProcedure(int index, Procedure procedure) { procedures[index] = procedure; }
+
+#define HAND_ON(index, name) \
+	intptr_t name(intptr_t a, intptr_t b, intptr_t c, intptr_t d, intptr_t e, intptr_t f) { return procedures[index](a, b, c, d, e, f); }
+
+HAND_ON(0, SetWindowsHookEx)
+HAND_ON(1, UnhookWindowsHookEx)
+HAND_ON(2, CallNextHookEx)
+HAND_ON(3, GetCurrentThreadId)
+HAND_ON(4, GetAsyncKeyState)
+HAND_ON(5, GetKeyState)
+HAND_ON(6, GetKeyboardState)
+HAND_ON(7, MapVirtualKey)
+HAND_ON(8, GetKeyboardLayout)
+HAND_ON(9, GetWindowThreadProcessId)
+HAND_ON(10, VkKeyScanEx)
+HAND_ON(11, ToUnicode)
+HAND_ON(12, GetKeyNameText)
