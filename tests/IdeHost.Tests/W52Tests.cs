@@ -63,5 +63,39 @@ namespace IdeHost.Tests
 
 			Assert.Contains("Text of " + file + ":\nclass C\n{\n  void F() { \n  G(); }\n}", output.Replace("\r\n", "\n"));
 		}
+
+		/// <summary>A solution of one NUnit project with a fixture; gives the solution's path.</summary>
+		string WriteTestSolution()
+		{
+			Directory.CreateDirectory(Path.Combine(_Home, "Ut"));
+			File.WriteAllText(Path.Combine(_Home, "Ut", "Ut.csproj"), "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>net48</TargetFramework></PropertyGroup><ItemGroup><PackageReference Include=\"NUnit\" Version=\"3.14.0\" /></ItemGroup></Project>");
+			File.WriteAllText(Path.Combine(_Home, "Ut", "Fixture.cs"), "using NUnit.Framework;\nnamespace Ut\n{\n  [TestFixture]\n  public class Fixture\n  {\n    [Test]\n    public void Passes() { Assert.AreEqual(2, 1 + 1); }\n  }\n}");
+			string solution = Path.Combine(_Home, "Ut.sln");
+			File.WriteAllText(solution, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Ut\", \"Ut\\Ut.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+			return solution;
+		}
+
+		[Fact]
+		public void TheUnitTestRunnersCommands_AreTheIdesCommands()
+		{
+			Directory.CreateDirectory(_Home);
+
+			// 018's service loads under Mono (its tooltips' WPF inlines have their stand-in), so its actions register with the IDE.
+			string output = Run(WriteTestSolution(), "UnitTestsRunSolution");
+
+			Assert.Contains("Ran CodeRush.UnitTestsRunSolution.", output);
+		}
+
+		[Fact]
+		public void InASolution_TheCaretNamesAFileOfIt_WhichOpensThere()
+		{
+			Directory.CreateDirectory(_Home);
+			string solution = WriteTestSolution();
+
+			string output = Run(solution, "Keys", "Ut/Fixture.cs:8:5", "[Explicit] ");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "Ut", "Fixture.cs") + ":\n", output.Replace("\r\n", "\n"));
+			Assert.Contains("    [Test]\n    [Explicit] public void Passes()", output.Replace("\r\n", "\n"));
+		}
 	}
 }
