@@ -45,7 +45,7 @@ namespace IdeHost
 			text.LanguageService = LanguageService.ForFile(path);
 			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(IVsTextStream), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer), typeof(IVsTextLayer));
 			RunningDocumentTable.Entry entry = _RunningDocuments.Register(path, text.Proxy);
-			TextViewStandIn view = new TextViewStandIn(text);
+			TextViewStandIn view = _ActiveView = new TextViewStandIn(text);
 			view.SetCaretPos(line - 1, column - 1);
 			IVsTextView viewProxy = ComStandIn.Create<IVsTextView>(view);
 			_TextManager.ActiveViews[text.Proxy] = viewProxy;
