@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using Rectangle = System.Drawing.Rectangle;
-using CR_ShowColor;
 
 namespace CR_CodeIssueUI
 {
@@ -14,7 +13,9 @@ namespace CR_CodeIssueUI
     {
         ForceClosing,
         CloseIfNotActive,
-        UseTimer
+        UseTimer,
+        // The name the issue types page's zoom window gives a forced close.
+        CloseByRequest = ForceClosing
     }
 
     public interface ICodeIssueHint

@@ -19,6 +19,7 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Data;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
+using RowStyle = System.Windows.Forms.RowStyle;
 
 namespace CR_CodeIssueUI
 {

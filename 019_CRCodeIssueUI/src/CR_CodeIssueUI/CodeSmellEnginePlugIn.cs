@@ -50,11 +50,12 @@ namespace CR_CodeIssueUI
 			CodeRush.Interfaces.RegisterCodeSmellEngine(this);
 			// From VS2010 on the WPF UI is used, otherwise the GDI UI. Start is given the shared
 			// options instance, so option changes reach whichever UI was created.
-#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
 			if (CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2010)) {
 				_WpfCodeIssueUI = this.CreateWpfCodeIssueUI();
 				_WpfCodeIssueUI.Start(this.Options);
-			} else {
+			}
+#if GDI_CODE_ISSUE_UI // the GDI UI of the IDEs before VS2010 (EditPaneSubclass, WindowCodeIssueUI) is not built: see README (019)
+			else {
 				_GdiCodeIssueUI = this.CreateGdiCodeIssueUI();
 				_GdiCodeIssueUI.Start(this.Options);
 			}
@@ -200,7 +201,7 @@ namespace CR_CodeIssueUI
 			EventNexus.ProjectItemAdded -= EventNexus_ProjectItemAdded;
 			EventNexus.ProjectItemRemoved -= EventNexus_ProjectItemRemoved;
 			EventNexus.ProjectItemRenamed -= EventNexus_ProjectItemRenamed;
-#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
+#if CODE_FIX_HINT // the code fix hint is not built yet: see README (019)
 			CodeFixHintManager.ClearInstance();
 #endif
 			base.FinalizePlugIn();
@@ -212,7 +213,7 @@ namespace CR_CodeIssueUI
 		}
 		#endregion
 		#region ICodeSmellEngine implementation
-#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
+#if CODE_FIX_HINT // the code fix hint is not built yet: see README (019)
 		bool ICodeSmellEngine.CodeFixHintIsActive {
 			get { return CodeFixHintManager.Instance.HintIsVisible; }
 		}
@@ -269,14 +270,14 @@ namespace CR_CodeIssueUI
 #endif
 		#endregion
 		#region CreateCodeIssueUI
-#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
+#if GDI_CODE_ISSUE_UI // the GDI UI of the IDEs before VS2010 is not built: see README (019)
 		ICodeIssueUI CreateGdiCodeIssueUI() {
 			return new CR_CodeIssueUI.WindowCodeIssueUI();
 		}
+#endif
 		ICodeIssueUI CreateWpfCodeIssueUI() {
 			return new CR_CodeIssueUI.WpfCodeIssuesUI();
 		}
-#endif
 		#endregion
 		#region Options
 		void StartOptions() {
@@ -487,10 +488,8 @@ namespace CR_CodeIssueUI
 			UpdateCodeIssues();
 		}
 		void EventNexus_VisualStudioDeactivated() {
-#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
 			FileHint.HideHint();
 			FileZoomWindow.HideWindow(true);
-#endif
 		}
 		/// <summary>
 		/// The toolbar button appears pressed while code issues are enabled.
@@ -508,7 +507,7 @@ namespace CR_CodeIssueUI
 			// We need this to avoid show while disabled
 			if (!Options.IsEnabled || !Options.ShowCodeFixHint)
 				return;
-#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
+#if CODE_FIX_HINT // the code fix hint is not built yet: see README (019)
 			CR_CodeIssueUI.CodeFixShowPlugin.ShowCodeFixHintAtCaret();
 #endif
 		}
@@ -537,11 +536,7 @@ namespace CR_CodeIssueUI
 			CodeRush.Issues.RefreshActiveDocumentIssues();
 		}
 		public bool ZoomWindowHintIsActive {
-#if CODE_ISSUE_UI // the code issue UI (painters, adornments, hints, zoom windows) is not built yet: see README (019)
 			get { return DocumentBarZoomWindow.IsActive; }
-#else
-			get { return false; }
-#endif
 		}
 
 		#endregion

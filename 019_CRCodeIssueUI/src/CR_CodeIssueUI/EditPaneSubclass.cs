@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 
 namespace CR_CodeIssueUI {
   public class EditPaneSubclass : NativeWindow, ICodeIssueManager {

@@ -169,7 +169,7 @@ namespace CR_CodeIssueUI {
         long GetFileLinesCount(SourceFile file) {
             if (file == null)
                 return 0;
-            if (!File.Exists(file.Name))
+            if (!System.IO.File.Exists(file.Name))
                 return 0;
             return file.LinesCount;
         }

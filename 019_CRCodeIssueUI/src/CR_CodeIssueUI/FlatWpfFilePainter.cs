@@ -4,7 +4,6 @@ using DevExpress.ZenmeRix.Platform;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using CR_Commons_Colors;
 
 namespace CR_CodeIssueUI {
     /// <summary>
@@ -48,10 +47,6 @@ namespace CR_CodeIssueUI {
                 case CodeIssueType.Warning:
                     startColor = Color.FromRgb(150, 0, 218);
                     endColor = Color.FromRgb(172, 0, 8);
-                    break;
-                case CodeIssueType.Suggestion:
-                    startColor = Color.FromRgb(155, 155, 155);
-                    endColor = Color.FromRgb(105, 105, 105);
                     break;
             }
         }

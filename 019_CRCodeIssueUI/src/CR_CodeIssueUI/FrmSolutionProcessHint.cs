@@ -3,7 +3,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics.General;
 
 namespace CR_CodeIssueUI {
-	internal partial class FrmSolutionProcessHint : HintWindowBase {
+	internal partial class FrmSolutionProcessHint : MessageHintBase {
 		private delegate void UpdateProgressHandler(int value);
 
 		public FrmSolutionProcessHint() {

@@ -4,7 +4,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using EnvDTE;
 using System.Windows.Forms;
-using CR_Commons_Colors;
+using Project = EnvDTE.Project;
 
 namespace CR_CodeIssueUI
 {

@@ -6,33 +6,6 @@ using DevExpress.ZenmeRix.Platform.Drawing;
 namespace CR_CodeIssueUI
 {
     /// <summary>
-    /// Access to the issue areas and views that margin adornments share.
-    /// </summary>
-    public interface ICodeIssueManager
-    {
-        DevExpress.CodeRush.Core.TextView TextView { get; }
-
-        Rectangle DocumentIssuesRect { get; }
-        Rectangle SolutionIssuesRect { get; }
-        int ScrollBarWidth { get; }
-
-        void JumpTo(CodeIssue issue);
-        void InitSolutionPainter(DevExpress.CodeRush.StructuralParser.SourceFile newElement);
-
-        void RepaintSolutionIssuesRect();
-    }
-
-    /// <summary>
-    /// Where the mouse is relative to the text view.
-    /// </summary>
-    public enum MousePosition
-    {
-        InLeftMargin,
-        InOverview,
-        OutsideTextView
-    }
-
-    /// <summary>
     /// Base for issue adornments: every mouse handler and issue member is a no-op or empty by
     /// default, so subclasses override only what they use.
     /// </summary>

@@ -26,7 +26,9 @@ namespace CR_CodeIssueUI
     {
         Active,
         MouseOver,
-        Inactive
+        Inactive,
+        // The state the issue types page's zoom window paints an issue in when it is not the active one.
+        Normal = Inactive
     }
 
     internal enum AnimationTarget

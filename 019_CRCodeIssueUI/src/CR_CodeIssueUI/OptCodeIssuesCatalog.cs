@@ -2,23 +2,20 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 using CR_CodeIssueUI;
-using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.ZenmeRix.Controls.XtraGrid;
+using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraEditors.Controls;
+using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid.ViewInfo;
+using DevExpress.ZenmeRix.Controls.XtraGrid.Columns;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.ZenmeRix.Controls.XtraVerticalGrid;
-using DevExpress.Utils;
+using DevExpress.ZenmeRix.Controls.Utils;
 using System.Xml.Serialization;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.VSCore;
 using DevExpress.CodeRush.UserControls;
-using DevExpress.XtraTreeList;
-using DevExpress.CodeRush.StaticAnalysis.Graphs;
+using DevExpress.ZenmeRix.Controls.XtraTreeList;
 
 namespace CR_CodeIssueUI
 {

@@ -483,9 +483,7 @@ namespace CR_CodeIssueUI {
         oldScopeSuppressions.SetScopes(newScopeSuppressions.Scopes);
         oldSuppressions.Clear();
         oldSuppressions.AddRange(newSuppressions);
-#if CODE_ISSUE_UI // the issues process engine (ErrorHighlightingPlugIn) is not built yet: see README (019)
         ErrorHighlightingPlugIn.OnCodeIssueSuppressionsChanged(this, changes);
-#endif
     }
 
     /// <summary>

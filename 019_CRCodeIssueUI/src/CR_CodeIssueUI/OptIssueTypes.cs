@@ -2,22 +2,19 @@ using System;
 using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using System.Drawing;
-using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.ZenmeRix.Controls.XtraGrid;
+using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraEditors.Controls;
+using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Grid.ViewInfo;
+using DevExpress.ZenmeRix.Controls.XtraGrid.Columns;
+using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Repository;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.ZenmeRix.Controls.XtraVerticalGrid;
-using DevExpress.Utils;
-using DevExpress.CodeRush.StaticAnalysis.Graphs;
+using DevExpress.ZenmeRix.Controls.Utils;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.VSCore;
 using DevExpress.CodeRush.UserControls;
-using DevExpress.XtraTreeList;
+using DevExpress.ZenmeRix.Controls.XtraTreeList;
 
 namespace CR_CodeIssueUI
 {
@@ -592,7 +589,7 @@ namespace CR_CodeIssueUI
 		{
 			// Leaving toward the area the manager reports as Inside only clears the highlight;
 			// leaving anywhere else closes the window at once.
-			if (_Manager != null && _Manager.GetMousePosition() == MouseState.Inside)
+			if (_Manager != null && _Manager.GetMousePosition() == CR_CodeIssueUI.MousePosition.InDocumentIssuesRect)
 			{
 				_ActiveIssue = null;
 				OnActiveIssueChanged();

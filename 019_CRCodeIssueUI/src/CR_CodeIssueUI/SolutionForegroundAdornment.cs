@@ -11,7 +11,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Margins;
 
-using CodeIssueUI;
 
 namespace CR_CodeIssueUI
 {

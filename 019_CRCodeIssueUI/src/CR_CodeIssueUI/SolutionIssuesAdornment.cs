@@ -3,7 +3,6 @@ using System.Drawing;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Margins;
 
-using CodeIssueUI;
 
 namespace CR_CodeIssueUI
 {

@@ -3,11 +3,12 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StaticAnalysisTools;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.ZenmeRix.Controls.XtraNavBar;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using EnvDTE;
 using System.Windows;
 using DevExpress.ZenmeRix.Threading;
+using Project = EnvDTE.Project;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 
 namespace CR_CodeIssueUI
 {

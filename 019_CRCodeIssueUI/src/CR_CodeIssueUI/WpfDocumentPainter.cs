@@ -5,7 +5,6 @@ using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Margins;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using DevExpress.CodeRush.Diagnostics.General;
-using DevExpress.CodeRush.Wpf.Core;
 
 namespace CR_CodeIssueUI
 {

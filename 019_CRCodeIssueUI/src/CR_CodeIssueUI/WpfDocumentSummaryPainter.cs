@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DevExpress.CodeRush.Diagnostics.General;
-using DevExpress.CodeRush.Wpf.Core;
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Adornments;
 using DevExpress.ZenmeRix.Platform.Drawing;

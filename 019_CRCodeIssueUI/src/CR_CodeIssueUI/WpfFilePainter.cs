@@ -142,7 +142,7 @@ namespace CR_CodeIssueUI
       // System.Drawing bitmap the middle is left unfilled.
       for (int i = 0; i < FileHeight; i++)
       {
-        var img = image.GetSpecificImage<System.Drawing.Bitmap>();
+        var img = image.GetSpecificImage<System.Drawing.Bitmap>() as System.Drawing.Bitmap;
         if (img == null)
           break;
         
@@ -184,7 +184,7 @@ namespace CR_CodeIssueUI
       double drawPointY = drawRect.Y;
       double drawPointXDst = drawRect.Width;
       
-      var img = image.GetSpecificImage<System.Drawing.Bitmap>();
+      var img = image.GetSpecificImage<System.Drawing.Bitmap>() as System.Drawing.Bitmap;
       if (img == null)
         return;
       Color[,] colors = new Color[5, 5];

@@ -30,11 +30,22 @@ namespace DevExpress.CodeRush.Core {
 		// (Critical the worst, as GetWorst ranks errors; Information and Info a hint; NoIssue none).
 		Unknown = DuplicateCode + 1,
 		Information = Hint,
-		HighlightedWarning,
+		HighlightedWarning = Unknown + 1,
 		Success,
 		NoIssue = None,
 		Critical = Error,
-		Info = Hint
+		Info = Hint,
+		// The custom analysis kind the document summary (019) names.
+		CustomAnalysis = Custom,
+		// The names the WPF file painters (019) give a file's kinds: without issues, not counted since it changed
+		// (its issues out of date), and the kinds of their own that their sprite rows and colours show.
+		Ok = None,
+		OutOfDate = Unknown,
+		Message = Success + 1,
+		Remark,
+		StyleWarning,
+		Prohibited,
+		Dependency
 	}
 	#endregion
 }

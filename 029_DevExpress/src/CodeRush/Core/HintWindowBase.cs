@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.Core
     /// a border and a drop shadow, and hides itself DisplayTime milliseconds after it is shown
     /// (zero keeps it up until it is hidden).
     /// </summary>
-    public class HintWindowBase : Form
+    public partial class HintWindowBase : Form
     {
         const int CS_DROPSHADOW = 0x00020000;
         const int FadeSteps = 5;
@@ -59,7 +59,7 @@ namespace DevExpress.CodeRush.Core
         /// <summary>
         /// Shows the hint, fading it in when FadeIn is set, and starts its display time.
         /// </summary>
-        public new void Show()
+        public new virtual void Show()
         {
             _Hiding = false;
             _FadeTimer.Stop();

@@ -15,5 +15,9 @@ namespace DevExpress.CodeRush.Core{
     Reference, 
     Project, 
     Solution,
+    // The levels the code-issue worker (019) asks a structure change for: a change whose level
+    // can't be told, and one at no level of the hierarchy.
+    Unknown,
+    None,
   }
 }

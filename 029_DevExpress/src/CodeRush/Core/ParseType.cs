@@ -6,6 +6,9 @@ namespace DevExpress.CodeRush.Core {
     Full,
     Incremental,
     // The name the code-issue workers give a parse of one changed range.
-    Partial = Incremental
+    Partial = Incremental,
+    // The names the source tree monitor (019) gives them.
+    WholeFile = Full,
+    Range = Incremental
   }
 }

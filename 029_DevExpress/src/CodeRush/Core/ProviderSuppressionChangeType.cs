@@ -6,6 +6,8 @@ namespace DevExpress.CodeRush.Core {
         EnableChanged = 0,
         ScopeChanges = 1,
         CodeIssueTypeChanged = 2,
-        LanguageSetChanged = 3
+        LanguageSetChanged = 3,
+        // The name the code-issue changes processor (019) gives scope changes.
+        SuppressionScope = ScopeChanges
     }
 }

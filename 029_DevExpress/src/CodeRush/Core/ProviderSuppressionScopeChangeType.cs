@@ -8,7 +8,9 @@ namespace DevExpress.CodeRush.Core {
         ScopeDisabled = 1,
         // The names the suppression engine (019) sets.
         Enable = ScopeEnabled,
-        Suppress = ScopeDisabled
+        Suppress = ScopeDisabled,
+        // A suppression removed (the scope enabled again), as the code-issue changes processor (019) names it.
+        Remove = ScopeEnabled
     }
 
 }

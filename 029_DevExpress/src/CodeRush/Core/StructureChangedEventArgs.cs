@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.Core {
 	/// One change in the structure of a file: what kind of change, the element it was found on
 	/// and, where the element was replaced, the element now in its place.
 	/// </summary>
-	public class StructureChangedEventArgs : EventArgs {
+	public partial class StructureChangedEventArgs : EventArgs {
 		readonly SourceFile _File;
 		readonly CodeDifferenceType _Difference;
 		readonly LanguageElement _ModifiedElement;

@@ -23,7 +23,7 @@ namespace DevExpress.CodeRush.Core {
 	/// screen. The painting side (caret display, repaint, images, text measuring) belongs to the
 	/// editor platform and is written by the platform's subclass.
 	/// </summary>
-	public abstract class TextView : DisposableObject, IDXCoreTextView {
+	public abstract partial class TextView : DisposableObject, IDXCoreTextView {
 		readonly IVsTextView _VsTextView;
 		TextDocument _TextDocument;
 		TextViewCaret _Caret;

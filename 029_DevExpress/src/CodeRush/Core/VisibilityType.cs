@@ -8,6 +8,8 @@ namespace DevExpress.CodeRush.Core {
 		Protected = 2,
 		ProtectedInternal = 3,
 		Internal = 4,
-		Public = 5
+		Public = 5,
+		// The name the code-issue worker (019) gives a change without visibility.
+		None = NotApplicable
 	}
 }

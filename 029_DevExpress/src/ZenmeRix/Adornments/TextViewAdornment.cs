@@ -36,7 +36,7 @@ namespace DevExpress.ZenmeRix.Adornments {
     /// Registers the property under the name, replacing an earlier one, and returns it. A value
     /// set for the name before is handed to the property.
     /// </summary>
-    protected Property RegisterProperty(string name, Property property) {
+    public Property RegisterProperty(string name, Property property) {
       if (property == null)
         return null;
       _Properties[name] = property;
