@@ -856,7 +856,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	}
 
 	/// <summary>A list of check boxes over a Windows Forms checked list box.</summary>
-	public class CheckedListBoxControl : CheckedListBox {
+	public partial class CheckedListBoxControl : CheckedListBox {
 		bool syncing;
 		public CheckedListBoxControl() { Appearance = StyleHelper.Bind(this); LookAndFeel = new UserLookAndFeel(); CheckOnClick = true; IntegralHeight = false; Items = new CheckedListBoxItemCollection(this); }
 		/// <summary>The items, each a CheckedListBoxItem whose CheckState follows the list's check.</summary>
@@ -868,11 +868,12 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 			syncing = true;
 			try { SetItemCheckState(index, item.CheckState); } finally { syncing = false; }
 		}
-		protected override void OnItemCheck(ItemCheckEventArgs e) {
+		protected override void OnItemCheck(System.Windows.Forms.ItemCheckEventArgs e) {
 			CheckedListBoxItem item = e.Index >= 0 && e.Index < base.Items.Count ? base.Items[e.Index] as CheckedListBoxItem : null;
 			if(item != null && !item.Enabled) e.NewValue = e.CurrentValue;
 			base.OnItemCheck(e);
 			if(item != null && !syncing) { syncing = true; try { item.CheckState = e.NewValue; } finally { syncing = false; } }
+			RaiseItemCheck(e.Index, e.NewValue);
 		}
 		public AppearanceObject Appearance { get; private set; }
 		public UserLookAndFeel LookAndFeel { get; private set; }

@@ -15,6 +15,7 @@ namespace CR_CodeIssuesWindow
     using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
     using DevExpress.ZenmeRix.Controls.XtraTreeList;
     using DevExpress.CodeRush.StructuralParser;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
     public partial class CodeIssuesWindow : ToolWindowPlugIn
     {

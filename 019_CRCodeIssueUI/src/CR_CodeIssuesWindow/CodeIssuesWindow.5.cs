@@ -7,15 +7,11 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
-using DevExpress.ZenmeRix.Controls.XtraTreeList.StyleFormatConditions;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes.Operations;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
-using DevExpress.Utils.Menu;
-using DevExpress.Utils;
 using DevExpress.CodeRush.Common;
 using CheckBox = DevExpress.ZenmeRix.Controls.XtraEditors.CheckEdit;
-using Resources = CR_CodeIssuesWindow.Properties.Resources;
 
 namespace CR_CodeIssuesWindow
 {

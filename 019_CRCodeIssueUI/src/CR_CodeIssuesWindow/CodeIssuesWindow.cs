@@ -19,6 +19,7 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Columns;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Diagnostics.General;
+using PopupMenu = DevExpress.ZenmeRix.Controls.XtraBars.PopupMenu;
 
 namespace CR_CodeIssuesWindow {
     [Guid("ec4fca5b-33ae-4bf3-92a7-7a6abce380f7"), Title("Code Issues")]
