@@ -5,7 +5,9 @@ namespace DevExpress.CodeRush.UserControls {
     public enum TextChangeEffect
     {
         None,
-        Dissolve
+        Dissolve,
+        // The new text slides in from the top (the Code Issues window's code view, 019).
+        SlideFromTop
     }
     public enum TextLayer
     {
@@ -43,7 +45,17 @@ namespace DevExpress.CodeRush.UserControls {
         ShowClassNodes = 8,
         ShowMemberNodes = 16,
         ShowIssueTypes = 32,
-        All = ShowProjectNodes | ShowNamespaceNodes | ShowFileNodes | ShowClassNodes | ShowMemberNodes | ShowIssueTypes
+        // The Code Issues window's (019) groupings by issue category and by provider.
+        DisplayCategories = 64,
+        DisplayProviders = 128,
+        All = ShowProjectNodes | ShowNamespaceNodes | ShowFileNodes | ShowClassNodes | ShowMemberNodes | ShowIssueTypes | DisplayCategories | DisplayProviders,
+        // The names the Code Issues window gives the node levels.
+        Projects = ShowProjectNodes,
+        Namespaces = ShowNamespaceNodes,
+        Files = ShowFileNodes,
+        Classes = ShowClassNodes,
+        Members = ShowMemberNodes,
+        IssueType = ShowIssueTypes
     }
     public enum ScopeOptions
     {

@@ -151,7 +151,9 @@ namespace DevExpress.CodeRush.UserControls {
         Class = Type,
         ReferenceData = Reference,
         CodeIssue = Issue,
-        IssueTypes = IssueType
+        IssueTypes = IssueType,
+        // The Code Issues window's (019) name for an issue's node.
+        Message = Issue
     }
     public class Utils
     {

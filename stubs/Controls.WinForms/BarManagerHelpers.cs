@@ -10,6 +10,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars.Utils {
 		public virtual BarItemLink CreateLink(BarItemLinkReadOnlyCollection links, BarItem item, object linkedObject) {
 			if(item is BarSubItem)
 				return new BarSubItemLink(links, item, linkedObject);
+			if(item is BarButtonItem)
+				return new BarButtonItemLink(links, item, linkedObject);
 			return new BarItemLink(links, item, linkedObject);
 		}
 	}

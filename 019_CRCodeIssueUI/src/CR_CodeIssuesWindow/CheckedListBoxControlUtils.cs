@@ -6,7 +6,7 @@ using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.ZenmeRix.Controls.XtraEditors.Controls;
 
 namespace CR_CodeIssuesWindow {
-    public class CheckedListBoxControlUtils {
+    public static class CheckedListBoxControlUtils {
         static SelectAllItem AddSelectAllItem(CheckedListBoxControl control) {
             if(control == null)
                 return null;
@@ -52,7 +52,7 @@ namespace CR_CodeIssuesWindow {
         /// starts only after the items are added, so adding items does not trigger it. With null
         /// items the list keeps only the new entry, which then is never started.
         /// </summary>
-        public static void AddRange<T>(CheckedListBoxControl control, IEnumerable<T> items, bool addSelectAllItem, bool selectItems, Predicate<T> predicate) {
+        public static void AddRange<T>(this CheckedListBoxControl control, IEnumerable<T> items, bool addSelectAllItem, bool selectItems, Predicate<T> predicate) {
             if(control == null)
                 return;
             CheckedListBoxItem existingSelectAllItem;
@@ -76,7 +76,7 @@ namespace CR_CodeIssuesWindow {
         /// Same as the other overload, except each key's own bool value decides whether it starts
         /// checked.
         /// </summary>
-        public static void AddRange<T>(CheckedListBoxControl control, Dictionary<T, bool> items, bool addSelectAllItem, Predicate<T> predicate) {
+        public static void AddRange<T>(this CheckedListBoxControl control, Dictionary<T, bool> items, bool addSelectAllItem, Predicate<T> predicate) {
             if(control == null)
                 return;
             CheckedListBoxItem existingSelectAllItem;
@@ -100,7 +100,7 @@ namespace CR_CodeIssuesWindow {
         /// Returns only checked items whose value type is exactly T, so the "select all" entry and
         /// subclasses of T are skipped. A null value in a checked item would throw here.
         /// </summary>
-        public static IEnumerable<T> GetCheckedValues<T>(CheckedListBoxControl control) {
+        public static IEnumerable<T> GetCheckedValues<T>(this CheckedListBoxControl control) {
             if(control == null)
                 yield break;
             foreach(CheckedListBoxItem item in control.Items) {

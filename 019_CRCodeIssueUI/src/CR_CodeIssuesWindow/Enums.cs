@@ -12,7 +12,9 @@ namespace CR_CodeIssuesWindow
     {
         None,
         Landscape,
-        Portrait
+        Portrait,
+        // The code preview hidden, as the window reads it.
+        Hidden
     }
 
     /// <summary>

@@ -45,7 +45,13 @@ namespace DevExpress.CodeRush.Core {
 		Remark,
 		StyleWarning,
 		Prohibited,
-		Dependency
+		Dependency,
+		// The kinds the Code Issues window (019) gives the providers' default kinds: blocking (an error), regular (a
+		// warning), and two of their own.
+		Blocking = Error,
+		Regular = Warning,
+		HintInformation = Dependency + 1,
+		ExtraCodeClue
 	}
 	#endregion
 }
