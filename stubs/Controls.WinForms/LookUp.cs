@@ -51,7 +51,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Controls {
 	}
 
 	/// <summary>The items of a list box; BeginUpdate/EndUpdate hold its repaint while the list is refilled.</summary>
-	public class ListBoxItemCollection : System.Windows.Forms.ListBox.ObjectCollection {
+	public partial class ListBoxItemCollection : System.Windows.Forms.ListBox.ObjectCollection {
 		readonly System.Windows.Forms.ListBox owner;
 		public ListBoxItemCollection(System.Windows.Forms.ListBox owner) : base(owner) { this.owner = owner; }
 		public void BeginUpdate() { owner.BeginUpdate(); }

@@ -8,6 +8,7 @@
     using DevExpress.CodeRush.PlugInCore;
     using DevExpress.ZenmeRix.Controls.XtraBars;
     using DevExpress.ZenmeRix.Controls.XtraEditors;
+    using PopupMenu = DevExpress.ZenmeRix.Controls.XtraBars.PopupMenu;
 
     /// <summary>
     /// Panel that keeps lstMenu.Items and _Collection in the same order, so an index in one is the
@@ -165,7 +166,7 @@
             Embedding embedding;
             if (cloneFrom == null) {
                 embedding = new Embedding(this._Collection.GetUniqueName("New Embedding"));
-                embedding.Style = EmbeddingStyle.Normal;
+                embedding.Style = EmbeddingStyle.TopBottom;
             } else {
                 embedding = cloneFrom.Clone();
             }

@@ -302,7 +302,7 @@ namespace CR_Embedding {
       this.edtEmbedding.Location = new System.Drawing.Point(0, 244);
       this.edtEmbedding.Name = "edtEmbedding";
       this.edtEmbedding.Size = new System.Drawing.Size(405, 236);
-      this.edtEmbedding.Style = DevExpress.CodeRush.Core.EmbeddingStyle.Lines;
+      this.edtEmbedding.Style = DevExpress.CodeRush.Core.EmbeddingStyle.TopBottom;
       this.edtEmbedding.TabIndex = 1;
       // 
       // chkModifyEmptyLines
@@ -693,13 +693,13 @@ namespace CR_Embedding {
       chkModifyEmptyLines.Checked = embedding.ModifyEmptyLines;
 
       switch (embedding.Style) {
-        case DevExpress.CodeRush.Core.EmbeddingStyle.Lines:
+        case DevExpress.CodeRush.Core.EmbeddingStyle.TopBottom:
           rbnTopBottom.Checked = true;
           break;
-        case DevExpress.CodeRush.Core.EmbeddingStyle.Words:
+        case DevExpress.CodeRush.Core.EmbeddingStyle.LeftRight:
           rbnLeftRight.Checked = true;
           break;
-        case DevExpress.CodeRush.Core.EmbeddingStyle.Block:
+        case DevExpress.CodeRush.Core.EmbeddingStyle.Surround:
           rbnAllSides.Checked = true;
           break;
         case DevExpress.CodeRush.Core.EmbeddingStyle.StartEnd:
@@ -856,7 +856,7 @@ namespace CR_Embedding {
     private void rbnAllSides_Click(object sender, System.EventArgs e) {
       if (IsUpdating)
         return;
-      Style = EmbeddingStyle.Block;
+      Style = EmbeddingStyle.Surround;
     }
     /// <summary>
     /// Also handles the top/bottom style button, which sets the Lines style.
@@ -864,12 +864,12 @@ namespace CR_Embedding {
     private void OptEmbedding_Click(object sender, System.EventArgs e) {
       if (IsUpdating)
         return;
-      Style = EmbeddingStyle.Lines;
+      Style = EmbeddingStyle.TopBottom;
     }
     private void rbnLeftRight_Click(object sender, System.EventArgs e) {
       if (IsUpdating)
         return;
-      Style = EmbeddingStyle.Words;
+      Style = EmbeddingStyle.LeftRight;
     }
     private void rbnStartEnd_Click(object sender, System.EventArgs e) {
       if (IsUpdating)

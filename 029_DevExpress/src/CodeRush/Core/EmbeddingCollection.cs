@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.Core
     /// Each embedding added reports its changes through EmbeddingChanged. In storage the section
     /// "Embeddings" holds their count, and "Embedding1".."EmbeddingN" hold them in order.
     /// </summary>
-    public class EmbeddingCollection : IEnumerable
+    public partial class EmbeddingCollection : IEnumerable
     {
         const string STR_Embeddings = "Embeddings";
         const string STR_Count = "Count";

@@ -37,6 +37,9 @@ namespace DevExpress.CodeRush.Core{
 		Bookmark1 = Bookmark,
 		T1 = Transient,
 		/// <summary>The marker a refactoring leaves where the selection ended, to come back to: as Standard.</summary>
-		SelectionEnd = Standard
+		SelectionEnd = Standard,
+		/// <summary>The marker declare event handler leaves in the page it started from (with TrackLine): as Standard.</summary>
+		Shared = Standard,
+		TrackLine = Standard
 	}
 }

@@ -36,6 +36,10 @@ namespace DevExpress.CodeRush.Menus {
 		/// <summary>The product's own toolbar (structural highlighting's toggle).</summary>
 		CRDefault = DevExpress,
 		/// <summary>The editor's Refactor menu.</summary>
-		Refactor
+		Refactor,
+		/// <summary>No bar of its own (embedding's actions, bound to keys): as None.</summary>
+		Default = None,
+		/// <summary>The code editor's context menu, where embedding adds its popup: as EditorContext.</summary>
+		Context = EditorContext
 	}
 }
