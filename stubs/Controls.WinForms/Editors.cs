@@ -141,7 +141,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	}
 
 	/// <summary>A one-line text editor: a Windows Forms text box whose text is the edit value.</summary>
-	public class TextEdit : BaseEdit {
+	public partial class TextEdit : BaseEdit {
 		readonly TextBox textBox;
 		bool syncing;
 		public TextEdit() {

@@ -1,5 +1,6 @@
 using System;
 using CR_Embedding;
+using CR_SmartConstructor;
 using DevExpress.CodeRush.Core;
 using RefactoringTests;
 using Xunit;
@@ -44,6 +45,41 @@ namespace FeatureAdvisorTests
 			bool handled = false;
 			CodeRush.Actions.Get("Embed").DoExecute("Guard", ref handled);
 			Assert.Contains("if (ready) { a(); b(); }", document.Code);
+		}
+		static SmartConstructorPlugIn _SmartConstructor;
+
+		[Fact]
+		public void SmartConstructor_TakesAParameterForEachFieldAndAssignsIt()
+		{
+			CodeProviderTests.Start();
+			W003cTests.StartExpansionEngine();
+			if (_SmartConstructor == null)
+			{
+				// the constructor takes the fields of the base types too, found through the resolver
+				if (!DevExpress.CodeRush.StructuralParser.ParserServices.HasSourceTreeResolver)
+					new DX_SourceTreeResolver.SourceTreeResolverPlugIn().InitializePlugIn();
+				// the code style plug-in names the parameters after the fields
+				W003eTests.StartCodeStyle();
+				// the fields are taken without asking (the page's "never select")
+				SmartConstructorOptions options = SmartConstructorOptions.GetDefaults();
+				options.AlwaysSelect = false;
+				options.NeverSelect = true;
+				using (DecoupledStorage storage = OptSmartConstructor.Storage)
+					options.Save(storage);
+				_SmartConstructor = new SmartConstructorPlugIn();
+				_SmartConstructor.InitializePlugIn();
+			}
+			EditorDocument document = Editor.Open("SmartConstructor.cs", "class Point\n{\nint x;\nstring name;\n\n}");
+			document.SetCaret(5, 1);
+			TextDocument text = CodeRush.Documents.ActiveTextDocument;
+			text.ParseState = DocumentParseState.OutOfSyncDueToCommittedChanges;
+			text.FullParse();
+
+			CodeRush.TextExpansions.Insert("\u00abSmartConstructor\u00bb");
+
+			// (the parameter names are «Link» fields of the expansion engine, whose link command no plug-in of this
+			// stand-in registers: the types and the assignments are checked)
+			Assert.Matches(@"public Point\(int \S+, string \S+\) \{ this\.x = \S+; this\.name = \S+; \}", document.Code);
 		}
 	}
 }

@@ -11,7 +11,10 @@ using EnvDTE;
 using System.Collections.Generic;
 using System.Linq;
 using DevExpress.ZenmeRix.TextBuffers;
-using DevExpress.ZenmeRix.TextCore;
+using Property = DevExpress.CodeRush.StructuralParser.Property;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using CodeElement = DevExpress.CodeRush.StructuralParser.CodeElement;
 using System.Collections.Specialized;
 
 namespace CR_SmartConstructor
@@ -167,7 +170,7 @@ namespace CR_SmartConstructor
             if (projectSourceModel == null)
                 return null;
 
-            FileSnapshotList list = projectSourceModel.GetFileSnapshotListWithoutCacheSync(depUpon);
+            IElementCollection list = projectSourceModel.GetFileSnapshotListWithoutCacheSync(depUpon);
             return XamlResolvingHelper.FindInitializeComponentMethod(list);
         }
 
@@ -1072,6 +1075,7 @@ namespace CR_SmartConstructor
                     return 1;
 
                 case MemberVisibility.Assembly:                 // 5
+                case MemberVisibility.Internal:
                     return 2;
 
                 case MemberVisibility.Protected:                // 4

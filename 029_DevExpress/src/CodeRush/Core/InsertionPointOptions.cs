@@ -8,6 +8,11 @@ namespace DevExpress.CodeRush.Core {
     /// </summary>
     None = 0,
     Pushable = 1,
-    Anchorable = 2
+    Anchorable = 2,
+    /// <summary>
+    /// Several expansions are written at the point one after another: it moves past what is inserted at it (as
+    /// Pushable), so each lands after the one before.
+    /// </summary>
+    MultipleExpansion = 4
   }
 }

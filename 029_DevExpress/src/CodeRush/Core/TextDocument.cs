@@ -2760,7 +2760,7 @@ namespace DevExpress.CodeRush.Core {
 				return;
 			}
 			EditPoint point = CodeRush.EditPoints.New(this, line, offset, true, name);
-			point.IsPushable = (options & InsertionPointOptions.Pushable) == InsertionPointOptions.Pushable;
+			point.IsPushable = (options & (InsertionPointOptions.Pushable | InsertionPointOptions.MultipleExpansion)) != 0;
 			point.IsAnchorable = (options & InsertionPointOptions.Anchorable) == InsertionPointOptions.Anchorable;
 			_InsertionPoints.Add(name, point);
 		}

@@ -1054,7 +1054,8 @@ namespace DevExpress.CodeRush.Core {
 		}
 		/// <summary>The upper pane of a split code window, or its only pane.</summary>
 		public bool IsPrimaryView {
-			get { return GetCodeWindowView(true) == _VsTextView; }
+			// a view in no code window (an editor that makes none) is its only pane
+			get { IVsTextView primary = GetCodeWindowView(true); return primary == null ? VsCodeWindow == null : primary == _VsTextView; }
 		}
 		public bool IsSecondaryView {
 			get { return GetCodeWindowView(false) == _VsTextView; }

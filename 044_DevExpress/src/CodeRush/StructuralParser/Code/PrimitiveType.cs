@@ -50,5 +50,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		R4 = Single,
 		Float = Single,
 		R8 = Double,
+		/// <summary>A string literal, written in quotes (smart constructor's name).</summary>
+		QuotedString = String,
 	}
 }

@@ -53,7 +53,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>No visibility asked for: a filter that takes members of any visibility (for each).</summary>
 		Any = Undefined + 1,
 		/// <summary>The same as ProtectedInternal (for each's filter).</summary>
-		ProtectedOrInternal = ProtectedInternal
+		ProtectedOrInternal = ProtectedInternal,
+		/// <summary>Smart constructor's names: no visibility given (as Illegal), protected and/or assembly (as
+		/// ProtectedAndInternal, ProtectedInternal), and the static class constructor's private and assembly
+		/// visibilities, which no parser writes.</summary>
+		Unspecified = Illegal,
+		ProtectedAndAssembly = ProtectedAndInternal,
+		ProtectedOrAssembly = ProtectedInternal,
+		StaticPrivate = Any + 1,
+		StaticAssembly = Any + 2
 	}
 
 	/// <summary>
