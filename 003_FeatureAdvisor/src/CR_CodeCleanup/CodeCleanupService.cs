@@ -36,7 +36,7 @@ namespace CR_CodeCleanup
             {
                 settings.ApplyFormatting = storage.ReadBoolean(section, STR_ApplyFormatting, false);
                 settings.EnableConfirmation = storage.ReadBoolean(section, STR_EnableConfirmation, true);
-                foreach (Type type in typeof(CodeCleanupRuleBase).Assembly.GetTypes())
+                foreach (Type type in LoadableTypes())
                 {
                     if (type.IsAbstract || !typeof(CodeCleanupRuleBase).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
                         continue;
@@ -77,11 +77,27 @@ namespace CR_CodeCleanup
         }
 
         /// <summary>A new page of the rule's own options: the page class of this assembly marked as the rule's; null when it has none.</summary>
+        /// <summary>
+        /// The types of this assembly that load: where some can't (a field typed in WPF, which Mono lacks), the
+        /// rules and pages are still found among the others, as the loader does.
+        /// </summary>
+        static Type[] LoadableTypes()
+        {
+            try
+            {
+                return typeof(CodeCleanupService).Assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException ex)
+            {
+                return Array.FindAll(ex.Types, type => type != null);
+            }
+        }
+
         public AdvancedCleanupRuleControl GetAdvancedCleanupRuleOptionsPage(CodeCleanupRuleBase rule)
         {
             if (rule == null)
                 return null;
-            foreach (Type type in typeof(CodeCleanupService).Assembly.GetTypes())
+            foreach (Type type in LoadableTypes())
             {
                 AdvancedOptionsTargetAttribute target = type.GetCustomAttribute<AdvancedOptionsTargetAttribute>();
                 if (target != null && target.TargetRuleType == rule.GetType() && typeof(AdvancedCleanupRuleControl).IsAssignableFrom(type))
