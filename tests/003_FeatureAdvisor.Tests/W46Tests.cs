@@ -81,5 +81,24 @@ namespace FeatureAdvisorTests
 			// stand-in registers: the types and the assignments are checked)
 			Assert.Matches(@"public Point\(int \S+, string \S+\) \{ this\.x = \S+; this\.name = \S+; \}", document.Code);
 		}
+
+		[Fact]
+		public void RegionAutoCreate_WrapsTheActiveMethodInARegionNamedAfterIt()
+		{
+			CodeProviderTests.Start();
+			W003cTests.StartExpansionEngine();
+			new CR_RegionHelper.RegionHelperPlugIn();
+			EditorDocument document = Editor.Open("RegionHelper.cs", "class R\n{\nvoid Run()\n{\n}\n}");
+			document.SetCaret(4, 1);
+			TextDocument text = CodeRush.Documents.ActiveTextDocument;
+			text.ParseState = DocumentParseState.OutOfSyncDueToCommittedChanges;
+			text.FullParse();
+
+			// the IDE's undo context, which the region's undo step opens
+			CoreTests.Core.Host.Answers["get_UndoContext"] = new IdeObject(typeof(EnvDTE.UndoContext)).GetTransparentProxy();
+			CodeRush.Actions.Get("RegionAutoCreate").DoExecute();
+
+			Assert.Matches(@"class R \{ #region Run void Run\(\) \{ \} #endregion \}", document.Code);
+		}
 	}
 }

@@ -3,7 +3,7 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace DevExpress.CodeRush.Core
 {
-	public static class EditingExtensions
+	public static partial class EditingExtensions
 	{
 		/// <summary>Wraps the element, with its documentation and region, in the header and footer lines (a region's #region and #endregion), in its document.</summary>
 		public static void AddHeaderFooter(this LanguageElement element, string header, string footer, bool selectText)
