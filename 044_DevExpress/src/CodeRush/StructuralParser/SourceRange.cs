@@ -11,13 +11,14 @@ namespace DevExpress.CodeRush.StructuralParser
 	{
 		public static readonly SourceRange Empty = new SourceRange(SourcePoint.Empty, SourcePoint.Empty);
 
-		SourcePoint _Start;
-		SourcePoint _End;
+		/// <summary>The ends, fields so that callers can move one in place (range.Start.Line = ...).</summary>
+		public SourcePoint Start;
+		public SourcePoint End;
 
 		public SourceRange(SourcePoint start, SourcePoint end)
 		{
-			_Start = start;
-			_End = end;
+			Start = start;
+			End = end;
 		}
 		public SourceRange(SourcePoint point)
 			: this(point, point)
@@ -28,19 +29,17 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 		}
 		public SourceRange(SourceRange source)
-			: this(source._Start, source._End)
+			: this(source.Start, source.End)
 		{
 		}
 
-		public SourcePoint Start { get { return _Start; } set { _Start = value; } }
-		public SourcePoint End { get { return _End; } set { _End = value; } }
 		/// <summary>The end that comes first in the text.</summary>
-		public SourcePoint Top { get { return _Start <= _End ? _Start : _End; } }
+		public SourcePoint Top { get { return Start <= End ? Start : End; } }
 		/// <summary>The end that comes last in the text.</summary>
-		public SourcePoint Bottom { get { return _Start <= _End ? _End : _Start; } }
-		public bool IsEmpty { get { return _Start.IsEmpty && _End.IsEmpty; } }
+		public SourcePoint Bottom { get { return Start <= End ? End : Start; } }
+		public bool IsEmpty { get { return Start.IsEmpty && End.IsEmpty; } }
 		/// <summary>True when the range holds no text: both ends at the same place.</summary>
-		public bool IsPoint { get { return _Start == _End; } }
+		public bool IsPoint { get { return Start == End; } }
 		/// <summary>The number of lines the range touches; 0 for Empty.</summary>
 		public int LineCount { get { return IsEmpty ? 0 : Bottom.Line - Top.Line + 1; } }
 		/// <summary>The height of the range in lines, as callers that draw it name LineCount.</summary>
@@ -61,7 +60,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>Contains for a range whose start is known to come before its end: no reordering.</summary>
 		public bool FastContains(SourceRange range)
 		{
-			return _Start <= range._Start && range._End <= _End;
+			return Start <= range.Start && range.End <= End;
 		}
 		/// <summary>True when the two ranges share at least one point.</summary>
 		public bool IntersectsWith(SourceRange range)
@@ -85,7 +84,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>Returns this range moved by the given number of lines and columns.</summary>
 		public SourceRange OffsetRange(int lines, int offset)
 		{
-			return new SourceRange(_Start.OffsetPoint(lines, offset), _End.OffsetPoint(lines, offset));
+			return new SourceRange(Start.OffsetPoint(lines, offset), End.OffsetPoint(lines, offset));
 		}
 
 		/// <summary>
@@ -115,15 +114,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		void SetEnds(SourcePoint top, SourcePoint bottom)
 		{
-			if (_Start <= _End)
+			if (Start <= End)
 			{
-				_Start = top;
-				_End = bottom;
+				Start = top;
+				End = bottom;
 			}
 			else
 			{
-				_Start = bottom;
-				_End = top;
+				Start = bottom;
+				End = top;
 			}
 		}
 
@@ -133,31 +132,31 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// </summary>
 		public void BindToCode(IDisposableEditPointFactory factory)
 		{
-			_Start.BindToCode(factory);
-			_End.BindToCode(factory);
+			Start.BindToCode(factory);
+			End.BindToCode(factory);
 		}
-		public bool IsBoundToCode { get { return _Start.IsBoundToCode || _End.IsBoundToCode; } }
+		public bool IsBoundToCode { get { return Start.IsBoundToCode || End.IsBoundToCode; } }
 		/// <summary>Takes off one binding of each end; the range keeps where the code has moved it.</summary>
 		public void RemoveBinding()
 		{
-			_Start.RemoveBinding();
-			_End.RemoveBinding();
+			Start.RemoveBinding();
+			End.RemoveBinding();
 		}
 		/// <summary>Takes off every binding of both ends; the range keeps where the code has moved it.</summary>
 		public void RemoveAllBindings()
 		{
-			_Start.RemoveAllBindings();
-			_End.RemoveAllBindings();
+			Start.RemoveAllBindings();
+			End.RemoveAllBindings();
 		}
 		/// <summary>This range of a document as a range in the text extracted from it at <paramref name="origin"/>.</summary>
 		public SourceRange ExtractFromDocument(SourcePoint origin)
 		{
-			return new SourceRange(_Start.ExtractFromDocument(origin), _End.ExtractFromDocument(origin));
+			return new SourceRange(Start.ExtractFromDocument(origin), End.ExtractFromDocument(origin));
 		}
 		/// <summary>This range of a text that starts at <paramref name="origin"/> of a document as a range in the document.</summary>
 		public SourceRange RestoreToDocument(SourcePoint origin)
 		{
-			return new SourceRange(_Start.RestoreToDocument(origin), _End.RestoreToDocument(origin));
+			return new SourceRange(Start.RestoreToDocument(origin), End.RestoreToDocument(origin));
 		}
 
 		/// <summary>The smallest range that covers both; an empty range adds nothing.</summary>
@@ -174,7 +173,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public bool Equals(SourceRange other)
 		{
-			return _Start == other._Start && _End == other._End;
+			return Start == other.Start && End == other.End;
 		}
 		public override bool Equals(object obj)
 		{
@@ -182,11 +181,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public override int GetHashCode()
 		{
-			return _Start.GetHashCode() ^ (_End.GetHashCode() << 7);
+			return Start.GetHashCode() ^ (End.GetHashCode() << 7);
 		}
 		public override string ToString()
 		{
-			return string.Format("[{0}-{1}]", _Start, _End);
+			return string.Format("[{0}-{1}]", Start, End);
 		}
 
 		public static bool operator ==(SourceRange a, SourceRange b) { return a.Equals(b); }

@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>
+	/// The ends are public fields now; a serialized range (the pickers' constraint ranges in the designer resources)
+	/// keeps naming them _Start and _End.
+	/// </summary>
+	public partial struct SourceRange : ISerializable
+	{
+		SourceRange(SerializationInfo info, StreamingContext context)
+		{
+			Start = (SourcePoint)info.GetValue("_Start", typeof(SourcePoint));
+			End = (SourcePoint)info.GetValue("_End", typeof(SourcePoint));
+		}
+		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			info.AddValue("_Start", Start);
+			info.AddValue("_End", End);
+		}
+	}
+}
