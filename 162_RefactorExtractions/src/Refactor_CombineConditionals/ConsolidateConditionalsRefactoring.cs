@@ -2,6 +2,7 @@ using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
+using Refactor = DevExpress.Refactor;
 
 namespace Refactor_CombineConditionals {
     /// <summary>

@@ -11,7 +11,9 @@ namespace DevExpress.CodeRush.Core {
 		Pushable = 1,
 		IsPushable = Pushable,
 		Deletable = 2,
-		Anchorable = 4
+		Anchorable = 4,
+		/// <summary>The point follows text inserted at it (pushed after it), as Pushable.</summary>
+		TrackChanges = Pushable
 	}
 	#endregion
 }

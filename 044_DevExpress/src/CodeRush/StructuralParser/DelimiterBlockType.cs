@@ -16,6 +16,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The body is a statement.</summary>
 		Statement,
 		/// <summary>The same as Brace: the body is closed by a delimiter (}).</summary>
-		BlockDelimiter = Brace
+		BlockDelimiter = Brace,
+		/// <summary>The same as Brace: one delimiter opens the body and one closes it.</summary>
+		SingleDelimited = Brace
 	}
 }
