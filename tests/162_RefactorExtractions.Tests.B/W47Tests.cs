@@ -23,6 +23,8 @@ namespace Refactor_All.Tests
 				_Created = true;
 				new Refactor_CombineConditionals.FlattenConditional();
 				new Refactor_CombineConditionals.ConsolidateConditionalBlocksPlugIn();
+				new Refactor_MoveMembers.PullMemberUpPlugIn();
+				new Refactor_MoveMembers.PushMemberDownPlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -61,6 +63,25 @@ namespace Refactor_All.Tests
 			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 			provider.Execute();
 			Assert.Equal("class C { int F(bool a, bool b) { if ((a) && (b)) return 1; return 0; } }", Flat(document));
+		}
+
+		[Fact]
+		public void PullMemberUp_MovesAMethodToItsBaseClass_NotOneCallingTheBase()
+		{
+			RefactoringProvider provider = Provider("Pull Member Up");
+			EditorDocument document = Editor.Open("Pull.cs",
+				"class A\n{\n  public virtual int H() { return 1; }\n}\nclass B : A\n{\n  public int F() { return 2; }\n  public int G() { return base.H(); }\n}");
+			// Not on a member that calls its base class, nor off the member's name.
+			document.SetCaret(8, 15);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+			document.SetCaret(7, 22);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(7, 15);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+			// Applied at once: F goes after the base class's last member.
+			Assert.Equal("class A { public virtual int H() { return 1; } public int F() { return 2; }} class B : A { public int G() { return base.H(); } }", Flat(document));
 		}
 	}
 }

@@ -16,13 +16,14 @@ using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.Refactor.Core;
 using static DevExpress.Refactor.Core.UI;
+using DependencyResolver = DevExpress.Refactor.Core.DependencyResolver;
 namespace Refactor_MoveMembers
 {
 	/// <summary>
 	/// Refactoring provider that moves the active member, with the members it depends on, into a
 	/// chosen base type. It uses a target picker to choose where the code is inserted.
 	/// </summary>
-	public class PullMemberUpPlugIn : StandardPlugIn
+	public partial class PullMemberUpPlugIn : StandardPlugIn
 	{
 		// ZenmeRix-generated code...
 		#region InitializePlugIn

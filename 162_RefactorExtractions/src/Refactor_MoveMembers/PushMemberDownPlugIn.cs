@@ -15,6 +15,7 @@ using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.ZenmeRix.TextBuffers;
 
+using DependencyResolver = DevExpress.Refactor.Core.DependencyResolver;
 namespace Refactor_MoveMembers
 {
     public class PushMemberDownPlugIn : StandardPlugIn
@@ -385,7 +386,7 @@ namespace Refactor_MoveMembers
             if (parentMemberElement.NodeCount == 0)
                 CodeRush.Language.GetCodeBlockStart(member, ref start);
             else
-                start = parentMemberElement.Nodes[0].Range.Start;
+                start = ((LanguageElement)parentMemberElement.Nodes[0]).Range.Start;
 
             return start;
         }

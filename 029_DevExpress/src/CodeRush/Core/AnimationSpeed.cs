@@ -7,6 +7,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The normal speed, under the name the designers of some plug-ins write.</summary>
     Slow = Normal, Fast, None,
     /// <summary>The extractions' designers' names: no animation, and the fast one.</summary>
-    Instant = None, Fastest = Fast }
+    Instant = None, Fastest = Fast,
+    /// <summary>The move members' designers' name (w47): the normal speed.</summary>
+    Default = Normal }
 	#endregion
 }

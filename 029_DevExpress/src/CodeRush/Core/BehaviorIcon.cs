@@ -3,6 +3,7 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// None is zero and is the value of an unset field.
 	/// </summary>
-	public enum BehaviorIcon { None, Commit, Cancel, Custom, Trigger, NoIcon = None, /* the product's own icon, and the accepting one, as the plug-ins' designers name them */ CRIcon = Custom, Input = Commit, Accept = Commit, /* the key icons of extract property's hint rows: no icon of their own */ Key1 = None, Key2 = None, Key3 = None }
+	public enum BehaviorIcon { None, Commit, Cancel, Custom, Trigger, NoIcon = None, /* the product's own icon, and the accepting one, as the plug-ins' designers name them */ CRIcon = Custom, Input = Commit, Accept = Commit, /* the key icons of extract property's hint rows: no icon of their own */ Key1 = None, Key2 = None, Key3 = None,
+		/* the move members' hint rows (w47): the accepting and cancelling keys, the arrow, the key icon */ ArrowUp = Trigger, Checkmark = Commit, Escape = Cancel, Key = None }
 	#endregion
 }

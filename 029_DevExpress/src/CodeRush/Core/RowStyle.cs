@@ -39,6 +39,8 @@ namespace DevExpress.CodeRush.Core {
     Altered = Normal,
     Required = Normal,
     Warning = Normal,
-    Error = Normal
+    Error = Normal,
+    // The move members' hint rows (w47): the rows of its keys, the last one ending the group.
+    MoveFormats = Normal, Low = Normal, Cancel = LastRow, Lowest = LastRow
   }
 }

@@ -1,7 +1,7 @@
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>Searches on a type element that its callers call as its own members.</summary>
-	public static class TypeElementSearches
+	public static partial class TypeElementSearches
 	{
 		/// <summary>The types that descend from <paramref name="type"/> in the active solution.</summary>
 		public static ITypeElement[] GetDescendants(this ITypeElement type)
