@@ -25,6 +25,7 @@ namespace Refactor_All.Tests
 				new Refactor_CombineConditionals.ConsolidateConditionalBlocksPlugIn();
 				new Refactor_MoveMembers.PullMemberUpPlugIn();
 				new Refactor_MoveMembers.PushMemberDownPlugIn();
+				new Refactor_AnonymousTypes.NameAnonymousTypePlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -82,6 +83,25 @@ namespace Refactor_All.Tests
 			provider.Execute();
 			// Applied at once: F goes after the base class's last member.
 			Assert.Equal("class A { public virtual int H() { return 1; } public int F() { return 2; }} class B : A { public int G() { return base.H(); } }", Flat(document));
+		}
+
+		[Fact]
+		public void NameAnonymousType_IsOfferedOnAnAnonymousTypesCreation_NotOnANamedOne()
+		{
+			RefactoringProvider provider = Provider("Name Anonymous Type");
+			EditorDocument document = Editor.Open("Anonymous.cs",
+				"class C\n{\n  void F()\n  {\n    var p = new { A = 1 };\n    var q = new C();\n  }\n}");
+			// Not on a creation of a named type.
+			document.SetCaret(6, 14);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			// It names the type's creations all over the project: the editor's file is put in a project of one.
+			CodeRush.SmartTags.UpdateContext();
+			var project = new DevExpress.CodeRush.StructuralParser.ProjectElement("P", "/src/P.csproj");
+			project.AddSourceFile((DevExpress.CodeRush.StructuralParser.SourceFile)CodeRush.Source.ActiveFileNode);
+			new DevExpress.CodeRush.StructuralParser.SolutionElement("S").AddProject(project);
+			document.SetCaret(5, 9);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 		}
 	}
 }

@@ -93,6 +93,21 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					return indexer;
 				case SyntaxKind.ObjectCreationExpression:
 					return BuildObjectCreation((ObjectCreationExpressionSyntax)syntax);
+				case SyntaxKind.AnonymousObjectCreationExpression:
+					// new { A = 1, b }: a creation with no type name, its members an object initializer (name anonymous type, w47)
+					AnonymousObjectCreationExpressionSyntax anonymousCreation = (AnonymousObjectCreationExpressionSyntax)syntax;
+					ObjectInitializerExpression anonymousMembers = new ObjectInitializerExpression();
+					anonymousMembers.SetRange(GetRange(anonymousCreation.OpenBraceToken, anonymousCreation.CloseBraceToken));
+					foreach (AnonymousObjectMemberDeclaratorSyntax declarator in anonymousCreation.Initializers)
+						if (declarator.NameEquals != null)
+						{
+							MemberInitializerExpression memberInitializer = Ranged(new MemberInitializerExpression(declarator.NameEquals.Name.Identifier.ValueText, BuildExpression(declarator.Expression)), declarator);
+							memberInitializer.NameRange = GetRange(declarator.NameEquals.Name);
+							anonymousMembers.AddInitializer(memberInitializer);
+						}
+						else
+							anonymousMembers.AddInitializer(BuildExpression(declarator.Expression));
+					return new ObjectCreationExpression { ObjectInitializer = anonymousMembers };
 				case SyntaxKind.ArrayCreationExpression:
 					ArrayCreationExpressionSyntax arrayCreation = (ArrayCreationExpressionSyntax)syntax;
 					ArrayCreateExpression array = new ArrayCreateExpression(BuildType(arrayCreation.Type.ElementType));

@@ -37,6 +37,8 @@ namespace DevExpress.CodeRush.Core{
 		Bookmark1 = Bookmark,
 		T1 = Transient,
 		/// <summary>The marker a refactoring leaves where the selection ended, to come back to: as Standard.</summary>
-		SelectionEnd = Standard
+		SelectionEnd = Standard,
+		/// <summary>The marker name anonymous type leaves where it started (w47): a transient one.</summary>
+		Soft = Transient
 	}
 }

@@ -41,6 +41,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		SubtractAssign = MinusEquals,
 		SubtractAndAssign = MinusEquals,
 		MultiplyAssign = StarEquals,
+		AssignByMultiply = StarEquals,
 		MultipleAndAssign = StarEquals,
 		DivideAssign = SlashEquals,
 		DivideAndAssign = SlashEquals,

@@ -4,7 +4,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A reference to a variable, parameter, field, property or event by name.</summary>
 	[Serializable]
-	public class ElementReferenceExpression : ReferenceExpressionBase, IElementReferenceExpression
+	public partial class ElementReferenceExpression : ReferenceExpressionBase, IElementReferenceExpression
 	{
 		bool _IsModified;
 

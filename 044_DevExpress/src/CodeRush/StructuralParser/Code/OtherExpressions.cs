@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>Name = value inside an object initializer; the value is the one part.</summary>
 	[Serializable]
-	public class MemberInitializerExpression : WrappingExpression, IMemberInitializerExpression
+	public partial class MemberInitializerExpression : WrappingExpression, IMemberInitializerExpression
 	{
 		public MemberInitializerExpression()
 		{

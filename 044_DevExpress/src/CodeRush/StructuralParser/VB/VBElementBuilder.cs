@@ -1516,10 +1516,17 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			foreach (FieldInitializerSyntax field in ((ObjectMemberInitializerSyntax)initializer).Initializers)
 			{
 				NamedFieldInitializerSyntax named = field as NamedFieldInitializerSyntax;
+				// an anonymous type's member written with Key (its equality and hash code read it)
+				bool isKey = field.KeyKeyword.RawKind != 0;
 				if (named != null)
-					items.Add(Located(new MemberInitializerExpression(named.Name.Identifier.ValueText, BuildExpression(named.Expression)), named));
+					items.Add(Located(new MemberInitializerExpression(named.Name.Identifier.ValueText, BuildExpression(named.Expression)) { IsKey = isKey }, named));
 				else
-					items.Add(BuildExpression(((InferredFieldInitializerSyntax)field).Expression));
+				{
+					Expression inferred = BuildExpression(((InferredFieldInitializerSyntax)field).Expression);
+					if (inferred is ElementReferenceExpression)
+						((ElementReferenceExpression)inferred).IsKey = isKey;
+					items.Add(inferred);
+				}
 			}
 			return new ObjectInitializerExpression(items);
 		}
