@@ -40,6 +40,8 @@ namespace DevExpress.CodeRush.Core{
 		SelectionEnd = Standard,
 		/// <summary>The marker declare event handler leaves in the page it started from (with TrackLine): as Standard.</summary>
 		Shared = Standard,
-		TrackLine = Standard
+		TrackLine = Standard,
+		/// <summary>The marker name anonymous type leaves where it started: a transient one.</summary>
+		Soft = Transient
 	}
 }
