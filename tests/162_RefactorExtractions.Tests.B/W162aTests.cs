@@ -27,6 +27,7 @@ namespace Refactor_All.Tests
 				_Created = true;
 				W162cTests.CoreTextCommands();
 				W162dTests.CreateCodeStyle();
+				W48Tests.LinkedIdentifiersEngine();
 				new Refactor_ConvertTypes.ConvertTypesPlugIn();
 				new Refactor_Conditionals.BlockDelimitersHelperPlugIn();
 				new Refactor_Conditionals.ReverseConditionalPlugIn();
@@ -118,9 +119,9 @@ namespace Refactor_All.Tests
 
 			// The parameter typed with a new internal enum of two members, the test of the flag
 			// compared with one of them; the enum's name and members are fields the user types, linked
-			// where they stand (the link fields are expanded by no command loaded here). The calls are looked up
+			// where they stand (the multi-link command of 116 writes their names). The calls are looked up
 			// in the solution, and the editor's file is in none: F(true) stays.
-			Assert.Equal("class C { int F(«MultiLink» a) { if (a == «MultiLink».«MultiLink») return 1; return 2; } int G() { return F(true); } } internal enum «MultiLink» { «MultiLink», «MultiLink» }", Flat(document));
+			Assert.Equal("class C { int F(FParam a) { if (a == FParam.Success) return 1; return 2; } int G() { return F(true); } } internal enum FParam { Success, Failure }", Flat(document));
 		}
 
 		[Fact]
@@ -164,8 +165,8 @@ namespace Refactor_All.Tests
 			// The statements leave G; the new method holding them goes to the picked place (the jump to the
 			// insertion point, 106), and the call passing a is written (its name a link field).
 			string code = Flat(document);
-			Assert.StartsWith("class C { private static void «MultiLink»(int «MultiLink») { int y = «MultiLink» * 2; System.Console.WriteLine(y); } void G(int a) {", code);
-			Assert.Contains("«MultiLink»(a);", code);
+			Assert.StartsWith("class C { private static void GExtracted(int a) { int y = a * 2; System.Console.WriteLine(y); } void G(int a) {", code);
+			Assert.Contains("GExtracted(a);", code);
 		}
 
 		[Fact]

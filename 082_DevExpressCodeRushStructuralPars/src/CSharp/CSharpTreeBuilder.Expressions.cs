@@ -132,9 +132,14 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					AnonymousMethodExpressionSyntax anonymous = (AnonymousMethodExpressionSyntax)syntax;
 					AnonymousMethodExpression method = new AnonymousMethodExpression();
 					method.SetRange(GetRange(syntax));
+					method.NameRange = GetRange(anonymous.DelegateKeyword);
 					if (anonymous.ParameterList != null)
+					{
+						method.ParamOpenRange = GetRange(anonymous.ParameterList.OpenParenToken);
+						method.ParamCloseRange = GetRange(anonymous.ParameterList.CloseParenToken);
 						foreach (ParameterSyntax parameter in anonymous.ParameterList.Parameters)
 							method.AddParameter(BuildParameter(parameter));
+					}
 					method.BlockStart = GetRange(anonymous.Block.OpenBraceToken);
 					method.BlockEnd = GetRange(anonymous.Block.CloseBraceToken);
 					AddEmbedded(method, anonymous.Block);
@@ -266,8 +271,13 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			if (simple != null)
 				result.AddParameter(BuildParameter(simple.Parameter));
 			else
-				foreach (ParameterSyntax parameter in ((ParenthesizedLambdaExpressionSyntax)syntax).ParameterList.Parameters)
+			{
+				ParameterListSyntax list = ((ParenthesizedLambdaExpressionSyntax)syntax).ParameterList;
+				result.ParamOpenRange = GetRange(list.OpenParenToken);
+				result.ParamCloseRange = GetRange(list.CloseParenToken);
+				foreach (ParameterSyntax parameter in list.Parameters)
 					result.AddParameter(BuildParameter(parameter));
+			}
 			if (syntax.Block != null)
 			{
 				result.BlockStart = GetRange(syntax.Block.OpenBraceToken);

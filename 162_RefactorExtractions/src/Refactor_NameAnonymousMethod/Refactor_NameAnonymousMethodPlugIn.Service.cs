@@ -593,6 +593,8 @@ namespace Refactor_NameAnonymousMethod
                 // which may shift the anonymous method down.
                 _AnonymousMethodRange.BindToCode(document);
 
+                // The code generator writes the method without a line terminator after it.
+                _DelegateCode = CodeRush.StrUtil.AddLineTerminatorIfNecessery(_DelegateCode);
                 // If we do not need to insert a semi-colon at the end
                 // of the last delegate lie, remove it!
                 if (!CodeRush.StrUtil.IsEndLineTerminatorNeeded(document, insertionPoint))

@@ -46,13 +46,13 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 		/// <summary>Every expression within this element, parts and children, outer ones first (the element itself when it is one).</summary>
-		public List<Expression> AllExpressions
+		public ExpressionCollection AllExpressions
 		{
 			get
 			{
 				List<Expression> result = new List<Expression>();
 				AddExpressions(this, result);
-				return result;
+				return new ExpressionCollection(result);
 			}
 		}
 		static void AddExpressions(LanguageElement element, List<Expression> result)

@@ -34,7 +34,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		AnonymousDelegateExpression,
 		AnonymousExpression,
 		AnonymousInlineMethodExpression,
-		AnonymousMethod,
 		AnonymousMethodExpression,
 		AnonymousMethodReferenceExpression,
 		AnonymousStruct,
@@ -850,5 +849,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		// A property's accessors as the accessor refactorings and smart tags name them (w162a).
 		Getter = PropertyAccessorGet,
 		Setter = PropertyAccessorSet,
+		// An anonymous method (delegate { }) as the refactorings, searchers and the element serializer name it (w48).
+		AnonymousMethod = AnonymousMethodExpression,
 	}
 }

@@ -1,0 +1,75 @@
+using DevExpress.CodeRush.Core;
+using DevExpress.Refactor.Core;
+using RefactoringTests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Refactor_All.Tests
+{
+	/// <summary>The refactorings of the folders of issue 48, through their providers as the core asks them, on C# open in the editor.</summary>
+	public class W48Tests
+	{
+		static bool _Created;
+		/// <summary>Starts the core as the other tests of the project do (once for all), then creates this class's plug-ins once.</summary>
+		static RefactoringProvider Provider(string name)
+		{
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(),
+				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn(), () => new Refactor_Statements.LockToTryFinallyPlugIn(),
+				() => new Refactor_Loops.ForEachToForPlugIn(), () => new Refactor_IntroduceConstant.IntroduceConstantPlugIn(),
+				() => new ElmeLix.LinkedIdentifiersPlugIn(), () => new VeldeTro.TextExpansionEnginePlugin());
+			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
+			if (!_Created)
+			{
+				_Created = true;
+				W162cTests.CoreTextCommands();
+				LinkedIdentifiersEngine();
+				new Refactor_NameAnonymousMethod.Refactor_NameAnonymousMethodPlugIn();
+			}
+			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
+		}
+		static bool _EngineCreated;
+		/// <summary>
+		/// The links of a name written in several places (a new member and its uses, the MultiLink text command), which the
+		/// program loads from 116: created once for the test classes that apply such refactorings, whichever runs first.
+		/// </summary>
+		internal static void LinkedIdentifiersEngine()
+		{
+			if (_EngineCreated)
+				return;
+			_EngineCreated = true;
+			new ElmeLix.MultiDocumentLidEnginePlugIn();
+		}
+		static RefactoringAvailability AvailabilityAtCaret(RefactoringProvider provider)
+		{
+			CodeRush.SmartTags.UpdateContext();
+			return provider.GetAvailability();
+		}
+		static string Flat(EditorDocument document)
+		{
+			return System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " ");
+		}
+
+		[Fact]
+		public void NameAnonymousMethod_IsOfferedOnTheDelegateKeyword_AndMovesTheBodyIntoAMethod()
+		{
+			RefactoringProvider provider = Provider("Name Anonymous Method");
+			EditorDocument document = Editor.Open("W48NameAnonymous.cs",
+				"delegate int D(int x);\nclass C\n{\n  void G()\n  {\n    int k = 1;\n    D e = delegate(int y) { return y + k; };\n    D d = delegate(int x) { return x + 1; };\n  }\n}");
+			// Not in the body, nor on one that reads a local of the method it is in.
+			document.SetCaret(8, 31);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+			document.SetCaret(7, 12);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(8, 12);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+			// Applying it starts the target picker; Enter accepts the place it starts at.
+			CodeRush.Refactoring.ActivePicker.Accept();
+
+			// A private method of the delegate's signature before G (static: it uses no instance member), and its name in place
+			// of the anonymous method (a link of the two, 116).
+			Assert.Equal("delegate int D(int x); class C { private static int NewMethod(int x) { return x + 1; } void G() { int k = 1; D e = delegate(int y) { return y + k; }; D d = NewMethod; } }", Flat(document));
+		}
+	}
+}
