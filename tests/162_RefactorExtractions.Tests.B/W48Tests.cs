@@ -24,6 +24,7 @@ namespace Refactor_All.Tests
 				W162cTests.CoreTextCommands();
 				LinkedIdentifiersEngine();
 				new Refactor_NameAnonymousMethod.Refactor_NameAnonymousMethodPlugIn();
+				new Refactor_SplitCallParameters.SplitCallParametersPlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -70,6 +71,27 @@ namespace Refactor_All.Tests
 			// A private method of the delegate's signature before G (static: it uses no instance member), and its name in place
 			// of the anonymous method (a link of the two, 116).
 			Assert.Equal("delegate int D(int x); class C { private static int NewMethod(int x) { return x + 1; } void G() { int k = 1; D e = delegate(int y) { return y + k; }; D d = NewMethod; } }", Flat(document));
+		}
+	
+		[Fact]
+		public void BreakApartParameters_IsOfferedInAListOfThreeParametersOnOneLine_AndPutsEachOnALine()
+		{
+			RefactoringProvider provider = Provider("Break Apart Parameters");
+			EditorDocument document = Editor.Open("W48Split.cs",
+				"class C\n{\n  void F(int a, int b, int c) { }\n  void G(int a, int b) { }\n  void H()\n  {\n    F(1, 2, 3);\n  }\n}");
+			// Not in a list of fewer parameters than the options ask (three), nor in a method's body.
+			document.SetCaret(4, 12);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+			document.SetCaret(7, 7);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(3, 12);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// Each parameter after the first on a line of its own, one tab (four columns) in from the method's start: the
+			// block indentation the options default to.
+			Assert.Equal("class C\r\n{\r\n  void F(int a, \r\n      int b, \r\n      int c) { }\r\n  void G(int a, int b) { }\r\n  void H()\r\n  {\r\n    F(1, 2, 3);\r\n  }\r\n}", document.Text);
 		}
 	}
 }

@@ -7,7 +7,9 @@ namespace Refactor_SplitCallParameters {
         /// Whether wrapped parameters line up with the method name or the first parameter.
         /// </summary>
         WithMethod,
-        WithParam
+        WithParam,
+        /// <summary>Wrapped parameters indented one tab from the call's start (not lined up with the first parameter): WithMethod.</summary>
+        BlockIndentation = WithMethod
     }
 
     /// <summary>

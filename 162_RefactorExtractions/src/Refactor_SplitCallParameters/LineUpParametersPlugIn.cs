@@ -103,10 +103,10 @@ namespace Refactor_SplitCallParameters {
             if (active as Member != null) {
                 // Member declarations show the parameters wording, and every other element shows
                 // the arguments wording.
-                ea.MenuCaption = LineUpParameters.Name;
-                ea.HintCaption = LineUpParameters.Name;
-                ea.HintText = LineUpParameters.Description;
-                rpLineUp.ActionHintText = LineUpParameters.Name;
+                ea.MenuCaption = UI.LineUpParameters.Name;
+                ea.HintCaption = UI.LineUpParameters.Name;
+                ea.HintText = UI.LineUpParameters.Description;
+                rpLineUp.ActionHintText = UI.LineUpParameters.Name;
             } else {
                 ea.MenuCaption = LineUpArguments.Name;
                 ea.HintCaption = LineUpArguments.Name;

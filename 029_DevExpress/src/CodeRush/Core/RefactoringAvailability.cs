@@ -47,5 +47,8 @@ namespace DevExpress.CodeRush.Core {
 		SelectionAvailable = Available,
 		Expand = Available,
 		Active = Available,
+		/// <summary>The names the call-parameter refactorings use (w48): never here, and available in this context.</summary>
+		Never = NotAvailable,
+		SatisfiedByContext = Available,
 	};
 }

@@ -104,5 +104,7 @@ namespace DevExpress.CodeRush.Core {
     v80_2005 = VS2005,
     /// <summary>VS2010 as make implicit names it.</summary>
     VisualStudio2010 = VS2010,
+    /// <summary>VS2010 as the call-parameter refactorings name it (w48).</summary>
+    v2010 = VS2010,
   }
 }

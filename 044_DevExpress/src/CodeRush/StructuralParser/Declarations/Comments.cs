@@ -12,7 +12,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>An XML documentation comment (the comment painter leaves it out).</summary>
 		XmlDoc,
 		/// <summary>A comment standing for code in a preview ("selection goes here"): a single-line comment.</summary>
-		Snippet = SingleLine
+		Snippet = SingleLine,
+		/// <summary>A single-line comment, as the call-parameter refactorings name it (w48).</summary>
+		OneLine = SingleLine
 	}
 
 	/// <summary>A comment; Name holds its text without the comment marks.</summary>
