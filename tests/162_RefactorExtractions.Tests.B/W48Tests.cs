@@ -25,6 +25,9 @@ namespace Refactor_All.Tests
 				LinkedIdentifiersEngine();
 				new Refactor_NameAnonymousMethod.Refactor_NameAnonymousMethodPlugIn();
 				new Refactor_SplitCallParameters.SplitCallParametersPlugIn();
+				new Refactor_RemoveRedundantElement.RemoveUnusedMember();
+				// the content engine, which says what is unused
+				W162cTests.ContentEngine();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -92,6 +95,25 @@ namespace Refactor_All.Tests
 			// Each parameter after the first on a line of its own, one tab (four columns) in from the method's start: the
 			// block indentation the options default to.
 			Assert.Equal("class C\r\n{\r\n  void F(int a, \r\n      int b, \r\n      int c) { }\r\n  void G(int a, int b) { }\r\n  void H()\r\n  {\r\n    F(1, 2, 3);\r\n  }\r\n}", document.Text);
+		}
+	
+		[Fact]
+		public void RemoveUnusedMember_IsOfferedOnAPrivateMethodNothingCalls_AndDeletesIt()
+		{
+			RefactoringProvider provider = Provider("Remove Unused Member");
+			EditorDocument document = Editor.Open("W48Unused.cs",
+				"class C\n{\n  private void F() { }\n  public void G() { H(); }\n  private void H() { }\n}");
+			// Not on a public method (others may call it). The references are searched in the solution, and the editor's file
+			// is in none: the private H that G calls is not tested here.
+			document.SetCaret(4, 16);
+			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
+
+			document.SetCaret(3, 17);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The method goes with its whole line.
+			Assert.Equal("class C\r\n{\r\n  public void G() { H(); }\r\n  private void H() { }\r\n}", document.Text);
 		}
 	}
 }

@@ -64,6 +64,8 @@ namespace DevExpress.CodeRush.Core {
     VS2010 = 5,
     /// <summary>Another release's name of VS2010.</summary>
     VS_2010 = VS2010,
+    /// <summary>Name anonymous type's name of VS2010 (w47).</summary>
+    v2010 = VS2010,
 
     /// <summary>
     /// Version of VS 2012.
@@ -104,7 +106,5 @@ namespace DevExpress.CodeRush.Core {
     v80_2005 = VS2005,
     /// <summary>VS2010 as make implicit names it.</summary>
     VisualStudio2010 = VS2010,
-    /// <summary>VS2010 as the call-parameter refactorings name it (w48).</summary>
-    v2010 = VS2010,
   }
 }

@@ -44,5 +44,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		LeadingBlankLines = 0x800,
 		/// <summary>The blank lines just after the element, which a cut range (GetFullBlockCutRange) takes too.</summary>
 		TrailingBlankLines = 0x1000,
+		/// <summary>The comments written just before the element, as remove unused member names them (w48): Documentation.</summary>
+		LeadingComments = Documentation,
+		/// <summary>The element's own code, its modifiers and body (w48); they lie in its range already.</summary>
+		Content = Modifiers | Implementation,
 	}
 }
