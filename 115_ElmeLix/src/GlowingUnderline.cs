@@ -1,21 +1,14 @@
 using System;
 using System.Text;
 
-using DevExpress.Utils;
-using DevExpress.Utils.Drawing;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.UserControls;
 
-using PatternIR;
 using DevExpress.ZenmeRix.Platform.Drawing;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.StructuralParser.Adornments;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.Services;
-using DevExpress.Services.Internal;
 using DevExpress.ZenmeRix.Platform;
-using DevExpress.CodeRush.EditorCore;
 using DevExpress.ZenmeRix.Adornments;
 
 namespace ElmeLix {

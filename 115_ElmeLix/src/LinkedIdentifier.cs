@@ -509,10 +509,10 @@ namespace ElmeLix
             {
                 if (TextDocument.TextFieldCount == 0)
                     return false;
-                TextField field = TextDocument.TextFields.GetFieldAt(_Start.ToSourcePoint());
-                if (field == null)
+                TextField @field = TextDocument.TextFields.GetFieldAt(_Start.ToSourcePoint());
+                if (@field == null)
                     return false;
-                return field.Contains(_End.ToSourcePoint());
+                return @field.Contains(_End.ToSourcePoint());
             }
         }
         #endregion
@@ -738,7 +738,7 @@ namespace ElmeLix
         }
         #endregion
         #region GetFirstInvaldCharIndex
-        public int GetFirstInvaldCharIndex(string text)
+        public virtual int GetFirstInvaldCharIndex(string text)
         {
             if (Client == null || string.IsNullOrEmpty(text))
                 return -1;
@@ -1500,6 +1500,8 @@ namespace ElmeLix
                     return SourceRange.Empty;
                 return new SourceRange(_Start.ToSourcePoint(), _End.ToSourcePoint());
             }
+            // The range restore undo unit (LidChanges.cs) puts a link back where it was.
+            internal set { SetRangeInternal(value); }
         }
         /// <summary>
         /// Position before the latest edit, as kept by the edit points.

@@ -14,7 +14,7 @@ using DevExpress.CodeRush.Menus;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Localization;
-using DevExpress.ZenmeRix.Localization.UI;
+using static DevExpress.ZenmeRix.Localization.UI;
 using DevExpress.ZenmeRix.Platform;
 using DevExpress.ZenmeRix.TextBuffers;
 

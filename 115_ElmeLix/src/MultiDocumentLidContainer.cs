@@ -844,7 +844,7 @@ namespace ElmeLix
             if (takeUnTouchedIdentifier)
             {
                 if (identifier.Touched)
-                    identifier = list.GetNextIdentifier(identifier.Range.Start, takeUnTouchedIdentifier);
+                    identifier = list.GetNextIdentifier(identifier.Range.Start, takeUnTouchedIdentifier) as LinkedIdentifier;
             }
             return identifier;
         }

@@ -613,7 +613,7 @@ namespace ElmeLix
                 }
             } catch (System.Exception err) {
 
-                LogAgent.Default.SendException(err);
+                DevExpress.CodeRush.Diagnostics.Core.Log.SendException(err);
             }
         }
 

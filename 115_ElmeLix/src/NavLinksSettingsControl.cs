@@ -230,6 +230,13 @@ namespace ElmeLix
             set => this.clrLineColor.BindingSetting = value;
         }
 
+        /// <summary>The line colour the swatch shows (the nav link and field pages read and set it).</summary>
+        public Color Color
+        {
+            get => ((ColorSwatch)this.clrLineColor).Color;
+            set => this.clrLineColor.Color = value;
+        }
+
         private void pnlPreview_Paint(object sender, PaintEventArgs e)
         {
             NavLinksSettingsControl.PaintPreview(this.pnlPreview, e, ((ColorSwatch)this.clrLineColor).Color, this.DesignMode);

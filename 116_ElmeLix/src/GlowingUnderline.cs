@@ -9,7 +9,7 @@ namespace ElmeLix
     /// Paints an underline from a colour in HSL, inverting lightness on dark backgrounds so the
     /// glow reads on either theme.
     /// </summary>
-    public class GlowingUnderline
+    public class GdiGlowingUnderline
     {
         //Lines shift
         const int INT_FirstLineMaxShiftCount = 4;
@@ -67,7 +67,7 @@ namespace ElmeLix
         {
             // The colour object is shared across all lines, so its values are saved and restored
             // after each computation.
-            HueSatLightSettings settings = new HueSatLightSettings(light);
+            GdiHueSatLightSettings settings = new GdiHueSatLightSettings(light);
 
             try
             {
@@ -81,7 +81,7 @@ namespace ElmeLix
 
         private static Color GetTopLineColor(GdiHueSatLight light, byte shift)
         {
-            HueSatLightSettings settings = new HueSatLightSettings(light);
+            GdiHueSatLightSettings settings = new GdiHueSatLightSettings(light);
             try
             {
                 double lightValue = 0;
@@ -119,7 +119,7 @@ namespace ElmeLix
 
         private static Color GetMiddleLineColor(GdiHueSatLight light, byte shift)
         {
-            HueSatLightSettings settings = new HueSatLightSettings(light);
+            GdiHueSatLightSettings settings = new GdiHueSatLightSettings(light);
             try
             {
                 double lightValue = 0;
@@ -143,7 +143,7 @@ namespace ElmeLix
 
         private static Color GetBottomLineColor(GdiHueSatLight light, byte shift)
         {
-            HueSatLightSettings settings = new HueSatLightSettings(light);
+            GdiHueSatLightSettings settings = new GdiHueSatLightSettings(light);
             try
             {
                 double lightValue = 0;

@@ -5,7 +5,7 @@ namespace ElmeLix
     /// <summary>
     /// encapsulates hue sat light settings
     /// </summary>
-    public class HueSatLightSettings
+    public class GdiHueSatLightSettings
     {
         /// <summary>
         /// Only lightness and saturation are saved; hue is left unchanged by the painting code.
@@ -17,7 +17,7 @@ namespace ElmeLix
         /// Constructor
         /// </summary>
         /// <param name="light"> object to save</param>
-        public HueSatLightSettings(GdiHueSatLight light)
+        public GdiHueSatLightSettings(GdiHueSatLight light)
         {
             this._Lightness = light.Lightness;
             this._Saturation = light.Saturation;

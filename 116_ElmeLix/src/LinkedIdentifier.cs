@@ -461,9 +461,9 @@ namespace ElmeLix {
                     --rect.Height;
                     if(isLinkActive) {
                         if(_IsEnabled)
-                            GlowingUnderline.Paint(ea.Graphics, navFieldColor, rect);
+                            GdiGlowingUnderline.Paint(ea.Graphics, navFieldColor, rect);
                         else
-                            GlowingUnderline.Paint(ea.Graphics, disabledBorderColor, rect);
+                            GdiGlowingUnderline.Paint(ea.Graphics, disabledBorderColor, rect);
                     }
                     else {
                         // An inactive navigation field gets a faded underline: a light outer line,
@@ -493,9 +493,9 @@ namespace ElmeLix {
                 else if(IsNavLink) {
                     --rect.Height;
                     if(_IsEnabled)
-                        GlowingUnderline.Paint(ea.Graphics, navLinkColor, rect, isLinkActive);
+                        GdiGlowingUnderline.Paint(ea.Graphics, navLinkColor, rect, isLinkActive);
                     else
-                        GlowingUnderline.Paint(ea.Graphics, disabledBorderColor, rect, isLinkActive);
+                        GdiGlowingUnderline.Paint(ea.Graphics, disabledBorderColor, rect, isLinkActive);
                 }
                 else {
                     int borderThickness = 1;

@@ -149,7 +149,7 @@ namespace ElmeLix
 		}
 
 		/// <summary>
-		/// Draws the text in the editor font and plain-text color, then a GlowingUnderline across
+		/// Draws the text in the editor font and plain-text color, then a GdiGlowingUnderline across
 		/// the text box extended 4 px down. Returns x plus the measured width, truncated.
 		/// </summary>
 		private int DrawNavLink(Graphics g, int x, int y, string text, Color color, bool isFocused)
@@ -170,7 +170,7 @@ namespace ElmeLix
 
 			// Draw the link.
 			Rectangle rect = new Rectangle(x, y, endX - x, endY - y);
-			GlowingUnderline.Paint(g, color, rect, isFocused);
+			GdiGlowingUnderline.Paint(g, color, rect, isFocused);
 
 			return endX;
 		}

@@ -3,8 +3,8 @@
 // the package posts (the loader's start), then reports the loaded plug-ins and opens the file
 // named on the command line with the core's parser for its language (or the solution, with its
 // projects). A command named after it runs as when the user picks it in the file, opened in a view
-// with the caret at the line and column given, with its arguments if any; the file's text is
-// printed after it.
+// with the caret at the line and column given, with its arguments if any, and the text after them is
+// typed at the caret; the file's text is printed after it.
 using System;
 using System.IO;
 
@@ -14,9 +14,9 @@ namespace IdeHost
 	{
 		static int Main(string[] args)
 		{
-			if (args.Length < 1 || args.Length > 4)
+			if (args.Length < 1 || args.Length > 5)
 			{
-				Console.Error.WriteLine("usage: IdeHost.exe <file or .sln to open> [<command> [<line>:<column>[-<line>:<column>] [<arguments>]]]");
+				Console.Error.WriteLine("usage: IdeHost.exe <file or .sln to open> [<command> [<line>:<column>[-<line>:<column>] [<arguments> [<text to type>]]]]");
 				return 2;
 			}
 			Ide ide = new Ide(Console.Out);
@@ -47,6 +47,8 @@ namespace IdeHost
 					if (!solution && anchor != null)
 						ide.Select(int.Parse(anchor[0]), anchor.Length > 1 ? int.Parse(anchor[1]) : 1, line, column);
 					ide.RunCommand(args[1], args.Length > 3 ? args[3] : null);
+					if (!solution && args.Length > 4)
+						ide.Type(args[4]);
 					if (!solution)
 					{
 						Console.WriteLine("Text of {0}:", path);

@@ -70,7 +70,7 @@ namespace ObreRio
     private static IElement FindFirstDeclaration(LanguageElement element)
     {
       if (element == null) return null;
-      IElementCollection decls = ParserServices.SourceTreeResolver.FindElementDeclarations(element);
+      IElementCollection decls = ParserServices.SourceTreeResolver.FindAllElementDeclarations(element);
       if (decls == null) return null;
       // Explicit declarations are filtered using the element as an expression; a non-expression
       // element is passed as null.

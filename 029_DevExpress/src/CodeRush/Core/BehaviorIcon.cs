@@ -3,6 +3,6 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// None is zero and is the value of an unset field.
 	/// </summary>
-	public enum BehaviorIcon { None, Commit, Cancel, Custom, Trigger, NoIcon = None, /* the product's own icon, and the accepting one, as the plug-ins' designers name them */ CRIcon = Custom, Input = Commit, Accept = Commit, /* the key icons of extract property's hint rows: no icon of their own */ Key1 = None, Key2 = None, Key3 = None }
+	public enum BehaviorIcon { None, Commit, Cancel, Custom, Trigger, NoIcon = None, /* the product's own icon, and the accepting one, as the plug-ins' designers name them */ CRIcon = Custom, Input = Commit, Accept = Commit, /* the key icons of extract property's hint rows: no icon of their own */ Key1 = None, Key2 = None, Key3 = None, /* the later linked-identifier engine's (115) hint rows: no icon of their own */ Normal = None }
 	#endregion
 }

@@ -101,7 +101,7 @@ namespace DevExpress.CodeRush.Core
         public static void OnTemplateUndoContextClosing() { FireHandler(CodeRushEventKey.TemplateUndoContextClosing); }
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static void OnTemplateUndoContextOpened() { FireHandler(CodeRushEventKey.TemplateUndoContextOpened); }
-        internal static void OnTextChanged(TextChangedEventArgs ea) { FireHandler(CodeRushEventKey.TextChanged, ea); }
+        internal static void OnTextChanged(TextChangedEventArgs ea) { FireHandler(CodeRushEventKey.PreTextChanged, ea); FireHandler(CodeRushEventKey.TextChanged, ea); FireHandler(CodeRushEventKey.PostTextChanged, ea); }
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static void OnTextExpansionsFinished() { FireHandler(CodeRushEventKey.TextExpansionsFinished); }
         [EditorBrowsable(EditorBrowsableState.Never)]

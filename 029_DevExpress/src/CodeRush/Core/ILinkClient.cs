@@ -25,8 +25,8 @@ namespace DevExpress.CodeRush.Core {
 	public interface ITypeLinkClient : ILinkClient {
 	}
 	/// <summary>
-	/// The link client of linked markup tag names.
+	/// The link client of linked markup tag names; a tag link is type-aware (its client checks its characters).
 	/// </summary>
-	public interface ITagLinkClient : ILinkClient {
+	public interface ITagLinkClient : ITypeLinkClient {
 	}
 }

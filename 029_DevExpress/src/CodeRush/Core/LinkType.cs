@@ -17,6 +17,8 @@ namespace DevExpress.CodeRush.Core{
     Normal = Identifier, General = Identifier, Regular = Identifier,
     TypeAware = Type,
     /// <summary>An identifier link, the default kind.</summary>
-    Default = Identifier
+    Default = Identifier,
+    // The later linked-identifier engine's (115) names: a reference link of a multi-document container, and a plain one.
+    Boundary = Reference, None = Identifier
   }
 }

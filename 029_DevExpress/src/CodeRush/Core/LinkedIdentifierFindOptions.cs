@@ -16,5 +16,9 @@ namespace DevExpress.CodeRush.Core {
     IgnoreMultiDocumentLids = 2,
     /// <summary>Only the links of the lists now active (those at the caret).</summary>
     ActiveOnly = 4,
+    // The names the later linked-identifier engine (115) gives the same options.
+    Default = None, Intersects = IncludeIntersecting, TreatIntersectionAsInside = IncludeIntersecting, AllowContactRange = IncludeIntersecting,
+    /// <summary>Only the links a range wholly contains, as None (115 asks so for the links an insertion at their start pushes).</summary>
+    ExclusiveAtStart = 8,
   }
 }

@@ -13,6 +13,10 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The list of a file of a multi-document container, whose links propagate into the others.</summary>
     Propagating=2,
     /// <summary>Set by introduce local while it adds the links of the replaced expressions.</summary>
-    AutoDismissAll=4
+    AutoDismissAll=4,
+    // The names the later linked-identifier engine (115) gives the same options.
+    Default=None, AllowOne=AllowsOne,
+    /// <summary>The list of a file of a multi-document container may hold the same range more than once.</summary>
+    AllowDuplicates=8
   }
 }

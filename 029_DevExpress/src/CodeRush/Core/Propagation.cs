@@ -9,10 +9,10 @@ namespace DevExpress.CodeRush.Core {
     Strong,
     /// <summary>A link that propagates plainly (a multi-link tag without a propagation of its own).</summary>
     Simple,
-    /// <summary>Links that propagate within their file.</summary>
-    File,
+    /// <summary>Links that propagate within their file, as a linked identifier's link does (the replacement engine's, 129, links).</summary>
+    File = Always,
     /// <summary>Links that propagate across the entire file and are broken when the replacement ends.</summary>
-    EntireFile,
+    EntireFile = 6,
     /// <summary>The same as Never: the link propagates nothing, and older links in its range are broken.</summary>
     Off = Never,
     /// <summary>The links of a multi-file (library-wide) change: they always propagate.</summary>
@@ -24,6 +24,9 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>A link that takes the others' text only until it is first visited.</summary>
     NotYetTouched = Weak, All = Weak,
     /// <summary>A link that neither sends nor takes text: a focused navigation link, a navigation field.</summary>
-    NavLinkFocused = Never, NavField = Never, NavigateOnly = Never
+    NavLinkFocused = Never, NavField = Never, NavigateOnly = Never,
+    // The later linked-identifier engine's (115) names: a link that takes the others' text (WeakReceiver) and one that
+    // sends its own until it is first visited (WeakSender); a navigation field's, which propagates nothing (OnNewLine).
+    WeakReceiver = Weak, WeakSender = 7, OnNewLine = Never
   }
 }

@@ -39,6 +39,8 @@ namespace DevExpress.CodeRush.Core {
     Altered = Normal,
     Required = Normal,
     Warning = Normal,
-    Error = Normal
+    Error = Normal,
+    /// <summary>The last row of a group (the later linked-identifier engine's, 115, name).</summary>
+    Last = LastRow
   }
 }

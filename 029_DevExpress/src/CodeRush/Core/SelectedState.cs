@@ -28,5 +28,7 @@ namespace DevExpress.CodeRush.Core {
     Partial = LineFragment,
     WholeLines = WholeLine,
     MultiLine = MultipleLines,
+    /// <summary>A box (column) selection, which the later linked-identifier engine (115) leaves alone.</summary>
+    Column,
   }
 }

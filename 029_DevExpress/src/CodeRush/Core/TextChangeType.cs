@@ -30,6 +30,8 @@ namespace DevExpress.CodeRush.Core {
     // The names the linked-identifier engine (116) gives the same kinds.
     Delete = Deletion, DeleteSimple = Deletion,
     Insert = Insertion, InsertSimple = Insertion,
-    Replace = Replacement, Substitution = Replacement
+    Replace = Replacement, Substitution = Replacement,
+    // The later linked-identifier engine's (115) name.
+    DeletionAndInsertion = Replacement
   }
 }

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// The default value (line 0, offset 0) is Empty, the "no position" value.
 	/// </summary>
 	[Serializable]
-	public struct SourcePoint : IComparable, IComparable<SourcePoint>, IEquatable<SourcePoint>
+	public partial struct SourcePoint : IComparable, IComparable<SourcePoint>, IEquatable<SourcePoint>
 	{
 		public static readonly SourcePoint Empty = new SourcePoint(0, 0);
 

@@ -32,7 +32,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 		// members found in the descendants of the searched member's type; references in the active document only
 		DescendantClasses = 64, CurrentDocument = 128,
 		// the rename's ranges: the declarations with their references in the source
-		ElementsAndSource = References | Declaration
+		ElementsAndSource = References | Declaration,
+		// a member's implementations (its overrides), which an ordinary method has none of (106's method searcher)
+		Implementations = 256
 	}
 
 	/// <summary>

@@ -28,6 +28,8 @@ namespace DevExpress.CodeRush.Menus {
 		Text = EditorContext,
 		/// <summary>The same as EditorContext: the code editor's context menu.</summary>
 		Editor = EditorContext,
+		/// <summary>The same as EditorContext (the later linked-identifier engine's, 115, name).</summary>
+		TextEditor = EditorContext,
 		/// <summary>Another release's name of the Help menu.</summary>
 		HelpMenuPopup = HelpMenu,
 		// the names 011's commands give the code window's context menu and the File menu

@@ -117,7 +117,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>Managed Extensions for C++: the method that reads a property (__property get_Name).</summary>
 		Getter,
 		/// <summary>A method that raises an event (OnChanged): it returns nothing.</summary>
-		EventTrigger = Void
+		EventTrigger = Void,
+		/// <summary>An ordinary method, as the method searcher (106) names it.</summary>
+		CommonMethod = Regular,
+		/// <summary>The constructor and destructor of a COM class (C++), which the method searcher leaves out.</summary>
+		COMConstructor = Getter + 1,
+		ComDestructor
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>
