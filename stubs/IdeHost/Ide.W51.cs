@@ -37,13 +37,14 @@ namespace IdeHost
 				{
 					TextSpan[] changed = new TextSpan[1];
 					_ActiveText.ReplaceLines(startLine, startColumn, endLine, endColumn, typed, 1, changed);
+					_Thread.RunPosted();
+					// The caret stands after the character, with no selection.
 					view.SetCaretPos(changed[0].iEndLine, changed[0].iEndIndex);
 				}
 				finally
 				{
 					Marshal.FreeCoTaskMem(typed);
 				}
-				_Thread.RunPosted();
 			}
 		}
 	}
