@@ -41,6 +41,8 @@ namespace DevExpress.CodeRush.Core {
     Warning = Normal,
     Error = Normal,
     // The move members' hint rows (w47): the rows of its keys, the last one ending the group.
-    MoveFormats = Normal, Low = Normal, Cancel = LastRow, Lowest = LastRow
+    MoveFormats = Normal, Low = Normal, Cancel = LastRow, Lowest = LastRow,
+    /// <summary>The last row of a group (the later linked-identifier engine's, 115, name).</summary>
+    Last = LastRow
   }
 }
