@@ -111,6 +111,7 @@ namespace IdeHost
 				case ".vb": return "Basic";
 				case ".js": return "JavaScript";
 				case ".xml": return "XML";
+				case ".css": return "CSS";
 				case ".htm": case ".html": return "HTML";
 				case ".cpp": case ".h": case ".c": return "C/C++";
 				default: return "Plain Text";
