@@ -57,7 +57,8 @@ namespace DevExpress.CodeRush.Core {
       OptionsPageType optionsPageType = new OptionsPageType(pageType);
       if(!CodeRush.Options.IsRegistered(pageType))
         throw new OptionsPageException("DecoupleStorage: " + pageType.FullName + " is not a registered CodeRush options page.");
-      _PageName = CodeRush.Options.GetFullName(pageType);
+      // The full name joins with '\'; the storage's category and file are found by the directory separator.
+      _PageName = CodeRush.Options.GetFullName(pageType).Replace('\\', Path.DirectorySeparatorChar);
       SetStorageObject();
     }
 
