@@ -4,6 +4,7 @@ using DevExpress.CodeRush.DebugVisualizer.Core;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.VisualStudio;
 using DevExpress.CodeRush.VisualStudio.Commands;
+using DevExpress.ZenmeRix.Interop;
 
 namespace DevExpress.CodeRush.VSDebugVisualizer {
     [Export(typeof(IHostEvents))]

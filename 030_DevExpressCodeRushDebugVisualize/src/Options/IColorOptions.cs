@@ -5,6 +5,8 @@ namespace DevExpress.CodeRush.DebugVisualizer.Options
 {
     /// <summary>
     /// Color options for the design.
+    /// Brushes and colours for every visualizer element. Parent, Active and plain variants style a
+    /// node's ancestors, the focused node and all other nodes.
     /// </summary>
     public interface IColorOptions
     {
@@ -334,6 +336,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.Options
 
         /// <summary>
         /// Resets all formatted strings in the options.
+        /// Rebuilds the cached question mark and arrow strings after the editor font changes.
         /// </summary>
         /// <value>void</value>
         void ResetFormattedStrings(double fontSize, string fontName);

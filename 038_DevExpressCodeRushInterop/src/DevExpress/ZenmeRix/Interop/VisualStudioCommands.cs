@@ -9,7 +9,7 @@ namespace DevExpress.ZenmeRix.Interop
     /// <summary>
     /// Provides standard Visual Studio command constants.
     /// </summary>
-    public static class VisualStudioCommands
+    public static partial class VisualStudioCommands
     {
         #region Command Groups
         /// <summary>

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using DevExpress.CodeRush.DebugVisualizer.Core;
+using DevExpress.CodeRush.VisualStudio;
+using DevExpress.ZenmeRix.Interop;
+using Xunit;
+
+namespace VSDebugVisualizer.Tests {
+	/// <summary>060's host events as the composition joins them to 052's IDE events: the debugger's commands that the
+	/// IDE is about to execute, sorted into the engine's scope events.</summary>
+	public class W63Tests {
+		[Fact]
+		public void HostEvents_SortTheDebuggerCommands_ByWhetherTheyLeaveTheScope() {
+			var catalog = new TypeCatalog(
+				typeof(DevExpress.CodeRush.VSDebugVisualizer.TextClassificationEngine).Assembly.GetType("DevExpress.CodeRush.VSDebugVisualizer.HostEvents", true),
+				typeof(IVSEvents).Assembly.GetType("DevExpress.CodeRush.VisualStudio.VSEvents", true));
+			var container = new CompositionContainer(catalog);
+			IHostEvents hostEvents = container.GetExportedValue<IHostEvents>();
+			IVSEvents vsEvents = container.GetExportedValue<IVSEvents>();
+			var raised = new List<string>();
+			hostEvents.CommandCausingLeaveScopeExecuting += (s, e) => raised.Add("leave");
+			hostEvents.CommandNotCausingLeaveScopeExecuting += (s, e) => raised.Add("stay");
+			hostEvents.SetNextStatementExecuting += (s, e) => raised.Add("next");
+			hostEvents.Start();
+
+			void Execute(string group, int id) => vsEvents.RaiseCommandExecuting(new CommandExecutingEventArgs(group, id, null, null, false));
+			Execute(VisualStudioCommands.StandardCommandSet97, VisualStudioCommands.cmdidStepOut);
+			Execute(VisualStudioCommands.StandardCommandSet97, VisualStudioCommands.cmdidStepOver);
+			Execute(VisualStudioCommands.StandardCommandSet97, VisualStudioCommands.cmdidSetNextStatement);
+			Execute(VisualStudioCommands.VsDebugCommandSet, VisualStudioCommands.cmdidWatchWindow);
+			Execute(VisualStudioCommands.VsDebugCommandSet, VisualStudioCommands.cmdidInspectDataTips);
+			// Not a debugger command: no event.
+			Execute(VisualStudioCommands.StandardCommandSet97, VisualStudioCommands.cmdidCopy);
+			Assert.Equal(new[] { "leave", "stay", "next", "leave", "stay" }, raised);
+
+			hostEvents.Stop();
+			Execute(VisualStudioCommands.StandardCommandSet97, VisualStudioCommands.cmdidStepOut);
+			Assert.Equal(5, raised.Count);
+		}
+	}
+}
