@@ -17,7 +17,7 @@ namespace DevExpress.CodeAnalysis.Selection {
 	/// the document's language and lets Roslyn's formatter indent the block and what it holds.
 	/// </summary>
 	[Export(typeof(ISmartSelectionService))]
-	public class SmartSelectionService : ISmartSelectionService {
+	public partial class SmartSelectionService : ISmartSelectionService {
 		static readonly Embedding[] CSharpEmbeddings = {
 			new Embedding("try/catch", new[] { "try", "{" }, new[] { "}", "catch (System.Exception ex)", "{", "}" }),
 			new Embedding("try/finally", new[] { "try", "{" }, new[] { "}", "finally", "{", "}" }),

@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.Foundation.Selection {
 	/// <summary>
 	/// Embeds the active editor's selection in a named code block (try/catch, region, ...).
 	/// </summary>
-	public interface ISmartSelectionService {
+	public partial interface ISmartSelectionService {
 		/// <summary>True when the active editor has a selection to embed.</summary>
 		bool CanEmbedSelection();
 		/// <summary>The embeddings the active document's language offers.</summary>
