@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using DevExpress.CodeRush.DebugVisualizer.Core;
 using DevExpress.CodeRush.VisualStudio;
@@ -36,6 +38,39 @@ namespace VSDebugVisualizer.Tests {
 			hostEvents.Stop();
 			Execute(VisualStudioCommands.StandardCommandSet97, VisualStudioCommands.cmdidStepOut);
 			Assert.Equal(5, raised.Count);
+		}
+
+		// 030's engine as the composition joins it to 060's host events (the debugger, breakpoints, documents and output
+		// are the test's): started, the IDE's set-next-statement command marks the scope as being left and a step
+		// over marks it as kept; stopped, the commands no longer reach it.
+		[Fact]
+		public void TheEngineComposesWithTheHostEvents_AndFollowsTheDebuggerCommands() {
+			Type engineType = typeof(IHostEvents).Assembly.GetType("DevExpress.CodeRush.DebugVisualizer.Core.DebugVisualizerEngine", true);
+			var catalog = new TypeCatalog(engineType,
+				typeof(DevExpress.CodeRush.VSDebugVisualizer.TextClassificationEngine).Assembly.GetType("DevExpress.CodeRush.VSDebugVisualizer.HostEvents", true),
+				typeof(IVSEvents).Assembly.GetType("DevExpress.CodeRush.VisualStudio.VSEvents", true));
+			var container = new CompositionContainer(catalog);
+			container.ComposeExportedValue(new Moq.Mock<DevExpress.CodeRush.Platform.Debugger.IDebuggerEventsListener>().Object);
+			container.ComposeExportedValue(new Moq.Mock<DevExpress.CodeRush.Platform.Debugger.IDebuggerServices>().Object);
+			container.ComposeExportedValue(new Moq.Mock<DevExpress.CodeRush.Platform.Breakpoints.IBreakpointServices>().Object);
+			container.ComposeExportedValue(new Moq.Mock<DevExpress.CodeAnalysis.Workspaces.IActiveContextServices>().Object);
+			container.ComposeExportedValue(new Moq.Mock<DevExpress.CodeRush.TextEditor.ITextDocumentServices>().Object);
+			container.ComposeExportedValue(new Moq.Mock<IDebugVisualizerOutput>().Object);
+			IDebugVisualizerEngine engine = container.GetExportedValue<IDebugVisualizerEngine>();
+			IVSEvents vsEvents = container.GetExportedValue<IVSEvents>();
+			var leavingScope = engineType.GetField("leavingScope", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			void Execute(int id) => vsEvents.RaiseCommandExecuting(new CommandExecutingEventArgs(VisualStudioCommands.StandardCommandSet97, id, null, null, false));
+
+			engine.Initialize();
+			engine.StartAsync(false).Wait();
+			Execute(VisualStudioCommands.cmdidSetNextStatement);
+			Assert.True((bool)leavingScope.GetValue(engine));
+			Execute(VisualStudioCommands.cmdidStepOver);
+			Assert.False((bool)leavingScope.GetValue(engine));
+
+			engine.Stop(true);
+			Execute(VisualStudioCommands.cmdidSetNextStatement);
+			Assert.False((bool)leavingScope.GetValue(engine));
 		}
 	}
 }
