@@ -14,6 +14,8 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using Microsoft.Win32;
 using Diag = DevExpress.CodeRush.Diagnostics;
 using Media = System.Windows.Media;
+using CellValueChangedEventArgs = DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Events.CellValueChangedEventArgs;
+using CellValueChangedEventHandler = DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Events.CellValueChangedEventHandler;
 
 namespace CR_KeyMappingsWindow
 {
