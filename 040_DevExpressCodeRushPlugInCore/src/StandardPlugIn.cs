@@ -14,7 +14,7 @@ namespace DevExpress.CodeRush.PlugInCore
     /// </summary>
     [ToolboxItem(false)]
     [Designer(typeof(PlugInDesigner), typeof(IRootDesigner))]
-    public class StandardPlugIn : ZenmeRixEvents, IPlugIn
+    public partial class StandardPlugIn : ZenmeRixEvents, IPlugIn
     {
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public ImageCollectionBase Images16x16;

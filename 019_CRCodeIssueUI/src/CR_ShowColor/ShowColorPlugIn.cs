@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Extensions;
 using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.ZenmeRix.Adornments;
+using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 
 namespace CR_ShowColor
 {

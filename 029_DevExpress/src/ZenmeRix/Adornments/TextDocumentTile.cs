@@ -6,7 +6,7 @@ namespace DevExpress.ZenmeRix.Adornments {
   /// tile frame over the document range, and it keeps the event hub that its tiles report mouse
   /// presses to and the object they stand for.
   /// </summary>
-  public abstract class TextDocumentTile : TextDocumentAdornment {
+  public abstract partial class TextDocumentTile : TextDocumentAdornment {
     readonly CoreEventHub _Master;
     object _Object;
 

@@ -9,10 +9,10 @@ namespace DevExpress.ZenmeRix.Adornments {
   /// to the event hub that owns the tile, with the object the tile stands for. Its fill and border
   /// colors are bound properties.
   /// </summary>
-  public class TileVisual : VisualObjectAdornment, IMouseSensitive {
+  public partial class TileVisual : VisualObjectAdornment, IMouseSensitive {
     const string STR_FillColor = "FillColor";
     const string STR_BorderColor = "BorderColor";
-    readonly CoreEventHub _Master;
+    CoreEventHub _Master;
     readonly ColorProperty _FillColorProperty;
     readonly ColorProperty _BorderColorProperty;
     object _Object;
