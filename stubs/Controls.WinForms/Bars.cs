@@ -776,7 +776,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 	}
 
 	/// <summary>A control that a bar item shows in a drop-down.</summary>
-	public class PopupControlContainer : Panel, IDXDropDownControl {
+	public partial class PopupControlContainer : Panel, IDXDropDownControl {
 		ToolStripDropDown dropDown;
 		BorderStyles borderStyle;
 		public new BorderStyles BorderStyle {

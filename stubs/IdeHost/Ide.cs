@@ -38,6 +38,7 @@ namespace IdeHost
 			_Services.Add<SDTE>(_Dte.Object);
 			AddEditorServices();
 			AddFontAndColorStorage();
+			AddFontAndColorDefaults();
 			AddToolWindows();
 			AddCommandBars();
 			AddLinkedUndo();

@@ -242,7 +242,8 @@ namespace DevExpress.CodeRush.Core
 		{
 			this._FontCategoriesByIndex = new List<FontAndColorCategory>();
 			this._FontCategoriesByID = new Dictionary<Guid, FontAndColorCategory>();
-			this._FontCategoriesByName = new Dictionary<string, FontAndColorCategory>();
+			// The names are the registry's key names, which compare without case (Mono's registry gives them in lower case).
+			this._FontCategoriesByName = new Dictionary<string, FontAndColorCategory>(StringComparer.OrdinalIgnoreCase);
 			// Categories must all be loaded before groups are resolved, because each group looks
 			// up its member IDs in the complete list.
 			this.BuildFontCategories();
