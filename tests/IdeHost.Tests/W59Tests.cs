@@ -61,5 +61,14 @@ namespace IdeHost.Tests
 			Assert.Contains("Shown tool window Duplicate Code.\nPicked DevExpress|Tool Windows|Duplicate Code.", output);
 			Assert.Contains("Tool window Duplicate Code holds CR_DuplicateCodeUI.DuplicateCodeToolWindow.", _Log);
 		}
+
+		[Fact]
+		public void GuideItem_ShowsTheUserGuideWindow()
+		{
+			string output = PickToolWindow("Guide");
+
+			Assert.Contains("Shown tool window Guide.\nPicked DevExpress|Tool Windows|Guide.", output);
+			Assert.Contains("Tool window Guide holds BriteLio.UserGuideWindow.", _Log);
+		}
 	}
 }
