@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 	/// their attributes and content, text as it was written, comments, server directives and code
 	/// embeddings. A script or style block is written with its text.
 	/// </summary>
-	public class HtmlXmlCodeGen : CodeGen
+	public partial class HtmlXmlCodeGen : CodeGen
 	{
 		public HtmlXmlCodeGen()
 		{
@@ -33,7 +33,7 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 		protected override TemplateParameterCodeGenBase CreateTemplateParameterGen() { return null; }
 
 		/// <summary>The markup of each kind of node.</summary>
-		class MarkupCodeGen : HtmlXmlCodeGenBase
+		partial class MarkupCodeGen : HtmlXmlCodeGenBase
 		{
 			public MarkupCodeGen(CodeGen codeGen)
 				: base(codeGen)
@@ -54,6 +54,8 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 					GenerateAspDirective((AspDirective)element);
 				else if (element is AspCodeEmbedding)
 					GenerateCodeEmbedding((AspCodeEmbedding)element);
+				else if (element is BaseCssElement)
+					return GenerateCssElement((BaseCssElement)element);
 				else
 					return base.GenerateElement(element);
 				return true;
