@@ -45,5 +45,32 @@ namespace IdeHost.Tests
 
 			Assert.Contains("No command named Help|No Such Item.", output);
 		}
+
+		[Fact]
+		public void ConvertLengthToPoints_InACssFile_WritesTheProvidersPoints()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "r.css");
+			File.WriteAllText(file, "body {\n    color: red;\n    margin: 12px;\n}\n");
+
+			// 163's provider generates the new literal with the CSS language's generator (044's markup one).
+			string output = Run(file, "SmartTagExecute", "3:14", "Convert Length to Points");
+
+			// 12px is 9pt, which the provider rounds up to an even number.
+			Assert.Contains("    color: red;\n    margin: 10pt;\n}", output.Replace("\r\n", "\n"));
+		}
+
+		[Fact]
+		public void ConvertColorToHex_InAStyleAttribute_WritesTheHexValue()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "r.html");
+			File.WriteAllText(file, "<html>\n<body>\n    <div id=\"a\" style=\"color: red; margin: 12px\">\n        <p>Hello</p>\n    </div>\n</body>\n</html>\n");
+
+			// The style attribute's declarations stand below it in the HTML parser's tree.
+			string output = Run(file, "SmartTagExecute", "3:32", "Convert Color to HEX");
+
+			Assert.Contains("<div id=\"a\" style=\"color: #FF0000; margin: 12px\">", output);
+		}
 	}
 }

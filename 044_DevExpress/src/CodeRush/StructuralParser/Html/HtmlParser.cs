@@ -190,6 +190,9 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 				end = attribute.AttributeQuoteType == QuoteType.None ? valueEnd : Math.Min(valueEnd + 1, _Map.Text.Length);
 			}
 			attribute.SetRange(_Map.GetRange(start, end));
+			// A style attribute's CSS declarations stand below it, where the caret finds them.
+			if (!attribute.ValueRange.IsEmpty)
+				attribute.AddDetailNodes(attribute.StyleProperties);
 			element.AddAttribute(attribute);
 			return end;
 		}
