@@ -435,6 +435,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 					result = Convert(expression as INullCoalescingExpression);
 					break;
 				case LanguageElementType.PrimitiveExpression:
+				case LanguageElementType.LiteralExpression:
 					result = Convert(expression as IPrimitiveExpression);
 					break;
 				case LanguageElementType.TypeCastExpression:

@@ -311,7 +311,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A local declared without a type (var x = ... / Dim x = ...); its type comes from the initializer.</summary>
 	[Serializable]
-	class LiteImplicitVariableStatement : LiteInitializedVariableStatement
+	class LiteImplicitVariableStatement : LiteInitializedVariableStatement, IImplicitVariable
 	{
 		public LiteImplicitVariableStatement()
 		{

@@ -47,17 +47,22 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normaliz
 		#endregion
 
 		#region Elements
+		/// <summary>A LanguageElement built from the element (a rule's clone of a lite element), to be put into a tree the rule builds.</summary>
 		public static LanguageElement ConvertToLanguageElement(IElement element) {
 			if (element == null)
 				return null;
-			return element as LanguageElement ?? element.ToLanguageElement();
+			return element as LanguageElement ?? LanguageElementConverter.ConvertElement(element);
 		}
 		/// <summary>
 		/// Brings an element built by a rule to the model of the element it stands for: a
-		/// replacement for a LanguageElement is a LanguageElement too.
+		/// replacement for a LanguageElement is a LanguageElement too, one for a lite element is lite.
 		/// </summary>
 		public static IElement ReduceToCommonType(IElement original, IElement created) {
-			if (created == null || created is LanguageElement || !(original is LanguageElement))
+			if (created == null || original == null)
+				return created;
+			if (!(original is LanguageElement))
+				return LiteModelUtils.ReduceToCommonType(created);
+			if (created is LanguageElement)
 				return created;
 			return created.ToLanguageElement();
 		}
@@ -213,10 +218,20 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normaliz
 		#endregion
 
 		#region Expressions
-		/// <summary>True for an expression built of literals and operators alone: it reads no variable and calls nothing.</summary>
+		/// <summary>True for an expression built of literals, variable reads, indexing and operators alone: it calls and assigns nothing.</summary>
 		public static bool ContainsOnlyPrimitives(IExpression expression) {
-			if (expression is IPrimitiveExpression)
+			if (expression is IPrimitiveExpression || expression is IThisReferenceExpression)
 				return true;
+			IElementReferenceExpression reference = expression as IElementReferenceExpression;
+			if (reference != null)
+				return reference.Source == null || ContainsOnlyPrimitives(reference.Source);
+			IIndexerExpression indexer = expression as IIndexerExpression;
+			if (indexer != null && ContainsOnlyPrimitives(indexer.Source)) {
+				foreach (IExpression argument in indexer.Arguments)
+					if (!ContainsOnlyPrimitives(argument))
+						return false;
+				return true;
+			}
 			IParenthesizedExpression parenthesized = expression as IParenthesizedExpression;
 			if (parenthesized != null)
 				return ContainsOnlyPrimitives(parenthesized.Expression);
