@@ -3258,6 +3258,9 @@ namespace DevExpress.CodeRush.Core
             CodeGen result = null;
             if (extension.SupportsCodeGeneration)
                 extension.OnGetCodeGenerator(ref result);
+            string indent = result == null ? null : GetEditorIndentString(extension.LanguageID);
+            if (indent != null)
+                result.Options.IndentString = indent;
             return result;
         }
 
