@@ -34,6 +34,9 @@ namespace CR_CodeIssueUI
 				LanguageElementType.VariableDeclaration, 
 				LanguageElementType.MethodCallStatement, 
 				LanguageElementType.ImplicitVariableDeclaration, 
+				LanguageElementType.Variable, 
+				LanguageElementType.InitializedVariable, 
+				LanguageElementType.ImplicitVariable, 
 				LanguageElementType.InstanceMethodCall, 
 				LanguageElementType.ObjectCreationExpression
 			};

@@ -164,10 +164,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			return byName;
 		}
-		/// <summary>True when this is the type with that full name.</summary>
+		/// <summary>True when this is the type with that full name or descends from it, as Is(ITypeElement).</summary>
 		public bool Is(string fullTypeName)
 		{
-			return !string.IsNullOrEmpty(fullTypeName) && (FullName == fullTypeName || RootNamespaceFullName == fullTypeName);
+			return !string.IsNullOrEmpty(fullTypeName) && (FullName == fullTypeName || RootNamespaceFullName == fullTypeName || DescendsFrom(fullTypeName));
 		}
 		public bool Is(ITypeElement type)
 		{
