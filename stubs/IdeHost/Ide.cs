@@ -42,6 +42,7 @@ namespace IdeHost
 			AddCommandBars();
 			AddLinkedUndo();
 			AddKeyboard();
+			AddStatusbar();
 		}
 
 		/// <summary>

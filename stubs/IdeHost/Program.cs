@@ -58,7 +58,7 @@ namespace IdeHost
 						ide.PressKeys(args[3]);
 					else
 					{
-						ide.RunCommand(args[1], args.Length > 3 ? args[3] : null);
+						ide.RunCommandAndTests(args[1], args.Length > 3 ? args[3] : null);
 						if (!solution && args.Length > 4)
 							ide.Type(args[4]);
 					}

@@ -130,6 +130,7 @@ namespace IdeHost
 					_Properties = new DteProperties();
 					_Properties.Set("FullPath", Path.GetDirectoryName(get_FullName()) + Path.DirectorySeparatorChar);
 					_Configuration = new DteConfiguration(ProjectFile.DocumentElement, _Properties);
+					AddOutputDefaults(_Properties, _Configuration);
 				}
 				return _Configuration;
 			}

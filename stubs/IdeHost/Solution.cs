@@ -13,7 +13,7 @@ using EnvDTE;
 namespace IdeHost
 {
 	/// <summary>The open solution (DTE.Solution): none until a .sln is opened.</summary>
-	public class DteSolution
+	public partial class DteSolution
 	{
 		static readonly Regex _ProjectLine = new Regex("^Project\\(\"(?<kind>[^\"]*)\"\\)\\s*=\\s*\"(?<name>[^\"]*)\"\\s*,\\s*\"(?<path>[^\"]*)\"");
 		const string SolutionFolderKind = "{2150E333-8FDC-42A3-9474-1A3956D46DE8}";

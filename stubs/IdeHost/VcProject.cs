@@ -284,11 +284,13 @@ namespace IdeHost
 	{
 		object _AutomationObject;
 
-		/// <summary>The project's automation object: the C++ project model for a .vcxproj (no other kind is served).</summary>
+		/// <summary>The project's automation object: the C++ project model for a .vcxproj, else the language project (References.W56.cs).</summary>
 		public object get_Object()
 		{
 			if (_AutomationObject == null && string.Equals(Path.GetExtension(get_FullName()), ".vcxproj", StringComparison.OrdinalIgnoreCase))
 				_AutomationObject = ComStandIn.Create<VCProject>(new VcProject(this));
+			else if (_AutomationObject == null)
+				_AutomationObject = ComStandIn.Create<VSLangProj.VSProject>(new LangProject(this));
 			return _AutomationObject;
 		}
 	}

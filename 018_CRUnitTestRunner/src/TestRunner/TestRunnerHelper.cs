@@ -97,6 +97,10 @@ namespace CR_UnitTestRunner
 			foreach (TestMethod test in filters.FilterTests(service.InternalTests))
 				if (test.ProjectName == project && test.Provider != null && !providers.Contains(test.Provider))
 					providers.Add(test.Provider);
+			// No test of the project found yet (its files not searched): the providers of its frameworks run it and
+			// report the tests they collect.
+			if (providers.Count == 0 && DevExpress.CodeRush.Core.CodeRush.Source.ActiveSolution != null)
+				providers.AddRange(service.GetProviderForProjects(DevExpress.CodeRush.Core.CodeRush.Source.ActiveSolution.GetProjectByFullName(project)) ?? new UnitTestProvider[0]);
 			return providers;
 		}
 		SolutionData FormSolutionData(UnitTestService service, TestFiltersByProject filters)
