@@ -43,6 +43,7 @@ namespace IdeHost
 			AddCommandBars();
 			AddLinkedUndo();
 			AddKeyboard();
+			AddStatusbar();
 		}
 
 		/// <summary>
