@@ -282,6 +282,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			LambdaExpression result = new LambdaExpression();
 			result.SetRange(GetRange(syntax));
 			result.IsAsynchronous = syntax.AsyncKeyword.IsKind(SyntaxKind.AsyncKeyword);
+			result.OperatorRange = GetRange(syntax.ArrowToken);
 			SimpleLambdaExpressionSyntax simple = syntax as SimpleLambdaExpressionSyntax;
 			if (simple != null)
 				result.AddParameter(BuildParameter(simple.Parameter));

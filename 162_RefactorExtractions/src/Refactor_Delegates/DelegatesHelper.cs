@@ -17,7 +17,7 @@ namespace Refactor_Delegates
 			// all copied in order.
 			if (method.NodeCount == 1)
 			{
-				LanguageElement node = method.Nodes[0].Clone() as LanguageElement;
+				LanguageElement node = ((LanguageElement)method.Nodes[0]).Clone() as LanguageElement;
 				if (node is Return)
 				{
 					lambdaExpr.AddNode(((Return)node).Expression);
@@ -39,7 +39,7 @@ namespace Refactor_Delegates
 			{
 				for (int i = 0; i < method.NodeCount; i++)
 				{
-					lambdaExpr.AddNode(method.Nodes[i].Clone() as LanguageElement);
+					lambdaExpr.AddNode(((LanguageElement)method.Nodes[i]).Clone() as LanguageElement);
 				}
 			}
 		}
@@ -200,7 +200,7 @@ namespace Refactor_Delegates
 			}
 
 			IHasType hasType = method.Parameters[activeIndex];
-			Expression expr = hasType.Type;
+			Expression expr = hasType.Type.ToLanguageElement() as Expression;
 			return expr.Resolve(ParserServices.SourceTreeResolver) as IDelegateElement;
 		}
 

@@ -649,7 +649,7 @@ namespace Refactor_Delegates
                 return null;
 
             if (forEach.LoopVariable != null)
-                return forEach.LoopVariable;
+                return forEach.LoopVariable as BaseVariable;
 
             var firstDetail = forEach.FirstDetail;
             return firstDetail != null ? firstDetail.GetDeclaration(true) as BaseVariable : null;
@@ -662,7 +662,7 @@ namespace Refactor_Delegates
                 return null;
 
             var resolver = ParserServices.SourceTreeResolver;
-            var loopVariable = forEach.LoopVariable;
+            var loopVariable = forEach.LoopVariable as BaseVariable;
             if (loopVariable != null && loopVariable.MemberTypeReference != null)
             {
                 iteratorTypeRef = loopVariable.MemberTypeReference.Clone() as TypeReferenceExpression;

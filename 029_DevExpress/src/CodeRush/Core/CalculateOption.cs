@@ -10,7 +10,11 @@ namespace DevExpress.CodeRush.Core {
 		AddUpValuesDescending,
 		KeepTheHighestOnly,
 		KeepTheHighestOnlyAscending,
-		KeepTheHighestOnlyDescending
+		KeepTheHighestOnlyDescending,
+		/// <summary>The metrics window's modes: Auto refreshes after each parse, Manual (UserInvoke) on the user's refresh.</summary>
+		Auto = AfterParse,
+		Manual = UserInvoked,
+		UserInvoke = UserInvoked
 	}
 	#endregion
 }

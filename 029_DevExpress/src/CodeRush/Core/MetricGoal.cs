@@ -5,6 +5,10 @@ namespace DevExpress.CodeRush.Core {
   public enum MetricGoal {
     Types,
     Members,
-    Default
+    Default,
+    /// <summary>The metrics window's names: a metric whose goal is left at Default is listed for members and types.</summary>
+    Member = Members,
+    Type = Types,
+    MemberAndType = Default
   }
 }

@@ -1,7 +1,7 @@
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>An editor view of a document, as the parser sees it.</summary>
-	public interface IDXCoreTextView
+	public partial interface IDXCoreTextView
 	{
 		SourceRange GetSelectionRange();
 	}

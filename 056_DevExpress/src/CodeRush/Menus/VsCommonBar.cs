@@ -42,6 +42,8 @@ namespace DevExpress.CodeRush.Menus {
 		/// <summary>No bar of its own (embedding's actions, bound to keys): as None.</summary>
 		Default = None,
 		/// <summary>The code editor's context menu, where embedding adds its popup: as EditorContext.</summary>
-		Context = EditorContext
+		Context = EditorContext,
+		/// <summary>Not attached to a bar (an action shown from the product's own window or command): as None.</summary>
+		NA = None
 	}
 }

@@ -65,7 +65,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// is its statements.
 	/// </summary>
 	[Serializable]
-	public class LambdaExpression : AnonymousMethodExpression, ILambdaExpression
+	public partial class LambdaExpression : AnonymousMethodExpression, ILambdaExpression
 	{
 		public LambdaExpression()
 		{
