@@ -244,8 +244,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 			vScrollBar.Visible = false;
 			vScrollBar.ValueChanged += delegate { TopVisibleNodeIndex = vScrollBar.Value; };
 			Controls.Add(vScrollBar);
-			Size = new Size(200, 150);
 		}
+		/// <summary>The size a new list takes (set before a derived list's constructor runs, so its size handlers find their fields).</summary>
+		protected override Size DefaultSize { get { return new Size(200, 150); } }
 
 		#region Events
 		public event FocusedNodeChangedEventHandler FocusedNodeChanged;
