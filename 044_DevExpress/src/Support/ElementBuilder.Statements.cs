@@ -86,7 +86,12 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return string.Empty;
 			StringBuilder result = new StringBuilder();
 			foreach (LanguageElement element in _TopLevelElements)
+			{
+				// each top-level element on lines of its own (a field before a property)
+				if (result.Length > 0 && result[result.Length - 1] != '\n')
+					result.Append("\r\n");
 				result.Append(string.IsNullOrEmpty(languageID) ? language.GenerateElement(element) : language.GenerateElement(element, languageID));
+			}
 			return result.ToString();
 		}
 	}

@@ -37,7 +37,10 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		/// <summary>The visibility written for the element (none where it has the default), and its modifiers, each followed by a space.</summary>
 		internal static void WriteModifiers(CodeWriter code, AccessSpecifiedElement element)
 		{
-			string visibility = element.IsDefaultVisibility ? string.Empty : GetVisibility(element.Visibility);
+			// an accessor of its member's own visibility is written without it (C# takes only a narrower one there)
+			AccessSpecifiedElement owner = element is Accessor ? element.Parent as AccessSpecifiedElement : null;
+			bool ownersVisibility = owner != null && owner.Visibility == element.Visibility;
+			string visibility = element.IsDefaultVisibility || ownersVisibility ? string.Empty : GetVisibility(element.Visibility);
 			if (visibility.Length > 0)
 				WriteKeywords(code, visibility);
 			Method method = element as Method;

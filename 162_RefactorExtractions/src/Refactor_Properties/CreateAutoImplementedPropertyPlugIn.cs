@@ -22,9 +22,9 @@ namespace Refactor_Properties {
 		#region UI Text
 		public void LoadUserInterfaceText() {
 			// Static Resources
-			rpCreateProperty.DisplayName = Refactor_Properties.CreateAutoImplementedProperty.Name;
-			rpCreateProperty.Description = Refactor_Properties.CreateAutoImplementedProperty.Description;
-			rpCreateProperty.ActionHintText = Refactor_Properties.CreateAutoImplementedProperty.ActionHintText;
+			rpCreateProperty.DisplayName = DevExpress.Refactor.Core.UI.CreateAutoImplementedProperty.Name;
+			rpCreateProperty.Description = DevExpress.Refactor.Core.UI.CreateAutoImplementedProperty.Description;
+			rpCreateProperty.ActionHintText = DevExpress.Refactor.Core.UI.CreateAutoImplementedProperty.ActionHintText;
 
 			rpCreatePropertyCA.DisplayName = CreateAutoImplementedPropertyConvertAll.Name;
 			rpCreatePropertyCA.Description = CreateAutoImplementedPropertyConvertAll.Description;
@@ -609,7 +609,7 @@ namespace Refactor_Properties {
                 return;
             }
             // Lock sender TextView painting (group changes)
-            ICompoundAction refreshAction = CodeRush.TextBuffers.NewMultiFileCompoundAction(rpCreateProperty.DisplayName, true );
+            DevExpress.ZenmeRix.TextBuffers.ICompoundAction refreshAction = CodeRush.TextBuffers.NewMultiFileCompoundAction(rpCreateProperty.DisplayName, true );
             try {
                 _ChangeCollection = new FileChangeCollection();
                 // Order matters: properties are captured and bound first, then reference edits and

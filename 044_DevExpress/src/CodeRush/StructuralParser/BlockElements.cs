@@ -36,6 +36,14 @@ namespace DevExpress.CodeRush.StructuralParser
 		XmlDocumentation = Documentation,
 		/// <summary>The attribute sections before the element: IncludeLeadingAttributes.</summary>
 		Attributes = IncludeLeadingAttributes,
+		/// <summary>The attribute sections before the element, as create backing store names them (w61): IncludeLeadingAttributes.</summary>
+		AttributeSections = IncludeLeadingAttributes,
+		/// <summary>The XML doc comment before the element, as create backing store names it (w61): Documentation.</summary>
+		DocComment = Documentation,
+		/// <summary>The comments before the element, as create auto-implemented property names them (w61): Documentation.</summary>
+		Comments = Documentation,
+		/// <summary>The blank lines after the element, so none stays where it is cut out (w61): TrailingBlankLines.</summary>
+		Whitespace = TrailingBlankLines,
 		/// <summary>The element's modifiers; they lie in its range already.</summary>
 		Modifiers = 0x200,
 		/// <summary>The element's body; it lies in its range already.</summary>
