@@ -25,6 +25,7 @@ namespace Refactor_All.Tests
 				W48Tests.LinkedIdentifiersEngine();
 				new Refactor_Properties.RemoveSetterPlugIn();
 				new Refactor_Properties.CreateBackingStorePlugIn();
+				new Refactor_RemoveRedundantElement.RemoveRedundantAssignmentPlugIn();
 								W162cTests.ContentEngine();
 				// the code style (103), which names the backing store's field
 				W162dTests.CreateCodeStyle();
@@ -72,6 +73,19 @@ namespace Refactor_All.Tests
 			// A field named by the code style (103) before the property, whose accessors read and write it; the accessors
 			// keep the property's visibility without writing it.
 			Assert.Equal("class C { private int p; public int P { get { return p; } set { p = value; } }}", Flat(document));
+		}
+
+		[Fact]
+		public void InitializeConditionally_IsOfferedOnALocalAssignedInAnIfWithoutElse_AndMovesItsValueToAnElse()
+		{
+			RefactoringProvider provider = Provider("Initialize Conditionally");
+			EditorDocument document = Editor.Open("W61InitializeConditionally.cs",
+				"class C\n{\n  void F(bool c)\n  {\n    int a = 0;\n    if (c)\n      a = 1;\n  }\n}");
+			document.SetCaret(5, 9);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+			// The declaration keeps no value, and the value it had goes to an else of the if.
+			Assert.Equal("class C { void F(bool c) { int a; if (c) a = 1; else a = 0; } }", Flat(document));
 		}
 	}
 }

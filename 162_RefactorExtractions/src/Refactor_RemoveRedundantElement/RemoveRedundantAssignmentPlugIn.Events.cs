@@ -38,7 +38,7 @@ namespace Refactor_RemoveRedundantElement
             GetResultCode(ea.NewElementBuilder(), active, condition, out resultVariableCode, out resultConditionCode);
 
             // Remove the caret text commands.
-            resultConditionCode = resultConditionCode.Replace(Constants.TextCommands.Caret, string.Empty);
+            resultConditionCode = resultConditionCode.Replace(DevExpress.ZenmeRix.Constants.TextCommands.Caret, string.Empty);
 
             // Get the range of codes to be deleted.
             SourceRange conditionInitializationRange = condition.Range;

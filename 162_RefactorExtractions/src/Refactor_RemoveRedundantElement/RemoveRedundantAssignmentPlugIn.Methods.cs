@@ -546,7 +546,7 @@ namespace Refactor_RemoveRedundantElement
             AddNewElseStatement(builder, active, condition);
             // The caret text command at the front places the editor caret at the start of the
             // inserted if.
-            string fullCode = Constants.TextCommands.Caret + builder.GenerateCode();
+            string fullCode = DevExpress.ZenmeRix.Constants.TextCommands.Caret + builder.GenerateCode();
             return CodeRush.StrUtil.RemoveLastLineTerminator(fullCode);
         }
         private string GetNewVariableCode(ElementBuilder builder, LanguageElement active)
@@ -569,7 +569,7 @@ namespace Refactor_RemoveRedundantElement
             Variable newVarElement = new Variable();
             newVarElement.SetParent(variable.Parent);
             // The caret command after the name puts the caret there once the text is inserted.
-            newVarElement.Name = variable.Name + Constants.TextCommands.Caret;
+            newVarElement.Name = variable.Name + DevExpress.ZenmeRix.Constants.TextCommands.Caret;
             newVarElement.MemberType = variable.MemberType;
             newVarElement.MemberTypeReference = variable.MemberTypeReference;
 
