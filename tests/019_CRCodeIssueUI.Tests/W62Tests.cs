@@ -50,8 +50,11 @@ namespace CodeIssueUITests
 
 		static void KeyMappingsRoundTrip() {
 			ActionKeyInfoGroupCollection groups = new ActionKeyInfoGroupCollection();
-			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Key Mappings W62"))
+			// (what an earlier run kept there is cleared: the groups loaded are the defaults)
+			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Key Mappings W62")) {
+				storage.Clear();
 				groups.Load(storage);
+			}
 			ActionKeyInfoGroup group = groups.Add("Navigation");
 			group.Color = CR_KeyMappingsWindow.Converter.ToMediaColor(Color.FromArgb(255, 200, 100, 50));
 			group.Add(new ActionKeyInfo("Edit.GoToDefinition", "Go to definition"));
