@@ -506,6 +506,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 			strip.Text = text;
 			strip.Visible = visible;
 			strip.GripStyle = OptionsBar.DrawDragBorder ? ToolStripGripStyle.Visible : ToolStripGripStyle.Hidden;
+			// A tool bar across its whole row wraps what doesn't fit to a next line (Mono's overflow drew such an item over the first).
+			if(!IsMainMenu && !IsStatusBar && (OptionsBar.MultiLine || OptionsBar.UseWholeRow)) strip.LayoutStyle = ToolStripLayoutStyle.Flow;
 			strip.Dock = DockStyle == BarDockStyle.Bottom ? System.Windows.Forms.DockStyle.Bottom : DockStyle == BarDockStyle.Left ? System.Windows.Forms.DockStyle.Left
 				: DockStyle == BarDockStyle.Right ? System.Windows.Forms.DockStyle.Right : System.Windows.Forms.DockStyle.Top;
 			return strip;
