@@ -250,7 +250,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	}
 
 	/// <summary>A panel that a popup container editor shows below itself.</summary>
-	public class PopupContainerControl : Panel {
+	public partial class PopupContainerControl : Panel {
 		public PopupContainerControl() { Appearance = StyleHelper.Bind(this); }
 		public AppearanceObject Appearance { get; private set; }
 		public PopupContainerEdit OwnerEdit { get; internal set; }

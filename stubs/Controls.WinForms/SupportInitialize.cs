@@ -16,6 +16,10 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		void ISupportInitialize.BeginInit() { BeginUpdate(); }
 		void ISupportInitialize.EndInit() { EndUpdate(); }
 	}
+	partial class PopupContainerControl : ISupportInitialize {
+		public void BeginInit() { SuspendLayout(); }
+		public void EndInit() { ResumeLayout(); }
+	}
 	partial class TrackBarControl : ISupportInitialize {
 		public void BeginInit() { SuspendLayout(); }
 		public void EndInit() { ResumeLayout(); }

@@ -70,5 +70,15 @@ namespace IdeHost.Tests
 			Assert.Contains("Shown tool window Guide.\nPicked DevExpress|Tool Windows|Guide.", output);
 			Assert.Contains("Tool window Guide holds BriteLio.UserGuideWindow.", _Log);
 		}
+
+		[Fact]
+		public void MetricsItem_ShowsTheMetricsWindow()
+		{
+			string output = PickToolWindow("Metrics");
+
+			// 162's window batches its popup panels' layout in its designer code, as the suite's panels allow.
+			Assert.Contains("Shown tool window Metrics.\nPicked DevExpress|Tool Windows|Metrics.", output);
+			Assert.Contains("Tool window Metrics holds Refactor_ComplexityMetrics.ComplexityMetricsWindow.", _Log);
+		}
 	}
 }
