@@ -7,8 +7,6 @@ namespace CR_Regions {
     using System.Windows;
     using System.Windows.Media;
     using System.Xaml;
-    using DevExpress.CodeRush.StructuralParser.WpfIntegration;
-    using DevExpress.CodeRush.StructuralParser.WpfIntegration.Adornments;
 
     /// <summary>
     /// Draws at the closing line of an expanded region: a named line when ShowNameAtTheEnd is set,

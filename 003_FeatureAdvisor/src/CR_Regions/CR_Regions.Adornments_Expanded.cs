@@ -7,8 +7,6 @@ namespace CR_Regions {
     using DevExpress.CodeRush.Core;
     using DevExpress.CodeRush.PlugInCore;
     using DevExpress.CodeRush.StructuralParser;
-    using DevExpress.CodeRush.StructuralParser.WpfIntegration;
-    using DevExpress.CodeRush.StructuralParser.WpfIntegration.Adornments;
     using DevExpress.ZenmeRix.Adornments;
     using DevExpress.ZenmeRix.Platform.Drawing;
 

@@ -19,8 +19,8 @@ namespace CR_Regions
 		Color _LineColor;
 		Color _FillColor;
 		FrmCodePreview _FrmCodePreview;
-		DevExpress.ZenmeRix.Win32.Timer _Timer;
-		DevExpress.ZenmeRix.Win32.Timer _PreviewTimer;
+		DevExpress.CodeRush.Win32.Timer _Timer;
+		DevExpress.CodeRush.Win32.Timer _PreviewTimer;
 		bool _CursorInside;
 		public CollapsedAdornment(IElementFrame binding, RegionDirective region, Size nameSize, RegionOptions options, CoreEventHub master)
 			: base(binding, master, region)
@@ -105,7 +105,7 @@ namespace CR_Regions
 		{
 			if (_Timer != null)
 				StopTimer();
-			_Timer = new DevExpress.ZenmeRix.Win32.Timer(400);
+			_Timer = new DevExpress.CodeRush.Win32.Timer(400);
 			_Timer.Tick += new EventHandler(ehTimer_Elapsed);
 			_Timer.Enabled = true;
 		}
@@ -121,7 +121,7 @@ namespace CR_Regions
 		{
 			if (_PreviewTimer != null)
 				StopPreviewTimer();
-			_PreviewTimer = new DevExpress.ZenmeRix.Win32.Timer(200);
+			_PreviewTimer = new DevExpress.CodeRush.Win32.Timer(200);
 			_PreviewTimer.Start();
 			_PreviewTimer.Tick += new EventHandler(ehPreviewTimer_Elapsed);
 			_PreviewTimer.Enabled = true;

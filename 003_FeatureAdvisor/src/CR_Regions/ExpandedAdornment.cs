@@ -272,7 +272,7 @@ namespace CR_Regions
         {
             ElementFrameGeometry geometry = base.CalculateGeometry();
             // Visual Studio 2010 and earlier take the raw geometry.
-            if(!CodeRush.VSSettings.VersionGreaterThan(VisualStudioVersion.Dev10))
+            if(!CodeRush.VSSettings.VersionGreaterThan(VisualStudioVersion.VS2010))
                 return geometry.ToLocation();
             if (!(this is ExpandedStartAdornment) && !(this is ExpandedEndAdornment) && !_ShowNameAtTheEnd)
                 return geometry.ToLocation();

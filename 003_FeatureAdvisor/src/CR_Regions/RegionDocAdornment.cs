@@ -20,7 +20,7 @@ namespace CR_Regions
         #endregion
 
         #region constructor
-        public RegionDocAdornment(RegionDirective region, SourceRange paintRange, RegionOptions options, CoreEventHub master) : base(new DocPoint(paintRange.Start), new DocPoint(paintRange.End), master, region)
+        public RegionDocAdornment(RegionDirective region, SourceRange paintRange, RegionOptions options, CoreEventHub master) : base(DocPoint.From(paintRange.Start), DocPoint.From(paintRange.End), master, region)
         {
             _Region = region;
             _Options = options;

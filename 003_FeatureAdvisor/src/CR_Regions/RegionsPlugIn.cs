@@ -15,7 +15,7 @@ namespace CR_Regions {
         #region InitializePlugIn
         public override void InitializePlugIn() {
             // Rounded region drawing is on only when the host reports at least vs11.
-            _RoundedRegions = CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.vs11);
+            _RoundedRegions = CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2012);
             _NeedRepaintLineIndex = -1;
             // Subscribe to the event(s) that will drive this plugin
             EventNexus.DecorateLanguageElement += new DecorateLanguageElementEventHandler(this.ehDecorateLanguageElement);

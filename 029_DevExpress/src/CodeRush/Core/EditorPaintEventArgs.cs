@@ -13,7 +13,7 @@ namespace DevExpress.CodeRush.Core {
 	/// Paint arguments for one editor paint pass: overlay text, segment backgrounds, frames,
 	/// underlines and connection lines, all drawn on the text view's GDI Graphics.
 	/// </summary>
-	public class EditorPaintEventArgs : BaseEditorPaintEventArgs {
+	public partial class EditorPaintEventArgs : BaseEditorPaintEventArgs {
 		/// <summary>
 		/// One run of overlay text on a single line that is either wholly inside or wholly outside
 		/// the selection, so each run can take its own colors.

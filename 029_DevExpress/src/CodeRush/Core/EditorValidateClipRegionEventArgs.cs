@@ -12,7 +12,7 @@ namespace DevExpress.CodeRush.Core
 	/// Collects rectangles that handlers report as already painted. ValidateAllAreas later
 	/// subtracts them from PaintRegion.
 	/// </summary>
-	public class EditorValidateClipRegionEventArgs : BaseEditorPaintEventArgs, DevExpress.ZenmeRix.Platform.Drawing.IClipRegionValidator
+	public partial class EditorValidateClipRegionEventArgs : BaseEditorPaintEventArgs, DevExpress.ZenmeRix.Platform.Drawing.IClipRegionValidator
 	{
 		private HRGN _PaintRegion;
 		private ArrayList _NoGutterRectangles;

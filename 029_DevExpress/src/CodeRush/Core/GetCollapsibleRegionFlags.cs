@@ -16,7 +16,9 @@ namespace DevExpress.CodeRush.Core {
 		VisibleOnly = 256,
 		PreferStartInRange = 512,
 		MustStartInRange = 1024,
-		CollapsedRegionsOnly = 2048
+		CollapsedRegionsOnly = 2048,
+		/// <summary>Only the regions of region directives (#region); no bit of the hidden-text session's.</summary>
+		DirectivesOnly = 4096
 	}
 	#endregion
 }

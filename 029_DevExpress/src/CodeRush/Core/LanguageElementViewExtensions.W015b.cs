@@ -3,7 +3,7 @@ using DevExpress.CodeRush.StructuralParser;
 namespace DevExpress.CodeRush.Core
 {
 	/// <summary>An element as a text view shows it.</summary>
-	public static class LanguageElementViewExtensions
+	public static partial class LanguageElementViewExtensions
 	{
 		/// <summary>True when the element is folded in view: its end lies in a collapsed region of the view.</summary>
 		public static bool IsCollapsedInView(this LanguageElement element, TextView view)

@@ -617,6 +617,7 @@ namespace DevExpress.CodeRush.Core {
 				flags &= ~GetCollapsibleRegionFlags.CollapsedRegionsOnly;
 				collapsedRegionsOnly = true;
 			}
+			flags &= ~GetCollapsibleRegionFlags.DirectivesOnly;
 			IVsHiddenTextSession hiddenTextSession;
 			int result = VisualStudioServices.VsHiddenTextManager.GetHiddenTextSession(VsTextBuffer, out hiddenTextSession);
 			if (HResult.Failed(result))

@@ -9,7 +9,7 @@ namespace DevExpress.ZenmeRix.Adornments {
   /// on, so setting its value (SetValue) repaints the adornment with it; this is how adornments are
   /// animated. Values set for a name with no property are kept as they are.
   /// </summary>
-  public abstract class TextViewAdornment : AdornmentBase {
+  public abstract partial class TextViewAdornment : AdornmentBase {
     readonly IElementFrame _Binding;
     readonly Dictionary<string, Property> _Properties = new Dictionary<string, Property>();
     readonly Dictionary<string, object> _Values = new Dictionary<string, object>();
@@ -109,7 +109,12 @@ namespace DevExpress.ZenmeRix.Adornments {
     }
     public bool IsSelected {
       get { return _IsSelected; }
-      set { _IsSelected = value; }
+      set {
+        if (_IsSelected == value)
+          return;
+        _IsSelected = value;
+        OnIsSelectedChanged();
+      }
     }
   }
 }

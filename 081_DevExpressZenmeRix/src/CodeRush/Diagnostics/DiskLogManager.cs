@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.Diagnostics {
 	/// folder), for tracing the parser's and the loader's work. Nothing is written while Enabled is
 	/// off, which it is until the host switches it on.
 	/// </summary>
-	public static class DiskLogManager {
+	public static partial class DiskLogManager {
 		static readonly Dictionary<string, StreamWriter> _Writers = new Dictionary<string, StreamWriter>(StringComparer.OrdinalIgnoreCase);
 		static bool _Enabled;
 
