@@ -3,13 +3,9 @@ using System.Linq;
 
 using Microsoft.VisualStudio.Text;
 using System.Windows.Controls;
-using DevExpress.CodeRush.Platform.Contexts;
 using System.Windows;
 
-using DevExpress.CodeRush.TextEditor.Context;
 
-using DevExpress.CodeRush.Core.ConflictAnalysis;
-using DevExpress.CodeRush.Core.Contexts;
 using DevExpress.CodeRush.Foundation;
 using System.ComponentModel.Composition;
 using System.Windows.Automation;

@@ -253,7 +253,7 @@ namespace DevExpress.CodeRush.VisualStudio.IconBranding
 
             // Inserting in reverse at one index keeps the given order. For a, b: inserting b then
             // a at 0 yields a, b.
-            foreach (MenuItem mi in items.Reverse())
+            foreach (MenuItem mi in Enumerable.Reverse(items))
                 allItems.Insert(index, mi);
         }
 

@@ -100,7 +100,7 @@ namespace DevExpress.CodeRush.VisualStudio.IconBranding{
 				wpfTextView.Closed -= ehTextViewClosed;
 				var notifications = IntellisenseSessionsStackMapService?.GetStackForTextView(wpfTextView)?.Sessions;
 				if (notifications != null)
-					notifications.CollectionChanged -= SessionsCollectionChanged;
+					((INotifyCollectionChanged)notifications).CollectionChanged -= SessionsCollectionChanged;
 			} catch (Exception ex) {
 				DevExpress.CodeRush.Platform.Diagnostics.Log.SendException(ex);
 			}
@@ -207,7 +207,7 @@ namespace DevExpress.CodeRush.VisualStudio.IconBranding{
 			if(notifications == null)
 				return;
 			textView.Closed += ehTextViewClosed;
-			notifications.CollectionChanged += SessionsCollectionChanged;
+			((INotifyCollectionChanged)notifications).CollectionChanged += SessionsCollectionChanged;
 		}
 
 		void IEngineListener.EngineStart() {}
