@@ -43,7 +43,7 @@ namespace CR_XmlDocCommentPainter
             if(Setting == null)
                 return Colors.Transparent;
             
-            return PlatformEngine.Convert<System.Drawing.Color>(Setting.RemarksTextColor);
+            return (Color)PlatformEngine.Convert<System.Drawing.Color>(Setting.RemarksTextColor);
         }
     }
 }

@@ -490,7 +490,7 @@ namespace CR_XmlDocCommentPainter
             }
             Rect textRect = new Rect(nameColumnRightEdge + 2, textTop, detailWidth, height - 1);
              
-            var style = font.Style;
+            var style = (DevExpress.ZenmeRix.Platform.Drawing.FontStyle)font.Style;
             context.DrawString(_FullText, font.Name, emSize, style, true, GetDetailTextColor(), textRect);
 
             top += Height;
@@ -558,7 +558,7 @@ namespace CR_XmlDocCommentPainter
             if (_Setting == null)
                 return Colors.Transparent;
             
-            return PlatformEngine.Convert<System.Drawing.Color>(_Setting.DetailTextColor);
+            return (Color)PlatformEngine.Convert<System.Drawing.Color>(_Setting.DetailTextColor);
         }
 
         /// <summary>
@@ -594,7 +594,7 @@ namespace CR_XmlDocCommentPainter
                 backgroundColor = _Setting.SummaryBackgroundColor;
             else if (_XmlElementType == XmlElementType.Return)
                 backgroundColor = _Setting.ReturnBackgroundColor;
-            Color platform = PlatformEngine.Convert<System.Drawing.Color>(backgroundColor);
+            Color platform = (Color)PlatformEngine.Convert<System.Drawing.Color>(backgroundColor);
             context.DrawRectangle(platform, platform, rect);
         }
 
@@ -641,7 +641,7 @@ namespace CR_XmlDocCommentPainter
                     double separatorTop = top;
                     context.DrawLine(bgColor, new  Point(nameColumnXPos, separatorTop), new Point(nameColumnXPos + nameWidth, separatorTop));
                     
-                    Color color = PlatformEngine.Convert<System.Drawing.Color>(_Setting.DetailLineColor);
+                    Color color = (Color)PlatformEngine.Convert<System.Drawing.Color>(_Setting.DetailLineColor);
                     context.DrawLine(color, new Point(nameColumnXPos + nameWidth, separatorTop),
                                      new Point(width, separatorTop));
                     break;
@@ -702,7 +702,7 @@ namespace CR_XmlDocCommentPainter
             if (_Setting == null)
                 return Colors.Transparent;
             
-            return PlatformEngine.Convert<System.Drawing.Color>(_Setting.NameTextColor);
+            return (Color)PlatformEngine.Convert<System.Drawing.Color>(_Setting.NameTextColor);
         }
 
         public float Height

@@ -13,7 +13,7 @@ namespace TelraTro.ParsedFileCache
 	/// elements and macro uses are written to the cache's storage and released when memory runs
 	/// short, and read again on demand.
 	/// </summary>
-	public class ParsedFile : SourceFile
+	public class ParsedFile : SourceFile, IParsedFile
 	{
 		readonly ArrayList _IncludeFileList = new ArrayList();
 		readonly DependsSymbolBaseCollection _DependsOnSymbols = new DependsSymbolBaseCollection();

@@ -11,7 +11,9 @@ namespace DevExpress.CodeRush.Core {
 		CaretByTyping = TextChange,
 		/// <summary>The caret moved through the document by navigation keys.</summary>
 		CaretByDocumentNavigation = KeyboardNavigation,
-		Mouse = MouseClick }
+		Mouse = MouseClick,
+		/// <summary>The caret moved with text put in (015's doc comment painter).</summary>
+		Insert = TextChange }
 	#endregion
 	#region CaretMovedSource Enumeration
 	/// <summary>

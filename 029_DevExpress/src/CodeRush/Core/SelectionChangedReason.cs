@@ -12,5 +12,7 @@ namespace DevExpress.CodeRush.Core {
 		TextChange = 0x2,
     KeyboardNavigation = 0x3,
 		Mouse = MouseClick,
+		// The selection changed with text put in (015's doc comment painter).
+		Insert = TextChange,
 	}
 }

@@ -12,6 +12,8 @@ namespace DevExpress.CodeRush.Core {
 		NewUsers = NewUser,
 		// The names 103's options pages give the first two levels.
 		Normal = NewUser,
-		PowerUser = Advanced
+		PowerUser = Advanced,
+		// The name 015's doc comment painter page gives the first level.
+		Novice = NewUser
 	}// enum UserLevel
 }// namespace DevExpress.CodeRush.Core

@@ -34,7 +34,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 		// the rename's ranges: the declarations with their references in the source
 		ElementsAndSource = References | Declaration,
 		// a member's implementations (its overrides), which an ordinary method has none of (106's method searcher)
-		Implementations = 256
+		Implementations = 256,
+		// the declarations of a markup element (a XAML tag's type), whose end tags are renamed with them;
+		// an indexer named Item; a property's getter and setter
+		ElementDeclarations = 512, Item = 1024, Get = 2048, Set = 4096
 	}
 
 	/// <summary>

@@ -8,7 +8,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>&lt;param name="x"&gt;.</summary>
 		Param,
 		/// <summary>&lt;paramref name="x"/&gt;.</summary>
-		ParamRef
+		ParamRef,
+		/// <summary>&lt;summary&gt;, the base of a documentation comment (015's doc comment painter).</summary>
+		BaseDoc,
+		/// <summary>&lt;returns&gt;.</summary>
+		Return,
+		/// <summary>&lt;remarks&gt;.</summary>
+		Remark
 	}
 
 	public partial class XmlElement
@@ -22,6 +28,9 @@ namespace DevExpress.CodeRush.StructuralParser
 				{
 					case "param": return XmlElementType.Param;
 					case "paramref": return XmlElementType.ParamRef;
+					case "summary": return XmlElementType.BaseDoc;
+					case "returns": return XmlElementType.Return;
+					case "remarks": return XmlElementType.Remark;
 					default: return XmlElementType.GenericElement;
 				}
 			}
