@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
+using CR_XmlDocCommentPainter;
 using ObreRio.Searchers;
 using RefactoringTests;
 using Xunit;
@@ -10,14 +12,11 @@ using Assert = Xunit.Assert;
 namespace ImportNamespaceTests {
 	/// <summary>106's property and type searchers, as the core asks them, on C# of a project open in the editor.</summary>
 	public partial class ImportNamespaceTests {
-		/// <summary>Opens the code as a file of the IDE's C# project and puts the caret at line, column.</summary>
+		/// <summary>Opens the code as a file of a C# project (the editor's files are in none).</summary>
 		static EditorDocument OpenInProject(string name, string code) {
-			EnvDTE.Project project = OpenSolution(new List<string>());
 			EditorDocument document = Editor.Open(name, code);
-			InterfaceDouble item = new InterfaceDouble(typeof(EnvDTE.ProjectItem));
-			item.Answers["get_ContainingProject"] = project;
-			document.Document.On("get_ProjectItem", args => item.GetTransparentProxy());
-			EventNexus.OnDocumentActivated(CodeRush.Documents.ActiveTextDocument);
+			Editor.Activate(document);
+			((SourceFile)CodeRush.Source.ActiveFileNode).SetProject(new ProjectElement("Shop"));
 			return document;
 		}
 
@@ -64,6 +63,36 @@ namespace ImportNamespaceTests {
 				finally {
 					plugIn.FinalizePlugIn();
 				}
+			}
+		}
+			// 015's doc comment painter: the rows of a comment on a method, as its plug-in makes them for the
+		// comment's adornment, laid out in the height of the comment's lines.
+		[Fact]
+		public void DocCommentPainter_LaysOutTheSummaryAndParamRowsOfAComment() {
+			StartEditor();
+			// The XML language plug-in (142) registers the doc comment reader at the start.
+			ParserServices.RegisterXmlDocParser(new DevExpress.CodeRush.StructuralParser.Xml.NewXmlParser());
+			EditorDocument document = Editor.Open("Doc.cs", "class C\n{\n  /// <summary>Adds the items.</summary>\n  /// <param name=\"count\">How many items to add to the list; none is added where it is zero or less than zero, and the list grows where it is full.</param>\n  void Add(int count) { }\n}");
+			Editor.Activate(document);
+			XmlDocComment comment = new ElementEnumerable(CodeRush.Documents.ActiveTextDocument.FileNode, typeof(XmlDocComment), true).Cast<XmlDocComment>().Single();
+			DocCommentRowCollection rows = DocCommentRowCollection.FromComment(comment, new Setting());
+			Assert.Equal(new[] { "Add", "count" }, rows.Cast<DocCommentRow>().Select(r => r.Name).ToArray());
+			Assert.Equal("Adds the items.", rows[0].FullText);
+			Assert.StartsWith("How many items to add", rows[1].FullText);
+
+			using (Bitmap bitmap = new Bitmap(320, 200))
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			using (System.Windows.Forms.Panel panel = new System.Windows.Forms.Panel { Width = 320, Height = 200 })
+			using (XmlDocPaintArgs args = new XmlDocPaintArgs(graphics, panel)) {
+				rows.Paint(args, new Point(0, 0), 160, false, 0);
+				// Both names fit their column; the long text is wrapped within the width right of it,
+				// so its row is taller than the summary's one line; the rows fit the height.
+				Assert.True(rows[0].NameWidth > 0 && rows[1].NameWidth > 0);
+				Assert.True(rows[1].DetailWidth <= 320 - 20 - 1 - System.Math.Max(rows[0].NameWidth, rows[1].NameWidth));
+				Assert.True(rows[1].Height > rows[0].Height);
+				Assert.True(rows[0].Height + rows[1].Height <= 160);
+				// The rows are painted: the summary's name cell has the summary's background.
+				Assert.Equal(new Setting().SummaryBackgroundColor.ToArgb(), bitmap.GetPixel(22, 160 - (int)(rows[0].Height + rows[1].Height) + 1).ToArgb());
 			}
 		}
 	}
