@@ -1,19 +1,15 @@
-namespace DevExpress.CodeRush.UserControls {
-	using System.Drawing;
-	using System.Windows.Forms;
+using System.Drawing;
+using System.Windows.Forms;
 
+namespace DevExpress.CodeRush.UserControls {
 	/// <summary>
-	/// The panel an option page draws its preview on (in its Paint handler): double-buffered, so the
-	/// preview doesn't flicker while it is redrawn, with a one-pixel border of BorderColor.
+	/// The options pages' preview (was in no file; written from its callers, 019's member icons page and 015's XML
+	/// comment painter page): a flicker-free panel that its page paints through its Paint event, framed by a
+	/// one-pixel border in BorderColor drawn after the page's painting.
 	/// </summary>
-	public class PreviewPanel : Panel {
+	public class PreviewPanel : FlickerFreePanel {
 		Color _BorderColor = SystemColors.ControlDark;
 
-		public PreviewPanel() {
-			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.UserPaint, true);
-		}
-
-		/// <summary>The colour of the border drawn around the preview.</summary>
 		public Color BorderColor {
 			get { return _BorderColor; }
 			set {
