@@ -430,7 +430,7 @@ namespace FeatureAdvisor
             {
                 ProcessDeletion(advice, ea.DeletionRange);
             }
-            else if (ea.TextChangeType == TextChangeType.Addition)
+            else if (ea.TextChangeType == TextChangeType.Insertion)
             {
                 ProcessInsertion(advice, ea.InsertionRange);
             }
@@ -460,7 +460,7 @@ namespace FeatureAdvisor
                     {
                         binding.Point = SubstractDeletedRange(binding.Point, ea.DeletionRange, binding.EndPoint);
                     }
-                    else if (ea.TextChangeType == TextChangeType.Addition)
+                    else if (ea.TextChangeType == TextChangeType.Insertion)
                     {
                         binding.Point = AddInsertedRange(binding.Point, ea.InsertionRange, binding.EndPoint);
                     }

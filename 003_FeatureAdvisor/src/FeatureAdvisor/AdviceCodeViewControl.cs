@@ -2,14 +2,10 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.CodeRush.Structure;
 using DevExpress.CodeRush.Common;
-using CR_TempFix;
 
 using DevExpress.CodeRush.UserControls;
 using DevExpress.CodeRush.Core;
-using DevExpress.ZenmeRix.RefactoringCore;
-using DevExpress.ZenmeRix.RefactoringCore.Register;
 
 namespace FeatureAdvisor
 {

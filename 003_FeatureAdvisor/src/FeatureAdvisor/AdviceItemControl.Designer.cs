@@ -28,8 +28,8 @@ namespace FeatureAdvisor {
 			this.headerLayout = new System.Windows.Forms.TableLayoutPanel();
 			this.lb_Note = new DevExpress.ZenmeRix.Controls.XtraEditors.LabelControl();
 			this.Icon = new System.Windows.Forms.PictureBox();
-			this.btnExpand2 = new FeatureAdvisor.ExpandButton();
-			this.btnExpand1 = new FeatureAdvisor.ExpandButton();
+			this.btnExpand2 = new global::FeatureAdvisor.ExpandButton();
+			this.btnExpand1 = new global::FeatureAdvisor.ExpandButton();
 			this.headerLayout.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.Icon)).BeginInit();
 			this.SuspendLayout();

@@ -325,8 +325,8 @@ namespace FeatureAdvisor {
 			Image result = Icon.Image;
 			if (DesignMode) return result;
 			// Up to Visual Studio 2012 the designer image is kept. Later versions use lamp_metro.
-			if (CodeRush.VSSettings.VersionAtMost(VisualStudioVersion.VisualStudio2012)) return result;
-			result = FeatureAdvisor.Properties.Resources.lamp_metro;
+			if (CodeRush.VSSettings.VersionAtMost(VisualStudioVersion.VS2012)) return result;
+			result = global::FeatureAdvisor.Properties.Resources.lamp_metro;
 			return result;
 		}
 

@@ -67,7 +67,7 @@ namespace FeatureAdvisor
                 Method m2 = (Method)secondNode;
                 if (m1.MethodType != m2.MethodType)
                     return false;
-                bool retVal = SourceModelUtils.ParametersMatch(m1.Parameters, m2.Parameters);
+                bool retVal = LiteModelUtils.ParametersMatch(m1.Parameters, m2.Parameters);
                 return retVal;
             }
             return true;
@@ -401,7 +401,7 @@ namespace FeatureAdvisor
         /// Parses source on its own, keeping comments and user formatting in the tree so the result
         /// can be compared text by text. Errors are handed back through the parser context.
         /// </summary>
-        public static LanguageElement Parse(string source, GeneratedParserBase parser, out ErrorList errors)
+        public static LanguageElement Parse(string source, ParserBase parser, out ErrorList errors)
         {
             ParserContext context = new ParserContext();
             context.Context = parser.GetSourceFile(string.Empty);
@@ -834,7 +834,7 @@ namespace FeatureAdvisor
                 retValue.Add(new ComparingContext(oldStartNode, newStartNode));
             }
 
-            if (SourceModelUtils.IsTypeDeclarationOrNamespace(oldStartNode) || SourceModelUtils.IsTypeDeclarationOrNamespace(newStartNode))
+            if (LiteModelUtils.IsTypeDeclarationOrNamespace(oldStartNode) || LiteModelUtils.IsTypeDeclarationOrNamespace(newStartNode))
             {
                 Namespace oldDecl = oldStartNode.GetParentNamespace();
                 Namespace newDecl = newStartNode.GetParentNamespace();

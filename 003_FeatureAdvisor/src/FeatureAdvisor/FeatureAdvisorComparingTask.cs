@@ -6,7 +6,6 @@ using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.VSCore;
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
-using DevExpress.ZenmeRix.Services.Impl;
 using DevExpress.ZenmeRix.Threading;
 using System.Collections.Generic;
 using System.Linq;

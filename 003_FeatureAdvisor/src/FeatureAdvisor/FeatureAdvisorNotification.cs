@@ -7,6 +7,8 @@ namespace FeatureAdvisor
     {
         Margin,
         StatusBar,
-        SmallIcon
+        SmallIcon,
+        // The message strip in the top margin, as the history names it.
+        SeparateLine = Margin
     }
 }

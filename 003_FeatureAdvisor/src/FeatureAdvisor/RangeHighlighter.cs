@@ -80,7 +80,7 @@ namespace FeatureAdvisor
           highlighter.DrawSelectionBars = true;
           highlighter.FillRange = true;
           highlighter.OutlineRange = true;
-          highlighter.SelectionBarStyle = DevExpress.CodeRush.PlugInCore.Adornments.SelectionBarStyle.VerticalLine;
+          highlighter.SelectionBarStyle = DevExpress.CodeRush.PlugInCore.Adornments.SelectionBarStyle.Thin;
           SourceRange range2 = AdvisingHelper.GetTrimmedRange(textView.TextDocument, range);
           highlighter.Select(textView, range2, color, 0.1, 0.3);
           if (Highlighters == null)

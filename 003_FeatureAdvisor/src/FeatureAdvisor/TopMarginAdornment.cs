@@ -153,7 +153,7 @@ namespace FeatureAdvisor {
         private Rect CorrectPixelCoordinatesIfNeed(Rect rect) {
             // Later Visual Studio versions keep fractional coordinates; for vs2008 and earlier the
             // rect is rounded to whole pixels, e.g. 3.6 becomes 4.
-            if(CodeRush.VSSettings.VersionGreaterThan(VisualStudioVersion.vs2008))
+            if(CodeRush.VSSettings.VersionGreaterThan(VisualStudioVersion.VS2008))
                 return rect;
             return new Rect((int)(rect.Left + 0.5), (int)(rect.Top + 0.5),
                             (int)(rect.Width + 0.5), (int)(rect.Height + 0.5));
@@ -216,7 +216,7 @@ namespace FeatureAdvisor {
                 Rect bounds = CalculateGeometry().ToLocation().Bounds;
                 // On later versions the frame is drawn 2 pixels narrower and 1 pixel shorter than
                 // the bounds.
-                if(CodeRush.VSSettings.VersionGreaterThan(VisualStudioVersion.vs2008))
+                if(CodeRush.VSSettings.VersionGreaterThan(VisualStudioVersion.VS2008))
                     context.DrawRectangle(TopMarginManager.Instance._Background, 1,
                     TopMarginManager.Instance._Border, 1, 1, new Rect(bounds.Left, bounds.Top, bounds.Width - 2, bounds.Height - 1));
                 else

@@ -60,7 +60,7 @@ namespace FeatureAdvisor
             EventNexus.DocumentDeactivated += new DocumentEventHandler(ehDocumentActivated);
             CodeRush.Hints.Appearance.SubscribeToChanges(this, ehHintsAppearanceChanged);
             // The hand cursor is wired only when the version is not greater than v4.
-            if (!CodeRush.VSSettings.VersionGreaterThan(VisualStudioVersion.v4))
+            if (!CodeRush.VSSettings.VersionGreaterThan(VisualStudioVersion.VS2008))
             {
                 EventNexus.EditorSetCursor += new EditorSetCursorEventHandler(ehEditorSetCursor);
             }
@@ -81,7 +81,7 @@ namespace FeatureAdvisor
                 CodeRush.Hints.Appearance.UnsubscribeFromChanges(ehHintsAppearanceChanged);
             }
 
-            if (CodeRush.VSSettings != null && !CodeRush.VSSettings.VersionGreaterThan(VisualStudioVersion.v4))
+            if (CodeRush.VSSettings != null && !CodeRush.VSSettings.VersionGreaterThan(VisualStudioVersion.VS2008))
             {
                 EventNexus.EditorSetCursor -= new EditorSetCursorEventHandler(ehEditorSetCursor);
             }

@@ -193,7 +193,7 @@ namespace FeatureAdvisor
       if (aMethod != null && bMethod != null)
       {
         bool namesAreEqual = aMethod.Name == bMethod.Name;
-        bool parametersAreEqual = SourceModelUtils.ParametersMatch(aMethod.Parameters, bMethod.Parameters);
+        bool parametersAreEqual = LiteModelUtils.ParametersMatch(aMethod.Parameters, bMethod.Parameters);
         if (namesAreEqual && parametersAreEqual)
           editElement.Operation = EditOperation.Match;
        

@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// Unknown is zero and is the value of an unset field.
 	/// </summary>
-	public enum CaretMovedReason { Unknown, MouseClick, TextChange, KeyboardNavigation,
+	public enum CaretMovedReason { Unknown, MouseClick, TextChange, KeyboardNavigation, FormattingImplicit, EditPaste, EditUndoRedo,
 		/// <summary>The caret moved with the text typed (a text change).</summary>
 		CaretByTyping = TextChange,
 		/// <summary>The caret moved through the document by navigation keys.</summary>

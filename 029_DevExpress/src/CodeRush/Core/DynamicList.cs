@@ -22,9 +22,9 @@ namespace DevExpress.CodeRush.Core
         public string ExpansionText { get { return _ExpansionText; } }
 
         /// <summary>
-        /// The name the entry stands for: its expansion.
+        /// The entry's name: its mnemonic (the type shortcut rule and the template engine compare it with one).
         /// </summary>
-        public string Name { get { return _ExpansionText; } }
+        public string Name { get { return _Key; } }
 
         public override string ToString()
         {
@@ -113,7 +113,7 @@ namespace DevExpress.CodeRush.Core
     /// <summary>
     /// Dynamic lists found under one name.
     /// </summary>
-    public class DynamicListCollection : List<DynamicList>
+    public partial class DynamicListCollection : List<DynamicList>
     {
         /// <summary>
         /// Whether any list of the collection has an entry.

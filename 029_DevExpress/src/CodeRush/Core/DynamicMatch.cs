@@ -164,7 +164,7 @@ namespace DevExpress.CodeRush.Core{
 					DynamicEntry dynamicEntry = dynamicList.GetDynamicEntry(validMatch, caseSensitive);
 					if (dynamicEntry != null) {
 						textToMatch = textToMatch.Remove(0, validMatch.Length);
-						_ShouldAddNamespaces = dynamicList.HoldsTypes && dynamicEntry.Name != string.Empty;
+						_ShouldAddNamespaces = dynamicList.HoldsTypes && dynamicEntry.ExpansionText != string.Empty;
 						originalTextToMatch = originalTextToMatch.Remove(0, validMatch.Length);
 						// The arrays are resized when their length differs from the match
 						// sequence, so writing at index stays in range.

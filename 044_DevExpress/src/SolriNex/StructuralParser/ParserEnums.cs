@@ -17,7 +17,19 @@ namespace DevExpress.CodeRush.StructuralParser {
 		NewElement = 3,
 		SignatureChanged = 4,
 		ChangedElement = 5,
-		DeletedElement = 6
+		DeletedElement = 6,
+		// The names the feature advisor's (003) tree matching writes and its rules read: an added element (in
+		// NewElement), a deleted one (in Element), one changed in place (both); Remove is the comparer's new
+		// node that no old one resembles, read by the type creation rules alone.
+		Insert = NewElement,
+		Add = NewElement,
+		AddNode = NewElement,
+		ElementAdded = NewElement,
+		Delete = DeletedElement,
+		ElementDeleted = DeletedElement,
+		Modify = ChangedElement,
+		ElementChanged = ChangedElement,
+		Remove = 7
 	}
 	public enum CssStyleFindingMode {
 		ById = 0,

@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser.Diagnostics
 	/// The parser's log: messages go to the logger the host set on the structural parser
 	/// services (SetLogger), and are dropped while there is none.
 	/// </summary>
-	public static class Log
+	public static partial class Log
 	{
 		static ILogger Logger
 		{

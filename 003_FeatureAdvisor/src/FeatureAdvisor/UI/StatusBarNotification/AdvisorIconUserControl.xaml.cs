@@ -44,7 +44,7 @@ namespace FeatureAdvisor.UI.StatusBarNotification
             var image = sender as Image;
             // Missing settings or a version at most v5 fall back to VS10Style; later versions pick
             // a dark or light style by theme.
-            if (CodeRush.VSSettings == null || CodeRush.VSSettings.VersionAtMost(VisualStudioVersion.v5))
+            if (CodeRush.VSSettings == null || CodeRush.VSSettings.VersionAtMost(VisualStudioVersion.VS2010))
             {
                 image.Style = image.FindResource("VS10Style") as Style;
                 return;

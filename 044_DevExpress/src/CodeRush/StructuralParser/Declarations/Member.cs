@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// is a detail node (MemberTypeReference); MemberType is that type's name.
 	/// </summary>
 	[Serializable]
-	public abstract class Member : AccessSpecifiedElement, IMemberElement
+	public abstract partial class Member : AccessSpecifiedElement, IMemberElement
 	{
 		TypeReferenceExpression _MemberTypeReference;
 		ExpressionCollection _ImplementsExpressions;
