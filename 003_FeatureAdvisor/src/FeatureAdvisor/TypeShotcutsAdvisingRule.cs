@@ -106,9 +106,10 @@ namespace FeatureAdvisor {
 				return null;
 
 			// Only fields distinguish static; locals always get the plain variable prefix.
-			if(element.ElementType == LanguageElementType.FieldVariable)
+			// 044's fields and locals are both of type Variable; IsField and IsLocal tell them apart.
+			if(element.ElementType == LanguageElementType.FieldVariable || element.ElementType == LanguageElementType.Variable && variable.IsField)
 				prefix = variable.IsStatic ? TypeShotcutPrefix.VariableStatic : TypeShotcutPrefix.Variable;
-			else if(element.ElementType == LanguageElementType.LocalVariable)
+			else if(element.ElementType == LanguageElementType.LocalVariable || element.ElementType == LanguageElementType.Variable && variable.IsLocal)
 				prefix = TypeShotcutPrefix.Variable;
 			else if(element.ElementType == LanguageElementType.InitializedVariable) {
 				InitializedVariable initVariable = variable as InitializedVariable;
@@ -223,6 +224,7 @@ namespace FeatureAdvisor {
 			switch(element.ElementType) {
 				case LanguageElementType.FieldVariable:
 				case LanguageElementType.LocalVariable:
+				case LanguageElementType.Variable:
 				case LanguageElementType.InitializedVariable:
 					result = GetTypeReferenceFormVariable(element, out prefix);
 					break;
