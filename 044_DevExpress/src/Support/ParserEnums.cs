@@ -47,6 +47,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 		v10 = Framework1_0, v20 = Framework2_0, v30 = Framework3_0, v35 = Framework3_5, v40 = Framework4_0, v11,
 		// The contexts plug-in's names (106): Unknown sorts below every version.
 		Unknown = Undefined, Framework_4_5 = Framework4_5,
+		// The parallel refactorings' names (w69).
+		v3_5 = Framework3_5, v4_0 = Framework4_0,
 	}
 
 	/// <summary>

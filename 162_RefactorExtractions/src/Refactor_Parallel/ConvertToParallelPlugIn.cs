@@ -5,6 +5,7 @@ using System.Linq;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
+using LanguageElementList = DevExpress.CodeRush.StructuralParser.LanguageElementCollectionBase;
 using DevExpress.ZenmeRix.Constants;
 using DevExpress.Refactor.Core;
 using static DevExpress.Refactor.Core.UI;

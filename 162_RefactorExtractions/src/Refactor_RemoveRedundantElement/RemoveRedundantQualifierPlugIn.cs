@@ -6,6 +6,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
+using DocumentElement = DevExpress.CodeRush.StructuralParser.LanguageElement;
 
 namespace Refactor_RemoveRedundantElement
 {

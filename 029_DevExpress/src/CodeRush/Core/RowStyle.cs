@@ -43,6 +43,8 @@ namespace DevExpress.CodeRush.Core {
     // The move members' hint rows (w47): the rows of its keys, the last one ending the group.
     MoveFormats = Normal, Low = Normal, Cancel = LastRow, Lowest = LastRow,
     /// <summary>The last row of a group (the later linked-identifier engine's, 115, name).</summary>
-    Last = LastRow
+    Last = LastRow,
+    /// <summary>The parallel refactorings' target picker rows (w69): a row ending a group of moves, and the row after it.</summary>
+    Breaking = LastRow, PriorBreak = Normal
   }
 }

@@ -106,5 +106,7 @@ namespace DevExpress.CodeRush.Core {
     v80_2005 = VS2005,
     /// <summary>VS2010 as make implicit names it.</summary>
     VisualStudio2010 = VS2010,
+    /// <summary>VS2010 as the parallel refactorings name it (w69).</summary>
+    VS10 = VS2010,
   }
 }

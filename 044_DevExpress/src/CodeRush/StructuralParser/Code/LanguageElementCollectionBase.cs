@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A list of elements of the full model: the base of the typed element lists (LanguageElementCollection, ExpressionCollection).</summary>
 	[Serializable]
-	public class LanguageElementCollectionBase : NodeList
+	public partial class LanguageElementCollectionBase : NodeList
 	{
 		public LanguageElementCollectionBase()
 		{

@@ -14,7 +14,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>A comment standing for code in a preview ("selection goes here"): a single-line comment.</summary>
 		Snippet = SingleLine,
 		/// <summary>A single-line comment, as the call-parameter refactorings name it (w48).</summary>
-		OneLine = SingleLine
+		OneLine = SingleLine,
+		/// <summary>A single-line comment, as the parallel refactorings name it (w69).</summary>
+		Line = SingleLine
 	}
 
 	/// <summary>A comment; Name holds its text without the comment marks.</summary>

@@ -130,7 +130,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		CommonMethod = Regular,
 		/// <summary>The constructor and destructor of a COM class (C++), which the method searcher leaves out.</summary>
 		COMConstructor = Getter + 1,
-		ComDestructor
+		ComDestructor,
+		/// <summary>A method that a bare method reference can stand for where an action is taken (execute statements
+		/// in parallel, w69): one returning nothing.</summary>
+		Public = Void
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>
