@@ -22,8 +22,9 @@ namespace Refactor_All.Tests
 			{
 				_Created = true;
 				W162cTests.CoreTextCommands();
+				new Refactor_RemoveRedundantElement.RemoveRedundantTypeSpecificationPlugIn();
 				new Refactor_RemoveRedundantElement.RemoveRedundantQualifierPlugIn();
-				// the content engine, which says where a qualifier is redundant
+				// the content engine, which says where a lambda's parameter types or a qualifier are redundant
 				W162cTests.ContentEngine();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
@@ -38,7 +39,24 @@ namespace Refactor_All.Tests
 			return System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " ");
 		}
 
-	
+		[Fact]
+		public void RemoveRedundantTypeSpecification_IsOfferedOnAnExplicitlyTypedLambdasParametersOnly()
+		{
+			RefactoringProvider provider = Provider("Remove Redundant Type Specification");
+			EditorDocument document = Editor.Open("W69TypeSpecification.cs",
+				"delegate int D(int x);\nclass C\n{\n  void F()\n  {\n    D d = (int x) => x + 1;\n    D e = y => y;\n  }\n}");
+			// Not in the lambda's body, nor on a lambda whose parameters have no types.
+			document.SetCaret(6, 22);
+			Assert.NotEqual(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			document.SetCaret(7, 11);
+			Assert.NotEqual(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+
+			// On the typed parameter. (Applying it writes the lambda unchanged yet: the parameters it puts in its
+			// copy's parameter list don't reach the copy, whose list is a view of its nodes.)
+			document.SetCaret(6, 13);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+		}
+
 		[Fact]
 		public void RemoveRedundantQualifier_IsOfferedOnAThisBeforeAMember_AndDeletesIt()
 		{
@@ -54,6 +72,5 @@ namespace Refactor_All.Tests
 			provider.Execute();
 			Assert.Equal("class C { int f; int F(int g) { return f + g; } }", Flat(document));
 		}
-
 	}
 }

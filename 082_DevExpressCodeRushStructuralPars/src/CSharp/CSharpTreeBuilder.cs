@@ -634,7 +634,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				else if (modifier.IsKind(SyntaxKind.ThisKeyword))
 					isExtension = true;
 			}
-			Param result = isExtension ? new ExtensionMethodParam() : new Param();
+			// A parameter without a type is an implicitly typed lambda's (x => ...).
+			Param result = isExtension ? new ExtensionMethodParam() : syntax.Type == null ? new LambdaImplicitlyTypedParam() : new Param();
 			result.Name = syntax.Identifier.ValueText;
 			result.Direction = direction;
 			result.SetRange(GetRange(syntax));

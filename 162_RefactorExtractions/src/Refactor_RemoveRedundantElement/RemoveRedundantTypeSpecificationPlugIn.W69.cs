@@ -6,19 +6,18 @@ namespace Refactor_RemoveRedundantElement
     {
         /// <summary>
         /// The lambda expression the element is, or the nearest one holding it (its parameters, their types, its
-        /// body); null where no lambda holds the element.
+        /// body), or the one a variable declared at the element is initialized with; null where there is none.
         /// </summary>
         LambdaExpression GetActiveLambdaExpression(LanguageElement element)
         {
-            for (LanguageElement current = element; current != null; current = current.Parent)
-            {
-                LambdaExpression lambda = current as LambdaExpression;
-                if (lambda != null)
-                    return lambda;
-                if (current is Member || current is TypeDeclaration)
-                    return null;
-            }
-            return null;
+            if (element == null)
+                return null;
+            LambdaExpression lambda = element as LambdaExpression;
+            if (lambda == null)
+                lambda = element.GetParent(LanguageElementType.LambdaExpression) as LambdaExpression;
+            if (lambda == null && element is InitializedVariable)
+                lambda = ((InitializedVariable)element).Expression as LambdaExpression;
+            return lambda;
         }
     }
 }
