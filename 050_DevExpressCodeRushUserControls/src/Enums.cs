@@ -7,7 +7,9 @@ namespace DevExpress.CodeRush.UserControls {
         None,
         Dissolve,
         // The new text slides in from the top (the Code Issues window's code view, 019).
-        SlideFromTop
+        SlideFromTop,
+        // The code view's own effect, None (the References window, 019, sets it).
+        Default = None
     }
     public enum TextLayer
     {
@@ -29,7 +31,11 @@ namespace DevExpress.CodeRush.UserControls {
         DecreaseEmphasis,
         Normal,
         /// <summary>The text keeps its colours and is drawn in the bold font.</summary>
-        Bold
+        Bold,
+        /// <summary>No emphasis, as the References window (019) names it: Normal.</summary>
+        None = Normal,
+        /// <summary>A found reference, as the References window (019) names its emphasis: IncreaseEmphasis.</summary>
+        SearchResult = IncreaseEmphasis
     }
     public delegate CodeEmphasis EmphasisCallback(EmphasisCallbackArgs args);
     /// <summary>

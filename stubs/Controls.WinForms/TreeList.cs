@@ -41,7 +41,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList.ViewInfo {
 	}
 
 	/// <summary>Where one shown node is painted.</summary>
-	public class RowInfo {
+	public partial class RowInfo {
 		internal RowInfo(TreeListNode node, Rectangle bounds, int visibleIndex) { Node = node; Bounds = bounds; VisibleIndex = visibleIndex; }
 		public TreeListNode Node { get; private set; }
 		public Rectangle Bounds { get; private set; }

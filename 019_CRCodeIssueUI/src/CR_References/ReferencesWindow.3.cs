@@ -23,12 +23,9 @@ using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Common.Processing;
-using DevExpress.CodeRush.Core.XmlDocumentation;
 
 
 namespace CR_References {
-	[DevExpress.CodeRush.Core.Title("References"),
-	Guid("aab4c3ca-6698-4109-9584-8adba4defa06")]
 	public partial class ReferencesWindow : DevExpress.CodeRush.PlugInCore.ToolWindowPlugIn {
 		protected override void Dispose(bool disposing) {
 			if(disposing && (components != null))

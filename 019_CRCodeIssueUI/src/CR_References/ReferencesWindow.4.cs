@@ -16,12 +16,10 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.ZenmeRix.Controls.XtraTreeList.ViewInfo;
 using DevExpress.CodeRush.StaticAnalysisTools;
-using DevExpress.ZenmeRix.Shell.Extensions.Headings;
 using Color = System.Drawing.Color;
 using Control = System.Windows.Forms.Control;
 using Font = System.Drawing.Font;
 using Rectangle = System.Drawing.Rectangle;
-using DevExpress.CodeRush.Core.Languages;
 using DevExpress.CodeRush.Extensions;
 
 namespace CR_References {

@@ -3,9 +3,6 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using IFind = DevExpress.CodeRush.Adornments.IFind;
-using IFindGroup = DevExpress.CodeRush.Adornments.IFindGroup;
-using IFindItem = DevExpress.CodeRush.Adornments.IFindItem;
 
 namespace CR_References
 {

@@ -20,7 +20,7 @@ namespace CR_SourceTree
             return;
          for (int i = 0; i < aSourceFile.TextStrings.Count; i++)
          {
-            AddNode(aSourceFile.TextStrings[i], -1);
+            AddNode((LanguageElement)aSourceFile.TextStrings[i], -1);
          }
       }
 

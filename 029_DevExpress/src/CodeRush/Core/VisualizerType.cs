@@ -12,6 +12,8 @@ namespace DevExpress.CodeRush.Core {
     // Progress shown in the IDE's status bar (the code cleanup's undo).
     StatusBar,
     // Progress shown in the unit-test runner's tool window (018's test search).
-    ToolWindow
+    ToolWindow,
+    // The References window's (019) search: progress with an abort, WithProgressBarAndAbort.
+    ReferenceSearch = WithProgressBarAndAbort
   }
 }

@@ -56,5 +56,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		LeadingComments = Documentation,
 		/// <summary>The element's own code, its modifiers and body (w48); they lie in its range already.</summary>
 		Content = Modifiers | Implementation,
+		/// <summary>Everything around the element, as the References window's preview names it (w70): All.</summary>
+		IncludeAll = All,
 	}
 }

@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// generic modifier are detail nodes.
 	/// </summary>
 	[Serializable]
-	public abstract class AccessSpecifiedElement : DelimiterCapableBlock, IHasAttributes
+	public abstract partial class AccessSpecifiedElement : DelimiterCapableBlock, IHasAttributes
 	{
 		[Flags]
 		internal enum Modifiers

@@ -130,7 +130,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		CommonMethod = Regular,
 		/// <summary>The constructor and destructor of a COM class (C++), which the method searcher leaves out.</summary>
 		COMConstructor = Getter + 1,
-		ComDestructor
+		ComDestructor,
+		/// <summary>An ordinary method, as the References window's filter names it: Regular.</summary>
+		Method = Regular
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>
