@@ -133,7 +133,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		ComDestructor,
 		/// <summary>A method that a bare method reference can stand for where an action is taken (execute statements
 		/// in parallel, w69): one returning nothing.</summary>
-		Public = Void
+		Public = Void,
+		/// <summary>An ordinary method, as the References window's filter names it: Regular.</summary>
+		Method = Regular
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>
