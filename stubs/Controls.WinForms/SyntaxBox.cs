@@ -216,7 +216,7 @@ namespace DevExpress.ZenmeRix.Controls.Rallador.SourceCode {
 	}
 
 	/// <summary>The text of a syntax box as lines, with the parser that colours them.</summary>
-	public class SyntaxDocument {
+	public partial class SyntaxDocument {
 		readonly List<string> lines = new List<string> { string.Empty };
 		public SyntaxDocument() {
 			Parser = new Parser();
@@ -272,7 +272,7 @@ namespace DevExpress.ZenmeRix.Controls.Rallador.SourceCode {
 
 namespace DevExpress.ZenmeRix.Controls.Rallador.Windows.Forms {
 	/// <summary>A syntax editor over the Windows Forms rich text box: shows its document, coloured by the document's language.</summary>
-	public class SyntaxBoxControl : RichTextBox {
+	public partial class SyntaxBoxControl : RichTextBox {
 		SyntaxDocument document;
 		bool updating;
 		Font boldFont;
@@ -340,7 +340,7 @@ namespace DevExpress.ZenmeRix.Controls.Rallador.Windows.Forms {
 	}
 
 	/// <summary>The caret of a syntax box, as a document point.</summary>
-	public class Caret {
+	public partial class Caret {
 		readonly SyntaxBoxControl control;
 		internal Caret(SyntaxBoxControl control) { this.control = control; }
 		public TextPoint Position {
@@ -350,7 +350,7 @@ namespace DevExpress.ZenmeRix.Controls.Rallador.Windows.Forms {
 	}
 
 	/// <summary>The selected text of a syntax box.</summary>
-	public class Selection {
+	public partial class Selection {
 		readonly SyntaxBoxControl control;
 		internal Selection(SyntaxBoxControl control) { this.control = control; }
 

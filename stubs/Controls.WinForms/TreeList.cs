@@ -212,7 +212,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 	/// the control paints the shown nodes, lets the user expand, focus, check and edit them, and
 	/// raises the events its callers handle.
 	/// </summary>
-	public class TreeList : Control, ISupportInitialize, ISupportLookAndFeel, DevExpress.ZenmeRix.Controls.Accessibility.IAccessibleGrid {
+	public partial class TreeList : Control, ISupportInitialize, ISupportLookAndFeel, DevExpress.ZenmeRix.Controls.Accessibility.IAccessibleGrid {
 		readonly TreeListNodes nodes;
 		readonly System.Windows.Forms.VScrollBar vScrollBar = new System.Windows.Forms.VScrollBar();
 		TreeListViewInfo viewInfo;
@@ -703,6 +703,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 			bool ok = source.TreeList == this && target != source && (target == null || !target.HasAsParent(source));
 			if(e.Effect == DragDropEffects.None || !ok) e.Effect = ok ? DragDropEffects.Move : DragDropEffects.None;
 			if(ok && target != null && OptionsBehavior.ExpandNodeOnDrag && target.HasChildren) target.Expanded = true;
+			if(ok && RaiseCalcNodeDragImageIndex(source) < 0) e.Effect = DragDropEffects.None;
 		}
 		protected override void OnDragDrop(DragEventArgs e) {
 			base.OnDragDrop(e);
@@ -962,7 +963,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 			if(source.Options.UseFont) target.Font = source.Font;
 			if(source.Options.UseTextOptions) { target.TextOptions.HAlignment = source.TextOptions.HAlignment; target.TextOptions.VAlignment = source.TextOptions.VAlignment; target.TextOptions.WordWrap = source.TextOptions.WordWrap; target.TextOptions.Trimming = source.TextOptions.Trimming; }
 		}
-		static void DrawImage(Graphics g, object images, int index, Rectangle bounds) {
+		internal static void DrawImage(Graphics g, object images, int index, Rectangle bounds) {
 			if(bounds.IsEmpty || index < 0) return;
 			ImageList list = images as ImageList;
 			if(list != null && index < list.Images.Count) { g.DrawImage(list.Images[index], bounds); return; }

@@ -5,6 +5,6 @@ namespace CR_Templates
     /// </summary>
     public delegate string TemplateCommandHandler(string contents);
 
-    public enum CategoryOverwriteResponse { Cancel, ReplaceTemplates, RenameRootImportCategory }
-    public enum SearchType { Name, Deep }
+    public enum CategoryOverwriteResponse { Cancel, ReplaceTemplates, RenameRootImportCategory, DontOverwrite = Cancel }
+    public enum SearchType { Name, Deep, TemplateName }
 }

@@ -180,7 +180,7 @@ namespace CR_Templates {
             }
         }
 
-        private void tlTemplates_MouseMove( object sender, MouseEventArgs e ) {
+        private void tlTemplates_MouseMove( object sender, System.Windows.Forms.MouseEventArgs e ) {
             TreeList tl = sender as TreeList;
             TreeListHitInfo hitInfo = tl.CalcHitInfo(new Point(e.X, e.Y));
             TreeListNode nodeInRoot = null;

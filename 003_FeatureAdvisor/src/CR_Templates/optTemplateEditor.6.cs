@@ -10,7 +10,6 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
 using DevExpress.ZenmeRix.Controls.Data;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
-using DevExpress.ZenmeRix.Controls.XtraNavBar;
 
 namespace CR_Templates
 {

@@ -2,7 +2,7 @@ using System.Drawing;
 
 namespace DevExpress.CodeRush.Core {
 	/// <summary>A hint window for a description: its text wraps to lines no wider than MaxWidth.</summary>
-	public class DescriptionHint : HintWindow {
+	public partial class DescriptionHint : HintWindow {
 		int _MaxWidth = int.MaxValue;
 
 		public int MaxWidth {

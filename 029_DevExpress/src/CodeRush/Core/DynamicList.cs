@@ -36,7 +36,7 @@ namespace DevExpress.CodeRush.Core
     /// A named set of mnemonics a template name can hold in place of a "?List?" wildcard (for
     /// example "i" for int in a list of types), bound to a template variable.
     /// </summary>
-    public class DynamicList
+    public partial class DynamicList
     {
         readonly Dictionary<string, DynamicEntry> _Entries = new Dictionary<string, DynamicEntry>();
 
@@ -113,7 +113,7 @@ namespace DevExpress.CodeRush.Core
     /// <summary>
     /// Dynamic lists found under one name.
     /// </summary>
-    public class DynamicListCollection : List<DynamicList>
+    public partial class DynamicListCollection : List<DynamicList>
     {
         /// <summary>
         /// Whether any list of the collection has an entry.

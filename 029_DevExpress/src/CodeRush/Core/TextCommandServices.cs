@@ -7,7 +7,7 @@ using DevExpress.CodeRush.Interop;
 
 namespace DevExpress.CodeRush.Core
 {
-	public sealed class TextCommandServices : Service, IEnumerable
+	public sealed partial class TextCommandServices : Service, IEnumerable
 	{
 		private TextCommandCollection _TextCommands;
 		

@@ -42,6 +42,11 @@ namespace DevExpress.CodeRush.Core {
     VisualStudio2005 = VS2005,
 
     /// <summary>
+    /// VS 2005, under the name the template engine uses.
+    /// </summary>
+    v2005 = VS2005,
+
+    /// <summary>
     /// Version of VS 2008.
     /// </summary>
     VS2008 = 4,
@@ -57,6 +62,11 @@ namespace DevExpress.CodeRush.Core {
     /// VS 2008 (version 9.x), under the name the GDI view's painter asks for.
     /// </summary>
     AppIDe9x = VS2008,
+
+    /// <summary>
+    /// VS 2008, under the name the template engine uses.
+    /// </summary>
+    v2008 = VS2008,
 
     /// <summary>
     /// Version of VS 2010.

@@ -1,7 +1,7 @@
 using System.Collections.Specialized;
 
 namespace DevExpress.CodeRush.Text {
-	public static class StringUtils {
+	public static partial class StringUtils {
 		public static bool IsNullOrEmpty(string value) {
 			return string.IsNullOrEmpty(value);
 		}
