@@ -1,0 +1,58 @@
+using System;
+using System.Threading;
+using CR_Templates;
+using DevExpress.CodeRush.Core;
+using RefactoringTests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace FeatureAdvisorTests
+{
+	/// <summary>The template engine (CR_Templates) in the editor stand-in of 095's tests.</summary>
+	public class W66Tests
+	{
+		static NewTemplateEnginePlugIn _PlugIn;
+		static void StartTemplateEngine()
+		{
+			CodeProviderTests.Start();
+			W003cTests.StartExpansionEngine();
+			W003eTests.StartCodeStyle();
+			if (_PlugIn != null)
+				return;
+			// The plug-in registers its engine as the core's template engine when it is initialized.
+			new TemplateVariablesPlugIn();
+			_PlugIn = new NewTemplateEnginePlugIn();
+			// The engine reads the stored templates on a thread of its own, and filters them for the language last;
+			// the test adds its template after that.
+			for (int i = 0; i < 400 && CodeRush.Templates.Primary == null; i++)
+				Thread.Sleep(25);
+			Thread.Sleep(200);
+		}
+
+		[Fact]
+		public void TemplateTypedInACSharpMethod_ExpandsAtTheCaret()
+		{
+			StartTemplateEngine();
+			CodeRush.Templates.AddCategory("W66", null, "CSharp");
+			Template template = CodeRush.Templates.AddTemplate("wlx", "W66", "CSharp");
+			TemplateData item = new TemplateData();
+			// The editor stand-in's view is no window, so the action hint that points at the caret is turned off.
+			item.Expansion = "System.Console.WriteLine();\u00abSuppressActionHint\u00bb";
+			template.Items.Add(item);
+			// The engine filters its templates for a language when the IDE activates a file of it: here a file of no
+			// language, then the C# file.
+			CodeRush.Templates.FilterTemplates(string.Empty);
+			CodeRush.Templates.FilterTemplates("CSharp");
+			EditorDocument document = Editor.Open("Tpl.cs", "class T\n{\n  void M()\n  {\n    wlx\n  }\n}");
+			document.SetCaret(5, 8);
+			TextDocument text = CodeRush.Documents.ActiveTextDocument;
+			text.ParseState = DocumentParseState.OutOfSyncDueToCommittedChanges;
+			text.FullParse();
+
+			Assert.True(CodeRush.Templates.ExpandAtCursor(false));
+
+			Assert.Contains("void M() { System.Console.WriteLine(); }", document.Code);
+			Assert.DoesNotContain("wlx", document.Text);
+		}
+	}
+}
