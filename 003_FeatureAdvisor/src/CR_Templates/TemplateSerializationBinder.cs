@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Runtime.Serialization;
 using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.Core;
 
 namespace CR_Templates {
 
@@ -10,12 +11,13 @@ namespace CR_Templates {
 		private Assembly GetZenmeRixAssembly(string assemblyName) {
 			if (string.IsNullOrEmpty(assemblyName))
 				return null;
-			return AssemblyManager.ResolveAssembly(assemblyName);
+			ZenmeRixAssembly assembly = CodeRush.Assembly[new AssemblyName(assemblyName).Name];
+			return assembly == null ? null : assembly.Assembly;
 		}
 
 		/// <summary>
-		/// Color is mapped directly. Other types are looked up in the assembly AssemblyManager
-		/// resolves; otherwise the result is null, as it also is for an empty assembly name.
+		/// Color is mapped directly. Other types are looked up in the core's or a plug-in's assembly of that name
+		/// (CodeRush.Assembly); otherwise the result is null, as it also is for an empty assembly name.
 		/// </summary>
 		public override Type BindToType(string assemblyName, string typeName) {
 			if (assemblyName == "System.Drawing" && typeName == "System.Drawing.Color")
