@@ -72,6 +72,15 @@ namespace IdeHost.Tests
 		}
 
 		[Fact]
+		public void ReferencesItem_ShowsTheReferencesWindow()
+		{
+			string output = PickToolWindow("References");
+
+			Assert.Contains("Shown tool window References.\nPicked DevExpress|Tool Windows|References.", output);
+			Assert.Contains("Tool window References holds CR_References.ReferencesWindow.", _Log);
+		}
+
+		[Fact]
 		public void MetricsItem_ShowsTheMetricsWindow()
 		{
 			string output = PickToolWindow("Metrics");
