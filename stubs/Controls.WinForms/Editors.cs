@@ -561,7 +561,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	/// A check box. It paints its glyph and caption and toggles on a click or the space key;
 	/// boxes of one parent that share a RadioGroupIndex act as radio buttons.
 	/// </summary>
-	public class CheckEdit : BaseEdit {
+	public partial class CheckEdit : BaseEdit {
 		public CheckEdit() {
 			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.Selectable, true);
 			base.EditValue = false;

@@ -12,7 +12,7 @@ namespace FeatureAdvisorTests
 	public class W66Tests
 	{
 		static NewTemplateEnginePlugIn _PlugIn;
-		static void StartTemplateEngine()
+		internal static void StartTemplateEngine()
 		{
 			CodeProviderTests.Start();
 			W003cTests.StartExpansionEngine();

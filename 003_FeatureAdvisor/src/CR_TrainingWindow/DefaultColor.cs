@@ -1,6 +1,4 @@
 using DevExpress.CodeRush.Core;
-using D = DevExpress.CodeRush.Core.DisplayItem;
-using DevExpress.CodeRush.UserControls.Customizer;
 
 using C = DevExpress.CodeRush.Core.CodeRush;
 using System.Drawing;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Text;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.UserControls.Customizer;
 using C = DevExpress.CodeRush.Core.CodeRush;
 using DevExpress.CodeRush.Common;
 

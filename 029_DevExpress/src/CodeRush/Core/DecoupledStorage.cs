@@ -17,7 +17,7 @@ namespace DevExpress.CodeRush.Core {
   /// named subfolder gets a child storage kept in Folders, keyed by folder name and then by
   /// language ID.
   /// </summary>
-  public class DecoupledStorage : DisposableObject, IDecoupledStorage {
+  public partial class DecoupledStorage : DisposableObject, IDecoupledStorage {
     const string STR_FolderNameSeparator = "_";
     /// <summary>
     /// Regex character class. Any file name containing ?, &amp;, ", *, &lt;, &gt;, | or % is

@@ -3,6 +3,6 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// Primary is zero and is the value of an unset field.
 	/// </summary>
-	public enum ExpansionTriggerOption { Primary, Secondary, Both, Either = Both, None }
+	public enum ExpansionTriggerOption { Primary, Secondary, Both, Either = Both, None, Right = Secondary }
 	#endregion
 }
