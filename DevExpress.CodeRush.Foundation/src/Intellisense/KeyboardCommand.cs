@@ -1,5 +1,5 @@
 namespace DevExpress.CodeRush.Foundation.Intellisense {
-	/// <summary>What a key or editor command asks of the completion list.</summary>
+	/// <summary>What a key or editor command asks of the completion list or the smart-tag menu.</summary>
 	public enum KeyboardCommand {
 		CommitCompletion,
 		SelectNextCompletion,
@@ -10,6 +10,20 @@ namespace DevExpress.CodeRush.Foundation.Intellisense {
 		Redo,
 		Cut,
 		Paste,
-		ContextHelp
+		ContextHelp,
+		// The smart-tag menu's (061's VSSmartTagCommandFactory).
+		DeleteBackChar,
+		InsertSelection,
+		SelectNextSmartTagItem,
+		SelectNextPageSmartTagItem,
+		SelectPreviousSmartTagItem,
+		SelectPreviousPageSmartTagItem,
+		ExpandSmartTag,
+		CollapseSmartTag,
+		SmartTagPaste,
+		SmartTagType,
+		ScrollToFirst,
+		ScrollToLast,
+		Cancel
 	}
 }
