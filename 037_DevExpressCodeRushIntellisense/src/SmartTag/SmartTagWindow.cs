@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using DevExpress.CodeRush.Win32.Hooks;
+using DevExpress.CodeRush.Win32.Messages;
 using DevExpress.CodeRush.Wpf;
 using DevExpress.CodeRush.Foundation.Intellisense;
 using DevExpress.CodeRush.Platform;
@@ -53,7 +54,7 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag {
                 // The hook can report messages while the window is hidden, and those are ignored.
                 if(!IsVisible)
                     return;
-                if(ShouldCloseOnMessage(ea.Message)) {
+                if(ShouldCloseOnMessage((MouseMessages)ea.Message)) {
                     Close();
                 }
             } catch(Exception e) {

@@ -4,7 +4,7 @@ using System.Windows.Interop;
 
 namespace DevExpress.CodeRush.Wpf {
 	/// <summary>WPF windows and elements as the IDE integration reaches them: native handles, bounds, loading.</summary>
-	public static class WindowExtensions {
+	public static partial class WindowExtensions {
 		/// <summary>The native handle of the window (zero before it is shown).</summary>
 		public static IntPtr GetHandle(this Window window) {
 			return window == null ? IntPtr.Zero : new WindowInteropHelper(window).Handle;
