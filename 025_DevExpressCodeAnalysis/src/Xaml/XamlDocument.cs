@@ -1,6 +1,9 @@
 using System.Xml;
 using System.Xml.Linq;
 using DevExpress.CodeAnalysis.Xaml.Markup;
+using Microsoft.CodeAnalysis;
+using VB = Microsoft.CodeAnalysis.VisualBasic;
+using VBSyntax = Microsoft.CodeAnalysis.VisualBasic.Syntax;
 
 namespace DevExpress.CodeAnalysis.Xaml {
 	/// <summary>
@@ -29,7 +32,28 @@ namespace DevExpress.CodeAnalysis.Xaml {
 		MarkupElement objectModel;
 		/// <summary>The document's elements as a tree with their spans in the text: its root element, null when it isn't XML.</summary>
 		public MarkupElement ObjectModel => objectModel ?? (objectModel = MarkupElement.Create(Text, Document));
-		/// <summary>The root of the document's tree (its root element).</summary>
-		public MarkupElement GetSyntaxRoot() => ObjectModel;
+		SyntaxNode syntaxRoot;
+		/// <summary>
+		/// The document's text read as a Visual Basic XML document (elements, attributes, comments, text: the nodes the
+		/// XAML searchers walk by Visual Basic's syntax kinds), with spans in the text; a text without an XML declaration
+		/// gets an empty one, so its root element is the document's child as well.
+		/// </summary>
+		public SyntaxNode GetSyntaxRoot() => syntaxRoot ?? (syntaxRoot = ParseXml(Text ?? string.Empty));
+
+		static SyntaxToken Empty(VB.SyntaxKind kind) => VB.SyntaxFactory.Token(kind, string.Empty);
+
+		static SyntaxNode ParseXml(string text) {
+			var expression = VB.SyntaxFactory.ParseExpression(text);
+			var root = expression as VBSyntax.XmlNodeSyntax;
+			if (root == null || root is VBSyntax.XmlDocumentSyntax)
+				return expression;
+			var declaration = VB.SyntaxFactory.XmlDeclaration(Empty(VB.SyntaxKind.LessThanQuestionToken),
+				Empty(VB.SyntaxKind.XmlKeyword),
+				VB.SyntaxFactory.XmlDeclarationOption(VB.SyntaxFactory.XmlNameToken(default(SyntaxTriviaList), string.Empty, VB.SyntaxKind.XmlNameToken, default(SyntaxTriviaList)),
+					Empty(VB.SyntaxKind.EqualsToken),
+					VB.SyntaxFactory.XmlString(Empty(VB.SyntaxKind.DoubleQuoteToken), default(SyntaxTokenList), Empty(VB.SyntaxKind.DoubleQuoteToken))),
+				null, null, Empty(VB.SyntaxKind.QuestionGreaterThanToken));
+			return VB.SyntaxFactory.XmlDocument(declaration, default(SyntaxList<VBSyntax.XmlNodeSyntax>), root, default(SyntaxList<VBSyntax.XmlNodeSyntax>));
+		}
 	}
 }

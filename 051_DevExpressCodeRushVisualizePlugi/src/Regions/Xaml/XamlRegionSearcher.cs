@@ -74,7 +74,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.Regions.Xaml {
             TextSpan span = spans[i];
             // Reported once if either marker touches any requested span.
             if (startSpan.IntersectsWith(span) || endSpan.IntersectsWith(span)) {
-              infos.Add(new RegionInfo(name, nameSpan, startSpan, endSpan));
+              SourceText sourceText = syntaxRoot.SyntaxTree.GetText();
+              infos.Add(new RegionInfo(name, nameSpan, startSpan, sourceText.Lines.GetLinePosition(startSpan.Start).Line, endSpan, sourceText.Lines.GetLinePosition(endSpan.Start).Line));
               break;
             }
           }
