@@ -16,9 +16,9 @@ namespace DevExpress.CodeRush.VisualStudio.PackageInstallerUI {
 		void ehViewModelPropertyChanged(object sender, PropertyChangedEventArgs e) {
 			if (e.PropertyName != nameof(DialogViewModel.DialogResult) || ViewModel.DialogResult == null)
 				return;
-			// Set from an install's task too: the window is closed on its own thread.
+			// Set from an install's task too: the window is closed on its own thread (once: Cancel closes it by itself).
 			Dispatcher.BeginInvoke(new Action(() => {
-				if (IsLoaded)
+				if (IsVisible)
 					DialogResult = ViewModel.DialogResult;
 			}));
 		}
