@@ -5,6 +5,8 @@ using DevExpress.CodeAnalysis.Xaml;
 using DevExpress.CodeRush.Platform.Options;
 using DevExpress.CodeRush.TextEditor;
 using DevExpress.CodeRush.VisualizePlugins.Regions;
+using DevExpress.CodeRush.VisualizePlugins.ShowColor;
+using Microsoft.CodeAnalysis;
 using DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting;
 using Microsoft.CodeAnalysis.Text;
 using Moq;
@@ -12,6 +14,11 @@ using Xunit;
 
 namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 	public class W77Tests {
+		// WPF's named colours come from PresentationCore's stand-in, which W051Tests hands in.
+		static W77Tests() {
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(W051Tests).TypeHandle);
+		}
+
 		const string Xaml = "<Window x:Class=\"App.Main\"\n  xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"\n  xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\">\n" +
 			"  <!--#region  Layout -->\n  <Grid>\n    <Button Content=\"OK\" />\n    <!--#region Nested-->\n    <TextBlock>Text</TextBlock>\n    <!--#endregion-->\n  </Grid>\n  <!--#endregion Layout -->\n" +
 			"  <!-- #region Spaced -->\n  <!-- #endregion -->\n  <!--#region-->\n  <!--#endregion-->\n</Window>";
@@ -56,6 +63,32 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 			Assert.Equal(new[] { "<Window x:Class=\"App.Main\"|True", "<Grid>|True", "<TextBlock>Text|False" },
 				infos.Select(i => Xaml.Substring(i.Span.Start, i.Span.Length).Split('\n')[0] + "|" + i.IsMultiLine));
 			Assert.All(infos, i => Assert.Equal(ConnectionStyle.Bottom, i.Style));
+		}
+
+		[Fact]
+		public void ColorsAreFoundInXamlWhereTheMarkupNamesABrushOrColor() {
+			const string types = "[assembly: System.Windows.Markup.XmlnsDefinition(\"http://ui\", \"Ui\")]\n" +
+				"namespace System.Windows.Markup { public class XmlnsDefinitionAttribute : System.Attribute { public XmlnsDefinitionAttribute(string x, string c) { } } }\n" +
+				"namespace System.Windows.Media { public class Brush { } public struct Color { } }\n" +
+				"namespace Ui { public class Control { public System.Windows.Media.Brush Background { get; set; } public string Text { get; set; } } public class Panel : Control { public static int Row { get; set; } } }\n" +
+				"namespace App { public class Card : Ui.Control { public System.Windows.Media.Color Accent { get; set; } } }";
+			const string xaml = "<Panel xmlns=\"http://ui\" xmlns:a=\"clr-namespace:App;assembly=P\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" Background=\"#FF0000\">\n" +
+				"  <a:Card x:Name=\"Black\" Text=\"Black\" Background=\"Black\" Accent=\"#80FFFFFF\" />\n" +
+				"  <Control>\n    <Control.Background>Yellow</Control.Background>\n    <Control.Text>Yellow</Control.Text>\n  </Control>\n</Panel>";
+			var workspace = new AdhocWorkspace();
+			Project project = workspace.AddProject(ProjectInfo.Create(ProjectId.CreateNewId(), VersionStamp.Create(), "P", "P", LanguageNames.CSharp,
+				metadataReferences: new[] { MetadataReference.CreateFromFile(typeof(object).Assembly.Location) }));
+			project = workspace.AddDocument(project.Id, "Types.cs", SourceText.From(types)).Project;
+			var languageServices = new Mock<IXamlLanguageServices>();
+			languageServices.Setup(s => s.GetXamlDocument("/src/Main.xaml", "P")).Returns(new XamlDocument("/src/Main.xaml", "P", xaml, project));
+			var container = new CompositionContainer(new TypeCatalog(typeof(ColorProvider).Assembly.GetType("DevExpress.CodeRush.VisualizePlugins.ShowColor.Xaml.XamlColorProvider")));
+			container.ComposeExportedValue(languageServices.Object);
+			ColorProvider provider = container.GetExportedValues<ColorProvider>().Single();
+
+			// The named colours of WPF's stand-in here are Black, White and Yellow.
+			var colors = provider.GetColors(new TextSpan(0, xaml.Length), Document(), "P").ToArray();
+			Assert.Equal(new[] { "#FF0000", "Black", "#80FFFFFF", "Yellow" }, colors.Select(c => xaml.Substring(c.ContainingTypeReferenceSpan.Start, c.ContainingTypeReferenceSpan.Length)));
+			Assert.Equal(new ArgbColor(0x80, 255, 255, 255), colors[2].Color);
 		}
 	}
 }

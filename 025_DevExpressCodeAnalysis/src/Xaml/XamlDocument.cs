@@ -11,6 +11,9 @@ namespace DevExpress.CodeAnalysis.Xaml {
 	/// leaves Document null and keeps the reader's error.
 	/// </summary>
 	public class XamlDocument {
+		public XamlDocument(string filePath, string projectName, string text, Project project) : this(filePath, projectName, text) {
+			Project = project;
+		}
 		public XamlDocument(string filePath, string projectName, string text) {
 			FilePath = filePath;
 			ProjectName = projectName;
@@ -28,6 +31,16 @@ namespace DevExpress.CodeAnalysis.Xaml {
 		public string Text { get; }
 		public XDocument Document { get; }
 		public XmlException ParseError { get; }
+		/// <summary>The project whose types the document's elements name; null when it isn't known.</summary>
+		public Project Project { get; }
+
+		/// <summary>The declarations that the document's elements and attributes name, in its project's compilation; null without a project.</summary>
+		public async System.Threading.Tasks.Task<DocumentSemanticModel> GetSemanticModelAsync() {
+			if (Project == null)
+				return null;
+			Compilation compilation = await Project.GetCompilationAsync().ConfigureAwait(false);
+			return compilation == null ? null : new DocumentSemanticModel(compilation);
+		}
 
 		MarkupElement objectModel;
 		/// <summary>The document's elements as a tree with their spans in the text: its root element, null when it isn't XML.</summary>

@@ -26,7 +26,7 @@ namespace DevExpress.CodeAnalysis.Xaml {
 			string text = ProjectFilesHelper.GetDocumentText(filePath);
 			if (text == null)
 				return null;
-			var result = new XamlDocument(filePath, projectName, text);
+			var result = new XamlDocument(filePath, projectName, text, projectName == null ? null : ProjectFilesHelper.GetProject(projectName));
 			lock (documents)
 				documents[filePath] = result;
 			return result;
