@@ -173,7 +173,9 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		{
 			if (method is MethodPrototype)
 				return false;
-			if (method.IsAbstract || method.IsExtern || method.Parent is Interface)
+			if (method.Parent is Interface)
+				return false;
+			if (method.IsAbstract || method.IsExtern)
 				return method.NodeCount > 0;
 			return true;
 		}

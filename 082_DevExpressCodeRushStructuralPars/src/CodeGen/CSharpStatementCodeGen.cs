@@ -28,7 +28,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			CodeGenHelper.WriteAttributes(CodeGen, accessor);
 			CodeGenHelper.WriteModifiers(Code, accessor);
 			Code.Write(keyword);
-			if (accessor.NodeCount > 0 || accessor.HasDelimitedBlock || !accessor.BlockStart.IsEmpty)
+			if (!(accessor.Parent != null && accessor.Parent.Parent is Interface) && (accessor.NodeCount > 0 || accessor.HasDelimitedBlock || !accessor.BlockStart.IsEmpty))
 				CodeGenHelper.WriteBody(this, accessor);
 			else
 				Code.Write(";");

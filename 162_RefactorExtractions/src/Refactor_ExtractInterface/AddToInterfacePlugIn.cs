@@ -34,6 +34,8 @@ using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.ZenmeRix.Constants;
 using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 using MemberFilter = DevExpress.CodeRush.StructuralParser.MemberFilter;
+using Property = DevExpress.CodeRush.StructuralParser.Property;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 
 #endregion
 
@@ -978,9 +980,7 @@ namespace Refactor_ExtractInterface
 			// bodies and implements clause.
 			Member memberForInterface = (Member)interfaceMember.Clone();
 			if (memberForInterface.ImplementsExpressions != null) {
-				// This removes items from ImplementsExpressions while enumerating that same
-				// collection.
-				foreach (Expression implementsExpression in memberForInterface.ImplementsExpressions) {
+				foreach (Expression implementsExpression in memberForInterface.ImplementsExpressions.ToArray()) {
 					memberForInterface.RemoveImplementsExpression(implementsExpression);
 				}
 			}

@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.Core {
 	/// edge for the given number of columns.
 	/// </summary>
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class InsertionPoint {
+	public partial class InsertionPoint {
 		const int INT_ArrowWidth = 30;
 		const int INT_ArrowHeight = 20;
 		const int INT_ArrowInner = 10;

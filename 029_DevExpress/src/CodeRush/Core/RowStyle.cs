@@ -45,6 +45,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The last row of a group (the later linked-identifier engine's, 115, name).</summary>
     Last = LastRow,
     /// <summary>The parallel refactorings' target picker rows (w69): a row ending a group of moves, and the row after it.</summary>
-    Breaking = LastRow, PriorBreak = Normal
+    Breaking = LastRow, PriorBreak = Normal,
+    // Create method stub's hint rows (w68): a row of its keys, and the cancelling one ending the group.
+    Dark = Normal, Disabled = LastRow
   }
 }

@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.Core {
 	/// &lt;b&gt;...&lt;/b&gt; marks bold text, and an optional icon.
 	/// </summary>
 	[TypeConverter(typeof(ShortcutsHintRowConverter))]
-	public class ShortcutsHintRow : ICloneable {
+	public partial class ShortcutsHintRow : ICloneable {
 		#region Fields
 		bool _Visible = true;
 

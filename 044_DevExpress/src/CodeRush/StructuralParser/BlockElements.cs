@@ -58,5 +58,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Content = Modifiers | Implementation,
 		/// <summary>Everything around the element, as the References window's preview names it (w70): All.</summary>
 		IncludeAll = All,
+		/// <summary>The element's child nodes, as add to interface names them (w68); they lie in its range already: Implementation.</summary>
+		Nodes = Implementation,
 	}
 }

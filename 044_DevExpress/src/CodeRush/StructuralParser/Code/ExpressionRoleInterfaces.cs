@@ -12,6 +12,8 @@ namespace DevExpress.CodeRush.StructuralParser
 	public interface IHasQualifier
 	{
 		Expression Qualifier { get; set; }
+		/// <summary>What the element is reached through: a call's called expression, a reference's or an indexer's qualifier (w68).</summary>
+		Expression Source { get; }
 	}
 
 	/// <summary>An element that stands for another place in the code, where it is resolved (an inferred type).</summary>

@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// method reference), followed by the arguments. The name is the called method's name.
 	/// </summary>
 	[Serializable]
-	public class MethodCallExpression : Expression, IMethodCallExpression, IHasArguments, IHasQualifier
+	public partial class MethodCallExpression : Expression, IMethodCallExpression, IHasArguments, IHasQualifier
 	{
 		Expression _Qualifier;
 		ExpressionCollection _Arguments;

@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// the parts, the type arguments after it.
 	/// </summary>
 	[Serializable]
-	public abstract class ReferenceExpressionBase : Expression, IReferenceExpression, IWithSource, IHasQualifier
+	public abstract partial class ReferenceExpressionBase : Expression, IReferenceExpression, IWithSource, IHasQualifier
 	{
 		Expression _Qualifier;
 		Expression _NameQualifier;

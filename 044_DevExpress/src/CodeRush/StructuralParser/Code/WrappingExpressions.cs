@@ -189,7 +189,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>source[arguments]: the indexed expression, then the arguments.</summary>
 	[Serializable]
-	public class IndexerExpression : Expression, IIndexerExpression, IHasArguments, IHasQualifier
+	public partial class IndexerExpression : Expression, IIndexerExpression, IHasArguments, IHasQualifier
 	{
 		Expression _Qualifier;
 		ExpressionCollection _Arguments;

@@ -318,7 +318,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsFriend { get { return Has(AccessSpecifiedElement.Modifiers.Friend); } }
 		public bool IsPureVirtual { get { return Has(AccessSpecifiedElement.Modifiers.PureVirtual); } }
 		public bool IsDefault { get { return Has(AccessSpecifiedElement.Modifiers.Default); } }
-		public bool IsOverloads { get { return Has(AccessSpecifiedElement.Modifiers.Overloads); } }
+		public bool IsOverloads { get { return Has(AccessSpecifiedElement.Modifiers.Overloads); } set { Set(AccessSpecifiedElement.Modifiers.Overloads, value); } }
 		public bool IsTypeDef { get { return Has(AccessSpecifiedElement.Modifiers.TypeDef); } }
 		public bool IsWriteOnly { get { return Has(AccessSpecifiedElement.Modifiers.WriteOnly); } }
 		public AccessSpecifiers Clone()

@@ -240,7 +240,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>An event; its accessors (add, remove, raise) are its nodes.</summary>
 	[Serializable]
-	public class Event : MemberWithParameters, IEventElement
+	public partial class Event : MemberWithParameters, IEventElement
 	{
 		public Event()
 		{
