@@ -28,6 +28,8 @@ namespace DevExpress.CodeRush.PlugInCore
 		ExtractedFunction = UsePicker,
 		CallToExtractedFunction = UsePicker,
 		AtCaret = UsePicker,
+		// replace temp with query's: the place picked by the user, as extract method's
+		ExtractMethod = UsePicker,
 		// the markup extractions' names: before or after the target
 		Before = BeforeTarget,
 		After = AfterTarget

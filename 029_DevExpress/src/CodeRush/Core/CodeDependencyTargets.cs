@@ -8,7 +8,9 @@ namespace DevExpress.CodeRush.Core {
 	[Flags]
 	public enum CodeDependencyTargets {
 		Local = 0,
-		ScalarVariables = 1
+		ScalarVariables = 1,
+		/// <summary>Nothing set (replace temp with query's name).</summary>
+		None = Local
 	}
 	#endregion
 }

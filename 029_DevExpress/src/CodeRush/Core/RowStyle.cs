@@ -45,6 +45,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The last row of a group (the later linked-identifier engine's, 115, name).</summary>
     Last = LastRow,
     /// <summary>The parallel refactorings' target picker rows (w69): a row ending a group of moves, and the row after it.</summary>
-    Breaking = LastRow, PriorBreak = Normal
+    Breaking = LastRow, PriorBreak = Normal,
+    /// <summary>Replace temp with query's hint rows (w74): the alternate style.</summary>
+    Alt = Alternate
   }
 }

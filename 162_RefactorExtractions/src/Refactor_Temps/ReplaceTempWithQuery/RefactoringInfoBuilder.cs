@@ -4,6 +4,7 @@ using DevExpress.ZenmeRix;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Core;
 using DevExpress.Refactor.Core;
+using Constants = DevExpress.ZenmeRix.Constants;
 
 namespace Refactor_Temps.ReplaceTempWithQuery
 {

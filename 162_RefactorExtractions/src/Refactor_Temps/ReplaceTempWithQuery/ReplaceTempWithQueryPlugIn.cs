@@ -6,6 +6,8 @@ using System;
 using System.ComponentModel;
 using System.Collections;
 using DevExpress.CodeRush.PlugInCore;
+using Refactor_CreateMethodContract;
+using DevExpress.CodeRush.Core.Replacement;
 
 
 namespace Refactor_Temps.ReplaceTempWithQuery {

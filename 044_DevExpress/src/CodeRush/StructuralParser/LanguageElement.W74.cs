@@ -1,0 +1,11 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	public abstract partial class LanguageElement
+	{
+		/// <summary>True when the element ends before the other one starts.</summary>
+		public bool EndsBefore(LanguageElement element)
+		{
+			return element != null && EndsBefore(element.Range.Start);
+		}
+	}
+}

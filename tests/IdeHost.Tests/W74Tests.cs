@@ -1,0 +1,50 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Keys bound to commands (an installed product module enables them), as the user's shortcuts give them.
+		/// </summary>
+		void WriteShortcuts(params string[][] commands)
+		{
+			string sections = string.Empty;
+			for (int i = 0; i < commands.Length; i++)
+				sections += "  <Section Name=\"Command" + i + "\">\n   <Option Name=\"Command\" Value=\"" + commands[i][0] + "\" />\n   <Option Name=\"Parameters\" Value=\"" + commands[i][1] + "\" />\n"
+					+ "   <Option Name=\"Key1.KeyCode\" Value=\"" + commands[i][2] + "\" />\n   <Option Name=\"Key1.Ctrl\" Value=\"" + commands[i][3] + "\" />\n   <Option Name=\"Key1.Shift\" Value=\"" + commands[i][3] + "\" />\n  </Section>\n";
+			string settings = Path.Combine(_Home, ".config", "CodeRush for VS .NET", "0.0", "Settings");
+			foreach (string root in new[] { settings, Path.Combine(settings, "Schemes", "FrictionFree") })
+			{
+				Directory.CreateDirectory(Path.Combine(root, "IDE"));
+				File.WriteAllText(Path.Combine(root, "IDE", "Shortcuts.xml"), "<!--This is a ZenmeRix settings file-->\n<Page Name=\"Shortcuts\">\n <Language Name=\"*Neutral*\">\n"
+					+ "  <Section Name=\"Header\">\n   <Option Name=\"Count\" Value=\"" + commands.Length + "\" />\n  </Section>\n" + sections + " </Language>\n</Page>");
+			}
+			string modules = Path.Combine(_Home, ".config", "CodeRush for VS .NET", "0.0", "ProductModules");
+			Directory.CreateDirectory(modules);
+			File.Copy(Path.Combine(Path.GetDirectoryName(HostPath), "../../../../152_CRProductModule/bin/Debug/CRProductModule.dll"), Path.Combine(modules, "CRProductModule.dll"));
+		}
+
+		/// <summary>
+		/// 162's Replace Temp with Query (Refactor_Temps/ReplaceTempWithQuery) is offered at a local from the start: the
+		/// target picker it starts takes Enter, and the local's initial value becomes a method that its use calls.
+		/// </summary>
+		[Fact]
+		public void ReplaceTempWithQuery_ExtractsTheInitialValueIntoAMethodAtThePickedTarget()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Query.cs");
+			File.WriteAllText(file, "class C\n{\n  int F(int a)\n  {\n    int x = a + 2;\n    return x * 3;\n  }\n}");
+			WriteShortcuts(new[] { "SmartTagExecute", "Replace Temp with Query", "81", "True" }, new[] { "Target Picker Accept", "", "13", "False" });
+
+			string output = Run(file, "Keys", "5:9", "Ctrl+Shift+Q, Enter");
+
+			string text = output.Replace("\r\n", "\n");
+			text = text.Substring(text.IndexOf("Text of " + file));
+			Assert.DoesNotContain("int x = a + 2;", text);
+			Assert.Contains("private int GetX(int a)\n{\n    return a + 2;\n}\n", text);
+			Assert.Contains("return GetX(a) * 3;", text);
+		}
+	}
+}
