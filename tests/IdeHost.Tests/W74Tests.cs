@@ -46,5 +46,36 @@ namespace IdeHost.Tests
 			Assert.Contains("private int GetX(int a)\n{\n    return a + 2;\n}\n", text);
 			Assert.Contains("return GetX(a) * 3;", text);
 		}
+
+		/// <summary>162's Make Member Static (Refactor_Visibilities) is offered on a method's name from the start and writes the keyword after its visibility.</summary>
+		[Fact]
+		public void MakeMemberStatic_WritesTheKeywordAfterTheVisibility()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Static.cs");
+			File.WriteAllText(file, "class C\n{\n  public int F(int a)\n  {\n    return a * 2;\n  }\n}");
+
+			string output = Run(file, "SmartTagExecute", "3:15", "Make Member Static");
+
+			Assert.Contains("Text of " + file + ":\nclass C\n{\n  public static int F(int a)\n  {\n    return a * 2;\n  }\n}", output.Replace("\r\n", "\n"));
+		}
+
+		/// <summary>
+		/// Remove Redundant Type Specification (162's Refactor_RemoveRedundantElement) writes the lambda with implicitly typed
+		/// parameters: the parameter its copy's list is given takes the old one's place among the copy's nodes (044's ParameterList).
+		/// </summary>
+		[Fact]
+		public void RemoveRedundantTypeSpecification_WritesTheLambdasParametersWithoutTheirTypes()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Lambda.cs");
+			File.WriteAllText(file, "using System;\nclass C\n{\n  void F()\n  {\n    Func<int, int> f = (int x) => x + 1;\n  }\n}");
+
+			string output = Run(file, "SmartTagExecute", "6:26", "Remove Redundant Type Specification");
+
+			string text = output.Replace("\r\n", "\n");
+			text = text.Substring(text.IndexOf("Text of " + file));
+			Assert.Contains("Func<int, int> f = x => x + 1;\n  }\n}", text);
+		}
 	}
 }

@@ -8,6 +8,7 @@ using DevExpress.Refactor.Diagnostics;
 using System.Collections;
 using DevExpress.ZenmeRix.TextBuffers;
 using DevExpress.CodeRush.Core.Replacement;
+using DocumentElement = DevExpress.CodeRush.StructuralParser.LanguageElement;
 
 namespace Refactor_Visibilities {
 	public partial class MakeMethodStaticPlugIn : StandardPlugIn {

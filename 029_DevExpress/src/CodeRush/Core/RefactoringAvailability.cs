@@ -22,6 +22,8 @@ namespace DevExpress.CodeRush.Core {
 		NotRecommended = 0x01,
 
 		Available = 0x02,
+		/// <summary>Available, offered in the menu and as a hint (make member static's name, w74).</summary>
+		MenuAndHint = Available,
 
 		[Obsolete("Do not use.")]
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]

@@ -7,5 +7,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return element != null && EndsBefore(element.Range.Start);
 		}
+		/// <summary>The range of the element's (first) name: its name range.</summary>
+		public SourceRange FirstNameRange
+		{
+			get { return NameRange; }
+		}
 	}
 }

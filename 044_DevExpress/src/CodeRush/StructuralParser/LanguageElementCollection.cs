@@ -19,7 +19,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		public new LanguageElement this[int index]
 		{
 			get { return (LanguageElement)base[index]; }
-			set { base[index] = value; }
+			set { SetElement(index, value); }
 		}
 
 		/// <summary>The elements of a node list, in order.</summary>

@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// to (or takes it from) the owner.
 	/// </summary>
 	[Serializable]
-	public sealed class ParameterList : LanguageElementCollection, IParameterElementCollection
+	public sealed partial class ParameterList : LanguageElementCollection, IParameterElementCollection
 	{
 		readonly LanguageElement _Owner;
 
