@@ -77,5 +77,23 @@ namespace IdeHost.Tests
 			text = text.Substring(text.IndexOf("Text of " + file));
 			Assert.Contains("Func<int, int> f = x => x + 1;\n  }\n}", text);
 		}
+
+		/// <summary>
+		/// 162's Update Obsolete Reference (Refactor_Visibilities) is offered on a call of a member whose Obsolete attribute
+		/// says "Use ...", and writes the named member in its place (without the literal's closing quote); not on another call.
+		/// </summary>
+		[Fact]
+		public void UpdateObsoleteReference_WritesTheMemberTheAttributeNames()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Obsolete.cs");
+			string text = "using System;\nclass C\n{\n  [Obsolete(\"Use G\")]\n  public int F() { return 1; }\n  public int G() { return 2; }\n  int H()\n  {\n    return F() + G();\n  }\n}";
+			File.WriteAllText(file, text);
+
+			Assert.Contains("Text of " + file + ":\n" + text, Run(file, "SmartTagExecute", "9:18", "Update Obsolete Reference").Replace("\r\n", "\n"));
+			string output = Run(file, "SmartTagExecute", "9:12", "Update Obsolete Reference");
+
+			Assert.Contains("Text of " + file + ":\n" + text.Replace("return F() + G();", "return G() + G();"), output.Replace("\r\n", "\n"));
+		}
 	}
 }

@@ -171,7 +171,7 @@ namespace Refactor_Visibilities
             if (CodeRush.StrUtil.IsNullOrEmpty(attrValue))
                 return string.Empty;
             // Splits on single spaces and keeps only the second word, so "Use Foo(String)" gives
-            // "Foo(String)" (with a closing quote if the literal is quoted) and "Use Foo(String
+            // "Foo(String)" (the literal's closing quote trimmed) and "Use Foo(String
             // a)" gives "Foo(String".
             string[] values = attrValue.Split(' ');
             if (values == null)
@@ -179,7 +179,7 @@ namespace Refactor_Visibilities
             // A value with no space, such as "Use", gives an empty name.
             if (values.Length < 2)
                 return string.Empty;
-            return values[1];
+            return values[1].TrimEnd('"');
         }
         private string GetNewReferenceName(IMemberElement member)
         {

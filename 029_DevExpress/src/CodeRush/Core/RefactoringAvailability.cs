@@ -24,6 +24,8 @@ namespace DevExpress.CodeRush.Core {
 		Available = 0x02,
 		/// <summary>Available, offered in the menu and as a hint (make member static's name, w74).</summary>
 		MenuAndHint = Available,
+		/// <summary>Available as a rename of the reference (update obsolete reference's name, w74).</summary>
+		Rename = Available,
 
 		[Obsolete("Do not use.")]
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
