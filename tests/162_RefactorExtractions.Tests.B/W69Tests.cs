@@ -51,8 +51,7 @@ namespace Refactor_All.Tests
 			document.SetCaret(7, 11);
 			Assert.NotEqual(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 
-			// On the typed parameter. (Applying it writes the lambda unchanged yet: the parameters it puts in its
-			// copy's parameter list don't reach the copy, whose list is a view of its nodes.)
+			// On the typed parameter. (Applying it: IdeHost.Tests' W74Tests.)
 			document.SetCaret(6, 13);
 			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 		}
