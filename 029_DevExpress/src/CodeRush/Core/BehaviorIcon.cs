@@ -7,6 +7,7 @@ namespace DevExpress.CodeRush.Core {
 		/* the move members' hint rows (w47): the accepting and cancelling keys, the arrow, the key icon */ ArrowUp = Trigger, Checkmark = Commit, Escape = Cancel, Key = None,
 		/* the later linked-identifier engine's (115) hint rows: no icon of their own */ Normal = None,
 		/* the parallel refactorings' target picker rows (w69): the accepting and cancelling keys */ KeyEnter = Commit, KeyEsc = Cancel,
-		/* create method stub's hint rows (w68): the picker's moving keys, the accepting key */ Action = Trigger, Go = Commit }
+		/* create method stub's hint rows (w68): the picker's moving keys, the accepting key */ Action = Trigger, Go = Commit,
+		/* replace temp with query's hint rows (w74): the accepting key */ PerformAction = Commit }
 	#endregion
 }

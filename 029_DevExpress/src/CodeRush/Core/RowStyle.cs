@@ -47,6 +47,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The parallel refactorings' target picker rows (w69): a row ending a group of moves, and the row after it.</summary>
     Breaking = LastRow, PriorBreak = Normal,
     // Create method stub's hint rows (w68): a row of its keys, and the cancelling one ending the group.
-    Dark = Normal, Disabled = LastRow
+    Dark = Normal, Disabled = LastRow,
+    /// <summary>Replace temp with query's hint rows (w74): the alternate style.</summary>
+    Alt = Alternate
   }
 }
