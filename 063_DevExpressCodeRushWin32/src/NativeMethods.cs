@@ -311,6 +311,7 @@ namespace DevExpress.CodeRush.Win32 {
 		Size = WM_SIZE,
 		Paint = 0x000F,
 		WM_CLOSE = 0x0010,
+		WM_CANCELMODE = 0x001F,
 		WM_SETCURSOR = 0x0020,
 		SetCursor = WM_SETCURSOR,
 		MouseActivate = 0x0021,

@@ -5,7 +5,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.SyntaxEditor;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 
 namespace CR_MemberIcons
@@ -18,6 +17,8 @@ namespace CR_MemberIcons
     Classic,
     Visibility,
     Member,
-    Smart
+    Smart,
+    // The name the member icon's drawing gives the classic style.
+    ClassicVisibility = Classic
   }
 }

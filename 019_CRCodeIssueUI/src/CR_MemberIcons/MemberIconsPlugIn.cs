@@ -13,6 +13,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Win32;
 using DevExpress.ZenmeRix.Adornments;
 using Action = DevExpress.CodeRush.Core.Action;
+using KeyPressedEventArgs = DevExpress.CodeRush.Core.KeyPressedEventArgs;
 using Log = DevExpress.CodeRush.Diagnostics.LogBase<DevExpress.CodeRush.Diagnostics.ToolWindows.Log>;
 
 namespace CR_MemberIcons {

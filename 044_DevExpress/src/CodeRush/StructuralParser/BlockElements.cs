@@ -58,5 +58,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		Content = Modifiers | Implementation,
 		/// <summary>Everything around the element, as the References window's preview names it (w70): All.</summary>
 		IncludeAll = All,
+		/// <summary>The XML doc comment and comments before the element, as the member icons' menu names them (w75): Documentation.</summary>
+		DocComments = Documentation,
+		/// <summary>The element's body from its start, as the member icons' menu names it (w75); it lies in its range already.</summary>
+		BodyFromPoint = Implementation,
 	}
 }

@@ -29,7 +29,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public virtual int GetImageIndex()
 		{
-			return -1;
+			return GetImageIndex(ElementType);
 		}
 		public int ImageIndex { get { return GetImageIndex(); } }
 
