@@ -13,6 +13,8 @@ namespace DevExpress.CodeRush.Core {
 		// The names 103's options pages give the first two levels.
 		Normal = NewUser,
 		PowerUser = Advanced,
+		// The name 019's flow break page gives it.
+		Power = Advanced,
 		// The name 015's doc comment painter page gives the first level.
 		Novice = NewUser
 	}// enum UserLevel
