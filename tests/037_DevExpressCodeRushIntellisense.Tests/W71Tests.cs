@@ -39,7 +39,8 @@ namespace DevExpress.CodeRush.Intellisense.Tests {
 			int recalculated = 0;
 			session.Recalculated += (sender, e) => Interlocked.Increment(ref recalculated);
 			session.Start();
-			SpinWait.SpinUntil(() => !session.CollectingItems, TimeSpan.FromSeconds(10));
+			SpinWait.SpinUntil(() => Volatile.Read(ref recalculated) > 0, TimeSpan.FromSeconds(10));
+			Assert.False(session.CollectingItems);
 
 			Assert.Equal(1, recalculated);
 			ISuggestedAction action = Assert.Single(session.SuggestedActions);

@@ -60,5 +60,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		IncludeAll = All,
 		/// <summary>The element's child nodes, as add to interface names them (w68); they lie in its range already: Implementation.</summary>
 		Nodes = Implementation,
+		/// <summary>The XML doc comment and comments before the element, as the member icons' menu names them (w75): Documentation.</summary>
+		DocComments = Documentation,
+		/// <summary>The element's body from its start, as the member icons' menu names it (w75); it lies in its range already.</summary>
+		BodyFromPoint = Implementation,
 	}
 }
