@@ -33,7 +33,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 	}
 	public enum CssStyleFindingMode {
 		ById = 0,
-		ByClassName = 1
+		ByClassName = 1,
+		/// <summary>The names the style searchers (106) use.</summary>
+		Id = ById,
+		ClassName = ByClassName
 	}
 	/// <summary>
 	/// The registration call that declared a dependency property or routed event.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A range in one source file. Two instances are equal when both the file and the range are.</summary>
-	public class FileSourceRange
+	public partial class FileSourceRange
 	{
 		SourceFile _File;
 		SourceRange _Range;

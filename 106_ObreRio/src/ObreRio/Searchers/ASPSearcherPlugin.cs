@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using EnvDTE;
+using Project = EnvDTE.Project;
 
 namespace ObreRio.Searchers
 {
