@@ -1,0 +1,8 @@
+namespace TestLibrary.Types {
+	public class ClassWithNestedType {
+		public class NestedType {
+		}
+	}
+	public class SimpleClass {
+	}
+}
