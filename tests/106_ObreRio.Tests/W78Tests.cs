@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
 using ObreRio;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -24,6 +26,30 @@ namespace CoreTests {
 				Assert.Single(found);
 				Assert.Equal("Types", found[0].DisplayName);
 				Assert.Empty(CodeRush.DynamicLists.Get("Core Lists", "Variable", "CSharp"));
+			}
+			finally {
+				plugIn.FinalizePlugIn();
+			}
+		}
+
+		[Fact]
+		public void CoreTypeInitializersProvider_ServesTheStoredInitializersOfAType_WhenTheyAreOn() {
+			Core.Start();
+			TypeInitializers color = new TypeInitializers();
+			color.Name = "System.Drawing.Color";
+			color.Add("Color.Empty");
+			TypeInitializersCollection stored = new TypeInitializersCollection();
+			stored.Add(color);
+			stored.UseTypeInitializers = true;
+			using (DecoupledStorage storage = OptTypeInitializers.Storage) {
+				storage.LanguageID = "CSharp";
+				stored.Save(storage);
+			}
+			CoreTypeInitializersProvider plugIn = new CoreTypeInitializersProvider();
+			try {
+				List<string> found = CodeRush.TypeInitializers.GetTypeInitializers(new TypeReferenceExpression("System.Drawing.Color"), "CSharp");
+				Assert.Equal(new[] { "Color.Empty" }, found);
+				Assert.Empty(CodeRush.TypeInitializers.GetTypeInitializers(new TypeReferenceExpression("System.Drawing.Point"), "CSharp"));
 			}
 			finally {
 				plugIn.FinalizePlugIn();
