@@ -7,6 +7,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
+using HtmlElement = DevExpress.CodeRush.StructuralParser.HtmlElement;
 
 namespace CR_TableSizeUI
 {

@@ -9,6 +9,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The extractions' designers' names: no animation, and the fast one.</summary>
     Instant = None, Fastest = Fast,
     /// <summary>The move members' designers' name (w47): the normal speed.</summary>
-    Default = Normal }
+    Default = Normal,
+    /// <summary>The table picker's (011) name: no animation.</summary>
+    DoNotAnimate = None }
 	#endregion
 }

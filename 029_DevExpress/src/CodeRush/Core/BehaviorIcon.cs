@@ -6,6 +6,7 @@ namespace DevExpress.CodeRush.Core {
 	public enum BehaviorIcon { None, Commit, Cancel, Custom, Trigger, NoIcon = None, /* the product's own icon, and the accepting one, as the plug-ins' designers name them */ CRIcon = Custom, Input = Commit, Accept = Commit, /* the key icons of extract property's hint rows: no icon of their own */ Key1 = None, Key2 = None, Key3 = None,
 		/* the move members' hint rows (w47): the accepting and cancelling keys, the arrow, the key icon */ ArrowUp = Trigger, Checkmark = Commit, Escape = Cancel, Key = None,
 		/* the later linked-identifier engine's (115) hint rows: no icon of their own */ Normal = None,
-		/* the parallel refactorings' target picker rows (w69): the accepting and cancelling keys */ KeyEnter = Commit, KeyEsc = Cancel }
+		/* the parallel refactorings' target picker rows (w69): the accepting and cancelling keys */ KeyEnter = Commit, KeyEsc = Cancel,
+		/* the table picker's (011) rows: the mouse's left click accepts, its right click cancels */ LeftClickMouse = Commit, RightClickMouse = Cancel }
 	#endregion
 }

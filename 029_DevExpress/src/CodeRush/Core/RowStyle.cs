@@ -45,6 +45,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The last row of a group (the later linked-identifier engine's, 115, name).</summary>
     Last = LastRow,
     /// <summary>The parallel refactorings' target picker rows (w69): a row ending a group of moves, and the row after it.</summary>
-    Breaking = LastRow, PriorBreak = Normal
+    Breaking = LastRow, PriorBreak = Normal,
+    /// <summary>The table picker's (011) cancelling row: drawn as a normal row.</summary>
+    Normal2 = Normal
   }
 }

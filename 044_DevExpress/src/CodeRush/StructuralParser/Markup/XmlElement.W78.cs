@@ -17,5 +17,21 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			return null;
 		}
+		/// <summary>The end tag (&lt;/name&gt;) as HtmlElement gives it (a document's elements are HtmlElements); for
+		/// a documentation comment's element, from the "&lt;/" before its end tag's name to its end; empty without one
+		/// (011's table picker inserts before it).</summary>
+		public SourceRange BlockEnd
+		{
+			get
+			{
+				HtmlElement html = this as HtmlElement;
+				if (html != null)
+					return html.BlockEnd;
+				if (IsEmptyTag || CloseTagNameRange.IsEmpty)
+					return SourceRange.Empty;
+				SourcePoint start = CloseTagNameRange.Start;
+				return new SourceRange(new SourcePoint(start.Line, start.Offset - 2), Range.End);
+			}
+		}
 	}
 }
