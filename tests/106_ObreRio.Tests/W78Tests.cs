@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
+using System.Linq;
+using DevExpress.CodeRush.StructuralParser.Html;
 using ObreRio;
+using UnitTestPlugIns.Tests;
 using Xunit;
 using Assert = Xunit.Assert;
 
@@ -53,6 +56,28 @@ namespace CoreTests {
 			}
 			finally {
 				plugIn.FinalizePlugIn();
+			}
+		}
+
+		// The CSS style searcher's search, as its plug-in hands it the element at the caret: on a page of a project, from
+		// a class attribute to the style rule of that class.
+		[Fact]
+		public void CssStyleSearcher_FromAClassAttribute_FindsTheStyleOfItsClass() {
+			Core.Start();
+			using (ParsedProject parsed = new ParsedProject("class C { }")) {
+				SourceFile page = parsed.Project.AddDiskFile("/src/Page.html", false);
+				ParserContext context = new ParserContext();
+				context.SourceFile = page;
+				using (SourceStringReader reader = new SourceStringReader("<html>\n<style>\n.price { color: red; }\n.total { color: blue; }\n</style>\n<p class=\"price\">x</p>\n</html>"))
+					new HtmlParser().Parse(context, reader);
+				parsed.Project.AddSourceFile(page);
+				((ProjectSourceModelCache)parsed.Project.SourceModel).ForceBuildProjectSymbols(page);
+				HtmlAttribute attribute = new ElementEnumerable(page, typeof(HtmlAttribute), true).Cast<HtmlAttribute>().Single(a => a.Name == "class");
+				IElementCollection references = new IElementCollection();
+				FileSourceRangeCollection ranges = CssStyleReferenceSearcherHelper.GetQualifiedRanges(references, attribute, new SourcePoint(6, 12), false);
+				string[] found = ranges.Select(r => string.Format("{0},{1}", r.Range.Start.Line, r.Range.Start.Offset)).ToArray();
+				// .price's selector, not .total's
+				Assert.Equal(new[] { "3,1" }, found);
 			}
 		}
 	}
