@@ -10,9 +10,19 @@ using Assert = Xunit.Assert;
 
 namespace CoreTests {
 	public class W78Tests {
+		/// <summary>
+		/// Starts the core once; a parsed project (ParsedProject, as CoreMetricsTests and the style searcher's test use)
+		/// takes the core's Initialized state away when it is disposed, while the core stays started: it is given back.
+		/// </summary>
+		static void StartCore() {
+			if (EventNexus.IsStarted && !CodeRush.Initialized)
+				CodeRush.AddState(CodeRushState.Initialized, CodeRushStateCause.Host);
+			Core.Start();
+		}
+
 		[Fact]
 		public void CoreListProviders_ServesTheStoredListsOfALanguageByTheirTemplateVariable() {
-			Core.Start();
+			StartCore();
 			DynamicList types = new DynamicList();
 			types.DisplayName = "Types";
 			types.TemplateVariable = "Type";
@@ -37,7 +47,7 @@ namespace CoreTests {
 
 		[Fact]
 		public void CoreTypeInitializersProvider_ServesTheStoredInitializersOfAType_WhenTheyAreOn() {
-			Core.Start();
+			StartCore();
 			TypeInitializers color = new TypeInitializers();
 			color.Name = "System.Drawing.Color";
 			color.Add("Color.Empty");
@@ -63,7 +73,7 @@ namespace CoreTests {
 		// a class attribute to the style rule of that class.
 		[Fact]
 		public void CssStyleSearcher_FromAClassAttribute_FindsTheStyleOfItsClass() {
-			Core.Start();
+			StartCore();
 			using (ParsedProject parsed = new ParsedProject("class C { }")) {
 				SourceFile page = parsed.Project.AddDiskFile("/src/Page.html", false);
 				ParserContext context = new ParserContext();
@@ -79,6 +89,7 @@ namespace CoreTests {
 				// .price's selector, not .total's
 				Assert.Equal(new[] { "3,1" }, found);
 			}
+			StartCore();
 		}
 	}
 }
