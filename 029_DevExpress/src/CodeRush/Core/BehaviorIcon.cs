@@ -8,6 +8,7 @@ namespace DevExpress.CodeRush.Core {
 		/* the later linked-identifier engine's (115) hint rows: no icon of their own */ Normal = None,
 		/* the parallel refactorings' target picker rows (w69): the accepting and cancelling keys */ KeyEnter = Commit, KeyEsc = Cancel,
 		/* create method stub's hint rows (w68): the picker's moving keys, the accepting key */ Action = Trigger, Go = Commit,
-		/* replace temp with query's hint rows (w74): the accepting key */ PerformAction = Commit }
+		/* replace temp with query's hint rows (w74): the accepting key */ PerformAction = Commit,
+		/* the table picker's (011) rows: the mouse's left click accepts, its right click cancels */ LeftClickMouse = Commit, RightClickMouse = Cancel }
 	#endregion
 }

@@ -49,6 +49,8 @@ namespace DevExpress.CodeRush.Core {
     // Create method stub's hint rows (w68): a row of its keys, and the cancelling one ending the group.
     Dark = Normal, Disabled = LastRow,
     /// <summary>Replace temp with query's hint rows (w74): the alternate style.</summary>
-    Alt = Alternate
+    Alt = Alternate,
+    /// <summary>The table picker's (011) cancelling row: drawn as a normal row.</summary>
+    Normal2 = Normal
   }
 }
