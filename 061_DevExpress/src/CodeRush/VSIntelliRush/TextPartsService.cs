@@ -14,13 +14,12 @@ using DevExpress.CodeRush.IntelliRush;
 using DevExpress.CodeAnalysis;
 using Microsoft.CodeAnalysis;
 using System.Windows.Documents;
-using DevExpress.CodeRush.Intellisense.Interfaces;
 using DevExpress.CodeRush.Intellisense;
 using DevExpress.CodeRush.Foundation.Intellisense;
 using DevExpress.CodeRush.Intellisense.UI;
 using DevExpress.CodeAnalysis.XmlDocumentation;
 using DevExpress.IntelliRush.Options;
-using DevExpress.CodeRush.Foundation.Intellisense.Commands;
+using DevExpress.CodeRush.VisualStudio.CodeCompletion;
 
 namespace DevExpress.CodeRush.VSIntelliRush {
     /// <summary>
@@ -88,11 +87,11 @@ namespace DevExpress.CodeRush.VSIntelliRush {
             GetBuilder().BuildCallHintDescriptorParts(methodElement.Element as IMethodSymbol, ShowFullyQualifiedPathToTypes, methodElement.IsExtensionMethod, out adornmentPart, out signaturePart, out descriptionPart, out exceptionsHeader, out exceptions);
 
             return new CallHintDescriptor {
-                ToolTipHeaderItems = DisplayPartsToInline(adornmentPart, "tooltip").ToList(),
-                SignaturePart = DisplayPartsToInline(signaturePart, "tooltip").ToList(),
-                DescriptionPart = DisplayPartsToInline(descriptionPart, "tooltip").ToList(),
-                ExceptionsHeader = DisplayPartsToInline(exceptionsHeader, "tooltip").ToList(),
-                Exceptions = exceptions.Select(x => DisplayPartsToInline(x, "tooltip")).ToList()
+                ToolTipHeaderItems = DisplayPartsToInline(adornmentPart, "tooltip").Select(x => x.CreateInline()).ToList(),
+                SignaturePart = DisplayPartsToInline(signaturePart, "tooltip").Select(x => x.CreateInline()).ToList(),
+                DescriptionPart = DisplayPartsToInline(descriptionPart, "tooltip").Select(x => x.CreateInline()).ToList(),
+                ExceptionsHeader = DisplayPartsToInline(exceptionsHeader, "tooltip").Select(x => x.CreateInline()).ToList(),
+                Exceptions = exceptions.Select(x => DisplayPartsToInline(x, "tooltip").Select(y => y.CreateInline()).ToList()).ToList()
             };
         }
         /// <summary>
