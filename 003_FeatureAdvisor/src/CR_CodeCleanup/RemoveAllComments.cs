@@ -45,15 +45,15 @@ namespace CR_CodeCleanup
                     RemoveAllCommentsFromSourceFile(file);
             }
 
-            // Comments are stored both as old-style tokens and as categorized new tokens, so both
+            // Comments stand both in the formatting the element keeps and among the tokens its last code generation wrote, so both
             // lists are cleaned.
             StructuralParser.LanguageElementTokens elementTokens = element.Tokens;
             if (elementTokens != null)
                 elementTokens.RemoveAll(typeof (StructuralParser.Comment));
 
-            StructuralParser.TokensList tokensList = element.NewTokens;
+            StructuralParser.CodeStyle.Formatting.CodeGenTokens tokensList = element.NewTokens;
             if (tokensList != null)
-                tokensList.RemoveAll(t => (t as StructuralParser.CategorizedToken).Category == StructuralParser.TokenCategory.Comment);
+                tokensList.RemoveAll(t => t.Element is StructuralParser.Comment);
             return element;
         }
 

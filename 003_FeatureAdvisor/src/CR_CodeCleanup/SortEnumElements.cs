@@ -1,4 +1,5 @@
 using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting;
 
 using System;
 using System.Collections;

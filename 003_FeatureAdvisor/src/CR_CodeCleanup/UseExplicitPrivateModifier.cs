@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting;
 using DevExpress.CodeRush.Core;
 
 namespace CR_CodeCleanup

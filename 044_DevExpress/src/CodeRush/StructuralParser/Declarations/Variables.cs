@@ -453,7 +453,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>An item of an enumeration; its value, when given, is a detail node.</summary>
 	[Serializable]
-	public class EnumElement : Member, IEnumElement
+	public partial class EnumElement : Member, IEnumElement
 	{
 		Expression _ValueExpression;
 

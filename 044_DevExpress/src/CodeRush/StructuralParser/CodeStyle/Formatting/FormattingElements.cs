@@ -20,7 +20,9 @@ namespace DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting
 	{
 		WS,
 		EOL,
-		Tab
+		Tab,
+		/// <summary>A space (the cleanup rules name WS so).</summary>
+		Space = WS
 	}
 
 	/// <summary>
@@ -60,7 +62,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting
 	}
 
 	/// <summary>The formatting that follows a token, in order.</summary>
-	public class FormattingElements : List<IFormattingElement>
+	public partial class FormattingElements : List<IFormattingElement>
 	{
 		public FormattingElements()
 		{

@@ -1,0 +1,20 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	/// <summary>The tokens of an element whose following formatting (spaces, line breaks, comments, directives) the element keeps.</summary>
+	public enum FormattingTokenType
+	{
+		/// <summary>The element's name, or a type's name.</summary>
+		Ident,
+		Comma,
+		/// <summary>The opening brace of a body ({).</summary>
+		OpenBrace,
+		Internal,
+		Private,
+		/// <summary>The = of an initializer.</summary>
+		Assign,
+		/// <summary>The formatting in front of the element's first token.</summary>
+		LeadingWhiteSpace,
+		/// <summary>The formatting of a piece of code kept as text (a snippet), after its last token.</summary>
+		PhysicalCode
+	}
+}
