@@ -90,6 +90,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			AddAttributeLists(context, unit.AttributeLists, true);
 			AddMembers(context, unit.Members);
 			AddTrivia(unit);
+			AddTokens();
 			AddErrors(tree);
 		}
 
@@ -121,6 +122,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					AddMember(context, member);
 			}
 			AddTrivia(unit);
+			AddTokens();
 			AddErrors(unit.SyntaxTree);
 		}
 
@@ -241,6 +243,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			}
 			SetModifiers(element, syntax.Modifiers);
 			AddAttributeLists(element, syntax.AttributeLists, false);
+			RecordTokens(element, syntax);
 		}
 
 		void SetModifiers(AccessSpecifiedElement element, SyntaxTokenList modifiers)
@@ -363,6 +366,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				AddAttributeLists(element, member.AttributeLists, false);
 				if (member.EqualsValue != null)
 					element.ValueExpression = BuildExpression(member.EqualsValue.Value);
+				element.HasComma = member.GetLastToken().GetNextToken().IsKind(SyntaxKind.CommaToken);
+				RecordTokens(element, member);
 				result.AddNode(element);
 			}
 		}

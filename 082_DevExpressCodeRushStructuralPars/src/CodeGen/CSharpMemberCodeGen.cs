@@ -315,7 +315,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			CodeGenHelper.WriteConstraints(CodeGen, member);
 			Code.Write(";");
 		}
-		/// <summary>"Name = value", with a comma after every member but the last.</summary>
+		/// <summary>"Name = value", with a comma after every member but the last (comments between members aside), and after the last where it had one.</summary>
 		protected override void GenerateEnumElement(EnumElement element)
 		{
 			CodeGenHelper.WriteAttributes(CodeGen, element);
@@ -327,7 +327,10 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				Code.Write(" ");
 				CodeGen.GenerateElement(element.ValueExpression);
 			}
-			if (element.NextSibling is EnumElement)
+			LanguageElement next = element.NextSibling;
+			while (next != null && !(next is EnumElement))
+				next = next.NextSibling;
+			if (next != null || element.HasComma)
 				Code.Write(",");
 		}
 		#endregion
