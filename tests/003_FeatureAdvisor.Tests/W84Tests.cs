@@ -28,5 +28,15 @@ namespace FeatureAdvisorTests
 			string code = Cleanup(new SortEnumElements(), "enum E\n{\n  Red = 2, // warm\n  Blue = 1,\n  Green = 3\n}");
 			Assert.Equal("enum E\n{\n\tBlue = 1,\n\tGreen = 3,\n\tRed = 2\n\t// warm\n}", code);
 		}
+
+		/// <summary>A field takes the private it had by default; a local, whose visibility is fixed, takes none.</summary>
+		[Fact]
+		public void UseExplicitPrivateModifier_MarksMembersButNotLocals()
+		{
+			string code = Cleanup(new UseExplicitPrivateModifier(), "class C\n{\n  int n;\n  public void Run()\n  {\n    int k = 1;\n  }\n}");
+			Assert.Contains("private int n;", code);
+			Assert.Contains("int k = 1;", code);
+			Assert.DoesNotContain("private int k", code);
+		}
 	}
 }
