@@ -33,8 +33,9 @@ namespace FeatureAdvisorTests
 		[Fact]
 		public void UseExplicitPrivateModifier_MarksMembersButNotLocals()
 		{
-			string code = Cleanup(new UseExplicitPrivateModifier(), "class C\n{\n  int n;\n  public void Run()\n  {\n    int k = 1;\n  }\n}");
+			string code = Cleanup(new UseExplicitPrivateModifier(), "class C\n{\n  int n;\n  int P { get; set; }\n  public void Run()\n  {\n    int k = 1;\n  }\n}");
 			Assert.Contains("private int n;", code);
+			Assert.Contains("private int P { get; set; }", code);
 			Assert.Contains("int k = 1;", code);
 			Assert.DoesNotContain("private int k", code);
 		}

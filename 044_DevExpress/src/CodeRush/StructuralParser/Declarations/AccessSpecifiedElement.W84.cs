@@ -4,14 +4,14 @@ namespace DevExpress.CodeRush.StructuralParser
 	{
 		/// <summary>
 		/// True where the code can't give the element a visibility of its own: explicit interface members, the
-		/// members of an interface, enum items, accessors, destructors, static constructors and what is declared
+		/// members of an interface, enum items, destructors, static constructors and what is declared
 		/// outside a type or namespace (locals).
 		/// </summary>
-		public virtual bool VisibilityIsFixed
+		public bool VisibilityIsFixed
 		{
 			get
 			{
-				if (IsExplicitInterfaceMember || this is EnumElement || this is Accessor || ElementType == LanguageElementType.Destructor)
+				if (IsExplicitInterfaceMember || this is EnumElement || ElementType == LanguageElementType.Destructor)
 					return true;
 				Method method = this as Method;
 				if (method != null && method.IsConstructor && IsStatic)
