@@ -30,6 +30,10 @@ namespace DevExpress.CodeRush.PlugInCore
 		AtCaret = UsePicker,
 		// replace temp with query's: the place picked by the user, as extract method's
 		ExtractMethod = UsePicker,
+		// create method stub's: the picker starts at the top of the start member's block (a nested provider's
+		// stub), or below the start member
+		AfterBlockStart,
+		AfterLowerMember,
 		// the markup extractions' names: before or after the target
 		Before = BeforeTarget,
 		After = AfterTarget

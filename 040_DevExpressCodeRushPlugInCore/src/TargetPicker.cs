@@ -14,7 +14,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.CodeRush.PlugInCore {
   [ToolboxItem(true)]
-  public class TargetPicker : PickerBase {
+  public partial class TargetPicker : PickerBase {
 
     private System.ComponentModel.IContainer components;
 
@@ -773,6 +773,10 @@ namespace DevExpress.CodeRush.PlugInCore {
           break;
         case InsertCode.AfterTarget:
           StartSilent(view, start, true);
+          break;
+        case InsertCode.AfterBlockStart:
+        case InsertCode.AfterLowerMember:
+          StartWithPickerAt(view, start, insertAt);
           break;
       }
     }

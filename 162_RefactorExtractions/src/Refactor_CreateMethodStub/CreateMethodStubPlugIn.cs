@@ -964,8 +964,9 @@ namespace Refactor_CreateMethodStub
         {
             if (methodCall == null)
                 return null;
+            // The source model holds a call's method reference as its qualifier (a detail node).
             if (methodCall.NodeCount < 1)
-                return null;
+                return (methodCall is IHasQualifier ? ((IHasQualifier)methodCall).Qualifier : null) as DevExpress.CodeRush.StructuralParser.MethodReferenceExpression;
             return methodCall.Nodes[0] as DevExpress.CodeRush.StructuralParser.MethodReferenceExpression;
         }
         #endregion

@@ -11,7 +11,7 @@ namespace DevExpress.CodeRush.Core
     /// Façade over the expansion engine. Each call goes through Engine and turns into a no-op or an
     /// empty result when no engine is available.
     /// </summary>
-    public class TextExpansionServices : Service, ITextExpansionEngine
+    public partial class TextExpansionServices : Service, ITextExpansionEngine
     {
         /// <summary>
         /// The Begin/End names are passed to CodeRush.TextCommands.Format in

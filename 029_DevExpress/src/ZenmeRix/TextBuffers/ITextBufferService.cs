@@ -6,7 +6,7 @@ namespace DevExpress.ZenmeRix.TextBuffers {
 	/// <summary>
 	/// Lists all open text buffers, which can be looked up by index or full file name.
 	/// </summary>
-	public interface ITextBufferService : IEnumerable {
+	public partial interface ITextBufferService : IEnumerable {
 		ITextBuffer FromTextDocument(TextDocument document);
 		ITextBuffer Open(string fileName);
 		/// <summary>

@@ -18,7 +18,7 @@ using Microsoft.VisualStudio.TextManager.Interop;
 
 namespace DevExpress.ZenmeRix.TextBuffers
 {
-	internal class TextBufferService : Service, ITextBufferService, IVsRunningDocTableEvents3
+	internal partial class TextBufferService : Service, ITextBufferService, IVsRunningDocTableEvents3
 	{
 		public TextBufferService()
 		{
