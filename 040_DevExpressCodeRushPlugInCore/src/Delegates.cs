@@ -19,6 +19,10 @@ namespace DevExpress.CodeRush.PlugInCore
 		// where the extractions put new code: after the caret (the selected code's end, or the caret itself)
 		AfterCaret_SelectedCode,
 		AfterCaret_Cursor,
+		// create method stub's: the picker starts at the top of the start member's block (a nested provider's
+		// stub), or below the start member
+		AfterBlockStart,
+		AfterLowerMember,
 		// the extractions' names: before or after the method or member the code comes from, and the
 		// place picked by the user (the default of extract method and extract property)
 		BeforeSourceMethod = BeforeTarget,
@@ -30,10 +34,6 @@ namespace DevExpress.CodeRush.PlugInCore
 		AtCaret = UsePicker,
 		// replace temp with query's: the place picked by the user, as extract method's
 		ExtractMethod = UsePicker,
-		// create method stub's: the picker starts at the top of the start member's block (a nested provider's
-		// stub), or below the start member
-		AfterBlockStart,
-		AfterLowerMember,
 		// the markup extractions' names: before or after the target
 		Before = BeforeTarget,
 		After = AfterTarget
