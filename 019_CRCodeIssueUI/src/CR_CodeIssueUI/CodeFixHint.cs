@@ -12,6 +12,7 @@ namespace CR_CodeIssueUI {
 	using DevExpress.ZenmeRix.Controls.XtraEditors;
 	using DevExpress.Refactor.Core;
 	using System.Drawing.Text;
+	using Label = System.Windows.Forms.Label;
 
 	public class CodeFixHint : MessageHintBase, ICodeFixHint, IPrepareCodeIssueFixContext {
 		const string STR_NoFixesAvailable = "(no fixes available)";

@@ -492,7 +492,7 @@ namespace CR_CodeIssueUI
             if (document == null)
                 return;
 
-            SourceFile file = document.FileNode;
+            SourceFile file = document.FileNode as SourceFile;
             if (file == null)
                 return;
 

@@ -161,7 +161,7 @@ namespace CR_CodeIssueUI
 		{
 			// While the hint is navigating between issues the editor scrolls to the target, so
 			// that scroll must not close the hint.
-			if (CodeFixHintManager.Hint != null && CodeFixHintManager.Hint.NavigateDirection != CodeFixHintNavigateDirection.None)
+			if (CodeFixHintManager.Hint != null && CodeFixHintManager.Hint.NavigateDirection != NavigateDirection.None)
 				return;
 
 			HideHint();

@@ -70,9 +70,7 @@ namespace CR_CodeIssueUI {
 			activeTextView.Caret.MoveTo(pt);
 			activeTextView.MakeVisible(pt);
 			
-#if CODE_FIX_HINT // the code fix hint is not built yet: see README (019)
 			CodeFixShowPlugin.ShowCodeFixHintAtCaret(issue);
-#endif
 		}
 
 	}

@@ -201,9 +201,7 @@ namespace CR_CodeIssueUI
 			EventNexus.ProjectItemAdded -= EventNexus_ProjectItemAdded;
 			EventNexus.ProjectItemRemoved -= EventNexus_ProjectItemRemoved;
 			EventNexus.ProjectItemRenamed -= EventNexus_ProjectItemRenamed;
-#if CODE_FIX_HINT // the code fix hint is not built yet: see README (019)
 			CodeFixHintManager.ClearInstance();
-#endif
 			base.FinalizePlugIn();
 		}
 		#endregion
@@ -213,7 +211,6 @@ namespace CR_CodeIssueUI
 		}
 		#endregion
 		#region ICodeSmellEngine implementation
-#if CODE_FIX_HINT // the code fix hint is not built yet: see README (019)
 		bool ICodeSmellEngine.CodeFixHintIsActive {
 			get { return CodeFixHintManager.Instance.HintIsVisible; }
 		}
@@ -256,18 +253,6 @@ namespace CR_CodeIssueUI
 		public void NavigateToIssue(string targetFilePath, SourcePoint targetPoint, CodeIssue issue, bool moveHintAboveTheCode, TargetButtonMouseCursorPosition mouseCursorPosition) {
 			CodeFixHintManager.Instance.NavigateToIssue(targetFilePath, targetPoint, issue, moveHintAboveTheCode, mouseCursorPosition);
 		}
-#else
-		// Without the code fix hint (not built yet) no hint is ever shown, and navigation has no hint to move.
-		bool ICodeSmellEngine.CodeFixHintIsActive { get { return false; } }
-		Point ICodeSmellEngine.CodeFixHintLocation { get { return Point.Empty; } }
-		Size ICodeSmellEngine.CodeFixHintSize { get { return Size.Empty; } }
-		ICodeFixHint ICodeSmellEngine.CodeFixHint { get { return null; } }
-		void ICodeSmellEngine.CloseCodeFixHint() { }
-		public void NavigateToIssue(CodeIssue nextIssue) { }
-		public void NavigateToIssue(string targetFilePath, SourcePoint targetPoint, bool setMouseCursorPos, bool moveHintAboveTheCode) { }
-		public void NavigateToIssue(string targetFilePath, SourcePoint targetPoint, CodeIssue issue, bool setMouseCursorPos, bool moveHintAboveTheCode) { }
-		public void NavigateToIssue(string targetFilePath, SourcePoint targetPoint, CodeIssue issue, bool moveHintAboveTheCode, TargetButtonMouseCursorPosition mouseCursorPosition) { }
-#endif
 		#endregion
 		#region CreateCodeIssueUI
 #if GDI_CODE_ISSUE_UI // the GDI UI of the IDEs before VS2010 is not built: see README (019)
@@ -507,9 +492,7 @@ namespace CR_CodeIssueUI
 			// We need this to avoid show while disabled
 			if (!Options.IsEnabled || !Options.ShowCodeFixHint)
 				return;
-#if CODE_FIX_HINT // the code fix hint is not built yet: see README (019)
 			CR_CodeIssueUI.CodeFixShowPlugin.ShowCodeFixHintAtCaret();
-#endif
 		}
 		private void actPreviousIssue_Execute(ExecuteEventArgs ea) {
 			Predicate<CodeIssue> predicate = GetNavigationPredicate(ea);

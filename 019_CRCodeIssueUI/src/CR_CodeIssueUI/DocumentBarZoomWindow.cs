@@ -37,7 +37,7 @@ namespace CR_CodeIssueUI
 	/// One window at a time. (Was in no file: written from the bars, the fix links and the engine
 	/// that show, hide and ask it.)
 	/// </summary>
-	public class DocumentBarZoomWindow : MessageHintBase
+	public partial class DocumentBarZoomWindow : MessageHintBase
 	{
 		const int RowHeight = 20;
 		const int BorderWidth = 4;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
-using Images = DevExpress.CodeRush.StructuralParser.SharedImages.Images16x16;
+using Images = DevExpress.CodeRush.StructuralParser.SharedImages;
 
 namespace CR_CodeIssueUI {
     /// <summary>
@@ -49,11 +49,11 @@ namespace CR_CodeIssueUI {
         Image GetImage(DuplicateCodeNavButtonType type) {
             switch (type) {
                 case DuplicateCodeNavButtonType.Next:
-                    return Images.Images[28];
+                    return Images.Images16x16.Images[28];
                 case DuplicateCodeNavButtonType.Previous:
-                    return Images.Images[29];
+                    return Images.Images16x16.Images[29];
                 case DuplicateCodeNavButtonType.SeeAll:
-                    return Images.Images[30];
+                    return Images.Images16x16.Images[30];
                 default:
                     return null;
             }

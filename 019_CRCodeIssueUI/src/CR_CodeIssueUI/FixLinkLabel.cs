@@ -7,6 +7,7 @@ using DevExpress.Refactor.Core;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.CodeRush.Diagnostics.Internal;
 using DevExpress.CodeRush.Win32;
+using Constants = DevExpress.CodeRush.Win32.Constants;
 
 namespace CR_CodeIssueUI {
     /// <summary>
@@ -202,7 +203,7 @@ namespace CR_CodeIssueUI {
         /// </summary>
         protected override void WndProc(ref Message msg) {
             try {
-                if (msg.Msg == Constants.WM_SETCURSOR)
+                if (msg.Msg == (int)WindowMessage.WM_SETCURSOR)
                     if (_FixProvider == null || (_RequiresSubMenuChoice && _SubMenuItem == null)) {
                         NativeMethods.SetCursor(Cursors.Arrow.Handle);
                         return;

@@ -51,7 +51,11 @@ namespace DevExpress.CodeRush.Core {
 		Blocking = Error,
 		Regular = Warning,
 		HintInformation = Dependency + 1,
-		ExtraCodeClue
+		ExtraCodeClue,
+		// The names the code fix hint's issue rows (019) give the redundancy, custom and duplicate kinds.
+		Redundancy = DeadCode,
+		CustomIssue = Custom,
+		Duplicate = DuplicateCode
 	}
 	#endregion
 }

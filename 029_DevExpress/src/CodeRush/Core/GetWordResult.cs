@@ -7,7 +7,9 @@ namespace DevExpress.CodeRush.Core {
 	/// </summary>
 	public enum GetWordResult {
 		Success,
-		Failure
+		Failure,
+		// The name the code fix hint's manager (019) gives it.
+		Failed = Failure
 	}
 }
 #pragma warning restore 1591
