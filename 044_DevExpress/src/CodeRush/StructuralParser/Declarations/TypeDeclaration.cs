@@ -27,8 +27,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override bool IsNestedType { get { return Parent is TypeDeclaration; } }
 		/// <summary>C++: a type defined in a typedef (typedef struct {...} T;).</summary>
 		public bool IsTypeDef { get; set; }
-		/// <summary>The visibilities the type may be given; empty for a C++/CLI type nested in a class, which has none to choose.</summary>
-		public MemberVisibility[] ValidVisibilities { get; set; }
 		/// <summary>Where the abstract and sealed keywords stand (C++/CLI's ref class X abstract sealed).</summary>
 		public SourceRange AbstractRange { get; private set; }
 		public SourceRange SealedRange { get; private set; }
