@@ -15,6 +15,10 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>
     /// The parent project item corresponds to a folder.
     /// </summary>
-    Folder
+    Folder,
+    /// <summary>
+    /// A file named by its full path (106's MVC searcher: an action's view): the same kind as File.
+    /// </summary>
+    FilePath = File
   }
 }

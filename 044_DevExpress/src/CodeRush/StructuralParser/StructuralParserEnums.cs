@@ -37,7 +37,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 		Implementations = 256,
 		// the declarations of a markup element (a XAML tag's type), whose end tags are renamed with them;
 		// an indexer named Item; a property's getter and setter
-		ElementDeclarations = 512, Item = 1024, Get = 2048, Set = 4096
+		ElementDeclarations = 512, Item = 1024, Get = 2048, Set = 4096,
+		// the name 106's MVC searcher gives Renaming
+		Rename = Renaming
 	}
 
 	/// <summary>

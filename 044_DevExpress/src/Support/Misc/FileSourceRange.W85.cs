@@ -1,0 +1,11 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	public partial class FileSourceRange
+	{
+		/// <summary>A range in the file of an expression (106's MVC searcher: a string argument naming an action or controller).</summary>
+		public FileSourceRange(IExpression expression, SourceRange range)
+			: this(expression == null ? null : expression.FirstFile as SourceFile, range)
+		{
+		}
+	}
+}

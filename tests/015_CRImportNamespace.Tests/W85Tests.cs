@@ -1,0 +1,52 @@
+using System.Linq;
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
+using ObreRio.Searchers;
+using RefactoringTests;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace ImportNamespaceTests {
+	/// <summary>106's MVC searcher, as the core asks it, on C# of an MVC project open in the editor.</summary>
+	public partial class ImportNamespaceTests {
+		const string MvcCode = "namespace System.Web.Mvc { public class Controller { } }\n"
+			+ "static class Links { public static string ActionLink(string linkText, string actionName, string controllerName) { return null; } }\n"
+			+ "class HomeController : System.Web.Mvc.Controller\n{\n"
+			+ "  public object Index() { return null; }\n"
+			+ "  public object About() { return Links.ActionLink(\"Back\", \"Index\", \"Home\"); }\n}";
+
+		static EditorDocument OpenInMvcProject(string name, string code) {
+			EditorDocument document = OpenInProject(name, code);
+			ProjectElement project = (ProjectElement)CodeRush.Source.ActiveFileNode.Project;
+			project.SetProjectTypeGuids("{E3E379DF-F4C6-4180-9B81-6769533ABE47}");
+			return document;
+		}
+
+		[Fact]
+		public void MvcSearchers_FromAnActionOrController_FindTheirDeclarations_TheControllersRenameKeepsItsSuffix() {
+			StartEditor();
+			using (MvcSearcherPlugIn plugIn = new MvcSearcherPlugIn()) {
+				plugIn.InitializePlugIn();
+				try {
+					EditorDocument document = OpenInMvcProject("HomeController.cs", MvcCode);
+					// Not offered on a method of no controller.
+					Assert.Null(SearchAt("MVC Action References Searcher", document, 2, 45));
+					// Offered on an action (a public method of a controller) and on the string naming it, not on the link's
+					// text; from the action, its declaration. (The strings naming it are found through the calls of ActionLink,
+					// which 044's reference search finds none of in the editor stand-in's solution, as in W72Tests.)
+					Assert.Equal(new[] { "5,17-5,22" }, SearchAt("MVC Action References Searcher", document, 5, 18));
+					Assert.NotNull(SearchAt("MVC Action References Searcher", document, 6, 59));
+					Assert.Null(SearchAt("MVC Action References Searcher", document, 6, 52));
+					// The controller from its declaration; a rename changes the name without its Controller suffix.
+					Assert.Equal(new[] { "3,7-3,21" }, SearchAt("MVC Controller References Searcher", document, 3, 9));
+					SearchProvider controllers = (SearchProvider)CodeRush.Searchers.Get("MVC Controller References Searcher");
+					SourceRange renamed = controllers.SearchReferenceRanges(SearchTarget.Rename).Single().Range;
+					Assert.Equal("3,7-3,11", string.Format("{0},{1}-{2},{3}", renamed.Start.Line, renamed.Start.Offset, renamed.End.Line, renamed.End.Offset));
+				}
+				finally {
+					plugIn.FinalizePlugIn();
+				}
+			}
+		}
+	}
+}
