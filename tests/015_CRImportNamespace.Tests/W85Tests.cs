@@ -37,6 +37,9 @@ namespace ImportNamespaceTests {
 					Assert.Equal(new[] { "5,17-5,22" }, SearchAt("MVC Action References Searcher", document, 5, 18));
 					Assert.NotNull(SearchAt("MVC Action References Searcher", document, 6, 59));
 					Assert.Null(SearchAt("MVC Action References Searcher", document, 6, 52));
+					// The controller searcher is offered on the string after the action's, which names the controller, not on the action's.
+					Assert.NotNull(SearchAt("MVC Controller References Searcher", document, 6, 68));
+					Assert.Null(SearchAt("MVC Controller References Searcher", document, 6, 59));
 					// The controller from its declaration; a rename changes the name without its Controller suffix.
 					Assert.Equal(new[] { "3,7-3,21" }, SearchAt("MVC Controller References Searcher", document, 3, 9));
 					SearchProvider controllers = (SearchProvider)CodeRush.Searchers.Get("MVC Controller References Searcher");
