@@ -1,6 +1,7 @@
 using System.Linq;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
+using DevExpress.ZenmeRix.Adornments;
 using ObreRio.Searchers;
 using RefactoringTests;
 using Xunit;
@@ -50,6 +51,53 @@ namespace ImportNamespaceTests {
 					plugIn.FinalizePlugIn();
 				}
 			}
+		}
+	}
+}
+
+namespace ImportNamespaceTests {
+	/// <summary>015's show metrics: its action turns the metrics on, and a method is decorated with a tile of the shown metric.</summary>
+	public partial class ImportNamespaceTests {
+		[Fact]
+		public void ShowMetrics_WhenToggledOn_DecoratesAMethodWithItsShownMetric_NotAnInterfaceMember() {
+			StartEditor();
+			EditorDocument document = Editor.Open("Metrics.cs", "class C\n{\n  int F(int a) { if (a > 0 && a < 9) return 1; return 0; }\n}\ninterface I\n{\n  int G();\n}");
+			Editor.Activate(document);
+			SourceFile file = (SourceFile)CodeRush.Source.ActiveFileNode;
+			LanguageElement[] methods = new ElementEnumerable(file, LanguageElementType.Method, true).Cast<LanguageElement>().ToArray();
+			MivoVo.CoreMetricsPlugIn metrics = new MivoVo.CoreMetricsPlugIn();
+			using (CR_ShowMetrics.ShowMetricPlugIn plugIn = new CR_ShowMetrics.ShowMetricPlugIn()) {
+				try {
+					// the option page's storage starts off; the action turns it on (and stores it)
+					CR_ShowMetrics.Settings.Load();
+					bool wasOn = CR_ShowMetrics.Settings.Enabled;
+					if (wasOn)
+						CodeRush.Actions.Get("ToggleShowMetrics").DoExecute();
+					Assert.Empty(Decorate(document, methods[0]));
+					CodeRush.Actions.Get("ToggleShowMetrics").DoExecute();
+					Assert.True(CR_ShowMetrics.Settings.Enabled);
+					CR_ShowMetrics.Settings.Load();
+					Assert.True(CR_ShowMetrics.Settings.Enabled);
+					// the if and the && each add a path: complexity 3
+					TextDocumentTile tile = Assert.IsAssignableFrom<TextDocumentTile>(Assert.Single(Decorate(document, methods[0])));
+					Assert.Equal("3", tile.Object);
+					Assert.Same(plugIn, tile.Master);
+					Assert.Empty(Decorate(document, methods[1]));
+					CodeRush.Actions.Get("ToggleShowMetrics").DoExecute();
+					Assert.False(CR_ShowMetrics.Settings.Enabled);
+				}
+				finally {
+					plugIn.FinalizePlugIn();
+					metrics.FinalizePlugIn();
+				}
+			}
+		}
+
+		static System.Collections.Generic.IEnumerable<object> Decorate(EditorDocument document, LanguageElement element) {
+			DecorateLanguageElementEventArgs args = new DecorateLanguageElementEventArgs(CodeRush.Documents.ActiveTextDocument, null, null, element);
+			typeof(EventNexus).GetMethod("OnDecorateLanguageElement", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { null, args });
+			System.Collections.IEnumerable added = args.Adornments[DevExpress.ZenmeRix.Adornments.ZenmeRixAdornmentLayers.Editor];
+			return added == null ? new object[0] : added.Cast<object>();
 		}
 	}
 }

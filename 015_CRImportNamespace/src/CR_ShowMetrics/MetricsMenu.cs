@@ -4,7 +4,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.UserControls;
 using DevExpress.CodeRush.VSCore;
-using DevExpress.CodeRush.UserControls.Standard;
 using DevExpress.CodeRush.Diagnostics;
 
 using DevExpress.ZenmeRix.Controls.XtraBars;
