@@ -47,7 +47,7 @@ namespace IdeHost
 			RunningDocumentTable.Entry entry = _RunningDocuments.Register(path, text.Proxy);
 			TextViewStandIn view = _ActiveView = new TextViewStandIn(text);
 			view.SetCaretPos(line - 1, column - 1);
-			IVsTextView viewProxy = ComStandIn.Create<IVsTextView>(view);
+			IVsTextView viewProxy = ComStandIn.Create<IVsTextView>(view, typeof(DevExpress.CodeRush.Interop.VSIP8.IVsTextViewEx));
 			_TextManager.ActiveViews[text.Proxy] = viewProxy;
 			IVsWindowFrame frame = ComStandIn.Create<IVsWindowFrame>(new WindowFrame(entry.Cookie, path, viewProxy, text.Proxy));
 			_UIShell.DocumentFrames.Add(frame);

@@ -82,7 +82,7 @@ namespace IdeHost
 		/// <summary>As the editor takes a key: Enter, Tab, Backspace and Delete as its commands, else the character the key types.</summary>
 		void ToView(int key)
 		{
-			if (_ActiveView == null)
+			if (_ActiveView == null || _ActiveView.InsertionUIKey(key))
 				return;
 			IOleCommandTarget chain = _ActiveView.CommandChain;
 			Guid group = VSConstants.VSStd2K;

@@ -78,7 +78,8 @@ namespace Refactor_SurroundWith
 
         UpdateCompletionFlags IVsCompletionSet.GetFlags()
         {
-            return UpdateCompletionFlags.UCS_EXPANDED;
+            // The set claims none of the SDK's flags (no SDK names a UCS_EXPANDED): no custom matching or commit, no initial extent.
+            return 0;
         }
 
         /// <summary>

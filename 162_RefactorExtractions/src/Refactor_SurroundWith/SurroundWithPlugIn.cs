@@ -9,6 +9,8 @@ using DevExpress.CodeRush.Interop.VSIP;
 using DevExpress.CodeRush.Win32;
 using DevExpress.CodeRush.Interop.VSIP8;
 using DevExpress.CodeRush.Diagnostics.Menus;
+using IVsTextView = Microsoft.VisualStudio.TextManager.Interop.IVsTextView;
+using IVsTextBuffer = Microsoft.VisualStudio.TextManager.Interop.IVsTextBuffer;
 
 namespace Refactor_SurroundWith {
 	/// <summary>
@@ -183,7 +185,7 @@ namespace Refactor_SurroundWith {
 
             // The active view is fetched from the text manager without asking for focus; a failing
             // HRESULT means there is no view to host the pop-up.
-            int retVal = VsTextManager.GetActiveView(false, (IVsTextBuffer)null, out view);
+            int retVal = VsTextManager.GetActiveView(0, (IVsTextBuffer)null, out view);
             if (!HRESULT.Succeeded(retVal))
             {
                 Log.SendError("Could not get the active IVsTextView.");

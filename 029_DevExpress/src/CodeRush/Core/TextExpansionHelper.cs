@@ -6,13 +6,17 @@ namespace DevExpress.CodeRush.Core {
   public enum PostEmbeddingCaretPosition {
     Default,
     Start, 
-    End
+    End,
+    /// <summary>The caret stays at its side of the selection: as Default (Surround With's name).</summary>
+    NoChange = Default
   }
 
   public enum PostEmbeddingSelectionAdjustment {
 		Extend,
 		Clear,
-		Leave
+		Leave,
+		/// <summary>The selection grows over the embedded lines: as Extend (Surround With's name).</summary>
+		IncludeSurroundingCode = Extend
 	}
 
   /// <summary>

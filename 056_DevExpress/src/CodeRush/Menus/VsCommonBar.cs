@@ -39,6 +39,8 @@ namespace DevExpress.CodeRush.Menus {
 		CRDefault = DevExpress,
 		/// <summary>The editor's Refactor menu.</summary>
 		Refactor,
+		/// <summary>The local refactorings of the Refactor menu (Surround With's bar): as Refactor.</summary>
+		LocalRefactorings = Refactor,
 		/// <summary>No bar of its own (embedding's actions, bound to keys): as None.</summary>
 		Default = None,
 		/// <summary>The code editor's context menu, where embedding adds its popup: as EditorContext.</summary>
