@@ -1226,7 +1226,7 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
 
         #region Properties
 
-        public override bool IsFocused { get { return VsWpfTextView.HasAggregateFocus; } }
+        public override bool IsFocused { get { return VsWpfTextView != null ? VsWpfTextView.HasAggregateFocus : base.IsFocused; } }
 
         public override int TabSize {
             get {

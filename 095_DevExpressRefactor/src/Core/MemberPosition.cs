@@ -5,6 +5,8 @@ namespace DevExpress.Refactor.Core {
 	public enum MemberPosition {
 		TopOfType,
 		BelowSource,
-		UsePicker
+		UsePicker,
+		/* create setter method's names (w80): its options page's (Top, Below, FromPicker) and its plug-in's (Above, PickLocation), the picker as default (Custom) */
+		Top = TopOfType, Above = TopOfType, Below = BelowSource, FromPicker = UsePicker, PickLocation = UsePicker, Custom = UsePicker
 	}
 }

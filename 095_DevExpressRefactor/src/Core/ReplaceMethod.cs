@@ -5,6 +5,8 @@ namespace DevExpress.Refactor.Core {
 	public enum ReplaceMethod {
 		None,
 		Automatic,
-		Manual
+		Manual,
+		/* create setter method's names (w80): all references at once, each one asked (its default, Confirm), none replaced */
+		All = Automatic, AskMe = Manual, Interactive = Manual, Confirm = Manual, Destroy = None
 	}
 }

@@ -17,6 +17,7 @@ using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
+using Constants = DevExpress.ZenmeRix.Constants;
 
 namespace Refactor_CreateSetterMethod {
     /// <summary>

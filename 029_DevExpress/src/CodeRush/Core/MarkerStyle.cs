@@ -42,6 +42,8 @@ namespace DevExpress.CodeRush.Core{
 		Shared = Standard,
 		TrackLine = Standard,
 		/// <summary>The marker name anonymous type leaves where it started: a transient one.</summary>
-		Soft = Transient
+		Soft = Transient,
+		/// <summary>The marker create setter method leaves at the field it started from: as Standard.</summary>
+		Error = Standard
 	}
 }

@@ -51,6 +51,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>Replace temp with query's hint rows (w74): the alternate style.</summary>
     Alt = Alternate,
     /// <summary>The table picker's (011) cancelling row: drawn as a normal row.</summary>
-    Normal2 = Normal
+    Normal2 = Normal,
+    /// <summary>Create setter method's target picker rows (w80): rows of its keys, the cancelling one set apart.</summary>
+    NormalWithArrows = Normal, ContinuationWithArrows = Normal, SeparatedWithArrows = GroupSeparator
   }
 }

@@ -105,6 +105,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		NonVoid = Function,
 		/// <summary>A method that returns a value, as extract method names it.</summary>
 		Simple = Function,
+		/// <summary>An ordinary method that create setter method builds: one returning nothing.</summary>
+		Normal = Void,
 		/// <summary>An ordinary method, whether it returns a value is not told (metadata).</summary>
 		Regular,
 		/// <summary>No kind given: the element is not generated as an ordinary method.</summary>

@@ -6,7 +6,16 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsActivatedGeneric { get { return false; } }
 		/// <summary>Whether the method carries C++'s typedef modifier.</summary>
 		public bool IsTypeDef { get { return AccessSpecifiers.IsTypeDef; } }
-		/// <summary>The events a Visual Basic method handles (its Handles clause).</summary>
-		public ExpressionCollection Handles { get { return HandlesExpressions; } }
+		/// <summary>The events a Visual Basic method handles (its Handles clause), as their texts.</summary>
+		public System.Collections.Specialized.StringCollection Handles
+		{
+			get
+			{
+				System.Collections.Specialized.StringCollection result = new System.Collections.Specialized.StringCollection();
+				foreach (Expression handled in HandlesExpressions)
+					result.Add(handled.ToString());
+				return result;
+			}
+		}
 	}
 }
