@@ -94,10 +94,10 @@ namespace StructuralParser.Tests
 		public void GetRangesFromData_TakesTheRangesEachEntryCarries()
 		{
 			FileSourceRangeCollection ranges = new FileSourceRangeCollection();
-			FileSourceRange withLinks = new FileSourceRange(null, new SourceRange(1, 1, 1, 5));
+			FileSourceRange withLinks = new FileSourceRange((SourceFile)null, new SourceRange(1, 1, 1, 5));
 			withLinks.Data = new SourceRange[] { new SourceRange(2, 1, 2, 4), new SourceRange(3, 1, 3, 4) };
 			ranges.Add(withLinks);
-			ranges.Add(new FileSourceRange(null, new SourceRange(4, 1, 4, 2)));
+			ranges.Add(new FileSourceRange((SourceFile)null, new SourceRange(4, 1, 4, 2)));
 
 			FileSourceRangeCollection links = ranges.GetRangesFromData();
 			Assert.Equal(new[] { new SourceRange(2, 1, 2, 4), new SourceRange(3, 1, 3, 4) }, links.Ranges);
