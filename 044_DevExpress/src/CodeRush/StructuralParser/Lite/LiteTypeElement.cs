@@ -180,7 +180,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			LiteElement.Write(writer, _TypeParameterList);
 			LoadMembersIfNeeded();
 			LiteDataWriter dataWriter = writer as LiteDataWriter;
-			ProjectSourceModelCache cache = dataWriter == null ? null : GetSourceModelCache(dataWriter.Project);
+			ProjectSourceModelCache cache = dataWriter == null ? null : GetSourceModelCache(dataWriter.Project ?? Project as ProjectElement);
 			bool separate = cache != null && dataWriter.Options != null && dataWriter.Options.UseSeparateMembersStorage;
 			writer.Write(separate);
 			if (separate)
