@@ -8,7 +8,8 @@ namespace IdeHost.Tests
 	{
 		/// <summary>
 		/// 162's Create Method Stub (Refactor_CreateMethodStub) is offered at a call of a method the class lacks: its
-		/// target picker starts below the calling method and takes Enter, and the stub is written there.
+		/// target picker starts below the calling method and takes Enter, and the stub is written there, ending its line (the
+		/// next member starts on a line of its own).
 		/// </summary>
 		[Fact]
 		public void CreateMethodStub_WritesTheCalledMethodBelowTheCaller()
@@ -23,8 +24,7 @@ namespace IdeHost.Tests
 			string text = output.Replace("\r\n", "\n");
 			Assert.True(text.IndexOf("Text of " + file) >= 0, text);
 			text = text.Substring(text.IndexOf("Text of " + file));
-			Assert.Contains("    return G(a) * 3;\n  }\n  private object G(object a)\n  {\n      throw new System.NotImplementedException();\n  }", text);
-			Assert.True(text.IndexOf("private object G") < text.IndexOf("void H()"), text);
+			Assert.Contains("    return G(a) * 3;\n  }\n  private object G(object a)\n  {\n      throw new System.NotImplementedException();\n  }\n  void H() { }\n}", text);
 		}
 	}
 }

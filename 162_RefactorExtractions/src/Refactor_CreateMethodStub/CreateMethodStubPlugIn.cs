@@ -1166,7 +1166,7 @@ namespace Refactor_CreateMethodStub
                 return String.Empty;
             if (forceCorrect)
                 return "\r\n" + CodeRush.StrUtil.RemoveLastLineTerminator(elementCode);
-            return elementCode;
+            return CodeRush.StrUtil.AddLineTerminatorIfNecessery(elementCode);
         }
         #endregion
         #region GetElementName()
