@@ -43,7 +43,7 @@ namespace IdeHost.Tests
 			string text = output.Replace("\r\n", "\n");
 			text = text.Substring(text.IndexOf("Text of " + file));
 			Assert.DoesNotContain("int x = a + 2;", text);
-			Assert.Contains("private int GetX(int a)\n{\n    return a + 2;\n}\n", text);
+			Assert.Contains("\n    private int GetX(int a)\n    {\n        return a + 2;\n    }\n", text);
 			Assert.Contains("return GetX(a) * 3;", text);
 		}
 

@@ -21,14 +21,15 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		#region Accessors
 		/// <summary>
 		/// "get", "set", "add" or "remove", after its attributes and visibility; then its body
-		/// (also an empty one that was read with its braces), or a semicolon when it has none.
+		/// (also an empty one that was read with its braces), or a semicolon when it has none or its
+		/// property is auto-implemented.
 		/// </summary>
 		void GenerateAccessor(Accessor accessor, string keyword)
 		{
 			CodeGenHelper.WriteAttributes(CodeGen, accessor);
 			CodeGenHelper.WriteModifiers(Code, accessor);
 			Code.Write(keyword);
-			if (!(accessor.Parent != null && accessor.Parent.Parent is Interface) && (accessor.NodeCount > 0 || accessor.HasDelimitedBlock || !accessor.BlockStart.IsEmpty))
+			if (!(accessor.Parent != null && accessor.Parent.Parent is Interface) && !(accessor.Parent is Property property && property.IsAutoImplemented) && (accessor.NodeCount > 0 || accessor.HasDelimitedBlock || !accessor.BlockStart.IsEmpty))
 				CodeGenHelper.WriteBody(this, accessor);
 			else
 				Code.Write(";");

@@ -77,8 +77,8 @@ namespace DevExpress.CodeRush.Core.Replacement
             else return CodeRush.TextBuffers.Open(path);
         }
         /// <summary>
-        /// Null when there is no processor or buffer. The file node is null when no solution is
-        /// active or the file is not found in it.
+        /// Null when there is no processor or buffer. The file node is the solution's, or, for a
+        /// file open outside it, its document's (null when neither has it).
         /// </summary>
         private static FileSourceRange ChangeTextBuffer(string path, FileChange change, FileChangeProcessor processor)
         {
@@ -93,9 +93,9 @@ namespace DevExpress.CodeRush.Core.Replacement
         private static SourceFile GetFileNode(string path)
         {
             SolutionElement solution = CodeRush.Source.ActiveSolution;
-            if (solution == null)
-                return null;
-            return solution.FindSourceFile(path);
+            SourceFile file = solution == null ? null : solution.FindSourceFile(path);
+            TextDocument document = file == null ? CodeRush.Documents.GetTextDocument(path) : null;
+            return document != null ? document.FileNode as SourceFile : file;
         }
         /// <summary>
         /// DocumentHistory maps the original ranges to new ones. A null answer leaves the results
