@@ -21,7 +21,7 @@ namespace CodeIssueUITests
 			W019cTests.StartEditor();
 			Assert.NotNull(typeof(DevExpress.ZenmeRix.Platform.Gdi.Drawing.GdiColorConverter).Assembly);
 			try {
-				RefactoringTests.Editor.Open("Cart.cs", code);
+				RefactoringTests.Editor.Open("PrivateVirtual.cs", code);
 				TextDocument document = CodeRush.Documents.ActiveTextDocument;
 				SourceFile file = Assert.IsAssignableFrom<SourceFile>(document.FileNode);
 				Type manager = typeof(DevExpress.CodeRush.VSCore.Manager);
