@@ -40,6 +40,16 @@ namespace CR_CodeCleanup
         /// <summary>The rule's place in the order the cleanup runs the rules.</summary>
         public int Index { get; set; }
 
+        /// <summary>Reads the options of the rule's advanced page from the cleanup storage; a rule without such options reads none.</summary>
+        public virtual void LoadAdvancedOptions(DecoupledStorage storage)
+        {
+        }
+
+        /// <summary>Writes the options of the rule's advanced page to the cleanup storage; a rule without such options writes none.</summary>
+        public virtual void SaveAdvancedOptions(DecoupledStorage storage)
+        {
+        }
+
         /// <summary>The code issue provider of that name, whose issues the rule removes.</summary>
         protected CodeIssueProvider GetIssueProvider(string name)
         {

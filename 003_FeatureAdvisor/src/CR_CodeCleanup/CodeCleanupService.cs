@@ -45,6 +45,7 @@ namespace CR_CodeCleanup
                         continue;
                     rule.Value = storage.ReadBoolean(section, rule.Name, (bool)rule.DefaultValue);
                     rule.Index = storage.ReadInt32(section, rule.Name + STR_IndexSuffix, settings.Rules.Count);
+                    rule.LoadAdvancedOptions(storage);
                     settings.Rules.Add(rule);
                 }
             }
@@ -72,6 +73,7 @@ namespace CR_CodeCleanup
                     {
                         storage.WriteBoolean(section, rule.Name, rule.Enabled);
                         storage.WriteInt32(section, rule.Name + STR_IndexSuffix, rule.Index);
+                        rule.SaveAdvancedOptions(storage);
                     }
                 }
         }

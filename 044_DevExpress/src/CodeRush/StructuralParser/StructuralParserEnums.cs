@@ -48,7 +48,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// (children before their parent, the result in the element's place), LeavesOnly (each supported
 	/// element changed in place), AllElements (every element) and Statement (the statements only).
 	/// </summary>
-	public enum SourceTreeEnumerationMode { SinglePass, SingleRecursivePostOrderPass, MultiRecursivePass, None, Postorder, LeavesOnly, AllElements, Statement }
+	public enum SourceTreeEnumerationMode { SinglePass, SingleRecursivePostOrderPass, MultiRecursivePass, None, Postorder, LeavesOnly, AllElements, Statement, BranchesOnly }
 
 	/// <summary>
 	/// Backed by byte so the value stays one byte wide where it is stored.

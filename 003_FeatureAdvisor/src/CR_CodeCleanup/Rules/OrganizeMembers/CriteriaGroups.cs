@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CR_CodeCleanup.Rules.OrganizeMembers.Criteries;
-using DevExpress.CodeRush.Structure;
 using DevExpress.CodeRush.Core.CodeCleanup.OrganizeMembers;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;

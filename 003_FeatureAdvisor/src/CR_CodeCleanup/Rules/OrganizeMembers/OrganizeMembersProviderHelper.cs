@@ -8,7 +8,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers {
         /// <summary>
         /// Collects criteria and sorting rules from extensions once per process. Any exception
         /// drops everything gathered so far and falls back to the built-in defaults. With no
-        /// providers the lists stay empty and no defaults are added.
+        /// providers (no plug-in registers one) the built-in defaults are taken too.
         /// </summary>
         static OrganizeMembersProviderHelper() {
             _Criteries = new List<Criteria>();
@@ -16,7 +16,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers {
             try {
                 var providers = CodeRush.PlugInExtensions["OrganizeMember"];
                 if (providers == null || providers.Length == 0)
-                    return;
+                    throw new InvalidOperationException("No OrganizeMember provider is registered.");
 
                 foreach (OrganizeMemberProvider provider in providers) {
                     var criteries = provider.OnGetCriteries();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting;
 using DevExpress.CodeRush.Core;
 using CR_CodeCleanup.Rules.OrganizeMembers.Criteries;
 
@@ -454,11 +455,11 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers
                 _PositionFrom == TokenPosition.AfterStart ? 0 : _First.Index + 1;
 
             if (commentsToFirst != null)
-                foreach (var comment in commentsToFirst)
+                foreach (LanguageElement comment in commentsToFirst)
                     _TransferSupportElements.Add(new TransferSE(comment, _First, (PositionTo)_PositionFrom));
 
             if (commentsToSecond != null)
-                foreach (var comment in commentsToSecond)
+                foreach (LanguageElement comment in commentsToSecond)
                     _TransferSupportElements.Add(new TransferSE(comment, _Second, _PositionTo));
 
             // Теперь смотрим все что есть между первым элементом, и первым коментарием в родителе
@@ -663,7 +664,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers
                 Comment comment = new Comment();
                 // The comment type is forced to inline so that a generated group comment always
                 // becomes a line comment.
-                comment.CommentType = CommentType.Inline; // Даже если вводится "/*", то комментарий становится "//", так нужно.
+                comment.CommentType = CommentType.SingleLine; // Даже если вводится "/*", то комментарий становится "//", так нужно.
                 comment.Name = group.CommentText;
                 last.Tokens.AddCommentOrRegion(tokenPosition, element.LevelsDeep, comment);
             }

@@ -37,7 +37,8 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers
         Protected,
         Internal,
         ProtectedInternal,
-        Public
+        Public,
+        None
     }
 
     /// <summary>
@@ -70,6 +71,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers
         BeforeStart,
         BeforeFirstCodeChild,
         AfterLastCodeChild,
-        AfterEnd
+        AfterEnd,
+        Before = BeforeStart
     }
 }

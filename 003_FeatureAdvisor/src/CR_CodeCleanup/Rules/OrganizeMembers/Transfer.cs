@@ -3,6 +3,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting;
 
 namespace CR_CodeCleanup.Rules.OrganizeMembers
 {

@@ -39,7 +39,9 @@ namespace DevExpress.CodeRush.StructuralParser
 			Overloads = 4194304,
 			/// <summary>Not kept in the element's modifiers: a variable's typedef and a property without a getter, told by AccessSpecifiers.</summary>
 			TypeDef = 8388608,
-			WriteOnly = 16777216
+			WriteOnly = 16777216,
+			/// <summary>Not kept in the element's modifiers either: an async method, told by AccessSpecifiers (w97).</summary>
+			Async = 33554432
 		}
 
 		MemberVisibility _Visibility;
@@ -165,6 +167,9 @@ namespace DevExpress.CodeRush.StructuralParser
 				Property property = this as Property;
 				if (property != null && property.IsWriteOnly)
 					modifiers |= Modifiers.WriteOnly;
+				Method method = this as Method;
+				if (method != null && method.IsAsynchronous)
+					modifiers |= Modifiers.Async;
 				return new AccessSpecifiers((int)modifiers);
 			}
 			set { SetAccessSpecifiers(value); }
@@ -321,6 +326,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsOverloads { get { return Has(AccessSpecifiedElement.Modifiers.Overloads); } set { Set(AccessSpecifiedElement.Modifiers.Overloads, value); } }
 		public bool IsTypeDef { get { return Has(AccessSpecifiedElement.Modifiers.TypeDef); } }
 		public bool IsWriteOnly { get { return Has(AccessSpecifiedElement.Modifiers.WriteOnly); } }
+		public bool IsAsynchronous { get { return Has(AccessSpecifiedElement.Modifiers.Async); } }
 		public AccessSpecifiers Clone()
 		{
 			return new AccessSpecifiers(Flags);

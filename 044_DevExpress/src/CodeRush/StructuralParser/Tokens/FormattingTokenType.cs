@@ -15,6 +15,14 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The formatting in front of the element's first token.</summary>
 		LeadingWhiteSpace,
 		/// <summary>The formatting of a piece of code kept as text (a snippet), after its last token.</summary>
-		PhysicalCode
+		PhysicalCode,
+		/// <summary>The element's last token (its closing brace or semicolon), after which the formatting that ends it stands (w97).</summary>
+		End,
+		/// <summary>The parentheses of an attribute section, or an enum item's last detail: the formatting after the item (w97).</summary>
+		AttributeParens,
+		/// <summary>The token that starts an element's body, or the element's first token where it has no body (w97).</summary>
+		StartOrBodyToken,
+		/// <summary>The opening brace, as the Organize Members rule names it (w97).</summary>
+		LeftCurly = OpenBrace
 	}
 }

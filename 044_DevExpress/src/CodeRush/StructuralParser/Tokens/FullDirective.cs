@@ -1,7 +1,7 @@
 namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>A conditional directive (#if) with its #elif/#else/#endif, as one piece of a file's directives.</summary>
-	public class FullDirective
+	public partial class FullDirective
 	{
 	}
 }

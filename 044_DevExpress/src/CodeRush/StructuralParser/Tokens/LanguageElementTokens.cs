@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// the comments and directives that stand there (the same elements the tree holds as nodes). The parser
 	/// records them; the rules that move or drop code cut, paste and remove that formatting.
 	/// </summary>
-	public class LanguageElementTokens
+	public partial class LanguageElementTokens
 	{
 		/// <summary>One token: its type and the formatting after it.</summary>
 		class Entry
@@ -42,7 +42,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			foreach (Entry entry in _Entries)
 				if (entry.Type == type && index-- == 0)
 					return entry;
-			return null;
+			return FindStandIn(type, index);
 		}
 
 		/// <summary>The formatting after the index-th token of the type, or null where there is no such token.</summary>

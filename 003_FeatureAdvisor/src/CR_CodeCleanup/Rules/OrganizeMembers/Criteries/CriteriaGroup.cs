@@ -6,6 +6,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.Data.Filtering;
+using BinaryOperatorType = DevExpress.ZenmeRix.Controls.Data.Filtering.BinaryOperatorType;
 using DevExpress.CodeRush.Core.CodeCleanup.OrganizeMembers;
 using CR_CodeCleanup.Rules.OrganizeMembers.Sorting;
 

@@ -1,6 +1,7 @@
 using DevExpress.CodeRush.Core.CodeCleanup.OrganizeMembers;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.Data.Filtering;
+using BinaryOperatorType = DevExpress.ZenmeRix.Controls.Data.Filtering.BinaryOperatorType;
 
 namespace CR_CodeCleanup.Rules.OrganizeMembers.Criteries
 {

@@ -22,13 +22,13 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers.Sorting
             if (type == null) return false;
             // Types deriving from Control are resolved through the source tree, so this needs the
             // base types to be resolvable.
-            return type.DescendsFrom(new SourceTreeResolver(), "System.Windows.Forms.Control");
+            return type.DescendsFrom("System.Windows.Forms.Control");
         }
 
         private bool IsStructLayoutType(TypeDeclaration type)
         {
             if (type == null) return false;
-            return type.FindAttribute("StructLayout") != null;
+            return System.Linq.Enumerable.Any(System.Linq.Enumerable.OfType<LanguageElement>(type.Attributes), attribute => attribute.Name == "StructLayout" || attribute.Name == "StructLayoutAttribute");
         }
 
         /// <summary>

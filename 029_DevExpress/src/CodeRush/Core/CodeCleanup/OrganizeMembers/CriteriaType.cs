@@ -6,6 +6,9 @@ namespace DevExpress.CodeRush.Core.CodeCleanup.OrganizeMembers {
   /// </summary>
   public enum CriteriaType {
     String,
-    Enum
+    Enum,
+    // Organize Members' criteria (w97): a member type compared with = or <>, and a condition (visibility, specifier).
+    Binary,
+    Condition
   }
 }

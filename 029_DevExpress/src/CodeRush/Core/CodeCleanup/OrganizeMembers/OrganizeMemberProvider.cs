@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using DevExpress.CodeRush.StructuralParser;
+using BinaryOperatorType = DevExpress.ZenmeRix.Controls.Data.Filtering.BinaryOperatorType;
 namespace DevExpress.CodeRush.Core.CodeCleanup.OrganizeMembers
 {
     /// <summary>
