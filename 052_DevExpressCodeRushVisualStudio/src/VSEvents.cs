@@ -14,8 +14,9 @@ namespace DevExpress.CodeRush.VisualStudio {
 	/// activation events and raises them here.
 	/// </summary>
 	[Export(typeof(IVSEvents))]
+	[Export(typeof(IVSKeyboardEvents))]
 	[Export(typeof(IStartable))]
-	class VSEvents : IVSEvents, IStartable {
+	class VSEvents : IVSEvents, IVSKeyboardEvents, IStartable {
 		BuildEvents buildEvents;
 		CommandEvents commandEvents;
 		ProjectItemsEvents csharpProjectItemsEvents;

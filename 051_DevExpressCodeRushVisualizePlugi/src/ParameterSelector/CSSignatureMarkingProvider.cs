@@ -1,6 +1,5 @@
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.CSharp;
-using DevExpress.CodeAnalysis.UI.SyntaxVisualization;
 using DevExpress.CodeRush.Core;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;

@@ -1,3 +1,4 @@
+using DevExpress.CodeAnalysis.ParameterSelector;
 using DevExpress.CodeAnalysis.UI.CodeView;
 using DevExpress.CodeRush.Foundation.Adornments;
 using DevExpress.CodeRush.TextEditor;

@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using System.Windows;
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.UI.CodeView;
-using DevExpress.CodeAnalysis.UI.ParameterSelector;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.TextEditor;
 using DevExpress.Mvvm;

@@ -61,8 +61,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
         /// along the top and bottom edges.
         /// </summary>
         private void DrawSelection(Bitmap bm, ISyntaxViewOptionServices optionServices) {
-            var selectedBackColor = GetColor(optionServices.FontsAndColors.EditorSelectionBackgroundBrush);
-            var selectedBorderColor = GetColor(optionServices.FontsAndColors.EditorSelectionBorderBrush);
+            var selectedBackColor = GetColor(optionServices.FontAndColorServices.EditorSelectionBackgroundBrush);
+            var selectedBorderColor = GetColor(optionServices.FontAndColorServices.EditorSelectionBorderBrush);
             using (Graphics gr = Graphics.FromImage(bm)) {
                 try {
                     gr.Clear(selectedBackColor);
@@ -354,7 +354,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
             IParameterSymbol itemHandled = GetTargetParameterSymbol();
             SignatureImageMarking marking = new SignatureImageMarking(symbol, itemHandled, reorderTarget);
             Rect signatureRect = Rect.Empty;
-            System.Drawing.Bitmap signatureBm = GetBackground(marking, optionServices.FontsAndColors, out signatureRect);
+            System.Drawing.Bitmap signatureBm = GetBackground(marking, optionServices.FontAndColorServices, out signatureRect);
             // The walk starts at the top-left corner of the adornment bounds, so the first gap
             // runs from there to the first element.
             int tagAdornmentPosition = GetAdornmentPosition();

@@ -1,7 +1,5 @@
 using DevExpress.CodeAnalysis;
-using DevExpress.CodeAnalysis.Markings;
 using DevExpress.CodeAnalysis.VisualBasic;
-using DevExpress.CodeAnalysis.VisualBasic.Syntax;
 using DevExpress.CodeRush.TextEditor;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;

@@ -1,7 +1,7 @@
 using Microsoft.CodeAnalysis.Text;
 
 namespace DevExpress.CodeRush.TextEditor {
-	public static class TextViewExtensions {
+	public static partial class TextViewExtensions {
 		/// <summary>
 		/// The text of the lines the view shows, from the start of its top line to the end of its
 		/// bottom line; an empty span when the view has no buffer.

@@ -1,4 +1,3 @@
-using DevExpress.CodeAnalysis.Native;
 using DevExpress.CodeAnalysis.ParameterSelector;
 using DevExpress.CodeRush.Foundation.Actions;
 using DevExpress.CodeRush.TextEditor;

@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using DevExpress.CodeAnalysis.Native;
 using DevExpress.CodeAnalysis.ParameterSelector;
 using DevExpress.CodeRush.Foundation.Actions;
 using DevExpress.CodeRush.TextEditor;
