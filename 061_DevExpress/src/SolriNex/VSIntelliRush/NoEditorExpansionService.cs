@@ -3,6 +3,7 @@ using DevExpress.CodeRush.Foundation.CodeCompletion;
 using DevExpress.CodeRush.Intellisense;
 using Microsoft.VisualStudio.Language.Intellisense;
 using Microsoft.VisualStudio.Text.Editor;
+using IParameter = DevExpress.CodeRush.Intellisense.IParameter;
 namespace DevExpress.CodeRush.VSIntelliRush {
     /// <summary>
     /// Builds a Visual Studio XML snippet and never opens parameter help afterwards.
