@@ -45,15 +45,18 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 	}
 
 	public class W98Tests {
-		[Fact]
-		public void TheParameterSelectorPicksTheParameterAtTheCaretAndTheNextOnes() {
-			const string code = "class C {\n  void M(int a, string b,\n    bool c, double d) { }\n}";
+		/// <summary>
+		/// Starts the parameter selector, as the engine composes it, on the named parameter of the C# code (the dispatcher
+		/// runs its work at once); each text it scrolls into view (the picked parameter with its neighbours: the end first,
+		/// then the start) goes to <paramref name="scrolledTo"/>.
+		/// </summary>
+		static IParameterSelectorService StartSelector(string code, string parameterName, List<string> scrolledTo) {
 			var workspace = new AdhocWorkspace();
 			Project project = workspace.AddProject(ProjectInfo.Create(ProjectId.CreateNewId(), VersionStamp.Create(), "P", "P", LanguageNames.CSharp,
 				metadataReferences: new[] { MetadataReference.CreateFromFile(typeof(object).Assembly.Location) }));
 			Document document = workspace.AddDocument(project.Id, "C.cs", SourceText.From(code));
 			SemanticModel model = document.GetSemanticModelAsync().Result;
-			SyntaxNode parameterB = model.SyntaxTree.GetRoot().DescendantNodes().OfType<ParameterSyntax>().Single(p => p.Identifier.Text == "b");
+			SyntaxNode parameter = model.SyntaxTree.GetRoot().DescendantNodes().OfType<ParameterSyntax>().Single(p => p.Identifier.Text == parameterName);
 
 			var textDocument = new Mock<ITextDocument>();
 			textDocument.Setup(d => d.FilePath).Returns("/src/C.cs");
@@ -61,9 +64,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 			var view = new Mock<ITextView> { DefaultValue = DefaultValue.Mock };
 			view.Setup(v => v.TextBuffer).Returns(new EditorTextModel.TextBuffer(code).ToCRTextBuffer());
 			view.Setup(v => v.TextDocument).Returns(textDocument.Object);
-			var scrolledTo = new List<string>();
 			int? end = null;
-			// The selector scrolls the picked parameter into view with its neighbours: the end first, then the start.
 			view.Setup(v => v.MakeVisiblePosition(It.IsAny<int>())).Callback<int>(position => {
 				if (end == null) {
 					end = position;
@@ -73,7 +74,6 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 				end = null;
 			});
 
-			// The selector service as the engine composes it; the dispatcher runs its work at once.
 			Type serviceType = typeof(ParameterSelectorAdornmentModel).Assembly.GetType("DevExpress.CodeRush.VisualizePlugins.ParameterSelector.ParameterSelectorService");
 			var container = new CompositionContainer(new TypeCatalog(serviceType));
 			var dispatcher = new Mock<IDispatcherService>();
@@ -87,9 +87,15 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 			container.ComposeExportedValue<IEditorFeatures>(new EditorFeatures());
 			container.ComposeExportedValue(Mock.Of<IWorkspaceServices>());
 			IParameterSelectorService service = container.GetExportedValue<IParameterSelectorService>();
-			var applier = new Mock<IParameterSelectorApplier>(MockBehavior.Strict);
+			service.Start(new ParameterSelectorContext { View = view.Object, Document = textDocument.Object, Model = model, TargetParameterOrArgument = parameter },
+				new Mock<IParameterSelectorApplier>(MockBehavior.Strict).Object);
+			return service;
+		}
 
-			service.Start(new ParameterSelectorContext { View = view.Object, Document = textDocument.Object, Model = model, TargetParameterOrArgument = parameterB }, applier.Object);
+		[Fact]
+		public void TheParameterSelectorPicksTheParameterAtTheCaretAndTheNextOnes() {
+			var scrolledTo = new List<string>();
+			IParameterSelectorService service = StartSelector("class C {\n  void M(int a, string b,\n    bool c, double d) { }\n}", "b", scrolledTo);
 			Assert.True(service.IsActive);
 			service.FocusNext();
 			service.FocusNext();
@@ -98,9 +104,23 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 
 			// From b (at the caret) to c, d, round to a, and back to d: each shown from its previous to its next parameter.
 			Assert.Equal(new[] { "string b,\n    bool c, double d", "bool c, double d", "int a, string b", "bool c, double d" }, scrolledTo);
-			// Nothing moved: accepting applies nothing and ends the selector.
+			// Nothing moved: accepting applies nothing (the applier is strict) and ends the selector.
 			service.Accept();
 			Assert.False(service.IsActive);
+		}
+
+		[Fact]
+		public void TheParameterSelectorPicksOnlyParametersThatMayMove() {
+			var scrolledTo = new List<string>();
+			// The caret on a params array, which stays last; an optional parameter between a required one and the array has
+			// nothing to trade places with.
+			IParameterSelectorService service = StartSelector("static class C {\n  static void M(this string s, int a, int b, int c = 0, params int[] d) { }\n}", "d", scrolledTo);
+			service.FocusNext();
+			service.FocusNext();
+
+			// The focus starts on a (the first that may move: not the extension's this), goes to b and round to a again, each shown
+			// with its neighbours whether they may move or not.
+			Assert.Equal(new[] { "int a, int b, int c = 0", "this string s, int a, int b" }, scrolledTo);
 		}
 	}
 }
