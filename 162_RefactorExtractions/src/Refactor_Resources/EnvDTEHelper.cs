@@ -7,6 +7,7 @@ using DevExpress.CodeRush.StructuralParser;
 using System.IO;
 using DevExpress.Refactor.Diagnostics;
 using Project = EnvDTE.Project;
+using VSProjectItem = VSLangProj.VSProjectItem;
 
 namespace Refactor_Resources
 {

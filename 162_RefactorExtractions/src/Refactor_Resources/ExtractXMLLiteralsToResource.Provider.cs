@@ -18,6 +18,7 @@ namespace Refactor_Resources {
 	using static DevExpress.Refactor.Core.UI;
 	using DevExpress.Refactor.Diagnostics;
 	using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+	using Property = EnvDTE.Property;
 
 	partial class ExtactXMLLiteralsToResourcePlugIn {
 		#region RefactoringInfo

@@ -18,6 +18,7 @@ using DevExpress.Refactor;
 using DevExpress.ZenmeRix.Win32;
 using DevExpress.Refactor.Diagnostics;
 using XmlNode = System.Xml.XmlNode;
+using XmlNodeType = System.Xml.XmlNodeType;
 using XmlAttribute = System.Xml.XmlAttribute;
 
 
@@ -108,7 +109,7 @@ namespace Refactor_Resources {
       // Unlocks the document with save-if-dirty so the edit is written to disk. A failure is only
       // logged, and the ranges are still returned.
       int errorCode = DevExpress.CodeRush.Interop.Services.VsRunningDocumentTable.UnlockDocument(
-        DevExpress.CodeRush.Interop.VSIP.VSRDTFLAGS.RDT_Unlock_SaveIfDirty,
+        _VSRDTFLAGS.RDT_Unlock_SaveIfDirty,
         docInfo.DocCookie);
 
       if (HResult.Failed(errorCode)) {
