@@ -5,6 +5,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using DevExpress.Refactor.Core;
 
 namespace Refactor_Statements
@@ -183,7 +184,7 @@ namespace Refactor_Statements
 					return result;
 				}
 
-				string operatorText = (assignment as Assignment).Operator.Text;
+				string operatorText = (assignment as Assignment).Operator?.Value;
 				if (operatorText != null && operatorText.Length > 1)
 				{
 					// Remove '=' sign for complex assignment.
@@ -718,7 +719,7 @@ namespace Refactor_Statements
 					continue;
 
 				ISourceTreeResolver resolver = ParserServices.SourceTreeResolver;
-				IMethodElement method = resolver.GetDeclaration(ifQualifier) as IMethodElement;
+				IMethodElement method = resolver.GetDeclaration(ifQualifier as IElement) as IMethodElement;
 				if (method != null)
 				{
 					IElement paramType = resolver.GetDeclaration((method.Parameters[i] as IHasType).Type);

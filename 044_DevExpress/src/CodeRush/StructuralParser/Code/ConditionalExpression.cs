@@ -5,7 +5,7 @@ namespace DevExpress.CodeRush.StructuralParser
 {
 	/// <summary>condition ? trueExpression : falseExpression, in that order of parts.</summary>
 	[Serializable]
-	public class ConditionalExpression : Expression, IConditionalExpression
+	public partial class ConditionalExpression : Expression, IConditionalExpression
 	{
 		Expression _Condition;
 		Expression _TrueExpression;
@@ -63,6 +63,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Condition = GetClonedNode(conditional, conditional._Condition) as Expression;
 			_TrueExpression = GetClonedNode(conditional, conditional._TrueExpression) as Expression;
 			_FalseExpression = GetClonedNode(conditional, conditional._FalseExpression) as Expression;
+			IsNeededResultsCasting = conditional.IsNeededResultsCasting;
 		}
 
 		IExpression IConditionalExpression.Condition { get { return _Condition; } }

@@ -302,7 +302,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		/// <summary>If(condition, whenTrue, whenFalse).</summary>
 		protected override void GenerateConditionalExpression(ConditionalExpression expression)
 		{
-			Write("If(");
+			Write(expression.IsNeededResultsCasting ? "IIf(" : "If(");
 			GenerateExpression(expression.Condition);
 			Write(", ");
 			GenerateExpression(expression.TrueExpression);
