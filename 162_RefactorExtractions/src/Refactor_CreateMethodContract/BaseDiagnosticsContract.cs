@@ -32,7 +32,7 @@ namespace Refactor_CreateMethodContract
             // Code contracts need Visual Studio 2010 or later and a .NET 4.0 or later target.
             if (CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VS2010))
                 return false;
-            if (project.TargetFramework < TargetFramework.Net40)
+            if (project.TargetFramework < FrameworkVersion.Framework4_0)
                 return false;
             // Native-compiled projects are excluded, and the Contract type must also be resolvable
             // in the source.

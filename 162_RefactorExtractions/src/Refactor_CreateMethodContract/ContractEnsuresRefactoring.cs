@@ -41,7 +41,7 @@ namespace Refactor_CreateMethodContract {
                 typeRef = InfoUtils.GetTypeReference(_ActiveMember);
             }
             if (_PropertyAccessor != null) {
-                typeRef = InfoUtils.GetTypeReference(_PropertyAccessor);
+                typeRef = InfoUtils.GetTypeReference((IHasType)_PropertyAccessor);
             }
 
             if (typeRef == null)

@@ -216,7 +216,7 @@ namespace Refactor_CreateMethodContract {
             var method = _ActiveMember as Method;
             if (method == null)
                 return false;
-            if (method.MethodType == MethodTypeEnum.Normal) {
+            if (method.MethodType == MethodTypeEnum.Function) {
                 if (IsVoidMethod(method))
                     return false;
                 else

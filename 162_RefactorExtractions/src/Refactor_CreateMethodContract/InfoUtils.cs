@@ -24,9 +24,10 @@ namespace Refactor_CreateMethodContract
                 return false;
 
             AssignmentAnalysisResult result = AssignmentAnalysis.Detect(scope, param.Name);
-            return (result == AssignmentAnalysisResult.AssignsOnAllPaths
-                || result == AssignmentAnalysisResult.AssignsOnSomePaths
-                || result == AssignmentAnalysisResult.AssignsOnAllPathsExceptForExceptions);
+            return (result == AssignmentAnalysisResult.AssignedOnly
+                || result == AssignmentAnalysisResult.FirstUseIsAssignment
+                || result == AssignmentAnalysisResult.AssignedBeforeReferenced
+                || result == AssignmentAnalysisResult.PossiblyAssigned);
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using DevExpress.Refactor.Core;
 using DevExpress.Refactor;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 using Refactor_Strings;
+using StringHelper = Refactor_Strings.StringHelper;
 
 
 namespace Refactor_CreateMethodContract
@@ -390,7 +391,7 @@ namespace Refactor_CreateMethodContract
 
             // Builds an assignment such as "x = 0;" using the default value for the parameter
             // type.
-            Expression expression = DefaultValueGenerator.GetDefaultInitializerForType(InfoUtils.GetTypeReference(param));
+            Expression expression = DefaultValueGenerator.GetDefaultInitializerForType(InfoUtils.GetTypeReference((IHasType)param));
             Assignment assignment = _Builder.BuildAssignment(param.Name, expression);
             return CodeRush.Language.GenerateElement(assignment);
         }

@@ -13,7 +13,9 @@ namespace DevExpress.CodeRush.Core {
 		Deletable = 2,
 		Anchorable = 4,
 		/// <summary>The point follows text inserted at it (pushed after it), as Pushable.</summary>
-		TrackChanges = Pushable
+		TrackChanges = Pushable,
+		/// <summary>The point takes in text inserted at it (moves after it): Pushable; without it the point stays before the insertion.</summary>
+		Greedy = Pushable
 	}
 	#endregion
 }

@@ -18,6 +18,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The same as Brace: the body is closed by a delimiter (}).</summary>
 		BlockDelimiter = Brace,
 		/// <summary>The same as Brace: one delimiter opens the body and one closes it.</summary>
-		SingleDelimited = Brace
+		SingleDelimited = Brace,
+		/// <summary>The same as Brace: a block whose opening and closing delimiters are both written (method contracts' name).</summary>
+		Complete = Brace
 	}
 }

@@ -210,6 +210,8 @@ namespace DevExpress.CodeRush.StructuralParser
 					result |= MethodCharacteristics.Getter;
 				if (method.InsideInterface)
 					result |= MethodCharacteristics.Signature;
+				if (SourceModelUtils.IsTestMethod(method))
+					result |= MethodCharacteristics.Test;
 			}
 			if (this is Get)
 				result |= MethodCharacteristics.GetAccessor | MethodCharacteristics.Access;

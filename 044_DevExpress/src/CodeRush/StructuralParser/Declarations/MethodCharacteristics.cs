@@ -38,5 +38,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Getter = 0x10000,
 		/// <summary>A declaration with no body of its own: an interface's member.</summary>
 		Signature = 0x20000,
+		/// <summary>A unit test method (marked with a test framework's attribute).</summary>
+		Test = 0x40000,
 	}
 }

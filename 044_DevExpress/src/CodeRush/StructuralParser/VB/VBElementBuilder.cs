@@ -561,6 +561,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			SetDeclaration(result, statement.DeclarationKeyword, block, statement.AttributeLists, statement.Modifiers);
 			foreach (Param parameter in BuildParameters(statement.ParameterList))
 				result.AddParameter(parameter);
+			if (result is PropertyAccessor && statement.ParameterList != null)
+				((PropertyAccessor)result).ParensRange = GetRange(statement.ParameterList);
 			result.SetBlockStart(GetRange(statement));
 			result.SetBlockEnd(GetRange(block.EndBlockStatement));
 			AddComments(result, statement.GetTrailingTrivia());
