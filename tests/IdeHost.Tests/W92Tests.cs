@@ -22,6 +22,23 @@ namespace IdeHost.Tests
 			Assert.Contains("Text of " + file + ":\nclass C\n{\n    void F(C c)\n    {\n        if (c == null)\n            return;\n        c.F(c);\n    }\n}", output.Replace("\r\n", "\n"));
 		}
 
+		/// <summary>
+		/// In a method returning a value, Exit Method declares a result before the guard and returns it (it took every
+		/// method but a void one for a constructor or the like, and wrote a bare return).
+		/// </summary>
+		[Fact]
+		public void ExitMethodContract_ReturnsAResultFromAMethodReturningAValue()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Result.cs");
+			File.WriteAllText(file, "class C\n{\n  int F(C c)\n  {\n    return c.F(c);\n  }\n}");
+
+			string text = Run(file, "SmartTagExecute", "5:5", "Exit Method").Replace("\r\n", "\n");
+
+			Assert.Contains("    int F(C c)\n    {\n        int result = ", text);
+			Assert.Contains(";\n        if (c == null)\n            return result;\n        return c.F(c);\n    }", text);
+		}
+
 		/// <summary>The Exit Method contract is not offered where no parameter can be null (an int) nor in a unit test method.</summary>
 		[Fact]
 		public void ExitMethodContract_IsNotOfferedWithoutAReferenceParameterNorInATest()

@@ -85,7 +85,7 @@ namespace Refactor_CreateMethodContract {
                 return result;
             var element = GetDeclarationStatement();
             if (element != null)
-                result += CodeRush.Language.GenerateElement(element);
+                result += CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(element));
             return result;
         }
 
