@@ -85,7 +85,7 @@ namespace Refactor_CreateMethodContract {
                 return result;
             var element = GetDeclarationStatement();
             if (element != null)
-                result += CodeRush.Language.GenerateElement(element);
+                result += CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(element));
             return result;
         }
 
@@ -216,7 +216,7 @@ namespace Refactor_CreateMethodContract {
             var method = _ActiveMember as Method;
             if (method == null)
                 return false;
-            if (method.MethodType == MethodTypeEnum.Normal) {
+            if (method.MethodType == MethodTypeEnum.Function) {
                 if (IsVoidMethod(method))
                     return false;
                 else
