@@ -20,8 +20,8 @@ namespace CR_CodeIssueUI {
             // user-visible description and to the searcher that finds its issues. The wrapper
             // class picks the languages the check runs for, so a new check must go into the group
             // whose wrapper matches the languages where its rule holds.
-            // The searchers under SOURCE_MODEL_HELPERS are left out of the build: they call the second
-            // engine's assignment analysis, or BinaryOperatorType.Colon, in no file.
+            // The searcher under SOURCE_MODEL_HELPERS is left out of the build: it asks for
+            // BinaryOperatorType.Colon, which no parser here gives.
             _Wrappers = new List<CodeIssueWrapperBase>();
             // Checks wrapped in DotNETLanguageCodeIssueWrapper apply to every .NET language the
             // add-in handles, not just C# and VB. A searcher placed here must not rely on syntax
@@ -201,9 +201,7 @@ namespace CR_CodeIssueUI {
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipOverridenLocal, "Hides declaration from the outer scope", new Searchers.Members.OverridenLocalDeclarationSearcher()));
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipSuspiciousThisUsage, "Suspicious use of 'this' qualifier", new Searchers.Members.ShadyThisUsageSearcher()));
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipThisInGlobalContext, "Redundant use of 'this' qualifier in the global context", new Searchers.Members.ThisQulifierInGlobalContextSearcher()));
-#if SOURCE_MODEL_HELPERS
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipUnassignedVariableUsage, "Possibly unassigned variable usage", new Searchers.Members.UnassignedVariableUsageSearcher()));
-#endif
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipSuspiciousEqualToOperatorUsage, "Suspicious equal-to operator usage", new Searchers.Members.ShadyEqualToOperationUsageSearcher()));
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipSuspiciousInequalToOperatorUsage, "Suspicious unequal-to operator usage", new Searchers.Members.ShadyInequalToOperationUsageSearcher()));
             _Wrappers.Add(new MarkupCodeIssueWrapper(cipStatementIsNotTerminated, "Statement is not terminated", new Searchers.Members.StatementIsNotTerminatedSearcher()));

@@ -6,27 +6,18 @@ using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
-using DevExpress.CodeRush.VSCore.TextEditor;
 
 using DevExpress.ZenmeRix.Parser;
 using DevExpress.ZenmeRix.Platform;
-using DevExpress.ZenmeRix.Platform.CodeIssueProcessing;
-using DevExpress.ZenmeRix.Platform.VS;
-using DevExpress.ZenmeRix.Platform.VS.Parsing;
-using DevExpress.ZenmeRix.Platform.VS.PlugInCore.TypedWrappers;
-using DevExpress.ZenmeRix.Searchers;
-using DevExpress.ZenmeRix.TextDocuments;
 using DevExpress.ZenmeRix.Utils;
 
 using System.Runtime.InteropServices;
 
-using DevExpress.ZenmeRix.Framework.Ipc;
 using System.Windows;
 using DevExpress.CodeRush.Common;
 
 using DevExpress.CodeRush.StaticAnalysisTools;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
-using DevExpress.ZenmeRix.Framework.Ipc.CodeIssueProcessing;
 
 namespace CR_CodeIssueUI.Searchers.Members {
     public partial class UnassignedVariableUsageSearcher : BaseJavaScriptElementIterationSearcher {

@@ -38,7 +38,9 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 	/// </summary>
 	public enum AssignmentAnalysisResult { NotReferencedAndNotAssigned, ReferencedOnly, AssignedOnly, FirstUseIsAssignment, FirstUseIsReference, ReferencedBeforeAssigned, AssignedBeforeReferenced, PossiblyAssigned, CanNotBeDetermined,
 		// extract method's names: no use at all, only assigned, assigned before it is read
-		NotFound = NotReferencedAndNotAssigned, OnlyInitializationDetected = AssignedOnly, AssignmentBeforeInitializationDetected = AssignedBeforeReferenced}
+		NotFound = NotReferencedAndNotAssigned, OnlyInitializationDetected = AssignedOnly, AssignmentBeforeInitializationDetected = AssignedBeforeReferenced,
+		// the script searcher's names of a name written on every path of the nodes (a read after them sees it assigned)
+		AssignedByKnownValue = AssignedOnly, AssignedByUndefinedValue = FirstUseIsAssignment, AssignedByValueFromParameter = AssignedBeforeReferenced, AssignedByValueFromViaInit = ReferencedBeforeAssigned}
 	public enum FlowBreakAnalysisResult { Breaked, NotBreaked, CanNotBeDetermined,
 		/// <summary>No path breaks the flow: the name of NotBreaked the conditional refactorings use.</summary>
 		None = NotBreaked,

@@ -233,7 +233,11 @@ namespace DevExpress.CodeRush.StructuralParser.JavaScript
 		Expression CreateExpression(Js.Expression expression)
 		{
 			if (expression is Js.Identifier)
-				return new ElementReferenceExpression(((Js.Identifier)expression).Name, GetRange(expression));
+			{
+				ElementReferenceExpression reference = new ElementReferenceExpression(((Js.Identifier)expression).Name, GetRange(expression));
+				reference.NameRange = GetRange(expression);
+				return reference;
+			}
 			if (expression is Js.Literal)
 				return new PrimitiveExpression(((Js.Literal)expression).Raw, GetRange(expression));
 			if (expression is Js.ThisExpression)
@@ -274,7 +278,11 @@ namespace DevExpress.CodeRush.StructuralParser.JavaScript
 			{
 				Js.MemberExpression member = (Js.MemberExpression)expression;
 				if (!member.Computed)
-					return new ElementReferenceExpression(ReadExpression(member.Object), _Map.Substring(member.Property.Start, member.Property.End), GetRange(member.Property));
+				{
+					ElementReferenceExpression reference = new ElementReferenceExpression(ReadExpression(member.Object), _Map.Substring(member.Property.Start, member.Property.End), GetRange(member.Property));
+					reference.NameRange = GetRange(member.Property);
+					return reference;
+				}
 				IndexerExpression indexer = new IndexerExpression(ReadExpression(member.Object));
 				indexer.AddArgument(ReadExpression(member.Property));
 				return indexer;
