@@ -54,12 +54,10 @@ namespace CR_CodeIssueUI
 				_WpfCodeIssueUI = this.CreateWpfCodeIssueUI();
 				_WpfCodeIssueUI.Start(this.Options);
 			}
-#if GDI_CODE_ISSUE_UI // the GDI UI of the IDEs before VS2010 (EditPaneSubclass, WindowCodeIssueUI) is not built: see README (019)
 			else {
 				_GdiCodeIssueUI = this.CreateGdiCodeIssueUI();
 				_GdiCodeIssueUI.Start(this.Options);
 			}
-#endif
 			// Each handler subscribed here is removed in FinalizePlugIn. A new subscription needs
 			// a matching removal there, or the handler outlives the plug-in.
 			EventNexus.DocumentOpened += EventNexus_DocumentOpened;
@@ -255,11 +253,9 @@ namespace CR_CodeIssueUI
 		}
 		#endregion
 		#region CreateCodeIssueUI
-#if GDI_CODE_ISSUE_UI // the GDI UI of the IDEs before VS2010 is not built: see README (019)
 		ICodeIssueUI CreateGdiCodeIssueUI() {
 			return new CR_CodeIssueUI.WindowCodeIssueUI();
 		}
-#endif
 		ICodeIssueUI CreateWpfCodeIssueUI() {
 			return new CR_CodeIssueUI.WpfCodeIssuesUI();
 		}

@@ -4,6 +4,7 @@ using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.Win32;
+using DevExpress.CodeRush.Win32.Structs;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

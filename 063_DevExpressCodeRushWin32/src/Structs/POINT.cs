@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.Win32.Structs {
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
-	public struct RECT {
+	public partial struct RECT {
 		public int Left;
 		public int Top;
 		public int Right;
