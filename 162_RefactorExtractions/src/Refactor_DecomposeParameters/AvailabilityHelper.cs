@@ -153,7 +153,7 @@ namespace Refactor_DecomposeParameters {
             // declaration resolves to a parameter.
             if (start == null || !ContainsInParameters(start.GetParentMethod(), start.Name))
                 return false;
-            IDeclaration iparent = CodeRush.Source.GetDeclaration(start) as IDeclaration;
+            IElement iparent = CodeRush.Source.GetDeclaration(start) as IElement;
             return iparent is IParameterElement;
         }
         SourceTreeResolver Resolver {

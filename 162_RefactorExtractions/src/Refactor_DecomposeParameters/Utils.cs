@@ -70,6 +70,15 @@ namespace Refactor_DecomposeParameters {
             return e.GetParent(LanguageElementType.Param) as Param; 
         }
 
+        /// <summary>The method at the element: the element itself, or the method that holds it (w93).</summary>
+        public static Method GetActiveMethod(LanguageElement e) {
+            if (e == null)
+                return null;
+            if (e is Method)
+                return (Method)e;
+            return e.GetParentMethod();
+        }
+
         public static Method GetPrototype(Method method) {
             if (method == null)
                 return null;
@@ -155,7 +164,7 @@ namespace Refactor_DecomposeParameters {
         static bool HasDependentReferences(IElement element) {
             if (element == null)
                 return false;
-            IElementEnumerator enumerator = element.AllChildren;
+            IEnumerable<IElement> enumerator = element.AllChildren;
             foreach (IElement item in enumerator) {
                 if (item is IMethodReferenceExpression || item is IMethodCallExpression || item is IHasArguments)
                     return true;

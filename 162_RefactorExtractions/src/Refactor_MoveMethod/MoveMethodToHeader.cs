@@ -12,6 +12,7 @@ using DevExpress.Refactor.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using TextDocument = DevExpress.CodeRush.Core.TextDocument;
+using Expression = DevExpress.CodeRush.StructuralParser.Expression;
 
 namespace Refactor_MoveMethod {
 	public class MoveMethodToHeader : StandardPlugIn {

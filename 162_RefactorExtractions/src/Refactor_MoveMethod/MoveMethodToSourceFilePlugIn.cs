@@ -198,7 +198,7 @@ namespace Refactor_MoveMethod
       if (project == null || CodeRush.StrUtil.IsNullOrEmpty(typeName))
         return null;
 
-      IDENodeList files = project.AllOpenFiles;
+      System.Collections.IEnumerable files = project.AllOpenFiles;
       foreach (SourceFile file in files)
       {
         Method result = FindMethodImplementationInNodes(file.Nodes, typeName);
@@ -218,7 +218,7 @@ namespace Refactor_MoveMethod
       if (activeFileName.ToLower() == "stdafx.h")
         return null;
 
-      IDENodeList files = project.AllFiles;
+      System.Collections.IEnumerable files = project.AllFiles;
       foreach (SourceFile file in files)
       {
         System.Collections.SortedList includeFiles = file.IncludeDirectiveList;
@@ -244,7 +244,7 @@ namespace Refactor_MoveMethod
       string sourceFileName = activeSourceFile.Name;
       string baseFileName = System.IO.Path.GetFileNameWithoutExtension(sourceFileName);
 
-      IDENodeList files = project.AllFiles;
+      System.Collections.IEnumerable files = project.AllFiles;
       foreach (SourceFile file in files)
       {
         // The full-name test excludes the header itself, which shares its base name.
@@ -271,7 +271,7 @@ namespace Refactor_MoveMethod
             _WrapMethodInsideNamespace = false;
             // The method is placed after the last member of the matching namespace, and wrapping
             // is turned off so no second namespace block is generated.
-            return implementationNamespace.Nodes[implementationNamespace.NodeCount - 1].Range.End;
+            return ((LanguageElement)implementationNamespace.Nodes[implementationNamespace.NodeCount - 1]).Range.End;
           }
         }
       }

@@ -64,5 +64,17 @@ namespace DevExpress.CodeRush.StructuralParser
 		DocComments = Documentation,
 		/// <summary>The element's body from its start, as the member icons' menu names it (w75); it lies in its range already.</summary>
 		BodyFromPoint = Implementation,
+		/// <summary>The element's body, as decompose parameters names it (w93); it lies in its range already: Implementation.</summary>
+		Body = Implementation,
+		/// <summary>The parts of a member from its header to its trailer, as move method names them (w93); they lie in its range already.</summary>
+		HeaderBegin = Modifiers,
+		StatementsBegin = Implementation,
+		StatementsEnd = Implementation,
+		TrailerEnd = Implementation,
+		/// <summary>The comments after the element on its last line, as move method names them (w93): RightMost.</summary>
+		TrailingComment = RightMost,
+		Postcomment = RightMost,
+		/// <summary>The blank lines after the element, so no gap stays where it is cut out, as move method names them (w93): TrailingBlankLines.</summary>
+		SourceGap = TrailingBlankLines,
 	}
 }

@@ -15,5 +15,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		Arrow = Pointer,
 		Colons = DoubleColon,
+		/// <summary>The plain member access (a.b), as decompose parameters names it (w93): Dot.</summary>
+		Access = Dot,
 	}
 }

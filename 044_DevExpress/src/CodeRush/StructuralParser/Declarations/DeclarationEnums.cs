@@ -137,7 +137,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// in parallel, w69): one returning nothing.</summary>
 		Public = Void,
 		/// <summary>An ordinary method, as the References window's filter names it: Regular.</summary>
-		Method = Regular
+		Method = Regular,
+		/// <summary>The method that reads a property, as decompose parameters names it (w93): Getter.</summary>
+		PropertyGet = Getter
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>

@@ -14,7 +14,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>&lt;returns&gt;.</summary>
 		Return,
 		/// <summary>&lt;remarks&gt;.</summary>
-		Remark
+		Remark,
+		/// <summary>A tag that describes a declared name by its name attribute (&lt;param name="x"&gt;), as decompose parameters
+		/// looks up a parameter's description (w93): Param.</summary>
+		Tag = Param
 	}
 
 	public partial class XmlElement
