@@ -35,13 +35,13 @@ namespace DevExpress.CodeRush.StructuralParser {
 		void IndexChildren(IElement parent) {
 			if (!_IndexedParents.Add(parent))
 				return;
-			IElementCollection children = parent.Children;
+			// All children: a member's parameters come before its first statement, so the walk back
+			// from a statement reaches them.
+			IEnumerable<IElement> children = parent.AllChildren;
 			if (children == null)
 				return;
 			IElement previous = null;
-			int count = children.Count;
-			for (int i = 0; i < count; i++) {
-				IElement child = children[i] as IElement;
+			foreach (IElement child in children) {
 				if (child == null)
 					continue;
 				_Previous[child] = previous;

@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// bits; attribute and type children are reparented to this element.
 	/// </summary>
 	[Serializable]
-	internal class LiteParameterElement : LiteSolidElement, IParameterElement, IParameterElementModifier {
+	internal class LiteParameterElement : LiteSolidElement, IParameterElement, IBaseVariable, IParameterElementModifier {
 		string _Name;
 		ITypeReferenceExpression _Type;
 		ArgumentDirection _Direction;

@@ -2808,7 +2808,13 @@ namespace DevExpress.CodeRush.StructuralParser
 					return ParseFile(fileNode);
 				}
 
-				return fileNode;
+				if (skipParsing)
+					return fileNode;
+				// The active document's current tree is the parsed copy its parse handed the project
+				// (SynchronizeDiskFile); before it has one, the file is parsed as any other.
+				ProjectElement project = Project as ProjectElement;
+				SourceFile current = project == null ? null : project.DiskFilesManager.GetAliveObject(fileNode) as SourceFile;
+				return current ?? ParseFile(fileNode);
 			}
 
 			return ParseFile(fileNode);

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// file is found again in that file's parsed tree by its kind and name range; one read from a
 	/// referenced assembly is converted.
 	/// </summary>
-	public static class LanguageElementRestorer
+	public static partial class LanguageElementRestorer
 	{
 		public static LanguageElement ConvertToLanguageElement(IElement element)
 		{
@@ -18,7 +18,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				return languageElement;
 			if (element.InReferencedAssembly)
 				return LanguageElementConverter.ConvertElement(element);
-			return FindElement(element.FirstFile as LanguageElement, element.FirstNameRange, element.ElementType);
+			return FindElement(GetParsedFile(element.FirstFile), element.FirstNameRange, element.ElementType);
 		}
 		/// <summary>The element in each file it is declared in (the parts of a partial type), in file order.</summary>
 		public static LanguageElementCollection ConvertToLanguageElements(IElement element)
@@ -37,7 +37,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			foreach (object file in element.Files)
 			{
 				if (nameRanges != null && index < nameRanges.Count)
-					AddIfFound(result, FindElement(file as LanguageElement, nameRanges[index], element.ElementType));
+					AddIfFound(result, FindElement(GetParsedFile(file), nameRanges[index], element.ElementType));
 				index++;
 			}
 			return result;
@@ -56,7 +56,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			if (scope == null)
 				return null;
-			if (IsKind(scope, elementType) && (TextRange)scope.NameRange == nameRange)
+			// A lite expression keeps its whole range as its name range.
+			if (IsKind(scope, elementType) && ((TextRange)scope.NameRange == nameRange || scope is Expression && (TextRange)scope.Range == nameRange))
 				return scope;
 			foreach (object node in scope.Nodes)
 			{
