@@ -44,6 +44,7 @@ namespace IdeHost
 			AddLinkedUndo();
 			AddKeyboard();
 			AddStatusbar();
+			AddSourceControl();
 		}
 
 		/// <summary>

@@ -262,6 +262,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					default:
 						isVisibility = false;
 						SetModifier(element, modifier.Kind());
+						if (modifier.IsKind(SyntaxKind.UnsafeKeyword) && element is Method)
+							((Method)element).UnsafeRange = GetRange(modifier.Span);
 						break;
 				}
 				if (isVisibility)

@@ -403,7 +403,7 @@ namespace Refactor_ReorderParams
         {
             if (method == null)
                 return false;
-            Project project = method.Project;
+            ProjectElement project = method.Project as ProjectElement;
             if (project == null || project.IsMiscProject)
                 return false;
             if (method.ElementType == LanguageElementType.Constructor ||

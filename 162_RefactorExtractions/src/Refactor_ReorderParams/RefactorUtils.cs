@@ -129,6 +129,52 @@ namespace Refactor_ReorderParams {
 			return false;
 		}
 
+		/// <summary>The method whose declaration or body holds the element (a prototype too); null outside a method.</summary>
+		public static Method GetActiveMethod(LanguageElement active) {
+			if (active == null)
+				return null;
+			Method method = active as Method;
+			if (method != null)
+				return method;
+			return active.GetParentMethod();
+		}
+
+		/// <summary>
+		/// A return statement of the name and where the name stands in it; the text ends with no line terminator.
+		/// </summary>
+		public static string GenerateReturnStatement(string name, out int namePos) {
+			namePos = -1;
+			ElementBuilder builder = CodeRush.Language.GetActiveElementBuilder();
+			builder.AddReturn(null, new ElementReferenceExpression(CodeRush.StrUtil.AddNameTagsToText(name)));
+			string result = builder.GenerateCode();
+			GetTags(ref result, out namePos);
+			if (CodeRush.StrUtil.EndsWithLineTerminator(result))
+				result = CodeRush.StrUtil.RemoveLastLineTerminator(result);
+			return result;
+		}
+
+		/// <summary>
+		/// A parameter's declaration as the active language writes it (ref, out, const, its type and name); caretPos is
+		/// where the name starts in it (-1 where the name holds link tags of its own, textContainsLinkTags).
+		/// </summary>
+		public static string GenerateParamText(string name, TypeReferenceExpression type, bool isConst, bool isOut, bool isRef, bool textContainsLinkTags, out int caretPos) {
+			caretPos = -1;
+			if (type == null)
+				type = new TypeReferenceExpression("object", SourceRange.Empty);
+			string processedName = textContainsLinkTags ? name : CodeRush.StrUtil.AddNameTagsToText(name);
+			Param param = new Param(processedName);
+			param.MemberTypeReference = type.Clone() as TypeReferenceExpression;
+			param.IsConst = isConst;
+			if (isOut)
+				param.Direction = ArgumentDirection.Out;
+			else if (isRef)
+				param.Direction = ArgumentDirection.Ref;
+			string result = CodeRush.Language.GenerateElement(param);
+			if (!textContainsLinkTags)
+				GetTags(ref result, out caretPos);
+			return result.Trim();
+		}
+
 		public static Param GetActiveParam(LanguageElement active) {
 			if (active == null)
 				return null;
@@ -526,9 +572,10 @@ namespace Refactor_ReorderParams {
 		public static IElementCollection GetMethodImplementations(Method method) {
 			if (method == null)
 				return null;
-			// An implementation is returned as its own single-item collection; otherwise the
-			// active solution is searched, and null is returned without one.
-			if (method.ElementType == LanguageElementType.MethodImplementation) {
+			// An implementation (any method but a prototype: the source model gives a method with
+			// its body the type Method) is returned as its own single-item collection; a prototype's
+			// are searched in the active solution, and null is returned without one.
+			if (method.ElementType == LanguageElementType.MethodImplementation || !(method is MethodPrototype)) {
 				IElementCollection collection = new IElementCollection();
 				collection.Add(method);
 				return collection;

@@ -7,6 +7,7 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using DevExpress.Refactor.Core;
 using static DevExpress.Refactor.Core.UI;
+using CodeDifference = DevExpress.Refactor.Core.UI.CodeDifference;
 using EnvDTE;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Core.Replacement;

@@ -26,3 +26,19 @@ HAND_ON(9, GetWindowThreadProcessId)
 HAND_ON(10, VkKeyScanEx)
 HAND_ON(11, ToUnicode)
 HAND_ON(12, GetKeyNameText)
+
+/* kernel32's GetLongPathNameW (063's NativeMethods, as the text buffers open a file by its name): Linux has no short
+   names, so a path's long name is the path itself, copied where it fits (else the size it needs, as Windows answers). */
+uint32_t GetLongPathNameW(const uint16_t* shortPath, uint16_t* longPath, uint32_t size)
+{
+	uint32_t length = 0;
+	if (shortPath == 0)
+		return 0;
+	while (shortPath[length])
+		length++;
+	if (longPath == 0 || size <= length)
+		return length + 1;
+	for (uint32_t i = 0; i <= length; i++)
+		longPath[i] = shortPath[i];
+	return length;
+}

@@ -10,6 +10,7 @@ namespace DevExpress.CodeRush.Core {
 		/* create method stub's hint rows (w68): the picker's moving keys, the accepting key */ Action = Trigger, Go = Commit,
 		/* replace temp with query's hint rows (w74): the accepting key */ PerformAction = Commit,
 		/* the table picker's (011) rows: the mouse's left click accepts, its right click cancels */ LeftClickMouse = Commit, RightClickMouse = Cancel,
-		/* create setter method's target picker rows (w80): the moving keys, the accepting and cancelling keys */ UpDownArrowsGray = Trigger, EnterGray = Commit, EscGray = Cancel }
+		/* create setter method's target picker rows (w80): the moving keys, the accepting and cancelling keys */ UpDownArrowsGray = Trigger, EnterGray = Commit, EscGray = Cancel,
+		/* reorder parameters' hint rows (w94): the moving key, the accepting key */ Down = Trigger, Ok = Commit }
 	#endregion
 }

@@ -3,6 +3,7 @@ namespace DevExpress.CodeRush.Core {
 	/// <summary>
 	/// Add is zero and is the value of an unset field.
 	/// </summary>
-	public enum CodeChangeKind { Add, Delete, Modify }
+	public enum CodeChangeKind { Add, Delete, Modify,
+		/* the reorder parameters window's legend (w94) */ NewCode = Add, DeletedCode = Delete }
 	#endregion
 }

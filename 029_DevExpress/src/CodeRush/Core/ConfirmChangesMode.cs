@@ -11,7 +11,8 @@ namespace DevExpress.CodeRush.Core {
 		ASK = Prompt, ConfirmBeforeApply = Prompt, ShowCodePreview = Prompt, Replace = Prompt,
 		USE_DEFAULT = Default, UseDefault = Default,
 		// the rename's names: applied at once (None), shown first (Show), or linked in the editor (Link)
-		None = Silent, Show = Prompt, Link = 3
+		None = Silent, Show = Prompt, Link = 3,
+		/* reorder parameters (w94): the changes shown and the edits linked */ Both = Link
 	}
 	#endregion
 }

@@ -54,5 +54,6 @@ namespace DevExpress.CodeRush.Core {
 		/// <summary>The names the call-parameter refactorings use (w48): never here, and available in this context.</summary>
 		Never = NotAvailable,
 		SatisfiedByContext = Available,
+		Full = Available,
 	};
 }

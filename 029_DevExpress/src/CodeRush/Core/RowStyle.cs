@@ -53,6 +53,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The table picker's (011) cancelling row: drawn as a normal row.</summary>
     Normal2 = Normal,
     /// <summary>Create setter method's target picker rows (w80): rows of its keys, the cancelling one set apart.</summary>
-    NormalWithArrows = Normal, ContinuationWithArrows = Normal, SeparatedWithArrows = GroupSeparator
+    NormalWithArrows = Normal, ContinuationWithArrows = Normal, SeparatedWithArrows = GroupSeparator,
+    // reorder parameters' hint rows (w94)
+    ZebraRow = Alternate, Footer = LastRow
   }
 }

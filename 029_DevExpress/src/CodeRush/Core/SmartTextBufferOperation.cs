@@ -5,6 +5,8 @@ namespace DevExpress.CodeRush.Core {
 	public enum SmartTextBufferOperation {
 		None,
 		RemoveText,
-		PasteText
+		PasteText,
+		// reorder parameters' names (w94)
+		PastingText = PasteText, DeletingText = RemoveText
 	}
 }

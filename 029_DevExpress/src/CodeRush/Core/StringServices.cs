@@ -379,17 +379,17 @@ namespace DevExpress.CodeRush.Core
         {
             if (document == null)
                 return false;
-            return IsEndLineTerminatorNeeded(document.GetText(point.Line), point);
+            return IsEndLineTerminatorNeededInLine(document.GetText(point.Line), point);
         }
 
         public bool IsEndLineTerminatorNeeded(DevExpress.ZenmeRix.TextBuffers.ITextBuffer buffer, SourcePoint point)
         {
             if (buffer == null)
                 return false;
-            return IsEndLineTerminatorNeeded(buffer.GetLine(point.Line), point);
+            return IsEndLineTerminatorNeededInLine(buffer.GetLine(point.Line), point);
         }
 
-        bool IsEndLineTerminatorNeeded(string lineText, SourcePoint point)
+        bool IsEndLineTerminatorNeededInLine(string lineText, SourcePoint point)
         {
             string line = RemoveTrailingLineTerminator(lineText ?? string.Empty);
             int before = Math.Min(Math.Max(point.Offset - 1, 0), line.Length);

@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.Core
 	/// drawn by its owner from the view's paint event, in the colors and opacities of
 	/// TextViewLineMarkerAppearance.
 	/// </summary>
-	public class TextViewLineMarker
+	public partial class TextViewLineMarker
 	{
 		const int INT_DeletedBarHeight = 2;
 

@@ -3,7 +3,7 @@ namespace DevExpress.CodeRush.Text {
 	/// A tagged span found in a text: its start and end index in the text with the tags removed,
 	/// the text between the tags, and the parameters the tag carried, if any.
 	/// </summary>
-	public class TagText {
+	public partial class TagText {
 		public TagText(int startIndex, int endIndex, string text, params string[] parameters) {
 			StartIndex = startIndex;
 			EndIndex = endIndex;

@@ -99,6 +99,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		Conversion,
 		/// <summary>A Visual Basic Sub: a method returning nothing.</summary>
 		Procedure = Void,
+		/// <summary>A Visual Basic Sub, as reorder parameters names it (w94).</summary>
+		Sub = Void,
 		/// <summary>A method that returns nothing (a Sub).</summary>
 		Action = Void,
 		/// <summary>A method that returns a value.</summary>

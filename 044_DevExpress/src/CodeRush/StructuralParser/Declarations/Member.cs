@@ -174,7 +174,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>True when the member has any of the characteristics given.</summary>
 		public bool HasCharacteristics(MethodCharacteristics characteristics)
 		{
-			return (GetCharacteristics() & characteristics) != 0;
+			return ((GetCharacteristics() | GetAskedCharacteristics(characteristics)) & characteristics) != 0;
 		}
 		MethodCharacteristics GetCharacteristics()
 		{

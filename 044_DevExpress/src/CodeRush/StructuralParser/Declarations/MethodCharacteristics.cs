@@ -38,5 +38,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		Getter = 0x10000,
 		/// <summary>A declaration with no body of its own: an interface's member.</summary>
 		Signature = 0x20000,
+		/// <summary>(w94, computed only where asked: Member.W94.cs) an extension method, a private member, and a method that
+		/// implements an interface member without naming it.</summary>
+		IsExtension = 0x40000,
+		Private = 0x80000,
+		ImplicitImplementation = 0x100000,
 	}
 }

@@ -428,11 +428,15 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				result.Lib = declare.LibraryName.Token.ValueText;
 				if (declare.AliasName != null)
 					result.Alias = declare.AliasName.Token.ValueText;
+				if (!declare.CharsetKeyword.IsKind(SyntaxKind.None))
+					result.CharsetModifier = declare.CharsetKeyword.ValueText;
 			}
 			SetDeclaration(result, identifier, whole, statement.AttributeLists, statement.Modifiers);
 			if (constructor != null)
 				result.Name = "New";
 			SetReturnType(result, asClause);
+			if (asClause != null)
+				result.AsRange = GetRange(asClause);
 			AddParameters(result, statement.ParameterList);
 			if (block != null)
 			{
