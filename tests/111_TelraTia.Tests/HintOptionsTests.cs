@@ -1,4 +1,5 @@
 using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.PlugInCore;
 using DevExpress.ZenmeRix.Controls.XtraEditors;
 using TelraTia;
 using Xunit;
@@ -34,6 +35,23 @@ namespace CoreTests {
 			Assert.Equal(3, stats.DisplayLimit);
 			Assert.True(stats.PerSessionDisplayLimits);
 			Assert.True(stats.Enabled);
+		}
+
+		[Fact]
+		public void HintingEngineGivesTheHintsTheShortcutPagesStoredSettings() {
+			Core.Start();
+			using (DecoupledStorage storage = OptShortcutHints.Storage) {
+				storage.WriteBoolean("Settings", "Enabled", false);
+				storage.WriteInt32("Settings", "Animation", (int)AnimationSpeed.Fast);
+			}
+			// The loader creates the plug-in (an internal class); the designer's EndInit initializes it.
+			StandardPlugIn engine = (StandardPlugIn)System.Activator.CreateInstance(typeof(OptShortcutHints).Assembly.GetType("TelraTia.HintingEngine"));
+			try {
+				Assert.False(CodeRush.Hints.Settings.ShortcutsHintsEnabled);
+				Assert.Equal(AnimationSpeed.Fast, CodeRush.Hints.Settings.ShortcustHintAnimationSpeed);
+			} finally {
+				engine.FinalizePlugIn();
+			}
 		}
 	}
 }
