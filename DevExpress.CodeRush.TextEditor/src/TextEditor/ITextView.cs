@@ -31,6 +31,7 @@ namespace DevExpress.CodeRush.TextEditor {
 		double LineHeight { get; }
 		void DoLayout(int? anchorLine);
 		void MakeVisiblePosition(int position);
+		void ExpandCollapsedRegions(int position);
 		Point GetVisualElementPoint(int line, int virtualCharacter);
 		Point GetVisualElementPoint(int position);
 		Point GetVisualElementPoint(Point hostPoint);
