@@ -3,7 +3,6 @@ using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.Workspaces;
 using DevExpress.CodeRush.Foundation.CodeCompletion;
 using DevExpress.CodeRush.Foundation.Templates;
-using DevExpress.CodeRush.Foundation.TextCommands;
 using DevExpress.CodeRush.Intellisense;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.TextEditor;
@@ -15,7 +14,7 @@ namespace DevExpress.CodeRush.VSIntelliRush {
     /// Commits a chosen method as a template: removes the typed prefix, expands the call text, then
     /// opens parameter help.
     /// </summary>
-    internal class SolriNexExpansionService : ExpansionServiceBase, IExpansionService {
+    internal class CodeRushExpansionService : ExpansionServiceBase, IExpansionService {
         private bool useTextFields;
         private IExpansionFactory expansionFactory;
         private DevExpress.CodeRush.Foundation.CodeCompletion.ICompletionSession session;
@@ -27,7 +26,7 @@ namespace DevExpress.CodeRush.VSIntelliRush {
         /// Only expansionFactory and session are checked here; the other services may be null and
         /// are checked where used, except templateEngine and languageFeatures.
         /// </summary>
-        public SolriNexExpansionService(IExpansionFactory expansionFactory, Microsoft.VisualStudio.Text.Editor.ITextView textView, DevExpress.CodeRush.Foundation.CodeCompletion.ICompletionSession session, bool useTextFields, IIntellisenseSessionStackMapService sessionStackMapService, ITemplateEngine templateEngine, IActiveContextServices activeContext, ILanguageFeatures languageFeatures) 
+        public CodeRushExpansionService(IExpansionFactory expansionFactory, Microsoft.VisualStudio.Text.Editor.ITextView textView, DevExpress.CodeRush.Foundation.CodeCompletion.ICompletionSession session, bool useTextFields, IIntellisenseSessionStackMapService sessionStackMapService, ITemplateEngine templateEngine, IActiveContextServices activeContext, ILanguageFeatures languageFeatures) 
             : base(sessionStackMapService) {
             if(expansionFactory == null)
                 throw new ArgumentNullException("expansionFactory");

@@ -12,7 +12,7 @@ namespace DevExpress.CodeRush.VisualStudio.CodeCompletion
   /// Wraps an IDE completion set. Completions and builders are wrapped eagerly. Live updates arrive
   /// only between Activate and Deactivate.
   /// </summary>
-  internal class CRCompletionSet : ICompletionSet
+  internal class CRCompletionSet : ICompletionSet, ITextCompletionSet
   {
     #region Fields
 
