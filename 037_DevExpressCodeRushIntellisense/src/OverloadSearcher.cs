@@ -13,7 +13,7 @@ namespace DevExpress.CodeRush.Intellisense {
 	/// its types are the types that declare the members of its name.
 	/// </summary>
 	[Export(typeof(IOverloadSearcher))]
-	public class OverloadSearcher : IOverloadSearcher {
+	public partial class OverloadSearcher : IOverloadSearcher {
 		[Import]
 		internal IWorkspaceState WorkspaceState { get; set; }
 

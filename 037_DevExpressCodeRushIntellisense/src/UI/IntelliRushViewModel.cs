@@ -22,6 +22,10 @@ namespace DevExpress.CodeRush.Intellisense.UI {
             HierarchyFilter = new HierarchyFilterViewModel(this, StatusHint, GetService<IHierarchyTypeOrganizer>(), service.OverloadSearcher);
             Filter = new FilterViewModel(this, HierarchyFilter, StatusHint, service);
         }
+        /// <summary>The mouse wheel turned over the editor while the list shows: the list's mouse processor (the view's) scrolls it.</summary>
+        public void PreprocessMouseWheel(System.Windows.Input.MouseWheelEventArgs e) {
+            GetService<IListBoxMouseProcessorService>()?.PreprocessMouseWheel(e);
+        }
         public ICompletionPresenterStyle CompletionPresenterStyle { get; set; }
         public CompletionSetViewModel SelectedCompletionSet {
             get { return selectedCompletionSet; }

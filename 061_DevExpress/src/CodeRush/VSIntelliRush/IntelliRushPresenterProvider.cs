@@ -6,7 +6,6 @@ using System.Windows.Media.TextFormatting;
 using System.ComponentModel.Composition;
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Utilities;
-using DevExpress.CodeRush.UI.Suggestions;
 using Microsoft.VisualStudio.Editor;
 using DevExpress.IntelliRush.Options;
 using Microsoft.VisualStudio.Text.Editor;
@@ -15,9 +14,7 @@ using DevExpress.CodeRush.Intellisense;
 using DevExpress.CodeRush.Foundation.Intellisense;
 using DevExpress.CodeRush.Foundation.Templates;
 using DevExpress.CodeRush.Intellisense.UI;
-using DevExpress.CodeRush.Intellisense.Interfaces;
 using DevExpress.CodeRush.VisualStudio.CodeCompletion;
-using DevExpress.CodeRush.VisualStudio.Intellisense;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeAnalysis.Workspaces;
 using DevExpress.CodeAnalysis;
@@ -129,7 +126,7 @@ namespace DevExpress.CodeRush.VSIntelliRush {
                 return new NoEditorExpansionService(completionSession, commandHandler.ExpansionClient, textView, IntellisenseSessionStackMapService);
             if(OptionsProvider.Options.TextFieldType == TextFieldType.VisualStudio)
                 return new VisualStudioExpansionService(completionSession, commandHandler.ExpansionClient, textView, IntellisenseSessionStackMapService);
-            return new CodeRushExpansionService(ExpansionFactory, textView, completionSession, OptionsProvider.Options.TextFieldType == TextFieldType.CodeRushClassic,
+            return new CodeRushExpansionService(ExpansionFactory, textView, completionSession, OptionsProvider.Options.TextFieldType == TextFieldType.CodeRush,
                 IntellisenseSessionStackMapService, TemplateEngine, ActiveContext, LanguageFeatures);
         }
         /// <summary>
