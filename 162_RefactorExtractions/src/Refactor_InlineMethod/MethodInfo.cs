@@ -4,6 +4,7 @@ using System.Linq;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting;
 using DevExpress.CodeRush.Diagnostics.General;
 
 namespace Refactor_InlineMethod
@@ -502,7 +503,7 @@ namespace Refactor_InlineMethod
         if (nodeElement == null)
           return;
 
-        if (nodeElement.Range.LineCount.NumLines <= 1)
+        if (nodeElement.Range.LineCount <= 1)
           return;
       }
 

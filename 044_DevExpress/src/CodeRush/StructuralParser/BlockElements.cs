@@ -76,5 +76,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Postcomment = RightMost,
 		/// <summary>The blank lines after the element, so no gap stays where it is cut out, as move method names them (w93): TrailingBlankLines.</summary>
 		SourceGap = TrailingBlankLines,
+		/// <summary>The formatting tokens of the element's layout (its spaces and line breaks), as inline method names them (w99); they lie in its range already: Structure.</summary>
+		Tokens = Structure,
 	}
 }

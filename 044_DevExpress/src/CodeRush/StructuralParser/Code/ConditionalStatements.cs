@@ -42,7 +42,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// ElseIf) that follows the if among its parent's nodes.
 	/// </summary>
 	[Serializable]
-	public class If : ConditionalStatement, IIfStatement
+	public partial class If : ConditionalStatement, IIfStatement
 	{
 		public If()
 		{
@@ -97,7 +97,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>else { body }, following an If or an ElseIf.</summary>
 	[Serializable]
-	public class Else : ParentToSingleStatement, IElseStatement
+	public partial class Else : ParentToSingleStatement, IElseStatement
 	{
 		bool? _IsOneLine;
 		/// <summary>Whether the else is part of a one-line if (If a Then b Else c): as set on it (a clone

@@ -1,0 +1,37 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>162's Inline Method (Refactor_InlineMethod, w99), from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>Inline Method on a call puts the method's returned expression, with the argument for the parameter, in place of the call.</summary>
+		[Fact]
+		public void InlineMethod_PutsTheReturnedExpressionInPlaceOfTheCall()
+		{
+			string text = "class C\n{\n  int Twice(int x)\n  {\n    return x * 2;\n  }\n  void F()\n  {\n    int y = Twice(3);\n  }\n}";
+			string solution = WriteOneFileSolution("M.cs", text);
+
+			string output = Run(solution, "SmartTagExecute", "A/M.cs:9:13", "Inline Method");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "M.cs") + ":\n" + text.Replace("    int y = Twice(3);", "        int y = 3 * 2;"), output.Replace("\r\n", "\n"));
+		}
+
+		/// <summary>Inline Method is not offered on a call of a virtual method (an override may run instead) nor of one whose body only throws (not implemented).</summary>
+		[Fact]
+		public void InlineMethod_IsNotOfferedOnAVirtualNorANotImplementedMethod()
+		{
+			foreach (string text in new[] {
+				"class C\n{\n  protected virtual int Twice(int x)\n  {\n    return x * 2;\n  }\n  void F()\n  {\n    int y = Twice(3);\n  }\n}",
+				"class C\n{\n  int Twice(int x)\n  {\n    throw new System.NotImplementedException();\n  }\n  void F()\n  {\n    int y = Twice(3);\n  }\n}" })
+			{
+				string solution = WriteOneFileSolution("N.cs", text);
+
+				string output = Run(solution, "SmartTagExecute", "A/N.cs:9:13", "Inline Method");
+
+				Assert.Contains("Text of " + Path.Combine(_Home, "A", "N.cs") + ":\n" + text, output.Replace("\r\n", "\n"));
+			}
+		}
+	}
+}
