@@ -243,6 +243,8 @@ namespace Refactor_InlineMethod
         if (parentStatement == null)
         {
           newCode = CodeRush.Language.GenerateElement(methodNodes);
+          if (newCode.Length > 0) // the generator ends the last statement without a line break
+            newCode = CodeRush.StrUtil.AddLineTerminatorIfNecessery(newCode);
           newCode += CodeRush.CodeMod.GenerateCode(newLocalVariable, true);
           return new FileChange(fileName, newRange, newCode);
         }
@@ -262,6 +264,8 @@ namespace Refactor_InlineMethod
       }
 
       newCode = CodeRush.Language.GenerateElement(methodNodes);
+      if (newCode.Length > 0) // the generator ends the last statement without a line break
+        newCode = CodeRush.StrUtil.AddLineTerminatorIfNecessery(newCode);
       // Otherwise the body statements come first, then the rewritten statement. For a return-only
       // body, only the rewritten parent expression is emitted.
       if (parentStatement != null)
