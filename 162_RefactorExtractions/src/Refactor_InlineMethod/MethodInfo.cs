@@ -4,6 +4,7 @@ using System.Linq;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.StructuralParser;
+using DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting;
 using DevExpress.CodeRush.Diagnostics.General;
 
 namespace Refactor_InlineMethod
@@ -242,6 +243,8 @@ namespace Refactor_InlineMethod
         if (parentStatement == null)
         {
           newCode = CodeRush.Language.GenerateElement(methodNodes);
+          if (newCode.Length > 0) // the generator ends the last statement without a line break
+            newCode = CodeRush.StrUtil.AddLineTerminatorIfNecessery(newCode);
           newCode += CodeRush.CodeMod.GenerateCode(newLocalVariable, true);
           return new FileChange(fileName, newRange, newCode);
         }
@@ -261,6 +264,8 @@ namespace Refactor_InlineMethod
       }
 
       newCode = CodeRush.Language.GenerateElement(methodNodes);
+      if (newCode.Length > 0) // the generator ends the last statement without a line break
+        newCode = CodeRush.StrUtil.AddLineTerminatorIfNecessery(newCode);
       // Otherwise the body statements come first, then the rewritten statement. For a return-only
       // body, only the rewritten parent expression is emitted.
       if (parentStatement != null)
@@ -502,7 +507,7 @@ namespace Refactor_InlineMethod
         if (nodeElement == null)
           return;
 
-        if (nodeElement.Range.LineCount.NumLines <= 1)
+        if (nodeElement.Range.LineCount <= 1)
           return;
       }
 
