@@ -1,9 +1,20 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Reflection;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Win32;
+using System.Threading;
+using DevExpress.CodeAnalysis.Wrappers;
+using DevExpress.CodeAnalysis.Workspaces;
+using DevExpress.CodeRush.TextEditor;
+using DevExpress.CodeRush.VisualStudio.TextEditor;
+using EditorTextModel;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.Text;
+using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.VisualStudio.Tests {
@@ -27,6 +38,56 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 				Assert.Same(container.GetExportedValue<IVSEvents>(), monitor.VSEvents);
 				Assert.Same(container.GetExportedValue<IGlobalKeyboardEventsService>(), monitor.GlobalKeyboardEventsService);
 				Assert.Equal("HookMonitor", monitor.Name);
+			}
+		}
+		/// <summary>Runs what the engine queues at once, in order.</summary>
+		class Dispatcher : IDispatcherService {
+			public TResult Invoke<TResult>(Func<TResult> callback) => callback();
+			public void Invoke(Action action) => action();
+			public void BeginInvoke(Action action) => action();
+			public void InvokeInMainThreadIfNeeded(Action action) => action();
+			public void BeginInvokeInMainThreadIfNeeded(Action action) => action();
+			public System.Windows.Threading.DispatcherOperation InvokeAsync(Action action, System.Windows.Threading.DispatcherPriority priority) => throw new NotSupportedException();
+		}
+		/// <summary>The IDE's inline rename service as the wrapper finds it by reflection (the IDE's, not served).</summary>
+		public class IdeInlineRename {
+			public readonly List<string> Calls = new List<string>();
+			public void StartInlineSession(Document document, TextSpan span, CancellationToken token) => Calls.Add("start " + document.Name + " " + span);
+			internal Session ActiveSession { get; set; }
+			public class Session {
+				public bool? Committed;
+				public void Commit(bool previewChanges) => Committed = previewChanges;
+			}
+		}
+
+		/// <summary>
+		/// The engine's inline rename over the IDE's (052's InlineRenameWrapper as the composition joins it): the IDE's
+		/// session starts on the identifier, then the identifier is typed over with the new name in the active buffer;
+		/// committing commits the IDE's active session without a preview.
+		/// </summary>
+		[Fact]
+		public void InlineRenameStartsTheIdesSessionAndTypesTheNewName() {
+			var buffer = new TextBuffer("class Customer { int id; }");
+			new EditorTextModel.TextDocument("/src/Customer.cs", buffer);
+			ITextBuffer crBuffer = buffer.ToCRTextDocument().TextBuffer;
+			var context = new Mock<IActiveContextServices>();
+			context.Setup(c => c.GetActiveTextBuffer()).Returns(crBuffer);
+			var ide = new IdeInlineRename { ActiveSession = new IdeInlineRename.Session() };
+			Document document = new AdhocWorkspace().AddProject("P", LanguageNames.CSharp).AddDocument("Customer.cs", "class Customer { int id; }");
+			using (var container = new CompositionContainer(new TypeCatalog(typeof(HookMonitor).Assembly.GetType("DevExpress.CodeRush.VisualStudio.Wrappers.InlineRenameWrapper")))) {
+				container.ComposeExportedValue<IDispatcherService>(new Dispatcher());
+				container.ComposeExportedValue(context.Object);
+				container.ComposeExportedValue<object>("Microsoft.CodeAnalysis.Editor.Implementation.InlineRename.InlineRenameService", ide);
+				var rename = container.GetExportedValue<IInlineRenameWrapper>();
+				rename.StartRenameSession(document, new TextSpan(6, 8), "Client", CancellationToken.None);
+				Assert.Equal(new[] { "start Customer.cs [6..14)" }, ide.Calls);
+				Assert.Equal("class Client { int id; }", crBuffer.GetText());
+				rename.CommitActiveSession(CancellationToken.None);
+				Assert.Equal(false, ide.ActiveSession.Committed);
+				// A cancelled rename neither starts a session nor types.
+				rename.StartRenameSession(document, new TextSpan(6, 6), "Other", new CancellationToken(true));
+				Assert.Single(ide.Calls);
+				Assert.Equal("class Client { int id; }", crBuffer.GetText());
 			}
 		}
 	}
