@@ -90,5 +90,38 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 				Assert.Equal("class Client { int id; }", crBuffer.GetText());
 			}
 		}
+		/// <summary>
+		/// The engine's change-signature service (052's ChangeSignatureService as the composition joins it) applies a
+		/// rewritten node to the active workspace, and a new solution's changed documents, each as its text changes;
+		/// an unchanged solution changes nothing.
+		/// </summary>
+		[Fact]
+		public void ChangeSignatureServiceAppliesANodeAndASolutionToTheActiveWorkspace() {
+			var workspace = new AdhocWorkspace();
+			Project project = workspace.AddProject("P", LanguageNames.CSharp);
+			Document document = workspace.AddDocument(project.Id, "A.cs", SourceText.From("class A { void Run(int x) { } }"));
+			var context = new Mock<IActiveContextServices>();
+			context.Setup(c => c.GetActiveProject()).Returns(() => workspace.CurrentSolution.Projects.Single());
+			var workspaces = new Mock<IWorkspaceServices>();
+			workspaces.Setup(w => w.GetActiveWorkspace()).Returns(workspace);
+			using (var container = new CompositionContainer(new TypeCatalog(typeof(HookMonitor).Assembly.GetType("DevExpress.CodeRush.VisualStudio.Wrappers.ChangeSignatureService")))) {
+				container.ComposeExportedValue(context.Object);
+				container.ComposeExportedValue(workspaces.Object);
+				container.ComposeExportedValue(new Mock<ITextDocumentServices>().Object);
+				container.ComposeExportedValue<IDispatcherService>(new Dispatcher());
+				var service = container.GetExportedValue<IChangeSignatureService>();
+				string Text() => workspace.CurrentSolution.GetDocument(document.Id).GetTextAsync().Result.ToString();
+
+				var root = workspace.CurrentSolution.GetDocument(document.Id).GetSyntaxRootAsync().Result;
+				var parameter = root.DescendantNodes().OfType<Microsoft.CodeAnalysis.CSharp.Syntax.ParameterSyntax>().Single();
+				Assert.True(service.ApplyNodeChanges(parameter, parameter.WithIdentifier(Microsoft.CodeAnalysis.CSharp.SyntaxFactory.Identifier("count"))));
+				Assert.Equal("class A { void Run(int count) { } }", Text());
+
+				Solution changed = workspace.CurrentSolution.WithDocumentText(document.Id, SourceText.From("class A { void Run() { } }"));
+				Assert.True(service.ApplySolutionChanges(changed));
+				Assert.Equal("class A { void Run() { } }", Text());
+				Assert.False(service.ApplySolutionChanges(workspace.CurrentSolution));
+			}
+		}
 	}
 }
