@@ -2,7 +2,8 @@ using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using EnvDTE;
-using EditPoint = DevExpress.CodeRush.Core.EditPoint;
+using EditPoint = EnvDTE.EditPoint;
+using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 
 namespace CR_AdvancedSelections
 {

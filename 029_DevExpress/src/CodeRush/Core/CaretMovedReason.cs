@@ -13,7 +13,9 @@ namespace DevExpress.CodeRush.Core {
 		CaretByDocumentNavigation = KeyboardNavigation,
 		Mouse = MouseClick,
 		/// <summary>The caret moved with text put in (015's doc comment painter).</summary>
-		Insert = TextChange }
+		Insert = TextChange,
+		/// <summary>No reason given: the unset value (011's selections keep their history on such moves).</summary>
+		None = Unknown }
 	#endregion
 	#region CaretMovedSource Enumeration
 	/// <summary>

@@ -182,7 +182,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>A string literal of the source, as the parser collects it in SourceFile.TextStrings.</summary>
 	[Serializable]
-	public class TextString : SupportElement
+	public partial class TextString : SupportElement
 	{
 		public TextString()
 		{

@@ -16,7 +16,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>A single-line comment, as the call-parameter refactorings name it (w48).</summary>
 		OneLine = SingleLine,
 		/// <summary>A single-line comment, as the parallel refactorings name it (w69).</summary>
-		Line = SingleLine
+		Line = SingleLine,
+		/// <summary>A plain single-line comment, one that can be connected to others on lines next to it (011's selections).</summary>
+		Normal = SingleLine
 	}
 
 	/// <summary>A comment; Name holds its text without the comment marks.</summary>
