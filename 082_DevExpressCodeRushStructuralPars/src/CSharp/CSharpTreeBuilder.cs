@@ -264,6 +264,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 						SetModifier(element, modifier.Kind());
 						if (modifier.IsKind(SyntaxKind.UnsafeKeyword) && element is Method)
 							((Method)element).UnsafeRange = GetRange(modifier.Span);
+						if (modifier.IsKind(SyntaxKind.StaticKeyword) && element is Member)
+							((Member)element).StaticRange = GetRange(modifier.Span);
 						break;
 				}
 				if (isVisibility)

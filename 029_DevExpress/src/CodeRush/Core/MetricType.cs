@@ -17,6 +17,8 @@ namespace DevExpress.CodeRush.Core {
     CyclomaticComplexity = 5,
     SourceLinesCount,
     MethodsCount,
-    ClassesCount
+    ClassesCount,
+    /// <summary>The metric of a provider whose issues only inform (162's namespace that does not match its folder).</summary>
+    Information
   }
 }

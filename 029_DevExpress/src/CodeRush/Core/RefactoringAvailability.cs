@@ -55,5 +55,7 @@ namespace DevExpress.CodeRush.Core {
 		Never = NotAvailable,
 		SatisfiedByContext = Available,
 		Full = Available,
+		/// <summary>Available with the sub-menu the check defined (move type to namespace's namespaces, w102).</summary>
+		Defined = Available,
 	};
 }

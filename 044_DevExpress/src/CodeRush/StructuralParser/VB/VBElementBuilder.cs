@@ -298,7 +298,11 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					case SyntaxKind.PrivateKeyword: element.SetVisibility(MemberVisibility.Private); break;
 					case SyntaxKind.ProtectedKeyword: isProtected = true; break;
 					case SyntaxKind.FriendKeyword: isFriend = true; break;
-					case SyntaxKind.SharedKeyword: element.IsStatic = true; break;
+					case SyntaxKind.SharedKeyword:
+						element.IsStatic = true;
+						if (element is Member)
+							((Member)element).StaticRange = GetRange(modifier);
+						break;
 					case SyntaxKind.MustInheritKeyword:
 					case SyntaxKind.MustOverrideKeyword: element.IsAbstract = true; break;
 					case SyntaxKind.OverridableKeyword: element.IsVirtual = true; break;

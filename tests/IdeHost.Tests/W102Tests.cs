@@ -1,0 +1,40 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	public partial class StartTests
+	{
+		/// <summary>
+		/// 162's Make Member Non-static (Refactor_Visibilities), offered from the start on the name of a static method that
+		/// nothing calls, removes its static keyword (044's Member.StaticRange, which the C# parser records).
+		/// </summary>
+		[Fact]
+		public void MakeMemberNonStatic_RemovesTheStaticKeyword()
+		{
+			string solution = WriteOneFileSolution("S.cs", "class C\n{\n  static int F(int a)\n  {\n    return a * 2;\n  }\n}");
+
+			string output = Run(solution, "SmartTagExecute", "A/S.cs:3:14", "Make Member Non-static");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "S.cs") + ":\nclass C\n{\n  int F(int a)\n  {\n    return a * 2;\n  }\n}", output.Replace("\r\n", "\n"));
+		}
+
+		/// <summary>
+		/// 019's code fix hint plug-in (CodeFixShowPlugin, which shows the fixes of the issue under the mouse) is made and
+		/// initialized by the loader from the start, with the rest of CR_CodeIssueUI.dll.
+		/// </summary>
+		[Fact]
+		public void CodeFixShowPlugin_LoadsFromTheStart()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Point.cs");
+			File.WriteAllText(file, "class Point\n{\n    int x;\n}\n");
+
+			string output = Run(file);
+
+			Assert.Contains("Plug-in CR_CodeIssueUI.dll: loaded", output);
+			Assert.Contains("Plug-in registered: CodeFixShowPlugin", _Log);
+			Assert.DoesNotContain("Exception raised while registering plug-in: CodeFixShowPlugin", _Log);
+		}
+	}
+}
