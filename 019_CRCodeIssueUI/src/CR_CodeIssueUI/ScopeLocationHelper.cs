@@ -232,13 +232,13 @@ namespace CR_CodeIssueUI
         }
 
         /// <summary>
-        /// Returns null when there is no active solution or the file is not found in it. For
+        /// Returns null when there is no active solution (nor the core's solution services) or the file is not found in it. For
         /// example, Shop.sln / Web / Controllers / Home.cs gives Solution, Project, Folder and File
         /// nodes in that order.
         /// </summary>
         public ScopeLocation GetFileLocation(ISourceFile fileNode)
         {
-            if (fileNode == null)
+            if (fileNode == null || CodeRush.Solution == null)
                 return null;
             Solution activeSolution = CodeRush.Solution.Active;
             if (activeSolution == null)
