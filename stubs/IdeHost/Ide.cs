@@ -107,6 +107,7 @@ namespace IdeHost
 				{
 					known.Add(Path.GetFullPath(plugIn.FileName));
 					_Out.WriteLine("Plug-in {0}: {1}", Path.GetFileName(plugIn.FileName), plugIn.Loaded ? "loaded" : "not loaded");
+					ReportPlugInsMade(plugIn);
 				}
 			}
 			ZenmeRixPaths paths = ZenmeRixPaths.GetInstance();

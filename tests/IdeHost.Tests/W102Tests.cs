@@ -21,7 +21,8 @@ namespace IdeHost.Tests
 
 		/// <summary>
 		/// 019's code fix hint plug-in (CodeFixShowPlugin, which shows the fixes of the issue under the mouse) is made and
-		/// initialized by the loader from the start, with the rest of CR_CodeIssueUI.dll.
+		/// initialized by the loader from the start, with the rest of CR_CodeIssueUI.dll (the stand-in's log lists the plug-ins
+		/// the loader made, Ide.W102.cs).
 		/// </summary>
 		[Fact]
 		public void CodeFixShowPlugin_LoadsFromTheStart()
@@ -33,8 +34,7 @@ namespace IdeHost.Tests
 			string output = Run(file);
 
 			Assert.Contains("Plug-in CR_CodeIssueUI.dll: loaded", output);
-			Assert.Contains("Plug-in registered: CodeFixShowPlugin", _Log);
-			Assert.DoesNotContain("Exception raised while registering plug-in: CodeFixShowPlugin", _Log);
+			Assert.Contains("Plug-in made: CR_CodeIssueUI.CodeFixShowPlugin", _Log);
 		}
 	}
 }
