@@ -36,5 +36,29 @@ namespace IdeHost.Tests
 			Assert.Contains("Plug-in CR_CodeIssueUI.dll: loaded", output);
 			Assert.Contains("Plug-in made: CR_CodeIssueUI.CodeFixShowPlugin", _Log);
 		}
+
+		/// <summary>
+		/// 162's Move Type to Namespace (Refactor_Visibilities), from the start on a type's name with the project's other
+		/// namespace picked from its sub-menu: a type alone in its namespace renames the namespace; one beside another type
+		/// leaves it for a namespace block of that name after it (the plug-ins' Helper).
+		/// </summary>
+		[Fact]
+		public void MoveTypeToNamespace_RenamesItsNamespace_OrMovesTheTypeOut()
+		{
+			string solution = WriteOneFileSolution("U.cs", "namespace N2\n{\n  class U\n  {\n  }\n}\n");
+			string file = Path.Combine(_Home, "A", "T.cs");
+			File.WriteAllText(file, "namespace N1\n{\n  class T\n  {\n  }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/T.cs:3:9", "Move Type to Namespace,N2");
+
+			Assert.Contains("Text of " + file + ":\nnamespace N2\n{\n  class T\n  {\n  }\n}\n", output.Replace("\r\n", "\n"));
+
+			File.WriteAllText(file, "namespace N1\n{\n  class T\n  {\n  }\n  class S\n  {\n  }\n}\n");
+
+			output = Run(solution, "SmartTagExecute", "A/T.cs:3:9", "Move Type to Namespace,N2").Replace("\r\n", "\n");
+
+			Assert.Contains("Text of " + file + ":\nnamespace N1\n{\n", output);
+			Assert.Contains("  class S\n  {\n  }\n}\n\nnamespace N2\n{\n    class T\n    {\n    }\n}\n", output);
+		}
 	}
 }
