@@ -277,11 +277,12 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		public Rectangle AltBounds { get; set; }
 		protected override void OnClickButton(ButtonPressedEventArgs e) {
 			base.OnClickButton(e);
-			TogglePopup();
+			if(Properties.ShowDropDown != ShowDropDown.Never)
+				TogglePopup();
 		}
 		protected override void OnMouseDown(MouseEventArgs e) {
 			base.OnMouseDown(e);
-			if(e.Button == MouseButtons.Left)
+			if(e.Button == MouseButtons.Left && Properties.ShowDropDown != ShowDropDown.Never)
 				TogglePopup();
 		}
 		void TogglePopup() {
@@ -346,7 +347,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 				form.Dispose();
 				Properties.RaiseCloseUp(this);
 				if(CloseUp != null) CloseUp(this, new CloseUpEventArgs(closeMode));
-				if(Closed != null) Closed(this, new DevExpress.ZenmeRix.Controls.XtraEditors.Controls.ClosedEventArgs(closeMode));
+				DevExpress.ZenmeRix.Controls.XtraEditors.Controls.ClosedEventArgs closed = new DevExpress.ZenmeRix.Controls.XtraEditors.Controls.ClosedEventArgs(closeMode);
+				Properties.RaiseClosed(this, closed);
+				if(Closed != null) Closed(this, closed);
 			}
 			finally {
 				closing = false;

@@ -353,11 +353,11 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
 		// The suite's own names of the two close settings, which callers set through reflection.
 		bool _closeOnLostFocus { get { return CloseOnLostFocus; } set { CloseOnLostFocus = value; } }
 		bool _closeOnOuterMouseClick { get { return CloseOnOuterMouseClick; } set { CloseOnOuterMouseClick = value; } }
-		public bool ShowDropDown { get; set; } = true;
-		public BorderStyles PopupBorderStyle { get; set; }
+		public ShowDropDown ShowDropDown { get; set; } = ShowDropDown.SingleClick;
+		public PopupBorderStyles PopupBorderStyle { get; set; }
 		public Point PopupOffset { get; set; }
-		public event EventHandler Closed;
-		internal void RaiseClosed(object sender) { if(Closed != null) Closed(sender, EventArgs.Empty); }
+		public event ClosedEventHandler Closed;
+		internal void RaiseClosed(object sender, ClosedEventArgs e) { if(Closed != null) Closed(sender, e); }
 		public bool ShowPopupCloseButton { get; set; }
 		public bool PopupSizeable { get; set; }
 		public event EventHandler Popup;

@@ -60,7 +60,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers {
 				string sectionName = String.Format("{0}_{1}", "OrganizeMembers", scope);
 				CriteriaGroups info = new CriteriaGroups();
 				info.Load(storage, sectionName);
-				this.Add(scope, info);
+				this[scope] = info;
 			}
 		}
 		/// <summary>
@@ -76,7 +76,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers {
 			CriteriaGroupsByScope groupsByScope = new CriteriaGroupsByScope();
 			foreach(CriteriaScope scope in Enum.GetValues(typeof(CriteriaScope))) {
 				CriteriaGroups groups = CriteriaGroups.CreateDefaultGroupsToScope(scope);
-				groupsByScope.Add(scope, groups);
+				groupsByScope[scope] = groups;
 			}
 			return groupsByScope;
 		}

@@ -13,16 +13,17 @@ namespace DevExpress.CodeRush.Core.CodeCleanup.OrganizeMembers {
     Struct  = 355,
     Module  = -1,
     Enum = 134,
-    // Organize Members' other scopes (w97): a compound statement's (Nested), the options page's scope list
-    // (File... Enum as the page lists them) and the sorting rules' scopes. Each a value of its own: the rule's
-    // settings are kept one a value of this enum (Enum.GetValues), which repeats aliased values.
+    // Organize Members' other scopes (w97): a compound statement's (Nested) and the sorting rules' scopes,
+    // each a value of its own. The options page's scope list names the scopes above (w105: its groups are
+    // the rule's, and a scope's value is its icon's index), and None is the page's "no scope selected".
     Nested = 1000,
-    FileInternal = 1001,
-    InsideNamespace = 1002,
-    InsideClass = 1003,
-    InsideStruct = 1004,
-    InsideInterface = 1005,
-    InsideEnum = 1006,
+    FileInternal = File,
+    InsideNamespace = Namespace,
+    InsideClass = Class,
+    InsideStruct = Struct,
+    InsideInterface = Interface,
+    InsideEnum = Enum,
+    None = 0,
     Types = 1007,
     Methods = 1008,
     Structs = 1009,
