@@ -55,5 +55,32 @@ namespace FeatureAdvisorTests
 			string code = new CSharpCodeGen().GenerateCode(read.Apply(file));
 			Assert.True(code.IndexOf("public void Run()") < code.IndexOf("int count;"), code);
 		}
+
+		static string Cleanup(CodeCleanupRuleBase rule, string code)
+		{
+			LanguageElement file = new CSharp30Parser().ParseString(code);
+			return new CSharpCodeGen().GenerateCode(rule.Apply(file)).Replace("\r\n", "\n");
+		}
+
+		const string WithRegion = "class C\n{\n  #region Fields\n  string s = \"\";\n  int n;\n  #endregion\n  void Run()\n  {\n  }\n}";
+
+		/// <summary>A rule that rewrites the file keeps its regions, around the members they held.</summary>
+		[Fact]
+		public void CleanupRule_KeepsTheRegionsOfTheFileItRewrites()
+		{
+			string code = Cleanup(new PrimitiveEmptyStringToStringEmpty(), WithRegion);
+			System.Console.WriteLine("DBG[" + code + "]");
+			Assert.Equal("class C\n{\n\t#region Fields\n\tstring s = string.Empty;\n\tint n;\n\t#endregion\n\tvoid Run()\n\t{\n\t}\n}", code.Trim());
+		}
+
+		/// <summary>Remove All Regions takes them out of the file's region tree: the file is written without them.</summary>
+		[Fact]
+		public void RemoveAllRegions_WritesTheFileWithoutItsRegions()
+		{
+			string code = Cleanup(new RemoveAllRegions(), WithRegion);
+			System.Console.WriteLine("DBG[" + code + "]");
+			Assert.DoesNotContain("region", code);
+			Assert.Contains("int n;", code);
+		}
 	}
 }

@@ -8,7 +8,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 	/// written CSharpCodeGenFormatter lays its tokens out as the options ask (spaces, braces, blank
 	/// lines).
 	/// </summary>
-	public class CSharpCodeGen : CodeGen
+	public partial class CSharpCodeGen : CodeGen
 	{
 		CSharpCodeGenFormatter _Formatter;
 

@@ -128,7 +128,10 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			code.Write("{ ");
 			code.WriteLine();
 			code.IncreaseIndent();
+			RegionsInBody regions = RegionsInBody.Begin(owner.CodeGen, element);
 			owner.GenerateElementCollection(element.Nodes, string.Empty, true);
+			if (regions != null)
+				regions.End();
 			code.DecreaseIndent();
 			if (element.NodeCount > 0)
 			{
