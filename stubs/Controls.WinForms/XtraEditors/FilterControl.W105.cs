@@ -92,7 +92,14 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Filtering {
 		internal override void Write(StringBuilder text, bool nested) {
 			OperandValue value = AdditionalOperands.Count > 0 ? AdditionalOperands[0] as OperandValue : null;
 			if(FirstOperand == null || value == null || value.Value == null) return;
-			text.Append(FirstOperand).Append(' ').Append(FilterControl.OperatorText(Operation)).Append(' ').Append(value);
+			text.Append(FirstOperand).Append(' ').Append(FilterControl.OperatorText(Operation)).Append(' ').Append(ValueText(value.Value));
+		}
+		/// <summary>A number or a truth value as it is; anything else (a name, an enum's value) as a quoted string.</summary>
+		static string ValueText(object value) {
+			IConvertible convertible = value as IConvertible;
+			TypeCode code = value is Enum || convertible == null ? TypeCode.String : convertible.GetTypeCode();
+			if(code == TypeCode.Boolean || code >= TypeCode.SByte && code <= TypeCode.Decimal) return new OperandValue(value).ToString();
+			return new OperandValue(Convert.ToString(value, CultureInfo.InvariantCulture)).ToString();
 		}
 	}
 
@@ -298,6 +305,11 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Filtering {
 				valueEditors[clause] = editor;
 				InitRepositoryProperties(editor.Properties);
 				OperandValue value = clause.AdditionalOperands[0] as OperandValue;
+				RepositoryItemComboBox combo = editor.Properties as RepositoryItemComboBox;
+				// A value read from the text is the name of one of the editor's items: that item.
+				if(value != null && value.Value is string && combo != null)
+					foreach(object item in combo.Items)
+						if(Convert.ToString(item, CultureInfo.InvariantCulture) == (string)value.Value) { value.Value = item; break; }
 				if(value != null && value.Value != null) editor.EditValue = value.Value;
 				editor.EditValueChanged += delegate {
 					if(rebuilding) return;
