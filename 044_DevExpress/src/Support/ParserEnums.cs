@@ -49,6 +49,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 		Unknown = Undefined, Framework_4_5 = Framework4_5,
 		// The parallel refactorings' names (w69).
 		v3_5 = Framework3_5, v4_0 = Framework4_0,
+		// Introduce parameter object's name (w100).
+		Framework40 = Framework4_0,
 	}
 
 	/// <summary>

@@ -7,6 +7,8 @@ namespace DevExpress.Refactor.Core {
 		BelowSource,
 		UsePicker,
 		/* create setter method's names (w80): its options page's (Top, Below, FromPicker) and its plug-in's (Above, PickLocation), the picker as default (Custom) */
-		Top = TopOfType, Above = TopOfType, Below = BelowSource, FromPicker = UsePicker, PickLocation = UsePicker, Custom = UsePicker
+		Top = TopOfType, Above = TopOfType, Below = BelowSource, FromPicker = UsePicker, PickLocation = UsePicker, Custom = UsePicker,
+		/* encapsulate field's names (w100): its options page's picker (AskUser), its plug-in's (Picker) and its default, at the field (Here, as Above) */
+		AskUser = UsePicker, Picker = UsePicker, Here = Above
 	}
 }

@@ -700,7 +700,7 @@ namespace Refactor_CreateOverload
 			if(method == null || method.HasCharacteristics(MethodCharacteristics.Abstract | MethodCharacteristics.ExternAlias | MethodCharacteristics.GetAccessor |MethodCharacteristics.SetAccessor))
 				return false;
 			
-			if(method.MethodType!=MethodTypeEnum.Delegate && method.MethodType!=MethodTypeEnum.Function && method.MethodType!=MethodTypeEnum.Constructor)
+			if(method.MethodType!=MethodTypeEnum.Delegate && method.MethodType!=MethodTypeEnum.Function && method.MethodType!=MethodTypeEnum.Void && method.MethodType!=MethodTypeEnum.Constructor)
 				return false;
 
 			if(method.Parent!=null)

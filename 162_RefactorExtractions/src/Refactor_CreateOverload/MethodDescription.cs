@@ -289,13 +289,19 @@ namespace Refactor_CreateOverload
             return template;
         }
 
+		/// <summary>An ordinary method: the parsers tell one returning nothing (Void) from one returning a value (Function).</summary>
+		private static bool IsMethod(MethodTypeEnum methodType)
+		{
+			return methodType == MethodTypeEnum.Method || methodType == MethodTypeEnum.Void || methodType == MethodTypeEnum.Function;
+		}
+
 		private string GetMemberType(Method method)
 		{
             const string Object = @"object";
             if (method == null)
                 return string.Empty;
             // A Basic method with no declared type gets object. In C# the type stays empty.
-            if (method.MethodType == MethodTypeEnum.Method)
+            if (IsMethod(method.MethodType))
                 if (method.MemberType == null || method.MemberType == string.Empty)
                     if (CodeRush.Language.Active == @"Basic")
 					    return Object;
@@ -307,7 +313,7 @@ namespace Refactor_CreateOverload
         private IElement GetReturnType(Method method)
         {
             // constructors have no return types
-            if (method == null  || method.MethodType != MethodTypeEnum.Method 
+            if (method == null  || !IsMethod(method.MethodType) 
                                 || method.MemberTypeReference == null) 
                 return null;
 
@@ -333,7 +339,7 @@ namespace Refactor_CreateOverload
             // Any parameter of a method or destructor can be picked. For constructors, ref and out
             // parameters are skipped, and the first parameter is the fallback when all of them are
             // ref or out.
-            if (_MethodType == MethodTypeEnum.Method || _MethodType == MethodTypeEnum.Destructor)
+            if (IsMethod(_MethodType) || _MethodType == MethodTypeEnum.Destructor)
                 return _ParamDeclarations[0];
             for (int i = 0; i < _ParamDeclarations.Count; i++)
                 if (_ParamDeclarations[i].Direction != ArgumentDirection.Ref
@@ -347,7 +353,7 @@ namespace Refactor_CreateOverload
         {
             // This has the same rule as GetFirstSelectableDeclaration, searched from the end. The
             // caller must ensure the list is not empty, or index -1 is read.
-            if (_MethodType == MethodTypeEnum.Method || _MethodType == MethodTypeEnum.Destructor)
+            if (IsMethod(_MethodType) || _MethodType == MethodTypeEnum.Destructor)
                 return _ParamDeclarations[_ParamDeclarations.Count - 1];
             for (int i = _ParamDeclarations.Count - 1; i >= 0; i--)
                 if (_ParamDeclarations[i].Direction != ArgumentDirection.Ref
@@ -360,7 +366,7 @@ namespace Refactor_CreateOverload
         private bool ParamCanBeSelected(Param param)
         {
             // This uses the same selectability rule as the Get...SelectableDeclaration helpers.
-            if (_MethodType == MethodTypeEnum.Method || _MethodType == MethodTypeEnum.Destructor)
+            if (IsMethod(_MethodType) || _MethodType == MethodTypeEnum.Destructor)
                 return true;
             return !param.IsReferenceParam && !param.IsOutParam;
         }
@@ -611,7 +617,7 @@ namespace Refactor_CreateOverload
             LanguageElement methodInvoke;
             // Methods with a result get a call expression that can be returned. Void methods,
             // destructors and constructors get a call statement.
-            if(_MethodType == MethodTypeEnum.Method && !isVoidMethod)
+            if(IsMethod(_MethodType) && !isVoidMethod)
                 methodInvoke = new MethodCallExpression(methodRef);
             else
                  methodInvoke = new MethodCall {Qualifier = methodRef};
@@ -634,7 +640,7 @@ namespace Refactor_CreateOverload
 
         private bool IsVoidMethod(Method method)
         {
-            if (method.MethodType == MethodTypeEnum.Destructor)
+            if (method.MethodType == MethodTypeEnum.Destructor || method.MethodType == MethodTypeEnum.Void)
                 return true;
             TypeReferenceExpression typeReference = method.MemberTypeReference;
             if (typeReference == null)
@@ -660,7 +666,7 @@ namespace Refactor_CreateOverload
         {
             bool isVoid = IsVoidMethod(method);
             LanguageElement invokeCode = GetMethodInvoke(isVoid);
-            if (_MethodType == MethodTypeEnum.Method)
+            if (IsMethod(_MethodType))
             {                
                 Expression expression = invokeCode as Expression;
                 if (expression != null)

@@ -729,7 +729,7 @@ namespace Refactor_Declarations {
 			_ActiveVariable     = FindField();
 
 			if(_ActiveVariable != null ) {
-				CodeRush.Markers.Drop(_ActiveVariable.Document, _ActiveVariable.NameRange.Start);
+				CodeRush.Markers.Drop(_ActiveVariable.Document as TextDocument, _ActiveVariable.NameRange.Start);
 			}
 
 		}
@@ -783,7 +783,7 @@ namespace Refactor_Declarations {
 				return;
 			}
 
-			CodeRush.Markers.Drop(variable.Document, variable.NameRange.Start);
+			CodeRush.Markers.Drop(variable.Document as TextDocument, variable.NameRange.Start);
 		}
 		#endregion
 		#region EncapsulateField
@@ -1388,7 +1388,7 @@ namespace Refactor_Declarations {
 			if(element.Document == null) {
 				docChangeElement = new DevExpress.CodeRush.Core.Replacement.DocChangeElement(SourceModelUtils.GetSourceFileProxy(element));
 			} else {
-				docChangeElement = new DevExpress.CodeRush.Core.Replacement.DocChangeElement(element.Document);
+				docChangeElement = new DevExpress.CodeRush.Core.Replacement.DocChangeElement(element.Document as TextDocument);
 			}
 			DevExpress.CodeRush.Core.Replacement.SetTextChange   textChange = GetTextChange(docChangeElement, element);
 			if(textChange == null) {

@@ -54,6 +54,7 @@ namespace Refactor_IntroduceParameterObject {
         /// </summary>
         WinInteger,     /* типы Windows, целые числа */
         WinFloat,       /* типы Windows, дробные числа */
-        WPF             /* типы WPF */
+        WPF,            /* типы WPF */
+        Wpf = WPF       /* the WPF types, as the analysis names them (w100) */
     }
 } 

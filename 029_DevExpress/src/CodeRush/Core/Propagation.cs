@@ -27,6 +27,8 @@ namespace DevExpress.CodeRush.Core {
     NavLinkFocused = Never, NavField = Never, NavigateOnly = Never,
     // The later linked-identifier engine's (115) names: a link that takes the others' text (WeakReceiver) and one that
     // sends its own until it is first visited (WeakSender); a navigation field's, which propagates nothing (OnNewLine).
-    WeakReceiver = Weak, WeakSender = 7, OnNewLine = Never
+    WeakReceiver = Weak, WeakSender = 7, OnNewLine = Never,
+    // introduce parameter object's links (w100): the new type's name and its members, each taking the others' text
+    Format = Always, Aggregate = Always
   }
 }

@@ -55,6 +55,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>Create setter method's target picker rows (w80): rows of its keys, the cancelling one set apart.</summary>
     NormalWithArrows = Normal, ContinuationWithArrows = Normal, SeparatedWithArrows = GroupSeparator,
     // reorder parameters' hint rows (w94)
-    ZebraRow = Alternate, Footer = LastRow
+    ZebraRow = Alternate, Footer = LastRow,
+    // create overload's and encapsulate field's hint rows (w100): the cancelling row ending the group, the keys' rows
+    Alert = LastRow, Primary = Normal, Secondary = Alternate
   }
 }

@@ -305,9 +305,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsStatic { get { return Has(AccessSpecifiedElement.Modifiers.Static); } set { Set(AccessSpecifiedElement.Modifiers.Static, value); } }
 		public bool IsAbstract { get { return Has(AccessSpecifiedElement.Modifiers.Abstract); } }
 		public bool IsVirtual { get { return Has(AccessSpecifiedElement.Modifiers.Virtual); } }
-		public bool IsOverride { get { return Has(AccessSpecifiedElement.Modifiers.Override); } }
+		public bool IsOverride { get { return Has(AccessSpecifiedElement.Modifiers.Override); } set { Set(AccessSpecifiedElement.Modifiers.Override, value); } }
 		public bool IsNew { get { return Has(AccessSpecifiedElement.Modifiers.New); } }
-		public bool IsSealed { get { return Has(AccessSpecifiedElement.Modifiers.Sealed); } }
+		public bool IsSealed { get { return Has(AccessSpecifiedElement.Modifiers.Sealed); } set { Set(AccessSpecifiedElement.Modifiers.Sealed, value); } }
 		public bool IsExtern { get { return Has(AccessSpecifiedElement.Modifiers.Extern); } }
 		public bool IsUnsafe { get { return Has(AccessSpecifiedElement.Modifiers.Unsafe); } set { Set(AccessSpecifiedElement.Modifiers.Unsafe, value); } }
 		public bool IsVolatile { get { return Has(AccessSpecifiedElement.Modifiers.Volatile); } }

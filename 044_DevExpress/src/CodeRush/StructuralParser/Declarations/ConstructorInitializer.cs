@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// reference to the constructor called is the first node; the arguments are detail nodes.
 	/// </summary>
 	[Serializable]
-	public class ConstructorInitializer : Statement, IConstructorInitializerElement
+	public partial class ConstructorInitializer : Statement, IConstructorInitializerElement
 	{
 		InitializerTarget _Target;
 

@@ -141,7 +141,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>An ordinary method, as the References window's filter names it: Regular.</summary>
 		Method = Regular,
 		/// <summary>The method that reads a property, as decompose parameters names it (w93): Getter.</summary>
-		PropertyGet = Getter
+		PropertyGet = Getter,
+		/// <summary>A delegate declaration and an extern alias, as create overload tells them from methods (w100).</summary>
+		Delegate,
+		ExternAlias,
+		/// <summary>Managed Extensions for C++: the method that writes a property (__property set_Name), as encapsulate field names it (Set).</summary>
+		Setter,
+		Set = Setter
 	}
 
 	/// <summary>The target an attribute section names ([assembly: ...], [return: ...]).</summary>

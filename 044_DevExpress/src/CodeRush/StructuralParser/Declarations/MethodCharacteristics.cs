@@ -45,5 +45,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		IsExtension = 0x80000,
 		Private = 0x100000,
 		ImplicitImplementation = 0x200000,
+		/// <summary>An extension method, as create overload names it: IsExtension.</summary>
+		Extension = IsExtension,
 	}
 }

@@ -16,7 +16,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 	/// directives. Each element gets the range of its syntax (lines and offsets counted from 1,
 	/// shifted to where the text starts in its document) and its name's range.
 	/// </summary>
-	class VBElementBuilder
+	partial class VBElementBuilder
 	{
 		readonly int _StartLine;
 		readonly int _StartOffset;
@@ -316,6 +316,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					|| modifier.Kind() == SyntaxKind.ProtectedKeyword || modifier.Kind() == SyntaxKind.FriendKeyword)
 					element.VisibilityRange = element.VisibilityRange.IsEmpty ? GetRange(modifier)
 						: new SourceRange(element.VisibilityRange.Start, GetRange(modifier).End);
+				SetModifierRange(element, modifier);
 			}
 			if (isProtected && isFriend)
 				element.SetVisibility(MemberVisibility.ProtectedInternal);

@@ -1,0 +1,16 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	public partial struct SourcePoint
+	{
+		/// <summary>
+		/// Binds the point to the document's code (see BindToCode); pushable says whether text inserted exactly at it pushes
+		/// it after the text (create overload keeps its method's start so while the overload is inserted there).
+		/// </summary>
+		public void BindToCode(IDisposableEditPointFactory factory, bool pushable)
+		{
+			BindToCode(factory);
+			if (IsBoundToCode)
+				IsAnchorPushable = pushable;
+		}
+	}
+}

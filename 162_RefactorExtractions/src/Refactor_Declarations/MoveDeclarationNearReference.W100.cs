@@ -1,0 +1,14 @@
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.Refactor.Core;
+
+namespace Refactor_Declarations
+{
+  public partial class MoveDeclarationNearReference
+  {
+    /// <summary>The local declaration the element is, or stands in (written from its callers, w100).</summary>
+    Variable GetActiveVariable(LanguageElement element)
+    {
+      return DeclarationsHelper.GetActiveVariable(element);
+    }
+  }
+}
