@@ -143,7 +143,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>The method that reads a property, as decompose parameters names it (w93): Getter.</summary>
 		PropertyGet = Getter,
 		/// <summary>A delegate declaration and an extern alias, as create overload tells them from methods (w100).</summary>
-		Delegate,
+		Delegate = ComDestructor + 1,
 		ExternAlias,
 		/// <summary>Managed Extensions for C++: the method that writes a property (__property set_Name), as encapsulate field names it (Set).</summary>
 		Setter,
