@@ -238,7 +238,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// One token of source text: its position, its type code in the language's token table and
 	/// its text.
 	/// </summary>
-	public class Token {
+	public partial class Token {
 		public Token() {
 		}
 		/// <summary>A token known by its lines and columns alone; its stream positions stay 0.</summary>

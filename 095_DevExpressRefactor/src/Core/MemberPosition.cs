@@ -7,6 +7,8 @@ namespace DevExpress.Refactor.Core {
 		BelowSource,
 		UsePicker,
 		/* create setter method's names (w80): its options page's (Top, Below, FromPicker) and its plug-in's (Above, PickLocation), the picker as default (Custom) */
-		Top = TopOfType, Above = TopOfType, Below = BelowSource, FromPicker = UsePicker, PickLocation = UsePicker, Custom = UsePicker
+		Top = TopOfType, Above = TopOfType, Below = BelowSource, FromPicker = UsePicker, PickLocation = UsePicker, Custom = UsePicker,
+		/* property to method's names (w101): in the property's place, above it (its default, TreeOrder), below it, and where the picker points */
+		TreeOrder = TopOfType, InsertBeforeEndOfSource = TopOfType, InsertAfterEndOfSource = BelowSource, InsertBeforeCurrentMember = UsePicker, TargetPicker = UsePicker
 	}
 }

@@ -3,6 +3,7 @@ using System;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
+using DocumentElement = DevExpress.CodeRush.StructuralParser.LanguageElement;
 
 namespace Refactor_PropertyToMethod
 {

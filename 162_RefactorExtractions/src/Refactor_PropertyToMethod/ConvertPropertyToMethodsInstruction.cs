@@ -89,7 +89,7 @@ namespace Refactor_PropertyToMethod
         }
         /// <summary>
         /// Maps the option enum onto MemberVisibility. UseSourceVisibility prefers the visibility
-        /// passed to the constructor, unless that is Illegal, and otherwise falls back to the
+        /// passed to the constructor, unless that is Illegal or Unknown (the whole property), and otherwise falls back to the
         /// property's own visibility.
         /// </summary>
         MemberVisibility GetMethodVisibility(Property property, MethodVisibility visibility)
@@ -109,7 +109,7 @@ namespace Refactor_PropertyToMethod
                 case MethodVisibility.ProtectedInternal:
                     return MemberVisibility.ProtectedInternal;
                 case MethodVisibility.UseSourceVisibility:
-                    if (_SourceVisibility != MemberVisibility.Illegal)
+                    if (_SourceVisibility != MemberVisibility.Illegal && _SourceVisibility != MemberVisibility.Unknown)
                         return _SourceVisibility;
                     else
                         return property == null ? MemberVisibility.Public : property.Visibility;
@@ -196,8 +196,8 @@ namespace Refactor_PropertyToMethod
         }
 
         /// <summary>
-        /// Visibility stays Illegal when the option is UseSourceVisibility or the property is in an
-        /// interface, so no modifier is written. Interface members also get no body. IsWriteOnly is
+        /// Visibility stays Illegal when the property is in an interface, so no modifier is written;
+        /// else it is the option's (UseSourceVisibility: the property's). Interface members also get no body. IsWriteOnly is
         /// cleared because it only applies to properties.
         /// </summary>
         void SetSetterMethodParameters(Property property, string paramType, string paramName, Method method)
@@ -205,7 +205,7 @@ namespace Refactor_PropertyToMethod
             method.MethodType = MethodTypeEnum.Void;
             method.Visibility = MemberVisibility.Illegal;
             bool inInterface = property.Parent is IInterfaceElement;
-            if (_Options.SetterMethodVisibility != MethodVisibility.UseSourceVisibility && !inInterface)
+            if (!inInterface)
                 method.Visibility = GetMethodVisibility(property, _Options.SetterMethodVisibility);
             method.GenerateCodeBlock = !inInterface;
             method.AccessSpecifiers = property.AccessSpecifiers.Clone();
@@ -443,7 +443,7 @@ namespace Refactor_PropertyToMethod
             method.MethodType = MethodTypeEnum.Function;
             method.Visibility = MemberVisibility.Illegal;
             bool inInterface = property.Parent is IInterfaceElement;
-            if (_Options.GetterMethodVisibility != MethodVisibility.UseSourceVisibility && !inInterface)
+            if (!inInterface)
                 method.Visibility = GetMethodVisibility(property, _Options.GetterMethodVisibility);
             method.GenerateCodeBlock = !inInterface;
             method.AccessSpecifiers = property.AccessSpecifiers.Clone();
@@ -831,7 +831,7 @@ namespace Refactor_PropertyToMethod
             if (parent == null || nodes == null)
                 return;
 
-            TextRange range = replaced.FirstNameRange;
+            SourceRange range = replaced.FirstNameRange;
             for (int i = 0; i < nodes.Count; i++)
             {
                 LanguageElement lNode = nodes[i] as LanguageElement;

@@ -11,6 +11,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>The move members' designers' name (w47): the normal speed.</summary>
     Default = Normal,
     /// <summary>The table picker's (011) name: no animation.</summary>
-    DoNotAnimate = None }
+    DoNotAnimate = None,
+    /// <summary>Property to method's designer's name (w101): the normal speed.</summary>
+    Medium = Normal }
 	#endregion
 }

@@ -11,6 +11,7 @@ namespace DevExpress.CodeRush.Core {
 		/* replace temp with query's hint rows (w74): the accepting key */ PerformAction = Commit,
 		/* the table picker's (011) rows: the mouse's left click accepts, its right click cancels */ LeftClickMouse = Commit, RightClickMouse = Cancel,
 		/* create setter method's target picker rows (w80): the moving keys, the accepting and cancelling keys */ UpDownArrowsGray = Trigger, EnterGray = Commit, EscGray = Cancel,
-		/* reorder parameters' hint rows (w94): the moving key, the accepting key */ Down = Trigger, Ok = Commit }
+		/* reorder parameters' hint rows (w94): the moving key, the accepting key */ Down = Trigger, Ok = Commit,
+		/* property to method's hint rows (w101): the moving keys, the cancelling key */ Up = Trigger, Close = Cancel }
 	#endregion
 }

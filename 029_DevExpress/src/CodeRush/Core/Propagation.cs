@@ -27,6 +27,8 @@ namespace DevExpress.CodeRush.Core {
     NavLinkFocused = Never, NavField = Never, NavigateOnly = Never,
     // The later linked-identifier engine's (115) names: a link that takes the others' text (WeakReceiver) and one that
     // sends its own until it is first visited (WeakSender); a navigation field's, which propagates nothing (OnNewLine).
-    WeakReceiver = Weak, WeakSender = 7, OnNewLine = Never
+    WeakReceiver = Weak, WeakSender = 7, OnNewLine = Never,
+    /// <summary>Property to method's links of the new methods' names over all the files it changes (w101): they always propagate.</summary>
+    WholeBlock = Always
   }
 }

@@ -55,6 +55,8 @@ namespace DevExpress.CodeRush.Core {
     /// <summary>Create setter method's target picker rows (w80): rows of its keys, the cancelling one set apart.</summary>
     NormalWithArrows = Normal, ContinuationWithArrows = Normal, SeparatedWithArrows = GroupSeparator,
     // reorder parameters' hint rows (w94)
-    ZebraRow = Alternate, Footer = LastRow
+    ZebraRow = Alternate, Footer = LastRow,
+    // property to method's hint rows (w101): a plain row, a shaded one, and the cancelling one ending the group
+    Plain = Normal, PlainShaded = Alternate, PlainAlerting = LastRow
   }
 }

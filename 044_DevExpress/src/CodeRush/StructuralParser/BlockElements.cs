@@ -76,5 +76,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Postcomment = RightMost,
 		/// <summary>The blank lines after the element, so no gap stays where it is cut out, as move method names them (w93): TrailingBlankLines.</summary>
 		SourceGap = TrailingBlankLines,
+		/// <summary>The whole member with its documentation and the comments on its last line, as property to method names it (w101).</summary>
+		EntireBlock = Documentation | FullMethod,
 	}
 }

@@ -24,6 +24,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		AddEventHandler,
 		RemoveEventHandler,
 		Unknown,
+		/// <summary>A remainder assignment apart from ModulusAssign's %=, as property to method names it beside that one (w101); no parser writes it.</summary>
+		ModAssign,
 
 		Assign = Assignment,
 		/// <summary>The compound assignments under their operators' names (+=, -=, &amp;= in Visual Basic).</summary>
@@ -54,6 +56,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		BitwiseOrAndAssign = BitOrEquals,
 		BitwiseXOrAssign = XorEquals,
 		XORAndAssign = XorEquals,
+		BitwiseExclusiveOrAssign = XorEquals,
 		LeftShiftAssign = ShiftLeftEquals,
 		ShiftLeftAndAssign = ShiftLeftEquals,
 		RightShiftAssign = ShiftRightEquals,

@@ -55,6 +55,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Mod = Modulus,
 		VBModulus = Modulus,
 		Concat = Concatenation,
+		Concatenate = Concatenation,
 		LeftShift = ShiftLeft,
 		RightShift = ShiftRight,
 		BitAnd = BitwiseAnd,

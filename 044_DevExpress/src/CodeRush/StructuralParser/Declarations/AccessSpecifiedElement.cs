@@ -276,7 +276,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>The set of modifiers of an AccessSpecifiedElement, handed in whole by SetAccessSpecifiers.</summary>
 	[Serializable]
-	public class AccessSpecifiers
+	public partial class AccessSpecifiers
 	{
 		public AccessSpecifiers()
 		{
@@ -325,7 +325,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsDefault { get { return Has(AccessSpecifiedElement.Modifiers.Default); } }
 		public bool IsOverloads { get { return Has(AccessSpecifiedElement.Modifiers.Overloads); } set { Set(AccessSpecifiedElement.Modifiers.Overloads, value); } }
 		public bool IsTypeDef { get { return Has(AccessSpecifiedElement.Modifiers.TypeDef); } }
-		public bool IsWriteOnly { get { return Has(AccessSpecifiedElement.Modifiers.WriteOnly); } }
+		public bool IsWriteOnly { get { return Has(AccessSpecifiedElement.Modifiers.WriteOnly); } set { Set(AccessSpecifiedElement.Modifiers.WriteOnly, value); } }
 		public bool IsAsynchronous { get { return Has(AccessSpecifiedElement.Modifiers.Async); } }
 		public AccessSpecifiers Clone()
 		{
