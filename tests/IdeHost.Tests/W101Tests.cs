@@ -27,5 +27,20 @@ namespace IdeHost.Tests
 
 			Assert.Contains("Text of " + Path.Combine(_Home, "A", "P.cs") + ":\nclass C\n{\nint _x;\npublic void SetX(int value)\n{\n_x = value;\n}\npublic int GetX()\n{\nreturn _x;\n}\nvoid F()\n{\nSetX(5);\nint y = GetX();\n}\n}", TrimLines(output));
 		}
+
+		/// <summary>
+		/// Safe Rename, on a public method's name, renames it (the options' prefix, New) and puts before it a method of the old
+		/// name that calls it, marked obsolete and hidden from the editor's lists, importing System.ComponentModel.
+		/// </summary>
+		[Fact]
+		public void SafeRename_KeepsTheOldNameAsAnObsoleteMethodThatCallsTheNewOne()
+		{
+			string solution = WriteOneFileSolution("S.cs", "class C\n{\n  public int F(int a)\n  {\n    return a * 2;\n  }\n}");
+
+			string output = TrimLines(Run(solution, "SmartTagExecute", "A/S.cs:3:14", "Safe Rename"));
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "S.cs") + ":\nusing System.ComponentModel;\nclass C\n{\n", output);
+			Assert.Contains("\n[System.Obsolete(\"Use NewF instead.\")]\n[EditorBrowsable(EditorBrowsableState.Never)]\npublic int F(int a)\n{\nreturn NewF(a);\n}\npublic int NewF(int a)\n{\nreturn a * 2;\n}\n}", output);
+		}
 	}
 }

@@ -262,6 +262,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					default:
 						isVisibility = false;
 						SetModifier(element, modifier.Kind());
+						SetModifierRange(element, modifier);
 						if (modifier.IsKind(SyntaxKind.UnsafeKeyword) && element is Method)
 							((Method)element).UnsafeRange = GetRange(modifier.Span);
 						break;

@@ -16,6 +16,7 @@ using DevExpress.ZenmeRix.TextBuffers;
 using TextDocument = DevExpress.CodeRush.Core.TextDocument;
 using EditPoint = DevExpress.CodeRush.Core.EditPoint;
 using Property = DevExpress.CodeRush.StructuralParser.Property;
+using OptSafeRename = Refactor_Renaming.Options.PluginOptions_SafeRename;
 namespace Refactor_Renaming.Safe
 {
   public partial class SafeRenamePlugIn : StandardPlugIn

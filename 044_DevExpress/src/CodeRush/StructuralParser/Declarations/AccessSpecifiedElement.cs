@@ -303,14 +303,14 @@ namespace DevExpress.CodeRush.StructuralParser
 			return (Flags & (int)modifier) != 0;
 		}
 		public bool IsStatic { get { return Has(AccessSpecifiedElement.Modifiers.Static); } set { Set(AccessSpecifiedElement.Modifiers.Static, value); } }
-		public bool IsAbstract { get { return Has(AccessSpecifiedElement.Modifiers.Abstract); } }
-		public bool IsVirtual { get { return Has(AccessSpecifiedElement.Modifiers.Virtual); } }
-		public bool IsOverride { get { return Has(AccessSpecifiedElement.Modifiers.Override); } }
-		public bool IsNew { get { return Has(AccessSpecifiedElement.Modifiers.New); } }
-		public bool IsSealed { get { return Has(AccessSpecifiedElement.Modifiers.Sealed); } }
-		public bool IsExtern { get { return Has(AccessSpecifiedElement.Modifiers.Extern); } }
+		public bool IsAbstract { get { return Has(AccessSpecifiedElement.Modifiers.Abstract); } set { Set(AccessSpecifiedElement.Modifiers.Abstract, value); } }
+		public bool IsVirtual { get { return Has(AccessSpecifiedElement.Modifiers.Virtual); } set { Set(AccessSpecifiedElement.Modifiers.Virtual, value); } }
+		public bool IsOverride { get { return Has(AccessSpecifiedElement.Modifiers.Override); } set { Set(AccessSpecifiedElement.Modifiers.Override, value); } }
+		public bool IsNew { get { return Has(AccessSpecifiedElement.Modifiers.New); } set { Set(AccessSpecifiedElement.Modifiers.New, value); } }
+		public bool IsSealed { get { return Has(AccessSpecifiedElement.Modifiers.Sealed); } set { Set(AccessSpecifiedElement.Modifiers.Sealed, value); } }
+		public bool IsExtern { get { return Has(AccessSpecifiedElement.Modifiers.Extern); } set { Set(AccessSpecifiedElement.Modifiers.Extern, value); } }
 		public bool IsUnsafe { get { return Has(AccessSpecifiedElement.Modifiers.Unsafe); } set { Set(AccessSpecifiedElement.Modifiers.Unsafe, value); } }
-		public bool IsVolatile { get { return Has(AccessSpecifiedElement.Modifiers.Volatile); } }
+		public bool IsVolatile { get { return Has(AccessSpecifiedElement.Modifiers.Volatile); } set { Set(AccessSpecifiedElement.Modifiers.Volatile, value); } }
 		/// <summary>C++: both const and volatile.</summary>
 		public bool IsConstVolatile { get { return IsConst && IsVolatile; } set { Set(AccessSpecifiedElement.Modifiers.Const | AccessSpecifiedElement.Modifiers.Volatile, value); } }
 		public bool IsConst { get { return Has(AccessSpecifiedElement.Modifiers.Const); } set { Set(AccessSpecifiedElement.Modifiers.Const, value); } }
@@ -322,7 +322,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		public bool IsExplicit { get { return Has(AccessSpecifiedElement.Modifiers.Explicit); } }
 		public bool IsFriend { get { return Has(AccessSpecifiedElement.Modifiers.Friend); } }
 		public bool IsPureVirtual { get { return Has(AccessSpecifiedElement.Modifiers.PureVirtual); } }
-		public bool IsDefault { get { return Has(AccessSpecifiedElement.Modifiers.Default); } }
+		public bool IsDefault { get { return Has(AccessSpecifiedElement.Modifiers.Default); } set { Set(AccessSpecifiedElement.Modifiers.Default, value); } }
 		public bool IsOverloads { get { return Has(AccessSpecifiedElement.Modifiers.Overloads); } set { Set(AccessSpecifiedElement.Modifiers.Overloads, value); } }
 		public bool IsTypeDef { get { return Has(AccessSpecifiedElement.Modifiers.TypeDef); } }
 		public bool IsWriteOnly { get { return Has(AccessSpecifiedElement.Modifiers.WriteOnly); } set { Set(AccessSpecifiedElement.Modifiers.WriteOnly, value); } }

@@ -517,6 +517,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			SetDeclaration(result, statement.Identifier, block != null ? (SyntaxNode)block : statement, statement.AttributeLists, statement.Modifiers);
 			SetReturnType(result, statement.AsClause);
 			AddParameters(result, statement.ParameterList);
+			result.GenerateParens = statement.ParameterList != null;
 			AddImplements(result, statement.ImplementsClause);
 			if (statement.Initializer != null)
 				result.Initializer = BuildExpression(statement.Initializer.Value);

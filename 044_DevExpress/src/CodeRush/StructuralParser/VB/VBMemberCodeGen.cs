@@ -168,7 +168,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			if (property.IsWriteOnly)
 				modifiers += "WriteOnly ";
 			Write(modifiers + "Property " + property.Name);
-			if (property.ParameterCount > 0)
+			if (property.ParameterCount > 0 || property.GenerateParens)
 				GenerateParameters(property.Parameters);
 			VBCodeGen.WriteAsClause(this, property.MemberTypeReference);
 			WriteImplementsAndHandles(property);
