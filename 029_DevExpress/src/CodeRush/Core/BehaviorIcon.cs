@@ -12,6 +12,7 @@ namespace DevExpress.CodeRush.Core {
 		/* the table picker's (011) rows: the mouse's left click accepts, its right click cancels */ LeftClickMouse = Commit, RightClickMouse = Cancel,
 		/* create setter method's target picker rows (w80): the moving keys, the accepting and cancelling keys */ UpDownArrowsGray = Trigger, EnterGray = Commit, EscGray = Cancel,
 		/* reorder parameters' hint rows (w94): the moving key, the accepting key */ Down = Trigger, Ok = Commit,
-		/* encapsulate field's hint rows (w100): rows without an icon, the accepting key */ Blank = None, Enter = Commit }
+		/* encapsulate field's hint rows (w100): rows without an icon, the accepting key */ Blank = None, Enter = Commit,
+		/* property to method's hint rows (w101): the moving keys, the cancelling key */ Up = Trigger, Close = Cancel }
 	#endregion
 }

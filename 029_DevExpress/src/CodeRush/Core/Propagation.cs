@@ -29,6 +29,8 @@ namespace DevExpress.CodeRush.Core {
     // sends its own until it is first visited (WeakSender); a navigation field's, which propagates nothing (OnNewLine).
     WeakReceiver = Weak, WeakSender = 7, OnNewLine = Never,
     // introduce parameter object's links (w100): the new type's name and its members, each taking the others' text
-    Format = Always, Aggregate = Always
+    Format = Always, Aggregate = Always,
+    /// <summary>Property to method's links of the new methods' names over all the files it changes (w101): they always propagate.</summary>
+    WholeBlock = Always
   }
 }

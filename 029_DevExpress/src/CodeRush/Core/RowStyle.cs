@@ -57,6 +57,8 @@ namespace DevExpress.CodeRush.Core {
     // reorder parameters' hint rows (w94)
     ZebraRow = Alternate, Footer = LastRow,
     // create overload's and encapsulate field's hint rows (w100): the cancelling row ending the group, the keys' rows
-    Alert = LastRow, Primary = Normal, Secondary = Alternate
+    Alert = LastRow, Primary = Normal, Secondary = Alternate,
+    // property to method's hint rows (w101): a plain row, a shaded one, and the cancelling one ending the group
+    Plain = Normal, PlainShaded = Alternate, PlainAlerting = LastRow
   }
 }

@@ -78,5 +78,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		SourceGap = TrailingBlankLines,
 		/// <summary>The formatting tokens of the element's layout (its spaces and line breaks), as inline method names them (w99); they lie in its range already: Structure.</summary>
 		Tokens = Structure,
+		/// <summary>The whole member with its documentation and the comments on its last line, as property to method names it (w101).</summary>
+		EntireBlock = Documentation | FullMethod,
 	}
 }
