@@ -351,8 +351,7 @@ namespace DevExpress.CodeRush.Core.Replacement
         public static FileSourceRangeCollection ApplyChanges(FileChangeCollection changes, bool withFormat, bool withMultiLinks)
         {
             FileBindedRangesCollection bindedFiles = new FileBindedRangesCollection();
-            // The MultiLink text commands of the changes are taken out and their ranges kept to link.
-            FileSourceRangeCollection fileSourceRanges = withMultiLinks ? ApplyChanges(changes, false, new MultiLinkFileChangeProcessor()) : ApplyChanges(changes, false);
+            FileSourceRangeCollection fileSourceRanges = ApplyChanges(changes, false);
             foreach (FileSourceRange fileSourceRange in fileSourceRanges)
                 bindedFiles.AddFormatRange(fileSourceRange.File.Name, fileSourceRange.Range);
             foreach (FileSourceRange fileSourceRange in fileSourceRanges.GetRangesFromData())

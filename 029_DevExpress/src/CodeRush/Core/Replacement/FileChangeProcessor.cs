@@ -28,7 +28,30 @@ namespace DevExpress.CodeRush.Core.Replacement {
 		}
 	}
 
-	/// <summary>Replaces the change's range with its text.</summary>
+	/// <summary>
+	/// Replaces the change's range with its text, the MultiLink text commands («MultiLink(text)») taken out: the buffer
+	/// gets their text, and where each text now stands in the document is the range's Data (SourceRange[]), which the
+	/// callers link.
+	/// </summary>
 	public class DefaultFileChangeProcessor : FileChangeProcessor {
+		protected override string ProcessChangeTags(FileChange change, out object data) {
+			string text = change.Text ?? string.Empty;
+			System.Collections.ArrayList tags = DevExpress.CodeRush.Core.CodeRush.StrUtil.RemoveMultiLinkTags(ref text);
+			SourceRange[] ranges = new SourceRange[tags.Count];
+			for (int i = 0; i < tags.Count; i++) {
+				DevExpress.CodeRush.Text.TagText tag = (DevExpress.CodeRush.Text.TagText)tags[i];
+				ranges[i] = DevExpress.CodeRush.Core.CodeRush.StrUtil.ToSourceRange(text, tag.StartIndex, tag.EndIndex);
+			}
+			data = ranges.Length == 0 ? null : ranges;
+			return text;
+		}
+		/// <summary>The links' ranges, taken in the inserted text, are moved to where it starts.</summary>
+		public override void AfterTextBufferChanged(FileSourceRange range) {
+			SourceRange[] ranges = range == null ? null : range.Data as SourceRange[];
+			if (ranges == null)
+				return;
+			for (int i = 0; i < ranges.Length; i++)
+				ranges[i] = ranges[i].RestoreToDocument(range.Range.Start);
+		}
 	}
 }
