@@ -43,7 +43,8 @@ namespace IdeHost
 		{
 			TextLines text = new TextLines(File.ReadAllText(path));
 			text.LanguageService = LanguageService.ForFile(path);
-			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(IVsTextStream), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer), typeof(IVsTextLayer));
+			// As the IDE's, the buffer supports compound actions (IVsCompoundAction), which the core groups in the buffer's undo manager.
+			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(IVsTextStream), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer), typeof(IVsTextLayer), typeof(IVsCompoundAction));
 			RunningDocumentTable.Entry entry = _RunningDocuments.Register(path, text.Proxy);
 			TextViewStandIn view = _ActiveView = new TextViewStandIn(text);
 			view.SetCaretPos(line - 1, column - 1);

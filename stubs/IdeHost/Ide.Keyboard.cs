@@ -26,6 +26,7 @@ namespace IdeHost
 		/// </summary>
 		public void PressKeys(string keys)
 		{
+			WaitForParse();
 			List<int[]> shortcuts = ParseShortcuts(keys);
 			if (shortcuts == null)
 			{

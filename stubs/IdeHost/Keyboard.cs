@@ -12,7 +12,7 @@ using System.Threading;
 
 namespace IdeHost
 {
-	public class Keyboard
+	public partial class Keyboard
 	{
 		delegate IntPtr Procedure(IntPtr a, IntPtr b, IntPtr c, IntPtr d, IntPtr e, IntPtr f);
 		[UnmanagedFunctionPointer(CallingConvention.Winapi)]
@@ -47,7 +47,7 @@ namespace IdeHost
 		{
 			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
 				return;
-			Procedure[] procedures = { SetWindowsHookEx, UnhookWindowsHookEx, CallNextHookEx, GetCurrentThreadId, GetAsyncKeyState, GetKeyState, GetKeyboardState, MapVirtualKey, GetKeyboardLayout, GetWindowThreadProcessId, VkKeyScanEx, ToUnicode, GetKeyNameText };
+			Procedure[] procedures = { SetWindowsHookEx, UnhookWindowsHookEx, CallNextHookEx, GetCurrentThreadId, GetAsyncKeyState, GetKeyState, GetKeyboardState, MapVirtualKey, GetKeyboardLayout, GetWindowThreadProcessId, VkKeyScanEx, ToUnicode, GetKeyNameText, GetForegroundWindow };
 			for (int i = 0; i < procedures.Length; i++)
 			{
 				_Procedures.Add(procedures[i]);

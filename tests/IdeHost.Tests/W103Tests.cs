@@ -21,5 +21,24 @@ namespace IdeHost.Tests
 			Assert.Contains("interface I\n{\n    int F(int a);\n    int G();\n}", text);
 			Assert.DoesNotContain("«", text);
 		}
+
+		/// <summary>
+		/// 162's Reorder Parameters from the keys, in a parsed solution: its session starts at the method's name (the stand-in
+		/// is the foreground application for the key hint, and its buffer has compound actions), the selected first parameter
+		/// moves right (the move's guard stopped a first parameter moving right and a last one moving left), and Enter
+		/// commits the new order.
+		/// </summary>
+		[Fact]
+		public void ReorderParameters_MovesTheFirstParameterRightFromTheKeys()
+		{
+			string solution = WriteOneFileSolution("R.cs", "class C\n{\n  public int F(int a, int b)\n  {\n    return a - b;\n  }\n  int G()\n  {\n    return F(1, 2);\n  }\n}");
+			WriteShortcuts(new[] { "SmartTagExecute", "Reorder Parameters", "81", "True" }, new[] { "Target Picker Move Right", "", "39", "True" }, new[] { "Target Picker Accept", "", "13", "False" });
+
+			string output = Run(solution, "Keys", "A/R.cs:3:15", "Ctrl+Shift+Q, Ctrl+Shift+Right, Enter").Replace("\r\n", "\n");
+
+			string text = output.Substring(output.IndexOf("Text of " + Path.Combine(_Home, "A", "R.cs")));
+			Assert.Contains("public int F(int b, int a)\n", text);
+			Assert.Contains("return a - b;", text);
+		}
 	}
 }

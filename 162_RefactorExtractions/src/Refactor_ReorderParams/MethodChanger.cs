@@ -180,8 +180,8 @@ using System.Collections.Generic;
       int movesCount = 0;
       int emptyShiftsCounter = 0;
       while(movesCount < positionsCount) {
-        if( (ActiveParameterPosition == SelectorPosition.Left && direction == MoveDirection.Right) ||
-          (ActiveParameterPosition == SelectorPosition.Right && direction == MoveDirection.Left) ||
+        if( (ActiveParameterPosition == SelectorPosition.Left && direction == MoveDirection.Left) ||
+          (ActiveParameterPosition == SelectorPosition.Right && direction == MoveDirection.Right) ||
           (ActiveParameterPosition == SelectorPosition.Single)) {
           break;
         }

@@ -26,6 +26,7 @@ HAND_ON(9, GetWindowThreadProcessId)
 HAND_ON(10, VkKeyScanEx)
 HAND_ON(11, ToUnicode)
 HAND_ON(12, GetKeyNameText)
+HAND_ON(13, GetForegroundWindow)
 
 /* kernel32's GetLongPathNameW (063's NativeMethods, as the text buffers open a file by its name): Linux has no short
    names, so a path's long name is the path itself, copied where it fits (else the size it needs, as Windows answers). */
