@@ -40,5 +40,21 @@ namespace IdeHost.Tests
 			Assert.Contains("public int F(int b, int a)\n", text);
 			Assert.Contains("return a - b;", text);
 		}
+
+		/// <summary>
+		/// Exit Method in a method returning an int declares its result with the type's default value (044's default value
+		/// generator gave null where the resolver finds no declaration of a built-in type).
+		/// </summary>
+		[Fact]
+		public void ExitMethodContract_InitializesAnIntResultToZero()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "IntResult.cs");
+			File.WriteAllText(file, "class C\n{\n  int F(C c)\n  {\n    return c.F(c);\n  }\n}");
+
+			string text = Run(file, "SmartTagExecute", "5:5", "Exit Method").Replace("\r\n", "\n");
+
+			Assert.Contains("        int result = 0;\n        if (c == null)\n            return result;\n", text);
+		}
 	}
 }

@@ -632,6 +632,12 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 				return result;
 			ISourceTreeResolver resolver = ParserServices.SourceTreeResolver;
 			IElement element = resolver.FindFirstElementDeclaration(type);
+			// A built-in type the resolver doesn't find (no framework assembly is at hand) takes its literal, as by name.
+			if(element == null && IsBuiltInType(sourceName)) {
+				Expression expression = GetInitializerForPrimitiveType(GetFullTypeName(sourceName), options);
+				if(expression != null)
+					return expression;
+			}
 			return GetInitializerForType(element, sourceName, options);
 		}
 		public static Expression GetDefaultInitializerForType(ITypeElement type) {
