@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading;
+using DevExpress.CodeAnalysis.LinkedIdentifiers;
 using DevExpress.CodeAnalysis.Workspaces;
 using DevExpress.CodeRush.Foundation.References;
 using DevExpress.CodeRush.Platform;
@@ -14,6 +15,8 @@ namespace DevExpress.CodeRush.References {
 	/// Steps through the references of the symbol at the caret within the active document: the next (or previous)
 	/// one after the reference the caret is in, wrapping around at the document's end, is selected and the caret
 	/// put at its start. Available when the focused view's symbol has another reference in the document.
+	/// The first step makes the references navigation fields (linked identifiers) and keeps where it started, for the
+	/// plug-in's commit and cancel of the navigation.
 	/// </summary>
 	[Export(typeof(INextReferenceEngine))]
 	public class NextReferenceEngine : INextReferenceEngine {
@@ -21,6 +24,24 @@ namespace DevExpress.CodeRush.References {
 		public IActiveContextServices ActiveContext { get; set; }
 		[Import]
 		public IReferencesServices References { get; set; }
+		[Import(AllowDefault = true)]
+		public ILinkedIdentifierServices LinkServices { get; set; }
+		[Import(AllowDefault = true)]
+		internal ILinksSharedContext SharedContext { get; set; }
+
+		/// <summary>Unless the caret is in a navigation field already, links the references as navigation fields and
+		/// keeps the caret's place as the navigation's start.</summary>
+		void StartNavFields(ITextView view, List<TextSpan> spans) {
+			string filePath = ActiveContext.GetActiveTextDocument()?.FilePath;
+			if (LinkServices == null || filePath == null)
+				return;
+			ILinkedIdentifier active = LinkServices.ActiveLink;
+			if (active != null && active.IsNavField)
+				return;
+			if (SharedContext != null && SharedContext.IsEmpty)
+				SharedContext.Store(filePath, view.Caret.CaretPosition);
+			LinkServices.Link(filePath, spans.Select(s => new KeyValuePair<int, int>(s.Start, s.Length)), true);
+		}
 
 		/// <summary>The spans of the references in the active document, in order, with the view; none without a view.</summary>
 		List<TextSpan> GetReferenceSpans(out ITextView view) {
@@ -55,6 +76,7 @@ namespace DevExpress.CodeRush.References {
 				if (next < 0)
 					next = spans.Count - 1;
 			}
+			StartNavFields(view, spans);
 			Select(view, spans[next]);
 			return true;
 		}
