@@ -1,11 +1,9 @@
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.CodeCleanUp.OrganizeMembers;
 using DevExpress.CodeAnalysis.LinkedIdentifiers;
-using DevExpress.CodeAnalysis.VB.Syntax;
 using DevExpress.CodeAnalysis.Workspaces;
 using DevExpress.CodeRush.Foundation;
 using DevExpress.CodeRush.Foundation.Actions;
-using DevExpress.CodeRush.Foundation.InsertionPoints;
 using DevExpress.CodeRush.Foundation.LinkedIdentifiers;
 using DevExpress.CodeRush.Foundation.Templates;
 using DevExpress.CodeRush.Platform.Diagnostics;
@@ -27,7 +25,7 @@ namespace DevExpress.CodeRush.VisualStudio.Services {
 
         [Import]
         internal ITemplateServices Templates { get; set; }
-        [Import]
+        [Import(AllowDefault = true)]
         internal IOrganizeMembersEngine OrganizeMembers { get; set; }
         [Import]
         internal ICompletionServices Completion { get; set; }

@@ -13,13 +13,17 @@ namespace DevExpress.CodeRush.Foundation.Templates {
 	/// «Field(text)» in place of it, and then selects the first field, else puts the caret at «Caret» (else after the text).
 	/// </summary>
 	[Export(typeof(ITemplateEngine))]
-	public class TemplateEngine : ITemplateEngine {
+	[Export(typeof(ITemplateServices))]
+	public class TemplateEngine : ITemplateEngine, ITemplateServices {
+		public event System.EventHandler BeforeExpanded;
+
 		static readonly Regex commands = new Regex("«Caret»|«Field\\(([^)»]*)\\)»");
 
 		public void ExpandTemplate(IExpansionContext context, TemplateInfo templateInfo) {
 			string expansion = templateInfo?.TemplateData?.Expansion;
 			if (context?.TextBuffer == null || expansion == null)
 				return;
+			BeforeExpanded?.Invoke(this, System.EventArgs.Empty);
 			var text = new StringBuilder();
 			int caret = -1, fieldStart = -1, fieldEnd = -1, last = 0;
 			foreach (Match command in commands.Matches(expansion)) {
