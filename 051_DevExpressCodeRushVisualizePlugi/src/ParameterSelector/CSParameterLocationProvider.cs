@@ -1,7 +1,5 @@
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.CSharp;
-using DevExpress.CodeAnalysis.CSharp.Syntax;
-using DevExpress.CodeAnalysis.Markings;
 using DevExpress.CodeRush.TextEditor;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
@@ -187,7 +185,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 				return false;
 			// A named attribute argument binds by name, so it is kept at its position in the same
 			// way as a parameter with a strong position.
-			hasStrongPosition = hasStrongPosition || argument.IsNamed;
+			hasStrongPosition = hasStrongPosition || argument.NameColon != null;
 			return true;
 		}
 		protected override bool IsComma(SyntaxNodeOrToken child) {
@@ -224,6 +222,6 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 			return null;
 		}
 
-		public override string Language { get { return CSharp.Constants.Language; } }
+		public override string Language { get { return LanguageNames.CSharp; } }
 	}
 }
