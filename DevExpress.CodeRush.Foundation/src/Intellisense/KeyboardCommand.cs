@@ -24,6 +24,21 @@ namespace DevExpress.CodeRush.Foundation.Intellisense {
 		SmartTagType,
 		ScrollToFirst,
 		ScrollToLast,
-		Cancel
+		Cancel,
+		// The smart-tag menu's names of the commands above.
+		Up = SelectPreviousSmartTagItem,
+		Down = SelectNextSmartTagItem,
+		PageUp = SelectPreviousPageSmartTagItem,
+		PageDown = SelectNextPageSmartTagItem,
+		Left = CollapseSmartTag,
+		Right = ExpandSmartTag,
+		Home = ScrollToFirst,
+		End = ScrollToLast,
+		Commit = InsertSelection,
+		CharTyped = SmartTagType,
+		EditorPaste = SmartTagPaste,
+		// The smart-tag menu's filter palette.
+		ShowFilter = Cancel + 1,
+		ApplyFilter
 	}
 }

@@ -1,3 +1,5 @@
+using DevExpress.Xpf.Core.Native;
+
 namespace DevExpress.CodeRush.Intellisense.SmartTag.UI {
     public partial class DefaultFiltersLayoutView {
         public DefaultFiltersLayoutView() {

@@ -13,6 +13,7 @@ using DevExpress.CodeAnalysis.UI.AlternativeSearching;
 using DevExpress.CodeRush.Foundation.Intellisense;
 using DevExpress.CodeRush.Foundation.Intellisense.SmartTag;
 using DevExpress.CodeRush.Foundation.SmartTag.UI;
+using DevExpress.CodeRush.Foundation.Windows.Wpf.Controls;
 using DevExpress.CodeRush.Intellisense.UI;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Diagnostics;

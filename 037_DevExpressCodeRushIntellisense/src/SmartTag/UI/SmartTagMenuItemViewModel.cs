@@ -12,6 +12,7 @@ using DevExpress.CodeRush.Foundation.Intellisense;
 using DevExpress.CodeRush.Foundation.Intellisense.SmartTag;
 using DevExpress.CodeRush.Foundation.Intellisense.SmartTag.UI;
 using DevExpress.CodeRush.Intellisense.UI;
+using IRMouseWheelEventArgs = DevExpress.CodeRush.Intellisense.IntelliRush.IRMouseWheelEventArgs;
 using DevExpress.CodeRush.Platform;
 using DevExpress.CodeRush.Platform.Diagnostics;
 using DevExpress.CodeRush.Wpf;

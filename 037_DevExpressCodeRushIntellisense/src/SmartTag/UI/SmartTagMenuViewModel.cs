@@ -9,6 +9,7 @@ using DevExpress.CodeRush.Foundation.Intellisense.SmartTag;
 using DevExpress.CodeRush.Foundation.Intellisense;
 using DevExpress.CodeRush.Foundation.SmartTag.UI;
 using DevExpress.CodeRush.Intellisense.UI;
+using IRMouseWheelEventArgs = DevExpress.CodeRush.Intellisense.IntelliRush.IRMouseWheelEventArgs;
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.UI.AlternativeSearching;
 using DevExpress.CodeRush.Wpf.UI;

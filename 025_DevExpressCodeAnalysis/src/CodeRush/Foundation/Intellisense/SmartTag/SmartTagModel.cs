@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using DevExpress.CodeAnalysis.UI.AlternativeSearching;
+using DevExpress.CodeRush.Foundation.Intellisense.SmartTaskMenu;
+using DevExpress.CodeRush.Foundation.SmartTag.UI;
 
 namespace DevExpress.CodeRush.Foundation.Intellisense.SmartTag {
 	/// <summary>An entry of the smart-tag menu: its text and icon, the entries under it, and what it does.</summary>
@@ -86,6 +88,8 @@ namespace DevExpress.CodeRush.Foundation.Intellisense.SmartTag {
 	/// <summary>The header of a session's menu.</summary>
 	public interface IHeaderProvider {
 		string GetHeaderText();
+		/// <summary>The header's element, in the menu's text properties.</summary>
+		FrameworkElement CreateHeader(IPresenterPropertiesProvider presenterPropertiesProvider);
 	}
 
 	/// <summary>How a session's menu looks and behaves.</summary>
@@ -99,6 +103,23 @@ namespace DevExpress.CodeRush.Foundation.Intellisense.SmartTag {
 		string FilterText { get; set; }
 		bool CenterUI { get; set; }
 		object TargetUIElement { get; set; }
+		/// <summary>The menu's text header, when its header provider gives none.</summary>
+		string HeaderText { get; set; }
+		/// <summary>The search rules besides the typed text's; the filter palette offers those that are filter rules.</summary>
+		IEnumerable<ISearchRule> FilterRules { get; set; }
+		IEnumerable<ISortingRule> SortingRules { get; set; }
+		/// <summary>Makes the filter palette's view; none: the palette lays out the filter rules itself.</summary>
+		IFiltersLayoutPresenterProvider FiltersLayoutPresenterProvider { get; set; }
+		/// <summary>The menu showing the session, which hands out the actions its filter keeps.</summary>
+		IFilteredActionsProvider FilteredActionsProvider { get; set; }
+		bool UseTreeViewLayout { get; set; }
+		/// <summary>The provider's recent actions are listed first, until something is typed.</summary>
+		bool ShowRecentItems { get; set; }
+		bool AllowWhiteSpacesInFilter { get; set; }
+		/// <summary>The menu lists nothing until the first character is typed.</summary>
+		bool WaitForFirstCharacterTyped { get; set; }
+		/// <summary>The size the user drags the menu to is kept for the next menu.</summary>
+		bool StoreUserDefinedUISize { get; set; }
 	}
 
 	public class DefaultSessionProperties : ISessionProperties {
@@ -111,6 +132,16 @@ namespace DevExpress.CodeRush.Foundation.Intellisense.SmartTag {
 		public string FilterText { get; set; }
 		public bool CenterUI { get; set; }
 		public object TargetUIElement { get; set; }
+		public string HeaderText { get; set; }
+		public IEnumerable<ISearchRule> FilterRules { get; set; }
+		public IEnumerable<ISortingRule> SortingRules { get; set; }
+		public IFiltersLayoutPresenterProvider FiltersLayoutPresenterProvider { get; set; }
+		public IFilteredActionsProvider FilteredActionsProvider { get; set; }
+		public bool UseTreeViewLayout { get; set; }
+		public bool ShowRecentItems { get; set; }
+		public bool AllowWhiteSpacesInFilter { get; set; }
+		public bool WaitForFirstCharacterTyped { get; set; }
+		public bool StoreUserDefinedUISize { get; set; }
 	}
 
 	/// <summary>The filter a menu applies: its search and sorting rules and the typed text.</summary>
@@ -123,6 +154,8 @@ namespace DevExpress.CodeRush.Foundation.Intellisense.SmartTag {
 		public ISearchRule[] SearchRules { get; }
 		public ISortingRule[] SortingRules { get; }
 		public string FilterText { get; }
+		/// <summary>Set by a session that filters its actions itself: the menu then doesn't.</summary>
+		public bool Handled { get; set; }
 	}
 
 	/// <summary>Shows a session: the element that hosts its menu.</summary>
