@@ -20,18 +20,22 @@ namespace DevExpress.CodeRush.Services {
 		public IProjectOperationsService ProjectOperationsService { get; set; }
 		[Import(AllowDefault = true)]
 		public ITextDocumentServices TextDocumentServices { get; set; }
+		[Import(AllowDefault = true)]
+		public IControlsProviderService ControlsProviderService { get; set; }
 
 		public override void InitializeService() {
 			ServiceLocator.Register(DispatcherService);
 			ServiceLocator.Register(NameConventionService);
 			ServiceLocator.Register(ProjectOperationsService);
 			ServiceLocator.Register(TextDocumentServices);
+			ServiceLocator.Register(ControlsProviderService);
 		}
 		public override void FinalizeService() {
 			ServiceLocator.Register<IDispatcherService>(null);
 			ServiceLocator.Register<INameConventionService>(null);
 			ServiceLocator.Register<IProjectOperationsService>(null);
 			ServiceLocator.Register<ITextDocumentServices>(null);
+			ServiceLocator.Register<IControlsProviderService>(null);
 		}
 	}
 }
