@@ -56,8 +56,9 @@ namespace DevExpress.CodeRush.VSIntelliRush.Tests {
 				Assert.True(listener.Execute(VSConstants.VSStd2K, (uint)VSConstants.VSStd2KCmdID.TAB, 0, ref varIn, ref varOut));
 				Assert.True(listener.Execute(VSConstants.VSStd2K, (uint)VSConstants.VSStd2KCmdID.EOL, 0, ref varIn, ref varOut));
 				Assert.False(listener.Execute(VSConstants.VSStd2K, (uint)VSConstants.VSStd2KCmdID.BACKSPACE, 0, ref varIn, ref varOut));
-				Assert.Equal(new[] { "SelectNextSmartTagItem", "SelectNextPageSmartTagItem", "InsertSelection", "SmartTagPaste ",
-					"ExpandSmartTag", "SmartTagType x", "InsertSelection", "ScrollToLast" }, commands);
+				// By value: the menu's names (Down, Commit, ...) are other names of the same commands.
+				Assert.Equal(new[] { $"{KeyboardCommand.SelectNextSmartTagItem}", $"{KeyboardCommand.SelectNextPageSmartTagItem}", $"{KeyboardCommand.InsertSelection}", $"{KeyboardCommand.SmartTagPaste} ",
+					$"{KeyboardCommand.ExpandSmartTag}", $"{KeyboardCommand.SmartTagType} x", $"{KeyboardCommand.InsertSelection}", $"{KeyboardCommand.ScrollToLast}" }, commands);
 			}
 		}
 	}
