@@ -9,6 +9,9 @@ namespace DevExpress.CodeAnalysis.UI.AlternativeSearching {
 	/// the smart-tag menu makes one of its entries and the searcher a new one per search.
 	/// </summary>
 	public class SearchModel {
+		/// <summary>A model of no entries, for one that searches something else (the naming suggestions' names).</summary>
+		protected SearchModel() : this(null) {
+		}
 		public SearchModel(IEnumerable<ISearchItem> items) {
 			Items = items == null ? ImmutableArray<ISearchItem>.Empty : items.ToImmutableArray();
 			FilteredItems = Items;
