@@ -4,6 +4,7 @@ namespace DevExpress.IntelliRush.Core {
     public partial class IntelliRushView : UserControl, IMinimumResizePropertiesOwner {
         public IntelliRushView() {
             InitializeComponent();
+            DataContext = new IntelliRushViewModel();
         }
 
         /// <summary>

@@ -455,7 +455,7 @@ namespace DevExpress.ZenmeRix.MefComponents.IntelliRush
                     }
                 }
 
-                context.RegisterEngineService(CodeRush.IntelliRush.EngineService);
+                context.RegisterEngineService((IEngineService)CodeRush.IntelliRush.EngineService);
 
                 // Inside the editor no filter is created here. In that case a presenter is
                 // returned only if a filter already exists on the view; otherwise the result is

@@ -10,7 +10,7 @@ namespace DevExpress.IntelliRush.Core {
 	/// the selected (active) one, the filter bar and the text typed so far. It is made on the UI
 	/// thread, whose context it keeps for the entries' background lookups to report back on.
 	/// </summary>
-	public class IntelliRushViewModel : ViewModelBase, ISynchronizationContextProvider {
+	public partial class IntelliRushViewModel : ViewModelBase, ISynchronizationContextProvider {
 		ICompletionSession session;
 		List<CompletionSetViewModel> completionSets = new List<CompletionSetViewModel>();
 		CompletionSetViewModel selectedCompletionSet;

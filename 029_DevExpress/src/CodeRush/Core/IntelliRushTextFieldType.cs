@@ -5,6 +5,7 @@ namespace DevExpress.CodeRush.Core {
   public enum IntelliRushTextFieldType {
     None,
     CodeRush,
-    VisualStudio
+    VisualStudio,
+    CodeRushExpanded
   }
 }
