@@ -1,0 +1,24 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>The linked identifiers (115), the marker engine (117) and intelligent paste (131) make their plug-ins from the start.</summary>
+	public partial class StartTests
+	{
+		[Fact]
+		public void LinkedIdentifiersMarkerEngineAndIntelligentPaste_MakeTheirPlugIns()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Point.cs");
+			File.WriteAllText(file, "class Point { }");
+
+			Run(file);
+
+			Assert.Contains("Plug-in made: ElmeLix.LinkedIdentifiersPlugIn", _Log);
+			Assert.Contains("Plug-in made: ElmeLix.MultiDocumentLidEnginePlugIn", _Log);
+			Assert.Contains("Plug-in made: DX_MarkerEngine.MarkerEnginePlugIn", _Log);
+			Assert.Contains("Plug-in made: NorviDor.NorviDorPlugIn", _Log);
+		}
+	}
+}
