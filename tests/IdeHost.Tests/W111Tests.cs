@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>The linked identifiers (115), the marker engine (117) and intelligent paste (131) make their plug-ins from the start.</summary>
+	/// <summary>The linked identifiers (115), the marker engine (117), intelligent paste (131) and 011's markers make their plug-ins from the start.</summary>
 	public partial class StartTests
 	{
 		[Fact]
@@ -19,6 +19,8 @@ namespace IdeHost.Tests
 			Assert.Contains("Plug-in made: ElmeLix.MultiDocumentLidEnginePlugIn", _Log);
 			Assert.Contains("Plug-in made: DX_MarkerEngine.MarkerEnginePlugIn", _Log);
 			Assert.Contains("Plug-in made: NorviDor.NorviDorPlugIn", _Log);
+			// 011's markers, whose designer resources were missing too.
+			Assert.Contains("Plug-in made: CR_Markers.MarkersPlugIn", _Log);
 		}
 	}
 }
