@@ -1,0 +1,47 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>162's Introduce Parameter Object (Refactor_IntroduceParameterObject), from the start (w122).</summary>
+	public partial class StartTests
+	{
+		/// <summary>Runs Introduce Parameter Object at the caret with a product module installed; gives the file's text.</summary>
+		string IntroduceParameterObject(string text, string caret)
+		{
+			string solution = WriteOneFileSolution("P.cs", text);
+			string modules = Path.Combine(_Home, ".config", "CodeRush for VS .NET", "0.0", "ProductModules");
+			Directory.CreateDirectory(modules);
+			File.Copy(Path.Combine(Path.GetDirectoryName(HostPath), "../../../../152_CRProductModule/bin/Debug/CRProductModule.dll"), Path.Combine(modules, "CRProductModule.dll"), true);
+			return Run(solution, "SmartTagExecute", "A/P.cs:" + caret, "Introduce Parameter Object").Replace("\r\n", "\n");
+		}
+
+		/// <summary>
+		/// On a method's name, the parameters become one object: the method takes it, and the call passes a new one (the
+		/// cascade hands the call itself as the reference, which the instruction refused). Its availability is checked
+		/// asynchronously, so a run that did not apply it is tried again, up to three times.
+		/// </summary>
+		[Fact]
+		public void IntroduceParameterObject_RewritesTheSignatureAndTheCall()
+		{
+			string text = "class C\n{\n  int F(int a, int b)\n  {\n    return a + b;\n  }\n  int G()\n  {\n    return F(1, 2);\n  }\n}\n";
+			string output = text;
+			for (int i = 0; i < 3 && !output.Contains("FArgs fArgs"); i++)
+				output = IntroduceParameterObject(text, "3:7");
+
+			Assert.Contains("int F(FArgs fArgs)", output);
+			Assert.Matches(new Regex(@"return F\(new (C\.)?FArgs\(1, 2\)\);"), output);
+		}
+
+		/// <summary>Not offered on a method of one parameter, nor where a parameter is passed by reference.</summary>
+		[Fact]
+		public void IntroduceParameterObject_IsNotOfferedOnOneParameterNorARefParameter()
+		{
+			foreach (string text in new[] {
+				"class C\n{\n  int F(int a)\n  {\n    return a;\n  }\n}\n",
+				"class C\n{\n  int F(ref int a, int b)\n  {\n    return a + b;\n  }\n}\n" })
+				Assert.Contains("Text of " + Path.Combine(_Home, "A", "P.cs") + ":\n" + text, IntroduceParameterObject(text, "3:7"));
+		}
+	}
+}
