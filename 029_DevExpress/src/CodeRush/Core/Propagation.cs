@@ -31,6 +31,8 @@ namespace DevExpress.CodeRush.Core {
     // introduce parameter object's links (w100): the new type's name and its members, each taking the others' text
     Format = Always, Aggregate = Always,
     /// <summary>Property to method's links of the new methods' names over all the files it changes (w101): they always propagate.</summary>
-    WholeBlock = Always
+    WholeBlock = Always,
+    /// <summary>Method to property's links of the new property's name over the project's files it changes (w120): they always propagate.</summary>
+    Project = Always, IntercodeUserSymbol = Always
   }
 }

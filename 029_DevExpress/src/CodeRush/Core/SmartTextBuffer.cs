@@ -14,7 +14,7 @@ namespace DevExpress.CodeRush.Core
         {
             // Assigned through the property so the cached line terminators are marked stale.
             Text = text;
-            _TextReferences = new ArrayList();
+            _TextReferences = new TextReferenceCollection();
             // Change notifications stay off until a caller sets HandleTextChanges, so building the
             // initial text raises no events.
             _HandleTextChanges = false;
@@ -1189,7 +1189,7 @@ namespace DevExpress.CodeRush.Core
                 return _LineTerminators;
             }
         }
-        public ArrayList TextReferences
+        public TextReferenceCollection TextReferences
         {
             get
             {
@@ -1231,7 +1231,7 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         const string STR_LineFeed = "\r\n";
         string _Text;
-        private ArrayList _TextReferences;
+        private TextReferenceCollection _TextReferences;
         private ArrayList _LineTerminators;
         private bool _LineTerminatorsAreValid;
         protected bool _HandleTextChanges;

@@ -80,5 +80,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		Tokens = Structure,
 		/// <summary>The whole member with its documentation and the comments on its last line, as property to method names it (w101).</summary>
 		EntireBlock = Documentation | FullMethod,
+		/// <summary>What stands around a member for it, as method to property names it (w120): its documentation, a wrapping
+		/// region, the comments on its last line, its attribute sections and the directives before it.</summary>
+		AllSupportElements = All | IncludeLeadingAttributes | IncludeLeadingDirectives,
+		/// <summary>The element's body, as method to property names it (w120); it lies in its range already: Implementation.</summary>
+		BlockCode = Implementation,
 	}
 }

@@ -61,7 +61,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		ProtectedAndAssembly = ProtectedAndInternal,
 		ProtectedOrAssembly = ProtectedInternal,
 		StaticPrivate = Any + 1,
-		StaticAssembly = Any + 2
+		StaticAssembly = Any + 2,
+		/// <summary>C# private protected, as method to property ranks it (w120): ProtectedAndInternal.</summary>
+		PrivateProtected = ProtectedAndInternal,
+		/// <summary>A member at file or namespace level (a C++ function outside a class), which method to property ranks widest (w120).</summary>
+		Global = Any + 3
 	}
 
 	/// <summary>
@@ -126,14 +130,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		AnonymousDelegate,
 		AnonymousMethod,
 		StandardRoutine,
-		/// <summary>Managed Extensions for C++: the method that reads a property (__property get_Name).</summary>
-		Getter,
+		/// <summary>A method that can stand for a property's reader: one returning a value (method to property, introduce
+		/// constant, decompose parameters' const getter); a Function.</summary>
+		Getter = Function,
 		/// <summary>A method that raises an event (OnChanged): it returns nothing.</summary>
 		EventTrigger = Void,
 		/// <summary>An ordinary method, as the method searcher (106) names it.</summary>
 		CommonMethod = Regular,
 		/// <summary>The constructor and destructor of a COM class (C++), which the method searcher leaves out.</summary>
-		COMConstructor = Getter + 1,
+		COMConstructor = StandardRoutine + 1,
 		ComDestructor,
 		/// <summary>A method that a bare method reference can stand for where an action is taken (execute statements
 		/// in parallel, w69): one returning nothing.</summary>
@@ -145,8 +150,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>A delegate declaration and an extern alias, as create overload tells them from methods (w100).</summary>
 		Delegate = ComDestructor + 1,
 		ExternAlias,
-		/// <summary>Managed Extensions for C++: the method that writes a property (__property set_Name), as encapsulate field names it (Set).</summary>
-		Setter,
+		/// <summary>A method that can stand for a property's writer: one returning nothing (method to property, encapsulate
+		/// field's C++ setters, as it names it: Set); a Void.</summary>
+		Setter = Void,
 		Set = Setter
 	}
 

@@ -206,7 +206,7 @@ namespace DevExpress.CodeRush.StructuralParser
 					result |= MethodCharacteristics.OperatorOverload;
 				if (method.MethodType == MethodTypeEnum.Property || method.MethodType == MethodTypeEnum.Event)
 					result |= MethodCharacteristics.Resolver;
-				if (method.MethodType == MethodTypeEnum.Getter)
+				if (method.MethodType == MethodTypeEnum.Property && method.Name.StartsWith("get_"))
 					result |= MethodCharacteristics.Getter;
 				if (method.InsideInterface)
 					result |= MethodCharacteristics.Signature;

@@ -34,7 +34,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Iterator = 0x4000,
 		/// <summary>Managed Extensions for C++: a method standing for a property or an event (__property, __event), through which the member's uses resolve.</summary>
 		Resolver = 0x8000,
-		/// <summary>Managed Extensions for C++: the method that reads a property (MethodTypeEnum.Getter).</summary>
+		/// <summary>Managed Extensions for C++: the method that reads a property (__property get_Name).</summary>
 		Getter = 0x10000,
 		/// <summary>A declaration with no body of its own: an interface's member.</summary>
 		Signature = 0x20000,
