@@ -17,6 +17,12 @@ namespace Refactor_Strings
 			return literal != null && literal.StartsWith(STR_Verbatim);
 		}
 
+		/// <summary>True for a hexadecimal digit, as the digits of a \u or \x escape are.</summary>
+		public static bool IsUnicodeNumber(char c)
+		{
+			return (c >= '0' && c <= '9') || (c >= 'a' && c <= 'f') || (c >= 'A' && c <= 'F');
+		}
+
 		/// <summary>Index of the first character after the opening quote (and an @ before it).</summary>
 		static int ContentStart(string literal)
 		{

@@ -433,7 +433,7 @@ namespace Refactor_Strings
 			else
 			{
 				TypeReferenceExpression variableType = variable.MemberTypeReference;
-				ITypeReferenceExpression variableReferenceType = variableType.GetElementType();
+				ITypeReferenceExpression variableReferenceType = variableType.GetElementType() ?? variableType;
 
 				ITypeElement elementType = ParserServices.SourceTreeResolver.ResolveType(variableReferenceType) as ITypeElement;
 				// String arrays are turned down; only a plain System.String qualifies.

@@ -74,5 +74,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		LessOrEqual = LessThanOrEqual,
 		More = GreaterThan,
 		MoreOrEqual = GreaterThanOrEqual,
+		// Concatenate Strings' names (w123): the join of two strings is the parsers' Add (C# and Visual Basic +),
+		// and AddEquals the add-assign (+=).
+		ConcatenateStrings = Add,
+		AddEquals = AssignAdd,
 	}
 }

@@ -6,5 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	[Serializable]
 	public abstract class OperatorExpression : Expression
 	{
+		/// <summary>Where the operator stands in the file (set by the parser); each kind keeps its own.</summary>
+		public abstract SourceRange OperatorRange { get; set; }
 	}
 }

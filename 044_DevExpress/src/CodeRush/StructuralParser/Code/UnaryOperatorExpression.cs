@@ -44,7 +44,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 		/// <summary>Where the operator stands in the file (set by the parser).</summary>
-		public SourceRange OperatorRange
+		public override SourceRange OperatorRange
 		{
 			get { return _OperatorRange; }
 			set { _OperatorRange = value; }
