@@ -458,7 +458,8 @@ namespace Refactor_InlineResult {
 
 		/// <summary>
 		/// Every assignment must be the last real statement in its parent. The first assignment of
-		/// an uninitialized variable is exempt because it serves as the initializer.
+		/// an uninitialized variable is exempt where it stands beside the declaration, because it
+		/// then serves as the initializer (elsewhere it becomes a return like the others).
 		/// </summary>
 		private bool AreValidAssignmentsLocations(LanguageElement declaration, System.Collections.ArrayList assignments) {
 			if (declaration == null || assignments == null)
@@ -467,7 +468,7 @@ namespace Refactor_InlineResult {
 				Assignment assignment = assignments[i] as Assignment;
 				if (assignment == null)
 					continue;
-				if (declaration is Variable && !(declaration is InitializedVariable) && i == 0)
+				if (declaration is Variable && !(declaration is InitializedVariable) && i == 0 && assignment.Parent == declaration.Parent)
 					continue;
 				LanguageElement lastValidNode = GetLastValidNode(assignment);
 				if (lastValidNode != null) {

@@ -40,12 +40,20 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 		// extract method's names: no use at all, only assigned, assigned before it is read
 		NotFound = NotReferencedAndNotAssigned, OnlyInitializationDetected = AssignedOnly, AssignmentBeforeInitializationDetected = AssignedBeforeReferenced,
 		// the script searcher's names of a name written on every path of the nodes (a read after them sees it assigned)
-		AssignedByKnownValue = AssignedOnly, AssignedByUndefinedValue = FirstUseIsAssignment, AssignedByValueFromParameter = AssignedBeforeReferenced, AssignedByValueFromViaInit = ReferencedBeforeAssigned}
+		AssignedByKnownValue = AssignedOnly, AssignedByUndefinedValue = FirstUseIsAssignment, AssignedByValueFromParameter = AssignedBeforeReferenced, AssignedByValueFromViaInit = ReferencedBeforeAssigned,
+		// Inline Result's names of where the assignments of the nodes before a return stand: none at all; on every path and
+		// not read there, so each one reaches the return (plainly or in inner scopes); the first use an assignment that
+		// the rest may change; in a branch of an if or a switch (only some paths); in an order that can't be told
+		SuccessSimple = AssignedOnly, InnerScopeAssigned = AssignedOnly, NoRelativeAssignments = NotReferencedAndNotAssigned,
+		FirstAssignmentLocated = FirstUseIsAssignment, IfAssignment = PossiblyAssigned, SwitchAssignment = PossiblyAssigned,
+		AmbiguousAssignments = CanNotBeDetermined}
 	public enum FlowBreakAnalysisResult { Breaked, NotBreaked, CanNotBeDetermined,
 		/// <summary>No path breaks the flow: the name of NotBreaked the conditional refactorings use.</summary>
 		None = NotBreaked,
 		/// <summary>Every path of the (conditional) statements breaks the flow: extract method's name for Breaked.</summary>
-		ConditionalStatementWithBreaksDetected = Breaked }
+		ConditionalStatementWithBreaksDetected = Breaked,
+		/// <summary>Inline Result's and Introduce Result Variable's names: every path breaks (BreakFlow, Success), none does (NoFlowBreak).</summary>
+		BreakFlow = Breaked, Success = Breaked, NoFlowBreak = NotBreaked }
 	public enum FlowBreakElementType { Continue, Break, Return, Throw, None, CanNotBeDetermined, Breaked}
 
 	enum PGConstructorCalculationMode { Sequence, Parallel }
