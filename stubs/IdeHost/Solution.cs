@@ -122,7 +122,8 @@ namespace IdeHost
 
 	/// <summary>
 	/// A project of the solution, read from its project file: its source files (Compile items, or
-	/// every source file of an SDK-style project; ClCompile and ClInclude items of a C++ project).
+	/// every source file of an SDK-style project; ClCompile and ClInclude items of a C++ project;
+	/// Content items, such as a web project's pages, held but not compiled).
 	/// </summary>
 	public partial class DteProject : INamed
 	{
@@ -147,9 +148,9 @@ namespace IdeHost
 				foreach (string file in Directory.GetFiles(folder, "*" + Path.GetExtension(fullName).Replace("proj", string.Empty), SearchOption.AllDirectories))
 					if (!file.Substring(folder.Length).Contains(Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar) && !file.Substring(folder.Length).Contains(Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar))
 						AddItem(file, true);
-			foreach (XmlElement item in Elements(root, "Compile", "ClCompile", "ClInclude"))
+			foreach (XmlElement item in Elements(root, "Compile", "ClCompile", "ClInclude", "Content"))
 				if (item.HasAttribute("Include"))
-					AddItem(Path.GetFullPath(Path.Combine(folder, item.GetAttribute("Include").Replace('\\', Path.DirectorySeparatorChar))), item.LocalName != "ClInclude");
+					AddItem(Path.GetFullPath(Path.Combine(folder, item.GetAttribute("Include").Replace('\\', Path.DirectorySeparatorChar))), item.LocalName != "ClInclude" && item.LocalName != "Content");
 		}
 
 		void AddItem(string file, bool compiled)
