@@ -213,7 +213,11 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					Code.Write(method.Name.StartsWith("operator") ? method.Name : "operator " + GetOperatorToken(method));
 					break;
 				default:
-					CodeGenHelper.WriteMemberType(CodeGen, method, method.MethodType == MethodTypeEnum.Void ? "void" : "object");
+					// A void method typed by the framework's name (a delegate's return type read from an assembly) is C#'s void.
+					if (method.MethodType == MethodTypeEnum.Void && method.MemberType == "System.Void")
+						Code.Write("void");
+					else
+						CodeGenHelper.WriteMemberType(CodeGen, method, method.MethodType == MethodTypeEnum.Void ? "void" : "object");
 					Code.Write(" ");
 					GenerateQualifiedName(method);
 					CodeGenHelper.WriteTypeParameters(CodeGen, method);
