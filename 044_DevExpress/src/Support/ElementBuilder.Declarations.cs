@@ -23,11 +23,13 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public virtual Param BuildParameter(string type, string name, ArgumentDirection direction) {
 			return new Param(type, name, direction);
 		}
-		/// <summary>Adds a parameter passed by value (In) to the method's parameters.</summary>
+		/// <summary>Adds a parameter passed by value (In) to the method's parameters, or, with no method, to the top-level elements.</summary>
 		public Param AddInParam(MemberWithParameters parent, string type, string name) {
 			Param result = BuildParameter(type, name, ArgumentDirection.In);
 			if (parent != null)
 				parent.AddParameter(result);
+			else
+				_TopLevelElements.Add(result);
 			return result;
 		}
 		/// <summary>Code given as text, added where an element is expected.</summary>

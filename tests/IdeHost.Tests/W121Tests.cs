@@ -1,0 +1,47 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>162's Decompose Parameter and Move Method to Source File from the start (w121).</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Decompose Parameter, on a parameter whose fields the method reads, passes those fields instead: the method takes
+		/// them as parameters and reads those, and its call passes the argument's fields (044's snapshot finds a parsed
+		/// parameter, so its references are found; the builder's parameter with no method is code of its own).
+		/// </summary>
+		[Fact]
+		public void DecomposeParameter_PassesTheFieldsTheMethodReads()
+		{
+			string solution = WriteOneFileSolution("D.cs", "class P\n{\n  public int X;\n  public int Y;\n}\nclass C\n{\n  int F(P p)\n  {\n    return p.X + p.Y;\n  }\n  int G()\n  {\n    P q = new P();\n    return F(q);\n  }\n}\n");
+
+			string output = TrimLines(Run(solution, "SmartTagExecute", "A/D.cs:8:11", "Decompose Parameter"));
+
+			// The new parameters' type is the field's, as the resolver names it or as written.
+			Assert.Matches(@"\nint F\((System\.Int32|int) x, (System\.Int32|int) y\)\n\{\nreturn x \+ y;\n\}\n", output);
+			Assert.Contains("\nP q = new P();\nreturn F(q.X, q.Y);\n", output);
+		}
+
+		/// <summary>
+		/// Move Method to Source File, on the name of a method defined in a C++ class of a header (a .vcxproj that also
+		/// holds its source file), leaves only the method's declaration in the header.
+		/// </summary>
+		[Fact]
+		public void MoveMethodToSourceFile_LeavesTheDeclarationInTheHeader()
+		{
+			Directory.CreateDirectory(Path.Combine(_Home, "App"));
+			File.WriteAllText(Path.Combine(_Home, "App", "App.vcxproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><ItemGroup><ClCompile Include=\"Counter.cpp\" /><ClInclude Include=\"Counter.h\" /></ItemGroup></Project>");
+			File.WriteAllText(Path.Combine(_Home, "App", "Counter.h"), "class Counter\n{\npublic:\n  int Next()\n  {\n    return _value + 1;\n  }\nprivate:\n  int _value;\n};\n");
+			File.WriteAllText(Path.Combine(_Home, "App", "Counter.cpp"), "#include \"Counter.h\"\n");
+			string solution = Path.Combine(_Home, "Native.sln");
+			File.WriteAllText(solution, "Project(\"{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}\") = \"App\", \"App\\App.vcxproj\", \"{33333333-3333-3333-3333-333333333333}\"\nEndProject\n");
+
+			string output = TrimLines(Run(solution, "SmartTagExecute", "App/Counter.h:4:8", "Move Method to Source File"));
+
+			string header = output.Substring(output.IndexOf("Text of " + Path.Combine(_Home, "App", "Counter.h") + ":\n"));
+			Assert.Contains("\nclass Counter\n{\npublic:\nint Next();", header);
+			Assert.DoesNotContain("return _value + 1;", header);
+		}
+	}
+}
