@@ -78,7 +78,7 @@ namespace IdeHost
 namespace IdeHost
 {
 	/// <summary>An open document (EnvDTE.Document) of a file.</summary>
-	public class DteDocument : INamed
+	public partial class DteDocument : INamed
 	{
 		readonly Dte _Dte;
 		readonly string _FullName;

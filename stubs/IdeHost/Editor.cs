@@ -499,7 +499,7 @@ namespace IdeHost
 	/// The running document table (IVsRunningDocumentTable): each open document by its cookie,
 	/// with its text as its document data, and the sinks told when one is first locked or shown.
 	/// </summary>
-	public class RunningDocumentTable
+	public partial class RunningDocumentTable
 	{
 		public class Entry
 		{

@@ -27,11 +27,12 @@ namespace IdeHost
 						language.SetValue(string.Empty, service[1]);
 			}
 			_Services.Add<SVsSolutionBuildManager>(ComStandIn.Create<IVsSolutionBuildManager>(new VsSolutionBuildManager()));
-			_Services.Add<SVsRunningDocumentTable>(ComStandIn.Create<IVsRunningDocumentTable>(_RunningDocuments));
+			_Services.Add<SVsRunningDocumentTable>(ComStandIn.Create<IVsRunningDocumentTable>(_RunningDocuments, typeof(DevExpress.CodeRush.Interop.VSIP.IVsRunningDocumentTable)));
 			_Services.Add<SVsUIShell>(ComStandIn.Create<IVsUIShell>(_UIShell));
 			_Services.Add<Microsoft.VisualStudio.ComponentModelHost.SComponentModel>(ComStandIn.Create<Microsoft.VisualStudio.ComponentModelHost.IComponentModel>(new ComponentModel()));
 			_Services.Add<SVsTextManager>(ComStandIn.Create<IVsTextManager>(_TextManager, typeof(IVsTextManager2)));
 			AddLanguageServices();
+			AddInvisibleEditors();
 		}
 
 		/// <summary>
@@ -41,10 +42,7 @@ namespace IdeHost
 		/// </summary>
 		public void OpenDocument(string path, int line, int column)
 		{
-			TextLines text = new TextLines(File.ReadAllText(path));
-			text.LanguageService = LanguageService.ForFile(path);
-			// As the IDE's, the buffer supports compound actions (IVsCompoundAction), which the core groups in the buffer's undo manager.
-			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(IVsTextStream), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer), typeof(IVsTextLayer), typeof(IVsCompoundAction));
+			TextLines text = TextLines.Load(path);
 			RunningDocumentTable.Entry entry = _RunningDocuments.Register(path, text.Proxy);
 			TextViewStandIn view = _ActiveView = new TextViewStandIn(text);
 			view.SetCaretPos(line - 1, column - 1);
@@ -56,6 +54,7 @@ namespace IdeHost
 			_Selection.ActiveFrame = frame;
 			DteDocument document = new DteDocument(_Dte, path);
 			_Dte.DocumentsObject.List.Add(document);
+			_Dte.ActiveDocument = document;
 			_Dte.EventsObject.Raise("Document", "DocumentOpened", document.Proxy);
 			_Dte.EventsObject.Raise("Window", "WindowActivated", document.get_ActiveWindow(), null);
 			_Thread.RunPosted();

@@ -131,6 +131,7 @@ namespace IdeHost
 					_Properties.Set("FullPath", Path.GetDirectoryName(get_FullName()) + Path.DirectorySeparatorChar);
 					_Configuration = new DteConfiguration(ProjectFile.DocumentElement, _Properties);
 					AddOutputDefaults(_Properties, _Configuration);
+					SetTargetFramework(_Properties);
 				}
 				return _Configuration;
 			}

@@ -190,7 +190,7 @@ namespace IdeHost
 	}
 
 	/// <summary>The items of a project (Project.ProjectItems): its files, with no folders.</summary>
-	public class DteProjectItems
+	public partial class DteProjectItems
 	{
 		readonly DteProject _Project;
 		readonly IList<DteProjectItem> _Items;
@@ -209,7 +209,7 @@ namespace IdeHost
 	}
 
 	/// <summary>A file of a project.</summary>
-	public class DteProjectItem : INamed
+	public partial class DteProjectItem : INamed
 	{
 		const string PhysicalFileKind = "{6BB5F8EE-4483-11D3-8BCF-00C04F8EC28C}";
 		readonly DteProject _Project;
@@ -224,6 +224,8 @@ namespace IdeHost
 			_FullName = fullName;
 			_Properties.Set("FullPath", fullName);
 			_Properties.Set("BuildAction", compiled ? 1 : 0);
+			_Properties.Set("CustomTool", string.Empty);
+			_Properties.Set("CustomToolNamespace", string.Empty);
 		}
 
 		public string Name { get { return Path.GetFileName(_FullName); } }
@@ -271,6 +273,6 @@ namespace IdeHost
 
 		Solution _SolutionProxy;
 
-		public Solution get_Solution() { return _SolutionProxy ?? (_SolutionProxy = ComStandIn.Create<Solution>(SolutionObject)); }
+		public Solution get_Solution() { return _SolutionProxy ?? (_SolutionProxy = ComStandIn.Create<Solution>(SolutionObject, typeof(EnvDTE80.Solution2))); }
 	}
 }
