@@ -471,7 +471,8 @@ namespace Refactor_InlineResult {
 		private void ReplaceReturnStatementsInNodes(NodeList nodes, string varName, Return lastReturn) {
 			if(nodes == null || nodes.Count == 0 || CodeRush.StrUtil.IsNullOrEmpty(varName))
 				return;
-			foreach(LanguageElement node in nodes) {
+			// A copy is walked: a return is replaced by its assignment in the list itself.
+			foreach(LanguageElement node in new ArrayList(nodes)) {
 				// Returns inside anonymous methods belong to the lambda, not to the member, so
 				// they are left alone.
 				if(node is AnonymousMethodExpression)
