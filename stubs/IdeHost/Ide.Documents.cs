@@ -32,6 +32,7 @@ namespace IdeHost
 			_Services.Add<Microsoft.VisualStudio.ComponentModelHost.SComponentModel>(ComStandIn.Create<Microsoft.VisualStudio.ComponentModelHost.IComponentModel>(new ComponentModel()));
 			_Services.Add<SVsTextManager>(ComStandIn.Create<IVsTextManager>(_TextManager, typeof(IVsTextManager2)));
 			AddLanguageServices();
+			AddInvisibleEditors();
 		}
 
 		/// <summary>
@@ -41,10 +42,7 @@ namespace IdeHost
 		/// </summary>
 		public void OpenDocument(string path, int line, int column)
 		{
-			TextLines text = new TextLines(File.ReadAllText(path));
-			text.LanguageService = LanguageService.ForFile(path);
-			// As the IDE's, the buffer supports compound actions (IVsCompoundAction), which the core groups in the buffer's undo manager.
-			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(IVsTextStream), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer), typeof(IVsTextLayer), typeof(IVsCompoundAction));
+			TextLines text = LoadText(path);
 			RunningDocumentTable.Entry entry = _RunningDocuments.Register(path, text.Proxy);
 			TextViewStandIn view = _ActiveView = new TextViewStandIn(text);
 			view.SetCaretPos(line - 1, column - 1);
@@ -60,6 +58,16 @@ namespace IdeHost
 			_Dte.EventsObject.Raise("Window", "WindowActivated", document.get_ActiveWindow(), null);
 			_Thread.RunPosted();
 			_ActiveText = text;
+		}
+
+		/// <summary>The file's text in a buffer of the editor, in the file's language.</summary>
+		static TextLines LoadText(string path)
+		{
+			TextLines text = new TextLines(File.ReadAllText(path));
+			text.LanguageService = LanguageService.ForFile(path);
+			// As the IDE's, the buffer supports compound actions (IVsCompoundAction), which the core groups in the buffer's undo manager.
+			text.Proxy = ComStandIn.CreateComObject<IVsTextLines>(text, typeof(IVsTextBuffer), typeof(IVsTextStream), typeof(System.Runtime.InteropServices.ComTypes.IConnectionPointContainer), typeof(IVsTextLayer), typeof(IVsCompoundAction));
+			return text;
 		}
 
 		/// <summary>The text of the active view, as it is now.</summary>

@@ -18,8 +18,8 @@ namespace IdeHost.Tests
 
 			string output = TrimLines(Run(solution, "SmartTagExecute", "A/D.cs:8:11", "Decompose Parameter"));
 
-			// The new parameters' type is the field's, as the resolver names it or as written.
-			Assert.Matches(@"\nint F\((System\.Int32|int) x, (System\.Int32|int) y\)\n\{\nreturn x \+ y;\n\}\n", output);
+			// The new parameters' type is the field's, written with C#'s keyword (w131: it was System.Int32).
+			Assert.Contains("\nint F(int x, int y)\n{\nreturn x + y;\n}\n", output);
 			Assert.Contains("\nP q = new P();\nreturn F(q.X, q.Y);\n", output);
 		}
 
@@ -39,9 +39,16 @@ namespace IdeHost.Tests
 
 			string output = TrimLines(Run(solution, "SmartTagExecute", "App/Counter.h:4:8", "Move Method to Source File"));
 
+			// The header's text, then the source file's, changed in its buffer with no view (w131: its body was lost and the
+			// declaration ran into the next line).
+			string source = "Text of " + Path.Combine(_Home, "App", "Counter.cpp") + ":\n";
 			string header = output.Substring(output.IndexOf("Text of " + Path.Combine(_Home, "App", "Counter.h") + ":\n"));
-			Assert.Contains("\nclass Counter\n{\npublic:\nint Next();", header);
-			Assert.DoesNotContain("return _value + 1;", header);
+			Assert.Contains(source, header);
+			Assert.Contains("\nclass Counter\n{\npublic:\nint Next();\nprivate:\n", header.Substring(0, header.IndexOf(source)));
+			Assert.DoesNotContain("return _value + 1;", header.Substring(0, header.IndexOf(source)));
+			string sourceText = header.Substring(header.IndexOf(source) + source.Length);
+			Assert.Contains("\nint Counter::Next()\n{\nreturn _value + 1;\n", sourceText);
+			Assert.Contains("#include \"Counter.h\"", sourceText);
 		}
 	}
 }

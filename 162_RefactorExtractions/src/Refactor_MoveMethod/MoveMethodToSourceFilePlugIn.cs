@@ -286,7 +286,8 @@ namespace Refactor_MoveMethod
     {
       if (prototype == null)
         return string.Empty;
-      return MoveMethodHelper.GenerateElementCode(prototype, false);
+      // It takes the place of the method's whole lines (their cut range ends after a line break), so it ends a line.
+      return CodeRush.StrUtil.AddLineTerminatorIfNecessery(MoveMethodHelper.GenerateElementCode(prototype, false));
     }
     Method GetResultMethodClone(TypeDeclaration typeDeclaration, Method clone)
     {

@@ -24,7 +24,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			for (LanguageElement parent = relativeTo; parent != null; parent = parent.Parent)
 				if (parent is Namespace)
 					imported.Add(((Namespace)parent).FullName);
-			SimplifyName(result, imported);
+			SimplifyName(result, imported, null);
 			return result;
 		}
 		/// <summary>GetOverrideCode's override of member written for currentType (its names seen from there).</summary>

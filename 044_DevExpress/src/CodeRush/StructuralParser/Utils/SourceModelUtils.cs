@@ -719,7 +719,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		/// <summary>
 		/// typeRef written as short as fileNode's using directives allow: a namespace that the file
-		/// imports is left out of the name, in the type arguments too. Works on a clone.
+		/// imports is left out of the name, in the type arguments too, and a built-in type is
+		/// written with the language's keyword. Works on a clone.
 		/// </summary>
 		public static TypeReferenceExpression SimplifyTypeReference(SourceFile fileNode, TypeReferenceExpression typeRef)
 		{
@@ -738,13 +739,21 @@ namespace DevExpress.CodeRush.StructuralParser
 			for (LanguageElement parent = typeRef.Parent; parent != null; parent = parent.Parent)
 				if (parent is Namespace)
 					imported.Add(((Namespace)parent).FullName);
-			SimplifyName(result, imported);
+			SimplifyName(result, imported, ParserServices.HasLanguageService ? ParserServices.LanguageService.GetLanguageID(fileNode) : null);
 			return result;
 		}
-		static void SimplifyName(TypeReferenceExpression typeRef, List<string> imported)
+		static void SimplifyName(TypeReferenceExpression typeRef, List<string> imported, string language)
 		{
 			if (typeRef == null)
 				return;
+			// A built-in type is written with the file's language's keyword for it (int for System.Int32).
+			string fullName = typeRef.BaseType == null && typeRef.TypeArguments.Count == 0 ? typeRef.FullSignature : null;
+			if (language != null && ParserServices.IsBuiltInType(fullName, language))
+			{
+				typeRef.Name = ParserServices.GetSimpleTypeName(fullName, language);
+				typeRef.SetQualifier(null);
+				return;
+			}
 			ReferenceExpressionBase qualifier = typeRef.Qualifier as ReferenceExpressionBase;
 			if (qualifier != null && imported.Contains(qualifier.FullSignature))
 				typeRef.SetQualifier(null);
@@ -754,11 +763,11 @@ namespace DevExpress.CodeRush.StructuralParser
 				int idx = string.IsNullOrEmpty(name) ? -1 : name.LastIndexOf('.');
 				if (qualifier == null && idx > 0 && imported.Contains(name.Substring(0, idx)))
 					typeRef.Name = name.Substring(idx + 1);
-				SimplifyName(typeRef.Qualifier as TypeReferenceExpression, imported);
+				SimplifyName(typeRef.Qualifier as TypeReferenceExpression, imported, language);
 			}
-			SimplifyName(typeRef.BaseType, imported);
+			SimplifyName(typeRef.BaseType, imported, language);
 			foreach (TypeReferenceExpression argument in typeRef.TypeArguments)
-				SimplifyName(argument, imported);
+				SimplifyName(argument, imported, language);
 		}
 		#endregion
 
