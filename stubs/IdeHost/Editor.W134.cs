@@ -26,6 +26,7 @@ namespace IdeHost
 	public partial class RunningDocumentTable
 	{
 		readonly Dictionary<uint, TextLines> _Unseen = new Dictionary<uint, TextLines>();
+		readonly Dictionary<uint, string> _UnseenLoadedText = new Dictionary<uint, string>();
 
 		/// <summary>The document of the file, loaded into a buffer without a view when it is not running yet.</summary>
 		public Entry Load(string path)
@@ -36,7 +37,16 @@ namespace IdeHost
 			TextLines text = TextLines.Load(path);
 			entry = Register(path, text.Proxy);
 			_Unseen[entry.Cookie] = text;
+			_UnseenLoadedText[entry.Cookie] = text.Text;
 			return entry;
+		}
+
+		/// <summary>Each document without a view whose text changed since it was loaded: its file and its text now.</summary>
+		public IEnumerable<KeyValuePair<string, string>> ChangedUnseenTexts()
+		{
+			foreach (KeyValuePair<uint, TextLines> unseen in _Unseen)
+				if (unseen.Value.Text != _UnseenLoadedText[unseen.Key])
+					yield return new KeyValuePair<string, string>(Find(unseen.Key).Moniker, unseen.Value.Text);
 		}
 
 		/// <summary>Unlocks a document; with RDT_Unlock_SaveIfDirty, a document without a view is saved to its file.</summary>
