@@ -31,6 +31,8 @@ namespace IdeHost
 		public IntPtr get_HWnd() { return IntPtr.Zero; }
 		public bool get_Visible() { return true; }
 		public string get_Caption() { return "IdeHost"; }
+		/// <summary>Shown as it is: neither minimized nor maximized (the progress visualizer hides itself under a minimized IDE).</summary>
+		public vsWindowState get_WindowState() { return vsWindowState.vsWindowStateNormal; }
 	}
 
 	public partial class Dte

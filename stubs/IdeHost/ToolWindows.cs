@@ -82,7 +82,15 @@ namespace IdeHost
 		public string Caption
 		{
 			get { return (string)_Properties[(int)__VSFPROPID.VSFPROPID_Caption]; }
-			set { _Properties[(int)__VSFPROPID.VSFPROPID_Caption] = value; if (_Form != null) _Form.Text = value; }
+			set
+			{
+				// A shown window retitled (the References window names what it found) is reported.
+				if (Visible && value != Caption)
+					_Shell.Out.WriteLine("Tool window {0} retitled {1}.", Caption, value);
+				_Properties[(int)__VSFPROPID.VSFPROPID_Caption] = value;
+				if (_Form != null)
+					_Form.Text = value;
+			}
 		}
 
 		public bool Visible { get { return _Form != null && _Form.Visible; } }
