@@ -332,6 +332,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				if (exception != null)
 					catchStatement.AddDetailNode(exception);
 				catchStatement.SetRange(GetRange(clause));
+				// its keyword names the section (an issue of the catch is shown there)
+				catchStatement.NameRange = GetRange(clause.CatchKeyword);
 				parent.AddNode(catchStatement);
 				AddEmbedded(catchStatement, clause.Block);
 			}

@@ -134,7 +134,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		CastExpression,
 		CastTargetExpression,
 		Catch,
-		CatchClause,
 		CatchClauseBlock,
 		CatchCondition,
 		CatchStatement,
@@ -851,5 +850,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Setter = PropertyAccessorSet,
 		// An anonymous method (delegate { }) as the refactorings, searchers and the element serializer name it (w48).
 		AnonymousMethod = AnonymousMethodExpression,
+		// A catch section as the catch searchers and the file references index name it: the parsers' Catch (w128).
+		CatchClause = Catch,
 	}
 }
