@@ -56,8 +56,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			if (scope == null)
 				return null;
-			// A lite expression keeps its whole range as its name range.
-			if (IsKind(scope, elementType) && ((TextRange)scope.NameRange == nameRange || scope is Expression && (TextRange)scope.Range == nameRange))
+			// A lite expression or statement (a call statement has no name range) keeps its whole range as its name range.
+			if (IsKind(scope, elementType) && ((TextRange)scope.NameRange == nameRange || (scope is Expression || scope is Statement) && (TextRange)scope.Range == nameRange))
 				return scope;
 			foreach (object node in scope.Nodes)
 			{
@@ -94,13 +94,15 @@ namespace DevExpress.CodeRush.StructuralParser
 			return scope;
 		}
 
-		/// <summary>Whether the parsed element is of that kind; the symbols name a field or parameter by other kinds than the parsed tree does.</summary>
+		/// <summary>Whether the parsed element is of that kind; the symbols name a field, a parameter or a call statement by other kinds than the parsed tree does.</summary>
 		static bool IsKind(LanguageElement element, LanguageElementType elementType)
 		{
 			if (element.ElementType == elementType)
 				return true;
 			if (elementType == LanguageElementType.Field || elementType == LanguageElementType.InitializedField || elementType == LanguageElementType.ConstField)
 				return element is IFieldElement;
+			if (elementType == LanguageElementType.MethodCallStatement)
+				return element is IMethodCallStatement;
 			return elementType == LanguageElementType.Parameter && element is IParameterElement;
 		}
 
