@@ -1875,10 +1875,11 @@ namespace DevExpress.CodeRush.StructuralParser
 					nameRange = nameRanges[index];
 			}
 
-			// A match needs the same element type (a parsed Param is the snapshot's Parameter), the
-			// same fake-node state and a name range starting exactly at the location; lambdas and
-			// in-expressions are matched only through the anonymous-method check with identical full ranges.
-			if ((lite.ElementType == element.ElementType || lite is IParameterElement && element is IParameterElement) &&
+			// A match needs the same element type (a parsed Param is the snapshot's Parameter, a parsed local
+			// its variable statement), the same fake-node state and a name range starting exactly at the location;
+			// lambdas and in-expressions are matched only through the anonymous-method check with identical full ranges.
+			if ((lite.ElementType == element.ElementType || lite is IParameterElement && element is IParameterElement ||
+				lite is IVariableDeclarationStatement && element is IBaseVariable && ((IBaseVariable)element).IsLocal) &&
 				nameRange.Start == nameLocation &&
 				lite.IsFakeNode == element.IsFakeNode)
 			{
