@@ -1,5 +1,4 @@
 using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace IdeHost.Tests
@@ -18,20 +17,20 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
-		/// On a method's name, the parameters become one object: the method takes it, and the call passes a new one (the
-		/// cascade hands the call itself as the reference, which the instruction refused). Its availability is checked
-		/// asynchronously, so a run that did not apply it is tried again, up to three times.
+		/// On a method's name, the parameters become one object: the method takes it, its body reads the object's properties,
+		/// and the call passes a new one, unqualified beside the method (the cascade hands the call itself as the reference,
+		/// which the instruction refused; the Point and Size checks that follow dropped the cached analysis, so Apply wrote
+		/// nothing; the call's scope, another copy of the type, was qualified).
 		/// </summary>
 		[Fact]
 		public void IntroduceParameterObject_RewritesTheSignatureAndTheCall()
 		{
 			string text = "class C\n{\n  int F(int a, int b)\n  {\n    return a + b;\n  }\n  int G()\n  {\n    return F(1, 2);\n  }\n}\n";
-			string output = text;
-			for (int i = 0; i < 3 && !output.Contains("FArgs fArgs"); i++)
-				output = IntroduceParameterObject(text, "3:7");
+			string output = IntroduceParameterObject(text, "3:7");
 
 			Assert.Contains("int F(FArgs fArgs)", output);
-			Assert.Matches(new Regex(@"return F\(new (C\.)?FArgs\(1, 2\)\);"), output);
+			Assert.Contains("return fArgs.A + fArgs.B;", output);
+			Assert.Contains("return F(new FArgs(1, 2));", output);
 		}
 
 		/// <summary>Not offered on a method of one parameter, nor where a parameter is passed by reference.</summary>

@@ -689,7 +689,7 @@ namespace Refactor_IntroduceParameterObject
                 if (_TargetScope != null)
                 {
                     LanguageElement targetScope = Utils.GetScope(element);
-                    if (!ReferenceEquals(_TargetScope, targetScope))
+                    if (!IsSameScope(_TargetScope, targetScope))
                     {
                         return _TargetScope.Name + CodeRush.Language.TypeAccessOperator;
                     }

@@ -202,14 +202,14 @@ namespace Refactor_IntroduceParameterObject {
         }
 
         /// <summary>
-        /// Reuses the analysis from the last availability check. When none is cached, IsAvailable
-        /// runs only to refill the cache and the result is still false, so this Apply or Preview
-        /// does nothing.
+        /// Reuses the analysis from the last availability check. When none is cached (a parse after
+        /// the check, or the Point or Size check that follows it and fails, drops it), IsAvailable
+        /// refills the cache and its result is used.
         /// </summary>
         bool VerifyAnalyzer(RefactoringEventArgs ea, TargetObjectType targetObjectType) {
             if(_AnalyzeInstruction == null)
                 IsAvailable(ea, targetObjectType);
-            else if(_AnalyzeInstruction.IsParamReferencesValid()) {
+            if(_AnalyzeInstruction != null && _AnalyzeInstruction.IsParamReferencesValid()) {
                 _TargetOverloadType = _AnalyzeInstruction.TargetOverloadType;
                 return true;
             }
