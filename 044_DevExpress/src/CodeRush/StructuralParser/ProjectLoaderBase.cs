@@ -88,28 +88,39 @@ namespace DevExpress.CodeRush.StructuralParser {
                 if(framework == null)
                     return;
                 uint targetFrameworkValue = Convert.ToUInt32(framework.Value);
-                // Codes that are not listed leave the framework as None.
+                // The IDE's number is the major version << 16, the third part << 8 and the second part
+                // (4.5.1 is 0x40105). Codes that are not listed leave the framework as None.
                 switch(targetFrameworkValue) {
                     case 131072:
-                        projectElement.TargetFramework = FrameworkVersion.Framework1_0;
-                        break;
-                    case 196608:
                         projectElement.TargetFramework = FrameworkVersion.Framework2_0;
                         break;
-                    case 196613:
+                    case 196608:
                         projectElement.TargetFramework = FrameworkVersion.Framework3_0;
                         break;
-                    case 262144:
+                    case 196613:
                         projectElement.TargetFramework = FrameworkVersion.Framework3_5;
+                        break;
+                    case 262144:
+                        projectElement.TargetFramework = FrameworkVersion.Framework4_0;
                         break;
                     case 262149:
                     case 262405:
                     case 262661:
-                        projectElement.TargetFramework = FrameworkVersion.Framework4_0;
+                        projectElement.TargetFramework = FrameworkVersion.Framework4_5;
                         break;
                     case 262150:
                     case 262406:
-                        projectElement.TargetFramework = FrameworkVersion.Framework4_5;
+                    case 262662:
+                        projectElement.TargetFramework = FrameworkVersion.Framework4_6;
+                        break;
+                    case 262151:
+                    case 262407:
+                    case 262663:
+                        projectElement.TargetFramework = FrameworkVersion.Framework4_7;
+                        break;
+                    case 262152:
+                    case 262408:
+                        projectElement.TargetFramework = FrameworkVersion.Framework4_8;
                         break;
                 }
             } catch(Exception e) {

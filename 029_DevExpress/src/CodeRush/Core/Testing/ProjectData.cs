@@ -61,8 +61,8 @@ namespace DevExpress.CodeRush.Core.Testing
                 return;
             }
    
-            // The project loader reports 4.5.1 as Framework4_5.
-            if (proj.TargetFramework == FrameworkVersion.Framework4_0 || proj.TargetFramework == FrameworkVersion.Framework4_5)
+            // Every 4.x version (4.5.1 is read as Framework4_5, 4.7.2 as Framework4_7) runs on the 4.0 runtime.
+            if (proj.TargetFramework >= FrameworkVersion.Framework4_0)
             {
                 _TargetFramework = TargetFramework.Net4;
                 return;

@@ -115,7 +115,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				return name;
 			return name + ".dll";
 		}
-		/// <summary>The file in the folder of the given version; 3.0 and 3.5 run on the 2.0 runtime, 4.5 on 4.0.</summary>
+		/// <summary>The file in the folder of the given version; 3.0 and 3.5 run on the 2.0 runtime, 4.5 to 4.8 on 4.0.</summary>
 		static string GetFrameworkFile(FrameworkVersion version, string fileName)
 		{
 			string prefix = GetVersionFolderPrefix(version);
@@ -134,6 +134,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			switch (version)
 			{
 				case FrameworkVersion.Framework1_0:
+				case FrameworkVersion.Framework1_1:
 					return "v1.";
 				case FrameworkVersion.Framework2_0:
 				case FrameworkVersion.Framework3_0:
@@ -141,6 +142,9 @@ namespace DevExpress.CodeRush.StructuralParser
 					return "v2.";
 				case FrameworkVersion.Framework4_0:
 				case FrameworkVersion.Framework4_5:
+				case FrameworkVersion.Framework4_6:
+				case FrameworkVersion.Framework4_7:
+				case FrameworkVersion.Framework4_8:
 					return "v4.";
 				default:
 					return null;
