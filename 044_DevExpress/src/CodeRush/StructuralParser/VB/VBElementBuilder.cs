@@ -1234,6 +1234,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				Catch part = new Catch(variable, statement.WhenClause == null ? null : BuildExpression(statement.WhenClause.Filter));
 				if (variable != null)
 					part.AddDetailNode(variable);
+				// its keyword names the section (an issue of the catch is shown there)
+				part.NameRange = GetRange(statement.CatchKeyword);
 				parts.Add(Body(part, catchBlock, statement, catchBlock.Statements, null));
 			}
 			if (block.FinallyBlock != null)
