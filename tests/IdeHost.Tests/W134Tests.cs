@@ -36,9 +36,9 @@ namespace IdeHost.Tests
 			string resx = Path.Combine(_Home, "A", "Resources.resx");
 			Assert.True(File.Exists(resx), output);
 			Assert.Contains("<value>Hello</value>", File.ReadAllText(resx));
-			// The call reads it through the resource manager (or through the designer's class, once the core has parsed it).
-			Assert.DoesNotContain("return \"Hello\";", output);
-			Assert.Matches("resources\\.GetString\\(\"Hello\"\\)|A\\.Resources\\.Hello", output);
+			// The call reads it through the designer's class, found in its project file's parsed copy (w139).
+			Assert.Contains("return A.Resources.Hello;", output);
+			Assert.DoesNotContain("ResourceManager resources", output);
 			Assert.Contains("internal static System.Resources.ResourceManager ResourceManager", File.ReadAllText(Path.Combine(_Home, "A", "Resources.Designer.cs")));
 		}
 	}

@@ -9,10 +9,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		static LanguageElement GetParsedFile(object file)
 		{
 			SourceFile sourceFile = file as SourceFile;
-			ProjectElement project = sourceFile == null ? null : sourceFile.Project as ProjectElement;
-			if (project == null || project.DiskFilesManager.FindDiskFile(sourceFile.Name) != sourceFile)
-				return file as LanguageElement;
-			return project.DiskFilesManager.GetObject(sourceFile) as SourceFile ?? sourceFile;
+			return sourceFile == null ? file as LanguageElement : sourceFile.ParsedTree;
 		}
 	}
 }

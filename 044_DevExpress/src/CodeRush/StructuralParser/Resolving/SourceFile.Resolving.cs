@@ -187,8 +187,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		// they build the answer of LanguageElement's own IElement members rather than call them.
 		public IElementCollection Children { get { return new IElementCollection(new List<LanguageElement>(EnumerateChildren())); } }
 		public TextRange FirstRange { get { return Range; } }
-		public IEnumerable<Namespace> AllNamespaces { get { return CollectNodes<Namespace>(this); } }
-		public IEnumerable<TypeDeclaration> AllTypes { get { return CollectNodes<TypeDeclaration>(this); } }
+		public IEnumerable<Namespace> AllNamespaces { get { return CollectNodes<Namespace>(ParsedTree); } }
+		public IEnumerable<TypeDeclaration> AllTypes { get { return CollectNodes<TypeDeclaration>(ParsedTree); } }
 		static IEnumerable<T> CollectNodes<T>(LanguageElement parent) where T : LanguageElement
 		{
 			for (int i = 0; i < parent.NodeCount; i++)

@@ -1,0 +1,20 @@
+namespace DevExpress.CodeRush.StructuralParser
+{
+	public partial class SourceFile
+	{
+		/// <summary>
+		/// The tree the file's declarations are read from: the project's disk file (the proxy its file manager holds)
+		/// holds no tree of its own, so its parsed copy is taken (parsed on demand when none is alive); any other file is its own tree.
+		/// </summary>
+		internal SourceFile ParsedTree
+		{
+			get
+			{
+				ProjectElement project = Project as ProjectElement;
+				if (project == null || project.DiskFilesManager.FindDiskFile(Name) != this)
+					return this;
+				return project.DiskFilesManager.GetObject(this) as SourceFile ?? this;
+			}
+		}
+	}
+}
