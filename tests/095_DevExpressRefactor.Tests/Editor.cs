@@ -543,6 +543,11 @@ namespace RefactoringTests
 		public static EditorDocument Open(string fileName, string text, string language = "CSharp")
 		{
 			EditorDocument document = new EditorDocument(System.IO.Path.Combine(System.IO.Path.GetTempPath(), fileName), text, ++_LastCookie, language);
+			// The IDE keeps one document of a file: one opened again (by an earlier test, whose core has stopped) gives
+			// its place in the running documents to the new one, which the core then finds by the file's name.
+			foreach (EditorDocument open in new List<EditorDocument>(_Documents.Values))
+				if (string.Equals(open.Path, document.Path, StringComparison.OrdinalIgnoreCase))
+					_Documents.Remove(open.Cookie);
 			_Documents.Add(document.Cookie, document);
 			_Active = document;
 			foreach (IVsRunningDocTableEvents sink in _DocumentTableSinks)
