@@ -376,7 +376,8 @@ namespace Refactor_MoveMethod
       string methodCode = "\r\n" + MoveMethodHelper.GetMethodCode(method, false);
       TextDocument textDocument = (TextDocument)implementationFile.Document;
 
-      SourcePoint pointToInsert = GetMethodInsertionPoint(implementationFile, nsp, typeName);
+      // The project's file is its disk-file proxy, which holds no tree: the point is found in the file's parsed copy.
+      SourcePoint pointToInsert = GetMethodInsertionPoint(implementationFile.GetParsedFile(ParsingMode.BindComments) ?? implementationFile, nsp, typeName);
       // Wrapping happens after the insertion point is found, because that lookup may turn wrapping
       // off.
       if (_WrapMethodInsideNamespace)
