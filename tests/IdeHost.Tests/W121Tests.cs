@@ -47,9 +47,9 @@ namespace IdeHost.Tests
 			Assert.Contains("\nclass Counter\n{\npublic:\nint Next();\nprivate:\n", header.Substring(0, header.IndexOf(source)));
 			Assert.DoesNotContain("return _value + 1;", header.Substring(0, header.IndexOf(source)));
 			// The definition follows the file's #include (w143: it went before it, the point found in the project's
-			// disk-file proxy, which holds no tree).
+			// disk-file proxy, which holds no tree), its body with no empty line before its brace.
 			string sourceText = header.Substring(header.IndexOf(source) + source.Length);
-			Assert.StartsWith("#include \"Counter.h\"\n\nint Counter::Next()\n{\nreturn _value + 1;\n", sourceText);
+			Assert.StartsWith("#include \"Counter.h\"\n\nint Counter::Next()\n{\nreturn _value + 1;\n}\n", sourceText);
 		}
 	}
 }

@@ -206,7 +206,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			_Depth = 0;
 			try
 			{
-				GenerateElement(element, generator);
+				// Through the language's own GenerateElement when no generator is named.
+				if (generator == null)
+					GenerateElement(element);
+				else
+					GenerateElement(element, generator);
 				_Code.Flush();
 				return text.ToString();
 			}
