@@ -115,7 +115,7 @@ namespace IdeHost
 		public LineMarker Track(int line, int index)
 		{
 			LineMarker marker = new LineMarker(_Markers, 0, null);
-			marker.SetBehavior(2);
+			marker.SetBehavior(LineMarker.MB_RIGHTEDGE_RIGHTTRACK);
 			marker.ResetSpan(line, index, line, index);
 			_Markers.Add(marker);
 			return marker;
@@ -326,7 +326,7 @@ namespace IdeHost
 	/// <summary>A marker over a span of a document's text (IVsTextLineMarker), moved as the text changes.</summary>
 	public partial class LineMarker
 	{
-		const uint MB_LEFTEDGE_LEFTTRACK = 1, MB_RIGHTEDGE_RIGHTTRACK = 2;
+		internal const uint MB_LEFTEDGE_LEFTTRACK = 2, MB_RIGHTEDGE_RIGHTTRACK = 4;
 		readonly List<LineMarker> _Markers;
 		readonly int _Type;
 		IVsTextMarkerClient _Client;

@@ -45,8 +45,9 @@ namespace IdeHost.Tests
 			// 003's Add Else deletes the if and inserts it again with an else through 137's engine; 106's «Caret» places the caret.
 			string output = Run(file, "SmartTagExecute", "5:6", "Add Else Statement");
 
-			// The C# language service lays the inserted code out with the editor's tab settings (indents of 4 spaces).
-			Assert.Contains("Text of " + file + ":\nclass C\n{\n  void F(bool b)\n  {\n        if (b)\n        {\n            F(b);\n        }\n        else\n        {\n\n        }\n  }\n}", output.Replace("\r\n", "\n"));
+			// The C# language service lays the inserted code out with the editor's tab settings (indents of 4 spaces); the
+			// caret's empty line keeps the block's indent (w144).
+			Assert.Contains("Text of " + file + ":\nclass C\n{\n  void F(bool b)\n  {\n        if (b)\n        {\n            F(b);\n        }\n        else\n        {\n            \n        }\n  }\n}", output.Replace("\r\n", "\n"));
 		}
 
 		[Fact]

@@ -20,17 +20,21 @@ namespace IdeHost.Tests
 		/// On a method's name, the parameters become one object: the method takes it, its body reads the object's properties,
 		/// and the call passes a new one, unqualified beside the method (the cascade hands the call itself as the reference,
 		/// which the instruction refused; the Point and Size checks that follow dropped the cached analysis, so Apply wrote
-		/// nothing; the call's scope, another copy of the type, was qualified).
+		/// nothing; the call's scope, another copy of the type, was qualified). The new struct is laid out as a member of the
+		/// class before the method, whose lines keep their indent (w144: the stand-in's markers read the IDE's behaviour flags
+		/// as other values, so the start of the range to format moved past the text inserted at it).
 		/// </summary>
 		[Fact]
 		public void IntroduceParameterObject_RewritesTheSignatureAndTheCall()
 		{
-			string text = "class C\n{\n  int F(int a, int b)\n  {\n    return a + b;\n  }\n  int G()\n  {\n    return F(1, 2);\n  }\n}\n";
-			string output = IntroduceParameterObject(text, "3:7");
+			string text = "class C\n{\n    int F(int a, int b)\n    {\n        return a + b;\n    }\n    int G()\n    {\n        return F(1, 2);\n    }\n}\n";
+			string output = IntroduceParameterObject(text, "3:9");
 
-			Assert.Contains("int F(FArgs fArgs)", output);
-			Assert.Contains("return fArgs.A + fArgs.B;", output);
-			Assert.Contains("return F(new FArgs(1, 2));", output);
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "P.cs") + ":\nclass C\n{\n    private struct FArgs\n    {\n" +
+				"        private int a;\n        private int b;\n        /// <summary>\n        /// Summary for FArgs\n        /// </summary>\n" +
+				"        public FArgs(int a, int b)\n        {\n            this.a = a;\n            this.b = b;\n        }\n" +
+				"        public int A\n        {\n            get { return a; }\n        }\n        public int B\n        {\n            get { return b; }\n        }\n    }\n" +
+				"    int F(FArgs fArgs)\n    {\n        return fArgs.A + fArgs.B;\n    }\n    int G()\n    {\n        return F(new FArgs(1, 2));\n    }\n}\n", output);
 		}
 
 		/// <summary>Not offered on a method of one parameter, nor where a parameter is passed by reference.</summary>
