@@ -34,8 +34,10 @@ namespace IdeHost
 
 		public bool CanCastTo(Type fromType, object o)
 		{
+			// As a COM object answers QueryInterface by the interface's id, a caller's embedded copy of an interop
+			// interface (same GUID, no type equivalence under Mono) is answered too.
 			foreach (Type type in _Interfaces)
-				if (fromType.IsAssignableFrom(type))
+				if (fromType.IsAssignableFrom(type) || (fromType.IsInterface && fromType.GUID == type.GUID))
 					return true;
 			return false;
 		}

@@ -31,7 +31,7 @@ namespace IdeHost
 		/// <summary>The document of the file, loaded into a buffer without a view when it is not running yet.</summary>
 		public Entry Load(string path)
 		{
-			Entry entry = _Entries.Find(e => string.Equals(e.Moniker, path, StringComparison.OrdinalIgnoreCase));
+			Entry entry = Find(path);
 			if (entry != null)
 				return entry;
 			TextLines text = TextLines.Load(path);

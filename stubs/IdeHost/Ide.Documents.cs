@@ -33,6 +33,7 @@ namespace IdeHost
 			_Services.Add<SVsTextManager>(ComStandIn.Create<IVsTextManager>(_TextManager, typeof(IVsTextManager2)));
 			AddLanguageServices();
 			AddInvisibleEditors();
+			_Dte.RunningDocuments = _RunningDocuments;
 		}
 
 		/// <summary>

@@ -39,7 +39,11 @@ namespace IdeHost.Tests
 			// The call reads it through the designer's class, found in its project file's parsed copy (w139).
 			Assert.Contains("return A.Resources.Hello;", output);
 			Assert.DoesNotContain("ResourceManager resources", output);
-			Assert.Contains("internal static System.Resources.ResourceManager ResourceManager", File.ReadAllText(Path.Combine(_Home, "A", "Resources.Designer.cs")));
+			string designer = File.ReadAllText(Path.Combine(_Home, "A", "Resources.Designer.cs"));
+			Assert.Contains("internal static System.Resources.ResourceManager ResourceManager", designer);
+			// The plug-in saves the item and runs its custom tool again (through its embedded VSProjectItem), so the designer gets the string (w145).
+			Assert.Contains("internal static string Hello", designer);
+			Assert.Contains("ResourceManager.GetString(\"Hello\", resourceCulture)", designer);
 		}
 	}
 }
