@@ -708,6 +708,15 @@ namespace Refactor_ReorderParams {
 			this._References = new LanguageElementCollection();
 		}
 
+		/// <summary>
+		/// A call of the method is a reference to reorder too: the cascade's reference search hands the whole call (as for
+		/// Introduce Parameter Object, w122), which the replacer's GetFileChangesForMethodCall takes as it is.
+		/// </summary>
+		protected override bool IsValidMethodReference(IElement element)
+		{
+			return base.IsValidMethodReference(element) || element is IMethodCallExpression || element is IMethodCallStatement;
+		}
+
 		public bool CanReplaceReference(IElement element)
 		{
 			return this.IsValidMethodReference(element) || element is IConstructorInitializerElement || element is IElementReferenceExpression;

@@ -1360,7 +1360,11 @@ namespace DevExpress.CodeRush.Core {
 			SourceFile file = activeProject.FindDiskFile(path);
 			if (file == null) return false;
 
-			LanguageElement node = file.GetNodeAt(point);
+			// The project's disk file is a proxy without nodes; an open file's parsed tree is its
+			// document's file node, which the project's symbols are built from.
+			TextDocument document = file.Document as TextDocument;
+			SourceFile tree = document == null ? null : document.FileNode as SourceFile;
+			LanguageElement node = (tree ?? file).GetNodeAt(point);
 			if ((node == null) || (node.Parent == null)) return false;
 			
 			LanguageElement parent = node.Parent;

@@ -2809,8 +2809,10 @@ namespace DevExpress.CodeRush.StructuralParser
 					return ParseFile(fileNode);
 				}
 
+				// A file not to be reparsed keeps the tree it has: an open file's is its document's file node
+				// (the project's disk file is a proxy without nodes).
 				if (skipParsing)
-					return fileNode;
+					return (fileNode.Document == null ? null : fileNode.Document.FileNode as SourceFile) ?? fileNode;
 				// The active document's current tree is the parsed copy its parse handed the project
 				// (SynchronizeDiskFile); before it has one, the file is parsed as any other.
 				ProjectElement project = Project as ProjectElement;
