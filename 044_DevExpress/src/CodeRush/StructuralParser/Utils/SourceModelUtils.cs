@@ -405,6 +405,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			if (scope == null)
 				yield break;
+			// A project's disk file (the proxy its file manager holds) has no nodes of its own: its parsed tree is walked.
+			SourceFile file = scope as SourceFile;
+			if (file != null && file.NodeCount == 0)
+				scope = file.ParsedTree;
 			foreach (IElement element in scope.AllChildren)
 			{
 				if (element == null)
