@@ -167,7 +167,7 @@ namespace TelraTro.Tests
 				"\tfor (int i = 0; i < n; i++)\r\n" +
 				"\t\ttotal += i;\r\n" +
 				"\treturn total;\r\n" +
-				"}", code);
+				"}\r\n", code);
 		}
 
 		[Fact]

@@ -41,19 +41,19 @@ namespace IdeHost.Tests
 		{
 			Directory.CreateDirectory(_Home);
 			string file = Path.Combine(_Home, "Extract.cs");
-			File.WriteAllText(file, "class C\n{\n  int F(int a)\n  {\n    int x = a + 2;\n    System.Console.WriteLine(x);\n    return x * 3;\n  }\n}");
+			File.WriteAllText(file, "class C\n{\n    int F(int a)\n    {\n        int x = a + 2;\n        System.Console.WriteLine(x);\n        return x * 3;\n    }\n}");
 			// The user's option puts new methods below the method they come from, rather than at a place picked with the keyboard.
 			WriteOption(@"Editor\Refactoring", "Extract Method", "General", "InsertCode", "AfterTarget");
 
 			// The second statement selected from its start to its end, anchor first.
-			string output = Run(file, "SmartTagExecute", "6:5-6:33", "Extract Method");
+			string output = Run(file, "SmartTagExecute", "6:9-6:37", "Extract Method");
 
 			string text = output.Replace("\r\n", "\n");
 			text = text.Substring(text.IndexOf("Text of " + file));
-			Assert.Contains("    int x = a + 2;\n", text);
-			Assert.Contains("FExtracted(x);\n    return x * 3;\n  }\n", text);
+			Assert.Contains("        int x = a + 2;\n", text);
+			Assert.Contains("        FExtracted(x);\n        return x * 3;\n    }\n", text);
 			Assert.Contains("private static void FExtracted(int x)", text);
-			Assert.DoesNotContain("\n    System.Console.WriteLine(x);\n    return", text);
+			Assert.DoesNotContain("\n        System.Console.WriteLine(x);\n        return", text);
 		}
 	}
 }
