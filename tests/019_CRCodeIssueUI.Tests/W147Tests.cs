@@ -17,7 +17,7 @@ namespace CodeIssueUITests
 		// the core does when it learns the document's project), checked by the issue UI's worker as it checks a file: the
 		// worker checks the project's disk file (the proxy, no nodes of its own) on its thread, with the providers',
 		// the code smell engine's and the issue highlighting plug-ins made as the loader makes them; the issues its check reports.
-		static List<CodeIssue> CheckThroughWorker(string fileName, string text, string language, string projectName) {
+		internal static List<CodeIssue> CheckThroughWorker(string fileName, string text, string language, string projectName, bool buildSymbols = false) {
 			string path = Path.Combine(Path.GetTempPath(), fileName);
 			System.IO.File.WriteAllText(path, text);
 			RefactoringTests.Editor.Open(fileName, text, language);
@@ -28,6 +28,9 @@ namespace CodeIssueUITests
 			SourceFile diskFile = project.AddDiskFile(path);
 			diskFile.LoadBuildAction = SourceFileBuildAction.Compile;
 			document.SetProjectElement(project);
+			// the project's symbols, as its load builds them (a page's script scopes are registered then)
+			if (buildSymbols)
+				project.BuildProjectSymbols();
 			Type manager = typeof(DevExpress.CodeRush.VSCore.Manager);
 			FieldInfo state = manager.GetField("g_State", BindingFlags.NonPublic | BindingFlags.Static);
 			state.SetValue(null, Enum.Parse(state.FieldType, "Initialized"));

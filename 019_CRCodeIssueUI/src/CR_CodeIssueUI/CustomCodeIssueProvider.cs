@@ -402,7 +402,9 @@ namespace CR_CodeIssueUI {
 
         protected override bool LanguageIsSupported(string languageID)
         {
+            // ASP.NET pages are "HTML", plain pages (.htm, .html) "HTML/XML", as 106's script searcher takes them.
             return languageID == "HTML" ||
+                   languageID == "HTML/XML" ||
                    languageID == "JavaScript";
         }
     }
