@@ -37,8 +37,12 @@ namespace IdeHost.Tests
 				string error = null;
 				process.ErrorDataReceived += (s, e) => { if (e.Data != null) error += e.Data + Environment.NewLine; };
 				process.BeginErrorReadLine();
-				string output = process.StandardOutput.ReadToEnd();
-				Assert.True(process.WaitForExit(300000), "The IDE stand-in did not finish.");
+				System.Threading.Tasks.Task<string> reading = process.StandardOutput.ReadToEndAsync();
+				bool finished = process.WaitForExit(300000);
+				if (!finished)
+					process.Kill();
+				Assert.True(finished, "The IDE stand-in did not finish.");
+				string output = reading.Result;
 				Assert.True(process.ExitCode == 0, output + error);
 				_Log = error;
 				return output;
