@@ -432,7 +432,11 @@ namespace DevExpress.CodeRush.Core {
 			SourceRange referenceRange = reference.FirstNameRange;
 			if (referenceRange.IsEmpty)
 				return false;
-			return declarationRange.Contains(referenceRange) && (declaration.FirstFile == reference.FirstFile);
+			// The declaration may come from the file's parsed tree and the reference from the project's snapshot (whose
+			// file is the project's disk-file proxy): the same file is told by its name.
+			ISourceFile declarationFile = declaration.FirstFile;
+			ISourceFile referenceFile = reference.FirstFile;
+			return declarationRange.Contains(referenceRange) && (declarationFile == referenceFile || declarationFile != null && referenceFile != null && declarationFile.Name == referenceFile.Name);
 		}
 		protected bool IsEventHandler(ScopeResolveResult resolveResult, IMemberElement member) {
 			if (resolveResult == null)
