@@ -30,7 +30,11 @@ namespace Refactor_All.Tests
 		[Fact]
 		public void MetricsWindow_ShowsTheFilesClassWithItsMetric_AndListsTheMembersOfTheCaretsClass()
 		{
-			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn());
+			// the core starts once for all the project's tests, with the plug-ins the others need, whichever runs first
+			Editor.Start(() => new RallaTo.CSharpLanguage(), () => new DX_SourceTreeResolver.SourceTreeResolverPlugIn(),
+				() => new Refactor_Temps.InlineTemp.InlineTempPlugIn(), () => new Refactor_Statements.LockToTryFinallyPlugIn(),
+				() => new Refactor_Loops.ForEachToForPlugIn(), () => new Refactor_IntroduceConstant.IntroduceConstantPlugIn(),
+				() => new ElmeLix.LinkedIdentifiersPlugIn(), () => new VeldeTro.TextExpansionEnginePlugin());
 			// the metrics the window offers, which the program loads from 106
 			MivoVo.CoreMetricsPlugIn metrics = new MivoVo.CoreMetricsPlugIn();
 			try
