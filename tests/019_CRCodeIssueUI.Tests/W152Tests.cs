@@ -9,9 +9,11 @@ namespace CodeIssueUITests
 	public class W152Tests
 	{
 		// A page of a project, open in the editor and checked by the issue UI's worker as it checks a file (W147Tests),
-		// with the markup languages' plug-in made as the loader makes it: its script's local read before any assignment is
-		// reported at the read (the script issue wrappers take the page's language, the script model holds the page's
-		// scopes, and the assignment analysis reads the declaration found there); one assigned first is not.
+		// with the markup languages' plug-in made as the loader makes it and the project's symbols built as its load builds
+		// them (the script model then holds the page's scopes): a local of its script's function read before any
+		// assignment is reported at the read; one assigned first, one declared with a value and a parameter are not, and
+		// one assigned on one branch only before the read is (the script issue wrappers take the page's language, and the
+		// assignment analysis reads the declaration found in the script model).
 		[Fact]
 		public void ProjectPageCheckedByTheWorker_ReportsUnassignedScriptLocal() {
 			const string page =
@@ -20,8 +22,11 @@ namespace CodeIssueUITests
 				"function total(count) {\n" +
 				"  var price;\n" +
 				"  var tax;\n" +
+				"  var fee = 1;\n" +
+				"  var rate;\n" +
 				"  tax = count;\n" +
-				"  return price + tax;\n" +
+				"  if (count > 2) { rate = 3; }\n" +
+				"  return price + tax + fee + count + rate;\n" +
 				"}\n" +
 				"</script>\n" +
 				"</body></html>\n";
@@ -29,8 +34,9 @@ namespace CodeIssueUITests
 			new BradaLor.HtmlLanguagePlugin();
 			try {
 				List<CodeIssue> issues = W147Tests.CheckThroughWorker("W152Total.html", page, "HTML", "W152Site", true);
-				CodeIssue unassigned = Assert.Single(issues, i => i.Message == "Possibly unassigned variable usage");
-				Assert.Equal(new SourceRange(7, 10, 7, 15), unassigned.Range);
+				List<SourceRange> unassigned = issues.FindAll(i => i.Message == "Possibly unassigned variable usage").ConvertAll(i => i.Range);
+				unassigned.Sort((a, b) => a.Start.Offset - b.Start.Offset);
+				Assert.Equal(new[] { new SourceRange(10, 10, 10, 15), new SourceRange(10, 38, 10, 42) }, unassigned);
 			}
 			finally {
 				CoreTests.Core.Stop(Extensibility.ext_DisconnectMode.ext_dm_UserClosed);
