@@ -102,7 +102,8 @@ namespace FeatureAdvisorTests
 			text.FullParse();
 			CodeRush.SmartTags.UpdateContext();
 			CodeRush.Actions.Get("ScopeCycleUp").DoExecute();
-			Assert.Contains("public void M()", document.Text);
+			// one step wider (044 MemberVisibility runs from Private to Public)
+			Assert.Contains("protected void M()", document.Text);
 			Assert.DoesNotContain("private", document.Text);
 		}
 	}

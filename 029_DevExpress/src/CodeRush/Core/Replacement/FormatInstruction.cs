@@ -275,7 +275,8 @@ namespace DevExpress.CodeRush.Core.Replacement
                 case StructuralParser.LanguageElementType.PropertyReference:
                     return true;
             }
-            return false;
+            // the reference search hands the call itself, whose arguments the instructions rewrite
+            return element is StructuralParser.IMethodCallExpression || element is StructuralParser.IMethodCallStatement;
         }
 
         protected bool IsActiveElement(StructuralParser.IElement element)

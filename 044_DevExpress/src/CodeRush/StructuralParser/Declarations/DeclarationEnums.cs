@@ -3,18 +3,19 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// <summary>
 	/// The visibility of a member or type. The values are distinct (the caches write one byte per
 	/// visibility); Friend and ProtectedFriend are the Visual Basic words, Family and Assembly the
-	/// metadata words.
+	/// metadata words. Private to Public go from the least to the most visible, as the callers that
+	/// compare two visibilities take them (a type less visible than another is the lower one).
 	/// </summary>
 	public enum MemberVisibility : byte
 	{
 		Illegal,
 		Private,
-		Public,
-		/// <summary>The public members (the member organizer's first group, "Public members...").</summary>
-		StaticPublic = Public,
 		Protected,
 		Internal,
 		ProtectedInternal,
+		Public,
+		/// <summary>The public members (the member organizer's first group, "Public members...").</summary>
+		StaticPublic = Public,
 		Default,
 		/// <summary>The same as Default.</summary>
 		_default = Default,
