@@ -411,8 +411,9 @@ namespace DX_ProgressEngine
         public virtual SynchronizationContext SynchronizationContext
         {
             // Read on the window thread by WindowBox, so it yields that thread's context once the
-            // form exists.
-            get { return SynchronizationContext.Current; }
+            // form exists: the form's own (SynchronizationContext.Current is Mono's Windows Forms
+            // context there, which posts every thread's calls to the first thread that made a control).
+            get { return new FormThreadContext(this); }
         }
 
 

@@ -76,9 +76,8 @@ namespace IdeHost
 				Console.Error.WriteLine(e);
 				return 1;
 			}
-			// The IDE's exit ends its process with every thread in it. Mono waits for foreground threads instead, and
-			// 126's progress hint keeps one in its message loop: Mono's Windows Forms context posts every thread's
-			// calls to the first UI thread (this one), so the hint's close never reaches its own thread.
+			// The IDE's exit ends its process with every thread in it. Mono waits for foreground threads instead (a
+			// plug-in's window thread, such as 126's progress hint, may still be in its message loop).
 			Console.Out.Flush();
 			Environment.Exit(0);
 			return 0;

@@ -6,7 +6,7 @@ using Xunit;
 using Assert = Xunit.Assert;
 
 namespace CoreTests {
-	public class ProgressEngineTests {
+	public partial class ProgressEngineTests {
 		static bool _HintingRegistered;
 		static StandardPlugIn StartWith(bool enabled) {
 			Core.Start();
