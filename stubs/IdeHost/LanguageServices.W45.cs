@@ -99,8 +99,10 @@ namespace IdeHost
 			TextSpan span = ptsSel[0];
 			if (span.iStartLine < 0 || span.iEndLine >= source.Lines.Count)
 				return HResult.E_INVALIDARG;
-			// From the start of the span's first line, so that the line's indent is laid out with the rest.
-			int start = source.Lines[span.iStartLine].Start;
+			// From the end of the line before the span's first line, so that the line's indent is laid out with the rest
+			// (Roslyn lays out the white space before a token only where the span holds where it starts: an empty indent
+			// starts at the line's start).
+			int start = span.iStartLine > 0 ? source.Lines[span.iStartLine - 1].End : source.Lines[span.iStartLine].Start;
 			int end = Math.Min(source.Lines[span.iEndLine].Start + span.iEndIndex, source.Lines[span.iEndLine].End);
 			if (end < start)
 				return HResult.E_INVALIDARG;

@@ -237,9 +237,16 @@ namespace DevExpress.CodeRush.Core.Replacement
                 return;
             if (context == null && _SingleParsing)
                 CodeRush.Source.ParseIfTextChanged();
+            // A disk change (a file no document shows) has no document to edit: its changes are
+            // written to the file through the text buffers, as a review of the changes writes them.
+            if (IsDiscChange)
+            {
+                CodeRush.File.ApplyChanges(FormFileChanges(context));
+                _TextWasChanged = true;
+                return;
+            }
             // The format range is taken before any edit and bound to the document, so it follows
-            // the text the changes insert or remove. A disk change has no document, and its range
-            // stays unbound.
+            // the text the changes insert or remove.
             SourceRange formatRange = GetFormatRange();
             if (_Document != null && formatRange != SourceRange.Empty)
                 formatRange.BindToCode(_Document);

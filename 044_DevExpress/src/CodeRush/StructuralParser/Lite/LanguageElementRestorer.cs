@@ -94,11 +94,13 @@ namespace DevExpress.CodeRush.StructuralParser
 			return scope;
 		}
 
-		/// <summary>Whether the parsed element is of that kind; the symbols name a field, a parameter or a call statement by other kinds than the parsed tree does.</summary>
+		/// <summary>Whether the parsed element is of that kind; the symbols name a field, a parameter, a call statement or a qualified reference (c.count) by other kinds than the parsed tree does.</summary>
 		static bool IsKind(LanguageElement element, LanguageElementType elementType)
 		{
 			if (element.ElementType == elementType)
 				return true;
+			if (elementType == LanguageElementType.ElementReferenceExpression)
+				return element is ElementReferenceExpression;
 			if (elementType == LanguageElementType.Field || elementType == LanguageElementType.InitializedField || elementType == LanguageElementType.ConstField)
 				return element is IFieldElement;
 			if (elementType == LanguageElementType.MethodCallStatement)
