@@ -70,13 +70,13 @@ namespace IdeHost
 		public static Guid ForFile(string path)
 		{
 			string extension = Path.GetExtension(path).ToLowerInvariant();
-			return extension == ".cs" ? CSharp : extension == ".vb" ? Basic : Guid.Empty;
+			return extension == ".cs" ? CSharp : extension == ".vb" ? Basic : Array.IndexOf(CppLanguageService.Extensions, extension) >= 0 ? CppLanguageService.Cpp : Guid.Empty;
 		}
 
 		public int GetLanguageName(out string bstrName) { bstrName = _Name; return 0; }
 		public int GetFileExtensions(out string pbstrExtensions) { pbstrExtensions = _Extension; return 0; }
 
-		object Option(string name)
+		protected object Option(string name)
 		{
 			return _Dte.get_Properties("TextEditor", _Name).Item(name).Value;
 		}
@@ -104,18 +104,7 @@ namespace IdeHost
 			int end = Math.Min(source.Lines[span.iEndLine].Start + span.iEndIndex, source.Lines[span.iEndLine].End);
 			if (end < start)
 				return HResult.E_INVALIDARG;
-			SyntaxNode root = _RoslynLanguage == LanguageNames.CSharp
-				? Microsoft.CodeAnalysis.CSharp.CSharpSyntaxTree.ParseText(source).GetRoot()
-				: Microsoft.CodeAnalysis.VisualBasic.VisualBasicSyntaxTree.ParseText(source).GetRoot();
-			Workspace workspace = _Workspace ?? (_Workspace = new AdhocWorkspace());
-#pragma warning disable CS0618 // the per-language options of the workspace's option set are what the formatter reads
-			OptionSet options = workspace.Options
-				.WithChangedOption(FormattingOptions.UseTabs, _RoslynLanguage, Convert.ToBoolean(Option("InsertTabs")))
-				.WithChangedOption(FormattingOptions.TabSize, _RoslynLanguage, Convert.ToInt32(Option("TabSize")))
-				.WithChangedOption(FormattingOptions.IndentationSize, _RoslynLanguage, Convert.ToInt32(Option("IndentSize")))
-				.WithChangedOption(FormattingOptions.NewLine, _RoslynLanguage, text.Contains("\r\n") ? "\r\n" : "\n");
-#pragma warning restore CS0618
-			List<TextChange> changes = new List<TextChange>(Formatter.GetFormattedTextChanges(root, RoslynTextSpan.FromBounds(start, end), workspace, options));
+			List<TextChange> changes = new List<TextChange>(FormattingChanges(source, RoslynTextSpan.FromBounds(start, end), text.Contains("\r\n") ? "\r\n" : "\n"));
 			// The last change first, so that the positions of the others still hold.
 			changes.Sort((a, b) => b.Span.Start.CompareTo(a.Span.Start));
 			foreach (TextChange change in changes)
@@ -137,15 +126,33 @@ namespace IdeHost
 			}
 			return 0;
 		}
+
+		/// <summary>The changes that lay out the lines of the span, as Roslyn's formatter of the language makes them.</summary>
+		protected virtual IEnumerable<TextChange> FormattingChanges(SourceText source, RoslynTextSpan span, string newLine)
+		{
+			SyntaxNode root = _RoslynLanguage == LanguageNames.CSharp
+				? Microsoft.CodeAnalysis.CSharp.CSharpSyntaxTree.ParseText(source).GetRoot()
+				: Microsoft.CodeAnalysis.VisualBasic.VisualBasicSyntaxTree.ParseText(source).GetRoot();
+			Workspace workspace = _Workspace ?? (_Workspace = new AdhocWorkspace());
+#pragma warning disable CS0618 // the per-language options of the workspace's option set are what the formatter reads
+			OptionSet options = workspace.Options
+				.WithChangedOption(FormattingOptions.UseTabs, _RoslynLanguage, Convert.ToBoolean(Option("InsertTabs")))
+				.WithChangedOption(FormattingOptions.TabSize, _RoslynLanguage, Convert.ToInt32(Option("TabSize")))
+				.WithChangedOption(FormattingOptions.IndentationSize, _RoslynLanguage, Convert.ToInt32(Option("IndentSize")))
+				.WithChangedOption(FormattingOptions.NewLine, _RoslynLanguage, newLine);
+#pragma warning restore CS0618
+			return Formatter.GetFormattedTextChanges(root, span, workspace, options);
+		}
 	}
 
 	public partial class Ide
 	{
-		/// <summary>The C# and Visual Basic language services, by the ids the IDE's install registers them under.</summary>
+		/// <summary>The C#, Visual Basic and C++ language services, by the ids the IDE's install registers them under.</summary>
 		void AddLanguageServices()
 		{
 			_Services.Add(LanguageService.CSharp, ComStandIn.Create<IVsLanguageInfo>(new LanguageService("CSharp", ".cs", LanguageNames.CSharp, _Dte), typeof(IVsLanguageTextOps)));
 			_Services.Add(LanguageService.Basic, ComStandIn.Create<IVsLanguageInfo>(new LanguageService("Basic", ".vb", LanguageNames.VisualBasic, _Dte), typeof(IVsLanguageTextOps)));
+			_Services.Add(CppLanguageService.Cpp, ComStandIn.Create<IVsLanguageInfo>(new CppLanguageService(_Dte), typeof(IVsLanguageTextOps)));
 		}
 	}
 }

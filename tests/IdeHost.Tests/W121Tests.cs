@@ -32,19 +32,22 @@ namespace IdeHost.Tests
 		{
 			Directory.CreateDirectory(Path.Combine(_Home, "App"));
 			File.WriteAllText(Path.Combine(_Home, "App", "App.vcxproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><ItemGroup><ClCompile Include=\"Counter.cpp\" /><ClInclude Include=\"Counter.h\" /></ItemGroup></Project>");
-			File.WriteAllText(Path.Combine(_Home, "App", "Counter.h"), "class Counter\n{\npublic:\n  int Next()\n  {\n    return _value + 1;\n  }\nprivate:\n  int _value;\n};\n");
+			File.WriteAllText(Path.Combine(_Home, "App", "Counter.h"), "class Counter\n{\npublic:\n    int Next()\n    {\n        return _value + 1;\n    }\nprivate:\n    int _value;\n};\n");
 			File.WriteAllText(Path.Combine(_Home, "App", "Counter.cpp"), "#include \"Counter.h\"\n");
 			string solution = Path.Combine(_Home, "Native.sln");
 			File.WriteAllText(solution, "Project(\"{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}\") = \"App\", \"App\\App.vcxproj\", \"{33333333-3333-3333-3333-333333333333}\"\nEndProject\n");
 
-			string output = TrimLines(Run(solution, "SmartTagExecute", "App/Counter.h:4:8", "Move Method to Source File"));
+			string untrimmed = Run(solution, "SmartTagExecute", "App/Counter.h:4:10", "Move Method to Source File").Replace("\r\n", "\n");
+			string output = TrimLines(untrimmed);
 
 			// The header's text, then the source file's, changed in its buffer with no view (w131: its body was lost and the
 			// declaration ran into the next line).
 			string source = "Text of " + Path.Combine(_Home, "App", "Counter.cpp") + ":\n";
-			string header = output.Substring(output.IndexOf("Text of " + Path.Combine(_Home, "App", "Counter.h") + ":\n"));
+			string headerTitle = "Text of " + Path.Combine(_Home, "App", "Counter.h") + ":\n";
+			string header = output.Substring(output.IndexOf(headerTitle));
 			Assert.Contains(source, header);
-			Assert.Contains("\nclass Counter\n{\npublic:\nint Next();\nprivate:\n", header.Substring(0, header.IndexOf(source)));
+			// The declaration indented as the class's other members, by the IDE's C++ language service (w159: it was at the margin).
+			Assert.Contains("\nclass Counter\n{\npublic:\n    int Next();\nprivate:\n    int _value;\n", untrimmed.Substring(untrimmed.IndexOf(headerTitle)));
 			Assert.DoesNotContain("return _value + 1;", header.Substring(0, header.IndexOf(source)));
 			// The definition follows the file's #include (w143: it went before it, the point found in the project's
 			// disk-file proxy, which holds no tree), its body with no empty line before its brace.
