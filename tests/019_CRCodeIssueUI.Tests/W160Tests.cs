@@ -15,8 +15,8 @@ namespace CodeIssueUITests
 	{
 		// The issue UI's hint: the code smell engine plug-in, made as the loader makes it, paints an issue of the open C#
 		// document (W49Tests); when the mouse enters the issue's adornment in the view, the hint service, once the mouse
-		// stays, opens the document issue hint at the mouse, captioned with the issue's kind and message over the code of
-		// its range, and closes it when asked.
+		// stays, opens the document issue hint at the mouse, captioned with the issue's kind (an error, by the name the
+		// first commit gives it) and message over the code of its range, and closes it when asked.
 		[Fact]
 		public void IssueAdornment_ShowsTheIssuesHintWhenTheMouseStays() {
 			const string code = "class Cart {\n  private virtual int Total() { return 0; }\n}\n";
@@ -51,8 +51,7 @@ namespace CodeIssueUITests
 						ViewIssueHint hint = (ViewIssueHint)typeof(ViewIssueViewAdornment).GetField("_ViewIssueHint", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adornment);
 						Assert.True(hint.IsActive, "the hint is not shown");
 						Assert.Equal(hint.Bounds, adornment.HintBounds);
-						// (the kind is named as the enumeration names it, where the core's aliases of Error give another name: README 019, w160)
-						Assert.EndsWith(" - Virtual member cannot be private", (string)typeof(DocumentIssueHint).GetMethod("GetHintCaption", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(hint, null));
+						Assert.Equal("Error - Virtual member cannot be private", (string)typeof(DocumentIssueHint).GetMethod("GetHintCaption", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(hint, null));
 						Assert.Equal("Total", typeof(DocumentIssueHint).GetField("_IssueCode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hint));
 						CodeRush.Hints.CloseEditorHint();
 						Assert.False(adornment.HintIsActive);

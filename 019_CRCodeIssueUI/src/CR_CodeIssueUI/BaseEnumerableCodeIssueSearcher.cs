@@ -76,7 +76,7 @@ namespace CR_CodeIssueUI {
       return IssueMessage;
     }
     protected abstract string IssueMessage { get; }
-    protected virtual CodeIssueType IssueType { get { return CodeIssueType.StaticAnalysisIssue; } }
+    protected virtual CodeIssueType IssueType { get { return CodeIssueType.Warning; } }
     protected virtual bool IssueMessageIsLanguageSpecific { get { return false; } }
   }
 }

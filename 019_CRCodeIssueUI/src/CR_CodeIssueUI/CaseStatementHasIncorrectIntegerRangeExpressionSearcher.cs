@@ -24,7 +24,7 @@ namespace CR_CodeIssueUI {
         if ((rangeExp != null 
                     && rangeExp.BinaryOperator == BinaryOperatorType.Colon 
                     && ea.IsSuppressed((IElement)(rangeExp)) == false)) { 
-          ea.AddIssue(CodeIssueType.Important, rangeExp.FirstNameRange, "Case statement has incorrect range of integers expression"); 
+          ea.AddIssue(CodeIssueType.Warning, rangeExp.FirstNameRange, "Case statement has incorrect range of integers expression"); 
         } 
       } 
     } 

@@ -309,7 +309,7 @@ namespace CR_CodeIssueUI
             // 
             // cipUnusedLocals
             // 
-            this.cipUnusedLocals.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipUnusedLocals.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipUnusedLocals.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipUnusedLocals.DefaultMetricWeight = 8D;
             this.cipUnusedLocals.Description = "The variable has no references and can be removed, which may improve readability." +
@@ -319,7 +319,7 @@ namespace CR_CodeIssueUI
             // 
             // cipUnusedMethod
             // 
-            this.cipUnusedMethod.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipUnusedMethod.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipUnusedMethod.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipUnusedMethod.DefaultMetricWeight = 10D;
             this.cipUnusedMethod.Description = "The member has no references and can be removed, which may improve readability.";
@@ -328,14 +328,14 @@ namespace CR_CodeIssueUI
             // 
             // cipUndeclaredElement
             // 
-            this.cipUndeclaredElement.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipUndeclaredElement.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipUndeclaredElement.Description = "This element is undeclared.";
             this.cipUndeclaredElement.ProviderName = "UndeclaredElement";
             this.cipUndeclaredElement.Register = true;
             // 
             // cipComplexMethod
             // 
-            this.cipComplexMethod.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.ComplexCode;
+            this.cipComplexMethod.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeSmell;
             this.cipComplexMethod.Description = "This member is complex and may be more useful and easier to read if broken down i" +
     "nto smaller methods.";
             this.cipComplexMethod.ProviderName = "ComplexMethod";
@@ -343,7 +343,7 @@ namespace CR_CodeIssueUI
             // 
             // cipUnImplementedMember
             // 
-            this.cipUnImplementedMember.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.LikelyBug;
+            this.cipUnImplementedMember.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Warning;
             this.cipUnImplementedMember.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipUnImplementedMember.DefaultMetricWeight = 20D;
             this.cipUnImplementedMember.Description = "The member is not implemented and may be a sign of incomplete code.";
@@ -352,7 +352,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantExplicitDelegateCreation
             // 
-            this.cipRedundantExplicitDelegateCreation.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipRedundantExplicitDelegateCreation.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipRedundantExplicitDelegateCreation.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantExplicitDelegateCreation.DefaultMetricWeight = 5D;
             this.cipRedundantExplicitDelegateCreation.Description = "The explicit delegate creation is redundant and can be removed, which may improve " +
@@ -362,7 +362,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantConstructor
             // 
-            this.cipRedundantConstructor.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipRedundantConstructor.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipRedundantConstructor.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantConstructor.DefaultMetricWeight = 10D;
             this.cipRedundantConstructor.Description = "The redundant constructor can be removed, which may improve readability.";
@@ -371,7 +371,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantDestructor
             // 
-            this.cipRedundantDestructor.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantDestructor.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantDestructor.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantDestructor.DefaultMetricWeight = 10D;
             this.cipRedundantDestructor.Description = "The redundant destructor can be removed, which may improve readability.";
@@ -380,7 +380,7 @@ namespace CR_CodeIssueUI
             // 
             // cipMemberCanBeStatic
             // 
-            this.cipMemberCanBeStatic.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipMemberCanBeStatic.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipMemberCanBeStatic.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipMemberCanBeStatic.DefaultMetricWeight = 10D;
             this.cipMemberCanBeStatic.Description = "The instance member can be made static, which increases the scope at which it may" +
@@ -390,7 +390,7 @@ namespace CR_CodeIssueUI
             // 
             // cipPropertyCanBeAutoImplemented
             // 
-            this.cipPropertyCanBeAutoImplemented.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipPropertyCanBeAutoImplemented.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipPropertyCanBeAutoImplemented.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipPropertyCanBeAutoImplemented.DefaultMetricWeight = 20D;
             this.cipPropertyCanBeAutoImplemented.Description = "The simple property can be more simply declared as auto-implemented, removing the " +
@@ -400,7 +400,7 @@ namespace CR_CodeIssueUI
             // 
             // cipInitializerCanBeUsed
             // 
-            this.cipInitializerCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipInitializerCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipInitializerCanBeUsed.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipInitializerCanBeUsed.DefaultMetricWeight = 5D;
             this.cipInitializerCanBeUsed.Description = "The instantiation and subsequent property assignments can be converted into an in" +
@@ -410,7 +410,7 @@ namespace CR_CodeIssueUI
             // 
             // cipDelegateCanBeReplacedWithLambda
             // 
-            this.cipDelegateCanBeReplacedWithLambda.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipDelegateCanBeReplacedWithLambda.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipDelegateCanBeReplacedWithLambda.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipDelegateCanBeReplacedWithLambda.DefaultMetricWeight = 15D;
             this.cipDelegateCanBeReplacedWithLambda.Description = "The anonymous method expression can replaced with a lambda expression, which may " +
@@ -420,7 +420,7 @@ namespace CR_CodeIssueUI
             // 
             // cipTypeCanBeMovedToSeparateFile
             // 
-            this.cipTypeCanBeMovedToSeparateFile.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipTypeCanBeMovedToSeparateFile.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipTypeCanBeMovedToSeparateFile.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipTypeCanBeMovedToSeparateFile.DefaultMetricWeight = 5D;
             this.cipTypeCanBeMovedToSeparateFile.Description = "The type can be moved to a separate file, reducing the number of types in this fi" +
@@ -431,21 +431,21 @@ namespace CR_CodeIssueUI
             // 
             // cipMemberNamesCannotBeTheSameAsEnclosingType
             // 
-            this.cipMemberNamesCannotBeTheSameAsEnclosingType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipMemberNamesCannotBeTheSameAsEnclosingType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipMemberNamesCannotBeTheSameAsEnclosingType.Description = "Members names must not match the name of their enclosing type.";
             this.cipMemberNamesCannotBeTheSameAsEnclosingType.ProviderName = "MemberNamesCannotBeTheSameAsEnclosingType";
             this.cipMemberNamesCannotBeTheSameAsEnclosingType.Register = true;
             // 
             // cipAbstractMemberCannotBeInNonabstractClass
             // 
-            this.cipAbstractMemberCannotBeInNonabstractClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipAbstractMemberCannotBeInNonabstractClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipAbstractMemberCannotBeInNonabstractClass.Description = "The class that holds this abstract member must be marked as abstract.";
             this.cipAbstractMemberCannotBeInNonabstractClass.ProviderName = "AbstractMembersCannotBeInNonabstractClass";
             this.cipAbstractMemberCannotBeInNonabstractClass.Register = true;
             // 
             // cipRedundantLambdaParameterExplicitTypeSpecification
             // 
-            this.cipRedundantLambdaParameterExplicitTypeSpecification.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantLambdaParameterExplicitTypeSpecification.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantLambdaParameterExplicitTypeSpecification.Description = "The type specifier to the lambda expression parameter is redundant and can be rem" +
     "oved, which may improve readability.";
             this.cipRedundantLambdaParameterExplicitTypeSpecification.ProviderName = "RedundantLambdaParameterExplicitTypeSpecification";
@@ -453,7 +453,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantStringFormatCall
             // 
-            this.cipRedundantStringFormatCall.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantStringFormatCall.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantStringFormatCall.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantStringFormatCall.DefaultMetricWeight = 15D;
             this.cipRedundantStringFormatCall.Description = "The redundant String.Format call (having only one argument) can be removed, which m" +
@@ -463,7 +463,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantFieldInitialization
             // 
-            this.cipRedundantFieldInitialization.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantFieldInitialization.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantFieldInitialization.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantFieldInitialization.DefaultMetricWeight = 5D;
             this.cipRedundantFieldInitialization.Description = "The fields initialization is redundant and can be removed.";
@@ -472,7 +472,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantBaseConstructorCall
             // 
-            this.cipRedundantBaseConstructorCall.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantBaseConstructorCall.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantBaseConstructorCall.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantBaseConstructorCall.DefaultMetricWeight = 10D;
             this.cipRedundantBaseConstructorCall.Description = "The call to the base constructor can be removed, which may improve readability.";
@@ -481,7 +481,7 @@ namespace CR_CodeIssueUI
             // 
             // cipForEachActionCanBeCalled
             // 
-            this.cipForEachActionCanBeCalled.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipForEachActionCanBeCalled.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipForEachActionCanBeCalled.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipForEachActionCanBeCalled.DefaultMetricWeight = 15D;
             this.cipForEachActionCanBeCalled.Description = "The code block of the List iteration can be converted to an anonymous method which" +
@@ -492,7 +492,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantElseStatement
             // 
-            this.cipRedundantElseStatement.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantElseStatement.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantElseStatement.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantElseStatement.DefaultMetricWeight = 15D;
             this.cipRedundantElseStatement.Description = "The else statement is redundant and can be removed.";
@@ -501,7 +501,7 @@ namespace CR_CodeIssueUI
             // 
             // cipNullCoalescingOperationCanBeUsed
             // 
-            this.cipNullCoalescingOperationCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipNullCoalescingOperationCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipNullCoalescingOperationCanBeUsed.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipNullCoalescingOperationCanBeUsed.DefaultMetricWeight = 15D;
             this.cipNullCoalescingOperationCanBeUsed.Description = "The ternary expression can be expressed as a null coalescing operation, which may" +
@@ -511,7 +511,7 @@ namespace CR_CodeIssueUI
             // 
             // cipTernaryExpressionCanBeUsed
             // 
-            this.cipTernaryExpressionCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipTernaryExpressionCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipTernaryExpressionCanBeUsed.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipTernaryExpressionCanBeUsed.DefaultMetricWeight = 5D;
             this.cipTernaryExpressionCanBeUsed.Description = "The conditional statement can be converted to a ternary expression, which tends to" +
@@ -521,7 +521,7 @@ namespace CR_CodeIssueUI
             // 
             // cipLocalIsNotDisposed
             // 
-            this.cipLocalIsNotDisposed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.LikelyBug;
+            this.cipLocalIsNotDisposed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Warning;
             this.cipLocalIsNotDisposed.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipLocalIsNotDisposed.DefaultMetricWeight = 200D;
             this.cipLocalIsNotDisposed.Description = "The local variable implements the IDisposable interface and it is not disposed in" +
@@ -531,7 +531,7 @@ namespace CR_CodeIssueUI
             // 
             // cipStringCompareCanBeUsed
             // 
-            this.cipStringCompareCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipStringCompareCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipStringCompareCanBeUsed.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipStringCompareCanBeUsed.DefaultMetricWeight = 5D;
             this.cipStringCompareCanBeUsed.Description = "The string comparison can be replaced with String.Compare call, which may improve" +
@@ -541,7 +541,7 @@ namespace CR_CodeIssueUI
             // 
             // cipStringFormatCanBeUsed
             // 
-            this.cipStringFormatCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipStringFormatCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipStringFormatCanBeUsed.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipStringFormatCanBeUsed.DefaultMetricWeight = 5D;
             this.cipStringFormatCanBeUsed.Description = "The string composition can be converted into a single String.Format call, which c" +
@@ -551,7 +551,7 @@ namespace CR_CodeIssueUI
             // 
             // cipEnvironmentNewLineCanBeUSed
             // 
-            this.cipEnvironmentNewLineCanBeUSed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipEnvironmentNewLineCanBeUSed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipEnvironmentNewLineCanBeUSed.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipEnvironmentNewLineCanBeUSed.DefaultMetricWeight = 5D;
             this.cipEnvironmentNewLineCanBeUSed.Description = "The carriage return line feed string can be converted to a call to Environment.New" +
@@ -561,7 +561,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantFinallyBlock
             // 
-            this.cipRedundantFinallyBlock.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantFinallyBlock.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantFinallyBlock.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantFinallyBlock.DefaultMetricWeight = 10D;
             this.cipRedundantFinallyBlock.Description = "The finally block is empty and can be removed.";
@@ -570,7 +570,7 @@ namespace CR_CodeIssueUI
             // 
             // cipUnusedTypeParameter
             // 
-            this.cipUnusedTypeParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipUnusedTypeParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipUnusedTypeParameter.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipUnusedTypeParameter.DefaultMetricWeight = 8D;
             this.cipUnusedTypeParameter.Description = "The type parameter to this generic class or method is not referenced within its s" +
@@ -580,7 +580,7 @@ namespace CR_CodeIssueUI
             // 
             // cipSwitchMissesEnumElementCase
             // 
-            this.cipSwitchMissesEnumElementCase.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipSwitchMissesEnumElementCase.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipSwitchMissesEnumElementCase.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipSwitchMissesEnumElementCase.DefaultMetricWeight = 20D;
             this.cipSwitchMissesEnumElementCase.Description = "The switch or select statement handles only a subset of the possible enum values i" +
@@ -590,7 +590,7 @@ namespace CR_CodeIssueUI
             // 
             // cipSwitchMissesDefaultCase
             // 
-            this.cipSwitchMissesDefaultCase.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipSwitchMissesDefaultCase.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipSwitchMissesDefaultCase.Description = "The switch or select statement is missing a default branch and may be unintentiona" +
     "l.";
             this.cipSwitchMissesDefaultCase.ProviderName = "SwitchMissesDefaultCase";
@@ -598,14 +598,14 @@ namespace CR_CodeIssueUI
             // 
             // cipConstructorCannotCallItself
             // 
-            this.cipConstructorCannotCallItself.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipConstructorCannotCallItself.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipConstructorCannotCallItself.Description = "Constructors may not include an initializer that calls itself.";
             this.cipConstructorCannotCallItself.ProviderName = "Constructor can not call itself";
             this.cipConstructorCannotCallItself.Register = true;
             // 
             // cipTypeNameDoesNotCorrespondToFileName
             // 
-            this.cipTypeNameDoesNotCorrespondToFileName.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipTypeNameDoesNotCorrespondToFileName.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipTypeNameDoesNotCorrespondToFileName.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipTypeNameDoesNotCorrespondToFileName.DefaultMetricWeight = 20D;
             this.cipTypeNameDoesNotCorrespondToFileName.Description = resources.GetString("cipTypeNameDoesNotCorrespondToFileName.Description");
@@ -614,7 +614,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantPrivateSetter
             // 
-            this.cipRedundantPrivateSetter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantPrivateSetter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantPrivateSetter.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantPrivateSetter.DefaultMetricWeight = 10D;
             this.cipRedundantPrivateSetter.Description = "The private setter simply assigns a value to the field and can be removed without" +
@@ -624,7 +624,7 @@ namespace CR_CodeIssueUI
             // 
             // cipUnusedSetter
             // 
-            this.cipUnusedSetter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipUnusedSetter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipUnusedSetter.Description = "The property setter has no references and can be removed, which may improve reada" +
     "bility.";
             this.cipUnusedSetter.ProviderName = "UnusedSetter";
@@ -632,7 +632,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantPartialModifier
             // 
-            this.cipRedundantPartialModifier.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantPartialModifier.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantPartialModifier.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantPartialModifier.DefaultMetricWeight = 50D;
             this.cipRedundantPartialModifier.Description = "The partial class has only one declaration part, and does not need to be declared " +
@@ -642,14 +642,14 @@ namespace CR_CodeIssueUI
             // 
             // cipVirtualMemberCannotBePrivate
             // 
-            this.cipVirtualMemberCannotBePrivate.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipVirtualMemberCannotBePrivate.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipVirtualMemberCannotBePrivate.Description = "Virtual members must have a visibility greater than private.";
             this.cipVirtualMemberCannotBePrivate.ProviderName = "VirtualMembersCannotBePrivate";
             this.cipVirtualMemberCannotBePrivate.Register = true;
             // 
             // cipCanInlineTemporaryVariable
             // 
-            this.cipCanInlineTemporaryVariable.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipCanInlineTemporaryVariable.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipCanInlineTemporaryVariable.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipCanInlineTemporaryVariable.DefaultMetricWeight = 5D;
             this.cipCanInlineTemporaryVariable.Description = "The expression assigned to the temporary variable that is used only once can be i" +
@@ -659,7 +659,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantBaseQualifier
             // 
-            this.cipRedundantBaseQualifier.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantBaseQualifier.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantBaseQualifier.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantBaseQualifier.DefaultMetricWeight = 5D;
             this.cipRedundantBaseQualifier.Description = "The \"base\" qualifier is redundant and can be removed, which may improve readabilit" +
@@ -669,7 +669,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantThisQualifier
             // 
-            this.cipRedundantThisQualifier.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantThisQualifier.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantThisQualifier.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantThisQualifier.DefaultMetricWeight = 5D;
             this.cipRedundantThisQualifier.Description = "The \"this\" or \"Me\" qualifier is redundant and can be removed, which may improve r" +
@@ -679,91 +679,91 @@ namespace CR_CodeIssueUI
             // 
             // cipVirtualMemberCannotBeDeclaredInSealedClass
             // 
-            this.cipVirtualMemberCannotBeDeclaredInSealedClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipVirtualMemberCannotBeDeclaredInSealedClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipVirtualMemberCannotBeDeclaredInSealedClass.Description = "The class is sealed and cannot contain virtual members.";
             this.cipVirtualMemberCannotBeDeclaredInSealedClass.ProviderName = "VirtualMembersCannotBeDeclaredInSealedClass";
             this.cipVirtualMemberCannotBeDeclaredInSealedClass.Register = true;
             // 
             // cipVirtualMemberCannotBeDeclaredInStructures
             // 
-            this.cipVirtualMemberCannotBeDeclaredInStructures.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipVirtualMemberCannotBeDeclaredInStructures.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipVirtualMemberCannotBeDeclaredInStructures.Description = "Virtual members are only allowed in types that can be descended from.";
             this.cipVirtualMemberCannotBeDeclaredInStructures.ProviderName = "VirtualMembersCannotBeDeclaredInStructures";
             this.cipVirtualMemberCannotBeDeclaredInStructures.Register = true;
             // 
             // cipAbstractMemberCannotBePrivate
             // 
-            this.cipAbstractMemberCannotBePrivate.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipAbstractMemberCannotBePrivate.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipAbstractMemberCannotBePrivate.Description = "The abstract member is private. The visibiltiy must be greater than private.";
             this.cipAbstractMemberCannotBePrivate.ProviderName = "AbstractMembersCannotBePrivate";
             this.cipAbstractMemberCannotBePrivate.Register = true;
             // 
             // cipAbstractMemberCannotBeSealed
             // 
-            this.cipAbstractMemberCannotBeSealed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipAbstractMemberCannotBeSealed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipAbstractMemberCannotBeSealed.Description = "The abstract member is sealed (this is not allowed).";
             this.cipAbstractMemberCannotBeSealed.ProviderName = "AbstractMembersCannotBeSealed";
             this.cipAbstractMemberCannotBeSealed.Register = true;
             // 
             // cipAbstractMemberCannotBeVirtual
             // 
-            this.cipAbstractMemberCannotBeVirtual.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipAbstractMemberCannotBeVirtual.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipAbstractMemberCannotBeVirtual.Description = "The abstract member is virtual (this is not allowed).";
             this.cipAbstractMemberCannotBeVirtual.ProviderName = "AbstractMembersCannotBeVirtual";
             this.cipAbstractMemberCannotBeVirtual.Register = true;
             // 
             // cipOverrideMemberCannotBeVirtual
             // 
-            this.cipOverrideMemberCannotBeVirtual.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipOverrideMemberCannotBeVirtual.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipOverrideMemberCannotBeVirtual.Description = "Overridden members cannot also be marked as virtual.";
             this.cipOverrideMemberCannotBeVirtual.ProviderName = "OverrideMembersCannotBeVirtual";
             this.cipOverrideMemberCannotBeVirtual.Register = true;
             // 
             // cipOverrideMemberCannotBeNew
             // 
-            this.cipOverrideMemberCannotBeNew.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipOverrideMemberCannotBeNew.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipOverrideMemberCannotBeNew.Description = "Overridden members cannot also be marked as new.";
             this.cipOverrideMemberCannotBeNew.ProviderName = "OverrideMembersCannotBeNew";
             this.cipOverrideMemberCannotBeNew.Register = true;
             // 
             // cipOverrideMemberCannotChangeAccessRights
             // 
-            this.cipOverrideMemberCannotChangeAccessRights.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipOverrideMemberCannotChangeAccessRights.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipOverrideMemberCannotChangeAccessRights.Description = "The visibility of overridden members must match inherited visibility.";
             this.cipOverrideMemberCannotChangeAccessRights.ProviderName = "OverrideMembersCannotChangeAccessRights";
             this.cipOverrideMemberCannotChangeAccessRights.Register = true;
             // 
             // cipOverrideMemberCannotInheritSealedMember
             // 
-            this.cipOverrideMemberCannotInheritSealedMember.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipOverrideMemberCannotInheritSealedMember.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipOverrideMemberCannotInheritSealedMember.Description = "The sealed member cannot be overriden.";
             this.cipOverrideMemberCannotInheritSealedMember.ProviderName = "OverrideMembersCannotInheritSealedMember";
             this.cipOverrideMemberCannotInheritSealedMember.Register = true;
             // 
             // cipStaticClassCannotBeAbstract
             // 
-            this.cipStaticClassCannotBeAbstract.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipStaticClassCannotBeAbstract.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipStaticClassCannotBeAbstract.Description = "This class is static and cannot also be abstract.";
             this.cipStaticClassCannotBeAbstract.ProviderName = "StaticClassCannotBeAbstract";
             this.cipStaticClassCannotBeAbstract.Register = true;
             // 
             // cipStaticClassCannotBeSealed
             // 
-            this.cipStaticClassCannotBeSealed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipStaticClassCannotBeSealed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipStaticClassCannotBeSealed.Description = "This class is static and cannot also be sealed.";
             this.cipStaticClassCannotBeSealed.ProviderName = "StaticClassCannotBeSealed";
             this.cipStaticClassCannotBeSealed.Register = true;
             // 
             // cipStaticClassCannotDeclareInstanceMember
             // 
-            this.cipStaticClassCannotDeclareInstanceMember.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipStaticClassCannotDeclareInstanceMember.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipStaticClassCannotDeclareInstanceMember.Description = "An instance member exists inside this static class.";
             this.cipStaticClassCannotDeclareInstanceMember.ProviderName = "StaticClassCannotDeclareInstanceMember";
             this.cipStaticClassCannotDeclareInstanceMember.Register = true;
             // 
             // cipStaticClassMemberCannotBeProtected
             // 
-            this.cipStaticClassMemberCannotBeProtected.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipStaticClassMemberCannotBeProtected.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipStaticClassMemberCannotBeProtected.Description = "This class is static and cannot also contain protected or protected internal memb" +
     "ers.";
             this.cipStaticClassMemberCannotBeProtected.ProviderName = "StaticClassMemberCannotBeProtected";
@@ -771,7 +771,7 @@ namespace CR_CodeIssueUI
             // 
             // cipSealedMemberInSealedClass
             // 
-            this.cipSealedMemberInSealedClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipSealedMemberInSealedClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipSealedMemberInSealedClass.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipSealedMemberInSealedClass.DefaultMetricWeight = 5D;
             this.cipSealedMemberInSealedClass.Description = "The member resides inside a sealed class, and the redundant sealed modifier can be" +
@@ -781,42 +781,42 @@ namespace CR_CodeIssueUI
             // 
             // cipMemberCannotBeSealedNonOverride
             // 
-            this.cipMemberCannotBeSealedNonOverride.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipMemberCannotBeSealedNonOverride.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipMemberCannotBeSealedNonOverride.Description = "The \"sealed\" keyword is only permitted on overridden members.";
             this.cipMemberCannotBeSealedNonOverride.ProviderName = "MemberCannotBeSealedNonOverride";
             this.cipMemberCannotBeSealedNonOverride.Register = true;
             // 
             // cipSealedClassCannotBeAbstract
             // 
-            this.cipSealedClassCannotBeAbstract.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipSealedClassCannotBeAbstract.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipSealedClassCannotBeAbstract.Description = "This class is sealed and cannot also be abstract.";
             this.cipSealedClassCannotBeAbstract.ProviderName = "SealedClassCannotBeAbstract";
             this.cipSealedClassCannotBeAbstract.Register = true;
             // 
             // cipStructCannotContainParameterlessConstructor
             // 
-            this.cipStructCannotContainParameterlessConstructor.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipStructCannotContainParameterlessConstructor.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipStructCannotContainParameterlessConstructor.Description = "Constructors inside structs must have at least one parameter.";
             this.cipStructCannotContainParameterlessConstructor.ProviderName = "StructCannotContainParameterlessConstructor";
             this.cipStructCannotContainParameterlessConstructor.Register = true;
             // 
             // cipCannotCreateInstanceOfAbstractClass
             // 
-            this.cipCannotCreateInstanceOfAbstractClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCannotCreateInstanceOfAbstractClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCannotCreateInstanceOfAbstractClass.Description = "Attempting to construct an instance of an abstract class.";
             this.cipCannotCreateInstanceOfAbstractClass.ProviderName = "CannotCreateInstanceOfAbstractClass";
             this.cipCannotCreateInstanceOfAbstractClass.Register = true;
             // 
             // cipCannotCreateInstanceOfInterface
             // 
-            this.cipCannotCreateInstanceOfInterface.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCannotCreateInstanceOfInterface.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCannotCreateInstanceOfInterface.Description = "Interfaces cannot be instantiated.";
             this.cipCannotCreateInstanceOfInterface.ProviderName = "CannotCreateInstanceOfInterface";
             this.cipCannotCreateInstanceOfInterface.Register = true;
             // 
             // cipEmptyGeneralCatchStatement
             // 
-            this.cipEmptyGeneralCatchStatement.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.LikelyBug;
+            this.cipEmptyGeneralCatchStatement.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Warning;
             this.cipEmptyGeneralCatchStatement.Description = "The catch block is empty and will supress all errors. This may be a sign of incomp" +
     "lete code.";
             this.cipEmptyGeneralCatchStatement.ProviderName = "EmptyGeneralCatchStatement";
@@ -824,14 +824,14 @@ namespace CR_CodeIssueUI
             // 
             // cipTryStatementWithoutCatchOrFinally
             // 
-            this.cipTryStatementWithoutCatchOrFinally.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipTryStatementWithoutCatchOrFinally.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipTryStatementWithoutCatchOrFinally.Description = "This try block is missing a corresponding catch or finally block.";
             this.cipTryStatementWithoutCatchOrFinally.ProviderName = "TryStatementWithoutCatchOrFinally";
             this.cipTryStatementWithoutCatchOrFinally.Register = true;
             // 
             // cipPartialMethodCannotHaveModifiers
             // 
-            this.cipPartialMethodCannotHaveModifiers.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipPartialMethodCannotHaveModifiers.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipPartialMethodCannotHaveModifiers.Description = "This partial method has an invalid modifier (e.g., virtual, abstract, override, n" +
     "ew, sealed, extern, or an access modifier).";
             this.cipPartialMethodCannotHaveModifiers.ProviderName = "PartialMethodCannotHaveModifiers";
@@ -839,7 +839,7 @@ namespace CR_CodeIssueUI
             // 
             // cipPartialMethodHasOnlySinglePart
             // 
-            this.cipPartialMethodHasOnlySinglePart.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipPartialMethodHasOnlySinglePart.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipPartialMethodHasOnlySinglePart.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipPartialMethodHasOnlySinglePart.DefaultMetricWeight = 40D;
             this.cipPartialMethodHasOnlySinglePart.Description = "The partial method has only a single declaration, and does not need to be declared" +
@@ -849,168 +849,168 @@ namespace CR_CodeIssueUI
             // 
             // cipPartialMethodMustBeDeclaratedInPartialType
             // 
-            this.cipPartialMethodMustBeDeclaratedInPartialType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipPartialMethodMustBeDeclaratedInPartialType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipPartialMethodMustBeDeclaratedInPartialType.Description = "Partial methods can only reside inside a partial class or a partial structure.";
             this.cipPartialMethodMustBeDeclaratedInPartialType.ProviderName = "PartialMethodMustBeDeclaratedInPartialType";
             this.cipPartialMethodMustBeDeclaratedInPartialType.Register = true;
             // 
             // cipExtensionMethodCannotHaveParameterArray
             // 
-            this.cipExtensionMethodCannotHaveParameterArray.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipExtensionMethodCannotHaveParameterArray.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipExtensionMethodCannotHaveParameterArray.Description = "The first parameter to an extension method cannot be a parameter array.";
             this.cipExtensionMethodCannotHaveParameterArray.ProviderName = "ExtensionMethodCannotHaveParameterArray";
             this.cipExtensionMethodCannotHaveParameterArray.Register = true;
             // 
             // cipExtensionMethodCannotHavePointerParameter
             // 
-            this.cipExtensionMethodCannotHavePointerParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipExtensionMethodCannotHavePointerParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipExtensionMethodCannotHavePointerParameter.Description = "The first parameter to an extension method must not be of pointer type.";
             this.cipExtensionMethodCannotHavePointerParameter.ProviderName = "ExtensionMethodCannotHavePointerParameter";
             this.cipExtensionMethodCannotHavePointerParameter.Register = true;
             // 
             // cipExtensionMethodMustBeDefinedInANonGenericStaticClass
             // 
-            this.cipExtensionMethodMustBeDefinedInANonGenericStaticClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipExtensionMethodMustBeDefinedInANonGenericStaticClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipExtensionMethodMustBeDefinedInANonGenericStaticClass.Description = "The class holding extension methods must be static and must not be generic.";
             this.cipExtensionMethodMustBeDefinedInANonGenericStaticClass.ProviderName = "ExtensionMethodMustBeDefinedInANonGenericStaticClass";
             this.cipExtensionMethodMustBeDefinedInANonGenericStaticClass.Register = true;
             // 
             // cipExtensionMethodMustBeDefinedInATopLevelStaticClass
             // 
-            this.cipExtensionMethodMustBeDefinedInATopLevelStaticClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipExtensionMethodMustBeDefinedInATopLevelStaticClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipExtensionMethodMustBeDefinedInATopLevelStaticClass.Description = "The class holding extension methods must be top level, and may not be nested.";
             this.cipExtensionMethodMustBeDefinedInATopLevelStaticClass.ProviderName = "ExtensionMethodMustBeDefinedInATopLevelStaticClass";
             this.cipExtensionMethodMustBeDefinedInATopLevelStaticClass.Register = true;
             // 
             // cipExtensionMethodThisParameterShouldBeFirst
             // 
-            this.cipExtensionMethodThisParameterShouldBeFirst.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipExtensionMethodThisParameterShouldBeFirst.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipExtensionMethodThisParameterShouldBeFirst.Description = "An extension method\'s first parameter must include the \"this\" modifier.";
             this.cipExtensionMethodThisParameterShouldBeFirst.ProviderName = "ExtensionMethodThisParameterShouldBeFirst";
             this.cipExtensionMethodThisParameterShouldBeFirst.Register = true;
             // 
             // cipCannotInheritFromSealedType
             // 
-            this.cipCannotInheritFromSealedType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCannotInheritFromSealedType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCannotInheritFromSealedType.Description = "The class inherits from a sealed type.";
             this.cipCannotInheritFromSealedType.ProviderName = "CannotInheritFromSealedType";
             this.cipCannotInheritFromSealedType.Register = true;
             // 
             // cipCannotInheritFromSpecialValueTypeClass
             // 
-            this.cipCannotInheritFromSpecialValueTypeClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCannotInheritFromSpecialValueTypeClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCannotInheritFromSpecialValueTypeClass.Description = "Inheriting from a value type is not permitted.";
             this.cipCannotInheritFromSpecialValueTypeClass.ProviderName = "CannotInheritFromSpecialValueTypeClass";
             this.cipCannotInheritFromSpecialValueTypeClass.Register = true;
             // 
             // cipInterfaceNameExpected
             // 
-            this.cipInterfaceNameExpected.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipInterfaceNameExpected.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipInterfaceNameExpected.Description = "Interfaces may only descend from interfaces.";
             this.cipInterfaceNameExpected.ProviderName = "InterfaceNameExpected";
             this.cipInterfaceNameExpected.Register = true;
             // 
             // cipOnlyClassTypesCanContainDestructors
             // 
-            this.cipOnlyClassTypesCanContainDestructors.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipOnlyClassTypesCanContainDestructors.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipOnlyClassTypesCanContainDestructors.Description = "Destructors are only permitted inside class types.";
             this.cipOnlyClassTypesCanContainDestructors.ProviderName = "OnlyClassTypesCanContainDestructors";
             this.cipOnlyClassTypesCanContainDestructors.Register = true;
             // 
             // cipOperatorMustBeDeclaredStaticAndPublic
             // 
-            this.cipOperatorMustBeDeclaredStaticAndPublic.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipOperatorMustBeDeclaredStaticAndPublic.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipOperatorMustBeDeclaredStaticAndPublic.Description = "Operators must be static and have a public visibility.";
             this.cipOperatorMustBeDeclaredStaticAndPublic.ProviderName = "OperatorMustBeDeclaredStaticAndPublic";
             this.cipOperatorMustBeDeclaredStaticAndPublic.Register = true;
             // 
             // cipProtectedMemberDeclaredInSealedClass
             // 
-            this.cipProtectedMemberDeclaredInSealedClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.LikelyBug;
+            this.cipProtectedMemberDeclaredInSealedClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Warning;
             this.cipProtectedMemberDeclaredInSealedClass.Description = "Members in sealed types cannot have a protected visibility.";
             this.cipProtectedMemberDeclaredInSealedClass.ProviderName = "ProtectedMemberDeclaredInSealedClass";
             this.cipProtectedMemberDeclaredInSealedClass.Register = true;
             // 
             // cipProtectedMemberDeclaredInStruct
             // 
-            this.cipProtectedMemberDeclaredInStruct.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipProtectedMemberDeclaredInStruct.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipProtectedMemberDeclaredInStruct.Description = "Protected members are not allowed inside structs.";
             this.cipProtectedMemberDeclaredInStruct.ProviderName = "ProtectedMemberDeclaredInStruct";
             this.cipProtectedMemberDeclaredInStruct.Register = true;
             // 
             // cipThisKeywordIsNotValidInAStaticMember
             // 
-            this.cipThisKeywordIsNotValidInAStaticMember.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipThisKeywordIsNotValidInAStaticMember.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipThisKeywordIsNotValidInAStaticMember.Description = "Self-referencing from static members is not possible.";
             this.cipThisKeywordIsNotValidInAStaticMember.ProviderName = "ThisKeywordIsNotValidInAStaticMember";
             this.cipThisKeywordIsNotValidInAStaticMember.Register = true;
             // 
             // cipStaticConstructorsCannotHaveAccessModifiers
             // 
-            this.cipStaticConstructorsCannotHaveAccessModifiers.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipStaticConstructorsCannotHaveAccessModifiers.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipStaticConstructorsCannotHaveAccessModifiers.Description = "Access modifiers are not allowed on static constructors.";
             this.cipStaticConstructorsCannotHaveAccessModifiers.ProviderName = "StaticConstructorsCannotHaveAccessModifiers";
             this.cipStaticConstructorsCannotHaveAccessModifiers.Register = true;
             // 
             // cipBaseKeywordIsNotValidInAStaticMember
             // 
-            this.cipBaseKeywordIsNotValidInAStaticMember.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipBaseKeywordIsNotValidInAStaticMember.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipBaseKeywordIsNotValidInAStaticMember.Description = "Static members may not reference base members.";
             this.cipBaseKeywordIsNotValidInAStaticMember.ProviderName = "BaseKeywordIsNotValidInAStaticMember";
             this.cipBaseKeywordIsNotValidInAStaticMember.Register = true;
             // 
             // cipEventInInterfaceCannotHaveAddOrRemoveAccessors
             // 
-            this.cipEventInInterfaceCannotHaveAddOrRemoveAccessors.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipEventInInterfaceCannotHaveAddOrRemoveAccessors.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipEventInInterfaceCannotHaveAddOrRemoveAccessors.Description = "Interface events must be declared without add or remove accessors.";
             this.cipEventInInterfaceCannotHaveAddOrRemoveAccessors.ProviderName = "EventInInterfaceCannotHaveAddOrRemoveAccessors";
             this.cipEventInInterfaceCannotHaveAddOrRemoveAccessors.Register = true;
             // 
             // cipCannotCreateInstanceOfStaticClass
             // 
-            this.cipCannotCreateInstanceOfStaticClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCannotCreateInstanceOfStaticClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCannotCreateInstanceOfStaticClass.Description = "Attempting to construct an instance of a static class.";
             this.cipCannotCreateInstanceOfStaticClass.ProviderName = "CannotCreateInstanceOfStaticClass";
             this.cipCannotCreateInstanceOfStaticClass.Register = true;
             // 
             // cipGenericTypeCannotDeriveFromAttribute
             // 
-            this.cipGenericTypeCannotDeriveFromAttribute.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipGenericTypeCannotDeriveFromAttribute.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipGenericTypeCannotDeriveFromAttribute.Description = "The generic class may not derive from an attribute class.";
             this.cipGenericTypeCannotDeriveFromAttribute.ProviderName = "GenericTypeCannotDeriveFromAttribute";
             this.cipGenericTypeCannotDeriveFromAttribute.Register = true;
             // 
             // cipInterfaceCannotContainConstructors
             // 
-            this.cipInterfaceCannotContainConstructors.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipInterfaceCannotContainConstructors.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipInterfaceCannotContainConstructors.Description = "Constructors are not permitted inside interfaces.";
             this.cipInterfaceCannotContainConstructors.ProviderName = "InterfaceCannotContainConstructors";
             this.cipInterfaceCannotContainConstructors.Register = true;
             // 
             // cipMethodMustHaveAReturnType
             // 
-            this.cipMethodMustHaveAReturnType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipMethodMustHaveAReturnType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipMethodMustHaveAReturnType.Description = "Functions must have a return type.";
             this.cipMethodMustHaveAReturnType.ProviderName = "MethodMustHaveAReturnType";
             this.cipMethodMustHaveAReturnType.Register = true;
             // 
             // cipStaticConstructorsMustBeParameterless
             // 
-            this.cipStaticConstructorsMustBeParameterless.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipStaticConstructorsMustBeParameterless.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipStaticConstructorsMustBeParameterless.Description = "Parameters are not allowed on static constructors.";
             this.cipStaticConstructorsMustBeParameterless.ProviderName = "StaticConstructorsMustBeParameterless";
             this.cipStaticConstructorsMustBeParameterless.Register = true;
             // 
             // cipPartialMethodCannotHaveOutParameters
             // 
-            this.cipPartialMethodCannotHaveOutParameters.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipPartialMethodCannotHaveOutParameters.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipPartialMethodCannotHaveOutParameters.Description = "Out parameters are not allowed inside partial methods.";
             this.cipPartialMethodCannotHaveOutParameters.ProviderName = "PartialMethodCannotHaveOutParameters";
             this.cipPartialMethodCannotHaveOutParameters.Register = true;
             // 
             // cipControlCannotLeaveTheBodyOfAFinallyClause
             // 
-            this.cipControlCannotLeaveTheBodyOfAFinallyClause.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipControlCannotLeaveTheBodyOfAFinallyClause.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipControlCannotLeaveTheBodyOfAFinallyClause.Description = "Flow redirection (e.g., through \"return\" or \"goto\" statements) are not permitte" +
     "d inside finally blocks.";
             this.cipControlCannotLeaveTheBodyOfAFinallyClause.ProviderName = "ControlCannotLeaveTheBodyOfAFinallyClause";
@@ -1018,70 +1018,70 @@ namespace CR_CodeIssueUI
             // 
             // cipIndexerCannotBeStatic
             // 
-            this.cipIndexerCannotBeStatic.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipIndexerCannotBeStatic.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipIndexerCannotBeStatic.Description = "Indexer properties must not be static.";
             this.cipIndexerCannotBeStatic.ProviderName = "IndexerCannotBeStatic";
             this.cipIndexerCannotBeStatic.Register = true;
             // 
             // cipAnonymousMethodCannotHaveParamsParameter
             // 
-            this.cipAnonymousMethodCannotHaveParamsParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipAnonymousMethodCannotHaveParamsParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipAnonymousMethodCannotHaveParamsParameter.Description = "The anonymous method contains a \'params\' parameter.";
             this.cipAnonymousMethodCannotHaveParamsParameter.ProviderName = "AnonymousMethodCannotHaveParamsParameter";
             this.cipAnonymousMethodCannotHaveParamsParameter.Register = true;
             // 
             // cipLambdaExpressionCannotHaveParamsParameter
             // 
-            this.cipLambdaExpressionCannotHaveParamsParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipLambdaExpressionCannotHaveParamsParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipLambdaExpressionCannotHaveParamsParameter.Description = "Lambda expressions must have an unchanging number of parameters.";
             this.cipLambdaExpressionCannotHaveParamsParameter.ProviderName = "LambdaExpressionCannotHaveParamsParameter";
             this.cipLambdaExpressionCannotHaveParamsParameter.Register = true;
             // 
             // cipOperatorCannotHaveParamsParameter
             // 
-            this.cipOperatorCannotHaveParamsParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipOperatorCannotHaveParamsParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipOperatorCannotHaveParamsParameter.Description = "Operators must have an unchanging number of parameters.";
             this.cipOperatorCannotHaveParamsParameter.ProviderName = "OperatorCannotHaveParamsParameter";
             this.cipOperatorCannotHaveParamsParameter.Register = true;
             // 
             // cipParamsParameterMustBeASingleDimensionalArray
             // 
-            this.cipParamsParameterMustBeASingleDimensionalArray.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipParamsParameterMustBeASingleDimensionalArray.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipParamsParameterMustBeASingleDimensionalArray.Description = "The params parameter is invalid.";
             this.cipParamsParameterMustBeASingleDimensionalArray.ProviderName = "ParamsParameterMustBeASingleDimensionalArray";
             this.cipParamsParameterMustBeASingleDimensionalArray.Register = true;
             // 
             // cipParamsParameterMustBeTheLastParameterInAFormalParameterList
             // 
-            this.cipParamsParameterMustBeTheLastParameterInAFormalParameterList.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipParamsParameterMustBeTheLastParameterInAFormalParameterList.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipParamsParameterMustBeTheLastParameterInAFormalParameterList.Description = "The params parameter must be the last parameter declared.";
             this.cipParamsParameterMustBeTheLastParameterInAFormalParameterList.ProviderName = "ParamsParameterMustBeTheLastParameterInAFormalParameterList";
             this.cipParamsParameterMustBeTheLastParameterInAFormalParameterList.Register = true;
             // 
             // cipAbstractMemberCannotDeclareABody
             // 
-            this.cipAbstractMemberCannotDeclareABody.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipAbstractMemberCannotDeclareABody.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipAbstractMemberCannotDeclareABody.Description = "The abstract member declares a member body.";
             this.cipAbstractMemberCannotDeclareABody.ProviderName = "AbstractMemberCannotDeclareABody";
             this.cipAbstractMemberCannotDeclareABody.Register = true;
             // 
             // cipExternMemberCannotDeclareABody
             // 
-            this.cipExternMemberCannotDeclareABody.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipExternMemberCannotDeclareABody.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipExternMemberCannotDeclareABody.Description = "Extern members must be declared without a member body.";
             this.cipExternMemberCannotDeclareABody.ProviderName = "ExternMemberCannotDeclareABody";
             this.cipExternMemberCannotDeclareABody.Register = true;
             // 
             // cipInterfaceMemberCannotHaveADefinition
             // 
-            this.cipInterfaceMemberCannotHaveADefinition.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipInterfaceMemberCannotHaveADefinition.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipInterfaceMemberCannotHaveADefinition.Description = "Interface members may not declare a body.";
             this.cipInterfaceMemberCannotHaveADefinition.ProviderName = "InterfaceMemberCannotHaveADefinition";
             this.cipInterfaceMemberCannotHaveADefinition.Register = true;
             // 
             // cipMemberMustDeclareABodyBecauseItIsNotMarkedAbstractOrExtern
             // 
-            this.cipMemberMustDeclareABodyBecauseItIsNotMarkedAbstractOrExtern.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipMemberMustDeclareABodyBecauseItIsNotMarkedAbstractOrExtern.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipMemberMustDeclareABodyBecauseItIsNotMarkedAbstractOrExtern.Description = "Members which are not abstract and not externally implemented must declare a mem" +
     "ber body.";
             this.cipMemberMustDeclareABodyBecauseItIsNotMarkedAbstractOrExtern.ProviderName = "MemberMustDeclareABodyBecauseItIsNotMarkedAbstractOrExtern";
@@ -1089,70 +1089,70 @@ namespace CR_CodeIssueUI
             // 
             // cipOperatorCannotBeAbstract
             // 
-            this.cipOperatorCannotBeAbstract.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipOperatorCannotBeAbstract.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipOperatorCannotBeAbstract.Description = "Operators must be implemented.";
             this.cipOperatorCannotBeAbstract.ProviderName = "OperatorCannotBeAbstract";
             this.cipOperatorCannotBeAbstract.Register = true;
             // 
             // cipConstructorMustDeclareABody
             // 
-            this.cipConstructorMustDeclareABody.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipConstructorMustDeclareABody.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipConstructorMustDeclareABody.Description = "Constructors must declare a constructor body.";
             this.cipConstructorMustDeclareABody.ProviderName = "ConstructorMustDeclareABody";
             this.cipConstructorMustDeclareABody.Register = true;
             // 
             // cipDestructorMustDeclareABody
             // 
-            this.cipDestructorMustDeclareABody.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipDestructorMustDeclareABody.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipDestructorMustDeclareABody.Description = "Destructors must declare a destructor body.";
             this.cipDestructorMustDeclareABody.ProviderName = "DestructorMustDeclareABody";
             this.cipDestructorMustDeclareABody.Register = true;
             // 
             // cipOperatorMustDeclareABody
             // 
-            this.cipOperatorMustDeclareABody.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipOperatorMustDeclareABody.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipOperatorMustDeclareABody.Description = "Operators not marked with the extern modifier must declare a member body.";
             this.cipOperatorMustDeclareABody.ProviderName = "OperatorMustDeclareABody";
             this.cipOperatorMustDeclareABody.Register = true;
             // 
             // cipArrayElementsCannotBeOfStaticType
             // 
-            this.cipArrayElementsCannotBeOfStaticType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipArrayElementsCannotBeOfStaticType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipArrayElementsCannotBeOfStaticType.Description = "Elements of an array may not be of a static type.";
             this.cipArrayElementsCannotBeOfStaticType.ProviderName = "ArrayElementsCannotBeOfStaticType";
             this.cipArrayElementsCannotBeOfStaticType.Register = true;
             // 
             // cipConstantCannotBeMarkedStatic
             // 
-            this.cipConstantCannotBeMarkedStatic.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipConstantCannotBeMarkedStatic.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipConstantCannotBeMarkedStatic.Description = "Constant may not be marked as static.";
             this.cipConstantCannotBeMarkedStatic.ProviderName = "ConstantCannotBeMarkedStatic";
             this.cipConstantCannotBeMarkedStatic.Register = true;
             // 
             // cipCannotDeclareVariableOfStaticType
             // 
-            this.cipCannotDeclareVariableOfStaticType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCannotDeclareVariableOfStaticType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCannotDeclareVariableOfStaticType.Description = "The variable is of a static type.";
             this.cipCannotDeclareVariableOfStaticType.ProviderName = "CannotDeclareVariableOfStaticType";
             this.cipCannotDeclareVariableOfStaticType.Register = true;
             // 
             // cipOverloadedUnaryOperatorTakesOneParameter
             // 
-            this.cipOverloadedUnaryOperatorTakesOneParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipOverloadedUnaryOperatorTakesOneParameter.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipOverloadedUnaryOperatorTakesOneParameter.Description = "Implicit and explicit unary operators must accept a single parameter.";
             this.cipOverloadedUnaryOperatorTakesOneParameter.ProviderName = "OverloadedUnaryOperatorTakesOneParameter";
             this.cipOverloadedUnaryOperatorTakesOneParameter.Register = true;
             // 
             // cipPropertyCannotHaveVoidType
             // 
-            this.cipPropertyCannotHaveVoidType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipPropertyCannotHaveVoidType.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipPropertyCannotHaveVoidType.Description = "Properties must return a type that is not void.";
             this.cipPropertyCannotHaveVoidType.ProviderName = "PropertyCannotHaveVoidType";
             this.cipPropertyCannotHaveVoidType.Register = true;
             // 
             // cipCaseStatementCanBeUsed
             // 
-            this.cipCaseStatementCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipCaseStatementCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipCaseStatementCanBeUsed.Description = "Checks if possible to convert a nested if-else conditionals into a switch (C#) or" +
     " Select (VB) statement.";
             this.cipCaseStatementCanBeUsed.ProviderName = "Case statement can be used";
@@ -1160,7 +1160,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantEmptyEventHandler
             // 
-            this.cipRedundantEmptyEventHandler.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantEmptyEventHandler.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantEmptyEventHandler.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantEmptyEventHandler.DefaultMetricWeight = 30D;
             this.cipRedundantEmptyEventHandler.Description = "The event handler is empty and can be removed, which may improve readability and m" +
@@ -1170,7 +1170,7 @@ namespace CR_CodeIssueUI
             // 
             // cipCanCombineInitializationAndDeclaration
             // 
-            this.cipCanCombineInitializationAndDeclaration.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipCanCombineInitializationAndDeclaration.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipCanCombineInitializationAndDeclaration.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipCanCombineInitializationAndDeclaration.DefaultMetricWeight = 5D;
             this.cipCanCombineInitializationAndDeclaration.Description = "The expression assigned to the temporary variable that is used only once can be i" +
@@ -1180,35 +1180,35 @@ namespace CR_CodeIssueUI
             // 
             // cipCannotYieldInTheBodyOfACatchClause
             // 
-            this.cipCannotYieldInTheBodyOfACatchClause.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCannotYieldInTheBodyOfACatchClause.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCannotYieldInTheBodyOfACatchClause.Description = "Yield statements are not permitted inside a catch clause body.";
             this.cipCannotYieldInTheBodyOfACatchClause.ProviderName = "CannotYieldInTheBodyOfACatchClause";
             this.cipCannotYieldInTheBodyOfACatchClause.Register = true;
             // 
             // cipCannotYieldInTheBodyOfAFinallyClause
             // 
-            this.cipCannotYieldInTheBodyOfAFinallyClause.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCannotYieldInTheBodyOfAFinallyClause.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCannotYieldInTheBodyOfAFinallyClause.Description = "Yield statements are not permitted inside a finally clause body.";
             this.cipCannotYieldInTheBodyOfAFinallyClause.ProviderName = "CannotYieldInTheBodyOfAFinallyClause";
             this.cipCannotYieldInTheBodyOfAFinallyClause.Register = true;
             // 
             // cipCannotYieldInTheBodyOfATryBlockWithACatchClause
             // 
-            this.cipCannotYieldInTheBodyOfATryBlockWithACatchClause.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCannotYieldInTheBodyOfATryBlockWithACatchClause.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCannotYieldInTheBodyOfATryBlockWithACatchClause.Description = "Yield statements are not permitted inside a try block with a catch clause.";
             this.cipCannotYieldInTheBodyOfATryBlockWithACatchClause.ProviderName = "CannotYieldInTheBodyOfATryBlockWithACatchClause";
             this.cipCannotYieldInTheBodyOfATryBlockWithACatchClause.Register = true;
             // 
             // cipDelegateCannotBeStatic
             // 
-            this.cipDelegateCannotBeStatic.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipDelegateCannotBeStatic.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipDelegateCannotBeStatic.Description = "Delegates may not be marked as static.";
             this.cipDelegateCannotBeStatic.ProviderName = "DelegateCannotBeStatic";
             this.cipDelegateCannotBeStatic.Register = true;
             // 
             // cipRedundantEmptySwitchStatement
             // 
-            this.cipRedundantEmptySwitchStatement.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantEmptySwitchStatement.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantEmptySwitchStatement.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantEmptySwitchStatement.DefaultMetricWeight = 10D;
             this.cipRedundantEmptySwitchStatement.Description = "The switch statement is empty and can be removed.";
@@ -1217,7 +1217,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantEmptyNamespaceDeclaration
             // 
-            this.cipRedundantEmptyNamespaceDeclaration.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantEmptyNamespaceDeclaration.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantEmptyNamespaceDeclaration.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantEmptyNamespaceDeclaration.DefaultMetricWeight = 50D;
             this.cipRedundantEmptyNamespaceDeclaration.Description = "The namespace is empty and can be removed.";
@@ -1226,7 +1226,7 @@ namespace CR_CodeIssueUI
             // 
             // cipCaseStatementHasIncorrectIntegerRangeExpression
             // 
-            this.cipCaseStatementHasIncorrectIntegerRangeExpression.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCaseStatementHasIncorrectIntegerRangeExpression.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCaseStatementHasIncorrectIntegerRangeExpression.DefaultMetricWeight = 50D;
             this.cipCaseStatementHasIncorrectIntegerRangeExpression.Description = "This case statement\'s range expression may be invalid (e.g., \"Case 10-20\" rather" +
     " than \"Case 10 to 20\").";
@@ -1235,7 +1235,7 @@ namespace CR_CodeIssueUI
             // 
             // cipCanBeInitializedConditionally
             // 
-            this.cipCanBeInitializedConditionally.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipCanBeInitializedConditionally.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipCanBeInitializedConditionally.Description = "The initialization can be moved to an else block of the following conditional sta" +
     "tement, and may result in more efficient code.";
             this.cipCanBeInitializedConditionally.ProviderName = "CanBeInitializedConditionally";
@@ -1243,14 +1243,14 @@ namespace CR_CodeIssueUI
             // 
             // cipCannotInheritFromStaticClass
             // 
-            this.cipCannotInheritFromStaticClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipCannotInheritFromStaticClass.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipCannotInheritFromStaticClass.Description = "Inheriting from a static class is not permitted.";
             this.cipCannotInheritFromStaticClass.ProviderName = "CannotInheritFromStaticClass";
             this.cipCannotInheritFromStaticClass.Register = true;
             // 
             // cipRedundantTypeQualifier
             // 
-            this.cipRedundantTypeQualifier.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantTypeQualifier.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantTypeQualifier.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantTypeQualifier.DefaultMetricWeight = 8D;
             this.cipRedundantTypeQualifier.Description = "The type qualifier is redundant and can be removed, which may improve readability" +
@@ -1260,7 +1260,7 @@ namespace CR_CodeIssueUI
             // 
             // cipCanRemoveTypeQualifier
             // 
-            this.cipCanRemoveTypeQualifier.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipCanRemoveTypeQualifier.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipCanRemoveTypeQualifier.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipCanRemoveTypeQualifier.DefaultMetricWeight = 15D;
             this.cipCanRemoveTypeQualifier.Description = "The namespace information contained in the current type qualifier can be removed " +
@@ -1270,7 +1270,7 @@ namespace CR_CodeIssueUI
             // 
             // cipNestedCodeCanBeFlattened
             // 
-            this.cipNestedCodeCanBeFlattened.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipNestedCodeCanBeFlattened.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipNestedCodeCanBeFlattened.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipNestedCodeCanBeFlattened.DefaultMetricWeight = 10D;
             this.cipNestedCodeCanBeFlattened.Description = "The conditional expression can be converted into a guard clause, allowing the neste" +
@@ -1280,7 +1280,7 @@ namespace CR_CodeIssueUI
             // 
             // cipImplicitVariableCanBeUsed
             // 
-            this.cipImplicitVariableCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipImplicitVariableCanBeUsed.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipImplicitVariableCanBeUsed.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipImplicitVariableCanBeUsed.DefaultMetricWeight = 5D;
             this.cipImplicitVariableCanBeUsed.Description = "The explicitly-typed variable declaration can be an implicit one, which may improv" +
@@ -1291,7 +1291,7 @@ namespace CR_CodeIssueUI
             // 
             // cipRedundantToStringCall
             // 
-            this.cipRedundantToStringCall.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipRedundantToStringCall.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipRedundantToStringCall.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipRedundantToStringCall.DefaultMetricWeight = 10D;
             this.cipRedundantToStringCall.Description = "The ToString call is redundant and can be removed, which may improve readability.";
@@ -1300,7 +1300,7 @@ namespace CR_CodeIssueUI
             // 
             // cipDeclarationCanBeMadeConstant
             // 
-            this.cipDeclarationCanBeMadeConstant.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipDeclarationCanBeMadeConstant.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipDeclarationCanBeMadeConstant.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipDeclarationCanBeMadeConstant.DefaultMetricWeight = 5D;
             this.cipDeclarationCanBeMadeConstant.Description = "The declaration can be made constant.";
@@ -1309,7 +1309,7 @@ namespace CR_CodeIssueUI
             // 
             // cipFieldCanBeMadeReadOnly
             // 
-            this.cipFieldCanBeMadeReadOnly.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipFieldCanBeMadeReadOnly.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipFieldCanBeMadeReadOnly.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipFieldCanBeMadeReadOnly.DefaultMetricWeight = 5D;
             this.cipFieldCanBeMadeReadOnly.Description = "The field can be made read-only.";
@@ -1318,7 +1318,7 @@ namespace CR_CodeIssueUI
             // 
             // cipVirtualMemberCallInConstructor
             // 
-            this.cipVirtualMemberCallInConstructor.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.LikelyBug;
+            this.cipVirtualMemberCallInConstructor.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Warning;
             this.cipVirtualMemberCallInConstructor.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipVirtualMemberCallInConstructor.DefaultMetricWeight = 100D;
             this.cipVirtualMemberCallInConstructor.Description = "The order in which constructors are called is different from the order in which v" +
@@ -1328,14 +1328,14 @@ namespace CR_CodeIssueUI
             // 
             // cipCanDeclareMvcView
             // 
-            this.cipCanDeclareMvcView.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.LikelyBug;
+            this.cipCanDeclareMvcView.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Warning;
             this.cipCanDeclareMvcView.Description = "An MVC view can be declared for this action.";
             this.cipCanDeclareMvcView.ProviderName = "DeclareMvcView";
             this.cipCanDeclareMvcView.Register = true;
             // 
             // cipCanImplementBaseTypeConstructors
             // 
-            this.cipCanImplementBaseTypeConstructors.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipCanImplementBaseTypeConstructors.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipCanImplementBaseTypeConstructors.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Platinum;
             this.cipCanImplementBaseTypeConstructors.DefaultMetricWeight = 20D;
             this.cipCanImplementBaseTypeConstructors.Description = "The current class does not implement  some base class constructors whose absence " +
@@ -1345,7 +1345,7 @@ namespace CR_CodeIssueUI
             // 
             // cipBaseTypeConstructorsAreNotImplemented
             // 
-            this.cipBaseTypeConstructorsAreNotImplemented.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.InvalidSyntax;
+            this.cipBaseTypeConstructorsAreNotImplemented.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Error;
             this.cipBaseTypeConstructorsAreNotImplemented.Description = "The current class does not implement required base class constructors whose absen" +
     "ce causes compilation errors.";
             this.cipBaseTypeConstructorsAreNotImplemented.ProviderName = "BaseTypeConstructorsAreNotImplemented";
@@ -1353,35 +1353,35 @@ namespace CR_CodeIssueUI
             // 
             // cipAssignmentGlobalVariable
             // 
-            this.cipAssignmentGlobalVariable.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipAssignmentGlobalVariable.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipAssignmentGlobalVariable.Description = "Assignment to an implicitly declared global variable";
             this.cipAssignmentGlobalVariable.ProviderName = "AssignmentToGlobalVariable";
             this.cipAssignmentGlobalVariable.Register = true;
             // 
             // cipDuplicateLocalDeclration
             // 
-            this.cipDuplicateLocalDeclration.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipDuplicateLocalDeclration.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipDuplicateLocalDeclration.Description = "Duplicate local declaration";
             this.cipDuplicateLocalDeclration.ProviderName = "DuplicateLocalDeclaration";
             this.cipDuplicateLocalDeclration.Register = true;
             // 
             // cipOverridenLocal
             // 
-            this.cipOverridenLocal.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipOverridenLocal.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipOverridenLocal.Description = "Declaration hides local from outer scope";
             this.cipOverridenLocal.ProviderName = "OverridenDeclaration";
             this.cipOverridenLocal.Register = true;
             // 
             // cipDuplicatePropertyDeclaration
             // 
-            this.cipDuplicatePropertyDeclaration.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipDuplicatePropertyDeclaration.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipDuplicatePropertyDeclaration.Description = "Duplicate property declaration";
             this.cipDuplicatePropertyDeclaration.ProviderName = "DuplicatePropertyDeclaration";
             this.cipDuplicatePropertyDeclaration.Register = true;
             // 
             // cipSuspiciousThisUsage
             // 
-            this.cipSuspiciousThisUsage.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipSuspiciousThisUsage.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipSuspiciousThisUsage.Description = "Suspicious use of the \'this\' qualifier inside an inner function may yield unexpec" +
     "ted results.";
             this.cipSuspiciousThisUsage.DisplayName = "Suspicious use of \'this\' qualifier";
@@ -1390,7 +1390,7 @@ namespace CR_CodeIssueUI
             // 
             // cipThisInGlobalContext
             // 
-            this.cipThisInGlobalContext.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.CodeRedundancies;
+            this.cipThisInGlobalContext.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.DeadCode;
             this.cipThisInGlobalContext.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipThisInGlobalContext.DefaultMetricWeight = 5D;
             this.cipThisInGlobalContext.Description = "The \'this\' qualifier is redundant in the global context and can be removed";
@@ -1399,28 +1399,28 @@ namespace CR_CodeIssueUI
             // 
             // cipUnassignedVariableUsage
             // 
-            this.cipUnassignedVariableUsage.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipUnassignedVariableUsage.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipUnassignedVariableUsage.Description = "Usage of possibly unassigned local variable";
             this.cipUnassignedVariableUsage.ProviderName = "UnassignedVariableUsage";
             this.cipUnassignedVariableUsage.Register = true;
             // 
             // cipSuspiciousEqualToOperatorUsage
             // 
-            this.cipSuspiciousEqualToOperatorUsage.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipSuspiciousEqualToOperatorUsage.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipSuspiciousEqualToOperatorUsage.Description = "Suspicious usage of the equal-to operator";
             this.cipSuspiciousEqualToOperatorUsage.ProviderName = "SuspiciousEqualToOperatorUsage";
             this.cipSuspiciousEqualToOperatorUsage.Register = true;
             // 
             // cipSuspiciousInequalToOperatorUsage
             // 
-            this.cipSuspiciousInequalToOperatorUsage.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipSuspiciousInequalToOperatorUsage.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipSuspiciousInequalToOperatorUsage.Description = "Suspicious usage of the inequal-to operator";
             this.cipSuspiciousInequalToOperatorUsage.ProviderName = "SuspiciousInequalToOperatorUsage";
             this.cipSuspiciousInequalToOperatorUsage.Register = true;
             // 
             // cipStatementIsNotTerminated
             // 
-            this.cipStatementIsNotTerminated.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipStatementIsNotTerminated.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipStatementIsNotTerminated.Description = "Statement is not terminated";
             this.cipStatementIsNotTerminated.ProviderName = "Statement is not terminated";
             this.cipStatementIsNotTerminated.Register = true;
@@ -1472,22 +1472,22 @@ namespace CR_CodeIssueUI
             // 
             // cipCatchBlockSimlyReThrow
             // 
-            this.cipCatchBlockSimlyReThrow.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipCatchBlockSimlyReThrow.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipCatchBlockSimlyReThrow.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Silver;
             this.cipCatchBlockSimlyReThrow.DefaultMetricWeight = 40D;
             this.cipCatchBlockSimlyReThrow.Description = "Catch blocks that simply re-throw the same exception";
             this.cipCatchBlockSimlyReThrow.ProviderName = "CatchBlockSimplyReThrow";
             this.cipCatchBlockSimlyReThrow.Register = true;
             //XAML
-            this.cipXamlObsoleteMemberUsage.DefaultIssueType = CodeIssueType.LikelyBug;
+            this.cipXamlObsoleteMemberUsage.DefaultIssueType = CodeIssueType.Warning;
             this.cipXamlObsoleteMemberUsage.Description = "Member is obsolete";
             this.cipXamlObsoleteMemberUsage.ProviderName = "XamlObsoleteMemberUsage";
             this.cipXamlObsoleteMemberUsage.Register = true;
-            this.cipXamlUndeclaredStaticResource.DefaultIssueType = CodeIssueType.InvalidSyntax;
+            this.cipXamlUndeclaredStaticResource.DefaultIssueType = CodeIssueType.Error;
             this.cipXamlUndeclaredStaticResource.Description = "Static resource is undeclared";
             this.cipXamlUndeclaredStaticResource.ProviderName = "XamlUndeclaredStaticResource";
             this.cipXamlUndeclaredStaticResource.Register = true;
-            this.cipXamlDefaultValueUsed.DefaultIssueType = CodeIssueType.Suggestion;
+            this.cipXamlDefaultValueUsed.DefaultIssueType = CodeIssueType.Hint;
             this.cipXamlDefaultValueUsed.Description = "This XAML property appears to be assigned its own default value. In some cases thi" +
     "s may be necessary (for example, to override styles or initialization at runtime" +
     "), however in many cases this assignment is truly redundant. Removing redundant " +

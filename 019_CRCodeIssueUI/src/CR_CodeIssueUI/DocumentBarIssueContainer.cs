@@ -363,7 +363,7 @@ namespace CR_CodeIssueUI
                     toolTip.SetToolTip(lblIssueType, "Code hint or suggestion");
                     BorderColor = Color_HintLabel;
                     break;
-                case CodeIssueType.Redundancy:
+                case CodeIssueType.DeadCode:
                     toolTip.SetToolTip(lblIssueType, "Dead code or redundant code");
                     BorderColor = Color_IssueLabel;
                     break;
@@ -371,11 +371,11 @@ namespace CR_CodeIssueUI
                     toolTip.SetToolTip(lblIssueType, "Code smell or questionable design practice");
                     BorderColor = Color_CodeSmellLabel;
                     break;
-                case CodeIssueType.CustomIssue:
+                case CodeIssueType.Custom:
                     toolTip.SetToolTip(lblIssueType, "Custom code issue");
                     BorderColor = Color_CustomLabel;
                     break;
-                case CodeIssueType.Duplicate:
+                case CodeIssueType.DuplicateCode:
                     toolTip.SetToolTip(lblIssueType, "Duplicate code");
                     BorderColor = Color_DuplicateCodeLabel;
                     break;
@@ -485,19 +485,19 @@ namespace CR_CodeIssueUI
                 // Throws if it is read after CleanUp has set _Issue to null.
                 switch (_Issue.Type)
                 {
-                    case CodeIssueType.CustomIssue:
+                    case CodeIssueType.Custom:
                         return Color_CustomContainerNarrowing;
                     case CodeIssueType.Hint:
                         return Color_HintContainerNarrowing;
                     case CodeIssueType.Warning:
                         return Color_WarningContainerNarrowing;
-                    case CodeIssueType.Redundancy:
+                    case CodeIssueType.DeadCode:
                         return Color_IssueContainerNarrowing;
                     case CodeIssueType.Error:
                         return Color_ErrorContainerNarrowing;
                     case CodeIssueType.CodeSmell:
                         return Color_CodeSmellContainerNarrowing;
-                    case CodeIssueType.Duplicate:
+                    case CodeIssueType.DuplicateCode:
                         return Color_DuplicateContainerNarrowing;
                     default:
                         return Color_IssueContainerNarrowing;
@@ -531,7 +531,7 @@ namespace CR_CodeIssueUI
             Color labelColor;
             switch( _Issue.Type)
             {
-                case CodeIssueType.CustomIssue:
+                case CodeIssueType.Custom:
                     labelColor = Color_CustomLabel;
                     break;
                 case CodeIssueType.Hint:
@@ -540,7 +540,7 @@ namespace CR_CodeIssueUI
                 case CodeIssueType.Warning:
                     labelColor = Color_WarningLabel;
                     break;
-                case CodeIssueType.Redundancy:
+                case CodeIssueType.DeadCode:
                     labelColor = Color_IssueLabel;
                     break;
                 case CodeIssueType.Error:
@@ -549,7 +549,7 @@ namespace CR_CodeIssueUI
                 case CodeIssueType.CodeSmell:
                     labelColor = Color_CodeSmellLabel;
                     break;
-                case CodeIssueType.Duplicate:
+                case CodeIssueType.DuplicateCode:
                     labelColor = Color_DuplicateCodeLabel;
                     break;
                 default:

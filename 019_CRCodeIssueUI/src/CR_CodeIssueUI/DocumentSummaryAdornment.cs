@@ -75,7 +75,7 @@ namespace CR_CodeIssueUI
                     case CodeIssueType.Warning:
                         state = WpfDocumentPainter._FileHasWarnings;
                         break;
-                    case CodeIssueType.CustomAnalysis:
+                    case CodeIssueType.Custom:
                     case CodeIssueType.Hint:
                         state = WpfDocumentPainter._FileHasHints;
                         break;

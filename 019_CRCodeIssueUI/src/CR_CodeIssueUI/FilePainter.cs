@@ -23,7 +23,7 @@ namespace CR_CodeIssueUI {
                     return 0;
                 case CodeIssueType.Unknown:
                     return 0;
-                case CodeIssueType.Information:
+                case CodeIssueType.Hint:
                     return 1;
                 case CodeIssueType.Warning:
                     return 3;

@@ -32,7 +32,7 @@ namespace CR_CodeIssueUI {
                     startColor = Color.FromRgb(222, 222, 222);
                     endColor = Color.FromRgb(152, 152, 152);
                     break;
-                case CodeIssueType.Information:
+                case CodeIssueType.Hint:
                     startColor = Color.FromRgb(124, 152, 254);
                     endColor = Color.FromRgb(57, 102, 255);
                     break;

@@ -22,7 +22,7 @@ namespace CR_CodeIssueUI {
                 return CRTextMarkerColors.OnTheFlyWarningIssueColor;
             if (issueType == CodeIssueType.Hint)
                 return CRTextMarkerColors.OnTheFlyHintIssueColor;
-            if (issueType == CodeIssueType.Suggestion)
+            if (issueType == CodeIssueType.Hint)
                 return Color.DarkGray;
             if (issueType == CodeIssueType.CodeSmell)
                 return CRTextMarkerColors.LightCodeSmellIssueColor;

@@ -666,7 +666,7 @@ namespace CR_CodeIssueUI
 				image = _FileIsChecking;
 			else
 			{
-				CodeIssueType issueType = CodeRush.Issues.GetWorst(textDocument, CodeIssueType.Suggestion);
+				CodeIssueType issueType = CodeRush.Issues.GetWorst(textDocument, CodeIssueType.Hint);
 				if (issueType == CodeIssueType.Error)
 					image = _FileHasErrors;
 				else if (issueType == CodeIssueType.Warning)

@@ -26,7 +26,7 @@ namespace CR_CodeIssueUI {
 			return true;
 		}
 		protected override CodeIssueType IssueType {
-			get { return CodeIssueType.OptionalWarning; }
+			get { return CodeIssueType.Warning; }
 		}
 		protected override string IssueMessage {
 			get { return "Partial method has only single part"; }

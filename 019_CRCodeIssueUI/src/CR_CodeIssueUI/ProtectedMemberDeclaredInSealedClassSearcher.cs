@@ -14,7 +14,7 @@ namespace CR_CodeIssueUI {
 		protected override CodeIssueType IssueType {
 			get {
 				// Reported as an optional hint, since the code still compiles.
-				return CodeIssueType.OptionalHint;
+				return CodeIssueType.Hint;
 			}
 		}
 		protected override string IssueMessage {

@@ -19,7 +19,7 @@ namespace CR_CodeIssueUI
     }
     protected override CodeIssueType IssueType
     {
-      get { return CodeIssueType.CompilerWarning; }
+      get { return CodeIssueType.Warning; }
     }
     protected override string IssueMessage
     {

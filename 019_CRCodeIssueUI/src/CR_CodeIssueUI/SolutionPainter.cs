@@ -115,14 +115,14 @@ namespace CR_CodeIssueUI
         {
             // A null file counts as having no issues instead of failing.
             if (file == null)
-                return CodeIssueType.NoIssue;
+                return CodeIssueType.None;
 
             SourceFile sourceFile = file.SourceFile;
             var cachedCodeIssues = CodeRush.Issues.HasCachedCodeIssues(sourceFile);
             // Without cached issues the file's stored IssueType is left unchanged and NoIssue is
             // returned.
             if (!cachedCodeIssues)
-                return CodeIssueType.NoIssue;
+                return CodeIssueType.None;
 
             file.IssueType = CodeRush.Issues.GetWorst(sourceFile);
             return file.IssueType;
@@ -145,13 +145,13 @@ namespace CR_CodeIssueUI
                 var issueType = GetCodeIssueType(file);
 
                 // Critical is treated as the worst possible, so the search stops at the first one.
-                if (issueType == CodeIssueType.Critical)
+                if (issueType == CodeIssueType.Error)
                     return file;
 
                 int test = (int)issueType;
                 // Info is forced to rank 1, so it beats a zero rank but loses to any type with a
                 // higher numeric value.
-                if (issueType == CodeIssueType.Info)
+                if (issueType == CodeIssueType.Hint)
                     test = 1;
 
                 // Strict comparison keeps the earliest file among equals.

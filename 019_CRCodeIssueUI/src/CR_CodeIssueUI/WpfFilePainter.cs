@@ -26,10 +26,10 @@ namespace CR_CodeIssueUI
     {
       switch (issueType)
       {
-        case CodeIssueType.Info:
-        case CodeIssueType.Ok:
+        case CodeIssueType.Hint:
+        case CodeIssueType.None:
           return 0;
-        case CodeIssueType.OutOfDate:
+        case CodeIssueType.Unknown:
           return 1;
         case CodeIssueType.Message:
           return 3;
@@ -50,11 +50,11 @@ namespace CR_CodeIssueUI
     CodeIssueType GetCodeIssueType(File file)
     {
       if (file == null)
-        return CodeIssueType.Ok;
+        return CodeIssueType.None;
 
       SourceFile sourceFile = file.SourceFile;
       if (!CodeRush.Issues.HasCachedCodeIssues(sourceFile))
-        return CodeIssueType.Ok;
+        return CodeIssueType.None;
 
       file.IssueType = CodeRush.Issues.GetWorst(sourceFile);
       return file.IssueType;

@@ -521,8 +521,8 @@ namespace CR_CodeIssuesWindow
             {
                 switch (((CodeIssueProvider)e.Item).DefaultIssueType)
                 {
-                    case CodeIssueType.Blocking: _CheckedListBoxPainter.AdditionalIconIndex = 78; break;
-                    case CodeIssueType.Regular: _CheckedListBoxPainter.AdditionalIconIndex = 79; break;
+                    case CodeIssueType.Error: _CheckedListBoxPainter.AdditionalIconIndex = 78; break;
+                    case CodeIssueType.Warning: _CheckedListBoxPainter.AdditionalIconIndex = 79; break;
                     case CodeIssueType.Hint: _CheckedListBoxPainter.AdditionalIconIndex = 81; break;
                     case CodeIssueType.HintInformation: _CheckedListBoxPainter.AdditionalIconIndex = 80; break;
                     case CodeIssueType.DeadCode: _CheckedListBoxPainter.AdditionalIconIndex = 30; break;

@@ -14,7 +14,7 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode{
 		/// Data.
 		/// </summary>
 		public DuplicateCodeIssue(CodeIssueProvider provider, SourceRange range, DuplicateCodeItem item, DuplicateCodeCluster cluster, DuplicateCodeAnalysisBlockLevel level)
-			: base(provider, range, CodeIssueType.LogicalWarning, "Duplicate code", cluster)
+			: base(provider, range, CodeIssueType.Warning, "Duplicate code", cluster)
 		{
 			_DuplicateCodeItem = item;
 			_AnalysisLevel = level;

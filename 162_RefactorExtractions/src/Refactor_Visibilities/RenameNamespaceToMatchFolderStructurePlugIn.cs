@@ -95,7 +95,7 @@ namespace Refactor_Visibilities
             // 
             // cipNamespaceNameDoesNotCorrespondToFolderStructure
             // 
-            this.cipNamespaceNameDoesNotCorrespondToFolderStructure.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Suggestion;
+            this.cipNamespaceNameDoesNotCorrespondToFolderStructure.DefaultIssueType = DevExpress.CodeRush.Core.CodeIssueType.Hint;
             this.cipNamespaceNameDoesNotCorrespondToFolderStructure.DefaultMetricType = DevExpress.CodeRush.Core.MetricType.Information;
             this.cipNamespaceNameDoesNotCorrespondToFolderStructure.DefaultMetricWeight = 20D;
             this.cipNamespaceNameDoesNotCorrespondToFolderStructure.Description = resources.GetString("cipNamespaceNameDoesNotCorrespondToFolderStructure.Description");
