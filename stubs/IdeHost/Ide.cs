@@ -155,6 +155,7 @@ namespace IdeHost
 		{
 			if (_Package == null)
 				return;
+			ReportToolWindowRows();
 			_Package.Close();
 			CloseEnginePackage();
 			_Thread.RunPosted();

@@ -7,18 +7,21 @@ namespace IdeHost.Tests
 	public partial class StartTests
 	{
 		/// <summary>
-		/// Writes an option of a page of the user's settings, as the options dialog saves it: in the
+		/// Writes options (names and values, in pairs) of a page of the user's settings, as the options dialog saves it: in the
 		/// user's settings folder, and in that of the scheme 110 switches a new user to on the first
 		/// run (the options read before the switch come from the first, those read after from the other).
 		/// </summary>
-		void WriteOption(string category, string page, string section, string name, string value)
+		void WriteOption(string category, string page, string section, params string[] namesAndValues)
 		{
+			string options = string.Empty;
+			for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
+				options += "   <Option Name=\"" + namesAndValues[i] + "\" Value=\"" + namesAndValues[i + 1] + "\" />\n";
 			string settings = Path.Combine(_Home, ".config", "CodeRush for VS .NET", "0.0", "Settings");
 			foreach (string root in new[] { settings, Path.Combine(settings, "Schemes", "FrictionFree") })
 			{
 				string folder = Path.Combine(root, category.Replace('\\', Path.DirectorySeparatorChar));
 				Directory.CreateDirectory(folder);
-				File.WriteAllText(Path.Combine(folder, page + ".xml"), "<!--This is a ZenmeRix settings file-->\n<Page Name=\"" + page + "\">\n <Language Name=\"*Neutral*\">\n  <Section Name=\"" + section + "\">\n   <Option Name=\"" + name + "\" Value=\"" + value + "\" />\n  </Section>\n </Language>\n</Page>");
+				File.WriteAllText(Path.Combine(folder, page + ".xml"), "<!--This is a ZenmeRix settings file-->\n<Page Name=\"" + page + "\">\n <Language Name=\"*Neutral*\">\n  <Section Name=\"" + section + "\">\n" + options + "  </Section>\n </Language>\n</Page>");
 			}
 		}
 

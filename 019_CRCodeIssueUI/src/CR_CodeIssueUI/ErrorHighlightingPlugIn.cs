@@ -303,6 +303,8 @@ namespace CR_CodeIssueUI {
 				// files that still match their saved results need not be checked again.
 				LoadCodeIssues();
 			}
+			// A worker started before (an options change with no solution open) may hold a solution check of no files.
+			_Worker.SolutionCheckIsAvailable = false;
 			_Worker.Disable();
 			_Worker.Invalidate();
 			CodeIssuesDiskLog.SendLine("<HandleSolutionOpen");

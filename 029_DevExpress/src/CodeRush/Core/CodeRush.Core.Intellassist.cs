@@ -291,6 +291,7 @@ namespace DevExpress.CodeRush.Core
         public void RegisterContentEngine(DevExpress.CodeRush.StructuralParser.IContentService engine)
         {
             ContentServices.Engine = engine;
+            DevExpress.CodeRush.StructuralParser.ParserServices.RegisterContentService(engine);
             CodeRush.LoaderEngine.RegisterDemandableItem(DemandType.Service, "Content");
         }
         public void RegisterFeatureEngine(IFeatureService engine)
@@ -454,6 +455,7 @@ namespace DevExpress.CodeRush.Core
         public void UnregisterContentEngine()
         {
             ContentServices.Engine = null;
+            DevExpress.CodeRush.StructuralParser.ParserServices.UnregisterContentService();
         }
         /// <summary>
         /// The casing differs here ("UnRegister" instead of "Unregister"), and that casing is part

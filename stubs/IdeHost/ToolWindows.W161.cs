@@ -1,0 +1,70 @@
+// Part of the IDE stand-in (see ToolWindows.cs): the user watches what the shown tool windows list. With the core's
+// solution-wide code analysis on, a command waits, as the IDE runs on, until the engine's thread has checked the open
+// solution's files; with IDEHOST_LOG set, at the run's end each shown tool window's tree lists give their rows to the
+// error output ("Tool window <caption> row: <text>", indented two spaces a level).
+using System;
+using System.Windows.Forms;
+using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.StructuralParser;
+using DevExpress.ZenmeRix.Controls.XtraTreeList;
+using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
+
+namespace IdeHost
+{
+	public partial class VsUIShell
+	{
+		/// <summary>Lists the rows of each shown tool window's tree lists.</summary>
+		internal void ReportRows()
+		{
+			foreach (ToolWindowFrame frame in _ToolWindows)
+				if (frame.Visible && frame.Control != null)
+					ReportRows(frame.Caption, frame.Control);
+		}
+
+		static void ReportRows(string caption, Control control)
+		{
+			TreeList list = control as TreeList;
+			if (list != null)
+				foreach (TreeListNode node in list.Nodes)
+					ReportRow(caption, node);
+			foreach (Control child in control.Controls)
+				ReportRows(caption, child);
+		}
+
+		static void ReportRow(string caption, TreeListNode node)
+		{
+			Console.Error.WriteLine("Tool window {0} row: {1}{2}", caption, new string(' ', 2 * node.Level), node.GetDisplayText(0));
+			foreach (TreeListNode child in node.Nodes)
+				ReportRow(caption, child);
+		}
+	}
+
+	public partial class Ide
+	{
+		/// <summary>With IDEHOST_LOG set: what is posted runs (a window's list fills as it was told), then the rows are listed.</summary>
+		void ReportToolWindowRows()
+		{
+			if (Environment.GetEnvironmentVariable("IDEHOST_LOG") == null)
+				return;
+			_Thread.RunPosted();
+			_UIShell.ReportRows();
+		}
+
+		/// <summary>
+		/// True once the code issue engine has checked each file of the open solution that it checks, when its
+		/// solution-wide analysis is on (else at once).
+		/// </summary>
+		static bool SolutionIssuesChecked()
+		{
+			SolutionElement solution = CodeRush.Source.ActiveSolution;
+			if (solution == null || !CodeRush.Issues.IsEnabled || !CodeRush.Issues.IsSolutionWide)
+				return true;
+			if (CodeRush.Issues.CalculationIsActive)
+				return false;
+			foreach (SourceFile file in solution.AllFiles)
+				if (CodeRush.Issues.CanCheckCodeIssues(file) && !CodeRush.Issues.HasCachedCodeIssues(file))
+					return false;
+			return true;
+		}
+	}
+}
