@@ -222,7 +222,11 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 			Controls.Add(buttonPanel);
 			Properties.Buttons.CollectionChanged += delegate { BuildButtons(); };
 			BuildButtons();
+			MaskBox.Visible = ShowsTextBox;
 		}
+		/// <summary>Whether the text box shows (not where the properties hide the text editor).</summary>
+		protected virtual bool ShowsTextBox { get { return Properties.TextEditStyle != TextEditStyles.HideTextEditor; } }
+		protected override void OnPropertiesChanged() { MaskBox.Visible = ShowsTextBox; base.OnPropertiesChanged(); }
 		public event ButtonPressedEventHandler ButtonClick;
 		public event ButtonPressedEventHandler ButtonPressed;
 		protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemButtonEdit(); }
@@ -249,9 +253,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		}
 	}
 
-	/// <summary>A panel that a popup container editor shows below itself.</summary>
+	/// <summary>A panel that a popup container editor shows below itself; hidden where the designer places it.</summary>
 	public partial class PopupContainerControl : Panel {
-		public PopupContainerControl() { Appearance = StyleHelper.Bind(this); }
+		public PopupContainerControl() { Appearance = StyleHelper.Bind(this); Visible = false; }
 		public AppearanceObject Appearance { get; private set; }
 		public PopupContainerEdit OwnerEdit { get; internal set; }
 	}
@@ -260,11 +264,17 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 	/// A button editor whose button (or a click on the editor) shows its PopupContainerControl in a
 	/// borderless popup form below itself (CalcPopupFormBounds). The popup closes when it loses the
 	/// focus (Properties.CloseOnLostFocus) or on ClosePopup; QueryCloseUp may refuse a close that is
-	/// not immediate, and CloseUp tells of each close.
+	/// not immediate, and CloseUp tells of each close. Its text is painted, not typed in: its value
+	/// comes from the popup, and its owners paint over it.
 	/// </summary>
 	public class PopupContainerEdit : ButtonEdit {
 		PopupBaseForm popupForm;
 		bool closing;
+		protected override bool ShowsTextBox { get { return false; } }
+		protected override void OnPaint(PaintEventArgs e) {
+			TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+			base.OnPaint(e);
+		}
 		public event EventHandler Popup;
 		public event CloseUpEventHandler CloseUp;
 		public event DevExpress.ZenmeRix.Controls.XtraEditors.Controls.ClosedEventHandler Closed;
@@ -844,7 +854,12 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors {
 		public new ListBoxItemCollection Items { get { return (ListBoxItemCollection)base.Items; } }
 		protected override ObjectCollection CreateItemCollection() { return new ListBoxItemCollection(this); }
 		public int ItemCount { get { return Items.Count; } }
-		public void MakeItemVisible(int index) { if(index >= 0 && index < Items.Count) TopIndex = Math.Min(TopIndex, index); if(index >= TopIndex + ClientSize.Height / Math.Max(1, ItemHeight)) TopIndex = index - ClientSize.Height / Math.Max(1, ItemHeight) + 1; }
+		public void MakeItemVisible(int index) {
+			if(index < 0 || index >= Items.Count) return;
+			int rows = Math.Max(1, ClientSize.Height / Math.Max(1, ItemHeight));
+			TopIndex = Math.Min(TopIndex, index);
+			if(index >= TopIndex + rows) TopIndex = index - rows + 1;
+		}
 		public int GetItemIndex(object item) { return Items.IndexOf(item); }
 		public object GetItem(int index) { return Items[index]; }
 		public string GetItemText(int index) { return GetItemText(Items[index]); }

@@ -328,7 +328,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraEditors.Repository {
 		public event ButtonPressedEventHandler ButtonClick;
 		public event ButtonPressedEventHandler ButtonPressed;
 		public EditorButtonCollection Buttons { get; private set; }
-		public TextEditStyles TextEditStyle { get; set; }
+		TextEditStyles textEditStyle;
+		public TextEditStyles TextEditStyle { get { return textEditStyle; } set { textEditStyle = value; OnPropertiesChanged(); } }
 		public override void Assign(RepositoryItem item) {
 			base.Assign(item);
 			RepositoryItemButtonEdit source = item as RepositoryItemButtonEdit;

@@ -925,9 +925,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 				if(cell.Width <= 0) continue;
 				AppearanceObject appearance = CellAppearance(c.Key, selected, focused, rowIndex);
 				CustomDrawNodeCellEventArgs ce = new CustomDrawNodeCellEventArgs(cache, cell, appearance, node, c.Key, node.GetDisplayText(c.Key), focused);
+				appearance.FillRectangle(cache, cell);
 				RaiseCustomDrawNodeCell(ce);
 				if(ce.Handled) continue;
-				appearance.FillRectangle(cache, cell);
 				RepositoryItemCheckEdit check = c.Key.ColumnEdit as RepositoryItemCheckEdit;
 				if(check != null) {
 					Rectangle box = new Rectangle(cell.X + (cell.Width - 13) / 2, cell.Y + (cell.Height - 13) / 2, 13, 13);
