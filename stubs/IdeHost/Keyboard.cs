@@ -53,6 +53,18 @@ namespace IdeHost
 				_Procedures.Add(procedures[i]);
 				IdeHost_SetProcedure(i, procedures[i]);
 			}
+			AppDomain.CurrentDomain.ProcessExit += Uninstall;
+		}
+
+		/// <summary>
+		/// As the process ends, before the runtime finalizes every object (the procedures' native entries are freed
+		/// with them), the native part gets its procedures back: the finalizers that still call it (063's timer
+		/// window's) get its answers for a process whose windows are gone.
+		/// </summary>
+		void Uninstall(object sender, EventArgs e)
+		{
+			for (int i = 0; i < _Procedures.Count; i++)
+				IdeHost_SetProcedure(i, null);
 		}
 
 		static int Int(IntPtr value) { return unchecked((int)value.ToInt64()); }

@@ -10,8 +10,14 @@ static Procedure procedures[16];
 
 void IdeHost_SetProcedure(int index, Procedure procedure) { procedures[index] = procedure; }
 
+/* As the process ends the stand-in takes its procedures back (the runtime frees them while finalizers, such as 063's
+   timer window's, still call here): a function then answers 0, as Windows does once the process's windows are gone. */
 #define HAND_ON(index, name) \
-	intptr_t name(intptr_t a, intptr_t b, intptr_t c, intptr_t d, intptr_t e, intptr_t f) { return procedures[index](a, b, c, d, e, f); }
+	intptr_t name(intptr_t a, intptr_t b, intptr_t c, intptr_t d, intptr_t e, intptr_t f) \
+	{ \
+		Procedure procedure = procedures[index]; \
+		return procedure ? procedure(a, b, c, d, e, f) : 0; \
+	}
 
 HAND_ON(0, SetWindowsHookEx)
 HAND_ON(1, UnhookWindowsHookEx)
