@@ -69,9 +69,9 @@ namespace DevExpress.Refactor.Core {
         return false;
 
       PrimitiveExpression primitive = element as PrimitiveExpression;
-      if (primitive != null) {
-        // String and Nothing literals are rejected; every other primitive, and any expression that
-        // is not a primitive, is accepted.
+      if (primitive != null && element.GetParent(LanguageElementType.Attribute) != null) {
+        // String and Nothing literals of an attribute are rejected; every other primitive, and any
+        // expression that is not a primitive, is accepted.
         switch (primitive.PrimitiveType) {
           // for [assembly: AssemblyFileVersion("1.0.0.0")]
           case PrimitiveType.String:
