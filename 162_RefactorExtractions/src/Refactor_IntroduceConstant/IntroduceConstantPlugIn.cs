@@ -798,7 +798,7 @@ namespace Refactor_IntroduceConstant
                 element = GetMacroDeclaration(active, name, type, initValue);
             else
                 element = GetConstDeclaration(active, name, type, initValue, icType);
-            result = CodeRush.Language.GenerateElement(element, _LanguageID);
+            result = CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(element, _LanguageID));
             // Usial declarations are used as generated, with no placement-specific formatting.
             if (icType == IntroduceConstantType.Usial)
                 return ReformatDeclarationForMethod(result);
