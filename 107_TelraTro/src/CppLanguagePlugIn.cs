@@ -45,6 +45,7 @@ namespace TelraTro
 			this.leCpp.StatementTerminator = ";";
 			this.leCpp.SupportedFileExtensions = ".cpp;.c;.cc;.cxx;.h;.hh;.hpp;.hxx;.inl";
 			this.leCpp.SupportsCLRSettings = true;
+			this.leCpp.SupportsConstantDeclarations = true;
 			this.leCpp.SupportsMacroses = true;
 			this.leCpp.SupportsMultiLineComments = true;
 			this.leCpp.SupportsPrototypesAndImplementations = true;
