@@ -196,10 +196,13 @@ namespace DevExpress.CodeRush.StructuralParser
 					return true;
 			return false;
 		}
-		/// <summary>The type an array, pointer or reference type is made of; null for other types.</summary>
+		/// <summary>The type an array, pointer or reference type is made of, through all its layers; the type itself for other types.</summary>
 		public TypeReferenceExpression GetElementType()
 		{
-			return _BaseType;
+			TypeReferenceExpression type = this;
+			while (type._BaseType != null)
+				type = type._BaseType;
+			return type;
 		}
 		/// <summary>A new array type of this type with the given rank; this type becomes its base type.</summary>
 		public TypeReferenceExpression CreateArrayReference(int rank)
