@@ -63,6 +63,7 @@ namespace TelraTro
 			this.leCpp.GetSimpleTypeName += new GetSimpleTypeNameEventHandler(this.leCpp_GetSimpleTypeName);
 			this.leCpp.GetFullTypeName += new GetFullTypeNameEventHandler(this.leCpp_GetFullTypeName);
 			this.leCpp.GetContinueStatement += new GetContinueStatementEventHandler(this.leCpp_GetContinueStatement);
+			this.leCpp.GetMacroExpansion += new GetMacroExpansionEventHandler(this.leCpp_GetMacroExpansion);
 			this.leCpp.GetNullReferenceExpression += new GetNullReferenceExpressionEventHandler(this.leCpp_GetNullReferenceExpression);
 			this.leCpp.GetCaretLocation += new GetCaretLocationEventHandler(this.leCpp_GetCaretLocation);
 			this.leCpp.CheckProject += new CheckProjectEventHandler(this.leCpp_CheckProject);
@@ -125,6 +126,11 @@ namespace TelraTro
 		string leCpp_GetContinueStatement()
 		{
 			return LanguageExtension.GetContinueStatement();
+		}
+		/// <summary>The text a macro's use (its name, with its arguments) expands to where it stands in the file; null outside a C++ project.</summary>
+		string leCpp_GetMacroExpansion(SourceFile file, TextDocument document, SourceRange range)
+		{
+			return MacroExpander.GetMacroText(new SourceStringReader(document.Text), range.Start, document.GetText(range), file, file.FilePath);
 		}
 		void leCpp_GetNullReferenceExpression(ref Expression expression)
 		{
