@@ -1,12 +1,13 @@
-/* Stand-in for the part of Windows (user32, kernel32) that the core's keyboard calls and that Mono on Linux lacks:
-   thread hooks, the keyboard's state, key names and codes. Each function only hands its arguments on to the IDE
-   stand-in's keyboard (Keyboard.cs), which does the work; the core's assemblies' configs (*.dll.config, copied beside
-   them) point their calls here, and the stand-in gives each function its procedure at its start (IdeHost_SetProcedure). Built by IdeHost.csproj. */
+/* Stand-in for the part of Windows (user32, kernel32) that the core's keyboard and timers call and that Mono on Linux
+   lacks: thread hooks, the keyboard's state, key names and codes, a window's timers. Each function only hands its
+   arguments on to the IDE stand-in's keyboard (Keyboard.cs, Keyboard.Timers.cs), which does the work; the core's
+   assemblies' configs (*.dll.config, copied beside them) point their calls here, and the stand-in gives each function
+   its procedure at its start (IdeHost_SetProcedure). Built by IdeHost.csproj. */
 #include <stdint.h>
 
 typedef intptr_t (*Procedure)(intptr_t, intptr_t, intptr_t, intptr_t, intptr_t, intptr_t);
 
-static Procedure procedures[16];
+static Procedure procedures[32];
 
 void IdeHost_SetProcedure(int index, Procedure procedure) { procedures[index] = procedure; }
 
@@ -33,6 +34,9 @@ HAND_ON(10, VkKeyScanEx)
 HAND_ON(11, ToUnicode)
 HAND_ON(12, GetKeyNameText)
 HAND_ON(13, GetForegroundWindow)
+HAND_ON(14, SetTimer)
+HAND_ON(15, KillTimer)
+HAND_ON(16, IsWindow)
 
 /* kernel32's GetLongPathNameW (063's NativeMethods, as the text buffers open a file by its name): Linux has no short
    names, so a path's long name is the path itself, copied where it fits (else the size it needs, as Windows answers). */
