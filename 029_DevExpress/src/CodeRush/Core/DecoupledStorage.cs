@@ -67,7 +67,8 @@ namespace DevExpress.CodeRush.Core {
         throw new ArgumentNullException("category");
       if(pageName == null)
         throw new ArgumentNullException("pageName");
-      _PageName = Path.Combine(category, pageName);
+      // A category joins its levels with '\' ("Editor\Refactoring"), as a page's full name does.
+      _PageName = Path.Combine(category.Replace('\\', Path.DirectorySeparatorChar), pageName);
       SetStorageObject();
     }
 
