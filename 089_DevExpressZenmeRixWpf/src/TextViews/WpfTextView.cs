@@ -533,6 +533,14 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
         }
 
         protected override Point GetPointOfLineColumn(int line, int virtualOffset, bool logErrors, bool useDpiCorrection) {
+            // A view the IDE gives no WPF editor answers as the core's view does (WPF's types are
+            // touched only past this check: a runtime without WPF can't compile a method naming them).
+            if (VsWpfTextView == null)
+                return base.GetPointOfLineColumn(line, virtualOffset, logErrors, useDpiCorrection);
+            return GetWpfPointOfLineColumn(line, virtualOffset, useDpiCorrection);
+        }
+
+        Point GetWpfPointOfLineColumn(int line, int virtualOffset, bool useDpiCorrection) {
             // Starts from the negated viewport origin so that scrolled content maps to coordinates
             // relative to the visible area.
             double clX = -VsWpfTextView.ViewportLeft;
@@ -694,6 +702,10 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
         }
 
         public override Point ToScreenPoint(Point clientPoint) {
+            return VsWpfTextView == null ? base.ToScreenPoint(clientPoint) : ToWpfScreenPoint(clientPoint);
+        }
+
+        Point ToWpfScreenPoint(Point clientPoint) {
             FrameworkElement contentElement = GetTextViewVisualElement();
             FrameworkElement hostControl = GetTextViewHostControl();
 
@@ -777,6 +789,8 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
         }
 
         public override bool GetPoint(DocPoint point, out Point result) {
+            if (VsWpfTextView == null)
+                return base.GetPoint(point, out result);
             result = Point.Empty;
 
             if (!GetPointFromLineAndColumn(point.Row, point.Column, out result)) {
@@ -1069,6 +1083,13 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
         }
 
         public override void GetTextViewHostOffset(out double xOffset, out double yOffset) {
+            if (VsWpfTextView == null)
+                base.GetTextViewHostOffset(out xOffset, out yOffset);
+            else
+                GetWpfTextViewHostOffset(out xOffset, out yOffset);
+        }
+
+        void GetWpfTextViewHostOffset(out double xOffset, out double yOffset) {
             // The cached offset is returned without recomputing until OnLayoutChanged resets the
             // flag.
             lock (_CachedOffsetValuesSync) {
@@ -1274,13 +1295,13 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
 
         public override int Width {
             get {
-                return Convert.ToInt32(VsWpfTextView.ViewportWidth);
+                return VsWpfTextView == null ? base.Width : Convert.ToInt32(VsWpfTextView.ViewportWidth);
             }
         }
 
         public override int Height {
             get {
-                return Convert.ToInt32(VsWpfTextView.ViewportHeight);
+                return VsWpfTextView == null ? base.Height : Convert.ToInt32(VsWpfTextView.ViewportHeight);
             }
         }
 
