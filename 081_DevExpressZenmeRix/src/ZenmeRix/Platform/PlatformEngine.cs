@@ -83,6 +83,15 @@ namespace DevExpress.ZenmeRix.Platform {
 				}
 			}
 		}
+		/// <summary>A type that can't load (one naming WPF's types where the runtime has no WPF) is no registration.</summary>
+		static bool IsRegistration(Type type) {
+			try {
+				return typeof(IPlatformEngineRegistration).IsAssignableFrom(type);
+			}
+			catch (TypeLoadException) {
+				return false;
+			}
+		}
 		static bool ReferencesAssembly(Assembly assembly, string name) {
 			if (assembly.IsDynamic)
 				return false;
@@ -104,7 +113,7 @@ namespace DevExpress.ZenmeRix.Platform {
 				types = ex.Types;
 			}
 			foreach (Type type in types) {
-				if (type == null || type.IsAbstract || type.IsInterface || !typeof(IPlatformEngineRegistration).IsAssignableFrom(type))
+				if (type == null || type.IsAbstract || type.IsInterface || !IsRegistration(type))
 					continue;
 				ConstructorInfo constructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 				if (constructor == null)
