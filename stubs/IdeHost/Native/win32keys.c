@@ -34,6 +34,10 @@ HAND_ON(11, ToUnicode)
 HAND_ON(12, GetKeyNameText)
 HAND_ON(13, GetForegroundWindow)
 
+/* user32's ClientToScreen (029's TextView, for a view with no control): the stand-in's views have no window, for which
+   Windows answers FALSE and leaves the point as it is. */
+int ClientToScreen(intptr_t window, void* point) { return 0; }
+
 /* kernel32's GetLongPathNameW (063's NativeMethods, as the text buffers open a file by its name): Linux has no short
    names, so a path's long name is the path itself, copied where it fits (else the size it needs, as Windows answers). */
 uint32_t GetLongPathNameW(const uint16_t* shortPath, uint16_t* longPath, uint32_t size)
