@@ -26,6 +26,7 @@ namespace ObmeLin
       _Table.AutoScroll = false;
       // GrowAndShrink lets the table fit its content in both directions.
       _Table.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+      _Table.ColumnCount = 3;
       _Table.ColumnStyles.Add(new ColumnStyle());
       _Table.ColumnStyles.Add(new ColumnStyle());
       _Table.ColumnStyles.Add(new ColumnStyle());
