@@ -449,6 +449,7 @@ namespace IdeHost
 
 		/// <summary>Selections are streams: the stand-in has no box selection.</summary>
 		public TextSelMode GetSelectionMode() { return TextSelMode.SM_STREAM; }
+		public int SetSelectionMode(TextSelMode iSelMode) { return iSelMode == TextSelMode.SM_STREAM ? 0 : HResult.E_INVALIDARG; }
 
 		/// <summary>The view has no window and shows the whole text: its vertical bar (1) spans the lines, its horizontal one the longest line.</summary>
 		public int GetScrollInfo(int iBar, out int piMinUnit, out int piMaxUnit, out int piVisibleUnits, out int piFirstVisibleUnit)
