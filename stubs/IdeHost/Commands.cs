@@ -12,7 +12,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 namespace IdeHost
 {
 	/// <summary>A command of the table: its canonical name, group and id, and its key bindings.</summary>
-	public class NamedCommand
+	public partial class NamedCommand
 	{
 		public readonly string Name;
 		public readonly Guid Group;
@@ -39,10 +39,11 @@ namespace IdeHost
 	public partial class CommandTable
 	{
 		const int E_FAIL = unchecked((int)0x80004005);
-		readonly List<NamedCommand> _Commands = new List<NamedCommand>();
+		readonly List<NamedCommand> _Commands = new List<NamedCommand>(EditorCommandNames());
 		// Named commands get ids above those that packages' command tables (.vsct) define in their
 		// groups, so that the two never meet.
 		uint _LastId = 0x100000;
+		internal Func<NamedCommand, bool> Status;
 
 		public NamedCommand Find(string name)
 		{
@@ -122,6 +123,7 @@ namespace IdeHost
 			NamedCommand command = Guid.TryParse(index as string, out group) ? _Table.Find(group, (uint)ID) : _Table.Find(index as string);
 			if (command == null)
 				throw new ArgumentException(string.Format("No command named {0}.", index));
+			command.Status = _Table.Status;
 			return ComStandIn.Create<Command>(command);
 		}
 	}
@@ -173,7 +175,7 @@ namespace IdeHost
 			}
 			try
 			{
-				foreach (IOleCommandTarget target in new List<IOleCommandTarget>(_CommandTargets.Targets.Values))
+				foreach (IOleCommandTarget target in CommandRoute())
 				{
 					int hr = CloseDialogsWhile(() => target.Exec(ref group, command.Id, 0, input, IntPtr.Zero));
 					_Thread.RunPosted();

@@ -1,7 +1,7 @@
 // Stand-in for the IDE's text editor (the IDE can't run here): a view's command filter chain (IVsTextView's
 // AddCommandFilter), whose last target is the editor's own: it types a character (TYPECHAR), breaks the line
 // (RETURN, keeping the line's indent), indents (TAB, with spaces to the next tab stop, as the language settings
-// say) and deletes (BACKSPACE, DELETE) at the caret, in place of the selection where there is one.
+// say), deletes (BACKSPACE, DELETE) at the caret, in place of the selection where there is one, and goes to the line's end (END).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -67,6 +67,7 @@ namespace IdeHost
 				case VSConstants.VSStd2KCmdID.TAB:
 				case VSConstants.VSStd2KCmdID.BACKSPACE:
 				case VSConstants.VSStd2KCmdID.DELETE:
+				case VSConstants.VSStd2KCmdID.END:
 					return true;
 			}
 			return false;
@@ -93,6 +94,10 @@ namespace IdeHost
 					return Replace(anchorLine, anchorColumn, line, column, ((char)(ushort)Marshal.GetObjectForNativeVariant(pvaIn)).ToString());
 				case VSConstants.VSStd2KCmdID.RETURN:
 					return Replace(anchorLine, anchorColumn, line, column, "\n" + lineText.Substring(0, lineText.Length - lineText.TrimStart().Length));
+				case VSConstants.VSStd2KCmdID.END:
+					_View.GetCaretPos(out line, out column);
+					_Lines.GetLengthOfLine(line, out length);
+					return _View.SetCaretPos(line, length);
 				case VSConstants.VSStd2KCmdID.TAB:
 					return Replace(anchorLine, anchorColumn, line, column, new string(' ', 4 - anchorColumn % 4));
 				case VSConstants.VSStd2KCmdID.BACKSPACE:

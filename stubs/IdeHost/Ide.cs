@@ -28,6 +28,8 @@ namespace IdeHost
 		{
 			_Out = output;
 			_Dte = new Dte(string.Empty, _Services);
+			_Dte.RunCommand = RunCommand;
+			_Dte.CommandTable.Status = IsEnabled;
 			_Dte.Object = ComStandIn.Create<DTE>(_Dte, typeof(EnvDTE80.DTE2), typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider), typeof(DevExpress.CodeRush.Interop.OLE.IServiceProvider));
 			_Services.Add<SVsShell>(ComStandIn.Create<IVsShell>(_Shell));
 			_Services.Add<SVsShellMonitorSelection>(ComStandIn.Create<IVsMonitorSelection>(_Selection));
