@@ -48,6 +48,12 @@ namespace IdeHost
 			MethodInfo called = (MethodInfo)call.MethodBase;
 			MethodInfo method = FindMethod(called);
 			object[] args = call.Args;
+			// A COM object is one object however often it is handed out: two of its references are equal.
+			if (called.Name == "Equals" && called.DeclaringType == typeof(object))
+			{
+				ComStandIn other = args[0] != null && RemotingServices.IsTransparentProxy(args[0]) ? RemotingServices.GetRealProxy(args[0]) as ComStandIn : null;
+				return new ReturnMessage(other != null && other._Target == _Target, args, args.Length, call.LogicalCallContext, call);
+			}
 			EventSource events = _Target as EventSource;
 			if (method == null && events != null && args.Length == 1 && (called.Name.StartsWith("add_") || called.Name.StartsWith("remove_")))
 			{
