@@ -29,6 +29,9 @@ namespace IdeHost
 
 		public string get_CommandLineArguments() { return _CommandLine; }
 
+		/// <summary>The IDE's mode (DTE.Mode): the stand-in runs no debugger, so it is always designing.</summary>
+		public vsIDEMode get_Mode() { return vsIDEMode.vsIDEModeDesign; }
+
 		readonly Dictionary<string, DteProperties> _EditorPages = new Dictionary<string, DteProperties>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>
