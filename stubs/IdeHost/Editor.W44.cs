@@ -2,7 +2,7 @@
 // over a text buffer, IVsTextLines.CreateEditPoint), points of a document's text that follow its
 // changes as the buffer's markers do (lines and columns 1-based, as in the automation model); and a
 // view's scrolling, which its whole text always shows; and the linked undo of edits that span
-// documents (IVsLinkedUndoTransactionManager).
+// documents (IVsLinkedUndoTransactionManager), which the automation model's undo context (DTE.UndoContext) opens too.
 using EnvDTE;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -81,11 +81,31 @@ namespace IdeHost
 		public int CountOpenTransactions(out int pCount) { pCount = _Open; return 0; }
 	}
 
+	/// <summary>The automation model's undo context (DTE.UndoContext): the linked undo's transactions.</summary>
+	public class DteUndoContext
+	{
+		readonly LinkedUndoTransactions _Transactions;
+
+		public DteUndoContext(LinkedUndoTransactions transactions) { _Transactions = transactions; }
+
+		public void Open(string Name, bool Strict) { _Transactions.OpenLinkedUndo(Strict ? (uint)LinkedTransactionFlags.mdtStrict : 0, Name); }
+		public void Close() { _Transactions.CloseLinkedUndo(); }
+		public void SetAborted() { _Transactions.AbortLinkedUndo(); }
+		public bool get_IsOpen() { int count; _Transactions.CountOpenTransactions(out count); return count > 0; }
+	}
+
+	public partial class Dte
+	{
+		public readonly LinkedUndoTransactions LinkedUndo = new LinkedUndoTransactions();
+
+		public UndoContext get_UndoContext() { return ComStandIn.Create<UndoContext>(new DteUndoContext(LinkedUndo)); }
+	}
+
 	public partial class Ide
 	{
 		void AddLinkedUndo()
 		{
-			_Services.Add<SVsLinkedUndoTransactionManager>(ComStandIn.Create<IVsLinkedUndoTransactionManager>(new LinkedUndoTransactions()));
+			_Services.Add<SVsLinkedUndoTransactionManager>(ComStandIn.Create<IVsLinkedUndoTransactionManager>(_Dte.LinkedUndo));
 		}
 	}
 }
