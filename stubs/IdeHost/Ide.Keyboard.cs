@@ -64,13 +64,20 @@ namespace IdeHost
 			return shortcuts;
 		}
 
-		/// <summary>The keys go down in order and up in reverse; each key down that no hook took reaches the view.</summary>
+		/// <summary>
+		/// The keys go down in order and up in reverse; each key down that no hook took reaches the view. A modal
+		/// dialog a key opens is reported and closed, as for a command.
+		/// </summary>
 		void Press(int[] keys)
 		{
 			foreach (int key in keys)
 			{
-				if (!_Keyboard.Send(key, true))
-					ToView(key);
+				CloseDialogsWhile(() =>
+				{
+					if (!_Keyboard.Send(key, true))
+						ToView(key);
+					return 0;
+				});
 				_Thread.RunPosted();
 			}
 			for (int i = keys.Length - 1; i >= 0; i--)
