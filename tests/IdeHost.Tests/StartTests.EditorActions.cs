@@ -1,0 +1,78 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>Editor actions run from their keys in a fresh home.</summary>
+	public partial class StartTests
+	{
+		const string PriceMethod = "class Order\n{\n    int Total(int qty)\n    {\n        int basePrice = qty * 10;\n        return basePrice;\n    }\n}";
+
+		/// <summary>Presses the keys in a file of the text, with the bindings given; returns the file's text after them.</summary>
+		string PressInFile(string text, string caret, string keys, params string[][] bindings)
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Order.cs");
+			File.WriteAllText(file, text);
+			WriteShortcuts(bindings);
+			string output = Run(file, "Keys", caret, keys).Replace("\r\n", "\n");
+			return output.Substring(output.IndexOf("Text of " + file));
+		}
+
+		/// <summary>
+		/// The first use of a feature shows the feature engine's hint before the action runs: placing it at the caret asked
+		/// 089's view, which has no WPF editor here, for WPF's points (and 081's platform scan failed on 089's WPF types);
+		/// building it, Mono's table layout refused a header spanning columns the table did not have. The feature engine
+		/// answered nothing, so Embed Parentheses and Duplicate Line did nothing.
+		/// </summary>
+		[Fact]
+		public void EmbedParenthesesAndDuplicateLine_RunFromTheirKeysOnFirstUse()
+		{
+			string text = PressInFile(PriceMethod, "5:25-5:33", "Ctrl+Shift+9, Ctrl+Shift+D", new[] { "EmbedParentheses", "", "57", "True" }, new[] { "DuplicateLine", "", "68", "True" });
+
+			Assert.Contains("        int basePrice = (qty * 10);\n        int basePrice = (qty * 10);\n        return basePrice;", text);
+		}
+
+		/// <summary>Camel-case delete sets the selection's mode (the stand-in's view had no SetSelectionMode), then deletes the part right of the caret.</summary>
+		[Fact]
+		public void CamelCaseDeleteRight_DeletesThePartRightOfTheCaret()
+		{
+			string text = PressInFile(PriceMethod, "5:13", "Ctrl+Shift+Delete", new[] { "CamelCaseDeleteRight", "", "46", "True" });
+
+			Assert.Contains("        int Price = qty * 10;\n        return basePrice;", text);
+		}
+
+		/// <summary>Add Line After goes to the line's end with the editor's Edit.LineEnd (the stand-in had no such command, so the line was split at the caret).</summary>
+		[Fact]
+		public void AddLineAfter_AddsALineBelowTheCaretsLine()
+		{
+			string text = PressInFile(PriceMethod, "5:9", "Ctrl+Shift+Enter", new[] { "AddLineAfter", "", "13", "True" });
+
+			Assert.Contains("        int basePrice = qty * 10;\n        \n        return basePrice;", text);
+		}
+
+		/// <summary>
+		/// Marker Collect's availability asks for a context no loaded plug-in registers, and the context resolver asks the
+		/// user in a dialog (the key never returned); collecting then lists the buffer's markers (the stand-in had no
+		/// EnumMarkers). The caret goes back to the dropped marker, where the typed star lands.
+		/// </summary>
+		[Fact]
+		public void MarkerCollect_TakesTheCaretBackToTheDroppedMarker()
+		{
+			string text = PressInFile(PriceMethod + "\nclass Other\n{\n    void Print()\n    {\n    }\n}", "5:9", "Ctrl+Shift+Q, Ctrl+Shift+R, Ctrl+Shift+W, Shift+8",
+				new[] { "MarkerDrop", "", "81", "True" }, new[] { "GoToNextMember", "", "82", "True" }, new[] { "MarkerCollect", "", "87", "True" });
+
+			Assert.Contains("        *int basePrice = qty * 10;", text);
+		}
+
+		/// <summary>Region Auto Create opens the IDE's undo context (DTE.UndoContext, which the stand-in lacked) around the region it writes.</summary>
+		[Fact]
+		public void RegionAutoCreate_PutsTheMethodInARegion()
+		{
+			string text = PressInFile(PriceMethod, "3:9", "Ctrl+Shift+Q", new[] { "RegionAutoCreate", "", "81", "True" });
+
+			Assert.Contains("#region Total", text);
+			Assert.Contains("#endregion", text);
+		}
+	}
+}
