@@ -654,9 +654,9 @@ namespace Code_Declare {
             SetFieldProperties(active, variable, declareObject);
 
             string code = eb.GenerateCode();
-            // C++ output must end with a line break, or the following code would join the
-            // declaration's line.
-            if (CodeRush.Language.IsCPlusPlus && !CodeRush.StrUtil.EndsWithLineTerminator(code))
+            // The output must end with a line break (the C++ and C# generators write none), or the
+            // following code would join the declaration's line.
+            if (!CodeRush.StrUtil.EndsWithLineTerminator(code))
                 code += "\r\n";
             return code;
         }
