@@ -500,7 +500,7 @@ namespace Code_Declare
 			{
 				if (activeReference.GetParent(LanguageElementType.RaiseEvent) is RaiseEvent)
 					return true;
-				Assignment assignment = activeReference.GetParent(LanguageElementType.AssignmentStatement) as Assignment;
+				Assignment assignment = activeReference.GetParent(LanguageElementType.Assignment) as Assignment;
 				if (assignment == null)
 					return false;
 				if (assignment.AssignmentOperator != AssignmentOperatorType.PlusEquals) //+=
@@ -1311,7 +1311,7 @@ namespace Code_Declare
 			if (activeReference is MemberInitializerExpression)
 				return true;
 			//assignment
-			Assignment assignment = activeReference.GetParent(LanguageElementType.AssignmentStatement) as Assignment;
+			Assignment assignment = activeReference.GetParent(LanguageElementType.Assignment) as Assignment;
 			if (assignment == null)
 				return false;
 			Expression leftSide = assignment.LeftSide;
@@ -2149,7 +2149,7 @@ namespace Code_Declare
 			}
 			else //add += eventname;
 			{
-				Assignment assignment = activeReference.GetParent(LanguageElementType.AssignmentStatement) as Assignment;
+				Assignment assignment = activeReference.GetParent(LanguageElementType.Assignment) as Assignment;
 				if (assignment != null)
 				{
 					Expression targetExpression = assignment.Expression;
