@@ -2075,6 +2075,9 @@ namespace Code_Declare
 				variable.IsReadOnly = false;
 				variable.Visibility = MemberVisibility.Private;
 				string variableCode = CodeRush.Language.GenerateElement(variable);
+				// The field stands on a line of its own (the C# generator ends it with no line break).
+				if (!CodeRush.StrUtil.EndsWithLineTerminator(variableCode))
+					variableCode += "\r\n";
 				//insert Variable declaration in Fields section
 				if (!CodeRush.CodeStyle.UseMemberSections || !ClassHasFields(typeDeclaration, activeReference) || !GoToTextCommandExist())
 					generatedCode = variableCode + generatedCode;
