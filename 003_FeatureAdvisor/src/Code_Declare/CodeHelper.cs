@@ -1248,6 +1248,9 @@ namespace Code_Declare
             string generatedCode = CodeRush.Language.GenerateElement(element);
             if (removeLineTerminator)
                 generatedCode = CodeRush.StrUtil.RemoveLastLineTerminator(generatedCode);
+            // Kept, the code ends with a line break, which the C# generator doesn't write.
+            else if (!CodeRush.StrUtil.EndsWithLineTerminator(generatedCode))
+                generatedCode += "\r\n";
             return generatedCode;
         }
 
