@@ -1,6 +1,7 @@
 // Stand-in for the IDE (it can't run here): opening a file in a view as the IDE does, with the
 // caret where the user puts it, and the file's text as the view holds it.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using EnvDTE;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -14,6 +15,8 @@ namespace IdeHost
 		readonly VsUIShell _UIShell = new VsUIShell();
 		readonly VsTextManager _TextManager = new VsTextManager();
 		TextLines _ActiveText;
+		/// <summary>Each file shown in a view: its text, and the text it was loaded with.</summary>
+		readonly Dictionary<string, KeyValuePair<TextLines, string>> _Shown = new Dictionary<string, KeyValuePair<TextLines, string>>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>The services of the IDE's editor and of its solution's builds.</summary>
 		void AddEditorServices()
@@ -34,6 +37,7 @@ namespace IdeHost
 			AddLanguageServices();
 			AddInvisibleEditors();
 			_Dte.RunningDocuments = _RunningDocuments;
+			_Dte.OpenInView = path => OpenDocument(path, 1, 1);
 		}
 
 		/// <summary>
@@ -60,9 +64,21 @@ namespace IdeHost
 			_Dte.EventsObject.Raise("Window", "WindowActivated", document.get_ActiveWindow(), null);
 			_Thread.RunPosted();
 			_ActiveText = text;
+			_Shown[path] = new KeyValuePair<TextLines, string>(text, text.Text);
 		}
 
-		/// <summary>The text of the active view, as it is now.</summary>
-		public string ActiveText { get { return _ActiveText == null ? null : _ActiveText.Text; } }
+		/// <summary>The text of the file shown in a view, as it is now.</summary>
+		public string TextOf(string path) { return _Shown[path].Key.Text; }
+
+		/// <summary>Prints each file but this one shown in a view whose text changed since it was opened.</summary>
+		public void WriteOtherChangedTexts(string path)
+		{
+			foreach (KeyValuePair<string, KeyValuePair<TextLines, string>> shown in _Shown)
+				if (!string.Equals(shown.Key, path, StringComparison.OrdinalIgnoreCase) && shown.Value.Key.Text != shown.Value.Value)
+				{
+					_Out.WriteLine("Text of {0}:", shown.Key);
+					_Out.WriteLine(shown.Value.Key.Text);
+				}
+		}
 	}
 }

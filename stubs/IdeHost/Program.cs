@@ -4,7 +4,7 @@
 // named on the command line with the core's parser for its language (or the solution, with its
 // projects). A command named after it runs as when the user picks it in the file, opened in a view
 // with the caret at the line and column given, with its arguments if any, and the text after them is
-// typed at the caret; the file's text is printed after it (then each other file changed, with no view); or, for Keys, the keys are pressed (or the text typed) there.
+// typed at the caret; the file's text is printed after it (then each other file changed, in a view or with none); or, for Keys, the keys are pressed (or the text typed) there.
 using System;
 using System.IO;
 
@@ -65,7 +65,8 @@ namespace IdeHost
 					if (!solution)
 					{
 						Console.WriteLine("Text of {0}:", path);
-						Console.WriteLine(ide.ActiveText);
+						Console.WriteLine(ide.TextOf(path));
+						ide.WriteOtherChangedTexts(path);
 						ide.WriteChangedUnshownTexts();
 					}
 				}
