@@ -93,7 +93,7 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 					AddElement(parent, node);
 					break;
 				case Hap.HtmlNodeType.Text:
-					AddText(parent, node.StreamPosition, node.StreamPosition + node.OuterLength);
+					AddText(parent, node.StreamPosition, Math.Min(GetEnd(node), GetEnd(node.ParentNode)));
 					break;
 				case Hap.HtmlNodeType.Comment:
 					int start = node.StreamPosition;
@@ -112,8 +112,7 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			HtmlElement element = CreateElement(node);
 			parent.AddNode(element);
 			int start = node.StreamPosition;
-			// HtmlAgilityPack can report an OuterLength past the text (a parent of a self-closing tag with attributes).
-			int end = Math.Min(start + node.OuterLength, _Map.Text.Length);
+			int end = GetEnd(node);
 			element.SetRange(_Map.GetRange(start, end));
 			element.SetNameRange(_Map.GetRange(start + 1, start + 1 + name.Length));
 			int tagEnd = start + 1 + name.Length;
@@ -154,6 +153,31 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			}
 			foreach (Hap.HtmlNode child in node.ChildNodes)
 				AddNode(element, child);
+		}
+
+		/// <summary>
+		/// Where a node ends in the text: an element after its end tag; one that has none (closed by another tag or
+		/// by the text's end) after its last child, white space aside, and a void or self-closing one after its start tag. HtmlAgilityPack's
+		/// OuterLength counts the end tags it adds and is off for a self-closing tag with attributes.
+		/// </summary>
+		int GetEnd(Hap.HtmlNode node)
+		{
+			Hap.HtmlNode close = node.EndNode;
+			if (node.NodeType != Hap.HtmlNodeType.Element)
+				return Math.Min(node.StreamPosition + node.OuterLength, _Map.Text.Length);
+			if (close != null && close != node && close.Name.Length > 0)
+				return close.StreamPosition + close.OuterLength;
+			if (close != node && node.LastChild != null)
+			{
+				int end = GetEnd(node.LastChild);
+				while (end > node.StreamPosition && char.IsWhiteSpace(_Map.Text[end - 1]))
+					end--;
+				return end;
+			}
+			int tagEnd = node.StreamPosition + 1 + node.OriginalName.Length;
+			foreach (Hap.HtmlAttribute attribute in node.Attributes)
+				tagEnd = Math.Max(tagEnd, attribute.ValueStartIndex + attribute.ValueLength);
+			return Math.Min(_Map.Find('>', tagEnd) + 1, _Map.Text.Length);
 		}
 
 		HtmlElement CreateElement(Hap.HtmlNode node)
