@@ -321,10 +321,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public SourceRange InnerRange { get; set; }
 		bool? _HasCloseTag;
-		/// <summary>Whether the element is closed by an end tag: as parsed, or as set for code to be generated.</summary>
+		/// <summary>Whether the element is closed by an end tag: as parsed, or as set for code to be generated (one built in code and not empty is).</summary>
 		public bool HasCloseTag
 		{
-			get { return _HasCloseTag ?? (!IsEmptyTag && !CloseTagNameRange.IsEmpty); }
+			get { return _HasCloseTag ?? (!IsEmptyTag && (!CloseTagNameRange.IsEmpty || Range.IsEmpty)); }
 			set { _HasCloseTag = value; IsEmptyTag = !value; }
 		}
 		/// <summary>The end tag (&lt;/name&gt;): from the end of the content to the end of the element; empty without one.</summary>

@@ -83,7 +83,8 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 					Code.Write(style.StyleText);
 				else
 					GenerateContent(element);
-				Code.Write("</" + element.Name + ">");
+				if (element.HasCloseTag)
+					Code.Write("</" + element.Name + ">");
 			}
 
 			void GenerateContent(LanguageElement element)
