@@ -78,13 +78,25 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 				HtmlScriptDefinition script = element as HtmlScriptDefinition;
 				HtmlStyleDefinition style = element as HtmlStyleDefinition;
 				if (script != null)
-					Code.Write(script.ScriptText);
+					WriteAsItIs(script.ScriptText);
 				else if (style != null)
-					Code.Write(style.StyleText);
+					WriteAsItIs(style.StyleText);
 				else
 					GenerateContent(element);
 				if (element.HasCloseTag)
 					Code.Write("</" + element.Name + ">");
+			}
+
+			/// <summary>Writes text as it is, with the white space that starts its lines (Code.Write takes that as formatting, which a line start drops).</summary>
+			void WriteAsItIs(string text)
+			{
+				string[] lines = (text ?? string.Empty).Replace("\r\n", "\n").Split('\n');
+				for (int i = 0; i < lines.Length; i++)
+				{
+					if (i > 0)
+						Code.WriteLine();
+					Code.WriteToken(0, lines[i]);
+				}
 			}
 
 			void GenerateContent(LanguageElement element)
@@ -96,7 +108,7 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 			/// <summary>name="value", quoted as it was (one built in code, in double quotes); an attribute without a value is its name alone.</summary>
 			protected override void GenerateXmlAttribute(XmlAttribute attribute)
 			{
-				Code.Write(attribute.Name);
+				WriteAsItIs(attribute.Name);
 				if (attribute.Value.Length == 0 && attribute.ValueRange.IsEmpty && !attribute.Range.IsEmpty)
 					return;
 				string quote = attribute.AttributeQuoteType == QuoteType.SingleQuote ? "'" : attribute.AttributeQuoteType == QuoteType.None && !attribute.Range.IsEmpty && IsPlainValue(attribute.Value) ? string.Empty : "\"";
@@ -105,7 +117,7 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 
 			protected override void GenerateXmlText(XmlText text)
 			{
-				Code.Write(text.Name);
+				WriteAsItIs(text.Name);
 			}
 
 			protected override void GenerateXmlNode(XmlNode node)
