@@ -28,10 +28,10 @@ namespace DevExpress.CodeRush.Core.Replacement {
     }
     private SourceFile GetSourceFile(string fileName){
       SolutionElement solution = CodeRush.Source.ActiveSolution;
-      if (solution == null){
-        return null;
-      }
-      return solution.FindSourceFile(fileName);
+      SourceFile file = solution == null ? null : solution.FindSourceFile(fileName);
+      // A file of no project of the solution (a lone file) is the one its open document holds.
+      TextDocument document = file == null ? CodeRush.Documents.GetTextDocument(fileName) : null;
+      return document != null ? document.FileNode as SourceFile : file;
     }
 
     /// <summary>
