@@ -227,7 +227,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		static bool IsCode(LanguageElement element)
 		{
 			LanguageElementType type = element.ElementType;
-			return element is CodeElement && type != LanguageElementType.Comment && type != LanguageElementType.XmlDocComment;
+			return (element is CodeElement || element is XmlNode || element is BaseCssElement) && type != LanguageElementType.Comment && type != LanguageElementType.XmlDocComment;
 		}
 
 		#region Own parts
