@@ -70,8 +70,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 		}
 
-		/// <summary>The element's range; with a history set, carried through the edits made since.</summary>
-		public virtual SourceRange Range { get { return _History == null ? _Range : (SourceRange)_History.Transform(_Range); } }
+		/// <summary>The element's range; with a history set, carried through the edits made since (where its text was replaced as a whole, the new text's).</summary>
+		public virtual SourceRange Range { get { return _History == null ? _Range : (SourceRange)_History.TransformWithRecover(_Range); } }
 		/// <summary>The range as it was set, before the edits of the history move it.</summary>
 		public SourceRange InternalRange { get { return _Range; } }
 		public virtual void SetRange(SourceRange range)
