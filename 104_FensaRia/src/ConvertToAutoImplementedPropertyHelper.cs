@@ -107,8 +107,8 @@ namespace FensaRia {
       // auto-property, which here means Visual Basic from VS2010.
       if (field.Expression != null && !SupportsDefaultValueInitializer())
         return false;
-      // Can't make public property autoimplemented with non-public field
-      if (field.Visibility == MemberVisibility.Private && property.Visibility == MemberVisibility.Public)
+      // Can't make non-public property autoimplemented with public field (its references become the property's)
+      if (field.Visibility == MemberVisibility.Public && property.Visibility != MemberVisibility.Public)
         return false;
       if (field.Visibility == MemberVisibility.Internal && property.Visibility != MemberVisibility.Internal)
         return false;
