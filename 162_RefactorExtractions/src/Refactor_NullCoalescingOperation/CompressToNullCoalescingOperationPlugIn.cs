@@ -174,10 +174,9 @@ namespace Refactor_NullCoalescingOperation
             else if (rightIsNull)
                 _NullExpression = (Expression)leftSide.Clone();            
 
-            // The branch is the null expression, so the valid branch is the one taken when it is
-            // not null: "x != null ? a : b" keeps the true branch, any other form defaults to the
-            // false branch.
-            if ((expression.RelationalOperator == RelationalOperator.Unequal) && rightIsNull)
+            // The valid branch is the one that repeats the tested expression: Left, the false
+            // branch, for "x == null ? a : x"; any other form, such as "x != null ? x : a", Right.
+            if ((expression.RelationalOperator == RelationalOperator.EqualsTo) && rightIsNull)
                 _ValidExpression = ValidExpression.Left; 
             else
                 _ValidExpression = ValidExpression.Right;
