@@ -433,7 +433,7 @@ namespace Refactor_MakeExtensionMethod {
 				return null;
 			if (insertionPoint.IsEmpty)
 				return null;
-			string fileName = item.Parameter.FileNode.Name;
+			string fileName = method.FileNode.Name;
 			if (string.IsNullOrEmpty(fileName))
 				return null;
 			string extensionClassName = item.TargetName;
