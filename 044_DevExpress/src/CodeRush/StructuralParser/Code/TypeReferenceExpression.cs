@@ -9,8 +9,13 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// element type as BaseType and its rank; a simple or qualified name has no base type.
 	/// </summary>
 	[Serializable]
-	public partial class TypeReferenceExpression : ReferenceExpressionBase, ITypeReferenceExpression
+	public partial class TypeReferenceExpression : ReferenceExpressionBase, ITypeReferenceExpression, ITypeReferenceExpressionModifier
 	{
+		/// <summary>A reference that stands for this one and resolves where this one is written.</summary>
+		public ITypeReferenceExpression CreateResolvePoint()
+		{
+			return new LiteTypeReferenceExpressionWrapper(this);
+		}
 		TypeReferenceExpression _BaseType;
 		int _Rank;
 		TypeReferenceType _TypeReferenceType;

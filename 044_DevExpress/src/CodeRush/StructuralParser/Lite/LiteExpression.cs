@@ -31,8 +31,13 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// array and pointer subclasses answer the shape questions themselves.
 	/// </summary>
 	[Serializable]
-	abstract class LiteTypeReferenceExpression : LiteReferenceExpression, ITypeReferenceExpression
+	abstract class LiteTypeReferenceExpression : LiteReferenceExpression, ITypeReferenceExpression, ITypeReferenceExpressionModifier
 	{
+		/// <summary>A reference that stands for this one and resolves where this one is written.</summary>
+		public ITypeReferenceExpression CreateResolvePoint()
+		{
+			return new LiteTypeReferenceExpressionWrapper(this);
+		}
 		// Bits of the shared _Flags byte: 0 is the fake-node flag, 4 the multiplication operator.
 		const byte IsNullableBit = 2;
 		const byte IsManagedBit = 3;
