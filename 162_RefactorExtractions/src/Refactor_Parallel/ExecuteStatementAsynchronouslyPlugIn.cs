@@ -1073,8 +1073,8 @@ namespace Refactor_Parallel
         private SourceRange GetReplaceRange(LanguageElement activeMethodCall)
         {
             // The whole enclosing statement or variable declaration is replaced, not just the
-            // call.
-            LanguageElement parent = activeMethodCall.GetParentStatementOrVariable();
+            // call; a call statement is replaced itself.
+            LanguageElement parent = activeMethodCall is MethodCall ? activeMethodCall : activeMethodCall.GetParentStatementOrVariable();
             if (parent == null)
                 return SourceRange.Empty;
             return parent.Range;
