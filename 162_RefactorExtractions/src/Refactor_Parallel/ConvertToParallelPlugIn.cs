@@ -721,9 +721,9 @@ namespace Refactor_Parallel
 
         private string GetNamespace()
         {
-            // Parallel lives in System.Threading.Tasks on VS2010. Every other version uses
+            // Parallel lives in System.Threading.Tasks from VS2010 on. Earlier versions use
             // System.Threading.
-            if (!CodeRush.VSSettings.VersionIs(VisualStudioVersion.VS2010))
+            if (!CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS2010))
                 return STR_SystemThreading;
             return STR_SystemThreadingTasks;
         }

@@ -432,9 +432,9 @@ namespace Refactor_Parallel
             document.DeleteText(range);
             CodeRush.TextExpansions.Insert(document, range.Start, str, false, true);
 
-            // The Tasks namespace is referenced only when the running Visual Studio is VS10; any
-            // other version gets System.Threading.
-            CodeRush.Source.DeclareNamespaceReference(CodeRush.VSSettings.VersionIs(VisualStudioVersion.VS10) ? STR_SystemThreadingTasks : STR_SystemThreading);
+            // Parallel is in System.Threading.Tasks from VS10 (framework 4.0) on; before, in
+            // System.Threading.
+            CodeRush.Source.DeclareNamespaceReference(CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS10) ? STR_SystemThreadingTasks : STR_SystemThreading);
         }
 
         private void ApplyRefactoringInParallel(LanguageElement active, SourceRange selection, TextDocument document)
