@@ -1,0 +1,32 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>162's parallel refactorings (Refactor_Parallel) from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>Execute Statements in Parallel imports System.Threading.Tasks, where Parallel is (it imported System.Threading).</summary>
+		[Fact]
+		public void ExecuteStatementsInParallel_ImportsTheNamespaceOfParallel()
+		{
+			string solution = WriteOneFileSolution("P.cs", "class C\n{\n    void A() { }\n    void B() { }\n    void F()\n    {\n        A();\n        B();\n    }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/P.cs:7:9-8:13", "Execute Statements in Parallel").Replace("\r\n", "\n");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "P.cs") + ":\nusing System.Threading.Tasks;\nclass C\n", output);
+			Assert.Contains("Parallel.Invoke(", output);
+		}
+
+		/// <summary>Execute Statement Asynchronously (StartNew) on a call statement runs the call in a task and leaves no call behind it.</summary>
+		[Fact]
+		public void ExecuteStatementAsynchronously_ReplacesTheCallStatement()
+		{
+			string solution = WriteOneFileSolution("P.cs", "class C\n{\n    int A() { return 1; }\n    void F()\n    {\n        A();\n    }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/P.cs:6:9", "Execute Statement Asynchronously (StartNew)").Replace("\r\n", "\n");
+
+			Assert.Contains("\n    void F()\n    {\n        var t = Task.Factory.StartNew(() =>\n        {\n            A();\n        });\n    }\n}\n", output);
+		}
+	}
+}
