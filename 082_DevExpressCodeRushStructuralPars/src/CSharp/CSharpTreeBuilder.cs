@@ -141,6 +141,10 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				}
 				reference.SetRange(GetRange(directive));
 				reference.NameRange = GetRange(directive.Name);
+				// Its expressions: an alias's name, then the name it stands for (or the namespace's name alone).
+				if (directive.Alias != null)
+					reference.AddDetailNode(BuildExpression(directive.Alias.Name));
+				reference.AddDetailNode(BuildExpression(directive.Name));
 				parent.AddNode(reference);
 				// The file lists what it imports and the aliases it declares, which the resolver
 				// reads to find the names the file uses.
