@@ -42,7 +42,9 @@ namespace DevExpress.CodeRush.StructuralParser
 					WriteText(xmlComment.Name);
 				else
 					foreach (object node in xmlComment.Nodes)
-						GenerateXmlNode(node as XmlNode);
+						// The white space after the last element (the comment's line end) starts no comment line.
+						if (!(node is XmlText && node == xmlComment.Nodes[xmlComment.NodeCount - 1] && ((XmlText)node).Name.Trim().Length == 0))
+							GenerateXmlNode(node as XmlNode);
 			}
 			finally
 			{
