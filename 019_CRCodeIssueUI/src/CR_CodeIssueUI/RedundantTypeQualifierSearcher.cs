@@ -82,8 +82,8 @@ namespace CR_CodeIssueUI
             IWithSource parentWithSource = element.Parent as IWithSource;
             if (parentWithSource != null && parentWithSource.Source != null)
                 return false;
-            // Qualifiers inside attributes and InitializeComponent are skipped.
-            if (element.GetParent(LanguageElementType.Attribute) != null)
+            // Qualifiers inside attributes, using directives and InitializeComponent are skipped.
+            if (element.GetParent(LanguageElementType.Attribute) != null || element.GetParent(LanguageElementType.NamespaceReference) != null)
                 return false;
 
             IMethodElement method = element.GetParent(LanguageElementType.Method) as IMethodElement;
