@@ -193,7 +193,8 @@ namespace Refactor_PromoteConstantToClass
                 constantCode = Environment.NewLine + constantCode;
                 return CodeRush.StrUtil.RemoveLastLineTerminator(constantCode);
             }
-            return constantCode;
+            // Inserted before the class's first member: the code generator ends it with no line terminator.
+            return CodeRush.StrUtil.AddLineTerminatorIfNecessery(constantCode);
         }
 
         private string GetConstantName(Const active)
