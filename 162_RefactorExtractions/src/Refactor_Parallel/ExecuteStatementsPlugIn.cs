@@ -338,10 +338,11 @@ namespace Refactor_Parallel
 
             foreach (LanguageElement element in newElements)
             {
-                strGenerated += CodeRush.Language.GenerateElement(element);
+                strGenerated += CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(element));
             }
 
-            // Each generated element ends with a line terminator; the last one is dropped so the
+            // Each generated element ends with a line terminator (the code generator writes none
+            // after a statement); the last one is dropped so the
             // text after the replaced range keeps its own line break.
             strGenerated = CodeRush.StrUtil.RemoveLastLineTerminator(strGenerated);
 
