@@ -28,5 +28,16 @@ namespace IdeHost.Tests
 
 			Assert.Contains("\n    void F()\n    {\n        var t = Task.Factory.StartNew(() =>\n        {\n            A();\n        });\n    }\n}\n", output);
 		}
+
+		/// <summary>Execute Statements in Serial writes each action of Parallel.Invoke as a statement on its own line (they ran together on one).</summary>
+		[Fact]
+		public void ExecuteStatementsInSerial_WritesEachStatementOnItsOwnLine()
+		{
+			string solution = WriteOneFileSolution("P.cs", "using System.Threading.Tasks;\nclass C\n{\n    void A() { }\n    void B() { }\n    void F()\n    {\n        Parallel.Invoke(() =>\n        {\n            A();\n        }, () =>\n        {\n            B();\n        });\n    }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/P.cs:8:9", "Execute Statements in Serial").Replace("\r\n", "\n");
+
+			Assert.Contains("\n    void F()\n    {\n        A();\n        B();\n    }\n}\n", output);
+		}
 	}
 }
