@@ -500,7 +500,7 @@ namespace Code_Declare
 			{
 				if (activeReference.GetParent(LanguageElementType.RaiseEvent) is RaiseEvent)
 					return true;
-				Assignment assignment = activeReference.GetParent(LanguageElementType.AssignmentStatement) as Assignment;
+				Assignment assignment = activeReference.GetParent(LanguageElementType.Assignment) as Assignment;
 				if (assignment == null)
 					return false;
 				if (assignment.AssignmentOperator != AssignmentOperatorType.PlusEquals) //+=
@@ -1311,7 +1311,7 @@ namespace Code_Declare
 			if (activeReference is MemberInitializerExpression)
 				return true;
 			//assignment
-			Assignment assignment = activeReference.GetParent(LanguageElementType.AssignmentStatement) as Assignment;
+			Assignment assignment = activeReference.GetParent(LanguageElementType.Assignment) as Assignment;
 			if (assignment == null)
 				return false;
 			Expression leftSide = assignment.LeftSide;
@@ -2075,6 +2075,9 @@ namespace Code_Declare
 				variable.IsReadOnly = false;
 				variable.Visibility = MemberVisibility.Private;
 				string variableCode = CodeRush.Language.GenerateElement(variable);
+				// The field stands on a line of its own (the C# generator ends it with no line break).
+				if (!CodeRush.StrUtil.EndsWithLineTerminator(variableCode))
+					variableCode += "\r\n";
 				//insert Variable declaration in Fields section
 				if (!CodeRush.CodeStyle.UseMemberSections || !ClassHasFields(typeDeclaration, activeReference) || !GoToTextCommandExist())
 					generatedCode = variableCode + generatedCode;
@@ -2149,7 +2152,7 @@ namespace Code_Declare
 			}
 			else //add += eventname;
 			{
-				Assignment assignment = activeReference.GetParent(LanguageElementType.AssignmentStatement) as Assignment;
+				Assignment assignment = activeReference.GetParent(LanguageElementType.Assignment) as Assignment;
 				if (assignment != null)
 				{
 					Expression targetExpression = assignment.Expression;
