@@ -338,10 +338,11 @@ namespace Refactor_Parallel
 
             foreach (LanguageElement element in newElements)
             {
-                strGenerated += CodeRush.Language.GenerateElement(element);
+                strGenerated += CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(element));
             }
 
-            // Each generated element ends with a line terminator; the last one is dropped so the
+            // Each generated element ends with a line terminator (the code generator writes none
+            // after a statement); the last one is dropped so the
             // text after the replaced range keeps its own line break.
             strGenerated = CodeRush.StrUtil.RemoveLastLineTerminator(strGenerated);
 
@@ -432,9 +433,9 @@ namespace Refactor_Parallel
             document.DeleteText(range);
             CodeRush.TextExpansions.Insert(document, range.Start, str, false, true);
 
-            // The Tasks namespace is referenced only when the running Visual Studio is VS10; any
-            // other version gets System.Threading.
-            CodeRush.Source.DeclareNamespaceReference(CodeRush.VSSettings.VersionIs(VisualStudioVersion.VS10) ? STR_SystemThreadingTasks : STR_SystemThreading);
+            // Parallel is in System.Threading.Tasks from VS10 (framework 4.0) on; before, in
+            // System.Threading.
+            CodeRush.Source.DeclareNamespaceReference(CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.VS10) ? STR_SystemThreadingTasks : STR_SystemThreading);
         }
 
         private void ApplyRefactoringInParallel(LanguageElement active, SourceRange selection, TextDocument document)
