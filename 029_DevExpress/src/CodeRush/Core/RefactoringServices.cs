@@ -905,8 +905,12 @@ namespace DevExpress.CodeRush.Core {
 
 			if (expression == null) return defaultTypeName;
 			PrimitiveExpression AsPrimitive = expression as PrimitiveExpression;
+			// A signed literal (-5) has its literal's type.
+			UnaryOperatorExpression AsSigned = expression as UnaryOperatorExpression;
+			if (AsSigned != null && (AsSigned.UnaryOperator == UnaryOperatorType.UnaryNegation || AsSigned.UnaryOperator == UnaryOperatorType.UnaryPlus))
+				AsPrimitive = AsSigned.Expression as PrimitiveExpression;
 			if (AsPrimitive != null && !AsPrimitive.IsNullLiteral)
-				return PrimitiveTypeUtils.GetFullTypeName(AsPrimitive.PrimitiveType);
+				return simplify ? CodeRush.Language.GetSimpleTypeName(PrimitiveTypeUtils.GetFullTypeName(AsPrimitive.PrimitiveType)) : PrimitiveTypeUtils.GetFullTypeName(AsPrimitive.PrimitiveType);
 
 			if (expression is ArrayInitializerExpression) {
 				ArrayInitializerExpression AsInitializer = expression as ArrayInitializerExpression;
