@@ -157,7 +157,7 @@ namespace Refactor_DefineDirectives {
         private TypeReferenceExpression GetPrimitiveNativeType(PrimitiveExpression primitiveExp) {
             if (primitiveExp.PrimitiveType == PrimitiveType.String) {
                 // A string literal becomes a pointer to char.
-                return new TypeReferenceExpression(new TypeReferenceExpression("char") { TypeReferenceType = TypeReferenceType.Pointer });
+                return new TypeReferenceExpression(new TypeReferenceExpression("char"), TypeReferenceType.Pointer);
             }
             return new TypeReferenceExpression(CodeRush.Refactoring.GetExpressionTypeName(primitiveExp));
         }
