@@ -12,6 +12,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	public class ExpressionCollection : LanguageElementCollectionBase, IExpressionCollection, IEnumerable<Expression>
 	{
 		LanguageElement _Owner;
+		LanguageElement _Holder;
 
 		public ExpressionCollection()
 		{
@@ -24,6 +25,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		internal void SetOwner(LanguageElement owner)
 		{
 			_Owner = owner;
+		}
+		/// <summary>For a list read from an element's detail nodes: an item added to it becomes one of them.</summary>
+		internal void SetHolder(LanguageElement holder)
+		{
+			_Holder = holder;
 		}
 
 		public new Expression this[int index]
@@ -39,6 +45,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override int Add(object value)
 		{
+			if (_Holder != null)
+				_Holder.AddDetailNode(value as LanguageElement);
 			int index = base.Add(value);
 			Changed(null);
 			return index;

@@ -24,6 +24,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				for (int i = 0; i < DetailNodeCount; i++)
 					if (DetailNodes[i] is Attribute)
 						result.Add(DetailNodes[i]);
+				result.SetHolder(this);
 				return result;
 			}
 		}
@@ -89,6 +90,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				for (int i = 0; i < DetailNodeCount; i++)
 					if (DetailNodes[i] is Expression && DetailNodes[i] != _Qualifier)
 						result.Add(DetailNodes[i]);
+				result.SetHolder(this);
 				return result;
 			}
 			set

@@ -62,6 +62,18 @@ namespace DevExpress.CodeRush.StructuralParser
 			: base(collection)
 		{
 		}
+		LanguageElement _Holder;
+		/// <summary>For a list read from an element's detail nodes: an item added to it becomes one of them.</summary>
+		internal void SetHolder(LanguageElement holder)
+		{
+			_Holder = holder;
+		}
+		public override int Add(object value)
+		{
+			if (_Holder != null)
+				_Holder.AddDetailNode(value as LanguageElement);
+			return base.Add(value);
+		}
 
 		IMemberElement IMemberElementCollection.this[int index] { get { return base[index] as IMemberElement; } }
 		int IMemberElementCollection.IndexOf(IMemberElement member) { return IndexOf(member); }

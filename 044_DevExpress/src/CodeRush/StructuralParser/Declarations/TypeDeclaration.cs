@@ -62,6 +62,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				for (int i = 0; i < DetailNodeCount; i++)
 					if (DetailNodes[i] != _PrimaryAncestorType && IsAncestorNode(DetailNodes[i] as LanguageElement))
 						result.Add(DetailNodes[i]);
+				result.SetHolder(this);
 				return result;
 			}
 		}
