@@ -62,7 +62,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 	}
 
-	/// <summary>The C family's snippets: the text as it is, ending its line.</summary>
+	/// <summary>
+	/// The C family's snippets: the text as it is, less the line break it ends with (the lines
+	/// around it are broken by the element list that holds it; "\r\n" alone is a blank line).
+	/// </summary>
 	public class CSnippetCodeGen : SnippetCodeGenBase
 	{
 		public CSnippetCodeGen(CodeGen codeGen)
@@ -72,8 +75,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		protected override void GenerateSnippetCodeElement(SnippetCodeElement snippet)
 		{
-			Code.Write(snippet.Code);
-			Code.WriteLine();
+			string code = snippet.Code ?? string.Empty;
+			Code.Write(code.EndsWith("\n") ? code.Substring(0, code.Length - (code.EndsWith("\r\n") ? 2 : 1)) : code);
 		}
 
 		protected override string StatementTerminator { get { return ";"; } }
