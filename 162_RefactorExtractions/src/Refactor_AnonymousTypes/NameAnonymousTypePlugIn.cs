@@ -624,7 +624,9 @@ namespace Refactor_AnonymousTypes
       // callers, can use it.
       if(_IsNested)
         type.Visibility = MemberVisibility.Public;
-      return CodeRush.Language.GenerateElement(type);
+      // It goes in at a line's start (the block's first line, or the outer type's): its code ends a line.
+      string code = CodeRush.Language.GenerateElement(type);
+      return code.EndsWith("\n") ? code : code + "\r\n";
     }
 
     /// <summary>

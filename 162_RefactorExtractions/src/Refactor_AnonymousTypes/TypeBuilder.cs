@@ -130,7 +130,7 @@ namespace Refactor_AnonymousTypes
 
             Method constructor = new Method(typeName);
             constructor.Visibility = MemberVisibility.Public;
-            constructor.MethodType = MethodTypeEnum.Void;
+            constructor.MethodType = MethodTypeEnum.Constructor;
             foreach (string key in arguments.Keys)
             {
                 string value = arguments[key];
