@@ -362,7 +362,7 @@ namespace FensaRia
             if (variable == null)
                 return false;
 
-            if (variable.ElementType == LanguageElementType.ConditionalStatement)
+            if (variable.ElementType == LanguageElementType.InitializedVariable)
                 return true;
 
             if (variable.ElementType == LanguageElementType.VariableDeclarationStatement && variable.Parent is IForEachStatement) // For Each Full Statment
