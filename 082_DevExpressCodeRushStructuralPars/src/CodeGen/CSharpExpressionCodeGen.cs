@@ -56,7 +56,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		/// <summary>The literal as it was written; a literal built from a value is written from the value.</summary>
 		protected override void GeneratePrimitiveExpression(PrimitiveExpression expression)
 		{
-			if (!string.IsNullOrEmpty(expression.Name))
+			// A string built by code has its text, unquoted, as its name: it is written from its value.
+			if (!string.IsNullOrEmpty(expression.Name) && !(expression.PrimitiveValue is string && !expression.Name.EndsWith("\"")))
 			{
 				Code.Write(expression.Name);
 				return;

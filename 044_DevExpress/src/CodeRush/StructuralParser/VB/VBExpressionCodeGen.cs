@@ -72,7 +72,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		/// <summary>The literal as written; a value with no text is written in Visual Basic's form.</summary>
 		protected override void GeneratePrimitiveExpression(PrimitiveExpression expression)
 		{
-			if (!string.IsNullOrEmpty(expression.Name))
+			// A string built by code has its text, unquoted, as its name: it is written from its value.
+			if (!string.IsNullOrEmpty(expression.Name) && !(expression.PrimitiveValue is string && !expression.Name.EndsWith("\"")))
 			{
 				Write(expression.Name);
 				return;
