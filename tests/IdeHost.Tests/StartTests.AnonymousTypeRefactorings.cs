@@ -1,0 +1,46 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>162's refactorings of Refactor_AnonymousTypes, from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// In a one-project solution the anonymous type becomes a nested class that the creation names: the class has its
+		/// debugger display attribute and its IEquatable interface (both were added to copies of the element's lists and
+		/// lost), a constructor (it was a void method named as the class), one blank line between its member groups
+		/// (a separator snippet wrote three), and the method after it starts a line of its own.
+		/// </summary>
+		[Fact]
+		public void NameAnonymousType_DeclaresACompilingClassAndCreatesIt()
+		{
+			string solution = WriteOneFileSolution("Anon.cs", "class C\n{\n    int F()\n    {\n        var p = new { X = 1, Y = 2 };\n        return p.X;\n    }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/Anon.cs:5:19", "Name Anonymous Type").Replace("\r\n", "\n");
+
+			string text = output.Substring(output.IndexOf("Text of " + Path.Combine(_Home, "A", "Anon.cs")));
+			Assert.Contains("    [DebuggerDisplay(\"\\\\{ X = {X}, Y = {Y} \\\\}\")]\n    public sealed class AnonymousType : IEquatable<AnonymousType>\n", text);
+			Assert.Contains("        private readonly int y;\n\n        public AnonymousType(int x, int y)\n", text);
+			Assert.Contains("            return String.Format(\"{{ X = {0}, Y = {1} }}\", x, y);\n        }\n\n        public int X\n", text);
+			Assert.Contains("    }\n    int F()\n", text);
+			Assert.Contains("var p = new AnonymousType(1, 2);", text);
+		}
+
+		/// <summary>
+		/// Make Implicit is offered on an initialized local's type and writes var (the content engine's check asked for an
+		/// element kind that no declaration has).
+		/// </summary>
+		[Fact]
+		public void MakeImplicit_WritesVarForAnInitializedLocal()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Implicit.cs");
+			File.WriteAllText(file, "class C\n{\n    int F()\n    {\n        int y = 7;\n        return y;\n    }\n}\n");
+
+			string text = Run(file, "SmartTagExecute", "5:9", "Make Implicit").Replace("\r\n", "\n");
+
+			Assert.Contains("\n        var y = 7;\n", text);
+		}
+	}
+}
