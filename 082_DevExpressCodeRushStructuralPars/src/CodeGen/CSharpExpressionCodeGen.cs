@@ -360,7 +360,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		/// <summary>The clauses of the query, one after another.</summary>
 		protected override void GenerateQueryExpression(QueryExpression expression)
 		{
-			GenerateElementCollection(expression.Nodes, " ");
+			GenerateElementCollection(expression.DetailNodes, " ");
 		}
 		protected override void GenerateQueryExpressionPart(QueryExpressionBase expression)
 		{

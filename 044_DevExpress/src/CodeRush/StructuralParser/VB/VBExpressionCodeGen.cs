@@ -399,7 +399,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		}
 		protected override void GenerateQueryExpression(QueryExpression expression)
 		{
-			GenerateElementCollection(expression.Nodes, " ");
+			GenerateElementCollection(expression.DetailNodes, " ");
 		}
 		protected override void GenerateQueryExpressionPart(QueryExpressionBase expression)
 		{
