@@ -40,9 +40,13 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public virtual SnippetCodeStatement BuildSnippetStatement(string code) {
 			return new SnippetCodeStatement(code, true);
 		}
-		/// <summary>Statements given as code (with their terminators), written as they are.</summary>
+		/// <summary>
+		/// Statements given as code, written as they are; where the code's terminator was cut off (it
+		/// ends in neither ';' nor '}'), the language's is written after it.
+		/// </summary>
 		public virtual SnippetCodeStatement BuildStatement(string code) {
-			return new SnippetCodeStatement(code);
+			string end = code == null ? string.Empty : code.TrimEnd();
+			return new SnippetCodeStatement(code, end.Length > 0 && !end.EndsWith(";") && !end.EndsWith("}"));
 		}
 
 		/// <summary>A local whose type the compiler infers (var name = expression), the expression or its code.</summary>
