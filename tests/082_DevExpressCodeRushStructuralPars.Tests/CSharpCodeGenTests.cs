@@ -119,14 +119,14 @@ namespace StructuralParser.CSharp.Tests
 			QueryExpression query = new QueryExpression();
 			FromExpression from = new FromExpression();
 			from.AddInExpression(new InExpression(new QueryIdent("c"), new ElementReferenceExpression("cs")));
-			query.AddNode(from);
-			query.AddNode(new WhereExpression(new RelationalOperation(new ElementReferenceExpression("c"), RelationalOperator.GreaterThan, new PrimitiveExpression("1"))));
+			query.AddDetailNode(from);
+			query.AddDetailNode(new WhereExpression(new RelationalOperation(new ElementReferenceExpression("c"), RelationalOperator.GreaterThan, new PrimitiveExpression("1"))));
 			OrderByExpression orderBy = new OrderByExpression();
 			orderBy.AddOrderings(new[] { new OrderingExpression(OrderingType.Descending, new ElementReferenceExpression("c")) });
-			query.AddNode(orderBy);
+			query.AddDetailNode(orderBy);
 			SelectExpression select = new SelectExpression();
 			select.AddReturnedExpression(new ElementReferenceExpression("c"));
-			query.AddNode(select);
+			query.AddDetailNode(select);
 
 			Assert.Equal("from c in cs where c > 1 orderby c descending select c", new CSharpCodeGen().GenerateCode(query));
 		}
