@@ -12,7 +12,8 @@ namespace DevExpress.CodeRush.Core {
 		USE_DEFAULT = Default, UseDefault = Default,
 		// the rename's names: applied at once (None), shown first (Show), or linked in the editor (Link)
 		None = Silent, Show = Prompt, Link = 3,
-		/* reorder parameters (w94): the changes shown and the edits linked */ Both = Link
+		// reorder parameters': as the user's setting says (each call must follow the new order: none is left to pick out)
+		Both = Default
 	}
 	#endregion
 }
