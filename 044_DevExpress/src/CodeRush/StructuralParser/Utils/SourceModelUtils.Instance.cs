@@ -56,7 +56,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				return false;
 			ITypeElement type = member.ParentType;
 			ReferenceDeclarationMapping mapping = resolveResult == null ? null : resolveResult.GetReferenceDeclarationMapping();
-			foreach (IElement child in member.AllChildren)
+			foreach (IElement child in GetElementEnumerator(member, null))
 			{
 				if (!range.IsEmpty && !range.Contains(child.FirstRange.ToSourceRange()))
 					continue;
@@ -76,7 +76,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		static bool UsesInstanceMember(ITypeElement type, IMemberElement used)
 		{
-			if (type == null || used == null || used.IsStatic || used is ITypeElement || used is ILocalDeclaration)
+			// A variable tells itself whether it is local (a field of the full model is a declaration statement too).
+			if (type == null || used == null || used.IsStatic || used is ITypeElement || (used is ILocalDeclaration && !(used is IBaseVariable)))
 				return false;
 			IBaseVariable variable = used as IBaseVariable;
 			if (variable != null && (variable.IsLocal || variable.IsParameter))
@@ -85,7 +86,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (field != null && field.IsConst)
 				return false;
 			ITypeElement owner = used.ParentType;
-			return owner != null && (owner == type || IsBaseType(type, owner, new HashSet<ITypeElement>()));
+			return owner != null && (owner == type || owner.FullName == type.FullName || IsBaseType(type, owner, new HashSet<ITypeElement>()));
 		}
 		static bool IsBaseType(ITypeElement type, ITypeElement candidate, HashSet<ITypeElement> visited)
 		{
