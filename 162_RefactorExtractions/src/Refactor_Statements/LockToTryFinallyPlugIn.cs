@@ -262,7 +262,8 @@ namespace Refactor_Statements
             // The Enter call's code comes first and the builder's try/finally follows. The final
             // line terminator is removed so the inserted text does not add a blank line after the
             // statement.
-            string tryFinallyCode = CodeRush.Language.GenerateElement(enterCall) + CodeRush.StrUtil.RemoveLastLineTerminator(elementBuilder.GenerateCode());
+            // The Enter call stands on a line of its own (the C# generator ends it without a line break).
+            string tryFinallyCode = CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(enterCall)) + CodeRush.StrUtil.RemoveLastLineTerminator(elementBuilder.GenerateCode());
 
             return tryFinallyCode;
         }

@@ -410,7 +410,8 @@ namespace Refactor_Statements
                     else
                     {
                         // generate initialization or a reference
-                        declarationsCode += GetInitializerCode(elementBuilder, initializer, initializations, multiInitializer);
+                        // each on a line of its own (the C# generator ends a statement without a line break)
+                        declarationsCode += CodeRush.StrUtil.AddLineTerminatorIfNecessery(GetInitializerCode(elementBuilder, initializer, initializations, multiInitializer));
                     }
                 }
             }

@@ -789,7 +789,8 @@ namespace Refactor_WidenScope {
             // code, so they follow each earlier edit.
             RemoveOldVariable(document, variable, leaveCode);
             InsertLeaveCode(document, varStart, leaveCode);
-            InsertNewVariable(document, delimeterBlock, parentStart, newVarCode, blockInfo);
+            // The declaration goes on a line of its own before the statement (the C# generator ends it without a line break).
+            InsertNewVariable(document, delimeterBlock, parentStart, CodeRush.StrUtil.AddLineTerminatorIfNecessery(newVarCode), blockInfo);
             ReplaceReferences(document, referenceRanges, newVarName, needToRenameNewVariable);
             DropMarker(document);
             parentStart.RemoveAllBindings();
