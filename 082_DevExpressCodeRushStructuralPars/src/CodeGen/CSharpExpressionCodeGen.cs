@@ -257,7 +257,13 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				return;
 			}
 			Code.Write(text);
+			// The operator binds tighter than a binary or conditional operand: that one is parenthesized (!(a == b)).
+			bool parenthesize = expression.Expression is BinaryOperatorExpression || expression.Expression is ConditionalExpression;
+			if (parenthesize)
+				Code.Write("(");
 			CodeGen.GenerateElement(expression.Expression);
+			if (parenthesize)
+				Code.Write(")");
 		}
 		protected override void GenerateConditionalExpression(ConditionalExpression expression)
 		{
