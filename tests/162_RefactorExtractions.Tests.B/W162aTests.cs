@@ -238,9 +238,8 @@ namespace Refactor_All.Tests
 			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 			provider.Execute();
 
-			// The declaration moves a level out, before the if, with its initialization (no loop re-runs it); the
-			// line break the IDE's formatting would add after it is not written here.
-			Assert.Equal("class C { void F(bool a) { int x = 1;if (a) { G(x); } } void G(int b) { } }", Flat(document));
+			// The declaration moves a level out, before the if, on a line of its own, with its initialization (no loop re-runs it).
+			Assert.Equal("class C { void F(bool a) { int x = 1; if (a) { G(x); } } void G(int b) { } }", Flat(document));
 		}
 
 		[Fact]
