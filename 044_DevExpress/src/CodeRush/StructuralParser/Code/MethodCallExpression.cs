@@ -38,6 +38,12 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _Qualifier != null ? _Qualifier.Name : base.Name; }
 			set { base.Name = value; }
 		}
+		/// <summary>The name's range: the called reference's, where the call sets none of its own (the name is the reference's too).</summary>
+		public override SourceRange NameRange
+		{
+			get { return base.NameRange.IsEmpty && _Qualifier != null ? _Qualifier.NameRange : base.NameRange; }
+			set { base.NameRange = value; }
+		}
 		/// <summary>What is called: a method reference, or any expression that yields a delegate.</summary>
 		public Expression Qualifier
 		{

@@ -1333,6 +1333,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				return null;
 			result = new MethodReferenceExpression(reference.Qualifier, reference.Name, reference.NameRange);
 			result.SetRange(reference.Range);
+			result.NameRange = reference.NameRange;
 			return result;
 		}
 		public Expression BuildExpression(ExpressionSyntax syntax)
