@@ -7,11 +7,12 @@ namespace IdeHost.Tests
 	public partial class StartTests
 	{
 		/// <summary>
-		/// Lock to Try/Finally and Widen Scope put the statement they write before another on a line of its own: the plug-ins
-		/// took the generated statement to end with a line break, which the C# generator does not write.
+		/// Lock to Try/Finally, Widen Scope and Widen Scope (promote to field, its picker taking Enter) put what they write
+		/// before a statement or a member on a line of its own: the plug-ins took the generated element to end with a line
+		/// break, which the C# generator does not write.
 		/// </summary>
 		[Fact]
-		public void LockToTryFinallyAndWidenScope_WriteTheStatementBeforeOnALineOfItsOwn()
+		public void LockToTryFinallyAndWidenScope_WriteWhatTheyPutBeforeOnALineOfItsOwn()
 		{
 			Directory.CreateDirectory(_Home);
 			string locked = Path.Combine(_Home, "Locked.cs");
@@ -21,6 +22,10 @@ namespace IdeHost.Tests
 
 			Assert.Contains("    {\n        System.Threading.Monitor.Enter(o);\n        try\n        {\n            n++;\n", Run(locked, "SmartTagExecute", "7:9", "Lock to Try/Finally").Replace("\r\n", "\n"));
 			Assert.Contains("    {\n        int t = 5;\n        if (b)\n", Run(widened, "SmartTagExecute", "7:17", "Widen Scope").Replace("\r\n", "\n"));
+			string promoted = Path.Combine(_Home, "Promoted.cs");
+			File.WriteAllText(promoted, "class C\n{\n    int F(int x)\n    {\n        int a = x + 1;\n        return a * 2;\n    }\n}");
+			WriteShortcuts(new[] { "SmartTagExecute", "Widen Scope (promote to field)", "81", "True" }, new[] { "Target Picker Accept", "", "13", "False" });
+			Assert.Contains("{\n    private int a;\n    int F(int x)\n    {\n        a = x + 1;\n", Run(promoted, "Keys", "5:13", "Ctrl+Shift+Q, Enter").Replace("\r\n", "\n"));
 		}
 
 		/// <summary>

@@ -310,7 +310,8 @@ namespace Refactor_WidenScope
             if (field is InitializedVariable && method != null && method.GetParentClassInterfaceStructOrModule() is Struct)
                 field.IsStatic = true;
             // [37088] End
-            return CodeRush.Language.GenerateElement(field);
+            // The field stands on a line of its own before the member below it (the C# generator ends it without a line break).
+            return CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(field));
         }
         private TypeReferenceExpression GetFieldMemberType(BaseVariable active)
         {
