@@ -242,7 +242,7 @@ namespace Refactor_Loops
 				return false;
 			// A wrapper such as "list.Count" or "arr.Length" is unwrapped to its first child so
 			// the collection itself, not the count, is resolved.
-			Expression rightSideExpressionInside = rightSide.FirstChild as Expression;
+			Expression rightSideExpressionInside = rightSide.FirstDetail as Expression;
 			if (rightSideExpressionInside == null)
 				rightSideExpressionInside = rightSide;
 			// The clone of the loop's collection expression is stored for later naming and
@@ -760,7 +760,7 @@ namespace Refactor_Loops
 				return false;
 			string forLoopExpressionName = GetForLoopExpressionName();
 			// If IndexerExpression with ElelementReferenceExpression of name language-specific loop variable (for example: i) as First Detail 
-			if ((element is IndexerExpression) && element.Name.EndsWith(forLoopExpressionName) && element.FirstDetail != null && element.FirstDetail.Name == _ForLoopIteratorVarName)
+			if (IsIndexerOfLoopExpression(element as IndexerExpression, forLoopExpressionName))
 				// Matching on the right side for normal loops, e.g.:
 				//   for (int i = 0; i < myArray.Length; i++) -> <collection> i
 				return true;
@@ -770,13 +770,21 @@ namespace Refactor_Loops
 				return true;
 			return false;
 		}
+		/// <summary>The loop's collection indexed by the loop variable alone (arr[i]): the indexer's qualifier names the collection.</summary>
+		private bool IsIndexerOfLoopExpression(IndexerExpression indexer, string forLoopExpressionName)
+		{
+			if (indexer == null || indexer.Qualifier == null || indexer.ArgumentsCount != 1)
+				return false;
+			string qualifierName = indexer.Qualifier is ReferenceExpressionBase ? ((ReferenceExpressionBase)indexer.Qualifier).FullSignature : indexer.Qualifier.Name;
+			return qualifierName.EndsWith(forLoopExpressionName) && indexer.Arguments[0].Name == _ForLoopIteratorVarName;
+		}
 		private bool IsIndexerExpressionWithLoopVar(LanguageElement element)
 		{
 			if (element == null)
 				return false;
 			string forLoopExpressionName = GetForLoopExpressionName();
 			// If IndexerExpression with ElelementReferenceExpression of name language-specific loop variable (for example: i) as First Detail 
-			if ((element is IndexerExpression) && element.Name.EndsWith(forLoopExpressionName) && element.FirstDetail != null && element.FirstDetail.Name == _ForLoopIteratorVarName)
+			if (IsIndexerOfLoopExpression(element as IndexerExpression, forLoopExpressionName))
 				// Matching on the right side for normal loops, e.g.:
 				//   for (int i = 0; i < myArray.Length; i++) -> <collection> i
 				return true;
@@ -955,7 +963,7 @@ namespace Refactor_Loops
 				// When the index is still used, a "type i = 0" declaration is emitted ahead of the
 				// foreach so the counter stays in scope.
 				InitializedVariable forLoopInitializer = new InitializedVariable(_ForLoopIteratorVarType, _ForLoopIteratorVarName, new PrimitiveExpression("0"));
-				return CodeRush.Language.GenerateElement(forLoopInitializer) + forEachLoopText;
+				return CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(forLoopInitializer)) + forEachLoopText;
 			}
 			return forEachLoopText;
 		}
