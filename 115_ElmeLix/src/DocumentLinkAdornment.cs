@@ -48,7 +48,8 @@ namespace ElmeLix  {
       return result;
     }
     protected override IElementFrame CreateBinding(TextView view, DocPoint start, DocPoint end) {
-      return CodeRush.Adornments.BindingManager.CreateEditPointBinding(view, _Start, _End);
+      BindingManager manager = CodeRush.Adornments.BindingManager;
+      return manager == null ? null : manager.CreateEditPointBinding(view, _Start, _End);
     }
     public bool IsActive { get { return _IsActive; } set { _IsActive = value; } }
     public bool InsideTextField { get { return _InsideTextField; } set { _InsideTextField = value; } }
