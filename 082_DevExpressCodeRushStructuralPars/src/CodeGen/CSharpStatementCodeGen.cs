@@ -90,11 +90,51 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			Space();
 			Code.Write("(");
 			if (initializers.Count > 0)
-				GenerateElementCollection(initializers, ", ");
+				GenerateResourceDeclarations(initializers);
 			else
 				CodeGen.GenerateElement(statement.Expression);
 			Code.Write(")");
 			GenerateBlockStatementContents(statement);
+		}
+		/// <summary>
+		/// The resources of a using or fixed statement. C# declares them with one type, written before the first variable;
+		/// each variable follows by its name and value, those of several declarations joined into one too.
+		/// </summary>
+		void GenerateResourceDeclarations(System.Collections.ICollection initializers)
+		{
+			bool first = true;
+			foreach (LanguageElement initializer in initializers)
+			{
+				BaseVariable variable = initializer as BaseVariable;
+				if (!first)
+				{
+					Code.Write(",");
+					Space();
+				}
+				if (variable == null)
+					CodeGen.GenerateElement(initializer);
+				else
+				{
+					if (first)
+					{
+						if (variable is ImplicitVariable)
+							Code.Write("var");
+						else
+							CodeGenHelper.WriteMemberType(CodeGen, variable, null);
+						Space();
+					}
+					CodeGenHelper.WriteName(Code, variable.Name);
+					InitializedVariable initialized = variable as InitializedVariable;
+					if (initialized != null && initialized.Expression != null)
+					{
+						Space();
+						Code.Write("=");
+						Space();
+						CodeGen.GenerateElement(initialized.Expression);
+					}
+				}
+				first = false;
+			}
 		}
 		protected override void GenerateUsingStatement(UsingStatement statement)
 		{
