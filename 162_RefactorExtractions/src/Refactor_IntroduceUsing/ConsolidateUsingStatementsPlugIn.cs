@@ -275,7 +275,7 @@ namespace Refactor_IntroduceUsing
             // the start of the merged block.
             string code = TextCommands.Caret;
 
-            code += CodeRush.Language.GenerateElement(element);
+            code += CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(element));
 
             return code;
         }

@@ -1,0 +1,23 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	public partial class StartTests
+	{
+		/// <summary>
+		/// 162's Consolidate Using Statements (Refactor_IntroduceUsing) in a one-project solution joins a nested using of the
+		/// same type into the outer one: one type for both variables (082's generator wrote each with its type), and the
+		/// method's closing brace stays on a line of its own (the statement's code had no line end).
+		/// </summary>
+		[Fact]
+		public void ConsolidateUsingStatements_DeclaresBothResourcesWithOneType()
+		{
+			string solution = WriteOneFileSolution("Using.cs", "using System.IO;\nclass C\n{\n    void F()\n    {\n        using (MemoryStream s = new MemoryStream())\n        {\n            using (MemoryStream t = new MemoryStream())\n            {\n                s.WriteByte(1);\n            }\n        }\n    }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/Using.cs:6:10", "Consolidate Using Statements").Replace("\r\n", "\n");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "Using.cs") + ":\nusing System.IO;\nclass C\n{\n    void F()\n    {\n        using (MemoryStream s = new MemoryStream(), t = new MemoryStream())\n        {\n            s.WriteByte(1);\n        }\n    }\n}\n", output);
+		}
+	}
+}
