@@ -419,10 +419,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 			return result;
 		}
-		/// <summary>True when this is the type with that full name.</summary>
+		/// <summary>True when this is the type with that full name or descends from it, as a source type's.</summary>
 		public override bool Is(string fullTypeName)
 		{
-			return !string.IsNullOrEmpty(fullTypeName) && FullName == fullTypeName;
+			return !string.IsNullOrEmpty(fullTypeName) && (FullName == fullTypeName || DescendsFrom(fullTypeName));
 		}
 		public bool DescendsFrom(string fullTypeName)
 		{
