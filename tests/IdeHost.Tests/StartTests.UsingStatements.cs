@@ -19,5 +19,22 @@ namespace IdeHost.Tests
 
 			Assert.Contains("Text of " + Path.Combine(_Home, "A", "Using.cs") + ":\nusing System.IO;\nclass C\n{\n    void F()\n    {\n        using (MemoryStream s = new MemoryStream(), t = new MemoryStream())\n        {\n            s.WriteByte(1);\n        }\n    }\n}\n", output);
 		}
+
+		/// <summary>
+		/// 162's Introduce Using Statement (Refactor_IntroduceUsing) in a one-project solution on the name of a local of a
+		/// framework type that is disposable through its base type puts the local and the statements after it in a using
+		/// block (044's types read from metadata answered Is only for the type itself, not for what it descends from, so it
+		/// was never offered), with no blank line left in the block (044's snippet statement ended with a line break of its
+		/// own, and the block wrote another).
+		/// </summary>
+		[Fact]
+		public void IntroduceUsingStatement_PutsTheDisposableLocalInAUsingBlock()
+		{
+			string solution = WriteOneFileSolution("Stream.cs", "using System.IO;\nclass C\n{\n    void F()\n    {\n        MemoryStream s = new MemoryStream();\n        s.WriteByte(1);\n    }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/Stream.cs:6:23", "Introduce Using Statement").Replace("\r\n", "\n");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "Stream.cs") + ":\nusing System.IO;\nclass C\n{\n    void F()\n    {\n        using (MemoryStream s = new MemoryStream())\n        {\n            s.WriteByte(1);\n        }\n    }\n}\n", output);
+		}
 	}
 }

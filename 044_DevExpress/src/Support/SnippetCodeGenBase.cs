@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// <summary>
 		/// A snippet statement: its lines as they are, less the indent they share after the first
 		/// (the writer indents them as deep as the statement stands), then the terminator if it
-		/// asks for one. One that needs a block is written as the language writes a block
+		/// asks for one; as other statements, with no line end after the last line. One that needs a block is written as the language writes a block
 		/// holding it.
 		/// </summary>
 		protected virtual void GenerateSnippetCodeStatement(SnippetCodeStatement statement)
@@ -56,8 +56,9 @@ namespace DevExpress.CodeRush.StructuralParser
 					line += StatementTerminator;
 				if (i == lines.Length - 1 && line.Length == 0 && lines.Length > 1)
 					break;
+				if (i > 0)
+					Code.WriteLine();
 				Code.Write(line);
-				Code.WriteLine();
 			}
 		}
 	}
