@@ -48,7 +48,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 	/// <summary>
 	/// Keeps the plain names within a range that may name a local: element references without a
-	/// qualifier in front.
+	/// qualifier in front, and the locals declared there.
 	/// </summary>
 	public class LocalNameFilter : RangeElementFilter
 	{
@@ -59,7 +59,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public override bool Apply(IElement element)
 		{
-			return element is IElementReferenceExpression && !(element is IQualifiedElementReferenceExpression) && InRange(element);
+			return (element is IElementReferenceExpression && !(element is IQualifiedElementReferenceExpression) || element is IBaseVariable) && InRange(element);
 		}
 	}
 
