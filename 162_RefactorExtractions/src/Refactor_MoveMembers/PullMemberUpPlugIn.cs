@@ -499,15 +499,9 @@ namespace Refactor_MoveMembers
 				if (element is Member)
 				{
 					Member memberElement = element as Member;
+					// the member's attribute sections are written with it (its clone holds them)
 					if (memberElement.DocComment != null)
 						memberDocComment += CodeRush.Language.GenerateElement(memberElement.DocComment);
-					if (memberElement.AttributeSections != null)
-					{
-						foreach (LanguageElement attributeSection in memberElement.AttributeSections)
-						{
-							memberDocComment += CodeRush.Language.GenerateElement(attributeSection);
-						}
-					}
 				}
 				memberDocComment += CodeRush.Language.GenerateElement(element);
 				newCode += memberDocComment;
