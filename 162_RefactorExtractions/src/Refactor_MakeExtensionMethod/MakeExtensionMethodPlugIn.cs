@@ -454,7 +454,8 @@ namespace Refactor_MakeExtensionMethod {
 			if (method.DocComment != null)
 				extensionClass.AddNode(method.DocComment);
 			extensionClass.AddNode(method);
-			string classCode = CodeRush.Language.GenerateElement(extensionClass);
+			// Inserted before the next type: the code generator ends the class with no line terminator.
+			string classCode = CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(extensionClass));
 			return new FileChange(fileName, new SourceRange(insertionPoint), classCode);
 		}
 		#endregion
