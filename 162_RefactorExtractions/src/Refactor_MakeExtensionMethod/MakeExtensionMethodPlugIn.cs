@@ -374,9 +374,9 @@ namespace Refactor_MakeExtensionMethod {
 			AttributeSection section = new AttributeSection();
 			DevExpress.CodeRush.StructuralParser.Attribute attr = new DevExpress.CodeRush.StructuralParser.Attribute();
 			attr.Name = "Extension";
-			section.AttributeCollection.Add(attr);
+			section.AddAttribute(attr);
 			section.SetTarget(method);
-			method.AttributeSections.Add(section);
+			method.AddAttributeSection(section);
 		}
 		#endregion
 		#region SetExtensionParam
