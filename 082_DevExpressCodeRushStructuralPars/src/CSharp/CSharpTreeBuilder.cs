@@ -539,6 +539,13 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			element.NameRange = GetRange(syntax.Keyword);
 			SetModifiers(element, syntax.Modifiers);
 			AddAttributeLists(element, syntax.AttributeLists, false);
+			// a setter's, adder's or remover's parameter, which C# declares without writing it: value, of the member's type
+			if (!returnsValue && parent is Member member && member.MemberTypeReference != null)
+			{
+				Param value = new Param("value");
+				value.SetMemberTypeReference((TypeReferenceExpression)member.MemberTypeReference.Clone());
+				element.ImplicitVariable = value;
+			}
 			parent.AddNode(element);
 			AddBody(element, syntax.Body, syntax.ExpressionBody, returnsValue);
 		}
