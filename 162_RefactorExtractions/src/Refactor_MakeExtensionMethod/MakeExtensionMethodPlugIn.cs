@@ -374,9 +374,9 @@ namespace Refactor_MakeExtensionMethod {
 			AttributeSection section = new AttributeSection();
 			DevExpress.CodeRush.StructuralParser.Attribute attr = new DevExpress.CodeRush.StructuralParser.Attribute();
 			attr.Name = "Extension";
-			section.AttributeCollection.Add(attr);
+			section.AddAttribute(attr);
 			section.SetTarget(method);
-			method.AttributeSections.Add(section);
+			method.AddAttributeSection(section);
 		}
 		#endregion
 		#region SetExtensionParam
@@ -454,7 +454,8 @@ namespace Refactor_MakeExtensionMethod {
 			if (method.DocComment != null)
 				extensionClass.AddNode(method.DocComment);
 			extensionClass.AddNode(method);
-			string classCode = CodeRush.Language.GenerateElement(extensionClass);
+			// Inserted before the next type: the code generator ends the class with no line terminator.
+			string classCode = CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(extensionClass));
 			return new FileChange(fileName, new SourceRange(insertionPoint), classCode);
 		}
 		#endregion
