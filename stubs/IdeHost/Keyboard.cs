@@ -53,6 +53,7 @@ namespace IdeHost
 				_Procedures.Add(procedures[i]);
 				IdeHost_SetProcedure(i, procedures[i]);
 			}
+			IdeHost_SetWindowPosProcedure(_WindowPos = SetWindowPos);
 			AppDomain.CurrentDomain.ProcessExit += Uninstall;
 		}
 
@@ -65,6 +66,7 @@ namespace IdeHost
 		{
 			for (int i = 0; i < _Procedures.Count; i++)
 				IdeHost_SetProcedure(i, null);
+			IdeHost_SetWindowPosProcedure(null);
 		}
 
 		static int Int(IntPtr value) { return unchecked((int)value.ToInt64()); }

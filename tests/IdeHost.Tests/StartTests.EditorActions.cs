@@ -65,6 +65,18 @@ namespace IdeHost.Tests
 			Assert.Contains("        *int basePrice = qty * 10;", text);
 		}
 
+		/// <summary>
+		/// Step Into Member finds no member at a local's reference and says so in its feedback window, which 063 places and
+		/// shows with user32's SetWindowPos (the stand-in served none: the run ended there); the next key types at the caret.
+		/// </summary>
+		[Fact]
+		public void StepIntoMember_ShowsItsFeedbackAndTheKeysGoOn()
+		{
+			string text = PressInFile(PriceMethod, "6:17", "Ctrl+Shift+Q, Shift+8", new[] { "StepIntoMember", "", "81", "True" });
+
+			Assert.Contains("        return b*asePrice;", text);
+		}
+
 		/// <summary>Region Auto Create opens the IDE's undo context (DTE.UndoContext, which the stand-in lacked) around the region it writes.</summary>
 		[Fact]
 		public void RegionAutoCreate_PutsTheMethodInARegion()

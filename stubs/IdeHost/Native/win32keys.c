@@ -38,6 +38,20 @@ HAND_ON(14, SetTimer)
 HAND_ON(15, KillTimer)
 HAND_ON(16, IsWindow)
 
+/* user32's SetWindowPos (063's NativeMethods; 029's feedback and hint windows are placed and shown with it) takes seven
+   arguments: its procedure, Keyboard.Windows.cs's, is of a type of its own. */
+typedef intptr_t (*WindowPosProcedure)(intptr_t, intptr_t, intptr_t, intptr_t, intptr_t, intptr_t, intptr_t);
+
+static WindowPosProcedure windowPosProcedure;
+
+void IdeHost_SetWindowPosProcedure(WindowPosProcedure procedure) { windowPosProcedure = procedure; }
+
+int SetWindowPos(intptr_t window, intptr_t insertAfter, int x, int y, int width, int height, uint32_t flags)
+{
+	WindowPosProcedure procedure = windowPosProcedure;
+	return procedure ? (int)procedure(window, insertAfter, x, y, width, height, flags) : 0;
+}
+
 /* user32's ClientToScreen (029's TextView, for a view with no control): the stand-in's views have no window, for which
    Windows answers FALSE and leaves the point as it is. */
 int ClientToScreen(intptr_t window, void* point) { return 0; }
