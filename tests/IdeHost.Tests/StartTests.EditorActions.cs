@@ -77,6 +77,18 @@ namespace IdeHost.Tests
 			Assert.Contains("        return b*asePrice;", text);
 		}
 
+		/// <summary>
+		/// Scope Cycle Up is refused while System\Debug Mode answers ContextResult.No, the name its callers give Satisfied (a
+		/// debug mode, a code block, an empty line); it stood for NotSatisfied, so the action was offered only while debugging.
+		/// </summary>
+		[Fact]
+		public void ScopeCycleUp_WidensThePrivateMethodOutsideTheDebugger()
+		{
+			string text = PressInFile("class Order\n{\n    private void Total()\n    {\n    }\n}", "3:18", "Ctrl+Shift+Q", new[] { "ScopeCycleUp", "", "81", "True" });
+
+			Assert.Contains("    protected void Total()", text);
+		}
+
 		/// <summary>Region Auto Create opens the IDE's undo context (DTE.UndoContext, which the stand-in lacked) around the region it writes.</summary>
 		[Fact]
 		public void RegionAutoCreate_PutsTheMethodInARegion()

@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.Core {
 		// The text field engine's (138) name.
 		Yes = Satisfied,
 		// The extractions' names.
-		True = Satisfied, No = NotSatisfied,
+		True = Satisfied, No = Satisfied,
 		// Create method stub's name (w68).
 		False = NotSatisfied }
 	#endregion
