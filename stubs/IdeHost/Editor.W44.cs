@@ -40,6 +40,9 @@ namespace IdeHost
 
 		/// <summary>Every span of the text is visible already.</summary>
 		public int EnsureSpanVisible(TextSpan span) { return 0; }
+
+		/// <summary>The lines are in view already, where the whole text is: none moves.</summary>
+		public int CenterLines(int iTopLine, int iCount) { return 0; }
 	}
 
 	/// <summary>

@@ -89,6 +89,20 @@ namespace IdeHost.Tests
 			Assert.Contains("    protected void Total()", text);
 		}
 
+		/// <summary>
+		/// Bookmark Remove takes the caret back to the bookmark, centring its line (the stand-in's view had no CenterLines:
+		/// the bookmark stayed), and removes it: Bookmark Goto Next has none to go to, and the star lands where the caret is.
+		/// </summary>
+		[Fact]
+		public void BookmarkRemove_LeavesNoBookmarkToGoTo()
+		{
+			string text = PressInFile(PriceMethod + "\nclass Other\n{\n    void Print()\n    {\n    }\n}", "5:9", "Ctrl+Shift+Q, Ctrl+Shift+E, Ctrl+Shift+R, Ctrl+Shift+E, Ctrl+Shift+W, Shift+8",
+				new[] { "BookmarkToggle", "", "81", "True" }, new[] { "BookmarkRemove", "", "82", "True" }, new[] { "BookmarkGotoNext", "", "87", "True" }, new[] { "GoToNextMember", "", "69", "True" });
+
+			Assert.Contains("        int basePrice = qty * 10;", text);
+			Assert.Contains("    }\n*}\nclass Other", text);
+		}
+
 		/// <summary>Region Auto Create opens the IDE's undo context (DTE.UndoContext, which the stand-in lacked) around the region it writes.</summary>
 		[Fact]
 		public void RegionAutoCreate_PutsTheMethodInARegion()
