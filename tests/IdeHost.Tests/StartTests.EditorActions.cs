@@ -65,6 +65,44 @@ namespace IdeHost.Tests
 			Assert.Contains("        *int basePrice = qty * 10;", text);
 		}
 
+		/// <summary>
+		/// Step Into Member finds no member at a local's reference and says so in its feedback window, which 063 places and
+		/// shows with user32's SetWindowPos (the stand-in served none: the run ended there); the next key types at the caret.
+		/// </summary>
+		[Fact]
+		public void StepIntoMember_ShowsItsFeedbackAndTheKeysGoOn()
+		{
+			string text = PressInFile(PriceMethod, "6:17", "Ctrl+Shift+Q, Shift+8", new[] { "StepIntoMember", "", "81", "True" });
+
+			Assert.Contains("        return b*asePrice;", text);
+		}
+
+		/// <summary>
+		/// Scope Cycle Up is refused while System\Debug Mode answers ContextResult.No, the name its callers give Satisfied (a
+		/// debug mode, a code block, an empty line); it stood for NotSatisfied, so the action was offered only while debugging.
+		/// </summary>
+		[Fact]
+		public void ScopeCycleUp_WidensThePrivateMethodOutsideTheDebugger()
+		{
+			string text = PressInFile("class Order\n{\n    private void Total()\n    {\n    }\n}", "3:18", "Ctrl+Shift+Q", new[] { "ScopeCycleUp", "", "81", "True" });
+
+			Assert.Contains("    protected void Total()", text);
+		}
+
+		/// <summary>
+		/// Bookmark Remove takes the caret back to the bookmark, centring its line (the stand-in's view had no CenterLines:
+		/// the bookmark stayed), and removes it: Bookmark Goto Next has none to go to, and the star lands where the caret is.
+		/// </summary>
+		[Fact]
+		public void BookmarkRemove_LeavesNoBookmarkToGoTo()
+		{
+			string text = PressInFile(PriceMethod + "\nclass Other\n{\n    void Print()\n    {\n    }\n}", "5:9", "Ctrl+Shift+Q, Ctrl+Shift+E, Ctrl+Shift+R, Ctrl+Shift+E, Ctrl+Shift+W, Shift+8",
+				new[] { "BookmarkToggle", "", "81", "True" }, new[] { "BookmarkRemove", "", "82", "True" }, new[] { "BookmarkGotoNext", "", "87", "True" }, new[] { "GoToNextMember", "", "69", "True" });
+
+			Assert.Contains("        int basePrice = qty * 10;", text);
+			Assert.Contains("    }\n*}\nclass Other", text);
+		}
+
 		/// <summary>Region Auto Create opens the IDE's undo context (DTE.UndoContext, which the stand-in lacked) around the region it writes.</summary>
 		[Fact]
 		public void RegionAutoCreate_PutsTheMethodInARegion()
