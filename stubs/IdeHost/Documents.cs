@@ -99,8 +99,10 @@ namespace IdeHost
 
 		/// <summary>The document's window (its one view).</summary>
 		public Window get_ActiveWindow() { return _Window ?? (_Window = ComStandIn.Create<Window>(new DteWindow(this))); }
+		public EnvDTE.Windows get_Windows() { return ComStandIn.Create<EnvDTE.Windows>(new DteDocumentWindows(get_ActiveWindow())); }
 		public string get_Kind() { return "{8E7B96A8-E33D-11D0-A6D5-00C04FB67F6A}"; }
 		public bool get_Saved() { return true; }
+		public bool get_ReadOnly() { return (File.GetAttributes(_FullName) & FileAttributes.ReadOnly) != 0; }
 
 		/// <summary>The language of the document's editor, by the file's extension.</summary>
 		public string get_Language()
@@ -148,6 +150,18 @@ namespace IdeHost
 
 		/// <summary>The window's object: its text window.</summary>
 		public object get_Object() { return ComStandIn.Create<TextWindow>(new DteTextWindow(this)); }
+	}
+
+	/// <summary>A document's windows (EnvDTE.Windows): its one view.</summary>
+	public class DteDocumentWindows
+	{
+		readonly Window _Window;
+
+		public DteDocumentWindows(Window window) { _Window = window; }
+
+		public int get_Count() { return 1; }
+		public Window Item(object index) { return _Window; }
+		public IEnumerator GetEnumerator() { return new[] { _Window }.GetEnumerator(); }
 	}
 
 	/// <summary>A document window's text (EnvDTE.TextWindow).</summary>
