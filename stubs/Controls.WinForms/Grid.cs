@@ -68,7 +68,8 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Columns {
 
 	/// <summary>A column of a grid view: which field of the records it shows, and how.</summary>
 	public partial class GridColumn : Component {
-		int visibleIndex = -1;
+		int visibleIndex = -1, placed;
+		static int placings;
 		public GridColumn() {
 			OptionsColumn = new OptionsColumn();
 			AppearanceCell = new AppearanceObject();
@@ -84,7 +85,9 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Columns {
 		public int MinWidth { get; set; }
 		public int MaxWidth { get; set; }
 		public int AbsoluteIndex { get { return View == null ? -1 : View.Columns.IndexOf(this); } }
-		public int VisibleIndex { get { return visibleIndex; } set { visibleIndex = value; if(View != null) View.OnColumnsChanged(); } }
+		/// <summary>A column placed at a visible index another column holds comes before it (the suite moves the others on).</summary>
+		public int VisibleIndex { get { return visibleIndex; } set { visibleIndex = value; placed = ++placings; if(View != null) View.OnColumnsChanged(); } }
+		internal int CompareVisibleIndex(GridColumn other) { return visibleIndex != other.visibleIndex ? visibleIndex.CompareTo(other.visibleIndex) : other.placed.CompareTo(placed); }
 		public bool Visible { get { return visibleIndex >= 0; } set { if(value != Visible) VisibleIndex = value ? (View == null ? 0 : View.VisibleColumnCount) : -1; } }
 		public OptionsColumn OptionsColumn { get; private set; }
 		public AppearanceObject AppearanceCell { get; private set; }
@@ -534,7 +537,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 			if(mainView == null) return;
 			List<GridColumn> visible = new List<GridColumn>();
 			foreach(GridColumn c in mainView.Columns) if(c.Visible) visible.Add(c);
-			visible.Sort((a, b) => a.VisibleIndex.CompareTo(b.VisibleIndex));
+			visible.Sort((a, b) => a.CompareVisibleIndex(b));
 			GridView view = View;
 			foreach(GridColumn c in visible) {
 				DataGridViewColumn column = c.ColumnEdit is RepositoryItemCheckEdit ? (DataGridViewColumn)new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
@@ -546,6 +549,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 				column.Width = c.Width;
 				column.ReadOnly = !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly || view != null && !view.OptionsBehavior.Editable;
 				column.Resizable = c.OptionsColumn.FixedWidth || !c.OptionsColumn.AllowSize ? DataGridViewTriState.False : DataGridViewTriState.True;
+				if(c.OptionsColumn.FixedWidth) column.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
 				column.SortMode = c.OptionsColumn.AllowSort ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
 				if(c.AppearanceCell.Options.UseTextOptions) column.DefaultCellStyle.Alignment = ToAlignment(c.AppearanceCell.TextOptions);
 				if(c.AppearanceHeader.Options.UseTextOptions) column.HeaderCell.Style.Alignment = ToAlignment(c.AppearanceHeader.TextOptions);
@@ -601,6 +605,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid {
 				e.Handled = h.Handled;
 				return;
 			}
+			e.PaintBackground(e.CellBounds, true);
 			RowCellCustomDrawEventArgs c = new RowCellCustomDrawEventArgs(e.Graphics, e.RowIndex, column, view.GetRowCellValue(e.RowIndex, column), Convert.ToString(e.FormattedValue), e.CellBounds, appearance);
 			view.RaiseCustomDrawCell(c);
 			e.Handled = c.Handled;
