@@ -24,10 +24,14 @@ namespace CR_UnitTestRunner
 
 		public TestRunnerWindow()
 		{
+			((System.ComponentModel.ISupportInitialize)this).BeginInit();
 			Instance = this;
 			_Tree.Dock = DockStyle.Fill;
 			Controls.Add(_Tree);
 			Controls.Add(_Summary);
+			Size = new System.Drawing.Size(400, 300);
+			// As a designer's InitializeComponent ends: the plug-in initializes (its model follows the service).
+			((System.ComponentModel.ISupportInitialize)this).EndInit();
 		}
 		public static TestRunnerWindow Instance { get; private set; }
 		/// <summary>The window's options, read from the storage once.</summary>

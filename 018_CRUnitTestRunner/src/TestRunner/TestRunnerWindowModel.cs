@@ -53,7 +53,8 @@ namespace CR_UnitTestRunner.UI
 		{
 			get
 			{
-				IEnumerable<TestMethod> tests = _Service.InternalTests;
+				// Reading the service's Tests starts its search of the whole solution's tests.
+				IEnumerable<TestMethod> tests = _Service.Tests;
 				return StatusFilter == null ? tests : tests.Where(StatusFilter.Match);
 			}
 		}
