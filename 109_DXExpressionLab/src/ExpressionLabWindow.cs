@@ -25,6 +25,8 @@ namespace DX_ExpressionLab {
 			this.tvExpression.Dock = DockStyle.Fill;
 			this.tvExpression.HideSelection = false;
 			this.Controls.Add(this.tvExpression);
+			this.Size = new System.Drawing.Size(300, 300);
+			this.WindowShow += new EventHandler(ExpressionLabWindow_WindowShow);
 			((System.ComponentModel.ISupportInitialize)(this)).EndInit();
 		}
 
@@ -36,6 +38,10 @@ namespace DX_ExpressionLab {
 		public override void FinalizePlugIn() {
 			EventNexus.CaretMoved -= new CaretMovedEventHandler(EventNexus_CaretMoved);
 			base.FinalizePlugIn();
+		}
+
+		private void ExpressionLabWindow_WindowShow(object sender, EventArgs e) {
+			ShowExpression(CodeRush.Source.Active);
 		}
 
 		private void EventNexus_CaretMoved(CaretMovedEventArgs ea) {
