@@ -33,6 +33,12 @@ namespace DevExpress.CodeRush.StructuralParser
 			set { _Name = value; }
 		}
 
+		/// <summary>The element as the code trees show it: its name (one with no name gives its type's).</summary>
+		public override string ToString()
+		{
+			return string.IsNullOrEmpty(Name) ? base.ToString() : Name;
+		}
+
 		public NodeList Nodes { get { return _Nodes ?? NodeList.Empty; } }
 		public NodeList DetailNodes { get { return _DetailNodes ?? NodeList.Empty; } }
 		public int NodeCount { get { return _Nodes == null ? 0 : _Nodes.Count; } }
