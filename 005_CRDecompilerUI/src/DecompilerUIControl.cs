@@ -25,7 +25,7 @@ namespace CR_DecompilerUI {
 
 		public DecompilerUIControl() {
 			_TreeList = new TreeList();
-			_TreeList.Columns.Add();
+			_TreeList.Columns.Add().Visible = true;
 			_TreeList.Dock = DockStyle.Left;
 			_TreeList.Width = 250;
 			_TreeList.BeforeExpand += ehBeforeExpand;
