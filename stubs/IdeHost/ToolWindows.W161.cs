@@ -1,7 +1,7 @@
 // Part of the IDE stand-in (see ToolWindows.cs): the user watches what the shown tool windows list. With the core's
 // solution-wide code analysis on, a command waits, as the IDE runs on, until the engine's thread has checked the open
-// solution's files; with IDEHOST_LOG set, at the run's end each shown tool window's tree lists give their rows to the
-// error output ("Tool window <caption> row: <text>", indented two spaces a level).
+// solution's files; with IDEHOST_LOG set, at the run's end each shown tool window's tree lists and tree views give their
+// rows to the error output ("Tool window <caption> row: <text>", indented two spaces a level).
 using System;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
@@ -13,7 +13,7 @@ namespace IdeHost
 {
 	public partial class VsUIShell
 	{
-		/// <summary>Lists the rows of each shown tool window's tree lists.</summary>
+		/// <summary>Lists the rows of each shown tool window's tree lists and tree views.</summary>
 		internal void ReportRows()
 		{
 			foreach (ToolWindowFrame frame in _ToolWindows)
@@ -27,6 +27,10 @@ namespace IdeHost
 			if (list != null)
 				foreach (TreeListNode node in list.Nodes)
 					ReportRow(caption, node);
+			TreeView view = control as TreeView;
+			if (view != null)
+				foreach (TreeNode node in view.Nodes)
+					ReportRow(caption, node);
 			foreach (Control child in control.Controls)
 				ReportRows(caption, child);
 		}
@@ -37,16 +41,26 @@ namespace IdeHost
 			foreach (TreeListNode child in node.Nodes)
 				ReportRow(caption, child);
 		}
+
+		static void ReportRow(string caption, TreeNode node)
+		{
+			Console.Error.WriteLine("Tool window {0} row: {1}{2}", caption, new string(' ', 2 * node.Level), node.Text);
+			foreach (TreeNode child in node.Nodes)
+				ReportRow(caption, child);
+		}
 	}
 
 	public partial class Ide
 	{
-		/// <summary>With IDEHOST_LOG set: what is posted runs (a window's list fills as it was told), then the rows are listed.</summary>
+		/// <summary>
+		/// With IDEHOST_LOG set: what is posted runs (a window's list fills as it was told) until the unit-test service
+		/// has searched the tests it was asked for, then the rows are listed.
+		/// </summary>
 		void ReportToolWindowRows()
 		{
 			if (Environment.GetEnvironmentVariable("IDEHOST_LOG") == null)
 				return;
-			_Thread.RunPosted();
+			WaitFor(() => CodeRush.UnitTests == null || CodeRush.UnitTests.ServiceState != DevExpress.CodeRush.Core.Testing.TestServiceState.TestsSearching);
 			_UIShell.ReportRows();
 		}
 
