@@ -18,7 +18,7 @@ namespace IdeHost.Tests
 			Assert.Contains("Parallel.Invoke(", output);
 		}
 
-		/// <summary>Execute Statement Asynchronously (StartNew) on a call statement runs the call in a task and leaves no call behind it.</summary>
+		/// <summary>Execute Statement Asynchronously (StartNew) on a call statement runs the call in a task, leaves no call behind it, and waits for the task where the method offers one place only.</summary>
 		[Fact]
 		public void ExecuteStatementAsynchronously_ReplacesTheCallStatement()
 		{
@@ -26,7 +26,7 @@ namespace IdeHost.Tests
 
 			string output = Run(solution, "SmartTagExecute", "A/P.cs:6:9", "Execute Statement Asynchronously (StartNew)").Replace("\r\n", "\n");
 
-			Assert.Contains("\n    void F()\n    {\n        var t = Task.Factory.StartNew(() =>\n        {\n            A();\n        });\n    }\n}\n", output);
+			Assert.Contains("\n    void F()\n    {\n        var t = Task.Factory.StartNew(() =>\n        {\n            A();\n        });\n        t.Wait();\n    }\n}\n", output);
 		}
 
 		/// <summary>Execute Statements in Serial writes each action of Parallel.Invoke as a statement on its own line (they ran together on one).</summary>
