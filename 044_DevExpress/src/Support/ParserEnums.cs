@@ -42,19 +42,19 @@ namespace DevExpress.CodeRush.StructuralParser {
 		Framework3_5,
 		Framework4_0,
 		Framework4_5,
-		// 4.6.x, 4.7.x and 4.8.x, each read as one version as the loader reads 4.5.x (w138).
+		// 4.6.x, 4.7.x and 4.8.x, each read as one version as the loader reads 4.5.x.
 		Framework4_6,
 		Framework4_7,
 		Framework4_8,
-		// The LINQ conversion's name (w162a).
+		// The LINQ conversion's name.
 		Framework35 = Framework3_5,
 		// The names the consolidation plug-in (006) gives the versions.
 		v10 = Framework1_0, v11 = Framework1_1, v20 = Framework2_0, v30 = Framework3_0, v35 = Framework3_5, v40 = Framework4_0,
 		// The contexts plug-in's names (106): Unknown sorts below every version.
 		Unknown = Undefined, Framework_4_5 = Framework4_5,
-		// The parallel refactorings' names (w69).
+		// The parallel refactorings' names.
 		v3_5 = Framework3_5, v4_0 = Framework4_0,
-		// Introduce parameter object's name (w100).
+		// Introduce parameter object's name.
 		Framework40 = Framework4_0,
 	}
 

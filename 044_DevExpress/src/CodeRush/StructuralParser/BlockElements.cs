@@ -36,13 +36,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		XmlDocumentation = Documentation,
 		/// <summary>The attribute sections before the element: IncludeLeadingAttributes.</summary>
 		Attributes = IncludeLeadingAttributes,
-		/// <summary>The attribute sections before the element, as create backing store names them (w61): IncludeLeadingAttributes.</summary>
+		/// <summary>The attribute sections before the element, as create backing store names them: IncludeLeadingAttributes.</summary>
 		AttributeSections = IncludeLeadingAttributes,
-		/// <summary>The XML doc comment before the element, as create backing store names it (w61): Documentation.</summary>
+		/// <summary>The XML doc comment before the element, as create backing store names it: Documentation.</summary>
 		DocComment = Documentation,
-		/// <summary>The comments before the element, as create auto-implemented property names them (w61): Documentation.</summary>
+		/// <summary>The comments before the element, as create auto-implemented property names them: Documentation.</summary>
 		Comments = Documentation,
-		/// <summary>The blank lines after the element, so none stays where it is cut out (w61): TrailingBlankLines.</summary>
+		/// <summary>The blank lines after the element, so none stays where it is cut out: TrailingBlankLines.</summary>
 		Whitespace = TrailingBlankLines,
 		/// <summary>The element's modifiers; they lie in its range already.</summary>
 		Modifiers = 0x200,
@@ -52,38 +52,38 @@ namespace DevExpress.CodeRush.StructuralParser
 		LeadingBlankLines = 0x800,
 		/// <summary>The blank lines just after the element, which a cut range (GetFullBlockCutRange) takes too.</summary>
 		TrailingBlankLines = 0x1000,
-		/// <summary>The comments written just before the element, as remove unused member names them (w48): Documentation.</summary>
+		/// <summary>The comments written just before the element, as remove unused member names them: Documentation.</summary>
 		LeadingComments = Documentation,
-		/// <summary>The element's own code, its modifiers and body (w48); they lie in its range already.</summary>
+		/// <summary>The element's own code, its modifiers and body; they lie in its range already.</summary>
 		Content = Modifiers | Implementation,
-		/// <summary>Everything around the element, as the References window's preview names it (w70): All.</summary>
+		/// <summary>Everything around the element, as the References window's preview names it: All.</summary>
 		IncludeAll = All,
-		/// <summary>The element's child nodes, as add to interface names them (w68); they lie in its range already: Implementation.</summary>
+		/// <summary>The element's child nodes, as add to interface names them; they lie in its range already: Implementation.</summary>
 		Nodes = Implementation,
-		/// <summary>The XML doc comment and comments before the element, as the member icons' menu names them (w75): Documentation.</summary>
+		/// <summary>The XML doc comment and comments before the element, as the member icons' menu names them: Documentation.</summary>
 		DocComments = Documentation,
-		/// <summary>The element's body from its start, as the member icons' menu names it (w75); it lies in its range already.</summary>
+		/// <summary>The element's body from its start, as the member icons' menu names it; it lies in its range already.</summary>
 		BodyFromPoint = Implementation,
-		/// <summary>The element's body, as decompose parameters names it (w93); it lies in its range already: Implementation.</summary>
+		/// <summary>The element's body, as decompose parameters names it; it lies in its range already: Implementation.</summary>
 		Body = Implementation,
-		/// <summary>The parts of a member from its header to its trailer, as move method names them (w93); they lie in its range already.</summary>
+		/// <summary>The parts of a member from its header to its trailer, as move method names them; they lie in its range already.</summary>
 		HeaderBegin = Modifiers,
 		StatementsBegin = Implementation,
 		StatementsEnd = Implementation,
 		TrailerEnd = Implementation,
-		/// <summary>The comments after the element on its last line, as move method names them (w93): RightMost.</summary>
+		/// <summary>The comments after the element on its last line, as move method names them: RightMost.</summary>
 		TrailingComment = RightMost,
 		Postcomment = RightMost,
-		/// <summary>The blank lines after the element, so no gap stays where it is cut out, as move method names them (w93): TrailingBlankLines.</summary>
+		/// <summary>The blank lines after the element, so no gap stays where it is cut out, as move method names them: TrailingBlankLines.</summary>
 		SourceGap = TrailingBlankLines,
-		/// <summary>The formatting tokens of the element's layout (its spaces and line breaks), as inline method names them (w99); they lie in its range already: Structure.</summary>
+		/// <summary>The formatting tokens of the element's layout (its spaces and line breaks), as inline method names them; they lie in its range already: Structure.</summary>
 		Tokens = Structure,
-		/// <summary>The whole member with its documentation and the comments on its last line, as property to method names it (w101).</summary>
+		/// <summary>The whole member with its documentation and the comments on its last line, as property to method names it.</summary>
 		EntireBlock = Documentation | FullMethod,
-		/// <summary>What stands around a member for it, as method to property names it (w120): its documentation, a wrapping
+		/// <summary>What stands around a member for it, as method to property names it: its documentation, a wrapping
 		/// region, the comments on its last line, its attribute sections and the directives before it.</summary>
 		AllSupportElements = All | IncludeLeadingAttributes | IncludeLeadingDirectives,
-		/// <summary>The element's body, as method to property names it (w120); it lies in its range already: Implementation.</summary>
+		/// <summary>The element's body, as method to property names it; it lies in its range already: Implementation.</summary>
 		BlockCode = Implementation,
 	}
 }

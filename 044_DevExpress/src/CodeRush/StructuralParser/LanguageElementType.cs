@@ -845,12 +845,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		HTMLText = HtmlText,
 		// A file's kind: the same as SourceFile.
 		File = SourceFile,
-		// A property's accessors as the accessor refactorings and smart tags name them (w162a).
+		// A property's accessors as the accessor refactorings and smart tags name them.
 		Getter = PropertyAccessorGet,
 		Setter = PropertyAccessorSet,
-		// An anonymous method (delegate { }) as the refactorings, searchers and the element serializer name it (w48).
+		// An anonymous method (delegate { }) as the refactorings, searchers and the element serializer name it.
 		AnonymousMethod = AnonymousMethodExpression,
-		// A catch section as the catch searchers and the file references index name it: the parsers' Catch (w128).
+		// A catch section as the catch searchers and the file references index name it: the parsers' Catch.
 		CatchClause = Catch,
 	}
 }

@@ -18,9 +18,9 @@ namespace DevExpress.CodeRush.StructuralParser {
     FileTop = FileStart,
     /// <summary>At the start of the namespace: the same place as NamespaceStart (103's name).</summary>
     FirstInNamespace = NamespaceStart,
-    /// <summary>In the first namespace: the same place as NamespaceStart (the sorting of namespace references' name, w162b).</summary>
+    /// <summary>In the first namespace: the same place as NamespaceStart (the sorting of namespace references' name).</summary>
     Namespace = NamespaceStart,
-    /// <summary>At file scope: the same place as FileStart (the sorting of namespace references' name, w162b).</summary>
+    /// <summary>At file scope: the same place as FileStart (the sorting of namespace references' name).</summary>
     File = FileStart,
   }
 }

@@ -25,7 +25,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		OUT = Out,
 		OutputReference = Out,
 		PARAMARRAY = ParamArray,
-		/// <summary>An out parameter, as the parallel refactorings name it (w69).</summary>
+		/// <summary>An out parameter, as the parallel refactorings name it.</summary>
 		Output = Out,
 	}
 }

@@ -24,7 +24,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		AddEventHandler,
 		RemoveEventHandler,
 		Unknown,
-		/// <summary>A remainder assignment apart from ModulusAssign's %=, as property to method names it beside that one (w101); no parser writes it.</summary>
+		/// <summary>A remainder assignment apart from ModulusAssign's %=, as property to method names it beside that one; no parser writes it.</summary>
 		ModAssign,
 
 		Assign = Assignment,

@@ -42,7 +42,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Use,
 		NotUse,
 		Unknown,
-		// The expression simplifier's operator kinds apart from the parsers' (w162a): a boolean xor, and the
+		// The expression simplifier's operator kinds apart from the parsers': a boolean xor, and the
 		// conditional and/or as kinds of their own beside LogicalAnd/LogicalOr.
 		LogicalXOr,
 		ConditionalAnd,
@@ -74,7 +74,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		LessOrEqual = LessThanOrEqual,
 		More = GreaterThan,
 		MoreOrEqual = GreaterThanOrEqual,
-		// Concatenate Strings' names (w123): the join of two strings is the parsers' Add (C# and Visual Basic +),
+		// Concatenate Strings' names: the join of two strings is the parsers' Add (C# and Visual Basic +),
 		// and AddEquals the add-assign (+=).
 		ConcatenateStrings = Add,
 		AddEquals = AssignAdd,

@@ -12,7 +12,7 @@ namespace DevExpress.CodeRush.StructuralParser
 	public interface IHasQualifier
 	{
 		Expression Qualifier { get; set; }
-		/// <summary>What the element is reached through: a call's called expression, a reference's or an indexer's qualifier (w68).</summary>
+		/// <summary>What the element is reached through: a call's called expression, a reference's or an indexer's qualifier.</summary>
 		Expression Source { get; }
 	}
 

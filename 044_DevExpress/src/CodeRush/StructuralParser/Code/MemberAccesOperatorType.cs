@@ -15,7 +15,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		Arrow = Pointer,
 		Colons = DoubleColon,
-		/// <summary>The plain member access (a.b), as decompose parameters names it (w93): Dot.</summary>
+		/// <summary>The plain member access (a.b), as decompose parameters names it: Dot.</summary>
 		Access = Dot,
 	}
 }

@@ -28,7 +28,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		IntPtr,
 		Void,
 		Any,
-		// a literal of an enumeration type (w162a: the string format refactoring takes it as text)
+		// a literal of an enumeration type (the string format refactoring takes it as text)
 		Enum,
 
 		Undefined = Unknown,

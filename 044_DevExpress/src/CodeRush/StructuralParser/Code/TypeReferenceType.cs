@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		ReferenceType = Reference,
 		/// <summary>An array type (with its rank), as extract method names it.</summary>
 		TypeReferenceWithRank = Array,
-		/// <summary>A managed handle written through its qualifier (C++/CLI T^), as introduce parameter object names it (w100).</summary>
+		/// <summary>A managed handle written through its qualifier (C++/CLI T^), as introduce parameter object names it.</summary>
 		PreferQualifier = Managed,
 	}
 }

@@ -40,7 +40,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			/// <summary>Not kept in the element's modifiers: a variable's typedef and a property without a getter, told by AccessSpecifiers.</summary>
 			TypeDef = 8388608,
 			WriteOnly = 16777216,
-			/// <summary>Not kept in the element's modifiers either: an async method, told by AccessSpecifiers (w97).</summary>
+			/// <summary>Not kept in the element's modifiers either: an async method, told by AccessSpecifiers.</summary>
 			Async = 33554432
 		}
 

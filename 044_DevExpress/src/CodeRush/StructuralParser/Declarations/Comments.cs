@@ -13,9 +13,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		XmlDoc,
 		/// <summary>A comment standing for code in a preview ("selection goes here"): a single-line comment.</summary>
 		Snippet = SingleLine,
-		/// <summary>A single-line comment, as the call-parameter refactorings name it (w48).</summary>
+		/// <summary>A single-line comment, as the call-parameter refactorings name it.</summary>
 		OneLine = SingleLine,
-		/// <summary>A single-line comment, as the parallel refactorings name it (w69).</summary>
+		/// <summary>A single-line comment, as the parallel refactorings name it.</summary>
 		Line = SingleLine,
 		/// <summary>A plain single-line comment, one that can be connected to others on lines next to it (011's selections).</summary>
 		Normal = SingleLine

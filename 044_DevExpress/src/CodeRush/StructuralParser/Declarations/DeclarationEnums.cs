@@ -63,9 +63,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		ProtectedOrAssembly = ProtectedInternal,
 		StaticPrivate = Any + 1,
 		StaticAssembly = Any + 2,
-		/// <summary>C# private protected, as method to property ranks it (w120): ProtectedAndInternal.</summary>
+		/// <summary>C# private protected, as method to property ranks it: ProtectedAndInternal.</summary>
 		PrivateProtected = ProtectedAndInternal,
-		/// <summary>A member at file or namespace level (a C++ function outside a class), which method to property ranks widest (w120).</summary>
+		/// <summary>A member at file or namespace level (a C++ function outside a class), which method to property ranks widest.</summary>
 		Global = Any + 3
 	}
 
@@ -104,7 +104,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Conversion,
 		/// <summary>A Visual Basic Sub: a method returning nothing.</summary>
 		Procedure = Void,
-		/// <summary>A Visual Basic Sub, as reorder parameters names it (w94).</summary>
+		/// <summary>A Visual Basic Sub, as reorder parameters names it.</summary>
 		Sub = Void,
 		/// <summary>A method that returns nothing (a Sub).</summary>
 		Action = Void,
@@ -142,13 +142,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		COMConstructor = StandardRoutine + 1,
 		ComDestructor,
 		/// <summary>A method that a bare method reference can stand for where an action is taken (execute statements
-		/// in parallel, w69): one returning nothing.</summary>
+		/// in parallel): one returning nothing.</summary>
 		Public = Void,
 		/// <summary>An ordinary method, as the References window's filter names it: Regular.</summary>
 		Method = Regular,
-		/// <summary>The method that reads a property, as decompose parameters names it (w93): Getter.</summary>
+		/// <summary>The method that reads a property, as decompose parameters names it: Getter.</summary>
 		PropertyGet = Getter,
-		/// <summary>A delegate declaration and an extern alias, as create overload tells them from methods (w100).</summary>
+		/// <summary>A delegate declaration and an extern alias, as create overload tells them from methods.</summary>
 		Delegate = ComDestructor + 1,
 		ExternAlias,
 		/// <summary>A method that can stand for a property's writer: one returning nothing (method to property, encapsulate

@@ -40,7 +40,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		Signature = 0x20000,
 		/// <summary>A unit test method (marked with a test framework's attribute).</summary>
 		Test = 0x40000,
-		/// <summary>(w94, computed only where asked: Member.W94.cs) an extension method, a private member, and a method that
+		/// <summary>(computed only where asked: Member.Members.cs) an extension method, a private member, and a method that
 		/// implements an interface member without naming it.</summary>
 		IsExtension = 0x80000,
 		Private = 0x100000,

@@ -16,13 +16,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		LeadingWhiteSpace,
 		/// <summary>The formatting of a piece of code kept as text (a snippet), after its last token.</summary>
 		PhysicalCode,
-		/// <summary>The element's last token (its closing brace or semicolon), after which the formatting that ends it stands (w97).</summary>
+		/// <summary>The element's last token (its closing brace or semicolon), after which the formatting that ends it stands.</summary>
 		End,
-		/// <summary>The parentheses of an attribute section, or an enum item's last detail: the formatting after the item (w97).</summary>
+		/// <summary>The parentheses of an attribute section, or an enum item's last detail: the formatting after the item.</summary>
 		AttributeParens,
-		/// <summary>The token that starts an element's body, or the element's first token where it has no body (w97).</summary>
+		/// <summary>The token that starts an element's body, or the element's first token where it has no body.</summary>
 		StartOrBodyToken,
-		/// <summary>The opening brace, as the Organize Members rule names it (w97).</summary>
+		/// <summary>The opening brace, as the Organize Members rule names it.</summary>
 		LeftCurly = OpenBrace
 	}
 }

@@ -1,8 +1,0 @@
-namespace DevExpress.CodeRush.StructuralParser
-{
-	public partial class Token
-	{
-		/// <summary>The token's text (its Value), as property to method reads an assignment's operator (w101).</summary>
-		public string Text { get { return Value; } }
-	}
-}
