@@ -19,5 +19,10 @@ namespace DevExpress.CodeAnalysis {
 				miscellaneousOptions: useShortForms ? SymbolDisplayMiscellaneousOptions.UseSpecialTypes : SymbolDisplayMiscellaneousOptions.ExpandNullable);
 			return symbol.ToDisplayString(format);
 		}
+
+		/// <summary>Whether the property stands for a declaration that didn't resolve: its type is an error type.</summary>
+		public static bool IsErrorPropertySymbol(this IPropertySymbol property) {
+			return property?.Type?.TypeKind == TypeKind.Error;
+		}
 	}
 }

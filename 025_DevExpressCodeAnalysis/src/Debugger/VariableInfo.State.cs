@@ -19,5 +19,8 @@ namespace DevExpress.CodeAnalysis.Debugger {
 		public void ClearValue() => evaluation.ClearValue();
 		public string GetSourceCode() => Name;
 		public bool IsMeaningful(string value) => evaluation.IsMeaningful(value);
+
+		/// <summary>A variable's value is shown at its declaration's name, which is never an assignment's target.</summary>
+		public bool IsLeftSideOfAssignment => false;
 	}
 }

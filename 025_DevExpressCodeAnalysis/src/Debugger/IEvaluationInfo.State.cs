@@ -20,5 +20,8 @@ namespace DevExpress.CodeAnalysis.Debugger {
 		string GetSourceCode();
 		/// <summary>The value's text is worth showing (an error, a refused side effect and an exception always are).</summary>
 		bool IsMeaningful(string value);
+
+		/// <summary>The value is of an assignment's target (its left side): the value it has before the assignment runs.</summary>
+		bool IsLeftSideOfAssignment { get; }
 	}
 }

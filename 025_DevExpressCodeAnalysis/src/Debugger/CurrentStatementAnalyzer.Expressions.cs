@@ -67,5 +67,8 @@ namespace DevExpress.CodeAnalysis.Debugger {
 		internal abstract IEnumerable<SyntaxNode> GetLogicalOperands(SyntaxNode node, out bool isAnd);
 		/// <summary>The part of the node the evaluation skipped, given the boolean values of its parts (null: unknown).</summary>
 		internal abstract SyntaxNode GetUnevaluatedNode(SyntaxNode node, Func<SyntaxNode, bool?> booleanValue);
+
+		/// <summary>The node (parentheses looked through) is the target an assignment writes to.</summary>
+		internal abstract bool IsLeftSideOfAssignment(SyntaxNode node);
 	}
 }

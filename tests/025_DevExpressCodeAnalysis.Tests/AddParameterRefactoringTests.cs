@@ -6,7 +6,7 @@ using Microsoft.CodeAnalysis.Text;
 using Xunit;
 
 namespace DevExpress.CodeAnalysis.Tests {
-	public class W036Tests {
+	public class AddParameterRefactoringTests {
 		static (AdhocWorkspace, DocumentId) Workspace(string text) {
 			var workspace = new AdhocWorkspace();
 			var project = workspace.AddProject("App", LanguageNames.CSharp)

@@ -30,5 +30,7 @@ namespace DevExpress.CodeAnalysis.Debugger {
 
 		public string GetSourceCode() => SourceCode;
 		public bool IsMeaningful(string value) => IsError || HasSideEffects || ThrewException || GetRuntimeValue().IsMeaningful(value);
+
+		public bool IsLeftSideOfAssignment { get; internal set; }
 	}
 }

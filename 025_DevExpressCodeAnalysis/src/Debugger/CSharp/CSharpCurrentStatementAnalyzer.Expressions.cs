@@ -101,5 +101,12 @@ namespace DevExpress.CodeAnalysis.Debugger.CSharp {
 				node = parenthesized.Expression;
 			return node;
 		}
+
+		internal override bool IsLeftSideOfAssignment(SyntaxNode node) {
+			SyntaxNode target = node;
+			while(target.Parent is ParenthesizedExpressionSyntax)
+				target = target.Parent;
+			return target.Parent is AssignmentExpressionSyntax assignment && assignment.Left == target;
+		}
 	}
 }

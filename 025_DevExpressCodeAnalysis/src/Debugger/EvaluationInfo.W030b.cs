@@ -1,5 +1,0 @@
-namespace DevExpress.CodeAnalysis.Debugger {
-	public partial class EvaluationInfo {
-		public bool IsLeftSideOfAssignment { get; internal set; }
-	}
-}
