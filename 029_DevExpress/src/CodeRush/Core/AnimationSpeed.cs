@@ -8,11 +8,11 @@ namespace DevExpress.CodeRush.Core {
     Slow = Normal, Fast, None,
     /// <summary>The extractions' designers' names: no animation, and the fast one.</summary>
     Instant = None, Fastest = Fast,
-    /// <summary>The move members' designers' name (w47): the normal speed.</summary>
+    /// <summary>The move members' designers' name: the normal speed.</summary>
     Default = Normal,
     /// <summary>The table picker's (011) name: no animation.</summary>
     DoNotAnimate = None,
-    /// <summary>Property to method's designer's name (w101): the normal speed.</summary>
+    /// <summary>Property to method's designer's name: the normal speed.</summary>
     Medium = Normal }
 	#endregion
 }

@@ -4,6 +4,6 @@ namespace DevExpress.CodeRush.Core {
 	/// Add is zero and is the value of an unset field.
 	/// </summary>
 	public enum CodeChangeKind { Add, Delete, Modify,
-		/* the reorder parameters window's legend (w94) */ NewCode = Add, DeletedCode = Delete }
+		/* the reorder parameters window's legend */ NewCode = Add, DeletedCode = Delete }
 	#endregion
 }

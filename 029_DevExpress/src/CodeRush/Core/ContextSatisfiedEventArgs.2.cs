@@ -10,7 +10,7 @@ namespace DevExpress.CodeRush.Core {
 		Yes = Satisfied,
 		// The extractions' names.
 		True = Satisfied, No = Satisfied,
-		// Create method stub's name (w68).
+		// Create method stub's name.
 		False = NotSatisfied }
 	#endregion
 	#region ContextSatisfiedEventHandler Event Arguments

@@ -18,7 +18,7 @@ namespace DevExpress.CodeRush.Core {
     Default=None, AllowOne=AllowsOne,
     /// <summary>The list of a file of a multi-document container may hold the same range more than once.</summary>
     AllowDuplicates=8,
-    // reorder parameters (w94): a list whose first reference is its main one, the same list without constraints, and one whose
+    // reorder parameters: a list whose first reference is its main one, the same list without constraints, and one whose
     // ranges snap to the identifiers they cover (the engine, 115, reads neither flag)
     NoConstraints=None, FirstReferenceIsMainReference=16, SnapExtents=32
   }

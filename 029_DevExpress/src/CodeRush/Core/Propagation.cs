@@ -28,11 +28,11 @@ namespace DevExpress.CodeRush.Core {
     // The later linked-identifier engine's (115) names: a link that takes the others' text (WeakReceiver) and one that
     // sends its own until it is first visited (WeakSender); a navigation field's, which propagates nothing (OnNewLine).
     WeakReceiver = Weak, WeakSender = 7, OnNewLine = Never,
-    // introduce parameter object's links (w100): the new type's name and its members, each taking the others' text
+    // introduce parameter object's links: the new type's name and its members, each taking the others' text
     Format = Always, Aggregate = Always,
-    /// <summary>Property to method's links of the new methods' names over all the files it changes (w101): they always propagate.</summary>
+    /// <summary>Property to method's links of the new methods' names over all the files it changes: they always propagate.</summary>
     WholeBlock = Always,
-    /// <summary>Method to property's links of the new property's name over the project's files it changes (w120): they always propagate.</summary>
+    /// <summary>Method to property's links of the new property's name over the project's files it changes: they always propagate.</summary>
     Project = Always, IntercodeUserSymbol = Always
   }
 }

@@ -22,9 +22,9 @@ namespace DevExpress.CodeRush.Core {
 		NotRecommended = 0x01,
 
 		Available = 0x02,
-		/// <summary>Available, offered in the menu and as a hint (make member static's name, w74).</summary>
+		/// <summary>Available, offered in the menu and as a hint (make member static's name).</summary>
 		MenuAndHint = Available,
-		/// <summary>Available as a rename of the reference (update obsolete reference's name, w74).</summary>
+		/// <summary>Available as a rename of the reference (update obsolete reference's name).</summary>
 		Rename = Available,
 
 		[Obsolete("Do not use.")]
@@ -45,17 +45,17 @@ namespace DevExpress.CodeRush.Core {
 		SmartTag = Available,
 		/// <summary>Available in full: as Available.</summary>
 		FullyAvailable = Available,
-		/// <summary>Available: the names the string and formatting refactorings use (w162a).</summary>
+		/// <summary>Available: the names the string and formatting refactorings use.</summary>
 		Enabled = Available,
 		Default = Available,
 		SelectionAvailable = Available,
 		Expand = Available,
 		Active = Available,
-		/// <summary>The names the call-parameter refactorings use (w48): never here, and available in this context.</summary>
+		/// <summary>The names the call-parameter refactorings use: never here, and available in this context.</summary>
 		Never = NotAvailable,
 		SatisfiedByContext = Available,
 		Full = Available,
-		/// <summary>Available with the sub-menu the check defined (move type to namespace's namespaces, w102).</summary>
+		/// <summary>Available with the sub-menu the check defined (move type to namespace's namespaces).</summary>
 		Defined = Available,
 	};
 }

@@ -40,25 +40,25 @@ namespace DevExpress.CodeRush.Core {
     Required = Normal,
     Warning = Normal,
     Error = Normal,
-    // The move members' hint rows (w47): the rows of its keys, the last one ending the group.
+    // The move members' hint rows: the rows of its keys, the last one ending the group.
     MoveFormats = Normal, Low = Normal, Cancel = LastRow, Lowest = LastRow,
     /// <summary>The last row of a group (the later linked-identifier engine's, 115, name).</summary>
     Last = LastRow,
-    /// <summary>The parallel refactorings' target picker rows (w69): a row ending a group of moves, and the row after it.</summary>
+    /// <summary>The parallel refactorings' target picker rows: a row ending a group of moves, and the row after it.</summary>
     Breaking = LastRow, PriorBreak = Normal,
-    // Create method stub's hint rows (w68): a row of its keys, and the cancelling one ending the group.
+    // Create method stub's hint rows: a row of its keys, and the cancelling one ending the group.
     Dark = Normal, Disabled = LastRow,
-    /// <summary>Replace temp with query's hint rows (w74): the alternate style.</summary>
+    /// <summary>Replace temp with query's hint rows: the alternate style.</summary>
     Alt = Alternate,
     /// <summary>The table picker's (011) cancelling row: drawn as a normal row.</summary>
     Normal2 = Normal,
-    /// <summary>Create setter method's target picker rows (w80): rows of its keys, the cancelling one set apart.</summary>
+    /// <summary>Create setter method's target picker rows: rows of its keys, the cancelling one set apart.</summary>
     NormalWithArrows = Normal, ContinuationWithArrows = Normal, SeparatedWithArrows = GroupSeparator,
-    // reorder parameters' hint rows (w94)
+    // reorder parameters' hint rows
     ZebraRow = Alternate, Footer = LastRow,
-    // create overload's and encapsulate field's hint rows (w100): the cancelling row ending the group, the keys' rows
+    // create overload's and encapsulate field's hint rows: the cancelling row ending the group, the keys' rows
     Alert = LastRow, Primary = Normal, Secondary = Alternate,
-    // property to method's hint rows (w101): a plain row, a shaded one, and the cancelling one ending the group
+    // property to method's hint rows: a plain row, a shaded one, and the cancelling one ending the group
     Plain = Normal, PlainShaded = Alternate, PlainAlerting = LastRow
   }
 }

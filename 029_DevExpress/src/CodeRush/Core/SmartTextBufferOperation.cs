@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.Core {
 		None,
 		RemoveText,
 		PasteText,
-		// reorder parameters' names (w94)
+		// reorder parameters' names
 		PastingText = PasteText, DeletingText = RemoveText
 	}
 }

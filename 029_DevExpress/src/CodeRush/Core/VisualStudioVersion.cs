@@ -74,7 +74,7 @@ namespace DevExpress.CodeRush.Core {
     VS2010 = 5,
     /// <summary>Another release's name of VS2010.</summary>
     VS_2010 = VS2010,
-    /// <summary>Name anonymous type's name of VS2010 (w47).</summary>
+    /// <summary>Name anonymous type's name of VS2010.</summary>
     v2010 = VS2010,
 
     /// <summary>
@@ -116,7 +116,7 @@ namespace DevExpress.CodeRush.Core {
     v80_2005 = VS2005,
     /// <summary>VS2010 as make implicit names it.</summary>
     VisualStudio2010 = VS2010,
-    /// <summary>VS2010 as the parallel refactorings name it (w69).</summary>
+    /// <summary>VS2010 as the parallel refactorings name it.</summary>
     VS10 = VS2010,
   }
 }

@@ -13,8 +13,8 @@ namespace DevExpress.CodeRush.Core.CodeCleanup.OrganizeMembers {
     Struct  = 355,
     Module  = -1,
     Enum = 134,
-    // Organize Members' other scopes (w97): a compound statement's (Nested) and the sorting rules' scopes,
-    // each a value of its own. The options page's scope list names the scopes above (w105: its groups are
+    // Organize Members' other scopes: a compound statement's (Nested) and the sorting rules' scopes,
+    // each a value of its own. The options page's scope list names the scopes above (its groups are
     // the rule's, and a scope's value is its icon's index), and None is the page's "no scope selected".
     Nested = 1000,
     FileInternal = File,

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.Core.CodeCleanup.OrganizeMembers {
   public enum CriteriaType {
     String,
     Enum,
-    // Organize Members' criteria (w97): a member type compared with = or <>, and a condition (visibility, specifier).
+    // Organize Members' criteria: a member type compared with = or <>, and a condition (visibility, specifier).
     Binary,
     Condition
   }

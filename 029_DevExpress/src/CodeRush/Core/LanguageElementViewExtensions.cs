@@ -12,5 +12,11 @@ namespace DevExpress.CodeRush.Core
 				return false;
 			return view.Lines.InCollapsedRegion(element.Range.End, false, false);
 		}
+
+		/// <summary>True when the view shows the region open: no collapsed region of the view holds its end.</summary>
+		public static bool IsExpandedInView(this RegionDirective region, TextView view)
+		{
+			return !region.IsCollapsedInView(view);
+		}
 	}
 }

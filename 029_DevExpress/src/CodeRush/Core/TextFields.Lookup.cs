@@ -7,5 +7,10 @@ namespace DevExpress.CodeRush.Core {
 					return field;
 			return null;
 		}
+
+		/// <summary>The field added last, or null when there is none.</summary>
+		public TextField Last {
+			get { return _Fields.Count == 0 ? null : (TextField)_Fields[_Fields.Count - 1]; }
+		}
 	}
 }
