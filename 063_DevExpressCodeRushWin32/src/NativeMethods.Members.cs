@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using DevExpress.CodeRush.Win32.Structs;
 
 namespace DevExpress.CodeRush.Win32 {
@@ -7,6 +9,10 @@ namespace DevExpress.CodeRush.Win32 {
 	/// invalidation of a client rectangle given as a GDI+ one.
 	/// </summary>
 	public static partial class NativeMethods {
+		/// <summary>The module of the running program (null) or of a loaded library, for a global hook.</summary>
+		[DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+		public static extern IntPtr GetModuleHandle(string lpModuleName);
+
 		public const int WM_SIZE = (int)WindowMessage.WM_SIZE;
 		public const int WM_PAINT = 0x000F;
 		public const int WM_SETCURSOR = (int)WindowMessage.WM_SETCURSOR;
