@@ -94,7 +94,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				case SyntaxKind.ObjectCreationExpression:
 					return BuildObjectCreation((ObjectCreationExpressionSyntax)syntax);
 				case SyntaxKind.AnonymousObjectCreationExpression:
-					// new { A = 1, b }: a creation with no type name, its members an object initializer (name anonymous type, w47)
+					// new { A = 1, b }: a creation with no type name, its members an object initializer (name anonymous type)
 					AnonymousObjectCreationExpressionSyntax anonymousCreation = (AnonymousObjectCreationExpressionSyntax)syntax;
 					ObjectInitializerExpression anonymousMembers = new ObjectInitializerExpression();
 					anonymousMembers.SetRange(GetRange(anonymousCreation.OpenBraceToken, anonymousCreation.CloseBraceToken));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeStyle.Formatting;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
@@ -109,6 +110,18 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					if (support.TryGetValue(trivia.FullSpan.Start, out element))
 						result.Add(element);
 					break;
+			}
+		}
+
+		/// <summary>The ranges of a declaration's sealed and virtual / override / abstract keywords (safe rename takes an override keyword out).</summary>
+		void SetModifierRange(AccessSpecifiedElement element, SyntaxToken modifier)
+		{
+			switch (modifier.Kind())
+			{
+				case SyntaxKind.SealedKeyword: element.SealedRange = GetRange(modifier.Span); break;
+				case SyntaxKind.VirtualKeyword:
+				case SyntaxKind.OverrideKeyword:
+				case SyntaxKind.AbstractKeyword: element.VirtualOverrideAbstractRange = GetRange(modifier.Span); break;
 			}
 		}
 	}
