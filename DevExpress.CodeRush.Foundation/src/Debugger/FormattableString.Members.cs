@@ -1,5 +1,9 @@
+using System.Windows.Media;
+
 namespace DevExpress.CodeRush.Foundation.Debugger {
 	public partial class FormattableString {
+		public Color GetColorAt(int index) => index >= 0 && index < colors.Length ? colors[index] : DefaultColor;
+
 		/// <summary>
 		/// Adds another string's text after this one's, each character keeping its font, colour and opacity; its icons
 		/// join this one's (an assignment's current value, the arrow and the future value make one string).

@@ -7,6 +7,14 @@ using System.Windows.Media;
 namespace DevExpress.CodeRush.Wpf {
 	public static partial class WPFHelper {
 		[DllImport("user32.dll")]
+		static extern bool SetCursorPos(int x, int y);
+
+		/// <summary>Moves the mouse pointer to the point on the screen (in pixels).</summary>
+		public static void SetMousePosition(Point screenPoint) {
+			SetCursorPos((int)screenPoint.X, (int)screenPoint.Y);
+		}
+
+		[DllImport("user32.dll")]
 		[return: MarshalAs(UnmanagedType.Bool)]
 		static extern bool SetForegroundWindow(IntPtr hWnd);
 
