@@ -224,7 +224,7 @@ namespace IdeHost
 
 		public int GetStateFlags(out uint pdwReadOnlyFlags) { pdwReadOnlyFlags = 0; return 0; }
 
-		/// <summary>The buffer's language service: C#'s or Visual Basic's for their files, else none (LanguageServices.W45.cs).</summary>
+		/// <summary>The buffer's language service: C#'s or Visual Basic's for their files, else none (LanguageServices.cs).</summary>
 		public int GetLanguageServiceID(out Guid pguidLangService) { pguidLangService = LanguageService; return 0; }
 
 		// IConnectionPointContainer

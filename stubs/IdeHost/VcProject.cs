@@ -284,7 +284,7 @@ namespace IdeHost
 	{
 		object _AutomationObject;
 
-		/// <summary>The project's automation object: the C++ project model for a .vcxproj, else the language project (References.W56.cs).</summary>
+		/// <summary>The project's automation object: the C++ project model for a .vcxproj, else the language project (References.cs).</summary>
 		public object get_Object()
 		{
 			if (_AutomationObject == null && string.Equals(Path.GetExtension(get_FullName()), ".vcxproj", StringComparison.OrdinalIgnoreCase))

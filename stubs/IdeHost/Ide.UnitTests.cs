@@ -24,7 +24,7 @@ namespace IdeHost
 				RunCommand(name, arguments);
 				return;
 			}
-			// The open solution is parsed, its files' code issues are checked (ToolWindows.W161.cs) or its active document's
+			// The open solution is parsed, its files' code issues are checked (ToolWindows.Rows.cs) or its active document's
 			// on idle (Ide.EditorIdle.cs) and the tests of its files are found before the user runs them.
 			WaitFor(() => (!_Dte.SolutionObject.get_IsOpen() || CodeRush.Source.ActiveSolution == null || CodeRush.Source.ActiveSolution.IsParsed) && SolutionIssuesChecked() && ActiveDocumentIssuesChecked()
 				&& engine.ServiceState != TestServiceState.TestsSearching && engine.ServiceState != TestServiceState.Loading);

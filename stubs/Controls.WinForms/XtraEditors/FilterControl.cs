@@ -1,7 +1,7 @@
 // Stand-in for the Windows Forms control suite that can't be had (no registry serves it): the filter
 // control, which edits a criteria string over the columns it is given, with only the members the
 // parts call (Organize Members' group editor). The criteria is read with the criteria stand-in's
-// parser (Data/Filtering.W97.cs) into groups (all of / any of) and clauses ([Field] op 'value'),
+// parser (Data/Filtering.cs) into groups (all of / any of) and clauses ([Field] op 'value'),
 // shown a row each, and written back as the same language; a clause with no value yet is left out.
 using System;
 using System.Collections.Generic;
