@@ -46,7 +46,7 @@ namespace IdeHost.Tests
 			string output = Run(file, "SmartTagExecute", "5:6", "Add Else Statement");
 
 			// The C# language service lays the inserted code out with the editor's tab settings (indents of 4 spaces); the
-			// caret's empty line keeps the block's indent (w144).
+			// caret's empty line keeps the block's indent.
 			Assert.Contains("Text of " + file + ":\nclass C\n{\n  void F(bool b)\n  {\n        if (b)\n        {\n            F(b);\n        }\n        else\n        {\n            \n        }\n  }\n}", output.Replace("\r\n", "\n"));
 		}
 

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>The reference search from the start (w91): the open file's project copy is parsed, a call through a parameter resolves.</summary>
+	/// <summary>The reference search from the start: the open file's project copy is parsed, a call through a parameter resolves.</summary>
 	public partial class StartTests
 	{
 		/// <summary>Reduce Visibility is not offered on a public method that another class calls through a parameter (c.F(1)).</summary>

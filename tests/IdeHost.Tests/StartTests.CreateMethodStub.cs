@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's part-1 refactorings that came in with issue 47 (w79), from the start.</summary>
+	/// <summary>162's part-1 refactorings, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

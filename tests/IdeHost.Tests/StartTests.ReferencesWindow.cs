@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>019's References window from the start in a fresh home (issue 49, w153, w158).</summary>
+	/// <summary>019's References window from the start in a fresh home.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Property to Method(s) and Safe Rename from the start (w101).</summary>
+	/// <summary>162's Property to Method(s) and Safe Rename from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>The output with each line trimmed: the start's formatter indents inserted members on its own.</summary>

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's refactorings mended with issue 48 (w89), from the start.</summary>
+	/// <summary>162's refactorings, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

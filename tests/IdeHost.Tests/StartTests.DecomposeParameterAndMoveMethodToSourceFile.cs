@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Decompose Parameter and Move Method to Source File from the start (w121).</summary>
+	/// <summary>162's Decompose Parameter and Move Method to Source File from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -18,7 +18,7 @@ namespace IdeHost.Tests
 
 			string output = TrimLines(Run(solution, "SmartTagExecute", "A/D.cs:8:11", "Decompose Parameter"));
 
-			// The new parameters' type is the field's, written with C#'s keyword (w131: it was System.Int32).
+			// The new parameters' type is the field's, written with C#'s keyword.
 			Assert.Contains("\nint F(int x, int y)\n{\nreturn x + y;\n}\n", output);
 			Assert.Contains("\nP q = new P();\nreturn F(q.X, q.Y);\n", output);
 		}
@@ -40,17 +40,15 @@ namespace IdeHost.Tests
 			string untrimmed = Run(solution, "SmartTagExecute", "App/Counter.h:4:10", "Move Method to Source File").Replace("\r\n", "\n");
 			string output = TrimLines(untrimmed);
 
-			// The header's text, then the source file's, changed in its buffer with no view (w131: its body was lost and the
-			// declaration ran into the next line).
+			// The header's text, then the source file's, changed in its buffer with no view.
 			string source = "Text of " + Path.Combine(_Home, "App", "Counter.cpp") + ":\n";
 			string headerTitle = "Text of " + Path.Combine(_Home, "App", "Counter.h") + ":\n";
 			string header = output.Substring(output.IndexOf(headerTitle));
 			Assert.Contains(source, header);
-			// The declaration indented as the class's other members, by the IDE's C++ language service (w159: it was at the margin).
+			// The declaration indented as the class's other members, by the IDE's C++ language service.
 			Assert.Contains("\nclass Counter\n{\npublic:\n    int Next();\nprivate:\n    int _value;\n", untrimmed.Substring(untrimmed.IndexOf(headerTitle)));
 			Assert.DoesNotContain("return _value + 1;", header.Substring(0, header.IndexOf(source)));
-			// The definition follows the file's #include (w143: it went before it, the point found in the project's
-			// disk-file proxy, which holds no tree), its body with no empty line before its brace.
+			// The definition follows the file's #include, its body with no empty line before its brace.
 			string sourceText = header.Substring(header.IndexOf(source) + source.Length);
 			Assert.StartsWith("#include \"Counter.h\"\n\nint Counter::Next()\n{\nreturn _value + 1;\n}\n", sourceText);
 		}

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Inline Method (Refactor_InlineMethod, w99), from the start.</summary>
+	/// <summary>162's Inline Method (Refactor_InlineMethod), from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>Inline Method on a call puts the method's returned expression, with the argument for the parameter, in place of the call.</summary>

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>011's advanced selections from the start (issue 51, w104).</summary>
+	/// <summary>011's advanced selections from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -18,7 +18,7 @@ namespace IdeHost.Tests
 			string file = Path.Combine(_Home, "Select.cs");
 			File.WriteAllText(file, "class C\n{\n  int F(int a)\n  {\n    return a + 2;\n  }\n}");
 			WriteShortcuts(new[] { "SelectionExpand", "", "69", "True" }, new[] { "SelectionReduce", "", "68", "True" });
-			// The feature engine's first-use window (it can't be placed under Mono) would take the next key: off, as in W90Tests.
+			// The feature engine's first-use window (it can't be placed under Mono) would take the next key: off, as in StartTests.SurroundWith.cs.
 			string settings = Path.Combine(_Home, ".config", "CodeRush for VS .NET", "0.0", "Settings");
 			foreach (string root in new[] { settings, Path.Combine(settings, "Schemes", "FrictionFree") })
 			{

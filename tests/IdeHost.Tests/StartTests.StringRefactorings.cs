@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's string refactorings that came in with w123 (Concatenate Strings, Introduce Format Item), from the start.</summary>
+	/// <summary>162's string refactorings (Concatenate Strings, Introduce Format Item), from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>The text of the file after the refactoring named ran at the place given in a one-file solution.</summary>

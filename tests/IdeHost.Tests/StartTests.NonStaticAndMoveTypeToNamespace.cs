@@ -22,7 +22,7 @@ namespace IdeHost.Tests
 		/// <summary>
 		/// 019's code fix hint plug-in (CodeFixShowPlugin, which shows the fixes of the issue under the mouse) is made and
 		/// initialized by the loader from the start, with the rest of CR_CodeIssueUI.dll (the stand-in's log lists the plug-ins
-		/// the loader made, Ide.W102.cs).
+		/// the loader made, Ide.Members.cs).
 		/// </summary>
 		[Fact]
 		public void CodeFixShowPlugin_LoadsFromTheStart()

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's folders that came in with issue 47 (w92), from the start.</summary>
+	/// <summary>162's folders, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>Promote to Parameter from the start (w156).</summary>
+	/// <summary>Promote to Parameter from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Introduce Parameter Object (Refactor_IntroduceParameterObject), from the start (w122).</summary>
+	/// <summary>162's Introduce Parameter Object (Refactor_IntroduceParameterObject), from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>Runs Introduce Parameter Object at the caret with a product module installed; gives the file's text.</summary>
@@ -21,8 +21,7 @@ namespace IdeHost.Tests
 		/// and the call passes a new one, unqualified beside the method (the cascade hands the call itself as the reference,
 		/// which the instruction refused; the Point and Size checks that follow dropped the cached analysis, so Apply wrote
 		/// nothing; the call's scope, another copy of the type, was qualified). The new struct is laid out as a member of the
-		/// class before the method, whose lines keep their indent (w144: the stand-in's markers read the IDE's behaviour flags
-		/// as other values, so the start of the range to format moved past the text inserted at it).
+		/// class before the method, whose lines keep their indent.
 		/// </summary>
 		[Fact]
 		public void IntroduceParameterObject_RewritesTheSignatureAndTheCall()

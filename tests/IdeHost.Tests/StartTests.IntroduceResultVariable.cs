@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Introduce Result Variable (Refactor_InlineResult, w132), from the start.</summary>
+	/// <summary>162's Introduce Result Variable (Refactor_InlineResult), from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>Runs Introduce Result Variable at the caret; gives the file's text.</summary>

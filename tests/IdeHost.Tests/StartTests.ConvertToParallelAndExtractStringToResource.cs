@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Convert to Parallel (Refactor_Parallel) and Extract String to Resource (Refactor_Resources) from the start (w134).</summary>
+	/// <summary>162's Convert to Parallel (Refactor_Parallel) and Extract String to Resource (Refactor_Resources) from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>Convert to Parallel, on a for loop of a project targeting 4.5, makes it a Parallel.For call.</summary>
@@ -36,12 +36,12 @@ namespace IdeHost.Tests
 			string resx = Path.Combine(_Home, "A", "Resources.resx");
 			Assert.True(File.Exists(resx), output);
 			Assert.Contains("<value>Hello</value>", File.ReadAllText(resx));
-			// The call reads it through the designer's class, found in its project file's parsed copy (w139).
+			// The call reads it through the designer's class, found in its project file's parsed copy.
 			Assert.Contains("return A.Resources.Hello;", output);
 			Assert.DoesNotContain("ResourceManager resources", output);
 			string designer = File.ReadAllText(Path.Combine(_Home, "A", "Resources.Designer.cs"));
 			Assert.Contains("internal static System.Resources.ResourceManager ResourceManager", designer);
-			// The plug-in saves the item and runs its custom tool again (through its embedded VSProjectItem), so the designer gets the string (w145).
+			// The plug-in saves the item and runs its custom tool again (through its embedded VSProjectItem), so the designer gets the string.
 			Assert.Contains("internal static string Hello", designer);
 			Assert.Contains("ResourceManager.GetString(\"Hello\", resourceCulture)", designer);
 		}

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Use StringBuilder from the start, now that 044 finds an initialized local's uses (w127).</summary>
+	/// <summary>162's Use StringBuilder from the start, where 044 finds an initialized local's uses.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

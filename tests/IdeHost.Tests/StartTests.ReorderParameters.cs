@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>Faults in 162's jobs from the start (w146).</summary>
+	/// <summary>Faults in 162's jobs from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

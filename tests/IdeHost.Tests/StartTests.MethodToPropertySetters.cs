@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Method to Property (Refactor_MethodToProperty) on a setter and on a method that calls itself (w133), from the start.</summary>
+	/// <summary>162's Method to Property (Refactor_MethodToProperty) on a setter and on a method that calls itself, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Inline Result (Refactor_InlineResult, w119), from the start.</summary>
+	/// <summary>162's Inline Result (Refactor_InlineResult), from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

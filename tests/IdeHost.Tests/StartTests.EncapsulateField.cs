@@ -4,7 +4,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Encapsulate Field (Refactor_Declarations) on a field used in another file of the project (w157).</summary>
+	/// <summary>162's Encapsulate Field (Refactor_Declarations) on a field used in another file of the project.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

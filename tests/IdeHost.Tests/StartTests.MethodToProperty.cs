@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Method to Property (Refactor_MethodToProperty, w120), from the start.</summary>
+	/// <summary>162's Method to Property (Refactor_MethodToProperty), from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>Method to Property on the name of a method that returns a value and takes nothing writes a read-only property of the name without Get, read where the method was called.</summary>

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Surround With from the start (issue 48, w90).</summary>
+	/// <summary>162's Surround With from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>

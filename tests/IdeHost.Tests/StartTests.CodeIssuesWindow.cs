@@ -9,7 +9,7 @@ namespace IdeHost.Tests
 		/// 019's Code Issues window, picked from the start with code issues and their solution-wide analysis on (the user's
 		/// options), lists what the engine's worker found in the open solution's C# file, under its project and file: the
 		/// empty catch, the unused local, and the method that can be static (a content provider's availability, through
-		/// 044's ParserServices.ContentService). The stand-in lists the window's rows (ToolWindows.W161.cs).
+		/// 044's ParserServices.ContentService). The stand-in lists the window's rows (ToolWindows.Rows.cs).
 		/// </summary>
 		[Fact]
 		public void CodeIssuesWindow_ListsTheIssuesOfTheSolutionsFile()

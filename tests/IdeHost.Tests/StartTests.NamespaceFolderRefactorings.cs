@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's namespace and folder refactorings (Refactor_Visibilities) from the start (w125).</summary>
+	/// <summary>162's namespace and folder refactorings (Refactor_Visibilities) from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>A solution of project P (root namespace Root) holding one file at <paramref name="folder"/>.</summary>

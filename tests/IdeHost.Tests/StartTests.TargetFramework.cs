@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>044's project loader reads the IDE's framework number as its own version, 4.7 to 4.8 too (w138).</summary>
+	/// <summary>044's project loader reads the IDE's framework number as its own version, 4.7 to 4.8 too.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
