@@ -7,7 +7,7 @@ namespace IdeHost.Tests
 	public partial class StartTests
 	{
 		/// <summary>The text of the file as the start prints it after the command.</summary>
-		string W73TextAfter(string file, params string[] command)
+		string TextAfterCommand(string file, params string[] command)
 		{
 			Directory.CreateDirectory(_Home);
 			string path = Path.Combine(_Home, file);
@@ -21,13 +21,13 @@ namespace IdeHost.Tests
 			return output.Substring(start + ("Text of " + path + ":\n").Length);
 		}
 
-		const string W73Shape = "class Shape\n{\n  public int Area() { return 1; }\n  int Hidden() { return 0; }\n}\n";
+		const string ShapeClassText = "class Shape\n{\n  public int Area() { return 1; }\n  int Hidden() { return 0; }\n}\n";
 
 		/// <summary>Extract Interface on a class's name writes an interface of its public members (declarations only) above it, which the class then implements.</summary>
 		[Fact]
 		public void ExtractInterface_WritesTheClasssInterfaceAboveIt()
 		{
-			string text = W73TextAfter("Shape.cs", "SmartTagExecute", "1:8", "Extract Interface", W73Shape);
+			string text = TextAfterCommand("Shape.cs", "SmartTagExecute", "1:8", "Extract Interface", ShapeClassText);
 
 			Assert.StartsWith("internal interface IShape\n{\n    int Area();\n}\nclass Shape : IShape\n{\n  public int Area() { return 1; }\n  int Hidden() { return 0; }\n}\n", text);
 		}
@@ -36,9 +36,9 @@ namespace IdeHost.Tests
 		[Fact]
 		public void ExtractInterface_IsNotOfferedInAMethodBodyNorOnAnInterface()
 		{
-			Assert.StartsWith(W73Shape, W73TextAfter("Body.cs", "SmartTagExecute", "3:25", "Extract Interface", W73Shape));
+			Assert.StartsWith(ShapeClassText, TextAfterCommand("Body.cs", "SmartTagExecute", "3:25", "Extract Interface", ShapeClassText));
 			string face = "interface IArea\n{\n  int Area();\n}\n";
-			Assert.StartsWith(face, W73TextAfter("Face.cs", "SmartTagExecute", "1:12", "Extract Interface", face));
+			Assert.StartsWith(face, TextAfterCommand("Face.cs", "SmartTagExecute", "1:12", "Extract Interface", face));
 		}
 	}
 }

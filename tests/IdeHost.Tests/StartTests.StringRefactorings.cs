@@ -7,7 +7,7 @@ namespace IdeHost.Tests
 	public partial class StartTests
 	{
 		/// <summary>The text of the file after the refactoring named ran at the place given in a one-file solution.</summary>
-		string W123RunOn(string name, string text, string place, string refactoring)
+		string TextAfterRefactoringInSolution(string name, string text, string place, string refactoring)
 		{
 			string solution = WriteOneFileSolution(name, text);
 			string output = Run(solution, "SmartTagExecute", "A/" + name + ":" + place, refactoring).Replace("\r\n", "\n");
@@ -22,7 +22,7 @@ namespace IdeHost.Tests
 		{
 			string text = "class C\n{\n  string F()\n  {\n    return \"a\" + \"b\";\n  }\n}";
 
-			string result = W123RunOn("S.cs", text, "5:16", "Concatenate Strings");
+			string result = TextAfterRefactoringInSolution("S.cs", text, "5:16", "Concatenate Strings");
 
 			Assert.StartsWith(text.Replace("\"a\" + \"b\"", "\"ab\""), result);
 		}
@@ -33,7 +33,7 @@ namespace IdeHost.Tests
 		{
 			string text = "class C\n{\n  string F()\n  {\n    return \"Hello world\";\n  }\n}";
 
-			string result = W123RunOn("F.cs", text, "5:19-5:24", "Introduce Format Item");
+			string result = TextAfterRefactoringInSolution("F.cs", text, "5:19-5:24", "Introduce Format Item");
 
 			Assert.StartsWith("using System;\n" + text.Replace("\"Hello world\"", "string.Format(\"Hello {0}\", \"world\")"), result);
 		}
@@ -46,10 +46,10 @@ namespace IdeHost.Tests
 		public void StringRefactorings_AreNotOfferedWhereTheirRulesRefuse()
 		{
 			string concatenation = "class C\n{\n  string F(string x)\n  {\n    return \"a\" + x;\n  }\n}";
-			Assert.StartsWith(concatenation, W123RunOn("N1.cs", concatenation, "5:16", "Concatenate Strings"));
+			Assert.StartsWith(concatenation, TextAfterRefactoringInSolution("N1.cs", concatenation, "5:16", "Concatenate Strings"));
 
 			string literal = "class C\n{\n  string F()\n  {\n    return \"Hello world\";\n  }\n}";
-			Assert.StartsWith(literal, W123RunOn("N2.cs", literal, "5:19-5:25", "Introduce Format Item"));
+			Assert.StartsWith(literal, TextAfterRefactoringInSolution("N2.cs", literal, "5:19-5:25", "Introduce Format Item"));
 		}
 	}
 }

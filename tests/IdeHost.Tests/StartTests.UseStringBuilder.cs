@@ -16,12 +16,12 @@ namespace IdeHost.Tests
 			string body = "    string s = \"\";\n    foreach (string item in items)\n      s += item;\n";
 			string text = "class C\n{\n  void G(ref string t)\n  {\n  }\n  string F(string[] items)\n  {\n" + body + "    return s;\n  }\n}\n";
 
-			string result = TrimLines(W123RunOn("B.cs", text, "8:1-11:14", "Use StringBuilder"));
+			string result = TrimLines(TextAfterRefactoringInSolution("B.cs", text, "8:1-11:14", "Use StringBuilder"));
 
 			Assert.Contains("\nSystem.Text.StringBuilder sb = new System.Text.StringBuilder();\nforeach (string item in items)\nsb.Append(item);\nreturn sb.ToString();\n", result);
 
 			string byRef = text.Replace(body, body + "    G(ref s);\n");
-			Assert.StartsWith(byRef, W123RunOn("R.cs", byRef, "8:1-12:14", "Use StringBuilder"));
+			Assert.StartsWith(byRef, TextAfterRefactoringInSolution("R.cs", byRef, "8:1-12:14", "Use StringBuilder"));
 		}
 	}
 }
