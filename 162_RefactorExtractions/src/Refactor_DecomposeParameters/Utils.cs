@@ -70,7 +70,7 @@ namespace Refactor_DecomposeParameters {
             return e.GetParent(LanguageElementType.Param) as Param; 
         }
 
-        /// <summary>The method at the element: the element itself, or the method that holds it (w93).</summary>
+        /// <summary>The method at the element: the element itself, or the method that holds it.</summary>
         public static Method GetActiveMethod(LanguageElement e) {
             if (e == null)
                 return null;

@@ -55,6 +55,6 @@ namespace Refactor_IntroduceParameterObject {
         WinInteger,     /* типы Windows, целые числа */
         WinFloat,       /* типы Windows, дробные числа */
         WPF,            /* типы WPF */
-        Wpf = WPF       /* the WPF types, as the analysis names them (w100) */
+        Wpf = WPF       /* the WPF types, as the analysis names them */
     }
 } 

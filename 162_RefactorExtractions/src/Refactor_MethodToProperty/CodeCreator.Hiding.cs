@@ -9,7 +9,7 @@ namespace Refactor_MethodToProperty
     {
         /// <summary>
         /// True when a type the method's type derives from, at any depth, has a member named as the new property
-        /// that is not private: the property would hide it, so it is marked new (w120).
+        /// that is not private: the property would hide it, so it is marked new.
         /// </summary>
         static bool HidesBaseTypeMember(SourceTreeResolver resolver, Method method, string name)
         {

@@ -7,10 +7,10 @@ namespace Refactor_PropertyToMethod
 {
 	/// <summary>
 	/// Options page of Property to Method(s), stored under Editor\Refactoring: where the new methods
-	/// go, their visibility and name prefixes, and whether the property is removed. No file of the
-	/// first commit held it: written from its callers (the plug-in loads the stored options through
+	/// go, their visibility and name prefixes, and whether the property is removed. It is written
+	/// from its callers (the plug-in loads the stored options through
 	/// LoadOptions and reloads them when this page changes; PropertyToMethodOptions reads and writes
-	/// the storage), w101.
+	/// the storage).
 	/// </summary>
 	public class OptPropertyToMethod : OptionsPage
 	{

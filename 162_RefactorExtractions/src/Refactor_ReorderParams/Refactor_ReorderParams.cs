@@ -710,7 +710,7 @@ namespace Refactor_ReorderParams {
 
 		/// <summary>
 		/// A call of the method is a reference to reorder too: the cascade's reference search hands the whole call (as for
-		/// Introduce Parameter Object, w122), which the replacer's GetFileChangesForMethodCall takes as it is.
+		/// Introduce Parameter Object), which the replacer's GetFileChangesForMethodCall takes as it is.
 		/// </summary>
 		protected override bool IsValidMethodReference(IElement element)
 		{

@@ -6,7 +6,7 @@ namespace Refactor_MoveMembers
 	public partial class PullMemberUpPlugIn
 	{
 		/// <summary>
-		/// The ancestors of the member's type that declare the members its code uses (w47): they stay where they are,
+		/// The ancestors of the member's type that declare the members its code uses: they stay where they are,
 		/// so a base type the member moves into must be one of them or descend from each.
 		/// </summary>
 		IElementCollection GetRequiredAncestorTypes(Member activeMember)

@@ -5,7 +5,7 @@ namespace Refactor_Declarations
 {
   public partial class MoveDeclarationNearReference
   {
-    /// <summary>The local declaration the element is, or stands in (written from its callers, w100).</summary>
+    /// <summary>The local declaration the element is, or stands in (written from its callers).</summary>
     Variable GetActiveVariable(LanguageElement element)
     {
       return DeclarationsHelper.GetActiveVariable(element);

@@ -6,7 +6,7 @@ namespace Refactor_AnonymousTypes
   public partial class NameAnonymousTypePlugIn
   {
     /// <summary>
-    /// The name of the type that replaces the anonymous one (w47): the default name, numbered from 2 where a type of
+    /// The name of the type that replaces the anonymous one: the default name, numbered from 2 where a type of
     /// that name already stands in the active namespace.
     /// </summary>
     string GetNamedTypeName(ObjectInitializerExpression active)
