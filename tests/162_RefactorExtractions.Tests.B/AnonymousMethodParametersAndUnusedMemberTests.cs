@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The refactorings of the folders of issue 48, through their providers as the core asks them, on C# open in the editor.</summary>
-	public class W48Tests
+	/// <summary>Name Anonymous Method, Break Apart Parameters and Remove Unused Member, through their providers as the core asks them, on C# open in the editor.</summary>
+	public class AnonymousMethodParametersAndUnusedMemberTests
 	{
 		static bool _Created;
 		/// <summary>Starts the core as the other tests of the project do (once for all), then creates this class's plug-ins once.</summary>
@@ -21,13 +21,13 @@ namespace Refactor_All.Tests
 			if (!_Created)
 			{
 				_Created = true;
-				W162cTests.CoreTextCommands();
+				TernaryAndInitializerRefactoringTests.CoreTextCommands();
 				LinkedIdentifiersEngine();
 				new Refactor_NameAnonymousMethod.Refactor_NameAnonymousMethodPlugIn();
 				new Refactor_SplitCallParameters.SplitCallParametersPlugIn();
 				new Refactor_RemoveRedundantElement.RemoveUnusedMember();
 				// the content engine, which says what is unused
-				W162cTests.ContentEngine();
+				TernaryAndInitializerRefactoringTests.ContentEngine();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}

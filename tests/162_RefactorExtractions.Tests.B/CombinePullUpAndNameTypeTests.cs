@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The refactorings of issue 47's folders (w47), through their providers as the core asks them, on C# open in the editor.</summary>
-	public class W47Tests
+	/// <summary>Combine Conditionals, Pull Member Up and Name Anonymous Type, through their providers as the core asks them, on C# open in the editor.</summary>
+	public class CombinePullUpAndNameTypeTests
 	{
 		static bool _Created;
 		/// <summary>Starts the core as the other tests of the project do (once for all), then creates this class's plug-ins once.</summary>

@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The refactorings of half A's folders (w162a), through their providers as the core asks them, on C# open in the editor.</summary>
-	public class W162aTests
+	/// <summary>The conditional, type, member and string refactorings, through their providers as the core asks them, on C# open in the editor.</summary>
+	public class ConditionalTypeAndMemberRefactoringTests
 	{
 		static bool _Created;
 		/// <summary>
@@ -25,9 +25,9 @@ namespace Refactor_All.Tests
 			if (!_Created)
 			{
 				_Created = true;
-				W162cTests.CoreTextCommands();
-				W162dTests.CreateCodeStyle();
-				W48Tests.LinkedIdentifiersEngine();
+				TernaryAndInitializerRefactoringTests.CoreTextCommands();
+				StringRefactoringTests.CreateCodeStyle();
+				AnonymousMethodParametersAndUnusedMemberTests.LinkedIdentifiersEngine();
 				new Refactor_ConvertTypes.ConvertTypesPlugIn();
 				new Refactor_Conditionals.BlockDelimitersHelperPlugIn();
 				new Refactor_Conditionals.ReverseConditionalPlugIn();

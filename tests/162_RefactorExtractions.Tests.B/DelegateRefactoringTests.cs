@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The refactorings of issue 47's folders (w60), through their providers as the core asks them, on C# open in the editor.</summary>
-	public class W60Tests
+	/// <summary>The delegate refactorings (Refactor_Delegates), through their providers as the core asks them, on C# open in the editor.</summary>
+	public class DelegateRefactoringTests
 	{
 		static bool _Created;
 		/// <summary>Starts the core as the other tests of the project do (once for all), then creates this class's plug-ins once.</summary>
@@ -21,7 +21,7 @@ namespace Refactor_All.Tests
 			if (!_Created)
 			{
 				_Created = true;
-				W162cTests.CoreTextCommands();
+				TernaryAndInitializerRefactoringTests.CoreTextCommands();
 				new Refactor_Delegates.ConvertToAnonymousMethodPlugIn();
 				new Refactor_Delegates.ConvertToLambdaExpressionPlugIn();
 			}

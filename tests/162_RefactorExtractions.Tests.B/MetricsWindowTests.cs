@@ -10,10 +10,10 @@ using Assert = Xunit.Assert;
 namespace Refactor_All.Tests
 {
 	/// <summary>
-	/// The folder of issue 47 that holds no refactoring (Refactor_ComplexityMetrics): its Metrics tool window, on C# open in the
-	/// editor, as the IDE shows it (w154).
+	/// The folder that holds no refactoring (Refactor_ComplexityMetrics): its Metrics tool window, on C# open in the
+	/// editor, as the IDE shows it.
 	/// </summary>
-	public class W154Tests
+	public class MetricsWindowTests
 	{
 		/// <summary>The window, with the tree of types and the list of members that it keeps to itself.</summary>
 		class MetricsWindow : Refactor_ComplexityMetrics.ComplexityMetricsWindow

@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The parameter refactorings (w162d, Refactor_Parameters), through their providers as the core asks them, on C# open in the editor.</summary>
-	public class W162dTests2
+	/// <summary>The parameter refactorings (Refactor_Parameters), through their providers as the core asks them, on C# open in the editor.</summary>
+	public class ParameterRefactoringTests
 	{
 		static bool _Created;
 		static RefactoringProvider Provider(string name)
@@ -20,8 +20,8 @@ namespace Refactor_All.Tests
 			if (!_Created)
 			{
 				_Created = true;
-				W162dTests.CreateCodeStyle();
-				W162cTests.CoreTextCommands();
+				StringRefactoringTests.CreateCodeStyle();
+				TernaryAndInitializerRefactoringTests.CoreTextCommands();
 				new Refactor_Parameters.AddParameterPlugIn();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);

@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The refactorings of the folders of issue 48 (second round, w61), through their providers as the core asks them, on C# open in the editor.</summary>
-	public class W61Tests
+	/// <summary>Remove Private Setter, Create Backing Store and Initialize Conditionally, through their providers as the core asks them, on C# open in the editor.</summary>
+	public class PropertyRefactoringTests
 	{
 		static bool _Created;
 		/// <summary>Starts the core as the other tests of the project do (once for all), then creates this class's plug-ins once.</summary>
@@ -21,14 +21,14 @@ namespace Refactor_All.Tests
 			if (!_Created)
 			{
 				_Created = true;
-				W162cTests.CoreTextCommands();
-				W48Tests.LinkedIdentifiersEngine();
+				TernaryAndInitializerRefactoringTests.CoreTextCommands();
+				AnonymousMethodParametersAndUnusedMemberTests.LinkedIdentifiersEngine();
 				new Refactor_Properties.RemoveSetterPlugIn();
 				new Refactor_Properties.CreateBackingStorePlugIn();
 				new Refactor_RemoveRedundantElement.RemoveRedundantAssignmentPlugIn();
-								W162cTests.ContentEngine();
+								TernaryAndInitializerRefactoringTests.ContentEngine();
 				// the code style (103), which names the backing store's field
-				W162dTests.CreateCodeStyle();
+				StringRefactoringTests.CreateCodeStyle();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}

@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The Remove Redundant refactorings (w162e), through their providers as the core asks them, on C# open in the editor; the content engine says what is redundant.</summary>
-	public class W162eTests2
+	/// <summary>The Remove Redundant refactorings, through their providers as the core asks them, on C# open in the editor; the content engine says what is redundant.</summary>
+	public class RemoveRedundantRefactoringTests
 	{
 		static bool _Created;
 		/// <summary>Starts the core as the other tests of the project do (once for all), then creates this class's plug-ins once.</summary>
@@ -21,12 +21,12 @@ namespace Refactor_All.Tests
 			if (!_Created)
 			{
 				_Created = true;
-				W162cTests.CoreTextCommands();
+				TernaryAndInitializerRefactoringTests.CoreTextCommands();
 				new Refactor_RemoveRedundantElement.RemoveRedundantConstructorPlugIn();
 				new Refactor_RemoveRedundantElement.RemoveRedundantCallPlugIn();
 				new Refactor_RemoveRedundantElement.RemoveRedundantDelegateCreationPlugIn();
 				// the content engine, which says what is redundant
-				W162cTests.ContentEngine();
+				TernaryAndInitializerRefactoringTests.ContentEngine();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}

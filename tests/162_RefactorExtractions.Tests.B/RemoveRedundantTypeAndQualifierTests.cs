@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The refactorings of issue 48's folders brought in by w69, through their providers as the core asks them, on C# open in the editor.</summary>
-	public class W69Tests
+	/// <summary>Remove Redundant Type Specification and Remove Redundant Qualifier, through their providers as the core asks them, on C# open in the editor.</summary>
+	public class RemoveRedundantTypeAndQualifierTests
 	{
 		static bool _Created;
 		/// <summary>Starts the core as the other tests of the project do (once for all), then creates this class's plug-ins once.</summary>
@@ -21,11 +21,11 @@ namespace Refactor_All.Tests
 			if (!_Created)
 			{
 				_Created = true;
-				W162cTests.CoreTextCommands();
+				TernaryAndInitializerRefactoringTests.CoreTextCommands();
 				new Refactor_RemoveRedundantElement.RemoveRedundantTypeSpecificationPlugIn();
 				new Refactor_RemoveRedundantElement.RemoveRedundantQualifierPlugIn();
 				// the content engine, which says where a lambda's parameter types or a qualifier are redundant
-				W162cTests.ContentEngine();
+				TernaryAndInitializerRefactoringTests.ContentEngine();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
@@ -51,7 +51,7 @@ namespace Refactor_All.Tests
 			document.SetCaret(7, 11);
 			Assert.NotEqual(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 
-			// On the typed parameter. (Applying it: IdeHost.Tests' W74Tests.)
+			// On the typed parameter. (Applying it: IdeHost.Tests' StartTests.)
 			document.SetCaret(6, 13);
 			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 		}

@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The property code providers (w162e), through their providers as the core asks them, on C# open in the editor.</summary>
-	public class W162eTests
+	/// <summary>The property code providers, through their providers as the core asks them, on C# open in the editor.</summary>
+	public class SetterGuardClauseTests
 	{
 		static bool _Created;
 		/// <summary>Starts the core as the other tests of the project do (once for all), then creates this class's plug-ins once.</summary>

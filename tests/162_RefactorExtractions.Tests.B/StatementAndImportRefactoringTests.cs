@@ -7,8 +7,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>Refactorings of the folders brought in by w162b, through their providers as the core asks them.</summary>
-	public class W162bTests
+	/// <summary>Flatten Conditional, Promote to Parameter, Decompose Initializer, Sort Namespace References and Split Temporary Variable, through their providers as the core asks them.</summary>
+	public class StatementAndImportRefactoringTests
 	{
 		static bool _PlugInsCreated;
 		/// <summary>
@@ -32,7 +32,7 @@ namespace Refactor_All.Tests
 				new Refactor_OptimizeUsings.OptimizeReferencesPlugIn();
 				new Refactor_Temps.SplitTemporaryVariable.SplitTemporaryVariablePlugIn();
 				// the code style, which decompose initializer asks whether to declare with var
-				W162dTests.CreateCodeStyle();
+				StringRefactoringTests.CreateCodeStyle();
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}

@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The string refactorings (w162d), through their providers as the core asks them, on C# open in the editor.</summary>
-	public class W162dTests
+	/// <summary>The string refactorings, through their providers as the core asks them, on C# open in the editor.</summary>
+	public class StringRefactoringTests
 	{
 		static bool _Created;
 		/// <summary>Starts the core as the other tests of the project do (once for all), then creates this class's plug-ins once.</summary>
@@ -32,7 +32,7 @@ namespace Refactor_All.Tests
 		static readonly object _CodeStyleLock = new object();
 		/// <summary>
 		/// Creates the code style plug-in once for the process: its engine registers only once, and
-		/// the test classes that need it (W162aTests too) run in any order.
+		/// the test classes that need it (ConditionalTypeAndMemberRefactoringTests too) run in any order.
 		/// </summary>
 		internal static void CreateCodeStyle()
 		{

@@ -6,8 +6,8 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>The refactorings of w162c's folders, through their providers as the core asks them, on code open in the editor.</summary>
-	public class W162cTests
+	/// <summary>Expand Ternary Expression, Collapse Conditional and Convert to Initializer, through their providers as the core asks them, on code open in the editor.</summary>
+	public class TernaryAndInitializerRefactoringTests
 	{
 		static bool _Created, _TextCommandsCreated, _ContentEngineCreated;
 		/// <summary>The content engine (104), created once for the test classes that ask it, whichever runs first (a second one may not register).</summary>

@@ -7,7 +7,7 @@ using Assert = Xunit.Assert;
 namespace Refactor_ASPNET.Tests
 {
 	/// <summary>The MVC template extractions, through their providers as the core asks them, on a view open in the editor.</summary>
-	public class W163Tests
+	public class MvcTemplateExtractionTests
 	{
 		static RefactoringAvailability AvailabilityAfterSelecting(ContentProvider provider, EditorDocument document, int startLine, int startColumn, int endLine, int endColumn)
 		{
