@@ -48,7 +48,7 @@ namespace CR_ContinuousTesting.Tests
 		}
 	}
 
-	public class W002Tests
+	public class ProfilerInjectorTests
 	{
 		// The method's body as the runtime hands it to the profiler: header, code and exception clauses.
 		static byte[] ReadBody(string path, int token)

@@ -5,7 +5,7 @@ using Xunit;
 namespace FeatureAdvisorTests
 {
 	/// <summary>The handler Declare Event Handler (Code_CreateAspEventHandler) writes in a C# code-behind.</summary>
-	public class W118Tests
+	public class DeclareEventHandlerTests
 	{
 		/// <summary>
 		/// The provider types the handler by the event delegate's return type as the assembly names it

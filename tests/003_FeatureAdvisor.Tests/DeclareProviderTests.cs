@@ -6,7 +6,7 @@ using Assert = Xunit.Assert;
 namespace FeatureAdvisorTests
 {
 	/// <summary>The declare providers (CodeHelper's users) and create method stub, as the core asks them, on C# open in the editor.</summary>
-	public class W003dTests
+	public class DeclareProviderTests
 	{
 		static bool _Started;
 		static ContentProvider Provider(string name)
@@ -15,7 +15,7 @@ namespace FeatureAdvisorTests
 			if (!_Started)
 			{
 				_Started = true;
-				W003cTests.StartExpansionEngine();
+				InversionAndCreationProviderTests.StartExpansionEngine();
 				// the providers ask the source tree resolver (133) whether a name is declared
 				if (!DevExpress.CodeRush.StructuralParser.ParserServices.HasSourceTreeResolver)
 					new DX_SourceTreeResolver.SourceTreeResolverPlugIn().InitializePlugIn();

@@ -11,7 +11,7 @@ namespace FeatureAdvisorTests
 	/// Duplicate line and smart templates, in the editor and on the document the code
 	/// provider tests share (a class of their own appended to it).
 	/// </summary>
-	public class W003aTests
+	public class DuplicateLineTests
 	{
 		static bool _Started;
 		static EditorDocument Document
@@ -30,8 +30,8 @@ namespace FeatureAdvisorTests
 						storage.LanguageID = "CSharp";
 						rules.Save(storage);
 					}
-					W003cTests.StartExpansionEngine();
-					W003eTests.StartCodeStyle();
+					InversionAndCreationProviderTests.StartExpansionEngine();
+					SelectionInversionTests.StartCodeStyle();
 					new DuplicateLineRegexPlugin();
 					new DuplicateLinePlugIn();
 					new CR_SmartTemplates.SmartTemplatesPlugIn();

@@ -8,8 +8,8 @@ using Assert = Xunit.Assert;
 
 namespace FeatureAdvisorTests
 {
-	/// <summary>Embeddings, templates and the other plug-ins of issue 46, each through its own plug-in in the editor stand-in.</summary>
-	public class W46Tests
+	/// <summary>Embeddings, the smart constructor and the region helper, each through its own plug-in in the editor stand-in.</summary>
+	public class EmbeddingTests
 	{
 		static EmbeddingsPlugIn _Embeddings;
 
@@ -30,7 +30,7 @@ namespace FeatureAdvisorTests
 				storage.LanguageID = "CSharp";
 				embeddings.SaveToStorage(storage);
 			}
-			W003cTests.StartExpansionEngine();
+			InversionAndCreationProviderTests.StartExpansionEngine();
 			_Embeddings = new EmbeddingsPlugIn();
 			_Embeddings.InitializePlugIn();
 		}
@@ -52,14 +52,14 @@ namespace FeatureAdvisorTests
 		public void SmartConstructor_TakesAParameterForEachFieldAndAssignsIt()
 		{
 			CodeProviderTests.Start();
-			W003cTests.StartExpansionEngine();
+			InversionAndCreationProviderTests.StartExpansionEngine();
 			if (_SmartConstructor == null)
 			{
 				// the constructor takes the fields of the base types too, found through the resolver
 				if (!DevExpress.CodeRush.StructuralParser.ParserServices.HasSourceTreeResolver)
 					new DX_SourceTreeResolver.SourceTreeResolverPlugIn().InitializePlugIn();
 				// the code style plug-in names the parameters after the fields
-				W003eTests.StartCodeStyle();
+				SelectionInversionTests.StartCodeStyle();
 				// the fields are taken without asking (the page's "never select")
 				SmartConstructorOptions options = SmartConstructorOptions.GetDefaults();
 				options.AlwaysSelect = false;
@@ -86,7 +86,7 @@ namespace FeatureAdvisorTests
 		public void RegionAutoCreate_WrapsTheActiveMethodInARegionNamedAfterIt()
 		{
 			CodeProviderTests.Start();
-			W003cTests.StartExpansionEngine();
+			InversionAndCreationProviderTests.StartExpansionEngine();
 			new CR_RegionHelper.RegionHelperPlugIn();
 			EditorDocument document = Editor.Open("RegionHelper.cs", "class R\n{\nvoid Run()\n{\n}\n}");
 			document.SetCaret(4, 1);

@@ -12,7 +12,7 @@ namespace FeatureAdvisorTests
 	/// The feature advisor: an edit, parsed before and after in the editor stand-in, compared by the advisor's own
 	/// comparer (as its comparing task does) and handed to its rules, which raise the core's FeatureAdvising event.
 	/// </summary>
-	public class W65Tests
+	public class FeatureAdvisorTests
 	{
 		/// <summary>The "Type" dynamic list the type shortcut rule reads: sb for System.Text.StringBuilder.</summary>
 		static void StoreTypeList()

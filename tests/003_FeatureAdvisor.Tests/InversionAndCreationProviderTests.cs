@@ -6,7 +6,7 @@ using Assert = Xunit.Assert;
 namespace FeatureAdvisorTests
 {
 	/// <summary>The code providers of Code_Inversion and Code_Creation brought in last, as the core asks them, on C# open in the editor.</summary>
-	public class W003cTests
+	public class InversionAndCreationProviderTests
 	{
 		static bool _Started, _EngineStarted;
 		/// <summary>The text expansion engine (137) the providers insert through; the core takes one engine only, for all the test classes.</summary>

@@ -15,7 +15,7 @@ using Xunit;
 namespace FeatureAdvisorTests
 {
 	/// <summary>Organize Members' options page (CR_CodeCleanup.Rules.OrganizeMembers).</summary>
-	public class W105Tests
+	public class OrganizeMembersPageTests
 	{
 		static T Field<T>(object owner, string name)
 		{

@@ -6,7 +6,7 @@ using Xunit;
 namespace FeatureAdvisorTests
 {
 	/// <summary>Organize Members (CR_CodeCleanup.Rules.OrganizeMembers) with its default groups.</summary>
-	public class W97Tests
+	public class OrganizeMembersTests
 	{
 		static string Organize(string code)
 		{

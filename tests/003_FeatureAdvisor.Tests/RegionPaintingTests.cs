@@ -11,7 +11,7 @@ using Assert = Xunit.Assert;
 namespace FeatureAdvisorTests
 {
 	/// <summary>Region painting, through the regions plug-in, on a document of its own in the editor stand-in.</summary>
-	public class W67Tests
+	public class RegionPaintingTests
 	{
 		static RegionsPlugIn _RegionsPlugIn;
 

@@ -7,7 +7,7 @@ using Assert = Xunit.Assert;
 namespace FeatureAdvisorTests
 {
 	/// <summary>Selection inversion: the rules stored on its options page, applied by its code provider to the selected lines.</summary>
-	public class W003eTests
+	public class SelectionInversionTests
 	{
 		static SelectionInversionPlugIn _PlugIn;
 		static bool _CodeStyleStarted;
@@ -47,7 +47,7 @@ namespace FeatureAdvisorTests
 		public void InvertSelection_AppliesTheStoredRuleToEachSelectedLine()
 		{
 			CodeProviderTests.Start();
-			W003cTests.StartExpansionEngine();
+			InversionAndCreationProviderTests.StartExpansionEngine();
 			EditorDocument document = Editor.Open("InvertSelection.cs", "class I\n{\nvoid M()\n{\na=b;\nc=d;\n}\n}");
 			StartPlugIn();
 			ContentProvider provider = CodeRush.CodeMod.Get("Invert Selection") ?? CodeRush.Refactoring.Get("Invert Selection") as ContentProvider;
@@ -68,7 +68,7 @@ namespace FeatureAdvisorTests
 		public void DelphiToCS_TranslatesTheSelectedStatements()
 		{
 			CodeProviderTests.Start();
-			W003cTests.StartExpansionEngine();
+			InversionAndCreationProviderTests.StartExpansionEngine();
 			EditorDocument document = Editor.Open("DelphiToCS.cs", "if x = 1 then\nbegin\n  y := 'a';\nend;\n");
 			document.Select(1, 1, 4, 5);
 			// the IDE's undo context: none open, so the translation opens its own

@@ -9,14 +9,14 @@ using Assert = Xunit.Assert;
 namespace FeatureAdvisorTests
 {
 	/// <summary>The template engine (CR_Templates) in the editor stand-in of 095's tests.</summary>
-	public class W66Tests
+	public class TemplateTests
 	{
 		static NewTemplateEnginePlugIn _PlugIn;
 		internal static void StartTemplateEngine()
 		{
 			CodeProviderTests.Start();
-			W003cTests.StartExpansionEngine();
-			W003eTests.StartCodeStyle();
+			InversionAndCreationProviderTests.StartExpansionEngine();
+			SelectionInversionTests.StartCodeStyle();
 			if (_PlugIn != null)
 				return;
 			// The plug-in registers its engine as the core's template engine when it is initialized.

@@ -6,7 +6,7 @@ using Xunit;
 namespace FeatureAdvisorTests
 {
 	/// <summary>The cleanup rules that read the tokens 082 records for each element (CR_CodeCleanup).</summary>
-	public class W84Tests
+	public class TokenCleanupRuleTests
 	{
 		static string Cleanup(CodeCleanupRuleBase rule, string code)
 		{

@@ -11,7 +11,7 @@ using Assert = Xunit.Assert;
 namespace FeatureAdvisorTests
 {
 	/// <summary>The training window's model (CR_TrainingWindow) in the editor stand-in of 095's tests, with the template engine.</summary>
-	public class W76Tests
+	public class TrainingWindowTests
 	{
 		/// <summary>What the window reads at the caret, as its idle handler asks it until the engine's templates are loaded.</summary>
 		static ReportArgs ReportAt(EditorDocument document, int line, int column)
@@ -38,7 +38,7 @@ namespace FeatureAdvisorTests
 		[Fact]
 		public void TrainingWindowModel_ListsTheTemplatesAndProvidersThatApplyAtTheCaret()
 		{
-			W66Tests.StartTemplateEngine();
+			TemplateTests.StartTemplateEngine();
 			CodeRush.Templates.AddCategory("W76", null, "CSharp");
 			Template template = CodeRush.Templates.AddTemplate("qtwx", "W76", "CSharp");
 			TemplateData item = new TemplateData();

@@ -9,7 +9,7 @@ using Assert = Xunit.Assert;
 namespace CR_Navigation.Tests
 {
 	/// <summary>The table picker's cell navigation (CR_TableSizeUI), run on an HTML page open in the editor.</summary>
-	public class W78Tests
+	public class TableCellNavigationTests
 	{
 		static bool _HtmlStarted;
 

@@ -5,7 +5,7 @@ using Assert = Xunit.Assert;
 
 namespace ImportNamespaceTests {
 	/// <summary>106's contexts plug-in, as the core asks its contexts, on C# open in the editor.</summary>
-	public class W106Tests {
+	public class CoreContextsTests {
 		const string Code = "class C\n{\n  void F(int[] a, System.Action<int> g)\n  {\n    foreach (int i in a)\n    {\n      if (i > 0)\n        g(i);\n      g = x => { int y = x; };\n    }\n    int n = a.Length;\n  }\n}";
 
 		static ContextResult At(EditorDocument document, int line, int column, string context) {

@@ -8,7 +8,7 @@ using Assert = Xunit.Assert;
 
 namespace ImportNamespaceTests {
 	/// <summary>The for each plug-in, on C# open in the editor.</summary>
-	public class W015bTests {
+	public class ForEachAndHighlightingTests {
 		[Fact]
 		public void ForEach_DeclareOverrideItem_WritesTheOverrideOfTheIteratedMember() {
 			ImportNamespaceTests.StartEditor();

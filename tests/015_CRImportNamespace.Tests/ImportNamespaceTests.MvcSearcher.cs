@@ -34,7 +34,7 @@ namespace ImportNamespaceTests {
 					Assert.Null(SearchAt("MVC Action References Searcher", document, 2, 45));
 					// Offered on an action (a public method of a controller) and on the string naming it, not on the link's
 					// text; from the action, its declaration. (The strings naming it are found through the calls of ActionLink,
-					// which 044's reference search finds none of in the editor stand-in's solution, as in W72Tests.)
+					// which 044's reference search finds none of in the editor stand-in's solution, as for the property searcher.)
 					Assert.Equal(new[] { "5,17-5,22" }, SearchAt("MVC Action References Searcher", document, 5, 18));
 					Assert.NotNull(SearchAt("MVC Action References Searcher", document, 6, 59));
 					Assert.Null(SearchAt("MVC Action References Searcher", document, 6, 52));

@@ -49,7 +49,7 @@ namespace ImportNamespaceTests {
 					Assert.Null(SearchAt("Property References Searcher", document, 3, 8));
 					// From the declaration: its name and the string its setter notifies with. (The uses in
 					// Twice are not compared: 044's reference search finds none in the editor stand-in's
-					// solution, as for the type parameter searcher in W015Tests.)
+					// solution, as for the type parameter searcher in ProvidersAndSearchersTests.)
 					Assert.Equal(new[] { "4,14-4,19", "4,84-4,89" }, SearchAt("Property References Searcher", document, 4, 15));
 				}
 				finally {

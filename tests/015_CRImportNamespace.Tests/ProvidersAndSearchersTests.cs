@@ -14,7 +14,7 @@ using Assert = Xunit.Assert;
 
 namespace ImportNamespaceTests {
 	/// <summary>The folder's other plug-ins, as the core asks and applies their providers, on C# open in the editor.</summary>
-	public class W015Tests {
+	public class ProvidersAndSearchersTests {
 		static MivoVo.CoreTextCommandsPlugIn _TextCommands;
 
 		/// <summary>The editor, with the core text commands that the providers' expansions hold.</summary>

@@ -6,16 +6,16 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W155Tests
+	public class BuiltSymbolsIssueWorkerTests
 	{
-		// W147's C# file of a project, checked by the worker after the project's symbols were built (as a project load builds
+		// IssueWorkerTests' C# file of a project, checked by the worker after the project's symbols were built (as a project load builds
 		// them): the unused local is still reported at its name beside the empty catch.
 		[Fact]
 		public void ProjectFileWithBuiltSymbols_FindsEmptyCatchAndUnusedLocal() {
 			const string code = "class Cart {\n  int Total() {\n    int spare = 2;\n    try { return Total(); }\n    catch { }\n    return 0;\n  }\n}\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			try {
-				List<CodeIssue> issues = W147Tests.CheckThroughWorker("W155Cart.cs", code, "CSharp", "W155Shop", true);
+				List<CodeIssue> issues = IssueWorkerTests.CheckThroughWorker("W155Cart.cs", code, "CSharp", "W155Shop", true);
 				Assert.Equal(new SourceRange(5, 5, 5, 10), Assert.Single(issues, i => i.Message == "Catch block is empty").Range);
 				Assert.Contains(issues, i => i.Message == "Unused declaration" && i.Range == new SourceRange(3, 9, 3, 14));
 			}

@@ -11,7 +11,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W019Tests
+	public class CodeIssueProviderTests
 	{
 		static List<CodeIssue> Check(BaseCodeIssueSearcher searcher, string code) {
 			return Check(searcher, new CSharp30Parser(), LanguageID.CSharp, code, "/src/Cart.cs");

@@ -11,7 +11,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W140Tests
+	public class CodeIssuesWindowTests
 	{
 		// With the providers', the code smell engine's and the issue highlighting plug-ins made as the loader makes them
 		// over the started core, the core's check of the C# file open in the editor (its enabled providers) finds its empty
@@ -21,7 +21,7 @@ namespace CodeIssueUITests
 		[Fact]
 		public void EmptyCatchOfTheOpenFile_IsPaintedAndListedInTheCodeIssuesWindow() {
 			const string code = "class Cart {\n  int Total() {\n    try { return Total(); }\n    catch { }\n    return 0;\n  }\n}\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			Assert.NotNull(typeof(DevExpress.ZenmeRix.Platform.Gdi.Drawing.GdiColorConverter).Assembly);
 			try {
 				RefactoringTests.Editor.Open("Cart.cs", code);

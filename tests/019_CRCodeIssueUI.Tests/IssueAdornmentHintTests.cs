@@ -11,16 +11,16 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W160Tests
+	public class IssueAdornmentHintTests
 	{
 		// The issue UI's hint: the code smell engine plug-in, made as the loader makes it, paints an issue of the open C#
-		// document (W49Tests); when the mouse enters the issue's adornment in the view, the hint service, once the mouse
+		// document (IssueAdornmentTests); when the mouse enters the issue's adornment in the view, the hint service, once the mouse
 		// stays, opens the document issue hint at the mouse, captioned with the issue's kind (an error, by the name the
 		// first commit gives it) and message over the code of its range, and closes it when asked.
 		[Fact]
 		public void IssueAdornment_ShowsTheIssuesHintWhenTheMouseStays() {
 			const string code = "class Cart {\n  private virtual int Total() { return 0; }\n}\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			// the IDE's editor font, which the hint's code view takes (the test's font and colour storage names none)
 			CR_DebuggerVisualizer.Tests.FontStorage.Serve();
 			typeof(VSSettingsServices).GetField("_Font", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(CodeRush.VSSettings, new System.Drawing.Font(System.Drawing.FontFamily.GenericMonospace, 10));

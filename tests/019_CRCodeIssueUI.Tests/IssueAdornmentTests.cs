@@ -9,7 +9,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W49Tests
+	public class IssueAdornmentTests
 	{
 		// The code smell engine plug-in, made as the loader makes it over the started core of an IDE from VS2010 on, starts
 		// the WPF issue UI; when the core's adornments decorate a code issue of the open document (as the editor's issue
@@ -17,7 +17,7 @@ namespace CodeIssueUITests
 		[Fact]
 		public void EnginePlugIn_PaintsAnIssueOverItsRange() {
 			const string code = "class Cart {\n  private virtual int Total() { return 0; }\n}\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			// the drawing platform the IDE loads (GDI here): it registers its colour converter when loaded
 			Assert.NotNull(typeof(DevExpress.ZenmeRix.Platform.Gdi.Drawing.GdiColorConverter).Assembly);
 			try {

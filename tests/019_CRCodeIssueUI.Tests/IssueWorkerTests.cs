@@ -11,7 +11,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W147Tests
+	public class IssueWorkerTests
 	{
 		// The file open in the editor, in a project of the open solution (the document synchronized into its disk file, as
 		// the core does when it learns the document's project), checked by the issue UI's worker as it checks a file: the
@@ -70,7 +70,7 @@ namespace CodeIssueUITests
 		[Fact]
 		public void ProjectFileCheckedByTheWorker_FindsEmptyCatchAndUnusedLocal() {
 			const string code = "class Cart {\n  int Total() {\n    int spare = 2;\n    try { return Total(); }\n    catch { }\n    return 0;\n  }\n}\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			try {
 				List<CodeIssue> issues = CheckThroughWorker("W147Cart.cs", code, "CSharp", "W147Shop");
 				Assert.Equal(new SourceRange(5, 5, 5, 10), Assert.Single(issues, i => i.Message == "Catch block is empty").Range);

@@ -19,7 +19,7 @@ namespace System.Runtime.CompilerServices
 
 namespace CodeIssueUITests
 {
-	public class W62Tests
+	public class KeyMappingsAndShowColorTests
 	{
 		/// <summary>
 		/// WPF's PresentationCore, which Mono lacks (the key mapping groups keep WPF colours), is its stand-in; handed in as
@@ -39,7 +39,7 @@ namespace CodeIssueUITests
 		// as a GDI one) and entries come back in order, and an entry naming no command is not loaded.
 		[Fact]
 		public void KeyMappings_GroupsComeBackFromTheirStorage() {
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			try {
 				KeyMappingsRoundTrip();
 			}
@@ -78,7 +78,7 @@ namespace CodeIssueUITests
 		[Fact]
 		public void ShowColor_PaintsASwatchUnderACssColorLiteral() {
 			const string code = "a {\n  color: #ff8000;\n}\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			// the markup languages' plug-in (CSS among them), as the loader makes it
 			new BradaLor.HtmlLanguagePlugin();
 			try {

@@ -10,7 +10,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W83Tests
+	public class KnownIssuePaintingTests
 	{
 		// With the providers' and the code smell engine's plug-ins made as the loader makes them over the started core, the
 		// provider the core's list gives finds the known issue of the C# file open in the editor (a private virtual member,
@@ -18,7 +18,7 @@ namespace CodeIssueUITests
 		[Fact]
 		public void KnownIssueOfTheOpenFile_IsPaintedOverItsElement() {
 			const string code = "class Cart {\n  private virtual int Total() { return 0; }\n}\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			Assert.NotNull(typeof(DevExpress.ZenmeRix.Platform.Gdi.Drawing.GdiColorConverter).Assembly);
 			try {
 				RefactoringTests.Editor.Open("PrivateVirtual.cs", code);

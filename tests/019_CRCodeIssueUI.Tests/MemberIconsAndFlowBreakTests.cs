@@ -16,7 +16,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W75Tests
+	public class MemberIconsAndFlowBreakTests
 	{
 		// Member icons, made as the loader makes it: as the core decorates the members of the open C# file, the plug-in puts
 		// an icon tile at each member's start, standing for the member, whose image is the member kind's frame of the
@@ -24,7 +24,7 @@ namespace CodeIssueUITests
 		[Fact]
 		public void MemberIcons_PutsAnIconAtAMembersStart() {
 			const string code = "namespace N\n{\n    public class C\n    {\n        int a, b;\n        private void M()\n        {\n            int local = 1;\n        }\n    }\n}\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			try {
 				RefactoringTests.Editor.Open("Icons.cs", code);
 				TextDocument document = CodeRush.Documents.ActiveTextDocument;
@@ -70,7 +70,7 @@ namespace CodeIssueUITests
 		// preview panel from one edge to the other, for as long as its distance takes at that speed, then stops.
 		[Fact]
 		public void FlowBreakPage_FliesThePreviewArrowAtItsSpeed() {
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			// (the page colours its preview as the editor's background)
 			CR_DebuggerVisualizer.Tests.FontStorage.Serve();
 			try {

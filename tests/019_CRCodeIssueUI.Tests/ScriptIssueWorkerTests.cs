@@ -6,9 +6,9 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W152Tests
+	public class ScriptIssueWorkerTests
 	{
-		// A page of a project, open in the editor and checked by the issue UI's worker as it checks a file (W147Tests),
+		// A page of a project, open in the editor and checked by the issue UI's worker as it checks a file (IssueWorkerTests),
 		// with the markup languages' plug-in made as the loader makes it and the project's symbols built as its load builds
 		// them (the script model then holds the page's scopes): a local of its script's function read before any
 		// assignment is reported at the read; one assigned first, one declared with a value and a parameter are not, and
@@ -30,10 +30,10 @@ namespace CodeIssueUITests
 				"}\n" +
 				"</script>\n" +
 				"</body></html>\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			new BradaLor.HtmlLanguagePlugin();
 			try {
-				List<CodeIssue> issues = W147Tests.CheckThroughWorker("W152Total.html", page, "HTML", "W152Site", true);
+				List<CodeIssue> issues = IssueWorkerTests.CheckThroughWorker("W152Total.html", page, "HTML", "W152Site", true);
 				List<SourceRange> unassigned = issues.FindAll(i => i.Message == "Possibly unassigned variable usage").ConvertAll(i => i.Range);
 				unassigned.Sort((a, b) => a.Start.Offset - b.Start.Offset);
 				Assert.Equal(new[] { new SourceRange(10, 10, 10, 15), new SourceRange(10, 38, 10, 42) }, unassigned);

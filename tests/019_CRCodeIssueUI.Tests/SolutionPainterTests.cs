@@ -7,7 +7,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W019dTests
+	public class SolutionPainterTests
 	{
 		static SourceFile AddFile(ProjectElement project, string path, int lines, SourceFileBuildAction buildAction) {
 			SourceFile file = project.AddDiskFile(path);
@@ -22,7 +22,7 @@ namespace CodeIssueUITests
 		[Fact]
 		public void ProjectPainter_OrdersCompiledFilesAndSizesThem() {
 			// the editor's core serves the language service a project's files are kept by
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			try {
 				ProjectPainterOrdersCompiledFiles();
 			}
@@ -57,7 +57,7 @@ namespace CodeIssueUITests
 		// the files' row finds the file at its column and one below it (the project's band) the project.
 		[Fact]
 		public void SolutionPainter_FindsTheFileOrProjectAtAPoint() {
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			ProjectElement first = new ProjectElement("First", "/src/First/First.csproj");
 			AddFile(first, "/src/First/One.cs", 10, SourceFileBuildAction.Compile);
 			AddFile(first, "/src/First/Two.cs", 10, SourceFileBuildAction.Compile);

@@ -13,7 +13,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W70Tests
+	public class SourceTreeTests
 	{
 		const BindingFlags Instance = BindingFlags.Instance | BindingFlags.NonPublic;
 

@@ -20,7 +20,7 @@ namespace CodeIssueUITests
 		// the misspelt word of the comment is marked at its place with suggestions, the known words of it are not.
 		[Fact]
 		public void SpellCheckerPlugIn_MarksTheMisspeltWordOfAComment() {
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			RefactoringTests.EditorDocument document = RefactoringTests.Editor.Open("Spelling.cs", Code);
 			SourceFile file = (SourceFile)new CSharp30Parser().ParseString(Code);
 			file.Name = document.Path;

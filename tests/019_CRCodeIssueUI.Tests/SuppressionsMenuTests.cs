@@ -9,7 +9,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W102Tests
+	public class SuppressionsMenuTests
 	{
 		// The code issue's suppressions menu (the code fix hint's "suppress" link and the Show Issue Suppression Options
 		// action): for an issue of the C# file open in the editor, which no solution holds, the suppression plug-in's item
@@ -17,7 +17,7 @@ namespace CodeIssueUITests
 		[Fact]
 		public void SuppressionsMenu_OfAnIssueOfAFileInNoSolution_ListsNoScope() {
 			const string code = "class Cart {\n  private virtual int Total() { return 0; }\n}\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			try {
 				RefactoringTests.Editor.Open("Suppress.cs", code);
 				TextDocument document = CodeRush.Documents.ActiveTextDocument;

@@ -10,7 +10,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W58Tests
+	public class UndisposedLocalTests
 	{
 		// A local of a disposable type (one that implements IDisposable) that is never disposed is an "Undisposed local" at its name; one disposed and one
 		// declared in a using are not.

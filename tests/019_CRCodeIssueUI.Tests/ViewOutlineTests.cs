@@ -8,7 +8,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W019cTests
+	public class ViewOutlineTests
 	{
 		// The document bar's view outline (the issue painters' GapViewOutline), painted for a document open in the editor
 		// through the core's active document and view: the band of the visible lines is tinted from the top of the bar to the

@@ -10,7 +10,7 @@ using Assert = Xunit.Assert;
 
 namespace CodeIssueUITests
 {
-	public class W141Tests
+	public class VisualBasicIssueTests
 	{
 		// With the providers' and the code smell engine's plug-ins made as the loader makes them over the started core, the
 		// provider the core's list gives finds the empty catch of a Visual Basic file (parsed by 044's VB parser) at its
@@ -18,7 +18,7 @@ namespace CodeIssueUITests
 		[Fact]
 		public void EmptyCatchOfAVisualBasicFile_IsFoundAtItsKeyword() {
 			const string code = "Module Shop\n    Function Total() As Integer\n        Try\n            Return Total()\n        Catch\n        End Try\n        Return 0\n    End Function\nEnd Module\n";
-			W019cTests.StartEditor();
+			ViewOutlineTests.StartEditor();
 			try {
 				SourceFile file = (SourceFile)new VB10Parser().ParseString(code);
 				Type manager = typeof(DevExpress.CodeRush.VSCore.Manager);

@@ -6,7 +6,7 @@ using DevExpress.CodeRush.Platform.Options;
 using Xunit;
 
 namespace DevExpress.CodeRush.DebugVisualizer.Tests {
-	public class W030Tests : IDisposable {
+	public class ClassicSettingsImportTests : IDisposable {
 		// The classic product's settings as read from its files: keys as the import providers combine them.
 		class ClassicSettings : ICRCSettings {
 			readonly Dictionary<string, bool> values;
@@ -21,7 +21,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.Tests {
 			}
 		}
 
-		readonly string folder = Path.Combine(Path.GetTempPath(), "w030-" + Guid.NewGuid().ToString("N"));
+		readonly string folder = Path.Combine(Path.GetTempPath(), "classic-settings-" + Guid.NewGuid().ToString("N"));
 
 		public void Dispose() {
 			if (Directory.Exists(folder))

@@ -8,8 +8,8 @@ using Xunit;
 
 namespace DebugVisualizer.Tests {
 	/// <summary>The visual info factory over the values the IDE's debugger gives for an expression of the current statement.</summary>
-	public class W030bTests {
-		static W030bTests() {
+	public class VisualInfoFactoryTests {
+		static VisualInfoFactoryTests() {
 			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DisplayTextTests).TypeHandle);
 		}
 

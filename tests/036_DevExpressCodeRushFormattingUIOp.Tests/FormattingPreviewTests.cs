@@ -13,7 +13,7 @@ using WrapOption = DevExpress.CodeRush.Formatting.Core.WrapOption;
 using AlignKind = DevExpress.CodeRush.Formatting.Core.AlignKind;
 
 namespace DevExpress.CodeRush.Formatting.UI.Options.Tests {
-	public class W036Tests {
+	public class FormattingPreviewTests {
 		// The formatter as the engine's composition makes it, with the IDE's tab settings.
 		static IFormattingService CreateService() {
 			var tabs = new Mock<ILanguageTabSettings>();

@@ -8,7 +8,7 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.Intellisense.Tests {
-	public class W106Tests {
+	public class CompletionRepositoryTests {
 		[Fact]
 		public void TheCompletionRepositoryKeepsTheSymbolsAtTheCaretUntilCleared() {
 			string code = "class Dog {\n  public void Bark() { }\n  public static Dog Create() { return null; }\n}\nclass C {\n  void M(Dog dog, int count) {\n    dog.\n  }\n}";

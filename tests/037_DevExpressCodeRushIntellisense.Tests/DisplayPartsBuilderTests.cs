@@ -14,7 +14,7 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.Intellisense.Tests {
-	public class W86Tests {
+	public class DisplayPartsBuilderTests {
 		const string Code = @"static class Ext {
 	/// <summary>Doubles <paramref name=""n""/> of the <see cref=""T:System.String""/>.</summary>
 	/// <exception cref=""T:System.OverflowException"">When it overflows.</exception>
@@ -28,7 +28,7 @@ class C { void M(string s) { Lib.Tool.Run(1); s.| } }";
 		[Fact]
 		public void DisplayPartsBuilderDescribesAnOverloadFromItsSourceOrItsAssemblysXmlFile() {
 			// A compiled library with its documentation file beside it.
-			string folder = Path.Combine(Path.GetTempPath(), "w86-" + System.Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(Path.GetTempPath(), "display-parts-" + System.Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			string libPath = Path.Combine(folder, "Lib.dll");
 			MetadataReference corlib = MetadataReference.CreateFromFile(typeof(object).Assembly.Location);

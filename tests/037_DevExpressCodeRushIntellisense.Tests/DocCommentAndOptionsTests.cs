@@ -14,7 +14,7 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.Intellisense.Tests {
-	public class W037Tests {
+	public class DocCommentAndOptionsTests {
 		static IEnumerable<SymbolDisplayPart> Parts(XmlDocVisitor visitor) {
 			MethodInfo getResult = typeof(XmlDocVisitor).GetMethod("GetResult", BindingFlags.Instance | BindingFlags.NonPublic);
 			return (IEnumerable<SymbolDisplayPart>)getResult.Invoke(visitor, null);

@@ -14,9 +14,9 @@ using Microsoft.CodeAnalysis.Text;
 using Xunit;
 
 namespace DevExpress.CodeRush.Intellisense.Tests {
-	public class W112Tests {
+	public class SmartTagMenuSearchTests {
 		/// <summary>Mono has no WPF: the image type that the smart-tag actions name comes from its stand-in.</summary>
-		static W112Tests() {
+		static SmartTagMenuSearchTests() {
 			AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => {
 				if (new System.Reflection.AssemblyName(args.Name).Name != "PresentationCore")
 					return null;

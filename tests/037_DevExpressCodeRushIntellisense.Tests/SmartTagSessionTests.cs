@@ -12,9 +12,9 @@ using Microsoft.CodeAnalysis.Text;
 using Xunit;
 
 namespace DevExpress.CodeRush.Intellisense.Tests {
-	public class W71Tests {
+	public class SmartTagSessionTests {
 		/// <summary>Mono has no WPF: the image type that the smart-tag actions name comes from its stand-in.</summary>
-		static W71Tests() {
+		static SmartTagSessionTests() {
 			AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => {
 				if (new System.Reflection.AssemblyName(args.Name).Name != "PresentationCore")
 					return null;

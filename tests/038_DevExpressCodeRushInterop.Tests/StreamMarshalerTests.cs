@@ -5,7 +5,7 @@ using DevExpress.CodeRush.Interop;
 using Xunit;
 
 namespace DevExpress.CodeRush.Interop.Tests {
-  public class W64Tests {
+  public class StreamMarshalerTests {
     [Fact]
     public void StreamMarshalerHandsAManagedStreamToNativeCodeAndBack() {
       ICustomMarshaler marshaler = StreamMarshaler.GetInstance(null);

@@ -16,8 +16,8 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.References.Tests {
-	public class W113Tests {
-		static W113Tests() {
+	public class ReferenceNavigationTests {
+		static ReferenceNavigationTests() {
 			System.AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => {
 				if (new System.Reflection.AssemblyName(args.Name).Name != "PresentationCore")
 					return null;

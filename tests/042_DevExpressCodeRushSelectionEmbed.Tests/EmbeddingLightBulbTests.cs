@@ -15,7 +15,7 @@ using VsSnapshot = Microsoft.VisualStudio.Text.ITextSnapshot;
 using VsSnapshotSpan = Microsoft.VisualStudio.Text.SnapshotSpan;
 
 namespace DevExpress.CodeRush.Selection.Embeddings.Tests {
-	public class W036Tests {
+	public class EmbeddingLightBulbTests {
 		const string Code = "class C\r\n{\r\n    void M()\r\n    {\r\n        int a = 1;\r\n        a++;\r\n    }\r\n}\r\n";
 
 		[Fact]

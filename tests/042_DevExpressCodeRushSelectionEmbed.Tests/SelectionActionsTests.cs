@@ -11,9 +11,9 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.Selection.Embeddings.Tests {
-	public class W63Tests {
+	public class SelectionActionsTests {
 		/// <summary>Mono has no WPF: the image type that the editor view's signatures name comes from its stand-in.</summary>
-		static W63Tests() {
+		static SelectionActionsTests() {
 			System.AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => {
 				if (new System.Reflection.AssemblyName(args.Name).Name != "PresentationCore")
 					return null;

@@ -15,7 +15,7 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.VisualizePlugins.Tests {
-	public class W113Tests {
+	public class CSharpParameterLocationTests {
 		/// <summary>
 		/// The second C# signature reader (the exported language feature CSParameterLocationProvider) under the parameter
 		/// selector, started on an argument of a call: the next arguments are picked in turn, round to the first, each shown

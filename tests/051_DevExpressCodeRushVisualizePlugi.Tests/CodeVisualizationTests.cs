@@ -24,9 +24,9 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.VisualizePlugins.Tests {
-	public class W051Tests {
+	public class CodeVisualizationTests {
 		/// <summary>WPF's PresentationCore, which Mono lacks (the member icon menu's items hold its image type), is its stand-in.</summary>
-		static W051Tests() {
+		static CodeVisualizationTests() {
 			AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => {
 				if (new AssemblyName(args.Name).Name != "PresentationCore")
 					return null;

@@ -44,7 +44,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 		}
 	}
 
-	public class W98Tests {
+	public class ParameterSelectorTests {
 		/// <summary>
 		/// Starts the parameter selector, as the engine composes it, on the named parameter of the C# code (the dispatcher
 		/// runs its work at once); each text it scrolls into view (the picked parameter with its neighbours: the end first,

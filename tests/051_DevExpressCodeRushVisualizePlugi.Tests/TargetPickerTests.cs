@@ -16,7 +16,7 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.VisualizePlugins.Tests {
-	public class W106Tests {
+	public class TargetPickerTests {
 		sealed class Picker {
 			public ITargetPickerService Service;
 			public ITargetPickerFactory Factory;

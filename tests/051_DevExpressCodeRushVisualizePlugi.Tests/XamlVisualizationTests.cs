@@ -13,10 +13,10 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.VisualizePlugins.Tests {
-	public class W77Tests {
-		// WPF's named colours come from PresentationCore's stand-in, which W051Tests hands in.
-		static W77Tests() {
-			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(W051Tests).TypeHandle);
+	public class XamlVisualizationTests {
+		// WPF's named colours come from PresentationCore's stand-in, which CodeVisualizationTests hands in.
+		static XamlVisualizationTests() {
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(CodeVisualizationTests).TypeHandle);
 		}
 
 		const string Xaml = "<Window x:Class=\"App.Main\"\n  xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"\n  xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\">\n" +

@@ -18,7 +18,7 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.VisualStudio.Tests {
-	public class W107Tests {
+	public class HookMonitorAndRefactoringUiTests {
 		/// <summary>
 		/// The keyboard hook's monitor as the engine composes it: one of the engine's startable parts (so the engine
 		/// installs the hook when it starts its parts), the same instance as the exported monitor, with the engine's key

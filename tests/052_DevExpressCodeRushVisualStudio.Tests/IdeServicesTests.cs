@@ -24,7 +24,7 @@ using ICompletionSession = DevExpress.CodeRush.Foundation.CodeCompletion.IComple
 using IIdeCompletionSession = Microsoft.VisualStudio.Language.Intellisense.ICompletionSession;
 
 namespace DevExpress.CodeRush.VisualStudio.Tests {
-	public class W052Tests {
+	public class IdeServicesTests {
 		/// <summary>A language's completion list, which adds entries as it learns them.</summary>
 		class GrowingCompletionSet : CompletionSet {
 			public GrowingCompletionSet(params Completion[] completions) : base("All", "All", null, completions, new Completion[0]) { }

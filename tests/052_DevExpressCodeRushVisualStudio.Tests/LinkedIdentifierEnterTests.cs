@@ -12,7 +12,7 @@ using Moq;
 using Xunit;
 
 namespace DevExpress.CodeRush.VisualStudio.Tests {
-	public class W113Tests {
+	public class LinkedIdentifierEnterTests {
 		class Command : CommandExecutingEventArgs {
 			readonly string name;
 			public Command(string name) : base("{1496A755-94DE-11D0-8C3F-00C04FC2AAE2}", 3, null, null, false) { this.name = name; }

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace DevExpress.CodeRush.VisualStudio.Tests {
 	/// <summary>The second engine's markers (052's MarkerServices as the composition joins it) over an editor's documents.</summary>
-	public class W63Tests {
+	public class MarkerServicesTests {
 		class Change : ITextChange {
 			public string OldText { get; set; }
 			public TextSpan OldSpan { get; set; }

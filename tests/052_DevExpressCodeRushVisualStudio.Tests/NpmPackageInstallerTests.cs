@@ -7,11 +7,11 @@ using DevExpress.CodeRush.Services;
 using Xunit;
 
 namespace DevExpress.CodeRush.VisualStudio.Tests {
-	public class W86Tests {
+	public class NpmPackageInstallerTests {
 		/// <summary>The npm provider as NpmService exports it (its WPF panel, which Mono can't load, aside).</summary>
 		[Fact]
 		public void PackageInstallerFindsAnNpmPackageInTheNodeModulesOfTheProjectOrAFolderAbove() {
-			string root = Path.Combine(Path.GetTempPath(), "w86-npm-" + Guid.NewGuid().ToString("N"));
+			string root = Path.Combine(Path.GetTempPath(), "npm-packages-" + Guid.NewGuid().ToString("N"));
 			string project = Path.Combine(root, "web", "app", "App.csproj");
 			string phantom = Path.Combine(root, "node_modules", "phantomjs");
 			Directory.CreateDirectory(Path.GetDirectoryName(project));

@@ -8,7 +8,7 @@ using DevExpress.CodeRush.Services;
 using Xunit;
 
 namespace DevExpress.CodeRush.VisualStudio.Tests {
-	public class W77Tests {
+	public class PackageInstallerTests {
 		// The part's own providers show WPF panels (IHasCustomPresenter), which Mono can't load: these give fixed folders.
 		class Provider : IPackageInstallerProvider, IHasOrder {
 			readonly string folder;
@@ -35,7 +35,7 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 
 		[Fact]
 		public void PackageInstallerTakesTheFirstProviderInOrderWhoseFolderExists() {
-			string root = Path.Combine(Path.GetTempPath(), "w77-packages-" + Guid.NewGuid().ToString("N"));
+			string root = Path.Combine(Path.GetTempPath(), "packages-" + Guid.NewGuid().ToString("N"));
 			string npm = Path.Combine(root, "npm"), nuget = Path.Combine(root, "nuget");
 			Directory.CreateDirectory(npm);
 			Directory.CreateDirectory(nuget);
@@ -61,7 +61,7 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 
 		[Fact]
 		public void TheFolderOfAPackageIsKeptInTheOptions() {
-			string settings = Path.Combine(Path.GetTempPath(), "w77-settings-" + Guid.NewGuid().ToString("N"));
+			string settings = Path.Combine(Path.GetTempPath(), "package-settings-" + Guid.NewGuid().ToString("N"));
 			try {
 				var storage = new OptionsStorageService(settings);
 				KnownPackages known = storage.LoadOptions<KnownPackages>("Neutral");

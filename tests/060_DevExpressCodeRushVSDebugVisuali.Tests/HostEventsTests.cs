@@ -10,7 +10,7 @@ using Xunit;
 namespace VSDebugVisualizer.Tests {
 	/// <summary>060's host events as the composition joins them to 052's IDE events: the debugger's commands that the
 	/// IDE is about to execute, sorted into the engine's scope events.</summary>
-	public class W63Tests {
+	public class HostEventsTests {
 		[Fact]
 		public void HostEvents_SortTheDebuggerCommands_ByWhetherTheyLeaveTheScope() {
 			var catalog = new TypeCatalog(

@@ -30,7 +30,7 @@ namespace DevExpress.CodeRush.VSIntelliRush.Tests {
 		}
 	}
 
-	public class W106Tests {
+	public class EditorExpansionTests {
 		static IParameter Parameter(string name, bool optional = false) {
 			var parameter = new Mock<IParameter>();
 			parameter.Setup(p => p.Name).Returns(name);

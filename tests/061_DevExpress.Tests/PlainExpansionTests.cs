@@ -11,7 +11,7 @@ using VsTextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
 using IParameter = DevExpress.CodeRush.Intellisense.IParameter;
 
 namespace DevExpress.CodeRush.VSIntelliRush.Tests {
-	public class W98Tests {
+	public class PlainExpansionTests {
 		static Mock<IParameter> Parameter(string name, bool optional = false) {
 			var parameter = new Mock<IParameter>();
 			parameter.Setup(p => p.Name).Returns(name);

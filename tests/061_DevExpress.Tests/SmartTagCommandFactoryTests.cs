@@ -12,7 +12,7 @@ using Microsoft.VisualStudio;
 using Xunit;
 
 namespace DevExpress.CodeRush.VSIntelliRush.Tests {
-	public class W77Tests {
+	public class SmartTagCommandFactoryTests {
 		[Fact]
 		public void SmartTagCommandFactoryTurnsKeysAndEditorCommandsIntoTheMenusCommands() {
 			// By type: the factory is internal to the part.

@@ -6,7 +6,7 @@ using DevExpress.ZenmeRix.Controls.XtraGrid.Views.Layout.Frames;
 using Xunit;
 
 namespace XtraGridTests {
-	public class W088Tests {
+	public class LayoutViewAndStylesTests {
 		static SqlDataAdapter Adapter(string table) {
 			SqlDataAdapter adapter = new SqlDataAdapter();
 			adapter.TableMappings.Add("Table", table);

@@ -4,7 +4,7 @@ using DevExpress.ZenmeRix.Controls.XtraVerticalGrid.Utils;
 using Xunit;
 
 namespace XtraVerticalGridTests {
-	public class W088Tests {
+	public class ScaleRectTests {
 		// The cells share the width by weight, a cell keeps its least width, a fixed gap follows its cell,
 		// and the last cell takes what is left up to the right edge.
 		[Fact]

@@ -20,7 +20,7 @@ namespace DevExpress.ZenmeRix.MefComponents.Tests {
 	/// The IntelliRush presenter's expansion services: a method picked in the list replaces the typed part of its
 	/// name (the session's applicable span) with its call.
 	/// </summary>
-	public class W111Tests {
+	public class ExpansionServicesTests {
 		static IExpansionService Service(string name, params object[] args) {
 			Type type = typeof(MarginConstants).Assembly.GetType("DevExpress.ZenmeRix.MefComponents.IntelliRush." + name);
 			return (IExpansionService)Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);

@@ -5,7 +5,7 @@ using Assert = Xunit.Assert;
 
 namespace DevExpressZenmeRix.Tests {
 	[Collection("StandAlone")]
-	public class W088Tests {
+	public class FixtureCodeStyleTests {
 		// The fixtures' options helper as a fixture derives it.
 		class Helper : TestHelper {
 		}

@@ -9,7 +9,7 @@ using Xunit;
 using Assert = Xunit.Assert;
 
 namespace CoreTests {
-	public class W78Tests {
+	public class CoreProvidersAndCssSearcherTests {
 		/// <summary>
 		/// Starts the core once; a parsed project (ParsedProject, as CoreMetricsTests and the style searcher's test use)
 		/// takes the core's Initialized state away when it is disposed, while the core stays started: it is given back.

@@ -11,8 +11,8 @@ namespace CoreTests {
 		/// <summary>
 		/// A hint handed out for a job in the background (126's AsyncWrapper, a WindowBox) runs on a thread of its own, and
 		/// the calls made to it run there: the job's finish closes it on that thread, whose message loop then ends, with no
-		/// other thread pumping messages (issue 49, w158: Mono's Windows Forms context took them to the first thread that
-		/// made a control, and the hint's thread stayed in its loop).
+		/// other thread pumping messages (Mono's Windows Forms context would take them to the first thread that
+		/// made a control, and the hint's thread would stay in its loop).
 		/// </summary>
 		[Fact]
 		public void W158_AHintInTheBackground_IsClosedOnItsOwnThread_WhenTheJobFinishes() {

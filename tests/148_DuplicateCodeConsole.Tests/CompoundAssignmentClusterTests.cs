@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using Xunit;
 
 namespace DuplicateCodeApp.Tests {
-	public class W58Tests {
+	public class CompoundAssignmentClusterTests {
 		const string Body = @"using System;
 
 namespace Sample {
