@@ -74,7 +74,8 @@ namespace IdeHost.Tests
 
 		/// <summary>
 		/// Declare Properties and Declare Constructor declare in another type, whose file they activate: the IDE stand-in
-		/// served no ItemOperations.OpenFile, so the core's File.Activate gave no document and nothing was written.
+		/// served no ItemOperations.OpenFile, so the core's File.Activate gave no document and nothing was written. A member
+		/// initializer's member, undeclared yet, takes its value's type (it was typed object).
 		/// </summary>
 		[Fact]
 		public void DeclarePropertiesAndConstructor_WriteIntoTheCreatedType()
@@ -88,7 +89,7 @@ namespace IdeHost.Tests
 			string properties = TextOf(Run(solution, "Keys", "A/W.cs:8:34", "Ctrl+Shift+Q, Enter"), "W.cs");
 			string constructor = TextOf(Run(solution, "Keys", "A/W.cs:9:24", "Ctrl+Shift+W, Enter"), "W.cs");
 
-			Assert.Contains("class Widget\n{\n    public object Width { get; set; }\n    public object Height { get; set; }\n}\n", properties);
+			Assert.Contains("class Widget\n{\n    public int Width { get; set; }\n    public int Height { get; set; }\n}\n", properties);
 			Assert.Contains("class Widget\n{\n    public Widget(int param1)\n", constructor);
 		}
 

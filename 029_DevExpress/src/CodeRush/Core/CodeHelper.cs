@@ -1314,7 +1314,7 @@ namespace DevExpress.CodeRush.Core
         }
 
         /// <summary>
-        /// The type an element is expected to have, read from where it stands: an array or
+        /// The type an element is expected to have, read from where it stands: a member initializer's own, an array or
         /// collection initializer, a member initializer, a call argument, a return, an assignment,
         /// a comparison or a binary operator, in that order; else the resolver's type of the
         /// element itself. Void when none gives a type.
@@ -1324,6 +1324,10 @@ namespace DevExpress.CodeRush.Core
             if ( element == null )
                 return STR_Void;
 
+            // A member initializer has its member's type, or, while that member is undeclared, its value's.
+            MemberInitializerExpression memberInitializer = element as MemberInitializerExpression;
+            if ( memberInitializer != null && memberInitializer.Value != null )
+                return GetElementTypeFromResolver( CodeRush.Refactoring.GetExpressionType( memberInitializer ) == null ? memberInitializer.Value : memberInitializer );
             LanguageElement parent = element.Parent;
             string result;
             if ( parent is ArrayInitializerExpression && GetElementTypeFromArrayInitializerExpression( parent, out result ) == GetTypeResult.Success )
