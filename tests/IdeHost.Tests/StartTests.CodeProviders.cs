@@ -111,5 +111,22 @@ namespace IdeHost.Tests
 			Assert.Contains("    {\n        int result = 0;\n        result = a * 2;\n", local);
 			Assert.Contains("{\n    private int result;\n    int Twice(int a)\n", field);
 		}
+
+		/// <summary>
+		/// Add Initialization writes the field's default on a line of its own in the constructor, as a link the user may
+		/// edit: the default came with a Link text command, which an insert leaves in the text, and the assignment's code,
+		/// asked to keep its line break, had none, so the constructor's brace followed it.
+		/// </summary>
+		[Fact]
+		public void AddInitialization_WritesTheDefaultOnALineOfItsOwn()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "I.cs");
+			File.WriteAllText(file, "class C\n{\n    string _name;\n    public C()\n    {\n    }\n}\n");
+
+			string output = Run(file, "SmartTagExecute", "3:12", "Add Initialization").Replace("\r\n", "\n");
+
+			Assert.Contains("    public C()\n    {\n        _name = null;\n    }\n", output);
+		}
 	}
 }

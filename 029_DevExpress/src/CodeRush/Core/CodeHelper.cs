@@ -85,6 +85,9 @@ namespace DevExpress.CodeRush.Core
             string code = CodeRush.Language.GenerateElement( element );
             if ( removeLineTerminator )
                 code = CodeRush.StrUtil.RemoveLastLineTerminator( code );
+            // Kept, the code ends with a line break, which the C# generator doesn't write.
+            else if ( !CodeRush.StrUtil.EndsWithLineTerminator( code ) )
+                code += "\r\n";
 
             return code;
         }

@@ -2,10 +2,10 @@ namespace DevExpress.CodeRush.Core
 {
     public sealed partial class StringServices
     {
-        /// <summary>The text as a Link text command, so that on expansion it becomes a link the user can edit.</summary>
+        /// <summary>The text as a MultiLink text command, which a file change takes out and links, so that the user can edit it.</summary>
         public string AddLinkTagsToText(string text)
         {
-            return CodeRush.TextCommands.Format("Link", text);
+            return AddMultiLinkTagsToText(text);
         }
     }
 }
