@@ -128,5 +128,21 @@ namespace IdeHost.Tests
 
 			Assert.Contains("    public C()\n    {\n        _name = null;\n    }\n", output);
 		}
+
+		/// <summary>
+		/// Add XML Comments writes each element of the comment (summary, param, returns) on a comment line of its own: the
+		/// XML code generator wrote the elements after the summary on the summary's closing line.
+		/// </summary>
+		[Fact]
+		public void AddXmlComments_WritesEachElementOnACommentLineOfItsOwn()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "X.cs");
+			File.WriteAllText(file, "class C\n{\n    public int Twice(int a)\n    {\n        return a * 2;\n    }\n}\n");
+
+			string output = Run(file, "SmartTagExecute", "3:17", "Add XML Comments").Replace("\r\n", "\n");
+
+			Assert.Contains("    /// </summary>\n    /// <param name=\"a\"/>\n    /// <returns/>\n    public int Twice(int a)\n", output);
+		}
 	}
 }

@@ -41,10 +41,23 @@ namespace DevExpress.CodeRush.StructuralParser
 				if (xmlComment.NodeCount == 0)
 					WriteText(xmlComment.Name);
 				else
+				{
+					object previous = null;
 					foreach (object node in xmlComment.Nodes)
+					{
 						// The white space after the last element (the comment's line end) starts no comment line.
-						if (!(node is XmlText && node == xmlComment.Nodes[xmlComment.NodeCount - 1] && ((XmlText)node).Name.Trim().Length == 0))
-							GenerateXmlNode(node as XmlNode);
+						if (node is XmlText && node == xmlComment.Nodes[xmlComment.NodeCount - 1] && ((XmlText)node).Name.Trim().Length == 0)
+							continue;
+						// An element that follows another (a summary's param, returns) starts a comment line of its own.
+						if (previous is XmlElement && node is XmlElement)
+						{
+							Code.WriteLine();
+							StartLine();
+						}
+						GenerateXmlNode(node as XmlNode);
+						previous = node;
+					}
+				}
 			}
 			finally
 			{
