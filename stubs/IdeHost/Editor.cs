@@ -390,6 +390,10 @@ namespace IdeHost
 		int _CaretLine { get { return _Caret.Span.iStartLine; } set { _Caret.Span.iStartLine = _Caret.Span.iEndLine = value; } }
 		int _CaretColumn { get { return _Caret.Span.iStartIndex; } set { _Caret.Span.iStartIndex = _Caret.Span.iEndIndex = value; } }
 
+		// Each view is a window of its own, as in the IDE: the core tells views apart by their window handle.
+		static int _LastWindowHandle;
+		readonly IntPtr _WindowHandle = new IntPtr(++_LastWindowHandle);
+
 		public TextViewStandIn(TextLines lines) { _Lines = lines; _Anchor = lines.Track(0, 0); _Caret = lines.Track(0, 0); }
 
 		public int GetBuffer(out IVsTextLines ppBuffer) { ppBuffer = _Lines.Proxy; return 0; }
@@ -469,7 +473,7 @@ namespace IdeHost
 			return 0;
 		}
 
-		public IntPtr GetWindowHandle() { return IntPtr.Zero; }
+		public IntPtr GetWindowHandle() { return _WindowHandle; }
 	}
 
 	/// <summary>The window frame of a document's view (IVsWindowFrame).</summary>

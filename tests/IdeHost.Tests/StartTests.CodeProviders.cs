@@ -144,5 +144,21 @@ namespace IdeHost.Tests
 
 			Assert.Contains("    /// </summary>\n    /// <param name=\"a\"/>\n    /// <returns/>\n    public int Twice(int a)\n", output);
 		}
+
+		/// <summary>
+		/// Declare Class writes the new class into a file of its own: the IDE stand-in's views all gave the window handle 0,
+		/// by which the core finds a view it doesn't know yet, so the new file's view was taken for the active file's, and
+		/// the text expansion into the new file stopped after its first line (only the usings were written).
+		/// </summary>
+		[Fact]
+		public void DeclareClass_WritesTheClassIntoANewFile()
+		{
+			string source = "class C\n{\n    public void Use()\n    {\n        Shape s = new Shape();\n    }\n}\n";
+			string solution = WriteOneFileSolution("D.cs", source);
+
+			string output = TextOf(Run(solution, "SmartTagExecute", "A/D.cs:5:23", "Declare Class"), "Shape.cs");
+
+			Assert.Contains("public class Shape\n{\n    public Shape()\n    {\n", output);
+		}
 	}
 }
