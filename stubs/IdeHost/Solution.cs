@@ -1,7 +1,7 @@
 // Stand-in for the IDE's solution and project system (EnvDTE.Solution, Projects, Project,
 // ProjectItems, ProjectItem; the IDE can't run here) over the files the host is given: a .sln
 // opens with the projects it lists (each project's source files from its project file), and a
-// single file opens in the Miscellaneous Files project (Solution.MiscFiles.cs). Only the members the package and the core call are here.
+// single file opens with no solution. Only the members the package and the core call are here.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,7 +50,6 @@ namespace IdeHost
 		{
 			_Projects.Clear();
 			_FullName = string.Empty;
-			_Temporary = false;
 		}
 
 		/// <summary>The project that holds the file, if any.</summary>
@@ -62,7 +61,7 @@ namespace IdeHost
 			return null;
 		}
 
-		public bool get_IsOpen() { return _FullName.Length > 0 || _Temporary; }
+		public bool get_IsOpen() { return _FullName.Length > 0; }
 		public string get_FullName() { return _FullName; }
 		public string get_FileName() { return _FullName; }
 		public int get_Count() { return _Projects.Count; }

@@ -287,8 +287,6 @@ namespace IdeHost
 		/// <summary>The project's automation object: the C++ project model for a .vcxproj, else the language project (References.W56.cs).</summary>
 		public object get_Object()
 		{
-			if (IsMisc)
-				return null;
 			if (_AutomationObject == null && string.Equals(Path.GetExtension(get_FullName()), ".vcxproj", StringComparison.OrdinalIgnoreCase))
 				_AutomationObject = ComStandIn.Create<VCProject>(new VcProject(this));
 			else if (_AutomationObject == null)
