@@ -141,5 +141,21 @@ namespace IdeHost.Tests
 
 			Assert.Contains("public class Shape\n{\n    public Shape()\n    {\n", output);
 		}
+
+		/// <summary>
+		/// Declare Struct for a parameterless creation declares a static constructor (a struct may declare no
+		/// parameterless instance one), which C# writes with no visibility: the C# code generator wrote it public, which
+		/// doesn't compile.
+		/// </summary>
+		[Fact]
+		public void DeclareStruct_WritesTheStaticConstructorWithNoVisibility()
+		{
+			string source = "class C\n{\n    public void Use()\n    {\n        Shape s = new Shape();\n    }\n}\n";
+			string solution = WriteOneFileSolution("D.cs", source);
+
+			string output = TextOf(Run(solution, "SmartTagExecute", "A/D.cs:5:23", "Declare Struct"), "Shape.cs");
+
+			Assert.Contains("public struct Shape\n{\n    static Shape()\n", output);
+		}
 	}
 }

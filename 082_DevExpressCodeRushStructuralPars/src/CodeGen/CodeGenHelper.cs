@@ -40,10 +40,12 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			// an accessor of its member's own visibility is written without it (C# takes only a narrower one there)
 			AccessSpecifiedElement owner = element is Accessor ? element.Parent as AccessSpecifiedElement : null;
 			bool ownersVisibility = owner != null && owner.Visibility == element.Visibility;
-			string visibility = element.IsDefaultVisibility || ownersVisibility || element.Parent is Interface ? string.Empty : GetVisibility(element.Visibility);
+			Method method = element as Method;
+			// a static constructor takes no visibility in C#
+			bool staticConstructor = method != null && method.IsStatic && method.MethodType == MethodTypeEnum.Constructor;
+			string visibility = element.IsDefaultVisibility || ownersVisibility || staticConstructor || element.Parent is Interface ? string.Empty : GetVisibility(element.Visibility);
 			if (visibility.Length > 0)
 				WriteKeywords(code, visibility);
-			Method method = element as Method;
 			bool isMember = !(element is BaseVariable) || ((BaseVariable)element).IsField;
 			if (element.IsNew)
 				WriteKeywords(code, "new");
