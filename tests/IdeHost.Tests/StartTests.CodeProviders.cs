@@ -157,5 +157,20 @@ namespace IdeHost.Tests
 
 			Assert.Contains("public struct Shape\n{\n    static Shape()\n", output);
 		}
+
+		/// <summary>
+		/// Add Missing Constructors writes the base class's public constructor, calling it: the constructors' code skipped
+		/// each public base constructor, where only a private one can't be called, so nothing was written.
+		/// </summary>
+		[Fact]
+		public void AddMissingConstructors_WritesThePublicBaseConstructor()
+		{
+			string source = "class Shape\n{\n    public Shape(int size)\n    {\n    }\n}\nclass Square : Shape\n{\n}\n";
+			string solution = WriteOneFileSolution("S.cs", source);
+
+			string output = TextOf(Run(solution, "SmartTagExecute", "A/S.cs:7:7", "Add Missing Constructors"), "S.cs");
+
+			Assert.Contains("class Square : Shape\n{\n    public Square(int size) : base(size)\n    {\n", output);
+		}
 	}
 }

@@ -34,7 +34,7 @@ namespace DevExpress.CodeRush.StructuralParser.Helpers
 			if (sourceMethod == null)
 				return string.Empty;
 
-			if (sourceMethod.Visibility == MemberVisibility.Public)
+			if (sourceMethod.Visibility == MemberVisibility.Private)
 				return string.Empty;
 
 			string name = type.Name;
