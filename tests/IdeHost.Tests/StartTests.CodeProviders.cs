@@ -172,5 +172,21 @@ namespace IdeHost.Tests
 
 			Assert.Contains("class Square : Shape\n{\n    public Square(int size) : base(size)\n    {\n", output);
 		}
+
+		/// <summary>
+		/// Use Equality Operator, offered with the caret on the Equals call's name, replaces the call: it replaced the
+		/// selection, which is empty there, so the new expression went in at the caret, before the call's name.
+		/// </summary>
+		[Fact]
+		public void UseEqualityOperator_WithTheCaretOnTheName_ReplacesTheCall()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "U.cs");
+			File.WriteAllText(file, "class C\n{\n    bool F(string s)\n    {\n        return s.Equals(\"a\");\n    }\n}\n");
+
+			string output = Run(file, "SmartTagExecute", "5:18", "Use Equality Operator").Replace("\r\n", "\n");
+
+			Assert.Contains("    {\n        return s == \"a\";\n    }\n", output);
+		}
 	}
 }

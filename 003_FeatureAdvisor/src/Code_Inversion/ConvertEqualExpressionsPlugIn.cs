@@ -159,6 +159,9 @@ namespace Code_Inversion
 
 			if (string.IsNullOrEmpty(newExpr))
 				return;
+			// With the caret on the method's name and no selection, the call is replaced.
+			if (selection.IsPoint)
+				selection = GetActiveMethodCall(active).Range;
 			ReplaceText(document, selection, newExpr);
         }
 
