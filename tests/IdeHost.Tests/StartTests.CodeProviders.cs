@@ -74,7 +74,8 @@ namespace IdeHost.Tests
 
 		/// <summary>
 		/// Declare Properties and Declare Constructor declare in another type, whose file they activate: the IDE stand-in
-		/// served no ItemOperations.OpenFile, so the core's File.Activate gave no document and nothing was written.
+		/// served no ItemOperations.OpenFile, so the core's File.Activate gave no document and nothing was written. A member
+		/// initializer's member, undeclared yet, takes its value's type (it was typed object).
 		/// </summary>
 		[Fact]
 		public void DeclarePropertiesAndConstructor_WriteIntoTheCreatedType()
@@ -88,8 +89,104 @@ namespace IdeHost.Tests
 			string properties = TextOf(Run(solution, "Keys", "A/W.cs:8:34", "Ctrl+Shift+Q, Enter"), "W.cs");
 			string constructor = TextOf(Run(solution, "Keys", "A/W.cs:9:24", "Ctrl+Shift+W, Enter"), "W.cs");
 
-			Assert.Contains("class Widget\n{\n    public object Width { get; set; }\n    public object Height { get; set; }\n}\n", properties);
+			Assert.Contains("class Widget\n{\n    public int Width { get; set; }\n    public int Height { get; set; }\n}\n", properties);
 			Assert.Contains("class Widget\n{\n    public Widget(int param1)\n", constructor);
+		}
+
+		/// <summary>
+		/// Add Initialization writes the field's default on a line of its own in the constructor, as a link the user may
+		/// edit: the default came with a Link text command, which an insert leaves in the text, and the assignment's code,
+		/// asked to keep its line break, had none, so the constructor's brace followed it.
+		/// </summary>
+		[Fact]
+		public void AddInitialization_WritesTheDefaultOnALineOfItsOwn()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "I.cs");
+			File.WriteAllText(file, "class C\n{\n    string _name;\n    public C()\n    {\n    }\n}\n");
+
+			string output = Run(file, "SmartTagExecute", "3:12", "Add Initialization").Replace("\r\n", "\n");
+
+			Assert.Contains("    public C()\n    {\n        _name = null;\n    }\n", output);
+		}
+
+		/// <summary>
+		/// Add XML Comments writes each element of the comment (summary, param, returns) on a comment line of its own: the
+		/// XML code generator wrote the elements after the summary on the summary's closing line.
+		/// </summary>
+		[Fact]
+		public void AddXmlComments_WritesEachElementOnACommentLineOfItsOwn()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "X.cs");
+			File.WriteAllText(file, "class C\n{\n    public int Twice(int a)\n    {\n        return a * 2;\n    }\n}\n");
+
+			string output = Run(file, "SmartTagExecute", "3:17", "Add XML Comments").Replace("\r\n", "\n");
+
+			Assert.Contains("    /// </summary>\n    /// <param name=\"a\"/>\n    /// <returns/>\n    public int Twice(int a)\n", output);
+		}
+
+		/// <summary>
+		/// Declare Class writes the new class into a file of its own: the IDE stand-in's views all gave the window handle 0,
+		/// by which the core finds a view it doesn't know yet, so the new file's view was taken for the active file's, and
+		/// the text expansion into the new file stopped after its first line (only the usings were written).
+		/// </summary>
+		[Fact]
+		public void DeclareClass_WritesTheClassIntoANewFile()
+		{
+			string source = "class C\n{\n    public void Use()\n    {\n        Shape s = new Shape();\n    }\n}\n";
+			string solution = WriteOneFileSolution("D.cs", source);
+
+			string output = TextOf(Run(solution, "SmartTagExecute", "A/D.cs:5:23", "Declare Class"), "Shape.cs");
+
+			Assert.Contains("public class Shape\n{\n    public Shape()\n    {\n", output);
+		}
+
+		/// <summary>
+		/// Declare Struct for a parameterless creation declares a static constructor (a struct may declare no
+		/// parameterless instance one), which C# writes with no visibility: the C# code generator wrote it public, which
+		/// doesn't compile.
+		/// </summary>
+		[Fact]
+		public void DeclareStruct_WritesTheStaticConstructorWithNoVisibility()
+		{
+			string source = "class C\n{\n    public void Use()\n    {\n        Shape s = new Shape();\n    }\n}\n";
+			string solution = WriteOneFileSolution("D.cs", source);
+
+			string output = TextOf(Run(solution, "SmartTagExecute", "A/D.cs:5:23", "Declare Struct"), "Shape.cs");
+
+			Assert.Contains("public struct Shape\n{\n    static Shape()\n", output);
+		}
+
+		/// <summary>
+		/// Add Missing Constructors writes the base class's public constructor, calling it: the constructors' code skipped
+		/// each public base constructor, where only a private one can't be called, so nothing was written.
+		/// </summary>
+		[Fact]
+		public void AddMissingConstructors_WritesThePublicBaseConstructor()
+		{
+			string source = "class Shape\n{\n    public Shape(int size)\n    {\n    }\n}\nclass Square : Shape\n{\n}\n";
+			string solution = WriteOneFileSolution("S.cs", source);
+
+			string output = TextOf(Run(solution, "SmartTagExecute", "A/S.cs:7:7", "Add Missing Constructors"), "S.cs");
+
+			Assert.Contains("class Square : Shape\n{\n    public Square(int size) : base(size)\n    {\n", output);
+		}
+
+		/// <summary>
+		/// Use Equality Operator, offered with the caret on the Equals call's name, replaces the call: it replaced the
+		/// selection, which is empty there, so the new expression went in at the caret, before the call's name.
+		/// </summary>
+		[Fact]
+		public void UseEqualityOperator_WithTheCaretOnTheName_ReplacesTheCall()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "U.cs");
+			File.WriteAllText(file, "class C\n{\n    bool F(string s)\n    {\n        return s.Equals(\"a\");\n    }\n}\n");
+
+			string output = Run(file, "SmartTagExecute", "5:18", "Use Equality Operator").Replace("\r\n", "\n");
+
+			Assert.Contains("    {\n        return s == \"a\";\n    }\n", output);
 		}
 	}
 }
