@@ -19,5 +19,19 @@ namespace IdeHost.Tests
 
 			Assert.Contains("Text of " + Path.Combine(_Home, "A", "Local.cs") + ":\nclass C\n{\n    int F(int a)\n    {\n        int newVariable = a + 1;\n        int b = newVariable * 2;\n        return b + newVariable;\n    }\n}\n", output);
 		}
+
+		/// <summary>
+		/// 162's Introduce Local (Refactor_Extractions) on a call that returns a nullable value declares the local nullable:
+		/// 044 builds the full-model reference of a lite type marked nullable as a nullable type.
+		/// </summary>
+		[Fact]
+		public void IntroduceLocal_DeclaresANullableCallResultNullable()
+		{
+			string solution = WriteOneFileSolution("N.cs", "class C\n{\n    int? GetN() { return null; }\n    int F()\n    {\n        int y = GetN() ?? 2;\n        return y;\n    }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/N.cs:6:17-6:23", "Introduce Local").Replace("\r\n", "\n");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "N.cs") + ":\nclass C\n{\n    int? GetN() { return null; }\n    int F()\n    {\n        int? getN = GetN();\n        int y = getN ?? 2;\n        return y;\n    }\n}\n", output);
+		}
 	}
 }

@@ -670,7 +670,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		/// <summary>
 		/// The full-model reference for a reference of either model: an array, pointer, reference or
-		/// nullable type over its element type; a named type with its type arguments and, where
+		/// nullable type over its element type; a named type with its type arguments (nullable where it is marked so) and, where
 		/// useFullName is set, the qualifiers it is reached through.
 		/// </summary>
 		static TypeReferenceExpression BuildTypeReference(ITypeReferenceExpression type, bool useFullName)
@@ -691,7 +691,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (type.IsGeneric && type.TypeArguments != null)
 				foreach (ITypeReferenceExpression argument in type.TypeArguments)
 					result.AddTypeArgument(BuildTypeReference(argument, useFullName));
-			return result;
+			return type.IsNullable ? new TypeReferenceExpression(result, true) : result;
 		}
 		public static TypeReferenceExpression CreateTypeReference(ITypeElement type)
 		{
