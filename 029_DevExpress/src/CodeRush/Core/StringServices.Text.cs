@@ -133,7 +133,8 @@ namespace DevExpress.CodeRush.Core
 
         public SourceRange ToSourceRange(string text, int startIndex, int endIndex)
         {
-            return ToSourceRange(GetLineTerminators(text), text, startIndex, endIndex);
+            ArrayList terminators = GetLineTerminators(text);
+            return new SourceRange(ToSourcePoint(terminators, text, startIndex), ToSourcePoint(terminators, text, endIndex));
         }
 
         /// <summary>

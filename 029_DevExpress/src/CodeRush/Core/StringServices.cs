@@ -320,9 +320,13 @@ namespace DevExpress.CodeRush.Core
             return ToSourcePoint(GetLineTerminators(text), text, index);
         }
 
+        /// <summary>
+        /// The range of the characters from start to end, both included, as the text buffer's
+        /// references hold them: the range ends after the character at end.
+        /// </summary>
         public SourceRange ToSourceRange(ArrayList terminators, string text, int start, int end)
         {
-            return new SourceRange(ToSourcePoint(terminators, text, start), ToSourcePoint(terminators, text, end));
+            return new SourceRange(ToSourcePoint(terminators, text, start), ToSourcePoint(terminators, text, end + 1));
         }
 
         public string LeftString(string text, int index)
