@@ -177,6 +177,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if (expression == null)
 				return null;
 			LitePrimitiveExpressionBase lite = GetLitePrimitiveExpression(expression);
+			lite.Name = expression.Name;
 			ConvertLocation(lite, expression);
 			ConvertFakeFlag(lite, expression);
 			return lite;

@@ -13,6 +13,17 @@ namespace DevExpress.CodeRush.StructuralParser {
 	Serializable
 	]
 	abstract class LitePrimitiveExpressionBase : LiteExpression, IPrimitiveExpression {
+		string _Name;
+		/// <summary>The literal as written (a string's with its quotes), as the parsed literal names it.</summary>
+		public override string Name {
+			get { return _Name ?? string.Empty; }
+			set { _Name = value; }
+		}
+		protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options) {
+			base.CloneDataFrom(source, options);
+			if (source is LitePrimitiveExpressionBase)
+				_Name = ((LitePrimitiveExpressionBase)source)._Name;
+		}
 		protected override void Accept(IElementVisitor visitor) {
 		}
 		protected override IEnumerable<IElement> GetAllChildren() {
