@@ -1398,7 +1398,19 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					{
 						MemberAccessExpressionSyntax access = (MemberAccessExpressionSyntax)syntax;
 						Expression source = access.Expression == null ? null : BuildExpression(access.Expression);
-						QualifiedElementReference result = new QualifiedElementReference(source, access.Name.Identifier.ValueText, GetRange(access.Name));
+						// a leading dot (.Name in a With block) reads the With's object: a member access at the dot stands for it
+						MemberAccessExpression withObject = null;
+						if (source == null)
+						{
+							withObject = new MemberAccessExpression();
+							withObject.SetRange(GetRange(access.OperatorToken));
+						}
+						QualifiedElementReference result = new QualifiedElementReference(source ?? withObject, access.Name.Identifier.ValueText, GetRange(access.Name));
+						if (withObject != null)
+						{
+							result.SetRange(GetRange(access));
+							result.SetNameRange(GetRange(access.Name));
+						}
 						return result;
 					}
 				case SyntaxKind.InvocationExpression:
