@@ -264,8 +264,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars {
 			stripItem.Enabled = enabled;
 			stripItem.Visible = IsVisible;
 			Image image = glyph;
-			ImageList images = manager == null ? null : manager.Images as ImageList;
-			if(image == null && images != null && imageIndex >= 0 && imageIndex < images.Images.Count) image = images.Images[imageIndex];
+			if(image == null && manager != null) image = ImageCollectionBase.GetImageListImage(manager.Images, imageIndex);
 			stripItem.Image = image;
 			stripItem.Alignment = Alignment == BarItemLinkAlignment.Right ? ToolStripItemAlignment.Right : ToolStripItemAlignment.Left;
 			bool inMenu = stripItem.Owner is ToolStripDropDown;
