@@ -112,5 +112,21 @@ namespace IdeHost.Tests
 			Assert.Contains("#region Total", text);
 			Assert.Contains("#endregion", text);
 		}
+
+		/// <summary>
+		/// Reference Next links the references of the local at the caret as reference links, which the linked-identifier
+		/// engine makes as identifier links (it makes identifier, text and type links only), and selects the next
+		/// reference, which the typed star replaces.
+		/// </summary>
+		[Fact]
+		public void ReferenceNext_SelectsTheNextReference()
+		{
+			string solution = WriteOneFileSolution("Order.cs", PriceMethod);
+			WriteShortcuts(new[] { "ReferenceNext", "", "81", "True" });
+
+			string text = TextOf(Run(solution, "Keys", "A/Order.cs:5:13", "Ctrl+Shift+Q, Shift+8"), "Order.cs");
+
+			Assert.Contains("        int basePrice = qty * 10;\n        return *;", text);
+		}
 	}
 }

@@ -11,13 +11,13 @@ namespace DevExpress.CodeRush.Core{
     Navigation,
     /// <summary>A link whose text follows the others only while the replacement is kept.</summary>
     Conditional,
-    /// <summary>A reference of the element at the caret, which the user steps through.</summary>
-    Reference,
     // The names the linked-identifier engine (116) gives the same kinds.
     Normal = Identifier, General = Identifier, Regular = Identifier,
     TypeAware = Type,
     /// <summary>An identifier link, the default kind.</summary>
     Default = Identifier,
+    /// <summary>A reference of the element at the caret, which the user steps through: an identifier link, one of the kinds the engine makes.</summary>
+    Reference = Identifier,
     // The later linked-identifier engine's (115) names: a reference link of a multi-document container, and a plain one.
     Boundary = Reference, None = Identifier
   }
