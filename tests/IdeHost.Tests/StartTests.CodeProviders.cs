@@ -129,7 +129,9 @@ namespace IdeHost.Tests
 		/// <summary>
 		/// Declare Class writes the new class into a file of its own: the IDE stand-in's views all gave the window handle 0,
 		/// by which the core finds a view it doesn't know yet, so the new file's view was taken for the active file's, and
-		/// the text expansion into the new file stopped after its first line (only the usings were written).
+		/// the text expansion into the new file stopped after its first line (only the usings were written). The new file's
+		/// usings stand one a line, a blank line after the last: the file's elements were built with no parent, so the C#
+		/// formatter saw no sibling after any using and put a blank line after each.
 		/// </summary>
 		[Fact]
 		public void DeclareClass_WritesTheClassIntoANewFile()
@@ -139,7 +141,7 @@ namespace IdeHost.Tests
 
 			string output = TextOf(Run(solution, "SmartTagExecute", "A/D.cs:5:23", "Declare Class"), "Shape.cs");
 
-			Assert.Contains("public class Shape\n{\n    public Shape()\n    {\n", output);
+			Assert.Contains(":\nusing System;\nusing System.Collections.Generic;\nusing System.Text;\n\npublic class Shape\n{\n    public Shape()\n    {\n", output);
 		}
 
 		/// <summary>

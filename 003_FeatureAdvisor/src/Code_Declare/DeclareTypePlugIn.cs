@@ -649,14 +649,16 @@ namespace Code_Declare
             // same namespace as the sourceNamespace and the sourceNamespace doesn't contain any types. 
             Namespace sourceNamespace = activeElement.GetParentNamespace();
             List<string> usings = GetUsingsListForNewFile(activeElement, newTypeElement, sourceNamespace);
+            // The file's elements are built in a file of their own, so that each using knows the sibling after it.
+            SourceFile newFile = new SourceFile();
             foreach (string us in usings)
-                builder.AddNamespaceReference(null, us);
+                builder.AddNamespaceReference(newFile, us);
 
             Namespace newFileNamespace = null;
             if (sourceNamespace != null)
             {
                 newFileNamespace = new Namespace(GetNamespaceFullName(sourceNamespace));
-                builder.AddNode(null, newFileNamespace);
+                builder.AddNode(newFile, newFileNamespace);
             }
             if (newFileNamespace != null)
             {
@@ -664,9 +666,9 @@ namespace Code_Declare
             }
             else
             {
-                builder.AddNode(null, newTypeElement);
+                builder.AddNode(newFile, newTypeElement);
             }
-            return builder.GenerateCode();
+            return CodeRush.Language.GenerateElement(newFile);
         }
         string GetNewFilePath(LanguageElement activeElement, LanguageElement newTypeElement)
         {
