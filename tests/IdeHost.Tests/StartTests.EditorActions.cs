@@ -128,21 +128,5 @@ namespace IdeHost.Tests
 
 			Assert.Contains("        int basePrice = qty * 10;\n        return *;", text);
 		}
-
-		/// <summary>
-		/// Organize Members writes the grouped members where the type's code starts: the C# parser gives a type's block
-		/// code range from its first member to the end of its last, so the first region starts a line of its own, not the
-		/// opening brace's.
-		/// </summary>
-		[Fact]
-		public void OrganizeMembers_StartsTheFirstRegionOnALineOfItsOwn()
-		{
-			string text = PressInFile("class Order\n{\n    public void B()\n    {\n    }\n    private void C()\n    {\n    }\n    public void A()\n    {\n    }\n}", "4:1", "Ctrl+Shift+O",
-				new[] { "Organize Members", "", "79", "True" });
-
-			Assert.Contains("class Order\n{\n#region Public members...\n", text);
-			Assert.Contains("    public void A()\n    {\n    }\n    public void B()\n    {\n    }\n#endregion\n#region Private members...\n", text);
-			Assert.Contains("    private void C()\n    {\n    }\n#endregion\n}", text);
-		}
 	}
 }

@@ -323,9 +323,6 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			AddTypeParameters(result, syntax.TypeParameterList, syntax.ConstraintClauses);
 			AddAncestors(result, syntax.BaseList);
 			SetBlock(result, syntax.OpenBraceToken, syntax.CloseBraceToken);
-			// The code of the body: from its first member to the end of its last, without the white space around them.
-			if (syntax.Members.Count > 0 && !syntax.OpenBraceToken.IsMissing && !syntax.CloseBraceToken.IsMissing)
-				result.BlockCodeRange = GetRange(TextSpan.FromBounds(syntax.Members[0].SpanStart, syntax.Members[syntax.Members.Count - 1].Span.End));
 			parent.AddNode(result);
 			_Containers.Add(result);
 			RecordDeclarationSyntax record = syntax as RecordDeclarationSyntax;
