@@ -1876,10 +1876,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			}
 
 			// A match needs the same element type (a parsed Param is the snapshot's Parameter, a parsed local
-			// its variable statement), the same fake-node state and a name range starting exactly at the location;
+			// its variable statement, a parsed For its for statement), the same fake-node state and a name range starting exactly at the location;
 			// lambdas and in-expressions are matched only through the anonymous-method check with identical full ranges.
 			if ((lite.ElementType == element.ElementType || lite is IParameterElement && element is IParameterElement ||
-				lite is IVariableDeclarationStatement && element is IBaseVariable && ((IBaseVariable)element).IsLocal) &&
+				lite is IVariableDeclarationStatement && element is IBaseVariable && ((IBaseVariable)element).IsLocal ||
+				lite is IForStatement && element is IForStatement) &&
 				nameRange.Start == nameLocation &&
 				lite.IsFakeNode == element.IsFakeNode)
 			{
@@ -3569,6 +3570,9 @@ namespace DevExpress.CodeRush.StructuralParser
 			TextRange nameRange = TextRange.Empty;
 			if (element.NameRanges != null && element.NameRanges.Count > 0)
 				nameRange = element.FirstNameRange;
+			// An element with no name range is stored in the snapshot with its range in its place.
+			if (nameRange.IsEmpty)
+				nameRange = element.FirstRange;
 
 			TextPoint point;
 			if (element is Namespace)
