@@ -145,7 +145,7 @@ namespace Refactor_SplitWithStatement {
 			// there is nothing further to split off.
 			if (qualifier is MemberAccessExpression)
 				return null;
-			IElement qualifierReferance = qualifier.Resolve(ParserServices.SourceTreeResolver);
+			IElement qualifierReferance = qualifier.GetDeclaration();
 			if ((qualifierReferance is INamespaceElement) || (qualifierReferance is ITypeElement))
 				return null;
 			return qualifier;
