@@ -123,7 +123,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		/// <summary>qualifier.Name; in a With block the qualifier is left out (.Name).</summary>
 		void WriteQualifiedReference(ElementReferenceExpression expression)
 		{
-			if (expression.Qualifier != null)
+			if (expression.Qualifier != null && !(expression.Qualifier is MemberAccessExpression))
 				GenerateExpression(expression.Qualifier);
 			Write(".");
 			Write(expression.Name);
