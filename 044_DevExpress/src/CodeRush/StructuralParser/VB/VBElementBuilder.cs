@@ -1025,7 +1025,11 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				case SyntaxKind.WithBlock:
 					{
 						WithBlockSyntax block = (WithBlockSyntax)statement;
-						return Body(new With(BuildExpression(block.WithStatement.Expression)), block, block.WithStatement, block.Statements, block.EndWithStatement);
+						With with = Body(new With(BuildExpression(block.WithStatement.Expression)), block, block.WithStatement, block.Statements, block.EndWithStatement);
+						// the body's code runs from its first statement to the end of its last, as a C# type's members do
+						if (block.Statements.Count > 0)
+							with.BlockCodeRange = GetRange(TextSpan.FromBounds(block.Statements[0].SpanStart, block.Statements[block.Statements.Count - 1].Span.End));
+						return with;
 					}
 				case SyntaxKind.UsingBlock:
 					{
