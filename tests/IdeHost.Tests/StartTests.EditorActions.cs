@@ -144,5 +144,22 @@ namespace IdeHost.Tests
 			Assert.Contains("    public void A()\n    {\n    }\n    public void B()\n    {\n    }\n#endregion\n#region Private members...\n", text);
 			Assert.Contains("    private void C()\n    {\n    }\n#endregion\n}", text);
 		}
+
+		/// <summary>
+		/// Virtual Next on a virtual method's name, in a solution, selects the name of the method that overrides it, which
+		/// the typed star replaces: the solution's word index holds the names that methods declare, so the search for
+		/// overriding methods looks in the file that declares one.
+		/// </summary>
+		[Fact]
+		public void VirtualNext_SelectsTheOverridingMethodsName()
+		{
+			string solution = WriteOneFileSolution("S.cs", "class Shape\n{\n    public virtual int Area()\n    {\n        return 0;\n    }\n}\nclass Square : Shape\n{\n    public override int Area()\n    {\n        return 4;\n    }\n}\n");
+			WriteShortcuts(new[] { "VirtualNext", "", "81", "True" });
+
+			string text = TextOf(Run(solution, "Keys", "A/S.cs:3:24", "Ctrl+Shift+Q, Shift+8"), "S.cs");
+
+			Assert.Contains("    public virtual int Area()\n", text);
+			Assert.Contains("    public override int *()\n", text);
+		}
 	}
 }

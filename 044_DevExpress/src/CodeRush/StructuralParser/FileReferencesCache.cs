@@ -83,6 +83,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				case LanguageElementType.TypeOfExpression:
 				case LanguageElementType.AttributeVariableInitializer:
 				case LanguageElementType.AspxControlReference:
+				case LanguageElementType.Method:
 					result = node.Name;
 					break;
 				case LanguageElementType.TypeReferenceExpression: {
