@@ -47,6 +47,11 @@ namespace IdeHost
 		/// </summary>
 		public void OpenDocument(string path, int line, int column)
 		{
+			if (_Dte.SolutionObject.AddMiscFile(path))
+			{
+				_Dte.EventsObject.Raise("Solution", "Opened");
+				_Thread.RunPosted();
+			}
 			TextLines text = TextLines.Load(path);
 			RunningDocumentTable.Entry entry = _RunningDocuments.Register(path, text.Proxy);
 			TextViewStandIn view = _ActiveView = new TextViewStandIn(text);

@@ -125,7 +125,7 @@ namespace IdeHost
 		{
 			get
 			{
-				if (_Configuration == null)
+				if (_Configuration == null && !IsMisc)
 				{
 					_Properties = new DteProperties();
 					_Properties.Set("FullPath", Path.GetDirectoryName(get_FullName()) + Path.DirectorySeparatorChar);

@@ -1,7 +1,7 @@
 // Stand-in for the IDE's solution and project system (EnvDTE.Solution, Projects, Project,
 // ProjectItems, ProjectItem; the IDE can't run here) over the files the host is given: a .sln
 // opens with the projects it lists (each project's source files from its project file), and a
-// single file opens with no solution. Only the members the package and the core call are here.
+// single file opens in the Miscellaneous Files project (Solution.MiscFiles.cs). Only the members the package and the core call are here.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using EnvDTE;
 
 namespace IdeHost
 {
-	/// <summary>The open solution (DTE.Solution): none until a .sln is opened.</summary>
+	/// <summary>The open solution (DTE.Solution): none until a .sln, or a file with no solution (Solution.MiscFiles.cs), is opened.</summary>
 	public partial class DteSolution
 	{
 		static readonly Regex _ProjectLine = new Regex("^Project\\(\"(?<kind>[^\"]*)\"\\)\\s*=\\s*\"(?<name>[^\"]*)\"\\s*,\\s*\"(?<path>[^\"]*)\"");
@@ -50,6 +50,7 @@ namespace IdeHost
 		{
 			_Projects.Clear();
 			_FullName = string.Empty;
+			_Temporary = false;
 		}
 
 		/// <summary>The project that holds the file, if any.</summary>
@@ -61,7 +62,7 @@ namespace IdeHost
 			return null;
 		}
 
-		public bool get_IsOpen() { return _FullName.Length > 0; }
+		public bool get_IsOpen() { return _FullName.Length > 0 || _Temporary; }
 		public string get_FullName() { return _FullName; }
 		public string get_FileName() { return _FullName; }
 		public int get_Count() { return _Projects.Count; }

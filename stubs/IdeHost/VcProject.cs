@@ -284,9 +284,11 @@ namespace IdeHost
 	{
 		object _AutomationObject;
 
-		/// <summary>The project's automation object: the C++ project model for a .vcxproj, else the language project (References.cs).</summary>
+		/// <summary>The project's automation object: none for the Miscellaneous Files project, the C++ project model for a .vcxproj, else the language project (References.cs).</summary>
 		public object get_Object()
 		{
+			if (IsMisc)
+				return null;
 			if (_AutomationObject == null && string.Equals(Path.GetExtension(get_FullName()), ".vcxproj", StringComparison.OrdinalIgnoreCase))
 				_AutomationObject = ComStandIn.Create<VCProject>(new VcProject(this));
 			else if (_AutomationObject == null)
