@@ -531,11 +531,11 @@ namespace CR_Embedding
 					string sourceLine = lines[i];
 					// Both checks use positions in the original line. The trailing text is removed
 					// before the leading text, so the leading delete cannot shift the columns
-					// worked out here. LastIndexOf(right, col) == col means the text sits exactly
+					// worked out here. IndexOf(right, col) == col means the text sits exactly
 					// at col.
-					int col = CodeRush.StrUtil.GetClosingWhiteSpaceCharCount(sourceLine) - rightLen;
+					int col = sourceLine.Length - CodeRush.StrUtil.GetClosingWhiteSpaceCharCount(sourceLine) - rightLen;
 					int line = i + firstLine;
-					if ((rightLen > 0) && (sourceLine.LastIndexOf(right, col) == col))
+					if ((rightLen > 0) && col >= 0 && (sourceLine.IndexOf(right, col) == col))
 					{
 						// String indexes start at 0 and editor columns start at 1, hence the +1.
 						// Example: in "    foo(x)" with left "foo", startCol is 4 and columns 5 to
@@ -600,8 +600,8 @@ namespace CR_Embedding
 				string sourceLine = lines[i];
 				if (rightLen > 0)
 				{
-					int col = CodeRush.StrUtil.GetClosingWhiteSpaceCharCount(sourceLine) - rightLen;
-					if (sourceLine.LastIndexOf(rightSide, col) != col)
+					int col = sourceLine.Length - CodeRush.StrUtil.GetClosingWhiteSpaceCharCount(sourceLine) - rightLen;
+					if (col < 0 || sourceLine.IndexOf(rightSide, col) != col)
 						return false;
 				}
 				if (leftLen > 0)
