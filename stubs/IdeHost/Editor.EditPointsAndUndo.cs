@@ -17,7 +17,7 @@ namespace IdeHost
 			ppEditPoint = null;
 			if (!Valid(iLine, iIndex))
 				return E_INVALIDARG;
-			ppEditPoint = ComStandIn.Create<EditPoint>(new DteEditPoint(Track(iLine, iIndex)));
+			ppEditPoint = ComStandIn.Create<EditPoint>(new DteEditPoint(this, Track(iLine, iIndex)));
 			return 0;
 		}
 	}
@@ -25,12 +25,86 @@ namespace IdeHost
 	/// <summary>A point of a document's text (EnvDTE.EditPoint) kept by a marker of its buffer.</summary>
 	public class DteEditPoint
 	{
+		readonly TextLines _Lines;
 		readonly LineMarker _Marker;
 
-		public DteEditPoint(LineMarker marker) { _Marker = marker; }
+		public DteEditPoint(TextLines lines, LineMarker marker) { _Lines = lines; _Marker = marker; }
 
 		public int get_Line() { return _Marker.Span.iStartLine + 1; }
 		public int get_LineCharOffset() { return _Marker.Span.iStartIndex + 1; }
+		public bool get_AtStartOfLine() { return _Marker.Span.iStartIndex == 0; }
+		public bool get_AtEndOfLine() { return _Marker.Span.iStartIndex == LineText(_Marker.Span.iStartLine).Length; }
+
+		/// <summary>Another edit point at this one's place.</summary>
+		public EditPoint CreateEditPoint()
+		{
+			object point;
+			_Lines.CreateEditPoint(_Marker.Span.iStartLine, _Marker.Span.iStartIndex, out point);
+			return (EditPoint)point;
+		}
+
+		/// <summary>To the start of the word left of the point, as the editor's Ctrl+Left: from a line's start, to the end of the line above.</summary>
+		public void WordLeft(int Count)
+		{
+			for (int i = 0; i < Count; i++)
+			{
+				int line = _Marker.Span.iStartLine, index = _Marker.Span.iStartIndex;
+				string text = LineText(line);
+				if (index == 0)
+				{
+					if (line > 0)
+						MoveTo(line - 1, LineText(line - 1).Length);
+					continue;
+				}
+				while (index > 0 && char.IsWhiteSpace(text[index - 1]))
+					index--;
+				if (index > 0)
+				{
+					int kind = Kind(text[index - 1]);
+					while (index > 0 && Kind(text[index - 1]) == kind)
+						index--;
+				}
+				MoveTo(line, index);
+			}
+		}
+
+		/// <summary>To the start of the next word, as the editor's Ctrl+Right: from a line's end, to the start of the line below.</summary>
+		public void WordRight(int Count)
+		{
+			for (int i = 0; i < Count; i++)
+			{
+				int line = _Marker.Span.iStartLine, index = _Marker.Span.iStartIndex;
+				string text = LineText(line);
+				if (index == text.Length)
+				{
+					int lines;
+					_Lines.GetLineCount(out lines);
+					if (line + 1 < lines)
+						MoveTo(line + 1, 0);
+					continue;
+				}
+				int kind = Kind(text[index]);
+				while (index < text.Length && kind != 0 && Kind(text[index]) == kind)
+					index++;
+				while (index < text.Length && char.IsWhiteSpace(text[index]))
+					index++;
+				MoveTo(line, index);
+			}
+		}
+
+		/// <summary>White space (0), a word's letter, digit or underscore (1), or another character (2).</summary>
+		static int Kind(char ch) { return char.IsWhiteSpace(ch) ? 0 : char.IsLetterOrDigit(ch) || ch == '_' ? 1 : 2; }
+
+		string LineText(int line)
+		{
+			int length;
+			string text;
+			_Lines.GetLengthOfLine(line, out length);
+			_Lines.GetLineText(line, 0, line, length, out text);
+			return text ?? string.Empty;
+		}
+
+		void MoveTo(int line, int index) { _Marker.ResetSpan(line, index, line, index); }
 	}
 
 	public partial class TextViewStandIn

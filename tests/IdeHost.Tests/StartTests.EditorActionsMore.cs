@@ -18,5 +18,19 @@ namespace IdeHost.Tests
 
 			Assert.Contains("    {\n        Print(qty);\n        Print(qty);\n    }", text);
 		}
+
+		/// <summary>
+		/// Auto Declare after a type's name in a method writes a local named for the type: it reads the word left and
+		/// right of the caret with the document's edit points, stepping a word at a time (the stand-in's edit points had
+		/// no CreateEditPoint, WordLeft, WordRight or line ends, so it found no word and was not available).
+		/// </summary>
+		[Fact]
+		public void AutoDeclare_NamesALocalAfterItsType()
+		{
+			string text = PressInFile("class Order\n{\n    int Total(int qty)\n    {\n        Order\n        return qty;\n    }\n}", "5:14", "Ctrl+Shift+Q",
+				new[] { "AutoDeclare", "", "81", "True" });
+
+			Assert.Contains("        Order order\n        return qty;", text);
+		}
 	}
 }
