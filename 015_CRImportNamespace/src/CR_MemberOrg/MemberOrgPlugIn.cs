@@ -171,6 +171,12 @@ namespace CR_MemberOrg {
 			//  Code insertion and cleanup
 			//
 			SourcePoint point =  type.BlockCodeRange.Start;
+			// The block starts after the opening brace: with nothing after the brace on its line,
+			// the groups start on the next line.
+			string beforePoint, afterPoint;
+			textDocument.GetSurroundingText(point, out beforePoint, out afterPoint);
+			if (afterPoint.Trim().Length == 0)
+				point = new SourcePoint(point.Line + 1, 1);
 			// Moves the insert point to the start of the empty line it is on, if any, so the
 			// generated text starts in column one.
 			point = textDocument.GetStartEmptyLinePoint(point);
