@@ -264,7 +264,13 @@ namespace Code_Creation
             // the usual get-then-set order.
             SourcePoint insertPos = accessor == Accessor.Getter ? activeProperty.BlockCodeRange.Start :
                 activeProperty.BlockCodeRange.End;
+            SourceRange propertyRange = activeProperty.Range.Clone();
+            propertyRange.BindToCode(ea.TextDocument);
             CodeRush.TextExpansions.Insert(ea.TextDocument, insertPos, codeToInserted, false, true);
+            // The whole property is laid out: on a one-line property the accessor after the new
+            // getter and the closing brace go to lines of their own.
+            ea.TextDocument.Format(propertyRange);
+            propertyRange.RemoveBinding();
             // The generated body may name NotImplementedException, which lives in System.
             CodeRush.Source.DeclareNamespaceReference("System");
         }
