@@ -239,6 +239,14 @@ namespace Refactor_SplitCallParameters {
 		/// </summary>
 		private void InsertLineSplitter(SourceRange nextParamRange, SourceRange activeRange, SourceRange firstParamRange, bool isFirstParam, bool addCarriageReturn)
 		{
+			if (addCarriageReturn) {
+				// The broken line ends at the separator: the white space before the parameter goes.
+				string before, after;
+				TextDocument.GetSurroundingText(nextParamRange.Start, out before, out after);
+				SourcePoint lineEnd = new SourcePoint(nextParamRange.Start.Line, nextParamRange.Start.Offset - before.Length + before.TrimEnd().Length);
+				TextDocument.DeleteText(lineEnd, nextParamRange.Start);
+				nextParamRange = new SourceRange(lineEnd, lineEnd);
+			}
 			string lineSplitter = GetLineSplitter(nextParamRange, activeRange, firstParamRange, isFirstParam, addCarriageReturn);
 			if (addCarriageReturn)
 				TextDocument.InsertText(nextParamRange.Start, lineSplitter);
