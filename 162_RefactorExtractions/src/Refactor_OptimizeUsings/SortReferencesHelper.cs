@@ -400,8 +400,9 @@ namespace Refactor_OptimizeUsings
 				}
 
 				// The scope range limits which comments are carried along; an empty scope takes
-				// every attached comment.
-				string referenceCode = GenerateReferences(document, fullRange, references);
+				// every attached comment. The range ends at the last reference's end, before its
+				// line break, so the text ends there too.
+				string referenceCode = CodeRush.StrUtil.RemoveLastLineTerminator(GenerateReferences(document, fullRange, references));
 				string endOfFullRange = document.GetLine(fullRange.Start.Line);
 				string endOfFullRangeTrimStart = CodeRush.StrUtil.GetLeadingWhiteSpace(endOfFullRange);
 				// The first generated line sits after the existing indentation at the target
