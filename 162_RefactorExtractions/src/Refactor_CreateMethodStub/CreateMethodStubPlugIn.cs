@@ -1684,6 +1684,13 @@ namespace Refactor_CreateMethodStub
                 SetupInterfaceImplementationChanges(changes, activeReference, typeDeclaration);
                 // Descendant changes are applied before the main stub text is inserted.
                 CodeRush.File.ApplyChanges(changes, true, true);
+                // Below a type's last member the target stands at the start of the closing brace's line, where the
+                // lines follow column 1: they take the indent of the member above.
+                if (insertPoint.Offset == 1 && _PickerLocation != null && _PickerLocation.TopElement != null)
+                {
+                    string indent = CodeRush.StrUtil.GetLeadingWhiteSpace(docT.GetLine(_PickerLocation.TopElement.StartLine));
+                    elementCode = indent + CodeRush.StrUtil.RemoveLastLineTerminator(elementCode).Replace("\r\n", "\r\n" + indent) + "\r\n";
+                }
                 CodeRush.TextExpansions.Insert(docT, insertPoint, elementCode, leadingSpacesPreserved: false, ignoreExpansion: true);
             }
             finally
