@@ -94,7 +94,7 @@ namespace Refactor_All.Tests
 
 			// Each parameter after the first on a line of its own, one tab (four columns) in from the method's start: the
 			// block indentation the options default to.
-			Assert.Equal("class C\r\n{\r\n  void F(int a, \r\n      int b, \r\n      int c) { }\r\n  void G(int a, int b) { }\r\n  void H()\r\n  {\r\n    F(1, 2, 3);\r\n  }\r\n}", document.Text);
+			Assert.Equal("class C\r\n{\r\n  void F(int a,\r\n      int b,\r\n      int c) { }\r\n  void G(int a, int b) { }\r\n  void H()\r\n  {\r\n    F(1, 2, 3);\r\n  }\r\n}", document.Text);
 		}
 	
 		[Fact]
