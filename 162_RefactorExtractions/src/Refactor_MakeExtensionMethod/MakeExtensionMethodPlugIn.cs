@@ -641,7 +641,8 @@ namespace Refactor_MakeExtensionMethod {
 				return;
 			if (_UsedNamespaceHelper.IsFileContainsNamespace(file, usingFullName))
 				return;
-			string namespaceReference = CodeRush.Language.GenerateElement(new NamespaceReference(usingFullName));
+			// Each goes on a line of its own: the code generator ends the directive with no line terminator.
+			string namespaceReference = CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(new NamespaceReference(usingFullName)));
 			namespaceReferences.Add(namespaceReference);
 		}
 		#endregion
