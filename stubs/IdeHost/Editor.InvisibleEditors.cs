@@ -108,6 +108,9 @@ namespace IdeHost
 	{
 		/// <summary>The document whose window is active.</summary>
 		public DteDocument ActiveDocument;
+
+		/// <summary>The active window (DTE.ActiveWindow): the active document's, or the main window where none is open.</summary>
+		public EnvDTE.Window get_ActiveWindow() { return ActiveDocument == null ? get_MainWindow() : ActiveDocument.get_ActiveWindow(); }
 	}
 
 	public partial class DteDocument
