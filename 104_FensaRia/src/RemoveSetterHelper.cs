@@ -3,6 +3,11 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace FensaRia {
 	public class RemoveSetterHelper : ContentAvailabilityHelperBase {
+		/// <summary>A property whose setter nothing calls: no reference assigns or modifies it.</summary>
+		public override bool IsAvailable(ScopeResolveResult resolveResult, IElement element) {
+			IPropertyElement property = element as IPropertyElement;
+			return AreValidProperties(property) && !SetterReferencesExist(property);
+		}
 		/// <summary>
 		/// Excludes attributed, abstract, auto-implemented, explicit interface, extern, new,
 		/// override and virtual properties, where removing the setter would change the contract or
