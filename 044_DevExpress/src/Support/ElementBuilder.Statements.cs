@@ -7,12 +7,14 @@ namespace DevExpress.CodeRush.StructuralParser {
 	/// writes the top-level elements in the active language (or the one named).
 	/// </summary>
 	public partial class ElementBuilder {
-		/// <summary>The condition given as an expression, or as code (a snippet expression).</summary>
+		/// <summary>The condition given as an expression, as code (a snippet expression), or as a value (1, true: its literal).</summary>
 		protected Expression GetExpressionOrSnippet(object condition) {
 			Expression expression = condition as Expression;
 			if (expression != null)
 				return expression;
 			string code = condition as string;
+			if (code == null && condition != null)
+				return BuildPrimitiveFromObject(condition);
 			return string.IsNullOrEmpty(code) ? null : BuildSnippetExpression(code);
 		}
 
