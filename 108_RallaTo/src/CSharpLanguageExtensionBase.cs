@@ -285,7 +285,12 @@ namespace RallaTo
 			IDocument document = type.Document;
 			if (document == null || point.IsEmpty || string.IsNullOrEmpty(code))
 				return;
-			document.SetText(new SourceRange(point, point), code);
+			// The code may hold text commands (a new ancestor's name as a link), which an expansion writes out.
+			TextDocument textDocument = document as TextDocument;
+			if (textDocument != null)
+				CodeRush.TextExpansions.Insert(textDocument, point, code);
+			else
+				document.SetText(new SourceRange(point, point), code);
 		}
 		#endregion
 
