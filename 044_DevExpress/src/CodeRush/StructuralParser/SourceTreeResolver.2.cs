@@ -734,7 +734,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 					// extension-method call, the method group is resolved from its context, such
 					// as the target delegate type.
 					if(arguments == null || (arguments.Count == 1 && ArgumentsHelper.CanBeExtensionMethodCall(this, expr))) {
-						return MemberWithParametersSearcher.FilterByContext(this, expr, members);
+						// Null: no delegate in the context to filter by, so the group stays whole.
+						return MemberWithParametersSearcher.FilterByContext(this, expr, members) ?? members;
 					}
 				}
 				if(arguments == null)

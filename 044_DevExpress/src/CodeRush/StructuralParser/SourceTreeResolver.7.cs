@@ -472,6 +472,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return null;
 			}
 			IElement element = result[0];
+			// A method group with no delegate in its context (an event not declared yet) has no
+			// type of its own: it resolves to its method.
+			if(resolveMethodGroup && element is IMethodElement && LiteModelUtils.GetMethodGroupReference(expression) != null)
+				return element;
 			return ResolveElementType(element);
 		}
 		public ArrayList Resolve(IElement start, string fullName) {

@@ -27,7 +27,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		bool Is(ISourceTreeResolver resolver, string fullTypeName);
 		/// <summary>True when the type is a type parameter of <paramref name="generic"/> itself.</summary>
 		bool IsTypeParameter(IGenericElement generic);
-		/// <summary>The type an array, pointer or reference type is made of; null for other types.</summary>
+		/// <summary>The type an array, pointer or reference type is made of; the type itself for other types.</summary>
 		ITypeReferenceExpression GetElementType();
 		/// <summary>A new array type of this type, with the given rank.</summary>
 		ITypeReferenceExpression CreateArrayReference(int rank);

@@ -95,10 +95,10 @@ namespace DevExpress.CodeRush.StructuralParser
 					return true;
 			return false;
 		}
-		/// <summary>The type an array, pointer or reference type is made of; null for other types.</summary>
+		/// <summary>The type an array, pointer or reference type is made of; the type itself for other types.</summary>
 		public ITypeReferenceExpression GetElementType()
 		{
-			return HasElementType ? BaseType : null;
+			return HasElementType ? BaseType : this;
 		}
 		/// <summary>A new array type of a copy of this type, with the given rank.</summary>
 		public ITypeReferenceExpression CreateArrayReference(int rank)
