@@ -13,8 +13,8 @@ namespace DevExpress.CodeRush.Core {
     File = Always,
     /// <summary>Links that propagate across the entire file and are broken when the replacement ends.</summary>
     EntireFile = 6,
-    /// <summary>The same as Never: the link propagates nothing, and older links in its range are broken.</summary>
-    Off = Never,
+    /// <summary>The same as Always: the link sends its text to the others and takes theirs, and older links in its range are broken.</summary>
+    Off = Always,
     /// <summary>The links of a multi-file (library-wide) change: they always propagate.</summary>
     Library = Always,
     // The names the linked-identifier engine (116) gives the same values.
