@@ -114,7 +114,7 @@ namespace IdeHost
 				case ".js": return "JavaScript";
 				case ".xml": return "XML";
 				case ".css": return "CSS";
-				case ".htm": case ".html": return "HTML";
+				case ".htm": case ".html": case ".aspx": case ".ascx": case ".master": return "HTML";
 				case ".cpp": case ".h": case ".c": return "C/C++";
 				default: return "Plain Text";
 			}
