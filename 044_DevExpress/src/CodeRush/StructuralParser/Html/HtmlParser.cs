@@ -189,7 +189,7 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 				return new HtmlStyleDefinition();
 			if (string.Equals(name, "asp:ContentPlaceHolder", StringComparison.OrdinalIgnoreCase))
 				return new ContentPlaceHolder(name);
-			if (name.IndexOf(':') > 0 || string.Equals(node.GetAttributeValue("runat", string.Empty), "server", StringComparison.OrdinalIgnoreCase))
+			if (name.IndexOf(':') > 0)
 				return new ServerControlElement(name);
 			return new HtmlElement(name);
 		}
