@@ -1454,7 +1454,7 @@ namespace DevExpress.Refactor.Core.ASP {
 		}
 		/// <summary>
 		/// Builds a code-behind class named after the code file, deriving from baseType, with an
-		/// empty protected Page_Load(sender, e) and optional extra members. Only the last extension
+		/// empty protected void Page_Load(sender, e), which the page wires by name, and optional extra members. Only the last extension
 		/// is removed from the file name, so "Default.aspx.cs" gives a class named "Default.aspx".
 		/// Any missing input, or a failed builder step, gives an empty string rather than partial
 		/// code.
@@ -1489,7 +1489,6 @@ namespace DevExpress.Refactor.Core.ASP {
 			if(method == null)
 				return string.Empty;
 			method.Visibility = MemberVisibility.Protected;
-			method.IsOverride = true;
 			string senderType = CodeRush.Language.GetFullTypeName(PrimitiveType.Object);
 			builder.AddInParam(method, senderType, "sender");
 			string eventArgs = STR_EventArgs;

@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace IdeHost.Tests
@@ -42,6 +43,27 @@ namespace IdeHost.Tests
 
 			Assert.Contains("<title>T</title>\n<style type=\"text/css\">\n.LabelStyle1\n{\n\tcolor: Red;\n}\n</style>\n</head>", RunOnFile("Default.aspx", page, "SmartTagExecute", "7:20", "Move Style Attributes to CSS"));
 			Assert.Contains("\n<form enableviewstate=\"false\" id=\"form1\" runat=\"server\">\n", RunOnFile("Default.aspx", page, "SmartTagExecute", "6:3", "Toggle ViewState (all Controls)"));
+		}
+
+		/// <summary>
+		/// Extract UserControl in a one-project web solution writes the new control's code-behind with a Page_Load that the
+		/// control wires by name: a UserControl has no Page_Load to override, so an override would not compile.
+		/// </summary>
+		[Fact]
+		public void ExtractUserControl_WritesACodeBehindThatCompiles()
+		{
+			string folder = Path.Combine(_Home, "W");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "W.csproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\">\n  <ItemGroup>\n    <Content Include=\"Default.aspx\" />\n    <Compile Include=\"Default.aspx.cs\" />\n  </ItemGroup>\n</Project>\n");
+			File.WriteAllText(Path.Combine(folder, "Default.aspx"), "<%@ Page Language=\"C#\" CodeBehind=\"Default.aspx.cs\" Inherits=\"W.Default\" %>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:TextBox ID=\"TextBox1\" runat=\"server\"></asp:TextBox>\n</form>\n</body>\n</html>\n");
+			File.WriteAllText(Path.Combine(folder, "Default.aspx.cs"), "namespace W\n{\n    public partial class Default : System.Web.UI.Page\n    {\n    }\n}\n");
+			string solution = Path.Combine(_Home, "Web.sln");
+			File.WriteAllText(solution, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"W\", \"W\\W.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+
+			string output = Run(solution, "SmartTagExecute", "W/Default.aspx:5:3", "Extract UserControl");
+
+			Assert.Contains("<user:WebUserControl0 id=\"WebUserControl0\" runat=\"server\"></user:WebUserControl0>", output);
+			Assert.Contains("    protected void Page_Load(System.Object sender, EventArgs e)\n", File.ReadAllText(Path.Combine(folder, "WebUserControl0.ascx.cs")).Replace("\r\n", "\n"));
 		}
 	}
 }
