@@ -135,6 +135,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			WriteQualifier(expression.Qualifier, ".");
 			Code.Write(expression.Name);
 			WriteTypeArguments(expression);
+			if (expression.IsNullable)
+				Code.Write("?");
 		}
 		protected override void GenerateQualifiedAliasExpression(QualifiedAliasExpression expression)
 		{

@@ -115,6 +115,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				GenerateExpressionList(expression.TypeArguments);
 				Write(")");
 			}
+			if (expression.IsNullable)
+				Write("?");
 		}
 		protected override void GenerateQualifiedAliasExpression(QualifiedAliasExpression expression)
 		{
