@@ -23,10 +23,16 @@ namespace DevExpress.CodeRush.StructuralParser
 	/// it is made of there.
 	/// </summary>
 	[Serializable]
-	abstract class LiteMetaDataTypeReferenceExpression : LiteMetaDataExpression, ITypeReferenceExpression, IHasTypeAssemblyCookie
+	abstract class LiteMetaDataTypeReferenceExpression : LiteMetaDataExpression, ITypeReferenceExpression, IHasTypeAssemblyCookie, ITypeReferenceExpressionModifier
 	{
 		[NonSerialized]
 		int _TypeAssemblyCookie;
+
+		/// <summary>A reference that stands for this one and resolves where this one is written.</summary>
+		public ITypeReferenceExpression CreateResolvePoint()
+		{
+			return new LiteTypeReferenceExpressionWrapper(this);
+		}
 
 		protected LiteMetaDataTypeReferenceExpression()
 		{
@@ -414,7 +420,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			foreach (object item in MemberList)
 			{
 				IMemberElement member = item as IMemberElement;
-				if (member != null && member.Name == name)
+				if (member != null && (member.Name == name || LiteModelUtils.GetSignaturePart(member, true, false) == name))
 					result.Add(member);
 			}
 			return result;

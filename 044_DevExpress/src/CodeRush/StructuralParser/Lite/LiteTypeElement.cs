@@ -370,7 +370,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			foreach (object item in MemberList)
 			{
 				IMemberElement member = item as IMemberElement;
-				if (member != null && member.Name == name)
+				if (member != null && (member.Name == name || LiteModelUtils.GetSignaturePart(member, true, false) == name))
 					result.Add(member);
 			}
 			return result;
