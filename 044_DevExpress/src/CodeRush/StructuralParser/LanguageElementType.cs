@@ -16,7 +16,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		AccessorDeclaration,
 		AccessorGetBlock,
 		AccessorList,
-		AddAccessor,
 		AddHandler,
 		AddressOfExpression,
 		AggregateClause,
@@ -650,7 +649,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		RelationalOperation,
 		RelationalOperationExpression,
 		Remark,
-		RemoveAccessor,
 		RemoveHandler,
 		RemoveHandlerStatement,
 		ResolveStatement,
@@ -848,6 +846,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		// A property's accessors as the accessor refactorings and smart tags name them.
 		Getter = PropertyAccessorGet,
 		Setter = PropertyAccessorSet,
+		// An event's accessors as the accessor refactorings name them.
+		AddAccessor = EventAdd,
+		RemoveAccessor = EventRemove,
 		// An anonymous method (delegate { }) as the refactorings, searchers and the element serializer name it.
 		AnonymousMethod = AnonymousMethodExpression,
 		// A catch section as the catch searchers and the file references index name it: the parsers' Catch.
