@@ -355,7 +355,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		GenericParameter,
 		GenericReferenceExpression,
 		GenericTypeParameter,
-		Get,
 		GetAccessor,
 		GetXmlNamespaceOperator,
 		Goto,
@@ -665,7 +664,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		SelectExpression,
 		ServerControl,
 		ServerControlElement,
-		Set,
 		SetAccessor,
 		ShortInitializeExpression,
 		SimpleName,
@@ -846,6 +844,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		// A property's accessors as the accessor refactorings and smart tags name them.
 		Getter = PropertyAccessorGet,
 		Setter = PropertyAccessorSet,
+		Get = PropertyAccessorGet,
+		Set = PropertyAccessorSet,
 		// An event's accessors as the accessor refactorings name them.
 		AddAccessor = EventAdd,
 		RemoveAccessor = EventRemove,
