@@ -48,5 +48,19 @@ namespace IdeHost.Tests
 
 			Assert.Contains("    {\n        add { h += value; }\n        remove { h -= value; }\n    }\n", output);
 		}
+
+		/// <summary>
+		/// Collapse Accessors (Refactor_Formatting) at a property's start word puts its getter and setter on one line each
+		/// (the accessor kinds its edit compares with were kinds no element reports, so it changed nothing).
+		/// </summary>
+		[Fact]
+		public void CollapseAccessors_PutsAPropertysAccessorsOnOneLineEach()
+		{
+			string solution = WriteOneFileSolution("P.cs", "class P\n{\n    int x;\n    public int X\n    {\n        get\n        {\n            return x;\n        }\n        set\n        {\n            x = value;\n        }\n    }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/P.cs:4:5", "Collapse Accessors").Replace("\r\n", "\n");
+
+			Assert.Contains("    {\n        get { return x; }\n        set { x = value; }\n    }\n", output);
+		}
 	}
 }
