@@ -16,7 +16,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		AccessorDeclaration,
 		AccessorGetBlock,
 		AccessorList,
-		AddAccessor,
 		AddHandler,
 		AddressOfExpression,
 		AggregateClause,
@@ -356,7 +355,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		GenericParameter,
 		GenericReferenceExpression,
 		GenericTypeParameter,
-		Get,
 		GetAccessor,
 		GetXmlNamespaceOperator,
 		Goto,
@@ -650,7 +648,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		RelationalOperation,
 		RelationalOperationExpression,
 		Remark,
-		RemoveAccessor,
 		RemoveHandler,
 		RemoveHandlerStatement,
 		ResolveStatement,
@@ -667,7 +664,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		SelectExpression,
 		ServerControl,
 		ServerControlElement,
-		Set,
 		SetAccessor,
 		ShortInitializeExpression,
 		SimpleName,
@@ -848,6 +844,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		// A property's accessors as the accessor refactorings and smart tags name them.
 		Getter = PropertyAccessorGet,
 		Setter = PropertyAccessorSet,
+		Get = PropertyAccessorGet,
+		Set = PropertyAccessorSet,
+		// An event's accessors as the accessor refactorings name them.
+		AddAccessor = EventAdd,
+		RemoveAccessor = EventRemove,
 		// An anonymous method (delegate { }) as the refactorings, searchers and the element serializer name it.
 		AnonymousMethod = AnonymousMethodExpression,
 		// A catch section as the catch searchers and the file references index name it: the parsers' Catch.
