@@ -147,6 +147,7 @@ namespace IdeHost
 		public IntPtr get_HWnd() { return IntPtr.Zero; }
 		public string get_Kind() { return "Document"; }
 		public vsWindowType get_Type() { return vsWindowType.vsWindowTypeDocument; }
+		public void Activate() { _Document.Activate(); }
 
 		/// <summary>The window's object: its text window.</summary>
 		public object get_Object() { return ComStandIn.Create<TextWindow>(new DteTextWindow(this)); }

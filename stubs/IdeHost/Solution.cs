@@ -242,6 +242,8 @@ namespace IdeHost
 		public ProjectItems get_ProjectItems() { return ComStandIn.Create<ProjectItems>(new DteProjectItems(_Project, new List<DteProjectItem>())); }
 		public Properties get_Properties() { return ComStandIn.Create<Properties>(_Properties); }
 		public Document get_Document() { return _Project.Dte.DocumentsObject.FindObject(_FullName); }
+		/// <summary>Opens the file in a view, as the user does (ItemOperations.OpenFile).</summary>
+		public Window Open(string ViewKind) { return new DteItemOperations(_Project.Dte).OpenFile(_FullName, ViewKind); }
 	}
 
 	/// <summary>
