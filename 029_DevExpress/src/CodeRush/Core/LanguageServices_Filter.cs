@@ -4553,6 +4553,16 @@ namespace DevExpress.CodeRush.Core
                             return languageID;
                     }
             }
+            // A language whose documents have not been active yet is asked through its registered extension.
+            foreach (PlugInExtension extension in CodeRush.PlugInExtensions["Language"])
+            {
+                LanguageExtensionBase le = extension as LanguageExtensionBase;
+                bool result = false;
+                if (le != null && le.SupportsCheckProject)
+                    le.OnCheckProject(project, ref result);
+                if (result)
+                    return le.LanguageID;
+            }
             return string.Empty;
         }
 
