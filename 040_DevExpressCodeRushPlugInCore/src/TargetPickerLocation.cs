@@ -121,7 +121,7 @@ namespace DevExpress.CodeRush.PlugInCore {
 		ArrayList GetInnerPoints(SourceFile file, SourceRange scope)
 		{
 			ArrayList list = new ArrayList();
-			if ( file == null || scope.IsEmpty)
+			if ( file == null || file.RegionRootNode == null || scope.IsEmpty)
 				return list;
 			for ( int i = 0; i < file.RegionRootNode.NodeCount; i++ ) {
 				CollectRegionsInScope(list, file.RegionRootNode.Nodes[i] as LanguageElement, scope);
