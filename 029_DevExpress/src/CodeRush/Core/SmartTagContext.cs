@@ -128,6 +128,9 @@ namespace DevExpress.CodeRush.Core
 			int topLine;
 			int bottomLine;
 			textView.GetTopAndBottomLines(out topLine, out bottomLine);
+			// A view that tells no visible lines (one with no WPF editor gives -1) is not narrowed either.
+			if (topLine < 1)
+				return SourceRange.Empty;
 			// The end is the first column of the line after the last visible one. For example, top
 			// 10 and bottom 40 give (10,1) to (41,1).
 			return new SourceRange(topLine, 1, bottomLine + 1, 1);
