@@ -44,6 +44,7 @@ namespace Refactor_OptimizeUsings
             return element.ElementType == LanguageElementType.ElementReference ||
                 element.ElementType == LanguageElementType.AliasReferenceExpression ||
                 element.ElementType == LanguageElementType.TypeType ||
+                element.ElementType == LanguageElementType.TypeReferenceExpression ||
                 element.ElementType == LanguageElementType.QualifiedLateBoundReference ||
                 element.ElementType == LanguageElementType.PredefinedTypesExpression ||
                 element.ElementType == LanguageElementType.QualifiedAliasExpression && (element as QualifiedAliasExpression).IsGlobal;
