@@ -90,7 +90,12 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			if (target is SourceFile)
 				target.SetRange(GetRange(root.FullSpan));
 			foreach (OptionStatementSyntax option in root.Options)
-				AddWithComments(target, option, BuildOption(option));
+			{
+				OptionStatement statement = BuildOption(option);
+				AddWithComments(target, option, statement);
+				if (file != null && statement.Type == OptionType.Explicit)
+					file.OptionExplicit = statement.State == OptionState.Off ? OptionExplicit.Off : OptionExplicit.On;
+			}
 			foreach (ImportsStatementSyntax imports in root.Imports)
 			{
 				AddComments(target, imports.GetLeadingTrivia());
