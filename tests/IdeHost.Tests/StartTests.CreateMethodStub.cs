@@ -24,7 +24,7 @@ namespace IdeHost.Tests
 			string text = output.Replace("\r\n", "\n");
 			Assert.True(text.IndexOf("Text of " + file) >= 0, text);
 			text = text.Substring(text.IndexOf("Text of " + file));
-			Assert.Contains("    return G(a) * 3;\n  }\n  private System.Int32 G(int a)\n  {\n      throw new System.NotImplementedException();\n  }\n  void H() { }\n}", text);
+			Assert.Contains("    return G(a) * 3;\n  }\n  private int G(int a)\n  {\n      throw new System.NotImplementedException();\n  }\n  void H() { }\n}", text);
 		}
 	}
 }

@@ -1561,7 +1561,7 @@ namespace Refactor_CreateMethodStub
             {
                 string typeName = CodeRush.CodeMod.GetElementType(methodCall);
                 LanguageElement node = typeDeclaration == null ? (LanguageElement)methodCall.FileNode : (LanguageElement)typeDeclaration.FileNode;
-                elementType = _ElementType = CodeRush.Source.StripNamespace(node as SourceFile, typeName);
+                elementType = _ElementType = CodeRush.Source.StripNamespace(node as SourceFile, typeName, true);
             }
             Method method = ElementBuilder.BuildMethod(elementType, name);
             AddMethodParameters(typeDeclaration, method, methodCall, useTextFields, useLinks);
