@@ -31,7 +31,7 @@ namespace IdeHost.Tests
 			string output = Run(file, "Keys", "7:20", "Ctrl+Shift+Q, Enter").Replace("\r\n", "\n");
 
 			Assert.Contains("Text of " + file + ":\nnamespace N\n{\n    class C\n    {\n        int F(int a)\n        {\n            return G(a) * 3;\n        }\n"
-				+ "        private System.Int32 G(int a)\n        {\n            throw new System.NotImplementedException();\n        }\n    }\n}", output);
+				+ "        private int G(int a)\n        {\n            throw new System.NotImplementedException();\n        }\n    }\n}", output);
 		}
 
 		/// <summary>
