@@ -104,8 +104,6 @@ namespace TelraTro.CppParser
           variable.SetRange(SourceRange.Union(variable.Range, StorageClassRange));
           StorageClassRange = SourceRange.Empty;
         }
-
-        variable.NameRange = lDeclaratorName.NameRange;
       }
 
       // The macro name is attached to the shared type rather than to the clone.
