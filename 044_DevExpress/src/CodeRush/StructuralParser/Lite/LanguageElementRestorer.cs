@@ -105,6 +105,8 @@ namespace DevExpress.CodeRush.StructuralParser
 				return element is IFieldElement;
 			if (elementType == LanguageElementType.MethodCallStatement)
 				return element is IMethodCallStatement;
+			if (elementType == LanguageElementType.LiteralExpression)
+				return element is PrimitiveExpression;
 			return elementType == LanguageElementType.Parameter && element is IParameterElement;
 		}
 
