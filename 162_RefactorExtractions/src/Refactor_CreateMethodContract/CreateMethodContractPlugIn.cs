@@ -277,6 +277,7 @@ namespace Refactor_CreateMethodContract
             new BaseRefactoringWrapper(cpExitMethod, Exit, true);
             new BaseRefactoringWrapper(cpThrowExceptions, ThrowExceptions, true);
             new BaseRefactoringWrapper(cpAssertion, Assertion, true);
+            new BaseRefactoringWrapper(cpCheckOut, new OutParametersRefactoring(), true);
 
             new BaseRefactoringWrapper(cpContractAssert, new ContractAssertRefactoring(), true);
             new BaseRefactoringWrapper(cpContractAssume, new ContractAssumeRefactoring(), true);
