@@ -153,6 +153,14 @@ namespace DevExpress.CodeRush.StructuralParser.Css
 			{
 				if (partEnd == start)
 					partEnd = start + 1;
+				if (name.Length > 0 && name != "*" && partEnd + 1 < end && text[partEnd] == '.')
+				{
+					// A tag with a class (div.name) is one selector, named as written.
+					partEnd++;
+					while (partEnd < end && (char.IsLetterOrDigit(text[partEnd]) || text[partEnd] == '-' || text[partEnd] == '_'))
+						partEnd++;
+					return new CssSelector(_Map.Substring(start, partEnd), CssSelectorType.TagAndClass);
+				}
 				return new CssSelector(name, CssSelectorType.Element);
 			}
 			CssPseudoSelector pseudo;

@@ -22,7 +22,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		ICssSelectorCollection Selectors { get; }
 		ICssPropertyDeclarationCollection Properties { get; }
 	}
-	/// <summary>A simple selector; a compound one (div.a #b) is a chain whose links are the ChildSelectors.</summary>
+	/// <summary>A simple selector, or a tag with a class (div.a); a longer one (div.a #b) is a chain whose links are the ChildSelectors.</summary>
 	public interface ICssSelector : ICssElement
 	{
 		CssSelectorType SelectorType { get; }
