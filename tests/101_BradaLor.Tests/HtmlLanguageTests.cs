@@ -133,14 +133,14 @@ namespace BradaLor.Tests
 			ProjectElement site = new ProjectElement("Site", _Folder);
 			site.AddDiskFile(config);
 			ParserServices.UnregisterLanguageService();
-			site.OptionExplicit = OptionExplicit.On;
+			site.OptionExplicit = OptionExplicit.Off;
 
 			CodeRush.Language.GetProjectLoader("HTML").ReloadOptions(site, (EnvDTE.Project)new IdeProject().GetTransparentProxy());
 
 			// Only a lowercase "true" turns an option on; an option the config doesn't name takes the loader's default.
 			Assert.Equal(OptionStrict.On, site.OptionStrict);
 			Assert.Equal(OptionInfer.Off, site.OptionInfer);
-			Assert.Equal(OptionExplicit.Off, site.OptionExplicit);
+			Assert.Equal(OptionExplicit.On, site.OptionExplicit);
 		}
 	}
 }

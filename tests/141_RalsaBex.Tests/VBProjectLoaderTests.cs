@@ -44,7 +44,7 @@ namespace RalsaBex.Tests
 
 			Assert.Equal(OptionStrict.On, element.OptionStrict);
 			Assert.Equal(OptionInfer.Off, element.OptionInfer);
-			Assert.Equal(OptionExplicit.Off, element.OptionExplicit);
+			Assert.Equal(OptionExplicit.On, element.OptionExplicit);
 		}
 
 		class TestLoader : VBProjectLoader

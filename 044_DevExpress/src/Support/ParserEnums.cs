@@ -77,9 +77,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 		Off = 0,
 		On = 1,
 	}
+	/// <summary>On, the language's default, is the zero value.</summary>
 	public enum OptionExplicit {
-		Off = 0,
-		On = 1,
+		On = 0,
+		Off = 1,
 	}
 
 	/// <summary>

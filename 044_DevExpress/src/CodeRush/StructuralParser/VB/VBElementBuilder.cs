@@ -89,6 +89,9 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			AddErrors(root.SyntaxTree);
 			if (target is SourceFile)
 				target.SetRange(GetRange(root.FullSpan));
+			ProjectElement project = file == null ? null : file.Project as ProjectElement;
+			if (file != null)
+				file.OptionExplicit = project != null ? project.OptionExplicit : OptionExplicit.On;
 			foreach (OptionStatementSyntax option in root.Options)
 			{
 				OptionStatement statement = BuildOption(option);
