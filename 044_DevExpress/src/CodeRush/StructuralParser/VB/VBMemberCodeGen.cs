@@ -144,7 +144,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		{
 			if (method.IsClassOperator)
 				return "Operator";
-			bool isFunction = method.MethodType == MethodTypeEnum.Function || (method.MethodType != MethodTypeEnum.Constructor && method.MemberTypeReference != null && method.MemberType != "Void");
+			bool isFunction = method.MethodType == MethodTypeEnum.Function || (method.MethodType != MethodTypeEnum.Constructor && method.MemberTypeReference != null && !string.Equals(method.MemberType, "Void", System.StringComparison.OrdinalIgnoreCase) && method.MemberType != "System.Void");
 			return isFunction ? "Function" : "Sub";
 		}
 		/// <summary>A method without a body (in an interface, MustOverride, Declare): its first line alone.</summary>
