@@ -94,7 +94,10 @@ namespace IdeHost
 				foreach (XmlNode node in group.ChildNodes)
 					if (node is XmlElement && (!node.HasChildNodes || node.ChildNodes.Count == 1 && node.FirstChild is XmlText))
 					{
-						string value = node.InnerText.Trim();
+						object value = node.InnerText.Trim();
+						// Visual Basic's options (OptionExplicit On, Off, ...) as the IDE gives them: 1, 0.
+						if (node.LocalName.StartsWith("Option", StringComparison.Ordinal) && ("On".Equals(value) || "Off".Equals(value)))
+							value = "On".Equals(value) ? 1 : 0;
 						if (condition.Length == 0 && group.LocalName == "PropertyGroup")
 							projectProperties.Set(node.LocalName, value);
 						Properties.Set(node.LocalName, value);

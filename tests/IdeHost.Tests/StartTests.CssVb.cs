@@ -25,7 +25,8 @@ namespace IdeHost.Tests
 		/// <summary>
 		/// A Visual Basic file without an Option Explicit statement takes its project's option, or the language's default
 		/// (On), so Declare Local and Declare Field declare an undeclared name there: such a file counted as Option Explicit
-		/// Off, where the name is an implicit local, in a lone file and in a one-project solution.
+		/// Off, where the name is an implicit local, in a lone file and in a one-project solution. A project that sets
+		/// OptionExplicit Off keeps the name implicit (the stand-in gave the option as text, which the loader can't read).
 		/// </summary>
 		[Fact]
 		public void DeclareLocalAndField_InVisualBasicWithoutOptionExplicit_DeclareTheUndeclaredName()
@@ -38,9 +39,13 @@ namespace IdeHost.Tests
 			string solution = Path.Combine(_Home, "One.sln");
 			File.WriteAllText(solution, "Project(\"{F184B08F-C81C-45F6-A57F-5ABD9991F28F}\") = \"A\", \"A\\A.vbproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
 			string field = TextOf(Run(solution, "SmartTagExecute", "A/L.vb:3:9", "Declare Field"), "L.vb");
+			File.WriteAllText(Path.Combine(_Home, "A", "A.vbproj"), "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>net48</TargetFramework><OptionExplicit>Off</OptionExplicit></PropertyGroup></Project>");
+			File.WriteAllText(Path.Combine(_Home, "A", "L.vb"), source);
+			string off = TextOf(Run(solution, "SmartTagExecute", "A/L.vb:3:9", "Declare Local"), "L.vb");
 
 			Assert.Contains("As Integer\n        Dim result As Integer = 0\n        result = a * 2\n", local);
 			Assert.Contains("Public Class C\n    Private result As Integer\n    Function Twice(", field);
+			Assert.Contains("As Integer\n        result = a * 2\n", off);
 		}
 
 		/// <summary>
