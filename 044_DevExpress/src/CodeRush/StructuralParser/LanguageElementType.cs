@@ -807,7 +807,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		XmlFile,
 		XmlInterfaceAnchor,
 		XmlInterfaceDeclaration,
-		XmlLiteralExpression,
 		XmlNamespaceReference,
 		XmlNode,
 		XmlNsAttribute,
@@ -853,5 +852,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		AnonymousMethod = AnonymousMethodExpression,
 		// A catch section as the catch searchers and the file references index name it: the parsers' Catch.
 		CatchClause = Catch,
+		// A Visual Basic XML literal as the resource refactoring names it: the parsers' XmlExpression.
+		XmlLiteralExpression = XmlExpression,
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
@@ -1528,10 +1529,18 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			BinaryExpressionSyntax binaryExpression = syntax as BinaryExpressionSyntax;
 			if (binaryExpression != null)
 				return BuildBinary(binaryExpression);
-			// Expressions the model has no kind for (queries, XML literals, interpolated strings):
+			// Expressions the model has no kind for (queries, XML literals with embedded expressions, interpolated strings):
 			// their text, with the expressions they hold as parts.
 			if (syntax.IsKind(SyntaxKind.InterpolatedStringExpression))
 				return new PrimitiveExpression(syntax.ToString());
+			// An XML literal with no embedded expression: its text, and its XML nodes read by the XML tree builder at their place
+			if (syntax is XmlNodeSyntax && !syntax.DescendantNodes().OfType<XmlEmbeddedExpressionSyntax>().Any())
+			{
+				XmlExpression literal = new XmlExpression { Name = syntax.ToString() };
+				SourcePoint start = GetPoint(syntax.SpanStart);
+				new Xml.XmlTreeBuilder(new SourceTextMap(syntax.ToString(), start.Line, start.Offset), false).Build(literal);
+				return literal;
+			}
 			ComplexExpression complex = new ComplexExpression();
 			complex.Name = syntax.ToString();
 			foreach (SyntaxNode child in syntax.ChildNodes())

@@ -38,7 +38,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			else if (element is EmptyArgumentExpression)
 			{
 			}
-			else if (element is ComplexExpression)
+			else if (element is ComplexExpression || element is XmlExpression && !string.IsNullOrEmpty(element.Name))
 				Write(element.Name);
 			else
 				return base.GenerateElement(element);
