@@ -74,7 +74,7 @@ namespace IdeHost
 
 		/// <summary>
 		/// Runs the item's custom tool: the resource designer's (internal or public class) writes the .resx's class
-		/// (Name.Designer.cs, in CustomToolNamespace or the project's root namespace) and adds it to the project.
+		/// (Name.Designer.cs or .vb, in CustomToolNamespace or the project's root namespace) and adds it to the project.
 		/// </summary>
 		public void RunCustomTool()
 		{
@@ -82,13 +82,14 @@ namespace IdeHost
 			if (tool != ResXFileCodeGenerator && tool != "Public" + ResXFileCodeGenerator)
 				return;
 			string codeNamespace = (string)_Properties.Item("CustomToolNamespace").Value;
-			if (string.IsNullOrEmpty(codeNamespace))
-				codeNamespace = _Project.RootNamespace;
 			bool basic = string.Equals(Path.GetExtension(_Project.get_FullName()), ".vbproj", StringComparison.OrdinalIgnoreCase);
+			// a Visual Basic file's namespaces lie below the project's root namespace, which the file doesn't write
+			if (string.IsNullOrEmpty(codeNamespace) && !basic)
+				codeNamespace = _Project.RootNamespace;
 			using (CodeDomProvider provider = CodeDomProvider.CreateProvider(basic ? "VisualBasic" : "CSharp"))
 			{
 				string[] unmatchable;
-				var unit = StronglyTypedResourceBuilder.Create(_FullName, Path.GetFileNameWithoutExtension(_FullName), codeNamespace, provider, tool == ResXFileCodeGenerator, out unmatchable);
+				var unit = StronglyTypedResourceBuilder.Create(_FullName, Path.GetFileNameWithoutExtension(_FullName), codeNamespace, basic ? _Project.RootNamespace : codeNamespace, provider, tool == ResXFileCodeGenerator, out unmatchable);
 				string designer = Path.ChangeExtension(_FullName, ".Designer." + provider.FileExtension);
 				using (StreamWriter writer = new StreamWriter(designer))
 					provider.GenerateCodeFromCompileUnit(unit, writer, new CodeGeneratorOptions());
