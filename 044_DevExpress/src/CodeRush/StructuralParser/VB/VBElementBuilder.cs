@@ -1461,6 +1461,12 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 							result.ObjectInitializer = Located(BuildObjectInitializer(creation.Initializer), creation.Initializer);
 						return result;
 					}
+				case SyntaxKind.AnonymousObjectCreationExpression:
+					{
+						// New With {.X = 1}: a creation with no type name, its members an object initializer
+						AnonymousObjectCreationExpressionSyntax creation = (AnonymousObjectCreationExpressionSyntax)syntax;
+						return new ObjectCreationExpression { ObjectInitializer = Located(BuildObjectInitializer(creation.Initializer), creation.Initializer) };
+					}
 				case SyntaxKind.ArrayCreationExpression:
 					{
 						ArrayCreationExpressionSyntax creation = (ArrayCreationExpressionSyntax)syntax;

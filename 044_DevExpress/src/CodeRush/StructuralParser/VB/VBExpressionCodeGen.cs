@@ -184,7 +184,9 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				WriteArguments(expression.Arguments);
 			if (expression.ObjectInitializer != null)
 			{
-				Write(" ");
+				// an anonymous type's creation names no type: New With {...}
+				if (expression.ObjectType != null)
+					Write(" ");
 				GenerateExpression(expression.ObjectInitializer);
 			}
 		}
