@@ -38,7 +38,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			else if (element is EmptyArgumentExpression)
 			{
 			}
-			else if (element is ComplexExpression)
+			else if (element is ComplexExpression || element is XmlExpression && !string.IsNullOrEmpty(element.Name))
 				Write(element.Name);
 			else
 				return base.GenerateElement(element);
@@ -184,7 +184,9 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				WriteArguments(expression.Arguments);
 			if (expression.ObjectInitializer != null)
 			{
-				Write(" ");
+				// an anonymous type's creation names no type: New With {...}
+				if (expression.ObjectType != null)
+					Write(" ");
 				GenerateExpression(expression.ObjectInitializer);
 			}
 		}
