@@ -1,7 +1,8 @@
 // Stand-in for the IDE's command table (the IDE can't run here), continued: the editor's own commands under the names
-// the IDE gives them (Edit.LineEnd), which the core runs by name (DTE.ExecuteCommand) after asking whether they are
-// available (Command.IsAvailable). As in the IDE, a command that no priority command target takes goes on to the
-// active view's command chain, whose last target is the editor (EditorCommands).
+// the IDE gives them (Edit.LineEnd, Edit.SelectCurrentWord, Edit.Copy, Edit.Cut, Edit.Paste), which the core runs by
+// name (DTE.ExecuteCommand, or Commands.Raise by group and id) after asking whether they are available
+// (Command.IsAvailable). As in the IDE, a command that no priority command target takes goes on to the active view's
+// command chain, whose last target is the editor (EditorCommands).
 using System;
 using System.Collections.Generic;
 using Microsoft.VisualStudio;
@@ -23,6 +24,10 @@ namespace IdeHost
 		static IEnumerable<NamedCommand> EditorCommandNames()
 		{
 			yield return new NamedCommand("Edit.LineEnd", VSConstants.VSStd2K, (uint)VSConstants.VSStd2KCmdID.END, "Line End");
+			yield return new NamedCommand("Edit.SelectCurrentWord", VSConstants.VSStd2K, (uint)VSConstants.VSStd2KCmdID.SELECTCURRENTWORD, "Select Current Word");
+			yield return new NamedCommand("Edit.Copy", VSConstants.GUID_VSStandardCommandSet97, (uint)VSConstants.VSStd97CmdID.Copy, "Copy");
+			yield return new NamedCommand("Edit.Cut", VSConstants.GUID_VSStandardCommandSet97, (uint)VSConstants.VSStd97CmdID.Cut, "Cut");
+			yield return new NamedCommand("Edit.Paste", VSConstants.GUID_VSStandardCommandSet97, (uint)VSConstants.VSStd97CmdID.Paste, "Paste");
 		}
 	}
 

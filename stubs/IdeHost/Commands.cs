@@ -116,6 +116,16 @@ namespace IdeHost
 
 		public DteCommands(CommandTable table) { _Table = table; }
 
+		internal Func<string, string, bool> RunCommand;
+
+		/// <summary>Runs the command of the group and id, as the user's pick does; one that doesn't run throws, as in the IDE.</summary>
+		public void Raise(string Guid, int ID, ref object CustomIn, ref object CustomOut)
+		{
+			NamedCommand command = _Table.Find(new Guid(Guid), (uint)ID);
+			if (command == null || !RunCommand(command.Name, null))
+				throw new COMException(string.Format("Command {0}:{1} is not available.", Guid, ID));
+		}
+
 		/// <summary>A command by its name, or by its group and id; an unknown one throws, as in the IDE.</summary>
 		public Command Item(object index, int ID)
 		{
@@ -132,7 +142,7 @@ namespace IdeHost
 	{
 		public readonly CommandTable CommandTable = new CommandTable();
 
-		public Commands get_Commands() { return ComStandIn.Create<Commands>(new DteCommands(CommandTable)); }
+		public Commands get_Commands() { return ComStandIn.Create<Commands>(new DteCommands(CommandTable) { RunCommand = RunCommand }); }
 	}
 
 	public partial class Ide

@@ -1,7 +1,9 @@
 // Stand-in for the IDE's text editor (the IDE can't run here): a view's command filter chain (IVsTextView's
 // AddCommandFilter), whose last target is the editor's own: it types a character (TYPECHAR), breaks the line
 // (RETURN, keeping the line's indent), indents (TAB, with spaces to the next tab stop, as the language settings
-// say), deletes (BACKSPACE, DELETE) at the caret, in place of the selection where there is one, and goes to the line's end (END).
+// say), deletes (BACKSPACE, DELETE) at the caret, in place of the selection where there is one, goes to the line's
+// end (END), selects the word at the caret (SELECTCURRENTWORD), copies or cuts the selection to the system clipboard
+// and pastes the clipboard's text (Copy, Cut, Paste).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -51,15 +53,19 @@ namespace IdeHost
 
 		public int QueryStatus(ref Guid pguidCmdGroup, uint cCmds, OLECMD[] prgCmds, IntPtr pCmdText)
 		{
-			if (pguidCmdGroup != VSConstants.VSStd2K)
+			if (pguidCmdGroup != VSConstants.VSStd2K && pguidCmdGroup != VSConstants.GUID_VSStandardCommandSet97)
 				return OLECMDERR_E_NOTSUPPORTED;
 			for (int i = 0; i < cCmds; i++)
-				prgCmds[i].cmdf = IsEditorCommand(prgCmds[i].cmdID) ? (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED) : 0;
+				prgCmds[i].cmdf = IsEditorCommand(pguidCmdGroup, prgCmds[i].cmdID) ? (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED) : 0;
 			return 0;
 		}
 
-		static bool IsEditorCommand(uint id)
+		static bool IsEditorCommand(Guid group, uint id)
 		{
+			if (group == VSConstants.GUID_VSStandardCommandSet97)
+				return id == (uint)VSConstants.VSStd97CmdID.Copy || id == (uint)VSConstants.VSStd97CmdID.Cut || id == (uint)VSConstants.VSStd97CmdID.Paste;
+			if (group != VSConstants.VSStd2K)
+				return false;
 			switch ((VSConstants.VSStd2KCmdID)id)
 			{
 				case VSConstants.VSStd2KCmdID.TYPECHAR:
@@ -68,6 +74,7 @@ namespace IdeHost
 				case VSConstants.VSStd2KCmdID.BACKSPACE:
 				case VSConstants.VSStd2KCmdID.DELETE:
 				case VSConstants.VSStd2KCmdID.END:
+				case VSConstants.VSStd2KCmdID.SELECTCURRENTWORD:
 					return true;
 			}
 			return false;
@@ -75,7 +82,7 @@ namespace IdeHost
 
 		public int Exec(ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut)
 		{
-			if (pguidCmdGroup != VSConstants.VSStd2K || !IsEditorCommand(nCmdID))
+			if (!IsEditorCommand(pguidCmdGroup, nCmdID))
 				return OLECMDERR_E_NOTSUPPORTED;
 			int anchorLine, anchorColumn, line, column;
 			bool empty = _View.GetSelection(out anchorLine, out anchorColumn, out line, out column) != 0;
@@ -84,6 +91,8 @@ namespace IdeHost
 				int swapLine = line, swapColumn = column;
 				line = anchorLine; column = anchorColumn; anchorLine = swapLine; anchorColumn = swapColumn;
 			}
+			if (pguidCmdGroup == VSConstants.GUID_VSStandardCommandSet97)
+				return ClipboardCommand(nCmdID, anchorLine, anchorColumn, line, column);
 			string lineText;
 			int length;
 			_Lines.GetLengthOfLine(anchorLine, out length);
@@ -98,6 +107,16 @@ namespace IdeHost
 					_View.GetCaretPos(out line, out column);
 					_Lines.GetLengthOfLine(line, out length);
 					return _View.SetCaretPos(line, length);
+				case VSConstants.VSStd2KCmdID.SELECTCURRENTWORD:
+					_View.GetCaretPos(out line, out column);
+					_Lines.GetLengthOfLine(line, out length);
+					_Lines.GetLineText(line, 0, line, length, out lineText);
+					int wordStart = column, wordEnd = column;
+					while (wordStart > 0 && (char.IsLetterOrDigit(lineText[wordStart - 1]) || lineText[wordStart - 1] == '_'))
+						wordStart--;
+					while (wordEnd < length && (char.IsLetterOrDigit(lineText[wordEnd]) || lineText[wordEnd] == '_'))
+						wordEnd++;
+					return _View.SetSelection(line, wordStart, line, wordEnd);
 				case VSConstants.VSStd2KCmdID.TAB:
 					return Replace(anchorLine, anchorColumn, line, column, new string(' ', 4 - anchorColumn % 4));
 				case VSConstants.VSStd2KCmdID.BACKSPACE:
@@ -118,6 +137,18 @@ namespace IdeHost
 						return Replace(anchorLine, anchorColumn, line + 1, 0, string.Empty);
 					return empty ? 0 : Replace(anchorLine, anchorColumn, line, column, string.Empty);
 			}
+		}
+
+		/// <summary>Copy and Cut put the selected text on the system clipboard (Cut deletes it); Paste puts the clipboard's text in place of the selection.</summary>
+		int ClipboardCommand(uint id, int startLine, int startColumn, int endLine, int endColumn)
+		{
+			if (id == (uint)VSConstants.VSStd97CmdID.Paste)
+				return Replace(startLine, startColumn, endLine, endColumn, System.Windows.Forms.Clipboard.GetText());
+			string text;
+			_Lines.GetLineText(startLine, startColumn, endLine, endColumn, out text);
+			if (text.Length > 0)
+				System.Windows.Forms.Clipboard.SetText(text);
+			return id == (uint)VSConstants.VSStd97CmdID.Cut ? Replace(startLine, startColumn, endLine, endColumn, string.Empty) : 0;
 		}
 
 		/// <summary>Replaces the span with the text; the caret ends after it, with no selection.</summary>

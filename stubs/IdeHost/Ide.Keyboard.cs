@@ -101,6 +101,13 @@ namespace IdeHost
 				case 0x08: chain.Exec(ref group, (uint)VSConstants.VSStd2KCmdID.BACKSPACE, 0, IntPtr.Zero, IntPtr.Zero); return;
 				case 0x2E: chain.Exec(ref group, (uint)VSConstants.VSStd2KCmdID.DELETE, 0, IntPtr.Zero, IntPtr.Zero); return;
 			}
+			// The IDE's bindings of Ctrl+C, Ctrl+X and Ctrl+V run the editor's Copy, Cut and Paste by their names.
+			int clipboardKey = "CXV".IndexOf((char)key);
+			if (clipboardKey >= 0 && System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control)
+			{
+				RunCommand(new[] { "Edit.Copy", "Edit.Cut", "Edit.Paste" }[clipboardKey]);
+				return;
+			}
 			char ch = Keyboard.Character(key, _Keyboard.ShiftDown);
 			if (ch < ' ' || _Keyboard.ControlOrAltDown)
 				return;
