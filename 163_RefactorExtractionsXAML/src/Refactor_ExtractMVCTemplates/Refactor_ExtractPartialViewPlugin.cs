@@ -134,7 +134,7 @@ namespace Refactor_ExtractMVCTemplates {
             out Dictionary<IElement, ITypeElement> elementReferences, out LanguageElementCollection elementsForReplace,  out string partialViewFileName, out SourceRange strikeOutRange,
             out string code, out IElement lastReferenceType, out bool isWholeModel) {
             SourceFile fileNode = ea.TextDocument.FileNode as SourceFile;
-            extractedNodes = AspHelper.GetExtractionNodes( fileNode.Code, ea.Selection, false );
+            extractedNodes = AspHelper.GetExtractionNodes( fileNode.Code ?? fileNode, ea.Selection, false );
             // Inside an HTML element the replacement must be an output code embedding using
             // Html.Partial; otherwise a statement call to Html.RenderPartial is generated.
             bool generateCodeEmbedding = ExtractingHelper.ParentIsHtmlElement(extractedNodes.First().Parent);
