@@ -299,7 +299,8 @@ namespace Refactor_ExtractMVCTemplates
                 if (!string.IsNullOrEmpty(modelTypeCode))
                 {
                     var rDirective = new RazorModelDirective { Model = modelTypeCode };
-                    return CodeRush.Language.GenerateElement(rDirective, "HTML");
+                    // A Razor directive takes the rest of its line, so the view's markup starts on the next.
+                    return CodeRush.Language.GenerateElement(rDirective, "HTML") + "\r\n";
                 }
                 return string.Empty;
             }
@@ -776,11 +777,10 @@ namespace Refactor_ExtractMVCTemplates
             }
             SourceFile fileNode = CodeRush.Source.ActiveFileNode as SourceFile;
             // An embedding with no detail nodes is read from the file's last node when that node
-            // is a method. Returns null when there is none, and callers index the result without
-            // checking.
+            // is a method; with none, the list stays empty.
             Method method = fileNode != null ? fileNode.Nodes[fileNode.NodeCount - 1] as Method : null;
             if (method == null)
-                return null;
+                return result;
             foreach (var node in SourceModelUtils.GetNodesInRange(method, embedding.Range))
                 result.Add(node);
             return result;
