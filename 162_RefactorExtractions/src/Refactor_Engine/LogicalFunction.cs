@@ -26,8 +26,8 @@ namespace Refactor_Engine
 
         #region Static Logic
         /// <summary>
-        /// Only boolean literals, binary or relational operations, or parentheses around one of
-        /// these count; anything else makes FromExpression return null.
+        /// Only boolean literals, binary, logical or relational operations, logical negations, or
+        /// parentheses around one of these count; anything else makes FromExpression return null.
         /// </summary>
         private static bool IsLogicalExpression(Expression expression)
         {
@@ -43,6 +43,8 @@ namespace Refactor_Engine
                     return IsLogicalExpression(pe.Expression);
                 case LanguageElementType.BinaryOperatorExpression:
                 case LanguageElementType.RelationalOperation:
+                case LanguageElementType.LogicalOperation:
+                case LanguageElementType.LogicalInversion:
                     return true;
             }
 
