@@ -805,6 +805,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 		protected override bool CheckElement(IElement element, IElement declaration) {
 			if(declaration == null || element == null)
 				return false;
+			// A usage is an expression; the declaration itself (or its lite twin) is none.
+			if(!(element is IExpression))
+				return false;
 			// The cast throws if declaration is not an ILocalDeclaration. Supports admits only
 			// local variables.
 			if(!DeclarationTester.IsSuitableForLocalReference((ILocalDeclaration)declaration, element))
