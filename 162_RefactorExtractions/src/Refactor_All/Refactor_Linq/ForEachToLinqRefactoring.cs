@@ -165,7 +165,9 @@ namespace Refactor_All.Refactor_Linq
 
 		private Expression GetLeftSide2(ForEach forEach)
 		{
-			return forEach.GetFirstCodeChild(false).GetFirstCodeChild(false).GetFirstCodeChild(false).GetFirstCodeChild(false).Clone() as Expression;
+			// The call keeps what it calls, and that its qualifier, as parts of their own, not as child nodes.
+			MethodCall addCall = forEach.GetFirstCodeChild(false).GetFirstCodeChild(false) as MethodCall;
+			return ((MethodReferenceExpression)addCall.Qualifier).Qualifier.Clone() as Expression;
 		}
 
 		private Expression GetLinqExpressionSpec1(ForEach forEach)
