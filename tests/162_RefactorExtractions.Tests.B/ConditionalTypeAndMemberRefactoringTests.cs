@@ -201,7 +201,7 @@ namespace Refactor_All.Tests
 				Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 				provider.Execute();
 
-				Assert.Equal("class C { void F(int a, int b) { if (!(a >= b)) G(2); else G(1); } void G(int c) { } }", Flat(document));
+				Assert.Equal("class C { void F(int a, int b) { if (a < b) G(2); else G(1); } void G(int c) { } }", Flat(document));
 			}
 			finally
 			{
