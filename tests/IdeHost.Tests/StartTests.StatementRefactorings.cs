@@ -30,7 +30,7 @@ namespace IdeHost.Tests
 
 		/// <summary>
 		/// Using to Try/Finally declares the variable on a line of its own before the try, and its finally disposes it only
-		/// when it is not null: the C# generator wrote the inverted null check without parentheses (!r == null).
+		/// when it is not null: the inverted null check, simplified, is the opposite comparison.
 		/// </summary>
 		[Fact]
 		public void UsingToTryFinally_DeclaresTheVariableBeforeTheTryAndChecksItIsNotNull()
@@ -42,7 +42,7 @@ namespace IdeHost.Tests
 			string text = Run(file, "SmartTagExecute", "7:9", "Using to Try/Finally").Replace("\r\n", "\n");
 
 			Assert.Contains("    {\n        StreamReader r = new StreamReader(\"a.txt\");\n        try\n", text);
-			Assert.Contains("            if (!(r == null))\n                r.Dispose();\n", text);
+			Assert.Contains("            if (r != null)\n                r.Dispose();\n", text);
 		}
 	}
 }
