@@ -73,15 +73,5 @@ namespace IdeHost
 				}
 			}
 		}
-
-		/// <summary>The indent of a depth, in tabs or spaces as the editor's C/C++ page sets them.</summary>
-		string Indent(int depth)
-		{
-			int width = depth * Convert.ToInt32(Option("IndentSize"));
-			if (!Convert.ToBoolean(Option("InsertTabs")))
-				return new string(' ', width);
-			int tabSize = Math.Max(1, Convert.ToInt32(Option("TabSize")));
-			return new string('\t', width / tabSize) + new string(' ', width % tabSize);
-		}
 	}
 }

@@ -70,7 +70,8 @@ namespace IdeHost
 		public static Guid ForFile(string path)
 		{
 			string extension = Path.GetExtension(path).ToLowerInvariant();
-			return extension == ".cs" ? CSharp : extension == ".vb" ? Basic : Array.IndexOf(CppLanguageService.Extensions, extension) >= 0 ? CppLanguageService.Cpp : Guid.Empty;
+			return extension == ".cs" ? CSharp : extension == ".vb" ? Basic : Array.IndexOf(CppLanguageService.Extensions, extension) >= 0 ? CppLanguageService.Cpp
+				: Array.IndexOf(HtmlLanguageService.Extensions, extension) >= 0 ? HtmlLanguageService.Html : Guid.Empty;
 		}
 
 		public int GetLanguageName(out string bstrName) { bstrName = _Name; return 0; }
@@ -79,6 +80,16 @@ namespace IdeHost
 		protected object Option(string name)
 		{
 			return _Dte.get_Properties("TextEditor", _Name).Item(name).Value;
+		}
+
+		/// <summary>The indent of a depth (past a number of columns), in tabs or spaces as the editor's page of the language sets them.</summary>
+		protected string Indent(int depth, int columns = 0)
+		{
+			int width = columns + depth * Convert.ToInt32(Option("IndentSize"));
+			if (!Convert.ToBoolean(Option("InsertTabs")))
+				return new string(' ', width);
+			int tabSize = Math.Max(1, Convert.ToInt32(Option("TabSize")));
+			return new string('\t', width / tabSize) + new string(' ', width % tabSize);
 		}
 
 		/// <summary>
@@ -149,12 +160,13 @@ namespace IdeHost
 
 	public partial class Ide
 	{
-		/// <summary>The C#, Visual Basic and C++ language services, by the ids the IDE's install registers them under.</summary>
+		/// <summary>The C#, Visual Basic, C++ and HTML language services, by the ids the IDE's install registers them under.</summary>
 		void AddLanguageServices()
 		{
 			_Services.Add(LanguageService.CSharp, ComStandIn.Create<IVsLanguageInfo>(new LanguageService("CSharp", ".cs", LanguageNames.CSharp, _Dte), typeof(IVsLanguageTextOps)));
 			_Services.Add(LanguageService.Basic, ComStandIn.Create<IVsLanguageInfo>(new LanguageService("Basic", ".vb", LanguageNames.VisualBasic, _Dte), typeof(IVsLanguageTextOps)));
 			_Services.Add(CppLanguageService.Cpp, ComStandIn.Create<IVsLanguageInfo>(new CppLanguageService(_Dte), typeof(IVsLanguageTextOps)));
+			_Services.Add(HtmlLanguageService.Html, ComStandIn.Create<IVsLanguageInfo>(new HtmlLanguageService(_Dte), typeof(IVsLanguageTextOps)));
 		}
 	}
 }

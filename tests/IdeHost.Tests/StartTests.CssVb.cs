@@ -18,7 +18,7 @@ namespace IdeHost.Tests
 				"SmartTagExecute", "4:1-5:21", "Merge Styles");
 			string sheet = RunOnFile("M.css", "div.a {\n    color: red;\n}\np.b {\n    margin: 0;\n}\n", "SmartTagExecute", "1:1-6:2", "Merge Styles");
 
-			Assert.StartsWith("<html>\n<head>\n<style>\n.newClass {\n    color: red;\n    margin: 0;\n}\ndiv.a { color: red; }\ndiv.a { margin: 0; }\n</style>\n", page);
+			Assert.StartsWith("<html>\n<head>\n<style>\n    .newClass {\n        color: red;\n        margin: 0;\n    }\ndiv.a { color: red; }\ndiv.a { margin: 0; }\n</style>\n", page);
 			Assert.StartsWith(".newClass {\n    color: red;\n    margin: 0;\n}\ndiv.a {\n    color: red;\n}\np.b {\n", sheet);
 		}
 

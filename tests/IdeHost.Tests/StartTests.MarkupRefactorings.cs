@@ -42,7 +42,7 @@ namespace IdeHost.Tests
 		{
 			string text = RunOnHtml("<html>\n<body>\n<p>one\n</body>\n</html>\n", "3:2", "Add End Tag");
 
-			Assert.Contains("\n<p>one</p>\n</body>\n</html>", text);
+			Assert.Contains("\n    <p>one</p>\n</body>\n</html>", text);
 		}
 
 		/// <summary>
@@ -54,7 +54,7 @@ namespace IdeHost.Tests
 		{
 			string text = RunOnHtml("<html>\n<body>\n    <p>one</p>\n</body>\n</html>\n", "3:6", "Surround with Tag", "section");
 
-			Assert.Contains("\n    <section><p>one</p>", text);
+			Assert.Contains("\n    <section>\n        <p>one</p>", text);
 		}
 
 		/// <summary>
