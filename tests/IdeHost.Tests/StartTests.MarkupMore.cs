@@ -47,7 +47,8 @@ namespace IdeHost.Tests
 
 		/// <summary>
 		/// Extract UserControl in a one-project web solution writes the new control's code-behind with a Page_Load that the
-		/// control wires by name: a UserControl has no Page_Load to override, so an override would not compile.
+		/// control wires by name: a UserControl has no Page_Load to override, so an override would not compile. The page's
+		/// new Register directive stands on a line of its own (the format of the page breaks it from the &lt;html&gt; tag).
 		/// </summary>
 		[Fact]
 		public void ExtractUserControl_WritesACodeBehindThatCompiles()
@@ -63,6 +64,7 @@ namespace IdeHost.Tests
 			string output = Run(solution, "SmartTagExecute", "W/Default.aspx:5:3", "Extract UserControl");
 
 			Assert.Contains("<user:WebUserControl0 id=\"WebUserControl0\" runat=\"server\"></user:WebUserControl0>", output);
+			Assert.Contains("%>\n<%@ Register TagPrefix=\"user\" TagName=\"WebUserControl0\" Src=\"~/WebUserControl0.ascx\" %>\n<html>\n", output.Replace("\r\n", "\n"));
 			Assert.Contains("    protected void Page_Load(System.Object sender, EventArgs e)\n", File.ReadAllText(Path.Combine(folder, "WebUserControl0.ascx.cs")).Replace("\r\n", "\n"));
 		}
 	}
