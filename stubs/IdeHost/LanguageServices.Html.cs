@@ -2,8 +2,9 @@
 // this HTML language service (IVsTextLines.GetLanguageServiceID), and its format of a span (IVsLanguageTextOps.Format,
 // which the core calls on the markup a refactoring writes) lays the span out as the IDE's HTML formatter does with its
 // default rules: each line indented one level past the line that opens its element (the children of <html> at the
-// margin, an end tag under its start tag; in a <style> or <script> element by the depth of its braces too), one space between a tag's
-// attributes and none before its '>', and a block tag that follows another tag on its line put on a line of its own.
+// margin, an end tag under its start tag; in a <style> or <script> element by the depth of its braces too), one space
+// between a tag's attributes and none before its '>', and a block tag that follows another tag on its line put on a
+// line of its own.
 // The indent unit is that of the editor's HTML page (DTE.Properties["TextEditor", "HTML"]). The rest is the C# and
 // Visual Basic services' (LanguageService): the span read from the buffer, the changes written through its ReplaceLines.
 using System;
