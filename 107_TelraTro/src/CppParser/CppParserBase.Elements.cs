@@ -657,6 +657,16 @@ namespace TelraTro.CppParser
 		/// <summary>A call of what the expression names, with its arguments and parentheses.</summary>
 		protected Expression GetMethodCallExpression(Expression target, ExpressionCollection arguments, Token closeParen, SourceRange parensRange)
 		{
+			// A plain name that is called names the function: it is the call's method reference.
+			ElementReferenceExpression name = target as ElementReferenceExpression;
+			if (name != null && name.GetType() == typeof(ElementReferenceExpression))
+			{
+				MethodReferenceExpression method = new MethodReferenceExpression(name.Name, name.Range);
+				method.NameRange = name.NameRange;
+				method.NameQualifier = name.NameQualifier;
+				method.TypeArguments = name.TypeArguments;
+				target = method;
+			}
 			MethodCallExpression result = arguments == null ? new MethodCallExpression(target) : new MethodCallExpression(target, arguments);
 			result.ParensRange = parensRange;
 			result.SetRange(GetRange(target, closeParen));
