@@ -1218,7 +1218,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (addAsRoot)
 				cache = FileReferencesCache.Create(proxy, parsedFile, symbols, IsCaseSensitive, KeepStrings);
 			else
+			{
 				cache = FileReferencesCache.Create(proxy, parsedFile, IsCaseSensitive, KeepStrings);
+				cache.SetElementsHash(proxy, symbols);
+			}
 			FileTables.Add(proxy, cache);
 		}
 
