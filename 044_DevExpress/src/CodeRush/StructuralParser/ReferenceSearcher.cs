@@ -133,7 +133,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public LanguageElementCollection FindReferences(LanguageElement scope, LanguageElement declaration, int count) {
 			IElementCollection liteReferences = FindLiteReferences(scope, declaration, count);
-			return LanguageElementRestorer.ConvertToLanguageElements(liteReferences);
+			LanguageElementCollection references = LanguageElementRestorer.ConvertToLanguageElements(liteReferences);
+			// The lite search takes a local's own symbol among its references; the declaration is none.
+			references.Remove(declaration);
+			return references;
 		}
 		public LanguageElementCollection FindReferences(LanguageElementCollection scopes, LanguageElement declaration) {
 			return FindReferences(scopes, declaration, 0);

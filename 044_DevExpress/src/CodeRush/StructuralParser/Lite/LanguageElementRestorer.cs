@@ -94,7 +94,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			return scope;
 		}
 
-		/// <summary>Whether the parsed element is of that kind; the symbols name a field, a parameter, a call statement or a qualified reference (c.count) by other kinds than the parsed tree does.</summary>
+		/// <summary>Whether the parsed element is of that kind; the symbols name a field, a parameter, a call statement, an initialized local or a qualified reference (c.count) by other kinds than the parsed tree does.</summary>
 		static bool IsKind(LanguageElement element, LanguageElementType elementType)
 		{
 			if (element.ElementType == elementType)
@@ -107,6 +107,8 @@ namespace DevExpress.CodeRush.StructuralParser
 				return element is IMethodCallStatement;
 			if (elementType == LanguageElementType.LiteralExpression)
 				return element is PrimitiveExpression;
+			if (elementType == LanguageElementType.InitializedVariableStatement)
+				return element is InitializedVariable;
 			return elementType == LanguageElementType.Parameter && element is IParameterElement;
 		}
 
