@@ -371,7 +371,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		HtmlScriptDefinition,
 		HtmlStyle,
 		HtmlStyleDefinition,
-		HtmlTag,
 		HtmlText,
 		IStatement,
 		Identifier,
@@ -854,5 +853,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		CatchClause = Catch,
 		// A Visual Basic XML literal as the resource refactoring names it: the parsers' XmlExpression.
 		XmlLiteralExpression = XmlExpression,
+		// A tag of a XAML file as the namespace declaration provider names it: the XML parser's ServerControlElement.
+		HtmlTag = ServerControlElement,
 	}
 }
