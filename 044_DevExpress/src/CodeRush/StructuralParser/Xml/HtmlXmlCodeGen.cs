@@ -105,14 +105,20 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 					CodeGen.GenerateElement(node as LanguageElement);
 			}
 
-			/// <summary>name="value", quoted as it was (one built in code, in double quotes); an attribute without a value is its name alone.</summary>
+			/// <summary>name="value", quoted as it was (one built in code, in double quotes, or as it is where its value holds its quotes); an attribute without a value is its name alone.</summary>
 			protected override void GenerateXmlAttribute(XmlAttribute attribute)
 			{
 				WriteAsItIs(attribute.Name);
 				if (attribute.Value.Length == 0 && attribute.ValueRange.IsEmpty && !attribute.Range.IsEmpty)
 					return;
-				string quote = attribute.AttributeQuoteType == QuoteType.SingleQuote ? "'" : attribute.AttributeQuoteType == QuoteType.None && !attribute.Range.IsEmpty && IsPlainValue(attribute.Value) ? string.Empty : "\"";
-				Code.Write("=" + quote + Escape(attribute.Value, quote) + quote);
+				string value = attribute.Value;
+				if (attribute.AttributeQuoteType == QuoteType.None && attribute.Range.IsEmpty && value.Length > 1 && (value[0] == '"' || value[0] == '\'') && value[value.Length - 1] == value[0])
+				{
+					Code.Write("=" + value);
+					return;
+				}
+				string quote = attribute.AttributeQuoteType == QuoteType.SingleQuote ? "'" : attribute.AttributeQuoteType == QuoteType.None && !attribute.Range.IsEmpty && IsPlainValue(value) ? string.Empty : "\"";
+				Code.Write("=" + quote + Escape(value, quote) + quote);
 			}
 
 			protected override void GenerateXmlText(XmlText text)
