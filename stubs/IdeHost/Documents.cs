@@ -113,6 +113,7 @@ namespace IdeHost
 				case ".vb": return "Basic";
 				case ".js": return "JavaScript";
 				case ".xml": return "XML";
+				case ".xaml": return "XAML";
 				case ".css": return "CSS";
 				case ".htm": case ".html": case ".aspx": case ".ascx": case ".master": return "HTML";
 				case ".cpp": case ".h": case ".c": return "C/C++";
