@@ -1,0 +1,29 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>003's XAML namespace declaration from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Declare XAML Namespace Reference on a tag whose prefix no xmlns declares writes the prefix's declaration, for the
+		/// project's namespace that holds the tag's class, after the root's last xmlns declaration, lined up with it.
+		/// </summary>
+		[Fact]
+		public void DeclareXamlNamespaceReference_DeclaresThePrefixOnTheRoot()
+		{
+			string folder = Path.Combine(_Home, "App");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "App.csproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\">\n  <ItemGroup>\n    <Compile Include=\"Gauge.cs\" />\n    <Content Include=\"MainWindow.xaml\" />\n  </ItemGroup>\n</Project>\n");
+			File.WriteAllText(Path.Combine(folder, "Gauge.cs"), "namespace App.Controls\n{\n  public class Gauge\n  {\n  }\n}\n");
+			File.WriteAllText(Path.Combine(folder, "MainWindow.xaml"), "<Window x:Class=\"App.MainWindow\"\n        xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"\n        xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\">\n  <p:Gauge />\n</Window>\n");
+			string solution = Path.Combine(_Home, "App.sln");
+			File.WriteAllText(solution, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"App\", \"App\\App.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+
+			string output = Run(solution, "SmartTagExecute", "App/MainWindow.xaml:4:5", "Declare XAML Namespace Reference").Replace("\r\n", "\n");
+
+			Assert.Contains("\n        xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"\n        xmlns:p=\"clr-namespace:App.Controls\">\n  <p:Gauge />\n", output);
+		}
+	}
+}
