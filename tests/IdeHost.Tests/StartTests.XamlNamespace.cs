@@ -8,7 +8,8 @@ namespace IdeHost.Tests
 	{
 		/// <summary>
 		/// Declare XAML Namespace Reference on a tag whose prefix no xmlns declares writes the prefix's declaration, for the
-		/// project's namespace that holds the tag's class, after the root's last xmlns declaration, lined up with it.
+		/// project's namespace that holds the tag's class, after the root's last xmlns declaration, lined up with it; on an
+		/// unprefixed tag it also gives the tag the declared prefix.
 		/// </summary>
 		[Fact]
 		public void DeclareXamlNamespaceReference_DeclaresThePrefixOnTheRoot()
@@ -24,6 +25,11 @@ namespace IdeHost.Tests
 			string output = Run(solution, "SmartTagExecute", "App/MainWindow.xaml:4:5", "Declare XAML Namespace Reference").Replace("\r\n", "\n");
 
 			Assert.Contains("\n        xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"\n        xmlns:p=\"clr-namespace:App.Controls\">\n  <p:Gauge />\n", output);
+
+			// An unprefixed tag takes a prefix named for the namespace, declared above it.
+			File.WriteAllText(Path.Combine(folder, "MainWindow.xaml"), "<Window x:Class=\"App.MainWindow\"\n        xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"\n        xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\">\n  <Gauge />\n</Window>\n");
+			output = Run(solution, "SmartTagExecute", "App/MainWindow.xaml:4:4", "Declare XAML Namespace Reference").Replace("\r\n", "\n");
+			Assert.Contains("\n        xmlns:controls=\"clr-namespace:App.Controls\">\n  <controls:Gauge />\n", output);
 		}
 	}
 }

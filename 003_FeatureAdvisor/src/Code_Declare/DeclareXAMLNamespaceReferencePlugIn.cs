@@ -1214,8 +1214,13 @@ namespace Code_Declare
                 NamespaceDefinition suggestion = menuItem.Tag as NamespaceDefinition;
                 code = GetXamlNamespaceReferenceCode(ref prefix, suggestion, table, indent);
             }
+            // The later of the two edits goes first, so that the earlier one's position still holds.
+            bool renameFirst = reference.Element != null && insertionPosition < reference.Element.FirstNameRange.Start;
+            if (renameFirst)
+                ChangeReferenceIfNeeded(textDocument, reference, prefix);
             InsertCode(textDocument, insertionPosition, code);
-            ChangeReferenceIfNeeded(textDocument, reference, prefix);
+            if (!renameFirst)
+                ChangeReferenceIfNeeded(textDocument, reference, prefix);
         }
 
         /// <summary>
