@@ -249,7 +249,7 @@ namespace Refactor_ExtractContentPlaceHolder
             PageDirective page = sourceFile.FindChildByElementType(LanguageElementType.PageDirective) as PageDirective;
             // Only pages that already have a page directive and no MasterPageFile qualify. A page
             // that is already a content page is not extracted again.
-            if (page == null || page.MasterPageFile != string.Empty)
+            if (page == null || !string.IsNullOrEmpty(page.MasterPageFile))
                 return;
 
             LanguageElementCollection nodesToRelocate = AspHelper.GetExtractionNodes(sourceFile, selection);
