@@ -695,7 +695,12 @@ namespace DevExpress.Refactor.Core.ASP {
 			if(rootElement == null || !selection.Exists)
 				return null;
 			SourceRange range = selection.LogicalRange;
-			return SourceModelUtils.GetTopLevelNodes(SourceModelUtils.GetNodesAffectedByRange(rootElement, range));
+			// The tags that enclose the selection are no part of it: only those the selection touches below them count.
+			List<LanguageElement> nodes = new List<LanguageElement>();
+			foreach (LanguageElement node in SourceModelUtils.GetNodesAffectedByRange(rootElement, range))
+				if (node.Range == range || !node.Range.Contains(range))
+					nodes.Add(node);
+			return SourceModelUtils.GetTopLevelNodes(nodes.ToArray());
 		}
 		#endregion
 

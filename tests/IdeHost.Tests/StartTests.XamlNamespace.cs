@@ -31,5 +31,25 @@ namespace IdeHost.Tests
 			output = Run(solution, "SmartTagExecute", "App/MainWindow.xaml:4:4", "Declare XAML Namespace Reference").Replace("\r\n", "\n");
 			Assert.Contains("\n        xmlns:controls=\"clr-namespace:App.Controls\">\n  <controls:Gauge />\n", output);
 		}
+
+		/// <summary>
+		/// Extract ContentPlaceHolder (and create master page) on a page with no master takes the selected tag (not the tags
+		/// around it) into a content block of the page, and writes a master page that holds its place holder there.
+		/// </summary>
+		[Fact]
+		public void ExtractContentPlaceHolderAndCreateMasterPage_MovesTheSelectedTagIntoAContentBlock()
+		{
+			string folder = Path.Combine(_Home, "Web");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Web.csproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\">\n  <ItemGroup>\n    <Content Include=\"Default.aspx\" />\n  </ItemGroup>\n</Project>\n");
+			File.WriteAllText(Path.Combine(folder, "Default.aspx"), "<%@ Page Language=\"C#\" %>\n<html>\n<body>\n  <div>Text</div>\n</body>\n</html>\n");
+			string solution = Path.Combine(_Home, "Web.sln");
+			File.WriteAllText(solution, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Web\", \"Web\\Web.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+
+			string output = Run(solution, "SmartTagExecute", "Web/Default.aspx:4:3-4:18", "Extract ContentPlaceHolder (and create master page)");
+
+			Assert.Contains("<%@ Page Language=\"C#\" MasterPageFile=\"NewMasterPageFile0.master\" %><asp:Content ContentPlaceHolderID=\"NewContentPlaceHolderId\" runat=\"server\"><div>Text</div></asp:Content>", output);
+			Assert.Contains("<body>\n  <asp:ContentPlaceHolder id=\"NewContentPlaceHolderId\" runat=\"server\"></asp:ContentPlaceHolder>\n</body>", File.ReadAllText(Path.Combine(folder, "NewMasterPageFile0.master")).Replace("\r\n", "\n"));
+		}
 	}
 }
