@@ -189,6 +189,8 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 				return new HtmlStyleDefinition();
 			if (string.Equals(name, "asp:ContentPlaceHolder", StringComparison.OrdinalIgnoreCase))
 				return new ContentPlaceHolder(name);
+			if (string.Equals(name, "asp:Content", StringComparison.OrdinalIgnoreCase))
+				return new Content(name);
 			if (name.IndexOf(':') > 0)
 				return new ServerControlElement(name);
 			return new HtmlElement(name);

@@ -26,4 +26,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.ContentPlaceHolder; } }
 	}
+
+	/// <summary>&lt;asp:Content ContentPlaceHolderID=... runat="server"&gt;: a content page's block that fills a place holder of its master page.</summary>
+	[Serializable]
+	public class Content : ServerControlElement
+	{
+		public Content(string name)
+			: base(name)
+		{
+		}
+		public override LanguageElementType ElementType { get { return LanguageElementType.Content; } }
+	}
 }
