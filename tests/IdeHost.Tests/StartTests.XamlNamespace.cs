@@ -51,5 +51,27 @@ namespace IdeHost.Tests
 			Assert.Contains("<%@ Page Language=\"C#\" MasterPageFile=\"NewMasterPageFile0.master\" %><asp:Content ContentPlaceHolderID=\"NewContentPlaceHolderId\" runat=\"server\"><div>Text</div></asp:Content>", output);
 			Assert.Contains("<body>\n  <asp:ContentPlaceHolder id=\"NewContentPlaceHolderId\" runat=\"server\"></asp:ContentPlaceHolder>\n</body>", File.ReadAllText(Path.Combine(folder, "NewMasterPageFile0.master")).Replace("\r\n", "\n"));
 		}
+
+		/// <summary>
+		/// Extract ContentPlaceHolder in a content page (its asp:Content block) puts a place holder where the selected tag
+		/// stood and writes a new content page, of the first page as master, whose directive inherits its code-behind class.
+		/// </summary>
+		[Fact]
+		public void ExtractContentPlaceHolder_InAContentPage_WritesANewContentPageOfIt()
+		{
+			string folder = Path.Combine(_Home, "Web");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "Web.csproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\">\n  <ItemGroup>\n    <Content Include=\"Site.master\" />\n    <Content Include=\"Default.aspx\" />\n  </ItemGroup>\n</Project>\n");
+			File.WriteAllText(Path.Combine(folder, "Site.master"), "<%@ Master Language=\"C#\" %>\n<html>\n<body>\n  <asp:ContentPlaceHolder id=\"Main\" runat=\"server\"></asp:ContentPlaceHolder>\n</body>\n</html>\n");
+			File.WriteAllText(Path.Combine(folder, "Default.aspx"), "<%@ Page Language=\"C#\" MasterPageFile=\"Site.master\" %>\n<asp:Content ContentPlaceHolderID=\"Main\" runat=\"server\">\n  <div>Text</div>\n</asp:Content>\n");
+			string solution = Path.Combine(_Home, "Web.sln");
+			File.WriteAllText(solution, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Web\", \"Web\\Web.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+
+			string output = Run(solution, "SmartTagExecute", "Web/Default.aspx:3:3-3:18", "Extract ContentPlaceHolder").Replace("\r\n", "\n");
+
+			Assert.Contains("runat=\"server\">\n  <asp:ContentPlaceHolder id=\"NewContentPlaceHolderId\" runat=\"server\"></asp:ContentPlaceHolder>\n</asp:Content>", output);
+			Assert.Contains("<%@ Page MasterPageFile=\"Default.aspx\" CodeFile=\"NewCodeFile0.aspx.cs\" Language=\"C#\" Inherits=\"NewCodeFile0\" %><asp:Content ContentPlaceHolderID=\"NewContentPlaceHolderId\" runat=\"server\"><div>Text</div></asp:Content>", File.ReadAllText(Path.Combine(folder, "NewCodeFile0.aspx")));
+			Assert.Contains("public partial class NewCodeFile0 : System.Web.UI.Page", File.ReadAllText(Path.Combine(folder, "NewCodeFile0.aspx.cs")));
+		}
 	}
 }

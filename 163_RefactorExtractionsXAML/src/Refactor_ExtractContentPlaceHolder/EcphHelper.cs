@@ -24,7 +24,7 @@ namespace Refactor_ExtractContentPlaceHolder {
             pageDirective.MasterPageFile = masterPageFileName;
             pageDirective.CodeFile = AspHelper.GetCodeBehindFileName(codeFileName, pageLngID);
             pageDirective.AddAttribute("Language", AspHelper.GetLanguageString(pageLngID));
-            pageDirective.AddAttribute("Inherits", AspHelper.GetClassName(codeFileName));
+            pageDirective.AddAttribute("Inherits", AspHelper.GetClassName(Path.GetFileNameWithoutExtension(codeFileName)));
             return pageDirective;
         }
         const string STR_AspContentPlaceHolder = "asp:ContentPlaceHolder";
