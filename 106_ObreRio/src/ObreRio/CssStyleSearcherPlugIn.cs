@@ -7,12 +7,13 @@ using DevExpress.CodeRush.StructuralParser;
 using DevExpress.Refactor.Core;
 namespace ObreRio {
   /// <summary>
-  /// Search provider for qualified CSS style references in markup and style sheets; navigation
-  /// only, since UseForRenaming is off.
+  /// Search providers for qualified and universal CSS style references in markup and style sheets;
+  /// navigation only, since UseForRenaming is off.
   /// </summary>
   public class CssStyleSearcherPlugIn : StandardPlugIn {
     private System.ComponentModel.IContainer components;
     private SearchProvider spCssStyleQualified;
+    private SearchProvider spCssStyleUniversal;
 
     #region Overrides
     public override void InitializePlugIn() {
@@ -29,9 +30,14 @@ namespace ObreRio {
       ea.Available = CssStyleReferenceSearcherHelper.IsAvailableQualified(ea);
     }
 
+    private void spCssStyleUniversal_CheckAvailability(object sender, CheckSearchAvailabilityEventArgs ea) {
+      ea.Available = CssStyleReferenceSearcherHelper.IsAvailableUniveral(ea);
+    }
+
     private void spCssStyle_SearchReferences(object sender, SearchEventArgs ea) {
       IElementCollection references = new IElementCollection();
-      FileSourceRangeCollection coll = CssStyleReferenceSearcherHelper.GetQualifiedRanges(references, ea.CodeActive, ea.Caret, ea.SearchInOutsideProjectFiles);
+      FileSourceRangeCollection coll = sender == spCssStyleUniversal ? CssStyleReferenceSearcherHelper.GetUniversalRanges(references, ea.CodeActive, ea.Caret, ea.SearchInOutsideProjectFiles)
+        : CssStyleReferenceSearcherHelper.GetQualifiedRanges(references, ea.CodeActive, ea.Caret, ea.SearchInOutsideProjectFiles);
       // A null or empty result adds nothing, so the search ends with no ranges and no references.
       if (coll == null || coll.Count == 0)
         return;
@@ -78,7 +84,9 @@ namespace ObreRio {
     /// </summary>
     private void InitializeComponent() {
       spCssStyleQualified = new SearchProvider();
+      spCssStyleUniversal = new SearchProvider();
       ((System.ComponentModel.ISupportInitialize)(spCssStyleQualified)).BeginInit();
+      ((System.ComponentModel.ISupportInitialize)(spCssStyleUniversal)).BeginInit();
       ((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
       // 
       // spCssStyleQualified
@@ -93,7 +101,21 @@ namespace ObreRio {
       this.spCssStyleQualified.LanguageSupported += new LanguageSupportedEventHandler(this.spCssStyle_LanguageSupported);
       this.spCssStyleQualified.CheckAvailability += new CheckSearchAvailabilityEventHandler(this.spCssStyle_CheckAvailability);
       this.spCssStyleQualified.SearchReferences += new SearchReferencesEventHandler(this.spCssStyle_SearchReferences);
+      // 
+      // spCssStyleUniversal
+      // 
+      this.spCssStyleUniversal.Description = "";
+      this.spCssStyleUniversal.ProviderName = "Css Style References Searcher (Universal)";
+      this.spCssStyleUniversal.Register = true;
+      this.spCssStyleUniversal.UseForNavigation = true;
+      this.spCssStyleUniversal.UseForRenaming = false;
+      this.spCssStyleUniversal.GetRangeToSelect += new GetRangeToSelectEventHandler(this.spCssStyle_GetRangeToSelect);
+      this.spCssStyleUniversal.SearchPreviewReferences += new SearchPreviewReferencesEventHandler(this.spCssStyle_SearchPreviewReferences);
+      this.spCssStyleUniversal.LanguageSupported += new LanguageSupportedEventHandler(this.spCssStyle_LanguageSupported);
+      this.spCssStyleUniversal.CheckAvailability += new CheckSearchAvailabilityEventHandler(this.spCssStyleUniversal_CheckAvailability);
+      this.spCssStyleUniversal.SearchReferences += new SearchReferencesEventHandler(this.spCssStyle_SearchReferences);
       ((System.ComponentModel.ISupportInitialize)(spCssStyleQualified)).EndInit();
+      ((System.ComponentModel.ISupportInitialize)(spCssStyleUniversal)).EndInit();
       ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
     }
     #endregion
