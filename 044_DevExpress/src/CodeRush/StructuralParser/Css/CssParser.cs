@@ -119,6 +119,9 @@ namespace DevExpress.CodeRush.StructuralParser.Css
 				int partEnd;
 				CssSelector part = ReadSimpleSelector(index, end, out partEnd);
 				part.SetRange(_Map.GetRange(index, partEnd));
+				// a class's or an id's name follows its '.' or '#'
+				if (part.SelectorType == CssSelectorType.Class || part.SelectorType == CssSelectorType.Hash)
+					part.SetNameRange(_Map.GetRange(index + 1, partEnd));
 				if (first == null)
 					first = part;
 				else
