@@ -118,6 +118,7 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			int tagEnd = start + 1 + name.Length;
 			foreach (Hap.HtmlAttribute attribute in node.Attributes)
 				tagEnd = Math.Max(tagEnd, AddAttribute(element, attribute));
+			AddStyleSheetLink(node);
 			int startTagEnd = _Map.Find('>', tagEnd);
 			if (startTagEnd + 1 >= end || node.OuterLength == 0)
 			{
@@ -178,6 +179,18 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			foreach (Hap.HtmlAttribute attribute in node.Attributes)
 				tagEnd = Math.Max(tagEnd, attribute.ValueStartIndex + attribute.ValueLength);
 			return Math.Min(_Map.Find('>', tagEnd) + 1, _Map.Text.Length);
+		}
+
+		/// <summary>Records the full path of the style sheet that a &lt;link rel="stylesheet" href="..."&gt; links, in the page's IncludedStyleSheetFiles.</summary>
+		void AddStyleSheetLink(Hap.HtmlNode node)
+		{
+			string href = node.GetAttributeValue("href", null);
+			if (_File == null || string.IsNullOrEmpty(_File.FilePath) || string.IsNullOrEmpty(href) || !string.Equals(node.Name, "link", StringComparison.OrdinalIgnoreCase)
+				|| node.GetAttributeValue("rel", string.Empty).IndexOf("stylesheet", StringComparison.OrdinalIgnoreCase) < 0 || href.IndexOf(':') >= 0)
+				return;
+			string path = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(_File.FilePath), href.Replace('/', System.IO.Path.DirectorySeparatorChar)));
+			if (!_File.IncludedStyleSheetFiles.Contains(path))
+				_File.IncludedStyleSheetFiles.Add(path);
 		}
 
 		HtmlElement CreateElement(Hap.HtmlNode node)
