@@ -316,9 +316,9 @@ namespace Refactor_ConvertToSkin {
             HtmlAttribute themeAttr = new HtmlAttribute();
             themeAttr.Name = "Theme";
             string val = _SkinFile.Name;
-            int lastIndex = val.LastIndexOf("\\");
+            int lastIndex = val.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             val = val.Substring(0, lastIndex);
-            lastIndex = val.LastIndexOf("\\") + 1;
+            lastIndex = val.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1;
             themeAttr.Value = val.Substring(lastIndex, val.Length - lastIndex);
             return themeAttr;
         }

@@ -218,7 +218,7 @@ namespace Refactor_MoveToCodeBehind
             if (active is HtmlScriptDefinition)
                 return (active as HtmlScriptDefinition);
             else
-                return active.GetParent(LanguageElementType.ScriptDefinition) as HtmlScriptDefinition;
+                return active.GetParent(LanguageElementType.HtmlScriptDefinition) as HtmlScriptDefinition;
         }
         private bool HasRunAtAttribute()
         {

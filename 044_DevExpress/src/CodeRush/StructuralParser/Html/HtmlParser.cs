@@ -65,6 +65,8 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			LanguageElement root = parserContext.Context;
 			_Map = SourceTextMap.Read(reader ?? parserContext.SourceReader);
 			_File = parserContext.SourceFile;
+			if (_File != null && parserContext.Document != null)
+				_File.SetDocument(parserContext.Document);
 			if (_IsRazor && _File != null)
 				_File.AspPageLanguage = _CodeLanguage;
 			if (_IsXml)
