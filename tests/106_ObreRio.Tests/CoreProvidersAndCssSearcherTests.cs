@@ -86,8 +86,8 @@ namespace CoreTests {
 				IElementCollection references = new IElementCollection();
 				FileSourceRangeCollection ranges = CssStyleReferenceSearcherHelper.GetQualifiedRanges(references, attribute, new SourcePoint(6, 12), false);
 				string[] found = ranges.Select(r => string.Format("{0},{1}", r.Range.Start.Line, r.Range.Start.Offset)).ToArray();
-				// .price's selector, not .total's
-				Assert.Equal(new[] { "3,1" }, found);
+				// the name of .price's selector (after its dot), not .total's
+				Assert.Equal(new[] { "3,2" }, found);
 			}
 			StartCore();
 		}
