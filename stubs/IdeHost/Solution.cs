@@ -187,10 +187,35 @@ namespace IdeHost
 		public string get_UniqueName() { return _FullName; }
 		public string get_Kind() { return _Kind; }
 		public DTE get_DTE() { return _Dte.Object; }
-		public ProjectItems get_ProjectItems() { return ComStandIn.Create<ProjectItems>(new DteProjectItems(this, _Items)); }
+		public ProjectItems get_ProjectItems() { return ComStandIn.Create<ProjectItems>(new DteProjectItems(this, IsMisc ? _Items : ItemsIn(Path.GetDirectoryName(_FullName)))); }
+
+		/// <summary>
+		/// The items in a folder of the project, as the IDE's tree holds them: the files in it and a folder item for each
+		/// folder in it that holds files; the project's own folder holds the files that lie outside it too.
+		/// </summary>
+		internal List<DteProjectItem> ItemsIn(string folder)
+		{
+			List<DteProjectItem> result = new List<DteProjectItem>();
+			foreach (DteProjectItem item in _Items)
+			{
+				string path = item.FullName;
+				if (!path.StartsWith(folder + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+				{
+					if (string.Equals(folder, Path.GetDirectoryName(_FullName), StringComparison.OrdinalIgnoreCase))
+						result.Add(item);
+					continue;
+				}
+				int end = path.IndexOf(Path.DirectorySeparatorChar, folder.Length + 1);
+				if (end < 0)
+					result.Add(item);
+				else if (!result.Exists(i => string.Equals(i.FullName, path.Substring(0, end + 1), StringComparison.OrdinalIgnoreCase)))
+					result.Add(new DteProjectItem(this, path.Substring(0, end + 1)));
+			}
+			return result;
+		}
 	}
 
-	/// <summary>The items of a project (Project.ProjectItems): its files, with no folders.</summary>
+	/// <summary>The items of a project or of a folder item (ProjectItems).</summary>
 	public partial class DteProjectItems
 	{
 		readonly DteProject _Project;
@@ -207,13 +232,23 @@ namespace IdeHost
 		public IEnumerator GetEnumerator() { return DteSolution.Objects(_Items).GetEnumerator(); }
 		public Project get_ContainingProject() { return _Project.Proxy; }
 		public object get_Parent() { return _Project.Proxy; }
+
+		/// <summary>Adds a file on disk to the project: a file of the project's language is compiled, any other only held.</summary>
+		public ProjectItem AddFromFile(string FileName)
+		{
+			string path = Path.GetFullPath(FileName);
+			bool compiled = string.Equals(Path.GetExtension(path), Path.GetExtension(_Project.get_FullName()).Replace("proj", string.Empty), StringComparison.OrdinalIgnoreCase);
+			return (_Project.FindItem(path) ?? _Project.AddNewItem(path, compiled)).Proxy;
+		}
 	}
 
-	/// <summary>A file of a project.</summary>
+	/// <summary>A file or a folder of a project.</summary>
 	public partial class DteProjectItem : INamed
 	{
 		const string PhysicalFileKind = "{6BB5F8EE-4483-11D3-8BCF-00C04F8EC28C}";
+		const string PhysicalFolderKind = "{6BB5F8EF-4483-11D3-8BCF-00C04F8EC28C}";
 		readonly DteProject _Project;
+		readonly bool _Folder;
 		readonly string _FullName;
 		readonly DteProperties _Properties = new DteProperties();
 		ProjectItem _Object;
@@ -229,18 +264,27 @@ namespace IdeHost
 			_Properties.Set("CustomToolNamespace", string.Empty);
 		}
 
-		public string Name { get { return Path.GetFileName(_FullName); } }
+		/// <summary>A folder of the project (its path ends with a separator, as the IDE gives it), which holds the items in it.</summary>
+		public DteProjectItem(DteProject project, string folder)
+		{
+			_Project = project;
+			_FullName = folder;
+			_Folder = true;
+			_Properties.Set("FullPath", folder);
+		}
+
+		public string Name { get { return Path.GetFileName(_FullName.TrimEnd(Path.DirectorySeparatorChar)); } }
 		public string FullName { get { return _FullName; } }
 		public object ComObject { get { return Proxy; } }
 		public ProjectItem Proxy { get { return _Object ?? (_Object = ComStandIn.Create<ProjectItem>(this)); } }
 
 		public short get_FileCount() { return 1; }
 		public string get_FileNames(short index) { return _FullName; }
-		public string get_Kind() { return PhysicalFileKind; }
+		public string get_Kind() { return _Folder ? PhysicalFolderKind : PhysicalFileKind; }
 		public Project get_ContainingProject() { return _Project.Proxy; }
 		public Project get_SubProject() { return null; }
 		public DTE get_DTE() { return _Project.Dte.Object; }
-		public ProjectItems get_ProjectItems() { return ComStandIn.Create<ProjectItems>(new DteProjectItems(_Project, new List<DteProjectItem>())); }
+		public ProjectItems get_ProjectItems() { return ComStandIn.Create<ProjectItems>(new DteProjectItems(_Project, _Folder ? _Project.ItemsIn(_FullName.TrimEnd(Path.DirectorySeparatorChar)) : new List<DteProjectItem>())); }
 		public Properties get_Properties() { return ComStandIn.Create<Properties>(_Properties); }
 		public Document get_Document() { return _Project.Dte.DocumentsObject.FindObject(_FullName); }
 		/// <summary>Opens the file in a view, as the user does (ItemOperations.OpenFile).</summary>
