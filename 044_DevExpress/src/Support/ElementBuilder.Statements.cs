@@ -77,22 +77,17 @@ namespace DevExpress.CodeRush.StructuralParser {
 		}
 		/// <summary>The code of the top-level elements in the language named (the active one for null).</summary>
 		public string GenerateCode(string languageID) {
-			if (CodeGenerator != null && string.IsNullOrEmpty(languageID)) {
-				StringBuilder code = new StringBuilder();
-				foreach (LanguageElement element in _TopLevelElements)
-					code.Append(CodeGenerator.GenerateCode(element));
-				return code.ToString();
-			}
+			bool ownGenerator = CodeGenerator != null && string.IsNullOrEmpty(languageID);
 			ILanguageService language = ParserServices.LanguageService;
-			if (language == null)
+			if (!ownGenerator && language == null)
 				return string.Empty;
 			StringBuilder result = new StringBuilder();
 			foreach (LanguageElement element in _TopLevelElements)
 			{
-				// each top-level element on lines of its own (a field before a property)
+				// each top-level element on lines of its own (a field before a property, a page's directive before its markup)
 				if (result.Length > 0 && result[result.Length - 1] != '\n')
 					result.Append("\r\n");
-				result.Append(string.IsNullOrEmpty(languageID) ? language.GenerateElement(element) : language.GenerateElement(element, languageID));
+				result.Append(ownGenerator ? CodeGenerator.GenerateCode(element) : string.IsNullOrEmpty(languageID) ? language.GenerateElement(element) : language.GenerateElement(element, languageID));
 			}
 			return result.ToString();
 		}
