@@ -279,7 +279,7 @@ namespace DevExpress.CodeRush.StructuralParser.JavaScript
 				Js.MemberExpression member = (Js.MemberExpression)expression;
 				if (!member.Computed)
 				{
-					ElementReferenceExpression reference = new ElementReferenceExpression(ReadExpression(member.Object), _Map.Substring(member.Property.Start, member.Property.End), GetRange(member.Property));
+					QualifiedElementReference reference = new QualifiedElementReference(ReadExpression(member.Object), _Map.Substring(member.Property.Start, member.Property.End), GetRange(member.Property));
 					reference.NameRange = GetRange(member.Property);
 					return reference;
 				}
@@ -295,6 +295,15 @@ namespace DevExpress.CodeRush.StructuralParser.JavaScript
 					if (argument is Js.Expression)
 						result.AddArgument(ReadExpression((Js.Expression)argument));
 				return result;
+			}
+			if (expression is Js.FunctionExpression)
+			{
+				Js.FunctionExpression function = (Js.FunctionExpression)expression;
+				AnonymousMethodExpression method = new AnonymousMethodExpression();
+				foreach (Js.Node parameter in function.Params)
+					method.AddParameter(ReadParameter(parameter));
+				AddBody(method, function.Body);
+				return method;
 			}
 			if (expression is Js.ConditionalExpression)
 			{

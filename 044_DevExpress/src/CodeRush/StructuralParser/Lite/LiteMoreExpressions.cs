@@ -18,9 +18,22 @@ namespace DevExpress.CodeRush.StructuralParser
 		string _Name;
 		LiteParameterElementCollection _ParameterList;
 		IElementCollection _ChildrenList;
+		TextRange _Range;
 
 		public LiteAnonymousMethodExpression()
 		{
+		}
+
+		/// <summary>A function is a script's scope: it keeps its whole range, as an object initializer does.</summary>
+		public override void AddLocation(SourceFile file, TextRange range, TextRange nameRange)
+		{
+			base.AddLocation(file, range, nameRange);
+			_Range = range;
+		}
+		public override void RemoveLocationAt(int index)
+		{
+			base.RemoveLocationAt(index);
+			_Range = new TextRange(-1, -1, -1, -1);
 		}
 
 		protected override void Accept(IElementVisitor visitor)
@@ -48,6 +61,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (method == null)
 				return;
 			_Name = method._Name;
+			_Range = method._Range.Clone();
 			if (method._ParameterList != null)
 			{
 				_ParameterList = method._ParameterList.DeepClone(options) as LiteParameterElementCollection;
@@ -95,18 +109,20 @@ namespace DevExpress.CodeRush.StructuralParser
 				return null;
 			return resolver.Resolve((IAnonymousMethodExpression)this);
 		}
-		/// <summary>Order: solid element data, parameters, body.</summary>
+		/// <summary>Order: solid element data, parameters, body, range.</summary>
 		public override void WriteData(BinaryWriter writer)
 		{
 			base.WriteData(writer);
 			LiteElement.Write(writer, _ParameterList);
 			LiteElement.Write(writer, _ChildrenList);
+			WriteRange(writer, _Range);
 		}
 		public override void ReadData(BinaryReader reader)
 		{
 			base.ReadData(reader);
 			ReadElements(ref _ParameterList, reader, FirstSourceFile);
 			ReadElements(ref _ChildrenList, reader, FirstSourceFile);
+			_Range = ReadRange(reader);
 		}
 
 		public override string Name
@@ -134,6 +150,18 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public override LanguageElementType ElementType { get { return LanguageElementType.AnonymousMethodExpression; } }
 		public override int ImageIndex { get { return 29; } }
+		public override ITextRangeCollection Ranges
+		{
+			get
+			{
+				if (_Range.IsEmpty)
+					return EmptyLiteElements.EmptyTextRangeCollection;
+				TextRangeCollection result = new TextRangeCollection();
+				result.Add(_Range);
+				return result;
+			}
+		}
+		public override TextRange FirstRange { get { return _Range; } }
 	}
 
 	/// <summary>condition ? a : b; the Visual Basic If operator derives from it.</summary>
