@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser.JavaScript
 	/// <summary>
 	/// The parser of JavaScript (.js files and &lt;script&gt; blocks). Acornima reads the script
 	/// into its syntax tree; this parser builds the element model from it: functions as methods
-	/// with their parameters, variables, the statements (if, loops, return, ...) and their
+	/// with their parameters (function expressions as anonymous methods), variables, the statements (if, loops, return, ...) and their
 	/// expressions, each with its range in the document. A statement or expression the model has
 	/// no kind for stands as a snippet of its text. Acornima stops at a script's first syntax
 	/// error, so a script with one gives no elements.
