@@ -1,5 +1,5 @@
 // Stand-in for the IDE's automation object (EnvDTE.DTE; the IDE can't run here): its version,
-// command line, main window's state and the text editor's option pages, in memory. Only the members the package and the core
+// command line, main window's state, debugger's mode and the text editor's option pages, in memory. Only the members the package and the core
 // call are here (see ComStandIn).
 using System;
 using System.Collections.Generic;
@@ -31,6 +31,14 @@ namespace IdeHost
 
 		/// <summary>The IDE's mode (DTE.Mode): the stand-in runs no debugger, so it is always designing.</summary>
 		public vsIDEMode get_Mode() { return vsIDEMode.vsIDEModeDesign; }
+
+		/// <summary>The IDE's debugger (DTE.Debugger): the stand-in runs no program, so it is always in design mode.</summary>
+		public Debugger get_Debugger() { return ComStandIn.Create<Debugger>(new DesignModeDebugger()); }
+
+		class DesignModeDebugger
+		{
+			public dbgDebugMode get_CurrentMode() { return dbgDebugMode.dbgDesignMode; }
+		}
 
 		readonly Dictionary<string, DteProperties> _EditorPages = new Dictionary<string, DteProperties>(StringComparer.OrdinalIgnoreCase);
 

@@ -139,7 +139,7 @@ namespace IdeHost
 			}
 		}
 
-		/// <summary>Copy and Cut put the selected text on the system clipboard (Cut deletes it); Paste puts the clipboard's text in place of the selection.</summary>
+		/// <summary>Copy and Cut put the selected text on the system clipboard, whose listeners hear of it (Cut deletes it); Paste puts the clipboard's text in place of the selection.</summary>
 		int ClipboardCommand(uint id, int startLine, int startColumn, int endLine, int endColumn)
 		{
 			if (id == (uint)VSConstants.VSStd97CmdID.Paste)
@@ -147,7 +147,10 @@ namespace IdeHost
 			string text;
 			_Lines.GetLineText(startLine, startColumn, endLine, endColumn, out text);
 			if (text.Length > 0)
+			{
 				System.Windows.Forms.Clipboard.SetText(text);
+				Keyboard.ClipboardChanged();
+			}
 			return id == (uint)VSConstants.VSStd97CmdID.Cut ? Replace(startLine, startColumn, endLine, endColumn, string.Empty) : 0;
 		}
 

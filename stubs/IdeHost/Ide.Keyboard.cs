@@ -87,7 +87,7 @@ namespace IdeHost
 			}
 		}
 
-		/// <summary>As the editor takes a key: Enter, Tab, Backspace and Delete as its commands, else the character the key types.</summary>
+		/// <summary>As the editor takes a key: Enter, Tab, Backspace, Delete and End as its commands, else the character the key types.</summary>
 		void ToView(int key)
 		{
 			if (_ActiveView == null || _ActiveView.InsertionUIKey(key))
@@ -100,6 +100,7 @@ namespace IdeHost
 				case 0x09: chain.Exec(ref group, (uint)VSConstants.VSStd2KCmdID.TAB, 0, IntPtr.Zero, IntPtr.Zero); return;
 				case 0x08: chain.Exec(ref group, (uint)VSConstants.VSStd2KCmdID.BACKSPACE, 0, IntPtr.Zero, IntPtr.Zero); return;
 				case 0x2E: chain.Exec(ref group, (uint)VSConstants.VSStd2KCmdID.DELETE, 0, IntPtr.Zero, IntPtr.Zero); return;
+				case 0x23: chain.Exec(ref group, (uint)VSConstants.VSStd2KCmdID.END, 0, IntPtr.Zero, IntPtr.Zero); return;
 			}
 			// The IDE's bindings of Ctrl+C, Ctrl+X and Ctrl+V run the editor's Copy, Cut and Paste by their names.
 			int clipboardKey = "CXV".IndexOf((char)key);

@@ -1,6 +1,7 @@
 /* Stand-in for the part of Windows (user32, kernel32) that the core's keyboard and timers call and that Mono on Linux
-   lacks: thread hooks, the keyboard's state, key names and codes, a window's timers. Each function only hands its
-   arguments on to the IDE stand-in's keyboard (Keyboard.cs, Keyboard.Timers.cs), which does the work; the core's
+   lacks: thread hooks, the keyboard's state, key names and codes, a window's timers, the clipboard's listeners. Each
+   function only hands its arguments on to the IDE stand-in's keyboard (Keyboard.cs, Keyboard.Timers.cs,
+   Keyboard.Clipboard.cs), which does the work; the core's
    assemblies' configs (*.dll.config, copied beside them) point their calls here, and the stand-in gives each function
    its procedure at its start (IdeHost_SetProcedure). Built by IdeHost.csproj. */
 #include <stdint.h>
@@ -37,6 +38,8 @@ HAND_ON(13, GetForegroundWindow)
 HAND_ON(14, SetTimer)
 HAND_ON(15, KillTimer)
 HAND_ON(16, IsWindow)
+HAND_ON(17, AddClipboardFormatListener)
+HAND_ON(18, RemoveClipboardFormatListener)
 
 /* user32's SetWindowPos (063's NativeMethods; 029's feedback and hint windows are placed and shown with it) takes seven
    arguments: its procedure, Keyboard.Windows.cs's, is of a type of its own. */

@@ -549,6 +549,9 @@ namespace DevExpress.CodeRush.Core
 			{
 				_Monitor = aMonitor;
 				CreateParams cp = new CreateParams();
+				// Named as the core's timer window is: Mono's Windows Forms sets each window's title and
+				// takes no null caption.
+				cp.Caption = GetType().Name;
 				CreateHandle(cp);
 			}
 
