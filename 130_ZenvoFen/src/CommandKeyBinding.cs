@@ -88,9 +88,17 @@ namespace ZenvoFen
 				return _ContextRoot.GetReadableContext(_Context, decorator);
 			return string.Empty;
 		}
+		/// <summary>
+		/// The action runs with the binding's parameters, as the engine found it available (IsAvailable: an action's check
+		/// may take what it offers, as Intelligent Paste's suggestions do); an IDE command runs through the core's commands.
+		/// </summary>
 		public bool Execute()
 		{
-			return CodeRush.Command.Execute(_Command, _Parameters);
+			DevExpress.CodeRush.Core.Action action = GetAction();
+			if (action == null)
+				return CodeRush.Command.Execute(_Command, _Parameters);
+			action.DoExecute(_Parameters);
+			return true;
 		}
 		/// <summary>
 		/// Whether the pressed mouse action with the modifiers held is this binding's.

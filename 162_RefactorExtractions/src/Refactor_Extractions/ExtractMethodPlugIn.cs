@@ -1100,9 +1100,9 @@ namespace Refactor_Extractions
 			ClipboardEntry entry = ea.Details;
 			if (entry == null)
 				return;
-			// Only copies made inside the editor arm smart paste; cuts and external clipboard
-			// changes are ignored.
-			if (!entry.FromIDE || entry.Operation != ClipboardOperation.Copy)
+			// Only cuts made inside the editor arm smart paste (its suggestion puts the cut code back
+			// where it was to extract it); copies and external clipboard changes are ignored.
+			if (!entry.FromIDE || entry.Operation != ClipboardOperation.Cut)
 				return;
 			LanguageElement codeActive = CodeRush.Source.CodeActive;
 			if (codeActive == null)

@@ -2546,7 +2546,9 @@ namespace Refactor_Extractions {
         static LanguageElement GetEmSmartPasteTarget(LanguageElement element) {
             if(element == null)
                 return null;
-            return element.GetParentCodeBlock();
+            // The member whose code held the cut: where whole lines were cut the anchor stands
+            // between its statements, and the node there is the member itself.
+            return element.GetParentMethodOrAccessor();
         }
 
         static void PatchParsedTarget(LanguageElement parsed, LanguageElement link) {

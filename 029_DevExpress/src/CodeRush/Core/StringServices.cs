@@ -44,6 +44,17 @@ namespace DevExpress.CodeRush.Core
             get { return ServiceNames.StrUtils; }
         }
 
+        /// <summary>The structural parser's string service (ParserServices.StringService) is this one while the core runs.</summary>
+        protected internal override void InitializeService(InitializeCause cause)
+        {
+            ParserServices.RegisterStringService(this);
+        }
+
+        protected internal override void FinalizeService(FinalizeCause cause)
+        {
+            ParserServices.UnregisterStringService();
+        }
+
         public bool IsNullOrEmpty(string value)
         {
             return string.IsNullOrEmpty(value);

@@ -1,0 +1,27 @@
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>Intelligent Paste (131) from its key, with Extract Method's (162) suggestion.</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Lines cut from a method (Ctrl+X) and pasted on a new line below it (End, Enter, then SmartPaste's key) become a
+		/// method that the cut place calls. The core's clipboard window hears of the cut: the stand-in serves user32's
+		/// clipboard format listener and posts it WM_CLIPBOARDUPDATE (its window is made with a caption Mono takes; the
+		/// stand-in's DTE answers the debugger's mode the clipboard's read asks). Extract Method waits after a cut (it
+		/// waited after a copy, which its suggestion refuses), finds the member the cut came from where the anchor stands
+		/// between its statements, and measures the cut text through the core's string service, now registered with the
+		/// parser; the shortcut engine asks once whether the paste is available, as the suggestion is taken by that check.
+		/// </summary>
+		[Fact]
+		public void SmartPaste_ExtractsTheCutLinesIntoAMethodWherePasted()
+		{
+			string text = PressInFile("class Order\n{\n    void Print(int qty)\n    {\n        System.Console.WriteLine(qty);\n        System.Console.WriteLine(\"done\");\n        System.Console.WriteLine(\"end\");\n    }\n}",
+				"6:1-8:1", "Ctrl+X, End, Enter, Ctrl+Shift+V", new[] { "SmartPaste", "", "86", "True" });
+
+			Assert.Contains("        System.Console.WriteLine(qty);\n        PrintExtracted();\n    }\n", text);
+			Assert.Contains("    private static void PrintExtracted()\n    {\n        System.Console.WriteLine(\"done\");\n        System.Console.WriteLine(\"end\");\n    }\n}", text);
+		}
+	}
+}
