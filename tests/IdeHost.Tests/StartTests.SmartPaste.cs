@@ -2,7 +2,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>Intelligent Paste (131) from its key, with Extract Method's (162) suggestion.</summary>
+	/// <summary>Editor actions on keys: Intelligent Paste (131) with Extract Method's (162) suggestion, Navigate's statements (011).</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -22,6 +22,21 @@ namespace IdeHost.Tests
 
 			Assert.Contains("        System.Console.WriteLine(qty);\n        PrintExtracted();\n    }\n", text);
 			Assert.Contains("    private static void PrintExtracted()\n    {\n        System.Console.WriteLine(\"done\");\n        System.Console.WriteLine(\"end\");\n    }\n}", text);
+		}
+
+		/// <summary>
+		/// Navigate's Last Statement (from the member's name) and then Previous Statement step over the member's statements
+		/// one by one, and Enter breaks the line at the caret. 044's assignments, ifs and returns have no names, and the
+		/// statements' list kept one statement of each name: Last went to the local's declaration, and Previous found no
+		/// return in the list. The list keeps one statement a start line.
+		/// </summary>
+		[Fact]
+		public void NavigateLastThenPreviousStatement_StepsOverStatementsThatHaveNoNames()
+		{
+			string text = PressInFile("class Order\n{\n    int Total(int qty)\n    {\n        int a = qty;\n        a = a + 1;\n        a = a * 2;\n        if (a > 3) a = 3;\n        if (a < 0) a = 0;\n        return a;\n    }\n}",
+				"3:9", "Ctrl+Shift+L, Ctrl+Shift+P, Enter", new[] { "Navigate", "Last Statement", "76", "True" }, new[] { "Navigate", "Previous Statement", "80", "True" });
+
+			Assert.Contains("        if (a > 3) a = 3;\n        \n        if (a < 0) a = 0;\n        return a;\n", text);
 		}
 	}
 }

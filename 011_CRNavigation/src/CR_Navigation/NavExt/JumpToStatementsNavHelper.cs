@@ -38,15 +38,15 @@ namespace CR_Navigation.NavExt
             SetStartMember();
             if( StartMember == null )
                 return DefaultNavigableElement;
-            // Searches recursively through the children, keeps only IStatement elements, and
-            // removes duplicates by name.
+            // Searches recursively through the children, keeps only IStatement elements, one per
+            // start line (statements have no names of their own to tell them apart).
             List<IElement> recursionResult = new List<IElement>();
             RecurentSearcher<IElement>.SearchForElements( StartMember,
                 null,
                 recursionResult,
                 new ElementTypeValidationContainer<IStatement>(),
                 new ChildrenCollectonContainer<IElement>(),
-                new NameEqualityCamparer<IElement>(), true );
+                new RangeStartLineEqualityCamparer<IElement>(), true );
 
             return recursionResult;
         }
