@@ -47,7 +47,7 @@ namespace IdeHost
 		{
 			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
 				return;
-			Procedure[] procedures = { SetWindowsHookEx, UnhookWindowsHookEx, CallNextHookEx, GetCurrentThreadId, GetAsyncKeyState, GetKeyState, GetKeyboardState, MapVirtualKey, GetKeyboardLayout, GetWindowThreadProcessId, VkKeyScanEx, ToUnicode, GetKeyNameText, GetForegroundWindow, SetTimer, KillTimer, IsWindow, AddClipboardFormatListener, RemoveClipboardFormatListener };
+			Procedure[] procedures = { SetWindowsHookEx, UnhookWindowsHookEx, CallNextHookEx, GetCurrentThreadId, GetAsyncKeyState, GetKeyState, GetKeyboardState, MapVirtualKey, GetKeyboardLayout, GetWindowThreadProcessId, VkKeyScanEx, ToUnicode, GetKeyNameText, GetForegroundWindow, SetTimer, KillTimer, IsWindow, AddClipboardFormatListener, RemoveClipboardFormatListener, SetClipboardViewer, ChangeClipboardChain };
 			for (int i = 0; i < procedures.Length; i++)
 			{
 				_Procedures.Add(procedures[i]);

@@ -1,5 +1,5 @@
 /* Stand-in for the part of Windows (user32, kernel32) that the core's keyboard and timers call and that Mono on Linux
-   lacks: thread hooks, the keyboard's state, key names and codes, a window's timers, the clipboard's listeners. Each
+   lacks: thread hooks, the keyboard's state, key names and codes, a window's timers, the clipboard's listeners and viewers. Each
    function only hands its arguments on to the IDE stand-in's keyboard (Keyboard.cs, Keyboard.Timers.cs,
    Keyboard.Clipboard.cs), which does the work; the core's
    assemblies' configs (*.dll.config, copied beside them) point their calls here, and the stand-in gives each function
@@ -40,6 +40,8 @@ HAND_ON(15, KillTimer)
 HAND_ON(16, IsWindow)
 HAND_ON(17, AddClipboardFormatListener)
 HAND_ON(18, RemoveClipboardFormatListener)
+HAND_ON(19, SetClipboardViewer)
+HAND_ON(20, ChangeClipboardChain)
 
 /* user32's SetWindowPos (063's NativeMethods; 029's feedback and hint windows are placed and shown with it) takes seven
    arguments: its procedure, Keyboard.Windows.cs's, is of a type of its own. */
