@@ -84,13 +84,14 @@ namespace Refactor_Visibilities {
 
         /// <summary>
         /// NameRanges is indexed in step with Files, so the position of the file in Files selects
-        /// its name range.
+        /// its name range. The file is matched by its path: the namespace's file is the parsed
+        /// tree, which is another object than the project's disk file that the engine checks.
         /// </summary>
         SourceRange GetNamespaceRange(INamespaceElement namespaceElement, SourceFile file) {
             if(namespaceElement == null || namespaceElement.Files == null || file == null)
                 return SourceRange.Empty;
             for(int i = 0; i < namespaceElement.Files.Count; i++)
-                if(namespaceElement.Files[i] == file)
+                if(namespaceElement.Files[i] != null && namespaceElement.Files[i].FilePath == file.FilePath)
                     return namespaceElement.NameRanges[i];
             return SourceRange.Empty;
         }
@@ -175,8 +176,9 @@ namespace Refactor_Visibilities {
                 ISourceFileCollection childNamespaceFiles = childNamespace.Files;
                 if(childNamespaceFiles == null)
                     continue;
+                // By path, as in GetNamespaceRange.
                 foreach(ISourceFile file in childNamespaceFiles)
-                    if((object)file == sourceFile)
+                    if(file != null && file.FilePath == sourceFile.FilePath)
                         return true;
             }
             return false;
