@@ -289,8 +289,9 @@ namespace Refactor_All.Refactor_Linq
 			TypeReferenceExpression variableType = GetVariableTypeFromForEach(loopVariable);
 			// For an explicitly typed loop variable, the element type of the collection must be
 			// the declared type or derive from it. If it did not, the loop's implicit cast would
-			// disappear in the query.
-			if (loopVariable.ElementType != LanguageElementType.ForEachControlVariable)
+			// disappear in the query. An implicitly typed one (var) takes the element type and
+			// has no type reference.
+			if (loopVariable.ElementType != LanguageElementType.ForEachControlVariable && !loopVariable.IsImplicit)
 			{
 				TypeReferenceExpression baseVariableType = loopVariable.MemberTypeReference;
 				if (baseVariableType == null)
@@ -376,7 +377,7 @@ namespace Refactor_All.Refactor_Linq
 			if (loopVariable == null)
 				return false;
 			TypeReferenceExpression variableType = GetVariableTypeFromForEach(loopVariable);
-			if (loopVariable.ElementType != LanguageElementType.ForEachControlVariable)
+			if (loopVariable.ElementType != LanguageElementType.ForEachControlVariable && !loopVariable.IsImplicit)
 			{
 				TypeReferenceExpression baseVariableType = loopVariable.MemberTypeReference;
 				if (baseVariableType == null)
