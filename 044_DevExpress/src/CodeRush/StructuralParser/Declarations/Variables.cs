@@ -73,7 +73,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override bool IsMember { get { return IsField; } }
 		public virtual bool IsField { get { return !IsParameter && Parent is TypeDeclaration; } }
 		public virtual bool IsParameter { get { return false; } }
-		public bool IsLocal { get { return !IsField && !IsParameter; } }
+		/// <summary>A local or a parameter: a variable declared inside a member (a parameter is a local too, as in the lite model).</summary>
+		public bool IsLocal { get { return !IsField; } }
 		/// <summary>True for a C++ typedef declared as a variable (typedef int Length).</summary>
 		public virtual bool IsTypeDef { get { return _IsTypeDef; } set { _IsTypeDef = value; } }
 		bool _IsTypeDef;
