@@ -50,7 +50,8 @@ namespace IdeHost.Tests
 
 		/// <summary>
 		/// Declare Method on a Visual Basic call statement writes a Sub: the generator wrote the stub's void type as a
-		/// Function "As void".
+		/// Function "As void". The parameter takes the name of the caller's parameter as it is: 044's model counted no
+		/// parameter as a local, so the core's naming took it for a member of the type and added a 1.
 		/// </summary>
 		[Fact]
 		public void DeclareMethod_OnAVisualBasicCallStatement_WritesASub()
@@ -63,7 +64,7 @@ namespace IdeHost.Tests
 			string output = Run(file, "Keys", "3:9", "Ctrl+Shift+Q, Enter").Replace("\r\n", "\n");
 
 			Assert.Contains("Text of " + file + ":\nPublic Class C\n    Sub F(a As Integer)\n        G(a)\n    End Sub\n"
-				+ "    Private Sub G(ByVal a1 As Integer)\n        Throw New System.NotImplementedException\n    End Sub\nEnd Class", output);
+				+ "    Private Sub G(ByVal a As Integer)\n        Throw New System.NotImplementedException\n    End Sub\nEnd Class", output);
 		}
 	}
 }
