@@ -686,6 +686,9 @@ namespace DevExpress.Refactor.Core.ASP {
 		public static DevExpress.CodeRush.StructuralParser.Class GetClassElement(LanguageElement fileNode, string name) {
 			if (fileNode == null)
 				return null;
+			// A project's disk file (the proxy its file manager holds) has no nodes: its parsed tree is searched.
+			if (fileNode is SourceFile)
+				fileNode = ((SourceFile)fileNode).ParsedTree;
 			return SearchFirstElement(fileNode.Nodes, LanguageElementType.Class, name) as DevExpress.CodeRush.StructuralParser.Class;
 		}
 		#endregion

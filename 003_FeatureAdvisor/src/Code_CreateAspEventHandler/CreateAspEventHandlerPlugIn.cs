@@ -197,7 +197,8 @@ namespace Code_CreateAspEventHandler
 				// Exact, case-sensitive comparison with the full name built above.
 				if (file.Name != codeBehindFileName)
 					continue;
-				codeBehindFile = file;
+				// The project's file is its disk-file proxy, which holds no elements: its parsed tree is searched.
+				codeBehindFile = file.ParsedTree;
 				break;
 			}
 			return codeBehindFile;

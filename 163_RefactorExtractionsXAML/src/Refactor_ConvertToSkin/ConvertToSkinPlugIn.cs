@@ -61,7 +61,7 @@ namespace Refactor_ConvertToSkin {
             int count = files.Count;
             for (int i = 0; i < count; i++) {
                 if ((files[i] as SourceFile).Name.ToLower().EndsWith(".skin")) {
-                    _SkinFile = files[i] as SourceFile;
+                    _SkinFile = (files[i] as SourceFile).ParsedTree;
                     return true;
                 }
             }
@@ -129,7 +129,7 @@ namespace Refactor_ConvertToSkin {
             NodeList files = activeProject.AllFiles;
             int count = files.Count;
             for (int i = 0; i < count; i++) {
-                foreach (LanguageElement element in (files[i] as SourceFile)) {
+                foreach (LanguageElement element in (files[i] as SourceFile).ParsedTree) {
                     if (element is ServerControlElement) {
                         if (ControlHasLink(element as ServerControlElement, active)) {
                             if (isFirst) {

@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		/// holds no tree of its own, so an open file's document tree is taken, else its parsed copy (parsed on demand when none
 		/// is alive); any other file is its own tree.
 		/// </summary>
-		internal SourceFile ParsedTree
+		public SourceFile ParsedTree
 		{
 			get
 			{
