@@ -1476,15 +1476,17 @@ namespace DevExpress.Refactor.Core.ASP {
 			ElementBuilder builder = CodeRush.Language.GetElementBuilder(languageID);
 			if(builder == null)
 				return string.Empty;
-			builder.AddNamespaceReference(null, "System");
-			builder.AddNamespaceReference(null, "System.Data");
-			builder.AddNamespaceReference(null, "System.Configuration");
-			builder.AddNamespaceReference(null, "System.Web");
-			builder.AddNamespaceReference(null, "System.Web.Security");
-			builder.AddNamespaceReference(null, "System.Web.UI");
-			builder.AddNamespaceReference(null, "System.Web.UI.WebControls");
-			builder.AddNamespaceReference(null, "System.Web.UI.WebControls.WebParts");
-			builder.AddNamespaceReference(null, "System.Web.UI.HtmlControls");
+			// The namespace references stand in one list, so that the blank line that ends them follows the last only.
+			LanguageElement usings = builder.AddNode(null, new ElementList());
+			builder.AddNamespaceReference(usings, "System");
+			builder.AddNamespaceReference(usings, "System.Data");
+			builder.AddNamespaceReference(usings, "System.Configuration");
+			builder.AddNamespaceReference(usings, "System.Web");
+			builder.AddNamespaceReference(usings, "System.Web.Security");
+			builder.AddNamespaceReference(usings, "System.Web.UI");
+			builder.AddNamespaceReference(usings, "System.Web.UI.WebControls");
+			builder.AddNamespaceReference(usings, "System.Web.UI.WebControls.WebParts");
+			builder.AddNamespaceReference(usings, "System.Web.UI.HtmlControls");
 			DevExpress.CodeRush.StructuralParser.Class newClass = builder.AddClass(null, GetClassName(className));
 			if(newClass == null)
 				return string.Empty;
