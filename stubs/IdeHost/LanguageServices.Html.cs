@@ -21,6 +21,7 @@ namespace IdeHost
 		public static readonly Guid Html = new Guid("{58E975A0-F8FE-11D2-A6AE-00104BCC7269}");
 		public static readonly string[] Extensions = { ".htm", ".html", ".aspx", ".ascx", ".master" };
 		static readonly Regex StartTag = new Regex(@"\G<(/?)([\w:.-]+)((?:[^>""']|""[^""]*""|'[^']*')*?)(/?)>");
+		static readonly Regex Directive = new Regex(@"\G<%@\s*[\w:.-]+((?:[^%""']|""[^""]*""|'[^']*')*?)\s*%>");
 		static readonly Regex Gap = new Regex(@"(?<=\u0001)(?=[\w:-])|(?<=\S)[ \t]+$|(?<=\S)([ \t]{2,}|\t)");
 		static readonly string[] NoContent = { "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "param", "source", "wbr" };
 		static readonly string[] Inline = { "a", "abbr", "b", "br", "button", "cite", "code", "em", "font", "i", "img", "input", "label", "q", "s", "select", "small", "span", "strong", "sub", "sup", "textarea", "u" };
@@ -75,6 +76,18 @@ namespace IdeHost
 					else if (c == '}')
 						braces = Math.Max(0, braces - 1);
 					i++;
+				}
+				else if (c == '<' && Directive.IsMatch(text, i))
+				{
+					// A server directive's attributes: one space between them, as a tag's.
+					Group attributes = Directive.Match(text, i).Groups[1];
+					foreach (Match gap in Gap.Matches(Outside(attributes.Value)))
+					{
+						int at = attributes.Index + gap.Index;
+						if (at >= span.Start && at + gap.Length <= span.End && text.Substring(at, gap.Length) != " ")
+							yield return new TextChange(new RoslynTextSpan(at, gap.Length), " ");
+					}
+					Skip(text, ref i, "<%", "%>");
 				}
 				else if (c == '<' && Skip(text, ref i, "<!--", "-->") || c == '<' && Skip(text, ref i, "<%", "%>") || c == '<' && Skip(text, ref i, "<!", ">") || c == '<' && Skip(text, ref i, "<?", "?>"))
 					continue;

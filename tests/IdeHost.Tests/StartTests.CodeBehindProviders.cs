@@ -63,7 +63,9 @@ namespace IdeHost.Tests
 		/// <summary>
 		/// Convert CSS Class to Skin on a page's rule finds the server controls of the project's pages that use the class and
 		/// the entries of its skin file (each read from its parsed tree): the skin gets a control of the class's style, its
-		/// SkinID numbered after the skin's own, and the control takes that SkinID in place of its CssClass.
+		/// SkinID numbered after the skin's own, the control takes that SkinID in place of its CssClass, and the page's
+		/// directive the skin's theme, a space after its last attribute (the format of the page spaces a directive's
+		/// attributes as a tag's).
 		/// </summary>
 		[Fact]
 		public void ConvertCssClassToSkin_WritesTheClassStyleInTheSkinFile()
@@ -75,6 +77,7 @@ namespace IdeHost.Tests
 			string output = Run(solution, "SmartTagExecute", "A/Default.aspx:5:3", "Convert CSS Class to Skin");
 
 			Assert.Contains("<asp:Button runat=\"server\" SkinID=\"Skin1\" ForeColor=\"Blue\" />\n<asp:Label SkinID=\"Skin2\" runat=\"server\" ForeColor=\"Red\"></asp:Label>", TextOf(output, Path.Combine("App_Themes", "Blue", "Site.skin")));
+			Assert.Contains("<%@ Page Language=\"C#\" Theme=\"Blue\" %>\n", TextOf(output, "Default.aspx"));
 			Assert.Contains("\n<asp:Label ID=\"Label1\" runat=\"server\" SkinID=\"Skin2\" Text=\"L\"></asp:Label>\n", TextOf(output, "Default.aspx"));
 		}
 
