@@ -161,6 +161,9 @@ namespace IdeHost
 			string outputType = Value(root, "OutputType") ?? "Library";
 			bool exe = outputType.Equals("Exe", StringComparison.OrdinalIgnoreCase) || outputType.Equals("WinExe", StringComparison.OrdinalIgnoreCase);
 			projectProperties.Set("OutputFileName", assemblyName + (exe ? ".exe" : ".dll"));
+			// A project that names no root namespace has its own name as one, as the IDE gives it.
+			if (Value(root, "RootNamespace") == null)
+				projectProperties.Set("RootNamespace", RootNamespace);
 			string framework = Value(root, "TargetFramework");
 			if (Value(root, "DefineConstants") == null)
 				configuration.Properties.Set("DefineConstants", !root.HasAttribute("Sdk") ? string.Empty

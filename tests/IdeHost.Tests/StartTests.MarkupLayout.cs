@@ -6,25 +6,6 @@ namespace IdeHost.Tests
 	/// <summary>163's markup refactorings that write into a web project's folders and new files, from the start.</summary>
 	public partial class StartTests
 	{
-		/// <summary>Writes a one-project web solution of the page (Default.aspx) and the other files named, with their text.</summary>
-		string WriteWebSolution(string page, params string[] files)
-		{
-			string folder = Path.Combine(_Home, "W");
-			string items = "    <Content Include=\"Default.aspx\" />\n";
-			File.WriteAllText(Path.Combine(Directory.CreateDirectory(folder).FullName, "Default.aspx"), page);
-			for (int i = 0; i < files.Length; i += 2)
-			{
-				string path = Path.Combine(folder, files[i].Replace('\\', Path.DirectorySeparatorChar));
-				Directory.CreateDirectory(Path.GetDirectoryName(path));
-				File.WriteAllText(path, files[i + 1]);
-				items += "    <" + (files[i].EndsWith(".cs") ? "Compile" : "Content") + " Include=\"" + files[i] + "\" />\n";
-			}
-			File.WriteAllText(Path.Combine(folder, "W.csproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\">\n  <ItemGroup>\n" + items + "  </ItemGroup>\n</Project>\n");
-			string solution = Path.Combine(_Home, "Web.sln");
-			File.WriteAllText(solution, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"W\", \"W\\W.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
-			return solution;
-		}
-
 		/// <summary>
 		/// Move Syle Attributes to Theme finds the page's theme among the project's folder items (App_Themes, whose items
 		/// hold the folder Blue, whose items hold its files) and writes the control's themeable attributes as a common skin
@@ -33,13 +14,13 @@ namespace IdeHost.Tests
 		[Fact]
 		public void MoveStyleAttributesToTheme_WritesANewSkinInTheThemesFolder()
 		{
-			string solution = WriteWebSolution("<%@ Page Language=\"C#\" Theme=\"Blue\" %>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:Button ID=\"Button1\" runat=\"server\" ForeColor=\"Red\" Text=\"B\"></asp:Button>\n</form>\n</body>\n</html>\n",
-				"App_Themes\\Blue\\Site.css", "body { }\n");
+			string solution = WriteWebSolution("Default.aspx", "<%@ Page Language=\"C#\" Theme=\"Blue\" %>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:Button ID=\"Button1\" runat=\"server\" ForeColor=\"Red\" Text=\"B\"></asp:Button>\n</form>\n</body>\n</html>\n",
+				"App_Themes/Blue/Site.css", "body { }\n");
 
-			string output = Run(solution, "SmartTagExecute", "W/Default.aspx:5:3", "Move Syle Attributes to Theme,NewCommonSkin").Replace("\r\n", "\n");
+			string output = Run(solution, "SmartTagExecute", "A/Default.aspx:5:3", "Move Syle Attributes to Theme,NewCommonSkin").Replace("\r\n", "\n");
 
 			Assert.Contains("\n<asp:Button ID=\"Button1\" runat=\"server\" Text=\"B\"></asp:Button>\n</form>", output);
-			Assert.Contains("Text of " + Path.Combine(_Home, "W", "App_Themes", "Blue", "Button.skin") + ":\n<asp:Button runat=\"server\" ForeColor=\"Red\"></asp:Button>\n", output);
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "App_Themes", "Blue", "Button.skin") + ":\n<asp:Button runat=\"server\" ForeColor=\"Red\"></asp:Button>\n", output);
 		}
 
 		/// <summary>
@@ -50,13 +31,13 @@ namespace IdeHost.Tests
 		[Fact]
 		public void ExtractUserControl_WritesTheDirectivesAndTheMarkupOnLinesOfTheirOwn()
 		{
-			string solution = WriteWebSolution("<%@ Page Language=\"C#\" CodeBehind=\"Default.aspx.cs\" Inherits=\"W.Default\" %>\n<%@ Register TagPrefix=\"uc\" TagName=\"Box\" Src=\"~/Box.ascx\" %>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:TextBox ID=\"TextBox1\" runat=\"server\"></asp:TextBox>\n</form>\n</body>\n</html>\n",
+			string solution = WriteWebSolution("Default.aspx", "<%@ Page Language=\"C#\" CodeBehind=\"Default.aspx.cs\" Inherits=\"W.Default\" %>\n<%@ Register TagPrefix=\"uc\" TagName=\"Box\" Src=\"~/Box.ascx\" %>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:TextBox ID=\"TextBox1\" runat=\"server\"></asp:TextBox>\n</form>\n</body>\n</html>\n",
 				"Default.aspx.cs", "namespace W\n{\n    public partial class Default : System.Web.UI.Page\n    {\n    }\n}\n");
 
-			Run(solution, "SmartTagExecute", "W/Default.aspx:6:3", "Extract UserControl");
+			Run(solution, "SmartTagExecute", "A/Default.aspx:6:3", "Extract UserControl");
 
 			Assert.Equal("<%@ Control Language=\"C#\" AutoEventWireUp=\"true\" CodeBehind=\"WebUserControl0.ascx.cs\" Inherits=\"WebUserControl0\" %>\n<%@ Register TagPrefix=\"uc\" TagName=\"Box\" Src=\"~/Box.ascx\" %>\n<asp:TextBox ID=\"TextBox1\" runat=\"server\"></asp:TextBox>",
-				File.ReadAllText(Path.Combine(_Home, "W", "WebUserControl0.ascx")).Replace("\r\n", "\n"));
+				File.ReadAllText(Path.Combine(_Home, "A", "WebUserControl0.ascx")).Replace("\r\n", "\n"));
 		}
 	}
 }
