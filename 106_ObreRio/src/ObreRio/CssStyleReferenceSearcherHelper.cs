@@ -41,6 +41,9 @@ namespace ObreRio
 
             if (selector.SelectorType == selectorType)
                 return selector.Name;
+            // A tag with a class (div.name) is one selector, which holds both names.
+            if (selector.SelectorType == CssSelectorType.TagAndClass && selectorType != CssSelectorType.Id)
+                return selectorType == CssSelectorType.ClassName ? LiteModelUtils.GetCssClassSelectorName(selector) : LiteModelUtils.GetCssNameSelectorName(selector);
 
             // This recurses down ChildSelector and returns the first match at any depth, or empty
             // when no part has that type.
@@ -163,9 +166,10 @@ namespace ObreRio
                 // occurs inside an earlier class is not matched at that earlier position. With "ab
                 // b", "b" is found at index 3, not at 1.
                 int currentStartPos = value.IndexOf(className, startSearching);
-                // The end position is inclusive, so a one-character class has equal start and end.
+                // The end position is inclusive, so a one-character class has equal start and end;
+                // the range ends after it.
                 int currentEndPos = currentStartPos + className.Length - 1;
-                SourceRange range = CodeRush.StrUtil.ToSourceRange(value, currentStartPos, currentEndPos);
+                SourceRange range = CodeRush.StrUtil.ToSourceRange(value, currentStartPos, currentEndPos + 1);
 
                 range = AddRangeToPoint(valueRangeStart, range);
                 if (className == name)
@@ -184,7 +188,7 @@ namespace ObreRio
             if (selector == null)
                 return SourceRange.Empty;
 
-            if ((selector.SelectorType == CssSelectorType.ClassName) || (selector.SelectorType == CssSelectorType.Id))
+            if ((selector.SelectorType == CssSelectorType.ClassName) || (selector.SelectorType == CssSelectorType.Id) || (selector.SelectorType == CssSelectorType.TagAndClass))
                 return (SourceRange)selector.FirstNameRange;
 
             return GetSelectorNameRange(selector.ChildSelector);
@@ -417,7 +421,7 @@ namespace ObreRio
                 // chosen at the caret matches the ranges later highlighted for that class.
                 int currentStartPos = attributeValue.IndexOf(className, startSearching);
                 int currentEndPos = currentStartPos + className.Length - 1;
-                SourceRange range = CodeRush.StrUtil.ToSourceRange(attributeValue, currentStartPos, currentEndPos);
+                SourceRange range = CodeRush.StrUtil.ToSourceRange(attributeValue, currentStartPos, currentEndPos + 1);
 
                 range = AddRangeToPoint(valueRangeStart, range);
                 // The first class whose range contains the caret wins. If the caret sits on a
@@ -492,7 +496,7 @@ namespace ObreRio
                 return false;
 
             // Element-only selectors have no class or id name to search for.
-            if ((selector.SelectorType != CssSelectorType.ClassName) && (selector.SelectorType != CssSelectorType.Id))
+            if ((selector.SelectorType != CssSelectorType.ClassName) && (selector.SelectorType != CssSelectorType.Id) && (selector.SelectorType != CssSelectorType.TagAndClass))
                 return false;
 
             if (!ea.NameRangeContainsSelection(selector))

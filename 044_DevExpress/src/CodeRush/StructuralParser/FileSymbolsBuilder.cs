@@ -112,7 +112,7 @@ namespace DevExpress.CodeRush.StructuralParser
         {
             if (file == null)
                 return null;
-            ElementEnumerable elements = new ElementEnumerable(file, new ElementTypeFilter(LanguageElementType.HtmlElement), true);
+            ElementEnumerable elements = new ElementEnumerable(file, new ElementTypeFilter(LanguageElementType.HtmlAttribute), true);
             if (elements == null)
                 return null;
             // An element with both a class and an id attribute is cloned only once.
@@ -373,7 +373,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
         bool ContainsClassSelector(ICssStyleRule styleRule)
         {
-            return ContainsSelectorWithSpecificType(styleRule, CssSelectorType.Class);
+            return ContainsSelectorWithSpecificType(styleRule, CssSelectorType.Class) || ContainsSelectorWithSpecificType(styleRule, CssSelectorType.TagAndClass);
         }
 
         bool ContainsSelectorWithSpecificType(ICssStyleRule styleRule, CssSelectorType selectorType)

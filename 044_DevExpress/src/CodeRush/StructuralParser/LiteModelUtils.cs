@@ -2609,6 +2609,10 @@ namespace DevExpress.CodeRush.StructuralParser
 				return string.Empty;
 			if(selector.SelectorType == selectorType)
 				return selector.Name;
+			// A tag with a class (div.name) is one selector, named as written: its tag before the dot, its class after.
+			int dot = selector.SelectorType == CssSelectorType.TagAndClass ? selector.Name.IndexOf('.') : -1;
+			if(dot >= 0 && (selectorType == CssSelectorType.Class || selectorType == CssSelectorType.Element))
+				return selectorType == CssSelectorType.Class ? selector.Name.Substring(dot + 1) : selector.Name.Substring(0, dot);
 			return GetCssSelectorName(selector.ChildSelector, selectorType);
 		}
 		#endregion

@@ -122,6 +122,9 @@ namespace DevExpress.CodeRush.StructuralParser.Css
 				// a class's or an id's name follows its '.' or '#'
 				if (part.SelectorType == CssSelectorType.Class || part.SelectorType == CssSelectorType.Hash)
 					part.SetNameRange(_Map.GetRange(index + 1, partEnd));
+				// a tag's class (div.name) is named after its dot
+				else if (part.SelectorType == CssSelectorType.TagAndClass)
+					part.SetNameRange(_Map.GetRange(index + part.Name.IndexOf('.') + 1, partEnd));
 				if (first == null)
 					first = part;
 				else

@@ -45,6 +45,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			_AliasList = source._AliasList;
 			_MacroRanges = source._MacroRanges;
 			_IncludedScriptFiles = source._IncludedScriptFiles;
+			_IncludedStyleSheetFiles = source._IncludedStyleSheetFiles;
 			MacrosCalls = source.MacrosCalls;
 			AspPageBaseType = source.AspPageBaseType;
 			CodeBehindFileName = source.CodeBehindFileName;
