@@ -70,7 +70,7 @@ namespace CoreTests {
 		}
 
 		// The CSS style searcher's search, as its plug-in hands it the element at the caret: on a page of a project, from
-		// a class attribute to the style rule of that class.
+		// a class attribute to the style rule of that class and the class attributes that use it.
 		[Fact]
 		public void CssStyleSearcher_FromAClassAttribute_FindsTheStyleOfItsClass() {
 			StartCore();
@@ -86,8 +86,8 @@ namespace CoreTests {
 				IElementCollection references = new IElementCollection();
 				FileSourceRangeCollection ranges = CssStyleReferenceSearcherHelper.GetQualifiedRanges(references, attribute, new SourcePoint(6, 12), false);
 				string[] found = ranges.Select(r => string.Format("{0},{1}", r.Range.Start.Line, r.Range.Start.Offset)).ToArray();
-				// the name of .price's selector (after its dot), not .total's
-				Assert.Equal(new[] { "3,2" }, found);
+				// the name of .price's selector (after its dot), not .total's, then the class attribute's value
+				Assert.Equal(new[] { "3,2", "6,11" }, found);
 			}
 			StartCore();
 		}
