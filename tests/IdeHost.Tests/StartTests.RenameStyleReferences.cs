@@ -10,6 +10,9 @@ namespace IdeHost.Tests
 		/// the class, a tag's (div.box) too: a page's symbols held none of its class attributes (the symbol builder
 		/// looked for them among the page's elements), the project's copy of the page lost the sheets it links, a class
 		/// among others in an attribute was linked one character short, and a tag with a class had no class name.
+		/// The other file's links take the name when the link is left, which a run doesn't: the caret that each typed
+		/// character moved was reported before the typed file's link took the character, so the link was left at the
+		/// second character and the other file took the first alone.
 		/// </summary>
 		[Fact]
 		public void RenameStyle_InAWebProject_LinksThePagesClassAttributesAndTheSheetsTagAndClassSelector()
@@ -23,6 +26,8 @@ namespace IdeHost.Tests
 
 			Assert.Contains("\n<div class=\"wide\">A</div>\n<p class=\"big wide\">B</p>\n", page);
 			Assert.Contains("\n.wide\n{\n\tcolor: red;\n}\ndiv.wide\n{\n", sheet);
+			Assert.DoesNotContain("Text of " + Path.Combine(_Home, "W", "Site.css"), page);
+			Assert.DoesNotContain("Text of " + Path.Combine(_Home, "W", "Default.html"), sheet);
 		}
 
 		/// <summary>Rename Style in a page with a style block renames the class in the block's selectors and in the page's class attributes.</summary>

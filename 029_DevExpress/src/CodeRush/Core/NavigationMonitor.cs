@@ -47,9 +47,17 @@ namespace DevExpress.CodeRush.Core
             Check(CaretMovedReason.MouseClick, SelectionChangedReason.MouseClick);
         }
 
+        /// <summary>
+        /// The caret that a text change moved is reported once the change is handled (posted to the UI thread where
+        /// there is one), as the links and markers that follow the text take its new ranges after TextChanged.
+        /// </summary>
         void ehTextChanged(TextChangedEventArgs ea)
         {
-            Check(CaretMovedReason.TextChange, SelectionChangedReason.TextChange);
+            System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
+            if (context != null)
+                context.Post(state => Check(CaretMovedReason.TextChange, SelectionChangedReason.TextChange), null);
+            else
+                Check(CaretMovedReason.TextChange, SelectionChangedReason.TextChange);
         }
 
         /// <summary>
