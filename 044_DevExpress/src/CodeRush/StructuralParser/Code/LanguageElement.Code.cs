@@ -49,7 +49,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		static bool IsCodeBlockMember(LanguageElementType type)
 		{
-			return type == LanguageElementType.Method || type == LanguageElementType.Property
+			return type == LanguageElementType.Method || type == LanguageElementType.NestedMethod || type == LanguageElementType.Property
 				|| type == LanguageElementType.PropertyAccessorGet || type == LanguageElementType.PropertyAccessorSet
 				|| type == LanguageElementType.EventAdd || type == LanguageElementType.EventRemove || type == LanguageElementType.EventRaise;
 		}
