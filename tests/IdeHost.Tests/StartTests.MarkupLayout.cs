@@ -28,7 +28,9 @@ namespace IdeHost.Tests
 		/// <summary>
 		/// Move Syle Attributes to Theme finds the page's theme among the project's folder items (App_Themes, whose items
 		/// hold the folder Blue, whose items hold its files) and writes the control's themeable attributes as a common skin
-		/// in a new skin file of that folder; the page's control keeps the others.
+		/// in a new skin file of that folder; the page's control keeps the others. With a skin file already in the folder (no
+		/// view has it open, its entries are read from its parsed tree), "Use existing common skin" writes them into its
+		/// entry of the control.
 		/// </summary>
 		[Fact]
 		public void MoveStyleAttributesToTheme_WritesANewSkinInTheThemesFolder()
@@ -40,6 +42,14 @@ namespace IdeHost.Tests
 
 			Assert.Contains("\n<asp:Button ID=\"Button1\" runat=\"server\" Text=\"B\"></asp:Button>\n</form>", output);
 			Assert.Contains("Text of " + Path.Combine(_Home, "W", "App_Themes", "Blue", "Button.skin") + ":\n<asp:Button runat=\"server\" ForeColor=\"Red\"></asp:Button>\n", output);
+
+			solution = WriteWebSolution("<%@ Page Language=\"C#\" Theme=\"Blue\" %>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:Button ID=\"Button1\" runat=\"server\" ForeColor=\"Red\" Text=\"B\"></asp:Button>\n</form>\n</body>\n</html>\n",
+				"App_Themes\\Blue\\Site.skin", "<asp:Button runat=\"server\" Font-Bold=\"True\" />\n");
+
+			output = Run(solution, "SmartTagExecute", "W/Default.aspx:5:3", "Move Syle Attributes to Theme,ExistingCommonSkin").Replace("\r\n", "\n");
+
+			Assert.Contains("\n<asp:Button ID=\"Button1\" runat=\"server\" Text=\"B\"></asp:Button>\n</form>", output);
+			Assert.Contains("Text of " + Path.Combine(_Home, "W", "App_Themes", "Blue", "Site.skin") + ":\n<asp:Button runat=\"server\" Font-Bold=\"True\" ForeColor=\"Red\" />\n", output);
 		}
 
 		/// <summary>

@@ -178,7 +178,8 @@ namespace Refactor_MoveStyleAttributesToTheme
                 return files;
             }
             // Skin files are collected recursively under the theme folder by their ".skin"
-            // extension. Items that cannot be turned into source files are dropped.
+            // extension. Items that cannot be turned into source files are dropped; the others
+            // give their parsed tree (a project's disk file holds no elements).
             var skinVSFiles = new List<VSProjectItem>(themeFolder.EnumerateProjectItems(true, item => {
                 if(item == null) {
                     return false;
@@ -191,7 +192,7 @@ namespace Refactor_MoveStyleAttributesToTheme
             foreach(VSProjectItem vsFile in skinVSFiles) {
                 SourceFile sourceFile = vsFile.ToSourceFile();
                 if(sourceFile != null) {
-                    files.Add(sourceFile);
+                    files.Add(sourceFile.ParsedTree);
                 }
             }
             return files;
