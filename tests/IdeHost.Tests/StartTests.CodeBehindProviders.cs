@@ -10,7 +10,7 @@ namespace IdeHost.Tests
 		/// Writes a one-project web solution (project A, referencing System.Web by HintPath) with the files given as name and
 		/// text, in pairs: a .cs file is compiled, any other is content. Gives the solution's path.
 		/// </summary>
-		string WriteWebSolution(params string[] files)
+		string WriteSystemWebSolution(params string[] files)
 		{
 			string items = string.Empty;
 			for (int i = 0; i < files.Length; i += 2)
@@ -34,7 +34,7 @@ namespace IdeHost.Tests
 		[Fact]
 		public void DeclareEventHandler_WritesTheHandlerInTheUnopenedCodeBehindClass()
 		{
-			string solution = WriteWebSolution(
+			string solution = WriteSystemWebSolution(
 				"Default.aspx", "<%@ Page Language=\"C#\" CodeBehind=\"Default.aspx.cs\" Inherits=\"A.Default\" %>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:Button ID=\"Button1\" runat=\"server\" OnClick=\"Button1_Click\" />\n</form>\n</body>\n</html>\n",
 				"Default.aspx.cs", "using System;\n\nnamespace A\n{\n    public partial class Default : System.Web.UI.Page\n    {\n    }\n}\n");
 
@@ -50,7 +50,7 @@ namespace IdeHost.Tests
 		[Fact]
 		public void MoveToCodeBehind_MovesTheScriptsMembersIntoTheCodeBehindClass()
 		{
-			string solution = WriteWebSolution(
+			string solution = WriteSystemWebSolution(
 				"Default.aspx", "<%@ Page Language=\"C#\" CodeFile=\"Default.aspx.cs\" Inherits=\"Default\" %>\n<script runat=\"server\">\n    void Greet()\n    {\n        Title = \"Hi\";\n    }\n</script>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n</form>\n</body>\n</html>\n",
 				"Default.aspx.cs", "using System;\n\npublic partial class Default : System.Web.UI.Page\n{\n}\n");
 
@@ -65,20 +65,22 @@ namespace IdeHost.Tests
 		/// the entries of its skin file (each read from its parsed tree): the skin gets a control of the class's style, its
 		/// SkinID numbered after the skin's own, the control takes that SkinID in place of its CssClass, and the page's
 		/// directive the skin's theme, a space after its last attribute (the format of the page spaces a directive's
-		/// attributes as a tag's).
+		/// attributes as a tag's); a page no view has open gets its SkinID and its theme through file changes.
 		/// </summary>
 		[Fact]
 		public void ConvertCssClassToSkin_WritesTheClassStyleInTheSkinFile()
 		{
-			string solution = WriteWebSolution(
+			string solution = WriteSystemWebSolution(
 				"Default.aspx", "<%@ Page Language=\"C#\" %>\n<html>\n<head>\n<style type=\"text/css\">\n.big { color: Red; }\n</style>\n</head>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:Label ID=\"Label1\" runat=\"server\" CssClass=\"big\" Text=\"L\"></asp:Label>\n</form>\n</body>\n</html>\n",
-				"App_Themes/Blue/Site.skin", "<asp:Button runat=\"server\" SkinID=\"Skin1\" ForeColor=\"Blue\" />\n");
+				"App_Themes/Blue/Site.skin", "<asp:Button runat=\"server\" SkinID=\"Skin1\" ForeColor=\"Blue\" />\n",
+				"Other.aspx", "<%@ Page Language=\"C#\" %>\n<html>\n<body>\n<asp:Label ID=\"Label2\" runat=\"server\" CssClass=\"big\" />\n</body>\n</html>\n");
 
 			string output = Run(solution, "SmartTagExecute", "A/Default.aspx:5:3", "Convert CSS Class to Skin");
 
 			Assert.Contains("<asp:Button runat=\"server\" SkinID=\"Skin1\" ForeColor=\"Blue\" />\n<asp:Label SkinID=\"Skin2\" runat=\"server\" ForeColor=\"Red\"></asp:Label>", TextOf(output, Path.Combine("App_Themes", "Blue", "Site.skin")));
 			Assert.Contains("<%@ Page Language=\"C#\" Theme=\"Blue\" %>\n", TextOf(output, "Default.aspx"));
 			Assert.Contains("\n<asp:Label ID=\"Label1\" runat=\"server\" SkinID=\"Skin2\" Text=\"L\"></asp:Label>\n", TextOf(output, "Default.aspx"));
+			Assert.Contains("<%@ Page Language=\"C#\" Theme=\"Blue\" %>\n<html>\n<body>\n<asp:Label ID=\"Label2\" runat=\"server\" SkinID=\"Skin2\" />\n", TextOf(output, "Other.aspx"));
 		}
 
 		/// <summary>
@@ -88,7 +90,7 @@ namespace IdeHost.Tests
 		[Fact]
 		public void ExtractContentPlaceHolderAndCreateMasterPage_WritesTheCodeBehindsUsingsOnConsecutiveLines()
 		{
-			string solution = WriteWebSolution("Default.aspx", "<%@ Page Language=\"C#\" %>\n<html>\n<body>\n  <div>Text</div>\n</body>\n</html>\n");
+			string solution = WriteSystemWebSolution("Default.aspx", "<%@ Page Language=\"C#\" %>\n<html>\n<body>\n  <div>Text</div>\n</body>\n</html>\n");
 
 			Run(solution, "SmartTagExecute", "A/Default.aspx:4:3-4:18", "Extract ContentPlaceHolder (and create master page)");
 

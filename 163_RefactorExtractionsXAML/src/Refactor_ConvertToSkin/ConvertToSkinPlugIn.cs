@@ -300,10 +300,7 @@ namespace Refactor_ConvertToSkin {
                     directive = GetNewPageDirective();
                     insertPoint = AspHelper.GetHtmlElement(((LanguageElement)control).FileNode).Range.Start;
                     text = CodeRush.Language.GenerateElement(directive);
-                    TextDocument doc = (TextDocument)((LanguageElement)control).FileNode.Document;
-                    SourceRange rg = doc.InsertText(insertPoint, text);
-                    doc.Format(rg);
-                    doc.ParseIfTextChanged();
+                    InsertInPage(control, insertPoint, text);
                 }
             }
         }
@@ -344,12 +341,26 @@ namespace Refactor_ConvertToSkin {
                     } else {
                         insertPoint = ((LanguageElement)directive).NameRange.End;
                     }
-                    TextDocument doc = (TextDocument)((LanguageElement)control).FileNode.Document;
-                    SourceRange rg = doc.InsertText(insertPoint, text);
-                    doc.Format(rg);
-                    doc.ParseIfTextChanged();
+                    InsertInPage(control, insertPoint, text);
                 }
             }
+        }
+
+        /// <summary>
+        /// Inserts the text in the control's page and formats it: through the page's document, reparsed at once, where a
+        /// view has it open; else, where the page has no document, through a file change.
+        /// </summary>
+        private void InsertInPage(ServerControlElement control, SourcePoint insertPoint, string text) {
+            TextDocument doc = (TextDocument)((LanguageElement)control).FileNode.Document;
+            if (doc == null) {
+                FileChangeCollection changes = new FileChangeCollection();
+                changes.Add(new FileChange(((LanguageElement)control).FileNode.Name, insertPoint, text));
+                CodeRush.File.ApplyChanges(changes, rpConvertToSkin.DisplayName, true, true);
+                return;
+            }
+            SourceRange rg = doc.InsertText(insertPoint, text);
+            doc.Format(rg);
+            doc.ParseIfTextChanged();
         }
 
         /// <summary>
