@@ -61,6 +61,23 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
+		/// Move to Code-behind on a page with no code-behind file creates it, with a class named for the page that holds the
+		/// script's members, and names it in the page's directive: the page's script members stay in the page's tree (its
+		/// page class, built for resolving, lists them), so the script is still found at the caret when the command runs.
+		/// </summary>
+		[Fact]
+		public void MoveToCodeBehind_CreatesTheCodeBehindOfAPageWithNone()
+		{
+			string solution = WriteSystemWebSolution(
+				"Default.aspx", "<%@ Page Language=\"C#\" Inherits=\"Default\" %>\n<script runat=\"server\">\n    void Greet()\n    {\n        Title = \"Hi\";\n    }\n</script>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n</form>\n</body>\n</html>\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/Default.aspx:3:10", "Move to Code-behind");
+
+			Assert.Contains("public partial class Default : System.Web.UI.Page\n{\n\n    void Greet()\n    {\n        Title = \"Hi\";\n    }\n", TextOf(output, "Default.aspx.cs"));
+			Assert.Contains("<%@ Page Language=\"C#\" Inherits=\"Default\" CodeFile=\"Default.aspx.cs\" %>\n<html>\n", TextOf(output, "Default.aspx"));
+		}
+
+		/// <summary>
 		/// Convert CSS Class to Skin on a page's rule finds the server controls of the project's pages that use the class and
 		/// the entries of its skin file (each read from its parsed tree): the skin gets a control of the class's style, its
 		/// SkinID numbered after the skin's own, the control takes that SkinID in place of its CssClass, and the page's

@@ -348,9 +348,14 @@ namespace DevExpress.CodeRush.StructuralParser
             if (aspxCodeBehindScripts != null)
             {
                 // Server script becomes members of the page class only when the page has no code
-                // file. Otherwise it is listed at the root.
+                // file, each staying in its script in the page's tree. Otherwise it is listed at the root.
                 if (hasNoCodeFile && aspxBaseClass != null)
-                    aspxBaseClass.AddNodes(aspxCodeBehindScripts);
+                    foreach (LanguageElement member in aspxCodeBehindScripts)
+                    {
+                        LanguageElement script = member.Parent;
+                        aspxBaseClass.AddNode(member);
+                        member.SetParent(script);
+                    }
                 else
                     scopes.AddRange(aspxCodeBehindScripts);
             }
