@@ -73,8 +73,8 @@ namespace IdeHost.Tests
 
 			string output = Run(solution, "SmartTagExecute", "A/Default.aspx:3:10", "Move to Code-behind");
 
-			Assert.Contains("public partial class Default : System.Web.UI.Page\n{\n\n    void Greet()\n    {\n        Title = \"Hi\";\n    }\n", TextOf(output, "Default.aspx.cs"));
-			Assert.Contains("<%@ Page Language=\"C#\" Inherits=\"Default\" CodeFile=\"Default.aspx.cs\" %>\n<html>\n", TextOf(output, "Default.aspx"));
+			Assert.Contains("namespace A\n{\n    public partial class Default : System.Web.UI.Page\n    {\n\n        void Greet()\n        {\n            Title = \"Hi\";\n        }\n", TextOf(output, "Default.aspx.cs"));
+			Assert.Contains("<%@ Page Language=\"C#\" Inherits=\"A.Default\" CodeFile=\"Default.aspx.cs\" %>\n<html>\n", TextOf(output, "Default.aspx"));
 		}
 
 		/// <summary>
