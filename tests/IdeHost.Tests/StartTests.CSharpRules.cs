@@ -4,7 +4,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's C# rules from the start: a code issue of a namespace, ForEach to Linq on an implicitly typed loop variable.</summary>
+	/// <summary>162's C# rules from the start: a code issue of a namespace, ForEach to Linq on an implicitly typed loop variable, Convert to System Type in a used home.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -39,6 +39,27 @@ namespace IdeHost.Tests
 			string output = Run(solution, "SmartTagExecute", "A/V.cs:7:9", "ForEach to Linq").Replace("\r\n", "\n");
 
 			Assert.Contains("        var r = new List<int>();\n        r = (from x in xs where x > 0 select x).ToList();\n    }\n", output);
+		}
+
+		/// <summary>
+		/// Convert to System Type is offered on int in a home whose assembly cache an earlier run wrote: the metadata models
+		/// are released once the first project is parsed, and a lookup made while another thread reloaded mscorlib's model
+		/// found it not loaded and gave nothing.
+		/// </summary>
+		[Fact]
+		public void ConvertToSystemType_InAHomeWithAnEarlierRunsAssemblyCache_ConvertsInt()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "T.cs");
+			const string text = "class C\n{\n    int F()\n    {\n        return 1;\n    }\n}\n";
+			WriteOption(@"Editor\Code Style", "Programming Style", "ProgrammingStyle", "UseBuiltInTypes", "False");
+			File.WriteAllText(file, text);
+			Run(file, "SmartTagExecute", "3:5", "Convert to System Type");
+			File.WriteAllText(file, text);
+
+			string output = Run(file, "SmartTagExecute", "3:5", "Convert to System Type").Replace("\r\n", "\n");
+
+			Assert.Contains("    System.Int32 F()\n", output);
 		}
 	}
 }

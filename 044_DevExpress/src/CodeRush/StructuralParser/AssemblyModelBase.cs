@@ -280,9 +280,12 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (fullName == null || fullName.Length == 0)
                 return null;
             // Lookups fail on an unloaded model rather than loading it. A released model is
-            // reloaded by UpdateAccessInfo above.
+            // reloaded by UpdateAccessInfo above; a reload running on another thread holds the
+            // model's lock, so it is waited for before the check is made again.
             if (!IsLoaded)
-                return null;
+                lock (this)
+                    if (!IsLoaded)
+                        return null;
             // The name is normalized with ReplaceAccessOperators before it is used as a hash key.
             fullName = SourceModelUtils.ReplaceAccessOperators(fullName);
             lock (_NullElementsLock)

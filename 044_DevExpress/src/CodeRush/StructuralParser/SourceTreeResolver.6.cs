@@ -210,16 +210,16 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public IElementCollection FindAllElementDeclarations(IElement element) {
 			// The stack holds elements whose declarations are being resolved; a re-entrant request
 			// for the same element returns null instead of recursing forever.
-			if (_ElementDeclarationStack.Contains(element))
+			if (_ElementDeclarationStack.Value.Contains(element))
 				return null;
-			_ElementDeclarationStack.Push(element);
+			_ElementDeclarationStack.Value.Push(element);
 			try {
 				return FindElementDeclarations(element);
 			} finally {
 				// Guarded pop: if the stack was cleared during resolution, popping an empty stack
 				// would throw and hide the real result or exception.
-				if (_ElementDeclarationStack.Count > 0)
-					_ElementDeclarationStack.Pop();
+				if (_ElementDeclarationStack.Value.Count > 0)
+					_ElementDeclarationStack.Value.Pop();
 			}
 		}
 		public IElementCollection FilterExplicitDeclarationsIfNeeded(IElementCollection declarations, IExpression active) {
@@ -258,9 +258,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public IElement FindFirstElementDeclaration(IElement element) {
 			// Same re-entrancy guard as FindAllElementDeclarations; a cycle yields null, so
 			// callers treat it as "no declaration".
-			if (_ElementDeclarationStack.Contains(element))
+			if (_ElementDeclarationStack.Value.Contains(element))
 				return null;
-			_ElementDeclarationStack.Push(element);
+			_ElementDeclarationStack.Value.Push(element);
 			try {
 				IElementCollection declarations = FindElementDeclarations(element);
 				if ((declarations == null) || (declarations.Count == 0))
@@ -269,8 +269,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 				// are ignored.
 				return declarations[0];
 			} finally {
-				if (_ElementDeclarationStack.Count > 0)
-					_ElementDeclarationStack.Pop();
+				if (_ElementDeclarationStack.Value.Count > 0)
+					_ElementDeclarationStack.Value.Pop();
 			}
 		}
 		IElementCollection TryFindCoClassConstructors(IElement start, ITypeElement typeElement, IExpressionCollection arguments) {

@@ -23,7 +23,9 @@ namespace DevExpress.CodeRush.StructuralParser {
         const int MAX_ResolveExpressionWithoutCacheCount    = 600;
         const string STR_At                                 = "@";
         const string STR_OpenBracket                        = "[";
-        System.Collections.Generic.Stack<IElement> _ElementDeclarationStack;
+        // Each thread resolves with its own stack: a search on the smart tag thread must not make the
+        // UI thread's search of the same element look re-entrant.
+        System.Threading.ThreadLocal<Stack<IElement>> _ElementDeclarationStack;
 
         #region Private constants
         const string STR_SystemThreadingTasksTask                   = @"System.Threading.Tasks.Task`1";
@@ -33,11 +35,13 @@ namespace DevExpress.CodeRush.StructuralParser {
         #endregion
 
         #region Private fields
-        WeakReference _ActiveProject = null;
-        bool? _IsCaseSensitiveLanguage; //If set isn't null, _IsCaseSensitiveLanguage define the case sensitive stettings.
-        bool? _IsInVisualBasic;//If set isn't null _IsInVisualBasic define the Visual Basic settings.
+        // A resolve session (BeginResolve to EndResolve) and its caches belong to the thread that runs it: the smart
+        // tag thread's session, begun before the solution was parsed, must not lend its caches to the UI thread's.
+        [ThreadStatic] static WeakReference _ActiveProject;
+        [ThreadStatic] static bool? _IsCaseSensitiveLanguage; //If set isn't null, _IsCaseSensitiveLanguage define the case sensitive stettings.
+        [ThreadStatic] static bool? _IsInVisualBasic;//If set isn't null _IsInVisualBasic define the Visual Basic settings.
         bool _IsXamlReference;
-        ResolverDeclarationsCache _DeclarationsCache;
+        [ThreadStatic] static ResolverDeclarationsCache _DeclarationsCache;
         IResolvingCache _ResolvingCache;
         static LiteFunctionElement _FakeNameOfDeclaration;
         #endregion
@@ -45,15 +49,15 @@ namespace DevExpress.CodeRush.StructuralParser {
         readonly SourceTreeResolverOptions _Options;
         readonly ISourceModelService _SourceModelService;
         readonly ILanguageService _LanguageService;
-        Hashtable _BaseTypesCache;//Contains cached base types.
-        Hashtable _NamedArgumentsCache;//Contains cached named arguments.
-        Hashtable _LocalDeclarationCaches;//Contains cached local declarations.
-        Hashtable _ImplicitElements;  //For VB: contains cached implicit declarations. Example:'nt = Outer';
+        [ThreadStatic] static Hashtable _BaseTypesCache;//Contains cached base types.
+        [ThreadStatic] static Hashtable _NamedArgumentsCache;//Contains cached named arguments.
+        [ThreadStatic] static Hashtable _LocalDeclarationCaches;//Contains cached local declarations.
+        [ThreadStatic] static Hashtable _ImplicitElements;  //For VB: contains cached implicit declarations. Example:'nt = Outer';
                                       // the 'Outer' will be resolved to 'int', so the 'nt' may be 
                                       // resolved to 'int' too.
         readonly object _FullNameCacheLock = new object();
-        Hashtable _FullNameCache; //Contains cached elements by their full names
-        int _ResolveCounter = 0;
+        [ThreadStatic] static Hashtable _FullNameCache; //Contains cached elements by their full names
+        [ThreadStatic] static int _ResolveCounter;
         int _ResolveExpressionWithoutCacheCounter = 0;
 
         /// <summary>
@@ -87,7 +91,7 @@ namespace DevExpress.CodeRush.StructuralParser {
             _Options = options;
             _SourceModelService = sourceModelService;
             _LanguageService = languageService;
-            _ElementDeclarationStack = new System.Collections.Generic.Stack<IElement>();
+            _ElementDeclarationStack = new System.Threading.ThreadLocal<Stack<IElement>>(() => new Stack<IElement>());
         }
 
         private IElement _DynamicTypeElement = null;
