@@ -24,10 +24,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 		private bool _UseProjectCache = true;
 		private bool _UseFilters = true;
 		private bool _CheckReferenceLocation = true;
-		static IElement _OldSolutionSearchDeclaration;
-		static Hashtable _OldProjectFilteredFiles;
-		static bool _CacheProjectFilteredFiles;
-		static Dictionary<IElement, IElement> _CachedDeclarations;
+		[ThreadStatic] static IElement _OldSolutionSearchDeclaration;
+		[ThreadStatic] static Hashtable _OldProjectFilteredFiles;
+		[ThreadStatic] static bool _CacheProjectFilteredFiles;
+		[ThreadStatic] static Dictionary<IElement, IElement> _CachedDeclarations;
 
 		public SearcherBase(ISourceTreeResolver resolver) {
 			_Resolver = resolver;
@@ -849,8 +849,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 			return result;
 		}
 		/// <summary>
-		/// Turns on the static cross-search cache that all searchers share. It stays on until
-		/// ClearSolutionSearchResults runs.
+		/// Turns on the cross-search cache that the calling thread's searchers share. It stays on
+		/// until ClearSolutionSearchResults runs on that thread.
 		/// </summary>
 		public static void CacheSolutionSearchResults() {
 			_CachedDeclarations = new Dictionary<IElement, IElement>();
