@@ -64,7 +64,16 @@ namespace Code_Creation {
 
             Builder.AddNode(null, NewIf);
             // The caret marker inside the else body places the caret there after expansion.
-            Builder.AddElse(null).AddNode(new SnippetCodeElement(TextCommands.Caret));
+            Else NewElse = Builder.BuildElse();
+            NewElse.AddNode(new SnippetCodeElement(TextCommands.Caret));
+            // Visual Basic writes an Else inside the If it follows among their parent's nodes, before End If.
+            if (CodeRush.Language.IsBasic) {
+                Block Holder = new Block();
+                Holder.AddNode(NewIf);
+                Holder.AddNode(NewElse);
+            }
+            else
+                Builder.AddNode(null, NewElse);
 
             return CodeRush.StrUtil.RemoveLastLineTerminator(Builder.GenerateCode());
         }

@@ -201,7 +201,8 @@ namespace Code_Creation {
             SetEventTriggerMethodProperties(method, activeEvent);
             AddEventTriggerMethodParameters(method, activeEvent);
             AddEventTriggerMethodBody(method, activeEvent);
-            return CodeRush.Language.GenerateElement(method);
+            // A line break after the method keeps the member it is inserted before on a line of its own.
+            return CodeRush.Language.GenerateElement(method) + Environment.NewLine;
         }
 
         /// <summary>

@@ -1,0 +1,60 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>003's code providers (Code_Creation and the others) from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Add Getter declares the System namespace reference above a file's first type when that type is an enum: the
+		/// core's filter of a file's root elements named the lite model's enum kind, not the element model's, so the
+		/// enum was passed over and the using went after it.
+		/// </summary>
+		[Fact]
+		public void AddGetter_DeclaresTheNamespaceReferenceAboveAFirstEnum()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "G.cs");
+			File.WriteAllText(file, "enum E { A, B }\nclass C\n{\n    int _x;\n    public int X\n    {\n        set { _x = value; }\n    }\n}\n");
+
+			string output = Run(file, "SmartTagExecute", "5:16", "Add Getter").Replace("\r\n", "\n");
+
+			Assert.Contains(":\nusing System;\nenum E { A, B }\nclass C\n", output);
+		}
+
+		/// <summary>
+		/// Add Else Statement in Visual Basic writes the Else before the If's End If: the Else was built apart from the If,
+		/// whose code then closed with End If before it.
+		/// </summary>
+		[Fact]
+		public void AddElseStatement_InVisualBasic_WritesTheElseBeforeEndIf()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "E.vb");
+			File.WriteAllText(file, "Class C\n    Function F(ByVal a As Integer) As Integer\n        If a > 0 Then\n            Return 1\n        End If\n        Return 0\n    End Function\nEnd Class\n");
+
+			string output = Run(file, "SmartTagExecute", "3:9", "Add Else Statement").Replace("\r\n", "\n");
+
+			Assert.Contains("        If a > 0 Then\n            Return 1\n        Else\n", output);
+			Assert.Contains("\n        End If\n        Return 0\n    End Function\n", output);
+		}
+
+		/// <summary>
+		/// Create Event Trigger in Visual Basic leaves the event on a line of its own: the trigger's code, inserted before the
+		/// event, ended with End Sub and no line break.
+		/// </summary>
+		[Fact]
+		public void CreateEventTrigger_InVisualBasic_LeavesTheEventOnALineOfItsOwn()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "T.vb");
+			File.WriteAllText(file, "Class C\n    Public Event Changed As System.EventHandler\nEnd Class\n");
+			WriteShortcuts(new[] { "SmartTagExecute", "Create Event Trigger", "81", "True" }, new[] { "Target Picker Accept", "", "13", "False" });
+
+			string output = Run(file, "Keys", "2:18", "Ctrl+Shift+Q, Enter").Replace("\r\n", "\n");
+
+			Assert.Contains("        RaiseEvent Changed(sender, e)\n    End Sub\n    Public Event Changed As System.EventHandler\nEnd Class\n", output);
+		}
+	}
+}
