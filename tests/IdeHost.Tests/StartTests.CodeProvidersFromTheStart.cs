@@ -56,5 +56,21 @@ namespace IdeHost.Tests
 
 			Assert.Contains("        RaiseEvent Changed(sender, e)\n    End Sub\n    Public Event Changed As System.EventHandler\nEnd Class\n", output);
 		}
+
+		/// <summary>
+		/// Convert to Function in Visual Basic writes the As clause after the Sub's closing parenthesis: it was inserted a
+		/// column past the line's end, a place the editor has not, and went to the file's start.
+		/// </summary>
+		[Fact]
+		public void ConvertToFunction_InVisualBasic_WritesTheAsClauseAfterTheParameters()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "F.vb");
+			File.WriteAllText(file, "Class C\n    Sub F(ByVal a As Integer)\n        Return a * 2\n    End Sub\nEnd Class\n");
+
+			string output = Run(file, "SmartTagExecute", "3:9", "Convert to Function").Replace("\r\n", "\n");
+
+			Assert.Contains(":\nClass C\n    Function F(ByVal a As Integer) As Integer\n        Return a * 2\n    End Function\nEnd Class\n", output);
+		}
 	}
 }

@@ -10,7 +10,7 @@ namespace Code_Inversion
 {
     public class ConvertToFunctionPlugIn : DevExpress.CodeRush.PlugInCore.StandardPlugIn
     {
-        private const string STR_As = "As ";
+        private const string STR_As = " As ";
         private const string STR_Function = "Function";
         private const string STR_Sub = "Sub";
 
@@ -294,7 +294,7 @@ namespace Code_Inversion
                 nameType = TextCommands.Caret + nameType + TextCommands.BlockAnchor;
             }
 
-            // Basic needs "As " before the type. Other languages place the type alone in the type
+            // Basic needs " As " before the type. Other languages place the type alone in the type
             // position.
             if (CodeRush.Language.IsBasic == false)
                 return nameType;
@@ -328,11 +328,9 @@ namespace Code_Inversion
                 // There is no range in c#.
                 if (CodeRush.Language.IsBasic == true)
                 {
-                    // A Sub has no type reference, so the insertion point is an empty range one
-                    // character past the closing parenthesis. GetNameType supplies the leading "As
-                    // ".
+                    // A Sub has no type reference, so the insertion point is an empty range at the
+                    // closing parenthesis. GetNameType supplies the leading " As ".
                     SourcePoint start = method.ParamCloseRange.End;
-                    start.Offset += 1;
                     return new SourceRange(start, start);
                 }
 
