@@ -773,7 +773,7 @@ namespace Refactor_BooleanToEnum
                     return assignmentResult;
             }
 
-            RelationalOperation relationalOperation = new RelationalOperation(new SnippetExpression(reference.Name), RelationalOperator.Same, new SnippetExpression(result));
+            RelationalOperation relationalOperation = new RelationalOperation(new SnippetExpression(reference.Name), RelationalOperator.Equality, new SnippetExpression(result));
             // Inside arithmetic or another non-relational, non-logical binary operator, the
             // comparison is parenthesized so precedence cannot split it. Relational and logical
             // parents do not need the parentheses.
@@ -1181,7 +1181,7 @@ namespace Refactor_BooleanToEnum
 						DevExpress.CodeRush.StructuralParser.MethodCallExpression methodCallExp = methodCall as DevExpress.CodeRush.StructuralParser.MethodCallExpression;
 						// The enum reference becomes the right side of "call == value". That value
 						// may hold the original comparison's meaning or the default true member.
-						RelationalOperation relational          = new RelationalOperation(methodCallExp, RelationalOperator.Same, enumReference);
+						RelationalOperation relational          = new RelationalOperation(methodCallExp, RelationalOperator.Equality, enumReference);
 
 						return GetElementCode(relational);
 					}
@@ -1289,7 +1289,7 @@ namespace Refactor_BooleanToEnum
             Assignment assignment                   = new Assignment();
             assignment.LeftSide                     = argumentDirectionExp.Expression.Clone() as DevExpress.CodeRush.StructuralParser.Expression;
             string relationalExpression             = GetEnumExpressionFromBoolean(enumName, true);
-            assignment.Expression                   = new RelationalOperation(new DevExpress.CodeRush.StructuralParser.SnippetExpression(varName), RelationalOperator.Same, new DevExpress.CodeRush.StructuralParser.SnippetExpression(relationalExpression));
+            assignment.Expression                   = new RelationalOperation(new DevExpress.CodeRush.StructuralParser.SnippetExpression(varName), RelationalOperator.Equality, new DevExpress.CodeRush.StructuralParser.SnippetExpression(relationalExpression));
 
             reassignmentCode                        = "\r\n" + GetElementCode(assignment);
 

@@ -1566,7 +1566,8 @@ namespace Refactor_CreateMethodStub
             Method method = ElementBuilder.BuildMethod(elementType, name);
             AddMethodParameters(typeDeclaration, method, methodCall, useTextFields, useLinks);
             SetMemberParameters(method, elementType, methodCall, typeDeclaration);
-            AddMethodBody(GetTargetSourceFile(typeDeclaration), method, useTextFields);
+            if (_DeclareMethodMode != DeclareMethodMode.Abstract)
+                AddMethodBody(GetTargetSourceFile(typeDeclaration), method, useTextFields);
             SetMemberParent(method, typeDeclaration);
             // Abstract stubs are made protected after SetMemberParameters, which overrides the
             // visibility set there.

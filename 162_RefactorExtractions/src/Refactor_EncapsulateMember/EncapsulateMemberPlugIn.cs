@@ -606,6 +606,8 @@ namespace Refactor_EncapsulateMember {
 			}
 
 			string encapsulatedMemberCode = GetEncapsulatedMemberCode(activeVariable, targetMember, memberType);
+			location.DropTargetEditPoint(document);
+			encapsulatedMemberCode = location.AdjustExpansion(CodeRush.StrUtil.RemoveLastLineTerminator(encapsulatedMemberCode));
 			CodeRush.TextExpansions.Insert(document, location.InsertionPoint, encapsulatedMemberCode, false, true);
 		}
 		private void ApplyRefactoring(TextDocument document, BaseVariable activeVariable, MemberType memberType, SubMenuItem selectedSubMenuItem, TargetPickerLocation location) {

@@ -82,9 +82,9 @@ namespace Refactor_InlineMethod
     {
       FileChangeCollection collection = new FileChangeCollection();
 
-      // When the caret is on a method reference, every reference to the target method in the
-      // solution is inlined. Otherwise only the active element is replaced.
-      if (_ActiveElement.ElementType == LanguageElementType.MethodReferenceExpression)
+      // When the caret is on a method reference or the declaration, every reference to the target
+      // method in the solution is inlined. Otherwise only the active element is replaced.
+      if (_ActiveElement.ElementType == LanguageElementType.MethodReferenceExpression || _ActiveElement == _TargetMethod)
       {
         ReferenceSearcher searcher = new ReferenceSearcher();
         SolutionElement solution = _ActiveElement.Solution.ToLanguageElement() as SolutionElement;
