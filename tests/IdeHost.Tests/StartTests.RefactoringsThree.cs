@@ -68,5 +68,20 @@ namespace IdeHost.Tests
 
 			Assert.Contains("If visible = ShowParam.Success Then\n", output);
 		}
+
+		/// <summary>
+		/// Inline Method at a call statement of a void method inlines the overload the arguments pick (044's
+		/// ArgumentsHelper found no arguments for a call statement, so the call resolved to no method).
+		/// </summary>
+		[Fact]
+		public void InlineMethod_OnACallStatement_InlinesTheOverloadTheArgumentsPick()
+		{
+			string text = "class C\n{\n  void Log(string s)\n  {\n    System.Console.WriteLine(s);\n  }\n  void Log(int n)\n  {\n    System.Console.WriteLine(n + 1);\n  }\n  void F()\n  {\n    Log(2);\n  }\n}\n";
+			string solution = WriteOneFileSolution("O.cs", text);
+
+			string output = Run(solution, "SmartTagExecute", "A/O.cs:13:6", "Inline Method").Replace("\r\n", "\n");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "O.cs") + ":\n" + text.Replace("    Log(2);", "        System.Console.WriteLine(2 + 1);"), output);
+		}
 	}
 }

@@ -1466,7 +1466,7 @@ namespace DevExpress.CodeRush.StructuralParser {
             if ((expression == null)) {
                 return null;
             }
-            IElement parentExpr = expression.GetParent(LanguageElementType.MethodCallStatement, LanguageElementType.MethodCallExpression);
+            IElement parentExpr = expression.GetParent(LanguageElementType.MethodCallStatement, LanguageElementType.MethodCallExpression, LanguageElementType.MethodCall);
             if ((parentExpr == null)) {
                 return null;
             }
