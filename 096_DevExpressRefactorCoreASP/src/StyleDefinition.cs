@@ -112,13 +112,20 @@ namespace DevExpress.Refactor.Core.ASP {
 
 		/// <summary>
 		/// Writes the rule: at the end of the head's style block when it has one, else in a new
-		/// style block at the end of the head. The rule starts a line of its own.
+		/// style block at the end of the head, or in a new head after the html tag when the page
+		/// has none. The rule starts a line of its own.
 		/// </summary>
 		public void Insert() {
 			HtmlElement head = GetHeadElement();
-			if (head == null || Document == null)
+			if (Document == null)
 				return;
 			string eol = LineTerminator;
+			if (head == null) {
+				HtmlElement html = AspHelper.GetHtmlElement(Document.FileNode);
+				if (html != null && !html.InnerRange.IsEmpty)
+					Document.InsertText(html.InnerRange.Start, eol + "<head>" + eol + "<style type=\"text/css\">" + eol + StyleCode + "</style>" + eol + "</head>");
+				return;
+			}
 			HtmlStyleDefinition style = GetStyleBlock(head);
 			SourcePoint point;
 			string code;

@@ -106,10 +106,8 @@ namespace Refactor_AddRanAt {
                 else
                     insertionPoint = NameRange.End;
             }
-            SourceRange resultRange = document.InsertText(insertionPoint, code);
-            // Formatting the inserted range supplies the spacing between the new attribute and its
-            // neighbour, since the generated code carries none of its own.
-            document.Format(resultRange);
+            // The generated code carries no spacing of its own, so a space parts it from its neighbour.
+            document.InsertText(insertionPoint, " " + code);
         }
         void DoApply(TextDocument document, HtmlElement active) {
             if ((document == null) || (active == null))

@@ -154,6 +154,10 @@ namespace Refactor_ExtractStyle
       if (styleAttribute == null)
         return;
       HtmlElement HeadElement = AspHelper.GetHeadElement(attributeDoc.FileNode as SourceFile, true);
+      // Without a head the style definition writes one into the html element.
+      bool hasHead = HeadElement != null;
+      if (!hasHead)
+        HeadElement = AspHelper.GetHtmlElement(attributeDoc.FileNode, true);
       if (HeadElement == null)
         return;
       // Falls back to the attribute's own document if the head's file cannot be opened as a text
@@ -194,6 +198,13 @@ namespace Refactor_ExtractStyle
       // only after the second reparse. Moving the lookup earlier can leave the tree out of step
       // with the text.
       styleDef.Insert();
+      if (!hasHead)
+      {
+        CodeRush.Source.ParseIfTextChanged();
+        HtmlElement newHead = AspHelper.GetHeadElement(styleDefinitionDoc.FileNode as SourceFile);
+        if (newHead != null)
+          insertionRange = newHead.Range;
+      }
       styleDefinitionDoc.Format(insertionRange);
       CodeRush.Source.ParseIfTextChanged();
       styleDefinitionDoc.Format(insertionRange);

@@ -141,10 +141,7 @@ namespace Refactor_MakeIdUnique {
       // replacement takes the old attribute's place.
       _InsertionRange = element.GetIDAttribute().Range;
       document.DeleteText(_InsertionRange);
-      // The leading space keeps the attribute apart from the text before it; Format then tidies
-      // the spacing of the tag.
-      document.InsertText(_InsertionRange.Start, " ID=\"" + newID + "\"");
-      document.Format(element.Range);
+      document.InsertText(_InsertionRange.Start, "ID=\"" + newID + "\"");
     }
     #endregion
 

@@ -96,7 +96,7 @@ namespace Refactor_SplitMergeStyles2 {
 			string selectorName = GetSelectorName(mergedStyle);
 			string mergedStyleCode = GetMergedStyleCode(mergedStyle, selectorName);
 			SourcePoint insertionPoint = GetInsertionPoint(cssRules);
-			CodeRush.TextExpansions.Insert(doc, insertionPoint, mergedStyleCode, true, true);
+			CodeRush.TextExpansions.Insert(doc, insertionPoint, mergedStyleCode, true, false);
 			SelectNewCssClassSelectorName(selectorName, insertionPoint);
 		}
 
@@ -266,7 +266,13 @@ namespace Refactor_SplitMergeStyles2 {
 			LanguageElementCollection propertiesToDelete = LanguageElementCollection.FromArray(propertiesToSplit.ToArray());
 			// A single delete covers the whole span from the first to the last property, including
 			// any text between them.
-			doc.DeleteText(propertiesToDelete.GetRange());
+			SourceRange range = propertiesToDelete.GetRange();
+			string first = doc.GetLine(range.Start.Line) ?? string.Empty;
+			string last = doc.GetLine(range.End.Line) ?? string.Empty;
+			// Properties standing on lines of their own go with their line breaks, so no blank line stays.
+			if (first.Substring(0, Math.Min(range.Start.Offset - 1, first.Length)).Trim().Length == 0 && (range.End.Offset > last.Length || last.Substring(range.End.Offset - 1).Trim().Length == 0))
+				range = new SourceRange(range.Start.Line, 1, range.End.Line + 1, 1);
+			doc.DeleteText(range);
 		}
 
 		/// <summary>

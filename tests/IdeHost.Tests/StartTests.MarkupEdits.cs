@@ -1,0 +1,53 @@
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>163's markup refactorings that add attributes and style rules to a page, from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Add RunAt Attribute writes a space before runat="server", after a tag's name as after its last attribute, and
+		/// leaves the line's indent as it was (the inserted range was formatted, which indented the tag's line anew); Make
+		/// ID Unique writes the new ID in the old one's place, and leaves the indent as it was too.
+		/// </summary>
+		[Fact]
+		public void AttributeEdits_WriteTheAttributeSpaced_AndKeepTheLinesIndent()
+		{
+			string page = "<html>\n  <body>\n    <div id=\"a\" class=\"b\">x</div>\n    <span>y</span>\n  </body>\n</html>\n";
+
+			Assert.StartsWith("<html>\n  <body>\n    <div id=\"a\" class=\"b\" runat=\"server\">x</div>\n    <span>y</span>\n", RunOnFile("a.html", page, "SmartTagExecute", "3:6", "Add RunAt Attribute"));
+			Assert.StartsWith("<html>\n  <body>\n    <div id=\"a\" class=\"b\">x</div>\n    <span runat=\"server\">y</span>\n", RunOnFile("b.html", page, "SmartTagExecute", "4:7", "Add RunAt Attribute"));
+			Assert.StartsWith("<html>\n  <body>\n    <div id=\"a\" class=\"b\">x</div>\n    <span>y</span>\n    <div ID=\"div1\">z</div>\n  </body>\n",
+				RunOnFile("c.html", page.Replace("  </body>", "    <div id=\"a\">z</div>\n  </body>"), "SmartTagExecute", "5:10", "Make ID Unique"));
+		}
+
+		/// <summary>
+		/// In a page with no &lt;head&gt;, Move Style Attributes to CSS and Extract Style write the new rule in a style block of a
+		/// new head after the &lt;html&gt; tag: the first wrote the control's CssClass with no rule, the second wrote nothing.
+		/// </summary>
+		[Fact]
+		public void StyleRules_InAPageWithoutAHead_GoInANewHead()
+		{
+			string page = "<%@ Page Language=\"C#\" %>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:Label ID=\"Label1\" runat=\"server\" ForeColor=\"Red\" Text=\"L\"></asp:Label>\n<div style=\"color: red\">x</div>\n</form>\n</body>\n</html>\n";
+
+			Assert.StartsWith("<%@ Page Language=\"C#\" %>\n<html>\n<head>\n<style type=\"text/css\">\n.LabelStyle1\n{\n\tcolor: Red;\n}\n</style>\n</head>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:Label CssClass=\"LabelStyle1\" ID=\"Label1\" runat=\"server\" Text=\"L\"></asp:Label>\n",
+				RunOnFile("A.aspx", page, "SmartTagExecute", "5:3", "Move Style Attributes to CSS"));
+			Assert.StartsWith("<%@ Page Language=\"C#\" %>\n<html>\n<head>\n    <style type=\"text/css\">\n        div.divStyle1\n        {\n            color: red;\n        }\n    </style>\n</head>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:Label ID=\"Label1\" runat=\"server\" ForeColor=\"Red\" Text=\"L\"></asp:Label>\n<div class=\"divStyle1\">x</div>\n",
+				RunOnFile("B.aspx", page, "SmartTagExecute", "6:8", "Extract Style (class)"));
+		}
+
+		/// <summary>
+		/// Split Style writes the new rule where the split rule starts, at its column (formatting the expansion indented it
+		/// inside the page's style block, whose rules stand at the margin), and takes the moved properties' lines with them
+		/// (a line holding the indent stayed).
+		/// </summary>
+		[Fact]
+		public void SplitStyle_WritesTheNewRuleAtTheColumnOfTheSplitRule()
+		{
+			string text = RunOnFile("a.html", "<html>\n<head>\n<style type=\"text/css\">\np.a\n{\n\tcolor: red;\n\tmargin: 0;\n}\n</style>\n</head>\n<body>\n</body>\n</html>\n",
+				"SmartTagExecute", "7:3", "Split Style");
+
+			Assert.StartsWith("<html>\n<head>\n<style type=\"text/css\">\n.newClass {\n    margin: 0;\n}\np.a\n{\n\tcolor: red;\n}\n</style>\n", text);
+		}
+	}
+}
