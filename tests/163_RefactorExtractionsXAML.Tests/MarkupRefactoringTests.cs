@@ -25,8 +25,7 @@ namespace Refactor_ASPNET.Tests
 			Assert.Equal(RefactoringAvailability.Available, provider.GetAvailability());
 			provider.Execute();
 
-			// The IDE's formatter, which the refactoring leaves the spacing to, is not here.
-			Assert.Equal("<html> <body> <div id=\"menu\"runat=\"server\">x</div> <p id=\"end\" runat=\"server\">y</p> </body> </html>", document.Code);
+			Assert.Equal("<html> <body> <div id=\"menu\" runat=\"server\">x</div> <p id=\"end\" runat=\"server\">y</p> </body> </html>", document.Code);
 		}
 	}
 }
