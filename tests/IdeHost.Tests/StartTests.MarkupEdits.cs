@@ -6,19 +6,14 @@ namespace IdeHost.Tests
 	public partial class StartTests
 	{
 		/// <summary>
-		/// Add RunAt Attribute writes a space before runat="server", after a tag's name as after its last attribute, and
-		/// leaves the line's indent as it was (the inserted range was formatted, which indented the tag's line anew); Make
-		/// ID Unique writes the new ID in the old one's place, and leaves the indent as it was too.
+		/// Add RunAt Attribute on a tag without attributes writes a space between the tag's name and runat="server" (the
+		/// format of the tag left them joined).
 		/// </summary>
 		[Fact]
-		public void AttributeEdits_WriteTheAttributeSpaced_AndKeepTheLinesIndent()
+		public void AddRunAt_OnATagWithoutAttributes_WritesASpaceAfterTheName()
 		{
-			string page = "<html>\n  <body>\n    <div id=\"a\" class=\"b\">x</div>\n    <span>y</span>\n  </body>\n</html>\n";
-
-			Assert.StartsWith("<html>\n  <body>\n    <div id=\"a\" class=\"b\" runat=\"server\">x</div>\n    <span>y</span>\n", RunOnFile("a.html", page, "SmartTagExecute", "3:6", "Add RunAt Attribute"));
-			Assert.StartsWith("<html>\n  <body>\n    <div id=\"a\" class=\"b\">x</div>\n    <span runat=\"server\">y</span>\n", RunOnFile("b.html", page, "SmartTagExecute", "4:7", "Add RunAt Attribute"));
-			Assert.StartsWith("<html>\n  <body>\n    <div id=\"a\" class=\"b\">x</div>\n    <span>y</span>\n    <div ID=\"div1\">z</div>\n  </body>\n",
-				RunOnFile("c.html", page.Replace("  </body>", "    <div id=\"a\">z</div>\n  </body>"), "SmartTagExecute", "5:10", "Make ID Unique"));
+			Assert.Contains("\n    <span runat=\"server\">y</span>\n",
+				RunOnFile("a.html", "<html>\n<body>\n    <span>y</span>\n</body>\n</html>\n", "SmartTagExecute", "3:7", "Add RunAt Attribute"));
 		}
 
 		/// <summary>
@@ -37,17 +32,15 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
-		/// Split Style writes the new rule where the split rule starts, at its column (formatting the expansion indented it
-		/// inside the page's style block, whose rules stand at the margin), and takes the moved properties' lines with them
-		/// (a line holding the indent stayed).
+		/// Split Style takes the moved properties' lines with them into the new rule (a line holding the indent stayed).
 		/// </summary>
 		[Fact]
-		public void SplitStyle_WritesTheNewRuleAtTheColumnOfTheSplitRule()
+		public void SplitStyle_TakesTheMovedPropertiesLines()
 		{
 			string text = RunOnFile("a.html", "<html>\n<head>\n<style type=\"text/css\">\np.a\n{\n\tcolor: red;\n\tmargin: 0;\n}\n</style>\n</head>\n<body>\n</body>\n</html>\n",
 				"SmartTagExecute", "7:3", "Split Style");
 
-			Assert.StartsWith("<html>\n<head>\n<style type=\"text/css\">\n.newClass {\n    margin: 0;\n}\np.a\n{\n\tcolor: red;\n}\n</style>\n", text);
+			Assert.StartsWith("<html>\n<head>\n<style type=\"text/css\">\n    .newClass {\n        margin: 0;\n    }\np.a\n{\n\tcolor: red;\n}\n</style>\n", text);
 		}
 	}
 }

@@ -106,8 +106,10 @@ namespace Refactor_AddRanAt {
                 else
                     insertionPoint = NameRange.End;
             }
-            // The generated code carries no spacing of its own, so a space parts it from its neighbour.
-            document.InsertText(insertionPoint, " " + code);
+            // The generated code carries no spacing of its own: a space parts it from the tag's name or
+            // last attribute, and formatting the inserted range tidies the tag.
+            SourceRange resultRange = document.InsertText(insertionPoint, " " + code);
+            document.Format(resultRange);
         }
         void DoApply(TextDocument document, HtmlElement active) {
             if ((document == null) || (active == null))

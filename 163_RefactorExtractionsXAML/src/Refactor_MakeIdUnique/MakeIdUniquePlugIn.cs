@@ -141,7 +141,10 @@ namespace Refactor_MakeIdUnique {
       // replacement takes the old attribute's place.
       _InsertionRange = element.GetIDAttribute().Range;
       document.DeleteText(_InsertionRange);
-      document.InsertText(_InsertionRange.Start, "ID=\"" + newID + "\"");
+      // The leading space keeps the attribute apart from the text before it; Format then tidies
+      // the spacing of the tag.
+      document.InsertText(_InsertionRange.Start, " ID=\"" + newID + "\"");
+      document.Format(element.Range);
     }
     #endregion
 

@@ -96,7 +96,7 @@ namespace Refactor_SplitMergeStyles2 {
 			string selectorName = GetSelectorName(mergedStyle);
 			string mergedStyleCode = GetMergedStyleCode(mergedStyle, selectorName);
 			SourcePoint insertionPoint = GetInsertionPoint(cssRules);
-			CodeRush.TextExpansions.Insert(doc, insertionPoint, mergedStyleCode, true, false);
+			CodeRush.TextExpansions.Insert(doc, insertionPoint, mergedStyleCode, true, true);
 			SelectNewCssClassSelectorName(selectorName, insertionPoint);
 		}
 
