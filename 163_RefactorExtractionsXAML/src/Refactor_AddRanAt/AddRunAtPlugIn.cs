@@ -106,9 +106,9 @@ namespace Refactor_AddRanAt {
                 else
                     insertionPoint = NameRange.End;
             }
-            SourceRange resultRange = document.InsertText(insertionPoint, code);
-            // Formatting the inserted range supplies the spacing between the new attribute and its
-            // neighbour, since the generated code carries none of its own.
+            // The generated code carries no spacing of its own: a space parts it from the tag's name or
+            // last attribute, and formatting the inserted range tidies the tag.
+            SourceRange resultRange = document.InsertText(insertionPoint, " " + code);
             document.Format(resultRange);
         }
         void DoApply(TextDocument document, HtmlElement active) {
