@@ -336,6 +336,7 @@ namespace DevExpress.CodeRush.Core {
                 LanguageElementType.Delegate,
                 LanguageElementType.ElseDirective,
                 LanguageElementType.Comment,
+                LanguageElementType.Enum,
                 LanguageElementType.Enumeration,
                 LanguageElementType.ElifDirective,
                 LanguageElementType.EndIfDirective,
