@@ -104,7 +104,15 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			{
 				AddComments(target, imports.GetLeadingTrivia());
 				foreach (ImportsClauseSyntax clause in imports.ImportsClauses)
-					target.AddNode(BuildImport(imports, clause));
+				{
+					NamespaceReference reference = BuildImport(imports, clause);
+					target.AddNode(reference);
+					// The file lists what it imports and the aliases it declares, which the resolver reads to find the names the file uses.
+					if (file != null && reference.IsAlias)
+						file.AliasList[reference.AliasName] = reference.Name;
+					else if (file != null && !file.UsingList.Contains(reference.Name))
+						file.UsingList.Add(reference.Name, reference.Name);
+				}
 			}
 			foreach (AttributesStatementSyntax attributes in root.Attributes)
 				foreach (AttributeListSyntax list in attributes.AttributeLists)

@@ -172,7 +172,14 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		{
 			Write("For ");
 			InitializedVariable counter = statement.ImplicitVariable as InitializedVariable;
-			if (counter != null)
+			// A loop built by ElementBuilder.BuildFor declares its counter among the initializers, typed with C#'s keyword.
+			InitializedVariable built = counter == null && statement.Initializers.Count > 0 ? statement.Initializers[0] as InitializedVariable : null;
+			if (built != null)
+			{
+				Write(built.Name + " As " + VB90Tokens.Instance.GetSimpleTypeName(CSharp.CSharp20Tokens.Instance.GetFullTypeName(built.MemberType)) + " = ");
+				CodeGen.GenerateElement(built.Expression);
+			}
+			else if (counter != null)
 			{
 				Write(counter.Name);
 				VBCodeGen.WriteAsClause(this, counter.MemberTypeReference);
