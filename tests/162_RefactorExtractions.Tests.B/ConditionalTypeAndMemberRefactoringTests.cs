@@ -146,7 +146,7 @@ namespace Refactor_All.Tests
 
 			// A property of P's type before the field, reading and writing P through it, named after
 			// P and the field (a selected link, 116).
-			Assert.Equal("class D { public E P { get; set; } } class E { } class C { public E PD { get { return d.P; } set { d.P = value; } }D d; }", Flat(document));
+			Assert.Equal("class D { public E P { get; set; } } class E { } class C { public E PD { get { return d.P; } set { d.P = value; } } D d; }", Flat(document));
 		}
 
 		[Fact]
