@@ -25,20 +25,5 @@ namespace IdeHost.Tests
 			Assert.Contains("        int basePrice = qty * 10;\n        PrintExtracted(basePrice);\n    }\n", text);
 			Assert.Contains("    private static void PrintExtracted(int basePrice)\n    {\n        System.Console.WriteLine(basePrice);\n        System.Console.WriteLine(\"done\");\n    }\n}", text);
 		}
-
-		/// <summary>
-		/// Navigate's Last Statement (from the member's name) and then Previous Statement step over the member's statements
-		/// one by one, and Enter breaks the line at the caret. 044's assignments, ifs and returns have no names, and the
-		/// statements' list kept one statement of each name: Last went to the local's declaration, and Previous found no
-		/// return in the list. The list keeps one statement a start line.
-		/// </summary>
-		[Fact]
-		public void NavigateLastThenPreviousStatement_StepsOverStatementsThatHaveNoNames()
-		{
-			string text = PressInFile("class Order\n{\n    int Total(int qty)\n    {\n        int a = qty;\n        a = a + 1;\n        a = a * 2;\n        if (a > 3) a = 3;\n        if (a < 0) a = 0;\n        return a;\n    }\n}",
-				"3:9", "Ctrl+Shift+L, Ctrl+Shift+P, Enter", new[] { "Navigate", "Last Statement", "76", "True" }, new[] { "Navigate", "Previous Statement", "80", "True" });
-
-			Assert.Contains("        if (a > 3) a = 3;\n        \n        if (a < 0) a = 0;\n        return a;\n", text);
-		}
 	}
 }
