@@ -1054,8 +1054,10 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp.New
             if (element.Getter != null)
             {
                 // The get and set keywords are found by their text, with token type 1, among all
-                // result tokens.
+                // result tokens; the break goes before the accessor's own modifiers (private set).
                 FormattingToken getterLeadingToken = resultTokens.FindLeadingToken(1, "get");
+                while (getterLeadingToken != null && getterLeadingToken.Element == element.Getter)
+                    getterLeadingToken = resultTokens.GetPreviousToken(getterLeadingToken);
                 if (getterLeadingToken != null)
                 {
                     EnsureLineBreaks(getterLeadingToken, isElementOnOneLine ? 0 : 1);
@@ -1065,6 +1067,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp.New
             if (element.Setter != null)
             {
                 FormattingToken setterLeadingToken = resultTokens.FindLeadingToken(1, "set");
+                while (setterLeadingToken != null && setterLeadingToken.Element == element.Setter)
+                    setterLeadingToken = resultTokens.GetPreviousToken(setterLeadingToken);
                 if (setterLeadingToken != null)
                 {
                     EnsureLineBreaks(setterLeadingToken, isElementOnOneLine ? 0 : 1);
