@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Add to Interface on an auto-implemented property, from the start.</summary>
+	/// <summary>162's Add to Interface on an auto-implemented property and Split Conditional, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -21,6 +21,28 @@ namespace IdeHost.Tests
 
 			Assert.Contains("interface IC\n{\n    int Y { get; }\n    void F();\n}\n", output);
 			Assert.Contains("    }\n    public int Y { get; private set; }\n}\n", output);
+		}
+
+		/// <summary>
+		/// Split Conditional on an if whose condition joins two terms with || and whose body returns writes an if for each
+		/// term, one after the other; on a C++ if joined by &amp;&amp; it writes no such ifs (the split took the terms of
+		/// an AND, which doesn't keep what the code does, and was never offered on an OR).
+		/// </summary>
+		[Fact]
+		public void SplitConditional_SplitsAnOrIntoIfsOneAfterAnother()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Or.cs");
+			File.WriteAllText(file, "class C\n{\n    int F(bool a, bool b)\n    {\n        if (a || b)\n            return 1;\n        return 2;\n    }\n}\n");
+			string cpp = Path.Combine(_Home, "And.cpp");
+			string cppText = "int f(bool a, bool b)\n{\n\tif (a && b)\n\t{\n\t\treturn 1;\n\t}\n\treturn 2;\n}\n";
+			File.WriteAllText(cpp, cppText);
+
+			string output = Run(file, "SmartTagExecute", "5:9", "Split Conditional").Replace("\r\n", "\n");
+
+			Assert.Contains("    {\n        if (a)\n            return 1;\n", output);
+			Assert.Contains("        if (b)\n            return 1;\n        return 2;\n", output);
+			Assert.Contains("Text of " + cpp + ":\n" + cppText, Run(cpp, "SmartTagExecute", "3:2", "Split Conditional").Replace("\r\n", "\n"));
 		}
 	}
 }

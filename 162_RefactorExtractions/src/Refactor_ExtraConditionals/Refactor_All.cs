@@ -233,7 +233,7 @@ namespace Refactor_ExtraConditionals {
 
     public class SplitConditionalRefactoring : BaseSplitConditionalRefactoring {
         /// <summary>
-        /// Builds one nested if per AND operand, each with the original body. A null argument
+        /// Builds one if per OR operand, one after another, each with the original body. A null argument
         /// yields an empty string.
         /// </summary>
         protected override string BreakAllConditionals(If activeIf, ExpressionCollection expressions, LanguageElementCollection nodes) {
@@ -351,10 +351,10 @@ namespace Refactor_ExtraConditionals {
         }
 
         /// <summary>
-        /// Only conditions joined by logical AND qualify.
+        /// Only conditions joined by the short-circuit OR qualify: each operand's if leaves the flow on its own.
         /// </summary>
         protected override LogicalOperator ExpectedOperator {
-            get { return LogicalOperator.And; }
+            get { return LogicalOperator.ConditionalOr; }
         }
     }
 }
