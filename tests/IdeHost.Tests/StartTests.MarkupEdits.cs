@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace IdeHost.Tests
@@ -41,6 +42,27 @@ namespace IdeHost.Tests
 				"SmartTagExecute", "7:3", "Split Style");
 
 			Assert.StartsWith("<html>\n<head>\n<style type=\"text/css\">\n    .newClass {\n        margin: 0;\n    }\np.a\n{\n\tcolor: red;\n}\n</style>\n", text);
+		}
+
+		/// <summary>
+		/// Extract ContentPlaceHolder, and (and create master page), in a one-project web solution write the extracted markup
+		/// in the new content page's Content tag on lines of their own (it stood joined to the tags).
+		/// </summary>
+		[Fact]
+		public void ExtractContentPlaceHolder_WritesTheMarkupOnLinesOfItsOwn()
+		{
+			string folder = Path.Combine(_Home, "W");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "W.csproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\">\n  <ItemGroup>\n    <Content Include=\"Default.aspx\" />\n    <Content Include=\"Nested.master\" />\n  </ItemGroup>\n</Project>\n");
+			File.WriteAllText(Path.Combine(folder, "Default.aspx"), "<%@ Page Language=\"C#\" Inherits=\"W.Default\" %>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n<p>one</p>\n<p>two</p>\n</form>\n</body>\n</html>\n");
+			File.WriteAllText(Path.Combine(folder, "Nested.master"), "<%@ Master Language=\"C#\" MasterPageFile=\"~/Site.master\" %>\n<asp:Content ID=\"Content1\" ContentPlaceHolderID=\"Main\" runat=\"server\">\n<p>one</p>\n<p>two</p>\n</asp:Content>\n");
+			string solution = Path.Combine(_Home, "Web.sln");
+			File.WriteAllText(solution, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"W\", \"W\\W.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+			string markup = "runat=\"server\">\n<p>one</p>\n<p>two</p>\n</asp:Content>";
+
+			Assert.Contains(markup, Run(solution, "SmartTagExecute", "W/Default.aspx:5:1-6:11", "Extract ContentPlaceHolder (and create master page)").Replace("\r\n", "\n"));
+			Run(solution, "SmartTagExecute", "W/Nested.master:3:1-4:11", "Extract ContentPlaceHolder");
+			Assert.EndsWith(markup, File.ReadAllText(Path.Combine(folder, "NewCodeFile0.aspx")).Replace("\r\n", "\n"));
 		}
 	}
 }

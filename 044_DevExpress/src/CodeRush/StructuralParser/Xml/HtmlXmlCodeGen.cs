@@ -81,6 +81,13 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 					WriteAsItIs(script.ScriptText);
 				else if (style != null)
 					WriteAsItIs(style.StyleText);
+				// markup taken as written (a snippet, whole lines of a page) stands on lines of its own between the tags
+				else if (element.NodeCount == 1 && element.Nodes[0] is SnippetCodeElement)
+				{
+					Code.WriteLine();
+					GenerateContent(element);
+					Code.WriteLine();
+				}
 				else
 					GenerateContent(element);
 				if (element.HasCloseTag)
