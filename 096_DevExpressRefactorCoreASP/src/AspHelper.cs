@@ -719,6 +719,9 @@ namespace DevExpress.Refactor.Core.ASP {
 			TextViewSelection selection = document.ActiveView.Selection;
 			if(selection != null && selection.Exists)
 				codeRange = selection.Range;
+			// the indentation before the first node is taken too, so that the lines keep theirs among them
+			if(document.GetText(new SourceRange(codeRange.Start.Line, 1, codeRange.Start.Line, codeRange.Start.Offset)).Trim().Length == 0)
+				codeRange = new SourceRange(codeRange.Start.Line, 1, codeRange.End.Line, codeRange.End.Offset);
 			return document.GetText(codeRange);
 		}
 		#endregion

@@ -64,5 +64,24 @@ namespace IdeHost.Tests
 			Run(solution, "SmartTagExecute", "W/Nested.master:3:1-4:11", "Extract ContentPlaceHolder");
 			Assert.EndsWith(markup, File.ReadAllText(Path.Combine(folder, "NewCodeFile0.aspx")).Replace("\r\n", "\n"));
 		}
+
+		/// <summary>
+		/// Extract UserControl on nested elements selected from the first one's start writes them in the new .ascx with their
+		/// indentation among them (each line lost its indentation).
+		/// </summary>
+		[Fact]
+		public void ExtractUserControl_KeepsTheIndentationOfNestedElements()
+		{
+			string folder = Path.Combine(_Home, "W");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "W.csproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\">\n  <ItemGroup>\n    <Content Include=\"Default.aspx\" />\n  </ItemGroup>\n</Project>\n");
+			File.WriteAllText(Path.Combine(folder, "Default.aspx"), "<%@ Page Language=\"C#\" Inherits=\"W.Default\" %>\n<html>\n<body>\n<form id=\"form1\" runat=\"server\">\n    <div>\n        <p>\n            <span>a</span>\n        </p>\n    </div>\n</form>\n</body>\n</html>\n");
+			string solution = Path.Combine(_Home, "Web.sln");
+			File.WriteAllText(solution, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"W\", \"W\\W.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+
+			Run(solution, "SmartTagExecute", "W/Default.aspx:5:5-9:11", "Extract UserControl");
+
+			Assert.EndsWith("%>\n<div>\n    <p>\n        <span>a</span>\n    </p>\n</div>", File.ReadAllText(Path.Combine(folder, "WebUserControl0.ascx")).Replace("\r\n", "\n"));
+		}
 	}
 }

@@ -19,7 +19,7 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 		}
 
 		protected override HtmlXmlCodeGenBase CreateHtmlXmlGen() { return new MarkupCodeGen(this); }
-		protected override SnippetCodeGenBase CreateSnippetGen() { return new CSnippetCodeGen(this); }
+		protected override SnippetCodeGenBase CreateSnippetGen() { return new MarkupSnippetCodeGen(this); }
 		protected override ExpressionCodeGenBase CreateExpressionGen() { return null; }
 		protected override MemberCodeGenBase CreateMemberGen() { return null; }
 		protected override StatementCodeGenBase CreateStatementGen() { return null; }
@@ -31,6 +31,34 @@ namespace DevExpress.CodeRush.StructuralParser.Xml
 		protected override DirectiveCodeGenBase CreateDirectiveGen() { return null; }
 		protected override TemplateCodeGenBase CreateTemplateGen() { return null; }
 		protected override TemplateParameterCodeGenBase CreateTemplateParameterGen() { return null; }
+
+		/// <summary>
+		/// Snippets of markup (lines taken from a page): each line with the white space that starts it (Code.Write would
+		/// drop it), less the indentation that all the lines share.
+		/// </summary>
+		class MarkupSnippetCodeGen : CSnippetCodeGen
+		{
+			public MarkupSnippetCodeGen(CodeGen codeGen)
+				: base(codeGen)
+			{
+			}
+
+			protected override void GenerateSnippetCodeElement(SnippetCodeElement snippet)
+			{
+				string code = (snippet.Code ?? string.Empty).Replace("\r\n", "\n");
+				string[] lines = (code.EndsWith("\n") ? code.Substring(0, code.Length - 1) : code).Split('\n');
+				int shared = int.MaxValue;
+				foreach (string line in lines)
+					if (line.Trim().Length > 0)
+						shared = Math.Min(shared, line.Length - line.TrimStart().Length);
+				for (int i = 0; i < lines.Length; i++)
+				{
+					if (i > 0)
+						Code.WriteLine();
+					Code.WriteToken(0, lines[i].Trim().Length > 0 ? lines[i].Substring(shared) : lines[i].Trim());
+				}
+			}
+		}
 
 		/// <summary>The markup of each kind of node.</summary>
 		partial class MarkupCodeGen : HtmlXmlCodeGenBase
