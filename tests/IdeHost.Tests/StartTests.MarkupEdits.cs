@@ -83,5 +83,19 @@ namespace IdeHost.Tests
 
 			Assert.EndsWith("%>\n<div>\n    <p>\n        <span>a</span>\n    </p>\n</div>", File.ReadAllText(Path.Combine(folder, "WebUserControl0.ascx")).Replace("\r\n", "\n"));
 		}
+
+		/// <summary>
+		/// Convert CSS Class to Skin on a page whose directive names another theme writes the skin's theme in its place (a
+		/// second Theme attribute, which doesn't compile, was written after it).
+		/// </summary>
+		[Fact]
+		public void ConvertCssClassToSkin_ReplacesAnotherTheme()
+		{
+			string solution = WriteSystemWebSolution(
+				"Default.aspx", "<%@ Page Language=\"C#\" Theme=\"Red\" %>\n<html>\n<head>\n<style type=\"text/css\">\n.big { color: Red; }\n</style>\n</head>\n<body>\n<form id=\"form1\" runat=\"server\">\n<asp:Label ID=\"Label1\" runat=\"server\" CssClass=\"big\" Text=\"L\"></asp:Label>\n</form>\n</body>\n</html>\n",
+				"App_Themes/Blue/Site.skin", "<asp:Button runat=\"server\" SkinID=\"Skin1\" ForeColor=\"Blue\" />\n");
+
+			Assert.Contains("<%@ Page Language=\"C#\" Theme=\"Blue\" %>\n<html>\n", Run(solution, "SmartTagExecute", "A/Default.aspx:5:3", "Convert CSS Class to Skin").Replace("\r\n", "\n"));
+		}
 	}
 }

@@ -330,8 +330,11 @@ namespace Refactor_ConvertToSkin {
                 if (directive != null) {
                     if (directive.Attributes.Count > 0) {
                         foreach (HtmlAttribute attr in ((HtmlElement)directive).Attributes) {
-                            if ((attr.Name == themeAttr.Name) && (attr.Value == themeAttr.Value)) {
+                            if (attr.Name == themeAttr.Name) {
                                 found = true;
+                                // another theme gives way to the skin's: a second Theme attribute would not compile
+                                if (attr.Value != themeAttr.Value)
+                                    InsertInPage(control, attr.Range, text);
                             }
                         }
                         if (found) continue;
@@ -351,14 +354,20 @@ namespace Refactor_ConvertToSkin {
         /// view has it open; else, where the page has no document, through a file change.
         /// </summary>
         private void InsertInPage(ServerControlElement control, SourcePoint insertPoint, string text) {
+            InsertInPage(control, new SourceRange(insertPoint), text);
+        }
+
+        /// <summary>Puts the text in place of the range (an insert where the range is a point).</summary>
+        private void InsertInPage(ServerControlElement control, SourceRange range, string text) {
             TextDocument doc = (TextDocument)((LanguageElement)control).FileNode.Document;
             if (doc == null) {
                 FileChangeCollection changes = new FileChangeCollection();
-                changes.Add(new FileChange(((LanguageElement)control).FileNode.Name, insertPoint, text));
+                changes.Add(new FileChange(((LanguageElement)control).FileNode.Name, range, text));
                 CodeRush.File.ApplyChanges(changes, rpConvertToSkin.DisplayName, true, true);
                 return;
             }
-            SourceRange rg = doc.InsertText(insertPoint, text);
+            doc.DeleteText(range);
+            SourceRange rg = doc.InsertText(range.Start, text);
             doc.Format(rg);
             doc.ParseIfTextChanged();
         }
