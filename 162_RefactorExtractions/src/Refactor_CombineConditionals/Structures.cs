@@ -51,60 +51,26 @@ namespace Refactor_CombineConditionals
         }
 
         /// <summary>
-        /// Lines are concatenated as GetLineText returns them, so any line breaks it includes stay
-        /// in the result.
+        /// The range's text, line breaks included.
         /// </summary>
         public string GetText(string fullText)
         {
-            if (_Start.Line == _End.Line)
-            {
-                return CodeRush.StrUtil.GetLineText(fullText, _Start.Line).Substring(_Start.Position, _End.Position - _Start.Position);
-            }
-            else
-            {
-                string result1 = CodeRush.StrUtil.GetLineText(fullText, _Start.Line).Substring(_Start.Position);
-                string result2 = CodeRush.StrUtil.GetLineText(fullText, _End.Line);
-                result2 = result2.Substring(0, _End.Position);
-                string result = result1;
-                for (int i = _Start.Line + 1; i < End.Line; i++)
-                {
-                    result += CodeRush.StrUtil.GetLineText(fullText, i);
-                }
-                result += result2;
+            int start = ToIndex(fullText, _Start);
+            return fullText.Substring(start, ToIndex(fullText, _End) - start);
+        }
 
-                return result;
-            }
+        static int ToIndex(string text, TextPoint point)
+        {
+            return CodeRush.StrUtil.ToIndex(text, new SourcePoint(point.Line, point.Position + 1));
         }
 
         /// <summary>
-        /// Lines before the start and after the end are copied unchanged, and the range's text is
+        /// The text before the start and after the end is copied unchanged, and the range's text is
         /// replaced by insertionString.
         /// </summary>
         public string ReplaceText(string text, string insertionString)
         {
-            string before = CodeRush.StrUtil.GetLineText(text, _Start.Line);
-            before = before.Substring(0, _Start.Position);
-
-            string after = CodeRush.StrUtil.GetLineText(text, _End.Line);
-            after = after.Substring(_End.Position);
-
-            string result = string.Empty;
-
-            for (int i = 1; i < _Start.Line; i++)
-            {
-                result += CodeRush.StrUtil.GetLineText(text, i);
-            }
-
-            result += before;
-            result += insertionString;
-            result += after;
-
-            for (int i = _End.Line + 1; i <= CodeRush.StrUtil.CountLines(text); i++)
-            {
-                result += CodeRush.StrUtil.GetLineText(text, i);
-            }
-
-            return result;
+            return text.Substring(0, ToIndex(text, _Start)) + insertionString + text.Substring(ToIndex(text, _End));
         }
 
         /// <summary>

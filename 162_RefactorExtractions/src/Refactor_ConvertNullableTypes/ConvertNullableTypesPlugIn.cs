@@ -103,10 +103,7 @@ namespace Refactor_ConvertNullableTypes
             // It's simpler to just add the last detail
             typeArgs.Add(clonedTypeRef.LastDetail);
 
-            // The literal passes "Nullable " with a trailing space as the type name; the generated
-            // text comes from the active language, so what that space produces depends on the
-            // language's generator.
-            TypeReferenceExpression explicitNullable = new TypeReferenceExpression("Nullable ", typeArgs, typeRef.Range);
+            TypeReferenceExpression explicitNullable = new TypeReferenceExpression("Nullable", typeArgs, typeRef.Range);
 
             // Use our current language to get the correct notation
             return CodeRush.Language.GenerateElement(explicitNullable);

@@ -1,0 +1,45 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>162's Consolidate Conditional Blocks and Use Explicit Notation, from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Consolidate Conditional Blocks on an if whose branches run the same loop with variables of other names, declared
+		/// with a type or with <c>var</c>, writes the else branch's statements with the if branch's variable (the renamed
+		/// text was joined without its line breaks, and the statement's line was not found).
+		/// </summary>
+		[Fact]
+		public void ConsolidateConditionalBlocks_RenamesTheElseLoopsVariable()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Loops.cs");
+			foreach (string type in new[] { "int", "var" })
+			{
+				File.WriteAllText(file, "class C\n{\n    void M(bool a, int n)\n    {\n        if (a)\n        {\n            for (" + type + " i = 0; i < n; i++)\n                System.Console.WriteLine(i);\n        }\n        else\n        {\n            for (" + type + " j = 0; j < n; j++)\n                System.Console.WriteLine(j + 1);\n        }\n    }\n}\n");
+
+				string output = Run(file, "SmartTagExecute", "5:9", "Consolidate Conditional Blocks").Replace("\r\n", "\n");
+
+				Assert.Contains("    {\n        for (" + type + " i = 0; i < n; i++)\n        {\n            if (a)\n                System.Console.WriteLine(i);\n            else\n                System.Console.WriteLine(i + 1);\n        }\n    }\n", output);
+			}
+		}
+
+		/// <summary>
+		/// Use Explicit Notation on a Visual Basic nullable type writes <c>Nullable(Of Integer)</c> (the type's name was
+		/// given with a trailing space, written before the type arguments).
+		/// </summary>
+		[Fact]
+		public void UseExplicitNotation_WritesTheGenericFormInVisualBasic()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "N.vb");
+			File.WriteAllText(file, "Class C\n    Function M() As Integer\n        Dim value As Integer? = Nothing\n        Return value\n    End Function\nEnd Class\n");
+
+			string output = Run(file, "SmartTagExecute", "3:23", "Use Explicit Notation").Replace("\r\n", "\n");
+
+			Assert.Contains("        Dim value As Nullable(Of Integer) = Nothing\n", output);
+		}
+	}
+}
