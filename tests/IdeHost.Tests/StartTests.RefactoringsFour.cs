@@ -9,7 +9,9 @@ namespace IdeHost.Tests
 		/// <summary>
 		/// Consolidate Conditional Blocks on an if whose branches run the same loop with variables of other names, declared
 		/// with a type or with <c>var</c>, writes the else branch's statements with the if branch's variable (the renamed
-		/// text was joined without its line breaks, and the statement's line was not found).
+		/// text was joined without its line breaks, and the statement's line was not found); in Visual Basic the loop keeps
+		/// the counter it declares (held as the loop's implicit variable, not among its initializers) and the statements
+		/// take no C# terminator.
 		/// </summary>
 		[Fact]
 		public void ConsolidateConditionalBlocks_RenamesTheElseLoopsVariable()
@@ -24,6 +26,12 @@ namespace IdeHost.Tests
 
 				Assert.Contains("    {\n        for (" + type + " i = 0; i < n; i++)\n        {\n            if (a)\n                System.Console.WriteLine(i);\n            else\n                System.Console.WriteLine(i + 1);\n        }\n    }\n", output);
 			}
+			string vb = Path.Combine(_Home, "Loops.vb");
+			File.WriteAllText(vb, "Class C\n    Sub M(a As Boolean, n As Integer)\n        If a Then\n            For i As Integer = 0 To n\n                System.Console.WriteLine(i)\n            Next\n        Else\n            For j As Integer = 0 To n\n                System.Console.WriteLine(j + 1)\n            Next\n        End If\n    End Sub\nEnd Class\n");
+
+			string vbOutput = Run(vb, "SmartTagExecute", "3:9", "Consolidate Conditional Blocks").Replace("\r\n", "\n");
+
+			Assert.Contains("        For i As Integer = 0 To n\n            If a Then\n                System.Console.WriteLine(i)\n            Else\n                System.Console.WriteLine(i + 1)\n            End If\n        Next\n", vbOutput);
 		}
 
 		/// <summary>

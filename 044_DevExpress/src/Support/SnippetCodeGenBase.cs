@@ -82,4 +82,15 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		protected override string StatementTerminator { get { return ";"; } }
 	}
+
+	/// <summary>Visual Basic's snippets: as the C family's, with no terminator after a statement (its line ends it).</summary>
+	public class VBSnippetCodeGen : CSnippetCodeGen
+	{
+		public VBSnippetCodeGen(CodeGen codeGen)
+			: base(codeGen)
+		{
+		}
+
+		protected override string StatementTerminator { get { return string.Empty; } }
+	}
 }

@@ -233,6 +233,17 @@ namespace Refactor_CombineConditionals
             return true;
         }
 
+        NodeList GetInitializers(For loop)
+        {
+            // A Basic loop that declares its counter (For i As Integer = 0 To n) holds it as its
+            // implicit variable.
+            if (loop.ImplicitVariable == null)
+                return loop.Initializers;
+            NodeList result = new NodeList();
+            result.Add(loop.ImplicitVariable);
+            return result;
+        }
+
         bool CompareInitializers(NodeList ifForInitializers, NodeList elseForInitializers, For elseFor, TextDocument textDocument)
         {
             if (ifForInitializers == null && elseForInitializers == null)
@@ -304,7 +315,7 @@ namespace Refactor_CombineConditionals
 
         bool CompareForLoops(For ifFor, string ifForText, For elseFor, string elseForText, TextDocument textDocument)
         {
-            if (!CompareInitializers(ifFor.Initializers, elseFor.Initializers, elseFor, textDocument))
+            if (!CompareInitializers(GetInitializers(ifFor), GetInitializers(elseFor), elseFor, textDocument))
                 return false;
 
             if (!CompareForExpressions(ifFor, ifForText, ifFor.Condition, elseFor, elseForText, elseFor.Condition))
@@ -318,7 +329,7 @@ namespace Refactor_CombineConditionals
 
         bool CompareForNextLoops(For ifFor, string ifForText, For elseFor, string elseForText, TextDocument textDocument)
         {
-            if (!CompareInitializers(ifFor.Initializers, elseFor.Initializers, elseFor, textDocument))
+            if (!CompareInitializers(GetInitializers(ifFor), GetInitializers(elseFor), elseFor, textDocument))
                 return false;
             //for i = 1 to count step 10
             if (!CompareForExpressions(ifFor, ifForText, ifFor.ToExpression, elseFor, elseForText, elseFor.ToExpression))
@@ -459,7 +470,7 @@ namespace Refactor_CombineConditionals
 
             Expression condition = activeFor.Condition;
 
-            NodeList initializers = activeFor.Initializers;
+            NodeList initializers = GetInitializers(activeFor);
             NodeList incrementors = activeFor.Incrementors;
 
 			// The loop header (initializers, condition, incrementors) is always taken from the if

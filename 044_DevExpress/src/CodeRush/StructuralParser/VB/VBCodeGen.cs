@@ -25,7 +25,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		protected override XmlCodeGenBase CreateXmlGen() { return new VBXmlCodeGen(this); }
 		protected override NamespaceReferenceGenBase CreateNamespaceReferenceGen() { return new VBNamespaceReferenceGen(this); }
 		protected override NamespaceGenBase CreateNamespaceGen() { return new VBNamespaceGen(this); }
-		protected override SnippetCodeGenBase CreateSnippetGen() { return new CSnippetCodeGen(this); }
+		protected override SnippetCodeGenBase CreateSnippetGen() { return new VBSnippetCodeGen(this); }
 		protected override DirectiveCodeGenBase CreateDirectiveGen() { return new VBDirectiveCodeGen(this); }
 		protected override TemplateCodeGenBase CreateTemplateGen() { return null; }
 		protected override TemplateParameterCodeGenBase CreateTemplateParameterGen() { return null; }
