@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Consolidate Conditional Blocks and Use Explicit Notation, from the start.</summary>
+	/// <summary>162's Consolidate Conditional Blocks, Combine Conditionals and Use Explicit Notation, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -48,6 +48,23 @@ namespace IdeHost.Tests
 			string output = Run(file, "SmartTagExecute", "3:23", "Use Explicit Notation").Replace("\r\n", "\n");
 
 			Assert.Contains("        Dim value As Nullable(Of Integer) = Nothing\n", output);
+		}
+
+		/// <summary>
+		/// Combine Conditionals on two ifs in a row with the same body joins their conditions with the short-circuit or
+		/// (<c>||</c>, <c>OrElse</c>), so the second is still evaluated only where the first is false.
+		/// </summary>
+		[Fact]
+		public void CombineConditionals_JoinsTheConditionsWithTheShortCircuitOr()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Or.cs");
+			File.WriteAllText(file, "class C\n{\n    int M(bool a, bool b)\n    {\n        if (a)\n            return 1;\n        if (b)\n            return 1;\n        return 0;\n    }\n}\n");
+			string vb = Path.Combine(_Home, "Or.vb");
+			File.WriteAllText(vb, "Class C\n    Function M(a As Boolean, b As Boolean) As Integer\n        If a Then\n            Return 1\n        End If\n        If b Then\n            Return 1\n        End If\n        Return 0\n    End Function\nEnd Class\n");
+
+			Assert.Contains("    {\n        if (a || b)\n            return 1;\n        return 0;\n", Run(file, "SmartTagExecute", "5:9", "Combine Conditionals").Replace("\r\n", "\n"));
+			Assert.Contains("        If a OrElse b Then\n            Return 1\n        End If\n        Return 0\n", Run(vb, "SmartTagExecute", "3:9", "Combine Conditionals").Replace("\r\n", "\n"));
 		}
 	}
 }

@@ -228,7 +228,7 @@ namespace Refactor_CombineConditionals {
             
             for(int i = 1; i < conditions.Count; i++) {
                 Expression other = MakeParenthesized(conditions[i]);
-                combinedExpression = new LogicalOperation(combinedExpression, LogicalOperator.LogicalOr, other);
+                combinedExpression = new LogicalOperation(combinedExpression, LogicalOperator.ShortCircuitOr, other);
             }
             return ConditionalsHelper.GetSimplifiedExpressionIfNeeded(combinedExpression);
         }
