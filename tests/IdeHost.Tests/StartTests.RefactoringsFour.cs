@@ -1,0 +1,70 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>162's Consolidate Conditional Blocks, Combine Conditionals and Use Explicit Notation, from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Consolidate Conditional Blocks on an if whose branches run the same loop with variables of other names, declared
+		/// with a type or with <c>var</c>, writes the else branch's statements with the if branch's variable (the renamed
+		/// text was joined without its line breaks, and the statement's line was not found); in Visual Basic the loop keeps
+		/// the counter it declares (held as the loop's implicit variable, not among its initializers) and the statements
+		/// take no C# terminator.
+		/// </summary>
+		[Fact]
+		public void ConsolidateConditionalBlocks_RenamesTheElseLoopsVariable()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Loops.cs");
+			foreach (string type in new[] { "int", "var" })
+			{
+				File.WriteAllText(file, "class C\n{\n    void M(bool a, int n)\n    {\n        if (a)\n        {\n            for (" + type + " i = 0; i < n; i++)\n                System.Console.WriteLine(i);\n        }\n        else\n        {\n            for (" + type + " j = 0; j < n; j++)\n                System.Console.WriteLine(j + 1);\n        }\n    }\n}\n");
+
+				string output = Run(file, "SmartTagExecute", "5:9", "Consolidate Conditional Blocks").Replace("\r\n", "\n");
+
+				Assert.Contains("    {\n        for (" + type + " i = 0; i < n; i++)\n        {\n            if (a)\n                System.Console.WriteLine(i);\n            else\n                System.Console.WriteLine(i + 1);\n        }\n    }\n", output);
+			}
+			string vb = Path.Combine(_Home, "Loops.vb");
+			File.WriteAllText(vb, "Class C\n    Sub M(a As Boolean, n As Integer)\n        If a Then\n            For i As Integer = 0 To n\n                System.Console.WriteLine(i)\n            Next\n        Else\n            For j As Integer = 0 To n\n                System.Console.WriteLine(j + 1)\n            Next\n        End If\n    End Sub\nEnd Class\n");
+
+			string vbOutput = Run(vb, "SmartTagExecute", "3:9", "Consolidate Conditional Blocks").Replace("\r\n", "\n");
+
+			Assert.Contains("        For i As Integer = 0 To n\n            If a Then\n                System.Console.WriteLine(i)\n            Else\n                System.Console.WriteLine(i + 1)\n            End If\n        Next\n", vbOutput);
+		}
+
+		/// <summary>
+		/// Use Explicit Notation on a Visual Basic nullable type writes <c>Nullable(Of Integer)</c> (the type's name was
+		/// given with a trailing space, written before the type arguments).
+		/// </summary>
+		[Fact]
+		public void UseExplicitNotation_WritesTheGenericFormInVisualBasic()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "N.vb");
+			File.WriteAllText(file, "Class C\n    Function M() As Integer\n        Dim value As Integer? = Nothing\n        Return value\n    End Function\nEnd Class\n");
+
+			string output = Run(file, "SmartTagExecute", "3:23", "Use Explicit Notation").Replace("\r\n", "\n");
+
+			Assert.Contains("        Dim value As Nullable(Of Integer) = Nothing\n", output);
+		}
+
+		/// <summary>
+		/// Combine Conditionals on two ifs in a row with the same body joins their conditions with the short-circuit or
+		/// (<c>||</c>, <c>OrElse</c>), so the second is still evaluated only where the first is false.
+		/// </summary>
+		[Fact]
+		public void CombineConditionals_JoinsTheConditionsWithTheShortCircuitOr()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Or.cs");
+			File.WriteAllText(file, "class C\n{\n    int M(bool a, bool b)\n    {\n        if (a)\n            return 1;\n        if (b)\n            return 1;\n        return 0;\n    }\n}\n");
+			string vb = Path.Combine(_Home, "Or.vb");
+			File.WriteAllText(vb, "Class C\n    Function M(a As Boolean, b As Boolean) As Integer\n        If a Then\n            Return 1\n        End If\n        If b Then\n            Return 1\n        End If\n        Return 0\n    End Function\nEnd Class\n");
+
+			Assert.Contains("    {\n        if (a || b)\n            return 1;\n        return 0;\n", Run(file, "SmartTagExecute", "5:9", "Combine Conditionals").Replace("\r\n", "\n"));
+			Assert.Contains("        If a OrElse b Then\n            Return 1\n        End If\n        Return 0\n", Run(vb, "SmartTagExecute", "3:9", "Combine Conditionals").Replace("\r\n", "\n"));
+		}
+	}
+}
