@@ -527,10 +527,11 @@ namespace RalsaBex
             {
                 DelimiterCapableBlock block = element as DelimiterCapableBlock;
                 start = block.BlockCodeRange.Start;
-                // If the block has no recorded code range, the body is taken to start at column 1
-                // of the line after the block opener.
-                if (start.IsEmpty)
-                    start = new SourcePoint(block.BlockStart.Start.Line + 1, 1);
+                // If the block has no recorded code range, or the range starts on the block
+                // opener's line (right after it), the body is taken to start at column 1 of the
+                // line after the block opener.
+                if (start.IsEmpty || start.Line == block.BlockStart.End.Line)
+                    start = new SourcePoint(block.BlockStart.End.Line + 1, 1);
             }
         }
         #endregion

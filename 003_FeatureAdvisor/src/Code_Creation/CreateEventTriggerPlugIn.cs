@@ -201,8 +201,7 @@ namespace Code_Creation {
             SetEventTriggerMethodProperties(method, activeEvent);
             AddEventTriggerMethodParameters(method, activeEvent);
             AddEventTriggerMethodBody(method, activeEvent);
-            // A line break after the method keeps the member it is inserted before on a line of its own.
-            return CodeRush.Language.GenerateElement(method) + Environment.NewLine;
+            return CodeRush.Language.GenerateElement(method);
         }
 
         /// <summary>

@@ -167,9 +167,9 @@ namespace Refactor_BooleanToEnum
             if(parentMethod == null)
                 return false;
 
-            // method has no branches which would prevent us from updating all
-            // possible return statements
-            if(DevExpress.CodeRush.StructuralParser.CodeAnalysis.FlowBreakAnalysis.Detect(parentMethod) == DevExpress.CodeRush.StructuralParser.CodeAnalysis.FlowBreakAnalysisResult.None)
+            // every path of the method ends in a return (or a throw), so updating the return
+            // statements found updates every value the method gives
+            if(DevExpress.CodeRush.StructuralParser.CodeAnalysis.FlowBreakAnalysis.Detect(parentMethod) == DevExpress.CodeRush.StructuralParser.CodeAnalysis.FlowBreakAnalysisResult.Breaked)
                 return true;
 
             return false;

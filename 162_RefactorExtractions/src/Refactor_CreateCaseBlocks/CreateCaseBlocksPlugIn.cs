@@ -443,8 +443,9 @@ namespace Refactor_CreateCaseBlocks
                 else
                 {
                     // With no following statement, the insertion goes at the end of the
-                    // declaration, so a line break is put in front to start a new line.
-                    switchCode = "\r\n" + switchCode;
+                    // declaration, so a line break is put in front to start a new line, in place of
+                    // the one the generated code ends with.
+                    switchCode = "\r\n" + CodeRush.StrUtil.RemoveLastLineTerminator(switchCode);
                     return active.Range.End;
                 }
             }
@@ -467,6 +468,10 @@ namespace Refactor_CreateCaseBlocks
                         // otherwise it goes between the existing braces.
                         if (!IsSwitchHasCorrectCodeBlock(switchStatement))
                             return ((ParentingStatement)switchStatement).ParensRange.End;
+                        // A Basic Select Case's code starts at the end of its opening line, so the
+                        // cases start on a new line.
+                        if (CodeRush.Language.IsBasic)
+                            switchCode = "\r\n" + switchCode;
                         return ((DelimiterCapableBlock)switchStatement).BlockCodeRange.Start;
                     }
 
@@ -485,7 +490,7 @@ namespace Refactor_CreateCaseBlocks
                         return language.NextCodeSibling.Range.Start;
                     else
                     {
-                        switchCode = "\r\n" + switchCode;
+                        switchCode = "\r\n" + CodeRush.StrUtil.RemoveLastLineTerminator(switchCode);
                         return language.Range.End;
                     }
                 }

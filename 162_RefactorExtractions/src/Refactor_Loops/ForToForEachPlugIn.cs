@@ -413,11 +413,12 @@ namespace Refactor_Loops
 			if (activeFor == null)
 				return false;
 			// Avoid 'for' statements of (i; i < Array.Length; i++) { ... }
-			if (activeFor.Initializers == null || activeFor.Initializers.Count != 1)
+			LanguageElement initializer = GetLoopInitializer(activeFor);
+			if (initializer == null)
 				return false;
 
 			string varName; string varType;
-			if (!IsValidLoopInitialization(activeFor.Initializers[0], out varName, out varType))
+			if (!IsValidLoopInitialization(initializer, out varName, out varType))
 				return false;
 			if (!IsValidLoopCondition(activeFor, varName))
 				return false;
@@ -881,6 +882,13 @@ namespace Refactor_Loops
 				return string.Empty;
 			return forLoop.Initializers[0].Name;
 		}
+		/// <summary>The loop's one initializer, or the counter a Visual Basic loop declares itself (For i As Integer = 0 To ...).</summary>
+		private static LanguageElement GetLoopInitializer(For forLoop)
+		{
+			if (forLoop.Initializers != null && forLoop.Initializers.Count > 0)
+				return forLoop.Initializers.Count == 1 ? forLoop.Initializers[0] : null;
+			return forLoop.ImplicitVariable;
+		}
 		private bool IsRedundantVariable(LanguageElement node, string varType)
 		{
 			if (node == null || varType == null)
@@ -917,10 +925,7 @@ namespace Refactor_Loops
 		{
 			if (forLoop == null)
 				return false;
-			if (forLoop.Initializers == null || forLoop.Initializers.Count == 0 || forLoop.Initializers[0] == null)
-				return false;
-
-			Variable forLoopIteratorVariable = forLoop.Initializers[0] as Variable;
+			Variable forLoopIteratorVariable = GetLoopInitializer(forLoop) as Variable;
 			if (forLoopIteratorVariable == null)
 				return false;
 

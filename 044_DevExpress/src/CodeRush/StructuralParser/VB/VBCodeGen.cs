@@ -31,6 +31,26 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		protected override TemplateParameterCodeGenBase CreateTemplateParameterGen() { return null; }
 		protected override HtmlXmlCodeGenBase CreateHtmlXmlGen() { return null; }
 
+		int _Nesting;
+		/// <summary>
+		/// A statement, member or type written on its own ends its last line, as a Visual Basic line ends the statement:
+		/// the code it is put in front of stays on a line of its own.
+		/// </summary>
+		public override void GenerateElement(LanguageElement element)
+		{
+			_Nesting++;
+			try
+			{
+				base.GenerateElement(element);
+			}
+			finally
+			{
+				_Nesting--;
+			}
+			if (_Nesting == 0 && (element is Statement || element is Member || element is TypeDeclaration) && !(element is Param) && !Code.AtLineStart)
+				Code.WriteLine();
+		}
+
 		#region Shared by the generators
 		/// <summary>The Visual Basic keywords of the element's visibility and modifiers, each followed by a space.</summary>
 		internal static string GetModifiers(AccessSpecifiedElement element)
