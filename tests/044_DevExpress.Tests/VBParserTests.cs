@@ -112,8 +112,8 @@ namespace StructuralParser.Tests
 				"\tElse\r\n" +
 				"\tEnd If\r\n" +
 				"\tReturn x * 2\r\n" +
-				"End Function", code);
-			SourceFile file = Parse(new VB90Parser(), "Module M\r\n" + code + "\r\nEnd Module\r\n");
+				"End Function\r\n", code);
+			SourceFile file = Parse(new VB90Parser(), "Module M\r\n" + code + "End Module\r\n");
 			Method parsed = (Method)((Module)file.Nodes[0]).Nodes[0];
 			Assert.Equal("Twice", parsed.Name);
 			Assert.Equal(MemberVisibility.Public, parsed.Visibility);
@@ -189,7 +189,7 @@ namespace StructuralParser.Tests
 			Assert.Equal("c", loop.Initializer.Name);
 			Assert.Equal("Failed", ((Label)scan.Nodes[2]).Name);
 			Assert.True(((Resume)scan.Nodes[3]).IsNext);
-			Assert.Equal(method, new VBCodeGen().GenerateCode(scan).Replace("\tFailed:", "Failed:"));
+			Assert.Equal(method + "\r\n", new VBCodeGen().GenerateCode(scan).Replace("\tFailed:", "Failed:"));
 		}
 
 		#region Compiler directives and documentation comments
