@@ -78,6 +78,24 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
+		/// Encapsulate Property on a Visual Basic field whose type has an auto-implemented property writes a property that
+		/// reads and writes it through the field: with no accessor blocks on the target, it wrote an auto-implemented property
+		/// of its own, which reaches nothing.
+		/// </summary>
+		[Fact]
+		public void EncapsulateProperty_InVisualBasic_ReadsAndWritesAnAutoImplementedProperty()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Enc.vb");
+			File.WriteAllText(file, "Class D\n    Public Property P As Integer\nEnd Class\nClass C\n    Private d As D\nEnd Class\n");
+			WriteShortcuts(new[] { "SmartTagExecute", "Encapsulate Property,P", "81", "True" }, new[] { "Target Picker Accept", "", "13", "False" });
+
+			string text = Run(file, "Keys", "5:13", "Ctrl+Shift+Q, Down, Enter").Replace("\r\n", "\n");
+
+			Assert.Contains("    Public Property PD As Integer\n        Get\n            Return d.P\n        End Get\n        Set(ByVal value As Integer)\n            d.P = value\n        End Set\n    End Property\n    Private d As D\n", text);
+		}
+
+		/// <summary>
 		/// Boolean to Enum is offered on the return type of a method whose every path returns (its rule asked the flow
 		/// analysis for no break at all, which a method ending in a return never gives): the method returns a new enum's
 		/// values and its callers compare with them.

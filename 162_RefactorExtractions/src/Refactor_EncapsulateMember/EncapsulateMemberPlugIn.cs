@@ -414,8 +414,10 @@ namespace Refactor_EncapsulateMember {
 			string encapsulatedPropertyType = GetEncapsulatedMemberType(activeVariable, targetProperty);
 
 			string identifier = activeVariable.Name + CodeRush.Language.MemberAccessOperator + targetProperty.Name;
+			// A Visual Basic auto-implemented property reads and writes (unless ReadOnly) with no accessor blocks.
+			bool autoImplemented = targetProperty.IsAutoImplemented && targetProperty.GetMethod == null && targetProperty.SetMethod == null;
 			Get getMethod;
-			if (targetProperty.GetMethod != null) {
+			if (targetProperty.GetMethod != null || autoImplemented) {
 				getMethod = eb.BuildGetter();
 				Return returnStatement = eb.BuildReturn(identifier);
 				getMethod.AddNode(returnStatement);
@@ -425,7 +427,7 @@ namespace Refactor_EncapsulateMember {
 			}
 
 			Set setMethod;
-			if (targetProperty.SetMethod != null) {
+			if (targetProperty.SetMethod != null || (autoImplemented && !targetProperty.IsReadOnly)) {
 				setMethod = eb.BuildSetter();
 				setMethod.AddParameter(new Param(encapsulatedPropertyType, STR_Value));
 				Assignment assignment = eb.BuildAssignment(identifier, STR_Value);
