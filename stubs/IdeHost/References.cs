@@ -30,6 +30,21 @@ namespace IdeHost
 		/// <summary>The events of the project's references and imports (the stand-in changes neither while it runs).</summary>
 		public VSProjectEvents get_Events() { return _Events ?? (_Events = ComStandIn.Create<VSProjectEvents>(new LangProjectEvents())); }
 
+		/// <summary>
+		/// The namespaces every file of the project imports (Visual Basic's project imports): those an SDK-style Visual Basic
+		/// project imports by default, then the project file's Import items.
+		/// </summary>
+		public Imports get_Imports()
+		{
+			var imports = new List<string>();
+			if (_Project.ProjectFile.DocumentElement.HasAttribute("Sdk") && _Project.get_FullName().EndsWith(".vbproj", StringComparison.OrdinalIgnoreCase))
+				imports.AddRange(new[] { "Microsoft.VisualBasic", "System", "System.Collections", "System.Collections.Generic", "System.Diagnostics", "System.Linq", "System.Xml.Linq", "System.Threading.Tasks" });
+			foreach (XmlElement item in DteProject.Elements(_Project.ProjectFile.DocumentElement, "Import"))
+				if (item.HasAttribute("Include") && !imports.Contains(item.GetAttribute("Include")))
+					imports.Add(item.GetAttribute("Include"));
+			return ComStandIn.Create<Imports>(new DteImports(imports));
+		}
+
 		public References get_References()
 		{
 			if (_References == null)
@@ -98,6 +113,18 @@ namespace IdeHost
 
 		public ReferencesEvents get_ReferencesEvents() { return _References; }
 		public ImportsEvents get_ImportsEvents() { return _Imports; }
+	}
+
+	/// <summary>A project's imported namespaces (VSProject.Imports), counted from 1.</summary>
+	public class DteImports
+	{
+		readonly List<string> _Imports;
+
+		public DteImports(List<string> imports) { _Imports = imports; }
+
+		public int get_Count() { return _Imports.Count; }
+		public string Item(int lIndex) { return _Imports[lIndex - 1]; }
+		public IEnumerator GetEnumerator() { return _Imports.GetEnumerator(); }
 	}
 
 	/// <summary>A project's references (VSProject.References).</summary>

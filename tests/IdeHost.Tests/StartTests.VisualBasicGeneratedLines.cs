@@ -96,6 +96,27 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
+		/// Encapsulate Event in a one-project Visual Basic solution types the new event by the target event's type named
+		/// through the project's imports (an SDK-style project imports System): the project served no imports, the type
+		/// resolved to nothing, and the event was written As Object, with no RaiseEvent.
+		/// </summary>
+		[Fact]
+		public void EncapsulateEvent_InAVisualBasicProject_ResolvesTheTypeThroughTheProjectsImports()
+		{
+			Directory.CreateDirectory(Path.Combine(_Home, "A"));
+			File.WriteAllText(Path.Combine(_Home, "A", "A.vbproj"), "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>net48</TargetFramework></PropertyGroup></Project>");
+			File.WriteAllText(Path.Combine(_Home, "A", "Enc.vb"), "Class D\n    Public Event E As EventHandler\nEnd Class\nClass C\n    Private d As D\nEnd Class\n");
+			string solution = Path.Combine(_Home, "One.sln");
+			File.WriteAllText(solution, "Project(\"{F184B08F-C81C-45F6-A57F-5ABD9991F28F}\") = \"A\", \"A\\A.vbproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+			WriteShortcuts(new[] { "SmartTagExecute", "Encapsulate Event,E", "81", "True" }, new[] { "Target Picker Accept", "", "13", "False" });
+
+			string text = Run(solution, "Keys", "A/Enc.vb:5:13", "Ctrl+Shift+Q, Down, Enter").Replace("\r\n", "\n");
+
+			Assert.Contains("    Public Custom Event ED As System.EventHandler\n        AddHandler(ByVal value As System.EventHandler)\n            AddHandler d.E, value\n", text);
+			Assert.Contains("        RaiseEvent(ByVal sender As Object, ByVal e As System.EventArgs)\n        End RaiseEvent\n    End Event\n", text);
+		}
+
+		/// <summary>
 		/// Boolean to Enum is offered on the return type of a method whose every path returns (its rule asked the flow
 		/// analysis for no break at all, which a method ending in a return never gives): the method returns a new enum's
 		/// values and its callers compare with them.
