@@ -1,8 +1,8 @@
-// Stand-in for the IDE's project system (VSLangProj.VSProject, References, Reference; the IDE can't run here): a
-// C# or Visual Basic project's assembly references, as the IDE resolves them for its build: the Reference items of
-// the project file (by their HintPath) and, for packages, the compile assemblies the last restore chose
-// (obj/project.assets.json). The core's project loader reads them, so the test-framework plug-ins see which
-// framework a project uses and where it is.
+// Stand-in for the IDE's project system (VSLangProj.VSProject, References, Reference, Imports; the IDE can't run here):
+// a Visual Basic project's imports, and a C# or Visual Basic project's assembly references, as the IDE resolves them
+// for its build: the Reference items of the project file (by their HintPath) and, for packages, the compile
+// assemblies the last restore chose (obj/project.assets.json). The core's project loader reads them, so the
+// test-framework plug-ins see which framework a project uses and where it is.
 using System;
 using System.Collections;
 using System.Collections.Generic;
