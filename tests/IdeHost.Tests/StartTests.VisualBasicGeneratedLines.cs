@@ -117,6 +117,22 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
+		/// Consolidate Using Statements is offered on a Visual Basic Using keyword: the parser gave a Using's variable the
+		/// whole statement's range, so the caret could never stand before the variable, where the provider is offered.
+		/// </summary>
+		[Fact]
+		public void ConsolidateUsingStatements_InVisualBasic_JoinsTheNestedUsings()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Using.vb");
+			File.WriteAllText(file, "Imports System.IO\nClass C\n    Sub M()\n        Using a As New StringReader(\"a\")\n            Using b As New StringReader(\"b\")\n                Console.WriteLine(a.ReadLine() & b.ReadLine())\n            End Using\n        End Using\n    End Sub\nEnd Class\n");
+
+			string text = Run(file, "SmartTagExecute", "4:9", "Consolidate Using Statements").Replace("\r\n", "\n");
+
+			Assert.Contains("        Using a As StringReader = New StringReader(\"a\"), b As StringReader = New StringReader(\"b\")\n            Console.WriteLine(a.ReadLine() & b.ReadLine())\n        End Using\n    End Sub\n", text);
+		}
+
+		/// <summary>
 		/// Boolean to Enum is offered on the return type of a method whose every path returns (its rule asked the flow
 		/// analysis for no break at all, which a method ending in a return never gives): the method returns a new enum's
 		/// values and its callers compare with them.

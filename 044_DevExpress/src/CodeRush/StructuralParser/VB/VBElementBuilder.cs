@@ -633,7 +633,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					SetModifiers(variable, modifiers);
 					variable.Name = variableName;
 					variable.NameRange = GetRange(name.Identifier);
-					variable.SetRange(declarators.Count == 1 && declarator.Names.Count == 1 ? GetRange(declaration)
+					// A Using statement's variable is its declarator alone (Using r As New StringReader("a")), as C#'s is.
+					variable.SetRange(declarators.Count == 1 && declarator.Names.Count == 1 && !(declaration is UsingStatementSyntax) ? GetRange(declaration)
 						: new SourceRange(GetPoint(name.SpanStart), GetPoint(declarator.Span.End)));
 					AddAttributes(variable, attributes);
 					if (variables.Count > 0)
