@@ -215,7 +215,16 @@ namespace RalsaBex
 		{
 			if (element == null)
 				return string.Empty;
-			string name = member == null ? element.Name : element.Name + "." + member.Name;
+			GenericModifier modifier = element.GenericModifier;
+			string typeArguments = string.Empty;
+			if (modifier != null && modifier.TypeParameters != null && modifier.TypeParameters.Count > 0)
+			{
+				string[] names = new string[modifier.TypeParameters.Count];
+				for (int i = 0; i < names.Length; i++)
+					names[i] = modifier.TypeParameters[i].Name;
+				typeArguments = "(Of " + string.Join(", ", names) + ")";
+			}
+			string name = member == null ? element.Name + typeArguments : element.Name + typeArguments + "." + member.Name;
 			if (!isFirstImplements)
 				return ", " + name;
 			return (member == null ? "Implements " : " Implements ") + name;
@@ -277,6 +286,10 @@ namespace RalsaBex
 			if (document == null || point.IsEmpty || string.IsNullOrEmpty(code))
 				return;
 			document.SetText(new SourceRange(point, point), code);
+			// A statement on a line of its own (Inherits, Implements) is indented as the editor lays out the type.
+			TextDocument textDocument = document as TextDocument;
+			if (textDocument != null && code.StartsWith(Environment.NewLine))
+				textDocument.Format(new SourceRange(point.Line + 1, 1, point.Line + 1, code.Length));
 		}
 		#endregion
 

@@ -72,5 +72,28 @@ namespace IdeHost.Tests
 
 			Assert.Contains(":\nClass C\n    Function F(ByVal a As Integer) As Integer\n        Return a * 2\n    End Function\nEnd Class\n", output);
 		}
+
+		/// <summary>
+		/// Implement IEquatable and Implement IComparable in Visual Basic write members that compile, on lines of their own
+		/// below an indented Implements statement: the members went onto the type's header line, the Visual Basic code
+		/// generator wrote C#'s type keywords (bool, int, object) and a type check without TypeOf, and the Implements
+		/// statement left out a generic interface's type arguments and stood at the margin.
+		/// </summary>
+		[Fact]
+		public void ImplementInterfaces_InVisualBasic_WriteCompilingMembersBelowTheImplementsStatement()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "P.vb");
+			File.WriteAllText(file, "Imports System\nPublic Class P\n    Private _name As String\n    Private _age As Integer\nEnd Class\n");
+
+			string equatable = Run(file, "SmartTagExecute", "2:15", "Implement IEquatable").Replace("\r\n", "\n");
+			string comparable = Run(file, "SmartTagExecute", "2:15", "Implement IComparable").Replace("\r\n", "\n");
+
+			Assert.Contains("Public Class P\n    Implements IEquatable(Of P)\n    Public Overrides Function Equals(ByVal obj As Object) As Boolean\n        If TypeOf obj Is P Then\n", equatable);
+			Assert.Contains("    Public Overrides Function GetHashCode() As Integer\n", equatable);
+			Assert.Contains("    End Function\n    Private _name As String\n", equatable);
+			Assert.Contains("Public Class P\n    Implements IComparable, IComparable(Of P)\n    Public Function CompareTo(ByVal obj As Object) As Integer Implements IComparable.CompareTo\n", comparable);
+			Assert.Contains("        Dim result As Integer = 0\n", comparable);
+		}
 	}
 }

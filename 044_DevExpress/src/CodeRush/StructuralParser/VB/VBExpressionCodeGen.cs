@@ -108,7 +108,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				GenerateExpression(expression.Qualifier);
 				Write(".");
 			}
-			Write(expression.Name);
+			Write(expression.Qualifier == null ? BasicTypeName(expression.Name) : expression.Name);
 			if (expression.IsGeneric)
 			{
 				Write("(Of ");
@@ -117,6 +117,13 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			}
 			if (expression.IsNullable)
 				Write("?");
+		}
+		/// <summary>The Visual Basic keyword for a C# built-in type's keyword (Integer for int); other names as given.</summary>
+		static string BasicTypeName(string name)
+		{
+			string fullName = DevExpress.CodeRush.StructuralParser.CSharp.CSharp20Tokens.Instance.GetFullTypeName(name);
+			string basicName = VB90Tokens.Instance.GetSimpleTypeName(fullName);
+			return basicName != fullName ? basicName : name;
 		}
 		protected override void GenerateQualifiedAliasExpression(QualifiedAliasExpression expression)
 		{
@@ -235,6 +242,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		}
 		protected override void GenerateBinaryOperatorExpression(BinaryOperatorExpression expression)
 		{
+			if (expression is TypeCheck)
+				Write("TypeOf ");
 			GenerateExpression(expression.LeftSide);
 			Write(" " + GetOperatorText(expression) + " ");
 			GenerateExpression(expression.RightSide);
