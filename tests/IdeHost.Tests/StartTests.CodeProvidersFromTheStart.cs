@@ -95,5 +95,24 @@ namespace IdeHost.Tests
 			Assert.Contains("Public Class P\n    Implements IComparable, IComparable(Of P)\n    Public Function CompareTo(ByVal obj As Object) As Integer Implements IComparable.CompareTo\n", comparable);
 			Assert.Contains("        Dim result As Integer = 0\n", comparable);
 		}
+
+		/// <summary>
+		/// Add Initialization (through parameter) passes the new argument where the constructor is called: the call
+		/// update took the reference search's method calls but not its object creations, so `new C()` was left without it.
+		/// </summary>
+		[Fact]
+		public void AddInitializationThroughParameter_PassesTheArgumentToTheObjectCreations()
+		{
+			Directory.CreateDirectory(Path.Combine(_Home, "A"));
+			File.WriteAllText(Path.Combine(_Home, "A", "A.csproj"), "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>net48</TargetFramework></PropertyGroup></Project>");
+			File.WriteAllText(Path.Combine(_Home, "A", "F.cs"), "class C\n{\n    private int count;\n    public C()\n    {\n    }\n    void M()\n    {\n        new C();\n    }\n}\n");
+			string solution = Path.Combine(_Home, "One.sln");
+			File.WriteAllText(solution, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"A\", \"A\\A.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+
+			string output = TextOf(Run(solution, "SmartTagExecute", "A/F.cs:3:17", "Add Initialization (through parameter)"), "F.cs");
+
+			Assert.Contains("    public C(int count)\n    {\n        this.count = count;\n    }\n", output);
+			Assert.Contains("        new C(0);\n", output);
+		}
 	}
 }

@@ -275,8 +275,8 @@ namespace DevExpress.CodeRush.Core.Replacement
                 case StructuralParser.LanguageElementType.PropertyReference:
                     return true;
             }
-            // the reference search hands the call itself, whose arguments the instructions rewrite
-            return element is StructuralParser.IMethodCallExpression || element is StructuralParser.IMethodCallStatement;
+            // the reference search hands the call itself (a constructor's: the object creation), whose arguments the instructions rewrite
+            return element is StructuralParser.IMethodCallExpression || element is StructuralParser.IMethodCallStatement || element is StructuralParser.IObjectCreationExpression;
         }
 
         protected bool IsActiveElement(StructuralParser.IElement element)
