@@ -72,5 +72,47 @@ namespace IdeHost.Tests
 
 			Assert.Contains(":\nClass C\n    Function F(ByVal a As Integer) As Integer\n        Return a * 2\n    End Function\nEnd Class\n", output);
 		}
+
+		/// <summary>
+		/// Implement IEquatable and Implement IComparable in Visual Basic write members that compile, on lines of their own
+		/// below an indented Implements statement: the members went onto the type's header line, the Visual Basic code
+		/// generator wrote C#'s type keywords (bool, int, object) and a type check without TypeOf, and the Implements
+		/// statement left out a generic interface's type arguments and stood at the margin.
+		/// </summary>
+		[Fact]
+		public void ImplementInterfaces_InVisualBasic_WriteCompilingMembersBelowTheImplementsStatement()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "P.vb");
+			File.WriteAllText(file, "Imports System\nPublic Class P\n    Private _name As String\n    Private _age As Integer\nEnd Class\n");
+
+			string equatable = Run(file, "SmartTagExecute", "2:15", "Implement IEquatable").Replace("\r\n", "\n");
+			string comparable = Run(file, "SmartTagExecute", "2:15", "Implement IComparable").Replace("\r\n", "\n");
+
+			Assert.Contains("Public Class P\n    Implements IEquatable(Of P)\n    Public Overrides Function Equals(ByVal obj As Object) As Boolean\n        If TypeOf obj Is P Then\n", equatable);
+			Assert.Contains("    Public Overrides Function GetHashCode() As Integer\n", equatable);
+			Assert.Contains("    End Function\n    Private _name As String\n", equatable);
+			Assert.Contains("Public Class P\n    Implements IComparable, IComparable(Of P)\n    Public Function CompareTo(ByVal obj As Object) As Integer Implements IComparable.CompareTo\n", comparable);
+			Assert.Contains("        Dim result As Integer = 0\n", comparable);
+		}
+
+		/// <summary>
+		/// Add Initialization (through parameter) passes the new argument where the constructor is called: the call
+		/// update took the reference search's method calls but not its object creations, so `new C()` was left without it.
+		/// </summary>
+		[Fact]
+		public void AddInitializationThroughParameter_PassesTheArgumentToTheObjectCreations()
+		{
+			Directory.CreateDirectory(Path.Combine(_Home, "A"));
+			File.WriteAllText(Path.Combine(_Home, "A", "A.csproj"), "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>net48</TargetFramework></PropertyGroup></Project>");
+			File.WriteAllText(Path.Combine(_Home, "A", "F.cs"), "class C\n{\n    private int count;\n    public C()\n    {\n    }\n    void M()\n    {\n        new C();\n    }\n}\n");
+			string solution = Path.Combine(_Home, "One.sln");
+			File.WriteAllText(solution, "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"A\", \"A\\A.csproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+
+			string output = TextOf(Run(solution, "SmartTagExecute", "A/F.cs:3:17", "Add Initialization (through parameter)"), "F.cs");
+
+			Assert.Contains("    public C(int count)\n    {\n        this.count = count;\n    }\n", output);
+			Assert.Contains("        new C(0);\n", output);
+		}
 	}
 }
