@@ -54,8 +54,8 @@ namespace Refactor_All.Tests
 			document.SetCaret(5, 5);
 			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
 			provider.Execute();
-			// The conditions are joined with the model's LogicalOr (C#'s |), each in parentheses.
-			Assert.Equal("class C { int F(bool a, bool b, bool c) { if ((a) | (b)) return 1; if (c) return 2; return 0; } }", Flat(document));
+			// The conditions are joined with the short-circuit or, each in parentheses.
+			Assert.Equal("class C { int F(bool a, bool b, bool c) { if ((a) || (b)) return 1; if (c) return 2; return 0; } }", Flat(document));
 
 			// An if that holds only another if: the two are consolidated into one.
 			document = Editor.Open("Consolidate.cs",
