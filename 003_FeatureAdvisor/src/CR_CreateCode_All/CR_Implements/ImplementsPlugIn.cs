@@ -568,7 +568,7 @@ namespace CR_CreateCode_All.CR_Implements
             // interface and the namespace import together.
             using (ea.TextDocument.NewCompoundAction(cpImplementISerializable.DisplayName))
             {
-                SourceRange range = ea.TextDocument.InsertText(insertionPoint, CodeRush.Language.IsBasic ? "\r\n" + code : code);
+                SourceRange range = ea.TextDocument.InsertText(insertionPoint, CodeRush.Language.IsBasic ? "\r\n" + CodeRush.StrUtil.RemoveLastLineTerminator(code) : code);
                 // The range is widened by one line before the inserted text is formatted.
                 range = new SourceRange(range.Start, range.End.OffsetPoint(1, 0));
                 ea.TextDocument.Format(range);
@@ -781,7 +781,7 @@ namespace CR_CreateCode_All.CR_Implements
             SourcePoint insertionPoint = GetInsertionPoint(typeDeclaration);
             using (ea.TextDocument.NewCompoundAction(cpImplementComparable.DisplayName))
             {
-                SourceRange range = ea.TextDocument.InsertText(insertionPoint, CodeRush.Language.IsBasic ? "\r\n" + code : code);
+                SourceRange range = ea.TextDocument.InsertText(insertionPoint, CodeRush.Language.IsBasic ? "\r\n" + CodeRush.StrUtil.RemoveLastLineTerminator(code) : code);
                 range = new SourceRange(range.Start, range.End.OffsetPoint(1, 0));
                 ea.TextDocument.Format(range);
                 CodeRush.Source.ImplementInterface(typeDeclaration, new Interface("IComparable"));
@@ -1244,8 +1244,8 @@ namespace CR_CreateCode_All.CR_Implements
         }
 
         /// <summary>
-        /// Basic inserts at the end of the declaration line, the code then starting on a line of its
-        /// own; C# inserts just after the opening brace.
+        /// Basic inserts at the end of the declaration line, the code (less its last line end) then
+        /// starting on a line of its own; C# inserts just after the opening brace.
         /// </summary>
         private SourcePoint GetInsertionPoint(TypeDeclaration typeDeclaration)
         {
@@ -1305,7 +1305,7 @@ namespace CR_CreateCode_All.CR_Implements
             SourcePoint insertionPoint = GetInsertionPoint(typeDeclaration);
             using (ea.TextDocument.NewCompoundAction(cpImplementIEquatable.DisplayName))
             {
-                SourceRange range = ea.TextDocument.InsertText(insertionPoint, CodeRush.Language.IsBasic ? "\r\n" + code : code);
+                SourceRange range = ea.TextDocument.InsertText(insertionPoint, CodeRush.Language.IsBasic ? "\r\n" + CodeRush.StrUtil.RemoveLastLineTerminator(code) : code);
                 range = new SourceRange(range.Start, range.End.OffsetPoint(1, 0));
                 ea.TextDocument.Format(range);
                 // Only the generic interface is added; the generated Equals(object) and the
