@@ -48,7 +48,7 @@ namespace IdeHost.Tests
 
 			string output = Run(solution, "SmartTagExecute", "Web/Default.aspx:4:3-4:18", "Extract ContentPlaceHolder (and create master page)").Replace("\r\n", "\n");
 
-			Assert.Contains("<%@ Page Language=\"C#\" MasterPageFile=\"NewMasterPageFile0.master\" %>\n<asp:Content ContentPlaceHolderID=\"NewContentPlaceHolderId\" runat=\"server\"><div>Text</div></asp:Content>", output);
+			Assert.Contains("<%@ Page Language=\"C#\" MasterPageFile=\"NewMasterPageFile0.master\" %>\n<asp:Content ContentPlaceHolderID=\"NewContentPlaceHolderId\" runat=\"server\">\n<div>Text</div>\n</asp:Content>", output);
 			Assert.Contains("<body>\n  <asp:ContentPlaceHolder id=\"NewContentPlaceHolderId\" runat=\"server\"></asp:ContentPlaceHolder>\n</body>", File.ReadAllText(Path.Combine(folder, "NewMasterPageFile0.master")).Replace("\r\n", "\n"));
 		}
 
@@ -70,7 +70,7 @@ namespace IdeHost.Tests
 			string output = Run(solution, "SmartTagExecute", "Web/Default.aspx:3:3-3:18", "Extract ContentPlaceHolder").Replace("\r\n", "\n");
 
 			Assert.Contains("runat=\"server\">\n  <asp:ContentPlaceHolder id=\"NewContentPlaceHolderId\" runat=\"server\"></asp:ContentPlaceHolder>\n</asp:Content>", output);
-			Assert.Contains("<%@ Page MasterPageFile=\"Default.aspx\" CodeFile=\"NewCodeFile0.aspx.cs\" Language=\"C#\" Inherits=\"NewCodeFile0\" %>\n<asp:Content ContentPlaceHolderID=\"NewContentPlaceHolderId\" runat=\"server\"><div>Text</div></asp:Content>", File.ReadAllText(Path.Combine(folder, "NewCodeFile0.aspx")).Replace("\r\n", "\n"));
+			Assert.Contains("<%@ Page MasterPageFile=\"Default.aspx\" CodeFile=\"NewCodeFile0.aspx.cs\" Language=\"C#\" Inherits=\"NewCodeFile0\" %>\n<asp:Content ContentPlaceHolderID=\"NewContentPlaceHolderId\" runat=\"server\">\n<div>Text</div>\n</asp:Content>", File.ReadAllText(Path.Combine(folder, "NewCodeFile0.aspx")).Replace("\r\n", "\n"));
 			Assert.Contains("public partial class NewCodeFile0 : System.Web.UI.Page", File.ReadAllText(Path.Combine(folder, "NewCodeFile0.aspx.cs")));
 		}
 	}
