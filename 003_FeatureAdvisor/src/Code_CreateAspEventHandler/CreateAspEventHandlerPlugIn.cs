@@ -513,7 +513,15 @@ namespace Code_CreateAspEventHandler
 				// straight to the start of its block; otherwise the user picks the spot.
 				if (firstClass.NodeCount == 0)
 				{
-					Apply(_FileNode, _MethodText, _Attribute, firstClass.BlockCodeRange.Start, false);
+					// A Visual Basic class's block starts on the header's line; its code starts on
+					// the line after the header, its Inherits and its Implements statements.
+					SourcePoint start = firstClass.BlockCodeRange.Start;
+					if (CodeBehindLanguageID == "Basic")
+					{
+						CodeRush.File.Activate(codeBehind.Name);
+						start = CodeRush.Language.GetCodeBlockStart(firstClass);
+					}
+					Apply(_FileNode, _MethodText, _Attribute, start, false);
 				}
 				else
 				{
