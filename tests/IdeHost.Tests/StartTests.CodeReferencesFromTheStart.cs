@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace IdeHost.Tests
@@ -21,6 +22,30 @@ namespace IdeHost.Tests
 
 			Assert.Contains("    Partial Public Class _Default\n        Inherits System.Web.UI.Page\n        Private Sub Button1_Click(ByVal sender As Object, ByVal e As EventArgs)\n", text);
 			Assert.Contains("        End Sub\n    End Class\nEnd Namespace\n", text);
+		}
+
+		/// <summary>
+		/// Implement IComparable and Implement ISerializable on a structure write members that compile: CompareTo cast obj
+		/// with "as" and compared the structure with null, and the deserializing constructor was protected and, in C#, returned
+		/// before it had assigned the fields.
+		/// </summary>
+		[Fact]
+		public void ImplementInterfaces_OnAStructure_WriteCompilingMembers()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "S.cs");
+			File.WriteAllText(file, "using System;\npublic struct S\n{\n    private string _name;\n    private int _age;\n}\n");
+			string basicFile = Path.Combine(_Home, "S.vb");
+			File.WriteAllText(basicFile, "Imports System\nPublic Structure S\n    Private _name As String\n    Private _age As Integer\nEnd Structure\n");
+
+			string comparable = Run(file, "SmartTagExecute", "2:16", "Implement IComparable").Replace("\r\n", "\n");
+			string serializable = Run(file, "SmartTagExecute", "2:16", "Implement ISerializable").Replace("\r\n", "\n");
+			string basicSerializable = Run(basicFile, "SmartTagExecute", "2:18", "Implement ISerializable").Replace("\r\n", "\n");
+
+			Assert.Contains("            return 1;\n        if (obj is S)\n            return CompareTo((S)obj);\n        throw new ArgumentException(\"obj is not a S\");\n    }\n", comparable);
+			Assert.Contains("    public int CompareTo(S other)\n    {\n        int result = 0;\n", comparable);
+			Assert.Contains("    private S(SerializationInfo info, StreamingContext context) : this()\n    {\n        if (info == null)\n", serializable);
+			Assert.Contains("    Implements ISerializable\n    Private Sub New(ByVal info As SerializationInfo, ByVal context As StreamingContext)\n", basicSerializable);
 		}
 	}
 }

@@ -486,9 +486,9 @@ namespace CR_CreateCode_All.CR_Implements
             method.AddNode(methodCall);
         }
         /// <summary>
-        /// Emits the protected deserializing constructor (SerializationInfo info, StreamingContext
-        /// context). A null info returns at once; otherwise each member is assigned from info in
-        /// list order.
+        /// Emits the protected (a structure's: private) deserializing constructor (SerializationInfo
+        /// info, StreamingContext context). A null info returns at once; otherwise each member is
+        /// assigned from info in list order.
         /// </summary>
         private void CreateConstructor(TypeDeclaration typeDeclaration, List<IMemberElement> fieldsToSerialize, ElementBuilder builder)
         {
@@ -502,6 +502,14 @@ namespace CR_CreateCode_All.CR_Implements
             builder.AddNode(null, constructor);
 
             constructor.Visibility = MemberVisibility.Protected;
+            // A structure has no protected members, and in C# its constructor assigns every field
+            // before a return, which the call of its default constructor does.
+            if (typeDeclaration.ElementType == LanguageElementType.Struct)
+            {
+                constructor.Visibility = MemberVisibility.Private;
+                if (!CodeRush.Language.IsBasic)
+                    builder.AddConstructorInitializer(constructor, builder.BuildThisConstructorInitializer(new ExpressionCollection()));
+            }
             constructor.Parameters.Add(builder.BuildParameter("SerializationInfo", "info", ArgumentDirection.In));
             constructor.Parameters.Add(builder.BuildParameter("StreamingContext", "context", ArgumentDirection.In));
             constructor.AddNode(BuildParamContract(builder, "info"));
@@ -687,6 +695,20 @@ namespace CR_CreateCode_All.CR_Implements
             compareToMethod.Parameters.Add(builder.BuildParameter("object", paramName, ArgumentDirection.In));
 
             compareToMethod.AddNode(BuildParamContract(builder, paramName, 1));
+            if (typeDeclaration.ElementType == LanguageElementType.Struct)
+            {
+                // A structure can be neither the type of an "as" cast nor compared with null, so obj
+                // is checked for the type and cast to it.
+                If ifNode = builder.BuildIf(builder.BuildTypeCheck(builder.BuildElementReference(paramName), builder.BuildTypeReference(typeDeclaration.Name)));
+                ExpressionCollection castArguments = new ExpressionCollection();
+                castArguments.Add(builder.BuildTypeCast(builder.BuildTypeReference(typeDeclaration.Name), builder.BuildElementReference(paramName)));
+                ifNode.AddNode(builder.BuildReturn(builder.BuildMethodCallExpression(builder.BuildElementReference(STR_CompareTo), castArguments)));
+                compareToMethod.AddNode(ifNode);
+                ExpressionCollection messageArguments = new ExpressionCollection();
+                messageArguments.Add(builder.BuildPrimitiveFromObject(String.Format("obj is not a {0}", typeDeclaration.Name)));
+                compareToMethod.AddNode(builder.BuildThrow(builder.BuildObjectCreationExpression("ArgumentException", messageArguments)));
+                return;
+            }
             const string tempVarName = "other";
 
             compareToMethod.AddNode(builder.BuildInitializedVariable(typeDeclaration.Name,
@@ -700,7 +722,7 @@ namespace CR_CreateCode_All.CR_Implements
             compareToMethod.AddNode(builder.BuildReturn(method));
         }
         /// <summary>
-        /// Emits the typed CompareTo. A null other returns 1. Members are then compared in
+        /// Emits the typed CompareTo. A null other of a class returns 1. Members are then compared in
         /// declaration order with this.m.CompareTo(other.m), and the first nonzero result is
         /// returned; 0 means all members were equal. For members (a, b), a decides unless it ties,
         /// then b decides.
@@ -726,7 +748,8 @@ namespace CR_CreateCode_All.CR_Implements
             }
 
             compareToMethod.Parameters.Add(builder.BuildParameter(typeDeclaration.Name, tempVarName, ArgumentDirection.In));
-            compareToMethod.AddNode(BuildParamContract(builder, tempVarName, 1));
+            if (typeDeclaration.ElementType != LanguageElementType.Struct)
+                compareToMethod.AddNode(BuildParamContract(builder, tempVarName, 1));
 
             // "result" must match the name AddCompare assigns and returns.
             compareToMethod.AddNode(builder.BuildInitializedVariable("int", "result", 0));
