@@ -47,5 +47,25 @@ namespace IdeHost.Tests
 			Assert.Contains("    private S(SerializationInfo info, StreamingContext context) : this()\n    {\n        if (info == null)\n", serializable);
 			Assert.Contains("    Implements ISerializable\n    Private Sub New(ByVal info As SerializationInfo, ByVal context As StreamingContext)\n", basicSerializable);
 		}
+
+		/// <summary>
+		/// Implement IEquatable and Implement ISerializable in a Visual Basic class that inherits and implements write the
+		/// members below its Inherits and Implements statements: they went in after the class's header, above the Inherits
+		/// statement, which must come first.
+		/// </summary>
+		[Fact]
+		public void ImplementInterfaces_InVisualBasic_WriteTheMembersBelowTheInheritsAndImplementsStatements()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "B.vb");
+			File.WriteAllText(file, "Imports System\nPublic Class B\nEnd Class\nPublic Class P\n    Inherits B\n    Implements ICloneable\n    Private _name As String\n"
+				+ "    Public Function Clone() As Object Implements ICloneable.Clone\n        Return Me\n    End Function\nEnd Class\n");
+
+			string equatable = Run(file, "SmartTagExecute", "4:15", "Implement IEquatable").Replace("\r\n", "\n");
+			string serializable = Run(file, "SmartTagExecute", "4:15", "Implement ISerializable").Replace("\r\n", "\n");
+
+			Assert.Contains("Public Class P\n    Inherits B\n    Implements ICloneable, IEquatable(Of P)\n    Public Overrides Function Equals(ByVal obj As Object) As Boolean\n", equatable);
+			Assert.Contains("Public Class P\n    Inherits B\n    Implements ICloneable, ISerializable\n    Protected Sub New(ByVal info As SerializationInfo, ByVal context As StreamingContext)\n", serializable);
+		}
 	}
 }

@@ -1273,7 +1273,16 @@ namespace CR_CreateCode_All.CR_Implements
         private SourcePoint GetInsertionPoint(TypeDeclaration typeDeclaration)
         {
             if (CodeRush.Language.IsBasic)
-                return typeDeclaration.BlockCodeRange.Start;
+            {
+                // A Visual Basic type opens with its Inherits and Implements statements; the members
+                // go in after the last of them, else after the type's header.
+                SourcePoint start = typeDeclaration.BlockCodeRange.Start;
+                if (typeDeclaration.PrimaryAncestorType != null)
+                    start = typeDeclaration.PrimaryAncestorType.Range.End;
+                if (typeDeclaration.SecondaryAncestorTypes != null && typeDeclaration.SecondaryAncestorTypes.Count > 0)
+                    start = typeDeclaration.SecondaryAncestorTypes[typeDeclaration.SecondaryAncestorTypes.Count - 1].Range.End;
+                return start;
+            }
             else
                 return typeDeclaration.BlockStart.End;
         }
