@@ -67,5 +67,21 @@ namespace IdeHost.Tests
 			Assert.Contains("Public Class P\n    Inherits B\n    Implements ICloneable, IEquatable(Of P)\n    Public Overrides Function Equals(ByVal obj As Object) As Boolean\n", equatable);
 			Assert.Contains("Public Class P\n    Inherits B\n    Implements ICloneable, ISerializable\n    Protected Sub New(ByVal info As SerializationInfo, ByVal context As StreamingContext)\n", serializable);
 		}
+
+		/// <summary>
+		/// Implement ISerializable reads a member of a generic type back with its type arguments: the cast and the typeof were
+		/// made from the type's declaration, which has none (`(List)info.GetValue("_items", typeof(List))`).
+		/// </summary>
+		[Fact]
+		public void ImplementISerializable_ReadsAGenericMemberWithItsTypeArguments()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "G.cs");
+			File.WriteAllText(file, "using System.Collections.Generic;\nnamespace N\n{\n    public class B\n    {\n    }\n    public class P\n    {\n        private List<int> _items;\n        private B _b;\n    }\n}\n");
+
+			string output = Run(file, "SmartTagExecute", "7:18", "Implement ISerializable").Replace("\r\n", "\n");
+
+			Assert.Contains("            _items = (List<int>)info.GetValue(\"_items\", typeof(List<int>));\n            _b = (B)info.GetValue(\"_b\", typeof(B));\n", output);
+		}
 	}
 }

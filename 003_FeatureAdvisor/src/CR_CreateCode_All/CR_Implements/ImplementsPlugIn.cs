@@ -414,7 +414,8 @@ namespace CR_CreateCode_All.CR_Implements
             if (resolvedFieldType.FullName == "System.UInt32") return "GetUInt32";
             if (resolvedFieldType.FullName == "System.UInt64") return "GetUInt64";
 
-            TypeReferenceExpression typeReference = SourceModelUtils.CreateTypeReferenceExpression(resolvedFieldType);
+            // Made from the member's type, which keeps the type arguments its declaration has not.
+            TypeReferenceExpression typeReference = SourceModelUtils.CreateTypeReferenceExpression(((IHasType)field).Type);
             // The type name is shortened in the context of the field's own file, so the generated
             // typeof and cast read as they would there.
             TypeReferenceExpression simplifiedTypeReference = SourceModelUtils.SimplifyTypeReference(field.FirstFile as SourceFile, typeReference);
