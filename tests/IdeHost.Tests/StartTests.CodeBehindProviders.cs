@@ -40,7 +40,7 @@ namespace IdeHost.Tests
 
 			string text = TextOf(Run(solution, "SmartTagExecute", "A/Default.aspx:5:55", "Declare Event Handler"), "Default.aspx.cs");
 
-			Assert.Contains("    public partial class Default : System.Web.UI.Page\n    {\n        private void Button1_Click(object sender, EventArgs e)\n        {\n", text);
+			Assert.Contains("    public partial class Default : System.Web.UI.Page\n    {\n        protected void Button1_Click(object sender, EventArgs e)\n        {\n", text);
 		}
 
 		/// <summary>

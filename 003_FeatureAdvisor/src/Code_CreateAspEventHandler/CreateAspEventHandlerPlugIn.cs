@@ -324,9 +324,10 @@ namespace Code_CreateAspEventHandler
 			else
 				method.MethodType = MethodTypeEnum.Function;
 
-			// Handlers are declared private, and parameter types are written in the code-behind
-			// language's short form.
-			method.Visibility = MemberVisibility.Private;
+			// Handlers are declared protected, since the class ASP.NET makes of the page derives from
+			// the code-behind class and binds the handler; parameter types are written in the
+			// code-behind language's short form.
+			method.Visibility = MemberVisibility.Protected;
 			foreach (IParameterElement param in handler.Parameters)
 			{
 				Param p = new Param(CodeRush.Language.GetSimpleTypeName(param.Type.Name, CodeBehindLanguageID), param.Name);
