@@ -84,5 +84,28 @@ namespace IdeHost.Tests
 
 			Assert.Contains("            _items = (List<int>)info.GetValue(\"_items\", typeof(List<int>));\n            _b = (B)info.GetValue(\"_b\", typeof(B));\n", output);
 		}
+
+		/// <summary>
+		/// Implement IEquatable and Implement IComparable on a generic type name the type with its type parameters, in the
+		/// interface, the parameters and the casts: P alone named no type (`IEquatable&lt;P&gt;` on `P&lt;T&gt;`).
+		/// </summary>
+		[Fact]
+		public void ImplementInterfaces_OnAGenericType_NameTheTypeWithItsTypeParameters()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "P.cs");
+			File.WriteAllText(file, "using System;\npublic class P<T>\n{\n    private int _a;\n}\n");
+			string basicFile = Path.Combine(_Home, "P.vb");
+			File.WriteAllText(basicFile, "Imports System\nPublic Class P(Of T)\n    Private _a As Integer\nEnd Class\n");
+
+			string equatable = Run(file, "SmartTagExecute", "2:14", "Implement IEquatable").Replace("\r\n", "\n");
+			string comparable = Run(basicFile, "SmartTagExecute", "2:14", "Implement IComparable").Replace("\r\n", "\n");
+
+			Assert.Contains("public class P<T> : IEquatable<P<T>>\n", equatable);
+			Assert.Contains("    public static bool operator ==(P<T> first, P<T> second)\n", equatable);
+			Assert.Contains("    public bool Equals(P<T> other)\n", equatable);
+			Assert.Contains("    Implements IComparable, IComparable(Of P(Of T))\n", comparable);
+			Assert.Contains("        Dim other As P(Of T) = TryCast(obj, P(Of T))\n", comparable);
+		}
 	}
 }

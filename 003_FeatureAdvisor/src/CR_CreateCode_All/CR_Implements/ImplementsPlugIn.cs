@@ -700,9 +700,9 @@ namespace CR_CreateCode_All.CR_Implements
             {
                 // A structure can be neither the type of an "as" cast nor compared with null, so obj
                 // is checked for the type and cast to it.
-                If ifNode = builder.BuildIf(builder.BuildTypeCheck(builder.BuildElementReference(paramName), builder.BuildTypeReference(typeDeclaration.Name)));
+                If ifNode = builder.BuildIf(builder.BuildTypeCheck(builder.BuildElementReference(paramName), builder.BuildTypeReference(GetTypeName(typeDeclaration))));
                 ExpressionCollection castArguments = new ExpressionCollection();
-                castArguments.Add(builder.BuildTypeCast(builder.BuildTypeReference(typeDeclaration.Name), builder.BuildElementReference(paramName)));
+                castArguments.Add(builder.BuildTypeCast(builder.BuildTypeReference(GetTypeName(typeDeclaration)), builder.BuildElementReference(paramName)));
                 ifNode.AddNode(builder.BuildReturn(builder.BuildMethodCallExpression(builder.BuildElementReference(STR_CompareTo), castArguments)));
                 compareToMethod.AddNode(ifNode);
                 ExpressionCollection messageArguments = new ExpressionCollection();
@@ -712,8 +712,8 @@ namespace CR_CreateCode_All.CR_Implements
             }
             const string tempVarName = "other";
 
-            compareToMethod.AddNode(builder.BuildInitializedVariable(typeDeclaration.Name,
-                tempVarName, builder.BuildConditionalTypeCast(builder.BuildElementReference(paramName), builder.BuildTypeReference(typeDeclaration.Name))));
+            compareToMethod.AddNode(builder.BuildInitializedVariable(GetTypeName(typeDeclaration),
+                tempVarName, builder.BuildConditionalTypeCast(builder.BuildElementReference(paramName), builder.BuildTypeReference(GetTypeName(typeDeclaration)))));
 
             compareToMethod.AddNode(BuildParamContractWithException(builder, tempVarName, String.Format("obj is not a {0}", typeDeclaration.Name)));
 
@@ -744,11 +744,11 @@ namespace CR_CreateCode_All.CR_Implements
             if (CodeRush.Language.IsBasic)
             {
                 TypeReferenceExpression typeRef = builder.BuildTypeReference("IComparable");
-                typeRef.TypeArguments.Add(builder.BuildTypeReference(typeDeclaration.Name));
+                typeRef.TypeArguments.Add(builder.BuildTypeReference(GetTypeName(typeDeclaration)));
                 compareToMethod.AddImplementsExpression(builder.BuildQualifiedElementReference(typeRef, STR_CompareTo));
             }
 
-            compareToMethod.Parameters.Add(builder.BuildParameter(typeDeclaration.Name, tempVarName, ArgumentDirection.In));
+            compareToMethod.Parameters.Add(builder.BuildParameter(GetTypeName(typeDeclaration), tempVarName, ArgumentDirection.In));
             if (typeDeclaration.ElementType != LanguageElementType.Struct)
                 compareToMethod.AddNode(BuildParamContract(builder, tempVarName, 1));
 
@@ -765,7 +765,7 @@ namespace CR_CreateCode_All.CR_Implements
             if (typeDeclaration == null)
                 return;
             Interface generic = new Interface(name);
-            GenericModifier modifier = new GenericModifier(new TypeParameterCollection() { new TypeParameter(typeDeclaration.Name) });
+            GenericModifier modifier = new GenericModifier(new TypeParameterCollection() { new TypeParameter(GetTypeName(typeDeclaration)) });
             generic.SetGenericModifier(modifier);
             CodeRush.Source.ImplementInterface(typeDeclaration, generic);
         }
@@ -888,9 +888,9 @@ namespace CR_CreateCode_All.CR_Implements
 
             // Equals(object) forwards to the typed Equals when obj is this type and falls back to
             // base.Equals otherwise, so both overloads give one answer for the same pair.
-            TypeCheck conditionTypeCheck = elementBuilder.BuildTypeCheck(elementBuilder.BuildElementReference("obj"), elementBuilder.BuildTypeReference(typeDeclaration.Name));
+            TypeCheck conditionTypeCheck = elementBuilder.BuildTypeCheck(elementBuilder.BuildElementReference("obj"), elementBuilder.BuildTypeReference(GetTypeName(typeDeclaration)));
             If ifNode = elementBuilder.BuildIf(conditionTypeCheck);
-            TypeCastExpression typeCastExpression = elementBuilder.BuildTypeCast(elementBuilder.BuildTypeReference(typeDeclaration.Name), elementBuilder.BuildElementReference("obj"));
+            TypeCastExpression typeCastExpression = elementBuilder.BuildTypeCast(elementBuilder.BuildTypeReference(GetTypeName(typeDeclaration)), elementBuilder.BuildElementReference("obj"));
             ExpressionCollection argList = new ExpressionCollection();
             argList.Add(typeCastExpression);
             MethodCallExpression methodCall = elementBuilder.BuildMethodCallExpression(elementBuilder.BuildElementReference(STR_Equals), argList);
@@ -910,8 +910,8 @@ namespace CR_CreateCode_All.CR_Implements
             Method equalityOperator = elementBuilder.AddMethod(null, "bool", equalityOperatorName);
             const string param1Name = "first";
             const string param2Name = "second";
-            equalityOperator.AddParameter(elementBuilder.BuildParameter(typeDeclaration.Name, param1Name, ArgumentDirection.In));
-            equalityOperator.AddParameter(elementBuilder.BuildParameter(typeDeclaration.Name, param2Name, ArgumentDirection.In));
+            equalityOperator.AddParameter(elementBuilder.BuildParameter(GetTypeName(typeDeclaration), param1Name, ArgumentDirection.In));
+            equalityOperator.AddParameter(elementBuilder.BuildParameter(GetTypeName(typeDeclaration), param2Name, ArgumentDirection.In));
             equalityOperator.IsStatic = true;
             equalityOperator.Visibility = MemberVisibility.Public;
             equalityOperator.IsClassOperator = true;
@@ -943,8 +943,8 @@ namespace CR_CreateCode_All.CR_Implements
             Method inequalityOperator = elementBuilder.AddMethod(null, "bool", inequalityOperatorName);
             const string param1Name = "first";
             const string param2Name = "second";
-            inequalityOperator.AddParameter(elementBuilder.BuildParameter(typeDeclaration.Name, param1Name, ArgumentDirection.In));
-            inequalityOperator.AddParameter(elementBuilder.BuildParameter(typeDeclaration.Name, param2Name, ArgumentDirection.In));
+            inequalityOperator.AddParameter(elementBuilder.BuildParameter(GetTypeName(typeDeclaration), param1Name, ArgumentDirection.In));
+            inequalityOperator.AddParameter(elementBuilder.BuildParameter(GetTypeName(typeDeclaration), param2Name, ArgumentDirection.In));
             inequalityOperator.IsStatic = true;
             inequalityOperator.Visibility = MemberVisibility.Public;
             inequalityOperator.IsClassOperator = true;
@@ -1055,13 +1055,13 @@ namespace CR_CreateCode_All.CR_Implements
             if (CodeRush.Language.IsBasic)
             {
                 TypeReferenceExpression typeRef = elementBuilder.BuildTypeReference("IEquatable");
-                typeRef.TypeArguments.Add(elementBuilder.BuildTypeReference(typeDeclaration.Name));
+                typeRef.TypeArguments.Add(elementBuilder.BuildTypeReference(GetTypeName(typeDeclaration)));
                 equalsMethod.AddImplementsExpression(elementBuilder.BuildQualifiedElementReference(typeRef, STR_Equals));
             }
 
             equalsMethod.IsOverloads = true;
             equalsMethod.Visibility = MemberVisibility.Public;
-            Param param = elementBuilder.BuildParameter(typeDeclaration.Name, "other", ArgumentDirection.In);
+            Param param = elementBuilder.BuildParameter(GetTypeName(typeDeclaration), "other", ArgumentDirection.In);
             equalsMethod.AddParameter(param);
 
             // ReferenceEquals(null, other) comes first, so a null argument gives false before any
@@ -1271,6 +1271,22 @@ namespace CR_CreateCode_All.CR_Implements
         /// Basic inserts at the end of the declaration line, the code (less its last line end) then
         /// starting on a line of its own; C# inserts just after the opening brace.
         /// </summary>
+        /// <summary>
+        /// The type's name with its type parameters, as the active language writes it (P&lt;T&gt;,
+        /// P(Of T)), for the members' parameters, casts and the interfaces' type arguments.
+        /// </summary>
+        private string GetTypeName(TypeDeclaration typeDeclaration)
+        {
+            if (!typeDeclaration.IsGeneric)
+                return typeDeclaration.Name;
+            List<string> names = new List<string>();
+            foreach (TypeParameter parameter in typeDeclaration.TypeParameters)
+                names.Add(parameter.Name);
+            if (CodeRush.Language.IsBasic)
+                return typeDeclaration.Name + "(Of " + String.Join(", ", names) + ")";
+            return typeDeclaration.Name + "<" + String.Join(", ", names) + ">";
+        }
+
         private SourcePoint GetInsertionPoint(TypeDeclaration typeDeclaration)
         {
             if (CodeRush.Language.IsBasic)
