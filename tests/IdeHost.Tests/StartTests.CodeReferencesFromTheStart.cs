@@ -70,19 +70,22 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
-		/// Implement ISerializable reads a member of a generic type back with its type arguments: the cast and the typeof were
-		/// made from the type's declaration, which has none (`(List)info.GetValue("_items", typeof(List))`).
+		/// Implement ISerializable reads a member of a generic type back with its type arguments, and a member's type written
+		/// with its namespace as it is written: the cast and the typeof were made from the type's declaration, which has no
+		/// type arguments (`(List)info.GetValue("_items", typeof(List))`), and shortened against the file's usings, which took
+		/// `System.` off `System.Text.StringBuilder`.
 		/// </summary>
 		[Fact]
-		public void ImplementISerializable_ReadsAGenericMemberWithItsTypeArguments()
+		public void ImplementISerializable_CastsAMembersValueToTheTypeAsWritten()
 		{
 			Directory.CreateDirectory(_Home);
 			string file = Path.Combine(_Home, "G.cs");
-			File.WriteAllText(file, "using System.Collections.Generic;\nnamespace N\n{\n    public class B\n    {\n    }\n    public class P\n    {\n        private List<int> _items;\n        private B _b;\n    }\n}\n");
+			File.WriteAllText(file, "using System;\nusing System.Collections.Generic;\nnamespace N\n{\n    public class B\n    {\n    }\n    public class P\n    {\n        private List<int> _items;\n        private B _b;\n        private System.Text.StringBuilder _sb;\n    }\n}\n");
 
-			string output = Run(file, "SmartTagExecute", "7:18", "Implement ISerializable").Replace("\r\n", "\n");
+			string output = Run(file, "SmartTagExecute", "8:18", "Implement ISerializable").Replace("\r\n", "\n");
 
 			Assert.Contains("            _items = (List<int>)info.GetValue(\"_items\", typeof(List<int>));\n            _b = (B)info.GetValue(\"_b\", typeof(B));\n", output);
+			Assert.Contains("            _sb = (System.Text.StringBuilder)info.GetValue(\"_sb\", typeof(System.Text.StringBuilder));\n", output);
 		}
 
 		/// <summary>

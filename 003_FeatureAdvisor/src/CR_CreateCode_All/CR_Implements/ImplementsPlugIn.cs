@@ -416,10 +416,13 @@ namespace CR_CreateCode_All.CR_Implements
 
             // Made from the member's type, which keeps the type arguments its declaration has not.
             TypeReferenceExpression typeReference = SourceModelUtils.CreateTypeReferenceExpression(((IHasType)field).Type);
-            // The type name is shortened in the context of the field's own file, so the generated
-            // typeof and cast read as they would there.
-            TypeReferenceExpression simplifiedTypeReference = SourceModelUtils.SimplifyTypeReference(field.FirstFile as SourceFile, typeReference);
-            typeCast = simplifiedTypeReference;
+            // A type written in the member's declaration reads right in the generated code of the
+            // same type; another is shortened in the context of the field's own file, so the
+            // generated typeof and cast read as they would there.
+            if (((IHasType)field).Type is TypeReferenceExpression)
+                typeCast = typeReference;
+            else
+                typeCast = SourceModelUtils.SimplifyTypeReference(field.FirstFile as SourceFile, typeReference);
             return "GetValue";
         }
         private void AddFieldDeserializing(ElementBuilder builder, IMemberElement field, Method addConstructor)
