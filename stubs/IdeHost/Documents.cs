@@ -81,7 +81,7 @@ namespace IdeHost
 	public partial class DteDocument : INamed
 	{
 		readonly Dte _Dte;
-		readonly string _FullName;
+		string _FullName;
 		Document _Object;
 
 		public DteDocument(Dte dte, string fullName)
@@ -91,7 +91,7 @@ namespace IdeHost
 		}
 
 		public string Name { get { return System.IO.Path.GetFileName(_FullName); } }
-		public string FullName { get { return _FullName; } }
+		public string FullName { get { return _FullName; } set { _FullName = value; } }
 		public object ComObject { get { return Proxy; } }
 		public Document Proxy { get { return _Object ?? (_Object = ComStandIn.Create<Document>(this)); } }
 

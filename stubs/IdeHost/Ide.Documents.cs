@@ -75,13 +75,16 @@ namespace IdeHost
 		/// <summary>The text of the file shown in a view, as it is now.</summary>
 		public string TextOf(string path) { return _Shown[path].Key.Text; }
 
+		/// <summary>The name the file shown in a view from this path has now (the project may have renamed it).</summary>
+		public string NameOf(string path) { return _RunningDocuments.MonikerOf(_Shown[path].Key.Proxy) ?? path; }
+
 		/// <summary>Prints each file but this one shown in a view whose text changed since it was opened.</summary>
 		public void WriteOtherChangedTexts(string path)
 		{
 			foreach (KeyValuePair<string, KeyValuePair<TextLines, string>> shown in _Shown)
 				if (!string.Equals(shown.Key, path, StringComparison.OrdinalIgnoreCase) && shown.Value.Key.Text != shown.Value.Value)
 				{
-					_Out.WriteLine("Text of {0}:", shown.Key);
+					_Out.WriteLine("Text of {0}:", NameOf(shown.Key));
 					_Out.WriteLine(shown.Value.Key.Text);
 				}
 		}

@@ -64,7 +64,7 @@ namespace IdeHost
 					}
 					if (!solution)
 					{
-						Console.WriteLine("Text of {0}:", path);
+						Console.WriteLine("Text of {0}:", ide.NameOf(path));
 						Console.WriteLine(ide.TextOf(path));
 						ide.WriteOtherChangedTexts(path);
 						ide.WriteChangedUnshownTexts();

@@ -249,7 +249,7 @@ namespace IdeHost
 		const string PhysicalFolderKind = "{6BB5F8EF-4483-11D3-8BCF-00C04F8EC28C}";
 		readonly DteProject _Project;
 		readonly bool _Folder;
-		readonly string _FullName;
+		string _FullName;
 		readonly DteProperties _Properties = new DteProperties();
 		ProjectItem _Object;
 
@@ -273,7 +273,7 @@ namespace IdeHost
 			_Properties.Set("FullPath", folder);
 		}
 
-		public string Name { get { return Path.GetFileName(_FullName.TrimEnd(Path.DirectorySeparatorChar)); } }
+		public string Name { get { return Path.GetFileName(_FullName.TrimEnd(Path.DirectorySeparatorChar)); } set { Rename(value); } }
 		public string FullName { get { return _FullName; } }
 		public object ComObject { get { return Proxy; } }
 		public ProjectItem Proxy { get { return _Object ?? (_Object = ComStandIn.Create<ProjectItem>(this)); } }

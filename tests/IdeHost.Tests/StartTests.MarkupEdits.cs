@@ -97,5 +97,17 @@ namespace IdeHost.Tests
 
 			Assert.Contains("<%@ Page Language=\"C#\" Theme=\"Blue\" %>\n<html>\n", Run(solution, "SmartTagExecute", "A/Default.aspx:5:3", "Convert CSS Class to Skin").Replace("\r\n", "\n"));
 		}
+
+		/// <summary>
+		/// Merge Styles on one rule with two selectors, the rule's range selected, writes their properties in a new rule above
+		/// it (the selection's nodes were the rule's children, not the rule).
+		/// </summary>
+		[Fact]
+		public void MergeStyles_OnOneRuleWithTwoSelectors_WritesTheNewRule()
+		{
+			Assert.StartsWith("<html>\n<head>\n<style type=\"text/css\">\n    .newClass {\n        color: red;\n    }\ndiv.a, p.b { color: red; }\nspan.c { margin: 0; }\n</style>\n",
+				RunOnFile("a.html", "<html>\n<head>\n<style type=\"text/css\">\ndiv.a, p.b { color: red; }\nspan.c { margin: 0; }\n</style>\n</head>\n<body>\n</body>\n</html>\n",
+					"SmartTagExecute", "4:1-4:27", "Merge Styles"));
+		}
 	}
 }

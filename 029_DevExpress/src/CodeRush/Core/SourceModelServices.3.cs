@@ -578,6 +578,9 @@ namespace DevExpress.CodeRush.Core
             LanguageElement start = GetNodeAt(selectionRange.Start);
             LanguageElement end = GetNodeAt(selectionRange.End);
             LanguageElement parent = GetCommonParent(start, end, true);
+            // A selection that holds the common parent whole selects it too, so the nodes are gathered under its parent.
+            if (parent != null && parent.Parent != null && selectionRange.Contains(parent.Range))
+                parent = parent.Parent;
 
             LanguageElementCollection nodes = SourceModelUtils.GetSelectedNodes(parent, selectionRange);
             LanguageElement[] array = new LanguageElement[nodes.Count];

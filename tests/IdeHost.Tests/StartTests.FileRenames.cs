@@ -1,0 +1,24 @@
+using System.IO;
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>162's Rename File to Match Type (Refactor_Files) from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Rename File to Match Type on a class's name in a one-project solution renames its file, on disk and in the open
+		/// view, to the class's name (the project item's name couldn't be set).
+		/// </summary>
+		[Fact]
+		public void RenameFileToMatchType_RenamesTheFileToTheTypesName()
+		{
+			string solution = WriteOneFileSolution("Gadget.cs", "namespace A\n{\n    public class Widget\n    {\n        public int Size;\n    }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/Gadget.cs:3:19", "Rename File to Match Type").Replace("\r\n", "\n");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "Widget.cs") + ":\nnamespace A\n{\n    public class Widget\n", output);
+			Assert.True(File.Exists(Path.Combine(_Home, "A", "Widget.cs")) && !File.Exists(Path.Combine(_Home, "A", "Gadget.cs")));
+		}
+	}
+}
