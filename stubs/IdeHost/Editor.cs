@@ -496,6 +496,8 @@ namespace IdeHost
 			return _Properties.TryGetValue(propid, out pvar) ? 0 : HResult.E_INVALIDARG;
 		}
 
+		public int SetProperty(int propid, object var) { _Properties[propid] = var; return 0; }
+
 		public int IsVisible() { return 0; }
 		public int Show() { return 0; }
 	}
@@ -511,6 +513,7 @@ namespace IdeHost
 			public uint Cookie;
 			public string Moniker;
 			public object DocData;
+			public IVsWindowFrame Frame;
 		}
 
 		readonly List<Entry> _Entries = new List<Entry>();
@@ -527,6 +530,7 @@ namespace IdeHost
 
 		public void Shown(Entry entry, IVsWindowFrame frame)
 		{
+			entry.Frame = frame;
 			foreach (object sink in new List<object>(_Sinks.Sinks.Values))
 				if (sink is IVsRunningDocTableEvents2)
 					((IVsRunningDocTableEvents2)sink).OnBeforeDocumentWindowShow(entry.Cookie, 1, frame);

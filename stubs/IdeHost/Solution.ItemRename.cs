@@ -27,13 +27,15 @@ namespace IdeHost
 
 	public partial class RunningDocumentTable
 	{
-		/// <summary>Gives the file's running document its new name and tells the sinks (RDTA_MkDocument).</summary>
+		/// <summary>Gives the file's running document and its window its new name and tells the sinks (RDTA_MkDocument).</summary>
 		public void Rename(string oldMoniker, string newMoniker)
 		{
 			Entry entry = Find(oldMoniker);
 			if (entry == null)
 				return;
 			entry.Moniker = newMoniker;
+			if (entry.Frame != null)
+				entry.Frame.SetProperty((int)__VSFPROPID.VSFPROPID_pszMkDocument, newMoniker);
 			foreach (object sink in new System.Collections.Generic.List<object>(_Sinks.Sinks.Values))
 				if (sink is IVsRunningDocTableEvents2)
 					((IVsRunningDocTableEvents2)sink).OnAfterAttributeChangeEx(entry.Cookie, (uint)__VSRDTATTRIB.RDTA_MkDocument, null, 0, oldMoniker, null, 0, newMoniker);

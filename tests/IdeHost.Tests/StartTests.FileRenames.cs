@@ -8,7 +8,7 @@ namespace IdeHost.Tests
 	{
 		/// <summary>
 		/// Rename File to Match Type on a class's name in a one-project solution renames its file, on disk and in the open
-		/// view, to the class's name (the project item's name couldn't be set).
+		/// view, to the class's name (the project item's name couldn't be set); on a C++ header, its source file too.
 		/// </summary>
 		[Fact]
 		public void RenameFileToMatchType_RenamesTheFileToTheTypesName()
@@ -19,6 +19,11 @@ namespace IdeHost.Tests
 
 			Assert.Contains("Text of " + Path.Combine(_Home, "A", "Widget.cs") + ":\nnamespace A\n{\n    public class Widget\n", output);
 			Assert.True(File.Exists(Path.Combine(_Home, "A", "Widget.cs")) && !File.Exists(Path.Combine(_Home, "A", "Gadget.cs")));
+
+			// A C++ header's companion source file goes with it (the view of the renamed file had lost its document).
+			solution = WriteCppSolution("Gadget.h", "class Widget\n{\npublic:\n    int Size;\n};\n", "Gadget.cpp", "#include \"Gadget.h\"\nint Area(Widget w)\n{\n    return w.Size;\n}\n");
+			Run(solution, "SmartTagExecute", "App/Gadget.h:1:8", "Rename File to Match Type");
+			Assert.True(File.Exists(Path.Combine(_Home, "App", "Widget.h")) && File.Exists(Path.Combine(_Home, "App", "Widget.cpp")));
 		}
 	}
 }
