@@ -185,6 +185,8 @@ namespace IdeHost
 			int start = Position(iStartLine, iStartIndex);
 			int oldEnd = Position(iEndLine, iEndIndex);
 			string newText = text.Substring(0, start) + inserted + text.Substring(oldEnd);
+			if (oldEnd > start || inserted.Length > 0)
+				Undo.Add(new EditUndoUnit(this, start, inserted.Length, text.Substring(start, oldEnd - start)));
 			List<int[]> spans = new List<int[]>();
 			foreach (LineMarker marker in _Markers)
 				spans.Add(new[] { marker.Track(Position(marker.Span.iStartLine, marker.Span.iStartIndex), start, oldEnd, inserted.Length, true),
@@ -269,6 +271,8 @@ namespace IdeHost
 
 		public void Add(IOleUndoUnit pUU)
 		{
+			if (_Moving)
+				return;
 			if (_Open.Count > 0)
 				_Open[_Open.Count - 1].Add(pUU);
 			else
@@ -290,6 +294,19 @@ namespace IdeHost
 		public void EnumUndoable(out IEnumOleUndoUnits ppEnum) { ppEnum = Enumerate(_Undo); }
 		public void EnumRedoable(out IEnumOleUndoUnits ppEnum) { ppEnum = Enumerate(_Redo); }
 
+		// The core's own interop of the undo manager hands the units as COM pointers, each fetched one referenced.
+		public int EnumUndoable(out DevExpress.CodeRush.Interop.OLE.IEnumOleUndoUnits ppEnum) { ppEnum = Pointers(_Undo); return 0; }
+		public int EnumRedoable(out DevExpress.CodeRush.Interop.OLE.IEnumOleUndoUnits ppEnum) { ppEnum = Pointers(_Redo); return 0; }
+		public int UndoTo(IntPtr pUU) { UndoTo((IOleUndoUnit)Marshal.GetObjectForIUnknown(pUU)); return 0; }
+		public int RedoTo(IntPtr pUU) { RedoTo((IOleUndoUnit)Marshal.GetObjectForIUnknown(pUU)); return 0; }
+
+		static DevExpress.CodeRush.Interop.OLE.IEnumOleUndoUnits Pointers(List<IOleUndoUnit> stack)
+		{
+			List<IntPtr> topFirst = stack.ConvertAll(Marshal.GetIUnknownForObject);
+			topFirst.Reverse();
+			return ComStandIn.Create<DevExpress.CodeRush.Interop.OLE.IEnumOleUndoUnits>(new Enumerator<IntPtr>(topFirst));
+		}
+
 		static IEnumOleUndoUnits Enumerate(List<IOleUndoUnit> stack)
 		{
 			List<IOleUndoUnit> topFirst = new List<IOleUndoUnit>(stack);
@@ -309,8 +326,12 @@ namespace IdeHost
 		public void UndoTo(IOleUndoUnit pUU) { Move(_Undo, _Redo, pUU); }
 		public void RedoTo(IOleUndoUnit pUU) { Move(_Redo, _Undo, pUU); }
 
+		// The edits an undo or redo makes add no units of their own.
+		bool _Moving;
+
 		void Move(List<IOleUndoUnit> from, List<IOleUndoUnit> to, IOleUndoUnit last)
 		{
+			_Moving = true;
 			while (from.Count > 0)
 			{
 				IOleUndoUnit unit = from[from.Count - 1];
@@ -320,7 +341,39 @@ namespace IdeHost
 				if (last == null || unit == last)
 					break;
 			}
+			_Moving = false;
 		}
+	}
+
+	/// <summary>The undo unit of an edit of a buffer: doing it puts the replaced text back, and then holds the edit's text to redo it.</summary>
+	public class EditUndoUnit : IOleUndoUnit
+	{
+		readonly TextLines _Lines;
+		readonly int _Start;
+		int _Length;
+		string _Replaced;
+
+		public EditUndoUnit(TextLines lines, int start, int length, string replaced)
+		{
+			_Lines = lines;
+			_Start = start;
+			_Length = length;
+			_Replaced = replaced;
+		}
+
+		public void Do(IOleUndoManager pUndoManager)
+		{
+			string edited = _Lines.Text.Substring(_Start, _Length);
+			IntPtr text = Marshal.StringToCoTaskMemUni(_Replaced);
+			_Lines.ReplaceStream(_Start, _Length, text, _Replaced.Length);
+			Marshal.FreeCoTaskMem(text);
+			_Length = _Replaced.Length;
+			_Replaced = edited;
+		}
+
+		public void GetDescription(out string pBstr) { pBstr = "Edit"; }
+		public void GetUnitType(out Guid pClsid, out int plID) { pClsid = GetType().GUID; plID = 0; }
+		public void OnNextAdd() { }
 	}
 
 	/// <summary>A marker over a span of a document's text (IVsTextLineMarker), moved as the text changes.</summary>

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Add to Interface on an auto-implemented property and Split Conditional, from the start.</summary>
+	/// <summary>162's Add to Interface on an auto-implemented property, Split Conditional and Create Overload's parameter picker, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -43,6 +43,24 @@ namespace IdeHost.Tests
 			Assert.Contains("    {\n        if (a)\n            return 1;\n", output);
 			Assert.Contains("        if (b)\n            return 1;\n        return 2;\n", output);
 			Assert.Contains("Text of " + cpp + ":\n" + cppText, Run(cpp, "SmartTagExecute", "3:2", "Split Conditional").Replace("\r\n", "\n"));
+		}
+
+		/// <summary>
+		/// Create Overload with a parameter unchecked in its picker (Space) writes one overload without it, and the method stays
+		/// as it was: each change of the picker rolls the text back to an undo marker, which undoes the buffer's edits above it
+		/// (the stand-in's undo manager served the core's interop no units and kept no units of the buffer's edits).
+		/// </summary>
+		[Fact]
+		public void CreateOverload_RollsBackToItsUndoMarkerAsAParameterIsUnchecked()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Add.cs");
+			File.WriteAllText(file, "class C\n{\n    int Add(int a, int b) { return a + b; }\n}\n");
+			WriteShortcuts(new[] { "SmartTagExecute", "Create Overload", "81", "True" }, new[] { "Target Picker Accept", "", "13", "False" }, new[] { "Target Picker Check", "", "32", "False" });
+
+			string text = Run(file, "Keys", "3:9", "Ctrl+Shift+Q, Enter, Space, Enter").Replace("\r\n", "\n");
+
+			Assert.Contains("class C\n{\n    int Add(int a)\n    {\n        int b = 0;\n        return Add(a, b);\n    }\n    int Add(int a, int b) { return a + b; }\n}\n", text);
 		}
 	}
 }
