@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Add to Interface on an auto-implemented property, Split Conditional and Create Overload's parameter picker, from the start.</summary>
+	/// <summary>162's Add to Interface on an auto-implemented property, Split Conditional and rollbacks to an undo marker, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -46,21 +46,25 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
-		/// Create Overload with a parameter unchecked in its picker (Space) writes one overload without it, and the method stays
-		/// as it was: each change of the picker rolls the text back to an undo marker, which undoes the buffer's edits above it
-		/// (the stand-in's undo manager served the core's interop no units and kept no units of the buffer's edits).
+		/// A rollback to an undo marker undoes the buffer's edits above it (the stand-in's undo manager served the core's
+		/// interop no units and kept no units of the buffer's edits): Create Overload with a parameter unchecked in its picker
+		/// (Space) writes one overload without it and leaves the method as it was; Reorder Parameters cancelled (Esc) after a
+		/// move puts the parameters back.
 		/// </summary>
 		[Fact]
-		public void CreateOverload_RollsBackToItsUndoMarkerAsAParameterIsUnchecked()
+		public void RollbackToAnUndoMarker_UndoesTheEditsAboveIt()
 		{
-			Directory.CreateDirectory(_Home);
+			string solution = WriteOneFileSolution("R.cs", "class C\n{\n  public int F(int a, int b)\n  {\n    return a - b;\n  }\n}");
 			string file = Path.Combine(_Home, "Add.cs");
 			File.WriteAllText(file, "class C\n{\n    int Add(int a, int b) { return a + b; }\n}\n");
-			WriteShortcuts(new[] { "SmartTagExecute", "Create Overload", "81", "True" }, new[] { "Target Picker Accept", "", "13", "False" }, new[] { "Target Picker Check", "", "32", "False" });
+			WriteShortcuts(new[] { "SmartTagExecute", "Create Overload", "81", "True" }, new[] { "SmartTagExecute", "Reorder Parameters", "87", "True" }, new[] { "Target Picker Accept", "", "13", "False" },
+				new[] { "Target Picker Check", "", "32", "False" }, new[] { "Target Picker Move Right", "", "39", "True" }, new[] { "Target Picker Cancel", "", "27", "False" });
 
 			string text = Run(file, "Keys", "3:9", "Ctrl+Shift+Q, Enter, Space, Enter").Replace("\r\n", "\n");
+			string output = Run(solution, "Keys", "A/R.cs:3:15", "Ctrl+Shift+W, Ctrl+Shift+Right, Esc").Replace("\r\n", "\n");
 
 			Assert.Contains("class C\n{\n    int Add(int a)\n    {\n        int b = 0;\n        return Add(a, b);\n    }\n    int Add(int a, int b) { return a + b; }\n}\n", text);
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "R.cs") + ":\nclass C\n{\n  public int F(int a, int b)\n", output);
 		}
 	}
 }
