@@ -114,5 +114,23 @@ namespace IdeHost.Tests
 			Assert.Contains("    public C(int count)\n    {\n        this.count = count;\n    }\n", output);
 			Assert.Contains("        new C(0);\n", output);
 		}
+
+		/// <summary>
+		/// An enum declared in another file of the project resolves: Declare Enum Element adds the element to it, and
+		/// Declare Enum is not offered again. The project's symbols left every enum out (the lite converter took the
+		/// enum kind no element has, not the enumeration's), so its references resolved to nothing.
+		/// </summary>
+		[Fact]
+		public void EnumOfAnotherFile_TakesTheDeclaredElement()
+		{
+			string solution = WriteOneFileSolution("E.cs", "class C\n{\n    public void Use()\n    {\n        Shade s = Shade.Light;\n    }\n}\n");
+			File.WriteAllText(Path.Combine(_Home, "A", "Shade.cs"), "public enum Shade\n{\n    Dark\n}\n");
+
+			string element = TextOf(Run(solution, "SmartTagExecute", "A/E.cs:5:25", "Declare Enum Element"), "Shade.cs");
+			string declared = Run(solution, "SmartTagExecute", "A/E.cs:5:9", "Declare Enum");
+
+			Assert.Contains(":\npublic enum Shade\n{\n    Dark,\n    Light\n}\n", element);
+			Assert.DoesNotContain("Shade1.cs", declared);
+		}
 	}
 }

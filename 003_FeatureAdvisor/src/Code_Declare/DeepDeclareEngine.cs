@@ -280,7 +280,7 @@ namespace Code_Declare
                 providersToRun.Add(current);
             }
             DeepDeclareEngine engine = new DeepDeclareEngine();
-            engine.DeclareRestMembers(originalView, providersToRun, LanguageElementType.EnumDeclaration);
+            engine.DeclareRestMembers(originalView, providersToRun, LanguageElementType.Enumeration);
         }
 
         public static void DeclareRestMembers(TextView originalView)

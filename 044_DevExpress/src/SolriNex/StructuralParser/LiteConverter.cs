@@ -204,6 +204,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				case LanguageElementType.Interface:
 					return (LiteTypeElement)Convert(le as Interface);
 				case LanguageElementType.Enum:
+				case LanguageElementType.Enumeration:
 					return (LiteTypeElement)Convert(le as Enumeration);
 				case LanguageElementType.Delegate:
 				case LanguageElementType.DelegateDefinition:
