@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Consolidate Conditional Blocks, Combine Conditionals and Use Explicit Notation, from the start.</summary>
+	/// <summary>162's Consolidate Conditional Blocks, Combine Conditionals, Use Explicit Notation and Create Case Blocks from Enum, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -65,6 +65,22 @@ namespace IdeHost.Tests
 
 			Assert.Contains("    {\n        if (a || b)\n            return 1;\n        return 0;\n", Run(file, "SmartTagExecute", "5:9", "Combine Conditionals").Replace("\r\n", "\n"));
 			Assert.Contains("        If a OrElse b Then\n            Return 1\n        End If\n        Return 0\n", Run(vb, "SmartTagExecute", "3:9", "Combine Conditionals").Replace("\r\n", "\n"));
+		}
+
+		/// <summary>
+		/// Create Case Blocks from Enum on a parameter writes the switch at the body's start on lines of its own: the
+		/// statement that followed (or the method's closing brace) stays on its own line after the switch's brace.
+		/// </summary>
+		[Fact]
+		public void CreateCaseBlocks_OnAParameterEndsTheSwitchsLine()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Case.cs");
+			File.WriteAllText(file, "enum Color { Red, Green }\nclass C\n{\n    void M(Color c)\n    {\n        int x = 1;\n    }\n}\n");
+
+			string output = Run(file, "SmartTagExecute", "4:18", "Create Case Blocks from Enum").Replace("\r\n", "\n");
+
+			Assert.Contains("                break;\n        }\n        int x = 1;\n    }\n", output);
 		}
 	}
 }

@@ -349,7 +349,8 @@ namespace Refactor_CreateCaseBlocks
                 switchElement.AddNode(caseBlock);
             }
 
-            return CodeRush.Language.GenerateElement(switchElement);
+            // The switch stands on lines of its own: its code ends its last line, as the insertion points take it.
+            return CodeRush.StrUtil.AddLineTerminatorIfNecessery(CodeRush.Language.GenerateElement(switchElement));
         }
 
         private string GenerateSwitchStatementBody(IEnumerationElement enumeration, bool isPreview, bool needBlock)
