@@ -257,6 +257,14 @@ namespace RalsaBex
 		{
 			if (type == null || newInterface == null)
 				return;
+			// Each of the type's members that the interface declares implements it through its Implements clause, the
+			// last member first, so the points of those above stay where they are.
+			for (int i = type.NodeCount - 1; i >= 0; i--)
+			{
+				Member member = type.Nodes[i] as Member;
+				if (member != null && !(member is BaseVariable) && FindInterfaceMember(newInterface, member) != null)
+					InsertText(type, EndOfDeclaration(member), (member.ImplementsCount > 0 ? ", " : " Implements ") + newInterface.Name + "." + member.Name);
+			}
 			TypeReferenceExpressionCollection others = type.SecondaryAncestorTypes;
 			if (others.Count > 0)
 			{
@@ -265,6 +273,31 @@ namespace RalsaBex
 			}
 			SourcePoint point = type.PrimaryAncestorType != null ? type.PrimaryAncestorType.Range.End : EndOfHeaderName(type);
 			InsertText(type, point, Environment.NewLine + GenerateImplementsCode(newInterface, null, true));
+		}
+		/// <summary>The interface's member of the member's kind, name and parameter count.</summary>
+		static Member FindInterfaceMember(Interface newInterface, Member member)
+		{
+			foreach (object node in newInterface.Nodes)
+			{
+				Member candidate = node as Member;
+				if (candidate != null && candidate.ElementType == member.ElementType && candidate.Name == member.Name
+					&& (!(member is MemberWithParameters) || ((MemberWithParameters)candidate).ParameterCount == ((MemberWithParameters)member).ParameterCount))
+					return candidate;
+			}
+			return null;
+		}
+		/// <summary>The end of the member's declaration line: after its implements list, its type, its parameters or its name.</summary>
+		static SourcePoint EndOfDeclaration(Member member)
+		{
+			if (member.ImplementsCount > 0)
+				return member.ImplementsExpressions[member.ImplementsCount - 1].Range.End;
+			SourcePoint end = member.NameRange.End;
+			MemberWithParameters withParameters = member as MemberWithParameters;
+			if (withParameters != null && !withParameters.ParamCloseRange.IsEmpty)
+				end = withParameters.ParamCloseRange.End;
+			if (member.MemberTypeReference != null && !member.MemberTypeReference.Range.IsEmpty && member.MemberTypeReference.Range.End > end)
+				end = member.MemberTypeReference.Range.End;
+			return end;
 		}
 		/// <summary>Makes the ancestor the type's base class in its document.</summary>
 		public override void InheritType(TypeDeclaration type, TypeDeclaration ancestor)

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Consolidate Conditional Blocks, Combine Conditionals, Use Explicit Notation and Create Case Blocks from Enum, from the start.</summary>
+	/// <summary>162's Consolidate Conditional Blocks, Combine Conditionals, Use Explicit Notation, Create Case Blocks from Enum, Extract Interface and Add to Interface, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -81,6 +81,29 @@ namespace IdeHost.Tests
 			string output = Run(file, "SmartTagExecute", "4:18", "Create Case Blocks from Enum").Replace("\r\n", "\n");
 
 			Assert.Contains("                break;\n        }\n        int x = 1;\n    }\n", output);
+		}
+
+		/// <summary>
+		/// Extract Interface and Add to Interface in Visual Basic: the interface's members are written with no visibility,
+		/// and each class member the interface takes implements it through its Implements clause (Extract Interface wrote
+		/// none; Add to Interface wrote the interface's name after a dot).
+		/// </summary>
+		[Fact]
+		public void ExtractInterface_InVisualBasic_ImplementsTheMembers()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Account.vb");
+			File.WriteAllText(file, "Class Account\n    Public Property Balance As Integer\n    Public Sub Deposit(amount As Integer)\n        Balance += amount\n    End Sub\nEnd Class\n");
+			string shape = Path.Combine(_Home, "Square.vb");
+			File.WriteAllText(shape, "Interface IShape\n    Function Area() As Integer\nEnd Interface\nClass Square\n    Implements IShape\n    Public Side As Integer\n    Public Function Area() As Integer Implements IShape.Area\n        Return Side * Side\n    End Function\n    Public Function Perimeter() As Integer\n        Return 4 * Side\n    End Function\nEnd Class\n");
+
+			string output = Run(file, "SmartTagExecute", "1:7", "Extract Interface").Replace("\r\n", "\n");
+			string added = Run(shape, "SmartTagExecute", "10:21", "Add to Interface").Replace("\r\n", "\n");
+
+			Assert.Contains("Friend Interface IAccount\n    Property Balance As Integer\n    Sub Deposit(ByVal amount As Integer)\nEnd Interface\n", output);
+			Assert.Contains("    Implements IAccount\n    Public Property Balance As Integer Implements IAccount.Balance\n    Public Sub Deposit(amount As Integer) Implements IAccount.Deposit\n", output);
+			Assert.Contains("Interface IShape\n    Function Perimeter() As Integer\n", added);
+			Assert.Contains("    Public Function Perimeter() As Integer Implements IShape.Perimeter\n", added);
 		}
 	}
 }

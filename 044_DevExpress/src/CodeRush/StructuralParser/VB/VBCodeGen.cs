@@ -56,7 +56,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		internal static string GetModifiers(AccessSpecifiedElement element)
 		{
 			StringBuilder result = new StringBuilder();
-			if (!element.IsDefaultVisibility)
+			if (!element.IsDefaultVisibility && !(element.Parent is Interface))
 			{
 				string visibility = GetVisibilityText(element.Visibility);
 				if (visibility.Length > 0)

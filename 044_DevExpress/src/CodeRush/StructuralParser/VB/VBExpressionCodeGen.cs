@@ -134,7 +134,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		{
 			if (expression.Qualifier != null && !(expression.Qualifier is MemberAccessExpression))
 				GenerateExpression(expression.Qualifier);
-			Write(".");
+			if (expression.Qualifier != null)
+				Write(".");
 			Write(expression.Name);
 			WriteTypeArguments(expression);
 		}
