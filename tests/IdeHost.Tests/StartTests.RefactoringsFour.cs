@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Consolidate Conditional Blocks, Combine Conditionals, Use Explicit Notation, Create Case Blocks from Enum, Extract Interface and Add to Interface, from the start.</summary>
+	/// <summary>162's Consolidate Conditional Blocks, Combine Conditionals, Use Explicit Notation, Create Case Blocks from Enum, Extract Interface, Add to Interface and Split Multi-variable Declaration, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -104,6 +104,22 @@ namespace IdeHost.Tests
 			Assert.Contains("    Implements IAccount\n    Public Property Balance As Integer Implements IAccount.Balance\n    Public Sub Deposit(amount As Integer) Implements IAccount.Deposit\n", output);
 			Assert.Contains("Interface IShape\n    Function Perimeter() As Integer\n", added);
 			Assert.Contains("    Public Function Perimeter() As Integer Implements IShape.Perimeter\n", added);
+		}
+
+		/// <summary>
+		/// Split Multi-variable Declaration in Visual Basic writes each variable's own declaration in place of the whole
+		/// statement (the first variable's range began at its name, so its Dim was written twice).
+		/// </summary>
+		[Fact]
+		public void SplitMultivariableDeclaration_InVisualBasic_ReplacesTheDim()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Split.vb");
+			File.WriteAllText(file, "Class C\n    Function M() As Integer\n        Dim c, d As Integer\n        Return c + d\n    End Function\nEnd Class\n");
+
+			string output = Run(file, "SmartTagExecute", "3:13", "Split Multi-variable Declaration").Replace("\r\n", "\n");
+
+			Assert.Contains("    Function M() As Integer\n        Dim c As Integer\n        Dim d As Integer\n        Return c + d\n", output);
 		}
 	}
 }

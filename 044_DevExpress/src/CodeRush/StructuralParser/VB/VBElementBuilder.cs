@@ -633,9 +633,10 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					SetModifiers(variable, modifiers);
 					variable.Name = variableName;
 					variable.NameRange = GetRange(name.Identifier);
-					// A Using statement's variable is its declarator alone (Using r As New StringReader("a")), as C#'s is.
+					// A Using statement's variable is its declarator alone (Using r As New StringReader("a")), as C#'s is; the
+					// first of several starts with the declaration (Dim a As Integer, b As Integer), as C#'s starts with its type.
 					variable.SetRange(declarators.Count == 1 && declarator.Names.Count == 1 && !(declaration is UsingStatementSyntax) ? GetRange(declaration)
-						: new SourceRange(GetPoint(name.SpanStart), GetPoint(declarator.Span.End)));
+						: new SourceRange(GetPoint(variables.Count == 0 && !(declaration is UsingStatementSyntax) ? declaration.SpanStart : name.SpanStart), GetPoint(declarator.Span.End)));
 					AddAttributes(variable, attributes);
 					if (variables.Count > 0)
 					{
