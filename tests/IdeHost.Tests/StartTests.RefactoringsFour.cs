@@ -3,7 +3,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>162's Consolidate Conditional Blocks, Combine Conditionals, Use Explicit Notation, Create Case Blocks from Enum, Extract Interface, Add to Interface and Split Multi-variable Declaration, from the start.</summary>
+	/// <summary>162's Consolidate Conditional Blocks, Combine Conditionals, Use Explicit Notation, Create Case Blocks from Enum, Extract Interface, Add to Interface, Split Multi-variable Declaration and Encapsulate Field, from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -107,8 +107,10 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
-		/// Split Multi-variable Declaration in Visual Basic writes each variable's own declaration in place of the whole
-		/// statement (the first variable's range began at its name, so its Dim was written twice).
+		/// A Visual Basic declaration of several variables: Split Multi-variable Declaration writes each variable's own
+		/// declaration in place of the whole statement (the first variable's range began at its name, so its Dim was
+		/// written twice), and Encapsulate Field takes the second name of <c>Private _a, _b As Integer</c> (the first
+		/// name's range ran over it to the type).
 		/// </summary>
 		[Fact]
 		public void SplitMultivariableDeclaration_InVisualBasic_ReplacesTheDim()
@@ -116,10 +118,15 @@ namespace IdeHost.Tests
 			Directory.CreateDirectory(_Home);
 			string file = Path.Combine(_Home, "Split.vb");
 			File.WriteAllText(file, "Class C\n    Function M() As Integer\n        Dim c, d As Integer\n        Return c + d\n    End Function\nEnd Class\n");
+			string fields = Path.Combine(_Home, "Fields.vb");
+			File.WriteAllText(fields, "Class C\n    Private _a, _b As Integer\n    Function M() As Integer\n        Return _a + _b\n    End Function\nEnd Class\n");
 
 			string output = Run(file, "SmartTagExecute", "3:13", "Split Multi-variable Declaration").Replace("\r\n", "\n");
+			string encapsulated = Run(fields, "SmartTagExecute", "2:18", "Encapsulate Field").Replace("\r\n", "\n");
 
 			Assert.Contains("    Function M() As Integer\n        Dim c As Integer\n        Dim d As Integer\n        Return c + d\n", output);
+			Assert.Contains("    Public Property B As Integer\n        Get\n            Return _b\n", encapsulated);
+			Assert.Contains("        Return _a + B\n", encapsulated);
 		}
 	}
 }

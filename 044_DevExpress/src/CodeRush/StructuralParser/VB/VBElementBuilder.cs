@@ -634,9 +634,11 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					variable.Name = variableName;
 					variable.NameRange = GetRange(name.Identifier);
 					// A Using statement's variable is its declarator alone (Using r As New StringReader("a")), as C#'s is; the
-					// first of several starts with the declaration (Dim a As Integer, b As Integer), as C#'s starts with its type.
+					// first of several starts with the declaration (Dim a As Integer, b As Integer), as C#'s starts with its type,
+					// and a name the declarator's type follows (Dim a, b As Integer) ends with the name.
 					variable.SetRange(declarators.Count == 1 && declarator.Names.Count == 1 && !(declaration is UsingStatementSyntax) ? GetRange(declaration)
-						: new SourceRange(GetPoint(variables.Count == 0 && !(declaration is UsingStatementSyntax) ? declaration.SpanStart : name.SpanStart), GetPoint(declarator.Span.End)));
+						: new SourceRange(GetPoint(variables.Count == 0 && !(declaration is UsingStatementSyntax) ? declaration.SpanStart : name.SpanStart),
+							GetPoint(name == declarator.Names[declarator.Names.Count - 1] ? declarator.Span.End : name.Span.End)));
 					AddAttributes(variable, attributes);
 					if (variables.Count > 0)
 					{
