@@ -287,6 +287,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				case LanguageElementType.ImplicitVariable:
 					return (LiteMemberElement)Convert(le as Variable);
 				case LanguageElementType.EnumItem:
+				case LanguageElementType.EnumElement:
 					return (LiteMemberElement)Convert(le as EnumElement);
 				case LanguageElementType.TemplateModifier:
 					// TemplateModifier also appears in ConvertType. That case runs first, so this
