@@ -101,7 +101,8 @@ namespace IdeHost
 		public Window get_ActiveWindow() { return _Window ?? (_Window = ComStandIn.Create<Window>(new DteWindow(this))); }
 		public EnvDTE.Windows get_Windows() { return ComStandIn.Create<EnvDTE.Windows>(new DteDocumentWindows(get_ActiveWindow())); }
 		public string get_Kind() { return "{8E7B96A8-E33D-11D0-A6D5-00C04FB67F6A}"; }
-		public bool get_Saved() { return true; }
+		/// <summary>False while the document's buffer has changes not yet saved.</summary>
+		public bool get_Saved() { return !_Dte.RunningDocuments.IsModified(_FullName); }
 		public bool get_ReadOnly() { return (File.GetAttributes(_FullName) & FileAttributes.ReadOnly) != 0; }
 
 		/// <summary>The language of the document's editor, by the file's extension.</summary>

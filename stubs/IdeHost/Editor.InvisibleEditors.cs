@@ -57,7 +57,10 @@ namespace IdeHost
 			if (entry == null)
 				return HResult.E_INVALIDARG;
 			if ((grfRDTLockType & (uint)_VSRDTFLAGS.RDT_Unlock_SaveIfDirty) != 0 && _Unseen.TryGetValue(dwCookie, out text))
+			{
 				File.WriteAllText(entry.Moniker, text.Text);
+				text.SetStateFlags(0);
+			}
 			return 0;
 		}
 

@@ -186,7 +186,10 @@ namespace IdeHost
 			int oldEnd = Position(iEndLine, iEndIndex);
 			string newText = text.Substring(0, start) + inserted + text.Substring(oldEnd);
 			if (oldEnd > start || inserted.Length > 0)
+			{
 				Undo.Add(new EditUndoUnit(this, start, inserted.Length, text.Substring(start, oldEnd - start)));
+				_StateFlags |= (uint)BUFFERSTATEFLAGS.BSF_MODIFIED;
+			}
 			List<int[]> spans = new List<int[]>();
 			foreach (LineMarker marker in _Markers)
 				spans.Add(new[] { marker.Track(Position(marker.Span.iStartLine, marker.Span.iStartIndex), start, oldEnd, inserted.Length, true),
@@ -224,7 +227,11 @@ namespace IdeHost
 			return 0;
 		}
 
-		public int GetStateFlags(out uint pdwReadOnlyFlags) { pdwReadOnlyFlags = 0; return 0; }
+		/// <summary>The buffer's state (BUFFERSTATEFLAGS): modified (BSF_MODIFIED) from its first change until it is saved.</summary>
+		uint _StateFlags;
+
+		public int GetStateFlags(out uint pdwReadOnlyFlags) { pdwReadOnlyFlags = _StateFlags; return 0; }
+		public int SetStateFlags(uint dwReadOnlyFlags) { _StateFlags = dwReadOnlyFlags; return 0; }
 
 		/// <summary>The buffer's language service: C#'s or Visual Basic's for their files, else none (LanguageServices.cs).</summary>
 		public int GetLanguageServiceID(out Guid pguidLangService) { pguidLangService = LanguageService; return 0; }

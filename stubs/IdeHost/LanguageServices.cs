@@ -140,9 +140,13 @@ namespace IdeHost
 			return 0;
 		}
 
-		/// <summary>The changes that lay out the lines of the span, as Roslyn's formatter of the language makes them.</summary>
+		/// <summary>
+		/// The changes that lay out the lines of the span, as Roslyn's formatter of the language makes them: to the end of
+		/// its last line, so that what follows the span there (a closing brace after the inserted code) is laid out with it.
+		/// </summary>
 		protected virtual IEnumerable<TextChange> FormattingChanges(SourceText source, RoslynTextSpan span, string newLine)
 		{
+			span = RoslynTextSpan.FromBounds(span.Start, source.Lines.GetLineFromPosition(span.End).End);
 			SyntaxNode root = _RoslynLanguage == LanguageNames.CSharp
 				? Microsoft.CodeAnalysis.CSharp.CSharpSyntaxTree.ParseText(source).GetRoot()
 				: Microsoft.CodeAnalysis.VisualBasic.VisualBasicSyntaxTree.ParseText(source).GetRoot();

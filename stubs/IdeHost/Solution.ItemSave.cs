@@ -1,6 +1,6 @@
 // Stand-in for the IDE's saving of a project item (EnvDTE.ProjectItem.Save; the IDE can't run here): the text of the
 // item's running document, opened in a view or without one, is written to the file named, as the IDE saves its buffer
-// (so a custom tool run next reads what the core wrote into it).
+// (so a custom tool run next reads what the core wrote into it), and the buffer is no longer modified.
 using System;
 using System.IO;
 using Microsoft.VisualStudio.TextManager.Interop;
@@ -39,6 +39,19 @@ namespace IdeHost
 			text.GetLastLineIndex(out line, out index);
 			text.GetLineText(0, 0, line, index, out buffer);
 			File.WriteAllText(fileName, buffer);
+			uint flags;
+			text.GetStateFlags(out flags);
+			text.SetStateFlags(flags & ~(uint)BUFFERSTATEFLAGS.BSF_MODIFIED);
+		}
+
+		/// <summary>Whether the file's running document has changes not yet saved (a file not running has none).</summary>
+		public bool IsModified(string moniker)
+		{
+			Entry entry = Find(moniker);
+			uint flags = 0;
+			if (entry != null)
+				((IVsTextLines)entry.DocData).GetStateFlags(out flags);
+			return (flags & (uint)BUFFERSTATEFLAGS.BSF_MODIFIED) != 0;
 		}
 	}
 }
