@@ -118,9 +118,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		/// <summary>The slice of its document's history the element follows; null when it follows none.</summary>
 		protected DocumentHistorySlice HistorySlice { get { return _History; } }
+		/// <summary>The range of the element's name; with a history set, carried through the edits made since, as the range is.</summary>
 		public virtual SourceRange NameRange
 		{
-			get { return _NameRange; }
+			get { return _History == null ? _NameRange : (SourceRange)_History.Transform(_NameRange); }
 			set { _NameRange = value; }
 		}
 		public void SetNameRange(SourceRange range)

@@ -442,11 +442,11 @@ namespace DevExpress.CodeRush.StructuralParser {
                 // the key prefix of other unnamed projects.
                 string key = projectName + " " + fullName;
                 if (_FullNameCache.Contains(key)) { foundElement = _FullNameCache[key] as IElement; }
-                else {
+                // An element whose file's symbols were rebuilt since (a provider edited it) has left its file: it is looked up again.
+                if (foundElement == null || foundElement.FirstFile == null && !foundElement.InReferencedAssembly) {
                     foundElement = project.FindElementByFullName(fullName, true, true, isCaseSensitive);
-                    // A null result is stored too, so a failed lookup is not repeated; Contains
-                    // distinguishes "cached as null" from "not cached yet".
-                    _FullNameCache[key] = foundElement;
+                    // A failed lookup is not stored: a provider may declare the element later in the same session.
+                    if (foundElement != null) { _FullNameCache[key] = foundElement; }
                 }
                 return foundElement;
             }

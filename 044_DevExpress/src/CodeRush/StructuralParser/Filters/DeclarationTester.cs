@@ -20,7 +20,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public static bool IsTypeReference(IElement element)
 		{
-			return element is ITypeReferenceExpression;
+			return element is ITypeReferenceExpression || IsElementReference(element);
 		}
 		public static bool IsConstructor(IElement element)
 		{

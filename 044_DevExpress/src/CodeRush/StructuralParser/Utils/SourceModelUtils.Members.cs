@@ -164,11 +164,13 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			GetMvcActionInfo(element, out controllers, out actionName);
 		}
-		/// <summary>The controller and action names the element gives (by its MVC call, or, when asked, by the view file it is in), and the controllers of that name.</summary>
+		/// <summary>The action name and the controller's class name (Name + Controller) the element gives (by its MVC call, or, when asked, by the view file it is in), and the controllers of that name.</summary>
 		public static void GetMvcControllerAndActionInfo(IElement element, bool fromViewFile, out List<ITypeElement> controllers, out string actionName, out string controllerName)
 		{
 			GetControllerAndAction(element, fromViewFile, out controllerName, out actionName);
 			controllers = FindControllers(element, controllerName);
+			if (!string.IsNullOrEmpty(controllerName))
+				controllerName += STR_Controller;
 		}
 		/// <summary>The action an MVC call names (not a view file's): see GetMvcControllerAction(element, fromViewFile).</summary>
 		public static IMethodElement GetMvcControllerAction(IElement element)
@@ -196,7 +198,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			for (LanguageElement parent = relativeTo; parent != null; parent = parent.Parent)
 				if (parent is Namespace)
 					imported.Add(((Namespace)parent).FullName);
-			SimplifyName(result, imported, null);
+			SimplifyName(result, imported, null, relativeTo);
 			return result;
 		}
 		/// <summary>GetOverrideCode's override of member written for currentType (its names seen from there).</summary>

@@ -131,7 +131,13 @@ namespace DevExpress.CodeRush.StructuralParser
 				return;
 			string folder = Path.GetFileName(Path.GetDirectoryName(path));
 			if (controllerName == null && actionName != null)
-				controllerName = folder;
+			{
+				// In a controller's code the call names an action of that controller; in a view, of its folder's.
+				ITypeElement type = null;
+				for (IElement current = element; current != null && type == null; current = current.Parent)
+					type = current as ITypeElement;
+				controllerName = type != null && IsControllerName(type.Name) ? GetControllerName(type) : folder;
+			}
 			if (actionName == null && fromViewFile && IsViewPath(path))
 			{
 				actionName = Path.GetFileNameWithoutExtension(path);

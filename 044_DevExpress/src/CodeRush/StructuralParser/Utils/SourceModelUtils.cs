@@ -743,10 +743,10 @@ namespace DevExpress.CodeRush.StructuralParser
 			for (LanguageElement parent = typeRef.Parent; parent != null; parent = parent.Parent)
 				if (parent is Namespace)
 					imported.Add(((Namespace)parent).FullName);
-			SimplifyName(result, imported, ParserServices.HasLanguageService ? ParserServices.LanguageService.GetLanguageID(fileNode) : null);
+			SimplifyName(result, imported, ParserServices.HasLanguageService ? ParserServices.LanguageService.GetLanguageID(fileNode) : null, (IElement)typeRef.Parent ?? fileNode);
 			return result;
 		}
-		static void SimplifyName(TypeReferenceExpression typeRef, List<string> imported, string language)
+		static void SimplifyName(TypeReferenceExpression typeRef, List<string> imported, string language, IElement scope)
 		{
 			if (typeRef == null)
 				return;
@@ -767,11 +767,13 @@ namespace DevExpress.CodeRush.StructuralParser
 				int idx = string.IsNullOrEmpty(name) ? -1 : name.LastIndexOf('.');
 				if (qualifier == null && idx > 0 && imported.Contains(name.Substring(0, idx)))
 					typeRef.Name = name.Substring(idx + 1);
-				SimplifyName(typeRef.Qualifier as TypeReferenceExpression, imported, language);
+				// Only an outer type is shortened in turn: a namespace imported doesn't bring those nested in it into scope.
+				if (qualifier != null && ParserServices.HasSourceTreeResolver && ParserServices.SourceTreeResolver.ResolveType(scope, qualifier.FullSignature) is ITypeElement)
+					SimplifyName(typeRef.Qualifier as TypeReferenceExpression, imported, language, scope);
 			}
-			SimplifyName(typeRef.BaseType, imported, language);
+			SimplifyName(typeRef.BaseType, imported, language, scope);
 			foreach (TypeReferenceExpression argument in typeRef.TypeArguments)
-				SimplifyName(argument, imported, language);
+				SimplifyName(argument, imported, language, scope);
 		}
 		#endregion
 

@@ -219,6 +219,9 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					result.AddSecondaryAncestorType(BuildType(ancestor));
 			result.SetBlockStart(GetRange(statement));
 			result.SetBlockEnd(GetRange(block.EndBlockStatement));
+			StatementSyntax header = block.Implements.Count > 0 ? (StatementSyntax)block.Implements[block.Implements.Count - 1] : block.Inherits.Count > 0 ? block.Inherits[block.Inherits.Count - 1] : null;
+			if (header != null)
+				result.BlockCodeRange = new SourceRange(GetRange(header).End, result.BlockEnd.Start);
 			AddComments(result, statement.GetTrailingTrivia());
 			AddMembers(result, block.Members);
 			AddComments(result, block.EndBlockStatement.GetLeadingTrivia());
@@ -1431,11 +1434,9 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 							withObject.SetRange(GetRange(access.OperatorToken));
 						}
 						QualifiedElementReference result = new QualifiedElementReference(source ?? withObject, access.Name.Identifier.ValueText, GetRange(access.Name));
+						result.SetNameRange(GetRange(access.Name));
 						if (withObject != null)
-						{
 							result.SetRange(GetRange(access));
-							result.SetNameRange(GetRange(access.Name));
-						}
 						return result;
 					}
 				case SyntaxKind.InvocationExpression:
