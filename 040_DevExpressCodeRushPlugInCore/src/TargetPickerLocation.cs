@@ -369,7 +369,10 @@ namespace DevExpress.CodeRush.PlugInCore {
 			if ( !innerPoint.IsEmpty && innerPoint > result )
 				result = innerPoint;
 			// One line below the latest member or region end, e.g. an end on line 40 gives line
-			// 41, column 1.
+			// 41, column 1. A member ending on the line where its type ends has no line below it
+			// inside the type: then there is no synthetic end, and the last target is that member's end.
+			if ( element.Parent != null && element.Parent.Range.End.Line == result.Line )
+				return null;
 			return CreateFakeElement(file, result.Line + 1, 1);
 		}
 

@@ -68,6 +68,8 @@ namespace TelraTro
 			this.leCpp.GetCaretLocation += new GetCaretLocationEventHandler(this.leCpp_GetCaretLocation);
 			this.leCpp.CheckProject += new CheckProjectEventHandler(this.leCpp_CheckProject);
 			this.leCpp.GetProjectLoader += new GetProjectLoaderEventHandler(this.leCpp_GetProjectLoader);
+			this.leCpp.GetCodeBlockStart += new GetCodeBlockStartEventHandler(this.leCpp_GetCodeBlockStart);
+			this.leCpp.ImplementInterface += new ImplementInterfaceEventHandler(this.leCpp_ImplementInterface);
 			((ISupportInitialize)(this.leCpp)).EndInit();
 			((ISupportInitialize)(this)).EndInit();
 		}
@@ -147,6 +149,20 @@ namespace TelraTro
 		void leCpp_GetProjectLoader(ref ProjectLoaderBase loader)
 		{
 			loader = LanguageExtension.CreateProjectLoader();
+		}
+		void leCpp_ImplementInterface(TypeDeclaration type, Interface newInterface)
+		{
+			LanguageExtension.ImplementInterfaceForType(type, newInterface);
+		}
+		/// <summary>Where code put at a block's start goes: the line after its opening brace, or just after a brace with the block's end on its line; the element's start for one with no braces.</summary>
+		void leCpp_GetCodeBlockStart(LanguageElement element, ref SourcePoint start)
+		{
+			start = element == null ? SourcePoint.Empty : element.Range.Start;
+			DelimiterCapableBlock block = element as DelimiterCapableBlock;
+			if (block == null)
+				return;
+			int line = block.BlockStart.Start.Line;
+			start = line == block.BlockEnd.Start.Line ? new SourcePoint(line, block.BlockStart.Start.Offset + 1) : new SourcePoint(line + 1, 1);
 		}
 	}
 }

@@ -109,10 +109,10 @@ namespace Code_Inversion
 			MethodCallExpression methodCall = GetActiveMethodCall(active);
 			if (methodCall == null)
                 return false;
-            // When the call is under a "!", the selection must cover the inversion rather than the
+            // When the call is under a "!", a selection must cover the inversion rather than the
             // bare call. The whole "!x.Equals(y)" is then replaced by "x != y".
             LogicalInversion inversion = GetLogicalInversion(methodCall);
-			if (inversion != null)
+			if (inversion != null && selectionExists)
 				return IsValidSelection(inversion, selectionExists, selection, caret);
 
 			return IsValidSelection(methodCall, selectionExists, selection, caret);
@@ -159,9 +159,12 @@ namespace Code_Inversion
 
 			if (string.IsNullOrEmpty(newExpr))
 				return;
-			// With the caret on the method's name and no selection, the call is replaced.
+			// With the caret on the method's name and no selection, the call, or the "!" over it, is replaced.
 			if (selection.IsPoint)
-				selection = GetActiveMethodCall(active).Range;
+			{
+				MethodCallExpression methodCall = GetActiveMethodCall(active);
+				selection = ((Expression)GetLogicalInversion(methodCall) ?? methodCall).Range;
+			}
 			ReplaceText(document, selection, newExpr);
         }
 

@@ -578,12 +578,15 @@ namespace Refactor_BooleanToEnum
         {
             SourcePoint result = SourcePoint.Empty;
 
-			// The enum goes at the end of the active type's full block. When there is no active
-			// type the point is empty, and BooleanToEnum still binds and uses it.
+			// The enum goes at the end of the active type's full block, in C++ at its start (a
+			// C++ type is known only below its declaration). When there is no active type the
+			// point is empty, and BooleanToEnum still binds and uses it.
 			LanguageElement classOrInterface = CodeRush.Source.ActiveClassInterfaceStructOrModule;
             if (classOrInterface == null)
                 return result;
 
+			if (CodeRush.Language.IsCPlusPlus)
+				return classOrInterface.GetFullBlockRange().Start;
 			return classOrInterface.GetFullBlockRange().End;
         }
         #endregion
@@ -803,8 +806,8 @@ namespace Refactor_BooleanToEnum
                 return;
 
             // The leading line break starts the enum on a new line after the end of the enclosing
-            // type's block.
-            string enumCode = "\r\n" + GetElementCode(enumeration);
+            // type's block; above a C++ type, a line break ends it instead.
+            string enumCode = CodeRush.Language.IsCPlusPlus ? GetElementCode(enumeration) + "\r\n" : "\r\n" + GetElementCode(enumeration);
             CodeRush.TextExpansions.Insert(document, insertionPoint, enumCode, false, true);
 
         }

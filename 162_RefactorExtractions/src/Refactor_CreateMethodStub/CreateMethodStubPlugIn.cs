@@ -1692,7 +1692,9 @@ namespace Refactor_CreateMethodStub
                     string indent = CodeRush.StrUtil.GetLeadingWhiteSpace(docT.GetLine(_PickerLocation.TopElement.StartLine));
                     elementCode = indent + CodeRush.StrUtil.RemoveLastLineTerminator(elementCode).Replace("\r\n", "\r\n" + indent) + "\r\n";
                 }
-                CodeRush.TextExpansions.Insert(docT, insertPoint, elementCode, leadingSpacesPreserved: false, ignoreExpansion: true);
+                // In a type with no members the target is its code block's start (the margin, or the opening brace's
+                // line): the language's formatter lays the stub out there.
+                CodeRush.TextExpansions.Insert(docT, insertPoint, elementCode, leadingSpacesPreserved: false, ignoreExpansion: true, format: !_TargetPoint.IsEmpty);
             }
             finally
             {

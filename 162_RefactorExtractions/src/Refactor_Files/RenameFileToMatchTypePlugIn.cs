@@ -166,6 +166,9 @@ namespace Refactor_Files
 			string headerFileName = Path.GetFileNameWithoutExtension(sourceFullPath);
 			headerFileName = Path.ChangeExtension(headerFileName, ".h");
 			CompilerDirective compilerDirectiveRootNode = sourceFile.CompilerDirectiveRootNode;
+			// A file no view has parsed holds only its symbols: its directives are read from disk.
+			if (compilerDirectiveRootNode == null && CodeRush.Language.Parse(sourceFile.Name) is SourceFile parsedFile)
+				compilerDirectiveRootNode = parsedFile.CompilerDirectiveRootNode;
 			if (compilerDirectiveRootNode == null)
 				return null;
 			foreach (object node in compilerDirectiveRootNode.Nodes)
