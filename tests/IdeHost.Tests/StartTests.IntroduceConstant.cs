@@ -44,7 +44,7 @@ namespace IdeHost.Tests
 			file = Path.Combine(_Home, "Age.cpp");
 			File.WriteAllText(file, "class C\n{\npublic:\n    int Age()\n    {\n        return 42;\n    }\n};\n");
 
-			Assert.Contains("Text of " + file + ":\nclass C\n{\npublic:\n    static int const Constant = 42;\n    int Age()\n    {\n        return Constant;\n",
+			Assert.Contains("Text of " + file + ":\nclass C\n{\n    static int const Constant = 42;\npublic:\n    int Age()\n    {\n        return Constant;\n",
 				Run(file, "SmartTagExecute", "6:17", "Introduce Constant (local)").Replace("\r\n", "\n"));
 		}
 	}

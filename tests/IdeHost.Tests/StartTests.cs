@@ -40,8 +40,13 @@ namespace IdeHost.Tests
 				System.Threading.Tasks.Task<string> reading = process.StandardOutput.ReadToEndAsync();
 				bool finished = process.WaitForExit(300000);
 				if (!finished)
+				{
+					// Mono writes each thread's stack to the output on SIGQUIT: the failure shows where the run stood.
+					Process.Start("kill", "-QUIT " + process.Id).WaitForExit();
+					process.WaitForExit(5000);
 					process.Kill();
-				Assert.True(finished, "The IDE stand-in did not finish.");
+				}
+				Assert.True(finished, "The IDE stand-in did not finish." + (finished || !reading.Wait(10000) ? string.Empty : Environment.NewLine + reading.Result + error));
 				string output = reading.Result;
 				Assert.True(process.ExitCode == 0, output + error);
 				_Log = error;
