@@ -1509,6 +1509,9 @@ namespace Code_Declare
                 TextDocument textDocument = CodeRush.File.Activate(enumElement.FileNode.Name) as TextDocument;
                 if (textDocument != null)
                 {
+                    // In an empty enum whose body is a blank line (a new enum's caret line), the name takes that line.
+                    if (enumMembersCount == 0 && textDocument.GetLine(insertPoint.Line).Trim().Length == 0)
+                        text = CodeRush.StrUtil.RemoveLastLineTerminator(text);
                     CodeRush.TextExpansions.Insert(textDocument, insertPoint, text, false, true);
                     if (!ea.IsNestedProvider && textDocument.ActiveView != null)
                         textDocument.ActiveView.MakeVisible(enumElement.Range);
