@@ -33,8 +33,8 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
-		/// Declare Method through the target picker into a class written on one line writes the stub inside the class: the
-		/// picker's last target stood on the line below the last member, which is below the class's end.
+		/// Declare Method through the target picker into a class written on one line writes the stub inside the class (the
+		/// picker's last target stood on the line below the last member, which is below the class's end), laid out with it.
 		/// </summary>
 		[Fact]
 		public void CreateMethodStub_InAOneLineClass_WritesTheMethodInsideTheClass()
@@ -48,7 +48,7 @@ namespace IdeHost.Tests
 
 			Assert.True(output.IndexOf("Text of " + file) >= 0, output);
 			output = output.Substring(output.IndexOf("Text of " + file));
-			Assert.Matches("class C \\{ int F\\(int a\\) \\{ return G\\(a\\) \\* 3; \\}\n *private int G\\(int a\\)\n *\\{\n *throw new System.NotImplementedException\\(\\);\n *\\} \\}\n", output);
+			Assert.Contains("class C\n{\n    int F(int a) { return G(a) * 3; }\n    private int G(int a)\n    {\n        throw new System.NotImplementedException();\n    }\n}\n", output);
 		}
 	}
 }

@@ -1693,9 +1693,10 @@ namespace Refactor_CreateMethodStub
                     elementCode = indent + CodeRush.StrUtil.RemoveLastLineTerminator(elementCode).Replace("\r\n", "\r\n" + indent) + "\r\n";
                 }
                 // In a type with no members the target is its code block's start (the margin, or the opening brace's
-                // line), and in a one-line type it is on the line of the type's end: the language's formatter lays the
-                // stub out there.
-                bool oneLineType = _PickerLocation != null && _PickerLocation.TopElement != null && _PickerLocation.TopElement.Parent != null && _PickerLocation.TopElement.Parent.Range.End.Line == insertPoint.Line;
+                // line), and in a type written on one line it is on that line: the language's formatter lays the stub
+                // (and the type) out there.
+                LanguageElement pickedType = _PickerLocation != null && _PickerLocation.TopElement != null ? _PickerLocation.TopElement.Parent : null;
+                bool oneLineType = pickedType != null && pickedType.Range.Start.Line == pickedType.Range.End.Line;
                 CodeRush.TextExpansions.Insert(docT, insertPoint, elementCode, leadingSpacesPreserved: false, ignoreExpansion: true, format: !_TargetPoint.IsEmpty || oneLineType);
             }
             finally
