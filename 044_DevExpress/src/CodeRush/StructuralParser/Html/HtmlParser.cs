@@ -246,7 +246,7 @@ namespace DevExpress.CodeRush.StructuralParser.Html
 			bool server = string.Equals(script.GetAttributeValue("runat"), "server", StringComparison.OrdinalIgnoreCase);
 			if (server)
 			{
-				script.Language = GetCodeLanguage(language);
+				script.Language = language.Length > 0 ? GetCodeLanguage(language) : GetPageLanguage();
 				ParseServerCode(script, start, end, script.Language);
 				return;
 			}
