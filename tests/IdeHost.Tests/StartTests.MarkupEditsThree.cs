@@ -20,5 +20,21 @@ namespace IdeHost.Tests
 
 			Assert.Contains("Imports System.Web.UI.WebControls.WebParts\n\nNamespace A\n    Public Partial Class Home\n        Inherits System.Web.UI.Page\n\n        Sub Greet()\n            Title = \"Hi\"\n        End Sub\n", text);
 		}
+
+		/// <summary>
+		/// Rename Style of a class that a selector names after an id (div#main .box) links the class in that selector and in
+		/// the page's class attribute, not the id: the selector's name range was its first class or id part, and the page's
+		/// id attribute, which the selector's references hold, was linked whole.
+		/// </summary>
+		[Fact]
+		public void RenameStyle_LinksTheClassOfASelectorThatNamesAnIdFirst()
+		{
+			string solution = WriteStyledWebSolution();
+			File.WriteAllText(Path.Combine(_Home, "W", "Site.css"), ".box:hover,\ndiv#main .box\n{\n\tmargin: 0;\n}\n");
+			File.WriteAllText(Path.Combine(_Home, "W", "Default.html"), "<html>\n<head><link href=\"Site.css\" rel=\"stylesheet\" type=\"text/css\" /></head>\n<body>\n<div id=\"main\" class=\"box big\">A</div>\n</body>\n</html>\n");
+
+			Assert.Contains("\n.wide:hover,\ndiv#main .wide\n{\n", Run(solution, "SmartTagExecute", "W/Site.css:1:3", "Rename Style (in project files),Universal", "wide").Replace("\r\n", "\n"));
+			Assert.Contains("\n<div id=\"main\" class=\"wide big\">A</div>\n", Run(solution, "SmartTagExecute", "W/Default.html:4:24", "Rename Style (in project files),Universal", "wide").Replace("\r\n", "\n"));
+		}
 	}
 }

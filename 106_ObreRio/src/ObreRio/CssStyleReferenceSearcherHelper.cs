@@ -183,15 +183,16 @@ namespace ObreRio
             return result;
         }
 
-        private static SourceRange GetSelectorNameRange(ICssSelector selector)
+        private static SourceRange GetSelectorNameRange(ICssSelector selector, CssStyleFindingMode mode)
         {
             if (selector == null)
                 return SourceRange.Empty;
 
-            if ((selector.SelectorType == CssSelectorType.ClassName) || (selector.SelectorType == CssSelectorType.Id) || (selector.SelectorType == CssSelectorType.TagAndClass))
+            // The part the style is found by: its class, or its id where it has no class.
+            if (mode == CssStyleFindingMode.Id ? selector.SelectorType == CssSelectorType.Id : (selector.SelectorType == CssSelectorType.ClassName || selector.SelectorType == CssSelectorType.TagAndClass))
                 return (SourceRange)selector.FirstNameRange;
 
-            return GetSelectorNameRange(selector.ChildSelector);
+            return GetSelectorNameRange(selector.ChildSelector, mode);
         }
 
         /// <summary>
@@ -219,7 +220,7 @@ namespace ObreRio
         }
 
         private static FileSourceRangeCollection AddDeclarationRanges(FileSourceRangeCollection ranges, IElementCollection declarations, 
-            IElementCollection references, IProjectElement project, bool searchInOutsideProjectStyles)
+            IElementCollection references, CssStyleFindingMode mode, IProjectElement project, bool searchInOutsideProjectStyles)
         {
             if ((ranges == null) || (declarations == null) || (project == null))
                 return ranges;
@@ -235,7 +236,7 @@ namespace ObreRio
                         references.Add(selector);
 
                     AddRangeIfNeeded(ranges, references, selector, new FileSourceRange(selector.FirstFile as SourceFile,
-                        GetSelectorNameRange(selector)), project, searchInOutsideProjectStyles);
+                        GetSelectorNameRange(selector, mode)), project, searchInOutsideProjectStyles);
                 }
             }
 
@@ -278,8 +279,9 @@ namespace ObreRio
                 if (attribute != null)
                 {
                     // For an attribute holding several classes, only the parts matching the style
-                    // name are highlighted. A single-value attribute is highlighted over its whole
-                    // value range.
+                    // name are highlighted. A single-value attribute that names the style is highlighted
+                    // over its whole value range (a selector's references also hold the attributes its
+                    // other parts match, as the id of div#main .box).
                     if (IsMultiClassesAttribute(attribute))
                     {
                         SourceRangeCollection classRanges = GetClassValueRanges(attribute, styleName);
@@ -290,7 +292,7 @@ namespace ObreRio
                                     range), project, searchInOutsideProjectStyle);
                         }
                     }
-                    else
+                    else if (attribute.Value == styleName)
                         AddRangeIfNeeded(ranges, references, attribute, new FileSourceRange(attribute.FirstFile as SourceFile,
                             attribute.ValueRange.ToSourceRange()), project, searchInOutsideProjectStyle);
                 }
@@ -354,7 +356,7 @@ namespace ObreRio
             IProjectElement project = styleInfo.Project;
             // Declaration ranges are added before reference ranges, so the selectors come first in
             // the result.
-            AddDeclarationRanges(result, declarations, references, project, searchInOutsideProjectStyles);
+            AddDeclarationRanges(result, declarations, references, styleInfo.Mode, project, searchInOutsideProjectStyles);
             AddReferenceRanges(result, declarations, references, styleInfo.StyleIdentifier, project, searchInOutsideProjectStyles);
 
             return result;
@@ -548,7 +550,7 @@ namespace ObreRio
         {
             CssSelector selector = element as CssSelector;
             if (selector != null)
-                return GetSelectorNameRange(selector);
+                return GetSelectorNameRange(selector, GetStyleInfo(selector).Mode);
 
             HtmlAttribute attribute = element as HtmlAttribute;
             if (attribute != null)
