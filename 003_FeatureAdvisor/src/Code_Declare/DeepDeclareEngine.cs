@@ -89,7 +89,7 @@ namespace Code_Declare
                 else
                 {
                     BaseVariable prm = reference.GetParent(LanguageElementType.Variable,
-                                                           LanguageElementType.Parameter,
+                                                           LanguageElementType.Param,
                                                            LanguageElementType.ImplicitVariable,
                                                            LanguageElementType.InitializedVariable) as BaseVariable;
                     if (prm != null)
