@@ -574,14 +574,17 @@ namespace Refactor_BooleanToEnum
 
         #region GetEnumerationPoint()
 
-        private SourcePoint GetEnumerationPoint()
+        private SourcePoint GetEnumerationPoint(Method method)
         {
             SourcePoint result = SourcePoint.Empty;
 
 			// The enum goes at the end of the active type's full block, in C++ at its start (a
-			// C++ type is known only below its declaration). When there is no active type the
-			// point is empty, and BooleanToEnum still binds and uses it.
+			// C++ type is known only below its declaration), or above a C++ function outside any
+			// type. When there is no active type the point is empty, and BooleanToEnum still
+			// binds and uses it.
 			LanguageElement classOrInterface = CodeRush.Source.ActiveClassInterfaceStructOrModule;
+			if (classOrInterface == null && CodeRush.Language.IsCPlusPlus)
+				classOrInterface = method;
             if (classOrInterface == null)
                 return result;
 
@@ -1568,8 +1571,9 @@ namespace Refactor_BooleanToEnum
             InitializeFields();
 
             // figure out a proper location to place this new enum...
-			SourcePoint insertionPoint  = GetEnumerationPoint();
-            insertionPoint.BindToCode(document);
+			SourcePoint insertionPoint  = GetEnumerationPoint(method);
+            // Not pushed by the new return type written at a C++ function's start.
+            insertionPoint.BindToCode(document, false);
 
             SourcePoint methodStart     = method.Range.Start.Clone();
             methodStart.BindToCode(document);

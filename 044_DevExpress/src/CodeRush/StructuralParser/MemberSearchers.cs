@@ -577,7 +577,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 		}
 
 		protected override bool CheckElement(IElement element, IElement declaration) {
-				if ((declaration == null) || (element == null)) {
+				// A usage is an expression; the parameter itself is none.
+				if ((declaration == null) || !(element is IExpression)) {
 					return false;
 				}
 				IElement first = null;

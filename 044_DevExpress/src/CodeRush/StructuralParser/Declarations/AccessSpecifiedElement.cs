@@ -93,13 +93,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		/// <summary>
-		/// Public inside an interface or an enumeration, internal for a type outside any type,
-		/// private otherwise.
+		/// Public inside an interface or an enumeration and for a function in a file or namespace
+		/// (a C++ free function), internal for a type outside any type, private otherwise.
 		/// </summary>
 		protected virtual MemberVisibility GetDefaultVisibility()
 		{
 			LanguageElement parent = Parent;
 			if (parent != null && (parent.ElementType == LanguageElementType.Interface || parent.ElementType == LanguageElementType.Enumeration))
+				return MemberVisibility.Public;
+			if (this is Method && (parent is SourceFile || parent is Namespace))
 				return MemberVisibility.Public;
 			if (IsTypeDeclaration && !(parent is TypeDeclaration))
 				return MemberVisibility.Internal;
