@@ -67,10 +67,10 @@ namespace TelraTro
 			CodeGen.GenerateElement(qualifier);
 			Code.Write(delimiter);
 		}
-		/// <summary>"-&gt;" through a pointer, "::" through a type or namespace, "." on an object.</summary>
+		/// <summary>"-&gt;" through a pointer or this, "::" through a type or namespace, "." on an object.</summary>
 		static string GetDelimiter(Expression reference)
 		{
-			if (reference is PointerElementReference || reference is PointerMethodReference)
+			if (reference is PointerElementReference || reference is PointerMethodReference || (reference as IHasQualifier)?.Qualifier is ThisReferenceExpression)
 				return "->";
 			if (reference is CppQualifiedElementReference || reference is QualifiedNestedReference || reference is QualifiedMethodReference)
 				return "::";

@@ -415,6 +415,19 @@ namespace TelraTro
             }
         }
 
+        /// <summary>
+        /// A managed handle written through its qualifier (PreferQualifier, with no base type) as
+        /// the parser gives a handle: a managed pointer to the qualifier's type (T^).
+        /// </summary>
+        static TypeReferenceExpression GetHandleOfQualifier(TypeReferenceExpression typeReference)
+        {
+            if (typeReference.TypeReferenceType != TypeReferenceType.PreferQualifier || typeReference.BaseType != null || !(typeReference.Qualifier is TypeReferenceExpression))
+                return typeReference;
+            TypeReferenceExpression handle = new TypeReferenceExpression((TypeReferenceExpression)typeReference.Qualifier.Clone(), TypeReferenceType.Pointer);
+            handle.IsManaged = true;
+            return handle;
+        }
+
         public static bool IsComplexType(TypeReferenceExpression typeReference)
         {
             return (typeReference.IsArrayType || typeReference.IsPointerType || typeReference.IsReferenceType) && (typeReference.BaseType != null);
@@ -430,6 +443,7 @@ namespace TelraTro
             {
                 return;
             }
+            typeReference = GetHandleOfQualifier(typeReference);
             while (IsComplexType(typeReference))
             {
                 typeReference = typeReference.BaseType;
@@ -574,7 +588,7 @@ namespace TelraTro
             bool simpleTypeFlag;
             VariableTypePriority lAfterType;
             ArrayList list = new ArrayList();
-            TypeReferenceExpression temperType = nativeType.Clone() as TypeReferenceExpression;
+            TypeReferenceExpression temperType = GetHandleOfQualifier(nativeType).Clone() as TypeReferenceExpression;
 
             while (IsComplexType(temperType))
             {

@@ -834,7 +834,9 @@ namespace Refactor_IntroduceParameterObject
             paramName = _ObjectParamName;
             if (!base.ForPreview)
                 paramName = Utils.GenerateMultiLinkTag(paramName, Propagation.Format, STR_Parameters);
-            return string.Format("{0}{1}{2}", paramName, CodeRush.Language.TypeAccessOperator, localName);
+            // In C++ the parameter object is passed as a managed handle, whose members are reached with "->".
+            string accessOperator = CodeRush.Language.IsCPlusPlus ? CodeRush.Language.PointerAccessOperator : CodeRush.Language.TypeAccessOperator;
+            return string.Format("{0}{1}{2}", paramName, accessOperator, localName);
         }
 
         private string GetParamInitialization(Param param)
