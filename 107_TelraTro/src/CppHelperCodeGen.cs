@@ -928,7 +928,7 @@ namespace TelraTro
 
         /// <summary>
         /// Writes a body on the lines below the declaration: "{", each node on a line of its own
-        /// one indent in, then "}". A constructor's initializer list, stored among the nodes, is
+        /// one indent in (a snippet that ends its own line gets no other line break), then "}". A constructor's initializer list, stored among the nodes, is
         /// written before the body by the caller and is left out here.
         /// </summary>
         private static void GenerateNodeList(LanguageElementCodeGenBase owner, CodeElement element, NodeList nl)
@@ -945,7 +945,7 @@ namespace TelraTro
             code.IncreaseIndent();
             owner.GenerateElementCollection(nodes, string.Empty, true);
             code.DecreaseIndent();
-            if (nodes.Count > 0)
+            if (nodes.Count > 0 && !code.AtLineStart)
                 code.WriteLine();
             code.Write("}");
         }
