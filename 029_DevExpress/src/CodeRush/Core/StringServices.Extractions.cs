@@ -15,7 +15,10 @@ namespace DevExpress.CodeRush.Core
             return "\r\n";
         }
 
-        /// <summary>The text with the spaces and tabs at the end of each line removed; the line breaks stay.</summary>
+        /// <summary>
+        /// The text with the spaces and tabs at the end of each line removed, and the line breaks at
+        /// its end: the code extract method inserts, where its expansion adds the line break it needs.
+        /// </summary>
         public string TrimLinesEnd(string text)
         {
             if (string.IsNullOrEmpty(text))
@@ -31,7 +34,7 @@ namespace DevExpress.CodeRush.Core
                     result.Append(text[i]);
                 lineStart = i + 1;
             }
-            return result.ToString();
+            return result.ToString().TrimEnd('\r', '\n');
         }
 
         /// <summary>
