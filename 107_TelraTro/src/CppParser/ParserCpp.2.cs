@@ -117,6 +117,7 @@ namespace TelraTro.CppParser {
 			ElementReferenceExpression elementRef = 
 				  new ElementReferenceExpression(tToken.Value, nameRange);
 			elementRef.SetRange(nameRange);
+			elementRef.NameRange = nameRange;
 			result = elementRef;
 			 
 		} else if (StartOf(8)) {
