@@ -1,6 +1,7 @@
 // Stand-in for the IDE's project system (VSLangProj.VSProject, References, Reference, Imports; the IDE can't run here):
 // a Visual Basic project's imports, and a C# or Visual Basic project's assembly references, as the IDE resolves them
-// for its build: the Reference items of the project file (by their HintPath) and, for packages, the compile
+// for its build: the Reference items of the project file (by their HintPath; a framework assembly named alone from
+// the runtime's folder) and, for packages, the compile
 // assemblies the last restore chose (obj/project.assets.json). The core's project loader reads them, so the
 // test-framework plug-ins see which framework a project uses and where it is.
 using System;
@@ -61,6 +62,8 @@ namespace IdeHost
 				string hint = DteConfiguration.ChildText(item, "HintPath");
 				if (hint != null)
 					Add(result, Path.GetFullPath(Path.Combine(folder, hint.Replace('\\', Path.DirectorySeparatorChar))));
+				else // a framework assembly, named alone, is found beside the runtime's own
+					Add(result, Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), item.GetAttribute("Include").Split(',')[0].Trim() + ".dll"));
 			}
 			string assets = Path.Combine(folder, "obj", "project.assets.json");
 			if (File.Exists(assets))
