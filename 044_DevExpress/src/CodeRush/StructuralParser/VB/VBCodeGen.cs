@@ -33,7 +33,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 
 		int _Nesting;
 		/// <summary>
-		/// A statement, member or type written on its own ends its last line, as a Visual Basic line ends the statement:
+		/// A statement, member, type or Imports written on its own ends its last line, as a Visual Basic line ends the statement:
 		/// the code it is put in front of stays on a line of its own.
 		/// </summary>
 		public override void GenerateElement(LanguageElement element)
@@ -47,7 +47,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			{
 				_Nesting--;
 			}
-			if (_Nesting == 0 && (element is Statement || element is Member || element is TypeDeclaration) && !(element is Param) && !Code.AtLineStart)
+			if (_Nesting == 0 && (element is Statement || element is Member || element is TypeDeclaration || element is NamespaceReference) && !(element is Param) && !Code.AtLineStart)
 				Code.WriteLine();
 		}
 
