@@ -80,5 +80,28 @@ namespace IdeHost.Tests
 
 			Assert.Contains("ref class C\n{\n    property int PD\n    {\n        int get()\n        {\n            return d.P;\n        }\n        void set(int value)\n        {\n            d.P = value;\n        }\n    }\n    D d;\n};\n", output);
 		}
+
+		/// <summary>
+		/// Convert to Point in a Visual Basic project that references System.Drawing (named without a hint path, which the
+		/// IDE stand-in did not resolve, so the provider was not offered) passes a Point, and imports System.Drawing on a
+		/// line of its own (the Imports was written with no line break, joined to the class and the bodies lost their indent).
+		/// </summary>
+		[Fact]
+		public void ConvertToPoint_InAVisualBasicProject_ImportsSystemDrawingOnItsOwnLine()
+		{
+			Directory.CreateDirectory(Path.Combine(_Home, "A"));
+			File.WriteAllText(Path.Combine(_Home, "A", "A.vbproj"), "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>net48</TargetFramework></PropertyGroup><ItemGroup><Reference Include=\"System.Drawing\" /></ItemGroup></Project>");
+			File.WriteAllText(Path.Combine(_Home, "A", "P.vb"), "Class C\n    Function F(ByVal x As Integer, ByVal y As Integer) As Integer\n        Return x + y\n    End Function\n    Function G() As Integer\n        Return F(1, 2)\n    End Function\nEnd Class\n");
+			string solution = Path.Combine(_Home, "One.sln");
+			File.WriteAllText(solution, "Project(\"{F184B08F-C81C-45F6-A57F-5ABD9991F28F}\") = \"A\", \"A\\A.vbproj\", \"{11111111-1111-1111-1111-111111111111}\"\nEndProject\n");
+			string modules = Path.Combine(_Home, ".config", "CodeRush for VS .NET", "0.0", "ProductModules");
+			Directory.CreateDirectory(modules);
+			File.Copy(Path.Combine(Path.GetDirectoryName(HostPath), "../../../../152_CRProductModule/bin/Debug/CRProductModule.dll"), Path.Combine(modules, "CRProductModule.dll"), true);
+
+			string output = Run(solution, "SmartTagExecute", "A/P.vb:2:14", "Convert to Point").Replace("\r\n", "\n");
+
+			Assert.Contains(":\nImports System.Drawing\nClass C\n    Function F(ByVal point1 As Point) As Integer\n        Return point1.X + point1.Y\n    End Function\n" +
+				"    Function G() As Integer\n        Return F(New Point(1, 2))\n    End Function\nEnd Class\n", output);
+		}
 	}
 }
