@@ -45,11 +45,11 @@ namespace IdeHost
 				IntPtr typed = Marshal.StringToCoTaskMemUni(character.ToString());
 				try
 				{
-					TextSpan[] changed = new TextSpan[1];
-					_ActiveText.ReplaceLines(startLine, startColumn, endLine, endColumn, typed, 1, changed);
+					// The caret, with no selection, stands after the character as the core hears of the change, and
+					// follows the edits the core then makes (a link's text sent to other links before it on the line).
+					view.SetCaretPos(endLine, endColumn);
+					_ActiveText.ReplaceLines(startLine, startColumn, endLine, endColumn, typed, 1, null);
 					_Thread.RunPosted();
-					// The caret stands after the character, with no selection.
-					view.SetCaretPos(changed[0].iEndLine, changed[0].iEndIndex);
 				}
 				finally
 				{
