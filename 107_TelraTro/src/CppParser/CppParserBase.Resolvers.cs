@@ -656,7 +656,7 @@ namespace TelraTro.CppParser
 				int end = SkipQualifiedName(0);
 				int next = end < 0 ? 0 : Kind(end);
 				hasType = !(next == 0 || next == 7 || next == 8 || next == 9 || next == 13 || next == 15 || next == 16 || next == 27)
-					&& (next != 12 || IsDeclaredType(la.Value));
+					&& (next != 12 || IsDeclaredType(la.Value) || tToken.Type == 175 || tToken.Type == 66);
 			}
 			else
 				hasType = StartOf(22) || StartOf(57);

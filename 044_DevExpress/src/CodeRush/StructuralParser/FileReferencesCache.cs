@@ -74,6 +74,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				case LanguageElementType.CatchClause:
 				case LanguageElementType.FriendlyNameReference:
 				case LanguageElementType.QualifiedElementReference:
+				case LanguageElementType.CppQualifiedElementReference:
 				case LanguageElementType.QualifiedMethodReference:
 				case LanguageElementType.QualifiedNestedReference:
 				case LanguageElementType.NestedMethodReference:

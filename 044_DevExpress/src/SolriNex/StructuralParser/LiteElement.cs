@@ -593,7 +593,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		public virtual string Name { get { return string.Empty; } set { } }
 		public IElement Parent { get { return _Parent; } }
-		public ITypeElement ParentType { get { return GetParent(LanguageElementType.Class, LanguageElementType.ManagedClass, LanguageElementType.ValueClass, LanguageElementType.InterfaceClass, LanguageElementType.Interface, LanguageElementType.ManagedStruct, LanguageElementType.ValueStruct, LanguageElementType.Enum, LanguageElementType.Delegate, LanguageElementType.Struct, LanguageElementType.Union, LanguageElementType.InterfaceStruct) as ITypeElement; } }
+		public ITypeElement ParentType { get { return GetParent(LanguageElementType.Class, LanguageElementType.ManagedClass, LanguageElementType.RefClass, LanguageElementType.ValueClass, LanguageElementType.InterfaceClass, LanguageElementType.Interface, LanguageElementType.ManagedStruct, LanguageElementType.RefStruct, LanguageElementType.ValueStruct, LanguageElementType.Enum, LanguageElementType.Delegate, LanguageElementType.Struct, LanguageElementType.Union, LanguageElementType.InterfaceStruct) as ITypeElement; } }
 		public IEventElement ParentEvent { get { return GetParent(LanguageElementType.Event) as IEventElement; } }
 		public IMemberElement ParentMember { get { return GetParent(LanguageElementType.Method, LanguageElementType.Property, LanguageElementType.Event) as IMemberElement; } }
 		public IMethodElement ParentMethod { get { return GetParent(LanguageElementType.Method) as IMethodElement; } }
