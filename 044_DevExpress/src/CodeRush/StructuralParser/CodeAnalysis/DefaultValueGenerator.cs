@@ -277,7 +277,12 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 			// rendered with the active language's member access operator.
 			return GetDefaultMemberReference(sourceName, defaultEnum.Name);
 		}
+		/// <summary>
+		/// Native C++ has no managed heap: its value is created in place, T().
+		/// </summary>
 		static Expression GetInitializerForValueType(string sourceName) {
+			if(ParserServices.HasLanguageService && ParserServices.LanguageService.IsNativeCPlusPlus)
+				return new MethodCallExpression(new ElementReferenceExpression(sourceName));
 			return GetObjectCreationExpression(sourceName);
 		}
 		static string GetActiveLanguageID() {
