@@ -271,6 +271,8 @@ namespace CR_Navigation {
 			string providerName = ea.Action.Parameters.GetString("providerName");
 			if (String.IsNullOrEmpty(providerName))
 				return;
+			// The provider checks and runs in the smart tag context, which otherwise follows the caret only on idle.
+			CodeRush.SmartTags.UpdateContext();
 			NavigationProviderBase provider = CodeRush.Navigation.Get(providerName);
 			if (provider == null || provider.GetAvailability() == RefactoringAvailability.NotAvailable)
 				return;
