@@ -79,6 +79,7 @@ namespace CR_Navigation {
 			if (_PopupMenu != null && !_PopupMenu.IsDisposed)
 				_PopupMenu.Dispose();
 			_PopupMenu = PopupMenu.CreateInstance(PointsHelper.GetCaretPositionScreenPoint(), helper);
+			_PopupMenu.ShowPopup(_PopupMenu.Location);
 			_PopupMenu.Accepted += PopupMenu_Accepted;
 		}
 		private void DoNavigation(NavigationHelperBase helper, NavigationType type) {
