@@ -2,7 +2,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>Navigate's statement providers (011) on keys.</summary>
+	/// <summary>Navigate's providers (011) on keys.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -19,6 +19,20 @@ namespace IdeHost.Tests
 				"3:9", "Ctrl+Shift+L, Ctrl+Shift+P, Ctrl+Shift+P, Enter", new[] { "Navigate", "Last Statement", "76", "True" }, new[] { "Navigate", "Previous Statement", "80", "True" });
 
 			Assert.Contains("        a = a * 2;\n        \n        if (a > 3) a = 3;\n        if (a < 0) a = 0;\n        return a;\n", text);
+		}
+
+		/// <summary>
+		/// Navigate's Members (at a type's name) offers the type's members in a popup menu at the caret: Down picks the
+		/// second and Enter jumps to its name, where the next Enter breaks the line. The menu was made but never opened,
+		/// so the keys went to the editor.
+		/// </summary>
+		[Fact]
+		public void NavigateMembers_PicksTheTargetInThePopupMenu()
+		{
+			string text = PressInFile("class Order\n{\n    int A() { return 1; }\n    int B() { return 2; }\n    int C() { return 3; }\n}",
+				"1:7", "Ctrl+Shift+M, Down, Enter, Enter", new[] { "Navigate", "Members", "77", "True" });
+
+			Assert.Contains("class Order\n{\n    int A() { return 1; }\n    int \n    B() { return 2; }\n    int C() { return 3; }\n}", text);
 		}
 	}
 }
