@@ -8,11 +8,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Formatting;
 using Microsoft.CodeAnalysis.Options;
 using Microsoft.CodeAnalysis.Text;
+using Microsoft.CodeAnalysis.VisualBasic;
+using Microsoft.CodeAnalysis.VisualBasic.Syntax;
 using Microsoft.VisualStudio.TextManager.Interop;
 using RoslynTextSpan = Microsoft.CodeAnalysis.Text.TextSpan;
 using TextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
@@ -150,6 +153,21 @@ namespace IdeHost
 			SyntaxNode root = _RoslynLanguage == LanguageNames.CSharp
 				? Microsoft.CodeAnalysis.CSharp.CSharpSyntaxTree.ParseText(source).GetRoot()
 				: Microsoft.CodeAnalysis.VisualBasic.VisualBasicSyntaxTree.ParseText(source).GetRoot();
+			// A Visual Basic type written on one line is laid out over lines, as the C# formatter lays out a type's braces:
+			// the colons before its members and its End statement become line breaks, and the lines are laid out after.
+			List<TextChange> breaks = new List<TextChange>();
+			foreach (SyntaxTrivia colon in _RoslynLanguage == LanguageNames.VisualBasic ? root.DescendantTrivia(span) : new SyntaxTrivia[0])
+			{
+				SyntaxToken next = colon.Token.GetNextToken();
+				TypeBlockSyntax type = next.Parent == null ? null : next.Parent.FirstAncestorOrSelf<TypeBlockSyntax>();
+				if (colon.IsKind(SyntaxKind.ColonTrivia) && type != null && (type.EndBlockStatement.SpanStart == next.SpanStart || type.Members.Any(m => m.SpanStart == next.SpanStart)))
+					breaks.Add(new TextChange(colon.Span, newLine));
+			}
+			if (breaks.Count > 0)
+			{
+				SourceText broken = source.WithChanges(breaks);
+				return broken.WithChanges(FormattingChanges(broken, RoslynTextSpan.FromBounds(span.Start, span.End + broken.Length - source.Length), newLine)).GetTextChanges(source);
+			}
 			Workspace workspace = _Workspace ?? (_Workspace = new AdhocWorkspace());
 #pragma warning disable CS0618 // the per-language options of the workspace's option set are what the formatter reads
 			OptionSet options = workspace.Options
