@@ -522,6 +522,9 @@ namespace RalsaBex
                     TypeReferenceExpression trExp = type.SecondaryAncestorTypes[index];
                     start = new SourcePoint(trExp.Range.End.Line + 1, 1);
                 }
+                // A type that ends on that line (written on one line) has its body before its End statement.
+                if (start.Line > type.Range.End.Line && !type.BlockEnd.IsEmpty)
+                    start = type.BlockEnd.Start;
             }
             else if (element is DelimiterCapableBlock)
             {
