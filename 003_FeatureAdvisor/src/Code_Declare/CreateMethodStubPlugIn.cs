@@ -2068,6 +2068,9 @@ namespace Code_Declare
 				property.IsAutoImplemented = true;
 			SetMemberTypeReference(activeReference, typeDeclaration, property, propertyType);
 			string generatedCode = CodeRush.Language.GenerateElement(property);
+			// The property stands on a line of its own (the C# generator ends an auto-implemented one with no line break).
+			if (!CodeRush.StrUtil.EndsWithLineTerminator(generatedCode))
+				generatedCode += "\r\n";
 			if (_DeclareObject == DeclareObject.PropertyWithBackingStore)
 			{
 				Variable variable = ElementBuilder.BuildVariable(propertyType, varName);
