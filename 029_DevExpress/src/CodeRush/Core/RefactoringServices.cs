@@ -1198,6 +1198,11 @@ namespace DevExpress.CodeRush.Core {
 			string result = defaultTypeName;
 
 			IElement type = GetElementType(element);
+			// The creation of a generic type resolves to its declaration; the type as written keeps
+			// the type arguments.
+			ObjectCreationExpression creation = element as ObjectCreationExpression;
+			if (type is ITypeElement && creation != null && creation.ObjectType is TypeReferenceExpression && ((TypeReferenceExpression)creation.ObjectType).TypeArguments.Count > 0)
+				type = creation.ObjectType;
 			// When no type can be resolved, the type is inferred from the surrounding context. An
 			// empty result becomes the default object type name.
 			if (type == null) {
