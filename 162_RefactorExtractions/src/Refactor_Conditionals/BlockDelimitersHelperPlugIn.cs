@@ -259,8 +259,9 @@ namespace Refactor_Conditionals
         /// </summary>
         bool CanAddDelimitersInsideDelimiterCapableBlock(CheckAvailabilityEventArgs ea)
         {
-            // If the element's statement node is a variable or a statement...
-            LanguageElement target = ea.CodeActive.GetParentStatementOrVariable();
+            // If the element's statement node (the element itself where it is a statement) is a
+            // variable or a statement...
+            LanguageElement target = ea.CodeActive is IStatement ? ea.CodeActive : ea.CodeActive.GetParentStatementOrVariable();
             if (target == null)
                 return false;
             // Detail nodes are not statements on their own and cannot be wrapped.
@@ -719,7 +720,7 @@ namespace Refactor_Conditionals
                 return;
             }
 
-            LanguageElement target = active.GetParentStatementOrVariable();
+            LanguageElement target = active is IStatement ? active : active.GetParentStatementOrVariable();
             if (target == null)
                 return;
 
