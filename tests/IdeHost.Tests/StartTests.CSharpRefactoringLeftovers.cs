@@ -21,5 +21,20 @@ namespace IdeHost.Tests
 			Assert.Contains("\n        List<string> newList = new List<string>();\n        return newList.Count + list.Count;\n",
 				Run(file, "SmartTagExecute", "7:16-7:34", "Introduce Local").Replace("\r\n", "\n"));
 		}
+
+		/// <summary>
+		/// Add Block Delimiters with the caret at the start of a keyword statement (<c>return</c>) under an <c>if</c> puts the
+		/// braces around it (the statement at the caret was skipped for its parent, so nothing was offered).
+		/// </summary>
+		[Fact]
+		public void AddBlockDelimiters_OnAReturnUnderAnIf_PutsItInBraces()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Block.cs");
+			File.WriteAllText(file, "class C\n{\n    int F(int a)\n    {\n        if (a > 0)\n            return 1;\n        return 0;\n    }\n}\n");
+
+			Assert.Contains("\n        if (a > 0)\n        {\n            return 1;\n        }\n        return 0;\n",
+				Run(file, "SmartTagExecute", "6:13", "Add Block Delimiters").Replace("\r\n", "\n"));
+		}
 	}
 }
