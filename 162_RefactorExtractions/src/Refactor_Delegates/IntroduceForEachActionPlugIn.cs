@@ -777,8 +777,8 @@ namespace Refactor_Delegates
             var methodName = methodCall.Name;
             // For a qualified call such as obj.Method(x), the whole target text is kept and not
             // just the bare name, so the method group still binds to the same target.
-            if (methodCall.Nodes[0] is MethodReferenceExpression)
-                methodName = ((LanguageElement)methodCall.Nodes[0]).ToString();
+            if (methodCall.Qualifier is MethodReferenceExpression)
+                methodName = methodCall.Qualifier.ToString();
 
             Expression optimizedExpression = new SnippetExpression(methodName);
             // Visual Basic needs AddressOf to pass a method as a delegate, while C# accepts the
@@ -789,7 +789,7 @@ namespace Refactor_Delegates
         /// <summary>
         /// The body can be replaced by a method group only when it is a single call, free of
         /// directives, whose one argument is the loop variable, and whose declaration has exactly
-        /// one parameter and is a function.
+        /// one parameter and returns nothing.
         /// </summary>
         private Boolean ShouldUseOptimizedExpression(ForEach forEach)
         {
@@ -833,7 +833,7 @@ namespace Refactor_Delegates
             if (methodDeclaration.Parameters.Count != 1)
                 return false;
 
-            return methodDeclaration.MethodType == MethodTypeEnum.Function;
+            return methodDeclaration.MethodType == MethodTypeEnum.Void;
         }
         #endregion
 
