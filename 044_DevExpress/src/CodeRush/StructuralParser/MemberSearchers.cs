@@ -577,8 +577,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 		}
 
 		protected override bool CheckElement(IElement element, IElement declaration) {
-				// A usage is an expression; the parameter itself is none.
-				if ((declaration == null) || !(element is IExpression)) {
+				// A usage is an expression; the parameter itself is none, nor is its type's name
+				// (p As P in Visual Basic, whose names ignore case).
+				if ((declaration == null) || !(element is IExpression) || element is ITypeReferenceExpression) {
 					return false;
 				}
 				IElement first = null;
