@@ -277,11 +277,14 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 			// rendered with the active language's member access operator.
 			return GetDefaultMemberReference(sourceName, defaultEnum.Name);
 		}
+		static bool IsNativeCPlusPlus() {
+			return ParserServices.HasLanguageService && ParserServices.LanguageService.IsNativeCPlusPlus;
+		}
 		/// <summary>
 		/// Native C++ has no managed heap: its value is created in place, T().
 		/// </summary>
 		static Expression GetInitializerForValueType(string sourceName) {
-			if(ParserServices.HasLanguageService && ParserServices.LanguageService.IsNativeCPlusPlus)
+			if(IsNativeCPlusPlus())
 				return new MethodCallExpression(new ElementReferenceExpression(sourceName));
 			return GetObjectCreationExpression(sourceName);
 		}
@@ -325,8 +328,9 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 		}
 		/// <summary>
 		/// Order matters here: built-in literal, then enum member, then a static Default-style
-		/// member, then struct creation, then the reference-type fallback. A built-in type without
-		/// a literal default falls through to the later checks.
+		/// member, then struct creation (a class's too in native C++, where a class is a value), then
+		/// the reference-type fallback. A built-in type without a literal default falls through to
+		/// the later checks.
 		/// </summary>
 		static Expression GetInitializerForTypeDeclaration(ITypeElement type, string sourceName, InitialzeOptions options, string languageID) {
 			Expression result = GetEmptyInitializerForReferenceType(type, sourceName, options, languageID);
@@ -344,7 +348,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 			IMemberElement member = GetDefaultPropertyOrField(type);
 			if(member != null)
 				return GetDefaultMemberReference(sourceName, member.Name);
-			if(IsValueType(type))
+			if(IsValueType(type) || type is IClassElement && IsNativeCPlusPlus())
 				return GetInitializerForValueType(sourceName);
 			return result;
 		}
@@ -633,6 +637,9 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 			// Arrays skip resolution and use the array initializer rule.
 			if(type.IsArrayType)
 				return GetInitializerForArtrayType(type);
+			// A pointer is empty with null, whatever it points to.
+			if(type.IsPointerType)
+				return GetNullExpression();
 			if(!ParserServices.HasSourceTreeResolver)
 				return result;
 			ISourceTreeResolver resolver = ParserServices.SourceTreeResolver;
