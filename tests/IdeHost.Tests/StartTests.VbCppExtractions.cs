@@ -66,7 +66,8 @@ namespace IdeHost.Tests
 
 		/// <summary>
 		/// Encapsulate Property is offered with the caret on a C++ field's name and writes a property that reads and writes
-		/// the field's property (the parser gave a plain identifier no name range, so the caret on the name was refused).
+		/// the field's property under a public: label, the field's private: label following it (the parser gave a plain
+		/// identifier no name range, so the caret on the name was refused).
 		/// </summary>
 		[Fact]
 		public void EncapsulateProperty_InCpp_IsOfferedOnTheFieldsName()
@@ -78,7 +79,7 @@ namespace IdeHost.Tests
 
 			string output = Run(file, "Keys", "12:7", "Ctrl+Shift+Q, Enter").Replace("\r\n", "\n");
 
-			Assert.Contains("ref class C\n{\n    property int PD\n    {\n        int get()\n        {\n            return d.P;\n        }\n        void set(int value)\n        {\n            d.P = value;\n        }\n    }\n    D d;\n};\n", output);
+			Assert.Contains("ref class C\n{\npublic:\n    property int PD\n    {\n        int get()\n        {\n            return d.P;\n        }\n        void set(int value)\n        {\n            d.P = value;\n        }\n    }\nprivate:\n    D d;\n};\n", output);
 		}
 
 		/// <summary>

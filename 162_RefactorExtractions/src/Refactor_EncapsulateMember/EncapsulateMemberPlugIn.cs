@@ -608,9 +608,50 @@ namespace Refactor_EncapsulateMember {
 			}
 
 			string encapsulatedMemberCode = GetEncapsulatedMemberCode(activeVariable, targetMember, memberType);
+			SourcePoint insertionPoint = location.InsertionPoint;
+			if (CodeRush.Language.IsCPlusPlus)
+				encapsulatedMemberCode = AddVisibilitySections(activeVariable.GetParentTypeDeclaration() as TypeDeclaration, ref insertionPoint, targetMember.Visibility, encapsulatedMemberCode);
 			location.DropTargetEditPoint(document);
 			encapsulatedMemberCode = location.AdjustExpansion(CodeRush.StrUtil.RemoveLastLineTerminator(encapsulatedMemberCode));
-			CodeRush.TextExpansions.Insert(document, location.InsertionPoint, encapsulatedMemberCode, false, true);
+			CodeRush.TextExpansions.Insert(document, insertionPoint, encapsulatedMemberCode, false, true);
+		}
+		/// <summary>
+		/// A C++ member takes the visibility of the section it is written in: a member of another visibility goes under a
+		/// label of its own, and the section's label follows it where members come below. A label right above the point
+		/// starts the section below: the member goes above that label.
+		/// </summary>
+		private string AddVisibilitySections(TypeDeclaration type, ref SourcePoint point, MemberVisibility visibility, string code) {
+			if (type == null)
+				return code;
+			MemberVisibility section = type is Struct ? MemberVisibility.Public : MemberVisibility.Private;
+			MemberVisibilitySpecifier label = null;
+			bool membersBelow = false;
+			foreach (LanguageElement node in type.Nodes) {
+				if (node.Range.Start >= point) {
+					membersBelow = true;
+					break;
+				}
+				if (label != null)
+					section = label.MemberVisibility;
+				label = node as MemberVisibilitySpecifier;
+				if (label == null && node is AccessSpecifiedElement)
+					section = ((AccessSpecifiedElement)node).Visibility;
+			}
+			if (label != null) {
+				point = label.Range.Start;
+				membersBelow = false;
+			}
+			if (section == visibility)
+				return code;
+			code = GenerateVisibilityLabel(visibility) + "\r\n" + CodeRush.StrUtil.RemoveLastLineTerminator(code);
+			if (membersBelow)
+				code += "\r\n" + GenerateVisibilityLabel(section);
+			return code;
+		}
+		private static string GenerateVisibilityLabel(MemberVisibility visibility) {
+			MemberVisibilitySpecifier label = new MemberVisibilitySpecifier();
+			label.MemberVisibility = visibility;
+			return CodeRush.StrUtil.RemoveLastLineTerminator(CodeRush.Language.GenerateElement(label));
 		}
 		private void ApplyRefactoring(TextDocument document, BaseVariable activeVariable, MemberType memberType, SubMenuItem selectedSubMenuItem, TargetPickerLocation location) {
 			if (document == null) {
