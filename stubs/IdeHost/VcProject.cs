@@ -40,6 +40,9 @@ namespace IdeHost
 			XmlElement root = project.ProjectFile.DocumentElement;
 			foreach (XmlElement item in DteProject.Elements(root, "ProjectConfiguration"))
 				_Configurations.Add(new VcConfiguration(project, DteConfiguration.ChildText(item, "Configuration"), DteConfiguration.ChildText(item, "Platform")));
+			// A project file with no ProjectConfiguration item has the active configuration alone.
+			if (_Configurations.Count == 0)
+				_Configurations.Add(new VcConfiguration(project, project.Configuration.Name, project.Configuration.Platform));
 			foreach (DteProjectItem file in project.Items)
 				_Files.Add(ComStandIn.Create<VCFile>(new VcFile(this, file.FullName)));
 		}

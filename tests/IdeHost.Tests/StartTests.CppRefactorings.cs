@@ -6,7 +6,7 @@ namespace IdeHost.Tests
 	/// <summary>162's C++ refactorings from the start.</summary>
 	public partial class StartTests
 	{
-		/// <summary>Writes a solution of one .vcxproj (App) holding the files named, each followed by its text.</summary>
+		/// <summary>Writes a solution of one managed (CLR support) .vcxproj (App) holding the files named, each followed by its text.</summary>
 		string WriteCppSolution(params string[] namesAndTexts)
 		{
 			Directory.CreateDirectory(Path.Combine(_Home, "App"));
@@ -16,7 +16,7 @@ namespace IdeHost.Tests
 				items += "<" + (namesAndTexts[i].EndsWith(".h") ? "ClInclude" : "ClCompile") + " Include=\"" + namesAndTexts[i] + "\" />";
 				File.WriteAllText(Path.Combine(_Home, "App", namesAndTexts[i]), namesAndTexts[i + 1]);
 			}
-			File.WriteAllText(Path.Combine(_Home, "App", "App.vcxproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><ItemGroup>" + items + "</ItemGroup></Project>");
+			File.WriteAllText(Path.Combine(_Home, "App", "App.vcxproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup><CLRSupport>true</CLRSupport></PropertyGroup><ItemGroup>" + items + "</ItemGroup></Project>");
 			string solution = Path.Combine(_Home, "Native.sln");
 			File.WriteAllText(solution, "Project(\"{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}\") = \"App\", \"App\\App.vcxproj\", \"{33333333-3333-3333-3333-333333333333}\"\nEndProject\n");
 			return solution;
