@@ -35,6 +35,25 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
+		/// Encapsulate Field on a field of a C++ ref class (a type whose kind 044 named only as a class) writes its
+		/// property in a public section, the field's private: label following it.
+		/// </summary>
+		[Fact]
+		public void EncapsulateField_InACppRefClass_WritesThePropertyInAPublicSection()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "F.cpp");
+			File.WriteAllText(file, "ref class C\n{\n    int count;\npublic:\n    int F()\n    {\n        return count;\n    }\n};\n");
+			string modules = Path.Combine(_Home, ".config", "CodeRush for VS .NET", "0.0", "ProductModules");
+			Directory.CreateDirectory(modules);
+			File.Copy(Path.Combine(Path.GetDirectoryName(HostPath), "../../../../152_CRProductModule/bin/Debug/CRProductModule.dll"), Path.Combine(modules, "CRProductModule.dll"), true);
+
+			string output = Run(file, "SmartTagExecute", "3:10", "Encapsulate Field (read-only)").Replace("\r\n", "\n");
+
+			Assert.Contains("ref class C\n{\npublic:\n    property int Count\n    {\n        int get()\n        {\n            return count;\n        }\n    }\nprivate:\n    int count;\npublic:\n", output);
+		}
+
+		/// <summary>
 		/// Create Overload in a native C++ project gives a dropped parameter of a class type a value made in place, P(),
 		/// not a null, and a dropped pointer a null, not P*().
 		/// </summary>

@@ -811,6 +811,8 @@ namespace Refactor_Declarations {
 
 			string property             = GenerateProperty(clonedVariable);
 			SourcePoint propertyPoint   = GetPropertyPoint(_ActiveVariable);
+			if (CodeRush.Language.IsCPlusPlus)
+				property = Refactor_EncapsulateMember.EncapsulateMemberPlugIn.AddVisibilitySections(_ActiveVariable.GetParentClassInterfaceStructOrModule(), ref propertyPoint, GetPropertyVisibility(clonedVariable), property);
 			InsertProperty(propertyPoint, property);
 		}
 		#endregion

@@ -620,7 +620,7 @@ namespace Refactor_EncapsulateMember {
 		/// label of its own, and the section's label follows it where members come below. A label right above the point
 		/// starts the section below: the member goes above that label.
 		/// </summary>
-		private string AddVisibilitySections(TypeDeclaration type, ref SourcePoint point, MemberVisibility visibility, string code) {
+		internal static string AddVisibilitySections(TypeDeclaration type, ref SourcePoint point, MemberVisibility visibility, string code) {
 			if (type == null)
 				return code;
 			MemberVisibility section = type is Struct ? MemberVisibility.Public : MemberVisibility.Private;
@@ -643,10 +643,12 @@ namespace Refactor_EncapsulateMember {
 			}
 			if (section == visibility)
 				return code;
-			code = GenerateVisibilityLabel(visibility) + "\r\n" + CodeRush.StrUtil.RemoveLastLineTerminator(code);
+			string body = CodeRush.StrUtil.RemoveLastLineTerminator(code);
+			string lineEnd = code.Substring(body.Length);
+			code = GenerateVisibilityLabel(visibility) + "\r\n" + body;
 			if (membersBelow)
 				code += "\r\n" + GenerateVisibilityLabel(section);
-			return code;
+			return code + lineEnd;
 		}
 		private static string GenerateVisibilityLabel(MemberVisibility visibility) {
 			MemberVisibilitySpecifier label = new MemberVisibilitySpecifier();

@@ -36,14 +36,15 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			return GetAncestor<TypeDeclaration>();
 		}
-		/// <summary>The nearest enclosing class, interface or struct (an enumeration or delegate is passed over).</summary>
+		/// <summary>
+		/// The nearest enclosing class, interface or struct, C++/CLI's ref, value and interface kinds among them (an
+		/// enumeration or delegate is passed over).
+		/// </summary>
 		public TypeDeclaration GetParentClassInterfaceStructOrModule()
 		{
 			for (LanguageElement parent = Parent; parent != null; parent = parent.Parent)
 			{
-				LanguageElementType type = parent.ElementType;
-				if (type == LanguageElementType.Class || type == LanguageElementType.Interface || type == LanguageElementType.Struct
-					|| type == LanguageElementType.Module)
+				if (parent is Class || parent is Interface || parent is Struct || parent.ElementType == LanguageElementType.Module)
 					return parent as TypeDeclaration;
 			}
 			return null;
