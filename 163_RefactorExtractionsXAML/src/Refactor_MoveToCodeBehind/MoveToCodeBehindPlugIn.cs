@@ -1013,7 +1013,12 @@ namespace Refactor_MoveToCodeBehind
 
         private void tpMoveToCodeBehind_TargetSelected(object sender, TargetSelectedEventArgs ea)
         {
-            this.Apply(_FileNode, _AspLngID, _ScriptLngID, ea.Location.SourcePoint, true);
+            SourcePoint target = ea.Location.SourcePoint;
+            // Above a member of the class (the picker's own start and end marks hang from the file), code that starts
+            // with a line break goes at the end of the line before it, so its last line break separates it from the member.
+            if (ea.Location.HasBottomElement && !(ea.Location.BottomElement.Parent is SourceFile) && CodeRush.StrUtil.StartsWithLineTerminator(_CodeToMove))
+                target = new SourcePoint(target.Line - 1, _CodeBehindDoc.LengthOfLine(target.Line - 1) + 1);
+            this.Apply(_FileNode, _AspLngID, _ScriptLngID, target, true);
         }
         private void tpMoveToCodeBehind_Canceled(object sender, EventArgs e)
         {

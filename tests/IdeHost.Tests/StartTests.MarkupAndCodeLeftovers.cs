@@ -1,0 +1,25 @@
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>163's markup refactorings and 003's code providers from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Move to Code-behind through the target picker above the code-behind class's first member: the script's members
+		/// follow the class's brace and a blank line separates them from that member.
+		/// </summary>
+		[Fact]
+		public void MoveToCodeBehind_AboveAMemberSeparatesTheScriptsMembersFromIt()
+		{
+			string solution = WriteSystemWebSolution(
+				"Default.aspx", "<%@ Page Language=\"C#\" CodeFile=\"Default.aspx.cs\" Inherits=\"Default\" %>\n<script runat=\"server\">\n    void Greet()\n    {\n        Title = \"Hi\";\n    }\n</script>\n<html>\n<body>\n</body>\n</html>\n",
+				"Default.aspx.cs", "using System;\n\npublic partial class Default : System.Web.UI.Page\n{\n    void Load()\n    {\n    }\n}\n");
+			WriteShortcuts(new[] { "SmartTagExecute", "Move to Code-behind", "81", "True" }, new[] { "Target Picker Accept", "", "13", "False" });
+
+			string output = Run(solution, "Keys", "A/Default.aspx:3:10", "Ctrl+Shift+Q, Enter");
+
+			Assert.Contains("{\n    void Greet()\n    {\n        Title = \"Hi\";\n    }\n\n    void Load()\n", TextOf(output, "Default.aspx.cs"));
+		}
+	}
+}
