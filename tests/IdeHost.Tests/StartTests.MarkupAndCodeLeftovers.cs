@@ -21,5 +21,18 @@ namespace IdeHost.Tests
 
 			Assert.Contains("{\n    void Greet()\n    {\n        Title = \"Hi\";\n    }\n\n    void Load()\n", TextOf(output, "Default.aspx.cs"));
 		}
+
+		/// <summary>
+		/// 003's Reverse For Loop keeps the braces of a loop whose body is one statement: the reversed loop, built anew,
+		/// took the body's nodes but not its braces, and the generator writes a lone statement without them.
+		/// </summary>
+		[Fact]
+		public void ReverseForLoop_KeepsTheBracesOfAOneStatementBody()
+		{
+			string text = RunOnFile("Loop.cs", "class C\n{\n    void F()\n    {\n        for (int i = 0; i < 10; i++)\n        {\n            System.Console.WriteLine(i);\n        }\n    }\n}\n",
+				"SmartTagExecute", "5:10", "Reverse For Loop");
+
+			Assert.Contains("        for (int i = 9; i >= 0; i--)\n        {\n            System.Console.WriteLine(i);\n        }\n", text);
+		}
 	}
 }

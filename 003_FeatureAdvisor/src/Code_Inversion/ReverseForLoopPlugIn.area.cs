@@ -943,6 +943,8 @@ namespace Code_Inversion
                 nodesClone.Add(element);
             }
             CodeRush.Language.GetActiveElementBuilder().AddNodes(reversedFor, nodesClone);
+            // The body keeps its braces, or their absence.
+            reversedFor.HasDelimitedBlock = startingFor.HasDelimitedBlock;
         }
 
         private string GetElementCode(LanguageElement element)
