@@ -34,5 +34,19 @@ namespace IdeHost.Tests
 
 			Assert.Contains("        for (int i = 9; i >= 0; i--)\n        {\n            System.Console.WriteLine(i);\n        }\n", text);
 		}
+
+		/// <summary>
+		/// 003's Convert to Function on a value returned from a documented void method adds a returns tag to its doc comment:
+		/// the C# generator wrote a doc comment's element only within a comment, and threw on the tag on its own.
+		/// </summary>
+		[Fact]
+		public void ConvertToFunction_AddsAReturnsTagToTheDocComment()
+		{
+			string solution = WriteOneFileSolution("P.cs", "class C\n{\n    /// <summary>\n    /// Writes two.\n    /// </summary>\n    private void Two()\n    {\n        return 2;\n    }\n}\n");
+
+			string text = TextOf(Run(solution, "SmartTagExecute", "A/P.cs:8:10", "Convert to Function"), "P.cs");
+
+			Assert.Contains("    /// </summary>\n    /// <returns></returns>\n    private int Two()\n", text);
+		}
 	}
 }

@@ -17,9 +17,16 @@ namespace DevExpress.CodeRush.StructuralParser
 		public override bool GenerateElement(LanguageElement element)
 		{
 			XmlDocComment comment = element as XmlDocComment;
-			if (comment == null)
+			if (comment != null)
+				GenerateXmlDocComment(comment);
+			else if (element is XmlElement && !(element is HtmlElement))
+			{
+				// An element of a doc comment on its own (a tag to add to a comment): a comment line of its own.
+				StartLine();
+				GenerateXmlNode((XmlNode)element);
+			}
+			else
 				return false;
-			GenerateXmlDocComment(comment);
 			return true;
 		}
 
