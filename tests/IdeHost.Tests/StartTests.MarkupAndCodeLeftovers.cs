@@ -48,5 +48,18 @@ namespace IdeHost.Tests
 
 			Assert.Contains("    /// </summary>\n    /// <returns></returns>\n    private int Two()\n", text);
 		}
+
+		/// <summary>
+		/// 003's Convert to auto-implemented property in Visual Basic writes the property without accessors: the Visual
+		/// Basic generator wrote an auto-implemented property's accessors, empty, as an expanded property.
+		/// </summary>
+		[Fact]
+		public void ConvertToAutoImplementedProperty_InVisualBasic_WritesNoAccessors()
+		{
+			string text = RunOnFile("P.vb", "Public Class D\n    Public Property Y As Integer\n        Get\n            Throw New System.NotImplementedException()\n        End Get\n        Set(ByVal value As Integer)\n        End Set\n    End Property\nEnd Class\n",
+				"SmartTagExecute", "2:21", "Convert to auto-implemented property");
+
+			Assert.Contains("Public Class D\n    Public Property Y As Integer\nEnd Class", text);
+		}
 	}
 }

@@ -172,7 +172,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				GenerateParameters(property.Parameters);
 			VBCodeGen.WriteAsClause(this, property.MemberTypeReference);
 			WriteImplementsAndHandles(property);
-			bool hasAccessors = property.HasGetter || property.HasSetter;
+			// An auto-implemented property is written without its accessors.
+			bool hasAccessors = !property.IsAutoImplemented && (property.HasGetter || property.HasSetter);
 			if (!hasAccessors)
 			{
 				WriteInitializer(property.Initializer);
