@@ -125,20 +125,31 @@ namespace IdeHost
 			changes.Sort((a, b) => b.Span.Start.CompareTo(a.Span.Start));
 			foreach (TextChange change in changes)
 			{
-				LinePosition from = source.Lines.GetLinePosition(change.Span.Start);
-				LinePosition to = source.Lines.GetLinePosition(change.Span.End);
-				string newText = change.NewText ?? string.Empty;
-				IntPtr buffer = Marshal.StringToCoTaskMemUni(newText);
-				try
+				// A change that keeps its line breaks is made line by line, as the editor makes only what differs, so that
+				// a marker at the start of a line within it stays on its line.
+				string[] olds = source.ToString(change.Span).Split('\n'), news = (change.NewText ?? string.Empty).Split('\n');
+				if (olds.Length != news.Length)
 				{
-					hr = pTextLayer.ReplaceLines(from.Line, from.Character, to.Line, to.Character, buffer, newText.Length, null);
+					olds = new[] { source.ToString(change.Span) };
+					news = new[] { change.NewText ?? string.Empty };
 				}
-				finally
+				for (int i = olds.Length - 1, at = change.Span.End; i >= 0; at -= olds[i].Length + 1, i--)
 				{
-					Marshal.FreeCoTaskMem(buffer);
+					LinePosition from = source.Lines.GetLinePosition(at - olds[i].Length);
+					LinePosition to = source.Lines.GetLinePosition(at - (i < olds.Length - 1 && olds[i].EndsWith("\r") ? 1 : 0));
+					string newText = i < olds.Length - 1 ? news[i].TrimEnd('\r') : news[i];
+					IntPtr buffer = Marshal.StringToCoTaskMemUni(newText);
+					try
+					{
+						hr = pTextLayer.ReplaceLines(from.Line, from.Character, to.Line, to.Character, buffer, newText.Length, null);
+					}
+					finally
+					{
+						Marshal.FreeCoTaskMem(buffer);
+					}
+					if (hr != 0)
+						return hr;
 				}
-				if (hr != 0)
-					return hr;
 			}
 			return 0;
 		}
