@@ -417,6 +417,30 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		}
 		protected override void GenerateQueryExpressionPart(QueryExpressionBase expression)
 		{
+			if (expression is FromExpression && !(expression is AggregateExpression))
+			{
+				Write("From ");
+				GenerateExpressionList(((FromExpression)expression).InExpressions);
+				return;
+			}
+			if (expression is InExpression)
+			{
+				// The range variable writes its source after In.
+				CodeGen.GenerateElement(((InExpression)expression).QueryIdent);
+				return;
+			}
+			if (expression is WhereExpression)
+			{
+				Write("Where ");
+				CodeGen.GenerateElement(((WhereExpression)expression).WhereClause);
+				return;
+			}
+			if (expression is SelectExpression)
+			{
+				Write("Select ");
+				GenerateElementCollection(((SelectExpression)expression).ReturnedElements, ", ");
+				return;
+			}
 			Write(expression.Name);
 			if (expression.NodeCount > 0)
 			{
