@@ -130,7 +130,7 @@ namespace DevExpress.Refactor.Core {
             if (isInsideAspNuggets)
                 nodes.Add(GetSnippetStatements(context.Document, target.Nodes));
             else
-                nodes.Add(GetSnippetCodeElement(context, range, lastComment));
+                nodes.Add(GetSnippetCodeElement(context, range, lastComment, target.NodeCount > 1));
             return nodes;
         }
         Else GetLastElse(Else el) {
@@ -186,6 +186,8 @@ namespace DevExpress.Refactor.Core {
             bool needsBlock = false;
             if (!elseStatement.HasDelimitedBlock)
                 needsBlock = this.ElseNeedsBlock(elseStatement as Else);
+            // A body of several statements is copied as one snippet, which is braced only when asked.
+            needsBlock |= elseStatement.NodeCount > 1;
             SourceRange stmtRange = elseStatement.Range;
             SourceRange range = BlockHelper.GetCodeBlockRange(elseStatement);
 
