@@ -240,9 +240,6 @@ namespace Refactor_ExtraConditionals {
             if (activeIf == null || expressions == null || nodes == null)
                 return String.Empty;
 
-            // The flow-break result decides where the else branch goes: once per if when the body
-            // leaves the flow, otherwise once at the end.
-            FlowBreakAnalysisResult breakResult  = FlowBreakAnalysis.Detect(activeIf);
             bool                    hasElse      = activeIf.HasElseStatement;
             LanguageElement         elseClone    = hasElse ? GetElseStatementClone(activeIf) : null;
             ElementList             nestedIfList = new ElementList();
@@ -255,16 +252,11 @@ namespace Refactor_ExtraConditionals {
                     AddCaretLanguageElement(nestedIfList);
 
                 nestedIfList.AddNode(ifStatement);
-
-                // When the body returns, breaks, continues or throws, each if needs its own else
-                // so that every failing operand still reaches the else code.
-                if (hasElse && breakResult != FlowBreakAnalysisResult.None) // copy the else statement with each If
-                    nestedIfList.AddNode(elseClone);
             }
 
-            // When the body does not break the flow, the else contents are added once after all
-            // the ifs. The else's child nodes are added, not the else itself.
-            if (hasElse && breakResult == FlowBreakAnalysisResult.None) {
+            // The body leaves the flow, so the else contents run once after all the ifs, where
+            // every operand failed. The else's child nodes are added, not the else itself.
+            if (hasElse) {
                 // add the else statement at the end
                 LanguageElementCollection elseNodes = new LanguageElementCollection();
                 elseNodes.AddRange(elseClone.Nodes);
@@ -276,7 +268,7 @@ namespace Refactor_ExtraConditionals {
 
         /// <summary>
         /// Splits the condition at the caret into two parts and emits two ifs with the same body.
-        /// Each if gets its own copy of the else when one exists.
+        /// The else follows the second if only, reached where both parts failed.
         /// </summary>
         protected override string BreakCurrentConditional(If activeIf, ExpressionCollection expressions, LanguageElementCollection nodes, SourcePoint caret) {
             if (activeIf == null || expressions == null || nodes == null)
@@ -290,9 +282,6 @@ namespace Refactor_ExtraConditionals {
 
             ElementList splitIfList = new ElementList();
             splitIfList.AddNode(new If(first, nodes));
-            if (hasElse) {
-                splitIfList.AddNode(elseClone);
-            }
             // The caret marker sits between the two ifs.
             AddCaretLanguageElement(splitIfList);
             splitIfList.AddNode(new If(second, nodes));
