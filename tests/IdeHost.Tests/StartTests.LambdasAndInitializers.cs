@@ -29,5 +29,25 @@ namespace IdeHost.Tests
 			Assert.Contains("        If a Then\n            Return 1\n        End If\n", output);
 			Assert.Contains("        If b Then\n            Return 1\n        End If\n        Return 2\n    End Function\n", output);
 		}
+
+		/// <summary>
+		/// 162's Inline Result (Refactor_InlineResult) on the return of a local declared after another statement, in C# and
+		/// Visual Basic: the initializer goes into the return and the declaration goes (a statement that doesn't name the
+		/// local counted as a use of it, so the declaration stayed and its initializer ran twice).
+		/// </summary>
+		[Fact]
+		public void InlineResult_AfterAnotherStatement_DeletesTheDeclaration()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "R.cs");
+			File.WriteAllText(file, "class C\n{\n    int H(int n)\n    {\n        System.Console.WriteLine(n);\n        int total = n * 2;\n        return total;\n    }\n}\n");
+			string vb = Path.Combine(_Home, "R.vb");
+			File.WriteAllText(vb, "Class C\n    Function H(ByVal n As Integer) As Integer\n        System.Console.WriteLine(n)\n        Dim total As Integer = n * 2\n        Return total\n    End Function\nEnd Class\n");
+
+			Assert.Contains("Text of " + file + ":\nclass C\n{\n    int H(int n)\n    {\n        System.Console.WriteLine(n);\n        return n * 2;\n    }\n}\n",
+				Run(file, "SmartTagExecute", "7:16", "Inline Result").Replace("\r\n", "\n"));
+			Assert.Contains("Text of " + vb + ":\nClass C\n    Function H(ByVal n As Integer) As Integer\n        System.Console.WriteLine(n)\n        Return n * 2\n    End Function\nEnd Class\n",
+				Run(vb, "SmartTagExecute", "5:16", "Inline Result").Replace("\r\n", "\n"));
+		}
 	}
 }

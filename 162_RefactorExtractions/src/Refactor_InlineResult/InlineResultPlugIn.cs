@@ -421,7 +421,10 @@ namespace Refactor_InlineResult {
 			System.Collections.ArrayList filteredNodes = GetFilteredNodes(nodes, assignments, returnStatements);
 			if (filteredNodes == null || filteredNodes.Count == 0)
 				return;
-			if (NearestElementDetection.AnalyzeElementReferenceUse(filteredNodes, referenceName))
+			// A statement that doesn't name the variable reads nothing of it (the nearest element
+			// detection's use check counts such a statement as a use).
+			AssignmentAnalysisResult use = AssignmentAnalysis.Detect(filteredNodes, referenceName);
+			if (use != AssignmentAnalysisResult.NotReferencedAndNotAssigned && use != AssignmentAnalysisResult.AssignedOnly)
 				if (_DeclarationOperation == DeclarationOperation.Delete) {
 					_DeclarationOperation = DeclarationOperation.None;
 					return;
