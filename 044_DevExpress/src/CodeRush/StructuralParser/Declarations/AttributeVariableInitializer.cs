@@ -30,6 +30,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.AttributeVariableInitializer; } }
+		/// <summary>A named argument is named by the member it sets (its left side).</summary>
+		public override string Name
+		{
+			get { return LeftSide != null ? LeftSide.Name : base.Name; }
+			set { base.Name = value; }
+		}
 		/// <summary>A named argument sets its member: a plain assignment.</summary>
 		public AssignmentOperatorType AssignmentOperatorType { get { return AssignmentOperatorType.Assign; } }
 	}
