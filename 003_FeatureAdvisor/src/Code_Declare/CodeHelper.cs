@@ -497,7 +497,8 @@ namespace Code_Declare
 
             var property = newMember as Property;
 
-            if (property == null)
+            // An indexer has no auto-implemented form.
+            if (property == null || property.IsIndexed)
                 return false;
 
             // IEnumerator.Current is excluded so it keeps a throwing body rather than becoming an
