@@ -1,0 +1,34 @@
+using Xunit;
+
+namespace IdeHost.Tests
+{
+	/// <summary>003's type declaring providers (Declare Attribute, Create Implementer) from the start.</summary>
+	public partial class StartTests
+	{
+		/// <summary>
+		/// Declare Attribute declares a property for each named argument, named by the member the argument sets: a named
+		/// argument took its name from its operator, so the property was written with no name.
+		/// </summary>
+		[Fact]
+		public void DeclareAttribute_DeclaresAPropertyNamedByEachNamedArgument()
+		{
+			string csharp = RunOnFile("A.cs", "namespace N\n{\n    [Tracked(3, Name = \"x\")]\n    class C\n    {\n    }\n}\n", "SmartTagExecute", "3:6", "Declare Attribute");
+			string basic = RunOnFile("A.vb", "<Tracked(3, Name:=\"x\")>\nClass C\nEnd Class\n", "SmartTagExecute", "1:3", "Declare Attribute");
+
+			Assert.Contains("        public Tracked(int param1)\n        {\n            \n        }\n        public object Name { get; set; }\n    }\n}", csharp);
+			Assert.Contains("    Public Sub New(ByVal param1 As Integer)\n        \n    End Sub\n    Public Property Name As Object\nEnd Class", basic);
+		}
+
+		/// <summary>
+		/// Create Implementer writes an interface's indexer with throwing accessors: an indexer has no auto-implemented
+		/// form, and "{ get; set; }" doesn't compile.
+		/// </summary>
+		[Fact]
+		public void CreateImplementer_WritesAnIndexerWithBodies()
+		{
+			string text = RunOnFile("I.cs", "public interface IShape\n{\n    int this[int i] { get; set; }\n    string Name { get; }\n}\n", "SmartTagExecute", "1:19", "Create Implementer");
+
+			Assert.Contains("    public int this[int i]\n    {\n        get\n        {\n            throw new NotImplementedException();\n        }\n        set\n        {\n            throw new NotImplementedException();\n        }\n    }\n    public string Name { get; }\n}", text);
+		}
+	}
+}
