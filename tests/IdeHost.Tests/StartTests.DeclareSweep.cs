@@ -2,7 +2,7 @@ using Xunit;
 
 namespace IdeHost.Tests
 {
-	/// <summary>003's type declaring providers (Declare Attribute, Create Implementer) from the start.</summary>
+	/// <summary>003's declaring providers (Declare Attribute, Create Implementer, Declare Local) from the start.</summary>
 	public partial class StartTests
 	{
 		/// <summary>
@@ -29,6 +29,18 @@ namespace IdeHost.Tests
 			string text = RunOnFile("I.cs", "public interface IShape\n{\n    int this[int i] { get; set; }\n    string Name { get; }\n}\n", "SmartTagExecute", "1:19", "Create Implementer");
 
 			Assert.Contains("    public int this[int i]\n    {\n        get\n        {\n            throw new NotImplementedException();\n        }\n        set\n        {\n            throw new NotImplementedException();\n        }\n    }\n    public string Name { get; }\n}", text);
+		}
+
+		/// <summary>
+		/// Declare Local (implicit) on a call standing as a statement declares a local for the call's result: the statement
+		/// was looked for by a kind no call statement reports, so nothing was offered.
+		/// </summary>
+		[Fact]
+		public void DeclareLocalImplicit_DeclaresALocalForACallStatementsResult()
+		{
+			string text = RunOnFile("L.cs", "class C\n{\n    void M()\n    {\n        Compute(3);\n    }\n    int Compute(int a)\n    {\n        return a;\n    }\n}\n", "SmartTagExecute", "5:9", "Declare Local (implicit)");
+
+			Assert.Contains("    void M()\n    {\n        var compute = Compute(3);\n    }\n", text);
 		}
 	}
 }

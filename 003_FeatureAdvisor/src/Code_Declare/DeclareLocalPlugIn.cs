@@ -295,7 +295,7 @@ namespace Code_Declare {
                         return IsValidHasParensSelection(range, expression.ParensRange, caret);
                     return range.Contains(caret);
                 }
-                if (statement.ElementType == LanguageElementType.Call) {
+                if (statement.ElementType == LanguageElementType.MethodCall) {
                     //You selected a function call
                     SourceRange parensRange = (statement as MethodCall).ParensRange;
                     return IsValidHasParensSelection(range, parensRange, caret);
@@ -335,7 +335,7 @@ namespace Code_Declare {
             // When an argument's position allows several parameter types, each type becomes a
             // submenu item. The chosen item later arrives as selectedType.
             if (parentLanguageElement is IHasArguments) {
-                if (parentType == LanguageElementType.Call || parentType == LanguageElementType.OverloadedArgument ||
+                if (parentType == LanguageElementType.MethodCall || parentType == LanguageElementType.OverloadedArgument ||
                     parentType == LanguageElementType.AggregateOverloadedArgument || parentType == LanguageElementType.DirectedOverloadedArgument) {
                     string[] types = CodeRush.CodeMod.GetElementTypes(active);
                     if (types != null && types.Length > 1) {
@@ -729,7 +729,7 @@ namespace Code_Declare {
         private LanguageElement GetParentStatement(LanguageElement active) {
             if (active == null) return null;
             LanguageElementType expStmt = LanguageElementType.ExpressionStatement;
-            LanguageElementType mCall = LanguageElementType.Call;
+            LanguageElementType mCall = LanguageElementType.MethodCall;
             LanguageElementType callStmt = LanguageElementType.CallStatement;
             if (active.ElementType == expStmt || active.ElementType == mCall || active.ElementType == callStmt)
                 return active;
