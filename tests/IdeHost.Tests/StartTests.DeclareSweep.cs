@@ -32,15 +32,18 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
-		/// Declare Local (implicit) on a call standing as a statement declares a local for the call's result: the statement
-		/// was looked for by a kind no call statement reports, so nothing was offered.
+		/// Declare Local (implicit) on a call or an object creation standing as a statement declares a local for its result:
+		/// each statement was looked for by a kind it didn't report, so nothing was offered.
 		/// </summary>
 		[Fact]
-		public void DeclareLocalImplicit_DeclaresALocalForACallStatementsResult()
+		public void DeclareLocalImplicit_DeclaresALocalForAStatementsResult()
 		{
 			string text = RunOnFile("L.cs", "class C\n{\n    void M()\n    {\n        Compute(3);\n    }\n    int Compute(int a)\n    {\n        return a;\n    }\n}\n", "SmartTagExecute", "5:9", "Declare Local (implicit)");
 
+			string creation = RunOnFile("N.cs", "class P\n{\n}\nclass C\n{\n    void M()\n    {\n        new P();\n    }\n}\n", "SmartTagExecute", "8:9", "Declare Local (implicit)");
+
 			Assert.Contains("    void M()\n    {\n        var compute = Compute(3);\n    }\n", text);
+			Assert.Contains("    void M()\n    {\n        var newVariable = new P();\n    }\n", creation);
 		}
 	}
 }

@@ -467,6 +467,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			: base(expression)
 		{
 		}
+
+		public override LanguageElementType ElementType { get { return LanguageElementType.ExpressionStatement; } }
 	}
 
 	public partial class Statement
