@@ -2,9 +2,9 @@
 // this HTML language service (IVsTextLines.GetLanguageServiceID), and its format of a span (IVsLanguageTextOps.Format,
 // which the core calls on the markup a refactoring writes) lays the span out as the IDE's HTML formatter does with its
 // default rules: each line indented one level past the line that opens its element (the children of <html> at the
-// margin, an end tag under its start tag; in a <style> or <script> element by the depth of its braces too), one space
-// between a tag's attributes and none before its '>', and a block tag that follows another tag on its line put on a
-// line of its own.
+// margin, an end tag under its start tag, closing the elements left open within it; in a <style> or <script> element by
+// the depth of its braces too), one space between a tag's attributes and none before its '>', and a block tag that
+// follows another tag on its line put on a line of its own.
 // The indent unit is that of the editor's HTML page (DTE.Properties["TextEditor", "HTML"]). The rest is the C# and
 // Visual Basic services' (LanguageService): the span read from the buffer, the changes written through its ReplaceLines.
 using System;
@@ -32,8 +32,9 @@ namespace IdeHost
 		protected override IEnumerable<TextChange> FormattingChanges(SourceText source, RoslynTextSpan span, string newLine)
 		{
 			string text = source.ToString();
-			// The indents (in columns) of the lines that open the elements that are open, and of the line being read.
+			// The indents (in columns) of the lines that open the elements that are open (and their names), and of the line being read.
 			List<int> open = new List<int>();
+			List<string> names = new List<string>();
 			int braces = 0, lineIndent = 0, unit = Convert.ToInt32(Option("IndentSize")), tabSize = Math.Max(1, Convert.ToInt32(Option("TabSize")));
 			string raw = null;
 			bool lineStart = true;
@@ -48,7 +49,8 @@ namespace IdeHost
 					if (code < text.Length && text[code] != '\r' && text[code] != '\n' && (i > span.Start || span.Start == 0) && i < span.End)
 					{
 						bool closes = raw != null ? text[code] == '}' || string.Compare(text, code, "</" + raw, 0, raw.Length + 2, true) == 0 : string.CompareOrdinal(text, code, "</", 0, 2) == 0;
-						lineIndent = Math.Max(0, (open.Count > 0 ? open[open.Count - 1] + unit : 0) + (braces - (closes ? 1 : 0)) * unit);
+						int top = raw == null && closes && StartTag.IsMatch(text, code) ? Opener(names, StartTag.Match(text, code).Groups[2].Value.ToLowerInvariant()) : open.Count - 1;
+						lineIndent = Math.Max(0, (open.Count > 0 ? open[top] + unit : 0) + (braces - (closes ? 1 : 0)) * unit);
 						string indent = Indent(0, lineIndent);
 						if (indent != text.Substring(i, code - i))
 							yield return new TextChange(new RoslynTextSpan(i, code - i), indent);
@@ -97,16 +99,23 @@ namespace IdeHost
 					string name = tag.Groups[2].Value.ToLowerInvariant();
 					bool end = tag.Groups[1].Length > 0;
 					bool counted = name != "html" && tag.Groups[4].Length == 0 && Array.IndexOf(NoContent, name) < 0;
+					int top = Opener(names, name);
 					// A block tag right after another tag's '>' (but an element's own end tag) starts a line of its own.
 					if (i > span.Start && i <= span.End && text[i - 1] == '>' && Array.IndexOf(Inline, name) < 0 && !(end && OwnStartTagBefore(text, i, name)))
 					{
-						lineIndent = open.Count == 0 ? 0 : end && counted ? open[open.Count - 1] : open[open.Count - 1] + unit;
+						lineIndent = open.Count == 0 ? 0 : end && counted ? open[top] : open[open.Count - 1] + unit;
 						yield return new TextChange(new RoslynTextSpan(i, 0), newLine + Indent(0, lineIndent));
 					}
 					if (counted && !end)
+					{
 						open.Add(lineIndent);
+						names.Add(name);
+					}
 					else if (counted && open.Count > 0)
-						open.RemoveAt(open.Count - 1);
+					{
+						open.RemoveRange(top, open.Count - top);
+						names.RemoveRange(top, names.Count - top);
+					}
 					// The attributes: one space between them, none before the tag's end.
 					if (!end && tag.Index + tag.Length > span.Start && tag.Index < span.End)
 						foreach (Match gap in Gap.Matches(Outside(text.Substring(i, tag.Groups[3].Index + tag.Groups[3].Length - i)), tag.Groups[3].Index - i))
@@ -133,6 +142,13 @@ namespace IdeHost
 			int close = text.IndexOf(end, index + start.Length, StringComparison.Ordinal);
 			index = close < 0 ? text.Length : close + end.Length;
 			return true;
+		}
+
+		/// <summary>The open element an end tag of the name closes, with the elements left open within it: the last of that name, else the last.</summary>
+		static int Opener(List<string> names, string name)
+		{
+			int at = names.LastIndexOf(name);
+			return at < 0 ? names.Count - 1 : at;
 		}
 
 		/// <summary>True where the tag before the end tag at the index is its element's start tag (an element with no content).</summary>
