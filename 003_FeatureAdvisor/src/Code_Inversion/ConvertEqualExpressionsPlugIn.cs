@@ -242,6 +242,9 @@ namespace Code_Inversion
                 return string.Empty;
             LanguageElement leftClone = (LanguageElement)left.Clone();
             LanguageElement rightClone = (LanguageElement)right.Clone();
+            // An argument that binds no tighter than the comparison ("b ?? c", "b == c", "b ? c : d") keeps its grouping.
+            if (rightClone is LogicalOperation || rightClone is NullCoalescingExpression || rightClone is ConditionalExpression || rightClone is AssignmentExpression || rightClone is RelationalOperation)
+                rightClone = new ParenthesizedExpression((Expression)rightClone);
             RelationalOperator compOp = isInequality ? RelationalOperator.NotEquality : RelationalOperator.Equality;
             RelationalOperation relationalOpBuilt = builder.BuildRelationalOperation(leftClone, compOp, rightClone);
             return CodeRush.Language.GenerateElement(relationalOpBuilt);
