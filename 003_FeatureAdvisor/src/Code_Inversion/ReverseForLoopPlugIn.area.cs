@@ -138,10 +138,7 @@ namespace Code_Inversion
 
             // Exactly one initializer is supported. Checking its value also records in
             // _IsBeginPrimitive whether the start is a lone literal.
-            if (activeFor.Initializers.Count != 1)
-                return string.Empty;
-
-            LanguageElement initializer = activeFor.Initializers[0];
+            LanguageElement initializer = GetLoopInitializer(activeFor);
 
             if (initializer == null)
                 return string.Empty;
@@ -533,6 +530,12 @@ namespace Code_Inversion
             string nameInitializer = GetNameInitializer(activeFor);
             For result = ElementBuilder.BuildFor(nameInitializer, condition);
             result.Initializers[0] = initializer;
+            // A counter the loop declares itself stays the loop's own: For i As Integer = 9 To 0.
+            if (activeFor.ImplicitVariable != null)
+            {
+                result.Initializers.Clear();
+                result.ImplicitVariable = initializer;
+            }
             result.ToExpression = expressionTo;
             result.StepExpression = expressionStep;
             CopyNodes(activeFor, result);
@@ -584,7 +587,7 @@ namespace Code_Inversion
         private LanguageElement GetActiveBeginExpression(For activeFor)
         {
             LanguageElement beginExpression = null;
-            LanguageElement initializer = activeFor.Initializers[0];
+            LanguageElement initializer = GetLoopInitializer(activeFor);
             // Returns null when the initializer is neither a declaration nor an assignment.
             if (initializer is InitializedVariable)
                 beginExpression = ((InitializedVariable)initializer).Expression;
@@ -609,7 +612,7 @@ namespace Code_Inversion
 
             // The new initializer keeps the form of the old one, declaration or assignment, and
             // only its value is replaced.
-            return GetInitializer(activeFor.Initializers[0], newValue);
+            return GetInitializer(GetLoopInitializer(activeFor), newValue);
         }
 
         private LanguageElement GetInitializer(LanguageElement initializer, LanguageElement newValue)
@@ -967,9 +970,19 @@ namespace Code_Inversion
             range.RemoveAllBindings();
         }
 
+        /// <summary>
+        /// The loop's one initializer, or the counter a Basic loop declares itself (For i As Integer = 0 To 9).
+        /// </summary>
+        private LanguageElement GetLoopInitializer(For activeFor)
+        {
+            if (activeFor.Initializers.Count > 0)
+                return activeFor.Initializers.Count == 1 ? activeFor.Initializers[0] : null;
+            return activeFor.ImplicitVariable;
+        }
+
         private IElement GetDeclarationInitializer(For activeFor)
         {
-            LanguageElement initializer = activeFor.Initializers[0];
+            LanguageElement initializer = GetLoopInitializer(activeFor);
             if (initializer == null)
                 return null;
             // A declared loop variable is its own declaration. For an assignment, the declaration
