@@ -32,6 +32,21 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
+		/// An implemented indexed property names the interface's member: VB's Implements clause wrote the interface
+		/// alone, and C#'s explicit indexer lost its interface qualifier.
+		/// </summary>
+		[Fact]
+		public void CreateImplementer_NamesTheInterfacesIndexedProperty()
+		{
+			string basic = RunOnFile("I.vb", "Public Interface IShape\n    Default Property Item(ByVal i As Integer) As Integer\nEnd Interface\n", "SmartTagExecute", "1:19", "Create Implementer");
+
+			string explicitText = RunOnFile("J.cs", "public interface IShape\n{\n    int this[int i] { get; set; }\n}\n", "SmartTagExecute", "1:19", "Create Implementer (explicit)");
+
+			Assert.Contains("    Public Property Item(ByVal i As Integer) As Integer Implements IShape.Item\n", basic);
+			Assert.Contains("    int IShape.this[int i]\n", explicitText);
+		}
+
+		/// <summary>
 		/// Declare Local (implicit) on a call or an object creation standing as a statement declares a local for its result:
 		/// each statement was looked for by a kind it didn't report, so nothing was offered.
 		/// </summary>

@@ -258,6 +258,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 					CodeGen.GenerateElement(property.NameQualifier);
 					Code.Write(".");
 				}
+				else if (property.Name != null && property.Name.LastIndexOf('.') > 0)
+					Code.Write(property.Name.Substring(0, property.Name.LastIndexOf('.') + 1));	// an explicit implementation's interface
 				Code.Write("this");
 				CodeGenHelper.WriteParameters(this, property.Parameters, "[", "]");
 			}

@@ -569,10 +569,7 @@ namespace DevExpress.CodeRush.StructuralParser.Helpers
 
 				if (isExplicitImplementation)
 				{
-					string implements = interfaceName;
-					//Don't add implements member name for indexed properties
-					if (!(newMem.ElementType == LanguageElementType.Property && (newMem as IPropertyElement).IsIndexed))
-						implements += ParserServices.LanguageService.TypeAccessOperator + member.Name;
+					string implements = interfaceName + ParserServices.LanguageService.TypeAccessOperator + member.Name;
 					newMem.AddImplementsExpression(new SnippetExpression(implements));
 				}
 			}
