@@ -16,7 +16,7 @@ namespace FensaRia {
       if (ParserServices.VSSettingsService.VersionLessThan(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2008))
         return false;
       // Languages other than C# also need VS2010, and web sites also need .NET 4.0.
-      if (!ParserServices.LanguageService.IsCSharp) {
+      if (!ParserServices.LanguageService.IsInCSharp(element)) {
         if (ParserServices.VSSettingsService.VersionLessThan(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010))
           return false;
 
@@ -53,7 +53,7 @@ namespace FensaRia {
       // Accessors whose visibility differs from the property are allowed only when the language
       // supports accessor visibility on auto-implemented properties.
       if (getMethod.Visibility != property.Visibility || setMethod.Visibility != property.Visibility) {
-        if (!ParserServices.LanguageService.SupportsAutoImplementedPropertyAccessorVisibility())
+        if (!CodeRush.Language.SupportsAutoImplementedPropertyAccessorVisibility(ParserServices.LanguageService.GetLanguageID(property)))
           return false;
       }
 			bool convertNotImplementedProps = false;
@@ -105,7 +105,7 @@ namespace FensaRia {
         return false;
       // A field initializer survives only where the language accepts a default value on an
       // auto-property, which here means Visual Basic from VS2010.
-      if (field.Expression != null && !SupportsDefaultValueInitializer())
+      if (field.Expression != null && !SupportsDefaultValueInitializer(property))
         return false;
       // Can't make non-public property autoimplemented with public field (its references become the property's)
       if (field.Visibility == MemberVisibility.Public && property.Visibility != MemberVisibility.Public)
@@ -174,8 +174,8 @@ namespace FensaRia {
       }
       return true;
     }
-    bool SupportsDefaultValueInitializer() {
-      return ParserServices.LanguageService.IsBasic && ParserServices.VSSettingsService.VersionAtLeast(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010);
+    bool SupportsDefaultValueInitializer(IElement property) {
+      return ParserServices.LanguageService.IsInVisualBasic(property) && ParserServices.VSSettingsService.VersionAtLeast(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010);
     }
     /// <summary>
     /// A missing getter is accepted with a null reference. Otherwise the body must be one return of

@@ -8,7 +8,7 @@ namespace FensaRia {
 		/// inside it). Code in a lambda or anonymous method of the body doesn't count.
 		/// </summary>
 		bool AreFlowBreakStatementsExist(IForEachStatement forEach) {
-			foreach(IElement child in forEach.AllChildren) {
+			foreach(IElement child in SourceModelUtils.GetElementEnumerator(forEach, null)) {
 				bool breaks = child is IBreakStatement;
 				bool continues = child is IContinueStatement;
 				if(!(child is IFlowBreakStatement) && !(child is IYieldReturnStatement) && !(child is IYieldBreakStatement))

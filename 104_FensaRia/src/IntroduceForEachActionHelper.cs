@@ -13,7 +13,7 @@ namespace FensaRia {
 				return false;
 			// For Basic, the loop body must also be a single call that takes the loop variable and
 			// matches the delegate shape.
-			if(ParserServices.LanguageService.IsBasic)
+			if(ParserServices.LanguageService.IsInVisualBasic(forEach))
 				if(!ShouldUseOptimizedExpression(forEach))
 					return false;
 			if(!IsValidForEachExpression(forEach.Expression))

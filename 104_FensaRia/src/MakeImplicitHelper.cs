@@ -376,7 +376,7 @@ namespace FensaRia
         /// </summary>
         private bool AreValidCompilerOptions(IVariableDeclarationStatement variable)
         {
-            if (ParserServices.LanguageService.IsBasic == false)
+            if (!ParserServices.IsInVisualBasic(variable))
                 return true; // C# has no options.
 
             // With no source file both options count as Off.

@@ -14,7 +14,8 @@ namespace FensaRia {
 			if (type == null)
 				return false;
 			IElement parent = baseReference.Parent;
-			if (parent == null)
+			// A constructor initializer's base is the constructor it calls, no qualifier.
+			if (parent == null || parent is IConstructorInitializerElement)
 				return false;
 			IElement parentDeclaration = parent.GetDeclaration();
 			if (parentDeclaration == null)

@@ -166,7 +166,7 @@ namespace FensaRia
                         {
                             // In Visual Basic, "+" between two Int32 values is numeric addition,
                             // so that pair is kept as one operand and the scan stops.
-                            if (ParserServices.LanguageService.IsBasic && binExp.Name == "+")
+                            if (ParserServices.LanguageService.IsInVisualBasic(binExp) && binExp.Name == "+")
                             {
                                 IExpression leftSide = binExp.LeftSide;
                                 IExpression rightSide = binExp.RightSide;

@@ -194,6 +194,9 @@ namespace IdeHost
 			// A project that names no root namespace has its own name as one, as the IDE gives it.
 			if (Value(root, "RootNamespace") == null)
 				projectProperties.Set("RootNamespace", RootNamespace);
+			// An SDK-style Visual Basic project infers local types unless it says otherwise (the SDK's OptionInfer On).
+			if (root.HasAttribute("Sdk") && get_FullName().EndsWith(".vbproj", StringComparison.OrdinalIgnoreCase) && Value(root, "OptionInfer") == null)
+				projectProperties.Set("OptionInfer", 1);
 			string framework = Value(root, "TargetFramework");
 			if (Value(root, "DefineConstants") == null)
 				configuration.Properties.Set("DefineConstants", !root.HasAttribute("Sdk") ? string.Empty

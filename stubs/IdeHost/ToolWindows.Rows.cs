@@ -73,7 +73,9 @@ namespace IdeHost
 			SolutionElement solution = CodeRush.Source.ActiveSolution;
 			if (solution == null || !CodeRush.Issues.IsEnabled || !CodeRush.Issues.IsSolutionWide)
 				return true;
-			if (CodeRush.Issues.CalculationIsActive)
+			// A file may hold issues before its own check (the duplicate-code search caches every file's): the check's
+			// queue is to be done too (its progress is none again once its last check has run).
+			if (CodeRush.Issues.CalculationIsActive || CodeRush.Issues.GetWideAnalysisProgressInfo().Percent != 0)
 				return false;
 			foreach (SourceFile file in solution.AllFiles)
 				if (CodeRush.Issues.CanCheckCodeIssues(file) && !CodeRush.Issues.HasCachedCodeIssues(file))

@@ -7,37 +7,32 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace CR_CodeIssueUI {
   /// <summary>
-  /// Collects the elements in a scope that match the type filter and pass both checks, and reports
-  /// one issue per range.
+  /// Walks the elements in a scope that match the type filter and pass both checks, and reports
+  /// one issue per range, each element's ranges taken right after its check.
   /// </summary>
   public abstract class BaseEnumerableCodeIssueSearcher : BaseCodeIssueSearcher {
     /// <summary>
-    /// Set only when the last scan found issues; GetIssueRange uses it to pick the name range in
-    /// the matching file.
+    /// The scanned scope's name; GetIssueRange uses it to pick the name range in the matching file.
     /// </summary>
     string scopeFileName;
     protected abstract ElementTypeFilter GetElementTypeFilter();
     protected abstract bool ElementIsAppropriate(IElement element);
     protected abstract bool ElementHasIssue(ScopeResolveResult resolveResult, IElement element);
 
-    IElementCollection GetIssueElements(ScopeResolveResult resolveResult, IElement scope) {
-      scopeFileName = null;
-      IElementCollection issueElements = new IElementCollection();
+    IEnumerable<IElement> GetIssueElements(ScopeResolveResult resolveResult, IElement scope) {
       if (scope == null)
-        return issueElements;
+        yield break;
+      scopeFileName = scope.Name;
       ElementTypeFilter filter = GetElementTypeFilter();
       if (filter == null)
-        return issueElements;
+        yield break;
       // Falls back to a walk of the source tree when no resolve result is available.
       IEnumerable<IElement> elements = resolveResult != null 
         ? resolveResult.GetElementEnumerator(scope, filter) 
         : SourceModelUtils.GetElementEnumerator(scope, filter) ;
       foreach (IElement element in elements)
         if (!element.IsFakeNode && ElementIsAppropriate(element) && ElementHasIssue(resolveResult, element))
-          issueElements.Add(element);
-      if (issueElements.Count > 0)
-        scopeFileName = scope.Name;
-      return issueElements;
+          yield return element;
     }
     public override void CheckCodeIssues(CheckCodeIssuesEventArgs ea) {
       ScopeResolveResult resolveResult = ea.ResolveScope();

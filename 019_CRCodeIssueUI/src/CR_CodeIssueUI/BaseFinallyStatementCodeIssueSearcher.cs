@@ -10,7 +10,7 @@ namespace CR_CodeIssueUI {
   /// </summary>
   public abstract class BaseFinallyStatementCodeIssueSearcher : BaseEnumerableCodeIssueSearcher {
     protected override ElementTypeFilter GetElementTypeFilter() {
-      return new ElementTypeFilter(LanguageElementType.FinallyClause);
+      return new ElementTypeFilter(LanguageElementType.Finally);
     }
     [EditorBrowsable(EditorBrowsableState.Never)]
     protected override bool ElementIsAppropriate(IElement element) {

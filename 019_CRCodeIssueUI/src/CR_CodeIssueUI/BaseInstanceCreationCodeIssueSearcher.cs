@@ -7,7 +7,7 @@ namespace CR_CodeIssueUI {
   /// </summary>
   public abstract class BaseInstanceCreationCodeIssueSearcher : BaseEnumerableCodeIssueSearcher {
     protected override ElementTypeFilter GetElementTypeFilter() {
-      return new ElementTypeFilter(LanguageElementType.ObjectCreation);
+      return new ElementTypeFilter(LanguageElementType.ObjectCreationExpression);
     }
     protected override bool ElementIsAppropriate(IElement element) {
       return element is IObjectCreationExpression;

@@ -16,8 +16,9 @@ namespace CR_CodeIssueUI {
       IMemberElement member = element as IMemberElement;
       if (member == null)
         return false;
-      // Types are rejected here so subclasses only see real members.
-      if (member is ITypeElement)
+      // Types are rejected here so subclasses only see real members; so are parameters and
+      // locals, variables that are no member of the type.
+      if (member is ITypeElement || member is IBaseVariable && !member.IsMember)
         return false;
       return MemberIsAppropriate(member);
     }

@@ -137,7 +137,7 @@ namespace CR_CodeIssueUI
 			{
 				return null;
 			}
-			IElementCollection statements = constructor.Children;
+			IElementCollection statements = constructor.CodeChildren;
 			if (statements == null || statements.Count == 0)
 			{
 				return null;

@@ -9,7 +9,7 @@ namespace CR_CodeIssueUI {
       if ((yieldStatement == null || yieldStatement is IYieldBreakStatement)) { 
         return false; 
       } 
-      return (yieldStatement.GetParent(LanguageElementType.CatchClauseBlock) != null); 
+      return (yieldStatement.GetParent(LanguageElementType.Catch) != null); 
     }
 
     protected override string IssueMessage {

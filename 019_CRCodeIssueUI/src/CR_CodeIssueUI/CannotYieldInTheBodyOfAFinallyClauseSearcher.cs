@@ -7,7 +7,7 @@ namespace CR_CodeIssueUI {
     protected override bool YieldHasIssue(IYieldStatement yieldStatement) {
       // Yield break is reported here as well, unlike the catch and try searchers. A null argument
       // is not checked.
-      return (yieldStatement.GetParent(LanguageElementType.FinallyClauseBlock) != null); 
+      return (yieldStatement.GetParent(LanguageElementType.Finally) != null); 
     }
 
     protected override string IssueMessage {

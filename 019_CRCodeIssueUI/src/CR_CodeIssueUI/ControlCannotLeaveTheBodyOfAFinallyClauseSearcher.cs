@@ -33,7 +33,7 @@ namespace CR_CodeIssueUI {
 			return false;
 		}
 		protected override bool FinallyHasIssue(IFinallyStatement finallySt) {
-			return ContainsElementOfType(finallySt, new LanguageElementType[] { LanguageElementType.Continue, LanguageElementType.ReturnStatement });
+			return ContainsElementOfType(finallySt, new LanguageElementType[] { LanguageElementType.Continue, LanguageElementType.Return });
 		}
 		protected override TextRange GetIssueRange(IElement element) {
 			return _IssueRange;

@@ -14,7 +14,7 @@ namespace CR_CodeIssueUI {
 			// Resolves the scope before querying the content service, even though the result is
 			// not passed in.
 			ea.ResolveScope();
-			LanguageElementType[] types = new LanguageElementType[] { LanguageElementType.Variable };
+			LanguageElementType[] types = new LanguageElementType[] { LanguageElementType.Variable, LanguageElementType.InitializedVariable };
 			foreach(IElement child in SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(types))) {
 				IBaseVariable variable = child as IBaseVariable;
 				if(variable == null)

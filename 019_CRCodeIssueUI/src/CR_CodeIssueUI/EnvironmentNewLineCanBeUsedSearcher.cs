@@ -4,7 +4,7 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace CR_CodeIssueUI {
 	/// <summary>
-	/// Reports string literals whose value matches the escaped line break text.
+	/// Reports string literals whose value is a carriage return and line feed.
 	/// </summary>
 	public class EnvironmentNewLineCanBeUsedSearcher : BaseCodeIssueSearcher {
 		private IElementCollection GetIssueElements(IElement scope) {
@@ -13,9 +13,8 @@ namespace CR_CodeIssueUI {
 				return issueElements;
 			foreach(IElement child in SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(typeof(IPrimitiveExpression)))) {
 				IPrimitiveExpression expression = child as IPrimitiveExpression;
-				// Compares against the literal's escaped text form; non-string values give null
-				// and are skipped.
-				if(expression == null || expression.Value as string != "\\r\\n")
+				// Non-string values give null and are skipped.
+				if(expression == null || expression.Value as string != "\r\n")
 					continue;
 				// Literals anywhere inside an indexer expression are left alone.
 				if(expression.GetParent(LanguageElementType.IndexerExpression) == null)

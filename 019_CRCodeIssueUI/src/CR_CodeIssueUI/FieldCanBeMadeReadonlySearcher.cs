@@ -13,7 +13,7 @@ namespace CR_CodeIssueUI {
 				return issueElements;
 			ScopeResolveResult resolveResult = ea.ResolveScope();
 			// Variables are enumerated too, but only those that cast to IFieldElement survive.
-			LanguageElementType[] types = new LanguageElementType[] { LanguageElementType.Field, LanguageElementType.Variable };
+			LanguageElementType[] types = new LanguageElementType[] { LanguageElementType.Field, LanguageElementType.Variable, LanguageElementType.InitializedVariable };
 			foreach(IElement child in SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(types))) {
 				IFieldElement field = child as IFieldElement;
 				if(field == null)

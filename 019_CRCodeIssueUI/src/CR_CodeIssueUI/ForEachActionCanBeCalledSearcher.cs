@@ -11,7 +11,7 @@ namespace CR_CodeIssueUI {
 			IElementCollection issueElements = new IElementCollection();
 			if(scope == null)
 				return issueElements;
-			foreach(IElement child in SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(LanguageElementType.ForEachStatement))) {
+			foreach(IElement child in SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(LanguageElementType.ForEach))) {
 				IForEachStatement forEachStatement = child as IForEachStatement;
 				if(forEachStatement == null)
 					continue;

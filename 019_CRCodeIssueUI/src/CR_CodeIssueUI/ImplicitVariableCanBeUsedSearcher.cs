@@ -28,7 +28,7 @@ namespace CR_CodeIssueUI {
 			if(scope == null)
 				return issueElements;
 			ScopeResolveResult resolveResult = ea.ResolveScope();
-			LanguageElementType[] types = new LanguageElementType[] { LanguageElementType.Field, LanguageElementType.Variable };
+			LanguageElementType[] types = new LanguageElementType[] { LanguageElementType.Field, LanguageElementType.Variable, LanguageElementType.InitializedVariable };
 			foreach(IElement child in SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(types))) {
 				IVariableDeclarationStatement variable = child as IVariableDeclarationStatement;
 				if(variable == null)

@@ -12,7 +12,7 @@ namespace CR_CodeIssueUI {
 			IElementCollection issueElements = new IElementCollection();
 			if(scope == null)
 				return issueElements;
-			LanguageElementType[] types = new LanguageElementType[] { LanguageElementType.Field, LanguageElementType.Variable, LanguageElementType.IndexerAssignmentStatement, LanguageElementType.Expression };
+			LanguageElementType[] types = new LanguageElementType[] { LanguageElementType.Field, LanguageElementType.Variable, LanguageElementType.InitializedVariable, LanguageElementType.IndexerAssignmentStatement, LanguageElementType.Assignment, LanguageElementType.Expression };
 			foreach(IElement child in SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(types))) {
 				// Declarations are tried first, then assignments; other elements from the filter
 				// are skipped.

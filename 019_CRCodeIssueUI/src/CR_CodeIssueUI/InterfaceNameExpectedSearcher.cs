@@ -22,6 +22,14 @@ namespace CR_CodeIssueUI
         }
 
         /// <summary>
+        /// Every type, also one with implemented interfaces but no base class (Visual Basic's Implements alone).
+        /// </summary>
+        protected override bool ElementIsAppropriate(IElement element)
+        {
+            return element is ITypeElement;
+        }
+
+        /// <summary>
         /// An ancestor that does not resolve is left to the undeclared element check.
         /// </summary>
         static bool IsNotInterface(ITypeReferenceExpression ancestor)

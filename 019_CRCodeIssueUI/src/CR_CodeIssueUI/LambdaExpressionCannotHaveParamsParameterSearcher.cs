@@ -10,7 +10,7 @@ namespace CR_CodeIssueUI {
         List<TextRange> _IssueRanges;
 
         protected override ElementTypeFilter GetElementTypeFilter() {
-            return new ElementTypeFilter(LanguageElementType.LambdaExpression);
+            return new ElementTypeFilter(LanguageElementType.LambdaExpression, LanguageElementType.LambdaFunctionExpression);
         }
         protected override bool ElementIsAppropriate(IElement element) {
             return element is ILambdaExpression;

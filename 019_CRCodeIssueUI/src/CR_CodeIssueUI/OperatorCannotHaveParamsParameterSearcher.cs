@@ -9,6 +9,7 @@ namespace CR_CodeIssueUI {
 		/// </summary>
 		TextRange _IssueRange;
 		protected override bool MethodHasIssue(IMethodElement method) {
+			_IssueRange = TextRange.Empty;
 			// Only the first params parameter is reported.
 			foreach(IParameterElement parameter in method.Parameters) {
 				if(parameter.IsParamArray) {

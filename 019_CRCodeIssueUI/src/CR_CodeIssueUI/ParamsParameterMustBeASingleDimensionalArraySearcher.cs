@@ -12,6 +12,7 @@ namespace CR_CodeIssueUI {
 			return method.Parameters.Count > 0;
 		}
 		protected override bool MethodHasIssue(IMethodElement method) {
+			_IssueRange = TextRange.Empty;
 			foreach(IParameterElement parameter in method.Parameters) {
 				if(parameter.IsParamArray) {
 					ITypeReferenceExpression parameterType = parameter.Type;

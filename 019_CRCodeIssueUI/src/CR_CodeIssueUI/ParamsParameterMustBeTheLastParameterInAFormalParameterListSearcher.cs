@@ -11,6 +11,7 @@ namespace CR_CodeIssueUI {
 			return method.Parameters.Count > 0;
 		}
 		protected override bool MethodHasIssue(IMethodElement method) {
+			_IssueRange = TextRange.Empty;
 			int counter = 0;
 			foreach(IParameterElement parameter in method.Parameters) {
 				// With three parameters the only legal params index is 2; a params at index 0 or 1

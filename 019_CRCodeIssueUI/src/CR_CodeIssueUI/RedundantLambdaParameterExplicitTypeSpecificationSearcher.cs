@@ -12,7 +12,7 @@ namespace CR_CodeIssueUI {
 			IElementCollection list = new IElementCollection();
 			if (scope == null)
 				return list;
-			IEnumerator<IElement> enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter((LanguageElementType)LanguageElementType.LambdaExpression)).GetEnumerator();
+			IEnumerator<IElement> enumerator = SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(LanguageElementType.LambdaExpression, LanguageElementType.LambdaFunctionExpression)).GetEnumerator();
 			while (enumerator.MoveNext()) {
 				ILambdaExpression lambdaExpression = enumerator.Current as ILambdaExpression;
 				if (lambdaExpression != null && ParserServices.ContentService.IsAvailable("Lambda parameter has redundant type specification", lambdaExpression, false)) {

@@ -13,11 +13,12 @@ namespace CR_CodeIssueUI
             return type.IsPartial;
         }
         /// <summary>
-        /// Several name ranges or files mean the parts are already linked; else another part is
+        /// The project's symbol for the type joins its parts: several name ranges or files mean the parts are already linked; else another part is
         /// looked for beside the type, under the same parent.
         /// </summary>
         protected override bool TypeHasIssue(ITypeElement type)
         {
+            type = LiteModelUtils.FindElementInSnapshotStructure(type) as ITypeElement ?? type;
             if (type.NameRanges.Count > 1 || type.Files.Count > 1 || type.Parent == null)
                 return false;
             foreach (IElement sibling in type.Parent.Children)

@@ -8,10 +8,13 @@ namespace CR_CodeIssueUI
     /// </summary>
     public class StaticClassCannotDeclareInstanceMemberSearcher : BaseMembersCodeIssueSearcher
     {
+        /// <summary>
+        /// An accessor is part of its property or event, not a member of its own.
+        /// </summary>
         protected override bool MemberIsAppropriate(IMemberElement member)
         {
             ITypeElement type = member.ParentType;
-            return type != null && type.IsStatic;
+            return type != null && type.IsStatic && member.IsMember;
         }
         /// <summary>
         /// Constants are static by nature and need no modifier.

@@ -114,7 +114,7 @@ namespace CR_CodeIssueUI
                 {
                     // Only virtual members declared in the constructor's own parent type count.
                     // Inherited virtual members are not checked.
-                    if (declaration.IsVirtual && method.ParentType == declaration.ParentType && HaveThisQualifiedReferences(declaration, method, mapping))
+                    if (declaration.IsVirtual && LiteModelUtils.FindElementInSnapshotStructure(method.ParentType) == declaration.ParentType && HaveThisQualifiedReferences(declaration, method, mapping))
                         return true;
                 }
             }

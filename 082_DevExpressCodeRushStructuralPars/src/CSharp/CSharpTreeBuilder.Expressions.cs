@@ -111,6 +111,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				case SyntaxKind.ArrayCreationExpression:
 					ArrayCreationExpressionSyntax arrayCreation = (ArrayCreationExpressionSyntax)syntax;
 					ArrayCreateExpression array = new ArrayCreateExpression(BuildType(arrayCreation.Type.ElementType));
+					array.NameRange = GetRange(arrayCreation.Type.ElementType);
 					foreach (ArrayRankSpecifierSyntax rank in arrayCreation.Type.RankSpecifiers)
 						foreach (ExpressionSyntax size in rank.Sizes)
 							if (!size.IsKind(SyntaxKind.OmittedArraySizeExpression))

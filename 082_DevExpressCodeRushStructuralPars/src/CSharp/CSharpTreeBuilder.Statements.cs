@@ -64,6 +64,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			if (result == null)
 				return;
 			result.SetRange(GetRange(syntax));
+			if (result is Return || result is Continue || result is Yield)
+				result.NameRange = GetRange(syntax.GetFirstToken());
 			SetParens(result, syntax);
 			parent.AddNode(result);
 			StatementSyntax body = GetBody(syntax);
@@ -131,7 +133,9 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				case SyntaxKind.ReturnStatement:
 					return new Return(BuildExpression(((ReturnStatementSyntax)syntax).Expression));
 				case SyntaxKind.ThrowStatement:
-					return new Throw(BuildExpression(((ThrowStatementSyntax)syntax).Expression));
+					Throw throwStatement = new Throw(BuildExpression(((ThrowStatementSyntax)syntax).Expression));
+					throwStatement.NameRange = GetRange(((ThrowStatementSyntax)syntax).ThrowKeyword);
+					return throwStatement;
 				case SyntaxKind.YieldReturnStatement:
 					return new YieldReturn(BuildExpression(((YieldStatementSyntax)syntax).Expression));
 				case SyntaxKind.YieldBreakStatement:
@@ -292,6 +296,8 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		{
 			If result = elseKeyword.HasValue ? new ElseIf(BuildExpression(syntax.Condition)) : new If(BuildExpression(syntax.Condition));
 			result.SetRange(elseKeyword.HasValue ? GetRange(elseKeyword.Value, syntax.Statement) : GetRange(syntax.IfKeyword, syntax.Statement));
+			// a statement's keyword names it (an issue of the statement is shown there)
+			result.NameRange = GetRange(syntax.IfKeyword);
 			SetParens(result, syntax.OpenParenToken, syntax.CloseParenToken);
 			parent.AddNode(result);
 			AddEmbedded(result, syntax.Statement);
@@ -305,6 +311,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				return;
 			}
 			Else elseStatement = Ranged(new Else(), elseClause);
+			elseStatement.NameRange = GetRange(elseClause.ElseKeyword);
 			parent.AddNode(elseStatement);
 			AddEmbedded(elseStatement, elseClause.Statement);
 		}
@@ -313,6 +320,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		{
 			Try result = new Try();
 			result.SetRange(GetRange(syntax.TryKeyword, syntax.Block));
+			result.NameRange = GetRange(syntax.TryKeyword);
 			parent.AddNode(result);
 			AddEmbedded(result, syntax.Block);
 			foreach (CatchClauseSyntax clause in syntax.Catches)
@@ -337,9 +345,11 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				parent.AddNode(catchStatement);
 				AddEmbedded(catchStatement, clause.Block);
 			}
-			if (syntax.Finally != null)
+			// A try with neither catch nor finally gets a missing finally from the parser: no section.
+			if (syntax.Finally != null && !syntax.Finally.FinallyKeyword.IsMissing)
 			{
 				Finally finallyStatement = Ranged(new Finally(), syntax.Finally);
+				finallyStatement.NameRange = GetRange(syntax.Finally.FinallyKeyword);
 				parent.AddNode(finallyStatement);
 				AddEmbedded(finallyStatement, syntax.Finally.Block);
 			}
@@ -351,6 +361,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 		/// </summary>
 		void AddSwitchSections(Statement switchStatement, SwitchStatementSyntax syntax)
 		{
+			switchStatement.NameRange = GetRange(syntax.SwitchKeyword);
 			SetBlock(switchStatement, syntax.OpenBraceToken, syntax.CloseBraceToken);
 			_Containers.Add(switchStatement);
 			foreach (SwitchSectionSyntax section in syntax.Sections)

@@ -446,6 +446,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 				result.TypeRange = GetRange(returnType);
 			}
 			AddParameters(result, syntax.ParameterList);
+			result.HasDelimitedBlock = syntax.Body != null || syntax.ExpressionBody != null;
 			parent.AddNode(result);
 			AddBody(result, syntax.Body, syntax.ExpressionBody, !IsVoid(returnType) && result.MethodType != MethodTypeEnum.Constructor);
 		}
@@ -456,6 +457,7 @@ namespace DevExpress.CodeRush.StructuralParser.CSharp
 			ConstructorInitializer result = Ranged(new ConstructorInitializer(), syntax);
 			bool isBase = syntax.IsKind(SyntaxKind.BaseConstructorInitializer);
 			result.Target = isBase ? InitializerTarget.Base : InitializerTarget.This;
+			result.NameRange = GetRange(syntax.ThisOrBaseKeyword);
 			Expression target = isBase ? (Expression)new BaseReferenceExpression("base", GetRange(syntax.ThisOrBaseKeyword)) : new ThisReferenceExpression("this", GetRange(syntax.ThisOrBaseKeyword));
 			result.AddNode(target);
 			foreach (ArgumentSyntax argument in syntax.ArgumentList.Arguments)

@@ -158,6 +158,9 @@ namespace DevExpress.CodeRush.Core {
 			// A source file that is not open in the editor is skipped entirely.
 			if (file != null)
 				if (!file.IsOpened) return;
+			// A project's disk file (the proxy its file manager holds) has no nodes of its own: its parsed tree is walked.
+			if (file != null && file.NodeCount == 0)
+				scope = file.ParsedTree;
 			ElementEnumerable typeDeclarations = new ElementEnumerable(scope, typeof(TypeDeclaration), true);
 			foreach (TypeDeclaration typeDeclaration in typeDeclarations) {
 				foreach (Member member in typeDeclaration.AllMembers) {

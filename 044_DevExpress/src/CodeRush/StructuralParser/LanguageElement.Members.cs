@@ -115,7 +115,6 @@ namespace DevExpress.CodeRush.StructuralParser
 			switch (elementType)
 			{
 				case LanguageElementType.Assignment:
-				case LanguageElementType.AssignmentStatement:
 				case LanguageElementType.AssignmentExpression:
 					return 1;
 				case LanguageElementType.Case:
@@ -208,7 +207,6 @@ namespace DevExpress.CodeRush.StructuralParser
 				case LanguageElementType.CaseClausesList:
 					return 50;
 				case LanguageElementType.Try:
-				case LanguageElementType.TryStatement:
 					return 52;
 				case LanguageElementType.NamespaceReference:
 				case LanguageElementType.ExternAlias:
@@ -250,7 +248,6 @@ namespace DevExpress.CodeRush.StructuralParser
 				case LanguageElementType.XmlAttribute:
 					return 71;
 				case LanguageElementType.Throw:
-				case LanguageElementType.ThrowStatement:
 				case LanguageElementType.AbortStatement:
 					return 79;
 				case LanguageElementType.Return:

@@ -75,7 +75,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		Assignment,
 		AssignmentExpresion,
 		AssignmentExpression,
-		AssignmentStatement,
 		AssociatedIf,
 		AtgParserRule,
 		AtgReference,
@@ -376,7 +375,6 @@ namespace DevExpress.CodeRush.StructuralParser
 		Identifier,
 		IdentifierExpression,
 		IdentifierReference,
-		IdentifierReferenceExpression,
 		If,
 		IfDirective,
 		IfOperatorExpression,
@@ -707,13 +705,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		ThisQualifier,
 		ThisReferenceExpression,
 		Throw,
-		ThrowStatement,
 		TopLevelScope,
 		TrackingReferenceTypeReferenceExpression,
 		Try,
 		TryCastExpression,
 		TryCatchFinally,
-		TryStatement,
 		Type,
 		TypeCast,
 		TypeCastExpression,
@@ -851,6 +847,12 @@ namespace DevExpress.CodeRush.StructuralParser
 		AnonymousMethod = AnonymousMethodExpression,
 		// A catch section as the catch searchers and the file references index name it: the parsers' Catch.
 		CatchClause = Catch,
+		// The try, throw and assignment statements as the searchers and refactorings name them: the parsers' kinds.
+		TryStatement = Try,
+		ThrowStatement = Throw,
+		AssignmentStatement = Assignment,
+		// A reference to a name as the rethrow searcher names it: the parsers' ElementReferenceExpression.
+		IdentifierReferenceExpression = ElementReferenceExpression,
 		// A Visual Basic XML literal as the resource refactoring names it: the parsers' XmlExpression.
 		XmlLiteralExpression = XmlExpression,
 		// A tag of a XAML file as the namespace declaration provider names it: the XML parser's ServerControlElement.

@@ -2310,7 +2310,9 @@ namespace DevExpress.CodeRush.StructuralParser
 				}
 				else
 				{
-					if ((firstFullName == secondFullName) && LocationsAreEqual(first, second))
+					// The project's symbols hold Visual Basic's root namespace in the full name; a
+					// parsed file's elements leave it out (their RootNamespaceFullName has it).
+					if ((firstFullName == secondFullName || first.RootNamespaceFullName == secondFullName || firstFullName == second.RootNamespaceFullName) && LocationsAreEqual(first, second))
 						return true;
 					if (checkOverriden && resolver.IsDeclarationOverriden(first, second))
 						return true;

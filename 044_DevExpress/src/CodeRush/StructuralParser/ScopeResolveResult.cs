@@ -49,6 +49,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if (_References == null)
 				return;
 			int numReferences = _References.Count;
+			Dictionary<IElement, IElement> parsedDeclarations = new Dictionary<IElement, IElement>();
 			for (int i = 0; i < numReferences; i++) {
 				ResolvedReference reference = _References[i];
 				if (reference == null)
@@ -60,7 +61,30 @@ namespace DevExpress.CodeRush.StructuralParser {
 				// declaration and its template, so lookups by the template also find it.
 				if ((genericTemplate != null) && (genericTemplate != reference.Declaration))
 					_DeclarationReferencesMapping.Add(genericTemplate, reference.Reference);
+				// A reference of a parsed file to a symbol declared in that file is recorded under the
+				// file's element of the declaration too, which the code checks walk.
+				IElement parsedDeclaration = GetParsedDeclaration(parsedDeclarations, reference.Reference, reference.Declaration);
+				if ((parsedDeclaration != null) && (parsedDeclaration != reference.Declaration))
+					_DeclarationReferencesMapping.Add(parsedDeclaration, reference.Reference);
 			}
+		}
+		/// <summary>
+		/// The element of the reference's parsed file that a lite declaration in that file stands for
+		/// (the same kind and name range); null for any other.
+		/// </summary>
+		static IElement GetParsedDeclaration(Dictionary<IElement, IElement> found, IElement reference, IElement declaration) {
+			LanguageElement element = reference as LanguageElement;
+			if ((element == null) || (declaration == null) || (declaration is LanguageElement))
+				return null;
+			IElement result;
+			if (found.TryGetValue(declaration, out result))
+				return result;
+			SourceFile file = element.FileNode;
+			ISourceFile declarationFile = declaration.FirstFile;
+			if ((file != null) && (declarationFile != null) && (declarationFile.Name == file.Name))
+				result = LanguageElementRestorer.FindElement(file, declaration.FirstNameRange, declaration.ElementType);
+			found.Add(declaration, result);
+			return result;
 		}
 		/// <summary>
 		/// Counts only top-level types and stops at the second one; a null scope or a scope with no

@@ -328,6 +328,13 @@ namespace DevExpress.CodeRush.StructuralParser {
 			Resolve(result, scope.Nodes, resolvedElements);
 		}
 		void ResolveSourceFileChildren(ScopeResolveResult result, ISourceFile file, Hashtable resolvedElements) {
+			// A file of the full model is walked through its parsed tree, the elements the code
+			// checks enumerate (SourceModelUtils.GetElementEnumerator).
+			SourceFile sourceFile = file as SourceFile;
+			if(sourceFile != null) {
+				ResolveLanguageElementChildren(result, sourceFile.ParsedTree, resolvedElements);
+				return;
+			}
 			IProjectElement project = file.Project;
 			ProjectSourceModelCache sourceModel = project.SourceModel as ProjectSourceModelCache;
 			if(sourceModel == null)

@@ -11,9 +11,9 @@ namespace DevExpress.CodeRush.Common {
 	}
 
 	/// <summary>
-	/// Keeps proxies and the full objects made for them. A full object is held by a weak
-	/// reference, so it can be collected while its proxy stays; it is made again on the next
-	/// demand. Proxies are found by name without regard to case.
+	/// Keeps proxies and the full objects made for them. A full object is held until it is
+	/// released, then by a weak reference: it is collected once nothing else holds it, and made
+	/// again on the next demand. Proxies are found by name without regard to case.
 	/// </summary>
 	public abstract class DemandObjectManager {
 		readonly Hashtable _Proxies = new Hashtable();
@@ -59,8 +59,9 @@ namespace DevExpress.CodeRush.Common {
 			if (proxy == null)
 				return null;
 			lock (this) {
-				WeakReference reference = _Proxies[proxy] as WeakReference;
-				return reference == null ? null : reference.Target;
+				object held = _Proxies[proxy];
+				WeakReference reference = held as WeakReference;
+				return reference == null ? held : reference.Target;
 			}
 		}
 		/// <summary>
@@ -85,15 +86,24 @@ namespace DevExpress.CodeRush.Common {
 			lock (this) {
 				if (!_Proxies.Contains(proxy))
 					return;
-				_Proxies[proxy] = value == null ? null : new WeakReference(value);
+				_Proxies[proxy] = value;
 			}
 		}
+		/// <summary>
+		/// Lets the full object go: it stays the proxy's while something else holds it.
+		/// </summary>
 		public void ReleaseObject(IDemandObjectProxy proxy) {
-			ReplaceObject(proxy, null);
+			if (proxy == null)
+				return;
+			lock (this) {
+				object held = _Proxies[proxy];
+				if (held != null && !(held is WeakReference))
+					_Proxies[proxy] = new WeakReference(held);
+			}
 		}
 
 		/// <summary>
-		/// The proxies, each with the weak reference to its full object (or null).
+		/// The proxies, each with its full object, the weak reference to it once released, or null.
 		/// </summary>
 		protected Hashtable Proxies { get { return _Proxies; } }
 		/// <summary>

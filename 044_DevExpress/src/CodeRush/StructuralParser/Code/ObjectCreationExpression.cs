@@ -37,6 +37,12 @@ namespace DevExpress.CodeRush.StructuralParser
 			get { return _ObjectType != null ? _ObjectType.Name : base.Name; }
 			set { base.Name = value; }
 		}
+		/// <summary>The range set, else the created type's name range (its name is the type's).</summary>
+		public override SourceRange NameRange
+		{
+			get { return base.NameRange.IsEmpty && _ObjectType != null ? _ObjectType.NameRange : base.NameRange; }
+			set { base.NameRange = value; }
+		}
 		public TypeReferenceExpression ObjectType
 		{
 			get { return _ObjectType; }

@@ -18,6 +18,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			: this(name)
 		{
 			SetRange(range);
+			NameRange = range;
 		}
 
 		public override LanguageElementType ElementType { get { return LanguageElementType.ThisReferenceExpression; } }

@@ -84,8 +84,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis
 				return false;
 
 			// Types are compared by full name rather than by reference, so separate element
-			// instances for the same type still match.
-			if (declarationParent.FullName == activeType.FullName)
+			// instances for the same type still match (a symbol's name holds a Visual Basic project's root namespace).
+			if (declarationParent.FullName == activeType.FullName || declarationParent.FullName == activeType.RootNamespaceFullName)
 				return true;
 
 			foreach (ITypeElement type in baseTypes)

@@ -143,7 +143,8 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		/// <summary>
 		/// The declaration an ancestor reference names: through the resolver when one is given,
-		/// else the type declared in the same tree whose full name, or else whose name, is the one written.
+		/// else the type declared in the same tree whose full name, or else whose name, is the one written, else the
+		/// declaration the reference resolves to (a type of another file).
 		/// </summary>
 		ITypeElement ResolveAncestor(LanguageElement ancestor, ISourceTreeResolver resolver)
 		{
@@ -161,7 +162,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				if (byName == null && type.Name == name)
 					byName = type;
 			}
-			return byName;
+			return byName ?? ancestor.GetDeclaration() as ITypeElement;
 		}
 		/// <summary>True when this is the type with that full name or descends from it, as Is(ITypeElement).</summary>
 		public bool Is(string fullTypeName)

@@ -128,7 +128,14 @@ namespace DevExpress.CodeRush.StructuralParser.JavaScript
 			if (statement is Js.ReturnStatement)
 			{
 				Js.ReturnStatement returnStatement = (Js.ReturnStatement)statement;
-				parent.AddNode(Located(new Return(returnStatement.Argument == null ? null : ReadExpression(returnStatement.Argument)), statement));
+				Return result = Located(new Return(returnStatement.Argument == null ? null : ReadExpression(returnStatement.Argument)), statement);
+				// Its keyword names it; where a line break ends a return with no value (no semicolon), the name reaches the code after it.
+				int end = statement.Start + "return".Length;
+				if (returnStatement.Argument == null && _Map.Text[statement.End - 1] != ';')
+					while (end < _Map.Text.Length && char.IsWhiteSpace(_Map.Text[end]))
+						end++;
+				result.NameRange = _Map.GetRange(statement.Start, end);
+				parent.AddNode(result);
 				return;
 			}
 			if (statement is Js.ThrowStatement)
@@ -304,6 +311,21 @@ namespace DevExpress.CodeRush.StructuralParser.JavaScript
 					method.AddParameter(ReadParameter(parameter));
 				AddBody(method, function.Body);
 				return method;
+			}
+			if (expression is Js.ObjectExpression)
+			{
+				// { a: 1, b: f }: a member initializer for each property, named by its key.
+				ObjectInitializerExpression result = new ObjectInitializerExpression();
+				foreach (Js.Node node in ((Js.ObjectExpression)expression).Properties)
+				{
+					Js.Property property = node as Js.Property;
+					if (property == null || property.Computed)
+						continue;
+					MemberInitializerExpression member = Located(new MemberInitializerExpression(_Map.Substring(property.Key.Start, property.Key.End).Trim('"', '\''), ReadExpression(property.Value as Js.Expression)), property);
+					member.NameRange = GetRange(property.Key);
+					result.AddInitializer(member);
+				}
+				return result;
 			}
 			if (expression is Js.ConditionalExpression)
 			{

@@ -69,6 +69,9 @@ namespace DevExpress.CodeRush.StructuralParser
 				if (reference.Source != null && !(reference.Source is IThisReferenceExpression) && !(reference.Source is IBaseReferenceExpression))
 					continue;
 				IElement declaration = mapping != null ? mapping[child] : child.GetDeclaration(false);
+				// A call of the member itself stays a call of it once it is static.
+				if (declaration == member || declaration is IMemberElement && LiteModelUtils.LocationsAreEqual(member, declaration))
+					continue;
 				if (UsesInstanceMember(type, declaration as IMemberElement))
 					return false;
 			}
@@ -86,7 +89,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (field != null && field.IsConst)
 				return false;
 			ITypeElement owner = used.ParentType;
-			return owner != null && (owner == type || owner.FullName == type.FullName || IsBaseType(type, owner, new HashSet<ITypeElement>()));
+			// The project's symbol of the type holds Visual Basic's root namespace in its full name.
+			return owner != null && (owner == type || owner.FullName == type.FullName || owner.FullName == type.RootNamespaceFullName || IsBaseType(type, owner, new HashSet<ITypeElement>()));
 		}
 		static bool IsBaseType(ITypeElement type, ITypeElement candidate, HashSet<ITypeElement> visited)
 		{

@@ -57,23 +57,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		static bool HasConstructorLike(IElementCollection constructors, IMethodElement constructor)
 		{
 			foreach (IElement element in constructors)
-				if (ParameterTypesMatch(((IMethodElement)element).Parameters, constructor.Parameters))
+				if (SignatureHelper.ParametersMatch(ParserServices.SourceTreeResolver, ((IMethodElement)element).Parameters, constructor.Parameters))
 					return true;
 			return false;
-		}
-		static bool ParameterTypesMatch(IParameterElementCollection first, IParameterElementCollection second)
-		{
-			int count = first == null ? 0 : first.Count;
-			if (count != (second == null ? 0 : second.Count))
-				return false;
-			for (int i = 0; i < count; i++)
-			{
-				ITypeReferenceExpression firstType = first[i].Type, secondType = second[i].Type;
-				if (firstType == null || secondType == null || first[i].Direction != second[i].Direction
-					|| !string.Equals(firstType.FullName, secondType.FullName, StringComparison.Ordinal))
-					return false;
-			}
-			return true;
 		}
 		/// <summary>The interface member the member implements, or null.</summary>
 		public static IMemberElement GetInterfaceImplementedMember(IMemberElement member)

@@ -883,7 +883,7 @@ namespace DevExpress.CodeRush.StructuralParser
 		#endregion
 
 		#region Members
-		static bool HasAttribute(IHasAttributes element, string name)
+		internal static bool HasAttribute(IHasAttributes element, string name)
 		{
 			if (element == null || element.Attributes == null)
 				return false;

@@ -92,13 +92,18 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				target.SetRange(GetRange(root.FullSpan));
 			ProjectElement project = file == null ? null : file.Project as ProjectElement;
 			if (file != null)
+			{
 				file.OptionExplicit = project != null ? project.OptionExplicit : OptionExplicit.On;
+				file.OptionInfer = project != null ? project.OptionInfer : OptionInfer.On;
+			}
 			foreach (OptionStatementSyntax option in root.Options)
 			{
 				OptionStatement statement = BuildOption(option);
 				AddWithComments(target, option, statement);
 				if (file != null && statement.Type == OptionType.Explicit)
 					file.OptionExplicit = statement.State == OptionState.Off ? OptionExplicit.Off : OptionExplicit.On;
+				else if (file != null && statement.Type == OptionType.Infer)
+					file.OptionInfer = statement.State == OptionState.Off ? OptionInfer.Off : OptionInfer.On;
 			}
 			foreach (ImportsStatementSyntax imports in root.Imports)
 			{
@@ -457,12 +462,13 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 					result.CharsetModifier = declare.CharsetKeyword.ValueText;
 			}
 			SetDeclaration(result, identifier, whole, statement.AttributeLists, statement.Modifiers);
+			result.HasDelimitedBlock = block != null;
 			if (constructor != null)
 				result.Name = "New";
 			SetReturnType(result, asClause);
 			if (asClause != null)
 				result.AsRange = GetRange(asClause);
-			AddParameters(result, statement.ParameterList);
+			AddParameters(result, statement.ParameterList, SourceModelUtils.HasAttribute(result, "Extension"));
 			if (block != null)
 			{
 				result.SetBlockStart(GetRange(statement));
@@ -497,16 +503,17 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			foreach (QualifiedNameSyntax name in clause.InterfaceMembers)
 				member.AddImplementsExpression(BuildExpression(name));
 		}
-		void AddParameters(MemberWithParameters member, ParameterListSyntax list)
+		void AddParameters(MemberWithParameters member, ParameterListSyntax list, bool extension = false)
 		{
 			if (list == null)
 				return;
 			member.ParamOpenRange = GetRange(list.OpenParenToken);
 			member.ParamCloseRange = GetRange(list.CloseParenToken);
-			foreach (Param parameter in BuildParameters(list))
+			foreach (Param parameter in BuildParameters(list, extension))
 				member.Parameters.Add(parameter);
 		}
-		List<Param> BuildParameters(ParameterListSyntax list)
+		/// <summary>The parameters; the first one of an extension method (an Extension attribute) is the one it extends.</summary>
+		List<Param> BuildParameters(ParameterListSyntax list, bool extension = false)
 		{
 			List<Param> result = new List<Param>();
 			if (list == null)
@@ -516,12 +523,13 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				// Roslyn stands a parameter it misses in text with errors: no element of the model.
 				if (parameter.Identifier.Identifier.IsMissing)
 					continue;
-				Param param = new Param(parameter.Identifier.Identifier.ValueText);
+				Param param = extension && result.Count == 0 ? new ExtensionMethodParam() : new Param();
+				param.Name = parameter.Identifier.Identifier.ValueText;
 				param.SetRange(GetRange(parameter));
 				param.NameRange = GetRange(parameter.Identifier.Identifier);
 				if (parameter.AsClause != null)
 				{
-					param.SetMemberTypeReference(BuildType(parameter.AsClause.Type));
+					param.SetMemberTypeReference(parameter.Identifier.ArrayRankSpecifiers.Count > 0 ? new TypeReferenceExpression(BuildType(parameter.AsClause.Type), parameter.Identifier.ArrayRankSpecifiers[0].Rank) : BuildType(parameter.AsClause.Type));
 					param.TypeRange = GetRange(parameter.AsClause.Type);
 				}
 				if (parameter.Modifiers.Any(SyntaxKind.ByRefKeyword))
@@ -949,7 +957,10 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				case SyntaxKind.ConcatenateAssignmentStatement:
 					{
 						AssignmentStatementSyntax assignment = (AssignmentStatementSyntax)statement;
-						return Located(new Assignment(BuildExpression(assignment.Left), GetAssignmentOperator(statement.Kind()), BuildExpression(assignment.Right)), statement);
+						Expression left = BuildExpression(assignment.Left);
+						if (left is ElementReferenceExpression)
+							((ElementReferenceExpression)left).IsModified = true;
+						return Located(new Assignment(left, GetAssignmentOperator(statement.Kind()), BuildExpression(assignment.Right)), statement);
 					}
 				case SyntaxKind.MultiLineIfBlock:
 					return BuildIf((MultiLineIfBlockSyntax)statement);
@@ -958,11 +969,15 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 						SingleLineIfStatementSyntax single = (SingleLineIfStatementSyntax)statement;
 						If result = new If(BuildExpression(single.Condition));
 						result.IsOneLine = true;
+						// a statement's keyword names it (an issue of the statement is shown there)
+						result.NameRange = GetRange(single.IfKeyword);
 						Body(result, single.ElseClause == null ? (SyntaxNode)single : null, null, single.Statements, null);
 						if (single.ElseClause != null)
 						{
 							result.SetRange(new SourceRange(GetPoint(single.SpanStart), GetPoint(single.ElseClause.SpanStart)));
-							_Pending.Add(Body(new Else(), single.ElseClause, null, single.ElseClause.Statements, null));
+							Else part = Body(new Else(), single.ElseClause, null, single.ElseClause.Statements, null);
+							part.NameRange = GetRange(single.ElseClause.ElseKeyword);
+							_Pending.Add(part);
 						}
 						return result;
 					}
@@ -1007,12 +1022,23 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				case SyntaxKind.ReturnStatement:
 					{
 						ReturnStatementSyntax ret = (ReturnStatementSyntax)statement;
-						return Located(new Return(ret.Expression == null ? null : BuildExpression(ret.Expression)), statement);
+						Return returned = Located(new Return(ret.Expression == null ? null : BuildExpression(ret.Expression)), statement);
+						returned.NameRange = GetRange(ret.ReturnKeyword);
+						return returned;
+					}
+				case SyntaxKind.YieldStatement:
+					{
+						YieldStatementSyntax yield = (YieldStatementSyntax)statement;
+						YieldReturn yielded = Located(new YieldReturn(BuildExpression(yield.Expression)), statement);
+						yielded.NameRange = GetRange(yield.YieldKeyword);
+						return yielded;
 					}
 				case SyntaxKind.ThrowStatement:
 					{
 						ThrowStatementSyntax thr = (ThrowStatementSyntax)statement;
-						return Located(new Throw(thr.Expression == null ? null : BuildExpression(thr.Expression)), statement);
+						Throw result = Located(new Throw(thr.Expression == null ? null : BuildExpression(thr.Expression)), statement);
+						result.NameRange = GetRange(thr.ThrowKeyword);
+						return result;
 					}
 				case SyntaxKind.ExitDoStatement: return Located(new Exit(ExitKind.Do), statement);
 				case SyntaxKind.ExitForStatement: return Located(new Exit(ExitKind.For), statement);
@@ -1123,6 +1149,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			If result = new If(BuildExpression(block.IfStatement.Condition));
 			SyntaxNode firstEnd = block.ElseIfBlocks.Count > 0 ? (SyntaxNode)block.ElseIfBlocks[0] : block.ElseBlock ?? (SyntaxNode)block.EndIfStatement;
 			Body(result, block, block.IfStatement, block.Statements, null);
+			// a statement's keyword names it (an issue of the statement is shown there)
+			result.NameRange = GetRange(block.IfStatement.IfKeyword);
 			result.SetRange(new SourceRange(GetPoint(block.SpanStart), block.ElseIfBlocks.Count > 0 || block.ElseBlock != null ? GetPoint(firstEnd.SpanStart) : GetPoint(block.Span.End)));
 			if (block.ElseIfBlocks.Count == 0 && block.ElseBlock == null)
 				result.SetBlockEnd(GetRange(block.EndIfStatement));
@@ -1133,6 +1161,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				AddComments(parts.Count > 0 ? parts[parts.Count - 1] : result, elseIf.ElseIfStatement.GetLeadingTrivia());
 				ElseIf part = new ElseIf(BuildExpression(elseIf.ElseIfStatement.Condition));
 				Body(part, elseIf, elseIf.ElseIfStatement, elseIf.Statements, null);
+				part.NameRange = GetRange(elseIf.ElseIfStatement.ElseIfKeyword);
 				if (i == block.ElseIfBlocks.Count - 1 && block.ElseBlock == null)
 				{
 					part.SetRange(new SourceRange(part.Range.Start, GetPoint(block.Span.End)));
@@ -1145,6 +1174,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 				AddComments(parts.Count > 0 ? parts[parts.Count - 1] : result, block.ElseBlock.ElseStatement.GetLeadingTrivia());
 				Else part = Body(new Else(), block.ElseBlock, block.ElseBlock.ElseStatement, block.ElseBlock.Statements, block.EndIfStatement);
 				part.SetRange(new SourceRange(GetPoint(block.ElseBlock.SpanStart), GetPoint(block.Span.End)));
+				part.NameRange = GetRange(block.ElseBlock.ElseStatement.ElseKeyword);
 				parts.Add(part);
 			}
 			_Pending.AddRange(parts);
@@ -1198,6 +1228,7 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 		{
 			Switch result = new Switch(BuildExpression(block.SelectStatement.Expression));
 			result.SetRange(GetRange(block));
+			result.NameRange = GetRange(block.SelectStatement.SelectKeyword);
 			result.SetBlockStart(GetRange(block.SelectStatement));
 			result.SetBlockEnd(GetRange(block.EndSelectStatement));
 			foreach (CaseBlockSyntax caseBlock in block.CaseBlocks)
@@ -1242,6 +1273,8 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			Try result = new Try();
 			SyntaxNode tryEnd = block.CatchBlocks.Count > 0 ? (SyntaxNode)block.CatchBlocks[0] : (SyntaxNode)block.FinallyBlock ?? block.EndTryStatement;
 			Body(result, block, block.TryStatement, block.Statements, null);
+			// a statement's keyword names it (an issue of the statement is shown there)
+			result.NameRange = GetRange(block.TryStatement.TryKeyword);
 			result.SetRange(new SourceRange(GetPoint(block.SpanStart), GetPoint(tryEnd.SpanStart)));
 			List<LanguageElement> parts = new List<LanguageElement>();
 			foreach (CatchBlockSyntax catchBlock in block.CatchBlocks)
@@ -1269,7 +1302,9 @@ namespace DevExpress.CodeRush.StructuralParser.VB
 			if (block.FinallyBlock != null)
 			{
 				AddComments(parts.Count > 0 ? parts[parts.Count - 1] : result, block.FinallyBlock.FinallyStatement.GetLeadingTrivia());
-				parts.Add(Body(new Finally(), block.FinallyBlock, block.FinallyBlock.FinallyStatement, block.FinallyBlock.Statements, null));
+				Finally part = Body(new Finally(), block.FinallyBlock, block.FinallyBlock.FinallyStatement, block.FinallyBlock.Statements, null);
+				part.NameRange = GetRange(block.FinallyBlock.FinallyStatement.FinallyKeyword);
+				parts.Add(part);
 			}
 			_Pending.AddRange(parts);
 			return result;
