@@ -6,15 +6,17 @@ namespace IdeHost.Tests
 	public partial class StartTests
 	{
 		/// <summary>
-		/// The checks that ask whether a member uses its instance, or whether a field is assigned outside its constructors,
-		/// read the references of the solution-wide check's resolved scope. That scope was resolved over the project's lite
-		/// snapshot while the checks walk the file's parsed tree (and a reference search dropped the parsed copy the resolve
-		/// had walked), so no reference was found: a method or property using a field was "Member can be static" and its
-		/// field "Field can be read-only"; in Visual Basic a field whose full name lacks the project's root namespace in the
-		/// parsed tree matched none of its references ("Unused variable"), and a call gave "Undeclared element". A static
-		/// class's parameters, locals and accessors are no members of it ("Cannot declare instance member in a static
-		/// class"). A field with an initializer that nothing assigns is read-only too (the check asked for fields and
-		/// variables, not the kind of an initialized one).
+		/// The checks that ask whether a member uses its instance, or whether a field is assigned outside its
+		/// constructors, read the references of the solution-wide check's resolved scope. That scope was resolved over
+		/// the project's lite snapshot while the checks walk the file's parsed tree (and a reference search dropped the
+		/// parsed copy the resolve had walked), so no reference was found ("Redundant this qualifier" was missed on
+		/// `this.size`): a method or property using a field was "Member can be static" and its field "Field can be
+		/// read-only"; in Visual Basic a field whose full name lacks the project's root namespace in the parsed tree
+		/// matched none of its references ("Unused variable"), and a call gave "Undeclared element". A static class's
+		/// parameters, locals and accessors are no members of it ("Cannot declare instance member in a static class"), and
+		/// an accessor that takes its property's visibility no protected member of its own.
+		/// A field with an initializer that nothing assigns is read-only too (the check asked for fields and variables,
+		/// not the kind of an initialized one).
 		/// </summary>
 		[Fact]
 		public void CodeIssuesWindow_MembersUsingTheirInstanceAndStaticClasses()
@@ -26,6 +28,8 @@ namespace IdeHost.Tests
 				"A/Sized.cs", "class Sized\n{\n    private int size;\n    public Sized(int s)\n    {\n        size = s;\n    }\n    public int Size()\n    {\n        return this.size;\n    }\n}\n",
 				"A/Maths.cs", "public static class Maths\n{\n    static int calls;\n    public static int Twice(int a)\n    {\n        int b = a * 2;\n        return b + a;\n    }\n    public static int Calls\n    {\n        get { return calls; }\n    }\n}\n",
 				"A/Mixed.cs", "public static class Mixed\n{\n    public static int Twice(int a)\n    {\n        return a * 2;\n    }\n    public int Thrice(int a)\n    {\n        return a * 3;\n    }\n}\n",
+				"A/Guarded.cs", "public static class Guarded\n{\n    protected static int Count\n    {\n        get { return 1; }\n    }\n}\n",
+				"A/Sealed.cs", "public sealed class Sealed\n{\n    protected int Count\n    {\n        get { return 1; }\n        set { }\n    }\n    public int Size { get; protected set; }\n}\n",
 				"B/Calc.vb", "Public Class Calc\n    Public Function Add(ByVal n As Integer) As Integer\n        Return n + 1\n    End Function\n    Public Sub Load()\n        Add(1)\n    End Sub\nEnd Class\n",
 				"B/Total.vb", "Public Class Total\n    Private total As Integer\n    Public Function Add(ByVal n As Integer) As Integer\n        Return n + total\n    End Function\n    Public Sub Load()\n        total = 0\n        Add(1)\n    End Sub\nEnd Class\n",
 				"A/Listed.cs", "using System.Collections.Generic;\nclass Listed\n{\n    private List<int> items = new List<int>();\n    public int Count()\n    {\n        return items.Count;\n    }\n}\n",
@@ -45,8 +49,12 @@ namespace IdeHost.Tests
 				Assert.Contains("Field can be read-only", IssuesOf(file));
 				Assert.DoesNotContain("Member can be static", IssuesOf(file));
 			}
+			Assert.Contains("Redundant this qualifier", IssuesOf("A/Sized.cs"));
+			Assert.Contains("Redundant this qualifier", IssuesOf("B/Limit.vb"));
 			Assert.DoesNotContain("Cannot declare instance member in a static class", IssuesOf("A/Maths.cs"));
 			Assert.Single(IssuesOf("A/Mixed.cs"), "Cannot declare instance member in a static class");
+			Assert.Single(IssuesOf("A/Guarded.cs"), "Static class cannot contain protected member");
+			Assert.Equal(2, IssuesOf("A/Sealed.cs").FindAll(issue => issue == "Protected member in sealed type will be private").Count);
 			List<string> calc = IssuesOf("B/Calc.vb");
 			Assert.DoesNotContain("Undeclared element", calc);
 			Assert.Single(calc, "Member can be static");

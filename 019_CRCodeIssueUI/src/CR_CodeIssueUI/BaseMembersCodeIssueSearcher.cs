@@ -17,8 +17,9 @@ namespace CR_CodeIssueUI {
       if (member == null)
         return false;
       // Types are rejected here so subclasses only see real members; so are parameters and
-      // locals, variables that are no member of the type.
-      if (member is ITypeElement || member is IBaseVariable && !member.IsMember)
+      // locals, variables that are no member of the type, and accessors that take their
+      // property's or event's visibility.
+      if (member is ITypeElement || !member.IsMember && (member is IBaseVariable || member.IsDefaultVisibility))
         return false;
       return MemberIsAppropriate(member);
     }
