@@ -77,6 +77,7 @@ namespace IdeHost
 			_Shell.SetProperty((int)__VSSPROPID.VSSPROPID_Zombie, false);
 			_Thread.RunPosted();
 			_Out.WriteLine("Core loaded: {0}", CodeRush.IsLoaded);
+			FollowIssueChecks();
 			ReportEnginePackage();
 			ReportPlugIns();
 		}

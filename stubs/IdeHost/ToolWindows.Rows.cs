@@ -3,6 +3,7 @@
 // solution's files; with IDEHOST_LOG set, at the run's end each shown tool window's tree lists and tree views give their
 // rows to the error output ("Tool window <caption> row: <text>", indented two spaces a level).
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
@@ -64,6 +65,32 @@ namespace IdeHost
 			_UIShell.ReportRows();
 		}
 
+		/// <summary>The files that the engine's solution-wide analysis queued as it started and has not checked yet.</summary>
+		static readonly HashSet<string> _FilesToCheck = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>
+		/// Follows the code issue engine's solution-wide analysis: as it starts it queues each file of the open solution
+		/// that holds no issues yet, and each file's own check ends with CodeIssueChecked (on the engine's thread).
+		/// </summary>
+		static void FollowIssueChecks()
+		{
+			EventNexus.SolutionWideAnalysisStarted += (sender, e) =>
+			{
+				SolutionElement solution = CodeRush.Source.ActiveSolution;
+				if (solution != null)
+					lock (_FilesToCheck)
+						foreach (SourceFile file in solution.AllFiles)
+							if (CodeRush.Issues.CanCheckCodeIssues(file) && !CodeRush.Issues.HasCachedCodeIssues(file))
+								_FilesToCheck.Add(file.Name);
+			};
+			EventNexus.CodeIssueChecked += (sender, e) =>
+			{
+				if (e.FileNode != null)
+					lock (_FilesToCheck)
+						_FilesToCheck.Remove(e.FileNode.Name);
+			};
+		}
+
 		/// <summary>
 		/// True once the code issue engine has checked each file of the open solution that it checks, when its
 		/// solution-wide analysis is on (else at once).
@@ -73,8 +100,12 @@ namespace IdeHost
 			SolutionElement solution = CodeRush.Source.ActiveSolution;
 			if (solution == null || !CodeRush.Issues.IsEnabled || !CodeRush.Issues.IsSolutionWide)
 				return true;
-			// A file may hold issues before its own check (the duplicate-code search caches every file's): the check's
-			// queue is to be done too (its progress is none again once its last check has run).
+			// A file may hold issues before its own check (the duplicate-code search caches every file's): each file the
+			// analysis queued is to be checked, and the check's queue done (its progress is none again once its last check
+			// has run).
+			lock (_FilesToCheck)
+				if (_FilesToCheck.Count != 0)
+					return false;
 			if (CodeRush.Issues.CalculationIsActive || CodeRush.Issues.GetWideAnalysisProgressInfo().Percent != 0)
 				return false;
 			foreach (SourceFile file in solution.AllFiles)

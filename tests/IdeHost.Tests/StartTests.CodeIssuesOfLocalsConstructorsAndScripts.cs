@@ -65,8 +65,9 @@ namespace IdeHost.Tests
 		/// an object literal that names a property twice (044's script parser built no object literal) and "Statement is
 		/// not terminated" on a return whose value a line break leaves on the next line (a return had no name range), not
 		/// on their close cases; and, with the duplicate-code search's real-time analysis on, "Duplicate code" on the files
-		/// that share a method body, not on a third, and the run ends (the stand-in closed while the check of a file whose
-		/// issues the search had cached still waited in the check's queue, and the closing hung).
+		/// that share a method body, not on a third, beside each file's own issues, and the run ends (the stand-in read the
+		/// rows and closed while the check of a file whose issues the search had cached still waited in the check's queue,
+		/// and the closing hung).
 		/// </summary>
 		[Fact]
 		public void CodeIssuesWindow_ListsScriptSmellsAndDuplicateCode()
@@ -96,6 +97,8 @@ namespace IdeHost.Tests
 			// Where the search's own run on the solution's opening caches a file's issue while that file's check is under
 			// way, the check's result takes the file's place in the cache: one of the two may lose its issue.
 			Assert.Contains("Duplicate code", IssuesOf("A/Invoice.cs").Concat(IssuesOf("A/Receipt.cs")));
+			Assert.Contains("Member can be static", IssuesOf("A/Invoice.cs"));
+			Assert.Contains("Member can be static", IssuesOf("A/Receipt.cs"));
 			Assert.DoesNotContain("Duplicate code", IssuesOf("A/Other.cs"));
 		}
 	}
