@@ -70,7 +70,8 @@ namespace IdeHost
 
 		/// <summary>
 		/// Follows the code issue engine's solution-wide analysis: as it starts it queues each file of the open solution
-		/// that holds no issues yet, and each file's own check ends with CodeIssueChecked (on the engine's thread).
+		/// that holds no issues yet, as it stops it drops them, and each file's own check ends with CodeIssueChecked (on
+		/// the engine's thread).
 		/// </summary>
 		static void FollowIssueChecks()
 		{
@@ -82,6 +83,11 @@ namespace IdeHost
 						foreach (SourceFile file in solution.AllFiles)
 							if (CodeRush.Issues.CanCheckCodeIssues(file) && !CodeRush.Issues.HasCachedCodeIssues(file))
 								_FilesToCheck.Add(file.Name);
+			};
+			EventNexus.SolutionWideAnalysisStopped += (sender, e) =>
+			{
+				lock (_FilesToCheck)
+					_FilesToCheck.Clear();
 			};
 			EventNexus.CodeIssueChecked += (sender, e) =>
 			{
