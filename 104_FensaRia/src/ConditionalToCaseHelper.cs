@@ -17,11 +17,9 @@ namespace FensaRia {
 		string _FirstRightExpression = null; // Holds the primitive type, this is used to compare other conditions
 		bool _IsSingleIfStatement = false;
 
-		/// <summary>
-		/// Always false, so none of the chain analysis below is reached from here.
-		/// </summary>
 		public override bool IsAvailable(ScopeResolveResult resolveResult, IElement element) {
-			return false;
+			CleanUp();
+			return CaseStatementCanBeUsed(element as IIfStatement);
 		}
 		void CleanUp() {
 			// resets

@@ -65,7 +65,9 @@ namespace IdeHost.Tests
 		/// neither catch nor finally, and a local declared and then assigned. Their searchers name the kinds ThrowStatement,
 		/// TryStatement, AssignmentStatement and IdentifierReferenceExpression, which no parsed element gave, and the issues
 		/// stand at the statement's keyword, which was no name range (an issue of an empty range is dropped); a C# try alone
-		/// got the parser's missing finally as an empty one.
+		/// got the parser's missing finally as an empty one. An if/else-if chain that tests one value can be a switch
+		/// ("Case statement can be used"; one that tests two values can't): its provider was not registered, its searcher
+		/// named the kind IfStatement, which no parsed if gave, and the content engine answered no for every chain.
 		/// </summary>
 		[Fact]
 		public void CodeIssuesWindow_StatementIssues()
@@ -80,7 +82,9 @@ namespace IdeHost.Tests
 				"B/Rethrow.vb", "Imports System\nPublic Class Rethrow\n    Public Sub Bad()\n        Try\n            Console.WriteLine()\n        Catch e As Exception\n            Throw e\n        End Try\n    End Sub\nEnd Class\n",
 				"B/EmptyElse.vb", "Public Class EmptyElse\n    Public Function Bad(ByVal a As Integer) As Integer\n        If a > 0 Then\n            a = 1\n        Else\n        End If\n        Return a\n    End Function\nEnd Class\n",
 				"B/TryAlone.vb", "Imports System\nPublic Class TryAlone\n    Public Sub Bad()\n        Try\n            Console.WriteLine()\n        End Try\n    End Sub\nEnd Class\n",
-				"B/Combine.vb", "Public Class Combine\n    Public Function Bad(ByVal a As Integer) As Integer\n        Dim b As Integer\n        b = a + 1\n        Return b * b\n    End Function\nEnd Class\n");
+				"B/Combine.vb", "Public Class Combine\n    Public Function Bad(ByVal a As Integer) As Integer\n        Dim b As Integer\n        b = a + 1\n        Return b * b\n    End Function\nEnd Class\n",
+				"A/Grade.cs", "class Grade\n{\n    public int Of(int n)\n    {\n        if (n == 1)\n            return 10;\n        else if (n == 2)\n            return 20;\n        else\n            return 0;\n    }\n}\n",
+				"A/Marks.cs", "class Marks\n{\n    public int Of(int n, int m)\n    {\n        if (n == 1)\n            return 10;\n        else if (m == 2)\n            return 20;\n        else\n            return 0;\n    }\n}\n");
 
 			Run(solution, "DevExpress|Tool Windows|Code Issues");
 
@@ -97,6 +101,8 @@ namespace IdeHost.Tests
 			foreach (string file in new[] { "A/Combine.cs", "B/Combine.vb" })
 				Assert.Contains("Can combine initialization with declaration", IssuesOf(file));
 			Assert.DoesNotContain("Can combine initialization with declaration", IssuesOf("A/Conditional.cs"));
+			Assert.Contains("Case statement can be used", IssuesOf("A/Grade.cs"));
+			Assert.DoesNotContain("Case statement can be used", IssuesOf("A/Marks.cs"));
 		}
 	}
 }

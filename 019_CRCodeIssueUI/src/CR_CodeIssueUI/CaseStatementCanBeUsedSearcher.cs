@@ -12,7 +12,7 @@ namespace CR_CodeIssueUI {
         return elements;
       }
 
-      foreach (IElement child in SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(LanguageElementType.IfStatement))) {
+      foreach (IElement child in SourceModelUtils.GetElementEnumerator(scope, new ElementTypeFilter(LanguageElementType.If))) {
         IIfStatement issue = (child as IIfStatement);
 
         // Relies on the "Case statement can be used" refactoring being available for the if

@@ -1156,7 +1156,7 @@ namespace CR_CodeIssueUI
             this.cipCaseStatementCanBeUsed.Description = "Checks if possible to convert a nested if-else conditionals into a switch (C#) or" +
     " Select (VB) statement.";
             this.cipCaseStatementCanBeUsed.ProviderName = "Case statement can be used";
-            this.cipCaseStatementCanBeUsed.Register = false;
+            this.cipCaseStatementCanBeUsed.Register = true;
             // 
             // cipRedundantEmptyEventHandler
             // 
