@@ -65,7 +65,7 @@ namespace IdeHost.Tests
 
 			string output = TextOf(Run(solution, "Keys", "A/G.cs:9:9", "Ctrl+Shift+Q, Enter"), "G.cs");
 
-			Assert.Contains("    public event System.EventHandler Changed;\n    public void Use()\n", output);
+			Assert.True(output.Contains("    public event System.EventHandler Changed;\n    public void Use()\n"), output + _Log);
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace IdeHost.Tests
 
 				string declared = TextOf(Run(solution, "Keys", "A/U.cs:4:21", "Ctrl+Shift+Q, Enter"), type + ".cs");
 
-				Assert.Contains(kind == "Interface" ? "    void Open(int param1);\n" : "    public void Open(int param1)\n    {\n", declared);
+				Assert.True(declared.Contains(kind == "Interface" ? "    void Open(int param1);\n" : "    public void Open(int param1)\n    {\n"), declared + _Log);
 			}
 		}
 	}
