@@ -15,7 +15,7 @@ namespace CoreTests {
 		/// made a control, and the hint's thread would stay in its loop).
 		/// </summary>
 		[Fact]
-		public void W158_AHintInTheBackground_IsClosedOnItsOwnThread_WhenTheJobFinishes() {
+		public void AHintInTheBackground_IsClosedOnItsOwnThread_WhenTheJobFinishes() {
 			StandardPlugIn engine = StartWith(true);
 			// The test's thread has made a control before, as the IDE's main thread has.
 			new System.Windows.Forms.Control().Dispose();

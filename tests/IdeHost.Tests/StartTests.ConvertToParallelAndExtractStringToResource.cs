@@ -8,7 +8,7 @@ namespace IdeHost.Tests
 	{
 		/// <summary>Convert to Parallel, on a for loop of a project targeting 4.5, makes it a Parallel.For call.</summary>
 		[Fact]
-		public void W134_ConvertToParallel_MakesAForLoopAParallelFor()
+		public void ConvertToParallel_MakesAForLoopAParallelFor()
 		{
 			Directory.CreateDirectory(Path.Combine(_Home, "A"));
 			File.WriteAllText(Path.Combine(_Home, "A", "A.csproj"), "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>net45</TargetFramework></PropertyGroup></Project>");
@@ -27,7 +27,7 @@ namespace IdeHost.Tests
 		/// item template) holding the string, and reads it through the class the resource designer writes.
 		/// </summary>
 		[Fact]
-		public void W134_ExtractStringToResource_MovesTheStringToANewResourceFile()
+		public void ExtractStringToResource_MovesTheStringToANewResourceFile()
 		{
 			string solution = WriteOneFileSolution("S.cs", "namespace A\n{\n  class C\n  {\n    string F()\n    {\n      return \"Hello\";\n    }\n  }\n}");
 

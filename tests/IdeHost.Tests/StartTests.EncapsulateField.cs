@@ -13,7 +13,7 @@ namespace IdeHost.Tests
 		/// qualified reference the search hands, 029 writes a change of a file with no document).
 		/// </summary>
 		[Fact]
-		public void W157_EncapsulateField_ChangesTheUseInAnUnopenedFile_AndIndentsTheProperty()
+		public void EncapsulateField_ChangesTheUseInAnUnopenedFile_AndIndentsTheProperty()
 		{
 			string solution = WriteOneFileSolution("C.cs", "public class C\n{\n  public int count;\n}");
 			File.WriteAllText(Path.Combine(_Home, "A", "Q.cs"), "class Q\n{\n  int F(C c)\n  {\n    return c.count;\n  }\n}");

@@ -11,7 +11,7 @@ namespace IdeHost.Tests
 		/// its value, and the declaration and the last return go (the member formatted after the code style).
 		/// </summary>
 		[Fact]
-		public void W119_InlineResult_ReturnsWhereTheResultIsAssigned()
+		public void InlineResult_ReturnsWhereTheResultIsAssigned()
 		{
 			string text = "class C\n{\n  int F(bool a)\n  {\n    int r;\n    if (a)\n      r = 1;\n    else\n      r = 2;\n    return r;\n  }\n}";
 			string solution = WriteOneFileSolution("R.cs", text);
@@ -28,7 +28,7 @@ namespace IdeHost.Tests
 		/// without a break.
 		/// </summary>
 		[Fact]
-		public void W119_InlineResult_IsOfferedOnlyWhereEachAssignmentEndsItsPath()
+		public void InlineResult_IsOfferedOnlyWhereEachAssignmentEndsItsPath()
 		{
 			string text = "class C\n{\n  int H() { return 1; }\n  int G()\n  {\n    int s = H();\n    return s;\n  }\n}";
 			string solution = WriteOneFileSolution("G.cs", text);

@@ -19,7 +19,7 @@ namespace IdeHost.Tests
 		/// literal initializes and which one return gives back (the member formatted after the code style).
 		/// </summary>
 		[Fact]
-		public void W132_IntroduceResultVariable_AssignsEachReturnsValue()
+		public void IntroduceResultVariable_AssignsEachReturnsValue()
 		{
 			string output = IntroduceResultVariable("class C\n{\n  int F(bool a)\n  {\n    if (a)\n      return 1;\n    return 2;\n  }\n}", "6:7");
 
@@ -31,7 +31,7 @@ namespace IdeHost.Tests
 		/// where the last return already gives back a local.
 		/// </summary>
 		[Fact]
-		public void W132_IntroduceResultVariable_IsOfferedOnlyOnTheKeywordOfSeveralReturns()
+		public void IntroduceResultVariable_IsOfferedOnlyOnTheKeywordOfSeveralReturns()
 		{
 			foreach (string[] unchanged in new[] {
 				new[] { "class C\n{\n  int F(bool a)\n  {\n    return 2;\n  }\n}", "5:5" },

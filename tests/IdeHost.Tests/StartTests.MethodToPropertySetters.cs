@@ -12,7 +12,7 @@ namespace IdeHost.Tests
 		/// element from it, so the call stayed).
 		/// </summary>
 		[Fact]
-		public void MethodToProperty_W133_AssignsThePropertyWhereTheSetterWasCalled()
+		public void MethodToProperty_AssignsThePropertyWhereTheSetterWasCalled()
 		{
 			string solution = WriteOneFileSolution("S.cs", "class C\n{\n  int _c;\n  public void SetCount(int c)\n  {\n    _c = c;\n  }\n  void F()\n  {\n    SetCount(3);\n  }\n}");
 
@@ -23,7 +23,7 @@ namespace IdeHost.Tests
 
 		/// <summary>Not offered on a getter nor on a setter that calls itself (the plug-in's rule: 044's MethodCallSearcher finds the call).</summary>
 		[Fact]
-		public void MethodToProperty_W133_IsNotOfferedOnAMethodThatCallsItself()
+		public void MethodToProperty_IsNotOfferedOnAMethodThatCallsItself()
 		{
 			foreach (string[] test in new[] {
 				new[] { "class C\n{\n  public int GetCount()\n  {\n    return GetCount();\n  }\n}", "3:14" },

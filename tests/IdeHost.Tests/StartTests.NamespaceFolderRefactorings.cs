@@ -19,7 +19,7 @@ namespace IdeHost.Tests
 
 		/// <summary>Rename Namespace to Match Folder Structure, on namespace X of a file in folder A/B, names it Root.A.B.</summary>
 		[Fact]
-		public void W125_RenameNamespaceToMatchFolderStructure_NamesItAfterTheFolders()
+		public void RenameNamespaceToMatchFolderStructure_NamesItAfterTheFolders()
 		{
 			string solution = WriteFolderSolution(Path.Combine("A", "B"), "namespace X\n{\n  public class C\n  {\n  }\n}");
 
@@ -30,7 +30,7 @@ namespace IdeHost.Tests
 
 		/// <summary>Move File to Matching Folder, on namespace Root.A.B of a file at the project's top, moves it to A/B.</summary>
 		[Fact]
-		public void W125_MoveFileToMatchingFolder_MovesTheFileToTheNamespacesFolder()
+		public void MoveFileToMatchingFolder_MovesTheFileToTheNamespacesFolder()
 		{
 			string solution = WriteFolderSolution("", "namespace Root.A.B\n{\n  public class C\n  {\n  }\n}");
 

@@ -13,7 +13,7 @@ namespace IdeHost.Tests
 		/// takes the call that 044's reference search hands).
 		/// </summary>
 		[Fact]
-		public void W156_PromoteToParameter_AddsTheParameterAndTheCallsArgument()
+		public void PromoteToParameter_AddsTheParameterAndTheCallsArgument()
 		{
 			string solution = WriteOneFileSolution("P.cs", "class C\n{\n  int F(int a)\n  {\n    int b = 5;\n    return a + b;\n  }\n  int G()\n  {\n    return F(1);\n  }\n}\n");
 			WriteShortcuts();

@@ -16,7 +16,7 @@ namespace IdeHost.Tests
 		/// user does (placing it needs WPF, which Mono lacks).
 		/// </summary>
 		[Fact]
-		public void W158_ShowReferences_InAFreshHome_ListsTheDeclarationAndTheCalls_AndTheHostExits()
+		public void ShowReferences_InAFreshHome_ListsTheDeclarationAndTheCalls_AndTheHostExits()
 		{
 			string solution = WriteOneFileSolution("Cart.cs", "class Cart\n{\n  int Total()\n  {\n    return 0;\n  }\n  int Twice()\n  {\n    return Total() + Total();\n  }\n}\n");
 			WriteShortcuts(new[] { "ShowReferences", "", "81", "True" });

@@ -15,7 +15,7 @@ namespace IdeHost.Tests
 		/// took for a prompt: the calls waited for a confirmation that the user never saw).
 		/// </summary>
 		[Fact]
-		public void W146_ReorderParameters_ReordersTheCallsArguments()
+		public void ReorderParameters_ReordersTheCallsArguments()
 		{
 			string solution = WriteOneFileSolution("R.cs", "class C\n{\n  public int F(int a, int b)\n  {\n    return a - b;\n  }\n  int G()\n  {\n    return F(1, 2) * F(3, 4);\n  }\n}");
 			WriteShortcuts(new[] { "SmartTagExecute", "Reorder Parameters", "81", "True" }, new[] { "Target Picker Move Right", "", "39", "True" }, new[] { "Target Picker Accept", "", "13", "False" });

@@ -13,7 +13,7 @@ namespace IdeHost.Tests
 		[Theory]
 		[InlineData("net40")]
 		[InlineData("net48")]
-		public void W138_ConvertToParallel_IsOfferedFrom40To48(string framework)
+		public void ConvertToParallel_IsOfferedFrom40To48(string framework)
 		{
 			string solution = WriteOneFileSolution("P.cs", "class C\n{\n  void F(int[] a)\n  {\n    for (int i = 0; i < 10; i++)\n      a[i] = i;\n  }\n}");
 			File.WriteAllText(Path.Combine(_Home, "A", "A.csproj"), "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><TargetFramework>" + framework + "</TargetFramework></PropertyGroup></Project>");

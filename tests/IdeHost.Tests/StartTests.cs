@@ -21,7 +21,13 @@ namespace IdeHost.Tests
 		/// <summary>The core's log of the last run (IDEHOST_LOG is set).</summary>
 		string _Log;
 
-		/// <summary>Runs the start command with its arguments in a home of its own; gives its output.</summary>
+		/// <summary>The last X display number taken by a run.</summary>
+		static int _Display = 300;
+
+		/// <summary>
+		/// Runs the start command with its arguments in a home, temp folder and X display of its own (tests run side by
+		/// side: no run sees another's clipboard, focus or files); gives its output.
+		/// </summary>
 		string Run(params string[] arguments)
 		{
 			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + HostPath + "\" \"" + string.Join("\" \"", arguments) + "\"");
@@ -32,7 +38,13 @@ namespace IdeHost.Tests
 			start.EnvironmentVariables["HOME"] = _Home;
 			start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(_Home, ".config");
 			start.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(_Home, ".local");
-			using (Process process = Process.Start(start))
+			start.EnvironmentVariables["TMPDIR"] = Directory.CreateDirectory(Path.Combine(_Home, ".tmp")).FullName;
+			int display;
+			while (File.Exists("/tmp/.X" + (display = System.Threading.Interlocked.Increment(ref _Display)) + "-lock")) { }
+			start.EnvironmentVariables["DISPLAY"] = ":" + display;
+			using (Process server = Process.Start(new ProcessStartInfo("Xvfb", ":" + display + " -screen 0 1280x1024x8 -noreset -nolisten tcp") { UseShellExecute = false, RedirectStandardError = true }))
+			using (Process process = StartWhenReady(start, display))
+			try
 			{
 				string error = null;
 				process.ErrorDataReceived += (s, e) => { if (e.Data != null) error += e.Data + Environment.NewLine; };
@@ -52,6 +64,19 @@ namespace IdeHost.Tests
 				_Log = error;
 				return output;
 			}
+			finally
+			{
+				Process.Start("kill", server.Id.ToString()).WaitForExit();
+				server.WaitForExit();
+			}
+		}
+
+		/// <summary>Starts the process once the X display's socket is there.</summary>
+		static Process StartWhenReady(ProcessStartInfo start, int display)
+		{
+			for (int wait = 0; wait < 200 && !File.Exists("/tmp/.X11-unix/X" + display); wait++)
+				System.Threading.Thread.Sleep(50);
+			return Process.Start(start);
 		}
 
 		public void Dispose()
