@@ -3229,9 +3229,12 @@ namespace DevExpress.CodeRush.StructuralParser
 				}
 				finally
 				{
-					// Always releases the disk file and the converter caches, including when
-					// parsing throws; exceptions are only logged here.
-					Project.ReleaseDiskFile(file);
+					// Releases the disk file and the converter caches, including when parsing throws;
+					// exceptions are only logged here. The active document's tree is no copy parsed
+					// for this build: the project keeps it (GetParsedFile), else a type declared in it
+					// no longer resolves from the project's other files.
+					if (!IsActiveDocument(file))
+						Project.ReleaseDiskFile(file);
 					Converter.CleanCaches();
 					if (symbolsWasInvalidating)
 						file.SymbolsInvalidating = false;
