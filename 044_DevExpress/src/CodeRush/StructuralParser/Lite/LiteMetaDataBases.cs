@@ -181,13 +181,17 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		#region Members loading
+		/// <summary>A thread that reads the members while another loads them waits until they are set.</summary>
 		void LoadMembersIfNeeded()
 		{
-			if (!_MembersAreReleased)
-				return;
-			_MembersAreReleased = false;
-			if (_MembersManager != null)
-				_MembersManager.LoadMembers(this);
+			lock (this)
+			{
+				if (!_MembersAreReleased)
+					return;
+				_MembersAreReleased = false;
+				if (_MembersManager != null)
+					_MembersManager.LoadMembers(this);
+			}
 		}
 		LiteMemberElementCollection MemberList
 		{

@@ -33,15 +33,21 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		#region Members loading
-		/// <summary>Reads released members back through the manager; without one they stay empty.</summary>
+		/// <summary>
+		/// Reads released members back through the manager; without one they stay empty. A thread that
+		/// reads the members while another loads them waits until they are set.
+		/// </summary>
 		void LoadMembersIfNeeded()
 		{
-			if (!_MembersAreReleased)
-				return;
-			_MembersAreReleased = false;
-			if (_MembersManager == null)
-				return;
-			_MembersManager.LoadMembers(this);
+			lock (this)
+			{
+				if (!_MembersAreReleased)
+					return;
+				_MembersAreReleased = false;
+				if (_MembersManager == null)
+					return;
+				_MembersManager.LoadMembers(this);
+			}
 		}
 		void NotifyMembersAccessed()
 		{
