@@ -80,13 +80,15 @@ namespace CodeRushWelcome
         {
             try
             {
-                Process proc = new Process();
-                proc.StartInfo.FileName = path;
-                proc.StartInfo.Arguments = args;
-                proc.StartInfo.Verb = verb;
-                proc.StartInfo.WindowStyle = windowStyle;
-                proc.Start();
-                if (waitForExit) proc.WaitForExit();
+                using (Process proc = new Process())
+                {
+                    proc.StartInfo.FileName = path;
+                    proc.StartInfo.Arguments = args;
+                    proc.StartInfo.Verb = verb;
+                    proc.StartInfo.WindowStyle = windowStyle;
+                    proc.Start();
+                    if (waitForExit) proc.WaitForExit();
+                }
             }
             catch (Exception ex)
             {
@@ -105,6 +107,7 @@ namespace CodeRushWelcome
         static void RunReader(string[] args)
         {
             string workOnInstallCmdArg = args.FirstOrDefault(arg => arg.StartsWith("/v:"));
+            if (workOnInstallCmdArg == null) return;
             string CRVersion = workOnInstallCmdArg.Replace("/v:", "");
             string installUtilToolPath = GetWelcomeToolPath("InstallUtil.exe");
             RunProcess(installUtilToolPath, workOnInstallCmdArg, "Open", ProcessWindowStyle.Hidden, true);
