@@ -120,7 +120,8 @@ namespace CR_ContinuousTesting.CodeCoverage
             if (!Options.ShowWindowHint)
                 return;
             Options.ShowWindowHint = false;
-            Options.Save(Interop.GetOptionsStorage());
+            using (var store = Interop.GetOptionsStorage())
+                Options.Save(store);
         }
 
         /// <summary>
