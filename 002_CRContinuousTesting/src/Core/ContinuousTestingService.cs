@@ -27,10 +27,8 @@ namespace CR_ContinuousTesting.Core
 
         internal static int GetUniqueID()
         {
-            // The increment is atomic, but the value is read again separately, so two callers
-            // racing here can both get the later number.
-            System.Threading.Interlocked.Increment(ref uniqueID);
-            return uniqueID;
+            // The increment is atomic and its result is returned directly.
+            return System.Threading.Interlocked.Increment(ref uniqueID);
         }
 
         private Dictionary<string,AssemblyInfo> assemblies;
@@ -125,7 +123,10 @@ namespace CR_ContinuousTesting.Core
             OnMethodsDiscovered(MethodInfoUpdateResult.Create(oldMethods, null));
             if(assemblies != null)
             {
-                assemblies.Clear();    
+                lock(lockAssemblies)
+                {
+                    assemblies.Clear();
+                }
             }
         }
 
@@ -195,11 +196,18 @@ namespace CR_ContinuousTesting.Core
             }
 
             AssemblyInfo assembly;
-            if (assemblies.TryGetValue(name, out assembly) && assembly != null)
+            lock (lockAssemblies)
+            {
+                assemblies.TryGetValue(name, out assembly);
+            }
+            if (assembly != null)
             {
                 var oldMethods = new List<IMethodInfo>(assembly.Methods);
                 OnMethodsDiscovered(MethodInfoUpdateResult.Create(oldMethods, null));
-                assemblies.Remove(name);
+                lock (lockAssemblies)
+                {
+                    assemblies.Remove(name);
+                }
             }
         }
 
