@@ -43,6 +43,8 @@ namespace CR_ContinuousTesting.Profiling.Procession {
                     ProcessData(data);
 
                 if(shouldTerminate) {
+                    while(queue.TryDequeue(out data))
+                        ProcessData(data);
                     // The result is raised on the worker thread; handlers must marshal to the UI
                     // themselves.
                     OnProcessed(builder.GetResult());
