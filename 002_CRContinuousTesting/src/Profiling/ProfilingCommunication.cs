@@ -75,7 +75,7 @@ namespace CR_ContinuousTesting.Profiling {
         /// lets that loop see ShouldTerminate and exit.
         /// </summary>
         void ehCommunicationEnded(object sender, ResultReceivedEventArgs args) {
-            var handler = sender as CommunicationHandler;
+            var handler = sender as ICommunicationHandler;
             if(handler != null) {
                 handler.CommunicationEnded -= ehCommunicationEnded;
                 handler.Close();
