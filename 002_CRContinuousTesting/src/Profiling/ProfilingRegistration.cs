@@ -34,7 +34,7 @@ namespace CR_ContinuousTesting.Profiling {
                 return true;
             string arch = x64 ? "win64" : "win32";
             string value;
-            if(!ReadStringValue(STR_HKCR + @"\TypeLib\" + typelib + @"\1.0\0\" + arch, null, out value))
+            if(!ReadStringValue(STR_HKCR + @"TypeLib\" + typelib + @"\1.0\0\" + arch, null, out value))
                 return true;
             if(value != path) {
                 return true;
@@ -62,7 +62,9 @@ namespace CR_ContinuousTesting.Profiling {
             } catch(System.ComponentModel.Win32Exception) {
                 return false;
             }
-            return process.ExitCode == 0;
+            using(process) {
+                return process.ExitCode == 0;
+            }
         }
     }
 }
