@@ -87,7 +87,7 @@ namespace CR_ContinuousTesting.UI.View.CodeView {
                 if(!line.Background.EqualTo(this.Background)) {
                     Context.DrawRectangle(
                         line.Background,
-                        new Pen(Brushes.Transparent, 0), new Rect(0, 0, Owner.RenderSize.Width, line.Height));
+                        new Pen(Brushes.Transparent, 0), new Rect(0, StartY, Owner.RenderSize.Width, line.Height));
                 }
                 foreach(FormattedTextSpan text in line.FormattedText) {
                     Point point = new Point(startX, StartY);
