@@ -153,7 +153,7 @@ namespace CR_ContinuousTesting.UI.ViewModel
 
         /// <summary>
         /// Discovery yields fresh sequence positions, so affected files stop being treated as
-        /// changed and the whole cache is dropped.
+        /// changed and cached entries of documents no longer marked changed are dropped.
         /// </summary>
         private void ehMethodsDiscovered(object sender, MethodsDiscoveredEventArgs e)
         {
@@ -165,7 +165,8 @@ namespace CR_ContinuousTesting.UI.ViewModel
                 changedDocuments.Remove(GetFilePath(info.FilePath));
             lock (lockCachedContent)
             {
-                cachedContent.Clear();
+                foreach (string key in cachedContent.Keys.Where(k => !changedDocuments.Contains(k)).ToList())
+                    cachedContent.Remove(key);
             }
         }
 
