@@ -55,7 +55,7 @@ namespace CR_ContinuousTesting.UI.ViewModel.Hierarchy
             if (nodes == null)
                 return;
             foreach (var node in nodes)
-                AddNode(node);
+                AddNodeInternal(node, roots);
         }
 
         /// <summary>
