@@ -439,7 +439,7 @@ namespace CR_AutoDeclare
                 return false;
             if (element is QueryExpression)
                 return true;
-            return element.GetParent(LanguageElementType.FromClause) != null;
+            return element.GetParent(LanguageElementType.FromClause) != null || element.GetParent(LanguageElementType.QueryExpression) != null;
         }
 
         static bool IsInsideReturnStatement()
