@@ -42,9 +42,15 @@ namespace CR_CodeCleanup
             // Null or empty text is not recorded, so that file is not restored.
             if (string.IsNullOrEmpty(file) || string.IsNullOrEmpty(originalCode))
                 return;
-            // The text is stored as bytes in the system default code page.
-            using (Stream stream = new MemoryStream(Encoding.Default.GetBytes(originalCode)))
+            // The text is stored as UTF-8 bytes with a byte order mark.
+            using (MemoryStream stream = new MemoryStream())
+            {
+                StreamWriter writer = new StreamWriter(stream, Encoding.UTF8);
+                writer.Write(originalCode);
+                writer.Flush();
+                stream.Position = 0;
                 _System.Write(file, stream);
+            }
             _Files.Add(file);
         }
         public void AppendFile(string file)
@@ -78,9 +84,9 @@ namespace CR_CodeCleanup
             }
             foreach (string file in _Files)
             {
-                _Reverse.AppendFile(file);
                 try
                 {
+                    _Reverse.AppendFile(file);
                     using (Stream source = _System.Read(file))
                     {
                         byte[] buffer = new byte[source.Length];
