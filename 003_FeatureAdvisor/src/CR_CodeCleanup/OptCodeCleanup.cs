@@ -275,7 +275,6 @@ namespace CR_CodeCleanup
 				return;
 
 			pcAdvancedOptions.Controls.Add(advancedOptions);
-			advancedOptions.Initialize(rule);
 			advancedOptions.Dock = DockStyle.Fill;
 		}
 
