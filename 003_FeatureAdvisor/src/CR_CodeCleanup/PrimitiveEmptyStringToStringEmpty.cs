@@ -54,10 +54,12 @@ namespace CR_CodeCleanup
             if (value == null || value.Length != 0)
                 return false;
             
-            // Attribute arguments, const initializers and query order clauses need compile-time
+            // Attribute arguments, const initializers, case labels and query order clauses need compile-time
             // constants, and string.Empty is not one, so literals in these places stay as they
             // are.
             if (HasParent(primitiveExpression, LanguageElementType.Attribute) || HasParent(primitiveExpression, LanguageElementType.Const) || HasParent(primitiveExpression, LanguageElementType.QueryOrderSegment))
+                return false;
+            if (primitiveExpression.Parent != null && primitiveExpression.Parent.ElementType == LanguageElementType.Case)
                 return false;
 
             return true;
