@@ -531,9 +531,9 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers.Criteries
         }
 
         /// <summary>
-        /// Enum elements are offered in both enum and struct scopes.
+        /// Enum elements are offered only in enum scope.
         /// </summary>
-        public override CriteriaScope Scope { get { return CriteriaScope.Enum | CriteriaScope.Struct; } }
+        public override CriteriaScope Scope { get { return CriteriaScope.Enum; } }
     }
 
     public class MemberTypeCriteriaFile : MemberTypeCriteriaBase
