@@ -18,10 +18,10 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers.Criteries
     /// </summary>
     public override string Name { get { return "Interface member type"; } }
     /// <summary>
-    /// The scope is a flag set, so this criterion can be offered both at namespace level and inside
+    /// The scope is a flag set; this criterion is offered only inside
     /// interfaces.
     /// </summary>
-    public override CriteriaScope Scope { get { return CriteriaScope.Namespace | CriteriaScope.Interface; } }
+    public override CriteriaScope Scope { get { return CriteriaScope.Interface; } }
 
     /// <summary>
     /// This list only fills the value picker for users; the matching itself happens in the base
