@@ -35,8 +35,8 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers {
         }
 
         /// <summary>
-        /// True when the element is the file itself, or the file holds exactly one code child, so
-        /// an end directive there sits at the file's end.
+        /// True when the element is the file itself, or the file's one and only code child, so an
+        /// end directive there sits at the file's end.
         /// </summary>
         private bool InEndFileOrEndSoleFileCodeChild(LanguageElement element2After) {
             if (element2After == _File)
@@ -46,7 +46,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers {
             foreach (var child in _File.Nodes) {
                 if (!(child is SupportElement)) {
                     count++;
-                    if (count > 1)
+                    if (count > 1 || !ReferenceEquals(child, element2After))
                         return false;
                 }
             }
