@@ -279,6 +279,8 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers {
 			OrganizeMembersRule organizeMembersRule = rule as OrganizeMembersRule;
 			if (organizeMembersRule == null)
 				return;
+			if (_CurrentCriteriaGroups != null)
+				_CurrentCriteriaGroups.SortFieldsInitializedDangerously = chkSortFieldsInitializedDangerously.Checked;
 			// A clone is stored so later edits on the page do not reach the committed options.
 			organizeMembersRule.Options.GroupsByScope = this._GroupsByScopes.Clone();
 		}
@@ -291,10 +293,12 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers {
 
 			tlGroups.ClearNodes();
 			_CurrentScope = GetSelectedScope();
-			// A scope with no stored groups leaves the tree empty and returns before the
-			// blank-line box and checkbox are refreshed, so they keep the previous scope's values.
-			if (!_GroupsByScopes.TryGetValue(_CurrentScope, out _CurrentCriteriaGroups))
-				return;
+			// A scope with no stored groups gets an empty group list, so the tree is empty and the
+			// blank-line box and checkbox show that list's values.
+			if (!_GroupsByScopes.TryGetValue(_CurrentScope, out _CurrentCriteriaGroups)) {
+				_CurrentCriteriaGroups = new CriteriaGroups();
+				_GroupsByScopes.Add(_CurrentScope, _CurrentCriteriaGroups);
+			}
 			foreach (CriteriaGroup group in _CurrentCriteriaGroups) {
 				tlGroups.AppendNode(group);
 			}
