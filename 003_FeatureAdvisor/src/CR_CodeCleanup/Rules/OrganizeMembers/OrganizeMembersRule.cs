@@ -370,7 +370,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers
                 // When the element has no non-support children, _Second equals _First; every child
                 // is a support element and is moved so that it ends up after the last code child
                 // of the same element.
-                foreach (LanguageElement supportElement in _First.Nodes)
+                foreach (LanguageElement supportElement in _First.Nodes.Cast<LanguageElement>().ToList())
                     _TransferSupportElements.Add(new TransferSE(supportElement, _Second, _PositionTo));
                 return;
             }
@@ -379,7 +379,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers
 
             // Danger tracking is skipped when the scope's groups are allowed to sort fields that
             // are initialized dangerously, or when the scope has no groups.
-            bool checkDangerInitializer = (groups == null || !groups.SortFieldsInitializedDangerously) && IsDangerInitializer();
+            bool checkDangerInitializer = groups != null && groups.Count > 0 && !groups.SortFieldsInitializedDangerously && IsDangerInitializer();
 
             Variable field = null;
             switch (_First.ElementType)
@@ -520,8 +520,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers
             // The start line of the leading directive is recorded so that CheckFileForFulls can
             // see where the file's leading directives end.
             PreprocessorDirective first = _File.Tokens.GetLeaveFromSourceFile(_File, null);
-            if (first != null)
-                _LastDefineStartLine = first.StartLine;
+            _LastDefineStartLine = first != null ? first.StartLine : 0;
 
             if (!_FullChecker.CheckFileForFulls(_File, _LastDefineStartLine))
                 return false;
