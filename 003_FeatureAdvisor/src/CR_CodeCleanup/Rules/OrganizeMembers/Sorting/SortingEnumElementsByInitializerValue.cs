@@ -48,8 +48,8 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers.Sorting
                 {
                     int c = s[i] - '0';
                     // Characters between '9' and 'a' fall outside 0..15 and make the parse fail.
-                    if ((c > 9) && (s[i] >= 'a') && (s[i] <= 'f'))
-                        c = s[i] - 'a' + 10;
+                    if (c > 9)
+                        c = ((s[i] >= 'a') && (s[i] <= 'f')) ? s[i] - 'a' + 10 : 16;
                     if ((c < 0) || (c >= 16))
                         return false;
                     l = l * 16 + (ulong)c;
