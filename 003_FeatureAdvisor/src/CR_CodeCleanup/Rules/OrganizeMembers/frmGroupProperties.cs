@@ -78,6 +78,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers
 				TreeListNode node = frm.tlSorting.AppendNode(new object[] { sortingRule }, null);
 			}
 			ShowInternal(group, frm,  owner);
+			frm.Dispose();
 
 		}
 
@@ -92,7 +93,9 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers
 			// The count box starts at "0" from the designer, which matches the default of
 			// _LastCountEmptyLines.
 			frm.teCountEmptyLines.TextChanged += frm.teCountEmptyLines_TextChanged;
-			if (!ShowInternal(newGroup, frm, owner))
+			bool accepted = ShowInternal(newGroup, frm, owner);
+			frm.Dispose();
+			if (!accepted)
 			{
 				return null;
 			}
