@@ -36,7 +36,7 @@ namespace CR_CodeCleanup.Rules
         }
         public override bool Supports(LanguageElement element)
         {
-            return element != null && element.ElementType == LanguageElementType.QualifiedReferenceExpression;
+            return element is ISourceFile;
         }
         public override SourceTreeEnumerationMode EnumerationMode
         {
