@@ -455,10 +455,10 @@ namespace CR_DuplicateLine
                 // gives "0x100".
                 if (Regex.IsMatch(aNum, "^0x[0-9a-fA-F]+$"))
                 {
-                    aNum = aNum.Substring(2);
+                    string hexDigits = aNum.Substring(2);
                     // HexNumber parsing reads eight hex digits as a two's-complement int, so
                     // "0xFFFFFFFF" parses to -1 and incremented becomes "0x0".
-                    int intvalue = DoProcInt(int.Parse(aNum, System.Globalization.NumberStyles.HexNumber), aOperation);
+                    int intvalue = DoProcInt(int.Parse(hexDigits, System.Globalization.NumberStyles.HexNumber), aOperation);
                     return string.Format("0x{0:X}", intvalue);
                 }
                 else if (Regex.IsMatch(aNum, @"^-?\d+$"))
@@ -468,8 +468,8 @@ namespace CR_DuplicateLine
                 }
                 else if (Regex.IsMatch(aNum, "^(?i)&H[0-9a-f]+$"))
                 {
-                    aNum = aNum.Substring(2);
-                    int intvalue = DoProcInt(int.Parse(aNum, System.Globalization.NumberStyles.HexNumber), aOperation);
+                    string hexDigits = aNum.Substring(2);
+                    int intvalue = DoProcInt(int.Parse(hexDigits, System.Globalization.NumberStyles.HexNumber), aOperation);
                     return string.Format("&H{0:X}", intvalue);
                 }
             }
