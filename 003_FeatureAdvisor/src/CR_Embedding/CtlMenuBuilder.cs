@@ -366,6 +366,7 @@
             genericDefault.LineAlignment = StringAlignment.Center;
             genericDefault.Trimming |= StringTrimming.EllipsisCharacter;
             ea.Graphics.DrawString(item.Caption, this.Controller.AppearancesBar.ItemsFont, foreBrush, bounds, genericDefault);
+            genericDefault.Dispose();
             // Skips the list's default drawing.
             ea.Handled = true;
         }
