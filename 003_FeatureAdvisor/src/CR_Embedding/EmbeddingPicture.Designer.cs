@@ -70,6 +70,8 @@ namespace CR_Embedding
       {
         components.Dispose();
       }
+      if (disposing && _KnownButtons.IndexOf(this) >= 0)
+        _KnownButtons.Remove(this);
       base.Dispose(disposing);
     }
 
