@@ -104,7 +104,7 @@ namespace CR_Embedding
 
             // The negated text replaces the selection whole, so no right delimiter is passed; the
             // null right selects the single-text overload.
-            EmbededExecuteCore(ea, action, actionHint, text, null, "Embed: parentheses", "Embed: not-parentheses", setCaretAfter);
+            EmbededExecuteCore(ea, action, actionHint, text, null, "Embed: not-parentheses", "Embed: not-parentheses", setCaretAfter);
         }
     }
 
