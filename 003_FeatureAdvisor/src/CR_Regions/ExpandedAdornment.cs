@@ -172,7 +172,9 @@ namespace CR_Regions
             {
                 // Measured with a leading "_" but drawn with a leading space. The measurement is
                 // only used to centre the text vertically in the rect.
-                System.Drawing.SizeF measuredSize = _View.MeasureString(String.Format("_{0}", _Region.Name), new Font(_FontName, (float)_FontSize));
+                System.Drawing.SizeF measuredSize;
+                using (Font measureFont = new Font(_FontName, (float)_FontSize))
+                    measuredSize = _View.MeasureString(String.Format("_{0}", _Region.Name), measureFont);
                 double difference = (rect.Height - measuredSize.Height) / 2;
                 textDrawingOffset = textDrawingOffset.Offset(0, difference);
             }
@@ -291,7 +293,9 @@ namespace CR_Regions
             if(View is IGdiTextView)
                 return geometry;
             /*View.MeasureString work unstable, so I used System.Drawing.Font instead of System.Windows.Media.FontFamily+System.Windows.FontSize*/
-            System.Drawing.SizeF measuredSize = View.MeasureString(String.Format("_{0}", _Region.Name), new Font(_FontName, (float)_FontSize));
+            System.Drawing.SizeF measuredSize;
+            using (Font measureFont = new Font(_FontName, (float)_FontSize))
+                measuredSize = View.MeasureString(String.Format("_{0}", _Region.Name), measureFont);
             // 70 covers the arrows and the gap before the name; the name's measured width is added
             // to it.
             double adornmentWidth = 70 + measuredSize.Width;
