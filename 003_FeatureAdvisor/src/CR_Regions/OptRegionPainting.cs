@@ -467,8 +467,8 @@ namespace CR_Regions
         }
 
         /// <summary>
-        /// Setting the check boxes here raises CheckedChanged, which refreshes which controls are
-        /// enabled.
+        /// Setting the check boxes here may not raise CheckedChanged, so which controls are enabled
+        /// is refreshed at the end.
         /// </summary>
         void UpdateControls() {
             chkEnabled.Checked = Options.Enabled;
@@ -480,6 +480,7 @@ namespace CR_Regions
             clrExpandedLine.Color = Options.ExpandedLineColor;
             clrExpandedText.Color = Options.ExpandedTextColor;
             clrExpandedArrow.Color = Options.ExpandedArrowColor;
+            UpdateEnabledContols();
         }
 
         /// <summary>
@@ -498,7 +499,12 @@ namespace CR_Regions
         RegionOptions Options {
             get {
                 if (_Options == null)
-                    _Options = RegionOptions.Load(Storage);
+                {
+                    using (DevExpress.CodeRush.Core.DecoupledStorage storage = Storage)
+                    {
+                        _Options = RegionOptions.Load(storage);
+                    }
+                }
                 return _Options;
             }
         }
