@@ -69,9 +69,10 @@ namespace CR_Regions {
 
 		#region Methods
 		/// <summary>
-		/// Only ShowNameAtTheEnd is set here. Enabled keeps whatever value it already has.
+		/// Sets Enabled and ShowNameAtTheEnd to their defaults.
 		/// </summary>
 		public void ResetToDefaults() {
+			_Enabled = BOOL_EnbaledDefault;
 			_ShowNameAtTheEnd = BOOL_ShowNameAtTheEnd;
 		}
 
