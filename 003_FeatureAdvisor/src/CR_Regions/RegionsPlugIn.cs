@@ -29,15 +29,22 @@ namespace CR_Regions {
             group.RegisterExtension();
             group.Changed += ehChanged;
             group.CollectDefaults += ehCollectDefaults;
+            _ColorGroup = group;
         }
 
         public override void FinalizePlugIn() {
             // Unsubscribe from the event(s) that drive this plugin
             EventNexus.DecorateLanguageElement -= new DecorateLanguageElementEventHandler(this.ehDecorateLanguageElement);
+            if (_ColorGroup != null) {
+                _ColorGroup.Changed -= ehChanged;
+                _ColorGroup.CollectDefaults -= ehCollectDefaults;
+                _ColorGroup = null;
+            }
         }
         #endregion
 
         private int _NeedRepaintLineIndex;
+        private ColorSettingGroup _ColorGroup;
 
         /// <summary>
         /// Widens the reported range by one line at each end. For example, a view reporting 10..40
