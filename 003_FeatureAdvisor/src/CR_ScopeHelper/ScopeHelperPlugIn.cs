@@ -92,6 +92,7 @@ namespace CR_ScopeHelper {
       int startOffset = elements[0].StartOffset;
 
       SaveSelection();
+      try {
       // The first element decides the path. Cast copies with Array.Copy, which throws if any
       // element is not a T, so all elements must be of one kind.
       if (elements[0] is PropertyAccessor) {
@@ -134,7 +135,10 @@ namespace CR_ScopeHelper {
           _VisibilityChanger.ChangeVisibility(allElements[0], newVisibility);
         }
       }
-      RestoreSelection();
+      }
+      finally {
+        RestoreSelection();
+      }
       actVisibilityChange.PointTo(startLine, startOffset);
     }
 
