@@ -100,6 +100,10 @@ public class DelphiToCSHandler {
           nextIdx += 2;
         } while( nextIdx < EOL - 2 );
       } else {
+        if( byref )
+          iPhrase.Add("ref",TokenHelper.ttKeyword);
+        if( byout )
+          iPhrase.Add("out",TokenHelper.ttKeyword);
         iPhrase.Add(lType,TokenHelper.ttKeyword);
         iPhrase.Add(iTokens[nextIdx]);
         iPhrase.Add(",",TokenHelper.ttKeyword);
@@ -180,7 +184,7 @@ public class DelphiToCSHandler {
           ProcessDelphiBlock(iTokens.SubList(i+1,lMaterial-1));
           CodeRush.Caret.Insert("\r\n}\r\n");
           i = lMaterial + 1;
-          if( iTokens[i] == ";" )
+          if( ( i < iTokens.Count ) && ( iTokens[i] == ";" ) )
             i++;
           continue;
         case "if":
@@ -220,13 +224,16 @@ public class DelphiToCSHandler {
         case "inc":
           lForNext = iTokens.MatchingParenIndex(i+1);
           // "inc ( x )" closes its parenthesis three tokens on, which gives "x++". Otherwise the
-          // form "inc ( x , n )" is assumed, which gives "x += n" and consumes six tokens.
+          // form "inc ( x , n )" is assumed, which gives "x += n" and consumes six tokens
+          // and a ';' after them.
           if( lForNext == i + 3 ) {
             CodeRush.Caret.Insert(iTokens[i+2] + "++;\r\n");
             i = i + 5;
           } else {
             CodeRush.Caret.Insert(iTokens[i+2] + " += " + iTokens[i+4] + ";\r\n");
             i = i + 6;
+            if( ( i < iTokens.Count ) && ( iTokens[i] == ";" ) )
+              i++;
           }
           continue;
         case "dec":
@@ -237,6 +244,8 @@ public class DelphiToCSHandler {
           } else {
             CodeRush.Caret.Insert(iTokens[i+2] + " -= " + iTokens[i+4] + ";\r\n");
             i = i + 6;
+            if( ( i < iTokens.Count ) && ( iTokens[i] == ";" ) )
+              i++;
           }
           continue;
         default:
@@ -264,6 +273,10 @@ public class DelphiToCSHandler {
       // 'end' and 'else' are not part of the statement, so they are left for the next pass and the
       // missing ';' is written here. For "x := 1 end" the output is "x := 1" followed by ";".
       if( ( iTokens[jThen] == "end" ) || ( iTokens[jThen] == "else" ) ) {
+        if( jThen == i ) {
+          i++;
+          continue;
+        }
         jThen--;
         Sneakground = true;
       }
