@@ -62,9 +62,9 @@ namespace CR_SelectionInversion
 		#region Public Methods
 		/// <summary>
 		/// Inserts at the sorted position found by binary search on Order. On an equal Order it
-		/// lands at the index of a match. The rule's Order is then overwritten with its index, but
-		/// rules after it keep their old numbers. Example: with Orders 0,1,2, adding a rule with
-		/// Order -1 puts it at index 0 with Order 0, and the others stay 0,1,2.
+		/// lands at the index of a match. Every rule's Order is then renumbered to match its index.
+		/// Example: with Orders 0,1,2, adding a rule with
+		/// Order -1 puts it at index 0 with Order 0, and the others become 1,2,3.
 		/// </summary>
 		public int Add(SelectionInversion value)
 		{
@@ -75,7 +75,7 @@ namespace CR_SelectionInversion
 			}
 			InnerList.Insert(lIndex, value);
 
-			value.Order = lIndex;
+			UpdateOrder();
 
 			return lIndex;
 		}
