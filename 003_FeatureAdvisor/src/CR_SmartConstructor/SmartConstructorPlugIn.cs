@@ -2362,9 +2362,11 @@ namespace CR_SmartConstructor
             if (!IsAvailable())
                 return;
 
-            InitializeVariables();
             try
             {
+                if (!InitializeVariables())
+                    return;
+
                 CodeRush.TextExpansions.Insert(GetDefaultConstructorExpansion());
             }
             finally
