@@ -115,6 +115,7 @@ namespace CR_SmartExpressions.Controls
 
 			// The fill uses the active skin's Control colour rather than BackColor, so the panel
 			// matches the current DevExpress look and feel.
+			using (p)
 			using (Brush bgBrush = new SolidBrush(LookAndFeelHelper.GetSystemColor(UserLookAndFeel.Default.ActiveLookAndFeel, SystemColors.Control)))
 			using (Pen pen = new Pen(bColor, _BorderWidth))
 			{
