@@ -794,10 +794,10 @@ namespace CR_SmartExpressions
                 settings.BracketsEnabled = bracketsCheckEdit.Checked;
 
                 settings.Store(storage);
-            }
 
-			// This reads the page's Settings object, not the one just stored.
-			CodeRush.Options.SetDisableVSAutoBraceCompletion(Settings.DisableVSAutoBraceCompletion);
+                // This reads the settings just loaded from storage, not the page's Settings object.
+                CodeRush.Options.SetDisableVSAutoBraceCompletion(settings.DisableVSAutoBraceCompletion);
+            }
         }
 
         private void ehPrepareQuickSettingControls(object sender, EventArgs e)
