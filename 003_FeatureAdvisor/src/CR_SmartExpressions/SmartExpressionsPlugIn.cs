@@ -40,7 +40,7 @@ namespace CR_SmartExpressions
     public SmartExpressionsPlugIn()
     {
       InitializeComponent();
-      // Subscribed in the constructor but never removed in FinalizePlugIn, unlike
+      // Subscribed in the constructor and removed in FinalizePlugIn, like
       // TextFieldCommitted.
       EventNexus.BeforeTemplateExpand += new BeforeTemplateExpandEventHandler(EventNexus_BeforeTemplateExpand);
     }
@@ -180,6 +180,7 @@ namespace CR_SmartExpressions
     public override void FinalizePlugIn()
     {
       EventNexus.TextFieldCommitted -= new TextFieldEventHandler(EventNexus_TextFieldCommitted);
+      EventNexus.BeforeTemplateExpand -= new BeforeTemplateExpandEventHandler(EventNexus_BeforeTemplateExpand);
     }
 
     private bool IsEnabled()
@@ -391,9 +392,10 @@ namespace CR_SmartExpressions
         return;
 
       // The "just inserted" flags last only until the next typed character, so context providers
-      // see them for one keystroke. The curly flag is not reset here.
+      // see them for one keystroke.
       _JustInsertedClosingParen = false;
       _JustInsertedClosingBracket = false;
+      _JustInsertedClosingCurlyBracket = false;
 
       // ';' is still handled when smart expressions are disabled, because the smart semicolon has
       // its own settings in CheckSmartSemiColon.
@@ -1169,9 +1171,9 @@ namespace CR_SmartExpressions
       {
         string left = CodeRush.Caret.LeftText.Trim();
         bool isForLoop = false;
-        // Length must exceed 4 so that index 3 exists and something follows it. "for(" alone
-        // (length 4) is not treated as a loop, but "for (i" is.
-        if (left.Length > 4)
+        // Length must exceed 3 so that index 3 exists. Both "for(" and "for (i" are treated
+        // as loops.
+        if (left.Length > 3)
         {
           char separator = left[3];
           if (separator == ' ' || separator == '(')
