@@ -101,7 +101,7 @@ namespace CR_SmartExpressions
 
 			_ParensEnabled = storage.ReadBoolean(STR_SmartParens, STR_Enabled, DEFAULT_ParensEnabled);
 			_AutoParens = storage.ReadBoolean(STR_SmartParens, STR_AutoComplete, DEFAULT_AutoParens);
-			_AllowTypecastParens = storage.ReadBoolean(STR_SmartParens, STR_AllowTypecastParens, true);
+			_AllowTypecastParens = storage.ReadBoolean(STR_SmartParens, STR_AllowTypecastParens, DEFAULT_AllowTypecaseParens);
 			_EasyDeleteParens = storage.ReadBoolean(STR_SmartParens, STR_EasyDelete, DEFAULT_EasyDeleteParens);
 			_IgnoreClosingParen = storage.ReadBoolean(STR_SmartParens, STR_IgnoreClosing, DEFAULT_IgnoreClosingParen);
 			_SmartParensSemiColon = storage.ReadBoolean(STR_SmartParens, STR_SmartSemiColon, DEFAULT_SmartSemiColonParen);
