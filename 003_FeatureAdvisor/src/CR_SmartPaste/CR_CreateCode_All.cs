@@ -46,7 +46,10 @@ namespace CR_SmartPaste {
 		{
 			string language = DevExpress.CodeRush.Core.CodeRush.Language.Active;
 			// Falls back to the active editor language when no language was saved yet.
-			_Language = (string) optSmartPaste.Storage.ReadString("Doc", "LastLanguage", language);
+			using (DevExpress.CodeRush.Core.DecoupledStorage storage = optSmartPaste.Storage)
+			{
+				_Language = (string) storage.ReadString("Doc", "LastLanguage", language);
+			}
 		}
 
 		#endregion
