@@ -113,7 +113,7 @@ namespace CR_SmartTemplates {
                     else
                         elementType = elm.MemberTypeReference;
                     if (DevExpress.CodeRush.StructuralParser.CodeAnalysis.TypeComparer.HasImplicitConversion(resolver, elementType, method.MemberTypeReference))
-                        bestGuess += "$ImageIndex." + elm.GetImageIndex() + ",$Hint." + elm.Location + "," + elm.Name + ",$AddSpace";
+                        bestGuess += "$ImageIndex." + elm.GetImageIndex() + ",$Hint." + elm.Location + "," + elm.Name + ",$AddSpace,";
                 }
             }
             // Strips every trailing comma, including the one left after the clipboard entry when
@@ -275,8 +275,8 @@ namespace CR_SmartTemplates {
             // The suggestion list is used only when nothing but a terminator follows the caret.
             // Any other trailing text becomes the return value instead.
             if (string.IsNullOrEmpty(rightText) || IsStatementTerminator(rightText)) {
-                ret.Expression = BestGuessReturnExpression(expression);
                 DevExpress.CodeRush.Core.CodeRush.Caret.DeleteRight(rightText.Length);
+                ret.Expression = BestGuessReturnExpression(expression);
             } else
                 ret.Expression = BestGuessReturnExpression(false);
             return ret;
