@@ -38,8 +38,14 @@ namespace CR_Templates
             // entries of its list.
             DynamicTemplateContent first = new DynamicTemplateContent(templateName);
             Add(first);
+            HashSet<string> processedListVarNames = new HashSet<string>();
             foreach (string listVarName in templateListNames)
             {
+                if (!processedListVarNames.Add(listVarName))
+                {
+                    continue;
+                }
+
                 // Trailing digits are stripped so that ?Type1? and ?Type2? both read list Type
                 // while still being replaced separately.
                 string clearListName = GetClearListName(listVarName);
