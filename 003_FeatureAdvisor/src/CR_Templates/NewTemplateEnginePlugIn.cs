@@ -240,6 +240,7 @@ namespace CR_Templates {
         private DynamicListCollection _Lists;
         private DevExpress.CodeRush.Core.Action actUseTypeInTemplates;
         private DynamicListCollection _MatchingLists;
+        private string _MatchingListsName;
        
         /// <summary>
         /// Failures fetching the lists are swallowed, and the engine then receives null lists.
@@ -571,12 +572,13 @@ namespace CR_Templates {
 
             DynamicListCollection allMatchingLists = CodeRush.DynamicLists.Get(STR_ListProviderName, dynamicListName, CodeRush.Language.Active);
 
-            FrmAddCustomTypeEntry frmAddCustTypeEntry = GetAddCustomTypeEntryForm(allMatchingLists, templateName, typeName);
-            if (frmAddCustTypeEntry == null || frmAddCustTypeEntry.ShowDialog(DevExpress.CodeRush.Core.CodeRush.IDE) == DialogResult.Cancel)
-                return;
+            using (FrmAddCustomTypeEntry frmAddCustTypeEntry = GetAddCustomTypeEntryForm(allMatchingLists, templateName, typeName)) {
+                if (frmAddCustTypeEntry == null || frmAddCustTypeEntry.ShowDialog(DevExpress.CodeRush.Core.CodeRush.IDE) == DialogResult.Cancel)
+                    return;
 
-            string mnemonic = frmAddCustTypeEntry.Shortcut;
-            AddReplaceNewMnemonic(allMatchingLists, typeName, mnemonic, dynamicListName);
+                string mnemonic = frmAddCustTypeEntry.Shortcut;
+                AddReplaceNewMnemonic(allMatchingLists, typeName, mnemonic, dynamicListName);
+            }
         }
 
         /// <summary>
@@ -883,8 +885,10 @@ namespace CR_Templates {
             string templateName = GetTemplateName(typeName);
 
             // _MatchingLists is a cache that every reload and save of the lists clears.
-            if (_MatchingLists == null)
+            if (_MatchingLists == null || _MatchingListsName != dynamicListName) {
                 _MatchingLists = CodeRush.DynamicLists.Get(STR_ListProviderName, dynamicListName, CodeRush.Language.Active);
+                _MatchingListsName = dynamicListName;
+            }
 
             if (_MatchingLists != null)
                 foreach (DynamicList list in _MatchingLists)
