@@ -52,7 +52,7 @@ namespace CR_Templates
                 if((wrapper != null) && (wrapper.IsCategory == true))
                     return;
 
-                if(node[_Column].ToString().ToUpper().IndexOf(_Text) != -1) 
+                if((_FoundNode == null) && (node[_Column].ToString().ToUpper().IndexOf(_Text) != -1)) 
                     _FoundNode = node; 
             }
 
@@ -450,13 +450,17 @@ namespace CR_Templates
 
             // Works on a copy so the measuring ranges are not set on the StringFormat that came
             // from the appearance.
-            StringFormat aFormat = new StringFormat(format);
-            // One range covering the whole string, so textRegions[0] is the bounds of all of it.
-            aFormat.SetMeasurableCharacterRanges(new CharacterRange[] {new CharacterRange(0, text.Length) });
-            Region[] textRegions = g.MeasureCharacterRanges(text, font, layoutRect, aFormat);
-            RectangleF textBounds = textRegions[0].GetBounds(g);
+            using(StringFormat aFormat = new StringFormat(format))
+            {
+                // One range covering the whole string, so textRegions[0] is the bounds of all of it.
+                aFormat.SetMeasurableCharacterRanges(new CharacterRange[] {new CharacterRange(0, text.Length) });
+                Region[] textRegions = g.MeasureCharacterRanges(text, font, layoutRect, aFormat);
+                RectangleF textBounds = textRegions[0].GetBounds(g);
+                foreach(Region region in textRegions)
+                    region.Dispose();
 
-            return textBounds;
+                return textBounds;
+            }
         }
         //---------------------------------------------------------
         private void DrawOverlayTransparentRect(Graphics g, Color color, Rectangle boundsRect)
