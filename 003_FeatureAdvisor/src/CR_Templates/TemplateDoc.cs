@@ -404,7 +404,7 @@ namespace CR_Templates {
 			string indentString = GetIndent(ref indent);
 			foreach (DevExpress.CodeRush.Core.TemplateCategory category in categories) {
 				string categoryLink = GetCategoryLink(path, category);
-				string linkPath = path+@"\"+category.Name;
+				string linkPath = path+@"\"+EncodePath(category.Name);
 				string description = Html.GetDescription(category.Comments);
 				s += Html.Row(ref index, indentString+categoryLink, description);
 				s += GetCategoriesListDoc(ref index, linkPath, indent, category.Categories);
