@@ -220,6 +220,8 @@ namespace CR_Templates
 			else
 				TextBrush = new SolidBrush(LookAndFeelHelper.GetSystemColor(UserLookAndFeel.Default.ActiveLookAndFeel, SystemColors.GrayText));
 			e.Graphics.DrawString(e.Node.GetDisplayText(tlcName), e.Appearance.GetFont(), TextBrush, rectangle, e.Appearance.GetStringFormat());
+			if (TextBrush is SolidBrush && !IsNodeEnabled(e.Node))
+				TextBrush.Dispose();
 			e.Handled = true;
 		}
 		/// <summary>
