@@ -77,7 +77,7 @@ namespace CR_Templates
             // A template must keep at least one expansion, so the last one is never deleted here.
             if( currentNodeWrapper.Template.Items.Count == 1 )
                 return; //can't delete last one
-			this.tlTemplates.DeleteNode(this.tlTemplates.FocusedNode);
+			this.tlTemplates.DeleteNode(currentGuy.IsData ? this.tlTemplates.FocusedNode : currentNode.Nodes[0]);
             currentNodeWrapper.RemoveData(currentNode, currentGuy.Data);
             // With a single alternate left, the template needs no child node; its remaining child
             // is removed so the template node shows the lone expansion itself.
@@ -701,7 +701,14 @@ namespace CR_Templates
 		//=======================================================
         private void miMoveToRoot_Click(object sender, EventArgs e)
         {
-            this.tlTemplates.MoveNode(this.tlTemplates.FocusedNode, null);
+            TreeListNode nodeToMove = this.tlTemplates.FocusedNode;
+            TemplateWrapper wrapper = TemplateWrapper.FromNode(nodeToMove);
+            this.tlTemplates.MoveNode(nodeToMove, null);
+            // A root category has no parent node to hand to MoveNodeData; it belongs to the
+            // language's collection, as in CreateCategory.
+            wrapper.ParentCategory.Categories.Remove(wrapper.Category);
+            _AllTemplates[LanguageID].Add(wrapper.Category);
+            wrapper.ParentCategory = null;
         }
 		//=======================================================
         private void miNewRootCategory_Click(object sender, EventArgs e)
@@ -800,7 +807,7 @@ namespace CR_Templates
             try
             {
                 // Both the templates file and its companion XML file are replaced; copy errors are
-                // swallowed and the page reloads whatever is on disk.
+                // reported and the page reloads whatever is on disk.
                 File.Copy(sourceFile, templatesFile, true);
                 // Setting only Archive clears any read-only attribute carried over from the source
                 // file.
@@ -810,7 +817,10 @@ namespace CR_Templates
                 File.Copy(sourceFile, templatesFile, true);
                 File.SetAttributes(templatesFile, FileAttributes.Archive);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show("The default templates could not be restored: " + ex.Message, "Restore Defaults");
+            }
             _AllTemplates = new TemplateLanguages(this);
             TransferCollectionToTreeList(LanguageID);
             FillCommandCombo();
