@@ -693,7 +693,7 @@ namespace CR_Templates {
             _CorrectedCategory = category;
             TemplateCategory templCategory = category;
             AddCategoryToCategory(templCategory, categoriesPath, 0);
-            return templCategory;
+            return _CorrectedCategory;
         }
 
         private void ImportTemplateCategory( TemplateCategory category ) {
