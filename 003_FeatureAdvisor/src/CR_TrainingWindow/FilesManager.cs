@@ -181,11 +181,12 @@ namespace CR_TrainingWindow
                 this._PreviewReport.RemoveFile();
 
             this._PreviewReport = new PreviewTemplateReport(this, args);
-            if (this._PreviewReport.CreatePage())
+            bool created = this._PreviewReport.CreatePage();
+            if (created)
                 NavigateToPreviewReportCore(browser, this._PreviewReport);
             ProfilingHelper.Exit();
 
-            return false;
+            return created;
         }
 
         /// <summary>
