@@ -117,15 +117,20 @@ namespace CR_TrainingWindow {
       if(lbColors.Items != null && lbColors.Items.Count > 1)
         lbColors.SelectedIndex = 1;
 
-      _ShowRefactor.SetCheckState(GetCheckState(Settings.ShowRefactorBlock));
-      _ShowCode.SetCheckState(GetCheckState(Settings.ShowCodeBlock));
-      _ShowJumpTo.SetCheckState(GetCheckState(Settings.ShowJumpToBlock));
-      _ShowShortcuts.SetCheckState(GetCheckState(Settings.ShowShortcutsBlock));
-      GoToEditor.SetCheckState(GetCheckState(Settings.GoToEditor));
+      _Updating = true;
+      try {
+        _ShowRefactor.SetCheckState(GetCheckState(Settings.ShowRefactorBlock));
+        _ShowCode.SetCheckState(GetCheckState(Settings.ShowCodeBlock));
+        _ShowJumpTo.SetCheckState(GetCheckState(Settings.ShowJumpToBlock));
+        _ShowShortcuts.SetCheckState(GetCheckState(Settings.ShowShortcutsBlock));
+        GoToEditor.SetCheckState(GetCheckState(Settings.GoToEditor));
 
-      UseTypesGrouping.SetCheckState(GetCheckState(Settings.ShowGroupingTypesColor));
-      ShowMnemonicsForTypes.SetCheckState(GetCheckState(Settings.ShowMnemonicsForTypes));
-      UnderlineMnemonics.SetCheckState(GetCheckState(Settings.ShowUnderlineMnemonics));
+        UseTypesGrouping.SetCheckState(GetCheckState(Settings.ShowGroupingTypesColor));
+        ShowMnemonicsForTypes.SetCheckState(GetCheckState(Settings.ShowMnemonicsForTypes));
+        UnderlineMnemonics.SetCheckState(GetCheckState(Settings.ShowUnderlineMnemonics));
+      } finally {
+        _Updating = false;
+      }
 
     }
     private System.Windows.Forms.CheckState GetCheckState(bool check) {
@@ -149,6 +154,7 @@ namespace CR_TrainingWindow {
     }
     private void OptTrainingWindow_PreparePage(object sender, OptionsPageStorageEventArgs ea) {
       // Lets changes made on other color pages refresh this page's controls.
+      EventNexus.ColorSettingsChanged -= ehColorSettingsChanged;
       EventNexus.ColorSettingsChanged += ehColorSettingsChanged;
       OnPreparePage();
     }
@@ -345,6 +351,8 @@ namespace CR_TrainingWindow {
     /// share this handler.
     /// </summary>
     private void BlockCheckedChanged(object sender, EventArgs e) {
+      if(_Updating)
+        return;
       Settings.ShowRefactorBlock = _ShowRefactor.Checked;
       Settings.ShowCodeBlock = _ShowCode.Checked;
       Settings.ShowJumpToBlock = _ShowJumpTo.Checked;
@@ -382,6 +390,8 @@ namespace CR_TrainingWindow {
       InitializeComponent();
     }
     protected override void Dispose(bool disposing) {
+      if(disposing)
+        EventNexus.ColorSettingsChanged -= ehColorSettingsChanged;
       if(disposing && (components != null))
       {
         components.Dispose();
