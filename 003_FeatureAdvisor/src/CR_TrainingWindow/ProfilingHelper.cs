@@ -57,6 +57,8 @@ namespace CR_TrainingWindow
         {
             // A fresh Guid makes every logged condition a distinct task, which is started and
             // ended at once.
+            if (!NeedToProfile)
+                return;
             string token = FormatName(Guid.NewGuid().ToString());
             IProfilingTask task = CodeRush.Profiling.Task(string.Format("{0}-{1}", token, condition));
             if (task != null)
