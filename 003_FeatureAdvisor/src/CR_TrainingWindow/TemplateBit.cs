@@ -15,9 +15,9 @@ namespace CR_TrainingWindow
 
         private TemplateBit(bool isCaseSesetive)
         {
-            // The isCaseSesetive argument is not stored; the flag starts false in every
+            // The isCaseSesetive argument is stored as passed by every public
             // constructor.
-            this._IsCaseSensitive = false;
+            this._IsCaseSensitive = isCaseSesetive;
         }
 
         public TemplateBit(string bitName, bool isCaseSensitive)
