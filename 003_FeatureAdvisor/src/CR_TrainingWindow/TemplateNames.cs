@@ -30,6 +30,10 @@ namespace CR_TrainingWindow {
             // A null languageId also wipes the whole cache.
             if (cache == null || languageId == null)
                 cache = new Dictionary<string, TemplateNames>();
+            if (languageId == null) {
+                ProfilingHelper.Exit();
+                return null;
+            }
             if (cache.ContainsKey(languageId)) {
                 ProfilingHelper.LogConditions("cache.ContainsKey(languageId)");
                 ProfilingHelper.Exit();
