@@ -169,6 +169,10 @@ namespace CR_TrainingWindow
                 {
                     result.AddRange(upstr);
                 }
+                else if (result == null)
+                {
+                    result = upstr;
+                }
             }
 
             return result;
