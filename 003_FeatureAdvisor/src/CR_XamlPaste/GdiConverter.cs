@@ -3,6 +3,7 @@ namespace CR_XamlPaste {
   using CR_CreateCode_All.CR_XamlPaste;
   using System;
   using System.Collections.Generic;
+  using System.Globalization;
   using System.Linq;
   using System.Text;
   using System.Windows;
@@ -104,11 +105,11 @@ namespace CR_XamlPaste {
       constantsAndFieldsSection.Clear();
       constantsAndFieldsSection.Append(CodeRush.Language.GetComment(" These dimensions are calculated from vector data and may be larger than actual size. If rotation appears off-center, try adjusting these values (call DrawBoundingRect after drawing to visualize the center)."));
       if (IsBasic) {
-        constantsAndFieldsSection.AppendLine(string.Format(@"Public Const OriginalWidth As Double = {0}", width));
-        constantsAndFieldsSection.AppendLine(string.Format(@"Public Const OriginalHeight As Double = {0}", height));
+        constantsAndFieldsSection.AppendLine(string.Format(CultureInfo.InvariantCulture, @"Public Const OriginalWidth As Double = {0}", width));
+        constantsAndFieldsSection.AppendLine(string.Format(CultureInfo.InvariantCulture, @"Public Const OriginalHeight As Double = {0}", height));
       } else {
-        constantsAndFieldsSection.AppendLine(string.Format(@"public const double OriginalWidth = {0};", width));
-        constantsAndFieldsSection.AppendLine(string.Format(@"public const double OriginalHeight = {0};", height));
+        constantsAndFieldsSection.AppendLine(string.Format(CultureInfo.InvariantCulture, @"public const double OriginalWidth = {0};", width));
+        constantsAndFieldsSection.AppendLine(string.Format(CultureInfo.InvariantCulture, @"public const double OriginalHeight = {0};", height));
       }
     }
 
@@ -149,7 +150,7 @@ namespace CR_XamlPaste {
       if (IsBasic) {
         points.Append(string.Format("Dim {0} As PointF() = {{", pointArrayName));
         foreach (var point in polygon.Points)
-          points.Append(string.Format("pt({0},{1}),", point.X, point.Y));
+          points.Append(string.Format(CultureInfo.InvariantCulture, "pt({0},{1}),", point.X, point.Y));
 
         if (polygon.Points.Count > 0)
           points.Remove(points.Length - 1, 1);
@@ -157,7 +158,7 @@ namespace CR_XamlPaste {
       } else {
         points.Append(string.Format("PointF[] {0} = {{", pointArrayName));
         foreach (var point in polygon.Points)
-          points.Append(string.Format("pt({0},{1}),", point.X, point.Y));
+          points.Append(string.Format(CultureInfo.InvariantCulture, "pt({0},{1}),", point.X, point.Y));
 
         if (polygon.Points.Count > 0)
           points.Remove(points.Length - 1, 1);
