@@ -30,6 +30,7 @@ namespace CR_XamlPaste
         private string memberAccessor;
         private int index;
         private PointF previousPoint;
+        private bool isRelative;
 
         public void AddPaintingSection()
         {
@@ -126,8 +127,9 @@ namespace CR_XamlPaste
                      
                 // A new number starts with a digit, '-', '+', or '.'
                 if (char.IsDigit(c) || c == '.' || !started && (c == '-' || c == '+') ||
-                    // An 'e' only continues a number that has already started
-                    started && c == 'e')
+                    // An 'e' or 'E', and a sign right after it, only continues a number that has already started
+                    started && (c == 'e' || c == 'E') ||
+                    started && (c == '-' || c == '+') && (next.EndsWith("e") || next.EndsWith("E")))
                 {
                     started = true;
                     next += c;
@@ -138,7 +140,7 @@ namespace CR_XamlPaste
                 index++;
             }
 
-            return 0.0;
+            return started ? double.Parse(next) : 0.0;
         }
 
         private PointF GetNextPoint()
@@ -186,6 +188,8 @@ namespace CR_XamlPaste
         private void StraightLine()
         {
             PointF endPoint = GetNextPoint();
+            if (isRelative)
+                endPoint = new PointF(previousPoint.X + endPoint.X, previousPoint.Y + endPoint.Y);
 
             AddLine(previousPoint, endPoint);
 
@@ -194,7 +198,8 @@ namespace CR_XamlPaste
 
         private void HorizontalLine()
         {
-            PointF endPoint = new PointF(previousPoint.X + (float)GetNextDouble(), previousPoint.Y);
+            float x = (float)GetNextDouble();
+            PointF endPoint = new PointF(isRelative ? previousPoint.X + x : x, previousPoint.Y);
 
             AddLine(previousPoint, endPoint);
 
@@ -205,7 +210,7 @@ namespace CR_XamlPaste
         {
             double height = GetNextDouble();
 
-            PointF endPoint = new PointF(previousPoint.X, previousPoint.Y + (float)height);
+            PointF endPoint = new PointF(previousPoint.X, isRelative ? previousPoint.Y + (float)height : (float)height);
 
             AddLine(previousPoint, endPoint);
 
@@ -217,6 +222,12 @@ namespace CR_XamlPaste
             PointF controlPoint1 = GetNextPoint();
             PointF controlPoint2 = GetNextPoint();
             PointF endPoint = GetNextPoint();
+            if (isRelative)
+            {
+                controlPoint1 = new PointF(previousPoint.X + controlPoint1.X, previousPoint.Y + controlPoint1.Y);
+                controlPoint2 = new PointF(previousPoint.X + controlPoint2.X, previousPoint.Y + controlPoint2.Y);
+                endPoint = new PointF(previousPoint.X + endPoint.X, previousPoint.Y + endPoint.Y);
+            }
 
             AddCubicBezier(previousPoint, controlPoint1, controlPoint2, endPoint);
 
@@ -225,21 +236,25 @@ namespace CR_XamlPaste
 
         private void QuadraticBezier()
         {
+            index++;
 
         }
 
         private void SmoothCubicBezier()
         {
+            index++;
 
         }
 
         private void SmoothQuadraticBezier()
         {
+            index++;
 
         }
 
         private void EllipticalArc()
         {
+            index++;
 
         }
 
@@ -257,7 +272,8 @@ namespace CR_XamlPaste
 
         public void Convert()
         {
-            GetFillRule();
+            if (GetFillRule() == FillRule.NonZero)
+                drawMethodPathBuildingSection.AppendLine(name + memberAccessor + "FillMode = FillMode.Winding" + terminator);
 
             index = 0;
             previousPoint = new PointF(0, 0);
@@ -274,7 +290,7 @@ namespace CR_XamlPaste
                     else
                     {
                         if (lastChar == 'm' || lastChar == 'M')
-                            c = 'L';
+                            c = lastChar == 'm' ? 'l' : 'L';
                         else
                         {
                             index++;
@@ -282,6 +298,8 @@ namespace CR_XamlPaste
                         }
                     }
                 }
+
+                isRelative = char.IsLower(c);
 
                 if (c == 'm')
                     MoveToRelative();
