@@ -59,9 +59,11 @@ namespace CR_XamlPaste
 
         private static void AddFileToActiveProject(string imageFileName)
         {
-            // This assumes an active project exists. When there is none, Active is null here and
-            // the caller's catch swallows the exception.
-            var projectFullName = DevExpress.CodeRush.Core.CodeRush.Project.Active.Name;
+            // When there is no active project, the saved file is not added to any project.
+            var activeProject = DevExpress.CodeRush.Core.CodeRush.Project.Active;
+            if (activeProject == null)
+                return;
+            var projectFullName = activeProject.Name;
             DevExpress.CodeRush.Core.CodeRush.Solution.AddFileToProject(projectFullName, imageFileName);
             DevExpress.CodeRush.Core.CodeRush.UndoStack.Add(new DevExpress.Refactor.Core.AddedProjectFileUndoUnit(projectFullName, imageFileName));
         }
