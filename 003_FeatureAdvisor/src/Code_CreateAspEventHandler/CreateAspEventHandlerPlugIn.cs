@@ -174,9 +174,9 @@ namespace Code_CreateAspEventHandler
 			if (codeBehindAttribute == null)
 				return string.Empty;
 
-			// The CodeBehind value is relative to the project folder, so "Default.aspx.cs" in a
-			// project at C:\Web\Site.csproj becomes C:\Web\Default.aspx.cs.
-			return Path.Combine(Path.GetDirectoryName(mainFile.Project.FullName), codeBehindAttribute.Value);
+			// The CodeBehind value is relative to the page's folder, so "Default.aspx.cs" for a
+			// page at C:\Web\Default.aspx becomes C:\Web\Default.aspx.cs.
+			return Path.Combine(Path.GetDirectoryName(mainFile.Name), codeBehindAttribute.Value);
 		}
 		private SourceFile GetCodeBehindFile(SourceFile mainFile)
 		{
@@ -194,8 +194,8 @@ namespace Code_CreateAspEventHandler
 				SourceFile file = mainFile.Project.AllFiles[i] as SourceFile;
 				if (file == null)
 					continue;
-				// Exact, case-sensitive comparison with the full name built above.
-				if (file.Name != codeBehindFileName)
+				// Case-insensitive comparison with the full name built above.
+				if (!string.Equals(file.Name, codeBehindFileName, StringComparison.OrdinalIgnoreCase))
 					continue;
 				// The project's file is its disk-file proxy, which holds no elements: its parsed tree is searched.
 				codeBehindFile = file.ParsedTree;
@@ -247,8 +247,8 @@ namespace Code_CreateAspEventHandler
 			if (hash == null)
 				return controlType;
 			// Standard controls use the "asp" prefix, which a page need not register. This adds it
-			// to the cached table when the namespace is not found there.
-			if (!hash.Contains(STR_SystemWebUIWebControls))
+			// to the cached table when the prefix is not found there.
+			if (!hash.Contains("asp"))
 				hash.Add("asp", STR_SystemWebUIWebControls);
 			string type = cache.GetAspxServerControlType(control, hash);
 			controlType = ParserServices.SourceTreeResolver.ResolveType(control, type) as ITypeElement;
@@ -289,10 +289,10 @@ namespace Code_CreateAspEventHandler
 			{
 				foreach (IMemberElement member in type.Members)
 				{
-					// Substring match, so an attribute such as "OnClick" finds event "Click". The
-					// first match wins, searching the control type first and then its base types
-					// depth-first.
-					if (member is IEventElement && eventName.Contains(member.Name))
+					// The attribute must be "On" followed by the event name, so "OnClick" finds
+					// event "Click". The first match wins, searching the control type first and
+					// then its base types depth-first.
+					if (member is IEventElement && string.Equals(eventName, "On" + member.Name, StringComparison.OrdinalIgnoreCase))
 					{
 						return member as IEventElement;
 					}
