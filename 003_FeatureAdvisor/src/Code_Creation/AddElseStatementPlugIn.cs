@@ -117,6 +117,10 @@ namespace Code_Creation {
             }
 
             string ElseStatement = AddElseStatement(ActiveIf);
+            if(ElseStatement == null) {
+                Log.SendErrorWithStackTrace("Generated \"else\" statement is null.");
+                return;
+            }
             // Take the range before deleting, since the insert goes at its start.
             SourceRange Range = ActiveIf.Range;
             doc.DeleteText(Range);
