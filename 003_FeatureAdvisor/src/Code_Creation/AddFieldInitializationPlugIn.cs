@@ -598,8 +598,11 @@ namespace Code_Creation
             if (declaration == null)
                 return;
 
-            LanguageElementCollection constructors = 
-                SourceModelUtils.GetConstructorsForInitialization(declaration, declaration.IsStatic, false);
+            ITypeElement activeType = declaration.GetParentClassInterfaceStructOrModule() as ITypeElement;
+            if (activeType == null)
+                return;
+
+            LanguageElementCollection constructors = GetConstructors(activeType, declaration);
             if (constructors == null || constructors.Count == 0)
                 return;
 
@@ -609,6 +612,8 @@ namespace Code_Creation
                 bool hasLocalSameName  = HasLocalSameName(declaration, constructor);
                 Param param = MemberToParameter(declaration, constructor, hasMemberReference || hasLocalSameName);
                 string pararmCode = CodeRush.CodeMod.GenerateCode(param, true);
+                if (constructor.ParameterCount > 0)
+                    pararmCode = ", " + pararmCode;
                 string initializationCode = GetInitializationCode(declaration, param, true, hasLocalSameName);
                 ea.AddCodePreview(constructor.ParamCloseRange.Start, pararmCode);
                 ea.AddCodePreview(GetInitializationPoint(constructor), initializationCode);
