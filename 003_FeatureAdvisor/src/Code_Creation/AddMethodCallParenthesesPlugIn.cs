@@ -247,7 +247,7 @@ namespace Code_Creation
 			if (methodReference == null)
 				return false;
 			// The argument position is used as the parameter index in every overload of the called
-			// method.
+			// method that has that many parameters.
 			int index = elementReference.Parent.DetailNodes.IndexOf(elementReference);
 			if (index < 0)
 				return false;
@@ -258,6 +258,8 @@ namespace Code_Creation
 			{
 				if (element is IMethodElement method)
 				{
+					if (index >= method.Parameters.Count)
+						continue;
 					IParameterElement param = method.Parameters[index];
 					if (param != null)
 						if (param.Type != null && param.Type.GetDeclaration() is IDelegateElement)
