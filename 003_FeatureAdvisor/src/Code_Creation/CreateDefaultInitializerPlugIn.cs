@@ -721,7 +721,7 @@ namespace Code_Creation
       Expression initializer = GetInitializer(ea.SelectedSubMenuItem);
       string codeExpansion = GetCodeExpansion(initializer);
       RemoveTagsForPreview(ref codeExpansion);
-      ea.AddCodePreview(ea.Element.Range.Top, codeExpansion);
+      ea.AddCodePreview(_ActiveElementRange.Top, codeExpansion);
       // The strikethrough shows the range that Apply will delete.
       ea.AddStrikethrough(_ActiveElementRange);
     }
@@ -739,7 +739,10 @@ namespace Code_Creation
       // the commit handler checks for.
       List<string> initalizers = CodeRush.TypeInitializers.GetAllInitializers(_Declaration.MemberTypeReference, compIntellisense.ProviderName);
       if (initalizers == null || initalizers.Count == 0)
+      {
+        ea.Available = false;
         return;
+      }
       // A single initializer is applied without a submenu and kept in _DefaultInitializer for
       // Apply and the preview.
       if (initalizers.Count == 1)
