@@ -165,14 +165,14 @@ namespace Code_Creation {
             // both deleted spans, so the deletions do not move it.
             SourcePoint start = (deleteRange.Start < insertRange.Start) ? deleteRange.Start : insertRange.Start;
 
-            // Both deletions and the insertion share one compound action, so a single undo
+            // The deletion and the insertion share one compound action, so a single undo
             // restores the old value. The action is closed in finally, so it also closes when an
             // edit throws.
             ICompoundAction undo = document.NewCompoundAction(STR_InitializeVariable, true);
             try
             {
-                document.DeleteText(deleteRange);
-                document.DeleteText(insertRange);
+                SourcePoint end = (deleteRange.End > insertRange.End) ? deleteRange.End : insertRange.End;
+                document.DeleteText(new SourceRange(start, end));
                 CodeRush.TextExpansions.Insert(document, start, ea.Completion.ExpansionText, true, false);
             }
             catch (Exception exception)
