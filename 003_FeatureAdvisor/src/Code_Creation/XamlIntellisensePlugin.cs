@@ -128,7 +128,7 @@ namespace Code_Creation {
             // plain type reference.
             if (targetMarkupExpression != null && targetMarkupExpression.Args != null && targetMarkupExpression.Args.Count > 0)
                 targetValue = targetMarkupExpression.Args[0].Resolve(resourceHelper.Resolver);
-            else
+            else if (targetType is IReferenceExpression)
                 targetValue = ((IReferenceExpression)(targetType as IReferenceExpression)).Resolve(resourceHelper.Resolver);
             if (targetValue == null)
                 return true;
