@@ -22,11 +22,17 @@ namespace Code_Creation
             // The whole file is parsed once here, so a missing or malformed file throws from the
             // constructor rather than from a later lookup.
             var reader = new XmlTextReader(fileName);
-            // With no resolver set, external DTDs and entities referenced by the file are not
-            // fetched while loading.
-            reader.XmlResolver = null;
-            _XmlDocument.Load(reader);
-            reader.Close();
+            try
+            {
+                // With no resolver set, external DTDs and entities referenced by the file are not
+                // fetched while loading.
+                reader.XmlResolver = null;
+                _XmlDocument.Load(reader);
+            }
+            finally
+            {
+                reader.Close();
+            }
         }
 
         private XmlNode GetMemberDocTag(string memberName)
