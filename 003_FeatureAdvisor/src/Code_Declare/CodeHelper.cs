@@ -595,9 +595,9 @@ namespace Code_Declare
                 {
                     bt = ParserServices.SourceTreeResolver.Resolve(activeTypeRef.BaseType) as ITypeElement;
                 }
-                if (bt == null || bt.ParentNamespace == null || string.IsNullOrEmpty(bt.ParentNamespace.FullName))
-                    return null;
             }
+            if (bt == null || bt.ParentNamespace == null || string.IsNullOrEmpty(bt.ParentNamespace.FullName))
+                return null;
             TypeReferenceExpression newTypeRef;
             var btParentNsFullName = bt.ParentNamespace.FullName;
             var btName = activeTypeRef.Name;
@@ -2136,7 +2136,7 @@ namespace Code_Declare
                     if (activeRef.GetParent(LanguageElementType.ObjectCreationExpression) != null)
                     {
                         string className = CodeRush.CodeMod.GetElementType(activeRef);
-                        string lowerClassName = className.ToLower();
+                        string lowerClassName = (className ?? string.Empty).ToLower();
 
 
 
