@@ -884,7 +884,7 @@ namespace Code_Declare
 			return false;
 		}
 		/// <summary>
-		/// Runs the shared checks, then maps the generic decision to this provider. Properties and
+		/// Runs the shared checks, then maps the generic decision to this provider. Any, Properties and
 		/// Event accept any pass. Auto and backing-store variants accept only a plain property
 		/// reference. The others need an exact match with the kind detected in _DeclareObject.
 		/// </summary>
@@ -899,7 +899,7 @@ namespace Code_Declare
 			SourcePoint caret = ea.Caret;
 			if (IsAvailable(element, document, ea.SelectionExists, ea.SelectionRange, caret, declareObject))
 			{
-				if (declareObject == DeclareObject.Properties || declareObject == DeclareObject.Event)
+				if (declareObject == DeclareObject.Any || declareObject == DeclareObject.Properties || declareObject == DeclareObject.Event)
 					return true;
 				if (declareObject == DeclareObject.PropertyAutoImplemented || declareObject == DeclareObject.PropertyWithBackingStore)
 					return _DeclareObject == DeclareObject.Property;
@@ -1512,7 +1512,7 @@ namespace Code_Declare
 					string argType = CodeRush.Refactoring.GetExpressionTypeName(arg);
 					string argName = null;
 					if (arg is PrimitiveExpression || arg is ObjectCreationExpression)
-						argName = GetParamName(activeReference, index);
+						argName = GetParamName(activeReference, index++);
 					else if (arg is ElementReferenceExpression || arg is MethodCallExpression)
 						argName = GetParamName(activeReference, index, arg.Name);
 					if (argType == null || argName == null)
@@ -1526,7 +1526,7 @@ namespace Code_Declare
 		/// <summary>
 		/// Generated names follow FormatParamName with a 1-based counter and are made unique in the
 		/// type. The first name gets caret and anchor so the user can rename it. Note that index is
-		/// passed by value, so every call from AddPropertyParameters asks for param1.
+		/// passed by value, so AddPropertyParameters advances its own counter between calls.
 		/// </summary>
 		private string GetParamName(LanguageElement activeReference, int index, string defaultName = null)
 		{
@@ -1535,9 +1535,9 @@ namespace Code_Declare
 			{
 				name = CodeRush.Strings.Get("FormatParamName", "param" + (++index));
 				name = NameCollision.GetUniqueNameInsideScope(activeReference.GetParentClassInterfaceStructOrModule(), name);
+				if (index == 1)
+					name = TextCommands.Caret + name + TextCommands.BlockAnchor;
 			}
-			if (index == 1)
-				name = TextCommands.Caret + name + TextCommands.BlockAnchor;
 			return name;
 		}
 		private void SetMemberParent(Member member, LanguageElement parent)
@@ -2370,7 +2370,7 @@ namespace Code_Declare
 			InsertImplementation(activeDocument, activeReference, targetTypeDeclaration);
 			// A nested provider does not scroll, so its caller's view is left alone.
 			if (!isNestedProvider)
-				activeDocument.ActiveView.MakeVisible(insertedRange);
+				doc.ActiveView.MakeVisible(insertedRange);
 		}
 		private void DeclareElement(LanguageElement activeReference, TypeDeclaration typeDeclaration, SourcePoint insertPoint, string elementCode, bool isNestedProvider)
 		{
@@ -2583,6 +2583,7 @@ namespace Code_Declare
 		/// </summary>
 		private void StartRefactoring(TextView textView, LanguageElement element, bool isNestedProvider)
 		{
+			_IsNestedProvider = isNestedProvider;
 			_ActiveElementReference = GetActiveElementReference(element, false);
 			if (_ActiveElementReference == null)
 				return;
