@@ -19,9 +19,12 @@ namespace Code_Declare
 
         public void Load(DecoupledStorage storage)
         {
-            // Without storage the current value is kept unchanged.
+            // Without storage the value is reset to Alphabetically.
             if (storage == null)
+            {
+                InsertionPosition = DEFAULT_InsertionPosition;
                 return;
+            }
 
             // Section and key here must match those in Save, or a saved choice is never read back.
             InsertionPosition = (DeclareFieldPosition)storage.ReadEnum(STR_General, STR_InsertionPosition, typeof(DeclareFieldPosition), DeclareFieldPosition.Alphabetically);
