@@ -394,7 +394,7 @@ namespace Code_Declare
 				IElement declaration = contract.GetDeclaration();
 				return declaration != null && declaration.FullName == "System.Diagnostics.Contracts.Contract";
 			}
-			return true;
+			return false;
 		}
 		private LanguageElement GetLastOutParamInitialization(Method method, Param param)
 		{
