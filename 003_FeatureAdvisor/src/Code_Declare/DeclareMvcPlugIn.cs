@@ -148,7 +148,7 @@ namespace Code_Declare {
                 return false;
             if(azController.NodeCount == 0) {
                 SourcePoint insertPoint = azController.BlockStart.End;
-                actionCode = Environment.NewLine + actionCode;
+                _ActionCode = Environment.NewLine + _ActionCode;
                 InsertAction(insertPoint);
             }
             else {
@@ -260,8 +260,9 @@ namespace Code_Declare {
                 }
             }
             catch(Exception ex) {
-                // Write errors are only logged. The caller still adds the path to the project.
+                // Write errors are logged and passed on, so the caller does not add the path to the project.
                 Log.SendException("Exception raised while creating new file.", ex);
+                throw;
             }
         }
         void AddFileToProject(string controllerFileName, ProjectElement project) {
