@@ -137,7 +137,7 @@ namespace Code_Inversion {
 				return false;
 			// References from the whole solution get redirected to the property, so a property
 			// narrower than the field could cut off callers that reach the field today.
-			if(backingStore.Visibility == MemberVisibility.Public && property.Visibility == MemberVisibility.Assembly)
+			if(backingStore.Visibility == MemberVisibility.Public && property.Visibility != MemberVisibility.Public)
 				return false;
 			if(backingStore.Visibility == MemberVisibility.ProtectedInternal && property.Visibility != MemberVisibility.ProtectedInternal)
 				return false;
