@@ -1005,6 +1005,8 @@ namespace Code_Inversion
             // Sums and differences with a literal part are folded. Other compound expressions are
             // wrapped in parentheses before 1 is added or subtracted. Any other kind of expression
             // gives null.
+            if (element is UnaryOperatorExpression && !GetValueElement(element).HasValue)
+                return ChangeOnOneNotValue(element, isDoGreat);
             if (element is PrimitiveExpression || element is UnaryOperatorExpression)
                 return ChangeOnOneValue(element, isDoGreat);
             if (element is ElementReferenceExpression || element is MethodCallExpression)
@@ -1133,6 +1135,7 @@ namespace Code_Inversion
 
             if (!isCalculatedRight)
                 return new BinaryOperatorExpression(GenerateExpressionByValue(changedValueLeft), binaryOperator.BinaryOperator, expressionRight);
+            changedValueRight -= isDoGreat ? 1 : -1;
             BinaryOperatorType curretnOperator = changedValueRight >= 0 ? BinaryOperatorType.Add : BinaryOperatorType.Subtract;
             return new BinaryOperatorExpression(GenerateExpressionByValue(changedValueLeft), curretnOperator, GenerateExpressionByValue(Math.Abs(changedValueRight)));
         }
