@@ -172,7 +172,7 @@ namespace Code_Inversion
 
                     // A cast binds tighter than "as", so (A)(B)x must become (A)(x as B). Without
                     // the parentheses the result would read as ((A)x) as B.
-                    if (element.Parent is TypeCastExpression)
+                    if (element.Parent is TypeCastExpression || element.Parent is BinaryOperatorExpression)
                         expression = new ParenthesizedExpression(expression);
                 }
             }
