@@ -18,7 +18,7 @@ namespace Code_References {
 		}
 
 		private Reference GetReference() {
-			return _Reference.Target as Reference;
+			return _Reference == null ? null : _Reference.Target as Reference;
 		}
 
 		protected override void Execute() {
@@ -35,7 +35,8 @@ namespace Code_References {
 		/// The reverse step removes the reference object that Execute most recently added.
 		/// </summary>
 		protected override UndoUnit ReverseUnit() {
-			return new AddedReferenceUndoUnit(GetReference());
+			Reference reference = GetReference();
+			return reference == null ? null : new AddedReferenceUndoUnit(reference);
 		}
 
 		protected override string Description {
