@@ -237,9 +237,9 @@ namespace Code_Rotate
 
 		/// <summary>
 		/// A part must equal a key exactly, case included. The first matching key ends the search.
-		/// The range is placed with LastIndexOf, so a word that occurs twice in a name marks its
-		/// last occurrence. Example: name "leftRight" starting at offset 10 with part "Right" gives
-		/// offset 10+4 to 10+9.
+		/// The range is placed on the last occurrence that stands as a whole camel part, so a word
+		/// that occurs twice in a name marks its last occurrence. Example: name "leftRight" starting
+		/// at offset 10 with part "Right" gives offset 10+4 to 10+9.
 		/// </summary>
 		private void AddMatchingRanges(SourceRangeCollection collection, SourceRange nameRange, string elementName, string part, bool is180Rotate)
 		{
@@ -247,13 +247,28 @@ namespace Code_Rotate
 			{
 				if (string.Compare(kvp.Key, part, false) == 0)
 				{
-					SourceRange range = new SourceRange(nameRange.Start.Line, elementName.LastIndexOf(kvp.Key) + nameRange.Start.Offset, nameRange.End.Line, elementName.LastIndexOf(kvp.Key) + kvp.Key.Length + nameRange.Start.Offset);
+					int start = FindPartIndex(elementName, kvp.Key);
+					if (start < 0)
+						break;
+					SourceRange range = new SourceRange(nameRange.Start.Line, start + nameRange.Start.Offset, nameRange.End.Line, start + kvp.Key.Length + nameRange.Start.Offset);
 					if (range.IsEmpty)
 						break;
 					collection.Add(range);
 					break;
 				}
 			}
+		}
+
+		private static int FindPartIndex(string elementName, string part)
+		{
+			int found = -1;
+			for (int i = elementName.IndexOf(part, StringComparison.Ordinal); i >= 0; i = elementName.IndexOf(part, i + 1, StringComparison.Ordinal))
+			{
+				int end = i + part.Length;
+				if ((i == 0 || char.IsUpper(elementName, i)) && (end == elementName.Length || char.IsUpper(elementName, end)))
+					found = i;
+			}
+			return found;
 		}
 
 		/// <summary>
