@@ -31,12 +31,15 @@ namespace DevExpress.XamlTools.Metafile {
         public void CreateHeader(IntPtr hemf) {
             int size = Marshal.SizeOf(typeof(ENHMETAHEADER));
             IntPtr pHeader = Marshal.AllocHGlobal(size);
-            GdiWrapper.GetEnhMetaFileHeader(hemf, Convert.ToUInt32(size), pHeader);
-            // The structure is copied out of unmanaged memory before the buffer is freed. If
-            // CreateHeader(ehdr) throws, the buffer is not released.
-            ENHMETAHEADER ehdr = (ENHMETAHEADER) Marshal.PtrToStructure(pHeader, typeof(ENHMETAHEADER));
-            CreateHeader(ehdr);
-            Marshal.FreeHGlobal(pHeader);
+            try {
+                GdiWrapper.GetEnhMetaFileHeader(hemf, Convert.ToUInt32(size), pHeader);
+                // The structure is copied out of unmanaged memory before the buffer is freed. If
+                // CreateHeader(ehdr) throws, the buffer is still released.
+                ENHMETAHEADER ehdr = (ENHMETAHEADER) Marshal.PtrToStructure(pHeader, typeof(ENHMETAHEADER));
+                CreateHeader(ehdr);
+            } finally {
+                Marshal.FreeHGlobal(pHeader);
+            }
         }
 
         public void CreateHeader(ENHMETAHEADER header) {
