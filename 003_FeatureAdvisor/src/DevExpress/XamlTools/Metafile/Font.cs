@@ -24,7 +24,7 @@ namespace DevExpress.XamlTools.Metafile {
             FontSize = fontRecord.elfw.elfLogFont.lfHeight;
             // rotation angle is specified in tenths of a degree 
             // and measured counterclockwise from the desired x-axis
-            RotationAngle = -fontRecord.elfw.elfLogFont.lfEscapement / 10;
+            RotationAngle = -fontRecord.elfw.elfLogFont.lfEscapement / 10.0;
             // Only the record constructor sets FontWidth; the default constructor leaves it at 0.
             FontWidth = fontRecord.elfw.elfLogFont.lfWidth;
         }
