@@ -33,9 +33,9 @@ namespace DevExpress.XamlTools.Metafile {
             IDictionary<int, ushort> characterToGlyphMap = null;
             var currentFontFamily = new System.Windows.Media.FontFamily(fontFamilyName);
             var typefaces = currentFontFamily.GetTypefaces();
-            // A family with zero or one typeface is skipped, and the map stays null; GetChar then
+            // A family with no typeface is skipped, and the map stays null; GetChar then
             // returns (char)0 for anything not already in its own map.
-            if(typefaces != null && typefaces.Count > 1) {
+            if(typefaces != null && typefaces.Count > 0) {
                 Typeface lastTypeface = null;
                 foreach(var typeface in typefaces) {
                     lastTypeface = typeface;
