@@ -48,9 +48,9 @@ namespace DevExpress.XamlTools.Metafile {
 
         public DashStyle Dash {
             get {
-                // The whole style value is compared, so any end-cap or join flag mixed into the
-                // style makes the result Solid even when a dash bit is set.
-                switch (_style) {
+                // Only the pen style bits (PS_STYLE_MASK) are compared; end-cap, join and type
+                // flags mixed into the style are ignored here.
+                switch (_style & 0x0000000Fu) {
                     case GdiWrapper.PS_DASH: return DashStyles.Dash;
                     case GdiWrapper.PS_DASHDOT: return DashStyles.DashDot;
                     case GdiWrapper.PS_DASHDOTDOT: return DashStyles.DashDotDot;
