@@ -288,8 +288,8 @@ namespace DevExpress.XamlTools.Metafile {
 
 				case (uint)RecordType.EMR_EXTTEXTOUTA:
 				EMREXTTEXTOUTA textOutA = (EMREXTTEXTOUTA)Marshal.PtrToStructure(lpEMFR, typeof(EMREXTTEXTOUTA));
-				if (IsTextInRecord(textOutA, emr.nSize))
-					CreateText(textOutA, lpEMFR);
+				if (IsTextInRecord(textOutA, emr.nSize, 1))
+					CreateText(textOutA, lpEMFR, true);
 				break;
 
 				case (uint)RecordType.EMR_EXTTEXTOUTW:
@@ -453,12 +453,13 @@ namespace DevExpress.XamlTools.Metafile {
 
 				if (bmp != null) {
 					BitmapSource source = GdiHelper.ConvertToBitmapSource(bmp);
-					bmp.Dispose(); bmp = null;
+					if (EmbeddedImageDataList != null) EmbeddedImageDataList.Add(new EmbeddedImageData(bmp));
+					else bmp.Dispose();
+					bmp = null;
 					Brush br;
 					if (density >= 0) br = new Brush(source, density, currentContext.CurrentBrush.BrushColor);
 					else br = new Brush(source);
 					if (MetafileBitmaps != null) MetafileBitmaps.Add(source);
-					if (EmbeddedImageDataList != null) EmbeddedImageDataList.Add(new EmbeddedImageData(bmp));
 					currentContext.AddObject(Convert.ToInt32(createDIBPatternBrushRecord.ihBrush), br);
 				}
 				break;
@@ -502,8 +503,12 @@ namespace DevExpress.XamlTools.Metafile {
 		}
 
 		static bool IsTextInRecord(EMREXTTEXTOUTA record, long recordSize) {
+			return IsTextInRecord(record, recordSize, Marshal.SystemDefaultCharSize);
+		}
+
+		static bool IsTextInRecord(EMREXTTEXTOUTA record, long recordSize, int charSize) {
 			long count = (long)record.emrtext.nChars;
-			if (!IsInRecord(recordSize, (long)record.emrtext.offString, count * Marshal.SystemDefaultCharSize))
+			if (!IsInRecord(recordSize, (long)record.emrtext.offString, count * charSize))
 				return false;
 			return record.emrtext.offDx == 0 || IsInRecord(recordSize, (long)record.emrtext.offDx, count * sizeof(int));
 		}
@@ -575,7 +580,14 @@ namespace DevExpress.XamlTools.Metafile {
 		}
 
 		void CreateText(EMREXTTEXTOUTA record, IntPtr lpEMFR) {
-			string text = Marshal.PtrToStringAuto(Utils.Offset(lpEMFR, (long)record.emrtext.offString), Convert.ToInt32(record.emrtext.nChars));
+			CreateText(record, lpEMFR, false);
+		}
+
+		void CreateText(EMREXTTEXTOUTA record, IntPtr lpEMFR, bool isAnsi) {
+			IntPtr textPtr = Utils.Offset(lpEMFR, (long)record.emrtext.offString);
+			string text = isAnsi
+				? Marshal.PtrToStringAnsi(textPtr, Convert.ToInt32(record.emrtext.nChars))
+				: Marshal.PtrToStringAuto(textPtr, Convert.ToInt32(record.emrtext.nChars));
 			int[] charsIntervals;
 			if (record.emrtext.offDx != 0) {
 				charsIntervals = new int[record.emrtext.nChars];
@@ -586,7 +598,7 @@ namespace DevExpress.XamlTools.Metafile {
 			double width = record.rclBounds.right - record.rclBounds.left;
 			double height = record.rclBounds.bottom - record.rclBounds.top;
 		    rclBounds = DevExpress.XamlTools.Common.Utils.GetSafeRect(record.rclBounds.left, record.rclBounds.top, width, height);
-            if (record.emrtext.fOptions == (uint)TextOptions.ETO_GLYPH_INDEX) {
+            if ((record.emrtext.fOptions & (uint)TextOptions.ETO_GLYPH_INDEX) != 0) {
 				try {
 					EnsureCache();
 					string textGlyph = String.Empty;
@@ -1039,6 +1051,9 @@ namespace DevExpress.XamlTools.Metafile {
 
 		Bitmap GetBitmap(EMRSTRETCHBLT stretchBltRecord, IntPtr lpEMFR) {
 			if (stretchBltRecord.dwRop != (uint)RasterOperationCode.SRCCOPY && stretchBltRecord.dwRop != (uint)RasterOperationCode.SRCAND) return null;
+			long recordSize = ((EMR)Marshal.PtrToStructure(lpEMFR, typeof(EMR))).nSize;
+			if (!IsInRecord(recordSize, (long)stretchBltRecord.offBmiSrc, Math.Max((long)stretchBltRecord.cbBmiSrc, (long)Marshal.SizeOf(typeof(BITMAPINFOHEADER)))) ||
+				!IsInRecord(recordSize, (long)stretchBltRecord.offBitsSrc, (long)stretchBltRecord.cbBitsSrc)) return null;
 			BITMAPINFOHEADER bi = (BITMAPINFOHEADER)Marshal.PtrToStructure(Utils.Offset(lpEMFR, (long)stretchBltRecord.offBmiSrc), typeof(BITMAPINFOHEADER));
 			int height = bi.biHeight;
 			if (height < 0) height = -height;
@@ -1103,7 +1118,7 @@ namespace DevExpress.XamlTools.Metafile {
 			int count = -restoreDC.iRelative;
 			if (XamlConverter.IsInClipping)
 				XamlConverter.EndClipping();
-			for (int i = 0; i < count; i++)
+			for (int i = 0; i < count && contexts.Count > 1; i++)
 				contexts.Pop();
 			currentContext = contexts.Peek();
 		}
@@ -1208,6 +1223,10 @@ namespace DevExpress.XamlTools.Metafile {
 		void ModifyWorldTransform(EMRMODIFYWORLDTRANSFORM record, IntPtr lpEMFR) {
 			if ((int)record.iMode == (int)WorldTransformModes.MWT_SETXFORM) {
 				currentContext.WorldTransform = record.xform;
+				return;
+			}
+			if ((int)record.iMode == (int)WorldTransformModes.MWT_IDENTITY) {
+				currentContext.WorldTransform = GdiHelper.ConvertFromWpfMatrix(System.Windows.Media.Matrix.Identity);
 				return;
 			}
 			System.Windows.Media.Matrix matrix1 = GdiHelper.ConvertToWpfMatrix(currentContext.WorldTransform);
