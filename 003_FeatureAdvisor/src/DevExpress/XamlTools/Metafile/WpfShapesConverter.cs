@@ -420,9 +420,11 @@ namespace DevExpress.XamlTools.Metafile {
                 if(pointCollection[0] == pointCollection[pointCollection.Count - 1])
                     pointCollection.RemoveAt(pointCollection.Count - 1);
                 polygonDrawn.Points = pointCollection;
-                // Alternate fill matches even-odd. Winding keeps the Polygon default.
+                // Alternate fill matches even-odd. Winding matches nonzero.
                 if(currentContext.PolyFillMode == PolyFillMode.Alternate)
                     polygonDrawn.FillRule = FillRule.EvenOdd;
+                else if(currentContext.PolyFillMode == PolyFillMode.Winding)
+                    polygonDrawn.FillRule = FillRule.Nonzero;
                 drawnShapePoly = polygonDrawn;
             } else if(pointCollection.Count == 2) {
                 System.Windows.Shapes.Line polylineDrawn = new Line();
@@ -469,10 +471,9 @@ namespace DevExpress.XamlTools.Metafile {
                     int x = polypolygon.apts[totalXYIndex].x;
                     int y = polypolygon.apts[totalXYIndex].y;
                     Point pointFigure = currentContext.PointToDevice(new Point(x, y));
-                    // Outside path mode, the first point of each polygon is the figure start. In
-                    // path mode every point goes into the segment, and the figure start stays at
-                    // the default (0,0).
-                    if(pointIndex == 0 && !currentContext.IsInPathMode) {
+                    // The first point of each polygon is the figure start, and the remaining
+                    // points go into the segment.
+                    if(pointIndex == 0) {
                         figure.StartPoint = pointFigure;
                     } else {
                         pointCollection.Add(pointFigure);
@@ -711,12 +712,12 @@ namespace DevExpress.XamlTools.Metafile {
                                     xOffset = textBlockDrawn.DesiredSize.Width;
                                 else
                                     xOffset = 0;
-                                // TA_BOTTOM and TA_BASELINE both use the baseline height as the
-                                // offset.
-                                if((currentContext.TextAlign & GdiWrapper.TextAlignWinGdi.TA_BOTTOM) == GdiWrapper.TextAlignWinGdi.TA_BOTTOM)
+                                // TA_BASELINE uses the baseline height as the offset, and
+                                // TA_BOTTOM uses the full text height.
+                                if((currentContext.TextAlign & GdiWrapper.TextAlignWinGdi.TA_BASELINE) == GdiWrapper.TextAlignWinGdi.TA_BASELINE)
                                     yOffset = formattedText.Baseline;
-                                else if((currentContext.TextAlign & GdiWrapper.TextAlignWinGdi.TA_BASELINE) == GdiWrapper.TextAlignWinGdi.TA_BASELINE)
-                                    yOffset = formattedText.Baseline;
+                                else if((currentContext.TextAlign & GdiWrapper.TextAlignWinGdi.TA_BOTTOM) == GdiWrapper.TextAlignWinGdi.TA_BOTTOM)
+                                    yOffset = formattedText.Height;
                                 else
                                     yOffset = 0;
                                 // The offset is turned by the same rotation and matrix as the
