@@ -69,10 +69,10 @@ namespace FeatureAdvisor
                     {
                         adviceToDelete.Add(advice);
                     }
-
-                    UpdateBindedPoints(ea);
                 }
             }
+
+            UpdateBindedPoints(ea);
 
             foreach (FeatureAdvice advice in adviceToDelete)
             {
@@ -125,7 +125,7 @@ namespace FeatureAdvisor
                     {
                         TextDocument doc = CodeRush.Documents.Find(advice.FileName) as TextDocument;
                         if (doc == null)
-                        { return; }
+                        { break; }
 
                         RegisterAdvice(advice, doc);
                     }
@@ -208,8 +208,8 @@ namespace FeatureAdvisor
                 return point;
             }
 
-            // An end point at the deletion start stays put, so the range does not grow.
-            if (endPoint && point == deletedRange.Start)
+            // A point at the deletion start stays put, so the range does not grow.
+            if (point == deletedRange.Start)
             {
                 return point;
             }
@@ -393,14 +393,15 @@ namespace FeatureAdvisor
                 SourceRange newRange = advice.BindingRanges[i];
                 if (deletionRange.IntersectsWith(newRange))
                 {
+                    SourceRange searchRange = insertionRange;
                     if (!deletionRange.Contains(newRange))
                     {
                         newRange.End = AddInsertedRange(newRange.End, insertionRange, true);
-                        insertionRange = SourceRange.Union(insertionRange, newRange);                        
+                        searchRange = SourceRange.Union(insertionRange, newRange);                        
                     }
 
                     //если пересечение с удалением не полное, то пересчитаем новую привязку
-                    advice.BindingRanges[i] = AdvisingHelper.FindUserCodeRange(insertionRange, advice.BindingStrings[i], buffer);
+                    advice.BindingRanges[i] = AdvisingHelper.FindUserCodeRange(searchRange, advice.BindingStrings[i], buffer);
                 }
                 else
                 {
