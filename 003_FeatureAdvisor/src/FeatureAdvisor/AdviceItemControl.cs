@@ -67,7 +67,7 @@ namespace FeatureAdvisor {
 			Icon.Visible = !viewed;
 			// A hidden icon is shrunk to 1 pixel wide but keeps its height, so the header row does
 			// not collapse. _SavedIconSize restores the width.
-			Icon.Size = Icon.Visible ? _SavedIconSize : new Size(1, Icon.Height);
+			Icon.Size = !viewed ? _SavedIconSize : new Size(1, Icon.Height);
 		}
 		void DeleteCodeViews(bool skipFirst) {
 			// The loop walks backward so that removals do not shift indices it has not visited
@@ -151,6 +151,8 @@ namespace FeatureAdvisor {
 				if(view != null) {
 					CodeViews.Remove(view); 
 					this.Controls.Remove(view);
+					if (CodeRush.Hints != null)
+						CodeRush.Hints.Appearance.UnsubscribeFromChanges(view.ehHintsAppearanceChanged);
 				}
 			}
 		}
@@ -269,12 +271,13 @@ namespace FeatureAdvisor {
 		void lb_Note_Paint(object sender, PaintEventArgs e) {
 			try {
 				if(_Collapsed && _NoteHighlighted) {
-					Pen pen = new Pen(lb_Note.ForeColor, 1);
-					// Draws a hover underline one pixel above the bottom of the clip, only while
-					// collapsed.
-					PointF from = new PointF(e.Graphics.ClipBounds.Left - 1, e.Graphics.ClipBounds.Bottom - 1);
-					PointF to = new PointF(e.Graphics.ClipBounds.Right - 1, e.Graphics.ClipBounds.Bottom - 1);
-					e.Graphics.DrawLine(pen, from, to);
+					using (Pen pen = new Pen(lb_Note.ForeColor, 1)) {
+						// Draws a hover underline one pixel above the bottom of the clip, only while
+						// collapsed.
+						PointF from = new PointF(e.Graphics.ClipBounds.Left - 1, e.Graphics.ClipBounds.Bottom - 1);
+						PointF to = new PointF(e.Graphics.ClipBounds.Right - 1, e.Graphics.ClipBounds.Bottom - 1);
+						e.Graphics.DrawLine(pen, from, to);
+					}
 				}
 			}
 			catch { }
@@ -332,9 +335,10 @@ namespace FeatureAdvisor {
 
 		private void Icon_Paint(object sender, PaintEventArgs e) {
 			try {
-				Image source = new Bitmap(GetIconImage());
+				using (Image source = new Bitmap(GetIconImage())) {
 				e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.Default;
-				e.Graphics.FillRectangle(new SolidBrush(this.Parent.BackColor), 0, 0, this.Width, this.Height);
+				using (SolidBrush brush = new SolidBrush(this.Parent.BackColor))
+					e.Graphics.FillRectangle(brush, 0, 0, this.Width, this.Height);
 				if (DesignMode || !CodeRush.VSSettings.IsDarkThemeEnabled()) {
 					e.Graphics.DrawImage(source, new Rectangle(0, 0, source.Width, source.Height), 0, 0, source.Width, source.Height, GraphicsUnit.Pixel);
 				} else {
@@ -347,10 +351,12 @@ namespace FeatureAdvisor {
                                      new float[] {0, 0, 0,  1, 0 },
                                      new float[] {1, 1, 1,  0, 1 }});
 
-					System.Drawing.Imaging.ImageAttributes attrs = new System.Drawing.Imaging.ImageAttributes();
-					attrs.SetColorMatrix(mtx, System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
-					e.Graphics.DrawImage(source, new Rectangle(0, 0, source.Width, source.Height),
-						0, 0, source.Width, source.Height, GraphicsUnit.Pixel, attrs);
+					using (System.Drawing.Imaging.ImageAttributes attrs = new System.Drawing.Imaging.ImageAttributes()) {
+						attrs.SetColorMatrix(mtx, System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
+						e.Graphics.DrawImage(source, new Rectangle(0, 0, source.Width, source.Height),
+							0, 0, source.Width, source.Height, GraphicsUnit.Pixel, attrs);
+					}
+				}
 				}
 			}
 			catch { }
