@@ -539,8 +539,8 @@ namespace FeatureAdvisor
 
         /// <summary>
         /// Works out the range that text covers when it starts at pStart. With a single line the
-        /// end offset is pStart.Offset + length - 1. With more lines it is endOffset + 1, because
-        /// offsets are 1-based in a new line. "abc" at (5,10) ends at (5,12).
+        /// end offset is pStart.Offset + length. With more lines it is endOffset + 1, because
+        /// offsets are 1-based in a new line. "abc" at (5,10) ends at (5,13).
         /// </summary>
         static SourceRange GetTextRange(SourcePoint pStart, string text)
         {
@@ -550,7 +550,7 @@ namespace FeatureAdvisor
             AdvisingHelper.GetLinesWithEndOffset(text, out lines, out endOffset);
             SourcePoint pEnd = new SourcePoint(pStart);
             pEnd.Line = lines == 1 ? pEnd.Line : pEnd.Line + lines - 1;
-            pEnd.Offset = lines == 1 ? pEnd.Offset + endOffset - 1 : endOffset + 1;
+            pEnd.Offset = lines == 1 ? pEnd.Offset + endOffset : endOffset + 1;
             return new SourceRange(pStart, pEnd);
         }
 
@@ -581,6 +581,8 @@ namespace FeatureAdvisor
                 }
                 startIndex = startIndex + pos.Offset - (isFirstLine ? pTextStart.Offset : 1);
                 endOffset = startIndex >= text.Length ? text.Length : text.IndexOf("\r\n", startIndex);
+                if (endOffset < 0)
+                    endOffset = text.Length;
                 // An index past the end of its line is pulled back to the line break.
                 return endOffset < startIndex ? endOffset : startIndex;
             }
@@ -652,11 +654,10 @@ namespace FeatureAdvisor
                         return;
                     }
                     char chr1 = GetCharSkipingSpaces(text, ref index, out skipped);
-                    // On a mismatch, the scan starts over one character after the point reached,
-                    // not one after start.
+                    // On a mismatch, the scan starts over one character after start.
                     if(chr1 != chr2)
                     {
-                        index++;
+                        index = start + 1;
                         break;
                     }
                     index2++;
@@ -694,7 +695,7 @@ namespace FeatureAdvisor
             // line.
             findedRange.Start.Offset = findedRange.Start.Line == 1 ? findedRange.Start.Offset + searchingRange.Start.Offset - 1 : findedRange.Start.Offset;
             findedRange.Start.Line += searchingRange.Start.Line - 1;
-            findedRange.End.Offset = findedRange.End.Line == 1 ? findedRange.End.Offset + searchingRange.Start.Offset : findedRange.End.Offset;
+            findedRange.End.Offset = findedRange.End.Line == 1 ? findedRange.End.Offset + searchingRange.Start.Offset - 1 : findedRange.End.Offset;
             findedRange.End.Line += searchingRange.Start.Line - 1;
             return findedRange;
         }
@@ -1271,9 +1272,9 @@ namespace FeatureAdvisor
             if (undoDescriptions == null)
                 return false;
             int i = undoDescriptions.Length - 1;
-            string lastItem = i > 0 ? undoDescriptions[i--] : string.Empty;
+            string lastItem = i >= 0 ? undoDescriptions[i--] : string.Empty;
             if (lastItem == AdvisingHelper.STR_AutoIndent)
-                lastItem = i > 0 ? undoDescriptions[i] : string.Empty;
+                lastItem = i >= 0 ? undoDescriptions[i] : string.Empty;
 
             if (string.IsNullOrEmpty(lastItem))
                 return false;
@@ -1319,7 +1320,7 @@ namespace FeatureAdvisor
             if (undoDescriptions == null)
                 return false;
             int i = undoDescriptions.Length - 1;
-            string lastItem = i > 0 ? undoDescriptions[i] : string.Empty;
+            string lastItem = i >= 0 ? undoDescriptions[i] : string.Empty;
             return IsAutoComplete(lastItem);
         }
 
