@@ -133,7 +133,7 @@ namespace FeatureAdvisor
         {
             foreach (CodeDifference difference in differences)
             {
-                if (difference.Difference == DevExpress.CodeRush.StructuralParser.CodeDifferenceType.Remove
+                if (difference.Difference == DevExpress.CodeRush.StructuralParser.CodeDifferenceType.Add
                     && AdvisingHelper.IsElementRealyNew(difference.NewElement, differences)
                     && CheckNewElement(difference.NewElement))
                 {
@@ -151,19 +151,19 @@ namespace FeatureAdvisor
         private string[] _TemplateCategories = new string[] { "1-key" };
 
         /// <summary>
-        /// Expansions are computed but never stored, so no advice is produced. Find results are
-        /// indexed at 0 without a count check.
+        /// Expansions are computed but never stored, so no advice is produced. An empty Find
+        /// result passes no template to the expansion.
         /// </summary>
         public void CheckCodeDifferences(CodeDifferenceCollection differences, IEnumerable<ComparingContext> contexts)
         {
             foreach (CodeDifference difference in differences)
             {
-                if (difference.Difference == DevExpress.CodeRush.StructuralParser.CodeDifferenceType.Remove)
+                if (difference.Difference == DevExpress.CodeRush.StructuralParser.CodeDifferenceType.Add)
                 {
                     string elementCode = GetElementContextCode(difference.NewElement as LanguageElement);
                     string templateName = "m";
                     TemplateList templates = CodeRush.Templates.Find(templateName, false);
-                    string expCode = GetTemplateExpansionInContext(templates[0], elementCode);
+                    string expCode = GetTemplateExpansionInContext(templates.Count > 0 ? templates[0] : null, elementCode);
                 }
             }
         }
