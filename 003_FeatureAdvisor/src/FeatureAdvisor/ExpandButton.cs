@@ -41,11 +41,13 @@ namespace FeatureAdvisor {
 		protected override void OnMouseEnter(EventArgs e) {
 			base.OnMouseEnter(e);
 			// A 3-pixel gray ring shows while the pointer is over the button.
+			if (_BorderPen != Pens.Transparent) _BorderPen.Dispose();
 			_BorderPen = new System.Drawing.Pen(Color.Gray, 3);
 			Invalidate();
 		}
 		protected override void OnMouseLeave(EventArgs e) {
 			base.OnMouseLeave(e);
+			if (_BorderPen != Pens.Transparent) _BorderPen.Dispose();
 		    _BorderPen = Pens.Transparent;
 			Invalidate();
 		}
@@ -53,12 +55,15 @@ namespace FeatureAdvisor {
 			base.OnResize(e);
 			// Clips the button to an ellipse that fills its bounds. The ellipse is rebuilt on
 			// every resize so the button stays round.
-			GraphicsPath path = new GraphicsPath();
+			using (GraphicsPath path = new GraphicsPath()) {
 			path.AddEllipse(0, 0, Width, Height);
+			System.Drawing.Region oldRegion = Region;
             Region = new System.Drawing.Region(path);
+			if (oldRegion != null) oldRegion.Dispose();
+			}
 		}
 		protected override void OnPaint(PaintEventArgs e) {
-			Brush brush = new SolidBrush(this.Parent.BackColor);
+			using (Brush brush = new SolidBrush(this.Parent.BackColor))
             e.Graphics.FillRegion(brush, this.Region);
 
 			e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
@@ -81,6 +86,7 @@ namespace FeatureAdvisor {
 				attrs.SetColorMatrix(mtx, System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
 				e.Graphics.DrawImage(icon, new Rectangle((this.Width - icon.Width) / 2, (this.Height - icon.Height) / 2, this.Width, this.Height),
 					0, 0, this.Width, this.Height, GraphicsUnit.Pixel, attrs);
+				attrs.Dispose();
 			}
         }
 	}
