@@ -119,14 +119,26 @@ namespace FeatureAdvisor
             SourceFile fileNode = doc.FileNodeWithoutParse as SourceFile;
             // The baseline clone is made on a pool thread so activation is not held up. Any
             // exception is swallowed, which leaves whatever entry existed before.
+            AfterParseResult queuedResult;
+            lock (_ParsedFilesLock)
+            {
+                queuedResult = _ParsedFiles[documentPath];
+            }
             ThreadPool.QueueUserWorkItem(delegate(object state)
             {
                 try
                 {
                     if (_ParsedFiles != null && state != null)
                     {
-                        _ParsedFiles[documentPath] = 
-                            new AfterParseResult((state as SourceFile).Clone() as SourceFile, null);                        
+                        AfterParseResult clonedResult = 
+                            new AfterParseResult((state as SourceFile).Clone() as SourceFile, null);
+                        lock (_ParsedFilesLock)
+                        {
+                            if (_ParsedFiles[documentPath] == queuedResult)
+                            {
+                                _ParsedFiles[documentPath] = clonedResult;
+                            }
+                        }
                     }
                 }
                 catch
@@ -181,7 +193,11 @@ namespace FeatureAdvisor
             List<SourcePoint> sourcePoints = new List<SourcePoint>() { _OldCaret, _NewCaret };
             _OldCaret = _NewCaret;
             string fileName = ea.FileName;
-            AfterParseResult oldResult = _ParsedFiles[fileName];
+            AfterParseResult oldResult;
+            lock (_ParsedFilesLock)
+            {
+                oldResult = _ParsedFiles[fileName];
+            }
             AfterParseResult newResult = new AfterParseResult(fileNode, ea.Errors);
             bool oldResultHasErrors;
 
@@ -214,7 +230,10 @@ namespace FeatureAdvisor
             newResult.FileNode = (fileNode.Clone() as SourceFile);
             // The snapshot is replaced before any suppression check below, so a suppressed edit
             // such as a paste still moves the baseline forward and is never advised on later.
-            _ParsedFiles[fileName] = newResult;
+            lock (_ParsedFilesLock)
+            {
+                _ParsedFiles[fileName] = newResult;
+            }
 
             // Each check below only clears doAdvise. One-shot flags are reset as they are
             // consumed, while the counters are left to their matching After and Deactivated
@@ -324,7 +343,7 @@ namespace FeatureAdvisor
             // previous member.
             if (newElement != null || oldElement != null)
             {
-                if (newElement != oldElement)
+                if (newElement != oldElement && ea.NewPosition != null)
                 {
                     _OldCaret = ea.NewPosition.SourcePoint;
                 }
@@ -663,6 +682,7 @@ namespace FeatureAdvisor
             EventNexus.RedoExecuted += ehRedoExecuted;
             EventNexus.ClipboardChanged += ehClipboardChanged;
             EventNexus.CommandExecuting += ehCommandExecuting;
+            EventNexus.TextDocumentReloaded += ehTextDocumentReloaded;
             EventNexus.BeforeActionExecute += ehBeforeActionExecute;
             EventNexus.AfterActionExecute += ehAfterActionExecute;
             EventNexus.TextBufferChanged += ehTextBufferChanged;
@@ -737,6 +757,7 @@ namespace FeatureAdvisor
         private SourcePoint _OldCaret = SourcePoint.Empty;
         private SourcePoint _NewCaret = SourcePoint.Empty;        
         private ParsingResultCache _ParsedFiles = new ParsingResultCache();
+        private readonly object _ParsedFilesLock = new object();
         
         #endregion
 
