@@ -35,10 +35,12 @@ namespace FeatureAdvisor {
 
         public static FeatureAdvisorComparingTaskManager Instance {
             get {
-                if (_Instance == null) {
-                    _Instance = new FeatureAdvisorComparingTaskManager();
+                lock (_SyncObject) {
+                    if (_Instance == null) {
+                        _Instance = new FeatureAdvisorComparingTaskManager();
+                    }
+                    return _Instance;
                 }
-                return _Instance;
             }
         }
 
@@ -71,23 +73,29 @@ namespace FeatureAdvisor {
         }
 
         public static void Stop() {
-            if (_Instance != null) {
-                foreach (FeatureAdvisorComparingTask task in _Instance._Tasks) {
-                    try {
-                        task.Stop();
-                    } catch (Exception exception) {
-                        LogBase<Log>.SendException(exception);
+            lock (_SyncObject) {
+                if (_Instance != null) {
+                    foreach (FeatureAdvisorComparingTask task in _Instance._Tasks.ToArray()) {
+                        try {
+                            task.Stop();
+                        } catch (Exception exception) {
+                            LogBase<Log>.SendException(exception);
+                        }
                     }
+                    // The watcher loop ends on its next check; a later Instance access creates a new
+                    // manager, resets _StopWork and starts a new thread.
+                    _StopWork = true;
+                    _Instance = null;
                 }
-                // The watcher loop ends on its next check; a later Instance access creates a new
-                // manager, resets _StopWork and starts a new thread.
-                _StopWork = true;
-                _Instance = null;
             }
         }
 
         private static void Work() {
-            while (!_StopWork) {
+            FeatureAdvisorComparingTaskManager manager;
+            lock (_SyncObject) {
+                manager = _Instance;
+            }
+            while (!_StopWork && manager == _Instance) {
                 ProcessQueue();
                 // Waits 1000 ms between passes, so a task may run up to about 6000 ms before it is
                 // stopped.
