@@ -34,7 +34,7 @@ namespace FeatureAdvisor
 			}
 
 			int d = 1;
-			for (IElement parent = Node.Parent; parent != null && parent != root; parent = parent.Parent)
+			for (IElement parent = Node.Parent; parent.Parent != null && parent != root; parent = parent.Parent)
 			{
 				d++;
 			}
