@@ -113,6 +113,8 @@ namespace FeatureAdvisor
     private void ehHintClick(object sender, MouseEventArgs ea)
     {
       // The first click on a collapsed hint only expands it; later clicks open the history window.
+      if (sender == btnClose)
+        return;
       if (_IsCollapsed)
         ExpandToBar();
       else
