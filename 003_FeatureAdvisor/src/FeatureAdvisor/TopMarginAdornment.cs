@@ -189,7 +189,9 @@ namespace FeatureAdvisor {
                                 ref double x, double clipX, Rect bounds) {
             if(_TextView == null) return;
             x = (x + 4);
-            var size = _TextView.MeasureString(STR_FeatureAdvisor, new System.Drawing.Font("Arial Black", 12));
+            var headerFont = new System.Drawing.Font("Arial Black", 12);
+            var size = _TextView.MeasureString(STR_FeatureAdvisor, headerFont);
+            headerFont.Dispose();
             double y = ((bounds.Height - size.Height) / 2) - 1;
             context.DrawString(STR_FeatureAdvisor, "Arial Black", 12, FontStyle.Normal,
                                TopMarginManager.Instance._Title, new Rect(x, y, clipX - x, size.Height));
@@ -199,7 +201,9 @@ namespace FeatureAdvisor {
                                 ref double x, double clipX, Rect bounds) {
             if(_TextView == null) return;
             x = (x + 20);
-            var size = _TextView.MeasureString(STR_Message, new System.Drawing.Font("Arial", 8));
+            var messageFont = new System.Drawing.Font("Arial", 8);
+            var size = _TextView.MeasureString(STR_Message, messageFont);
+            messageFont.Dispose();
             double y = (bounds.Height - size.Height) / 2;
             context.DrawString(STR_Message, "Arial", 8, FontStyle.Normal,
                 TopMarginManager.Instance._Foreground, new Rect(x, y, clipX > x ? clipX - x : 1, size.Height));
