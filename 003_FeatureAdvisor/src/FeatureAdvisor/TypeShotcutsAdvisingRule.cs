@@ -243,7 +243,7 @@ namespace FeatureAdvisor {
 				case LanguageElementType.Constant:
 					result = GetTypeReferenceFormConst(element, out prefix);
 					break;
-				case LanguageElementType.TypeCast:
+				case LanguageElementType.TypeCastExpression:
 					result = GetTypeReferenceFormTypeCast(element, out prefix);
 					break;
 				case LanguageElementType.Class:
@@ -294,9 +294,8 @@ namespace FeatureAdvisor {
 			string typeName = element == null ? typeRef.FullSignature : element.RootNamespaceFullName;
 			// Resolved generic names carry an arity suffix, e.g.
 			// "System.Collections.Generic.List`1" becomes "System.Collections.Generic.List" before
-			// the lookup; a name without a backtick here makes IndexOf return -1 and Substring
-			// throw.
-			if(typeRef.IsGeneric)
+			// the lookup; a name without a backtick here is used as it is.
+			if(typeRef.IsGeneric && typeName.IndexOf('`') >= 0)
 				typeName = typeName.Substring(0, typeName.IndexOf('`'));
 
 			string mnemonic = GetTypeMnemonic(typeName);
