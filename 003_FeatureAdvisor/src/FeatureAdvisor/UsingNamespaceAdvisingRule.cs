@@ -23,7 +23,7 @@ namespace FeatureAdvisor {
 
 		/// <summary>
 		/// When the category is missing the field stays null, so NsMnemonics returns null and
-		/// GetNsMnemonic throws; the lookup is retried on each access.
+		/// GetNsMnemonic finds no mnemonic; the lookup is retried on each access.
 		/// </summary>
 		private void InitNsMnemonics() {
 			TemplateCategory category = CodeRush.Templates.FindCategory("Using", "CSharp");
@@ -56,7 +56,7 @@ namespace FeatureAdvisor {
 				return string.Empty;
 
 			string nsMnemonic;
-			if(NsMnemonics.TryGetValue(reference.ToString() + ";", out nsMnemonic) && !string.IsNullOrEmpty(nsMnemonic))
+			if(NsMnemonics != null && NsMnemonics.TryGetValue(reference.ToString() + ";", out nsMnemonic) && !string.IsNullOrEmpty(nsMnemonic))
 				return nsMnemonic;
 
 			return string.Empty;
