@@ -85,9 +85,9 @@ namespace CR_DebuggerVisualizer {
       // Earlier catch clauses are faded as one range, from the nearest previous one back to the
       // first one; the walk stops at the first sibling that is not a Catch.
       for (Catch current = catchStatement.PreviousCodeSibling as Catch; current != null; current = current.PreviousCodeSibling as Catch) {
-        if (firstLinePoint.IsEmpty)
-          firstLinePoint = current.Range.Start;
-        lastLinePoint = current.Range.End;
+        if (lastLinePoint.IsEmpty)
+          lastLinePoint = current.Range.End;
+        firstLinePoint = current.Range.Start;
       }
       if (!firstLinePoint.IsEmpty && !lastLinePoint.IsEmpty)
         return new DeadCodeTextClassification(new SourceRange(firstLinePoint, lastLinePoint));
