@@ -24,10 +24,10 @@ namespace CR_DebuggerVisualizer
 			if (runtimeValue.IsNull)
 				return new Dt.PrimitiveExpression(currentValue);
 			string runtimeType = runtimeValue.ClrType;
-			// For a built-in runtime type, the declared static type is used for dispatch instead,
+			// For a built-in runtime type, the declared static type (unless it is System.Object) is used for dispatch instead,
 			// so an enum whose value reports its underlying type is still routed to the enum
 			// branch below.
-			if (language.SupportsCheckBuiltInType && staticType != null && CodeRush.Language.IsBuiltInType(runtimeType, language))
+			if (language.SupportsCheckBuiltInType && staticType != null && staticType.FullName != "System.Object" && CodeRush.Language.IsBuiltInType(runtimeType, language))
 				runtimeType = staticType.FullName;
 			// Enums are checked first, before any name match, because their runtime type name may
 			// still be a built-in numeric type.
@@ -441,9 +441,9 @@ namespace CR_DebuggerVisualizer
 			Dt.ExpressionCollection args = new Dt.ExpressionCollection();
 			// Days and milliseconds are left out when they are "0". This gives the three argument
 			// form (h, m, s), the four argument form (d, h, m, s) or the five argument form. A
-			// zero day with nonzero milliseconds gives (h, m, s, ms), and no TimeSpan constructor
-			// takes that. The comparison is textual, so only the exact text "0" counts as zero.
-			if (days.Value != "0")
+			// zero day with nonzero milliseconds still emits the day, giving the five argument
+			// form. The comparison is textual, so only the exact text "0" counts as zero.
+			if (days.Value != "0" || milliseconds.Value != "0")
 			{
 				args.Add(new Dt.PrimitiveExpression(days.Value));
 			}
