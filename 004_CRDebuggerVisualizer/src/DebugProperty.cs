@@ -20,6 +20,7 @@ namespace CR_DebuggerVisualizer
 		private EvaluateExpressionResult _EvaluationResult;
         private readonly IVSDebuggerEngine _VsDebugger;
 		private Dictionary<Guid, List<DebugProperty>> _SubProperties;
+		private List<DebugProperty> _LookedUpProperties;
 
 		public static DebugProperty CreateFrom(IDebugProperty2 property, IVSDebuggerEngine vsDebugger, bool includeSideEffects)
 		{
@@ -164,7 +165,13 @@ namespace CR_DebuggerVisualizer
 				{
 					var subProperty = new DebugProperty(property, _VsDebugger, _IncludeSideEffects, null, true);
 					if (subProperty.Name == name)
+					{
+						if (_LookedUpProperties == null)
+							_LookedUpProperties = new List<DebugProperty>();
+						_LookedUpProperties.Add(subProperty);
 						return subProperty;
+					}
+					subProperty.Dispose();
 				}
 			}
 			return null;
@@ -316,6 +323,14 @@ namespace CR_DebuggerVisualizer
 					{
 						prop.Dispose();
 					}
+				}
+			}
+
+			if (_LookedUpProperties != null)
+			{
+				foreach (var prop in _LookedUpProperties)
+				{
+					prop.Dispose();
 				}
 			}
 
