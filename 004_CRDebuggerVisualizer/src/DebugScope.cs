@@ -246,7 +246,7 @@ namespace CR_DebuggerVisualizer
     /// A name-only marker with no source location. Its trace coordinates are -1, and its range and
     /// file name are empty.
     /// </summary>
-    [DebuggerDisplay("Id")]
+    [DebuggerDisplay("{Id}")]
     class SentinelScope : IDebugScope
     {
         private readonly string _Name;
