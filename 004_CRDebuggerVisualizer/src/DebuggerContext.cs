@@ -379,8 +379,8 @@ namespace CR_DebuggerVisualizer
         /// <summary>
         /// Moves the stack to the deepest later frame whose line info the first frame can unwind
         /// to. The loop continues after each match, so the last matching index wins. Each UnwindTo
-        /// index is taken from the original stack, because FrameCount and the indexer are read from
-        /// the updated callStack.
+        /// index is taken from the original stack, and FrameCount and the indexer are read from
+        /// the original stack as well.
         /// </summary>
         ICallStack UnwindExceptionStackTrace(ICallStack callStack)
         {
@@ -390,6 +390,7 @@ namespace CR_DebuggerVisualizer
             StackLineInfo first = firstFrame.StackLineInfo;
             if (first == null)
                 return callStack;
+            ICallStack result = callStack;
             for (int i = 1; i < callStack.FrameCount; i++)
             {
                 IStackFrame nextFrame = callStack[i];
@@ -399,9 +400,9 @@ namespace CR_DebuggerVisualizer
                 if (info1 == null)
                     continue;
                 if (first.CanUnwindTo(info1))
-                    callStack = callStack.UnwindTo(i);
+                    result = callStack.UnwindTo(i);
             }
-            return callStack;
+            return result;
         }
         public DebuggerContext(ICallStack callStack, LocalsCache localsCache, ArgumentsCache argumentsCache, ExpressionTreeCache expressionsCache)
         {
