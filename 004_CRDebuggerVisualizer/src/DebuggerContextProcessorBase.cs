@@ -194,9 +194,10 @@ namespace CR_DebuggerVisualizer
             SourceRange tileRange = new SourceRange(nextStatementLocation.Line, nextStatementLocation.Offset - 2, nextStatementLocation.Line, nextStatementLocation.Offset);
             if(tileRange.IsEmpty) 
                 return null;
-            if (GetNextStatementIconData(tileRange, nextStatementLocation) == null) 
+            TileIconData iconData = GetNextStatementIconData(tileRange, nextStatementLocation);
+            if (iconData == null) 
                 return null;
-            return new DocumentTileIconFactory(tileRange, null, null);
+            return new DocumentTileIconFactory(tileRange, new BooleanConditionPainter(), iconData);
         }
 
         protected bool IsVbLanguage(LanguageElement element)
