@@ -153,10 +153,11 @@ namespace CR_DebuggerVisualizer {
           if( pThread.GetThreadId(out id) != VSConstants.S_OK )
             return VSConstants.S_OK;
 
-          // A thread can be recorded more than once here, but the statement-changed branch removes
-          // only one entry each time. Until a statement change arrives for that thread, the id
+          // A thread is recorded only once here, so the statement-changed branch removes its single
+          // entry. Until a statement change arrives for that thread, the id
           // stays listed and the exception event has not yet been raised.
-          this._ThreadsWithExceptions.Add(id);
+          if( !this._ThreadsWithExceptions.Contains(id) )
+            this._ThreadsWithExceptions.Add(id);
           this.RemoveCustomBreakpoints();
           return VSConstants.S_OK;
         }
@@ -348,13 +349,14 @@ namespace CR_DebuggerVisualizer {
     /// later Start can resume. Only the caches, subscriptions and trace state are dropped.
     /// </summary>
     public void Stop(bool debuggerStopped) {
-      if( _ActiveContext != null && _ActiveContext.File != null ) {
+      if( _ExpressionsCache != null && _ActiveContext != null && _ActiveContext.File != null ) {
         // The expansion state of every tree in the active document is saved before the cache
         // itself is persisted and then set to null.
         foreach( ExpressionTree tree in _ActiveContext.GetExpressionTrees() )
           _ExpressionsCache.SaveExpansionState(tree, _ActiveContext.TextDocument);
       }
-      this._ExpressionsCache.SaveExpandedExpressionTreesToCache();
+      if( this._ExpressionsCache != null )
+        this._ExpressionsCache.SaveExpandedExpressionTreesToCache();
       if( debuggerStopped && _ShellDebugger != null ) {
         _ShellDebugger.UnadviseDebugEventCallback(this);
         _ShellDebugger = null;
