@@ -995,7 +995,7 @@ namespace CR_DebuggerVisualizer {
 			using (DecoupledStorage storage = OptCustomExpressions.Storage) {
 				DynamicExpressionList expressions = new DynamicExpressionList();
 				expressions.LoadFromStorage(storage);
-				AddDynamicExpression addDynamicExpression = GetAddDynamicExpressionForm(expressions, type);
+				using (AddDynamicExpression addDynamicExpression = GetAddDynamicExpressionForm(expressions, type))
 				// The storage is written only when the dialog returns OK. The using block disposes
 				// the storage on every path, including the early return below.
 				if (addDynamicExpression != null && addDynamicExpression.ShowDialog(CodeRush.IDE) == DialogResult.OK) {
