@@ -146,7 +146,7 @@ namespace CR_DebuggerVisualizer
                 sb.Append(qualifiedExpression.Substring(previousIndex));
 
             // Avoid double escape
-            sb.Replace(@"\\{", "{").Replace(@"\\}", "}");
+            sb.Replace(@"\{", "{").Replace(@"\}", "}");
             return sb.ToString();
         }
 
