@@ -47,11 +47,11 @@ namespace CR_DebuggerVisualizer
 
         /// <summary>
         /// A range that begins exactly where the other one ends also counts as after it, so ranges
-        /// that only touch are ordered without looking at containment.
+        /// that only touch are ordered by position, unless the first one encloses the other.
         /// </summary>
         private bool RangeStartsAfter(SourceRange firstRange, SourceRange secondRange)
         {
-            return firstRange.StartsAfter(secondRange) || (firstRange.Start.CompareTo(secondRange.End) == 0);
+            return firstRange.StartsAfter(secondRange) || (firstRange.Start.CompareTo(secondRange.End) == 0 && !firstRange.Contains(secondRange));
         }
         #endregion
     }
