@@ -339,15 +339,15 @@ namespace CR_DebuggerVisualizer {
         /// <summary>
         /// Finds the leftmost start and rightmost end column of the outlining adornments on the
         /// line that reach below verticalTreshold, together with the lowest extent at each edge.
-        /// The defaults of 500 and 1 mean no match. The HasAdornments guard checks the general
-        /// adornment factories even though the loop reads the outlining adornments.
+        /// The defaults of 500 and 1 mean no match. The HasOutliningAdornments guard checks the
+        /// outlining adornment factories that the loop reads.
         /// </summary>
         void CalculateAdornmentsOffsets(TextView view, int line, double verticalTreshold, out int adornmentsStart, out double adornmentsStartHeight, out int adornmentsEnd, out double adornmentsEndHeight) {
             adornmentsStart = 500;
             adornmentsEnd = 1;
             adornmentsStartHeight = 0;
             adornmentsEndHeight = 0;
-            if (!HasAdornments) return;
+            if (!HasOutliningAdornments) return;
             foreach (TextDocumentAdornment adornment in OutliningAdornments) {
                 IRequireLineTransformation lineTransformationProvider = adornment as IRequireLineTransformation;
                 if (lineTransformationProvider == null)
