@@ -64,9 +64,8 @@ namespace CR_DebuggerVisualizer {
       double verticalOffset = endRect.TopLeft.Y + lineHeight - startRect.TopLeft.Y;
 
       var startPoint = startRect.TopLeft.Offset(0, verticalOffset);
-      // The end point's X is shifted left by the start rect's right edge, so it is not the plain
-      // end rect position.
-      var endPoint = endRect.TopRight.Offset(-startRect.TopRight.X, verticalOffset);
+      // The end point sits at the end rect's right edge, on the same baseline as the start point.
+      var endPoint = endRect.TopRight.Offset(0, lineHeight);
 
       _Painter.DrawEpseUnderline(context, startPoint, endPoint);
     }
