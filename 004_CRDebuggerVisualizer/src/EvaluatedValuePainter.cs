@@ -58,8 +58,8 @@ namespace CR_DebuggerVisualizer
 			}
 		/// <summary>
 		/// Each entry is the total character count from that run to the end. For runs "ab", "c",
-		/// "def" the result is 6, 4, 3. A null Value throws here even though RenderValueText skips
-		/// nulls.
+		/// "def" the result is 6, 4, 3. A null Value counts as zero characters, as RenderValueText
+		/// skips nulls.
 		/// </summary>
 		int[] CalculatePadSize(FormattedString[] displayValue)
 			{
@@ -67,7 +67,7 @@ namespace CR_DebuggerVisualizer
 			int length = 0;
 			for (int i = displayValue.Length - 1; i >= 0; i--)
 				{
-				length += displayValue[i].Value.Length;
+				length += displayValue[i].Value == null ? 0 : displayValue[i].Value.Length;
 				result[i] = length;
 				}
 			return result;
