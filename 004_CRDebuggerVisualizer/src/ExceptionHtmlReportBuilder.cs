@@ -64,6 +64,10 @@ namespace CR_DebuggerVisualizer
     {
       return ColorTranslator.ToHtml(color.Color);
     }
+    static string HtmlEscape(string text)
+    {
+      return text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
+    }
     void AddExceptionType(StringBuilder builder, string type)
     {
       if (String.IsNullOrEmpty(type))
@@ -84,7 +88,7 @@ namespace CR_DebuggerVisualizer
       if (String.IsNullOrEmpty(message))
         return;
       // Carriage returns are dropped so "\r\n" and "\n" each produce exactly one <br>.
-      message = message.Replace("\r", String.Empty).Replace("\n", @"<br>");
+      message = HtmlEscape(message).Replace("\r", String.Empty).Replace("\n", @"<br>");
       builder.AppendFormat(STR_MessageFormat, message);
       builder.AppendLine();
     }
@@ -92,7 +96,7 @@ namespace CR_DebuggerVisualizer
     {
       if (String.IsNullOrEmpty(source))
         return;
-      builder.AppendFormat(STR_SourceFormat, source);
+      builder.AppendFormat(STR_SourceFormat, HtmlEscape(source));
       builder.AppendLine();
     }
     void AddExceptionHResult(StringBuilder builder, string hResult)
