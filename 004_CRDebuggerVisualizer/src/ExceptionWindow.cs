@@ -552,6 +552,15 @@ namespace CR_DebuggerVisualizer
             if (!(ea.OptionsPages.Contains(typeof(OptExceptionWindow)) || ea.OptionsPages.Contains(typeof(OptCallStack))))
                 return;
             Options.Load();
+            _StackViewLatched = true;
+            try
+            {
+                LoadSettings();
+            }
+            finally
+            {
+                _StackViewLatched = false;
+            }
             RefreshInfoInBrowser();
         }
 
