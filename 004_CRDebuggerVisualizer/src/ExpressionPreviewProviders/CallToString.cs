@@ -56,7 +56,7 @@ namespace CR_DebuggerVisualizer.ExpressionPreviewProviders
             }
 
             // For a ToString result "abc" the display text becomes {abc}.
-            string displayValue = "{" + result.Value + "}";
+            string displayValue = "{" + runtimeValue.Value + "}";
 
             // Discarded when the text is not meaningful, or when it is just the type name, as
             // happens when ToString is not overridden.
