@@ -40,9 +40,8 @@ namespace CR_DebuggerVisualizer.ExpressionProcessors
 
                     code = info.CreateTemplateCode();
                     info.Add(new PreRoslynExpressionTreeNodeData(currentExpressionLookup.RightSide, code));
-                    // This replaces the outer sanitized right side again, not the nested one found
-                    // in this pass.
-                    ReplaceWithTemplate(sanitizedExpression.RightSide, code);
+                    // This replaces the nested sanitized right side found in this pass.
+                    ReplaceWithTemplate(currentSanitizedExpressionLookup.RightSide, code);
 
                     currentExpression = currentExpressionLookup;
                     currentSanitizedExpression = currentSanitizedExpressionLookup;
@@ -54,7 +53,7 @@ namespace CR_DebuggerVisualizer.ExpressionProcessors
             info.Add(new PreRoslynExpressionTreeNodeData(currentExpression.LeftSide, code));
             // currentExpression is the deepest matched assignment here, so its left side is the
             // last operand in the chain.
-            ReplaceWithTemplate(sanitizedExpression.LeftSide, code);
+            ReplaceWithTemplate(currentSanitizedExpression.LeftSide, code);
 
             info.TemplatedCode = codeGen.GenerateSanitizedExpression(sanitizedExpression);
         }
