@@ -326,10 +326,10 @@ namespace CR_DebuggerVisualizer
             foreach (ExpressionTreeNode child in children)
             {
                 // The parent waits until every child is evaluated. Scanning stops at the first
-                // non-conclusive child, so later operands of a short-circuited boolean are not
+                // conclusive child, so later operands of a short-circuited boolean are not
                 // required.
                 if (!child.IsEvaluated) return;
-                if (child.BooleanConclusive == BooleanConclusiveness.NotConclusive) break;
+                if (child.BooleanConclusive != BooleanConclusiveness.NotConclusive) break;
             }
             node.Evaluate(evaluator, vsDebugger, cache, reason);
             TryEvaluateParent(evaluator, vsDebugger, cache, reason, node.Parent);
