@@ -105,6 +105,8 @@ namespace CR_DebuggerVisualizer
 				return;
 
 
+			UnbindExpressionTree();
+
 			// Must be set before BindExpressionTree and CalculateStickPoint, which both read the
 			// active view.
 			_ActiveView = textView;
