@@ -80,7 +80,9 @@ namespace CR_DebuggerVisualizer
 			backgroundClipPath.AddLine(width - 5, height, 5, height);
 			backgroundClipPath.AddArc(0, height - CornerDiameter - 1, CornerDiameter, CornerDiameter, -270, 90);
 			backgroundClipPath.CloseFigure();
-			return new Region(backgroundClipPath);
+			Region region = new Region(backgroundClipPath);
+			backgroundClipPath.Dispose();
+			return region;
 		}
 		public Size CalculateSize(ExpressionTree tree)
 			{
