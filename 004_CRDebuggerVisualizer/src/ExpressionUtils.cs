@@ -432,7 +432,8 @@ namespace CR_DebuggerVisualizer {
             // Expressions inside a With block depend on each enclosing With target, so side-effect
             // calls in every outer With expression are collected too, walking outward until no
             // enclosing With remains.
-            for(Expression parentExpression = GetParentWithExpression(expr); parentExpression != null; parentExpression = GetParentWithExpression(parentExpression))
+            Expression parentExpression = GetParentWithExpression(expr);
+            if(parentExpression != null)
                 list.AddRange(GetEpseCalls(parentExpression, analyzedExpressions, declarationCache, vsDebugger));
             return list;
         }
