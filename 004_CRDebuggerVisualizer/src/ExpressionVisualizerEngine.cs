@@ -311,6 +311,11 @@ namespace CR_DebuggerVisualizer {
 					_ActiveTextView.Caret.MoveTo(caretPosition);
 					RestoreSelection();
 				}
+				else if (_SelectionState != null)
+				{
+					_SelectionState.Dispose();
+					_SelectionState = null;
+				}
 				_ActiveTextView.ShowCaret();
 				_ActiveTextView = null;
 				_ActiveTextDocument = null;
@@ -397,12 +402,12 @@ namespace CR_DebuggerVisualizer {
 		/// </summary>
 		void FocusCore(ExpressionTree expressionTree, bool updateTreeAdornments)
 		{
-			if (expressionTree == this._ActiveExpressionTree)
+			if (expressionTree == null || expressionTree == this._ActiveExpressionTree)
 				return;
 
 			TextView textView = this._ActiveTextView;
 			this.Deactivate(false, updateTreeAdornments);
-			// expressionTree is not checked for null. The next and previous lookups return null
+			// expressionTree is checked for null above. The next and previous lookups return null
 			// when no tree qualifies.
 			this.ActivateCore(textView, expressionTree, expressionTree.FocusedNode ?? expressionTree.TopNode, false, updateTreeAdornments);
 		}
@@ -936,9 +941,8 @@ namespace CR_DebuggerVisualizer {
 			for (int i = 0; i < moveDownKeyNames.Length; i++)
 			{
 				string keyName = moveDownKeyNames[i];
-				// Assumes ActionToKeyNames returns an array for the open action. A null here
-				// throws, because only the move down result is checked.
-				if (openKeyNames.Contains(keyName))
+				// ActionToKeyNames may return null for the open action when no key is bound to it.
+				if (openKeyNames != null && openKeyNames.Contains(keyName))
 					continue;
 				if (!string.IsNullOrEmpty(keyNamesString))
 					keyNamesString += _ShortcutsHint.OrText;
