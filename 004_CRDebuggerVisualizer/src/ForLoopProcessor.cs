@@ -352,9 +352,12 @@ namespace CR_DebuggerVisualizer
             if (isConditionsatisfied == null || !isConditionsatisfied.HasValue)
                 return null;
 
-            // Any boolean result, true or false, leads to the first body statement; a non-boolean
-            // or failed evaluation yields null.
-            if (isConditionsatisfied.Value.IsBooleanFalse || isConditionsatisfied.Value.IsBooleanTrue)
+            // A true result means the loop variable has passed the bound, so execution leaves the
+            // loop; a false result leads to the first body statement; a non-boolean or failed
+            // evaluation yields null.
+            if (isConditionsatisfied.Value.IsBooleanTrue)
+                return GetNextStatementElement(vbForLoop, StatementEntryPoint.FailedCondition, out nextStatementPoint);
+            if (isConditionsatisfied.Value.IsBooleanFalse)
             {
                 if (firstNode != null)
                 {
