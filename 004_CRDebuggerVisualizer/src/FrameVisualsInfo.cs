@@ -162,6 +162,8 @@ namespace CR_DebuggerVisualizer
 			var affectedLines = new SortedSet<int>( ReverseComparer<int>.Default );
 			foreach (var elementVisualInfo in newElementVisualInfos)
 			{
+				if (elementVisualInfo.Location == null)
+					continue;
 				for (int i = elementVisualInfo.Location.Range.Start.Line; i <= elementVisualInfo.Location.Range.End.Line; i++)
 					affectedLines.Add(i);
 			}
