@@ -116,7 +116,7 @@ namespace CR_DebuggerVisualizer
             // past "Then" (five columns on) in VB, so it sits after the syntax.
             int closingParenthesisOffset = currentLine.IndexOf(")", expressionEnd.Offset - 1);
             SourcePoint adornmentPoint = closingParenthesisOffset == -1 ? expressionEnd : new SourcePoint(expressionEnd.Line, closingParenthesisOffset + 2);
-            int vbThenKeywordOffset = currentLine.IndexOf("Then", adornmentPoint.Offset - 1);
+            int vbThenKeywordOffset = IsVbLanguage(ifStatement) ? currentLine.IndexOf("Then", adornmentPoint.Offset - 1) : -1;
             adornmentPoint = vbThenKeywordOffset == -1 ? adornmentPoint : new SourcePoint(expressionEnd.Line, vbThenKeywordOffset + 5);
 
 
