@@ -116,7 +116,10 @@ namespace CR_DebuggerVisualizer
         {
             if (loop.NodeCount == 0)
                 return false;
-            return GetFirstNode(loop).Range.Contains(activeElement.Range.Start);
+            LanguageElement firstNode = GetFirstNode(loop);
+            if (firstNode == null)
+                return false;
+            return firstNode.Range.Contains(activeElement.Range.Start);
         }
 
         /// <summary>
