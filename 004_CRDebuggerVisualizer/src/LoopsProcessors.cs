@@ -239,13 +239,13 @@ namespace CR_DebuggerVisualizer
         }
         
         /// <summary>
-        /// Builds text of the form expr.GetEnumerator().Current, using the language's own member
+        /// Builds text of the form expr.GetEnumerator().MoveNext(), using the language's own member
         /// access operator, so the debugger can evaluate it.
         /// </summary>
         private string GetIEnumerableCurrentExpresionToEvaluate(Expression forEachLoopExpression)
         {
             string generatedExpression = CodeRush.Language.GenerateElement(forEachLoopExpression);
-            return String.Format("{0}{1}GetEnumerator(){1}Current",
+            return String.Format("{0}{1}GetEnumerator(){1}MoveNext()",
                                  generatedExpression, CodeRush.Language.TypeAccessOperator);
         }
 
