@@ -78,8 +78,10 @@ namespace CR_DebuggerVisualizer
 
 			foreach(var part in parts)
 				{
+				var lengthBefore = sb.Length;
 				Format.AppendPart(sb, part, partIndex, MaxAcronymLength);
-				partIndex++;
+				if(sb.Length != lengthBefore)
+					partIndex++;
 				}
 
 			if(!string.IsNullOrEmpty(Suffix))
@@ -106,10 +108,10 @@ namespace CR_DebuggerVisualizer
 		private int CalculateExpectedNameLength(string name, string[] parts)
 		{
 			// Assumes one InterPartString between each pair of parts; with zero parts the middle
-			// term turns negative, so the capacity is only an estimate.
+			// term is zero, and the capacity is only an estimate.
 			return
 				name.Length
-				+ (string.IsNullOrEmpty(Format.InterPartString) ? 0 : Format.InterPartString.Length * (parts.Length - 1))
+				+ (string.IsNullOrEmpty(Format.InterPartString) ? 0 : Format.InterPartString.Length * Math.Max(0, parts.Length - 1))
 				+ (string.IsNullOrEmpty(Prefix) ? 0 : Prefix.Length)
 				+ (string.IsNullOrEmpty(Suffix) ? 0 : Suffix.Length);
 		}
@@ -138,7 +140,7 @@ namespace CR_DebuggerVisualizer
 				return name.Substring(Prefix.Length);
 
 			// Example: Prefix "m_", Suffix "Ex", name "m_FooEx" gives "Foo".
-			return name.Substring(Prefix.Length, name.Length - Prefix.Length - Suffix.Length);
+			return name.Substring(Prefix.Length, Math.Max(0, name.Length - Prefix.Length - Suffix.Length));
 		}
 
 		private string CleanIllegalPrefix(string name)
