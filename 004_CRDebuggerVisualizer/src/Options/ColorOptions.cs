@@ -261,7 +261,9 @@ namespace CR_DebuggerVisualizer.Options
 				{
 					using (Graphics gfx = control.CreateGraphics())
 					{
-						SizeF sizef = gfx.MeasureString(("J"), new System.Drawing.Font(fontName, fontSize));
+						SizeF sizef;
+						using (System.Drawing.Font measureFont = new System.Drawing.Font(fontName, fontSize))
+							sizef = gfx.MeasureString(("J"), measureFont);
 						// The measured height of "J" is floored and raised to at least 13 pixels,
 						// then divided by the DPI scale so the stored height is in 96-DPI units.
 						// For example, a 19.6 pixel height at 144 DPI floors to 19, and 19 / 1.5
