@@ -147,9 +147,9 @@ namespace CR_DebuggerVisualizer.Options
             else
                 btnDeleteItem.Enabled = true;
             // Replace is enabled when the entry is valid, a node is focused, the type/template
-            // pair does not collide with another entry (keeping the same type is allowed), and at
+            // pair does not collide with another entry (keeping the focused entry's own pair is allowed), and at
             // least one field differs from the focused entry.
-            if (isValidEntry && activeEntry != null && (list.Contains(type, temlpate) == false || activeEntry.Type == type) &&
+            if (isValidEntry && activeEntry != null && (list.Contains(type, temlpate) == false || (activeEntry.Type == type && activeEntry.Template == temlpate)) &&
                 (activeEntry.Type != type || activeEntry.Template != temlpate || activeEntry.IsDefault != ceIsDefault.Checked || activeEntry.IsEnabled != ceIsEnabled.Checked))
                 btnReplaceItem.Enabled = true;
             else
