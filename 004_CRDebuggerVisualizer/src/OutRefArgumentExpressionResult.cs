@@ -20,7 +20,9 @@ namespace CR_DebuggerVisualizer {
 		public override void Evaluate(IExpressionEvaluator evaluator, IVSDebuggerEngine vsDebugger, IDeclarationCache cache, EvaluateExpressionReason reason, EvaluationOptions options) {
 			// On leave, the before-call value is put back into Result first, so the base change
 			// and stale logic compares the after-call value against it.
+			IEvaluationResult currentResult = null;
 			if(reason == EvaluateExpressionReason.CurrentStatementLeave) {
+				currentResult = _CurrentResult;
 				Result = _CurrentResult;
 				_CurrentResult = null;
 			}
@@ -34,6 +36,8 @@ namespace CR_DebuggerVisualizer {
 					Result = null;
 				}
 			}
+			else if(reason == EvaluateExpressionReason.CurrentStatementLeave)
+				_CurrentResult = currentResult;
 			else if(reason != EvaluateExpressionReason.ManualRefresh)
 				_CurrentResult = null;
 		}
