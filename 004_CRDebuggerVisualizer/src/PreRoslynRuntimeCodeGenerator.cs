@@ -210,10 +210,10 @@ namespace CR_DebuggerVisualizer {
 			foreach(Expression reference in refs) {
 				var arrayCreateExpr = reference.Parent as ArrayCreateExpression;
 				// An array creation with an unnamed element type is resolved to find the base
-				// type. The result of Resolve is used without a null check.
+				// type. When Resolve returns nothing, no type is found and nothing is expanded.
 				if(arrayCreateExpr != null && string.IsNullOrEmpty(reference.Name)) {
 					var typeRef = arrayCreateExpr.Resolve(DebuggerVisualizerPlugIn.Resolver) as ITypeReferenceExpression;
-					var typeDecl = cache.FindDeclaration(typeRef.BaseType) as ITypeElement;
+					var typeDecl = typeRef == null ? null : cache.FindDeclaration(typeRef.BaseType) as ITypeElement;
 					result = ExpandTypeReference(result, cache, reference, typeDecl);
 				} else {
 					var typeDecl = cache.FindDeclaration(reference) as ITypeElement;
