@@ -97,13 +97,17 @@ namespace CR_DebuggerVisualizer
             DebugProperty frameProperty = DebugProperty.CreateFrom(property2, vsDebugger, false);
             // Both lists come from the same frame property. A null from either filter leaves that
             // list null, so the lazy getters will retry on their next read.
-            IEnumerable<DebugProperty> localsProperties = frameProperty.GetSubProperties(DebuggerFilterGuids.FilterAllLocals);
+            IEnumerable<DebugProperty> localsProperties = _LocalsProperties == null ? frameProperty.GetSubProperties(DebuggerFilterGuids.FilterAllLocals) : null;
             if (localsProperties != null)
                 _LocalsProperties = localsProperties.ToList();
 
-            IEnumerable<DebugProperty> argsProperties = frameProperty.GetSubProperties(DebuggerFilterGuids.FilterArgs);
+            IEnumerable<DebugProperty> argsProperties = _ArgsProperties == null ? frameProperty.GetSubProperties(DebuggerFilterGuids.FilterArgs) : null;
             if (argsProperties != null)
                 _ArgsProperties = argsProperties.ToList();
+
+            // The lists hold the frame property's children, so only its own COM object is released.
+            if (System.Runtime.InteropServices.Marshal.IsComObject(property2))
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(property2);
         }
 
         /// <summary>
