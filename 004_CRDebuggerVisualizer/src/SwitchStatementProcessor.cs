@@ -37,7 +37,10 @@ namespace CR_DebuggerVisualizer {
       // Cases with clauses are the Select Case form, left to the case processor.
       if (caseStatements[0].CaseClauses != null && caseStatements[0].CaseClauses.Clauses != null && caseStatements[0].CaseClauses.Clauses.Count > 0)
         return null;
-      Case matchingCase = FindMatchingCase(context, caseStatements, switchExpressionTree.TopNode.EvaluatedValue);
+      bool allCasesAreEvaluated;
+      Case matchingCase = FindMatchingCase(context, caseStatements, switchExpressionTree.TopNode.EvaluatedValue, out allCasesAreEvaluated);
+      if (matchingCase == null && !allCasesAreEvaluated)
+        return null;
       SourceRange matchingCodeRange = FindMatchingCodeRange(matchingCase);
       return new ElementVisualInfo(new LanguageElementLocation(switchStatement), GetDeadCaseClassifications(caseStatements, matchingCase, matchingCodeRange));
     }
@@ -45,8 +48,8 @@ namespace CR_DebuggerVisualizer {
     /// Matches by comparing evaluated values as strings. Default is returned only when every case
     /// evaluated; if any failed, null means unknown.
     /// </summary>
-    static Case FindMatchingCase(IDebuggerContext context, ICaseStatementCollection caseStatements, string evaluatedValue) {
-      bool allCasesAreEvaluated = true;
+    static Case FindMatchingCase(IDebuggerContext context, ICaseStatementCollection caseStatements, string evaluatedValue, out bool allCasesAreEvaluated) {
+      allCasesAreEvaluated = true;
       Case defaultCase = null;
       foreach (object obj in (IEnumerable)caseStatements) {
         Case caseStatement = obj as Case;
