@@ -273,7 +273,7 @@ namespace CR_DebuggerVisualizer
                 RuntimeArgument otherItem = other.MethodParameters.FirstOrDefault(a => a.Name == item.Name);
                 if (otherItem == null)
                     return false;
-                if (otherItem.Type.FullName != item.Type.FullName)
+                if ((otherItem.Type != null ? otherItem.Type.FullName : null) != (item.Type != null ? item.Type.FullName : null))
                     return false;
                 if (otherItem.Value.Type != item.Value.Type)
                     return false;
