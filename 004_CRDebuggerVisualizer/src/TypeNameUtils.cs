@@ -134,9 +134,10 @@ namespace CR_DebuggerVisualizer
 				string endTypeDelimiter = String.Empty;
 				if (delimeterIndex != cursorIndex)
 				{
-					clrType = evaluatedType.Substring(cursorIndex, delimeterIndex - cursorIndex);
-					if (CodeRush.Language.IsBuiltInType(clrType, language)) 
-						clrType = CodeRush.Language.GetFullTypeName(clrType, language);
+					string typeSegment = evaluatedType.Substring(cursorIndex, delimeterIndex - cursorIndex);
+					if (CodeRush.Language.IsBuiltInType(typeSegment, language)) 
+						typeSegment = CodeRush.Language.GetFullTypeName(typeSegment, language);
+					clrType += typeSegment;
 				}
 				else
 					endTypeLength = CalculateEndTypeDelimiterLength(language, evaluatedType[delimeterIndex]);
