@@ -163,6 +163,9 @@ namespace CR_DebuggerVisualizer {
         /// </summary>
         public static ElementVisualInfo CreateMethodExpressionVisualInfo(IExpressionResult result, IEnumerable<FormattedString> formattedValue, MethodLocation location) {
             ExpressionTreeNodeState state = new ExpressionTreeNodeState();
+            if (result == null) {
+                return new ElementVisualInfo(location);
+            }
             ValueAdornmentRect expressionValueLocation = new ValueAdornmentRect(location, 1, formattedValue, !result.EvaluationThrewException && result.IsEvaluated, true, false);
             IAdornmentFactory methodNameAdornment = GetMethodNameAdornmentFactory(expressionValueLocation, result, state, formattedValue);
             if (methodNameAdornment != null) {
