@@ -6,6 +6,7 @@ using DevExpress.ZenmeRix.Platform.Drawing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace CR_DebuggerVisualizer
 {
@@ -419,11 +420,11 @@ namespace CR_DebuggerVisualizer
                     return 1;
                 }
 
-                // Returns -1 whenever x lacks outlining adornments, even if y also lacks them, so
-                // such infos never compare equal.
+                // Infos that both lack outlining adornments are ordered by identity, so the same
+                // info compares equal to itself.
                 if (!x.HasOutliningAdornments)
                 {
-                    return -1;
+                    return y.HasOutliningAdornments ? -1 : CompareIdentity(x, y);
                 }
 
                 if (!y.HasOutliningAdornments)
@@ -434,7 +435,7 @@ namespace CR_DebuggerVisualizer
                 var valueAdornment1 = x.OutliningAdornments.OfType<ExpressionValueAdornment>().FirstOrDefault();
                 if (valueAdornment1 == null)
                 {
-                    return -1;
+                    return y.OutliningAdornments.OfType<ExpressionValueAdornment>().Any() ? -1 : CompareIdentity(x, y);
                 }
 
                 var valueAdornment2 = y.OutliningAdornments.OfType<ExpressionValueAdornment>().FirstOrDefault();
@@ -460,6 +461,17 @@ namespace CR_DebuggerVisualizer
                     return 1;
                 }
                 return -1;
+            }
+
+            private static int CompareIdentity(ElementVisualInfo x, ElementVisualInfo y)
+            {
+                if (ReferenceEquals(x, y))
+                {
+                    return 0;
+                }
+
+                int result = RuntimeHelpers.GetHashCode(x).CompareTo(RuntimeHelpers.GetHashCode(y));
+                return result != 0 ? result : -1;
             }
         }
     }
