@@ -126,11 +126,11 @@ namespace CR_DebuggerVisualizer
         }
 
         /// <summary>
-        /// The result depends only on the two flags; the message text is not checked.
+        /// Both flags must be true and the message must be the VB side-effects message.
         /// </summary>
         public static bool IsVBSideEffectMessage(string message, bool isExpressionEvalutionError, bool isVB)
         {
-            return isExpressionEvalutionError & isVB;
+            return isExpressionEvalutionError & isVB && message == VB_SideEffectsMessage;
         }
 
         /// <summary>
