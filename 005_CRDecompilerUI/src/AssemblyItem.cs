@@ -444,6 +444,8 @@ namespace CR_DecompilerUI
                 descriptors = EnumerateProperties();
             if (element is IFieldElement || element is IEnumElement)
                 descriptors = EnumerateFields();
+            if (descriptors == null)
+                return null;
             foreach (IDescriptor descriptor in descriptors)
             {
                 // The name is only a prefilter. MatchInfoAndElement decides between overloads and
