@@ -12,13 +12,20 @@ namespace CR_DecompilerUI {
 	partial class CodeBrowser : UserControl {
 		static List<string> _ValuesDictionary = new List<string>();
 		ParserLanguageID _LanguageID;
+		string _LastHtmlFile;
 
 		public event EventHandler Navigated;
 		public event CodeBrowserNavigatingEventHandler Navigating;
 
 		public CodeBrowser() {
 			InitializeComponent();
+			Disposed += delegate { DeleteLastHtmlFile(); };
 			ShowCode(null, null);
+		}
+		void DeleteLastHtmlFile() {
+			if (_LastHtmlFile != null)
+				File.Delete(_LastHtmlFile);
+			_LastHtmlFile = null;
 		}
 		static IEnumerable<IElement> GetNavigationReferences(LanguageElement element, Predicate<string> filter) {
 			return SourceModelUtils.GetElementEnumerator(element, new PredicateElementFilter(delegate(IElement el) {
@@ -235,7 +242,10 @@ namespace CR_DecompilerUI {
 				_ValuesDictionary.Clear();
 			}
 			string fileName = Path.GetTempFileName();
+			File.Delete(fileName);
 			fileName = Path.ChangeExtension(fileName, ".html");
+			DeleteLastHtmlFile();
+			_LastHtmlFile = fileName;
 			using(FileStream fs = File.Create(fileName))
 			using (StreamWriter writer = new StreamWriter(fs)) {
 				writer.Write(builder.ToString());
