@@ -24,14 +24,23 @@ namespace CR_DecompilerUI {
             ITypeInfo parameterType = parameter.Type;
             string fullName = parameterType.FullName;
             // Prefix match, so a generic parameter whose full name carries type arguments after
-            // the definition's name still matches; any other type whose name begins with the same
-            // text also matches.
+            // the definition's name still matches.
             if(!string.IsNullOrEmpty(fullName))
-                return fullName.StartsWith(extendedTypeInfo.FullName);
+                return MatchesTypeName(fullName, extendedTypeInfo.FullName);
             // When the parameter type has no full name, its base type's name is tried instead.
             if(parameterType.BaseType != null)
                 fullName = parameterType.BaseType.FullName;
-            return !string.IsNullOrEmpty(fullName) && fullName.StartsWith(extendedTypeInfo.FullName);
+            return !string.IsNullOrEmpty(fullName) && MatchesTypeName(fullName, extendedTypeInfo.FullName);
+        }
+        // The name matches when it equals the type name or continues past it with something
+        // other than more of an identifier or a nested/namespace separator.
+        static bool MatchesTypeName(string fullName, string typeName) {
+            if(string.IsNullOrEmpty(typeName) || !fullName.StartsWith(typeName))
+                return false;
+            if(fullName.Length == typeName.Length)
+                return true;
+            char next = fullName[typeName.Length];
+            return !char.IsLetterOrDigit(next) && next != '_' && next != '.' && next != '+';
         }
         IEnumerable<TreeNode> AnalyzeTypeExtendedBy(ITypeInfo extendedTypeInfo) {
             if(AssemblyInfos == null)
