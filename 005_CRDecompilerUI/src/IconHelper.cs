@@ -158,14 +158,14 @@ namespace CR_DecompilerUI {
             IMetaDataScope scope = assemblyItem.Scope;
             Visibility visibility = MetaDataAttrFlagsHelper.FieldVisibility(metaDataFlags);
             TypeDescriptor parentType = assemblyItem.GetParentDescriptor(field) as TypeDescriptor;
-            // This reads the flags of the field's own token again, not of the parent type, and
-            // passes them to IsEnum together with the parent's token.
-            int typeTokenFlags = assemblyItem.GetMetaDataFlags(field.Token);
+            // This reads the flags of the parent type and passes them to IsEnum together with the
+            // parent's token.
+            int typeTokenFlags = parentType != null ? assemblyItem.GetMetaDataFlags(parentType.Token) : -1;
             if(parentType != null && typeTokenFlags != -1 && MetaDataAttrFlagsHelper.IsEnum(parentType.Token, typeTokenFlags, scope) && visibility == Visibility.Public)
                 return 83;
             if(MetaDataAttrFlagsHelper.IsConstField(field.Token, scope))
                 return GetImageIndex(Images.Constant, visibility);
-            return GetImageIndex(MetaDataAttrFlagsHelper.IsStaticField(field.Token) ? Images.StaticField : Images.Field, visibility);
+            return GetImageIndex(MetaDataAttrFlagsHelper.IsStaticField(metaDataFlags) ? Images.StaticField : Images.Field, visibility);
         }
         public static int GetPropertyIconIndex(AssemblyItem assemblyItem, PropertyDescriptor property) {
             int metaDataFlags = assemblyItem.GetMetaDataFlags(property.Token);
