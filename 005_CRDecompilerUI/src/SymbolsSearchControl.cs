@@ -192,12 +192,9 @@ namespace CR_DecompilerUI
 				{
 					_Filter.Init(text);
 
-					// Empty text still ends here with the filter re-initialised, and no results
-					// are posted, so the list keeps its previous nodes.
-					if (string.IsNullOrEmpty(text))
-						return;
-
-					for (int i = 0; i < _Symbols.Count; i++)
+					// Empty text matches no symbol, so an empty result is posted and the list is
+					// cleared.
+					for (int i = 0; !string.IsNullOrEmpty(text) && i < _Symbols.Count; i++)
 					{
 						if (_Abort)
 							return;
@@ -241,7 +238,10 @@ namespace CR_DecompilerUI
 				this.ClearTreeListNodes();
 
 				foreach (SymbolInfo s in filteredSymbols)
+				{
+					s.MatchColl = null;
 					this.AddNode(stringContainsDot, s);
+				}
 			}
 			finally
 			{
@@ -608,14 +608,17 @@ namespace CR_DecompilerUI
 		#region SymbolsSearchControl Update() method
 		void ClearSymbols()
 		{
-			if (_Symbols != null)
+			lock (_SyncObj)
 			{
-				_Symbols.Clear();
-				_Symbols = null;
-			}
+				if (_Symbols != null)
+				{
+					_Symbols.Clear();
+					_Symbols = null;
+				}
 
-			_UpperCaseNameLettersCache = null;
-			_UpperCaseFullNameLettersCache = null;
+				_UpperCaseNameLettersCache = null;
+				_UpperCaseFullNameLettersCache = null;
+			}
 		}
 
 		public void Update()
@@ -651,15 +654,18 @@ namespace CR_DecompilerUI
 			if (_WorkerThread != null && _WorkerThread.ThreadState == System.Threading.ThreadState.Running)
 				_WorkerThread.Abort();
 
-			if (_Symbols != null)
+			lock (_SyncObj)
 			{
-				_Symbols.Clear();
-				_Symbols = null;
-			}
+				if (_Symbols != null)
+				{
+					_Symbols.Clear();
+					_Symbols = null;
+				}
 
-			this._UpperCaseNameLettersCache = null;
-			this._UpperCaseFullNameLettersCache = null;
-			this._Symbols = null;
+				this._UpperCaseNameLettersCache = null;
+				this._UpperCaseFullNameLettersCache = null;
+				this._Symbols = null;
+			}
 			tlSearchList.ClearNodes();
 			
 			this.Hide();
