@@ -255,7 +255,7 @@ namespace CR_DecompilerUI
 		{
 			string result = @"<script type='text/javascript'>
 	var popupEnabled = true;
-	var valuesDictionary;
+	var valuesDictionary = [];
 
 	function PopupDiv()
 	{
@@ -446,7 +446,7 @@ namespace CR_DecompilerUI
 		/// Writes the recorded number pairs as the JavaScript array valuesDictionary,
 		/// comma-separated with no trailing comma. Formatting has to happen before this is built,
 		/// or the array is missing. With no entries no script is emitted and valuesDictionary stays
-		/// undefined in the page.
+		/// an empty array in the page.
 		/// </summary>
 		public string BuildPopupDiv()
 		{
