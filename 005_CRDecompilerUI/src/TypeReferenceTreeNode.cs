@@ -27,8 +27,8 @@ namespace CR_DecompilerUI {
     public override string Name { get { return _Type.GetDisplayText(DisplayTextOptions.ModifierList | DisplayTextOptions.TypeInfo); } }
     public override int ImageIndex { get { return IconHelper.GetTypeIconIndex(_Type); } }
     LanguageElement IDetailTreeNode.GetDetailElement(ParserLanguageID languageID, InstructionProcessor processor, ref ElementsCache cache) {
-      // Uses _Info from the base, not the resolved _Type.
-      TypeDeclaration typeDeclaration = MetaDataHelper.GetTypeDeclaration(_Info as ITypeInfo, languageID, cache) as TypeDeclaration;
+      // Uses the resolved _Type, not _Info from the base.
+      TypeDeclaration typeDeclaration = MetaDataHelper.GetTypeDeclaration(_Type, languageID, cache) as TypeDeclaration;
       if (typeDeclaration == null)
         return null;
       // Only the declaration header is shown as detail: no member block and no trailing semicolon.
