@@ -129,7 +129,7 @@ namespace CR_DuplicateCodeUI.Consolidation {
             }
             // The target project is not in the structure, so it is drawn as its own new project.
             if(!targetProjectFound)
-                AddTargetNewProject(document, structure, targetProjectName, typeName, isDescendant, isNewClass, isNewProject);
+                targetClass = AddTargetNewProject(document, structure, targetProjectName, typeName, isDescendant, isNewClass, isNewProject);
             return targetClass;
         }
         /// <summary>
@@ -239,6 +239,7 @@ namespace CR_DuplicateCodeUI.Consolidation {
             hint.SetHintDefaultProperties();
             Graphics g = hint.CreateGraphics();
             Size size = document.CalculateSize(g);
+            g.Dispose();
             // Two extra pixels on each axis around the measured document size.
             hint.Size = new Size(size.Width + 2, size.Height + 2);
             return hint;
