@@ -76,6 +76,8 @@ namespace CR_DuplicateCodeUI.Consolidation
                 }
 
                 TreeListNode folderNode = AddFolderNode(treeList, envDTEProject, parentNode, item);
+                if (folderNode == null)
+                    continue;
                 AddFolderNodes(treeList, envDTEProject, item.ProjectItems, folderNode);
             }
         }
@@ -90,7 +92,7 @@ namespace CR_DuplicateCodeUI.Consolidation
             string name = item.Name;
 
             // The VB "My Project" and C# "Properties" special folders are skipped. A null result
-            // passed as the parent makes their subfolders root nodes.
+            // makes the caller skip their contents as well.
             if ((name == STR_MyProject && CodeRush.Language.IsBasicLanguage(EnvDTEUtils.GetLanguageId(envDTEProject))) ||
                 (name == STR_Properties && CodeRush.Language.IsCSharpLanguage(EnvDTEUtils.GetLanguageId(envDTEProject))))
                 return null;
