@@ -208,7 +208,9 @@ namespace CR_DuplicateCodeUI.Consolidation
 
             ConsolidationDocument document = PreviewHelper.PreparePreviewDocument(position, _ConsolidationResult);
 
-            Size size = document.CalculateSize(_PreviewHint.CreateGraphics());
+            Size size;
+            using (Graphics g = _PreviewHint.CreateGraphics())
+                size = document.CalculateSize(g);
             _PreviewHint.Document = document;
 
             int height = size.Height;
