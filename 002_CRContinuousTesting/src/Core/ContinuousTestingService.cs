@@ -258,11 +258,11 @@ namespace CR_ContinuousTesting.Core
         public AssemblyInfo GetAssembly(string assemblyName)
         {
             AssemblyInfo info;
-            if (assemblies.TryGetValue(assemblyName, out info))
+            lock (lockAssemblies)
             {
-                return info;
+                assemblies.TryGetValue(assemblyName, out info);
             }
-            return null;
+            return info;
         }
 
         /// <summary>
@@ -270,12 +270,15 @@ namespace CR_ContinuousTesting.Core
         /// </summary>
         public IMethodInfo GetMethodByID(int id)
         {
-            foreach(AssemblyInfo assembly in assemblies.Values)
+            lock (lockAssemblies)
             {
-                IMethodInfo method = assembly.GetMethodByID(id);
-                if(method != null)
+                foreach(AssemblyInfo assembly in assemblies.Values)
                 {
-                    return method;
+                    IMethodInfo method = assembly.GetMethodByID(id);
+                    if(method != null)
+                    {
+                        return method;
+                    }
                 }
             }
             return null;
