@@ -48,5 +48,13 @@ namespace CodeRushWelcome.Tests
             Assert.Contains("register done", output);
             Assert.EndsWith("exit" + Environment.NewLine, output);
         }
+
+        [Fact]
+        public void TSwitchWithoutVersionGoesOnToR()
+        {
+            string output = RunMain("/t", "/r");
+            Assert.Contains("reader done", output);
+            Assert.Contains("register done", output);
+        }
     }
 }
