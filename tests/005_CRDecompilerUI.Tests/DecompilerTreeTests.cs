@@ -5,6 +5,7 @@ using System.Linq;
 using CR_DecompilerUI;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.ZenmeRix.Decompiler;
+using DevExpress.ZenmeRix.MetaData;
 using DevExpress.ZenmeRix.StandAlone;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
@@ -26,11 +27,28 @@ namespace CoreTests {
 	}
 }";
 
-		static string BuildAssembly() {
+		const string ExtensionsSource = @"namespace Samples {
+	public class Shape { }
+	public class ShapeList { }
+	public static class Extensions {
+		public static int Total(this ShapeList list) { return 0; }
+	}
+}";
+
+		class Initiator : IAnalyzeInitiator {
+			readonly IAssemblyInfo _Assembly;
+			public Initiator(IAssemblyInfo assembly) { _Assembly = assembly; }
+			public void SelectObject(IMetaDataInfo info) { }
+			public IEnumerable<IAssemblyInfo> GetAssemblyInfos() { return new[] { _Assembly }; }
+			public IMetaDataInfo GetResolvedInfo(IMetaDataInfo unresolvedInfo, string assemblyPath) { return null; }
+		}
+
+		static string BuildAssembly(string source = Source) {
 			string path = Path.Combine(Path.GetTempPath(), "005tests-" + Guid.NewGuid().ToString("N") + ".dll");
 			CSharpCompilation compilation = CSharpCompilation.Create(Path.GetFileNameWithoutExtension(path),
-				new[] { CSharpSyntaxTree.ParseText(Source) },
-				new[] { MetadataReference.CreateFromFile(typeof(object).Assembly.Location) },
+				new[] { CSharpSyntaxTree.ParseText(source) },
+				new[] { MetadataReference.CreateFromFile(typeof(object).Assembly.Location),
+					MetadataReference.CreateFromFile(typeof(System.Runtime.CompilerServices.ExtensionAttribute).Assembly.Location) },
 				new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary, optimizationLevel: OptimizationLevel.Release));
 			Assert.True(compilation.Emit(path).Success);
 			return path;
@@ -65,6 +83,23 @@ namespace CoreTests {
 			}
 			finally {
 				ParserServicesManager.Instance.UnRegister();
+				File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void ExtendedByListsOnlyTheExtensionsOfTheChosenType() {
+			string path = BuildAssembly(ExtensionsSource);
+			try {
+				AssemblyItem item = new AssemblyItem(path);
+				item.Load();
+				CR_DecompilerUI.TreeNode samples = Child(item.Tree, name => name == "Samples");
+				ExtendedByAnalyzer analyzer = new ExtendedByAnalyzer(new Initiator(item.Assembly));
+				Assert.Single(analyzer.Analyze(Child(samples, name => name == "ShapeList")));
+				// Shape's name is only the beginning of ShapeList's.
+				Assert.Empty(analyzer.Analyze(Child(samples, name => name == "Shape")));
+			}
+			finally {
 				File.Delete(path);
 			}
 		}
