@@ -103,5 +103,18 @@ namespace CoreTests {
 				File.Delete(path);
 			}
 		}
+
+		[Fact]
+		public void FindingTheInfoOfANamespaceElementFindsNone() {
+			string path = BuildAssembly();
+			try {
+				AssemblyItem item = new AssemblyItem(path);
+				item.Load();
+				Assert.Null(item.FindAppropriateInfo(new Namespace("Samples")));
+			}
+			finally {
+				File.Delete(path);
+			}
+		}
 	}
 }
