@@ -559,6 +559,6 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers.Criteries
         /// <summary>
         /// Only kinds that can appear directly in a file or namespace are listed here.
         /// </summary>
-        public override CriteriaScope Scope { get { return CriteriaScope.Namespace | CriteriaScope.File; } }
+        public override CriteriaScope Scope { get { return CriteriaScope.File; } }
     }
 }

@@ -16,10 +16,9 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers.Criteries
   {
     public override string Name { get { return "File specifier"; } }
     /// <summary>
-    /// The scope combines File, Namespace and Interface, so this criterion is offered in more
-    /// places than the namespace one, although it lists the same specifiers.
+    /// It lists the same specifiers as the namespace criterion.
     /// </summary>
-    public override CriteriaScope Scope { get { return CriteriaScope.File | CriteriaScope.Namespace | CriteriaScope.Interface; } }
+    public override CriteriaScope Scope { get { return CriteriaScope.File; } }
     public override IEnumerable<object> Values
     {
       get
@@ -45,7 +44,7 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers.Criteries
     /// Only Unsafe and New are offered here, so users cannot pick specifiers that would make no
     /// sense in this scope.
     /// </summary>
-    public override CriteriaScope Scope { get { return CriteriaScope.Namespace | CriteriaScope.Interface; } }
+    public override CriteriaScope Scope { get { return CriteriaScope.Interface; } }
     public override IEnumerable<object> Values
     {
       get
@@ -153,10 +152,9 @@ namespace CR_CodeCleanup.Rules.OrganizeMembers.Criteries
   {
     public override string Name { get { return "Class specifier"; } }
     /// <summary>
-    /// This criterion is also offered in Namespace and Struct scopes; it is the only specifier list
-    /// that includes Virtual.
+    /// It is the only specifier list that includes Virtual.
     /// </summary>
-    public override CriteriaScope Scope { get { return CriteriaScope.Namespace | CriteriaScope.Struct | CriteriaScope.Class; } }
+    public override CriteriaScope Scope { get { return CriteriaScope.Class; } }
     public override IEnumerable<object> Values
     {
       get
