@@ -27,7 +27,8 @@ namespace CR_Regions {
         RegionOptions Options {
             get {
                 if (_Options == null)
-                    _Options = RegionOptions.Load(OptRegionPainting.Storage);
+                    using (DecoupledStorage storage = OptRegionPainting.Storage)
+                        _Options = RegionOptions.Load(storage);
                 return _Options;
             }
         }

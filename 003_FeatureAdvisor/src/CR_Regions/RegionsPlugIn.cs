@@ -205,7 +205,8 @@ namespace CR_Regions {
         /// colours appear.
         /// </summary>
         private void ReloadOptions() {
-            _Options = RegionOptions.Load(OptRegionPainting.Storage);
+            using (DecoupledStorage storage = OptRegionPainting.Storage)
+                _Options = RegionOptions.Load(storage);
             actToggleRegionPainting.ToolbarItem.ButtonIsPressed = Options.Enabled;
             CodeRush.Adornments.RefreshAll();
         }
