@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using CR_Templates;
 using DevExpress.CodeRush.Core;
@@ -53,6 +54,22 @@ namespace FeatureAdvisorTests
 
 			Assert.Contains("void M() { System.Console.WriteLine(); }", document.Code);
 			Assert.DoesNotContain("wlx", document.Text);
+		}
+
+		[Fact]
+		public void TemplateNameWithAListUsedTwice_GivesOneNamePerEntry()
+		{
+			DynamicList types = new DynamicList();
+			types.Add("i", "int");
+			types.Add("s", "string");
+			DynamicListCollection lists = new DynamicListCollection();
+			lists.Add(types);
+			LanguageDynamicLists languageLists = new LanguageDynamicLists("CSharp");
+			languageLists.Add(new DynamicListVariable("Type", lists));
+			DynamicTemplateContentList contents = new DynamicTemplateContentList();
+
+			Assert.Equal("v", contents.AddSourceTemplate(new Template("v?Type?a?Type?"), languageLists));
+			Assert.Equal(new[] { "iai", "sas" }, contents.Select(content => content.Name).ToArray());
 		}
 	}
 }
