@@ -72,5 +72,17 @@ namespace FeatureAdvisorTests
 			report.CreateTemplatePage(onRegion);
 			Assert.Contains("Remove Region Directives", File.ReadAllText(report.FilePath));
 		}
+
+		[Fact]
+		public void TypedTextInTheCaseOfACaseSensitiveTemplate_ListsItsContinuation()
+		{
+			Template template = new Template("Abcd");
+			template.CaseSensitiveName = true;
+
+			var continuations = TemplatesViewInfo.GetContinuations(new[] { template }.ToList(), "Ab", null);
+
+			Assert.NotNull(continuations);
+			Assert.Equal("Abcd", Assert.Single(continuations).GetName());
+		}
 	}
 }
