@@ -35,6 +35,14 @@ namespace FeatureAdvisorTests
 		}
 
 		[Fact]
+		public void EmptyStringLiteral_StaysInACaseLabel()
+		{
+			string code = Cleanup(new PrimitiveEmptyStringToStringEmpty(), "class C { void M(string s) { switch (s) { case \"\": s = \"\"; break; } } }");
+			Assert.Contains("case \"\":", code);
+			Assert.Contains("s = string.Empty;", code);
+		}
+
+		[Fact]
 		public void UnreachableCode_AfterAReturnIsRemoved()
 		{
 			string code = Cleanup(new RemoveUnreachableCode(), "class C { int M() { Go(); return 1; Stop(); } void N() { Go(); return; Stop(); } }");
