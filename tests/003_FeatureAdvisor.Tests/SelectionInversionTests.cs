@@ -83,6 +83,18 @@ namespace FeatureAdvisorTests
 			Assert.DoesNotContain(":=", document.Text);
 			Assert.DoesNotContain("then", document.Text);
 		}
+
+		[Fact]
+		public void DelphiToCS_PassesALoneVarParameterByRef()
+		{
+			CodeProviderTests.Start();
+			InversionAndCreationProviderTests.StartExpansionEngine();
+			EditorDocument document = Editor.Open("DelphiToCSParam.cs", "procedure Reset(var count: Integer);\n");
+			document.Select(1, 1, 1, 37);
+			CoreTests.Core.Host.Answers["get_UndoContext"] = new IdeObject(typeof(EnvDTE.UndoContext)).GetTransparentProxy();
+			new DelphiToCSHandler().HandleDelphiToCS();
+			Assert.Contains("ref int count", document.Text);
+		}
 	
 		static bool _ScopeHelperStarted;
 
