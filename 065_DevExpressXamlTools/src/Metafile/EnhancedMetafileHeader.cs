@@ -36,13 +36,19 @@ namespace DevExpress.XamlTools.Metafile
 		public void CreateHeader(IntPtr hemf)
 		{
 			int headerSize = Marshal.SizeOf(typeof(ENHMETAHEADER));
-			// Unmanaged buffer sized to the marshalled struct; it is freed only if marshalling and
-			// validation succeed, since a throw skips FreeHGlobal.
+			// Unmanaged buffer sized to the marshalled struct; it is freed even when marshalling or
+			// validation throws.
 			IntPtr pHeader = Marshal.AllocHGlobal(headerSize);
-			GdiWrapper.GetEnhMetaFileHeader(hemf, Convert.ToUInt32(headerSize), pHeader);
-			var header = (ENHMETAHEADER)Marshal.PtrToStructure(pHeader, typeof(ENHMETAHEADER));
-			CreateHeader(header);
-			Marshal.FreeHGlobal(pHeader);
+			try
+			{
+				GdiWrapper.GetEnhMetaFileHeader(hemf, Convert.ToUInt32(headerSize), pHeader);
+				var header = (ENHMETAHEADER)Marshal.PtrToStructure(pHeader, typeof(ENHMETAHEADER));
+				CreateHeader(header);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pHeader);
+			}
 		}
 
 		public void CreateHeader(ENHMETAHEADER header)
