@@ -42,9 +42,8 @@ namespace DevExpress.XamlTools.Metafile
 			IDictionary<int, UInt16> characterToGlyphMap = null;
 			var fontFamily = new FontFamily(fontFamilyName);
 			var typeFaces = fontFamily.GetTypefaces();
-			// Families with one typeface or fewer get no map, so GetChar returns '\0' for every
-			// glyph.
-			if (typeFaces != null && typeFaces.Count > 1)
+			// Families with no typeface get no map, so GetChar returns '\0' for every glyph.
+			if (typeFaces != null && typeFaces.Count > 0)
 			{
 				Typeface typeFace = null;
 				foreach (var temp in typeFaces)
