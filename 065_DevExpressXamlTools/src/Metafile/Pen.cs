@@ -46,9 +46,9 @@ namespace DevExpress.XamlTools.Metafile
 		{
 			get
 			{
-				// Compares the whole style value, so a style with end-cap or join bits set falls
-				// through to Solid.
-				switch (_style)
+				// Only the pen style bits (PS_STYLE_MASK) are compared; end-cap, join and type
+				// flags are ignored here.
+				switch (_style & 0x0000000Fu)
 				{
 					case (Int32)METAPEN_STYLE.PS_SOLID:
 						return DashStyles.Solid;
