@@ -82,5 +82,11 @@ namespace FeatureAdvisorTests
 			Assert.Contains("Renaming", Advise("class R\n{\n  void Start()\n  {\n  }\n}", "class R\n{\n  void Begin()\n  {\n  }\n}", 3));
 			Assert.DoesNotContain("Renaming", Advise("class S\n{\n  void Start()\n  {\n  }\n}", "class S\n{\n  void Start()\n  {\n    Run();\n  }\n}", 4));
 		}
+
+		[Fact]
+		public void CreatingTypesRule_AdvisesTheConstructorTemplateForANewConstructor()
+		{
+			Assert.Contains("cc", Advise("class C\n{\n  int x;\n\n}", "class C\n{\n  int x;\n  C()\n  {\n  }\n}", 4));
+		}
 	}
 }
