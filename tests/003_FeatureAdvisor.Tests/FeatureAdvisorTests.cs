@@ -88,5 +88,13 @@ namespace FeatureAdvisorTests
 		{
 			Assert.Contains("cc", Advise("class C\n{\n  int x;\n\n}", "class C\n{\n  int x;\n  C()\n  {\n  }\n}", 4));
 		}
+
+		[Fact]
+		public void FindUserCodeRange_FindsCodeOnALaterLineAfterAPartialMatch()
+		{
+			CodeProviderTests.Start();
+			Editor.Open("FindUserCode.cs", "class F\r\n{\r\n  int aab;\r\n}");
+			Assert.Equal(new SourceRange(3, 8, 3, 11), AdvisingHelper.FindUserCodeRange(new SourceRange(1, 1, 4, 2), "ab;", null));
+		}
 	}
 }
