@@ -20,7 +20,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		DeletedElement = 6,
 		// The names the feature advisor's (003) tree matching writes and its rules read: an added element (in
 		// NewElement), a deleted one (in Element), one changed in place (both); Remove is the comparer's new
-		// node that no old one resembles, read by the type creation rules alone.
+		// node that no old one resembles.
 		Insert = NewElement,
 		Add = NewElement,
 		AddNode = NewElement,
