@@ -61,5 +61,12 @@ namespace FeatureAdvisorTests
 			string code = Apply("Use Equality Operator", "Equals.cs", "class E\n{\n  bool M(string a, string b)\n  {\n    return !a.Equals(b);\n  }\n}", 5, 12, 5, 24);
 			Assert.Equal("class E { bool M(string a, string b) { return a != b; } }", code);
 		}
+
+		[Fact]
+		public void Rotate90_SwapsALeadingAxisLetterNotTheSameLetterInALaterWord()
+		{
+			string code = Apply("Rotate 90 Degrees", "RotateMax.cs", "class P\n{\n  int xMax;\n  void M(int d)\n  {\n    xMax += d;\n  }\n}", 6, 5, 6, 15);
+			Assert.Equal("class P { int xMax; void M(int d) { yMax += d; } }", code);
+		}
 	}
 }
