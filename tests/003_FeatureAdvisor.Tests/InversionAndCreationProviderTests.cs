@@ -56,6 +56,16 @@ namespace FeatureAdvisorTests
 		}
 
 		[Fact]
+		public void ReverseForLoop_StartsOneBelowABoundThatAddsTwoLiterals()
+		{
+			EditorDocument document;
+			ContentProvider provider = At("Reverse For Loop", "ReverseSum.cs", "class R\n{\n  void M(int n)\n  {\n    for (int i = 0; i < 5 + 5; i++)\n      M(i);\n  }\n}", 5, 6, out document);
+			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
+			provider.Execute();
+			Assert.Contains("for (int i = 4 + 5; i >= 0; i--)", document.Code);
+		}
+
+		[Fact]
 		public void CreateEventTrigger_IsOfferedOnAClassEvent_NotOnAnInterfaceEvent()
 		{
 			EditorDocument document;
