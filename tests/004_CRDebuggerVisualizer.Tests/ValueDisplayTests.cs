@@ -14,7 +14,7 @@ namespace CR_DebuggerVisualizer.Tests {
 	/// The values the visualizer shows beside the expressions of the statement the debugger stopped at: the method is
 	/// open in the editor, the IDE's debugger stands stopped in it and holds the values.
 	/// </summary>
-	public class ValueDisplayTests {
+	public partial class ValueDisplayTests {
 		// the test editor keeps the first file it opens active: the tests stop in this one
 		const string Shop = "class Shop\n{\n  int Total(int price, ref int count)\n  {\n    count = count + 1;\n    return price * count;\n  }\n}";
 
