@@ -208,7 +208,7 @@ namespace CR_DebuggerVisualizer
                     sb.Append(" (...)");
                     break;
                 }
-                else if (remaining >= fs.Value.Length)
+                else if (fs.Value == null || remaining >= fs.Value.Length)
                     sb.Append(fs.Value);
                 else
                 {
