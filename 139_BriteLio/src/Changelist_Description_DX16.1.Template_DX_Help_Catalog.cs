@@ -234,10 +234,16 @@ namespace BriteLio
 			// Resolver is cleared and DTDs are ignored so loading never fetches external entities
 			// or schemas named by the documentation file.
 			XmlTextReader reader = new XmlTextReader(fileName);
-			reader.XmlResolver = null;
-			reader.DtdProcessing = DtdProcessing.Ignore;
-			this._XmlDocument.Load(reader);
-			reader.Close();
+			try
+			{
+				reader.XmlResolver = null;
+				reader.DtdProcessing = DtdProcessing.Ignore;
+				this._XmlDocument.Load(reader);
+			}
+			finally
+			{
+				reader.Close();
+			}
 		}
 
 		private void AddMemberLink(TagCollection tags, string member)
