@@ -78,18 +78,22 @@ namespace CR_DuplicateCodeUI.Consolidation
                 return null;
 
             // Assumes the project, namespace, type depth. Types without a namespace hang straight
-            // under the project, so for them a null grandparent makes this return null.
+            // under the project, so for them the parent is taken as the project node.
             TreeListNode projectNode = node.ParentNode;
 
             if (projectNode == null)
                 return null;
 
             TreeListNode projectSolutionNode = projectNode.ParentNode;
+            string namespaceName = null;
+            if (projectSolutionNode == null && projectNode.Tag is string[])
+                projectSolutionNode = projectNode;
+            else
+                namespaceName = (string)projectNode.Tag;
             if (projectSolutionNode == null)
                 return null;
 
             string fullTypeName = (string)node.Tag;
-            string namespaceName = (string)projectNode.Tag;
             string[] projectTags = (string[])projectSolutionNode.Tag;
             string projectPath = projectTags[0];
             string projectName = projectTags[1];
@@ -185,7 +189,7 @@ namespace CR_DuplicateCodeUI.Consolidation
             TreeListNode projectNode = null;
 
             // Symbols are either namespaces, which carry their visible types, or top-level types
-            // without a namespace. Those top-level types skip the visibility filter.
+            // without a namespace. Those top-level types pass the same filters as namespaced types.
             foreach (IElement iel in projectSymbols.Values)
             {
                 INamespaceElement namespaceElement = iel as INamespaceElement;
@@ -203,11 +207,22 @@ namespace CR_DuplicateCodeUI.Consolidation
                 if (type != null)
                 {
                     INamespaceElement parentNamespace = type.ParentNamespace;
-                    if (parentNamespace == null)
+                    if (parentNamespace == null && !(type is IInterfaceElement) && !type.IsGeneric && IsVisible(type))
                     {
                         string name = Helper.GetGenericShortTypeName(type);
-                        // If no namespace has created the project node yet, projectNode is null
-                        // here, so the type is added as a root node.
+                        // If no namespace has created the project node yet, it is created here.
+                        if (projectNode == null)
+                        {
+                            projectNode = treeList.AppendNode(new string[] { projectElement.Name }, null);
+                            projectNode.Tag = new string[2] { projectElement.FilePath, projectElement.Name };
+                            projectNode.StateImageIndex = 56;
+
+                            if (RecommendedNode == null &&
+                                IsCurrentProject(projectElement.FullName, _ConsolidationResult))
+                            {
+                                RecommendedNode = projectNode;
+                            }
+                        }
                         TreeListNode node = treeList.AppendNode(new string[] { name }, projectNode);
                         node.Tag = type.FullName;
                         node.StateImageIndex = 57;
