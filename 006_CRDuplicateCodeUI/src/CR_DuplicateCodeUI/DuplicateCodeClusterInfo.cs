@@ -49,7 +49,7 @@ namespace CR_DuplicateCodeUI {
                 case TypeInfo.Modules:
                     return this._TypeCount == 1 ? "module" : "modules";
                 case TypeInfo.Structs:
-                    return this._TypeCount == 1 ? "struct" : "structes";
+                    return this._TypeCount == 1 ? "struct" : "structs";
                 case TypeInfo.Mixed:
                     return this._TypeCount == 1 ? "type" : "types";
                 default:
