@@ -146,12 +146,13 @@ namespace CR_DuplicateCodeUI {
                 return;
             if (!CanShowExtendedInfo)
                 return;
-            Bitmap bmp = new Bitmap(10, 10);
-            Graphics graph = Graphics.FromImage(bmp);
-            // A throwaway bitmap supplies a Graphics for measuring text with the tree list's font
-            // outside a paint event.
-            SizeF size = graph.MeasureString("ABCD", args.Node.TreeList.Font);
-            args.NodeHeight = ((int)size.Height) * 2 + INT_LinearTextTopBottomMargin * 2;
+            using (Bitmap bmp = new Bitmap(10, 10))
+            using (Graphics graph = Graphics.FromImage(bmp)) {
+                // A throwaway bitmap supplies a Graphics for measuring text with the tree list's font
+                // outside a paint event.
+                SizeF size = graph.MeasureString("ABCD", args.Node.TreeList.Font);
+                args.NodeHeight = ((int)size.Height) * 2 + INT_LinearTextTopBottomMargin * 2;
+            }
         }
         /// <summary>
         /// Builds a fresh tag for the node while carrying over the view flags of any cluster tag
