@@ -21,6 +21,7 @@ namespace CR_DuplicateCodeUI {
             Options.Load(OptDuplicateCode.Storage);
             reportIssueForm.InfoText = infoPackage.CollectReport(this, base.AnalysisLevel);
             reportIssueForm.ShowDialog();
+            reportIssueForm.Dispose();
         }
 
     }
