@@ -65,7 +65,11 @@ namespace CR_DuplicateCodeUI {
                 string itemDir = Path.GetDirectoryName(filePath);
                 if (!string.IsNullOrEmpty(itemDir))
                     itemDir = itemDir.ToLower();
-                if (itemDir != null && projectDir != null && itemDir.StartsWith(projectDir))
+                if (itemDir != null && projectDir != null && itemDir.StartsWith(projectDir)
+                    && (itemDir.Length == projectDir.Length
+                        || projectDir.EndsWith(Path.DirectorySeparatorChar.ToString())
+                        || itemDir[projectDir.Length] == Path.DirectorySeparatorChar
+                        || itemDir[projectDir.Length] == Path.AltDirectorySeparatorChar))
                     result = itemDir.Substring(projectDir.Length);
             }
             return result;
