@@ -113,6 +113,10 @@ namespace CR_DuplicateCodeUI
 			{
 				return new KeyValuePair<Image, DoubleProperty>(null, null);
 			}
+			finally
+			{
+				bmp.Dispose();
+			}
 		}
 
 		private void LoadImages(List<KeyValuePair<Image, DoubleProperty>> list, int count, string nameFormat, GetBitmapAction func)
