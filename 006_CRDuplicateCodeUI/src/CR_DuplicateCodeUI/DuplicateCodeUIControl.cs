@@ -330,11 +330,11 @@ namespace CR_DuplicateCodeUI {
 		}
 		
 		/// <summary>
-		/// The extended view applies only while grouping by projects.
+		/// The extended view applies only while grouping by projects or files.
 		/// </summary>
 		private void biShowProjects_DownChanged(object sender, ItemClickEventArgs e) {
 			try {
-				biUseExtendedClustersView.Enabled = biShowProjects.Down;
+				biUseExtendedClustersView.Enabled = biShowProjects.Down || biShowFiles.Down;
 				ShowProjects();
 			}
 			catch(Exception ex) {
@@ -344,7 +344,7 @@ namespace CR_DuplicateCodeUI {
 
 		private void biShowFiles_DownChanged(object sender, ItemClickEventArgs e) {
 			try {
-				biUseExtendedClustersView.Enabled = biShowFiles.Down;
+				biUseExtendedClustersView.Enabled = biShowProjects.Down || biShowFiles.Down;
 				ShowFiles();
 			}
 			catch(Exception ex) {
@@ -401,8 +401,10 @@ namespace CR_DuplicateCodeUI {
 		/// hidden.
 		/// </summary>
 		private void DuplicateCodeUIControl_VisibleChanged(object sender, EventArgs e) {
-			if(this.Visible)
-				_PopupMenuHelper = new TreeListPopupMenuHelper(tlDuplicateClusters, pmClustersMenu);
+			if(this.Visible) {
+				if(_PopupMenuHelper == null)
+					_PopupMenuHelper = new TreeListPopupMenuHelper(tlDuplicateClusters, pmClustersMenu);
+			}
 			else {
 				_PopupMenuHelper.Close();
 				_PopupMenuHelper = null;
@@ -1071,7 +1073,7 @@ namespace CR_DuplicateCodeUI {
 				DuplicateCodeCluster cluster = clusterTag.DuplicateCodeCluster;
 				int count = 0;
 				foreach(DuplicateCodeItem item in cluster.Duplicates) {
-					if(count > MaxAllowedCodeViews) {
+					if(count >= MaxAllowedCodeViews) {
 						isTruncated = true;
 						break;
 					}
