@@ -498,9 +498,9 @@ namespace CR_DuplicateCodeUI {
 				RunInTryCatch(delegate {
 					clusterTag.CheckConsolidationAvailability();
 				});
-				// Progress is reported with the zero-based index, so the last value sent is count
-				// minus one.
-				ProgressWork(i);
+				// Progress is reported as the number of clusters checked so far, so the last value
+				// sent is count.
+				ProgressWork(i + 1);
 				if (IsStopping) {
 					break;
 				}
@@ -554,14 +554,12 @@ namespace CR_DuplicateCodeUI {
 				return GetKey();
 			}
 			/// <summary>
-			/// Two infos count as equal when their cached hash keys match, so distinct path pairs
-			/// whose concatenations collide, such as "ab"+"c" and "a"+"bc", land in the same
-			/// dictionary entry.
+			/// Two infos count as equal when both their file paths and their project paths match.
 			/// </summary>
 			public override bool Equals(object obj) {
 				SourceFileInfo info = obj as SourceFileInfo;
 				if (info != null) {
-					return info.GetKey() == GetKey();
+					return string.Equals(info.FilePath, FilePath) && string.Equals(info.ProjectPath, ProjectPath);
 				}
 				return base.Equals(obj);
 			}
