@@ -263,6 +263,7 @@ namespace CR_DuplicateCodeUI
             // CommitChanges runs.
             this.Options.ResetToDefaults();
             this.OptionsToControls();
+            this.UpdateEnabledState();
         }
 
         private void chkRealTimeAnalysis_CheckedChanged(object sender, EventArgs e)
