@@ -260,7 +260,8 @@ namespace Refactor_Consolidation.ConsolidationHint {
                                                     new Point(dropOutPoint.X + Distance.InheritanceArrowWidth / 2, 
                                                                 dropOutPoint.Y + Distance.InheritanceArrowHeight)};
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
-                graphics.FillPolygon(new SolidBrush(Colors.InheritanceLines), arrowPoints);
+                using (SolidBrush arrowBrush = new SolidBrush(Colors.InheritanceLines))
+                    graphics.FillPolygon(arrowBrush, arrowPoints);
                 graphics.SmoothingMode = SmoothingMode.None;
                 foreach (ClassShape shape in topClass.Decendants) {
                     DrawConnectorLines(graphics, inheritanceLinePen, connectionPoint, shape);
