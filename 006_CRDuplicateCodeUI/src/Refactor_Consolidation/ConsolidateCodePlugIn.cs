@@ -667,7 +667,7 @@ namespace Refactor_Consolidation {
             // Write the new file
             string code = GenerateNewFileCode(targetProject);
             string fileName = GetUniqueFileNameInsideProject(targetProject);
-            WriteNewFile(targetProject, fileName, code);
+            WriteNewFile(fileName, code);
             // This is true only on IDE versions older than VS2010, where the undo units run in
             // post mode.
             bool usePost = CodeRush.VSSettings.VersionLessThan(VisualStudioVersion.VS2010); // we have to avoid unregistrations in VS long time
