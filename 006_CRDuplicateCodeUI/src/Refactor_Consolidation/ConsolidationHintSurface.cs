@@ -29,7 +29,7 @@ namespace Refactor_Consolidation
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
-			e.Graphics.DrawRectangle(Pens.LightGray, new Rectangle(0,0, e.ClipRectangle.Width-1, e.ClipRectangle.Height-1));
+			e.Graphics.DrawRectangle(Pens.LightGray, new Rectangle(0,0, ClientSize.Width-1, ClientSize.Height-1));
 		}
 
 		protected override void OnShown(EventArgs e)
