@@ -25,7 +25,7 @@ namespace Refactor_Consolidation
 			Document.DrawInheritancePath(e.Graphics);
 
 			int paneOffset = Location.X;
-			e.Graphics.DrawRectangle(Pens.Red, new Rectangle(-paneOffset, 0, (-paneOffset) + Parent.Width - 10, e.ClipRectangle.Height-1));
+			e.Graphics.DrawRectangle(Pens.Red, new Rectangle(-paneOffset, 0, Parent.Width - 10, Height-1));
 		}
 
 		public Refactor_Consolidation.ConsolidationHint.ConsolidationDocument Document { get; set; }
