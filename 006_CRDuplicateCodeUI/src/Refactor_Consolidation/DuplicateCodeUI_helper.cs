@@ -172,13 +172,23 @@ namespace Refactor_Consolidation
             // surrounding scope.
             LanguageElement clonedETest = memberReference.Clone() as LanguageElement;
             clonedETest.SetParent(memberReference.Parent);
-            // The enclosing method of the clone is re-parented to the current type. The reference
-            // then resolves as if it were written inside that type, not at its original location.
+            // The enclosing method of the clone is re-parented to the current type during the lookup
+            // and restored afterwards. The reference then resolves as if it were written inside that
+            // type, not at its original location.
             LanguageElement memberRefMethodDec = clonedETest.GetParentMethodOrAccessor();
+            LanguageElement originalMethodParent = memberRefMethodDec == null ? null : memberRefMethodDec.Parent;
             
             if (memberRefMethodDec != null)
                 memberRefMethodDec.SetParent((LanguageElement)currentType);
-            return clonedETest.GetDeclaration(false) as IMemberElement;
+            try
+            {
+                return clonedETest.GetDeclaration(false) as IMemberElement;
+            }
+            finally
+            {
+                if (memberRefMethodDec != null)
+                    memberRefMethodDec.SetParent(originalMethodParent);
+            }
         }
 
 
@@ -514,7 +524,7 @@ namespace Refactor_Consolidation
             string accessOP = languageService.GetTypeAccessOperator(languageID);
             // Without a namespace the type name is already the full name.
             if (!String.IsNullOrEmpty(namespaceName))
-                return namespaceName + languageService.TypeAccessOperator + typeName;
+                return namespaceName + accessOP + typeName;
             return typeName;
         }
     }
