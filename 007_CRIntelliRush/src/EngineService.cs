@@ -164,7 +164,7 @@ namespace CR_IntelliRush {
             if (declaration.ElementType == LanguageElementType.ArrayLengthExpression)
                 return ParserServices.SourceTreeResolver.ResolveType(declaration, STR_SystemInt32) as ITypeElement;
             if (declaration.ElementType == LanguageElementType.SwitchExpression)
-                return ParserServices.SourceTreeResolver.ResolveType(declaration, STR_SystemInt32) as ITypeElement;
+                return ResolveExpression(declaration as Expression);
             var hasType = declaration as IHasType;
             if (hasType != null && hasType.Type != null) {
                 type = hasType.Type.GetDeclaration() as ITypeElement;
