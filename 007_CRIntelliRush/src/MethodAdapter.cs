@@ -121,9 +121,10 @@ namespace CR_IntelliRush
             {
                 if (_MemberElement == null) return null;
                 // A member without a parent type is replaced by the matching overload; if none
-                // matches, Element is null from then on and Name will fail.
-                if (_MemberElement.ParentType == null)
-                    _MemberElement = GetActualMethodElement();
+                // matches, the original member is kept.
+                IMemberElement actual = _MemberElement.ParentType == null ? GetActualMethodElement() : null;
+                if (actual != null)
+                    _MemberElement = actual;
                 return _MemberElement;
             }
         }
