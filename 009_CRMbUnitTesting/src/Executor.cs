@@ -102,7 +102,7 @@ namespace CR_MbUnitTesting {
                 return null;
 
             try {
-                Assembly executeAssembly = Assembly.Load(assemblyLocation);
+                Assembly executeAssembly = Assembly.LoadFrom(assemblyLocation);
                 if (executeAssembly == null)
                     return null;
 
