@@ -474,7 +474,7 @@ namespace CR_MbUnitTesting
                 }
                 else if (commaSeparatedString[pos] == ',')
                 {
-                    // Tokens split on commas are trimmed; the final token is added untrimmed.
+                    // Tokens split on commas are trimmed, and so is the final token.
                     string s1 = ssb.ToString().Trim();
                     sc.Add(s1);
                     ssb.Length = 0;
@@ -486,7 +486,7 @@ namespace CR_MbUnitTesting
             }
 
             // Always adds the last token, so an empty input yields one empty string.
-            sc.Add(ssb.ToString());
+            sc.Add(ssb.ToString().Trim());
 
             string[] returnArray = new string[sc.Count];
             sc.CopyTo(returnArray, 0);
