@@ -1119,10 +1119,10 @@ namespace CR_AdvancedSelections
             if (view.Selection.LogicalRange.LineCount > 1)
                 return false;
 
-            // The returned string is discarded, so node.Text is tested below unchanged.
-            CodeRush.StrUtil.RemoveLeadingLineTerminator(node.Text);
+            // The leading line terminator is removed before the text is tested.
+            string nodeText = CodeRush.StrUtil.RemoveLeadingLineTerminator(node.Text);
 
-            if (string.IsNullOrEmpty(node.Text))
+            if (string.IsNullOrEmpty(nodeText))
                 return false;
 
             return true;
@@ -1614,8 +1614,8 @@ namespace CR_AdvancedSelections
 
             GetFullRangeNodes(element, out lStartNode, out lStopNode);
 
-            SourcePoint topPoint = element.Range.Top;
-            SourcePoint bottomPoint = element.Range.Bottom;
+            SourcePoint topPoint = lStartNode.Range.Top;
+            SourcePoint bottomPoint = lStopNode.Range.Bottom;
 
             return new SourceRange(topPoint, bottomPoint);
         }
