@@ -294,13 +294,13 @@ namespace CR_ClickIdentifer
             // the first other project that yields a match wins.
             if(!flag)
               typeElement = declaration.ParentType;
-            // A missing parent type, or a type not found in a project, ends the whole search
-            // rather than trying the next project.
+            // A missing parent type ends the whole search; a type not found in a project moves on
+            // to the next project.
             if(typeElement == null)
               return declaration;
             ITypeElement element4 = element2.FindElementByFullName(typeElement.FullName, false, true) as ITypeElement;
             if(element4 == null)
-              return declaration;
+              continue;
             if(flag)
               element = element4;
             else
