@@ -200,6 +200,7 @@ namespace CR_ClickIdentifer
                 rectCaption.Width = rectCaption.Width - captionXOffset;
 
                 e.Graphics.DrawString(caption, this.Font, brushCaption, rectCaption, stringFormatCaption);
+                stringFormatCaption.Dispose();
             }
         }
 
