@@ -1108,7 +1108,7 @@ namespace CR_ExpressionFocus
 
 			// The first three characters are skipped before the whitespace test, per the inline
 			// note about indentation on the closing-tag line.
-			lastString = lastString.Substring(3); // there are 4 white spaces on the line with closing tag)
+			lastString = lastString.Length > 3 ? lastString.Substring(3) : string.Empty; // there are 4 white spaces on the line with closing tag)
 
 			if (IsWhiteSpacesString(lastString))
 				return true;
@@ -1423,9 +1423,9 @@ namespace CR_ExpressionFocus
 
 			bool notAfterFirstChar = (afterFirstChar == ContextResult.NotSatisfied);
 			bool innerLineChecks = (atEndOfLine == ContextResult.Satisfied) || (active is XmlText);
-			// The context is satisfied only before the first character, at the end of the line (or
-			// inside XML text), and within a string. Anything else counts as a bad line context.
-			bool satisfied = notAfterFirstChar && innerLineChecks && (inString == ContextResult.Satisfied);
+			// The line context is bad before the first character, at the end of the line (or
+			// inside XML text), or within a string. Anything else counts as a good line context.
+			bool satisfied = !(notAfterFirstChar || innerLineChecks || (inString == ContextResult.Satisfied));
 			return (!satisfied);
 		}
 		private bool CheckForRefactoringActive() {
@@ -1476,15 +1476,15 @@ namespace CR_ExpressionFocus
 					return false;
 			}
 
-			if (IsCaretInsideMemberBody())
-				return false;
-
 			// Reset here because only this method reads the flag; leaving it set would satisfy the
 			// next, unrelated query.
 			if (_CaretMoved) {
 				_CaretMoved = false;
 				return true;
 			}
+
+			if (IsCaretInsideMemberBody())
+				return false;
 
 			if (CheckBadSelectionAndElements(active))
 				return false;
