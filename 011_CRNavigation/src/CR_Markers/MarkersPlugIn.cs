@@ -311,7 +311,7 @@ namespace CR_Markers
             this.cmdRemoveBookmark.Execute += new DevExpress.CodeRush.Core.CommandExecuteEventHandler(this.cmdRemoveBookmark_Execute);
             this.cmdRemoveBookmark.CheckAvailability += new
 
-            DevExpress.CodeRush.Core.CheckActionAvailabilityEventHandler(this.Markers_CheckAvailability);
+            DevExpress.CodeRush.Core.CheckActionAvailabilityEventHandler(this.Bookmarks_CheckAvailability);
             // 
             // actHntToggleMarker
             // 
@@ -386,7 +386,7 @@ namespace CR_Markers
 		{
 			// This must be set before Collect so the MarkerCollected handler sees CollectAndPaste
 			// when the marker comes back.
-			_CurrentAction = CurrentAction.CollectAndPaste;
+			_CurrentAction = CodeRush.Markers.Count > 0 ? CurrentAction.CollectAndPaste : CurrentAction.None;
 			TextViewSelection oCurrentSelection = CodeRush.TextViews.Active.Selection;
 			CodeRush.Markers.Collect();
 		}
