@@ -93,21 +93,16 @@ namespace CR_Navigation {
     }
 
     /// <summary>
-    /// Counts name matches between the collected list and these base types. A duplicate name in the
-    /// list can push the count to the array length even when some base type is still missing. With
-    /// two base types A and B and a list holding A twice, count reaches 2 and this returns true.
+    /// Returns true only when the name of every one of these base types is already in the collected
+    /// list.
     /// </summary>
     private static bool IsAlreadyPresented(ArrayList allBaseTypes, ITypeElement[] baseTypes) {
       if (baseTypes == null || baseTypes.Length == 0)
         return false;
-      int count = 0;
-      foreach(ITypeElement baseType in allBaseTypes)
-        foreach(ITypeElement type in baseTypes)
-          if (baseType.Name == type.Name)
-            count++;
-      if (count >= baseTypes.Length)
-        return true;
-      return false;
+      foreach(ITypeElement type in baseTypes)
+        if (!IsAlreadyPresented(allBaseTypes, type))
+          return false;
+      return true;
     }
 
     /// <summary>
@@ -168,10 +163,10 @@ namespace CR_Navigation {
         return null;
       if (overloads.Count <= 0)
         return null;
-      // Abstract and virtual members are left out, so a base declaration that an override shadows
-      // does not show up as an overload.
+      // Abstract and virtual members of other types are left out, so a base declaration that an
+      // override shadows does not show up as an overload.
       foreach (IMemberElement element in overloads)
-        if (!element.IsAbstract && !element.IsVirtual)
+        if ((!element.IsAbstract && !element.IsVirtual) || element.ParentType == pType)
           list.Add(element);
       return list;
     }
