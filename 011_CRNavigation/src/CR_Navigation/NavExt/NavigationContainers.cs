@@ -191,7 +191,7 @@ namespace CR_Navigation.NavExt
                         if (!CollectionAlreadyContainsElement(element, result, comparer))
                         {
                             // Check on cycling for element generic inheritance
-                            SearchForElements(element, startParametr, result, elementValidationContainer, collectionContainer, comparer, false);
+                            SearchForElements(start, element, startParametr, result, elementValidationContainer, collectionContainer, comparer, false);
                         }
                     }
                 }
