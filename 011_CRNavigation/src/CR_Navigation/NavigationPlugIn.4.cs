@@ -434,11 +434,15 @@ namespace CR_Navigation {
 			layoutPage = null;
 			sectionMention = null;
 			SourceFile file = activeElement.FileNode;
+			HashSet<string> visitedFiles = new HashSet<string>();
 			// Walk up the layout chain from the active file until some layout mentions the
-			// section. The walk stops in three cases: a file names itself as its layout, which
-			// would otherwise loop forever; a mention is found; or there is no further layout,
+			// section. The walk stops in four cases: a file names itself as its layout, or the
+			// chain returns to a file already visited, either of which would otherwise loop
+			// forever; a mention is found; or there is no further layout,
 			// which ends the loop with layoutPage null.
 			while (file != null) {
+				if (!visitedFiles.Add(file.Name))
+					break;
 				layoutPage = SourceModelUtils.GetLayoutPageFileNode(file);
 				if (layoutPage != null) {
 					if (layoutPage.Name == file.Name)
