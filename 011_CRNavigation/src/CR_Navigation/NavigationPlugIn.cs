@@ -137,7 +137,7 @@ namespace CR_Navigation {
         /// Folder-name constants used when resolving web views and templates; the spelling must
         /// match the folder names looked up on disk.
         /// </summary>
-        const string STR_DisplayTemlates = "DisplayTemlates";
+        const string STR_DisplayTemlates = "DisplayTemplates";
         const string STR_EditorTemplates = "EditorTemplates";
         const string STR_Shared = "Shared";
         #endregion
