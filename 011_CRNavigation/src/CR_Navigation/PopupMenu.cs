@@ -28,10 +28,13 @@ namespace CR_Navigation
 		
 		/// <summary>
 		/// If an element has no name range, the search moves on to following nodes. It gives up
-		/// after 5 steps, and a null NextNode on the way would throw.
+		/// after 5 steps or when it runs out of nodes.
 		/// </summary>
 		private static SourceRange GetActualNameRange(LanguageElement active, int iterationLevel)
 		{
+			if (active == null)
+				return SourceRange.Empty;
+			
 			if (!active.NameRange.IsEmpty)
 				return active.NameRange;
 			
@@ -56,12 +59,11 @@ namespace CR_Navigation
 				return Point.Empty;
 			
 			// newLine keeps the end column of the name and moves down one line. Otherwise the end
-			// of the active element's own NameRange is used, even when the found range came from a
-			// later node.
+			// of the found name range is used.
 			if (newLine)
 				sp = new SourcePoint(namePoints.End.Line + 1, namePoints.End.Offset);
 			else
-				sp = active.NameRange.End;
+				sp = namePoints.End;
 			
 			return CodeRush.TextViews.Active.ToScreenPoint(CodeRush.TextViews.Active.GetPoint(sp));
 		}
