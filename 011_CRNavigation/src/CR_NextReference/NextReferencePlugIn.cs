@@ -604,9 +604,9 @@ namespace CR_NextReference
 			}
 
 			IMultiDocumentLinkedIdentifierContainter container = CodeRush.LinkedIdentifiers.NewMultiDocumentContainer();
-			// With the designer option off, ranges are added one at a time so any range in a
-			// designer file is dropped.
-			if (this._NavigateIntoDesignerCode)
+			// With the designer option off, outside a designer file, ranges are added one at a
+			// time so any range in a designer file is dropped.
+			if (this._NavigateIntoDesignerCode || SourceModelUtils.IsDesignerFile(document.FileNode))
 			{
 				container.AddNavFields(fileRanges, LinkType.Reference);
 			}
