@@ -1373,6 +1373,8 @@ namespace CR_OpenFilePicker {
 				Region[] stringRegions = graphics.MeasureCharacterRanges(text,
 					font, rc, sf);
 				rc = stringRegions[0].GetBounds(graphics);
+				foreach(Region region in stringRegions)
+					region.Dispose();
 			}
 			return rc;
 		}
@@ -1478,7 +1480,8 @@ namespace CR_OpenFilePicker {
 			}
 		}
 		/// <summary>
-		/// A document closed by the IDE removes its node and forces an immediate reload. Closes
+		/// A document closed by the IDE removes its node and schedules a reload for the next
+		/// tmrUpdateModified tick, after the document has gone. Closes
 		/// started by this window, shutdown, and shadow files are ignored. The exception is logged
 		/// and then rethrown to the caller.
 		/// </summary>
@@ -1495,7 +1498,6 @@ namespace CR_OpenFilePicker {
 					_LastActiveDocumentStillHasFocus = false;
 					_LastActiveDocument = null;
 					_NeedToUpdateFileList = true;
-					LoadFileList();
 				}
 			}
 			catch(System.Exception ex) {
