@@ -130,10 +130,11 @@ namespace CR_QuickNav
       if (CodeRush.StrUtil.IsNullOrEmpty (text))
         return false;
 
-      hasEqualName = string.Compare (text, _FilterStr, StringComparison.CurrentCultureIgnoreCase) == 0;
-      // This uses the escaped filter string, so a mask containing '.' or '*' will almost never
+      string plainFilterStr = Regex.Unescape (_FilterStr);
+      hasEqualName = string.Compare (text, plainFilterStr, StringComparison.CurrentCultureIgnoreCase) == 0;
+      // This uses the unescaped filter string, but a mask containing '*' will almost never
       // match as a prefix.
-      nameStartsWithSameText = text.StartsWith (_FilterStr, StringComparison.InvariantCultureIgnoreCase);
+      nameStartsWithSameText = text.StartsWith (plainFilterStr, StringComparison.InvariantCultureIgnoreCase);
       hasNameMatch = GetMatchResult (text, out matchColl);
       hasUpperCaseMatch = _CamelCaseFilter.Accept (upperCaseLetters, true, out hasEqualUpperCase, out hasEqualUpperCaseFirstLetter);
       // A non-short-circuit OR is used; both results were already computed above, so the outputs
