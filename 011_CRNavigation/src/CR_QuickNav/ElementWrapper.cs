@@ -143,9 +143,10 @@ namespace CR_QuickNav
             if (filterWeight <= activeWeight)
                 return;
             _ActiveLocation = filters;
-            // Only the per-file map is cleared here; the flat list keeps its earlier wrappers and
-            // gets new ones added.
+            // Both the per-file map and the flat list are cleared here before the wider scope is
+            // loaded.
             _Elements.Clear();
+            _AllElements.Clear();
             UpperCaseLettersCache cache = new UpperCaseLettersCache();
             try
             {
@@ -571,6 +572,7 @@ namespace CR_QuickNav
                     SourceInfo info = GetSourceInfo();
                     UpperCaseLettersCache cache = new UpperCaseLettersCache();
                     _Elements.Clear();
+                    _AllElements.Clear();
                     try
                     {
                         this.FillLocalVariables(info, cache);
@@ -607,12 +609,19 @@ namespace CR_QuickNav
                 this.SyncCache();
                 SolutionElement solution = CodeRush.Source.ActiveSolution;
                 SourceInfo sourceInfo = SourceInfo.CreateInstance(true);
-                UpperCaseLettersCache cache = new UpperCaseLettersCache();
-                foreach (string filePath in _ExcludedFiles)
+                try
                 {
-                    SourceFile file = solution.FindSourceFile(filePath);
-                    if (file != null)
-                        this.LoadElementsFromSourceFile(file, sourceInfo, cache);
+                    UpperCaseLettersCache cache = new UpperCaseLettersCache();
+                    foreach (string filePath in _ExcludedFiles)
+                    {
+                        SourceFile file = solution.FindSourceFile(filePath);
+                        if (file != null)
+                            this.LoadElementsFromSourceFile(file, sourceInfo, cache);
+                    }
+                }
+                finally
+                {
+                    sourceInfo.Clear();
                 }
             }
             finally
