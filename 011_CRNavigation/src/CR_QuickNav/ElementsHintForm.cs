@@ -69,7 +69,9 @@ namespace CR_QuickNav
 		{
 			if (CodeRush.StrUtil.IsNullOrEmpty(rowText))
 				return RectangleF.Empty;
-			RectangleF rect = CodeRush.Graphics.StringRectF(Graphics.FromHwnd(Handle), rowText, this.Font, new Rectangle(0, 0, 640, 480), StringFormat.GenericDefault);
+			RectangleF rect;
+			using (Graphics graphics = Graphics.FromHwnd(Handle))
+				rect = CodeRush.Graphics.StringRectF(graphics, rowText, this.Font, new Rectangle(0, 0, 640, 480), StringFormat.GenericDefault);
 			rect.Width = rect.Width + iconWidth + 2 * _Border + _IconInterval + 2;
 			return rect;
 		}
@@ -102,7 +104,7 @@ namespace CR_QuickNav
 			rowRect.X += rowOffset;
 			rowRect.Width -= rowOffset;
 
-            using (Pen pen = new Pen(new SolidBrush(CodeRush.Color.Blend(SystemColors.Info, SystemColors.InfoText, 0x5A)), 1f))
+            using (Pen pen = new Pen(CodeRush.Color.Blend(SystemColors.Info, SystemColors.InfoText, 0x5A), 1f))
             {
                 using (Brush textBrush = new SolidBrush(SystemColors.InfoText))
                 {
@@ -119,7 +121,7 @@ namespace CR_QuickNav
 		{
             using (Brush backgroundBrush = new SolidBrush(SystemColors.Info))
             {
-                using (Pen borderPen = new Pen(new SolidBrush(CodeRush.Color.Blend(SystemColors.Info, SystemColors.InfoText, 0x32)), 1f))
+                using (Pen borderPen = new Pen(CodeRush.Color.Blend(SystemColors.Info, SystemColors.InfoText, 0x32), 1f))
                 {
                     graphics.FillRectangle(backgroundBrush, clientRect);
                     // Shrinks by one pixel so the right and bottom edges of the border land inside
@@ -144,14 +146,15 @@ namespace CR_QuickNav
 			_ElementHeight = 20;
 			int width = 400;
 
-			if (Graphics.FromHwnd(Handle) != null)
-			    width = System.Math.Min((int)CodeRush.Graphics.StringRectF(Graphics.FromHwnd(Handle), _FilePath, Font, new Rectangle(0, 0, 640, 480), StringFormat.GenericDefault).Width, width);
+			using (Graphics graphics = Graphics.FromHwnd(Handle))
+			    if (graphics != null)
+			        width = System.Math.Min((int)CodeRush.Graphics.StringRectF(graphics, _FilePath, Font, new Rectangle(0, 0, 640, 480), StringFormat.GenericDefault).Width, width);
 			Size = new Size(width, _ElementHeight);
 		}
 
 		private void ElementsHintForm_Paint(object sender, PaintEventArgs e)
 		{
-			Rectangle rect = e.ClipRectangle;
+			Rectangle rect = ClientRectangle;
 
 			// Source files show only their path, so the row layout is skipped.
 			if (_ElementIsFile)
@@ -164,7 +167,7 @@ namespace CR_QuickNav
 
             using (Brush backgroundBrush = new SolidBrush(SystemColors.Info))
             {
-                using (Pen borderPen = new Pen(new SolidBrush(CodeRush.Color.Blend(SystemColors.Info, SystemColors.InfoText, 0x32)), 1f))
+                using (Pen borderPen = new Pen(CodeRush.Color.Blend(SystemColors.Info, SystemColors.InfoText, 0x32), 1f))
                 {
                     e.Graphics.FillRectangle(backgroundBrush, rect);
                     rect.Width -= 1;
