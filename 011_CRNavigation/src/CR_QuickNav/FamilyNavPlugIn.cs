@@ -147,6 +147,8 @@ namespace CR_QuickNav
         /// </summary>
         private void MoveToParentNodeStart(LanguageElement aLanguageElement)
         {
+            if (aLanguageElement == null)
+                return;
             var startPoint = DevExpress.CodeRush.Core.CodeRush.Caret.SourcePoint;
             var nodeStartPoint = aLanguageElement.Range.Start;
 
