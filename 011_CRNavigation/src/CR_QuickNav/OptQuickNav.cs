@@ -358,6 +358,11 @@ namespace CR_QuickNav {
       if (disposing && components != null) {
         components.Dispose();
       }
+      if (disposing) {
+        if (_PreviewFillBrush != null) _PreviewFillBrush.Dispose();
+        if (_PreviewBorderPen != null) _PreviewBorderPen.Dispose();
+        if (_FillPath != null) _FillPath.Dispose();
+      }
       base.Dispose(disposing);
     }
     void OnPreparePage() {
@@ -365,6 +370,8 @@ namespace CR_QuickNav {
       _LineHeight = 16;
       // The sample background uses the editor's background colour, so the translucent highlight
       // looks as it would over code.
+      if (_PreviewFillBrush != null) _PreviewFillBrush.Dispose();
+      if (_PreviewBorderPen != null) _PreviewBorderPen.Dispose();
       _PreviewFillBrush = new SolidBrush(CodeRush.VSSettings.BackgroundColor);
       _PreviewBorderPen = new Pen(SystemColors.WindowFrame);
       // These points area all relative to the panel
@@ -495,6 +502,7 @@ namespace CR_QuickNav {
           pointTypes[i] = (byte)PathPointType.Line;
         }
       }
+      if (_FillPath != null) _FillPath.Dispose();
       _FillPath = new GraphicsPath(points, pointTypes);
     }
 
@@ -515,8 +523,8 @@ namespace CR_QuickNav {
       {
         // The fill uses 15% opacity, so 255 * 0.15 gives an alpha of 38.
         int FillColorA = (int)(Alpha * 0.15F);
-        Brush FillBrush = new SolidBrush(Color.FromArgb(FillColorA, Highlight));
-        e.Graphics.FillPath(FillBrush, _FillPath);
+        using (Brush FillBrush = new SolidBrush(Color.FromArgb(FillColorA, Highlight)))
+          e.Graphics.FillPath(FillBrush, _FillPath);
       }
 
       if (chkOutlineRange.Checked)
@@ -525,8 +533,8 @@ namespace CR_QuickNav {
         int OutlineColorA = (int)(Alpha * 0.30F);
         // This keeps the outline from becoming fully transparent if Alpha is ever lowered.
         if (OutlineColorA < 1) OutlineColorA = 1;
-        Pen BorderPen = new Pen(Color.FromArgb(OutlineColorA, Highlight), 1.0F);
-        DC.DrawPath(BorderPen, _FillPath);
+        using (Pen BorderPen = new Pen(Color.FromArgb(OutlineColorA, Highlight), 1.0F))
+          DC.DrawPath(BorderPen, _FillPath);
       }
 
       if (chkDrawSelectionBars.Checked)
@@ -546,6 +554,7 @@ namespace CR_QuickNav {
         // The bottom bar runs from x = 32 to 150 along y = 120, and a tick rises to y = 104.
         DC.DrawLine(borderPen, _BottomRight.X - _BottomTextLength, _BottomRight.Y, _BottomRight.X, _BottomRight.Y);
         DC.DrawLine(borderPen, _BottomRight.X, _BottomRight.Y, _BottomRight.X, _TopOfBottomLine);
+        borderPen.Dispose();
       }
     }
 
