@@ -31,7 +31,7 @@ namespace CR_QuickNav
         private TreeList trvRecentItems;
 
         /// <summary>
-        /// Orders wrappers by UsageDate, earliest first.
+        /// Orders wrappers by UsageDate, latest first.
         /// </summary>
         private class DateComparer : IComparer<ElementWrapper>
         {
@@ -41,7 +41,7 @@ namespace CR_QuickNav
                 if(x == null || y == null) return 0;
                 if(x == null) return 1;
                 if(y == null) return -1;
-                return x.UsageDate.CompareTo(y.UsageDate);
+                return y.UsageDate.CompareTo(x.UsageDate);
             }
         }
 
@@ -140,7 +140,7 @@ namespace CR_QuickNav
                 if(element != null && (ElementFilter.Accept(true, filterText, _StringFilter, element)))
                     result.Add(element);
             }
-            // Sorts ascending by UsageDate, so the earliest use comes first, before the list is
+            // Sorts descending by UsageDate, so the latest use comes first, before the list is
             // cut to the first maxItemsCount items.
             result.Sort(new DateComparer());
             return TakeFirst(result, maxItemsCount);
@@ -204,15 +204,15 @@ namespace CR_QuickNav
             UpdateListContol(_FilterText, elements);
             if(ElementsCount > 0)
             {
-                // Size and position are set only when the popup first opens. While it stays
-                // visible, later updates refill the rows but keep the earlier height and location.
+                // Each row is RowHeight tall, and the extra 2 pixels leave room beyond the
+                // rows. For example, 3 matches at 20 pixels give 20 * 3 + 2 = 62.
+                Height = (trvRecentItems.RowHeight * ElementsCount) + 2;
+                // Width and position are set only when the popup first opens. While it stays
+                // visible, later updates refill the rows and height but keep the earlier location.
                 if (!Visible)
                 {
                     Width = filterControl.Width;
                     Point pt = filterControl.PointToScreen(new Point(0, filterControl.Height + 2));
-                    // Each row is RowHeight tall, and the extra 2 pixels leave room beyond the
-                    // rows. For example, 3 matches at 20 pixels give 20 * 3 + 2 = 62.
-                    Height = (trvRecentItems.RowHeight * ElementsCount) + 2;
                     ShowPopup(pt);
                 }
             }
