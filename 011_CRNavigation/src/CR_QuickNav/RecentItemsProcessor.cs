@@ -183,9 +183,10 @@ namespace CR_QuickNav {
 				UpperCaseLettersCache cache = new UpperCaseLettersCache();
 
 				// Child nodes are stored newest first; each RegisterElement inserts at the front,
-				// so the restored list ends up in reverse order.
-				foreach (XmlNode node in projectNode.ChildNodes)
+				// so they are read from last to first to keep that order.
+				for (int i = projectNode.ChildNodes.Count - 1; i >= 0; i--)
 				{
+					XmlNode node = projectNode.ChildNodes[i];
 					DateTime usageDate;
 					var element = ElementLocator.LocateElement(project, fileEnums, node, out usageDate);
 					if (element == null)
