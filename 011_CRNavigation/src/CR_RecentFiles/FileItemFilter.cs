@@ -157,6 +157,8 @@ namespace CR_RecentFiles
                 _ExtMask = GetExtMask(_ExtMask);
 
                 string fileName = FilterStr.Substring(0, dotPos);
+                if (fileName.Length == 0)
+                    fileName = "*";
                 _NameMask = GetNameMask(fileName);
                 _NameUpperCaseMask = GetNameUpperCaseMask(fileName);
             }
