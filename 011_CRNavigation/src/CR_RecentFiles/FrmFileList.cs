@@ -713,7 +713,7 @@ namespace CR_RecentFiles
 			// This flag tells the Resize handler not to record this automatic height as the user's
 			// chosen size.
 			_InternalResize = true;
-			Height -= ConvertHeightDpi(diff);
+			Height -= diff;
 			_InternalResize = false;
 		}
 		#endregion
@@ -722,6 +722,12 @@ namespace CR_RecentFiles
 		{
 			DateTime startDate, endDate;
 			CountDates(out startDate, out endDate);
+			if (chbDateFrom.Checked && chbOlder.Checked)
+			{
+				// The stored range is the user's own range, not the last-N dates.
+				startDate = edDateFrom.Text != "" ? edDateFrom.DateTime : DateTime.MinValue;
+				endDate = edDateTo.Text != "" ? edDateTo.DateTime : DateTime.MaxValue;
+			}
 
 			using (DecoupledStorage storage = CodeRush.Options.GetStorage(@"IDE", @"Recent Files Options"))
 			{
@@ -922,7 +928,8 @@ namespace CR_RecentFiles
 			{
 				for (int i = 0; i < fileNames.Count; ++i)
 				{
-					ActivateFile(fileNames[i]);
+					if (!ActivateFile(fileNames[i]))
+						allFilesConsidered = false;
 				}
 			}
 			finally
@@ -1122,6 +1129,8 @@ namespace CR_RecentFiles
 						trFiles.FocusedNode = firstNode;
 					}
 				}
+				else
+					colFileName.SortOrder = SortOrder.None;
 				SetOptimizeHeight();
 				colLastAccess.BestFit();
 				ActivateEditor();
@@ -1324,6 +1333,7 @@ namespace CR_RecentFiles
 			Color textColor;
 
 			SetCellParams(e, out rect, out font, out strFormat, out textColor);
+			Brush textBrush = new SolidBrush(textColor);
 
 			FileItem fileItem = (FileItem)e.Node.Tag;
 			if (!_UseFilter ||
@@ -1331,7 +1341,7 @@ namespace CR_RecentFiles
 				e.Column.Name != @"colFileName" ||
 				CodeRush.StrUtil.IsNullOrEmpty(fileItem.Name))
 			{
-				DrawText(e, e.CellText, font, new SolidBrush(textColor), ref rect);
+				DrawText(e, e.CellText, font, textBrush, ref rect);
 			}
 			else
 			{
@@ -1340,17 +1350,20 @@ namespace CR_RecentFiles
 				else if (fileItem.NameMatchColl != null)
 					DrawHighlightedText(e, fileItem.Name, font, textColor, fileItem.NameMatchColl, ref rect);
 				else
-					DrawText(e, fileItem.Name, font, new SolidBrush(textColor), ref rect);
+					DrawText(e, fileItem.Name, font, textBrush, ref rect);
 
 				// The name and the extension are drawn separately, with the dot between them drawn
 				// plain. The extension is highlighted only when the filter text itself contains a
 				// dot.
-				DrawText(e, ".", font, new SolidBrush(textColor), ref rect);
+				DrawText(e, ".", font, textBrush, ref rect);
 				if (fileItem.ExtMatchColl != null && edFilter.Text.IndexOf(@".") >= 0)
 					DrawHighlightedText(e, fileItem.Extension, font, textColor, fileItem.ExtMatchColl, ref rect);
 				else
-					DrawText(e, fileItem.Extension, font, new SolidBrush(textColor), ref rect);
+					DrawText(e, fileItem.Extension, font, textBrush, ref rect);
 			}
+
+			textBrush.Dispose();
+			font.Dispose();
 		}
 
 		private bool FindInSelection(TreeListNode aNode)
@@ -1369,7 +1382,8 @@ namespace CR_RecentFiles
 		private void trFiles_CustomDrawNodeCell(object sender, CustomDrawNodeCellEventArgs e)
 		{
 			// fill background and append borders
-			e.Graphics.FillRectangle(new SolidBrush(e.Appearance.BackColor), e.Bounds);
+			using (Brush backBrush = new SolidBrush(e.Appearance.BackColor))
+				e.Graphics.FillRectangle(backBrush, e.Bounds);
 			if (e.Focused)
 			{
 				DevExpress.ZenmeRix.Controls.Utils.Paint.XPaint.Graphics.DrawFocusRectangle(e.Graphics, e.Bounds, e.Appearance.GetForeColor(), e.Appearance.GetBackColor());
@@ -1407,6 +1421,8 @@ namespace CR_RecentFiles
 			// This is the number of whole rows visible, used as the page size. The index below is
 			// clamped to the first or last node.
 			int n = trFiles.ClientRectangle.Height / trFiles.RowHeight;
+			if (trFiles.Nodes.Count == 0)
+				return;
 			switch ((Keys)e.KeyCode)
 			{
 				case Keys.PageUp:
@@ -1919,6 +1935,9 @@ namespace CR_RecentFiles
 
 		private void btnShowDateFilter_DownChanged(object sender, ItemClickEventArgs e)
 		{
+			if (_InnerChanging)
+				return;
+
 			bool flag = true;
 			bool isViualiable = btnShowDateFilter.Down;
 			if (isViualiable == flag)
