@@ -20,6 +20,7 @@ namespace CR_RecentFiles
     {
       InitializeComponent();
       this.lblHint.Text = hint;
+      this.Size = new Size(this.lblHint.Size.Width + 4, this.lblHint.Size.Height + 2);
     }
 
     private void InitializeComponent ()
