@@ -500,7 +500,7 @@ namespace CR_SmartSelections
 					{
 						if (!containsWhiteSpace && primitive)
 						{
-							if (NeedToSelectParent(element, element.Parent))
+							if (element != null && NeedToSelectParent(element, element.Parent))
 							{									
 								view.Select(element.Parent.Range, true);
 							}
@@ -678,7 +678,7 @@ namespace CR_SmartSelections
 			if (view.TextDocument == null)
 				return false;
 
-			if (range.Start.Offset < 1)
+			if (range.Start.Offset <= 1)
 				return false;
 
 			// Reads from one column before the selection, so text[0] is the preceding character;
@@ -818,7 +818,7 @@ namespace CR_SmartSelections
 
 				int lineNumber = selection.EndLine;
 				int endOffset = selection.TextDocument.GetLineLength(lineNumber);
-				selection.SetEnd(lineNumber, endOffset);
+				selection.SetEnd(lineNumber, endOffset + 1);
 			}
 		}
 
@@ -955,8 +955,10 @@ namespace CR_SmartSelections
 				int lineNumber = beginLine + i;
 				int leadingWhiteSpaceIndex = CodeRush.StrUtil.GetLeadingWhiteSpaceCharCount(line);
 
-				// Substring throws when the line, after its leading whitespace, is shorter than
-				// the prefix, for example a two-character line with a three-character prefix.
+				// A line that, after its leading whitespace, is shorter than the prefix cannot
+				// carry it, for example a two-character line with a three-character prefix.
+				if (line.Length - leadingWhiteSpaceIndex < prefixLength)
+					continue;
 				string prefix = line.Substring(leadingWhiteSpaceIndex, prefixLength);
 
 				if (prefix == context.Prefix)
@@ -1018,10 +1020,11 @@ namespace CR_SmartSelections
 				// suffix found anyway
 				if (cond)
 				{
-					// This path skips the prefix correction, so it only runs when the suffix was
-					// not where it was expected; on the first line, the LastIndexOf result must
-					// lie past the prefix.
+					// This path only runs when the suffix was not where it was expected; on the
+					// first line, the LastIndexOf result must lie past the prefix.
 					int column = suffixIndex + 1;
+					if (i2 == topFullLineIndex)
+						column = column - prefixLength;
 					document.DeleteText(lineNumber, column, lineNumber, column + suffixLength);
 					return;
 				}
