@@ -188,10 +188,11 @@ namespace CR_StepIntoMember {
             overrides = new OverridenPropertySearcher(new SourceTreeResolver(new SourceTreeResolverOptions())).Search(solution, baseMember);
          else
             overrides = new OverridenMethodSearcher(new SourceTreeResolver(new SourceTreeResolverOptions())).Search(solution, baseMember);
-         if (overrides == null)
+         if (overrides == null || overrides.Count == 0) {
+            _WeHaveCustomBreakpoints = false;
             return;
+         }
          int count = overrides.Count;
-         if (count == 0) return;
          // Only properties pass the accessor through. Other members break at the member itself, so
          // the add and remove accessors of an event are never chosen here.
          if (member is IPropertyElement) {
@@ -224,10 +225,10 @@ namespace CR_StepIntoMember {
             if (objCreation != null) {
                IElementCollection constructors = ParserServices.SourceTreeResolver.FindConstructors(objCreation, objCreation.Arguments);
                if (constructors == null) return null;
-               // When zero or several constructors match, the right one is not known. Every
+               // When several constructors match, the right one is not known. Every
                // candidate gets a breakpoint, and execution simply continues.
                if (constructors.Count != 1) {
-                  _WeHaveCustomBreakpoints = true;
+                  _WeHaveCustomBreakpoints = constructors.Count > 0;
                   foreach (IElement element in constructors)
                      SetBreakpointForElement(element);
                   return null;
