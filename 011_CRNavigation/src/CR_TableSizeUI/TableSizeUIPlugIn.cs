@@ -66,6 +66,7 @@ namespace CR_TableSizeUI
         private int selectedColumnSpan;
         private int selectedRow;
         private int selectedRowSpan;
+        private static SourcePoint savedCaretPosition = SourcePoint.Empty;
         private System.ComponentModel.IContainer components;
         private DevExpress.CodeRush.Core.TextCommand txtGetTableDimensions;
         private DevExpress.CodeRush.Core.TextCommand txtForEachColumn;
@@ -872,6 +873,7 @@ namespace CR_TableSizeUI
             if (caret != null)
             {
                 sourcePoint = caret.SourcePoint;
+                savedCaretPosition = sourcePoint;
                 Point nearestPoint = textView.GetNearestVisiblePoint(caret.SourcePoint.Line, caret.SourcePoint.Offset);
                 Point screenPoint = textView.ToScreenPoint(nearestPoint);
 
@@ -889,7 +891,7 @@ namespace CR_TableSizeUI
             if (caret == null)
                 return;
 
-            SourcePoint sourcePoint = caret.SourcePoint;
+            SourcePoint sourcePoint = savedCaretPosition;
             if (sourcePoint.IsEmpty)
                 return;
 
@@ -1088,6 +1090,9 @@ namespace CR_TableSizeUI
 
         private void txtForEachRow_Execute(ExecuteTextCommandEventArgs ea)
         {
+            if (TableRows <= 0)
+                return;
+
             ParameterCollection parameters = txtForEachRow.Parameters;
             if (parameters.GetBool(SkipIfOneParameterNameCommon) && (TableRows == 1))
                 return;
@@ -1260,7 +1265,7 @@ namespace CR_TableSizeUI
             // must be an HTML/XML element, or null is returned.
             for (
                 ;
-                (element.ElementType == LanguageElementType.HtmlAttribute) || (element.ElementType == LanguageElementType.HtmlText);
+                (element != null) && ((element.ElementType == LanguageElementType.HtmlAttribute) || (element.ElementType == LanguageElementType.HtmlText));
                 element = element.Parent)
             {
             }
