@@ -74,8 +74,9 @@ namespace CR_NUnitTesting {
                 return;
             string currentDir = Directory.GetCurrentDirectory();
             // Tests resolve relative paths against the assembly's folder. The previous directory
-            // is set back once the run returns.
+            // is set back however the run ends.
             Directory.SetCurrentDirectory(Path.GetDirectoryName(data.AssemblyLocation));
+            try {
             data.Listener.WriteCollectingTests();
             TestSuite suite = new TestAssemblyBuilder(data.AssemblyLocation, 0, true).Build();
             List<NativeTestMethod> collected = new List<NativeTestMethod>();
@@ -91,8 +92,10 @@ namespace CR_NUnitTesting {
             TestContext.Out = new EventListenerTextWriter(listener, TestOutputType.Out);
             TestContext.Error = new EventListenerTextWriter(listener, TestOutputType.Error);
             suite.Run(listener, listener);
-
-            Directory.SetCurrentDirectory(currentDir);
+            }
+            finally {
+                Directory.SetCurrentDirectory(currentDir);
+            }
         }
     }
     public class AssemblyFilter : IFilter {
@@ -245,13 +248,8 @@ namespace CR_NUnitTesting {
     }
     public class CategoryFilter : IFilter {
         CategoryTestFilter _Filter;
-        bool _Empty;
         public CategoryFilter(CategoryTestFilter filter) {
             _Filter = filter;
-            List<string> categories = new List<string>(filter.Categories);
-            // True when the only category asked for is the empty one. Then a test counts as
-            // uncategorized only if neither it nor any enclosing fixture has a category.
-            _Empty = categories.Count == 1 && filter.Contains(string.Empty);
         }
         public bool Exclude {
             get { return false; }
@@ -296,9 +294,7 @@ namespace CR_NUnitTesting {
         }
         #region IFilter Members
         public bool Pass(TestCase test) {
-            if(_Empty)
-                return Contains(GetCategories(test));
-            return Contains(test.Categories);
+            return Contains(GetCategories(test));
         }
         public bool Pass(TestSuite suite) {
             return true;
