@@ -231,7 +231,7 @@ namespace CR_NUnitTesting
 
 		/// <summary>
 		/// Runs with the assembly's folder as the current directory so relative paths in tests
-		/// resolve there; the old directory is restored only after the run returns.
+		/// resolve there; the old directory is restored when the method exits.
 		/// </summary>
 		public void Execute(ExecuteTestData data)
 		{
@@ -240,6 +240,8 @@ namespace CR_NUnitTesting
 
 			string cur_dir = Directory.GetCurrentDirectory();
 			Directory.SetCurrentDirectory(Path.GetDirectoryName(data.AssemblyLocation));
+			try
+			{
 			Initialize();
 
 			TestSuiteBuilder builder = new TestSuiteBuilder();
@@ -275,8 +277,11 @@ namespace CR_NUnitTesting
 			TestContext.Out = new EventListenerTextWriter(listener, TestOutputType.Out);
 			TestContext.Error = new EventListenerTextWriter(listener, TestOutputType.Error);
 			suite.Run(listener, listener);
-
+			}
+			finally
+			{
 			Directory.SetCurrentDirectory(cur_dir);
+			}
 		}
 	}
 }
