@@ -49,7 +49,7 @@ namespace CR_NUnitTesting
 				// prefix is stripped so the name matches the derived fixture.
 				if (name.Contains(".") && fixture is Test)
 				{
-					name = RemoveBaseClassFromTestName(fixture.GetType(), name);
+					name = RemoveBaseClassFromTestName(fixture.TypeInfo != null ? fixture.TypeInfo.Type : null, name);
 				}
 
 				NativeTestMethod test = new NativeTestMethod(fixture.FullName, name);
@@ -104,6 +104,9 @@ namespace CR_NUnitTesting
 						if (f != null)
 							test.ParametersTypes = NativeTestMethod.GetParamTypes(assembly, f.FullName, method.Name, test.Parameters.Length);
 					}
+				}
+				catch (Exception)
+				{
 				}
 				finally
 				{
@@ -194,7 +197,7 @@ namespace CR_NUnitTesting
 			if (fixture == null)
 				return string.Empty;
 			string name = testMethod.Method.Name;
-			return string.Format("{0}.{1}", GetFixtureFullNameFromTestMethod(fixture.GetType()), name);
+			return string.Format("{0}.{1}", GetFixtureFullNameFromTestMethod(fixture.TypeInfo != null ? fixture.TypeInfo.Type : null), name);
 		}
 
 		/// <summary>
