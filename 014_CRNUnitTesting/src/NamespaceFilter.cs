@@ -29,7 +29,7 @@ namespace CR_NUnitTesting
 			if (fixture == null)
 				return false;
 
-			return fixture.TypeInfo.Type.Namespace.StartsWith(ExpectedValue);
+			return (fixture.TypeInfo.Type.Namespace ?? string.Empty).StartsWith(ExpectedValue);
 		}
 	}
 }
