@@ -575,10 +575,13 @@ namespace CR_ClipboardHistory
                 for(int i = 0; i < beforeCount; i++)
                 {
                     Controls.Remove(_Borders[i]);
+                    _Borders[i].Dispose();
                     _CodeViews[i] = null;
                     _Borders[i] = null;
                 }
 
+                _CursorRow = Math.Min(_CursorRow, ClipboardHistory.RowCount - 1);
+                _CursorColumn = Math.Min(_CursorColumn, ClipboardHistory.ColumnCount - 1);
                 CreateViews();
                 PositionViews();
                 UpdateViews();
