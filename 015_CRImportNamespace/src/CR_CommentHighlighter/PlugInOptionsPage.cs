@@ -122,7 +122,7 @@ namespace CR_CommentHighlighter {
             // CheckedChanged then refreshes the enabled states.
             rbUseContrast.Checked = true;
             this.colorKeyword.Color = Color.Red;
-            this.colorText.Color = CodeRush.VSSettings.Comment.ForegroundColor;
+            this.colorText.Color = Color.Blue;
         }
         #endregion
 
@@ -381,6 +381,7 @@ namespace CR_CommentHighlighter {
                 using (Brush commentBrush = new SolidBrush(clrComment)) {
                     e.Graphics.DrawString(secondPart, plainFont, commentBrush, ptSecond);
                 }
+                boldFont.Dispose();
             }
         }
 
