@@ -99,12 +99,14 @@ namespace CR_CommentPainter
         }
         private void ehPrepareQuickSettingControls(object sender, EventArgs e)
         {
-            DecoupledStorage storage = CodeRush.Options.GetStorage(this);
-            // With no storage, the quick-setting box keeps its current state.
-            if (storage == null)
-                return;
+            using (DecoupledStorage storage = CodeRush.Options.GetStorage(this))
+            {
+                // With no storage, the quick-setting box keeps its current state.
+                if (storage == null)
+                    return;
 
-            chkQuickEnable.Checked = storage.ReadBoolean(STR_General, STR_Enabled, true);
+                chkQuickEnable.Checked = storage.ReadBoolean(STR_General, STR_Enabled, _DefaultEnabled);
+            }
         }
         #endregion
 
