@@ -238,7 +238,8 @@ namespace CR_CommentPainter
         private void actToggleCommentPainter_Execute(ExecuteEventArgs ea)
         {
             Options.Enabled = !Options.Enabled;
-            Options.Save(CommentPainterOptionsPage.Storage);
+            using (var storage = CommentPainterOptionsPage.Storage)
+                Options.Save(storage);
             CodeRush.Options.Reload(typeof(CommentPainterOptionsPage));
             CodeRush.TextViews.Refresh();
             CodeRush.Adornments.RefreshAll();
