@@ -349,7 +349,7 @@ namespace CR_ConvertToInteger
                 return code;
             // If the original text is not found in the generated code, the code is returned
             // without caret or anchor markers.
-            int insertIndex = code.IndexOf(elementText);
+            int insertIndex = code.LastIndexOf(elementText);
             if (insertIndex < 0)
                 return code;
             // The block anchor goes in first, after the element text, so that it does not move
