@@ -191,7 +191,7 @@ namespace CR_ForEach {
                return (parent is IClassElement) || (parent is IStructElement);
 
 			if (targetType == TargetType.Locals)
-				if (node.ElementType == LanguageElementType.Field || node.ElementType == LanguageElementType.FieldDeclarator)
+				if (node.ElementType == LanguageElementType.Variable || node.ElementType == LanguageElementType.InitializedVariable)
 					return (node.ParentMember != null);
 
 			if (targetType == TargetType.Statements)
@@ -587,7 +587,7 @@ namespace CR_ForEach {
       /// </summary>
       void PopElement() {
          if (_ElementStack.Count > 0)
-            _CurrentElement = (LanguageElement)_ElementStack.Pop();
+            _CurrentElement = (IElement)_ElementStack.Pop();
          else
             _CurrentElement = null;
 
