@@ -37,6 +37,12 @@ namespace CR_ImportNamespace.Caching
         {
             lock (_Owner.SyncObject)
             {
+                if (_PrimaryTable != null)
+                {
+                    _PrimaryTable.RemovedRecords -= new RemovedRecordsEventHandler(PrimaryTable_RemovedRecords);
+                    if (RemoveOnPrimaryRecordUpdate)
+                        _PrimaryTable.UpdatedRecord -= new UpdatedRecordEventHandler(PrimaryTable_RemovedRecords);
+                }
                 _PrimaryTable = _Owner.GetTable(_PrimaryTableName);
                 if (_PrimaryTable != null)
                 {
@@ -52,6 +58,8 @@ namespace CR_ImportNamespace.Caching
 
         public void Dispose()
         {
+            _Owner.TableInvalidated -= new TableInvalidatedEventHandler(Owner_TableInvalidated);
+            _Owner.CacheMissed -= new CacheMissedEventHandler(Owner_CacheMissed);
             // Unsubscribes only from the table instance held now.
             if (_PrimaryTable != null)
             {
@@ -69,6 +77,8 @@ namespace CR_ImportNamespace.Caching
                 return;
             lock (_Owner.SyncObject)
             {
+                if (SecondaryTable == null)
+                    return;
                 try
                 {
                     // Records are removed while GetRecords is being enumerated, inside the read
