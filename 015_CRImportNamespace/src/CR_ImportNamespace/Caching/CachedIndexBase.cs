@@ -143,6 +143,9 @@ namespace CR_ImportNamespace.Caching
         /// </summary>
         public void RebuildIndexPart(String tableName, bool needInvalidate)
         {
+            ICachedTable table = RequestTable(tableName);
+            Object serviceLock = table != null ? (Object)table.Owner.SyncObject : SyncObject;
+            lock (serviceLock)
             lock (SyncObject)
             {
                 if (needInvalidate)
