@@ -87,7 +87,9 @@ namespace CR_ImportNamespace.Caching {
 		}
 		public Record GetRecord(long key) {
 			lock(_Owner.SyncObject) {
-				return _Storage.ReadRecord(key);
+				Record record = _Storage.ReadRecord(key);
+				record.Table = this;
+				return record;
 			}
 		}
 		/// <summary>
@@ -158,12 +160,14 @@ namespace CR_ImportNamespace.Caching {
 			}
 		}
 		/// <summary>
-		/// This method takes no lock, unlike the other mutating methods.
+		/// This method takes the same lock as the other mutating methods.
 		/// </summary>
 		public void UpdateRecord(ICachedRecord record, bool raiseEvent = true) {
-			_Storage.UpdateRecord((Record)record);
-			if(raiseEvent && UpdatedRecord != null)
-				UpdatedRecord(this, new List<ICachedRecord>() { record });
+			lock(_Owner.SyncObject) {
+				_Storage.UpdateRecord((Record)record);
+				if(raiseEvent && UpdatedRecord != null)
+					UpdatedRecord(this, new List<ICachedRecord>() { record });
+			}
 		}
 		public void RemoveRecord(ICachedRecord record) {
 			lock(_Owner.SyncObject) {
