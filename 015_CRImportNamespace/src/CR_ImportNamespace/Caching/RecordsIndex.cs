@@ -95,9 +95,11 @@ namespace CR_ImportNamespace.Caching {
       RecordIndexDescriptor descriptor = (RecordIndexDescriptor)_Records[key];
       if(!descriptor.Exist)
         throw new InvalidOperationException();
-      // Only the flag changes; TotalRecordSize and TotalInvalidatedSize keep their values and the
-      // entry stays in the table.
+      // The record's bytes move from TotalRecordSize to TotalInvalidatedSize, and the entry stays
+      // in the table.
       descriptor.Exist = false;
+      _TotalRecordSize -= descriptor.Size;
+      _TotalInvalidatedSize += descriptor.Size;
     }
     /// <summary>
     /// Only the live total is adjusted, e.g. growing a record from 100 to 140 bytes adds 40.
