@@ -209,6 +209,7 @@ namespace CR_ImportNamespace.CustomImplementation
             // The record must exist with a key before types load, because each name record copies
             // LocationKey from it.
             UpdateAssemblyRecord(hash);
+            bool loaded = false;
             try
             {
                 // The static event is detached in finally so this task stops receiving rows meant
@@ -216,11 +217,14 @@ namespace CR_ImportNamespace.CustomImplementation
                 ScopeManager.TypeDefRowLoaded += new TypeDefRowLoadedEventHandler(ScopeManager_TypeDefRowLoaded);
                 IMetaDataScope scope = ScopeManager.FromBytes(bytes, ScopeOptions.RaiseTypeDefRowLoadedEvent, null, true);
                 RetrieveXmlnsDefinitions(scope);
+                loaded = !Aborted;
             }
             finally
             {
-                // Runs even if loading fails, so the new hash and any xmlns mappings gathered so
-                // far are saved.
+                // Runs even if loading fails, so any xmlns mappings gathered so far are saved; the
+                // new hash is kept only when loading completed.
+                if (!loaded)
+                    _AssemblyRecord.MD5Hash = new byte[0];
                 _AssembliesTable.UpdateRecord(_AssemblyRecord, false);
                 ScopeManager.TypeDefRowLoaded -= new TypeDefRowLoadedEventHandler(ScopeManager_TypeDefRowLoaded);
             }
