@@ -141,7 +141,7 @@ namespace CR_ImportNamespace.CustomImplementation
 				return string.Empty;
 
 			if (ParentKey < 0)
-				return (!includingNamespace || !IsNamespace) ? string.Empty : Name;
+				return Name;
 
 			string parentName = GetParentRecord().GetNameWithParent(includingNamespace);
 			return string.IsNullOrEmpty(parentName) ? Name : parentName + "." + Name;
