@@ -58,6 +58,7 @@ namespace CR_ImportNamespace.CustomImplementation
 		/// </summary>
 		private void ReloadProjects() {
 			_ProjectTable = null;
+			_QualifiedNamesTable = null;
 			_Projects = new Hashtable();
 			try {
 				ProjectTable.BeginRead();
