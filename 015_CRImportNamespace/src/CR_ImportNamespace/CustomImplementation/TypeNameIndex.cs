@@ -93,6 +93,21 @@ namespace CR_ImportNamespace.CustomImplementation
 					return;
 				}
 		}
+		private void RemoveRecord(RecordDescriptor[] list, ICachedRecord record)
+		{
+			if (record.Table == null)
+			{
+				RemoveRecord(list, record.Key);
+				return;
+			}
+			string tableName = record.Table.Name;
+			for (int i = 0; i < list.Length; i++)
+				if (list[i].RecordKey == record.Key && list[i].TableName == tableName)
+				{
+					list[i] = RecordDescriptor.Empty;
+					return;
+				}
+		}
 		/// <summary>
 		/// Opens a read on each distinct table once, even when many descriptors point into the same
 		/// table.
@@ -178,11 +193,13 @@ namespace CR_ImportNamespace.CustomImplementation
 			if (nameRecord == null || nameRecord.IsNamespace)
 				return;
 			string name = GetValidName(nameRecord);
-			// Unlike the other paths this reads the table without taking SyncObject.
-			RecordDescriptor[] list = (RecordDescriptor[])_IndexByName[name.GetHashCode()];
-			if (list == null)
-				return;
-			RemoveRecord(list, record.Key);
+			lock (SyncObject)
+			{
+				RecordDescriptor[] list = (RecordDescriptor[])_IndexByName[name.GetHashCode()];
+				if (list == null)
+					return;
+				RemoveRecord(list, record);
+			}
 		}
 
 		public override bool SupportsAsyncMode { get { return true; } }
