@@ -63,11 +63,11 @@ namespace CR_ImportNamespace {
 			EventNexus.OptionsChanged += new OptionsChangedEventHandler(EventNexus_OptionsChanged);
 		}
 		public static void FinalizeService() {
+			EventNexus.OptionsChanged -= new OptionsChangedEventHandler(EventNexus_OptionsChanged);
 			if(_Instance == null)
 				return;
 			_Instance.Dispose();
 			_Instance = null;
-			EventNexus.OptionsChanged -= new OptionsChangedEventHandler(EventNexus_OptionsChanged);
 		}
 		public void Dispose() {
 			StopAllServices();
@@ -362,7 +362,10 @@ namespace CR_ImportNamespace {
 		void _TaskService_TaskProcessed(IBackgroundTask task, string queueMoniker) {
 			if(!Options.EnableNotificationsInTheStatusBar)
 				return;
-			IBackgroundTaskProvider provider = _TaskService.GetProvider(queueMoniker);
+			IBackgroundTaskService taskService = _TaskService;
+			if(taskService == null)
+				return;
+			IBackgroundTaskProvider provider = taskService.GetProvider(queueMoniker);
 			if(provider == null)
 				return;
 			string taskName = provider.DisplayName;
@@ -370,7 +373,7 @@ namespace CR_ImportNamespace {
 			// display name.
 			if(provider.Name != STR_IndexBuildingTaskProvider)
 				taskName = "Scanning " + taskName;
-			ScanningProgressVisualizer.ItemProcessed(_TaskService.TaskCount, taskName);
+			ScanningProgressVisualizer.ItemProcessed(taskService.TaskCount, taskName);
 		}
 
 		static void HandleEnabledChanged(ImportNamespaceOptions options) {
