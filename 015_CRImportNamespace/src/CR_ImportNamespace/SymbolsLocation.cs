@@ -85,7 +85,14 @@ namespace CR_ImportNamespace
 
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      unchecked
+      {
+        int hash = Enabled.GetHashCode();
+        hash = hash * 31 + System.GetHashCode();
+        hash = hash * 31 + (Name != null ? Name.GetHashCode() : 0);
+        hash = hash * 31 + (Description != null ? Description.GetHashCode() : 0);
+        return hash;
+      }
     }
 
     /// <summary>
