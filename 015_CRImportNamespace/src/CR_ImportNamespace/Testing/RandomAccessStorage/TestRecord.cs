@@ -12,6 +12,8 @@ namespace CR_ImportNamespace.Testing.RandomAccessStorage
     public string Text;
     public int IntField;
 
+    private static readonly System.Random sharedRandom = new System.Random();
+
     public override int GetSize()
     {
       // Must match WriteBytes exactly: base fields, the string buffer and 4 bytes for IntField.
@@ -39,7 +41,7 @@ namespace CR_ImportNamespace.Testing.RandomAccessStorage
     public static TestRecord Random()
     {
       string[] months = new string[] { "Jan", "Feb", "Mar", "Apr", "May", "Jun", "Jul", "Aug", "Sep", "Oct", "Nov", "Dec" };
-      var rand = new System.Random();
+      var rand = sharedRandom;
       return new TestRecord() { IntField = rand.Next(100), Text = months[rand.Next(0, months.Length)] };
     }
 
