@@ -171,10 +171,11 @@ namespace CR_ImportNamespace.UI
 
         void edCacheLocation_ButtonClick(object sender, ButtonPressedEventArgs e)
         {
-            // The stored location may contain environment variables; an empty or malformed path
-            // makes GetFullPath throw before the dialog opens.
+            // The stored location may contain environment variables; an empty path is passed on
+            // as is, while a malformed path makes GetFullPath throw before the dialog opens.
             string path = Environment.ExpandEnvironmentVariables(edCacheLocation.Text);
-            path = Path.GetFullPath(path);
+            if (!String.IsNullOrWhiteSpace(path))
+                path = Path.GetFullPath(path);
             folderBrowserDialog.SelectedPath = path;
             if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
             {
