@@ -236,7 +236,8 @@ namespace CR_Intellassist
                 foreach (string interfaceName in declaringType.Implements)
                 {
                     // Interfaces are added only when their name is not already listed.
-                    if (SuggestionIsAppropriate(interfaceName) && ea.StandardPriorityList.IndexOf(interfaceName) < 0)
+                    string compareInterfaceName = _IntellassistIsCaseSensitive ? interfaceName : interfaceName.ToLower();
+                    if (SuggestionIsAppropriate(compareInterfaceName) && ea.StandardPriorityList.IndexOf(interfaceName) < 0)
                     {
                         string hint = string.Format("{0} (implemented by {1}).", interfaceName, declaringType.Name);
                         ea.StandardPriorityList.Add(new IntellassistSuggestion(interfaceName, hint, 27));
