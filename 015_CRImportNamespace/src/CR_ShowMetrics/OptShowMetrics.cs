@@ -162,12 +162,14 @@ namespace CR_ShowMetrics
     
     private void ehPrepareQuickSettingControls(object sender, EventArgs e)
     {
-      // This storage object is not disposed here, unlike the one in
+      // This storage object is disposed here, like the one in
       // ehQuickSettingProviderCommitChanges.
-      DecoupledStorage storageToken = CodeRush.Options.GetStorage(this);
-      if(storageToken == null)
-        return;
-      chkQuickMetricsEnabled.Checked = storageToken.ReadBoolean(STR_Preferences, STR_Enabled, Settings.DefaultEnable);
+      using (DecoupledStorage storageToken = CodeRush.Options.GetStorage(this))
+      {
+        if(storageToken == null)
+          return;
+        chkQuickMetricsEnabled.Checked = storageToken.ReadBoolean(STR_Preferences, STR_Enabled, Settings.DefaultEnable);
+      }
     }
         
     static public string GetCategory()
@@ -1053,10 +1055,10 @@ namespace CR_ShowMetrics
         preview.ForeColor = setting.Color;
       else
       {
-        // GetColor(metric) dereferences metric.Name, so with no selected row this branch needs a
-        // selection to exist.
+        // GetColor(metric) dereferences metric.Name, so with no selected row the default colour
+        // is used.
         ICodeMetricProvider metric = GetSelectedMetric();
-        Color color = GetColor(metric);
+        Color color = metric != null ? GetColor(metric) : Settings.DefaultColor;
         preview.ForeColor = color;
       }
       preview.BackColor = CodeRush.VSSettings.BackgroundColor;
