@@ -119,11 +119,13 @@ namespace CR_StructuralHighlighting
     {
       // The quick-settings check box reads the same Globals/Enabled key as chkEnabled, so both
       // controls show the same stored state.
-      DecoupledStorage Settings = CodeRush.Options.GetStorage(this);
-      if (Settings == null)
-        return;
+      using (DecoupledStorage Settings = CodeRush.Options.GetStorage(this))
+      {
+        if (Settings == null)
+          return;
 
-      chkQuickEnabled.Checked = Settings.ReadBoolean("Globals", "Enabled", BOOL_DefaultEnabled);
+        chkQuickEnabled.Checked = Settings.ReadBoolean("Globals", "Enabled", BOOL_DefaultEnabled);
+      }
     }
 
     protected override void Initialize()
@@ -1074,9 +1076,11 @@ namespace CR_StructuralHighlighting
 
                 // Draw box outline following text
                 Rectangle rectBorder = new Rectangle(e.Bounds.X + intWidth, e.Bounds.Y, e.Bounds.Width - intWidth - 2, intHeight - 1);
-                Pen p = new Pen(bgColor, 1);
-                p.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
-                e.Graphics.DrawRectangle(p, rectBorder);
+                using (Pen p = new Pen(bgColor, 1))
+                {
+                    p.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+                    e.Graphics.DrawRectangle(p, rectBorder);
+                }
             }
         }
 
