@@ -336,7 +336,6 @@ namespace CR_StructuralHighlighting
 			Add("b", LanguageElementType.Markup, Color.Navy);
 			Add("base", LanguageElementType.Markup, Color.Turquoise);
 			Add("basefont", LanguageElementType.Markup, Color.Black);
-			Add("body", LanguageElementType.Markup, Color.Violet);
 			Add("bdo", LanguageElementType.Markup, Color.Blue);
 			Add("big", LanguageElementType.Markup, Color.BlueViolet);
 			Add("blockquote", LanguageElementType.Markup, Color.Brown);
