@@ -52,6 +52,7 @@ namespace CR_StructuralHighlighting
         public override void FinalizePlugIn()
         {
             EventNexus.DecorateLanguageElement -= ehDecorateLanguageElement;
+            CodeRush.VSSettings.VSThemeChanged -= VSSettings_VSThemeChanged;
 
             // This runs after unsubscribing, so the decorate handler no longer reads the
             // collection once it is cleared and nulled.
