@@ -397,7 +397,7 @@ namespace CR_XmlDocCommentPainter
 
         /// <summary>
         /// Measures on a throwaway 10×10 bitmap, because the sizing code needs a GDI+ Graphics.
-        /// Only the Graphics is disposed here, not the bitmap.
+        /// Both the Graphics and the bitmap are disposed here.
         /// </summary>
         SizeF GetBestTextSize(IDrawingSurface context, Font font, string text, int maxVisibleWidth)
         {
@@ -410,6 +410,7 @@ namespace CR_XmlDocCommentPainter
             finally
             {
                 graphics.Dispose();
+                bitmap.Dispose();
             }
         }
         
