@@ -424,7 +424,7 @@ namespace CR_XmlDocCommentPainter
             if (innerChange) return;
             TagSetting tag = lstTags.SelectedItem as TagSetting;
             if (tag != null)
-                tag.FontName = cmbNameFont.SelectedText;
+                tag.FontName = cmbNameFont.Text;
 
             pnlPreview.Invalidate();
         }
