@@ -184,7 +184,7 @@ namespace CR_UnitTestRunner
 			AppendMessage(builder, testResult);
 
 			if (!string.IsNullOrEmpty(testResult.ExceptionMessage))
-				builder.AppendFormat("<pre><font color=\"{1}\">{0}</font></pre>", testResult.ExceptionMessage, TextColor);
+				builder.AppendFormat("<pre><font color=\"{1}\">{0}</font></pre>", HttpUtility.HtmlEncode(testResult.ExceptionMessage), TextColor);
 
 			GetHtmlStackTrace(builder, testResult.StackTrace);
 
@@ -257,7 +257,8 @@ namespace CR_UnitTestRunner
 
 			Image image = DevExpress.CodeRush.StructuralParser.SharedImages.Images16x16.Images[ImagesHelper.GetIndex(testResult.Status)];
 
-			file = SaveImage(new Bitmap(image));
+			using (Bitmap bitmap = new Bitmap(image))
+				file = SaveImage(bitmap);
 			if (string.IsNullOrEmpty(file))
 				return string.Empty;
 
