@@ -130,7 +130,7 @@ namespace CR_UnitTestRunner{
         e.Graphics.FillRectangle(l, e.Bounds);
 
       Color textColor = LookAndFeelHelper.GetSystemColor(UserLookAndFeel.Default.ActiveLookAndFeel, SystemColors.HighlightText);
-      using (Brush textBrush = new SolidBrush(lbColors.ForeColor))
+      using (Brush textBrush = new SolidBrush(textColor))
         e.Graphics.DrawString(WindowColorSettings.GetGroupName(group), lbColors.Font, textBrush, e.Bounds);
     }
 
