@@ -291,7 +291,19 @@ namespace CR_UnitTestRunner {
 
 				if (!isCanExecute)
 				{
-					DirectoryInfo[] subDirs = rootDir.GetDirectories("*.*", SearchOption.AllDirectories);
+					DirectoryInfo[] subDirs;
+					try
+					{
+						subDirs = rootDir.GetDirectories("*.*", SearchOption.AllDirectories);
+					}
+					catch (IOException)
+					{
+						subDirs = new DirectoryInfo[0];
+					}
+					catch (UnauthorizedAccessException)
+					{
+						subDirs = new DirectoryInfo[0];
+					}
 					foreach (DirectoryInfo dir in subDirs)
 						if (provider.CheckCanExecute(dir.FullName))
 						{
@@ -402,6 +414,7 @@ namespace CR_UnitTestRunner {
     private void cbHighlightErrorLine_CheckedChanged(object sender, EventArgs e)
     {
       SetEnabled(true);
+      SetUseOutputWindow(cbUseOutput.Checked);
     }
     /// <summary>
     /// Rows hold the provider object, so the column shows DisplayName, falling back to
