@@ -131,7 +131,7 @@ namespace CR_UnitTestRunner
                 QueueItem queueItem = new QueueItem(item, needPartialClassSearch);
                 _Queue.AddFirst(queueItem);
 
-                _QueueHash.Add(item.Name, queueItem);
+                _QueueHash[item.Name] = queueItem;
                 _WaitHandler.Set();
             }
 
@@ -186,9 +186,10 @@ namespace CR_UnitTestRunner
         private void WaitForQueueChange()
         {
             // The count is read again after Reset, so an item enqueued between WaitOne and Reset
-            // is still seen and the loop exits. It starts at zero to force at least one wait. It
+            // is still seen and the loop exits. It starts at zero to force at least one wait
+            // unless disposal has begun, which ends the wait. It
             // also keeps waiting while the solution is not parsed, even with items queued.
-            for (int itemsCount = 0; itemsCount == 0 || !_SolutionParsed; itemsCount = GetItemCount())
+            for (int itemsCount = 0; !_Disposing && (itemsCount == 0 || !_SolutionParsed); itemsCount = GetItemCount())
             {
                 _WaitHandler.WaitOne();
 
@@ -518,6 +519,16 @@ namespace CR_UnitTestRunner
             // Clearing the queue also sets the cleared flag, which stops any further
             // notifications.
             Clear();
+
+            if (disposing)
+            {
+                EventNexus.SolutionParsed -= new EventHandler(EventNexus_SolutionParsed);
+                EventNexus.AfterSolutionClosing -= new DefaultHandler(EventNexus_AfterSolutionClosing);
+                lock (this)
+                {
+                    _WaitHandler.Set();
+                }
+            }
         }
 
         private bool AreSame(IElement first, IElement second)
