@@ -19,6 +19,7 @@ namespace CR_UnitTestRunner
         public DoubleProperty FillOpacityProperty;
 
         private TileIconData _Data;
+        private bool _IsHovered;
 
         public TileIconVisual(IElementFrame binding) : base(binding)
         {
@@ -33,9 +34,9 @@ namespace CR_UnitTestRunner
             if (Data == null)
                 return;
             Color themeColor = Color.ConvertFrom( CodeRush.VSSettings.BackgroundColor );
-            // Each render resets opacity to the tile's own value, overwriting the full opacity set
-            // on hover.
-            FillOpacityProperty.Value = Data.TileOpacity;
+            // Each render resets opacity to the tile's own value, keeping the full opacity set
+            // on hover while the pointer stays over the tile.
+            FillOpacityProperty.Value = _IsHovered ? 1.0 : Data.TileOpacity;
 
             // Create geometry that defines the area we want the image to cover
             ElementFrameGeometry tileData = CalculateTileRenderGeometry();
@@ -50,6 +51,7 @@ namespace CR_UnitTestRunner
             base.OnMouseEnter(ea);
             // Full opacity is set before the tooltip checks, so a tile brightens on hover even
             // without a tooltip.
+            _IsHovered = true;
             FillOpacityProperty.Value = 1.0;
             if (Data == null || Data.Tooltip == null)
                 return;
@@ -67,6 +69,7 @@ namespace CR_UnitTestRunner
         public override void OnMouseLeave(EditorMouseEventArgs ea)
         {
             base.OnMouseLeave(ea);
+            _IsHovered = false;
             if (Data != null)
                 FillOpacityProperty.Value = Data.TileOpacity;
             ToolTipWindowWPF.HideVisible();
