@@ -72,6 +72,8 @@ namespace CR_UnitTestRunner {
         void CloseWindow() {
             EventNexus.VisualStudioDeactivated -= new DefaultHandler(EventNexus_VisualStudioDeactivated);
             EventNexus.EditorScrolled -= new EditorScrolledEventHandler(EventNexus_EditorScrolled);
+            if (_VisibleToolTip == this)
+                _VisibleToolTip = null;
             this.Close();
         }
         #endregion
@@ -79,7 +81,7 @@ namespace CR_UnitTestRunner {
             if (_VisibleToolTip == null)
                 return;
             _VisibleToolTip.Hide();
-            _VisibleToolTip.Close();
+            _VisibleToolTip.CloseWindow();
             _VisibleToolTip = null;
         }
         void ehLoaded(object sender, RoutedEventArgs e) {
