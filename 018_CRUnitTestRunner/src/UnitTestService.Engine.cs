@@ -228,10 +228,10 @@ namespace CR_UnitTestRunner
 				{
 					totalCount = 1;
 				}
-				// Progress is taken before the increment and only pending tests count. With 50
-				// expected, the 11th result gives 10 * 100 / 50 = 20%. A total of 0 is treated as
+				// Progress is taken after the increment and only pending tests count. With 50
+				// expected, the 10th result gives 10 * 100 / 50 = 20%. A total of 0 is treated as
 				// 1.
-				int percentage = _TestsRunned++ * 100 / totalCount;
+				int percentage = ++_TestsRunned * 100 / totalCount;
 				if (percentage != _PercentageComplete)
 				{
 					_PercentageComplete = percentage;
