@@ -66,7 +66,7 @@ namespace CR_UnitTestRunner
 			{
 				return;
 			}
-			if (_TestsSearcher.RemainingItems > 0)
+			if (_TestsSearcher.RemainingItems == 0)
 			{
 				OnCollectingTestsStarted();
 			}
