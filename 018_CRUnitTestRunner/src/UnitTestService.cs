@@ -1552,7 +1552,7 @@ namespace CR_UnitTestRunner
 						errorLines.Add(errorLine);
 					}
 				}
-				if (test.TestResults.Length != 0)
+				if (test.TestResults != null && test.TestResults.Length != 0)
 				{
 					testResults.AddRange(test.TestResults);
 				}
@@ -2504,7 +2504,7 @@ namespace CR_UnitTestRunner
 		/// </summary>
 		public void ForceRefreshTests()
 		{
-			_Tests.Clear();
+			InternalTests.Clear();
 			_SolutionTestsSearched = false; 
 			if (_ProjectTestsSearched != null)
 			{
