@@ -172,13 +172,14 @@ namespace CR_CodeIssueUI
         {
             string path = signature.Path;
             string relativePath = string.Empty;
-            // Path.Remove assumes the root is a prefix followed by one separator. For example,
-            // root "C:\p" and path "C:\p\a.cs" give "a.cs". A path not containing the root is
+            // The root, with one trailing separator, is removed as a prefix. For example,
+            // root "C:\p" and path "C:\p\a.cs" give "a.cs". A path not under the root is
             // stored as it is.
-            if (path.IndexOf(projectRoot) == -1)
+            string rootPrefix = projectRoot.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            if (!path.StartsWith(rootPrefix, StringComparison.Ordinal))
                 relativePath = path;
             else
-              relativePath = path.Remove(0, projectRoot.Length+1);
+              relativePath = path.Substring(rootPrefix.Length);
             writer.Write(relativePath);
             // The write order (path, time, size, start, end) must match the read order in
             // DeserializeSignature.
@@ -302,14 +303,18 @@ namespace CR_CodeIssueUI
                 Stream nodesStream = GetNodesStream(storagePath, false);
                 Stream signatureStream = GetSignatureStream(storagePath, false);
                 if (nodesStream == null || signatureStream == null)
+                {
+                    CloseStream(nodesStream);
+                    CloseStream(signatureStream);
                     return;
+                }
                 try
                 {
                     BinaryReader nodesReader = new BinaryReader(nodesStream);
 
                     BinaryReader signatureReader = new BinaryReader(signatureStream);
-                    // Reading stops here when CheckVersion returns true for both streams.
-                    if (CacheUtils.CheckVersion(nodesStream) && CacheUtils.CheckVersion(signatureStream))
+                    // Reading stops here unless CheckVersion returns true for both streams.
+                    if (!(CacheUtils.CheckVersion(nodesStream) && CacheUtils.CheckVersion(signatureStream)))
                         return;
                     // Entries are read in file order, and the callback must either consume or skip
                     // each entry's nodes to keep the content reader aligned.
