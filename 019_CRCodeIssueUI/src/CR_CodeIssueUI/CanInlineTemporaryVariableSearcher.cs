@@ -322,11 +322,9 @@ namespace CR_CodeIssueUI {
       if ((exp == null)) { 
         return false; 
       } 
-      // Only primitive (literal) initializers are reported.
-      if ((HasSimpleExpression(exp) == false)) { 
-        return false; 
-      } 
-      if ((IsValidExpression(exp, references) == false)) { 
+      // Primitive (literal) initializers need no expression checks.
+      if ((HasSimpleExpression(exp) == false 
+          && IsValidExpression(exp, references) == false)) { 
         return false; 
       } 
       if ((AreValidReferences(variable, exp, references) == false)) { 
