@@ -156,6 +156,12 @@ namespace CR_CodeIssueUI {
 		}
 		protected override void Dispose(bool disposing) {
 			UnsubscribeEvents();
+			if(disposing) {
+				if(components != null)
+					components.Dispose();
+				if(tmrClose != null)
+					tmrClose.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 
@@ -183,10 +189,11 @@ namespace CR_CodeIssueUI {
 		private int CalculateMaxLineHeight() {
 			try {
 				using(Font f = new Font("Arial", 10)) {
-					Graphics g = this.CreateGraphics();
-					g.PageUnit = GraphicsUnit.Pixel;
-					SizeF s = g.MeasureString("QWERTYUIOPASDFGHJKLZXCVBNM", f, 1000, StringFormat.GenericTypographic);
-					return (int)(s.Height + 0.5f);
+					using(Graphics g = this.CreateGraphics()) {
+						g.PageUnit = GraphicsUnit.Pixel;
+						SizeF s = g.MeasureString("QWERTYUIOPASDFGHJKLZXCVBNM", f, 1000, StringFormat.GenericTypographic);
+						return (int)(s.Height + 0.5f);
+					}
 				}
 			}
 			catch {
@@ -425,9 +432,10 @@ namespace CR_CodeIssueUI {
 			return lbl;
 		}
 		private Size GetTextSize(string displayText, Font font) {
-			Graphics g = CreateGraphics();
-			g.PageUnit = GraphicsUnit.Pixel;
-			return g.MeasureString(displayText, font, 1000, StringFormat.GenericTypographic).ToSize();
+			using(Graphics g = CreateGraphics()) {
+				g.PageUnit = GraphicsUnit.Pixel;
+				return g.MeasureString(displayText, font, 1000, StringFormat.GenericTypographic).ToSize();
+			}
 		}
 		private void SetLabelProperties(Control label, string displayText, int xPosition, int yOffset, Font font) {
 			label.AutoSize = true;
@@ -522,6 +530,7 @@ namespace CR_CodeIssueUI {
 				if(issue == null)
 					return;
 				_SelectedControl = control;
+				UnhookSuppressionsHintEvents();
 				HookSuppressionsHintEvents();
 				_SuppressionsHint.Show(control, issue);
 			}
@@ -912,11 +921,11 @@ namespace CR_CodeIssueUI {
 			return sortedIssues.ToArray();
 		}
 		/// <summary>
-		/// Both directions start from the last issue by range, so the Prev and Next buttons step
-		/// outward from the end of this hint's group.
+		/// Previous starts from the first issue by range and Next from the last, so the Prev and
+		/// Next buttons step outward from this hint's group.
 		/// </summary>
 		private CodeIssue GetPreviousIssue() {
-			CodeIssue topIssue = GetLastIssue();
+			CodeIssue topIssue = GetFirstIssue();
 			return CodeRush.Issues.GetPreviousIssue(topIssue);
 		}
 		private CodeIssue GetNextIssue() {
