@@ -155,6 +155,8 @@ namespace CR_CodeIssueUI
 		private void CodeFixShowPlugin_EditorMouseDown(EditorMouseEventArgs ea)
 		{
 			HideHint();
+			
+			_PreviousWasMouseMove = false;
 		}
 
 		private void CodeFixShowPlugin_EditorScrolled(EditorScrolledEventArgs ea)
