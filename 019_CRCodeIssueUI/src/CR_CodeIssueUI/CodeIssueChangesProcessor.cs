@@ -46,6 +46,8 @@ namespace CR_CodeIssueUI
 				return null;
 
 			List<ProviderSuppressionLanguageSetChange> changesList = new List<ProviderSuppressionLanguageSetChange>();
+			if (changes.SuppressionChanges == null)
+				return changesList;
 
 			foreach (ProviderSuppressionChange change in changes.SuppressionChanges)
 			{
