@@ -81,8 +81,8 @@ namespace CR_CodeIssueUI
 
         /// <summary>
         /// Each read falls back to its DEFAULT_ value when the key is absent. The masks text is
-        /// assigned to _MasksEdit directly, bypassing the MasksEdit setter, so _Masks keeps any
-        /// list already built from the previous text.
+        /// assigned through the MasksEdit setter, so _Masks is cleared and rebuilt from the new
+        /// text.
         /// </summary>
         public void Load(DecoupledStorage storage)
         {
@@ -96,7 +96,7 @@ namespace CR_CodeIssueUI
             _CheckXAMLFiles             = storage.ReadBoolean(SECTION_General, KEY_CheckXAMLFiles, DEFAULT_CheckXAMLFiles);
             _ShowSummaryHint            = storage.ReadBoolean(SECTION_General, KEY_ShowSummaryHint, DEFAULT_ShowSummaryHint);
             _ShowRightMarginBar         = storage.ReadBoolean(SECTION_General, KEY_ShowRightMarginBar, DEFAULT_ShowRightMarginBar);
-            _MasksEdit                  = storage.ReadString(SECTION_General, KEY_Masks, DEFAULT_Masks);
+            MasksEdit                   = storage.ReadString(SECTION_General, KEY_Masks, DEFAULT_Masks);
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace CR_CodeIssueUI
         }
 
         /// <summary>
-        /// Like Load, this sets _MasksEdit without clearing _Masks.
+        /// Like Load, this sets the masks text through MasksEdit, which clears _Masks.
         /// </summary>
         public void ResetToDefaults()
         {
@@ -143,7 +143,7 @@ namespace CR_CodeIssueUI
             _CheckXAMLFiles              = DEFAULT_CheckXAMLFiles;
             _ShowSummaryHint             = DEFAULT_ShowSummaryHint;
             _ShowRightMarginBar          = DEFAULT_ShowRightMarginBar;
-            _MasksEdit                   = DEFAULT_Masks;
+            MasksEdit                    = DEFAULT_Masks;
         }
 
 
