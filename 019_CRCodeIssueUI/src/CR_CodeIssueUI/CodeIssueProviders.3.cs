@@ -58,7 +58,7 @@ namespace CR_CodeIssueUI
         {
             #region CodeRush Generated Code
 
-            ea.Handled = DevExpress.CodeRush.Core.CodeRush.VSSettings.VersionAtLeast(DevExpress.CodeRush.Core.VisualStudioVersion.Orcas) && ea.LanguageID == "CSharp" || ea.LanguageID == "Basic";
+            ea.Handled = DevExpress.CodeRush.Core.CodeRush.VSSettings.VersionAtLeast(DevExpress.CodeRush.Core.VisualStudioVersion.Orcas) && (ea.LanguageID == "CSharp" || ea.LanguageID == "Basic");
             #endregion CodeRush Generated Code            
         }
 
