@@ -124,8 +124,9 @@ namespace CR_CodeIssueUI
 			}
 			finally
 			{
-				// Cleared even if a check throws, so a failing file is not retried on every idle.
-				this._FilesToCheckOnIdle.Clear();
+				// The snapshot is removed even if a check throws, so a failing file is not retried
+				// on every idle; files queued meanwhile stay for the next idle.
+				this._FilesToCheckOnIdle.RemoveRange(0, files.Length);
 
 				CodeIssuesDiskLog.SendLine("<HandleIdleFiles");
 			}
