@@ -174,7 +174,8 @@ namespace CR_CodeIssueUI
             foreach(var item in providers)
             {
                 var element = GetTreeListElement(options, item);
-                _Elements.Add(element);
+                if(element != null)
+                    _Elements.Add(element);
             }
         }
 
@@ -346,8 +347,9 @@ namespace CR_CodeIssueUI
                 // Settings loaded from a file get defaults from the current providers and then
                 // replace the grid contents.
                 var loaded = CodeIssueProviderOptions.Load(dlg.FileName);
-                if(loaded != null)
-                    loaded.SetDefaultsFrom(_Providers);
+                if(loaded == null)
+                    return;
+                loaded.SetDefaultsFrom(_Providers);
                 Load(loaded, _Providers);
             }
             catch(Exception ex)
