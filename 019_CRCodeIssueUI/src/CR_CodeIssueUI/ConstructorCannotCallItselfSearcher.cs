@@ -25,9 +25,9 @@ namespace CR_CodeIssueUI
             if (arguments == null || parameters == null)
                 return false;
 
-            // A differing argument count cannot reach the same overload, so the costly declaration
+            // A constructor without parameters cannot accept any argument, so the costly declaration
             // lookup is skipped.
-            if (arguments.Count != parameters.Count)
+            if (parameters.Count == 0 && arguments.Count != 0)
                 return false;
             // Resolves which constructor the initializer calls; an unresolved call is not flagged.
             IElement declaration = initializer.GetDeclaration(false);
