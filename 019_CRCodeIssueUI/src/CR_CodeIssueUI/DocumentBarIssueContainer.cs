@@ -103,6 +103,8 @@ namespace CR_CodeIssueUI
             // CleanUp runs on every Dispose call, whatever the disposing flag, so it must tolerate
             // running more than once. The flag and null checks it uses give that.
             CleanUp();
+            if (disposing && components != null)
+                components.Dispose();
             base.Dispose(disposing);
         }
 
@@ -296,9 +298,9 @@ namespace CR_CodeIssueUI
             if (control == null)
                 return Size.Empty;
 
-            // The Graphics object from CreateGraphics is not disposed here.
-            Graphics g = control.CreateGraphics();
-            return (g != null) ? g.MeasureString(control.Text, control.Font).ToSize() : control.PreferredSize;
+            // The Graphics object from CreateGraphics is disposed after measuring.
+            using (Graphics g = control.CreateGraphics())
+                return (g != null) ? g.MeasureString(control.Text, control.Font).ToSize() : control.PreferredSize;
         }
 
         private void SetFixLinkLabels(CodeIssue issue)
