@@ -139,8 +139,8 @@ namespace CR_CodeIssueUI {
                 int bottom = pnlHeader.Height - 1;
                 g.DrawLine(borderPen, 0, 0, right, 0);
                 g.DrawLine(borderPen, right, 0, right, bottom);
-                // This call draws a single point, so the bottom edge of the header is not drawn.
-                g.DrawLine(borderPen, 0, bottom, 0, bottom);
+                // This call draws the bottom edge of the header.
+                g.DrawLine(borderPen, 0, bottom, right, bottom);
                 g.DrawLine(borderPen, 0, 0, 0, bottom);
             }
         }
@@ -161,6 +161,7 @@ namespace CR_CodeIssueUI {
                 rect.X = xOffset;
                 rect.Width -= xOffset;
                 e.Graphics.DrawString(hintCaption, Font, captionBrush, rect, format);
+                format.Dispose();
             }
         }
 
