@@ -203,7 +203,7 @@ namespace CR_CodeIssueUI {
       GetChildWindows(out _TextEditPane, out codeSmellWindow, out errorWarningColumn, out bottomRightPanel, out _VerticalScrollbar, out _HorizontalScrollbar, out _RsErrorStripe, out _JcErrorStripe, out _KWErrorStripe, out _KWErrorStripeGap);
       // Collection is repeated until a text pane is found, and then it stops until the next layout
       // request sets the flag again.
-      _NeedToCollectChildWindows = _TextEditPane != HWND.Empty;
+      _NeedToCollectChildWindows = _TextEditPane == HWND.Empty;
     }
     /// <summary>
     /// Gives back the bars' space to the editor's children, for use when the subclass is removed.
@@ -458,12 +458,13 @@ namespace CR_CodeIssueUI {
     private void PaintWindows() {
       try {
         CollectChildWindowsIfNecessary();
-        var graphics = Graphics.FromHwnd(Handle);
-        if (graphics == null)
-          return;
-        TextView textView = TextView;
-        if (textView != null) {
-          PaintAdorners(graphics, textView);
+        using (var graphics = Graphics.FromHwnd(Handle)) {
+          if (graphics == null)
+            return;
+          TextView textView = TextView;
+          if (textView != null) {
+            PaintAdorners(graphics, textView);
+          }
         }
       } catch (Exception ex) {
         LogBase<Log>.SendException(ex);
@@ -791,8 +792,8 @@ namespace CR_CodeIssueUI {
           if (target is SourceFile) {
             Point topRightPoint = FileZoomWindow.IsActive ? new Point(Cursor.Position.X, FileZoomWindow.Position.Y) : Point.Empty;
             FileHint.ShowHint(target as SourceFile, topRightPoint);
-            Graphics graphics = Graphics.FromHwnd(Handle);
-            PaintSolutionIssues(graphics, textView);
+            using (Graphics graphics = Graphics.FromHwnd(Handle))
+              PaintSolutionIssues(graphics, textView);
           } else if (target is ProjectElement)
             _CodeIssueHint = new ProjectHint(target as ProjectElement);
           break;
@@ -1017,14 +1018,14 @@ namespace CR_CodeIssueUI {
     private void OnDocumentIssuesMouseEnter() {
     }
     /// <summary>
-    /// Resets gap tracking to 0 so that re-entering at any gap counts as a change.
+    /// Resets gap tracking to -1 so that re-entering at any gap counts as a change.
     /// </summary>
     private void OnDocumentIssuesMouseLeave() {
       _CursorInsideDocumentBar = false;
       CloseCodeIssueHint();
       CloseIssuesZoomWindow(CloseHintMode.UseTimer);
       FileHint.HideHint();
-      HandleDocumentGapNumberChange(0, Point.Empty);
+      HandleDocumentGapNumberChange(-1, Point.Empty);
     }
     private void OnDocumentIssuesClick(CodeIssue issue) {
       JumpTo(issue);
@@ -1166,6 +1167,8 @@ namespace CR_CodeIssueUI {
       } else if (m.Msg == NativeMethods.WM_NCDESTROY) {
         // The pane is being destroyed, so the handle is released and the pane handle cleared;
         // later calls to ResetChildWindows and SizeChildWindows then return early.
+        base.WndProc(ref m);
+        defaultWndProcCalled = true;
         ReleaseHandle();
         _VSEditPane = HWND.Empty;
       } else if (m.Msg == NativeMethods.WM_SETCURSOR) {
@@ -1181,11 +1184,12 @@ namespace CR_CodeIssueUI {
     }
     public void RepaintSolutionIssuesRect() {
       InvalidateSolutionIssuesBuffer();
-      Graphics graphics = Graphics.FromHwnd(Handle);
-      if (graphics != null) {
-        TextView textView = TextView;
-        if (textView != null) {
-          PaintSolutionIssues(graphics, textView);
+      using (Graphics graphics = Graphics.FromHwnd(Handle)) {
+        if (graphics != null) {
+          TextView textView = TextView;
+          if (textView != null) {
+            PaintSolutionIssues(graphics, textView);
+          }
         }
       }
     }
