@@ -288,6 +288,7 @@ namespace CR_CodeIssueUI {
                         height = newHeight;
                 }
             }
+            g.Dispose();
             hint.Size = new Size(width, height);
         }
         /// <summary>
@@ -325,6 +326,7 @@ namespace CR_CodeIssueUI {
                 sf.LineAlignment = StringAlignment.Center;
                 sf.Trimming = StringTrimming.None;
                 g.DrawString(FileName, font, textBrush, pnlHeader.ClientRectangle, sf);
+                sf.Dispose();
             }
         }
         void DrawHeaderIcon(Graphics g) {
@@ -340,10 +342,12 @@ namespace CR_CodeIssueUI {
                 string defaultIconStr = string.Format("Resources{0}.ico", iconPath);
                 Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(typeof(CodeSmellEnginePlugIn), defaultIconStr);
                 if (iconStream != null) {
-                    using (Icon icon = new Icon(iconStream)) {
+                    using (Icon icon = new Icon(iconStream))
+                    using (Bitmap iconBitmap = icon.ToBitmap()) {
                         Rectangle destRect = new Rectangle(IconXOffset, IconXOffset, IconFileSize, IconFileSize);
-                        g.DrawImage(icon.ToBitmap(), destRect);
+                        g.DrawImage(iconBitmap, destRect);
                     }
+                    iconStream.Dispose();
                 }
                 else {
                     if (iconPath != ".unknown") {
