@@ -233,10 +233,12 @@ namespace CR_CodeIssueUI {
                 List<File> files = FileZoomWindow.Instance.Files;
                 if(files != null && files.Count > 0) {
                     if(files.Contains(file) && !file.IsActive && !MouseOverFile(file)) {
-                        // The tint bitmap is made once from the first image that needs it and then
-                        // shared. Its size is fixed by that first sheet, but every pixel is light
+                        // The tint bitmap is made from the first image that needs it and then
+                        // shared. It is made again when a larger sheet needs it. Every pixel is light
                         // blue, so any source cell gives the same colour.
-                        if(HighlightImage == null) {
+                        if(HighlightImage == null || HighlightImage.Width < image.Width || HighlightImage.Height < image.Height) {
+                            if(HighlightImage != null)
+                                HighlightImage.Dispose();
                             HighlightImage = image.Clone() as Bitmap;
                             using(Graphics hg = Graphics.FromImage(HighlightImage)) {
                                 hg.Clear(Color.LightBlue);
