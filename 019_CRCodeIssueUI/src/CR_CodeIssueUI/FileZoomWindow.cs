@@ -92,16 +92,15 @@ namespace CR_CodeIssueUI {
 			for(int i = 0, count = _Files.Count; i < count; i++) {
 				File file = _Files[i];
 				if(file.FileName == fileName) {
-					fileRect = GetFileRect(i * _FileRect.Width * 2 + _BorderOffset);
+					fileRect = GetFileRect(i * (_FileRect.Width * 2 + 1) + _BorderOffset);
 					return file;
 				}
 			}
 			return null;
 		}
 		Rectangle GetFileRect(int xOffset) {
-			// The cells are 1 pixel wider than twice the file width. RepaintWindow and
-			// GetFileUnderMouse step by this width, but GetFileByName steps by width*2, so its
-			// rectangles drift left by one pixel per index.
+			// The cells are 1 pixel wider than twice the file width. RepaintWindow,
+			// GetFileUnderMouse and GetFileByName step by this width.
 			return new Rectangle(xOffset, _BorderOffset, _FileRect.Width * 2 + 1, _FileRect.Height * 2);
 		}
 		File GetFileUnderMouse(out Rectangle fileRect) {
@@ -373,7 +372,9 @@ namespace CR_CodeIssueUI {
 		void OnActiveFileChanged(File file, Rectangle fileRect) {
 			_Manager.InitSolutionPainter(file.SourceFile);
 			_Manager.RepaintSolutionIssuesRect();
-			RepaintWindow(CreateGraphics());
+			using(Graphics graphics = CreateGraphics()) {
+				RepaintWindow(graphics);
+			}
 			Point hintPos = PointToScreen(fileRect.Location);
 			hintPos.Y = Location.Y;
 			FileHint.ShowHint(file.SourceFile, hintPos);
@@ -411,7 +412,9 @@ namespace CR_CodeIssueUI {
 				return;
 			CodeRush.File.Activate(file.FileName);
 			if(!IsDisposed) {
-				RepaintWindow(CreateGraphics());
+				using(Graphics graphics = CreateGraphics()) {
+					RepaintWindow(graphics);
+				}
 			}
 		}
 		void FileZoomWindow_MouseLeave(object sender, EventArgs e) {
