@@ -182,7 +182,7 @@ namespace CR_CodeIssueUI {
                 graphics.FillRectangle(brush, e.ClipRectangle);
             using (Brush textBrush = new SolidBrush(color))
             using (Font font = new Font(FontName, FontSize)) {
-                graphics.DrawString(this.Text, font, textBrush, e.ClipRectangle);
+                graphics.DrawString(this.Text, font, textBrush, this.ClientRectangle);
                 if (_FixProvider != null && !_RequiresSubMenuChoice)
                     using (Pen linkPen = new Pen(color)) {
                         SizeF textSize = graphics.MeasureString(this.Text, font);
