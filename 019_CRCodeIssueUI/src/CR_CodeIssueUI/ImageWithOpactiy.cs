@@ -30,7 +30,16 @@ namespace CR_CodeIssueUI
 	
 		void InvalidateImageAttributes()
 		{
+			if (_ImageAttributes != null)
+				_ImageAttributes.Dispose();
 			_ImageAttributes = null;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				InvalidateImageAttributes();
+			base.Dispose(disposing);
 		}
 		
 		/// <summary>
@@ -98,6 +107,7 @@ namespace CR_CodeIssueUI
 		protected override void OnMove(EventArgs e)
 		{
 			// We must redraw the parent because form is painted opaque. 
+			base.OnMove(e);
 			ParentInvalidateOfRefresh();
 		}
 
