@@ -732,6 +732,7 @@ namespace CR_CodeIssueUI {
     /// The tree is rebuilt from the engine each time the page is prepared.
     /// </summary>
     private void OptIssueSuppression_PreparePage(object sender, OptionsPageStorageEventArgs ea) {
+      tlIssues.ClearNodes();
       LoadSuppressions();
       chkStroreSupressionsCacheNearSolution.Checked = IssueSuppressionsOptions.Instance.StoreCacheNearSolutionFile;
     }
