@@ -66,8 +66,12 @@ namespace CR_CodeIssueUI
 		private void CodeIssueTypeRepositoryItem_DrawItem(object sender, ListBoxDrawItemEventArgs e)
 		{
 			Color color = IssueColors.GetMetricColor((MetricType)e.Item);
-			e.Cache.FillRectangle(new SolidBrush(color), e.Bounds);
-			e.Cache.DrawString(e.Item.ToString(), e.Appearance.Font, new SolidBrush(e.Appearance.ForeColor), e.Bounds, e.Appearance.GetStringFormat());
+			using (SolidBrush backBrush = new SolidBrush(color))
+			using (SolidBrush textBrush = new SolidBrush(e.Appearance.ForeColor))
+			{
+				e.Cache.FillRectangle(backBrush, e.Bounds);
+				e.Cache.DrawString(e.Item.ToString(), e.Appearance.Font, textBrush, e.Bounds, e.Appearance.GetStringFormat());
+			}
 			// Handled stops the default item drawing so the colored fill is not painted over.
 			e.Handled = true;
 		}
@@ -413,7 +417,7 @@ namespace CR_CodeIssueUI
 			int index = (pos.Y - INT_BorderWidth) / GetTotalIssueHeight();
 			// Points above the first row or below the last give null, so a move or click over the
 			// border clears the active issue.
-			if (index < 0 || index >= _Issues.Length)
+			if (pos.Y < INT_BorderWidth || index < 0 || index >= _Issues.Length)
 				return null;
 			return _Issues[index];
 		}
@@ -441,7 +445,8 @@ namespace CR_CodeIssueUI
 		void UpdateCodeIssueHint(CodeIssue issue)
 		{
 			CloseCodeIssueHint();
-			ShowCodeIssueHint(issue);
+			if (issue != null)
+				ShowCodeIssueHint(issue);
 
 		}
 
@@ -566,7 +571,7 @@ namespace CR_CodeIssueUI
 		#region "Event Handlers"
 		private void CodeIssuesZoomWindow_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			Rectangle rect = e.ClipRectangle;
+			Rectangle rect = ClientRectangle;
 			Graphics gr = e.Graphics;
 			// With no issues a gray notice text is drawn instead of rows.
 			if ((_Issues != null ? _Issues.Length : 0) > 0)
