@@ -199,6 +199,8 @@ namespace CR_CodeIssueUI
 			if (_DisabledProjects == null)
 				_DisabledProjects = new List<string>();
 			_DisabledProjects.Clear();
+			if (node == null)
+				return;
 			foreach (object item in node.ChildNodes)
 			{
 				if (!(item is XmlNode))
@@ -250,6 +252,8 @@ namespace CR_CodeIssueUI
 				node = rootNode.SelectSingleNode(dictionaryName);
 			else
 				node = doc.SelectSingleNode(dictionaryName);
+			if (node == null)
+				return;
 			foreach (object item in node.ChildNodes)
 			{
 				if (item == null)
@@ -487,7 +491,7 @@ namespace CR_CodeIssueUI
 				IAttributeElement item = attributeParent.Attributes[i];
 				if (item == null || string.IsNullOrEmpty(item.Name) || item.Arguments == null)
 					continue;
-				if (string.Compare(item.Name, "SuppressMessage", CodeRush.Language.IsLanguageCaseSensitive(item)) != 0)
+				if (string.Compare(item.Name, "SuppressMessage", !CodeRush.Language.IsLanguageCaseSensitive(item)) != 0)
 					continue;
 				if (item.Arguments.Count < 2)
 					continue;
@@ -611,6 +615,7 @@ namespace CR_CodeIssueUI
 
 		public void ToggleProjectDisableStatus(string projectName)
 		{
+			projectName = projectName.ToLower();
 			if (!_DisabledProjects.Contains(projectName))
 			{
 				_DisabledProjects.Add(projectName);
@@ -663,6 +668,7 @@ namespace CR_CodeIssueUI
 		/// <param name="changedItems">FullPath for all the items whose status has changed</param>
 		public void ChangeProjectItemsCodeIssueEnabledStatus(string projectFullName, List<string> changedItems)
 		{
+			projectFullName = projectFullName.ToLower();
 			bool isProjectEnabled = !ProjectIsDisabled(projectFullName);
 			List<string> enabledItems = null;
 			List<string> disabledItems = null;
@@ -701,7 +707,7 @@ namespace CR_CodeIssueUI
 			GetProjectItemsStatusCollections(projectFullName, out enabledItems, out disabledItems); //Gets the proper dictionary or creates a new one if needed
 			for (int i = 0; i < changedItems.Count; i++)
 			{
-				string currentFile = changedItems[i];
+				string currentFile = changedItems[i].ToLower();
 				if (enabledItems.Contains(currentFile))
 					enabledItems.Remove(currentFile);
 				if (disabledItems.Contains(currentFile))
@@ -744,7 +750,8 @@ namespace CR_CodeIssueUI
 			string path = System.IO.Path.GetDirectoryName(newName);
 			if (string.IsNullOrEmpty(path))
 				return;
-			string oldFullName = Path.Combine(path, oldName);
+			string oldFullName = Path.Combine(path, oldName).ToLower();
+			newName = newName.ToLower();
 			
 			GetProjectItemsStatusCollections(projectFullName, out enabledItems, out disabledItems); //Gets the proper dictionary or creates a new one if needed
 
