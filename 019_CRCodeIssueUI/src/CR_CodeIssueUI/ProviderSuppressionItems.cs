@@ -151,10 +151,8 @@ namespace CR_CodeIssueUI
             ScopeNode node = location.LastNode;
             if (node != null)
             {
-                caption = node.Name;
-                // The return value of this call is discarded, so the caption is only the node
-                // name.
-                node.GetScopeTypeName();
+                string action = IsSuppressed(location) ? StrEnable : StrSuppress;
+                caption = action + StrSpace + node.GetScopeTypeName() + StrSpace + node.Name;
             }
             return caption;
         }
