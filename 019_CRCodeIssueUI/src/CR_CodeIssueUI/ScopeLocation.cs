@@ -198,7 +198,7 @@ namespace CR_CodeIssueUI
         {
             if (location == null)
                 return;
-            foreach (ScopeNode node in location._Nodes)
+            foreach (ScopeNode node in location.GetNodes())
                 Add(node);
         }
 
