@@ -61,8 +61,8 @@ namespace CR_CodeIssueUI.Searchers.Members {
             return result != null && (result.Direction == ArgumentDirection.Out || result.Direction == ArgumentDirection.Ref);
         }
         /// <summary>
-        /// Only post-increment and post-decrement count as assignments here; prefix forms are not
-        /// treated as writes.
+        /// PostIncrement and PostDecrement are the same values as Increment and Decrement, so both
+        /// prefix and postfix forms count as assignments here.
         /// </summary>
         private bool InUnaryOperator(IElement element) {
             IUnaryOperatorExpression result = element.Parent as IUnaryOperatorExpression;
