@@ -293,7 +293,10 @@ namespace CR_CodeIssueUI
             if (file == null || FileZoomWindow.IsActive)
                 return false;
 
-            return FileZoomWindow.ShowWindow(this, file, false);
+            bool shown = FileZoomWindow.ShowWindow(this, file, false);
+            if (shown)
+                FileZoomWindow.FileItemSelected += new EventHandler(FileZoomWindow_FileItemSelected);
+            return shown;
         }
         /// <summary>
         /// With the zoom window open the file hint goes at the cursor's X and the window's Y;
