@@ -303,7 +303,7 @@ namespace CR_CodeIssueUI
                         _ParsedFiles[filePath] = newFile;
 
                         // compare the structures
-                        CompareNodes(currentFile, (LanguageElement)currentFile, (LanguageElement)newFile);
+                        CompareNodes(newFile, (LanguageElement)currentFile, (LanguageElement)newFile);
                         break;
                     }
                 case ParseType.Range:
