@@ -41,10 +41,10 @@ namespace CR_CodeIssueUI
 		}
 		public void AddProject(ProjectNode node)
 		{
-			this._Projects.Add(node);
-			// Keyed by Name, so adding a second project with the same name throws and leaves the
-			// list holding an entry the dictionary lacks.
+			// Keyed by Name, so adding a second project with the same name throws before the
+			// list is changed.
 			this._ProjectsHash.Add(node.Name, node);
+			this._Projects.Add(node);
 		}
 		public ProjectNode GetProject(string id)
 		{
@@ -75,7 +75,10 @@ namespace CR_CodeIssueUI
 
 			// Expects the reader positioned on the SolutionNode start tag; projects are read until
 			// the matching end tag.
+			bool isEmpty = reader.IsEmptyElement;
 			reader.ReadStartElement("SolutionNode");
+			if (isEmpty)
+				return;
 			try
 			{
 				ReadProjects(reader);
