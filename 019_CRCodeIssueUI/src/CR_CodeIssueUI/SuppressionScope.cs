@@ -85,8 +85,9 @@ namespace CR_CodeIssueUI
 
             foreach (DevExpress.CodeRush.StructuralParser.SourceFile file in solution.AllFiles)
             {
-                // Create returns null when a file has no location, and that call then throws.
-                if (SuppressionScope.Create((IElement)file).IsAffectedBy(this))
+                // Create returns null when a file has no location; such files are skipped.
+                SuppressionScope fileScope = SuppressionScope.Create((IElement)file);
+                if (fileScope != null && fileScope.IsAffectedBy(this))
                 {
                     result.Add(file);
                 }
