@@ -313,8 +313,14 @@ namespace CR_CodeIssueUI
       if (TextView == null || TextView.TextDocument == null || _Issue == null)
         return false;
 
-      // Each call creates a new hint object and does not close or unsubscribe from any hint
-      // already held in _ViewIssueHint.
+      // Each call creates a new hint object; any hint already held in _ViewIssueHint is
+      // unsubscribed and closed first.
+      if (_ViewIssueHint != null)
+      {
+        ViewIssueHint oldHint = _ViewIssueHint;
+        _ViewIssueHint_Closed(oldHint, EventArgs.Empty);
+        oldHint.Close();
+      }
       _ViewIssueHint = new ViewIssueHint(TextView, _Issue);
 
       _ViewIssueHint.ShowHint(TextView, true);
