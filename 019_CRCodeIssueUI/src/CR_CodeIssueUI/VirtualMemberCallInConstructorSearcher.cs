@@ -25,8 +25,8 @@ namespace CR_CodeIssueUI
                     continue;
 
                 ITypeElement parentType = method.ParentType;
-                // Sealed, static and abstract types are skipped and are never reported here.
-                if (parentType != null && (parentType.IsSealed || parentType.IsStatic || parentType.IsAbstract))
+                // Sealed and static types are skipped and are never reported here.
+                if (parentType != null && (parentType.IsSealed || parentType.IsStatic))
                     continue;
 
                 if (HasVirtualMemberCalls(method, resolveResult))
@@ -44,11 +44,11 @@ namespace CR_CodeIssueUI
             if (refs == null)
                 return false;
 
-            // Any one reference with no source, or with a "this" source, is enough to report the
-            // member.
+            // Any one reference inside the method with no source, or with a "this" source, is
+            // enough to report the member.
             foreach (IReferenceExpression refExp in refs)
             {
-                if (refExp != null)
+                if (refExp != null && IsInside(refExp, method))
                 {
                     IWithSource withSource = refExp;
                     // A null source means an unqualified call such as Foo(), which binds to this
@@ -56,6 +56,16 @@ namespace CR_CodeIssueUI
                     if (withSource.Source == null || withSource.Source.ElementType == LanguageElementType.ThisReferenceExpression)
                         return true;
                 }
+            }
+            return false;
+        }
+
+        private static bool IsInside(IElement element, IElement container)
+        {
+            for (IElement current = element; current != null; current = current.Parent)
+            {
+                if (current == container)
+                    return true;
             }
             return false;
         }
