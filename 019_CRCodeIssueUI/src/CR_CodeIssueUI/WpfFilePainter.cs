@@ -153,19 +153,21 @@ namespace CR_CodeIssueUI
       }
     }
     /// <summary>
-    /// Cropped images are keyed by source rect alone, so the cache assumes a given rect always
-    /// comes from the same sheet image.
+    /// Cropped images are keyed by source rect, and the sheet image each was cut from is kept
+    /// alongside so a rect taken from another sheet is cropped again.
     /// </summary>
     private System.Collections.Generic.Dictionary<Rect, Image> _CroppedImagesHash = new System.Collections.Generic.Dictionary<Rect, Image>();
+    private System.Collections.Generic.Dictionary<Rect, Image> _CroppedImagesSource = new System.Collections.Generic.Dictionary<Rect, Image>();
     private void DrawCropedImage(IDrawingSurface context, Image image, Rect drawRect, Rect srcRect)
     {
       Image croppedImage;
-      if(_CroppedImagesHash.ContainsKey(srcRect))
+      if(_CroppedImagesHash.ContainsKey(srcRect) && object.ReferenceEquals(_CroppedImagesSource[srcRect], image))
         croppedImage = _CroppedImagesHash[srcRect];
       else
       {
         croppedImage = context.GetCroppedImage(image, srcRect);
-        _CroppedImagesHash.Add(srcRect, croppedImage);
+        _CroppedImagesHash[srcRect] = croppedImage;
+        _CroppedImagesSource[srcRect] = image;
       }
       // A failed crop is cached as null and skipped on every later draw.
       if (croppedImage == null)
