@@ -111,7 +111,10 @@ namespace CR_CodeIssueUI
       // strip was painted.
       GetBoundsInfo(SolutionPainter.FileWidth, out projectRect, out sectionWidth, out sectionsCount, out filesInSection);
       if ((x < projectRect.Left) || (x > projectRect.Right)) return null;
-      var filesOffset = (int)((int)((x - projectRect.Left) / sectionWidth) * filesInSection);
+      var sectionIndex = System.Math.Min((int)((x - projectRect.Left) / sectionWidth), sectionsCount - 1);
+      var filesOffset = (int)(sectionIndex * filesInSection);
+      if (sectionIndex == sectionsCount - 1)
+        filesInSection = NumFiles - filesOffset;
       var file = SolutionPainter.GetWorstFile(Files, filesOffset, (int) filesInSection);
       // If no worst file is found, the hit falls back to the file at this absolute index.
       if (file == null)
