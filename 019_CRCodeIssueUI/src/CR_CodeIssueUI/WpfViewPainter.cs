@@ -25,8 +25,6 @@ namespace CR_CodeIssueUI {
       IComplexMarginPart margin = GetMargin(view);
       if (holder == null || margin == null)
         return;
-      // Clears every adornment in the holder, not just those of this kind.
-      holder.Clear();
 
       foreach (T issue in elements) {
         var startPoint = issue.Range.Start;
@@ -51,10 +49,12 @@ namespace CR_CodeIssueUI {
     }
 
     /// <summary>
-    /// Each paint call clears the holder, so the issues painted second replace the smells painted
-    /// first and only issues stay visible.
+    /// Clears the holder once, then paints both the smells and the issues so that both stay visible.
     /// </summary>
     public static void PaintIssues(TextView view, IAdornmentsHolder holder) {
+      // Clears every adornment in the holder before both kinds are painted.
+      if (holder != null && GetMargin(view) != null)
+        holder.Clear();
       PaintCodeSmellsInView(view, holder);
       PaintCodeIssuesInView(view, holder);
     }
