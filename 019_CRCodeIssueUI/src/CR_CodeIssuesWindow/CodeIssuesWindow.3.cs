@@ -379,11 +379,14 @@ private void ShowRelatedIssues(CodeIssue issue, IEnumerable<CodeIssueRelatedLoca
         return;
 
     // The sequence is copied into a list so it can be counted before grouping. An empty sequence
-    // leaves the panel as it was.
+    // hides the panel.
     List<CodeIssueRelatedLocation> listOfIssues = new List<CodeIssueRelatedLocation>(relatedIssues);
 
     if (listOfIssues.Count == 0)
+    {
+        HideRelatedIssues();
         return;
+    }
 
     splitterRelatedIssues.Visible = true;
                 pnlRelatedIssues.Visible = true;
