@@ -195,14 +195,14 @@ namespace CR_CodeIssuesWindow
             if (UpdateCodeIssuesIfNeeded())
                 OnCalculationStateChanged(IssueCalculationState.Loaded);
 
-            // Looked up with the raw e.FileNode, while the cache stores proxies, so the lookup
-            // only hits when the two are the same object.
+            // Looked up through the proxy of e.FileNode, since the cache stores proxies as
+            // keys.
             UpdateCodeIssuesIfNeeded(e.FileNode);
             List<CodeIssue> issues = null;
             // The issues list is null when the file has no cached analysis. Subscribers get
             // ItemChecked with null issues.
             if (_Issues != null)
-                _Issues.TryGetValue(e.FileNode, out issues);
+                _Issues.TryGetValue(SourceModelUtils.GetSourceFileProxy(e.FileNode), out issues);
             OnCalculationStateChanged(IssueCalculationState.ItemChecked, e.FileNode, issues);
         }
         private void EventNexus_SolutionWideAnalysisStarted(object sender, EventArgs e)
