@@ -237,6 +237,7 @@ namespace CR_CodeIssueUI
             if ((issues == null) || (issues.Length == 0))
             {
                 _LastIssuesAtLine = null;
+                _DocumentBarZoomWindowSettings = null;
                 // Closing on a timer lets a window that is still fading or in use go away gently
                 // when the cursor moves over an empty gap.
                 this.CloseIssuesZoomWindow(CloseHintMode.UseTimer);
@@ -283,8 +284,8 @@ namespace CR_CodeIssueUI
                 return;
 
             int line = pos.Line;
-            // Line 0 and lines at or beyond the view's line count are ignored.
-            if (line <= 0 || line >= textView.Lines.Count)
+            // Line 0 and lines beyond the view's line count are ignored.
+            if (line <= 0 || line > textView.Lines.Count)
                 return;
 
             int col = pos.Offset;
