@@ -38,7 +38,7 @@ namespace CR_FlowBreak
 
     public override int GetHashCode()
     {
-      return editRect.GetHashCode() ^ element.GetHashCode();
+      return editRect.GetHashCode();
     }
 
     /// <summary>
