@@ -405,6 +405,10 @@ namespace CR_FlowBreak {
             if(aDisposing && components != null) {
                 components.Dispose();
             }
+            if(aDisposing) {
+                ShutdownAnimation();
+                tmrRefreshDelay.Dispose();
+            }
             base.Dispose(aDisposing);
         }
         void InitializeQuickSettingProvider()
@@ -597,7 +601,7 @@ namespace CR_FlowBreak {
         }
         void NeedToRefreshPreview()
         {
-            if (!chkEnabled.Checked)
+            if (_Loading || !chkEnabled.Checked)
                 return;
             // The preview starts only after the 750 ms timer ticks, not on every slider step.
             tmrRefreshDelay.Start();
@@ -675,7 +679,7 @@ namespace CR_FlowBreak {
             trkFlowBreakIconOpacity.Enabled = shouldEnable;
             rbnCustomColor.Enabled = shouldEnable;
             rbnMatchFlowBreakIconColors.Enabled = shouldEnable;
-            clrCustomArrowColor.Enabled = shouldEnable;
+            clrCustomArrowColor.Enabled = shouldEnable && rbnCustomColor.Checked;
         }
         private void chkEnabled_CheckedChanged(object sender, System.EventArgs e)
         {
