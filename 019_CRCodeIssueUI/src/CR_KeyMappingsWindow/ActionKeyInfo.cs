@@ -277,6 +277,7 @@ namespace CR_KeyMappingsWindow
     {
       base.Assign(shortcutNode);
       _Binding = null;
+      _WideDescription = null;
       GetAvailableBinding();
     }
 
