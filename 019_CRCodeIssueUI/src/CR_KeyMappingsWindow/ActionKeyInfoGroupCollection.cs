@@ -81,6 +81,13 @@ namespace CR_KeyMappingsWindow
             }
             catch
             {
+                try
+                {
+                    File.Delete(tempPath);
+                }
+                catch
+                {
+                }
                 return null;
             }
         }
@@ -198,11 +205,11 @@ namespace CR_KeyMappingsWindow
 
         private void SaveActionGroups(DecoupledStorage storage)
         {
-            // With no groups the count is not written, so an old count and old group sections
-            // already in storage stay as they were.
+            // The count is always written, so with no groups a count of zero is stored and old
+            // group sections are not read back.
+            storage.WriteInt32(STR_GroupCollection, STR_GroupsCount, Count);
             if (Count == 0)
                 return;
-            storage.WriteInt32(STR_GroupCollection, STR_GroupsCount, Count);
             for (int index = 0; index < Count; index++)
             {
                 this[index].Save(storage, GetGroupSectionName(index));
