@@ -207,8 +207,10 @@ namespace CR_KeyMappingsWindow
         /// </summary>
         public virtual void Assign(CommandInfo shortcutNode)
         {
+            if (_Bindings == null)
+                _Bindings = new List<ICommandKeyBinding>();
             _Bindings.Clear();
-            _Bindings.AddRange(shortcutNode._Bindings);
+            _Bindings.AddRange(shortcutNode.Bindings);
             _DisplayShortcut = null;
             _Shortcuts = null;
             _DisplayCommand = null;
