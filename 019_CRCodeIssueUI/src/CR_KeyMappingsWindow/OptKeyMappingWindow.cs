@@ -90,8 +90,8 @@ namespace CR_KeyMappingsWindow
             clrCaptionColor.Color = Converter.ToGdiColor(ActionGroups.CaptionColor);
             clrBackGround.Color = Converter.ToGdiColor(ActionGroups.BackGroundColor);
             // Opacity is stored as a fraction from 0 to 1 and the track bar runs from 0 to 100, so
-            // 0.75 shows as 75. The cast truncates, so 0.759 also shows as 75.
-            trackOpacity.Value = (int)(ActionGroups.Opacity * 100);
+            // 0.75 shows as 75. The value is rounded, so 0.759 shows as 76.
+            trackOpacity.Value = (int)Math.Round(ActionGroups.Opacity * 100);
             RefreshActionGroupsList();
         }
 
@@ -292,10 +292,10 @@ namespace CR_KeyMappingsWindow
                 string displayCommand = entry.DisplayCommand;
                 List<ICommandKeyBinding> list;
                 if (_entriesHash.TryGetValue(displayCommand, out list)
-                    && list != null
-                    && !list.Contains(entry))
+                    && list != null)
                 {
-                    list.Add(entry);
+                    if (!list.Contains(entry))
+                        list.Add(entry);
                 }
                 else
                 {
@@ -381,7 +381,7 @@ namespace CR_KeyMappingsWindow
             {
                 int count = info.Shortcuts.Length;
                 Font font = e.Appearance.GetFont();
-                Font boldFont = new Font(font, FontStyle.Bold);
+                using (Font boldFont = new Font(font, FontStyle.Bold))
                 // A single shortcut is drawn bold in the full cell. With several, the shortcuts
                 // are bold and joined by a plain "  or ", for example "Ctrl+A  or Ctrl+B".
                 if ( count == 1 )
