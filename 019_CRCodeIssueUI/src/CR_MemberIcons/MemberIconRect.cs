@@ -125,7 +125,7 @@ namespace CR_MemberIcons
 
         public override int GetHashCode()
         {
-            return _EditRect.GetHashCode() ^ _Element.GetHashCode();
+            return _EditRect.GetHashCode();
         }
 
         public static implicit operator Rectangle(MemberIconRect iconRect)
