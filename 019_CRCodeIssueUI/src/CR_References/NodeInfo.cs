@@ -179,7 +179,7 @@ namespace CR_References
                 return result;
             result = (SourceRange)source.NameRanges[0];
             if (result.IsEmpty)
-                result = (SourceRange)source.NameRanges[0];
+                result = (SourceRange)element.NameRanges[0];
             return result;
         }
 
