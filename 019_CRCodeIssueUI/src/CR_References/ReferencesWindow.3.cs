@@ -411,7 +411,7 @@ namespace CR_References {
 			// Past this point a real search happens, so the click-to-see prompt is cleared.
 			ClickToSeeReferences = false;
 			double duration1 = SearchReferences(searchers,btnDistinguishTypesAndConstructors.Down);
-			if((_References == null) || (_References.Count < 0))
+			if((_References == null) || (_References.Count == 0))
 				return ShowReferencesResult.NoReferences;
 			int referenceCount = _References.Count;
 			double duration2 = LoadReferencesToTreelist();
@@ -515,9 +515,9 @@ namespace CR_References {
 			if(method == null)
 				return null;
 			MethodTypeEnum type = method.MethodType;
-			// Only ordinary methods, constructors and destructors qualify. Other method kinds
+			// Only constructors and destructors qualify. Other method kinds
 			// leave the filter to the type check.
-			if(type == MethodTypeEnum.Method || type == MethodTypeEnum.Constructor || type == MethodTypeEnum.Destructor)
+			if(type == MethodTypeEnum.Constructor || type == MethodTypeEnum.Destructor)
 				return method;
 			return null;
 		}
@@ -569,7 +569,8 @@ namespace CR_References {
 				if(references != null)
 					collection.AddRange(references);
 			}
-			catch {
+			catch(Exception e) {
+				DevExpress.CodeRush.Diagnostics.General.Log.SendException(e);
 			}
 		}
 		IElementCollection GetReferencesFromScope(IEnumerable<SearcherProvider> searchers) {
