@@ -99,8 +99,9 @@ namespace CR_References {
 			// This is the fallback width when no row or indicator is found. The finally block
 			// always applies whatever width was reached, even on an early return.
 			int maxWidth = tlReferences.ViewInfo.EmptyArea.Width - 12;
+			Graphics graphics = null;
 			try {
-				Graphics graphics = Graphics.FromHwnd(tlReferences.Handle);
+				graphics = Graphics.FromHwnd(tlReferences.Handle);
 				ArrayList rows = tlReferences.ViewInfo.RowsInfo.Rows;
 				if (rows.Count < 1)
 					return;
@@ -128,6 +129,8 @@ namespace CR_References {
 			}
 			finally {
 				trLsReferences.Width = maxWidth;
+				if (graphics != null)
+					graphics.Dispose();
 			}
 		}
 		#endregion
@@ -313,6 +316,7 @@ namespace CR_References {
 			}
 			finally {
 				fillColor.Dispose();
+				path.Dispose();
 			}
 		}
 		#endregion
