@@ -648,9 +648,8 @@ namespace CR_References
         void NoReferences(bool clearFields)
         {
             btnSnapshot.Enabled = false;
-            // clearFields is not passed on here; the fields are never cleared, whatever the caller
-            // asks.
-            ClearStatus(STR_NoReferences, false);
+            // clearFields is passed on here; the fields are cleared only when the caller asks.
+            ClearStatus(STR_NoReferences, clearFields);
         }
 
         void PressKeyMessageWithSearchTime(string msg, double lastSearchTime)
