@@ -416,8 +416,9 @@ namespace CR_ShowColor
             if (dialog.ShowDialog(CodeRush.IDE) == System.Windows.Forms.DialogResult.OK)
             {
                selectedColor = dialog.SelectedColor;
-               // ReplaceColor reads data.TargetElement, so a null data here would throw after OK.
-               ReplaceColor(data, ref selectedColor, ref selectedColorCode);
+               // ReplaceColor reads data.TargetElement, so it runs only when data is given.
+               if (data != null)
+                  ReplaceColor(data, ref selectedColor, ref selectedColorCode);
                return true;
             }
          }
