@@ -30,7 +30,7 @@ namespace CR_SpellChecker
             }
             else
             {
-                path = Path.GetFullPath(file);
+                path = string.IsNullOrEmpty(file) ? file : Path.GetFullPath(file);
             }
 
             // If no path could be resolved, the dialog starts in the dictionary type's base
@@ -48,19 +48,20 @@ namespace CR_SpellChecker
             }
 
 
-            var openFileDialog = new OpenFileDialog();
-
-            if (string.IsNullOrEmpty(file))
+            using (var openFileDialog = new OpenFileDialog())
             {
-                file = @"\";
-            }
+                if (string.IsNullOrEmpty(file))
+                {
+                    file = @"\";
+                }
 
-            openFileDialog.InitialDirectory = path;
-            openFileDialog.Filter = "All files|*.*";
+                openFileDialog.InitialDirectory = path;
+                openFileDialog.Filter = "All files|*.*";
             
-            if (openFileDialog.ShowDialog() == DialogResult.OK)
-            {
-                return openFileDialog.FileName;
+                if (openFileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    return openFileDialog.FileName;
+                }
             }
 
             // If the dialog is cancelled, the base editor's result is returned, which keeps the
