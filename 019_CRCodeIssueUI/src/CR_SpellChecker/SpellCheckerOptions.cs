@@ -209,12 +209,13 @@ namespace CR_SpellChecker
         #endregion
         #region load / save options
         /// <summary>
-        /// Sets defaults without touching the storage; CheckResource is not reset here.
+        /// Sets defaults without touching the storage.
         /// </summary>
         public void ResetToDefaults()
         {
             _Enabled = BOOL_Enabled_Default;
             _CheckDesigner = BOOL_CheckDesigner_Default;
+            _CheckResource = BOOL_CheckResource_Default;
             _SpellCheckContext = ENUM_SpellcheckContext_Default;
             _Culture = CultureInfo.GetCultureInfo(INT_Culture_Default);
             _Dictionaries = GetDefaultDictionaries();
@@ -257,9 +258,10 @@ namespace CR_SpellChecker
                             {
                                 _Dictionaries.Remove(dict);
                                 // GetDefaultStandardDictionary returns null when the folder or any
-                                // of its three files is missing, and that null is added here as it
-                                // stands.
-                                _Dictionaries.Add(GetDefaultStandardDictionary());
+                                // of its three files is missing, and then nothing is added.
+                                SpellDictionary standardDict = GetDefaultStandardDictionary();
+                                if (standardDict != null)
+                                    _Dictionaries.Add(standardDict);
                                 break;
                             }
             }
