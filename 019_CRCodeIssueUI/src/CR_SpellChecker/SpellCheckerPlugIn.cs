@@ -315,7 +315,17 @@ namespace CR_SpellChecker
 			if (doc == null)
 				return;
 
-			var adornments = doc.GetAdornmentsHost().FindHolder(ErrorHightlightAdornment.STR_Holder).GetAdornments(ErrorHightlightAdornment.STR_Key);
+			var adornmentHost = doc.GetAdornmentsHost();
+			if (adornmentHost == null)
+				return;
+
+			var adornDispatcher = adornmentHost.FindHolder(ErrorHightlightAdornment.STR_Holder);
+			if (adornDispatcher == null)
+				return;
+
+			var adornments = adornDispatcher.GetAdornments(ErrorHightlightAdornment.STR_Key);
+			if (adornments == null)
+				return;
 			foreach (ErrorHightlightDocumentAdornment adorn in adornments)
 			{
 				if (adorn.Range == marker.Range)
