@@ -94,9 +94,9 @@ namespace CR_SpellChecker {
             while (!_Stoped) {
                 try{
                     int count = 0;
-                    // The progress total restarts at zero for each drain, so items added while a
-                    // drain runs count toward the current total.
-                    _AddedCount = 0;
+                    // The progress total restarts from the items still queued for each drain, so
+                    // items added while a drain runs count toward the current total.
+                    lock (this) _AddedCount = _QueueSpelling.Count;
                     while (count == 0 && !_Stoped){
                         _WaitHandler.WaitOne();
                         lock (this){
@@ -261,7 +261,7 @@ namespace CR_SpellChecker {
                 var relative = new Uri(project.FilePath).MakeRelativeUri(new Uri(file));
                 // For example, a project at C:\p\a.csproj and file C:\p\src\b.cs give "a,
                 // src\b.cs" when the project name is "a".
-                shortFile = project.Name + ", " + relative.OriginalString.Replace("/", "\\");
+                shortFile = project.Name + ", " + Uri.UnescapeDataString(relative.OriginalString).Replace("/", "\\");
             }
 
             if (MemberCheckHelper.IsMemberForCheck(element)){
@@ -289,7 +289,7 @@ namespace CR_SpellChecker {
         }
 
         /// <summary>
-        /// Returns an empty string for anything but a string literal. C# sources and verbatim
+        /// Returns an empty string for anything but a string literal. Non-C# sources and verbatim
         /// literals are returned raw; other strings have escape sequences blanked.
         /// </summary>
         private string GetSourceFromPrimitiveExpression(PrimitiveExpression element, ITextBuffer buffer){
@@ -297,10 +297,10 @@ namespace CR_SpellChecker {
 
             var source = buffer.GetText(element.Range);
             if (element.Project != null){
-                if (ParserLanguage.FromString(element.Project.Language) == ParserLanguageID.CSharp) return source;
+                if (ParserLanguage.FromString(element.Project.Language) != ParserLanguageID.CSharp) return source;
             }
             else if (element.FileNode != null){
-                if (ParserLanguage.FromFileExtension(System.IO.Path.GetExtension(element.FileNode.FilePath)) == ParserLanguageID.CSharp) return source;
+                if (ParserLanguage.FromFileExtension(System.IO.Path.GetExtension(element.FileNode.FilePath)) != ParserLanguageID.CSharp) return source;
             }
             
             if (element.IsVerbatimStringLiteral) return source;
@@ -376,6 +376,7 @@ namespace CR_SpellChecker {
 
         public void AddSpellItem(string file, LanguageElement element){
             lock (this){
+                _Stoped = false;
                 StartIfNeeded();
 
                 // Elements are converted to items while holding the lock, so the worker cannot
