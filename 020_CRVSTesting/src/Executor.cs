@@ -463,6 +463,10 @@ namespace CR_VSTesting
             List<NativeTestMethod> ignoredTests = new List<NativeTestMethod>();
             object tmiObject;
             ICollection elements = EnumerateTests(assemblyPath, data, out tmiObject);
+            if (elements == null)
+            {
+                return null;
+            }
 
             List<NativeTestMethod> allTests = new List<NativeTestMethod>();
             List<Microsoft.VisualStudio.TestTools.Common.TestElement> testsForRun = new List<Microsoft.VisualStudio.TestTools.Common.TestElement>();
@@ -539,7 +543,7 @@ namespace CR_VSTesting
    
             if (tipsUnitTestAssembly == null)
             {
-                _Data.Listener.WriteLineToOutput("Not found assembly Microsoft.VisualStudio.QualityTools.Tips.UnitTest.Tip, Version={0}, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
+                _Data.Listener.WriteLineToOutput("Not found assembly " + string.Format(STR_QualityToolsTipsUnitTestTip, _FWVersion));
                 return null;
             }
 
@@ -549,14 +553,14 @@ namespace CR_VSTesting
 
             Type unitTestTipType = tipsUnitTestAssembly.GetType("Microsoft.VisualStudio.TestTools.TestTypes.Unit.UnitTestTip");
             Type tmiType = GetTypeFromAssembly("Microsoft.VisualStudio.TestTools.TestManagement.Tmi", STR_QualityToolsTMIVersion);
-            // ITmi is looked up first in the major version of the Tmi assembly that was actually
-            // loaded, so that the two types match.
-            Type iTmiType = GetTypeFromAssembly("Microsoft.VisualStudio.TestTools.Common.ITmi", STR_QualityToolsCommonVersion, tmiType.Assembly.GetName().Version.Major.ToString());
-            ConstructorInfo unitTestTipConstr = unitTestTipType.GetConstructor(new Type[] { iTmiType });
             if (tmiType == null)
             {
                 return null;
             }
+            // ITmi is looked up first in the major version of the Tmi assembly that was actually
+            // loaded, so that the two types match.
+            Type iTmiType = GetTypeFromAssembly("Microsoft.VisualStudio.TestTools.Common.ITmi", STR_QualityToolsCommonVersion, tmiType.Assembly.GetName().Version.Major.ToString());
+            ConstructorInfo unitTestTipConstr = unitTestTipType.GetConstructor(new Type[] { iTmiType });
 
             Type eventType = tmiType.GetNestedType("TmiWarningEventHandler");
             tmiObject = tmiType.GetConstructor(new Type[] { eventType }).Invoke(new object[] { null });
