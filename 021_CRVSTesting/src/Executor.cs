@@ -52,19 +52,24 @@ namespace CR_VSTesting
                 var adapter = (ITestAdapter)Activator.CreateInstance(Type.GetType(firstTest.Adapter, true));
                 adapter.Initialize(runContext);
 
-                foreach (var test in testElements)
+                try
                 {
-                    var testTimeout = GetTestTimeout(test, configuration);
-                    if (testTimeout > 0)
-                        RunTestInExternalThread(test, runContext, testContext, testTimeout);
-                    else
-                        adapter.Run(test, testContext);
+                    foreach (var test in testElements)
+                    {
+                        var testTimeout = GetTestTimeout(test, configuration);
+                        if (testTimeout > 0)
+                            RunTestInExternalThread(test, runContext, testContext, testTimeout);
+                        else
+                            adapter.Run(test, testContext);
+                    }
                 }
-
-                // Runs once, after all tests, so the adapter can finish the run before it is
-                // cleaned up.
-                adapter.PreTestRunFinished(runContext);
-                adapter.Cleanup();
+                finally
+                {
+                    // Runs once, after all tests, so the adapter can finish the run before it is
+                    // cleaned up.
+                    adapter.PreTestRunFinished(runContext);
+                    adapter.Cleanup();
+                }
             }
             catch (Exception e)
             {
@@ -127,7 +132,17 @@ namespace CR_VSTesting
 
                 var t = new Thread(delegate()
                 {
-                    (adapter).Run(test, testContext);
+                    try
+                    {
+                        (adapter).Run(test, testContext);
+                    }
+                    catch (ThreadAbortException)
+                    {
+                    }
+                    catch (Exception ex)
+                    {
+                        _Data.Listener.LogException(ex);
+                    }
                 });
                 // Copies the caller's apartment state so tests that depend on STA or MTA behave as
                 // they would on the calling thread.
@@ -150,6 +165,8 @@ namespace CR_VSTesting
                     adapter.Cleanup();
                     t.Abort();
                 }
+                else
+                    adapter.Cleanup();
             }
             catch (Exception e)
             {
