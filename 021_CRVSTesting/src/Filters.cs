@@ -39,9 +39,9 @@ namespace CR_VSTesting
             if (string.IsNullOrEmpty(ns))
                 return true;
 
-            // This is a plain prefix match, so "A.B" also matches "A.BC". It uses
-            // culture-sensitive comparison.
-            return ns.StartsWith(_Filter.NamespaceName);
+            // This matches the namespace itself and its nested namespaces, so "A.B" matches
+            // "A.B.C" but not "A.BC". It uses culture-sensitive comparison.
+            return ns == _Filter.NamespaceName || ns.StartsWith(_Filter.NamespaceName + ".");
         }
 
         public bool RunIgnoredTests { get { return false; } }
