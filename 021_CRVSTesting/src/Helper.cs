@@ -219,6 +219,8 @@ namespace CR_VSTesting
 
             // This can return null when the probe call did not produce a failure message.
             Regex regex = GetAssertAreEqualRegex();
+            if (regex == null)
+                return null;
             Match match = regex.Match(text);
             if (match == null || match.Success == false)
                 return null;
