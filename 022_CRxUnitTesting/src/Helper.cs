@@ -266,7 +266,7 @@ namespace CR_xUnitTesting
 
 			// The last field is always added, so "a," gives "a" and an empty value, and an empty
 			// input gives one empty value.
-			collection.Add(strBuilder.ToString());
+			collection.Add(strBuilder.ToString().Trim());
 
 			string[] values = new string[collection.Count];
 			collection.CopyTo(values, 0);
