@@ -123,7 +123,7 @@ namespace CR_xUnitTesting
 
 			// Several runs are grouped under one parent whose duration is the sum of its children,
 			// for example 0.2 + 0.3 = 0.5.
-			TestResult testResult = new TestResult(TestStatus.Fail);
+			TestResult testResult = new TestResult(xunitTest.RunResults.Any(r => r is TestFailedResult) ? TestStatus.Fail : TestStatus.Pass);
 			testResult.AddChildren(individualTestResults);
 			testResult.Duration = duration;
 			return testResult;
