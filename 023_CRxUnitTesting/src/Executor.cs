@@ -156,12 +156,22 @@ namespace CR_xUnitTesting
             {
                 var result = new TestResult(TestStatus.Passed);
                 result.Duration = Convert.ToDouble(testPassed.ExecutionTime);
+
+                string[] parameters = RetrieveParameters(testPassed.TestCase);
+                if (parameters != null && parameters.Length > 0)
+                    result.SetParameters(parameters.ToArray());
+
                 AddTestResult(result);
             }
             else if (message is ITestSkipped testSkipped)
             {
                 var result = new TestResult(TestStatus.Skipped);
                 result.Duration = Convert.ToDouble(testSkipped.ExecutionTime);
+
+                string[] parameters = RetrieveParameters(testSkipped.TestCase);
+                if (parameters != null && parameters.Length > 0)
+                    result.SetParameters(parameters.ToArray());
+
                 AddTestResult(result);
             }
 
@@ -188,13 +198,13 @@ namespace CR_xUnitTesting
 
             var sb = new StringBuilder();
             if (exceptionTypes != null && exceptionTypes.Length > 0)
-                sb.AppendLine(string.Join("r/n/", exceptionTypes));
+                sb.AppendLine(string.Join(Environment.NewLine, exceptionTypes));
 
             if (messages != null && messages.Length > 0)
-                sb.AppendLine(string.Join("r/n/", messages));
+                sb.AppendLine(string.Join(Environment.NewLine, messages));
 
             if (stackTraces != null && stackTraces.Length > 0)
-                sb.AppendLine(string.Join("r/n/", stackTraces));
+                sb.AppendLine(string.Join(Environment.NewLine, stackTraces));
 
             return sb.ToString();
         }
