@@ -39,7 +39,7 @@ namespace CR_xUnitTesting
         private static string[] GetParamTypes(ITestCase xunitTest) => GetParamTypes(GetTestCaseMethodInfo(xunitTest));
         private static string[] GetParamTypes(MethodInfo methodInfo)
         {
-            var parameters = methodInfo.GetParameters();
+            var parameters = methodInfo?.GetParameters();
             if (parameters == null)
                 return default;
 
