@@ -131,7 +131,7 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings.AddParameter {
 			// A reference whose span lies inside the argument list belongs to a nested call, such
 			// as the argument of new A(B()), so the outer node is returned only when the reference
 			// lies outside its arguments.
-			if(objectCreation != null && !objectCreation.ArgumentList.Span.Contains(location.Location.SourceSpan))
+			if(objectCreation != null && (objectCreation.ArgumentList == null || !objectCreation.ArgumentList.Span.Contains(location.Location.SourceSpan)))
 				return objectCreation;
 			var invocation = await location.GetNode<InvocationExpressionSyntax>(solution).ConfigureAwait(false);
 			if(invocation != null && !invocation.ArgumentList.Span.Contains(location.Location.SourceSpan))
