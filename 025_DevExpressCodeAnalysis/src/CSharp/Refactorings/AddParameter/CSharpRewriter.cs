@@ -137,8 +137,9 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings.AddParameter {
                     return base.VisitArgumentList(list);
                 int pos = info.OrderNumber;
                 ArgumentSyntax argument = CreateNewArgument(info, list, languageService, ref pos);
-                SeparatedSyntaxList<ArgumentSyntax> arguments = ((BaseArgumentListSyntax)list).Arguments.Insert(pos, argument.WithAdditionalAnnotations(Formatter.Annotation));
-                return list.WithArguments(arguments);
+                ArgumentListSyntax visited = (ArgumentListSyntax)base.VisitArgumentList(list);
+                SeparatedSyntaxList<ArgumentSyntax> arguments = ((BaseArgumentListSyntax)visited).Arguments.Insert(pos, argument.WithAdditionalAnnotations(Formatter.Annotation));
+                return visited.WithArguments(arguments);
             }
             return base.VisitArgumentList(list);
         }
@@ -196,6 +197,18 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings.AddParameter {
             }
             return false;
         }
+        bool IsMethodGroupFieldStatic() {
+            return container.MethodGroups.Any(kvp => {
+                BaseMethodDeclarationSyntax method = kvp.Key.GetParent<BaseMethodDeclarationSyntax>();
+                if(method != null)
+                    return method.Modifiers.Any(m => m.Kind() == SyntaxKind.StaticKeyword);
+                BasePropertyDeclarationSyntax property = kvp.Key.GetParent<BasePropertyDeclarationSyntax>();
+                if(property != null)
+                    return property.Modifiers.Any(m => m.Kind() == SyntaxKind.StaticKeyword);
+                BaseFieldDeclarationSyntax field = kvp.Key.GetParent<BaseFieldDeclarationSyntax>();
+                return field != null && field.Modifiers.Any(m => m.Kind() == SyntaxKind.StaticKeyword);
+            });
+        }
         
         public override SyntaxNode VisitClassDeclaration(ClassDeclarationSyntax node) {
             // Members are rewritten first, so changes to the original constructor and to method
@@ -205,6 +218,7 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings.AddParameter {
             bool addField = NeedsFieldForMethodGroup(node);
             if((!addConstructorWithParam && !addField) || !(retVal is ClassDeclarationSyntax))
                 return retVal;
+            ClassDeclarationSyntax originalNode = node;
             node = retVal as ClassDeclarationSyntax;
             if(addConstructorWithParam) {
                 // The new constructor chains with this(default) to the old one, which now takes
@@ -223,8 +237,8 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings.AddParameter {
                 // Reuses the original's modifiers and attributes but with an empty parameter list.
                 ConstructorDeclarationSyntax cnstr = original.WithParameterList(SyntaxFactory.ParameterList()).WithInitializer(init).WithBody(block).WithTrailingTrivia(EndOfLineTrivia());
                 // Inserted just before the original constructor. If the original cannot be found
-                // in the rewritten members, it goes at the top.
-                int pos = node.Members.IndexOf(original);
+                // among the class members, it goes at the top.
+                int pos = originalNode.Members.IndexOf(original);
                 if(pos < 0)
                     pos = 0;
                 node = node.WithMembers(node.Members.Insert(pos, cnstr)).WithAdditionalAnnotations(Formatter.Annotation);
@@ -232,16 +246,7 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings.AddParameter {
             if(addField) {
                 // The field is made static when any method-group reference sits in a static
                 // method, property or field, so that static code can reach it.
-                SyntaxTokenList tokenList = container.MethodGroups.Any(kvp => {
-                    BaseMethodDeclarationSyntax method = kvp.Key.GetParent<BaseMethodDeclarationSyntax>();
-                    if(method != null)
-                        return method.Modifiers.Any(m => m.Kind() == SyntaxKind.StaticKeyword);
-                    BasePropertyDeclarationSyntax property = kvp.Key.GetParent<BasePropertyDeclarationSyntax>();
-                    if(property != null)
-                        return property.Modifiers.Any(m => m.Kind() == SyntaxKind.StaticKeyword);
-                    BaseFieldDeclarationSyntax field = kvp.Key.GetParent<BaseFieldDeclarationSyntax>();
-                    return field != null && field.Modifiers.Any(m => m.Kind() == SyntaxKind.StaticKeyword);
-                }) ? SyntaxFactory.TokenList(SyntaxFactory.Token(SyntaxKind.PrivateKeyword), SyntaxFactory.Token(SyntaxKind.StaticKeyword)) : SyntaxFactory.TokenList(SyntaxFactory.Token(SyntaxKind.PrivateKeyword));
+                SyntaxTokenList tokenList = IsMethodGroupFieldStatic() ? SyntaxFactory.TokenList(SyntaxFactory.Token(SyntaxKind.PrivateKeyword), SyntaxFactory.Token(SyntaxKind.StaticKeyword)) : SyntaxFactory.TokenList(SyntaxFactory.Token(SyntaxKind.PrivateKeyword));
                 TypeSyntax typeN = SyntaxFactory.ParseTypeName(container.GetFieldType()).WithAdditionalAnnotations(Simplifier.Annotation, AddUsingOrImportAnnotations.Annotation);
                 FieldDeclarationSyntax delegateField = SyntaxFactory.FieldDeclaration(new SyntaxList<AttributeListSyntax>(), tokenList, SyntaxFactory.VariableDeclaration(typeN, new SeparatedSyntaxList<VariableDeclaratorSyntax>().Add(SyntaxFactory.VariableDeclarator(container.GetFieldName()))));
                 // Placed before the first existing field, or first among members when there are
@@ -250,10 +255,10 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings.AddParameter {
                 if(pos < 0)
                     pos = 0;
                 node = node.WithMembers(node.Members.Insert(pos, delegateField)).WithAdditionalAnnotations(Formatter.Annotation);
-                // A type with no constructor gets a public one so the field is still assigned.
-                // When constructors exist, VisitConstructorDeclaration prepends the assignment to
-                // each of them.
-                if(!node.Members.OfType<ConstructorDeclarationSyntax>().Any()) {
+                // A type with no constructor able to assign the field gets a public one so the
+                // field is still assigned. When such constructors exist, VisitConstructorDeclaration
+                // prepends the assignment to each of them.
+                if(!node.Members.OfType<ConstructorDeclarationSyntax>().Any(c => IsMethodGroupFieldStatic() || !c.Modifiers.Any(m => m.Kind() == SyntaxKind.StaticKeyword))) {
                     ExpressionStatementSyntax assignment = SyntaxFactory.ExpressionStatement(
                         SyntaxFactory.AssignmentExpression(SyntaxKind.SimpleAssignmentExpression, SyntaxFactory.IdentifierName(container.GetFieldName()) as ExpressionSyntax,
                                                            CreateLambda(Helper, container.FieldInfo.ParamInfo, SyntaxFactory.IdentifierName(container.OriginalMethod.Name))))
@@ -275,13 +280,15 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings.AddParameter {
             ConstructorDeclarationSyntax newConstructor = retVal as ConstructorDeclarationSyntax;
             if(newConstructor == null)
                 return retVal;
-            if(NeedsFieldForMethodGroup(node.GetParent<TypeDeclarationSyntax>())) {
+            if(NeedsFieldForMethodGroup(node.GetParent<TypeDeclarationSyntax>()) && (IsMethodGroupFieldStatic() || !node.Modifiers.Any(m => m.Kind() == SyntaxKind.StaticKeyword))) {
                 ExpressionStatementSyntax assignment = SyntaxFactory.ExpressionStatement(
                     SyntaxFactory.AssignmentExpression(SyntaxKind.SimpleAssignmentExpression, SyntaxFactory.IdentifierName(container.GetFieldName()) as ExpressionSyntax,
                                                        CreateLambda(Helper, container.FieldInfo.ParamInfo, SyntaxFactory.IdentifierName(container.OriginalMethod.Name))))
                                                        .WithAdditionalAnnotations(Formatter.Annotation);
-                // Assumes every constructor has a block body. An expression-bodied constructor has
-                // a null Body.
+                // An expression-bodied constructor is first given a block body holding its
+                // expression.
+                if(newConstructor.Body == null && newConstructor.ExpressionBody != null)
+                    newConstructor = newConstructor.WithBody(SyntaxFactory.Block(SyntaxFactory.ExpressionStatement(newConstructor.ExpressionBody.Expression))).WithExpressionBody(null).WithSemicolonToken(default(SyntaxToken));
                 SyntaxList<StatementSyntax> statements = newConstructor.Body.Statements.Insert(0, assignment);
                 newConstructor = newConstructor.WithBody(newConstructor.Body.WithStatements(statements));
             }
@@ -317,28 +324,37 @@ namespace DevExpress.CodeAnalysis.CSharp.Refactorings.AddParameter {
             XmlElementSyntax newElement= SyntaxFactory.XmlElement(xmlElementStartTag, xmlElementEndTag).WithAdditionalAnnotations(Formatter.Annotation);
             var xmlEl= trivStr.Content.OfType<XmlElementSyntax>()?.Where(n => n.Kind() == SyntaxKind.XmlElement && n.StartTag.Name.LocalName.ToString() == "param")?.ToList();
             int pos = 0;
+            bool beforeFirst = false;
             // With no existing <param> tags, the tag is inserted before the last content node,
             // which is usually the trailing newline.
             if(xmlEl == null || xmlEl.Count == 0)
                 pos = trivStr.Content.Count - 1;
             else {
-                int parPos = info.OrderNumber;
+                int parPos = info.OrderNumber - 1;
                 int elPos = xmlEl.Count - 1;
-                // Goes after the param tag at the same index, or after the last one when there are
-                // fewer tags than parameters. For example, 2 tags with OrderNumber 3 places it
-                // after the second tag.
+                // Goes after the param tag just before its index, or after the last one when there
+                // are fewer tags than parameters, or before the first tag at index 0. For example,
+                // 2 tags with OrderNumber 3 places it after the second tag.
                 if(elPos < parPos)
                     parPos = elPos;
-                XmlElementSyntax el = xmlEl[parPos];
-                pos = trivStr.Content.IndexOf(el);
-                pos++;
+                if(parPos < 0) {
+                    pos = trivStr.Content.IndexOf(xmlEl[0]);
+                    beforeFirst = true;
+                } else {
+                    XmlElementSyntax el = xmlEl[parPos];
+                    pos = trivStr.Content.IndexOf(el);
+                    pos++;
+                }
             }
             var newContent = trivStr.Content.Insert(pos, newElement);
             var t = SyntaxFactory.XmlText(SyntaxFactory.TokenList(new[] { SyntaxFactory.XmlTextNewLine(SyntaxFactory.TriviaList(), Environment.NewLine, Environment.NewLine, SyntaxFactory.TriviaList()),  
                                                                           SyntaxFactory.XmlTextLiteral(SyntaxFactory.TriviaList(SyntaxFactory.DocumentationCommentExterior("///")), " ", " ", SyntaxFactory.TriviaList()) }));
             // The newline plus "/// " text is inserted at the same index, so it ends up in front
-            // of the new element and starts it on its own doc line.
+            // of the new element and starts it on its own doc line; before the first tag it is
+            // moved after the new element so that tag starts its own line.
             newContent = newContent.Insert(pos, t);                                         
+            if(beforeFirst)
+                newContent = newContent.RemoveAt(pos).Insert(pos + 1, t);
             trivia = SyntaxFactory.Trivia(SyntaxFactory.DocumentationCommentTrivia(trivStr.Kind(), newContent).WithAdditionalAnnotations(Formatter.Annotation));
             SyntaxTrivia newTrivia = trivia.WithAdditionalAnnotations(Formatter.Annotation);
             SyntaxToken newToken = oldToken.WithLeadingTrivia(oldToken.LeadingTrivia.Replace(trivStr.ParentTrivia, newTrivia)).WithAdditionalAnnotations(Formatter.Annotation);
