@@ -396,6 +396,9 @@ namespace CR_DuplicateCodeUI.Consolidation
         {
             treeList.FilterNodes();
             string filterText = txtFilter.Text;
+            // The placeholder text counts as no filter, the same as an empty box.
+            if (filterText == STR_Filter)
+                filterText = string.Empty;
 
             if (!string.IsNullOrEmpty(filterText))
             {
@@ -469,9 +472,10 @@ namespace CR_DuplicateCodeUI.Consolidation
                 }
                 else
                 {
-                    // The result from the subtree replaces the current candidate for this level.
+                    // A result found in the subtree replaces the current candidate for this level.
                     var childSelectedNode = GetRecommendedNode(childNode.Nodes, filterText, sourceModelTreeVisualizer, originalProjectName, ref filterTextIndex);
-                    selectedNode = childSelectedNode;
+                    if (childSelectedNode != null)
+                        selectedNode = childSelectedNode;
                 }
             }
 
@@ -583,9 +587,8 @@ namespace CR_DuplicateCodeUI.Consolidation
             {
                 txtFilter.Focus();
                 txtFilter.Text += e.KeyChar.ToString();
-                // Moves the caret past the appended character so that further typing continues at
-                // the end.
-                txtFilter.SelectionStart += 1;
+                // Moves the caret to the end so that further typing continues there.
+                txtFilter.SelectionStart = txtFilter.Text.Length;
             }
         }
 
