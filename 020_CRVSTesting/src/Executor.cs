@@ -83,25 +83,29 @@ namespace CR_VSTesting
                 ITestAdapter adapter = (ITestAdapter)Activator.CreateInstance(Type.GetType(testElements[0].Adapter, true));
                 adapter.Initialize(runContext);
 
-                foreach (TestElement test in testElements)
+                try
                 {
-                    // A timeout of 0 means either that none was set or that a debugger is
-                    // attached; those tests run directly on this thread.
-                    int timeout = GetTestTimeout(test, configuration);
-                    if (timeout > 0)
+                    foreach (TestElement test in testElements)
                     {
-                        RunTestInExternalThread(test, runContext, testContext, timeout);
-                    }
-                    else
-                    {
-                        adapter.Run(test, testContext);
+                        // A timeout of 0 means either that none was set or that a debugger is
+                        // attached; those tests run directly on this thread.
+                        int timeout = GetTestTimeout(test, configuration);
+                        if (timeout > 0)
+                        {
+                            RunTestInExternalThread(test, runContext, testContext, timeout);
+                        }
+                        else
+                        {
+                            adapter.Run(test, testContext);
+                        }
                     }
                 }
-
-                // Cleanup runs only after every test has run; an exception in the loop skips it
-                // and goes straight to the log.
-                adapter.PreTestRunFinished(runContext);
-                adapter.Cleanup();
+                finally
+                {
+                    // Cleanup runs once, after every test has run or the loop has thrown.
+                    adapter.PreTestRunFinished(runContext);
+                    adapter.Cleanup();
+                }
             }
             catch (Exception e)
             {
@@ -166,7 +170,17 @@ namespace CR_VSTesting
 
                 Thread stepThread = new Thread(delegate() 
                 { 
-                    adapter.Run(test, testContext);
+                    try
+                    {
+                        adapter.Run(test, testContext);
+                    }
+                    catch (ThreadAbortException)
+                    {
+                    }
+                    catch (Exception ex)
+                    {
+                        _Data.Listener.LogException(ex);
+                    }
                 });
 
                 // The worker copies this thread's apartment state, because tests that need STA
@@ -176,8 +190,8 @@ namespace CR_VSTesting
                 // end it.
                 stepThread.IsBackground = true;
                 stepThread.Start();
-                // The timeout is in milliseconds. If the thread finishes in time, nothing else
-                // happens here.
+                // The timeout is in milliseconds. If the thread finishes in time, its adapter is
+                // only cleaned up.
                 stepThread.Join(testTimeout);
                 if (stepThread.IsAlive)
                 {
@@ -193,6 +207,10 @@ namespace CR_VSTesting
                     adapter.Cleanup();
                     
                     stepThread.Abort();
+                }
+                else
+                {
+                    adapter.Cleanup();
                 }
             }
             catch (Exception e)
