@@ -252,8 +252,8 @@ namespace CR_MbUnitTesting {
 
         /// <summary>
         /// Matches in either direction: a fixture in a parent namespace of the selected one also
-        /// passes, e.g. selection "A.B.C" accepts fixtures in "A.B"; plain StartsWith also lets
-        /// "A.Bx" match "A.B".
+        /// passes, e.g. selection "A.B.C" accepts fixtures in "A.B"; a fixture in "A.Bx" does not
+        /// match "A.B".
         /// </summary>
         public Boolean Filter(RunPipe pipe) {
             if (_Filter == null || pipe == null)
@@ -263,7 +263,7 @@ namespace CR_MbUnitTesting {
             if (sPipeNamespace.Length < _Filter.NamespaceName.Length)
                 return _Filter.NamespaceName.StartsWith(sPipeNamespace);
 
-            return sPipeNamespace.StartsWith(_Filter.NamespaceName);
+            return sPipeNamespace == _Filter.NamespaceName || sPipeNamespace.StartsWith(_Filter.NamespaceName + ".");
         }
     }
 
