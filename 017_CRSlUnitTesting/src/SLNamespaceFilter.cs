@@ -16,7 +16,7 @@ namespace CR_SlUnitTesting
 		}
 
 		/// <summary>
-		/// Prefix match on the namespace, so "A.B" also matches "A.BC".
+		/// Matches the namespace and those nested in it, so "A.B" matches "A.B.C" but not "A.BC".
 		/// </summary>
 		public override bool Match(object obj)
 		{
@@ -32,7 +32,7 @@ namespace CR_SlUnitTesting
 				return false;
 			}
 
-			return testClass.Type.Namespace.StartsWith(FullName);
+			return testClass.Type.Namespace == FullName || testClass.Type.Namespace.StartsWith(FullName + ".");
 		}
 	}
 }
