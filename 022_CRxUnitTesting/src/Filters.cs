@@ -31,9 +31,9 @@ namespace CR_xUnitTesting
 			string nmspace = Helper.GetNamespaceName(xunitTest);
 			if(nmspace == null)
 				return false;
-			// Prefix match, so a filter on A.B also admits tests in A.B.C; types without a
+			// A filter on A.B also admits tests in A.B.C but not in A.BC; types without a
 			// namespace never match.
-			return nmspace.StartsWith(_Filter.NamespaceName);
+			return nmspace == _Filter.NamespaceName || nmspace.StartsWith(_Filter.NamespaceName + ".");
 		}
 		#endregion
 	}
