@@ -11,8 +11,9 @@ namespace CR_MSpecTesting {
 		public bool Match(Context context) {
 			if(context == null || context.Type == null || String.IsNullOrEmpty(context.Type.FullName))
 				return false;
-			// Plain prefix test on the full type name, so "A.B" also matches types under "A.BC".
-			return context.Type.FullName.StartsWith(_Filter.NamespaceName);
+			// Prefix test on the full type name up to a dot, so "A.B" matches types under "A.B"
+			// and "A.B.C" but not under "A.BC".
+			return context.Type.FullName.StartsWith(_Filter.NamespaceName + ".");
 		}
 	}
 }
