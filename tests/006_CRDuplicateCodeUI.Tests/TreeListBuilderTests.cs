@@ -57,5 +57,18 @@ namespace CR_DuplicateCodeUI.Tests {
 				engine.Stop();
 			}
 		}
+
+		[Fact]
+		public void AFileInASiblingFolderOfTheProjectShowsNoSubfolder() {
+			string root = Path.GetTempPath();
+			DuplicateCodeItem item = new DuplicateCodeItem {
+				FilePath = Path.Combine(root, "App.Tests", "Printer.cs"),
+				ProjectPath = Path.Combine(root, "App", "App.csproj"),
+				Range = new SourceRange(3, 1, 5, 2)
+			};
+			DuplicateCodeItemTreeListNodeTag tag = new DuplicateCodeUITreeListBuilder(null, new TreeList(), null).CreateDuplicateCodeItemTreeListNodeTag(null, null, item);
+
+			Assert.Equal("Printer.cs [" + item.Range + "]", tag.DisplayText);
+		}
 	}
 }
