@@ -111,8 +111,8 @@ namespace CR_VSTesting
     }
 
     /// <summary>
-    /// A test with no namespace passes. The match is a case-sensitive prefix, so "Foo" also matches
-    /// "FooBar".
+    /// A test with no namespace passes. The namespace and those nested in it match, so "Foo"
+    /// matches "Foo.Bar" but not "FooBar".
     /// </summary>
     public bool Filter(TestCase msTest)
     {
@@ -123,7 +123,7 @@ namespace CR_VSTesting
       if (string.IsNullOrEmpty(nameSpace))
         return true;
 
-      return nameSpace.StartsWith(_Filter.NamespaceName);
+      return nameSpace == _Filter.NamespaceName || nameSpace.StartsWith(_Filter.NamespaceName + ".");
     }
 
     public bool RunIgnoredTests
