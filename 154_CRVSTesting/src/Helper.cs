@@ -114,7 +114,7 @@ namespace CR_VSTesting
       if (string.IsNullOrEmpty(text))
         return null;
 
-      Match match = GetAssertAreEqualRegex().Match(text);
+      Match match = GetAssertAreEqualRegex()?.Match(text);
       if (match == null || !match.Success)
         return null;
 
