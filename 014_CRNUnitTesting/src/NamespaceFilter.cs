@@ -19,7 +19,7 @@ namespace CR_NUnitTesting
 		}
 
 		/// <summary>
-		/// Uses a prefix match, so "Foo" also matches namespaces "Foo.Bar" and "FooBar".
+		/// Matches the namespace and those nested in it, so "Foo" matches "Foo.Bar" but not "FooBar".
 		/// </summary>
 		public override bool Match(ITest test)
 		{
@@ -29,7 +29,8 @@ namespace CR_NUnitTesting
 			if (fixture == null)
 				return false;
 
-			return (fixture.TypeInfo.Type.Namespace ?? string.Empty).StartsWith(ExpectedValue);
+			string ns = fixture.TypeInfo.Type.Namespace ?? string.Empty;
+			return ns == ExpectedValue || ns.StartsWith(ExpectedValue + ".");
 		}
 	}
 }
