@@ -25,8 +25,8 @@ namespace CR_xUnitTesting
             if (method == null)
                 return false;
 
-            // Prefix match, so "A.B" also selects tests in "A.B.C" and "A.BC".
-            return method.StartsWith(_Filter.NamespaceName);
+            // "A.B" also selects tests in "A.B.C" but not in "A.BC".
+            return method == _Filter.NamespaceName || method.StartsWith(_Filter.NamespaceName + ".");
         }
     }
 }
