@@ -372,6 +372,7 @@ namespace CR_UnitTestRunner {
     }
     private void cbEnable_CheckedChanged(object sender, EventArgs e) {
       SetEnabled(cbEnable.Checked);
+      SetUseOutputWindow(cbEnable.Checked && cbUseOutput.Checked);
     }
 		/// <summary>
 		/// The dialog opens at the row's path, else the last folder chosen on this page, else its
