@@ -92,6 +92,7 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
                 return base.VisitArgumentList(list);
             var pos = info.OrderNumber;
             var newArgument = CreateNewArgument(info, list, languageService, ref pos);
+            list = (ArgumentListSyntax)base.VisitArgumentList(list);
             SeparatedSyntaxList<ArgumentSyntax> arguments = list.Arguments.Insert(pos, newArgument.WithAdditionalAnnotations(Formatter.Annotation) as ArgumentSyntax);
             return list.WithArguments(arguments);
         }
@@ -150,6 +151,24 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
             }
             return false;
         }
+        bool IsMethodGroupFieldShared() {
+            return container.MethodGroups.Any(kvp =>
+            {
+                var method = kvp.Key.GetParent<MethodBlockBaseSyntax>();
+                if(method != null)
+                    return method.BlockStatement.Modifiers.Any(m => m.Kind() == SyntaxKind.SharedKeyword);
+                var prop = kvp.Key.GetParent<PropertyBlockSyntax>();
+                if(prop != null)
+                    return prop.PropertyStatement.Modifiers.Any(m => m.Kind() == SyntaxKind.SharedKeyword);
+                var propSt = kvp.Key.GetParent<PropertyStatementSyntax>();
+                if(propSt != null)
+                    return propSt.Modifiers.Any(m => m.Kind() == SyntaxKind.SharedKeyword);
+                var field = kvp.Key.GetParent<FieldDeclarationSyntax>();
+                if(field != null)
+                    return field.Modifiers.Any(m => m.Kind() == SyntaxKind.SharedKeyword);
+                return false;
+            });
+        }
         public override SyntaxNode VisitClassBlock(ClassBlockSyntax node) {
             var result = base.VisitClassBlock(node);
             var defaultCtor = IsDefaultConstructorType(node);
@@ -158,6 +177,7 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
             // result is returned unchanged.
             if((!defaultCtor && !needField) || !(result is ClassBlockSyntax))
                 return result;
+            var originalNode = node;
             node = result as ClassBlockSyntax;
             // The type's parameterless constructor is rebuilt to chain to Me.New with the default
             // value for the new parameter. This keeps existing parameterless callers compiling
@@ -177,9 +197,9 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
                     var assignment = AssignmentStatement(SyntaxKind.SimpleAssignmentStatement, leftOp, Token(SyntaxKind.EqualsToken), method).WithAdditionalAnnotations(Formatter.Annotation);
                     ctor = ctor.AddStatements(assignment);
                 }
-                // The rebuilt constructor goes where the old constructor block is found in the
-                // rewritten members, or first if it is not found there.
-                var index = node.Members.IndexOf(ctorBlock);
+                // The rebuilt constructor goes where the old constructor block is found among the
+                // class members, or first if it is not found there.
+                var index = originalNode.Members.IndexOf(ctorBlock);
                 if(index < 0)
                     index = 0;
                 node = node.WithMembers(node.Members.Insert(index, ctor)).WithAdditionalAnnotations(Formatter.Annotation);
@@ -187,22 +207,7 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
             if(needField) {
                 // The field is made Shared if any method group known to the container sits inside
                 // a Shared method, property or field. That lets it be reached from shared code.
-                var isShared = container.MethodGroups.Any(kvp =>
-                {
-                    var method = kvp.Key.GetParent<MethodBlockBaseSyntax>();
-                    if(method != null)
-                        return method.BlockStatement.Modifiers.Any(m => m.Kind() == SyntaxKind.SharedKeyword);
-                    var prop = kvp.Key.GetParent<PropertyBlockSyntax>();
-                    if(prop != null)
-                        return prop.PropertyStatement.Modifiers.Any(m => m.Kind() == SyntaxKind.SharedKeyword);
-                    var propSt = kvp.Key.GetParent<PropertyStatementSyntax>();
-                    if(propSt != null)
-                        return propSt.Modifiers.Any(m => m.Kind() == SyntaxKind.SharedKeyword);
-                    var field = kvp.Key.GetParent<FieldDeclarationSyntax>();
-                    if(field != null)
-                        return field.Modifiers.Any(m => m.Kind() == SyntaxKind.SharedKeyword);
-                    return false;
-                });
+                var isShared = IsMethodGroupFieldShared();
                 var modifiers = isShared ? TokenList(Token(SyntaxKind.PrivateKeyword), Token(SyntaxKind.SharedKeyword), Token(SyntaxKind.ReadOnlyKeyword)) : TokenList(Token(SyntaxKind.PrivateKeyword), Token(SyntaxKind.ReadOnlyKeyword));
                 // Type text is converted from angle-bracket generics to VB syntax. For example,
                 // "Action<int>" becomes "Action(Of int)".
@@ -214,9 +219,9 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
                 if(index < 0)
                     index = 0;
                 node = node.WithMembers(node.Members.Insert(index, fieldDecl)).WithAdditionalAnnotations(Formatter.Annotation);
-                // With no constructor at all, a public parameterless one is added so the read-only
-                // field still gets assigned.
-                if(!node.Members.OfType<ConstructorBlockSyntax>().Any()) {
+                // With no constructor able to assign it, a public parameterless one is added so the
+                // read-only field still gets assigned.
+                if(!node.Members.OfType<ConstructorBlockSyntax>().Any(c => isShared || !c.SubNewStatement.Modifiers.Any(m => m.Kind() == SyntaxKind.SharedKeyword))) {
                     var leftOp = IdentifierName(container.GetFieldName());
                     var method = CreateLambda(Helper, container.FieldInfo.ParamInfo, IdentifierName((container.OriginalMethod).Name));
                     var assignment = AssignmentStatement(SyntaxKind.SimpleAssignmentStatement, leftOp, Token(SyntaxKind.EqualsToken), method).WithAdditionalAnnotations(Formatter.Annotation);
@@ -313,7 +318,7 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
                 return newNode;
             // The field assignment goes first in each constructor of a type that needs the field,
             // so the field is set before any other statement runs.
-            if(NeedsFieldForMethodGroup(node.GetParent<TypeBlockSyntax>())) {
+            if(NeedsFieldForMethodGroup(node.GetParent<TypeBlockSyntax>()) && (IsMethodGroupFieldShared() || !node.SubNewStatement.Modifiers.Any(m => m.Kind() == SyntaxKind.SharedKeyword))) {
                 var method = CreateLambda(Helper, container.FieldInfo.ParamInfo, IdentifierName((container.OriginalMethod).Name));
                 var leftOp = IdentifierName(container.GetFieldName());
                 var assignment = AssignmentStatement(SyntaxKind.SimpleAssignmentStatement, leftOp, Token(SyntaxKind.EqualsToken), method).WithAdditionalAnnotations(Formatter.Annotation);
@@ -355,20 +360,23 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
             IEnumerable<XmlElementSyntax> paramsXml = xmlDoc.Content.OfType<XmlElementSyntax>().Where(element => element.Kind() == SyntaxKind.XmlElement && (element?.StartTag?.Name as XmlNameSyntax)?.LocalName.ToString() == "param");
             var paramsList = paramsXml?.ToList();
             int ind = 0;
+            bool beforeFirst = false;
             // With no param tags, the new tag goes before the last content node. Otherwise it goes
-            // right after the param at OrderNumber, clamped to the last one. With three tags and
-            // OrderNumber 5, it follows the third.
+            // right after the param just before OrderNumber, clamped to the last one, or before the
+            // first one at OrderNumber 0. With three tags and OrderNumber 5, it follows the third.
             if(paramsList == null || paramsList.Count == 0) {
                 ind = xmlDoc.Content.Count - 1;
             }
             else {
-                var orderNumber = declInfo.OrderNumber;
+                var orderNumber = declInfo.OrderNumber - 1;
                 var maxIndex = paramsList.Count - 1;
                 if(maxIndex < orderNumber)
                     orderNumber = maxIndex;
-                var paramCmt = paramsList[orderNumber];
+                beforeFirst = orderNumber < 0;
+                var paramCmt = paramsList[beforeFirst ? 0 : orderNumber];
                 ind = xmlDoc.Content.IndexOf(paramCmt);
-                ind = ind + 1;
+                if(!beforeFirst)
+                    ind = ind + 1;
             }
             var content = xmlDoc.Content.Insert(ind, xml);
             var txtToken = XmlText(TokenList(DocumentationCommentLineBreakToken(TriviaList(), Environment.NewLine, Environment.NewLine, TriviaList()),
@@ -378,8 +386,9 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
                                                                 TriviaList())
                                              ));
             // The line break and "'''" prefix are inserted at the same index, so they end up just
-            // before the new param element and start a fresh doc line.
-            content = content.Insert(ind, txtToken);
+            // before the new param element and start a fresh doc line; before the first tag they
+            // go after the new element so that tag starts its own line.
+            content = content.Insert(beforeFirst ? ind + 1 : ind, txtToken);
             var xmlParamTrivia = DocumentationCommentTrivia(content);
             var trivia = Trivia(xmlParamTrivia.WithAdditionalAnnotations(Formatter.Annotation));
             var newTrivia = trivia.WithAdditionalAnnotations(Formatter.Annotation);
