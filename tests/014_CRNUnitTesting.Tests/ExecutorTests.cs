@@ -5,6 +5,25 @@ using DevExpress.CodeRush.Core.Testing;
 using Xunit;
 using NUnitFramework = NUnit.Framework;
 
+/// <summary>A fixture outside any namespace, which a namespace filter passes over.</summary>
+[NUnitFramework.TestFixture]
+public class GlobalFixture
+{
+  [NUnitFramework.Test]
+  public void InNoNamespace() { }
+}
+
+namespace CR_NUnitTesting.TestsOther
+{
+  /// <summary>A fixture in a namespace that the tests' namespace is a textual prefix of.</summary>
+  [NUnitFramework.TestFixture]
+  public class SiblingFixture
+  {
+    [NUnitFramework.Test]
+    public void InSibling() { }
+  }
+}
+
 namespace CR_NUnitTesting.Tests
 {
   /// <summary>The NUnit fixture the runner under test collects and runs (xunit does not see it).</summary>
@@ -68,6 +87,17 @@ namespace CR_NUnitTesting.Tests
       var failed = listener.Results["Fails"];
       Assert.Equal(TestStatus.Failed, failed.Status);
       Assert.Contains("Expected: 3", failed.Message);
+    }
+
+    [Fact]
+    public void RunsTheTestsOfTheNamespaceAlone()
+    {
+      var listener = new Listener();
+      new Executor().Execute(Data(listener, new NamespaceTestFilter(typeof(SampleFixture).Namespace)));
+
+      Assert.Equal(TestStatus.Passed, listener.Results["Passes"].Status);
+      Assert.DoesNotContain("InSibling", listener.Results.Keys);
+      Assert.DoesNotContain("InNoNamespace", listener.Results.Keys);
     }
 
     [Fact]
