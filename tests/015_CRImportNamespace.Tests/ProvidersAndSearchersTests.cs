@@ -51,6 +51,29 @@ namespace ImportNamespaceTests {
 				}
 			}
 		}
+
+		[Fact]
+		public void ConvertToInteger_OnASelectedValue_SelectsTheValueInsideTheCall() {
+			StartEditor();
+			using (ConvertToInteger plugIn = new ConvertToInteger()) {
+				plugIn.InitializePlugIn();
+				try {
+					EditorDocument document = Editor.Open("ConvertSelected.cs", "class C\n{\n  int F(double d)\n  {\n    int n = d;\n    return n;\n  }\n}");
+					Editor.Activate(document);
+					ContentProvider provider = CodeRush.CodeMod.Get("Convert to Integer");
+					document.Select(5, 13, 5, 14);
+					CodeRush.SmartTags.UpdateContext();
+					Assert.Equal(RefactoringAvailability.Available, provider.GetAvailability());
+					provider.SetSelectedSubMenuItem(provider.GetSubMenuItems().Single(item => item.Caption == "Math.Round"));
+					provider.Execute();
+					Assert.Equal("class C { int F(double d) { int n = (int)Math.Round(d); return n; } }", document.Code);
+					Assert.Equal("d at 5,29", CodeRush.Selection.Text + " at " + CodeRush.Caret.Line + "," + CodeRush.Caret.Offset);
+				}
+				finally {
+					plugIn.FinalizePlugIn();
+				}
+			}
+		}
 	
 		/// <summary>Copies the text, and raises the core's clipboard change as its clipboard window does on the system's notice.</summary>
 		static void Copy(string text) {
