@@ -141,8 +141,8 @@ namespace CR_CodeIssueUI
         {
             if (item == null)
                 return;
-            _Items.Add(item);
             _ItemsHash.Add(item.Name, item);
+            _Items.Add(item);
         }
 
         /// <summary>
