@@ -100,8 +100,7 @@ namespace CR_KeyMappingsWindow
             group.Enabled = storage.ReadBoolean(section, STR_Enabled, true);
             // Get items
             int itemsCount = storage.ReadInt32(section, STR_ItemsCount, 0);
-            // A missing item count reads as zero. Save leaves the count out for an empty group, so
-            // an empty group loads with no items.
+            // A missing item count reads as zero, so such a group loads with no items.
             if (itemsCount == 0)
                 return group;
             for (int i = 0; i < itemsCount; i++)
@@ -129,10 +128,8 @@ namespace CR_KeyMappingsWindow
             if (_ActionsList == null)
                 return;
             int itemsCount = _ActionsList.Count;
-            if (itemsCount == 0)
-                return;
-            // The count is written only for a non-empty list. Load relies on it to know how many
-            // subsections to read.
+            // The count is always written, so an emptied group stores zero and its old items are not
+            // read back. Load relies on it to know how many subsections to read.
             storage.WriteInt32(section, STR_ItemsCount, itemsCount);
             // Store items.
             for (int i = 0; i < itemsCount; i++)
