@@ -58,7 +58,7 @@ namespace CR_CodeIssueUI {
     private bool _ShowProjectBar;
     private static SummaryLightPosition _SummaryLightPosition = SummaryLightPosition.BottomRight;
     private static bool _PositionSummaryLightBetweenScrollBars = true;
-    private int _LastDocumentGapNumber;
+    private int _LastDocumentGapNumber = -1;
     private CodeIssue[] _LastIssuesAtLine;
     private bool _Removed;
     public EditPaneSubclass(HWND vsEditPane) : this(vsEditPane, true) { }
