@@ -590,23 +590,23 @@ namespace CR_CodeIssueUI {
 					return;
 				}
 				if(label == _SelectedControl) {
-					DrawSelectedLabel(e, label.Text);
+					DrawSelectedLabel(e, label.Text, label.ClientRectangle);
 				}
 				else {
-					DrawDefaultLabel(e, label.Text);
+					DrawDefaultLabel(e, label.Text, label.ClientRectangle);
 				}
 			}
 			catch(Exception ex) {
 				Log.SendException(ex);
 			}
 		}
-		private void DrawSelectedLabel(PaintEventArgs e, string text) {
+		private void DrawSelectedLabel(PaintEventArgs e, string text, Rectangle bounds) {
 			using(Brush greenBrush = new SolidBrush(_SelectedLinkColor)) {
 				using(Brush backgroundBrush = new SolidBrush(this.BackColor)) {
 					e.Graphics.FillRectangle(backgroundBrush, e.ClipRectangle);
 				}
 				using(Font font = new Font("Arial", 9)) {
-					e.Graphics.DrawString(text, font, greenBrush, e.ClipRectangle);
+					e.Graphics.DrawString(text, font, greenBrush, bounds);
 					using(Pen underLine = new Pen(greenBrush)) {
 						SizeF textSize = e.Graphics.MeasureString(text, font);
 						Point capStart = new Point(2, (int)textSize.Height - 1);
@@ -619,13 +619,13 @@ namespace CR_CodeIssueUI {
 				}
 			}
 		}
-		private void DrawDefaultLabel(PaintEventArgs e, string text) {
+		private void DrawDefaultLabel(PaintEventArgs e, string text, Rectangle bounds) {
 			using(Brush grayBrush = new SolidBrush(_DefaultLinkColor)) {
 				using(Brush backgroundBrush = new SolidBrush(this.BackColor)) {
 					e.Graphics.FillRectangle(backgroundBrush, e.ClipRectangle);
 				}
 				using(Font font = new Font("Arial", 9)) {
-					e.Graphics.DrawString(text, font, grayBrush, e.ClipRectangle);
+					e.Graphics.DrawString(text, font, grayBrush, bounds);
 					using(Pen underLine = new Pen(grayBrush)) {
 						SizeF textSize = e.Graphics.MeasureString(text, font);
 						Point capStart = new Point(2, (int)textSize.Height - 1);
