@@ -57,8 +57,9 @@ namespace DevExpress.CodeRush.Core {
 			formatter.Serialize(issuesStream, codeIssueFileSignature.IssueCount);
 			string fullFileName = codeIssueFileSignature.FileName;
 			string fileName = fullFileName;
-			if (fullFileName.StartsWith(solutionRoot))
-				fileName = fullFileName.Remove(0, solutionRoot.Length + 1);
+			string rootPrefix = solutionRoot.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+			if (fullFileName.StartsWith(rootPrefix, StringComparison.Ordinal))
+				fileName = fullFileName.Substring(rootPrefix.Length);
 			formatter.Serialize(issuesStream, fileName);
 
 			FileSignature fileSignature = new FileSignature(fullFileName);
