@@ -197,6 +197,17 @@ namespace CodeIssueUITests
 			Assert.Equal(new SourceRange(3, 7, 3, 12), hint.Range);
 		}
 
+		// A constructor that calls a virtual member of its own class, unqualified or through this, is reported at its name, in
+		// an abstract class too; one that calls it only on another instance is not, whatever the class's other methods call.
+		[Fact]
+		public void VirtualCallInConstructor_IsReportedForCallsOnItsOwnInstance() {
+			const string code =
+				"abstract class Shape { protected Shape() { Draw(); } protected virtual void Draw() { } }\n" +
+				"class Node { Node(Node other) { other.Draw(); } public virtual void Draw() { } void Redraw() { this.Draw(); } }\n";
+			CodeIssue issue = Assert.Single(Check(new VirtualMemberCallInConstructorSearcher(), code, "/src/Shape.cs"));
+			Assert.Equal(new SourceRange(1, 34, 1, 39), issue.Range);
+		}
+
 		static string FileScope(string name) {
 			ScopeLocation location = new ScopeLocation();
 			location.Add(new FileScopeNode { Name = name });
