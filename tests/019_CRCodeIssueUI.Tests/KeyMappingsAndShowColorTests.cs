@@ -71,6 +71,8 @@ namespace CodeIssueUITests
 			Assert.Equal(Color.FromArgb(255, 200, 100, 50).ToArgb(), CR_KeyMappingsWindow.Converter.ToGdiColor(back.Color).ToArgb());
 			Assert.Equal(new[] { "Edit.GoToDefinition", "Edit.FindAllReferences" }, back.Select(info => info.DisplayCommand).ToArray());
 			Assert.Equal("Find references", back[1].Description);
+			// the command focused in the page's shortcuts tree is copied into the selected entry, one loaded as above
+			Assert.Null(Record.Exception(() => back[0].Assign(back[1])));
 		}
 
 		// Show Color, made as the loader makes it: when the core decorates a CSS property of the open style sheet, the plug-in
