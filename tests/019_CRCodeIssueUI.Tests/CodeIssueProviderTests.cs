@@ -50,6 +50,21 @@ namespace CodeIssueUITests
 			Assert.Equal("Can inline temporary variable", issue.Message);
 		}
 
+		// A temporary initialized with a call, not a literal, and read once is a hint as well.
+		[Fact]
+		public void TemporaryInitializedWithACall_CanBeInlined() {
+			const string code =
+				"class Cart {\n" +
+				"  int Count() { return 2; }\n" +
+				"  int Total() {\n" +
+				"    int count = Count();\n" +
+				"    return count * 5;\n" +
+				"  }\n" +
+				"}\n";
+			CodeIssue issue = Assert.Single(Check(new CanInlineTemporaryVariableSearcher(), code));
+			Assert.Equal(new SourceRange(4, 9, 4, 14), issue.Range);
+		}
+
 		// The suspicious operator searchers (the markup languages' providers) report a loose == in an if's condition of a
 		// parsed script (not one outside a condition, nor ===), and a loose != in another.
 		[Fact]
