@@ -237,7 +237,7 @@ namespace DevExpress.CodeRush.UserControls {
 
 			range = (SourceRange)source.NameRanges[0];
 			if (range.IsEmpty)
-				range = (SourceRange)source.NameRanges[0];
+				range = (SourceRange)element.NameRanges[0];
 
 			return range;
 		}
