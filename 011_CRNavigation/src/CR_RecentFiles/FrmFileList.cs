@@ -1154,10 +1154,12 @@ namespace CR_RecentFiles
 			}
 
 			CharacterRange[] CharRanges = { new CharacterRange(0, aStr.Length) };
-			StringFormat strFormat = new StringFormat(aStringFormat);
-			strFormat.SetMeasurableCharacterRanges(CharRanges);
-
-			return aGraphics.MeasureCharacterRanges(aStr, aFont, textRect, strFormat)[0].GetBounds(aGraphics);
+			using (StringFormat strFormat = new StringFormat(aStringFormat))
+			{
+				strFormat.SetMeasurableCharacterRanges(CharRanges);
+				using (Region region = aGraphics.MeasureCharacterRanges(aStr, aFont, textRect, strFormat)[0])
+					return region.GetBounds(aGraphics);
+			}
 		}
 
 		#region DRAWING
@@ -1364,6 +1366,7 @@ namespace CR_RecentFiles
 
 			textBrush.Dispose();
 			font.Dispose();
+			strFormat.Dispose();
 		}
 
 		private bool FindInSelection(TreeListNode aNode)
@@ -1917,6 +1920,9 @@ namespace CR_RecentFiles
 
 		private void btnShowFilter_DownChanged(object sender, ItemClickEventArgs e)
 		{
+			if (_InnerChanging)
+				return;
+
 			bool flag = true;
 			bool isViualiable = btnShowFilter.Down;
 			// The form's height changes together with the panel, so the list keeps its height when
