@@ -11,7 +11,7 @@ using Assert = Xunit.Assert;
 
 namespace CR_Navigation.Tests
 {
-	/// <summary>The smart copy of CR_SmartSelections, on C# open in the editor.</summary>
+	/// <summary>The smart copy and comment toggle of CR_SmartSelections, on C# open in the editor.</summary>
 	public class SmartSelectionsTests
 	{
 		/// <summary>Edit.Copy as the IDE's command sink hands it to the plug-in's CommandExecuting handler.</summary>
@@ -47,6 +47,26 @@ namespace CR_Navigation.Tests
 			Assert.Contains("void M()", CodeRush.Selection.Text);
 			Assert.Contains("Call(first, 2);", CodeRush.Selection.Text);
 			Assert.DoesNotContain("orderTotalCount", CodeRush.Selection.Text);
+		}
+
+		[Fact]
+		public void CommentToggle_UncommentsLinesAroundAnIndentedBlankLine()
+		{
+			EditorDocument navigation = NavigationEditor.Document;
+			EditorDocument document = Editor.Open("Uncomment.cs", "class U\n{\n    //int a;\n        \n    //int b;\n}");
+			try
+			{
+				document.Select(3, 1, 5, 13);
+				// the toggle's steps after the source control check, which asks the IDE's source control
+				SmartSelections plugIn = new SmartSelections();
+				object context = typeof(SmartSelections).GetMethod("GetSmartCommentContext", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugIn, new object[] { CodeRush.Selection.Text });
+				typeof(SmartSelections).GetMethod("UncommentSelection", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugIn, new object[] { CodeRush.TextViews.Active.Selection, context });
+				Assert.Equal("class U\r\n{\r\n    int a;\r\n        \r\n    int b;\r\n}", document.Text);
+			}
+			finally
+			{
+				Editor.Activate(navigation);
+			}
 		}
 	}
 }
