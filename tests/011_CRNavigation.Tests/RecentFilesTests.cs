@@ -41,6 +41,10 @@ namespace CR_Navigation.Tests
 				files.FilterExecute("b*");
 				Assert.False(files[0].Visible);
 				Assert.True(files[1].Visible);
+				// an extension alone keeps every name
+				files.FilterExecute(".cs");
+				Assert.True(files[0].Visible);
+				Assert.True(files[1].Visible);
 			}
 			finally
 			{
