@@ -104,7 +104,7 @@ namespace CR_CodeIssueUI
     public class DocumentIssuesAdornment : DocumentIssuesAdornmentBase, IMouseSensitive
     {
         private ICodeIssueHint _CodeIssueHint;
-        private int _LastDocumentGapNumber;
+        private int _LastDocumentGapNumber = -1;
         private CodeIssue[] _LastIssuesAtLine;
 
         private DocumentBarZoomWindowSettings _DocumentBarZoomWindowSettings;
