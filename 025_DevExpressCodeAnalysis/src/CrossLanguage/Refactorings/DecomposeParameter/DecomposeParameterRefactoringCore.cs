@@ -234,6 +234,8 @@ namespace DevExpress.CodeAnalysis.CrossLanguage.Refactorings.DecomposeParameter 
 						return null;
 
 					var invocationDocument = Solution.GetDocument(invocationSyntax.SyntaxTree);
+					if (invocationDocument == null)
+						return null;
 					var invocationSemantic = await GetSemanticModelAsync(invocationSyntax).ConfigureAwait(false);
 					if (invocationSemantic == null)
 						return null;
