@@ -185,10 +185,9 @@ namespace DevExpress.CodeAnalysis.CrossLanguage.Refactorings.DecomposeParameter 
 					if(symbol == null)
 						break;
 					if(argument.IsNamed) {
-						SourceText argumentNameText = argument.NameColonEquals.Name.GetText();
 						// A named argument maps by name and ignores position. A name with no
 						// matching parameter yields null.
-						parameterSymbol = symbol.Parameters.FirstOrDefault(x => SourceText.From(x.Name).ContentEquals(argumentNameText));
+						parameterSymbol = symbol.Parameters.FirstOrDefault(x => string.Equals(x.Name, argument.NameColonEquals.Name.Identifier.ValueText, StringComparison.OrdinalIgnoreCase));
 						break;
 					}
 					arguments = argument.GetParentOrSelf<ArgumentListSyntax>().Arguments;
@@ -226,11 +225,11 @@ namespace DevExpress.CodeAnalysis.CrossLanguage.Refactorings.DecomposeParameter 
 				if(args.Count > parameterIndex) {
 					string parameterName = parameterSymbol.Name;
 					argument = args
-						.Cast<SimpleArgumentSyntax>()
+						.OfType<SimpleArgumentSyntax>()
 						.FirstOrDefault(x => x.IsNamed && x.NameColonEquals.Name.GetText().ContentEquals(SourceText.From(parameterName)));
 					if(argument == null)
 						argument = args[parameterIndex];
-					if(argument != null) {
+					if(argument is SimpleArgumentSyntax) {
 						expression = (argument as SimpleArgumentSyntax).Expression;
 						return true;
 					}
@@ -391,7 +390,7 @@ namespace DevExpress.CodeAnalysis.CrossLanguage.Refactorings.DecomposeParameter 
 			return assignNode.Left == left;
 		}
 		public override bool IsNamedArgumentSyntax(SyntaxNode node) {
-			return IsArgumentSyntax(node) && ((SimpleArgumentSyntax)node).IsNamed;
+			return IsArgumentSyntax(node) && ((node as SimpleArgumentSyntax) ?? (SimpleArgumentSyntax)node.Parent.Parent).IsNamed;
 		}
 		public override bool CanIntroduceLocal(SyntaxNode node) {
 			var body = node.GetParentOrSelfBlock();
