@@ -124,13 +124,13 @@ namespace DevExpress.CodeAnalysis.CrossLanguage.Refactorings.MoveTypeToNamespace
         /// <summary>
         /// Drops the Visual Basic root namespace prefix plus its dot so the name matches how it is
         /// written in source. For example, with root "App", "App.Data.Models" becomes
-        /// "Data.Models". Names with no dot, or no longer than the root plus one character, are
-        /// returned unchanged.
+        /// "Data.Models". Names with no dot, not under the root, or no longer than the root plus one
+        /// character, are returned unchanged.
         /// </summary>
         static string GetNamespaceWithoutDefault(string namespaceName, string rootNamespace) {
             if(string.IsNullOrEmpty(namespaceName) || string.IsNullOrEmpty(rootNamespace))
                 return namespaceName;
-            if(!namespaceName.Contains(".") || rootNamespace.Length + 1 >= namespaceName.Length)
+            if(!namespaceName.Contains(".") || rootNamespace.Length + 1 >= namespaceName.Length || !namespaceName.StartsWith(rootNamespace + ".", StringComparison.OrdinalIgnoreCase))
                 return namespaceName;
             string result = namespaceName.Remove(0, rootNamespace.Length + 1);
             if(string.IsNullOrEmpty(result))
