@@ -158,7 +158,7 @@ namespace DevExpress.CodeAnalysis.Refactorings.AddParameter {
 				foreach(var derived in allDerivedClasses) {
 					// Only direct subclasses call this base constructor implicitly; deeper
 					// descendants go through their own base class.
-					if(derived.BaseType != symbolClass)
+					if(derived.BaseType?.OriginalDefinition != symbolClass)
 						continue;
 					foreach(var method in derived.Constructors) {
 						if(method.MethodKind != MethodKind.Constructor || method.Parameters.Length != 0)
