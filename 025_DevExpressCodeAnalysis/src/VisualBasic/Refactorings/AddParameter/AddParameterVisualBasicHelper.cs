@@ -101,7 +101,7 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
         }
 
         public SyntaxNode GetParameterType(SyntaxNode parameter) {
-            return (parameter as ParameterSyntax)?.AsClause.Type;
+            return (parameter as ParameterSyntax)?.AsClause?.Type;
         }
 
         public SyntaxNode FindParameterListSyntax(SyntaxNode root, TextSpan span) {
@@ -221,10 +221,10 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
             if (p == null)
                 return RefKind.None;
 
-            // A ByVal modifier is reported as Out and ByRef as Ref; a parameter with neither
+            // A ByVal modifier is reported as None and ByRef as Ref; a parameter with neither
             // modifier reports None.
             if (p.Modifiers.Any(SyntaxKind.ByValKeyword))
-                return RefKind.Out;
+                return RefKind.None;
 
             if (p.Modifiers.Any(SyntaxKind.ByRefKeyword))
                 return RefKind.Ref;
