@@ -243,7 +243,7 @@ namespace DevExpress.CodeAnalysis.VisualBasic.Refactorings.AddParameter {
         }
         SyntaxToken? GetRefOutToken(RefKind refKind) {
             if(refKind == RefKind.Out)
-                return Token(SyntaxKind.ByValKeyword);
+                return Token(SyntaxKind.ByRefKeyword);
             else if(refKind == RefKind.Ref)
                 return Token(SyntaxKind.ByRefKeyword);
             return null;
