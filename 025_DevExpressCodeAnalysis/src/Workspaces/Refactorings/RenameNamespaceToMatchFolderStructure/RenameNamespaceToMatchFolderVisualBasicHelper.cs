@@ -253,18 +253,16 @@ namespace DevExpress.CodeAnalysis.Workspaces.Refactorings.RenameNamespaceToMatch
             string rootNamespace = (document?.Project?.CompilationOptions as VisualBasicCompilationOptions)?.RootNamespace ?? string.Empty;
             statements = namespaceNames.Select(n => {
                 var names = NamespaceToMatchFolderHelper.GetAllNamespaces(n);
-                // A name for which no namespaces are found contributes null, which SelectMany
-                // cannot flatten.
+                // A name for which no namespaces are found contributes no imports.
                 if (names == null) {
-                    return null;
+                    return new List<ImportsStatementSyntax>();
                 }
                 List<ImportsStatementSyntax> statements_ = new List<ImportsStatementSyntax>();
                 foreach(var name in names) {
                     // Every generated import is prefixed with the project root namespace. With
                     // root namespace App and a name Data.Models, this gives Imports
-                    // App.Data.Models. When there is no root namespace, the prefix is an empty
-                    // string and the name starts with a dot.
-                    statements_.Add(GenerateImportStatement(rootNamespace + "." + name));
+                    // App.Data.Models. When there is no root namespace, the name is used as is.
+                    statements_.Add(GenerateImportStatement(string.IsNullOrEmpty(rootNamespace) ? name : rootNamespace + "." + name));
                 }
                 return statements_;
             }).SelectMany(n => n);
