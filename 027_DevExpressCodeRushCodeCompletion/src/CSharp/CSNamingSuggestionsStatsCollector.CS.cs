@@ -99,6 +99,7 @@ namespace DevExpress.CodeRush.CodeCompletion.NamingSuggestions.CSharp {
 				return result;
 			}
 			public override void VisitLocalDeclarationStatement(LocalDeclarationStatementSyntax node) {
+				base.VisitLocalDeclarationStatement(node);
 				if(node.Declaration == null) {
 					return;
 				}
