@@ -23,7 +23,8 @@ namespace DevExpress.CodeRush.CodeCompletion.NamingSuggestions {
     [Export(typeof(INamingSuggestionsService))]
     public class NamingSuggestionsService : INamingSuggestionsService {
         /// <summary>
-        /// One feature instance per language name, created on first use and reused afterwards.
+        /// One feature instance per language name and C# language version, created on first use and
+        /// reused afterwards.
         /// </summary>
         readonly ConcurrentDictionary<string, INamingSuggestionsLanguageFeature> featuresByLanguage = new ConcurrentDictionary<string, INamingSuggestionsLanguageFeature>();
         [Import]
@@ -46,13 +47,15 @@ namespace DevExpress.CodeRush.CodeCompletion.NamingSuggestions {
                 return null;
             // The check and insert are not atomic, so two threads may both create a feature;
             // AddOrUpdate keeps the last one and either is equivalent.
-            if (!featuresByLanguage.ContainsKey(language)) {
+            var csOptions = ActiveContext.GetActiveDocument()?.Project?.ParseOptions as CSharpParseOptions;
+            string key = language + "|" + csOptions?.LanguageVersion;
+            if (!featuresByLanguage.ContainsKey(key)) {
                 var feature = CreateLanguageFeature(language);
-                featuresByLanguage.AddOrUpdate(language, feature, (lang, oldFeature) => {
+                featuresByLanguage.AddOrUpdate(key, feature, (lang, oldFeature) => {
                     return feature;
                 });
             }
-            return featuresByLanguage[language];
+            return featuresByLanguage[key];
         }
         /// <summary>
         /// Returns null if any part (document, semantic model, root, text view or caret node) is
