@@ -106,6 +106,7 @@ namespace DevExpress.CodeRush.CodeCompletion.NamingSuggestions.VisualBasic
                             stats.AddOrIncrementValue(varStats, key, 1);
                     }
                 }
+                base.VisitLocalDeclarationStatement(node);
             }
 
             public override void VisitParameter(ParameterSyntax node)
