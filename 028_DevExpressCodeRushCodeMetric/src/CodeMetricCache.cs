@@ -5,8 +5,8 @@ using DevExpress.CodeRush.TextEditor;
 
 namespace DevExpress.CodeRush.CodeMetric {
     /// <summary>
-    /// Metrics grouped per file path. Writes to the dictionary are locked, but the indexer reads
-    /// without a lock.
+    /// Metrics grouped per file path. Writes to the dictionary and reads through the indexer
+    /// are locked.
     /// </summary>
     public class CodeMetricCache {
         private Dictionary<string, DocumentMetrics> cache;
@@ -16,8 +16,10 @@ namespace DevExpress.CodeRush.CodeMetric {
                 if (file == null)
                     return null;
                 DocumentMetrics docMetrics;
-                if (!cache.TryGetValue(file, out docMetrics))
-                    return null;
+                lock (cache) {
+                    if (!cache.TryGetValue(file, out docMetrics))
+                        return null;
+                }
                 return docMetrics;
             }
         }
@@ -37,9 +39,11 @@ namespace DevExpress.CodeRush.CodeMetric {
         public MetricAdornmentModel Register(IServiceContainer services, string file, int pos, int value) {
             DocumentMetrics docMetrics = this[file];
             if (docMetrics == null) {
-                docMetrics = new DocumentMetrics(file);
                 lock (cache) {
-                    cache.Add(file, docMetrics);
+                    if (!cache.TryGetValue(file, out docMetrics)) {
+                        docMetrics = new DocumentMetrics(file);
+                        cache.Add(file, docMetrics);
+                    }
                 }
             }
             MetricAdornmentModel metric = docMetrics.Register(services, pos, value);
@@ -114,9 +118,11 @@ namespace DevExpress.CodeRush.CodeMetric {
         public void SyncMetrics(string file, MetricAdornmentModel[] newMetrics) {
             DocumentMetrics docMetrics = this[file];
             if (docMetrics == null) {
-                docMetrics = new DocumentMetrics(file);
                 lock (cache) {
-                    cache.Add(file, docMetrics);
+                    if (!cache.TryGetValue(file, out docMetrics)) {
+                        docMetrics = new DocumentMetrics(file);
+                        cache.Add(file, docMetrics);
+                    }
                 }
             }
             foreach (MetricAdornmentModel newMetric in newMetrics) {
