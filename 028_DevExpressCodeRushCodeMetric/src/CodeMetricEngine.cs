@@ -81,8 +81,18 @@ namespace DevExpress.CodeRush.CodeMetric {
             enabled = value;
             if (!enabled)
                 cache.Clear();
+            else
+                foreach (var doc in TextDocuments.GetAllOpenedDocuments())
+                    AttachBufferHandlers(doc);
 
             UpdateOpenedDocuments();
+        }
+
+        void AttachBufferHandlers(ITextDocument document) {
+            document.TextBuffer.Changing -= ehTextBufferChanging;
+            document.TextBuffer.Changed -= ehTextBufferChanged;
+            document.TextBuffer.Changing += ehTextBufferChanging;
+            document.TextBuffer.Changed += ehTextBufferChanged;
         }
 
         bool IsOpened(Microsoft.CodeAnalysis.SyntaxTree tree) {
@@ -221,7 +231,7 @@ namespace DevExpress.CodeRush.CodeMetric {
 
         /// <summary>
         /// Buffer handlers are attached only while enabled; documents registered while disabled get
-        /// none.
+        /// them when the feature is enabled.
         /// </summary>
         void ehDocumentRegistered(object sender, TextDocumentEventArgs e) {
             try {
