@@ -47,21 +47,23 @@ namespace DevExpress.CodeRush.CodeMetric {
             if (host == null)
                 return;
 
-            // If anything throws after BeginUpdate, EndUpdate is not reached and the exception is
+            // If anything throws after BeginUpdate, EndUpdate is still called and the exception is
             // only logged.
             try {
                 host.BeginUpdate();
+                try {
+                    if (spans == null) { // remove all
+                        document.RemoveFeatureAdornments("Code Metric");
+                    } else {
+                        document.RemoveFeatureAdornmentsFromSpans("Code Metric", spans);
+                    }
 
-                if (spans == null) { // remove all
-                    document.RemoveFeatureAdornments("Code Metric");
-                } else {
-                    document.RemoveFeatureAdornmentsFromSpans("Code Metric", spans);
+                    foreach (MetricAdornmentModel metric in newMetrics) {
+                        DecorateMetric(document, metric);
+                    }
+                } finally {
+                    host.EndUpdate();
                 }
-
-                foreach (MetricAdornmentModel metric in newMetrics) {
-                    DecorateMetric(document, metric);
-                }
-                host.EndUpdate();
             } catch (System.Exception ex) {
                 DevExpress.CodeRush.Platform.Diagnostics.Log.SendException(ex);
             }
