@@ -199,6 +199,8 @@ namespace DevExpress.CodeRush.Core {
       // A PositionMenuButton handler takes over placement, and the resulting index is stored back
       // into Position. Without a handler the button is moved to the requested position; see
       // Position for the meaning of zero and negative values.
+      if (_MenuButton == null)
+        return null;
       if (PositionMenuButton != null) {
         PositionMenuButton(new PositionMenuButtonEventArgs(container, _MenuButton));
         _Position = _MenuButton.Index;
