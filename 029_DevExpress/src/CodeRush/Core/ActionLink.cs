@@ -129,8 +129,7 @@ namespace DevExpress.CodeRush.Core
         {
             // The preview is hidden before Execute runs, so the action does not run while the
             // preview is still shown.
-            if (Selected)
-                HideActionPreview();
+            Selected = false;
             if (Execute != null)
             {
                 try
