@@ -85,10 +85,9 @@ namespace DevExpress.CodeRush.Core
                 control.Font = font;
 
                 ZenmeRixLabel headerEditor = control as ZenmeRixLabel;
-                // This assigns rather than takes a maximum, so the last header image found sets
-                // the width.
+                // The widest header image found sets the width.
                 if (headerEditor != null && headerEditor.Image != null)
-                    maxImageWidth = headerEditor.Image.Width;
+                    maxImageWidth = Math.Max(headerEditor.Image.Width, maxImageWidth);
             }
 
             ZenmeRixLabel headerLabel = new ZenmeRixLabel();
