@@ -82,6 +82,7 @@ namespace DevExpress.CodeRush.Core
         public Alias Clone()
         {
             Alias lClone = new Alias();
+            lClone.Name = _Name;
             lClone.Value = _Value;
             lClone.Description = _Description;
             lClone.Extras = _Extras;
