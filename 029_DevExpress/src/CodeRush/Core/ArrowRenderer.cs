@@ -63,6 +63,10 @@ namespace DevExpress.CodeRush.Core {
         private double _GlobalTailShiftX;
         private double _GlobalTailShiftY;
 
+        // Sizes and styles of the ends at the time the shifts were last calculated
+        private int _CalculatedHeadSize, _CalculatedTailSize;
+        private ArrowEndStyle _CalculatedHeadStyle, _CalculatedTailStyle;
+
         #endregion
 
         #region Constructor
@@ -125,7 +129,8 @@ namespace DevExpress.CodeRush.Core {
             if(StartPoint.Equals(EndPoint))
                 return false;
             //Determine whether drawing parameters has changed
-            if(_NeedRecalculation)
+            if(_NeedRecalculation||_Head.Size!=_CalculatedHeadSize||_Tail.Size!=_CalculatedTailSize
+                ||_Head.Style!=_CalculatedHeadStyle||_Tail.Style!=_CalculatedTailStyle)
                 CalculateGlobalsBeforeDrawing();
             if(!base.Render(aGraphics))
                 return false;
@@ -150,6 +155,10 @@ namespace DevExpress.CodeRush.Core {
         private void CalculateGlobalsBeforeDrawing() {
             //Starting initialization of fields
             _NeedRecalculation=false;
+            _CalculatedHeadSize=_Head.Size;
+            _CalculatedTailSize=_Tail.Size;
+            _CalculatedHeadStyle=_Head.Style;
+            _CalculatedTailStyle=_Tail.Style;
             // All shifts reset to zero so that styles without a case below leave no stale shift
             // from an earlier style.
             _GlobalTailShiftX=0;
@@ -195,8 +204,8 @@ namespace DevExpress.CodeRush.Core {
                     _GlobalHeadShiftY=Math.Round((2.0*_Head.Size/3.0)*sin);
                     break;
                 case ArrowEndStyle.OvalArrow:
-                    _GlobalHeadShiftX=-(Math.Round((_Tail.Size/2.0)*cos));
-                    _GlobalHeadShiftY=-(Math.Round((_Tail.Size/2.0)*sin));
+                    _GlobalHeadShiftX=-(Math.Round((_Head.Size/2.0)*cos));
+                    _GlobalHeadShiftY=-(Math.Round((_Head.Size/2.0)*sin));
                     break;
             }
 
