@@ -91,6 +91,7 @@ namespace DevExpress.CodeRush.Core {
 				return;
 			// A new binding clears any previously removed marker so the two never refer to
 			// different markers.
+			RemoveTextMarkerBinding();
 			_RemovedMarker = null;
 			_Marker = marker;
 			HookEvents();
@@ -151,7 +152,7 @@ namespace DevExpress.CodeRush.Core {
 			if (_Provider != null)
 				providerName = _Provider.Name;
 			info.AddValue("_ProviderName", providerName);
-			info.AddValue("_Range", _Range, typeof(SourceRange));
+			info.AddValue("_Range", GetRange(), typeof(SourceRange));
 			info.AddValue("_HighlightInCodeEditor", _HighlightInCodeEditor);
 		}
 		#endregion
