@@ -412,7 +412,7 @@ namespace DevExpress.CodeRush.Core.BubbleHints
 			_VisibleTimer.Enabled = false;
 			ControlWatcher CW = (ControlWatcher)(_Watchers[_CurrentControl]);
 			// A hint already open for this control is left alone rather than duplicated.
-			if (CW.HasBubbleHint)
+			if (CW == null || CW.HasBubbleHint)
 				return;
 			BubbleHintInfo BHI = (BubbleHintInfo)(_Controls[_CurrentControl]);
 			// Controls with empty hint text never get a hint form.
@@ -461,9 +461,9 @@ namespace DevExpress.CodeRush.Core.BubbleHints
 		private void lCW_MouseLeave(object aSender, EventArgs ea)
 		{
 			_VisibleTimer.Stop();
-			_KillControl = _CurrentControl;
-			_CurrentControl = null;
 			ControlWatcher CW = (ControlWatcher)aSender;
+			_KillControl = CW.Control;
+			_CurrentControl = null;
 			if (CW.HasBubbleHint)
 				CW.BubbleHint.Killing = true;
 			_KillTimer.Start();
