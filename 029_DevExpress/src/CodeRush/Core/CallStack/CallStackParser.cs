@@ -34,7 +34,7 @@ namespace DevExpress.CodeRush.Core.CallStack
         /// [\S-[,=]] is any non-space character except ',' and '='. Each match is one "[ref|out]
         /// [type] name [= value]" entry, ended by a comma or the end of the string.
         /// </summary>
-        const string STR_ParametersRegex = @"(((?<direction>ref|out)\s)?(?<type>[\S-[,=]]+)\s)?(?<name>[\S-[,=]]+)(\s=\s(?<value>[^,]+|{[^}]*}))?(,|$)";
+        const string STR_ParametersRegex = @"(((?<direction>ref|out)\s)?(?<type>[\S-[,=]]+)\s)?(?<name>[\S-[,=]]+)(\s=\s(?<value>{[^}]*}|[^,]+))?(,|$)";
         const string STR_TypeRegex =
             STR_OptionalNamespace +
             @"(?<name>[\S-[`.,\[<(]]+)(`(?<genericArgsCount>\d+))?" +
