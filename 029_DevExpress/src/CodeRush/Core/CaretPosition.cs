@@ -46,7 +46,7 @@ namespace DevExpress.CodeRush.Core {
             return true;
         }
         public override int GetHashCode() {
-            return base.GetHashCode();
+            return _Line.GetHashCode() ^ (_ViewColumn.GetHashCode() << 16);
         }
         public override string ToString() {
             return "{" + string.Format("Line={0}, ViewColumn={1}", _Line, _ViewColumn) + "}";
