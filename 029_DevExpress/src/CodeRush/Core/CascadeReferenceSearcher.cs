@@ -94,7 +94,7 @@ public class CascadeReferenceSearcher {
 
     // Cascading applies only to types; other elements return just their direct references.
     ITypeElement typeElement = element as ITypeElement;
-    if (typeElement == null)
+    if (typeElement == null || references == null)
       return result;
 
     // Recurses into each cascade member, so a member whose type mentions itself again can repeat
