@@ -300,10 +300,11 @@ namespace DevExpress.CodeRush.Core
             if (member != null && member.IsPartial)
             {
                 IElement found = GetElementFromCache(element);
-                foreach (ISourceFile file in found.Files)
-                {
-                    AddFile(checkedFiles, file);
-                }
+                if (found != null)
+                    foreach (ISourceFile file in found.Files)
+                    {
+                        AddFile(checkedFiles, file);
+                    }
             }
             
         }
@@ -415,6 +416,11 @@ namespace DevExpress.CodeRush.Core
                 return false;
             }
 
+            if (string.Compare(first.Name, second.Name, true) != 0)
+            {
+                return false;
+            }
+
             ISourceTreeResolver resolver = ParserServices.SourceTreeResolver;
             if (!SignatureHelper.SignaturesMatch(resolver, first as IWithParameters, second as IWithParameters))
             {
@@ -490,9 +496,8 @@ namespace DevExpress.CodeRush.Core
                 ChangeDescriptorItem found = _Items.Find(pr);
                 if (found != null)
                 {
-                    // The item passed in is removed, not the equal item found, so nothing changes
-                    // unless that same instance is in the list.
-                    RemoveItem(item);
+                    // The equal item found in the list is removed.
+                    RemoveItem(found);
                 }
             }
         }
