@@ -91,6 +91,8 @@ namespace DevExpress.CodeRush.Core
             _Provider = provider;
             _Scope = scope;
             _ResolvedScope = null;
+            _ScopeLanguage = null;
+            _ScopeMapping = null;
         }
 
         internal void ClearValues()
