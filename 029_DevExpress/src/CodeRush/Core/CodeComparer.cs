@@ -74,7 +74,7 @@ namespace DevExpress.CodeRush.Core {
 		int[][] PrepareGraph(string[] srcCode, string[] destCode) {
 			if (srcCode == null && destCode == null)
 				return null;
-			int[][] graph = GetEmptyGraph(destCode.Length + 1, srcCode.Length + 1);
+			int[][] graph = GetEmptyGraph((destCode == null ? 0 : destCode.Length) + 1, (srcCode == null ? 0 : srcCode.Length) + 1);
 			for (int i = 0; i < graph.Length; i++)
 				for (int j = 0; j < graph[i].Length; j++) {
 					bool isNotEdge = i > 0 && j > 0;
