@@ -53,7 +53,7 @@ namespace DevExpress.CodeRush.Core
                 return;
             }
 
-            string message = string.Format("Can't deactivate {0} selector while {1} is active.", selector.ToString(), _ActiveSelector.ToString());
+            string message = string.Format("Can't deactivate {0} selector while {1} is active.", selector, _ActiveSelector);
             throw new Exception(message);
         }
 
