@@ -19,12 +19,12 @@ namespace DevExpress.CodeRush.Core
         private static int _ParamsAdded;
         private static bool _UseTextFields;
         private static bool _UseLinks;
-        static string STR_EnterParameterName;
+        static string STR_EnterParameterName = DevExpress.ZenmeRix.Localization.Loc.GetString( 566, "Enter Parameter Name" );
 
         private CodeHelper()
         {
-            // The localized prompt is only set when an instance is built, and the constructor is
-            // private, so field prompts use whatever value the field holds otherwise.
+            // The localized prompt is set by the static field initializer; the constructor is
+            // private and sets the same value again.
             STR_EnterParameterName = DevExpress.ZenmeRix.Localization.Loc.GetString( 566, "Enter Parameter Name" ); ;
         }
 
