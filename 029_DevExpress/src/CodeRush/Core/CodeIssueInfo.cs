@@ -72,14 +72,16 @@ namespace DevExpress.CodeRush.Core
 		{
 			Name = reader.GetAttribute(STR_Name);
 			reader.ReadStartElement(STR_Issue);
+			bool isEmptyRanges = reader.IsStartElement(STR_Ranges) && reader.IsEmptyElement;
 			reader.ReadStartElement(STR_Ranges);
-			while (reader.IsStartElement(STR_Range))
+			while (!isEmptyRanges && reader.IsStartElement(STR_Range))
 			{
 				string s = reader.ReadElementString(STR_Range);
 				TextRange range = ParseRange(s);
 				_Ranges.Add(range);
 			}
-			reader.ReadEndElement();
+			if (!isEmptyRanges)
+				reader.ReadEndElement();
 			reader.ReadEndElement();
 		}
 
