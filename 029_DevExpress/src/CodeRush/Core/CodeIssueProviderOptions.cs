@@ -312,7 +312,7 @@ namespace DevExpress.CodeRush.Core
 		}
 		public static void Load()
 		{
-			Load(DefaultCodeIssuesStorage);
+			_Instance = Load(DefaultCodeIssuesStorage);
 		}
 
 		/// <summary>
