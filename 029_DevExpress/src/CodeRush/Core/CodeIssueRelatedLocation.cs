@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.Core
     /// Points at a source range in one file of one project. Tag is never written by GetObjectData.
     /// </summary>
     [Serializable]
-    public class CodeIssueRelatedLocation
+    public class CodeIssueRelatedLocation : System.Runtime.Serialization.ISerializable
     {
         /// <summary>
         /// Reads the three values that GetObjectData writes. The key strings must match the ones
