@@ -61,6 +61,8 @@ namespace DevExpress.CodeRush.Core {
 			if (throwExp == null)
 				return false;
 			ITypeReferenceExpression typeRef = GetExceptionTypeReference(throwExp);
+			if (typeRef == null)
+				return false;
 			IElement exceptionTypeDeclaration = null;
 			if (resolveResult != null) {
 				ReferenceDeclarationMapping mapping = resolveResult.GetReferenceDeclarationMapping();
