@@ -28,7 +28,11 @@ namespace DevExpress.CodeRush.Core
             lock (_IssuesSyncObject)
             {
                 if (fileNode.HasData(STR_CodeIssues))
-                    return fileNode.GetData<List<CodeIssue>>(STR_CodeIssues);
+                {
+                    List<CodeIssue> list = fileNode.GetData<List<CodeIssue>>(STR_CodeIssues);
+                    if (list != null)
+                        return new List<CodeIssue>(list);
+                }
             }
             return new List<CodeIssue>();
         }
@@ -125,7 +129,7 @@ namespace DevExpress.CodeRush.Core
             {
                 // When there is no entry yet, a null issues argument adds nothing. Otherwise the
                 // issues are appended to the list already stored.
-                if (!fileNode.HasData(STR_CodeIssues))
+                if (!fileNode.HasData(STR_CodeIssues) || fileNode.GetData<List<CodeIssue>>(STR_CodeIssues) == null)
                 {
                     if (issues == null)
                         return;
@@ -154,7 +158,8 @@ namespace DevExpress.CodeRush.Core
                 List<CodeIssue> list = fileNode.GetData<List<CodeIssue>>(STR_CodeIssues);
                 // List.Remove matches by Equals and removes only the first match. It does nothing
                 // if the issue is absent.
-                list.Remove(issue);
+                if (list != null)
+                    list.Remove(issue);
             }
         }
     }
