@@ -82,15 +82,18 @@ namespace DevExpress.CodeRush.Core {
 			FileSignature fileSignatureWrote = FileSignature.Read(reader);
 			FileSignature fileSignature = new FileSignature(fullName);
 			if (!fileSignature.Match(fileSignatureWrote))
-				return new CodeIssueFileSignature(fullName, 0) { IsValid = false };
+				return new CodeIssueFileSignature(fullName, issueCount) { IsValid = false };
 			return new CodeIssueFileSignature(fullName, issueCount);
 		}
 		bool DeserializeIssues(string solutionRoot, out string fileName, out List<CodeIssue> issues, Stream issuesStream, BinaryFormatter formatter) {
 			CodeIssueFileSignature fileSignature = ReadCodeIssueFileSignature(solutionRoot, issuesStream, formatter);
 			fileName = fileSignature.FileName;
 			issues = new List<CodeIssue>();
-			if (!fileSignature.IsValid)
+			if (!fileSignature.IsValid) {
+				for (int i = 0; i < fileSignature.IssueCount; i++)
+					formatter.Deserialize(issuesStream);
 				return false;
+			}
 			for (int i = 0; i < fileSignature.IssueCount; i++) {
 				CodeIssue issue = formatter.Deserialize(issuesStream) as CodeIssue;
 				issues.Add(issue);
