@@ -281,6 +281,7 @@ namespace DevExpress.CodeRush.Core
 			if (storage == null)
 				return;
 			Clear();
+			_TypeElements.Clear();
 			// Must be set before the Add calls below, because Add uses it to resolve each type.
 			_LanguageID = storage.LanguageID;
 			_UseTypeInitializers = storage.ReadBoolean(STR_Header, STR_UseTypeInitializers, DEFAULT_UseTypeInitializers);
