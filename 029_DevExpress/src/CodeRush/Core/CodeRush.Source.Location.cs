@@ -110,12 +110,12 @@ namespace DevExpress.CodeRush.Core
         }
 
         /// <summary>
-        /// Uses reference identity, so two equal locations can hash differently; this matters when
-        /// they are used as dictionary or set keys.
+        /// Combines the positions and the file name, so two equal locations hash alike; this matters
+        /// when they are used as dictionary or set keys.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked(((CaretLine * 31 + CaretColumn) * 31 + AnchorLine) * 31 + AnchorColumn) ^ (FileName == null ? 0 : FileName.GetHashCode());
         }
 
         /// <summary>
