@@ -903,7 +903,7 @@ namespace DevExpress.CodeRush.Core
         public static bool IsUnloaded { get { return CodeRush._LoadState == ZenmeRixLoadState.Unloaded; } }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public static bool IsUnloading { get { return CodeRush._LoadState == ZenmeRixLoadState.Loading; } }
+        public static bool IsUnloading { get { return CodeRush._LoadState == ZenmeRixLoadState.Unloading; } }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public static ILoaderEngine LoaderEngine { get { return _LoaderEngine; } }
