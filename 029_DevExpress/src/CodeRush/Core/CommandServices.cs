@@ -291,7 +291,7 @@ namespace DevExpress.CodeRush.Core
 			Guid commandGroup; uint commandId;
 			int result = VisualStudioServices.VsCmdNameMapping.MapNameToGUIDID(commandName, out commandGroup, out commandId);
 			// A zero ID counts as not found; for a name with no dot the lookup is retried with the
-			// "CodeRush." prefix. A dotted name that fails falls through and returns the zero ID.
+			// "CodeRush." prefix. A dotted name that fails returns null.
 			if (HResult.Failed(result) || commandId == 0)
 			{
 				if (commandName.IndexOf(".") == -1) // Does not contain delimiter
@@ -301,6 +301,8 @@ namespace DevExpress.CodeRush.Core
 					if (HResult.Failed(result) || commandId == 0)
 						return null;
 				}
+				else
+					return null;
 			}
 			return commandId;
 		}
