@@ -169,7 +169,8 @@ namespace DevExpress.CodeRush.Core
             {
                 // Default false, so a context that does not exist counts as not satisfied.
                 bool response = CodeRush.Context.Satisfied(path, false);
-                KeyboardServices.LogShortcutMessage("  Context match {0} {1} {2}", name, response, path);
+                if (logCheck)
+                    KeyboardServices.LogShortcutMessage("  Context match {0} {1} {2}", name, response, path);
                 return response;
             }
         }
