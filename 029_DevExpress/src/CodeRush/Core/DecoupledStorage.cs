@@ -238,8 +238,8 @@ namespace DevExpress.CodeRush.Core {
     }
 
     /// <summary>
-    /// Collects the folder and every folder whose name starts with parentFolder, so deleting "A"
-    /// also takes "A_B". Note that "AB" also starts with "A" and is caught too.
+    /// Collects the folder and every folder whose name starts with parentFolder followed by "_", so
+    /// deleting "A" also takes "A_B" but not "AB".
     /// </summary>
     private void FillDeletedFolders(string parentFolder, Hashtable deletedFolders) {
       if (deletedFolders == null)
@@ -367,9 +367,8 @@ namespace DevExpress.CodeRush.Core {
     }
 
     /// <summary>
-    /// Returns the next level name below parentFolder for a deeper folder. With parent "A" and
-    /// current "A_B_C", it strips "A" to get "_B_C", whose first level is empty because the name
-    /// starts with the separator.
+    /// Returns the next level folder below parentFolder for a deeper folder, as a full folder name.
+    /// With parent "A" and current "A_B_C", it strips "A_" to get "B_C" and returns "A_B".
     /// </summary>
     private string GetVirtualFolder(string currentFolder, string parentFolder) {
       if (currentFolder == null || currentFolder.Length == 0 || parentFolder == null)
@@ -378,8 +377,9 @@ namespace DevExpress.CodeRush.Core {
         return string.Empty;
       if(parentFolder.Length == 0)
         return GetFolderFirstLevelName(currentFolder);
-      string strippedFolder = RemoveParentFolderPrefix(currentFolder, parentFolder);
-      return GetFolderFirstLevelName(strippedFolder);
+      string strippedFolder = RemoveParentFolderPrefix(currentFolder, parentFolder + STR_FolderNameSeparator);
+      string firstLevel = GetFolderFirstLevelName(strippedFolder);
+      return firstLevel.Length == 0 ? string.Empty : parentFolder + STR_FolderNameSeparator + firstLevel;
     }
 
     /// <summary>
@@ -409,7 +409,7 @@ namespace DevExpress.CodeRush.Core {
         return true;
       if (currentFolder.Length <= parentFolder.Length)
         return false;
-      int index = currentFolder.IndexOf(parentFolder);
+      int index = currentFolder.IndexOf(parentFolder + STR_FolderNameSeparator);
       return index == 0;
     }
 
@@ -494,8 +494,9 @@ namespace DevExpress.CodeRush.Core {
         return;
       }
       _ActiveStorage = new DecoupledStorage();
-      // The child gets no base folder, so its files resolve through the standard settings paths
-      // even when this instance was made by Create.
+      // The child inherits the base folder, so its files resolve under it when this instance was
+      // made by Create.
+      _ActiveStorage._BaseFolder = _BaseFolder;
       _ActiveStorage._PageName = GetNewBaseName(_PageName, _FolderName);
       _ActiveStorage._LanguageID = _LanguageID;
       _ActiveStorage._LanguageExtension = GetExtension(_LanguageID);
@@ -696,8 +697,10 @@ namespace DevExpress.CodeRush.Core {
       SelectActiveStorageObject(languageID, string.Empty);
       SaveChangesAndRemoveAllFolders();
       string[] files = GetAvailableFiles();
-      if (files == null || files.Length == 0)
+      if (files == null || files.Length == 0) {
+        SelectActiveStorageObject(languageID, string.Empty);
         return;
+      }
       string prevLanguageID = _LanguageID;
       try {
         for (int i = 0; i < files.Length; i++) {
