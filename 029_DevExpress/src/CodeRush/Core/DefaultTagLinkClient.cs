@@ -22,7 +22,7 @@ namespace DevExpress.CodeRush.Core
         {
             start = 0;
             // For null or empty text, end is -1 and start is 0.
-            end = text == null ? -1 : text.Length - 1;
+            end = -1;
             if (string.IsNullOrEmpty(text))
                 return;
             // Scans from the start and stops at the first character IsValidInsert rejects. The
