@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Runtime.InteropServices;
 using System.ComponentModel.Design;
 using Microsoft.Win32;
 using System.Windows.Forms;
@@ -181,6 +182,8 @@ namespace DevExpress.CodeRush.Core {
         public short GetAsyncKeyState(int vKey) {
             return NativeMethods.GetAsyncKeyState((uint)vKey);
         }
+        [DllImport("user32.dll", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+        private static extern int ToUnicodeEx(uint wVirtKey, uint wScanCode, byte[] lpKeyState, StringBuilder pwszBuff, int cchBuff, uint wFlags, IntPtr dwhkl);
         public string CodeToString(uint virtKey, uint scanCode) {
             uint processId;
             // The keyboard layout comes from the thread owning this process's main window. The key
@@ -194,8 +197,10 @@ namespace DevExpress.CodeRush.Core {
             if (!NativeMethods.GetKeyboardState(keyStateBuffer))
                 return string.Empty;
             StringBuilder buffer = new StringBuilder(10);
-            int retval = NativeMethods.ToUnicode(virtKey, scanCode, keyStateBuffer, buffer, buffer.Capacity, 0/*0 = menu is not active!*/);
-            return buffer.ToString();
+            int retval = ToUnicodeEx(virtKey, scanCode, keyStateBuffer, buffer, buffer.Capacity, 0/*0 = menu is not active!*/, hklLayoutHandle);
+            if (retval <= 0)
+                return string.Empty;
+            return buffer.ToString(0, Math.Min(retval, buffer.Length));
         }
         #endregion
         #region Public Properties
