@@ -1121,9 +1121,9 @@ namespace DevExpress.CodeRush.Core
 
                 // Allocates one UTF-16 unit per character plus one spare, so 10 characters take
                 // (10 + 1) * 2 = 22 bytes. PtrToStringUni reads up to the first zero character, so
-                // the text only comes out right if the memory after the copied range reads as a
-                // terminator.
+                // the spare unit after the copied range is set to a terminator.
                 IntPtr buffer = Marshal.AllocCoTaskMem((size + 1) * 2);
+                Marshal.WriteInt16(buffer, size * 2, 0);
                 try
                 {
                     if (stream.GetStream(0, size, buffer) == VSConstants.S_OK)
