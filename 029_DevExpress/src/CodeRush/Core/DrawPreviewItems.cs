@@ -15,7 +15,7 @@ namespace DevExpress.CodeRush.Core {
 		Arrow180 = 32,
 		CurvedCodeArrow = 64,
 		ReverseArrows = 128,
-		Everything = 3
+		Everything = StrikeThrough | InsertSymbol | BrushStrokeHighlighter | Underline | Arrow90 | Arrow180 | CurvedCodeArrow | ReverseArrows
 	}
 	#endregion
 }
