@@ -1120,7 +1120,7 @@ namespace DevExpress.CodeRush.Core
             var result = _Buffer.GetLastLine();
             if (result.IsNone)
                 return;
-            int newLine = Math.Min(_Line + count, result.Value - 1);
+            int newLine = Math.Min(_Line + count, result.Value);
             var lineLength = _Buffer.GetLineLength(newLine);
             if (lineLength.IsNone)
                 return;
