@@ -107,10 +107,11 @@ namespace DevExpress.CodeRush.Core
         return element.Index;
 
       int index = 0;
-      int cnt = parent.NodeCount;
+      NodeList siblings = element.IsDetailNode ? parent.DetailNodes : parent.Nodes;
+      int cnt = siblings.Count;
       for (int i = 0; i < cnt; i++)
       {
-        LanguageElement node = parent.Nodes[i] as LanguageElement;
+        LanguageElement node = siblings[i] as LanguageElement;
         if (node == element)
           break;
         if (IsEmptyDocText(node))
