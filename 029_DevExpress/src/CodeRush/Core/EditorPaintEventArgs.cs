@@ -145,6 +145,8 @@ namespace DevExpress.CodeRush.Core {
 							_StartY + topFrame, 
 							_StopX - (_StartX + leftFrame), 
 							_StopY - (_StartY + topFrame) + 1);
+						if (_Type != TextSegmentType.Selected)
+							backgroundBrush.Dispose();
 					}
 					// For selected runs aLineColor was replaced above only when a background was
 					// drawn, so a transparent background keeps the caller's line color here.
@@ -167,6 +169,7 @@ namespace DevExpress.CodeRush.Core {
 							if (IsLastSegment) {
 								_PaintArgs.Graphics.DrawLine(pen, _StopX, _StartY, _StopX, _StopY);
 							}
+							pen.Dispose();
 						}
 						else if (aLineStyle == LineStyle.RoundFrame) {
 							Pen pen = new Pen(aLineColor, 1);
@@ -178,6 +181,7 @@ namespace DevExpress.CodeRush.Core {
 							if (IsLastSegment) {
 								_PaintArgs.Graphics.DrawLine(pen, _StopX, _StartY + 1, _StopX, _StopY - 1);
 							}
+							pen.Dispose();
 						}
 					}
 				}
@@ -254,7 +258,9 @@ namespace DevExpress.CodeRush.Core {
 				// Only later segments change the clip, so only they restore it.
 				if (oldClip != null) {
 					_PaintArgs.Graphics.SetClip(oldClip, CombineMode.Replace);
+					oldClip.Dispose();
 				}
+				_LinePen.Dispose();
 				// Passes the wave position on to the next segment on this line.
 				_NextXPos = x;
 			}
