@@ -337,10 +337,10 @@ namespace DevExpress.CodeRush.Core
 						}
 						if (newCatgeory == null)
 							continue;
-						_FontCategoriesByIndex.Add(newCatgeory);
-						// Add throws on a duplicate ID. The catch below logs it and skips that
-						// category, but the name and ID lists are not rolled back together.
+						// Add throws on a duplicate ID before anything is stored. The catch below
+						// logs it and skips that category.
 						_FontCategoriesByID.Add(newCatgeory.ID, newCatgeory);
+						_FontCategoriesByIndex.Add(newCatgeory);
 						_FontCategoriesByName.Add(name, newCatgeory);
 					}
 					catch (Exception ex)
@@ -374,11 +374,11 @@ namespace DevExpress.CodeRush.Core
 			RegistryKey category = fontAndColorsCache.OpenSubKey(categoryID);
 			if (category == null)
 				return null;
-			Guid lCategoryID = new Guid(categoryID);
-			Guid lServiceID = new Guid(serviceID);
 			FontAndColorCategory result;
 			try
 			{
+				Guid lCategoryID = new Guid(categoryID);
+				Guid lServiceID = new Guid(serviceID);
 				object oIsGroup = category.GetValue("IsGroup");
 				int isGroup = 0;
 				// Only an integer value of exactly 1 marks a group. A missing value, a non-integer
@@ -693,6 +693,15 @@ namespace DevExpress.CodeRush.Core
 			if (ItemsByIndex == null || ItemsByIndex.Count == 0)
 				BuildInternalCollections();
 			return ItemsByIndex[index];
+		}
+		public override int Count
+		{
+			get
+			{
+				if (ItemsByIndex == null || ItemsByIndex.Count == 0)
+					BuildInternalCollections();
+				return base.Count;
+			}
 		}
 		protected override FontAndColorSetting GetItemByName(string name)
 		{
