@@ -85,13 +85,16 @@ namespace DevExpress.CodeRush.Core {
 			}
 		}
 		/// <summary>
-		/// A profiling task is opened only when the profiler asks for this key. It is ended only if
-		/// the handler returns normally.
+		/// A profiling task is opened only when the profiler asks for this key. It is ended even if
+		/// the handler throws.
 		/// </summary>
 		static void InvokeHandlerAndProfile(int key, Delegate method, params object[] args) {
 			IProfilingTask task = CodeRush.Profiling.NeedProfileEvent((CodeRushEventKey)key) ? CodeRush.Profiling.Task("Event handler: " + EventNexus.GetMethodName(method)) : null;
-			InvokeHandler(key, method, args);
-			if (task != null) CodeRush.Profiling.EndTask(task);
+			try {
+				InvokeHandler(key, method, args);
+			} finally {
+				if (task != null) CodeRush.Profiling.EndTask(task);
+			}
 		}
 		/// <summary>
 		/// Only keys with a timing interval set are measured. Any handler that runs longer than
@@ -215,7 +218,7 @@ namespace DevExpress.CodeRush.Core {
 					// handlers never see the event, and true is returned to the caller.
 					if (cancelProperty != null && (bool)cancelProperty.GetValue(args[cancelArgIndex], null))
 						return true;
-				} catch (Exception e) { Log.SendException(string.Format("Problem firing event: {0} ({1})", GetMethodName(method), key), e.InnerException); }
+				} catch (Exception e) { Log.SendException(string.Format("Problem firing event: {0} ({1})", GetMethodName(method), key), e.InnerException ?? e); }
 			}
 			return false;
 		}
@@ -364,12 +367,15 @@ namespace DevExpress.CodeRush.Core {
 		public static void RemoveHandlers(object target) {
 			if (!g_Started) return;
 			if (_Handlers == null) return;
-			foreach (ArrayList contenders in _Handlers) {
+			for (int k = 0; k < _Handlers.Length; k++) {
+				ArrayList contenders = _Handlers[k];
 				if (contenders != null) {
 					for (int i = contenders.Count - 1; i >= 0; i--) {
 						if (((Delegate)contenders[i]).Target == target)
 							contenders.RemoveAt(i);
 					}
+					if (contenders.Count == 0)
+						_Handlers[k] = null;
 				}
 			}
 		}
