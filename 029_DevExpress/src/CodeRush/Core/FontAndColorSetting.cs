@@ -379,6 +379,7 @@ namespace DevExpress.CodeRush.Core {
 		/// </value>
 		public bool IsBold {
 			get {
+				RefreshAndStoreIfNeeded();
 				// If plain text is missing, or this item is the plain text item, the item's own
 				// bold bit is used, so the lookup never loops back on itself.
 				if ((_FontFlags & FONTFLAG_FROM_PLAINTEXT) == FONTFLAG_FROM_PLAINTEXT) {
