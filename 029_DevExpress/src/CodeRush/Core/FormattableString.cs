@@ -185,6 +185,7 @@ namespace DevExpress.CodeRush.Core {
 							Value = value });
 						// Shift the current span
 						current.Start += length;
+						current.Length -= length;
 						return;
 					} else { // current.Length < length
 						// Replace the current span and try again with next
