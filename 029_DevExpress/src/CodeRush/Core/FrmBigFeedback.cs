@@ -49,6 +49,11 @@ namespace DevExpress.CodeRush.Core {
         protected override void Dispose(bool disposing) {
             EventNexus.VisualStudioDeactivated -= EventNexus_VisualStudioDeactivated;
             EventNexus.ZenmeRixUnloading -= ehZenmeRixUnloading;
+            if (_HideFeedbackTimer != null) {
+                _HideFeedbackTimer.Stop();
+                _HideFeedbackTimer.Tick -= HideFeedbackTimer_Tick;
+                _HideFeedbackTimer.Dispose();
+            }
             if (_GraphicsPath != null) {
                 _GraphicsPath.Dispose();
             }
