@@ -113,6 +113,7 @@ namespace DevExpress.CodeRush.Core {
             FrmErrorSavingSettings error = new FrmErrorSavingSettings(fileName, obj, fileType, ex);
             _Instance = error;
             error.ShowDialog(CodeRush.IDE);
+            error.Dispose();
         }
 
         internal static void ShowError(DecoupledStorage storage, Exception error) {
@@ -120,6 +121,7 @@ namespace DevExpress.CodeRush.Core {
             FrmErrorSavingSettings form = new FrmErrorSavingSettings(storage, error);
             _Instance = form;
             form.ShowDialog(CodeRush.IDE);
+            form.Dispose();
         }
 
         private void FrmErrorSavingSettings_KeyPress(object sender, KeyPressEventArgs e) {
