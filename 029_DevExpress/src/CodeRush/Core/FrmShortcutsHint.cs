@@ -157,6 +157,8 @@ namespace DevExpress.CodeRush.Core
             EventNexus.IntellisenseActivated -= new DefaultHandler(EventNexus_IntellisenseActivated);
             EventNexus.IntellisenseDeactivated -= new DefaultHandler(EventNexus_IntellisenseDeactivated);
 
+            if (_CheckToolTipTimer != null)
+                _CheckToolTipTimer.Stop();
             if (CodeRush.Hints != null)
                 CodeRush.Hints.SetLastTooltipControlUnderMouse(null, null);
             if( disposing )
@@ -169,12 +171,16 @@ namespace DevExpress.CodeRush.Core
         }
 
         /// <summary>
-        /// BehaviorEmphasisFont and LegendTextBrush are not in this list.
+        /// Disposes the fonts, brushes and pens of this window.
         /// </summary>
         private void DisposeObjects()
         {
             if(TitleFont != null)
                 TitleFont.Dispose();
+            if(BehaviorEmphasisFont != null)
+                BehaviorEmphasisFont.Dispose();
+            if(LegendTextBrush != null)
+                LegendTextBrush.Dispose();
             if(LegendFont != null)
                 LegendFont.Dispose();
             if(KeyFont != null)
@@ -311,7 +317,7 @@ namespace DevExpress.CodeRush.Core
 
         /// <summary>
         /// Creates brushes and pens from the current settings. When the appearance changes this
-        /// runs again, and the previous objects are replaced without being disposed.
+        /// runs again, and the previous objects are disposed by the caller before being replaced.
         /// </summary>
         private void InitalizeAppearance()
         {
@@ -881,7 +887,7 @@ namespace DevExpress.CodeRush.Core
                         }
                         else if (CaretScreenPoint.Y > OwnerScreen.Bounds.Top + TooltipHeight)
                         {
-                            AbsLocation = new Point(OwnerScreen.Bounds.Right, OwnerScreen.Bounds.Top - TooltipHeight);
+                            AbsLocation = new Point(OwnerScreen.Bounds.Right, OwnerScreen.Bounds.Top + TooltipHeight);
                             invertSlide = true;
                         }
                         else
@@ -908,8 +914,19 @@ namespace DevExpress.CodeRush.Core
             return Result;
         }
 
+        private static void DisposeAll(params IDisposable[] objects)
+        {
+            foreach (IDisposable obj in objects)
+                if (obj != null)
+                    obj.Dispose();
+        }
+
         private void OnHintsAppearanceChanged(HintsAppearanceChangedEventArgs ea)
         {
+            DisposeAll(TitleBackgroundBrush, LegendBackgroundBrush, LegendTextBrush, DataBackgroundBrush, TitleBrush, KeyTextBrush, BehaviorTextBrush,
+                HorizontalLinePen, VerticalLinePen, KeyVerticalHighlightPen, KeyVerticalShadowPen, BehaviorVerticalHighlightPen,
+                LegendHorizontalHighlightPen, LegendHorizontalShadowPen, TitleOutlinePen, TitleHighlightPen, TitleDiagonalHighlightPen,
+                FormOutlinePen, FormTopLinePen, FormInsideLowerRightShadowPen, GroupSeparatorPen);
             InitalizeAppearance();
             Invalidate();
         }
