@@ -70,6 +70,7 @@ namespace DevExpress.CodeRush.Core
 		/// </summary>
 		private void OnHintsAppearanceChanged(HintsAppearanceChangedEventArgs ea)
 		{
+			DisposeObjects();
 			CreateObjects();
 			Invalidate();
 		}
@@ -179,7 +180,7 @@ namespace DevExpress.CodeRush.Core
 		/// </summary>
 		private Size GetTitleTextSize()
 		{
-			Image fakeImage = new Bitmap(10, 10);
+			using (Image fakeImage = new Bitmap(10, 10))
 			using (Graphics g = Graphics.FromImage(fakeImage))
 			{
 				Size size = CodeRush.Graphics.MeasureString(g, _Title, _TitleFont).ToSize();
@@ -196,8 +197,8 @@ namespace DevExpress.CodeRush.Core
 		}
 		/// <summary>
 		/// Reads the cached _TitleTextSize, so OnBeforeShow must run first. The height adds the 5
-		/// top and 2 bottom margins (text height 13 gives 20). The width is the bare text width,
-		/// although the drawn tab is wider.
+		/// top and 2 bottom margins (text height 13 gives 20). The width adds the 14 extra pixels
+		/// of the drawn tab to the text width.
 		/// </summary>
 		private void GetTitleSize(out int titleWidth, out int titleHeight, out int titleTextWidth, out int titleTextHeight)
 		{
@@ -205,7 +206,7 @@ namespace DevExpress.CodeRush.Core
 			titleTextHeight = titleTextSize.Height;
 			titleTextWidth = titleTextSize.Width;
 			titleHeight = titleTextSize.Height + INT_TitleTopMargin + INT_TitleBottomMargin;
-			titleWidth = titleTextSize.Width;
+			titleWidth = titleTextSize.Width + 14;
 		}
 		/// <summary>
 		/// Draws the tab. The fill is text width + 14 wide, and the outline runs from x 0 to text
@@ -259,8 +260,8 @@ namespace DevExpress.CodeRush.Core
 			return new Size(Width, Height);
 		}
 		/// <summary>
-		/// Example: content 184x131 with a 58x20 title gives 184x151. The title only widens the
-		/// window when its text is wider than the content.
+		/// Example: content 184x131 with a 72x20 title gives 184x151. The title only widens the
+		/// window when its tab is wider than the content.
 		/// </summary>
 		protected override Size GetSize()
 		{
