@@ -25,8 +25,8 @@ namespace DevExpress.CodeRush.Core
 			// area.
 			bounds.Width--;
 			bounds.Height--;
-			Pen framePen = new Pen(CodeRush.Color.Blend(SystemColors.WindowFrame, SystemColors.Info));
-			e.Graphics.DrawRectangle(framePen, bounds);
+			using (Pen framePen = new Pen(CodeRush.Color.Blend(SystemColors.WindowFrame, SystemColors.Info)))
+				e.Graphics.DrawRectangle(framePen, bounds);
 			e.Graphics.DrawString(_Information, Font, SystemBrushes.WindowText, INT_LeftMargin, INT_TopMargin);
 		}
 		public String Information
