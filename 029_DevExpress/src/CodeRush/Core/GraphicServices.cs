@@ -208,7 +208,7 @@ namespace DevExpress.CodeRush.Core
 			RectangleF targetBounds = image.GetBounds(ref unit);
 
 			Bitmap newImage = (Bitmap)image.Clone();
-			_StoredTransparentColor = transparentColor;
+			_StoredTransparentColor = Color.FromArgb(transparentColor.ToArgb());
 			GraphicUtilities.FilterColors(newImage, new GraphicUtilities.ColorFilterHandler(BitmapMaskHandler));
 			return newImage;
 		}
@@ -384,7 +384,11 @@ namespace DevExpress.CodeRush.Core
 			tempStringFormat.SetMeasurableCharacterRanges(characterRanges);
 			Region[] regions = new Region[1];
 			regions = graphics.MeasureCharacterRanges(text, font, result, tempStringFormat);
-			return regions[0].GetBounds(graphics);
+			RectangleF bounds = regions[0].GetBounds(graphics);
+			foreach (Region region in regions)
+				region.Dispose();
+			tempStringFormat.Dispose();
+			return bounds;
 		}
 
 		/// <summary>
@@ -523,12 +527,15 @@ namespace DevExpress.CodeRush.Core
 						format
 						);
 					if ((drawCrossLines) && (strings[i].Length > 0))
-						newGraphics.DrawLine(new Pen(crossLineColor, crossLineWidth), 0, spaceLine, sizef.Width, spaceLine);
+						using (Pen crossPen = new Pen(crossLineColor, crossLineWidth))
+							newGraphics.DrawLine(crossPen, 0, spaceLine, sizef.Width, spaceLine);
 					// Rounded the same way as MeasureStringCollection so the lines fit the bitmap
 					// height exactly.
 					currentPosition += (int)Math.Round(sizef.Height, 0);
 				}
 			}
+			brush.Dispose();
+			format.Dispose();
 			return result;
 		}
 
@@ -551,6 +558,8 @@ namespace DevExpress.CodeRush.Core
 			gr.SmoothingMode = SmoothingMode.AntiAlias;
 			gr.DrawBezier(pen, fromPoint, pT1, pT2, toPoint);
 			gr.SmoothingMode = smooth;
+			pen.Dispose();
+			arrow.Dispose();
 		}
 
 		/// <summary>
@@ -576,6 +585,7 @@ namespace DevExpress.CodeRush.Core
 			if (bitImage == null)
 				return resultImage;
 
+			resultImage.Dispose();
       resultImage = bitImage;
 			Color colorBackground = CodeRush.VSSettings.BackgroundColor;
 			Brush brushFillRect = new SolidBrush(colorBackground);
@@ -586,6 +596,7 @@ namespace DevExpress.CodeRush.Core
 				if (secondClearRect != Rectangle.Empty)
 					newGraphics.FillRectangle(brushFillRect, secondClearRect);
 			}
+			brushFillRect.Dispose();
 			// Any pixel inside the selection that matches the background also becomes transparent.
 			resultImage.MakeTransparent(colorBackground);
 			return resultImage;
