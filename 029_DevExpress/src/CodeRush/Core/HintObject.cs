@@ -198,6 +198,7 @@ namespace DevExpress.CodeRush.Core {
             set {
                 if (_Font == value)
                     return;
+                if (_Font != null) _Font.Dispose();
                 _Font = value;
             }
         }
@@ -206,6 +207,7 @@ namespace DevExpress.CodeRush.Core {
             set {
                 if (_Brush == value)
                     return;
+                if (_Brush != null) _Brush.Dispose();
                 _Brush = value;
             }
         }
