@@ -265,7 +265,10 @@ namespace DevExpress.CodeRush.Core
                 for (int i = 0; i < result.Count; i++)
                 {
                     if (Hint.Width > result[i].Width)
+                    {
                         Index = i;
+                        break;
+                    }
                 }
                 if (Index < 0)
                     result.Add(Hint);
