@@ -162,21 +162,32 @@ namespace DevExpress.CodeRush.Core {
       PaintText(e, GetBorderRectangle(), text);
     }
     protected virtual void PaintText(HintPaintEventArgs e, Rectangle rect, string text) {
-      StringFormat sf = new StringFormat();
-      sf.LineAlignment = StringAlignment.Center;
-      sf.Alignment = StringAlignment.Near;
-      // Draws only whole lines, so a line cut off at the bottom is not half drawn.
-      sf.FormatFlags = StringFormatFlags.LineLimit;
-      e.Graphics.DrawString(text, Font, e.TextBrush, rect, sf);
+      using (StringFormat sf = new StringFormat()) {
+        sf.LineAlignment = StringAlignment.Center;
+        sf.Alignment = StringAlignment.Near;
+        // Draws only whole lines, so a line cut off at the bottom is not half drawn.
+        sf.FormatFlags = StringFormatFlags.LineLimit;
+        e.Graphics.DrawString(text, Font, e.TextBrush, rect, sf);
+      }
     }
     protected virtual void PaintContents(HintPaintEventArgs e) {
       PaintText(e, Hint);
     }
     protected override void OnPaint(PaintEventArgs e) {
       HintPaintEventArgs he = new HintPaintEventArgs(e);
-      PaintBackGround(he);
-      PaintBorder(he);
-      PaintContents(he);
+      try {
+        PaintBackGround(he);
+        PaintBorder(he);
+        PaintContents(he);
+      } finally {
+        he.TextPen.Dispose();
+        he.BorderPen.Dispose();
+        he.SeparatePen.Dispose();
+        he.BackBrush.Dispose();
+        he.TextBrush.Dispose();
+        he.SeparateBrush.Dispose();
+        he.BorderBrush.Dispose();
+      }
     }
     #endregion
 
