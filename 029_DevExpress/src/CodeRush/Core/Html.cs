@@ -88,8 +88,10 @@ namespace DevExpress.CodeRush.Core {
             }
             if (foundNonTransparentColor)
                 return b;
-            else
+            else {
+                b.Dispose();
                 return null;
+            }
         }
 
         #endregion
@@ -165,7 +167,12 @@ namespace DevExpress.CodeRush.Core {
                     theBitmap = image.Bitmap;
                 }
                 if (theBitmap != null) {
-                    theBitmap.Save(Path.Combine(TutorialPath, saveFileName), System.Drawing.Imaging.ImageFormat.Jpeg);
+                    try {
+                        theBitmap.Save(Path.Combine(TutorialPath, saveFileName), System.Drawing.Imaging.ImageFormat.Jpeg);
+                    } finally {
+                        if (theBitmap != image.Bitmap)
+                            theBitmap.Dispose();
+                    }
                     return Html.img(saveFileName) + Html.nbsp() + Html.nbsp();
                 }
             } catch {
