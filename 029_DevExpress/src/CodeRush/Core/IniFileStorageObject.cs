@@ -108,8 +108,10 @@ namespace DevExpress.CodeRush.Core
 		}
 		private bool IsInstalledSettingsFile(string path)
 		{
-			// Exact, case-sensitive comparison of the directory with the install path.
-			return Path.GetDirectoryName(path) == ZenmeRixPaths.GetInstance().InstallPath;
+			// Case-insensitive comparison of the directory with the install and settings install paths.
+			string directory = Path.GetDirectoryName(path);
+			return String.Compare(directory, ZenmeRixPaths.GetInstance().InstallPath, true) == 0
+				|| String.Compare(directory, ZenmeRixPaths.GetInstance().SettingsInstallPath, true) == 0;
 		}
 		private void LogReadException(string section, string key, Exception ex)
 		{
