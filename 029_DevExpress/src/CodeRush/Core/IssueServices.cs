@@ -30,7 +30,7 @@ namespace DevExpress.CodeRush.Core {
         static ICodeIssuesProcessEngine _CodeIssuesProcessEngine;
         /// <summary>
         /// Markers created for each open document. Every read or write of this map happens under a
-        /// lock on the map itself, except in CaretInside.
+        /// lock on the map itself.
         /// </summary>
         Dictionary<TextDocument, List<ITextMarker>> _TextMarkers = new Dictionary<TextDocument, List<ITextMarker>>();
 
@@ -344,8 +344,9 @@ namespace DevExpress.CodeRush.Core {
             if (fileNode == null)
                 return null;
             IEnumerable<CodeIssue> issues = GetCachedCodeIssues(fileNode);
-            // The list is built straight from the cached sequence, so the active file must have
-            // cached issues at this point.
+            if (issues == null)
+                return null;
+            // The list is built straight from the cached sequence.
             List<CodeIssue> issuesList = new List<CodeIssue>(issues);
             // Sorting by range is what makes neighbours in the list neighbours in the text. The
             // skip and find helpers rely on it.
@@ -620,14 +621,16 @@ namespace DevExpress.CodeRush.Core {
 
             SourcePoint point = CodeRush.Caret.SourcePoint;
 
-            // Reads the marker map without taking its lock.
-            if (_TextMarkers.ContainsKey(document)) {
-                var markers = _TextMarkers[document];
+            // Reads the marker map under its lock.
+            lock (_TextMarkers) {
+                if (_TextMarkers.ContainsKey(document)) {
+                    var markers = _TextMarkers[document];
 
-                foreach (ITextMarker marker in markers) {
-                    if (marker.IsReleased) continue;
-                    if (marker.Range.Contains(point))
-                        return marker.TooltipText == issueMsg;
+                    foreach (ITextMarker marker in markers) {
+                        if (marker.IsReleased) continue;
+                        if (marker.Range.Contains(point))
+                            return marker.TooltipText == issueMsg;
+                    }
                 }
             }
             return false;
