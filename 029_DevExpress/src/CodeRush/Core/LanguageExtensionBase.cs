@@ -781,7 +781,7 @@ namespace DevExpress.CodeRush.Core {
 		}
 
 		protected internal virtual void OnChangeElementSectionVisibility(AccessSpecifiedElement element, MemberVisibility newVisibility) {
-			if (element == null)
+			if (element == null || ChangeElementSectionVisibility == null)
 				return;
 
 			try {
@@ -1029,8 +1029,8 @@ namespace DevExpress.CodeRush.Core {
 		}
 
 		protected internal virtual void OnGetElementBuilder(ref ElementBuilder builder) {
-			// This is gated on GetCodeGenerator having a subscriber, not on GetElementBuilder.
-			if (!SupportsCodeGeneration) 
+			// This is gated on GetElementBuilder having a subscriber.
+			if (GetElementBuilder == null) 
 				return;
 
 			try {
@@ -1310,7 +1310,7 @@ namespace DevExpress.CodeRush.Core {
 			nullCheckExpression = null;
 			// A null or empty value name produces no expression at all, and the handler is not
 			// called. The out value stays null.
-			if (valueName == null || valueName == string.Empty)
+			if (valueName == null || valueName == string.Empty || GetNullCheckExpression == null)
 				return; 
 
 			try {
