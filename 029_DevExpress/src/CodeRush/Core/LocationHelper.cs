@@ -439,7 +439,7 @@ namespace DevExpress.CodeRush.Core
             Point _endPoint;
             GetElementBorders(view, element, out _startPoint, out _endPoint);
             // Element borders come back in view coordinates and are converted here; line borders
-            // are passed on as GetPoint returns them.
+            // are converted in the line overload.
             _startPoint = view.ToScreenPoint(_startPoint);
             _endPoint = view.ToScreenPoint(_endPoint);
             if (!_startPoint.IsEmpty && !_endPoint.IsEmpty)
@@ -455,7 +455,7 @@ namespace DevExpress.CodeRush.Core
             Point _endPoint;
             GetLineBorders(view, lineNumber, out _startPoint, out _endPoint);
             if (!_startPoint.IsEmpty && !_endPoint.IsEmpty)
-                PositionFormNearPoint(form, _startPoint, _endPoint, false);
+                PositionFormNearPoint(form, view.ToScreenPoint(_startPoint), view.ToScreenPoint(_endPoint), false);
         }
     }
 }
