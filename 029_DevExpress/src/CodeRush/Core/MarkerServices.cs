@@ -532,7 +532,7 @@ namespace DevExpress.CodeRush.Core
 
             TextViewSelection selection = document.ActiveView.Selection;
             if (!selection.Exists)
-                Drop(document, style, lifeSpan, hidden);
+                return Drop(document, style, lifeSpan, hidden) as ISelectionMarker;
 
             SourcePoint start;
             SourcePoint end;
