@@ -417,17 +417,19 @@ namespace DevExpress.CodeRush.Core {
     }
     private bool RegistryContainsCRProductsOnly()
     {
-      RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\DevExpress");
-      return RegistryContainsCRProductsOnly(key);
+      using (RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\DevExpress"))
+        return RegistryContainsCRProductsOnly(key);
     }
     private void ReadProductManagerValues() {
       _CRMenuVisibility = !ProductManager.HidesMenu;
     }
     private void ReadCurrentUserValues(string registryRoot) {
-      ReadRegistryValues(Registry.CurrentUser.OpenSubKey(registryRoot));
+      using(RegistryKey key = Registry.CurrentUser.OpenSubKey(registryRoot))
+        ReadRegistryValues(key);
     }
     private void ReadLocalMachineValues(string registryRoot) {
-      ReadRegistryValues(Registry.LocalMachine.OpenSubKey(registryRoot));
+      using(RegistryKey key = Registry.LocalMachine.OpenSubKey(registryRoot))
+        ReadRegistryValues(key);
     }
     /// <summary>
     /// HideMenu must be a DWORD: 1 hides the menu, any other integer shows it; other types are
