@@ -293,6 +293,7 @@ namespace DevExpress.CodeRush.Core
                 // 2-pixel inset on each side. A 72x52 window draws into 68x48.
                 Rectangle rect = new Rectangle(2, 2, this.Width - 4, this.Height - 4);
                 e.Graphics.DrawString(_Text, this.Font, brush, rect, format);
+                format.Dispose();
             }
         }
 
@@ -358,9 +359,9 @@ namespace DevExpress.CodeRush.Core
 
         public void CloseByTimer(int time)
         {
-            // Negative times are ignored. Zero reaches Interval, which rejects values below 1 with
+            // Zero and negative times are ignored, since Interval rejects values below 1 with
             // ArgumentOutOfRangeException.
-            if (time < 0)
+            if (time <= 0)
                 return;
 
             tmrClose.Interval = time;
