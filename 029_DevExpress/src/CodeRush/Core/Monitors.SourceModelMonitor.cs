@@ -29,6 +29,7 @@ namespace DevExpress.CodeRush.Core
         {
             EventNexus.CaretMoved -= new CaretMovedEventHandler(ehCaretMoved);
             EventNexus.AfterParse -= new AfterParseEventHandler(ehAfterParse);
+            EventNexus.DocumentClosing -= new DocumentEventHandler(ehDocumentClosing);
 
             _Element = null;
 
