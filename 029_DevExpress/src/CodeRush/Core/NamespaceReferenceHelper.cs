@@ -274,7 +274,7 @@ namespace DevExpress.CodeRush.Core {
             foreach (LanguageElement element in elements) {
                 NamespaceReference reference = element as NamespaceReference;
                 if (reference != null)
-                    if (reference.IsAlias && referenceName == reference.Name)
+                    if (reference.IsAlias && string.Compare(referenceName, reference.Name, ignoreCase) == 0)
                         return true;
             }
             return false;
