@@ -224,7 +224,7 @@ namespace DevExpress.CodeRush.Core
             // One enclosing pair of double quotes is removed, and only when the text has at least
             // two characters. For example, ' "Test" ' gives Test, "" gives an empty string, and a
             // lone " is kept.
-            if (result.Length > 1)
+            if (result != null && result.Length > 1)
                 if (result[0] == '"' && result[result.Length - 1] == '"')
                     result = result.Substring(1, result.Length - 2);
 
