@@ -41,10 +41,11 @@ namespace DevExpress.CodeRush.Core {
             }
         }
         public void Remove(PathLine aPathLine) {
-            if (!Contains(aPathLine))
+            PathLine held = Find(aPathLine.Start);
+            if (held == null)
                 return;
-            _Lines.Remove(GetPointKey(aPathLine.Start));
-            base.List.Remove(aPathLine);
+            _Lines.Remove(GetPointKey(held.Start));
+            base.List.Remove(held);
         }
         public void RemoveGroup(PathLineGroup group) {
             if ((group == null) || (group.Count == 0))
@@ -99,7 +100,12 @@ namespace DevExpress.CodeRush.Core {
         private Hashtable _Lines = new Hashtable();
         public PathLine this[int index] {
             get { return (PathLine) base.List[index]; }
-            set { base.List[index] = value; }
+            set {
+                PathLine old = this[index];
+                base.List[index] = value;
+                _Lines.Remove(GetPointKey(old.Start));
+                _Lines[GetPointKey(value.Start)] = value;
+            }
         }
         /// <summary>
         /// StartPoint and EndPoint use the first and last lines in the current order, so they
