@@ -421,7 +421,7 @@ namespace DevExpress.CodeRush.Core
 		[System.Obsolete("Use PickerBase.MoveUp"), EditorBrowsable(EditorBrowsableState.Never)]
 		public void JumpUp(int step)
 		{
-			MoveDown(step);
+			MoveUp(step);
 		}
 		[System.Obsolete("Use PickerBase.MoveDown"), EditorBrowsable(EditorBrowsableState.Never)]
 		public void JumpDown(int step)
