@@ -156,7 +156,11 @@ namespace DevExpress.CodeRush.Core
             // than value. Does nothing if there is no such name.
             PlugInExtension ext = FindFirst(value.Name);
             if (ext != null)
+            {
                 List.Remove(ext);
+                if (extensionCache != null)
+                    extensionCache.Remove(value.Name);
+            }
         }
         public PlugInExtension[] ToArray()
         {
@@ -216,9 +220,10 @@ namespace DevExpress.CodeRush.Core
 					{
 						bool WasLoadRequested;
                         PlugInExtension real = ext.GetRealExtension(out WasLoadRequested);
-                        if (real == null && WasLoadRequested)
+                        if (real == null)
                         {
-                            RemoveAt(i);
+                            if (WasLoadRequested)
+                                RemoveAt(i);
                             continue;
                         }
 						// Replacing through List runs OnSetComplete, which detaches the proxy,
@@ -248,7 +253,7 @@ namespace DevExpress.CodeRush.Core
                         PlugInExtension real = ext.GetRealExtension(out WasLoadRequested);
                         if (real == null && WasLoadRequested)
                             RemoveAt(i);
-                        else
+                        else if (real != null)
                             List[i] = real;
                         return real;
                     }
