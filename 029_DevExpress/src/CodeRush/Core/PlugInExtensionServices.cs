@@ -39,7 +39,7 @@ namespace DevExpress.CodeRush.Core {
 			if (extension == null)
 				return;
 			// Looking up the category creates an empty collection if none exists yet.
-			_Registry[extension.ExtensionCategory].Remove(extension);
+			Registry[extension.ExtensionCategory].Remove(extension);
 		}
 		/// <summary>
 		/// Returns only non-proxy entries and never null. Proxies that remain are logged and left
