@@ -29,7 +29,7 @@ namespace DevExpress.CodeRush.Core
         {
             get
             {
-                if (_Engine == null)
+                if (_Engine == null && CodeRush.LoaderEngine != null)
                 {
                     DemandResult demandResult = CodeRush.LoaderEngine.DemandService("Progress");
                     if ((demandResult & DemandResult.Failed) == DemandResult.Failed)
