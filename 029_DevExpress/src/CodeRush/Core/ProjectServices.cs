@@ -256,6 +256,8 @@ namespace DevExpress.CodeRush.Core
 
             Log.SendMsg("Project removed: {0}, \"{1}\"", realProject.Type, realProject.FileName);
             Projects.Remove(key);
+            UnhookWebSiteEvents(realProject);
+            UnhookCPSEvents(realProject);
             realProject.Dispose();
         }
 
@@ -511,12 +513,14 @@ namespace DevExpress.CodeRush.Core
                 EnvDTE.Solution sol = CodeRush.Solution.Active;
                 if (sol.IsOpen)
                 {
-                   // The value is treated as a DTE Projects collection. A null value means no
+                   // The value is an array of project unique names. A null or empty value means no
                    // startup project, and only the first one is returned.
-                   EnvDTE.Projects projects = (EnvDTE.Projects)sol.SolutionBuild.StartupProjects;
+                   object[] names = sol.SolutionBuild.StartupProjects as object[];
 
-                    if (projects != null)
-                        return this.GetProject(projects.Item(0));
+                    if (names != null && names.Length > 0)
+                        foreach (Project project in this)
+                            if (project.UniqueName == names[0] as string)
+                                return project;
                 }
 
                 return null;
