@@ -526,11 +526,11 @@ namespace DevExpress.CodeRush.Core
 		//
 		public static bool IsEnabled(string providerName)
 		{
-			// Each list check treats an unknown name as enabled. This is false only if the name is
-			// present and disabled in the refactoring, code-mod and navigation lists and
+			// Each list check treats an unknown name as enabled. This is false if the name is
+			// present and disabled in any of the refactoring, code-mod and navigation lists or
 			// IsCodeIssueEnabled is false. Intellisense providers are not consulted.
-			return IsRefactoringEnabled(providerName) || IsCodeModEnabled(providerName) ||
-					IsNavigationEnabled(providerName) || IsCodeIssueEnabled(providerName);
+			return IsRefactoringEnabled(providerName) && IsCodeModEnabled(providerName) &&
+					IsNavigationEnabled(providerName) && IsCodeIssueEnabled(providerName);
 		}
 		//
 		#endregion
