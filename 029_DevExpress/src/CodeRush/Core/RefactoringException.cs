@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace DevExpress.CodeRush.Core {
     /// <summary>
@@ -9,5 +10,6 @@ namespace DevExpress.CodeRush.Core {
         public RefactoringException() : base() { }
         public RefactoringException(string message) : base(message) { }
         public RefactoringException(string message, Exception innerException) : base(message, innerException) { }
+        protected RefactoringException(SerializationInfo info, StreamingContext context) : base(info, context) { }
     }
 }
