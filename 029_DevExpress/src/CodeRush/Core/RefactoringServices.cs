@@ -419,6 +419,8 @@ namespace DevExpress.CodeRush.Core {
 							if (IsNested == null)
 								Result.Add(AsTypeDeclaration);
 						}
+						else
+							Result.Add(AsTypeDeclaration);
 					}
 					else if (AsNode is DelegateDefinition && addDelegates) {
 						Result.Add(AsNode);
@@ -1661,7 +1663,7 @@ namespace DevExpress.CodeRush.Core {
 		public void HideSmartTag() {
 			// The static field is checked first so that hiding a smart tag never triggers a demand
 			// load of the service through the Engine getter.
-			if (_Engine == null) return;
+			if (_Engine == null || _Engine == this) return;
 			if (Engine != null)
 				Engine.HideSmartTag();
 		}
@@ -1670,7 +1672,7 @@ namespace DevExpress.CodeRush.Core {
 			get {
 				// As in HideSmartTag, reports false without loading the engine when it has not
 				// been created yet.
-				if (_Engine == null) return false;
+				if (_Engine == null || _Engine == this) return false;
 				return (Engine != null) && Engine.IsSmartTagActive;
 			}
 		}
