@@ -454,6 +454,8 @@ namespace DevExpress.CodeRush.Core {
             PropertyInfo[] lProps = aObject.GetType().GetProperties();
             foreach (PropertyInfo lProp in lProps)
             {
+                if (lProp.GetIndexParameters().Length > 0)
+                    continue;
                 object lValue = lProp.GetValue(aObject, new object[] { });
                 lList += s + string.Format("{0} = \"{1}\"", lProp.Name, lValue);
             }
