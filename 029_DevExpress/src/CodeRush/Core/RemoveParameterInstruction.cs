@@ -387,11 +387,12 @@ namespace DevExpress.CodeRush.Core
                     }
                     if (Array.IndexOf(tagNames, xmlElement.Name.ToLower()) < 0)
                     {
-                        prevElement = element;
+                        if (!(prevElement is XmlElement) || !prevElement.Range.Contains(element.Range))
+                            prevElement = element;
                         continue;
                     }
                     
-                    XmlAttribute attr = xmlElement.DetailNodes[0] as XmlAttribute;
+                    XmlAttribute attr = xmlElement.DetailNodes.Count > 0 ? xmlElement.DetailNodes[0] as XmlAttribute : null;
                     if (attr != null && attr.Value == paramName)
                     {
                         // A tag lying inside the previous element, such as a paramref in a
@@ -406,7 +407,8 @@ namespace DevExpress.CodeRush.Core
                     }
                     // Matched tags also become the previous element, so consecutive param tags
                     // each take only the gap after the tag before them.
-                    prevElement = element;
+                    if (!(prevElement is XmlElement) || !prevElement.Range.Contains(element.Range))
+                        prevElement = element;
                 }
             }
 
