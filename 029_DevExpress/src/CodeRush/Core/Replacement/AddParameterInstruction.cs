@@ -298,7 +298,7 @@ namespace DevExpress.CodeRush.Core.Replacement {
                 }
                 else if (reference is IElementReferenceExpression) {
                     IElementReferenceExpression refReference = (IElementReferenceExpression)reference;
-                    return GetArgumentLocation(refReference);
+                    return refReference.ToLanguageElement().Range.End;
                 }
                 return SourcePoint.Empty;
             }           
@@ -479,11 +479,8 @@ namespace DevExpress.CodeRush.Core.Replacement {
             if (_DefaultParameterExpression != null)
                 param.IsOptional = true;
 
+            // The declaration uses the same position as the call sites and the doc entry.
             int methodParamIndex = _ParamIndex;
-            // For instance methods the parameter index is shifted up by one, so the position used
-            // against the declaration differs from _ParamIndex.
-            if (method.HasCharacteristics(MethodCharacteristics.IsInstanceMethod))
-                methodParamIndex++;
             string langId = CodeRush.Language.GetLanguageID(method);
             // A C++ declaration whose only parameter has no name is treated specially: the new
             // parameter replaces that parameter's range instead of being inserted beside it.
