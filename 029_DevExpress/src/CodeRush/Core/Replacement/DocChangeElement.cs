@@ -123,7 +123,7 @@ namespace DevExpress.CodeRush.Core.Replacement
         }
         private void FormatCode(SourceRange range)
         {
-            if (range == SourceRange.Empty)
+            if (range == SourceRange.Empty || _Document == null)
                 return;
             _Document.Format(range);
         }
