@@ -309,7 +309,8 @@ namespace DevExpress.CodeRush.Core.Replacement
             {
                 FileBindedRangesCollection bindedFiles = new FileBindedRangesCollection();
                 foreach (FileSourceRange fileSourceRange in result)
-                    bindedFiles.AddFormatRange(fileSourceRange.File.Name, fileSourceRange.Range);
+                    if (fileSourceRange != null)
+                        bindedFiles.AddFormatRange(fileSourceRange.File.Name, fileSourceRange.Range);
                 bindedFiles.Format();
                 return bindedFiles.ToFileSourceRangeCollection();
             }
@@ -353,7 +354,8 @@ namespace DevExpress.CodeRush.Core.Replacement
             FileBindedRangesCollection bindedFiles = new FileBindedRangesCollection();
             FileSourceRangeCollection fileSourceRanges = ApplyChanges(changes, false);
             foreach (FileSourceRange fileSourceRange in fileSourceRanges)
-                bindedFiles.AddFormatRange(fileSourceRange.File.Name, fileSourceRange.Range);
+                if (fileSourceRange != null)
+                    bindedFiles.AddFormatRange(fileSourceRange.File.Name, fileSourceRange.Range);
             foreach (FileSourceRange fileSourceRange in fileSourceRanges.GetRangesFromData())
                 bindedFiles.AddLinkRange(fileSourceRange.File.Name, fileSourceRange.Range);
             if (withFormat)
