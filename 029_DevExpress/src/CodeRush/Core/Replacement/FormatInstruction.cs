@@ -120,7 +120,8 @@ namespace DevExpress.CodeRush.Core.Replacement
             FileFormatting existing = this[formatting.Path];
             if (existing != null)
             {
-                existing.AddFormatRanges(formatting.FormatRanges);
+                if (existing != formatting)
+                    existing.AddFormatRanges(formatting.FormatRanges);
                 return;
             }
             // Keyed by the buffer's full name; a formatting whose buffer could not be opened has
