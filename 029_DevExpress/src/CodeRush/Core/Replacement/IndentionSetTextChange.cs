@@ -60,7 +60,7 @@ namespace DevExpress.CodeRush.Core.Replacement {
 			if (buffer == null){
 				return false;
 			}
-      SourcePoint point = Range.Start;
+      SourcePoint point = Range.End;
 			return CodeRush.StrUtil.IsEndLineTerminatorNeeded(buffer, point);
 		}
 		private void DefineStartTerminatorChange(){
