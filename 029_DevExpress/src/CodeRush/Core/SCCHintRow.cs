@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.Core {
 	public class SCCHintRow : HintObject {
 		protected string _Caption;   // as a string we have to define at desing time
 		SCCHintRowKind _Kind;       // indicates, what of 'Captions' for this row we have to use
-		Font _Font;
+		static Font _Font;
 		int _FontSize;
 		int _Border;
 		public SCCHintRow(SCCHintRowKind kind) {
@@ -15,7 +15,8 @@ namespace DevExpress.CodeRush.Core {
 			DefineCaption(kind);
 				this._Border = 3;
 				this._FontSize = 9;
-			this._Font = new Font("Arial", this._FontSize);
+			if(_Font == null)
+				_Font = new Font("Arial", this._FontSize);
 		}
 		protected virtual void DefineCaption(SCCHintRowKind kind) {
 			switch(kind) {
