@@ -57,6 +57,7 @@ namespace DevExpress.CodeRush.Core {
 		public static bool FileIsUnderSourceControl(string filePath) {
 			uint fileStatus = GetFileSccStatus(filePath);
 			return
+				fileStatus != uint.MaxValue &&
 				StatusIsAllowed(fileStatus, 1u) &&
 				(!StatusIsAllowed(fileStatus, 2u)
 				||
@@ -162,13 +163,13 @@ namespace DevExpress.CodeRush.Core {
 		public static bool CheckOutFiles(string[] filePaths, bool usePrompting) {
 			string[] files = FilterFilesUnderSourceControl(filePaths);
 			if(files == null || files.Length == 0) return true;
-			int length = filePaths.Length;
+			int length = files.Length;
 			tagVSQueryEditFlags flags = 0;
 			// Without prompting, the query edits implicitly and in silent mode, so no dialog is
 			// shown.
 			if (!usePrompting)	flags = tagVSQueryEditFlags.QEF_ImplicitEdit | tagVSQueryEditFlags.QEF_SilentMode;
 			uint queryResult, outputStatusFlags;
-			VisualStudioServices.VsQueryEditQuerySave.QueryEditFiles((uint)flags, length, filePaths, null, null, out queryResult, out outputStatusFlags);
+			VisualStudioServices.VsQueryEditQuerySave.QueryEditFiles((uint)flags, length, files, null, null, out queryResult, out outputStatusFlags);
 			return queryResult == (uint)tagVSQueryEditResult.QER_EditOK;
 		}
 	}
