@@ -140,10 +140,11 @@ namespace DevExpress.CodeRush.Core {
             if (qualified == null) return element;
             IElement start = qualified;
             // Walks Source links down to the leftmost part of a chain like a.b.c. The loop ends
-            // when the current start is no longer a qualified reference.
+            // when the current start is no longer a qualified reference or has no Source.
             while(qualified != null) {
-                if(qualified.Source != null)
-                    start = qualified.Source;
+                if(qualified.Source == null)
+                    break;
+                start = qualified.Source;
                 qualified = start as IQualifiedElementReferenceExpression;
             }
             return start;
@@ -461,8 +462,8 @@ namespace DevExpress.CodeRush.Core {
                 if (element != null) {
                     // Tag names are compared in lower case, so tagNames must be given in lower
                     // case. Only the first detail node is checked as the name attribute, and an
-                    // element with no detail nodes would fail on index 0.
-                    if (Array.IndexOf(tagNames, element.Name.ToLower()) >= 0) {
+                    // element with no detail nodes is skipped.
+                    if (Array.IndexOf(tagNames, element.Name.ToLower()) >= 0 && element.DetailNodeCount > 0) {
                         XmlAttribute attribute = element.DetailNodes[0] as XmlAttribute;
                         if (attribute != null && attribute.Value == name) {
                             ranges.Add(attribute.ValueRange);
