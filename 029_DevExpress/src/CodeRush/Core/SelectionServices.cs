@@ -80,7 +80,7 @@ namespace DevExpress.CodeRush.Core
                 throw new ArgumentNullException("anchorPoint");
             if (activePoint == null)
                 throw new ArgumentNullException("activePoint");
-            SelectRange(anchorPoint.Line, anchorPoint.DisplayColumn, activePoint.Line, activePoint.DisplayColumn);
+            SelectRange(anchorPoint.Line, anchorPoint.LineCharOffset, activePoint.Line, activePoint.LineCharOffset);
         }
 
         public void SelectRange(int anchorLine, int anchorColumn, int activeLine, int activeColumn)
