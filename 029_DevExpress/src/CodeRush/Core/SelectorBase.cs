@@ -97,7 +97,10 @@ namespace DevExpress.CodeRush.Core {
 		}
 
 		public virtual void Start() {
-			Start(CodeRush.TextViews.Active);
+			TextView activeView = CodeRush.TextViews.Active;
+			if (activeView == null)
+				return;
+			Start(activeView);
 		}
 
 		public virtual void Start(TextView view) {
