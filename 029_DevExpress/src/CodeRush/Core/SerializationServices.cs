@@ -41,6 +41,8 @@ namespace DevExpress.CodeRush.Core
           try
           {
             result = LoadFromBinaryFile(fileName, serializationBinder);
+            if (result == null && System.IO.File.Exists(System.IO.Path.ChangeExtension(fileName, ".xml")))
+              result = LoadFromXmlFile(System.IO.Path.ChangeExtension(fileName, ".xml"), serializationBinder);
           }
           catch (Exception E)
           {
@@ -232,9 +234,10 @@ namespace DevExpress.CodeRush.Core
 		/// <param name="fileName">The path to the file where the save should occur.</param>
 		public void SaveToXMLFile(object obj, string fileName)
 		{
+            string tempFileName = null;
             try
             {
-                string tempFileName = Path.GetTempFileName();
+                tempFileName = Path.GetTempFileName();
                 using (FileStream fileStream = File.Create(tempFileName))
                 {
                     System.Runtime.Serialization.Formatters.Soap.SoapFormatter formatter = new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
@@ -247,6 +250,8 @@ namespace DevExpress.CodeRush.Core
             {
                 DevExpress.CodeRush.Diagnostics.Core.Log.SendException(String.Format("Problem serializing to XML and saving: {0}", fileName), exception);
                 FrmErrorSavingSettings.ShowError(fileName, obj, SettingsFileType.XML, exception);
+                if (tempFileName != null && File.Exists(tempFileName))
+                    File.Delete(tempFileName);
             }
 		}
 
@@ -257,9 +262,10 @@ namespace DevExpress.CodeRush.Core
 		/// <param name="fileName">The path to the file where the save should occur.</param>
 		public void SaveToBinaryFile(object obj, string fileName)
 		{
+            string tempFileName = null;
             try
             {
-                string tempFileName = Path.GetTempFileName();
+                tempFileName = Path.GetTempFileName();
                 using (FileStream fileStream = File.Create(tempFileName))
                 {
                     System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
@@ -272,6 +278,8 @@ namespace DevExpress.CodeRush.Core
             {
                 DevExpress.CodeRush.Diagnostics.Core.Log.SendException(String.Format("Problem serializing to binary and saving: '{0}'", fileName), exception);
                 FrmErrorSavingSettings.ShowError(fileName, obj, SettingsFileType.BIN, exception);
+                if (tempFileName != null && File.Exists(tempFileName))
+                    File.Delete(tempFileName);
             }
 		}
 
