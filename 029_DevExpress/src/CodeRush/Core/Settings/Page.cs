@@ -121,7 +121,9 @@ namespace DevExpress.CodeRush.Core.Settings
 			if(readerBase == null)
 				return;
 			int contextLanguagesCount = page.Languages.Count;
-			Page pageFromBase = GetPageData(readerBase, pageName);
+			Page pageFromBase;
+			using(readerBase)
+				pageFromBase = GetPageData(readerBase, pageName);
 			// Skipped when the defaults have no more languages than the page. Languages with
 			// different names but equal counts are therefore not merged.
 			if(pageFromBase.Languages.Count <= contextLanguagesCount)
