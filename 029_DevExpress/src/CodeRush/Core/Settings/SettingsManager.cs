@@ -161,11 +161,13 @@ namespace DevExpress.CodeRush.Core.Settings {
             same = true;
             break;
           }
-          if (firstVal != null && secondVal != null && firstVal.ToString() == secondVal.ToString())
+          if (firstVal != null && secondVal != null && firstVal.ToString() == secondVal.ToString()) {
+            same = true;
             break;
+          }
         }
         if (!same)
-          break;
+          return false;
       }
       return true;
     }
@@ -593,7 +595,14 @@ namespace DevExpress.CodeRush.Core.Settings {
       // mutex held.
       new FileIOPermission(FileIOPermissionAccess.AllAccess, fileName).Demand();
       Mutex mutex = AcquireMutex(fileName);
-      XmlTextWriter writer = new XmlTextWriter(fileName, UTF8Encoding.UTF8);
+      XmlTextWriter writer;
+      try {
+        writer = new XmlTextWriter(fileName, UTF8Encoding.UTF8);
+      } catch {
+        mutex.ReleaseMutex();
+        mutex.Close();
+        throw;
+      }
       return new XmlTextWriterContainer(mutex, writer);
     }
 
