@@ -260,10 +260,9 @@ namespace DevExpress.CodeRush.Core
 
 		#region Properties
     /// <summary>
-    /// The DefaultValue is a bool while the property is AnimationSpeed, so the designer never
-    /// treats the stored value as the default.
+    /// The DefaultValue is the AnimationSpeed value the field holds before any assignment.
     /// </summary>
-    [System.ComponentModel.DefaultValue(true),
+    [System.ComponentModel.DefaultValue((AnimationSpeed)0),
     System.ComponentModel.Category("Appearance"),
     System.ComponentModel.Description("Determines whether this ShortcutsHint will slide into view smoothly, fast, or simply appear immediately without animation. For performance-intensive hints, set this property to None.")]
     public AnimationSpeed AnimationSpeed
