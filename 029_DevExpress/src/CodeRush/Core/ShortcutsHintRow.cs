@@ -160,7 +160,7 @@ namespace DevExpress.CodeRush.Core {
 			SizeF keySize = CodeRush.Graphics.MeasureString(graphics, this.KeyName, keyFont);
 			SizeF behaviorSize = GetBehaviorSize(graphics, normalFont, emphasisFont);
 			float iconHeight = Math.Max(behaviorSize.Height, _IconHeight);
-			int height = (int)Math.Max(keySize.Height, behaviorSize.Height) + FrmShortcutsHint.TextTopBottomMargin * 2;
+			int height = (int)Math.Max(keySize.Height, iconHeight) + FrmShortcutsHint.TextTopBottomMargin * 2;
 			int keyWidth = (int)keySize.Width;
 			int behaviorWidth = (int)behaviorSize.Width;
 			int width = keyWidth + behaviorWidth;
@@ -303,6 +303,13 @@ namespace DevExpress.CodeRush.Core {
 			clone._Height = this._Height;
 			clone._KeyWidth = this._KeyWidth;
 			clone._BehaviorWidth = this._BehaviorWidth;
+			clone._IconWidth = this._IconWidth;
+			clone._IconHeight = this._IconHeight;
+			clone._Width = this._Width;
+			clone._RowName = this._RowName;
+			clone._Visible = this._Visible;
+			clone._Undefined = this._Undefined;
+			clone._Or = this._Or;
 			return clone;
 		}
 	}
