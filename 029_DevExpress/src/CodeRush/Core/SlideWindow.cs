@@ -72,8 +72,12 @@ namespace DevExpress.CodeRush.Core {
 
     private void CreateBackgroundImage() {
       Image backgroundImage = GetBackgroundImage();
-      if (backgroundImage != null)
+      if (backgroundImage != null) {
+        Image oldImage = BackgroundImage;
         BackgroundImage = backgroundImage;
+        if (oldImage != null)
+          oldImage.Dispose();
+      }
     }
 
     private bool AddRectangleToPath(GraphicsPath graphicsPath, int width, int idealHeight) {
@@ -140,6 +144,7 @@ namespace DevExpress.CodeRush.Core {
         _FullExpand = true;
       } finally {
         Region = new Region(graphicsPath);
+        graphicsPath.Dispose();
       }
     }
 
@@ -173,6 +178,7 @@ namespace DevExpress.CodeRush.Core {
         _FullExpand = true;
       } finally {
         Region = new Region(graphicsPath);
+        graphicsPath.Dispose();
       }
     }
     /// <summary>
@@ -363,7 +369,7 @@ namespace DevExpress.CodeRush.Core {
     private void InvalidateTextViewRegionIfNeeded(TextView lTextView, int lDistanceToMove) {
       IGdiTextView lGdiTextView = lTextView as IGdiTextView;
       if (lGdiTextView != null) {
-        Point frmPt = new Point(Location.X, Location.Y - _NumLinesToShow);
+        Point frmPt = new Point(Location.X, Location.Y - lDistanceToMove);
         Point ptClient = lTextView.ToClientPoint(frmPt);
         Rectangle repaintRect = new Rectangle(ptClient.X, ptClient.Y, Width, lDistanceToMove);
         lGdiTextView.Repaint(repaintRect);
