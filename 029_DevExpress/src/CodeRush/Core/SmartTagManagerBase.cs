@@ -51,9 +51,12 @@ namespace DevExpress.CodeRush.Core
         /// <param name="name">String. The name of a SmartTag provider.</param>
 		protected SmartTagProviderBase GetSmartTagProvider(string name)
 		{
-			// Reads the field directly, so providers from the handler overload are not fetched
+			// Reads through SmartTagProviders, so providers from the handler overload are fetched
 			// here. The first provider with a matching name wins.
-			foreach (SmartTagProviderBase proposedProvider in _SmartTagProviders)
+			SmartTagProviderBase[] providers = SmartTagProviders;
+			if (providers == null)
+				return null;
+			foreach (SmartTagProviderBase proposedProvider in providers)
 				if (proposedProvider.ProviderName == name)
 					return proposedProvider;
 
@@ -225,7 +228,7 @@ namespace DevExpress.CodeRush.Core
 			{
 				// The handler result is cached. If the handler returns null, it is called again on
 				// the next read.
-				if (_SmartTagProviders == null)
+				if (_SmartTagProviders == null && _ProvidersFunc != null)
 					_SmartTagProviders = _ProvidersFunc(); 
 
 				return _SmartTagProviders;
