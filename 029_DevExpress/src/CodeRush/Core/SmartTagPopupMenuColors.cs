@@ -105,14 +105,31 @@ namespace DevExpress.CodeRush.Core {
             }
         }
 
+        private EventHandler<ColorSettingsChangedEventArgs> _ChangedHandler = null;
+
         private void SubscribeEvents() {
-            if (ColorGroup != null)
-                ColorGroup.Changed += new EventHandler<ColorSettingsChangedEventArgs>(ColorGroup_Changed);
+            ColorSettingGroup group = ColorGroup;
+            if (group != null) {
+                _ChangedHandler = CreateWeakHandler(new WeakReference(this), group);
+                group.Changed += _ChangedHandler;
+            }
         }
 
         private void UnsubscribeEvents() {
-            if (ColorGroup != null)
-                ColorGroup.Changed -= new EventHandler<ColorSettingsChangedEventArgs>(ColorGroup_Changed);
+            if (_ChangedHandler != null && ColorGroup != null)
+                ColorGroup.Changed -= _ChangedHandler;
+        }
+
+        private static EventHandler<ColorSettingsChangedEventArgs> CreateWeakHandler(WeakReference target, ColorSettingGroup group) {
+            EventHandler<ColorSettingsChangedEventArgs> handler = null;
+            handler = delegate(object sender, ColorSettingsChangedEventArgs e) {
+                SmartTagPopupMenuColors colors = target.Target as SmartTagPopupMenuColors;
+                if (colors != null)
+                    colors.ColorGroup_Changed(sender, e);
+                else
+                    group.Changed -= handler;
+            };
+            return handler;
         }
 
         private void ColorGroup_Changed(object sender, ColorSettingsChangedEventArgs e) {
