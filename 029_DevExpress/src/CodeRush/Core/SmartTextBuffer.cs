@@ -279,12 +279,12 @@ namespace DevExpress.CodeRush.Core
             return CountLines(Text);
         }
         /// <summary>
-        /// Shifts every listed reference forward. A zero or negative length leaves them unmoved, so
-        /// moving text toward the start does not shift the references.
+        /// Shifts every listed reference by length, backward when it is negative. A zero length
+        /// leaves them unmoved.
         /// </summary>
         protected void OffsetReferencesList(ArrayList refs, int length)
         {
-            if (length <= 0)
+            if (length == 0)
                 return;
             for (int i = 0; i < refs.Count; i++)
                 (refs[i] as TextReference).Offset(length);
@@ -496,8 +496,8 @@ namespace DevExpress.CodeRush.Core
 
         #region Add/Paste/Cut text internal
         /// <summary>
-        /// Appends text. Paste events start at line 1 when the buffer was empty, otherwise at line
-        /// count + 1 measured after appending.
+        /// Appends text. Paste events start at line 1 when the buffer was empty, otherwise at the
+        /// line count measured before appending.
         /// </summary>
         protected void AddTextInternal(string text)
         {
@@ -509,8 +509,8 @@ namespace DevExpress.CodeRush.Core
             }
             else
             {
+                lineCount = CountLines();
                 Text += text;
-                lineCount = CountLines() + 1;
             }
             if (_HandleTextChanges)
                 InitiatePasteEvents(lineCount, text);
@@ -572,8 +572,8 @@ namespace DevExpress.CodeRush.Core
             DevExpress.CodeRush.StructuralParser.SourcePoint s = ToSourcePoint(start);
             DevExpress.CodeRush.StructuralParser.SourcePoint e = ToSourcePoint(end);
             // True when the cut leaves part of a line behind (the start is mid-line, or the end
-            // lies past the last line's length). The merged line is then reported as pasted again.
-            bool bottomInCutLine = (s.Offset > 1) || (GetLineLength(e.Line) < e.Offset);
+            // lies before the end of its line). The merged line is then reported as pasted again.
+            bool bottomInCutLine = (s.Offset > 1) || (GetLineLength(e.Line) > e.Offset);
             // Remove events are saved before Text changes so they carry the old line text.
             ArrayList saveEvents = SaveRemoveEvents(s.Line, e.Line);
             answer = Center(start, end);
@@ -1019,7 +1019,7 @@ namespace DevExpress.CodeRush.Core
             int newTextPosIndex = ToIndex(newTextPos);
             int oldTextPosIndex = ToIndex(oldTextRange.Start);
             // The shift is computed in old-text indexes. When the text moves toward the start,
-            // diff is negative and OffsetReferencesList ignores it.
+            // diff is negative and the references shift backward.
             int diff = newTextPosIndex - oldTextPosIndex;
             OffsetReferencesList(refList, diff);
             for (int i = 0; i < refList.Count; i++)
@@ -1109,8 +1109,8 @@ namespace DevExpress.CodeRush.Core
         {
             TextReference result = null;
             int index = FindRerence(r);
-            // A reference that is not found gives index -1 here, which returns the first element.
-            if (index < _TextReferences.Count - 1)
+            // A reference that is not found gives index -1 here, which gives null.
+            if (index >= 0 && index < _TextReferences.Count - 1)
                 result = (TextReference)_TextReferences[(index + 1)];
             return result;
         }
