@@ -29,8 +29,9 @@ namespace DevExpress.CodeRush.Core {
 			DevExpress.ZenmeRix.Interop.VisualStudioServices.VsSolutionBuildManager.UnadviseUpdateSolutionEvents(_UpdateSolutionEventsCookie);
 			DevExpress.ZenmeRix.Interop.VisualStudioServices.VsSolution.UnadviseSolutionEvents(_SolutionEventsCookie);
 			DevExpress.ZenmeRix.Interop.VisualStudioServices.VsTrackProjectDocuments.UnadviseTrackProjectDocumentsEvents(_TrackProjectDocumentsEventsCookie);
-			// Clearing drops the table's references without disposing the HierarchyEvents objects
-			// still held in it.
+			// Each HierarchyEvents object still held in the table is disposed before clearing.
+			foreach (HierarchyEvents hierarchyEvents in _Hierarchies.Values)
+				hierarchyEvents.Dispose();
 			_Hierarchies.Clear();
 			_Hierarchies = null;
 		}
