@@ -234,7 +234,7 @@ namespace DevExpress.CodeRush.Core
 			// Get the project dir path.
 			string projectDirPath = System.IO.Path.GetDirectoryName(envDTEProject.FileName);
 			// If the directoryName is the same as the projectDirPath.
-			if (string.Compare((projectDirPath), directoryName, true) == 0 || (!directoryName.StartsWith(projectDirPath)))
+			if (string.Compare((projectDirPath), directoryName, true) == 0 || (!directoryName.StartsWith(projectDirPath, StringComparison.OrdinalIgnoreCase)))
 				return;
 			// Get the parent dir path.
 			string parentDirPath = System.IO.Path.GetDirectoryName(directoryName);
