@@ -575,8 +575,8 @@ namespace DevExpress.CodeRush.Core
             if (document == null || view == null || selectionRange.IsEmpty)
                 return new LanguageElement[0];
 
-            LanguageElement start = GetNodeAt(selectionRange.Start);
-            LanguageElement end = GetNodeAt(selectionRange.End);
+            LanguageElement start = document.GetNodeAt(selectionRange.Start);
+            LanguageElement end = document.GetNodeAt(selectionRange.End);
             LanguageElement parent = GetCommonParent(start, end, true);
             // A selection that holds the common parent whole selects it too, so the nodes are gathered under its parent.
             if (parent != null && parent.Parent != null && selectionRange.Contains(parent.Range))
