@@ -122,6 +122,8 @@ namespace DevExpress.CodeRush.Core {
 		public SourceRange GetWordRangeAt(SourcePoint point) {
 			// This always reads from the active text document, whatever file the point came from.
 			TextDocument doc = CodeRush.Documents.ActiveTextDocument;
+			if (doc == null)
+				return SourceRange.Empty;
 			string l, r;
 			doc.GetSurroundingText(point, out l, out r);
 			int leftWordCharCount = GetWordLeftCharCount(l);
