@@ -190,12 +190,12 @@ namespace DevExpress.CodeRush.Core {
         /// service generates the text.
         /// </summary>
         private string GetGenericTypePart(DevExpress.CodeRush.StructuralParser.ITypeElement genericType, string typeName) {
-            if (genericType == null || !genericType.IsActivatedGeneric)
+            if (genericType == null)
                 return typeName;
             DevExpress.CodeRush.StructuralParser.ITypeParameterCollection typeParameters = genericType.TypeParameters;
             if (typeParameters == null || typeParameters.Count == 0)
                 return typeName;
-            // Text is produced only for an activated generic with at least one type parameter;
+            // Text is produced only for a generic with at least one type parameter;
             // otherwise typeName comes back unchanged.
             DevExpress.CodeRush.StructuralParser.TypeReferenceExpressionCollection typeArguments = new DevExpress.CodeRush.StructuralParser.TypeReferenceExpressionCollection();
             foreach (DevExpress.CodeRush.StructuralParser.ITypeParameter typeParameter in typeParameters) {
