@@ -100,6 +100,7 @@ namespace DevExpress.CodeRush.Core {
 			EventNexus.ProjectRemoved -= new ProjectHandler(ehProjectRemoved);
 			EventNexus.ProjectRenamed -= new ProjectRenamedHandler(ehProjectRenamed);
 			EventNexus.DocumentOpened -= new DocumentEventHandler(ehDocumentOpened);
+			EventNexus.DocumentDeactivated -= new DocumentEventHandler(ehDocumentDeactivated);
 			EventNexus.BeforeParse -= new BeforeParseEventHandler(ehBeforeParse);
 			EventNexus.AfterParse -= new AfterParseEventHandler(ehAfterParse);
 			EventNexus.ReferenceAdded -= new ReferenceEventHandler(ehReferenceAdded);
@@ -487,6 +488,8 @@ namespace DevExpress.CodeRush.Core {
 			if(reference == null)
 				return;
 			ProjectElement project = GetProject(reference.Project);
+			if(project == null)
+				return;
 			VSReference vsReference = reference as VSReference;
 			if(vsReference != null)
 				project.AddReference(vsReference.ReferenceObject);
@@ -511,6 +514,7 @@ namespace DevExpress.CodeRush.Core {
 		/// </summary>
 		void CheckForMissingSystemCoreReference(VSReference vsReference, ProjectElement projectElement) {
 			Log.Send("Start CheckForMissingSystemCoreReference");
+			bool ownsCheck = false;
 			try {
 				Log.Send("isCheckingForMissingSystemCoreReference: {0}", isCheckingForMissingSystemCoreReference);
 				// Guards against re-entry: a nested call made while a check is running returns at
@@ -522,6 +526,7 @@ namespace DevExpress.CodeRush.Core {
 				// Set before the argument checks, so early returns also go through the finally
 				// block that clears it.
 				isCheckingForMissingSystemCoreReference = true;
+				ownsCheck = true;
 				if (vsReference == null || projectElement == null) 
 					return;
 				if (!projectElement.IsWebApplication)
@@ -559,7 +564,8 @@ namespace DevExpress.CodeRush.Core {
 			finally {
 				// Cleared here so an exception or early return never leaves the check blocked for
 				// later calls.
-				isCheckingForMissingSystemCoreReference = false;
+				if (ownsCheck)
+					isCheckingForMissingSystemCoreReference = false;
 				Log.Send("End CheckForMissingSystemCoreReference");
 			}
 		}
