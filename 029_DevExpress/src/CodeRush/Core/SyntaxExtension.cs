@@ -47,8 +47,11 @@ namespace DevExpress.CodeRush.Core
 			_FileName = fileName;
 			// Demand throws if read access is denied. It runs before the existence check, so a
 			// missing file can still throw here.
-			FileIOPermission filePermission = new FileIOPermission(FileIOPermissionAccess.Read, _FileName);
-            filePermission.Demand();
+			if (_FileName.Length != 0)
+			{
+				FileIOPermission filePermission = new FileIOPermission(FileIOPermissionAccess.Read, _FileName);
+				filePermission.Demand();
+			}
 			// A missing file is not an error. It replaces any previously loaded language with
 			// null.
 			if (!File.Exists(_FileName))
