@@ -522,8 +522,12 @@ public				Template()
 				return -1;
 			if(!this._IsMultiFile && x.IsMultiFile)
 				return -1;
+			if(this._IsMultiFile && !x.IsMultiFile)
+				return 1;
 			if(!this._SuppressFormatting && x.SuppressFormatting)
 				return -1;
+			if(this._SuppressFormatting && !x.SuppressFormatting)
+				return 1;
 			// For names that are equal ignoring case, the case-sensitive template sorts first.
 			if(string.Compare(this._Name, x.Name, true) == 0)
 			{
