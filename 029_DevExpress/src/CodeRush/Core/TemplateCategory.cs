@@ -133,7 +133,7 @@ namespace DevExpress.CodeRush.Core
 			}
 			set
 			{
-				if( _Comments == null )
+				if( _Comments == value )
 					return;
 				_Comments = value;
 			}
