@@ -57,7 +57,7 @@ public				TemplateLanguageCollection()
 		{
 			get
 			{
-				return BaseGetAllValues() as TemplateCategoryCollection[];
+				return BaseGetAllValues(typeof(TemplateCategoryCollection)) as TemplateCategoryCollection[];
 			}
 		}
 		public				bool HasKeys
