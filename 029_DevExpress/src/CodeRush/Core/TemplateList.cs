@@ -173,11 +173,11 @@ namespace DevExpress.CodeRush.Core
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void AddRange(TemplateList list)
         {
-            // Passing this same list is allowed, but it duplicates every item. The loop bound is
-            // read on each pass, and the list grows as items are added, so the loop does not
-            // terminate.
+            // Passing this same list is allowed, and it duplicates every item. The loop bound is
+            // read once before the loop, so items added during the loop are not walked again.
             if (list == null || list.Count == 0) return;
-            for (int i = 0; i < list.Count; i++)
+            int count = list.Count;
+            for (int i = 0; i < count; i++)
             {
                 Add(list[i]);
             }
