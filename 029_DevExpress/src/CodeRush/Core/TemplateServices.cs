@@ -1145,10 +1145,11 @@ namespace DevExpress.CodeRush.Core
             // The selection is deleted first, so the insert goes at the caret position that
             // remains after the deletion.
             aCtl.Selection.Delete();
-            aCtl.Document.InsertText(aText, aCtl.Caret.Position.Column, aCtl.Caret.Position.Line, true);
-            // The caret column is set to the length of the inserted text and not offset from the
-            // starting column, so it only lands after the text when the insert began at column 0.
-            aCtl.Caret.Position = new DevExpress.ZenmeRix.Controls.Rallador.SourceCode.TextPoint(aCtl.Caret.Position.Line, aText.Length);
+            int startColumn = aCtl.Caret.Position.Column;
+            aCtl.Document.InsertText(aText, startColumn, aCtl.Caret.Position.Line, true);
+            // The caret column is offset from the starting column by the length of the inserted
+            // text, so it lands after the text.
+            aCtl.Caret.Position = new DevExpress.ZenmeRix.Controls.Rallador.SourceCode.TextPoint(aCtl.Caret.Position.Line, startColumn + aText.Length);
         }
 
         /// <summary>
