@@ -99,6 +99,7 @@ namespace DevExpress.CodeRush.Core
                     if (existingTemplate != null)
                         templates.Remove(existingTemplate);
                     templates.Add(template);
+                    template.Category = existingCategory;
                 }
                 existingCategory.Categories.ImportCategories(importCategory.Categories);
             }
