@@ -220,10 +220,11 @@ namespace DevExpress.CodeRush.Core
 
 			DevExpress.CodeRush.Win32.Timer timer = new DevExpress.CodeRush.Win32.Timer(waitTime);
 			EventHandler timerEvent = null;
-			// The handler removes itself on the first tick so that the action, EndTest and the
-			// callback run once per call, even while the timer stays enabled.
+			// The handler removes itself and stops the timer on the first tick so that the action,
+			// EndTest and the callback run once per call.
 			timerEvent = delegate (object sender, EventArgs e)
 			 {
+				 timer.Enabled = false;
 				 if (timerEvent != null)
 					 timer.Tick -= timerEvent;
 				 try
