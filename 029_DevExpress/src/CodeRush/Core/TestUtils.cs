@@ -430,12 +430,15 @@ namespace DevExpress.CodeRush.Core
             if (stream == null)
             {
                 // Fallback for names that exist only as string entries in
-                // "<AssemblyName>.Properties.Resources". Unlike the stream branch, this branch
-                // does not create the target directory.
+                // "<AssemblyName>.Properties.Resources". Like the stream branch, this branch
+                // creates the target directory when it is missing.
                 var resourceManager = new ResourceManager(
                     string.Format("{0}.Properties.Resources", assembly.GetName().Name),
                     assembly);
                 string str = resourceManager.GetString(name);
+                string dir = Path.GetDirectoryName(path);
+                if (!Directory.Exists(dir))
+                    Directory.CreateDirectory(dir);
                 File.WriteAllText(path, str);
                 return;
             }
@@ -444,7 +447,7 @@ namespace DevExpress.CodeRush.Core
                 string dir = Path.GetDirectoryName(path);
                 if (!Directory.Exists(dir))
                     Directory.CreateDirectory(dir);
-                using (FileStream fileStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write))
+                using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write))
                 {
                     int read = 0;
                     byte[] buffer = new byte[1024];
