@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.Core.Testing {
         if (project != null) {
           string file = FindByProjectName(project.Name);
           if (!string.IsNullOrEmpty(file))
-            paths.Add(file);
+            paths.Add(Path.GetDirectoryName(file));
         }
       }
       paths.Add(GetProgramFilesPath());
@@ -65,7 +65,7 @@ namespace DevExpress.CodeRush.Core.Testing {
         }
       } catch { }
       DirectoryInfo dir = new DirectoryInfo(GetProgramFilesPath());
-      if (!dir.Exists)
+      if (!dir.Exists || Path.IsPathRooted(defaultFolder))
         return string.Empty;
       DirectoryInfo[] dirs = dir.GetDirectories(defaultFolder, SearchOption.TopDirectoryOnly);
       if (dirs == null || dirs.Length == 0)
@@ -96,9 +96,11 @@ namespace DevExpress.CodeRush.Core.Testing {
       foreach (string path in paths) {
         DirectoryInfo root = new DirectoryInfo(path);
         if (root.Exists) {
-          FileInfo[] files = root.GetFiles(dllName, SearchOption.AllDirectories);
-          if (files != null && files.Length > 0)
-            return files[0].FullName;
+          try {
+            FileInfo[] files = root.GetFiles(dllName, SearchOption.AllDirectories);
+            if (files != null && files.Length > 0)
+              return files[0].FullName;
+          } catch (UnauthorizedAccessException) { }
         }
       }
       return string.Empty;
