@@ -370,6 +370,7 @@ namespace DevExpress.CodeRush.Core.Testing
             catch (Exception e)
             {
                 Log.SendExceptionSync(e);
+                return false;
             }
 
             return true;
