@@ -22,7 +22,7 @@ namespace DevExpress.CodeRush.Core.Testing
             _SolutionData = solutionData;
             _AssemblyLocation = AssemblySearcher.FindByProjectName(projectName);
             var xapFileName = GetXapFileName(projectName);
-            if (!string.IsNullOrEmpty(xapFileName))
+            if (!string.IsNullOrEmpty(xapFileName) && !string.IsNullOrEmpty(_AssemblyLocation))
                 _XapFileName = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(_AssemblyLocation), xapFileName);
             SetFramework(projectName);
             SetTargetPlatform(projectName, force64);
