@@ -77,8 +77,7 @@ namespace DevExpress.CodeRush.Core.Testing
         }
         public T GetRemouteObject<T>(string serverChannelName)
         {
-            string channelName = Guid.NewGuid().ToString().Replace("-", "");
-            RegisterChannel("UnitTestRunnerClient" + channelName + serverChannelName, false);
+            RegisterChannel("UnitTestRunnerClient" + serverChannelName, false);
             Type type = typeof(T);
             string serverAddress = String.Format("ipc://{0}/UnitTestRunner", serverChannelName);
             return (T)RemotingServices.Connect(type, serverAddress);
