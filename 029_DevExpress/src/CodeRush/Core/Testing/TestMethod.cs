@@ -290,7 +290,12 @@ namespace DevExpress.CodeRush.Core.Testing {
 			return true;
 		}
 		public override int GetHashCode() {
-			return base.GetHashCode();
+			unchecked {
+				return (GetStringHashCode(Name) * 397 ^ GetStringHashCode(FixtureFullName)) * 397 ^ GetStringHashCode(File);
+			}
+		}
+		static int GetStringHashCode(string value) {
+			return value == null ? 0 : StringComparer.CurrentCulture.GetHashCode(value);
 		}
 		/// <summary>
 		/// Returns TestMethod by NativeTestMethod.
