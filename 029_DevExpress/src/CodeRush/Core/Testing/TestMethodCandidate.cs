@@ -35,7 +35,7 @@ namespace DevExpress.CodeRush.Core.Testing {
 
             this.SetFullName(fullName);
 
-            string formatedName = RemoveGenericSymbols(nativeMethod.Name);
+            string formatedName = RemoveGenericSymbols(nativeMethod.Name) ?? string.Empty;
 
             int indexOfArgument = formatedName.IndexOf('(');
 
@@ -44,7 +44,7 @@ namespace DevExpress.CodeRush.Core.Testing {
             string name = indexOfArgument > 0 ? formatedName.Substring(0, indexOfArgument) : formatedName;
 
             string nativeTypeName = string.Empty;
-            nativeTypeName = RemoveGenericSymbols(nativeMethod.TypeFullName);
+            nativeTypeName = RemoveGenericSymbols(nativeMethod.TypeFullName) ?? string.Empty;
 
             this.SetFormatedName(name);
 
@@ -119,7 +119,7 @@ namespace DevExpress.CodeRush.Core.Testing {
 
     public class TestMethodWithParametrizedFixture : TestMethodDynamic {
         public TestMethodWithParametrizedFixture(ITypeElement type, NativeTestMethod nativeMethod, string projectName, UnitTestProvider provider) : base(type, nativeMethod, projectName, provider) {
-            if(type == null) {
+            if(type == null || nativeMethod == null) {
                 return;
             }
             // Looks the member up by its name without arguments so that the test gets the name
