@@ -397,14 +397,14 @@ namespace DevExpress.CodeRush.Core.Testing
 		#region IEnumerable
 
 		/// <summary>
-		/// Only fetching the enumerator is locked. The iteration itself runs after the lock is
+		/// The list is copied under the lock. The iteration runs over that copy after the lock is
 		/// released.
 		/// </summary>
 		public IEnumerator<TestMethod> GetEnumerator()
 		{
 			lock (this)
 			{
-				return _List.GetEnumerator();
+				return new List<TestMethod>(_List).GetEnumerator();
 			}
 		}
 
@@ -412,7 +412,7 @@ namespace DevExpress.CodeRush.Core.Testing
 		{
 			lock (this)
 			{
-				return _List.GetEnumerator();
+				return new List<TestMethod>(_List).GetEnumerator();
 			}
 		}
 
