@@ -70,7 +70,7 @@ namespace DevExpress.CodeRush.Core.Testing {
 					if (System.String.Compare(this[i-1].Name, this[i].Name) == 1) {
 						AllItemsSorted = false;
 						// Exchange
-						TestReportItem temporaryItem = this[i-1].Clone();
+						TestReportItem temporaryItem = this[i-1];
 						this[i-1] = this[i];
 						this[i] = temporaryItem;
 					}
@@ -89,7 +89,7 @@ namespace DevExpress.CodeRush.Core.Testing {
 					if (this[i-1].Status != TestState.Failed && this[i].Status == TestState.Failed) {
 						AllItemsSorted = false;
 						// Exchange
-						TestReportItem temporaryItem = this[i-1].Clone();
+						TestReportItem temporaryItem = this[i-1];
 						this[i-1] = this[i];
 						this[i] = temporaryItem;
 					}
