@@ -34,7 +34,7 @@ namespace DevExpress.CodeRush.Core.Testing {
 		}
 
 		public UnitTestAssemblyResolver(string basePath) : this() {
-			_Dirs.Add(basePath);
+			_Instance._Dirs.Add(basePath);
 		}		
 
 		/// <summary>
@@ -187,12 +187,12 @@ namespace DevExpress.CodeRush.Core.Testing {
 		}
 
 		public void RemoveDirectory(string path) {
-			if (!Directory.Exists(path)) return;
+			if (string.IsNullOrEmpty(path)) return;
 
 			if (_Instance != null && _Instance._Dirs.Contains(path)){
 				_Instance._Dirs.Remove(path);
 			} else
-				if (_Dirs.Contains(path)) _Dirs.Remove(path);
+				if (_Instance == null && _Dirs.Contains(path)) _Dirs.Remove(path);
 		}		
 
 		public static void AddPath(string path) {
@@ -207,7 +207,7 @@ namespace DevExpress.CodeRush.Core.Testing {
 			if (_Instance != null && !_Instance._Dirs.Contains(path)){
 				_Instance._Dirs.Add(path);
 			} else
-				if (!_Dirs.Contains(path)) _Dirs.Add(path);
+				if (_Instance == null && !_Dirs.Contains(path)) _Dirs.Add(path);
 		}		
 
 		/// <summary>
