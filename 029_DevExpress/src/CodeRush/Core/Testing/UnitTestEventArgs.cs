@@ -76,7 +76,7 @@ namespace DevExpress.CodeRush.Core.Testing {
 		/// </summary>
 		List<IAttributeElement> GetAttributes(string namespaceName, string attributeName, IHasAttributes element, bool canBeDerived) {
 			string fullAttrName = GetFullName(attributeName, namespaceName);
-			if(AttributeCache.GetCachedAttributes(element, fullAttrName) != null)
+			if(!canBeDerived && AttributeCache.GetCachedAttributes(element, fullAttrName) != null)
 				return AttributeCache.GetCachedAttributes(element, fullAttrName);
 			List<IAttributeElement> list = new List<IAttributeElement>();
 			// A quick check that the attribute namespace is in scope. Without derived matching, an
@@ -85,7 +85,8 @@ namespace DevExpress.CodeRush.Core.Testing {
 			foreach(IAttributeElement attribute in element.Attributes) {
 				if(IsAttributeMatch(attribute, attributeName, fullAttrName, canBeDerived)) {
 					list.Add(attribute);
-					AttributeCache.AddCachedAttribute(element, fullAttrName, attribute);
+					if(!canBeDerived)
+						AttributeCache.AddCachedAttribute(element, fullAttrName, attribute);
 				}
 			}
 			return list;
