@@ -786,7 +786,7 @@ namespace DevExpress.CodeRush.Core {
 			return AtStartOfLine(point.Line, point.Offset);
 		}
 		public bool AtEndOfLine(int line, int offset) {
-			return offset >= GetLine(line).Length;
+			return offset > GetLine(line).Length;
 		}
 		public bool AtEndOfLine(SourcePoint point) {
 			return AtEndOfLine(point.Line, point.Offset);
@@ -1524,7 +1524,7 @@ namespace DevExpress.CodeRush.Core {
 		public bool GetSelection(out SourceRange range) {
 			int sl, so, el, eo;
 			bool selection = GetSelectionBounds(out sl, out so, out el, out eo);
-			range = new SourceRange(el, eo, sl, so);
+			range = new SourceRange(sl, so, el, eo);
 			return selection;
 		}
 		public ISourceReader GetSourceReader() {
