@@ -82,6 +82,8 @@ namespace DevExpress.CodeRush.Core
 			get
 			{
 				IVsTextLines buffer = GetBuffer();
+				if (buffer == null)
+					return 0;
 				int lineCount;
 				int result = buffer.GetLineCount(out lineCount);
 				// A failing HRESULT becomes an exception instead of an unset count.
