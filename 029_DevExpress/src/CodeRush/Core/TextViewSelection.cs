@@ -166,7 +166,7 @@ namespace DevExpress.CodeRush.Core
 					if (modifiedLine)
 						sourceLine = this.TextDocument.GetLine(currentLine);
 					else
-						sourceLine = lines[i];
+						sourceLine = line;
 
 					int whiteSpaceCount = CodeRush.StrUtil.GetLeadingWhiteSpaceCharCount(sourceLine);
 					int existingActualColumn = this.TextDocument.OffsetToTabColumn(currentLine, whiteSpaceCount + 1);
