@@ -140,12 +140,11 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         void ehInternalEditorFontChanged(EventArgs e)
         {
-            if (m_ViewsByIndex == null)
-                return;
-            foreach (TextView view in m_ViewsByIndex)
-                view.FontChanged();
+            if (m_ViewsByIndex != null)
+                foreach (TextView view in m_ViewsByIndex)
+                    view.FontChanged();
             m_EditorFontChanging = true;
-            if (m_ViewsByIndex.Count == 0)
+            if (m_ViewsByIndex == null || m_ViewsByIndex.Count == 0)
                 EditorFontUpdated();
         }
 
