@@ -84,7 +84,7 @@ namespace DevExpress.CodeRush.Core {
 
 		#region Operators
 		public override int GetHashCode() {
-			return base.GetHashCode();
+			return _Bounds.GetHashCode();
 		}
 
 		/// <summary>
