@@ -218,8 +218,9 @@ namespace DevExpress.CodeRush.Core
 				return;
 
 			IMenuButton Button = FindOrCreateButton(toolbarItem);
-			if(Button != null)
-				toolbarItem.SetButton(Button);
+			if (Button == null)
+				return;
+			toolbarItem.SetButton(Button);
 
 			bool IsVSCommand = CodeRush.Command.IsVsctDefinedCodeRushCommand(toolbarItem.CommandId);
 
@@ -324,7 +325,7 @@ namespace DevExpress.CodeRush.Core
 				if (Action != null && Action.ToolbarItem != null)
 				{
 					IMenuButton menuButton = button as IMenuButton;
-					if (menuButton != null)
+					if (menuButton != null && Action.ToolbarItem.TransparentBitmap != null)
 						menuButton.SetFace(Action.ToolbarItem.TransparentBitmap.Bitmap, Action.ToolbarItem.TransparentBitmap.MaskBitmap);
 				}
 			}
@@ -394,6 +395,9 @@ namespace DevExpress.CodeRush.Core
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void DisableCodeRush()
 		{
+			if (Bar == null)
+				return;
+
 			// The toggle button stays enabled so CodeRush can be turned back on.
 			foreach (IMenuControl Button in Bar)
 			{
@@ -405,6 +409,9 @@ namespace DevExpress.CodeRush.Core
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void EnableCodeRush()
 		{
+			if (Bar == null)
+				return;
+
 			foreach (IMenuControl Button in Bar)
 			{
 				Action Action = GetAction(Button);
@@ -492,8 +499,8 @@ namespace DevExpress.CodeRush.Core
 
 				// CreateSubKey opens the key if it exists, so repeated saves overwrite the same
 				// value.
-				RegistryKey Key = Registry.CurrentUser.CreateSubKey(STR_RegistryRoot + STR_VS2010ToolBars);
-				Key.SetValue(toolBarName, iValue);
+				using (RegistryKey Key = Registry.CurrentUser.CreateSubKey(STR_RegistryRoot + STR_VS2010ToolBars))
+					Key.SetValue(toolBarName, iValue);
 			}
 			catch (Exception ex)
 			{
@@ -512,8 +519,9 @@ namespace DevExpress.CodeRush.Core
 				// than 1 hides the bar.
 				bool isVisible = true;
 
-				RegistryKey Key = Registry.CurrentUser.OpenSubKey(STR_RegistryRoot + STR_VS2010ToolBars);
-				object value = Key.GetValue(toolBarName);
+				object value;
+				using (RegistryKey Key = Registry.CurrentUser.OpenSubKey(STR_RegistryRoot + STR_VS2010ToolBars))
+					value = Key.GetValue(toolBarName);
 				if (value != null && value.GetType() == typeof(Int32))
 				{
 					if ((int)value == 1)
