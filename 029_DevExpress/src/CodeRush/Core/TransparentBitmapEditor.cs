@@ -14,15 +14,16 @@ namespace DevExpress.CodeRush.Core {
 										 IServiceProvider aProvider,
 										 object aValue) {
 			// Only .bmp files are offered in the dialog.
-			OpenFileDialog openImage = new OpenFileDialog();
-			openImage.Title = "Open Bitmap";
-			openImage.Filter = "Bitmaps (*.bmp)|*.bmp";
-			openImage.FilterIndex = 0;
-			openImage.AddExtension = true;
-			if (openImage.ShowDialog() == DialogResult.OK)
-				return new TransparentBitmap(new Bitmap(openImage.FileName));
-			// If the dialog is cancelled, the base editor hands back the current value unchanged.
-			return base.EditValue(aContext, aProvider, aValue);
+			using (OpenFileDialog openImage = new OpenFileDialog()) {
+				openImage.Title = "Open Bitmap";
+				openImage.Filter = "Bitmaps (*.bmp)|*.bmp";
+				openImage.FilterIndex = 0;
+				openImage.AddExtension = true;
+				if (openImage.ShowDialog() == DialogResult.OK)
+					return new TransparentBitmap(new Bitmap(openImage.FileName));
+				// If the dialog is cancelled, the base editor hands back the current value unchanged.
+				return base.EditValue(aContext, aProvider, aValue);
+			}
 		}
 		public override bool GetPaintValueSupported(System.ComponentModel.ITypeDescriptorContext aContext) {
 			return true;
