@@ -438,6 +438,9 @@ namespace DevExpress.CodeRush.Core
       }
 
       init = DefaultValueGenerator.GetDefaultInitializerForType(type);
+      if (init == null)
+        return initializers;
+
       IElementCollection ctors = SourceModelUtils.GetConstructors(typeElement, true);
       // No constructors gives an empty list, and the caller may then fall back to the default
       // value.
