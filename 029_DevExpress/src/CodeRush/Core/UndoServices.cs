@@ -160,7 +160,7 @@ namespace DevExpress.CodeRush.Core {
 			if (_LastUndoMarker == null) {
 				UndoExecutedArgs.SetValues(_LastDescription);
 			} else {
-				UndoExecutingArgs.SetValues(_LastDescription, true, _LastUndoMarker.Cookie);
+				UndoExecutedArgs.SetValues(_LastDescription, true, _LastUndoMarker.Cookie);
 			}
 			EventNexus.OnUndoExecuted(UndoExecutedArgs);
 			UndoExecutedArgs.ClearValues();
@@ -175,9 +175,10 @@ namespace DevExpress.CodeRush.Core {
 		/// </summary>
 		private bool UndoExecuting() {
 			_LastDescription = LastUndoDescription;
-			// The top unit is only treated as a marker when it implements IUndoMarker; any other
-			// unit leaves _LastUndoMarker null.
-			_LastUndoMarker = GetLastUndoUnit() as IUndoMarker;
+			// The top unit is only treated as a marker when its owner implements IUndoMarker; any
+			// other unit leaves _LastUndoMarker null.
+			IUndoUnitObject lastUnitObj = GetLastUndoUnit() as IUndoUnitObject;
+			_LastUndoMarker = lastUnitObj != null ? lastUnitObj.Owner as IUndoMarker : null;
 			if (_LastUndoMarker == null) {
 				UndoExecutingArgs.SetValues(_LastDescription);
 			} else {
@@ -574,7 +575,9 @@ namespace DevExpress.CodeRush.Core {
 			if (unit == IntPtr.Zero)
 				return null;
 
-			return Marshal.GetObjectForIUnknown(unit);
+			object result = Marshal.GetObjectForIUnknown(unit);
+			Marshal.Release(unit);
+			return result;
 		}
 		/// <summary>
 		/// True only when the marker still exists and is the most recent undo action, meaning no
@@ -903,7 +906,7 @@ namespace DevExpress.CodeRush.Core {
 			if (unit == null)
 				throw new ArgumentNullException("unit");
 			IOleUndoUnit oleUnit = unit.UnitObject as IOleUndoUnit;
-			return UndoTo(oleUnit);
+			return UndoTo(textDoc, oleUnit);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
