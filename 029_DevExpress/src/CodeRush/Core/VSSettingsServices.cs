@@ -806,7 +806,7 @@ namespace DevExpress.CodeRush.Core {
 					break;
 				case AtStartUp.OpenHomePage:
 					if (VersionAtLeast(VisualStudioVersion.VS2005))
-						newValue = 5;
+						newValue = 0;
 					break;
 			}
 
