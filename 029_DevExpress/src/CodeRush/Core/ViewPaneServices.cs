@@ -63,15 +63,17 @@ namespace DevExpress.CodeRush.Core
 		/// </summary>
 		private void CreateViewPanes()
 		{
-			_ViewPanesByID = DictionaryFactory.CreateAdaptiveHash();
-			_AllPanes = new ViewPaneCollection();
+			Hashtable panesByID = DictionaryFactory.CreateAdaptiveHash();
+			ViewPaneCollection allPanes = new ViewPaneCollection();
 			// create new instance of each pane type
 			foreach (ViewPaneType paneType in ViewPaneTypesByID.Values)
 			{
 				ViewPaneBase pane = (ViewPaneBase)Activator.CreateInstance(paneType.RealType);
-				_AllPanes.Add(pane);
-				_ViewPanesByID.Add(paneType.PaneID, pane);
+				allPanes.Add(pane);
+				panesByID.Add(paneType.PaneID, pane);
 			}
+			_ViewPanesByID = panesByID;
+			_AllPanes = allPanes;
 		}
 
 		private string GetID(Type paneType)
