@@ -142,7 +142,7 @@ namespace DevExpress.CodeRush.Core
 		/// </summary>
 		private bool HookMappingChangeEvents()
 		{
-			if (hookState != HookState.Unhooked && !rehook)
+			if (hookState != HookState.Unhooked && (!rehook || LineMapChanging))
 			{
 				return false;
 			}
