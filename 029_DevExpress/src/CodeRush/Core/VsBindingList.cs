@@ -40,8 +40,7 @@ namespace DevExpress.CodeRush.Core
             StringBuilder sb = new StringBuilder();
             foreach (VsBinding binding in this)
             {
-                if (binding.SecondKey == null)
-                    sb.AppendFormat("{0} : {1}", binding.CommandName, binding.FirstKey);
+                sb.AppendFormat("{0} : {1}", binding.CommandName, binding.FirstKey);
                 if (binding.SecondKey != null)
                     sb.AppendFormat(", {0}", binding.SecondKey);
                 sb.Append("\r\n");
