@@ -682,11 +682,11 @@ namespace DevExpress.CodeRush.Core
         }
 
         /// <summary>
-        /// Runs only while a completion list is reported active.
+        /// Runs only while a tip window is reported active.
         /// </summary>
         public void ForceCloseTipWindow()
         {
-            if (!IsIntellisenseActive)
+            if (!IsTipWindowActive)
                 return;
             CodeRush.Command.Execute("Selection.Cancel");
         }
