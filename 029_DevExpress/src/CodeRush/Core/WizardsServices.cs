@@ -159,9 +159,14 @@ namespace DevExpress.CodeRush.Core
                 customParams[5] = String.Empty;
                 customParams[6] = false;
 
-                CodeRush.ApplicationObject.LaunchWizard(vsz, ref customParams);
-
-                File.Delete(vsz);
+                try
+                {
+                    CodeRush.ApplicationObject.LaunchWizard(vsz, ref customParams);
+                }
+                finally
+                {
+                    File.Delete(vsz);
+                }
             }            
         }
         public void LaunchStandardPlugInWizard(EnvDTE.Project aProject, string aItemLocation, string aItemName)
@@ -221,8 +226,14 @@ namespace DevExpress.CodeRush.Core
             customParams[05] = aProjectInstallDirectory;
             customParams[06] = aRunSilent;
 
-            CodeRush.ApplicationObject.LaunchWizard(aTempVSZFileName, ref customParams);
-            File.Delete(aTempVSZFileName);
+            try
+            {
+                CodeRush.ApplicationObject.LaunchWizard(aTempVSZFileName, ref customParams);
+            }
+            finally
+            {
+                File.Delete(aTempVSZFileName);
+            }
         }
         public void LaunchAddItemWizard(string aVSZFileName, string aProjectName, ProjectItems aProjectItems, string aItemLocation, string aItemName, string aProjectInstallDirectory, bool aRunSilent)
         {
@@ -329,8 +340,14 @@ namespace DevExpress.CodeRush.Core
             _params[05] = solutionName;
             _params[06] = runSilent;
 
-            CodeRush.ApplicationObject.LaunchWizard(customFile, ref _params);
-            File.Delete(customFile);
+            try
+            {
+                CodeRush.ApplicationObject.LaunchWizard(customFile, ref _params);
+            }
+            finally
+            {
+                File.Delete(customFile);
+            }
         }
 
         public void LaunchNewProjectWizard(string vszFileName, string projectName, string localDirectory, string installationDirectory, bool exclusive, string solutionName, bool runSilent)
