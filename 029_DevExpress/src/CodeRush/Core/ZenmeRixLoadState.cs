@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.Core {
 		Unloaded = 0,
 		Loading = 1,
 		Loaded = 2,
-		Unloading = 1
+		Unloading = 3
 	}
 	#endregion
 }
