@@ -138,14 +138,20 @@ namespace DevExpress.CodeRush.Core
         /// </summary>
         private void AsyncFarHandler()
         {
-            AsyncFarRequest request = this.DequeueRequest();
-            while (request != null)
+            while (true)
             {
+                AsyncFarRequest request;
+                lock (this)
+                {
+                    request = this.DequeueRequest();
+                    if (request == null)
+                    {
+                        StopThread();
+                        return;
+                    }
+                }
                 this.HandleAsyncFarRequest(request);
-                request = this.DequeueRequest();
             }
-
-            this.StopFarThread();
         }
 
         private void HandleAsyncFarRequest(AsyncFarRequest request)
@@ -164,7 +170,11 @@ namespace DevExpress.CodeRush.Core
             }
             finally
             {
-                this.CurrentRequest = null;
+                lock (this)
+                {
+                    if (_CurrentRequest == request)
+                        _CurrentRequest = null;
+                }
             }
         }
 
