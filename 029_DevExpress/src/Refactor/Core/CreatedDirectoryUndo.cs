@@ -29,9 +29,10 @@ namespace DevExpress.Refactor.Core
                 if (doc == null)
                     continue;
 
-                // Any document whose full name contains the path is closed, so it is closed before
+                // Any document under the directory is closed, so it is closed before
                 // the delete.
-                if (doc.FullName.IndexOf(_DirectoryPath) >= 0)
+                string dirPrefix = _DirectoryPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                if (doc.FullName.StartsWith(dirPrefix, StringComparison.OrdinalIgnoreCase))
                 {
                     doc.Close();
                 }
@@ -56,7 +57,7 @@ namespace DevExpress.Refactor.Core
         }
         protected override string Description
         {
-            get { return String.Format("Created {0}", Path.GetDirectoryName(_DirectoryPath)); }
+            get { return String.Format("Created {0}", _DirectoryPath); }
         }
     }
 }
