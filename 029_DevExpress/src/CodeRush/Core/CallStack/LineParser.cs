@@ -411,7 +411,7 @@ namespace DevExpress.CodeRush.Core.CallStack {
 				   MemberHasParameters != other.MemberHasParameters) 
 				   return false; 
 			// Type equality was already checked above; this adds TypeInfo's own merge test on top.
-			if (!Type.CanMerge(other.Type)) 
+			if (!(Type ?? TypeInfo.Empty).CanMerge(other.Type ?? TypeInfo.Empty)) 
 				return false; 
 			if (IsAnonymousMethodCall && AnonymousMethodCounter != other.AnonymousMethodCounter) 
 				return false; 
@@ -431,7 +431,7 @@ namespace DevExpress.CodeRush.Core.CallStack {
 				for (int i = 0; i < Parameters.Count; i++) {
 					ParameterInfo param1 = Parameters[i]; 
 					ParameterInfo param2 = other.Parameters[i]; 
-					if (!param1.Type.CanMerge(param2.Type))
+					if (!(param1.Type ?? TypeInfo.Empty).CanMerge(param2.Type ?? TypeInfo.Empty))
 						return false;
 				}
 			} 
@@ -534,7 +534,7 @@ namespace DevExpress.CodeRush.Core.CallStack {
 			sb.AppendFormat("{0}.{1}", Type, MemberName); 
 			if (IsAnonymousMethodCall) 
 				sb.AppendFormat(".AnonymousMethod__{0}", AnonymousMethodCounter); 
-			sb.AppendFormat("({0})", Parameters); 
+			sb.AppendFormat("({0})", string.Join(", ", Parameters ?? Enumerable.Empty<ParameterInfo>())); 
 			if (!String.IsNullOrEmpty(FileName)) 
 				sb.AppendFormat(" in {0}", FileName); 
 			if (LineNumber != null) 
