@@ -76,7 +76,8 @@ namespace DevExpress.CodeRush.Core.Testing {
       return true;
     }
     public override int GetHashCode() {
-      return base.GetHashCode();
+      int hash = TypeFullName == null ? 0 : StringComparer.CurrentCulture.GetHashCode(TypeFullName);
+      return unchecked(hash * 31 + (Name == null ? 0 : StringComparer.CurrentCulture.GetHashCode(Name)));
     }
     public override string ToString() {
       if (string.IsNullOrEmpty(Name))
