@@ -226,7 +226,7 @@ namespace DevExpress.CodeAnalysis.CrossLanguage.Refactorings.DecomposeParameter 
 					string parameterName = parameterSymbol.Name;
 					argument = args
 						.OfType<SimpleArgumentSyntax>()
-						.FirstOrDefault(x => x.IsNamed && x.NameColonEquals.Name.GetText().ContentEquals(SourceText.From(parameterName)));
+						.FirstOrDefault(x => x.IsNamed && string.Equals(x.NameColonEquals.Name.Identifier.ValueText, parameterName, StringComparison.OrdinalIgnoreCase));
 					if(argument == null)
 						argument = args[parameterIndex];
 					if(argument is SimpleArgumentSyntax) {
