@@ -412,6 +412,7 @@ namespace DevExpress.CodeAnalysis.Refactorings.AddParameter {
             var languageService = AddParameterLanguageService.GetLanguageHelper(document);
             if(languageService == null) return null;
             SyntaxNode parameterType = languageService.GetParameterType(parameter);
+            if(parameterType == null) return Tuple.Create("object", (ITypeSymbol)null);
             var typeSym = semanticModel?.GetSymbolInfo(parameterType).Symbol as ITypeSymbol;
             string convertedTypeName = null;
             if(typeSym!=null){
