@@ -34,7 +34,7 @@ namespace DevExpress.Refactor.Core
         }
         protected override string Description
         {
-            get { return String.Format("Deleted {0}", Path.GetDirectoryName(_DirectoryPath)); }
+            get { return String.Format("Deleted {0}", _DirectoryPath); }
         }
     }
 }
