@@ -29,8 +29,7 @@ namespace Refactor_Files
         {
             get
             {
-                // The text names the parent directory of the path.
-                return String.Format("Created {0}", Path.GetDirectoryName(_Path));
+                return String.Format("Created {0}", _Path);
             }
         }
     }

@@ -29,7 +29,7 @@ namespace Refactor_Files
         {
             get
             {
-                return String.Format("Deleted {0}", Path.GetDirectoryName(_Path));
+                return String.Format("Deleted {0}", _Path);
             }
         }
     }
