@@ -41,5 +41,14 @@ class C {
 
 			Assert.Equal(new[] { "memoryStream" }, names);
 		}
+
+		[Fact]
+		public void StatisticsCountLocalsDeclaredInsideALocalsInitializer() {
+			SyntaxNode root = Microsoft.CodeAnalysis.CSharp.CSharpSyntaxTree.ParseText("class C {\n\tvoid M() {\n\t\tSystem.Func<int> f = () => { int count = 1; return count; };\n\t}\n}").GetRoot();
+			var stats = new CSNamingSuggestionsStatsCollector().Collect(root);
+			var ints = stats.GetTypeRepository(DeclarationType.Local, "int");
+			Assert.NotNull(ints);
+			Assert.Equal(1, ints["count"]);
+		}
 	}
 }
