@@ -27,5 +27,16 @@ namespace CoreTests {
 			Assert.Equal("C:\\src\\Calc.cs", add.FileName);
 			Assert.Equal("Main", stack[1].MemberName);
 		}
+
+		[Fact]
+		public void ReadsAValueInBracesWhole() {
+			// The debugger's call stack window shows a structure's value in braces, commas included.
+			StackLineInfo move = CallStackParser.ParseCallStackLine(
+				"MyApp.exe!MyApp.Board.Move(MyApp.Cell from = {Row=1, Column=2}, int steps = 3) Line 12 C#");
+
+			Assert.Equal(new[] { "from", "steps" }, move.Parameters.Select(p => p.Name));
+			Assert.Equal("{Row=1, Column=2}", move.Parameters[0].Value);
+			Assert.Equal("3", move.Parameters[1].Value);
+		}
 	}
 }
