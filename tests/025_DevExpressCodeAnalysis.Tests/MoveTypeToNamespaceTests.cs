@@ -64,5 +64,24 @@ namespace DevExpress.CodeAnalysis.Tests {
 			Assert.Equal("namespace Target\n{\n    class Node\n    {\n        Node next;\n    }\n}\n\nnamespace Target\n{\n    class Other { Node first; }\n}\n", TextOf(solution.GetDocument(document.Id)));
 			Assert.Empty(solution.Projects.Single().GetCompilationAsync().Result.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error));
 		}
+
+		[Fact]
+		public void ImportsTheOldNamespaceForATypeMovedInVisualBasic() {
+			var workspace = new AdhocWorkspace();
+			var project = workspace.AddProject("App", LanguageNames.VisualBasic)
+				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location))
+				.WithCompilationOptions(new Microsoft.CodeAnalysis.VisualBasic.VisualBasicCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+			string text = "Namespace Old\n    Public Class Mover\n        Dim s As Stay\n    End Class\n    Public Class Stay\n    End Class\nEnd Namespace\nNamespace Target\n    Public Class Other\n    End Class\nEnd Namespace\n";
+			var document = AddDocument(ref project, "Types.vb", text);
+			Assert.True(workspace.TryApplyChanges(project.Solution));
+
+			var context = RefactoringContext.Setup(workspace.CurrentSolution.GetDocument(document.Id), new TextSpan(text.IndexOf("Mover"), 0));
+			var action = MoveTypeToNamespaceRefactoring.GetActionsAsync(context).Result.Single(a => a.Caption == "Target");
+			Assert.True(CodeActionHandler.Apply(action.Apply(context).Result, "Move Type to Namespace"));
+
+			var solution = workspace.CurrentSolution;
+			Assert.StartsWith("Imports Old\n", TextOf(solution.GetDocument(document.Id)));
+			Assert.Empty(solution.Projects.Single().GetCompilationAsync().Result.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error));
+		}
 	}
 }
