@@ -599,7 +599,8 @@ namespace DevExpress.CodeRush.Engine {
             else
                 CreateButton(container);
 
-            // _MenuButton can still be null here if CreateButton failed.
+            if (_MenuButton == null)
+                return null;
             _MenuButton.MoveTo(position);
             return _MenuButton;
         }
