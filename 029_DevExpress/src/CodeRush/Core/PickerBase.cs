@@ -426,7 +426,7 @@ namespace DevExpress.CodeRush.Core
 		[System.Obsolete("Use PickerBase.MoveDown"), EditorBrowsable(EditorBrowsableState.Never)]
 		public void JumpDown(int step)
 		{
-			MoveUp(step);
+			MoveDown(step);
 		}
 		#endregion
 	}
