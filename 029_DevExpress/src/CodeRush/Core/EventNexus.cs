@@ -383,13 +383,16 @@ namespace DevExpress.CodeRush.Core {
 		public static void RemoveHandlers(Hashtable handlers) {
 			if (!g_Started) return;
 			if (_Handlers == null || handlers == null) return;
-			foreach (ArrayList contenders in _Handlers) {
+			for (int k = 0; k < _Handlers.Length; k++) {
+				ArrayList contenders = _Handlers[k];
 				if (contenders != null) {
 					for (int i = contenders.Count - 1; i >= 0; i--) {
 						object item = contenders[i];
 						if (item != null && handlers.ContainsKey(item))
 							contenders.RemoveAt(i);
 					}
+					if (contenders.Count == 0)
+						_Handlers[k] = null;
 				}
 			}
 		}
