@@ -50,6 +50,16 @@ namespace CoreTests {
 		}
 	}
 
+	/// <summary>
+	/// An extension a plug-in declares: it registers under its category when its designer init ends.
+	/// </summary>
+	class ProbeExtension : ExtensionBase {
+		public ProbeExtension(string name) {
+			ExtensionName = name;
+		}
+		protected override string ExtensionCategory { get { return "Probes"; } }
+	}
+
 	public class LifecycleTests {
 		[Fact]
 		public void CoreInitializesAndFinalizesServicesWithTheirCause() {
@@ -130,6 +140,20 @@ namespace CoreTests {
 			EventNexus.OnFeatureInvoked("Refactoring", "second");
 
 			Assert.Equal(new[] { "Navigation" }, plugIn.Features);
+		}
+
+		[Fact]
+		public void DisposedExtensionIsNoLongerFoundByName() {
+			Core.Start();
+			ProbeExtension extension = new ProbeExtension("Probe");
+			ISupportInitialize init = extension;
+			init.BeginInit();
+			init.EndInit();
+			Assert.Equal(new PlugInExtension[] { extension }, CodeRush.PlugInExtensions.Find("Probes", "Probe"));
+
+			extension.Dispose();
+
+			Assert.Empty(CodeRush.PlugInExtensions.Find("Probes", "Probe"));
 		}
 	}
 }
