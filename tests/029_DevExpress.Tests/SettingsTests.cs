@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using DevExpress.CodeRush.Core;
@@ -46,6 +47,25 @@ namespace CoreTests {
 				Assert.Equal(2, storage.ReadInt32("Format", "Indent", 0));
 				storage.LanguageID = "CSharp";
 				Assert.Equal(8, storage.ReadInt32("Format", "Indent", 8));
+			}
+		}
+
+		[Fact]
+		public void SubfoldersAreListedAndDeletedByTheirOwnNames() {
+			Core.Start();
+			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Folders")) {
+				storage.FolderName = "A";
+				storage.FolderName = "AB";
+				storage.FolderName = "A_B_C";
+				storage.FolderName = string.Empty;
+				// A folder two levels down shows as the child between, under its full name.
+				System.Collections.Hashtable children = storage.GetSubFolders("A");
+				Assert.Equal(1, children.Count);
+				Assert.True(children.ContainsKey("A_B"));
+				// Deleting "A" takes its subfolders but not "AB", which only starts with the same letter.
+				storage.DeleteFolder("A");
+				Assert.True(storage.GetRootFolders().ContainsKey("AB"));
+				Assert.False(storage.GetRootFolders().ContainsKey("A"));
 			}
 		}
 
@@ -138,6 +158,20 @@ namespace CoreTests {
 			SettingsTree settings = SettingsManager.LoadFromFile("Editor", "Colors", Path.Combine(converted, "Editor", "Colors.xml"));
 			Assert.Equal("Navy", settings.Read("Editor", "Colors", "", "Appearance", "Back", null));
 			Assert.Equal(3, settings.Read<int>("Editor", "Colors", "", "Appearance", "Width", 0));
+		}
+
+		[Fact]
+		public void ProviderDisabledInOneListIsNotEnabled() {
+			Core.Start();
+			ProvidersListOptions.SetRefactoringsList(new List<ProvidersListItem> { new ProvidersListItem("Probe Refactoring", "Probe Refactoring", false) });
+			try {
+				Assert.False(ProvidersListOptions.IsRefactoringEnabled("Probe Refactoring"));
+				Assert.False(ProvidersListOptions.IsEnabled("Probe Refactoring"));
+				Assert.True(ProvidersListOptions.IsEnabled("Other Provider"));
+			}
+			finally {
+				ProvidersListOptions.SetRefactoringsList(null);
+			}
 		}
 
 		[Fact]
