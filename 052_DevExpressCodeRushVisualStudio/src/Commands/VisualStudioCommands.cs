@@ -250,8 +250,7 @@ namespace DevExpress.CodeRush.VisualStudio.Commands
             bool failed = ErrorHandler.Failed(nameMapping.MapNameToGUIDID(commandName, out cmdGroupGuid, out cmdId));
             if (failed || cmdId == 0)
             {
-                // A dotted name that fails the first lookup is not retried and goes on to the
-                // group check with whatever the failed call left in the out values.
+                // A dotted name that fails the first lookup is not retried and returns null.
                 if (commandName.IndexOf(".") == -1)
                 {
                     // With a null or empty prefix this retries a name that starts with a dot, for
@@ -261,6 +260,8 @@ namespace DevExpress.CodeRush.VisualStudio.Commands
                     if (failed || cmdId == 0)
                         return null;
                 }
+                else
+                    return null;
             }
 
             if (cmdGroupGuid != this.cmdGroup)
