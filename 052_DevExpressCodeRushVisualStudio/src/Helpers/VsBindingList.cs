@@ -88,11 +88,8 @@ namespace DevExpress.CodeRush.VisualStudio.Helpers
             foreach (VsShortcut binding in this)
             {
                 // Output looks like "Edit.Find : Ctrl+F" with ", <second>" added for two-chord
-                // bindings. Nothing writes the command name when there is a second key.
-                if (binding.SecondKey == null)
-                {
-                    sb.AppendFormat("{0} : {1}", binding.CommandName, binding.FirstKey);
-                }
+                // bindings.
+                sb.AppendFormat("{0} : {1}", binding.CommandName, binding.FirstKey);
                 if (binding.SecondKey != null)
                 {
                     sb.AppendFormat(", {0}", binding.SecondKey);
