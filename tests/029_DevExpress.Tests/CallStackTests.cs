@@ -38,5 +38,16 @@ namespace CoreTests {
 			Assert.Equal("{Row=1, Column=2}", move.Parameters[0].Value);
 			Assert.Equal("3", move.Parameters[1].Value);
 		}
+
+		[Fact]
+		public void PrintsAndMergesFrames() {
+			CallStackInfo stack = CallStackParser.ParseStackTrace(
+				"   at MyApp.Calc.Add(Int32 a, Int32 b) in C:\\src\\Calc.cs:line 12");
+			Assert.Equal("MyApp.Calc.Add(Int32 a, Int32 b) in C:\\src\\Calc.cs line 12", stack[0].ToString());
+
+			// Lines that only carry text have no type and still merge with each other.
+			StackLineInfo end = CallStackParser.ParseCallStackLine("--- End of inner exception stack trace ---");
+			Assert.True(end.CanMerge(CallStackParser.ParseCallStackLine("--- End of inner exception stack trace ---")));
+		}
 	}
 }
