@@ -71,9 +71,11 @@ namespace DevExpress.CodeRush.Core.Testing {
       if (dirs == null || dirs.Length == 0)
         return string.Empty;
       foreach (DirectoryInfo item in dirs) {
-        FileInfo[] result = item.GetFiles(dllName, SearchOption.AllDirectories);
-        if (result != null && result.Length > 0)
-          return result[0].FullName;
+        try {
+          FileInfo[] result = item.GetFiles(dllName, SearchOption.AllDirectories);
+          if (result != null && result.Length > 0)
+            return result[0].FullName;
+        } catch (UnauthorizedAccessException) { }
       }
       return string.Empty;
     }
