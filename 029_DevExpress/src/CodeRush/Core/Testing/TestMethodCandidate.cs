@@ -119,7 +119,7 @@ namespace DevExpress.CodeRush.Core.Testing {
 
     public class TestMethodWithParametrizedFixture : TestMethodDynamic {
         public TestMethodWithParametrizedFixture(ITypeElement type, NativeTestMethod nativeMethod, string projectName, UnitTestProvider provider) : base(type, nativeMethod, projectName, provider) {
-            if(type == null || nativeMethod == null) {
+            if(type == null || nativeMethod == null || nativeMethod.Name == null) {
                 return;
             }
             // Looks the member up by its name without arguments so that the test gets the name
