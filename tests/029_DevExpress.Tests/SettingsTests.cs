@@ -187,5 +187,16 @@ namespace CoreTests {
 			File.WriteAllLines(path, new[] { "Key=before any section" });
 			Assert.Throws<FormatException>(() => new IniFile(path));
 		}
+
+		[Fact]
+		public void DamagedBinarySettingsAreReadFromTheirXmlCopy() {
+			Core.Start();
+			string path = Path.Combine(Core.SettingsHome, "Saved", "Words.bin");
+			CodeRush.Serialization.SmartSave(new System.Collections.ArrayList { "one", "two" }, path);
+			File.WriteAllText(path, "damaged");
+			System.Collections.ArrayList loaded = CodeRush.Serialization.SmartLoad(path) as System.Collections.ArrayList;
+			Assert.NotNull(loaded);
+			Assert.Equal(new object[] { "one", "two" }, loaded.ToArray());
+		}
 	}
 }
