@@ -71,5 +71,26 @@ namespace FeatureAdvisorTests
 			Assert.Equal("v", contents.AddSourceTemplate(new Template("v?Type?a?Type?"), languageLists));
 			Assert.Equal(new[] { "iai", "sas" }, contents.Select(content => content.Name).ToArray());
 		}
+
+		[Fact]
+		public void ImportIntoACategoryOfTheSameName_MovesItsTemplatesThere()
+		{
+			TemplateCategory existing = new TemplateCategory();
+			existing.Name = "Loops";
+			TemplateCategoryCollection categories = new TemplateCategoryCollection();
+			categories.Add(existing);
+			TemplateCategory imported = new TemplateCategory();
+			imported.Name = "Loops";
+			Template template = new Template("fe");
+			imported.Templates.Add(template);
+			TemplateCategoryCollection importedCategories = new TemplateCategoryCollection();
+			importedCategories.Add(imported);
+
+			categories.ImportCategories(importedCategories);
+
+			Assert.Equal(1, categories.Count);
+			Assert.Same(template, existing.Templates[0]);
+			Assert.Same(existing, template.Category);
+		}
 	}
 }
