@@ -73,6 +73,16 @@ namespace FeatureAdvisorTests
 		}
 
 		[Fact]
+		public void TemplateEditorSyntax_IsBuiltForALanguageAndTakesTheTextCommandBlocks()
+		{
+			StartTemplateEngine();
+			// The editor page builds its syntax from the language's file under the settings folder.
+			LanguageSyntaxExtension syntax = new LanguageSyntaxExtension("CSharp");
+			CodeRush.Templates.AddSyntaxExtensionsForCommands(syntax);
+			CodeRush.Templates.AddSyntaxExtensionsForRegex(syntax);
+		}
+
+		[Fact]
 		public void ImportIntoACategoryOfTheSameName_MovesItsTemplatesThere()
 		{
 			TemplateCategory existing = new TemplateCategory();
