@@ -47,7 +47,7 @@ namespace DevExpress.ZenmeRix.Achievements {
 						Double value2;
 						// A new NumberFormatInfo formats like the invariant culture, so '.' is the
 						// decimal separator.
-						if (Double.TryParse(txtValue, System.Globalization.NumberStyles.Number, new System.Globalization.NumberFormatInfo(), out value2)) {
+						if (Double.TryParse(txtValue, System.Globalization.NumberStyles.Number | System.Globalization.NumberStyles.AllowExponent, new System.Globalization.NumberFormatInfo(), out value2)) {
 							result = value2;
 						}
 						break;
@@ -109,12 +109,15 @@ namespace DevExpress.ZenmeRix.Achievements {
 			return (T)result;
 		}
 		/// <summary>
-		/// Moves forward to the next element named name at any depth, skipping everything in
-		/// between. On false the reader has run to the end of the document.
+		/// Stays on the current element if it is named name, else moves forward to the next element
+		/// named name at any depth, skipping everything in between. On false the reader has run to
+		/// the end of the document.
 		/// </summary>
 		public static bool SkipToProperty(XmlTextReader reader, string name) {
 			if ((reader == null) || (string.IsNullOrEmpty(name)))
 				return false;
+			if ((reader.NodeType == XmlNodeType.Element) && (reader.Name == name))
+				return true;
 			while (reader.Read()) {
 				if (reader.NodeType == XmlNodeType.Element)
 					if (reader.Name == name)
