@@ -111,8 +111,8 @@ namespace DevExpress.ZenmeRix.Adornments {
 				}
 		}
 		/// <summary>
-		/// A document is peeked and dequeued only after its adornments are synced. An abort leaves
-		/// it at the head for the next pass.
+		/// A document is peeked and dequeued only after its adornments are synced or its decoration
+		/// throws. An abort leaves it at the head for the next pass.
 		/// </summary>
 		void DecorateDocuments() {
 			while (true) {
@@ -129,6 +129,7 @@ namespace DevExpress.ZenmeRix.Adornments {
 					Dequeue();
 				} catch (Exception ex) {
 					DevExpress.CodeRush.Diagnostics.Messages.Log.SendException(ex);
+					Dequeue();
 				}
 			}
 		}
