@@ -139,6 +139,8 @@ namespace DevExpress.ZenmeRix.Adornments {
     }
 
     void AddAdornments(string holderName, AdornmentList adornments) {
+      if (adornments == null)
+        return;
       List<TextDocumentAdornment> documentAdornments = new List<TextDocumentAdornment>();
       foreach (var adornmentBase in adornments) {
         var adornment = adornmentBase as TextDocumentAdornment;
@@ -418,8 +420,10 @@ namespace DevExpress.ZenmeRix.Adornments {
     public void Close() {
       if (_AdornmentHolders != null) {
         DocumentAdornmentsHolder[] adornmentHolders = GetHolders();
-        foreach (var holder in adornmentHolders)
+        foreach (var holder in adornmentHolders) {
           holder.Clear();
+          holder.Changed -= ehHolderChanged;
+        }
         _AdornmentHolders.Clear();
         _AdornmentHolders = null;
       }
