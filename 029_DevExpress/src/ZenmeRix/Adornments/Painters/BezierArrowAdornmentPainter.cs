@@ -271,8 +271,12 @@ namespace DevExpress.ZenmeRix.Adornments.Painters
             // Inverted swaps which rectangle the arrow leaves from and which one it points at.
             Rect startRect = Inverted ? geometry.EndRect : geometry.StartRect;
             Rect endRect = Inverted ? geometry.StartRect : geometry.EndRect;
+            double rotation = _ControlPointRotation;
+            double deltaX = _DeltaX;
             CalculateStartAndStopPoints(startRect, endRect);
             CalculatePoints();
+            _ControlPointRotation = rotation;
+            _DeltaX = deltaX;
             PaintLine(context);
             PaintCap(context);
         }
