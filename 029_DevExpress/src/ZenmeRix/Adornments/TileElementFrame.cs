@@ -71,6 +71,8 @@ namespace DevExpress.ZenmeRix.Adornments {
             return _BaseBinding;
         }
         public virtual ElementFrameGeometry CalculateGeometry() {
+            if (_BaseBinding == null)
+                return ElementFrameGeometry.Zero;
             ElementFrameGeometry bindingGeometry = _BaseBinding.CalculateGeometry();
             ElementFrameGeometry tileGeometry = CalculateTileGeometry(bindingGeometry);
             // A zero tile geometry falls back to the base frame's own geometry.
