@@ -1247,6 +1247,21 @@ namespace DevExpress.ZenmeRix.TextBuffers
             return g_DisposeMethod;
         }
 
+        private static void DisposeEditArray(object editArray)
+        {
+            MethodInfo disposeMethod = GetDisposeMethod();
+            if (disposeMethod == null)
+                return;
+            try
+            {
+                disposeMethod.Invoke(editArray, null);
+            }
+            catch (Exception ex)
+            {
+                Log.SendException("Exception occurred while invoking Microsoft.VisualStudio.Package.EditArray.Dispose()", ex);
+            }
+        }
+
         private object GetSource(object languageServiceObj, IVsTextLines buffer)
         {
             MethodInfo method = GetGetSourceMethod();
@@ -1302,11 +1317,15 @@ namespace DevExpress.ZenmeRix.TextBuffers
                 catch (Exception ex)
                 {
                     Log.SendException("Exception occurred while invoking Microsoft.VisualStudio.Package.Source.ReformatSpan()", ex);
+                    DisposeEditArray(editArray);
                     return FormatResult.Failure;
                 }
                 MethodInfo applyEditsMethod = GetApplyEditsMethod();
                 if (applyEditsMethod == null)
+                {
+                    DisposeEditArray(editArray);
                     return FormatResult.Failure;
+                }
                 try
                 {
                     applyEditsMethod.Invoke(editArray, null);
@@ -1314,6 +1333,7 @@ namespace DevExpress.ZenmeRix.TextBuffers
                 catch (Exception ex)
                 {
                     Log.SendException("Exception occurred while invoking Microsoft.VisualStudio.Package.EditArray.ApplyEdits()", ex);
+                    DisposeEditArray(editArray);
                     return FormatResult.Failure;
                 }
                 MethodInfo disposeMethod = GetDisposeMethod();
@@ -1663,6 +1683,7 @@ namespace DevExpress.ZenmeRix.TextBuffers
                 // for example, len 100 allocates 202 bytes. PtrToStringUni stops at the first null
                 // character.
                 IntPtr pszText = Marshal.AllocCoTaskMem((len + 1) * 2);
+                Marshal.WriteInt16(pszText, len * 2, 0);
 
                 try
                 {
