@@ -39,13 +39,13 @@ namespace DevExpress.ZenmeRix.TextBuffers
 				m_ByFullName = DictionaryFactory.CreateAdaptiveHash(StringComparer.InvariantCultureIgnoreCase);
 			}
 
+			// A duplicate full name with a new cookie throws here, before the buffer enters the
+			// cookie map or the list, so the stores stay in step.
+			m_ByFullName.Add(buffer.FullName, buffer);
+			m_ByDocCookie.Add(buffer.DocCookie, buffer);
 			// The index comes from the list position, so buffers added in order get 0, 1, 2 and so
 			// on.
 			buffer.SetIndex(m_ByIndex.Add(buffer));
-			m_ByDocCookie.Add(buffer.DocCookie, buffer);
-			// A duplicate full name with a new cookie throws here, after the buffer is already in
-			// the list and the cookie map, which leaves the stores out of step.
-			m_ByFullName.Add(buffer.FullName, buffer);
 			return buffer.Index;
 		}
 
@@ -180,7 +180,9 @@ namespace DevExpress.ZenmeRix.TextBuffers
 
 			TextBuffer buffer = (TextBuffer)m_ByFullName[oldFullName];
 			// The cookie map and the list still point to the same buffer, so only the name map is
-			// rekeyed. If the new name is already taken, Add throws after the old key is gone.
+			// rekeyed. If the new name is already taken by another buffer, nothing is changed.
+			if (m_ByFullName.Contains(newFullName) && m_ByFullName[newFullName] != buffer)
+				throw new ArgumentException("TextBuffer already exists in collection", "newFullName");
 			m_ByFullName.Remove(oldFullName);
 			buffer.SetFullName(newFullName);
 			m_ByFullName.Add(newFullName, buffer);
