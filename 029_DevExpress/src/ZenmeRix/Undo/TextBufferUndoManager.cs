@@ -67,7 +67,7 @@ namespace DevExpress.ZenmeRix.Undo
 		
 		private int PositionToIndex(int position)
 		{
-			return Math.Abs(m_UndoManager.UndoCount - 1 - position);
+			return m_UndoManager.UndoCount - 1 - position;
 		}
 		
 		private int GetIndexOfLinkedUndo(Guid id) 
@@ -157,7 +157,7 @@ namespace DevExpress.ZenmeRix.Undo
 			int index = GetIndexOfLinkedUndo(id);
 			// Callers must first check that the id participates; otherwise the index is -1.
 			Debug.Assert(index >= 0);
-			if (index == 0)
+			if (index <= 0)
 				return;
 			// The step just above the linked one is index - 1. With index 3 this is index 2, so
 			// the linked step becomes the top.
