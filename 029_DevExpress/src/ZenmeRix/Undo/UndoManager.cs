@@ -124,9 +124,11 @@ namespace DevExpress.ZenmeRix.Undo
                 for (int i = 0; i < units.Length; i++)
                 {
                     var action = GetUndoRedoActionFromOleUnit(units[i]);
-                    // This cast throws if GetUndoRedoActionFromOleUnit returned null, which
-                    // happens when a unit implements neither the interop interface nor one of the
-                    // reflected interface names.
+                    // GetUndoRedoActionFromOleUnit returns null when a unit implements neither the
+                    // interop interface nor one of the reflected interface names; such units are
+                    // left out of the result.
+                    if (action == null)
+                        continue;
                     var access = (IUndoRedoActionAccess)action;
                     // Index and Type are stamped here so Undo and Redo can later check that the
                     // action still sits at the same position on the same stack.
@@ -134,7 +136,7 @@ namespace DevExpress.ZenmeRix.Undo
                     access.SetType(type);
                     result[i] = action;
                 }
-                return result;
+                return result.Where(a => a != null).ToArray();
             }
             finally
             {
