@@ -231,6 +231,12 @@ namespace DevExpress.ZenmeRix.Undo
             EventNexus.CommandExecuting -= ehCommandExecuting;
             EventNexus.CommandExecuted -= ehCommandExecuted;
             EventNexus.EditorIdle -= ehEditorIdle;
+            LinkedUndoAborted();
+            foreach (LinkedUndoTransaction transaction in m_Transactions.Values)
+            {
+                if (!transaction.IsDisposed && !transaction.IsDisposing)
+                    transaction.Dispose();
+            }
             m_Transactions = null;
             m_ExecutingActionStack = null;
         }
@@ -511,7 +517,11 @@ namespace DevExpress.ZenmeRix.Undo
                             ((LinkedUndoTransaction)linkedUndoTransactions[i]).UnblockTextBuffers(undoManager);
                     }
                     else
+                    {
+                        m_ExecutingActionStack.Pop();
+                        m_ExecutingActionStack.Push(new ExecutingAction(actions[actions.Length - 1].Description, true));
                         return true;
+                    }
                 }
             }
 
