@@ -29,6 +29,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core {
 		}
 		public void Clear() {
 			this.activeSpans.Clear();
+			this.activeLineSpans.Clear();
 			this.ArgumentsSpan = default(TextSpan);
 		}
 		/// <summary>
