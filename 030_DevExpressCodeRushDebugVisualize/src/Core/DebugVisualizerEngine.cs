@@ -304,7 +304,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core {
 				// intact.
 				if ((wasLeavingScope || IsActiveScopeChanged(context)) && activeContext != null) {
 					var scope = activeContext.Scope;
-					if (activeContext.CurrentStatementLineSpan.Contains(scope.EndTraceLine, scope.EndTraceColumn)) {
+					if (scope != null && activeContext.CurrentStatementLineSpan.Contains(scope.EndTraceLine, scope.EndTraceColumn)) {
 						if (tracingScopes.Count > 0 && object.Equals(tracingScopes.Peek(), scope))
 							tracingScopes.Pop();
 						OnScopeLeft(scope);
@@ -317,7 +317,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core {
 					// When the innermost sentinel shares its id with the hit scope, real entries
 					// with that id are popped from the top. This stops at the first entry with
 					// another id.
-					if (topScope.IsSentinel && topScope.Id == context.Scope.Id) {
+					if (topScope.IsSentinel && context.Scope != null && topScope.Id == context.Scope.Id) {
 						// Only non-sentinel entries are counted. For example, a stack of [sentinel
 						// A, A, A] gives count 2. The loop then pops the sentinel, then one A, and
 						// count reaches 0.
@@ -332,9 +332,9 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core {
 							Log.SendError("DV: Sentinel scopes count mismatch");
 					}
 				}
-				// The current scope is pushed only when it is not already on top, so repeated
-				// steps within one scope do not grow the stack.
-				if (tracingScopes.Count == 0 || !object.Equals(tracingScopes.Peek(), context.Scope))
+				// The current scope is pushed only when there is one and it is not already on top,
+				// so repeated steps within one scope do not grow the stack.
+				if (context.Scope != null && (tracingScopes.Count == 0 || !object.Equals(tracingScopes.Peek(), context.Scope)))
 					tracingScopes.Push(context.Scope);
 
 				// Tracing tracepoints are deleted once a statement is hit, so their messages only
