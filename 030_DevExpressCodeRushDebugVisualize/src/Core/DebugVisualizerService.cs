@@ -502,8 +502,9 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core {
 					// The mouse is moved onto the focused expression's value adornment so the data
 					// tip appears there.
 					Point p = expressionVisualizerEngine.FocusedExpression.VisualInfo.ValueAdornment.GetLocation(textView);
-					WPFHelper.SetMousePosition(textView.ToScreenPoint(p));
-					debugVisualizerEngine.ShowDataTip(expressionVisualizerEngine.FocusedExpression.SourceCode, p);
+					Point screenPoint = textView.ToScreenPoint(p);
+					WPFHelper.SetMousePosition(screenPoint);
+					debugVisualizerEngine.ShowDataTip(expressionVisualizerEngine.FocusedExpression.SourceCode, screenPoint);
 				} else {
 					IDebuggerContext context = lastProcessedContext;
 					int caretPosition = textView.Caret.CaretPosition;
@@ -592,7 +593,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core {
 			root = tree?.GetNodeFor(location);
 			if (tree == null || root == null)
 				return; // something nasty happened since the menu opened
-			await tree.EvaluateAsync(VisualInfoFactory, OptionsProvider, context.StackFrame, context.CodeGenerator, context.GetSymbolCache(), EvaluateExpressionReason.ManualRefresh, Output, root).ConfigureAwait(true);
+			await tree.EvaluateAsync(VisualInfoFactory, OptionsProvider, context.StackFrame, context.CodeGenerator, context.GetSymbolCache(), reason, Output, root).ConfigureAwait(true);
 			UpdateCurrentElementAdornments(false, tree.ExpressionVisuals);
 		}
 
