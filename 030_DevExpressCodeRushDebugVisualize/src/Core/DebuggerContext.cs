@@ -201,11 +201,15 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core
                 await GetCachedLocalValueAsync(name).ConfigureAwait(false);
             if (value == null)
             {
-                // EvaluateExpressionAsync returns null when there is no stack frame, and awaiting
-                // that throws.
-                var result = await EvaluateExpressionAsync(name, EvaluationOptions.SimpleNameEvaluation).ConfigureAwait(false);
-                if (result.HasValue)
-                    value = result.Value;
+                // EvaluateExpressionAsync returns null when there is no stack frame, so the task
+                // is checked before it is awaited.
+                var task = EvaluateExpressionAsync(name, EvaluationOptions.SimpleNameEvaluation);
+                if (task != null)
+                {
+                    var result = await task.ConfigureAwait(false);
+                    if (result.HasValue)
+                        value = result.Value;
+                }
             }
             return value;
         }
