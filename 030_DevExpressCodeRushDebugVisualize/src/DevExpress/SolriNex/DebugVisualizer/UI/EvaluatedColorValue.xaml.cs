@@ -95,7 +95,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI
                 }
                 // The tooltip only adds something when the text was trimmed; otherwise it is
                 // suppressed.
-                if (!model.Location.IsTextTrimmed)
+                if (model == null || !model.Location.IsTextTrimmed)
                 {
                     e.Handled = true;
                     return;
