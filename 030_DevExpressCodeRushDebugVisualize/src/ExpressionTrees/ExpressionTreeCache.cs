@@ -41,7 +41,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.ExpressionTrees
                 return emptyTreesTask;
             }
             List<ExpressionTree> expressionTrees;
-            if (!expressionTreeCache.TryGetValue(context.Scope, out expressionTrees))
+            if (!expressionTreeCache.TryGetValue(context.NestedScope ?? context.Scope, out expressionTrees))
             {
                 return emptyTreesTask;
             }
