@@ -132,7 +132,12 @@ namespace DevExpress.CodeRush.DebugVisualizer.ExpressionTrees
             // Ancestors of the starting node are never descended into, so moving left from a first
             // child cannot drop back into its own subtree.
             while (result != null && result.Level < startingNode.Level && !startingNode.HasAsParent(result) && result.IsExpanded)
-                result = FindMostRightChild(result);
+            {
+                ExpressionTreeNode child = FindMostRightChild(result);
+                if (child == result)
+                    break;
+                result = child;
+            }
             return result ?? visitingNode;
         }
 
@@ -159,7 +164,12 @@ namespace DevExpress.CodeRush.DebugVisualizer.ExpressionTrees
             if (result == null)
                 result = FindRightSiblingCore(startingNode, visitingNode.Parent);
             while (result != null && result.Level < startingNode.Level && !startingNode.HasAsParent(result) && result.IsExpanded)
-                result = FindMostLeftChild(result);
+            {
+                ExpressionTreeNode child = FindMostLeftChild(result);
+                if (child == result)
+                    break;
+                result = child;
+            }
             return result;
         }
 
