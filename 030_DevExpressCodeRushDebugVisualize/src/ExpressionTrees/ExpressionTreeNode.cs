@@ -67,9 +67,9 @@ namespace DevExpress.CodeRush.DebugVisualizer.ExpressionTrees
 
             if(Parent != null)
             {
-                // Parent changes to CanDisplayChildren can change IsVisible; this subscription is
-                // never removed.
-                Parent.State.CanDisplayChildrenChanged += (s, e) => OnPropertyChanged(isVisibleChanged);
+                // Parent changes to CanDisplayChildren can change IsVisible; the parent removes
+                // this subscription when it drops this node.
+                Parent.State.CanDisplayChildrenChanged += ParentState_CanDisplayChildrenChanged;
             }
         }
 
@@ -253,6 +253,14 @@ namespace DevExpress.CodeRush.DebugVisualizer.ExpressionTrees
                 // Subscribes the child with this node's current handlers, so it reports to the
                 // same listeners.
                 child.StartTrackingVisualInfoChanges(VisualInfoChanged);
+            }
+            if(removedChildren != null)
+            {
+                foreach(var removedChild in removedChildren)
+                {
+                    if(removedChild != null && Array.IndexOf(children, removedChild) < 0)
+                        State.CanDisplayChildrenChanged -= removedChild.ParentState_CanDisplayChildrenChanged;
+                }
             }
             return true;
         }
@@ -575,6 +583,11 @@ namespace DevExpress.CodeRush.DebugVisualizer.ExpressionTrees
         void State_FocusChanged(object sender, EventArgs e)
         {
             OnPropertyChanged(focusChanged);
+        }
+
+        private void ParentState_CanDisplayChildrenChanged(object sender, EventArgs e)
+        {
+            OnPropertyChanged(isVisibleChanged);
         }
 
         private void OnPropertyChanged(PropertyChangedEventArgs e)
