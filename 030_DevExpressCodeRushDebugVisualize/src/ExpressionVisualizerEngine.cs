@@ -351,7 +351,9 @@ namespace DevExpress.CodeRush.DebugVisualizer {
                         parent = parent.Parent;
                     parent.Expand(VisualInfoFactory, Options);
                 }
+                ClearCodeColor(FocusedExpression);
                 navigator.SetFocused(node);
+                UpdateCodeColor(FocusedExpression);
             } else {
                 ITextView view = context.GetActiveTextView();
                 ActivateCore(view, location, false, updateTreeAdornments);
@@ -362,7 +364,7 @@ namespace DevExpress.CodeRush.DebugVisualizer {
         /// focused before, or at its top.
         /// </summary>
         void FocusCore(ExpressionTree expressionTree, bool updateTreeAdornments) {
-            if(expressionTree == activeExpressionTree)
+            if(expressionTree == null || expressionTree == activeExpressionTree)
                 return;
             var view = activeTextView;
             Deactivate(false, updateTreeAdornments, false);
@@ -544,6 +546,8 @@ namespace DevExpress.CodeRush.DebugVisualizer {
             ITextSelection activeSelection = textView.Selection;
             if(!activeSelection.IsEmpty)
                 selectionState = activeSelection.Save();
+            else
+                selectionState = null;
         }
         void RestoreSelection() {
             if(selectionState != null) {
