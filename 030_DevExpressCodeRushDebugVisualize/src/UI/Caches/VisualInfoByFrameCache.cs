@@ -260,6 +260,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI.Caches {
         private void UpdateLineTransformations(VisualInfoUpdate update, ITextView view, IEnumerable<ElementVisualInfo> elementVisualInfos) {
             SortedSet<int> existingLines = new SortedSet<int>(ReverseComparer<int>.Default);
             foreach(var info in elementVisualInfos) {
+                if(info.Location == null) continue;
                 // Every line of a multi-line span is added, e.g. lines 3 to 5 add 3, 4 and 5.
                 for(int line = info.Location.LineSpan.Start.Line; line <= info.Location.LineSpan.End.Line; line++) {
                     existingLines.Add(line);
