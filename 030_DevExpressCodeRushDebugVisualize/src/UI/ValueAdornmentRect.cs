@@ -320,7 +320,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI {
                 borderRect = new Rect(border.X - 1d, border.Y, width + 1d, safe.Height);
 
             if (textRect.IsEmpty)
-                textRect = new Rect(border.X, border.Y, width - 1d - iconWidth, borderSize.Height);
+                textRect = new Rect(border.X, border.Y, System.Math.Max(0, width - 1d - iconWidth), borderSize.Height);
 
             // The corners are only rounded on the sides where the border sticks out past the safe
             // span. The left test allows the 1px offset that every border has.
