@@ -14,8 +14,8 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI {
 		}
 		public virtual IEnumerable<ElementVisualInfo> Visuals => visuals;
 		/// <summary>
-		/// The value is true only when values were set and at least one is present.
+		/// The value is true when no values were set or none is present.
 		/// </summary>
-		public bool IsEmpty => visuals != null && visuals.Length != 0;
+		public bool IsEmpty => visuals == null || visuals.Length == 0;
 	}
 }
