@@ -43,7 +43,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI
         {
             public int Compare(ElementVisualInfo x, ElementVisualInfo y)
             {
-                if (x == null && y == null)
+                if (ReferenceEquals(x, y))
                     return 0;
 
                 if (x == null)
@@ -253,7 +253,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI
                                     // target does the model wait for the animation; with no
                                     // focused view the lifted comparison is false, so it does not
                                     // wait.
-                                    if (useAnimation && focusedTextView?.GetLineTransformationBottomSpace(line) < transformationInfo.EffectiveTransformationBottomSpace)
+                                    if (animationAwareItems != null && focusedTextView?.GetLineTransformationBottomSpace(line) < transformationInfo.EffectiveTransformationBottomSpace)
                                     {
                                         belowTextModel.WaitingForLineTransformation = true;
                                         animationAwareItems.Add(belowTextModel);
