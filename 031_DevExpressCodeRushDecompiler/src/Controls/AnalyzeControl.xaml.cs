@@ -17,10 +17,16 @@ namespace DevExpress.CodeRush.Decompiler.Controls
 		public AnalyzeControl()
 		{
 			InitializeComponent();
+			Unloaded += (s, e) =>
+			{
+				if (Model != null)
+					Model.AddedAnalyzedNode -= Model_AddedAnalyzedNode;
+			};
 		}
 
 		void UserControl_Loaded(object sender, RoutedEventArgs e)
 		{
+			Model.AddedAnalyzedNode -= Model_AddedAnalyzedNode;
 			Model.AddedAnalyzedNode += Model_AddedAnalyzedNode;
 		}
 
