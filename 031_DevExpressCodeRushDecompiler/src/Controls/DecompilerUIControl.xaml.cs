@@ -72,7 +72,7 @@ namespace DevExpress.CodeRush.Decompiler.Controls
 
 		protected override void OnPreviewLostKeyboardFocus(KeyboardFocusChangedEventArgs e)
 		{
-			oldFocus = e.NewFocus;
+			oldFocus = e.OldFocus;
 			base.OnPreviewLostKeyboardFocus(e);
 		}
 
