@@ -24,6 +24,8 @@ namespace DevExpress.CodeRush.Decompiler.DataModel.Analyze {
             // The queries are built on the resolved assembly, because that is where the
             // definition's handles are valid.
             AssemblyItem externalAssembly = (AssemblyItem)item.ResolvedAssembly;
+            if(externalAssembly == null)
+                yield break;
             // System.Object gets no base-types node, and sealed types get no derived-types node.
             if(!externalAssembly.IsSystemObject(definition))
                 yield return new BaseTypesAnalyzeItem(externalAssembly, definition, item.Provider);
