@@ -22,6 +22,8 @@ namespace DevExpress.CodeRush.Decompiler.DataModel.Analyze {
             var definition = item.Definition;
             // Queries target the assembly where the definition was resolved, not the assembly
             // holding the spec.
+            if(item.ResolvedAssembly == null)
+                yield break;
             AssemblyItem externalAssembly = (AssemblyItem)item.ResolvedAssembly;
             if(!externalAssembly.IsSystemObject(definition))
                 yield return new BaseTypesAnalyzeItem(externalAssembly, definition, item.Provider);
@@ -56,8 +58,8 @@ namespace DevExpress.CodeRush.Decompiler.DataModel.Analyze {
             }
         }
         protected override string GetName() {
-            // Display name is read through Owner, while the icon is read through ResolvedAssembly.
-            return Definition.GetDisplayName(Owner);
+            // Display name and icon are both read through ResolvedAssembly, where the definition lives.
+            return Definition.GetDisplayName(ResolvedAssembly ?? Owner);
         }
     }
 }
