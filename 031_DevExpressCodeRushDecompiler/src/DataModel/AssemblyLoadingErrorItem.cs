@@ -14,10 +14,11 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
     public class AssemblyLoadingErrorItem : AssemblyNoMetadataItem {
 
         public AssemblyLoadingErrorItem(string initialPath, IAssemblyInfo info) : base(Path.Combine(initialPath, String.Format("{0}.dll", info.Name)) ) {
+            Info = info;
             
         }
         /// <summary>
-        /// Never assigned by this constructor, so it stays null.
+        /// Information about the assembly that could not be loaded, as passed to the constructor.
         /// </summary>
         public IAssemblyInfo Info { get; }
 
