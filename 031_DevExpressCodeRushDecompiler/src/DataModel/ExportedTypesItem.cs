@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeRush.Decompiler.Common;
@@ -15,15 +16,15 @@ namespace DevExpress.CodeRush.Decompiler.DataModel {
         public override string Name { get { return NAME; } }
 
         /// <summary>
-        /// Sorts children by display name. SortedList.Add throws on a duplicate name, so two
-        /// exported types that display the same will fail.
+        /// Sorts children by display name. Exported types that display the same are all kept,
+        /// in enumeration order.
         /// </summary>
         private static IEnumerable<IMetadataTreeListRow> ChildrenCollector(IMetadataTreeListRow currentItem, IAssemblyItem assemblyItem) {
-            SortedList<string, IMetadataTreeListRow> result = new SortedList<string, IMetadataTreeListRow>();
+            List<KeyValuePair<string, IMetadataTreeListRow>> result = new List<KeyValuePair<string, IMetadataTreeListRow>>();
             foreach(var exportedType in ((AssemblyItem)assemblyItem).EnumerateExportedTypes()) {
-                result.Add(exportedType.DisplayName, exportedType);
+                result.Add(new KeyValuePair<string, IMetadataTreeListRow>(exportedType.DisplayName, exportedType));
             }
-            return result.Values;
+            return result.OrderBy(pair => pair.Key, Comparer<string>.Default).Select(pair => pair.Value).ToList();
         }
 
         /// <summary>
