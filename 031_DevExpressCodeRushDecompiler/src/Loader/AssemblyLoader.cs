@@ -207,6 +207,8 @@ namespace DevExpress.CodeRush.Decompiler.Loader {
 					RaiseLoadAssemblies(errorItem.Enumerate<IAssemblyItem>());
 					return;
 				}
+				if (loadedAssemblies.ContainsKey(path))
+					return;
 				var assembly = AssemblyItem.FromStream(Resolver, path);
 				Resolver.AddToScope(assembly);
 				RaiseLoadAssemblies(assembly.Enumerate<IAssemblyItem>());
