@@ -69,8 +69,8 @@ namespace DevExpress.CodeRush.Decompiler.Optimize {
 				case InstructionTypeCode.Ldloc_S:
 				case InstructionTypeCode.Stloc_S:
 				case InstructionTypeCode.Ldloca_S:
-					// The short form is cast to sbyte, so indices above 127 come out negative.
-					return (sbyte)instruction.Argument;
+					// The short form holds an unsigned one-byte index.
+					return (byte)Convert.ToInt32(instruction.Argument);
 				case InstructionTypeCode.Ldloc:
 				case InstructionTypeCode.Stloc:
 					return (ushort)instruction.Argument;
@@ -174,13 +174,13 @@ namespace DevExpress.CodeRush.Decompiler.Optimize {
 			return new ArgumentStackItem(item, refKind, paramInfo.Name, paramInfo.IsParamArray);
 		}
 		/// <summary>
-		/// Arguments come off the stack last one first, so they are collected in parameter order
-		/// from the top and then reversed into declaration order. Example: for f(a, b) the stack
+		/// Arguments come off the stack last one first, so they are matched to parameters last one
+		/// first and then reversed into declaration order. Example: for f(a, b) the stack
 		/// holds a, b with b on top; the pops give b, a, and reversing gives a, b.
 		/// </summary>
 		IEnumerable<IArgumentStackItem> GetArguments(BaseMethodInfo methodInfo) {
 			var result = new List<IArgumentStackItem>();
-			foreach(ParameterInfo param in methodInfo.GetParameters()) {
+			foreach(ParameterInfo param in Enumerable.Reverse(methodInfo.GetParameters())) {
 				var item = PopArgument(param);
 				if(item != null)
 					result.Add(item);
