@@ -79,6 +79,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
         /// annotated; the check in finally runs even after a successful rewrite.
         /// </summary>
         public SyntaxNode Visit(SyntaxNode node) {
+            count = 0;
             try {
                 if(node is CSharpSyntaxNode)
                     return new CSBinder { Owner = this }.Visit(node);
