@@ -139,9 +139,12 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
 			// An element that reads the array itself, e.g. x[1] = x[0], would refer to the array
 			// before it exists once folded, so such cases are rejected.
 			var references = FindReferencesByName(root, variableName, cancelationToken);
-			foreach(var arrayElement in arrayElements)
-				if(references.Any(r => r.IsParentedBy(arrayElement)))
+			foreach(var removed in elementsToRemove) {
+				var removedStatement = removed as ExpressionStatementSyntax;
+				var removedAssignment = removedStatement == null ? null : removedStatement.Expression as AssignmentExpressionSyntax;
+				if(removedAssignment != null && references.Any(r => r.IsParentedBy(removedAssignment.Right)))
 					return false;
+			}
 			var initializer = SyntaxFactory.InitializerExpression(SyntaxKind.ArrayInitializerExpression, SyntaxFactory.SeparatedList<ExpressionSyntax>(arrayElements));
 			// An empty rank specifier gives "T[]", since an initializer supplies the length.
 			var arrayRankSpecifier = SyntaxFactory.ArrayRankSpecifier();
