@@ -54,7 +54,8 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
 			// example, "var t = f(); x = t; g(t);" becomes "x = f(); g(x);".
 			if(referenceCount == 2) {
 				if(!(firstIdentifierName.Parent is AssignmentExpressionSyntax firstReferenceAssignment) ||
-					firstReferenceAssignment.Right != firstIdentifierName)
+					firstReferenceAssignment.Right != firstIdentifierName ||
+					!firstReferenceAssignment.IsKind(SyntaxKind.SimpleAssignmentExpression))
 					return false;
 				if(!(firstReferenceAssignment.Left is IdentifierNameSyntax assignmentTargetIdentifierName))
 					return false;
