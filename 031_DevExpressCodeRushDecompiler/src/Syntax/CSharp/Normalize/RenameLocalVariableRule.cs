@@ -96,7 +96,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
             if(expression is IdentifierNameSyntax)
                 return false;
 
-            memberName = GetNameFromExpression(expression);
+            memberName = FirstCharToLower(GetNameFromExpression(expression));
             return !string.IsNullOrEmpty(memberName);
         }
         string FirstCharToLower(string typeName) {
