@@ -169,7 +169,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
         return false;
       VariableDeclarationSyntax declaration = declarationstatement.Declaration;
       string name = GetVariableName(declaration);
-      if(string.IsNullOrEmpty(name))
+      if(string.IsNullOrEmpty(name) || (assignment.Left as IdentifierNameSyntax)?.Identifier.Text != name)
         return false;
       FinallyClauseSyntax finallyClause = tryStatement.Finally;
       if(finallyClause == null)
