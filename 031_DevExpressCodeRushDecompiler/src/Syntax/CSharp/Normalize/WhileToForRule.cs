@@ -50,6 +50,9 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
 			// An empty body is rejected because GetIncrementor calls Last() on its statements.
 			if(body == null || body.Statements.Count == 0)
 				return false;
+			// In a for loop a continue would run the step, so bodies that continue this loop are kept as while.
+			if(body.DescendantNodes(n => !(n is ForStatementSyntax || n is ForEachStatementSyntax || n is WhileStatementSyntax || n is DoStatementSyntax)).OfType<ContinueStatementSyntax>().Any())
+				return false;
 			ExpressionStatementSyntax incrementor = GetIncrementor(body, variable);
 			if(incrementor == null)
 				return false;
