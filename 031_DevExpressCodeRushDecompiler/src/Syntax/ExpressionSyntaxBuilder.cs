@@ -125,7 +125,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
             }
             // Any bits no field covers leave modified non-zero, and null is returned so the caller
             // falls back to a number.
-            if(modified.Equals(0)) {
+            if(modified.Equals(Convert.ChangeType(0, modified.GetType()))) {
                 // Undoes the descending walk so the members appear in ascending order.
                 list.Reverse();
                 return Simplify(BuildEnumBitwiseOrExpression(list, args));
