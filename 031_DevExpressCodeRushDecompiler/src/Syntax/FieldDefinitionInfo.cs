@@ -112,9 +112,8 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
         public IFieldSignature Signature { get { return signature ?? (signature = GetSignature()); } }
         public ITypeSignature Type { get { return Signature.Type; } }
         public IEnumerable<IAttributeInfo> CustomAttributes {
-            // Unresolved references report no attributes. This path does not call ResolveIfNeed,
-            // so attributes appear only once something else has triggered resolution.
-            get { return definition == null ? Enumerable.Empty<IAttributeInfo>() : customAttributes ?? (customAttributes = definition.Value.GetCustomAttributes(assembly)); }
+            // Unresolved references report no attributes. References are resolved before reading.
+            get { ResolveIfNeed(); return definition == null ? Enumerable.Empty<IAttributeInfo>() : customAttributes ?? (customAttributes = definition.Value.GetCustomAttributes(assembly)); }
         }
         public SyntaxAnnotation NavLinkAnnotation {
             get {
