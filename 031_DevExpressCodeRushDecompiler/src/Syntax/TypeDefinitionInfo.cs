@@ -105,13 +105,15 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
             return new TypeDefinitionHandle();
         }
         IEnumerable<EntityHandle> GetBaseInterfaces() {
+            var definition = Definition;
             var reader = DeclaringAssembly.Reader;
-            foreach(var handle in Definition.GetInterfaceImplementations())
+            foreach(var handle in definition.GetInterfaceImplementations())
                 yield return reader.GetInterfaceImplementation(handle).Interface;
         }
         IEnumerable<EventDefinition> GetEvents() {
+            var definition = Definition;
             var reader = DeclaringAssembly.Reader;
-            foreach(var handle in Definition.GetEvents())
+            foreach(var handle in definition.GetEvents())
                 yield return reader.GetEventDefinition(handle);
         }
         /// <summary>
@@ -180,7 +182,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax {
         /// again.
         /// </summary>
         public IEnumerable<EntityHandle> BaseInterfaces => baseInterfaces ?? (baseInterfaces = GetBaseInterfaces().ToListSafe());
-        public IEnumerable<IAttributeInfo> CustomAttributes => customAttributes ?? (customAttributes = Definition.GetCustomAttributes(Assembly).ToListSafe());
+        public IEnumerable<IAttributeInfo> CustomAttributes => customAttributes ?? (customAttributes = Definition.GetCustomAttributes(DeclaringAssembly).ToListSafe());
         public IEnumerable<EventDefinition> Events => events ?? (events = GetEvents().ToListSafe());
         public bool IsReference => typeReference != null;
         public TypeReference Reference => typeReference ?? new TypeReference();
