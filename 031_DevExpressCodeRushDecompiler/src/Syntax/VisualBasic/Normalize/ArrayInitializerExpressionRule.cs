@@ -8,12 +8,12 @@ using Microsoft.CodeAnalysis.VisualBasic.Syntax;
 
 namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
     /// <summary>
-    /// Folds "a = New T(n) {}" followed by assignments to a(0) through a(n-1), in that order, into
+    /// Folds "a = New T(n) {}" followed by assignments to a(0) through a(n), in that order, into
     /// one array literal, deleting the element assignments.
     /// </summary>
     class ArrayInitializerExpressionRule : VisualBasicNormalizeRule {
         /// <summary>
-        /// Returns the declared bound literal, or -1 when the creation has no single literal bound
+        /// Returns the element count (the declared bound literal plus one), or -1 when the creation has no single literal bound
         /// or it cannot convert to Int32.
         /// </summary>
         int GetSize(ArrayCreationExpressionSyntax arrayCreation) {
@@ -29,9 +29,9 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
             if (expression == null)
                 return -1;
             try {
-                // The VB bound is the upper index, but this value is used as the element count, so
-                // New T(2) {} is folded only from a(0) and a(1).
-                return System.Convert.ToInt32(expression.Token.Value);
+                // The VB bound is the upper index and this value is used as the element count, so
+                // New T(2) {} is folded from a(0), a(1) and a(2).
+                return System.Convert.ToInt32(expression.Token.Value) + 1;
             } catch {
                 return -1;
             }
