@@ -30,7 +30,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
 				}
 			}
 			Microsoft.CodeAnalysis.VisualBasic.Syntax.BinaryExpressionSyntax condition = ternaryNode.Condition.GetParensNestedExpression() as Microsoft.CodeAnalysis.VisualBasic.Syntax.BinaryExpressionSyntax;
-			if((condition != null) && (condition.Kind() == Microsoft.CodeAnalysis.VisualBasic.SyntaxKind.NotEqualsExpression)) {
+			if((condition != null) && (condition.Kind() == Microsoft.CodeAnalysis.VisualBasic.SyntaxKind.IsNotExpression)) {
 				// Only a comparison to Nothing is rewritten, and only when its left side matches
 				// the true branch.
 				if(!condition.Right.GetParensNestedExpression().IsNothingLiteral())
