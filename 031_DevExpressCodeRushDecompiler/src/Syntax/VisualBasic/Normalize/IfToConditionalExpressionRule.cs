@@ -15,7 +15,8 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
         AssignmentStatementSyntax GetAssignment(SyntaxList<StatementSyntax> statements) {
             if (statements.Count != 1)
                 return null;
-            return statements[0] as AssignmentStatementSyntax;
+            AssignmentStatementSyntax assignment = statements[0] as AssignmentStatementSyntax;
+            return assignment != null && assignment.Kind() == SyntaxKind.SimpleAssignmentStatement ? assignment : null;
         }
 
         protected override bool CollectChanges(SyntaxNode node, SyntaxNode root, CancellationToken cancelationToken) {
