@@ -177,6 +177,8 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
 				return true;
 			}
 			else {
+				if(CollectAssignments(references).Any())
+					return false;
 				if(TryInlineParamsArg(context, declarationReference))
 					return true;
 				// Values with more than three identifiers are inlined only into a Return or If
