@@ -23,9 +23,10 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
             var variableName = identifier.Identifier.Text;
 
             // References are looked up by name across the whole root, so a same-named variable in
-            // another scope counts too. The rule relies on at least one reference existing,
-            // because First throws on an empty list.
+            // another scope counts too. A declaration with no references is left as it is.
             var nodeReferences = GetReferences(root, variableName, cancelationToken).ToList();
+            if(nodeReferences.Count == 0)
+                return false;
             if(!CheckCommonParentStatements(nodeReferences, nodeReferences.First()))
                 return false;
 
