@@ -18,7 +18,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
             var elseBlock = ifBlock.ElseBlock;
             if(elseBlock == null)
                 return false;
-            if (ifBlock.Statements.Count == 0) {
+            if (ifBlock.Statements.Count == 0 && ifBlock.ElseIfBlocks.Count == 0) {
                 var ifCondition = ifBlock.IfStatement;
                 if(ifCondition == null || ifCondition.Condition == null)
                     return false;
