@@ -37,6 +37,9 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
                         return false;
                 }
             }
+            var declarator = declaration.Declarators.First();
+            if(declarator.AsClause is AsNewClauseSyntax || (declarator.Initializer != null && !(declarator.Initializer.Value is LiteralExpressionSyntax)))
+                return false;
             ChangeManager.RegisterDeletion(declaration, false);
             return true;
         }
