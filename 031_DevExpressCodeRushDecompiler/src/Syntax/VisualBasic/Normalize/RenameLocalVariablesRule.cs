@@ -270,7 +270,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
 		}
 		static IEnumerable<VariableInfo> GetInfoFromNode(SyntaxNode descendant) {
 			VariableDeclaratorSyntax variableDeclarator = descendant as VariableDeclaratorSyntax;
-			if(variableDeclarator != null)
+			if(variableDeclarator != null && !(variableDeclarator.Parent is ForEachStatementSyntax))
 				foreach(ModifiedIdentifierSyntax name in variableDeclarator.Names)
 					yield return new VariableInfo(variableDeclarator, name.Identifier);
 			CatchStatementSyntax catchStatement = descendant as CatchStatementSyntax;
