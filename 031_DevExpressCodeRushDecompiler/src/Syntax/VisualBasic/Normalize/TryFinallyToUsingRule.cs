@@ -71,11 +71,16 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
             if(assigment == null)
                 return false;
             var declaration = GetPreviousStatement(blockParent, assigment) as LocalDeclarationStatementSyntax;
-            if(declaration == null || declaration.Declarators.Count == 0)
+            if(declaration == null || declaration.Declarators.Count != 1)
                 return false;
             var declarator = declaration.Declarators.First();
+            if(declarator.Names.Count != 1)
+                return false;
             var name = GetDeclarationName(declarator);
             if(string.IsNullOrEmpty(name))
+                return false;
+            var assignedName = assigment.Left as IdentifierNameSyntax;
+            if(assignedName == null || string.CompareOrdinal(assignedName.Identifier.Text, name) != 0)
                 return false;
             var finallyBlock = tryBlock.FinallyBlock;
             if(finallyBlock == null)
@@ -98,10 +103,16 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
                     var modeName = GetDeclarationName(modeDeclarator);
                     if(string.IsNullOrEmpty(modeName))
                         return false;
-                    // The assignment is only type-checked; its source is not compared with the
-                    // declared variable.
+                    // The assignment must copy the declared variable, or a cast of it such as
+                    // TryCast(x, IDisposable), into the second local.
                     var assignmentStatement = finallyStatements[1] as AssignmentStatementSyntax;
                     if(assignmentStatement == null)
+                        return false;
+                    var copyTarget = assignmentStatement.Left as IdentifierNameSyntax;
+                    var copySource = ((assignmentStatement.Right as CastExpressionSyntax)?.Expression ?? assignmentStatement.Right) as IdentifierNameSyntax;
+                    if(copyTarget == null || string.CompareOrdinal(copyTarget.Identifier.Text, modeName) != 0)
+                        return false;
+                    if(copySource == null || string.CompareOrdinal(copySource.Identifier.Text, name) != 0)
                         return false;
                     if(!IsCheckOnNullAndDisposeMethodCall(finallyStatements[2], modeName))
                         return false;
