@@ -29,7 +29,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
         }
 
         /// <summary>
-        /// Drops a Continue that is the last statement of the loop body, also when it ends the
+        /// Drops a Continue For that is the last statement of the loop body, also when it ends the
         /// innermost of nested Using blocks, because it changes nothing there.
         /// </summary>
         private SyntaxNode RemoveRedundantContinue(SyntaxNode root, SyntaxList<StatementSyntax> statements) {
@@ -39,7 +39,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
             var innerUsing = statement as UsingBlockSyntax;
             if(innerUsing != null)
                 return RemoveRedundantContinue(root, innerUsing.Statements);
-            if(statement is ContinueStatementSyntax)
+            if(statement.IsKind(SyntaxKind.ContinueForStatement))
                 return root.RemoveNode(statement, SyntaxRemoveOptions.AddElasticMarker);
             return root;
         }
@@ -92,8 +92,8 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
             var newBlockStatements = whileBlock.ReplaceNode(currentAssigment, SyntaxFactory.IdentifierName(enumeratorName)).Statements;
             var forEachStatement = SyntaxFactory.ForEachBlock(SyntaxFactory.ForEachStatement(SyntaxFactory.VariableDeclarator(
                 SyntaxFactory.ModifiedIdentifier(enumeratorName)), enumerable), newBlockStatements, SyntaxFactory.NextStatement());
-            // Continue While is mapped to Continue For here; the old statements now sit in a For
-            // Each loop, not a While loop.
+            // Continue While and Exit While become Continue For and Exit For here, outside nested
+            // While loops; the old statements now sit in a For Each loop, not a While loop.
             forEachStatement = ContinueRewriter.Visit(forEachStatement) as ForEachBlockSyntax;
             ChangeManager.RegisterReplacement(usingBlock, RemoveRedundantContinue(forEachStatement, forEachStatement.Statements), true);
             return true;
@@ -112,6 +112,16 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
                 if(node.IsKind(SyntaxKind.ContinueWhileStatement))
                     return SyntaxFactory.ContinueForStatement();
                 return base.VisitContinueStatement(node);
+            }
+
+            public override SyntaxNode VisitExitStatement(ExitStatementSyntax node) {
+                if(node.IsKind(SyntaxKind.ExitWhileStatement))
+                    return SyntaxFactory.ExitForStatement();
+                return base.VisitExitStatement(node);
+            }
+
+            public override SyntaxNode VisitWhileBlock(WhileBlockSyntax node) {
+                return node;
             }
         }
 
