@@ -16,7 +16,7 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel {
             try {
                 remoteObject = obj;
                 Instance = this;
-                remoteObject.PropertyChanged += RemoteObject_PropertyChanged;
+                if(remoteObject != null) remoteObject.PropertyChanged += RemoteObject_PropertyChanged;
             }
             catch(RemotingException) {
                 remoteObject = null;
