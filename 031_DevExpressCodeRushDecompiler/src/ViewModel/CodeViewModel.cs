@@ -57,21 +57,27 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel
         private void CodeViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Hooks each newly assigned document view model, so its Content changes are re-raised
-            // here.
+            // here, and unhooks the one it replaces.
             if (e.PropertyName == nameof(DocumentViewModel))
-                DocumentViewModel.PropertyChanged += DocumentViewModel_PropertyChanged;
+            {
+                if (subscribedDocumentViewModel != null)
+                    subscribedDocumentViewModel.PropertyChanged -= DocumentViewModel_PropertyChanged;
+                subscribedDocumentViewModel = DocumentViewModel;
+                if (subscribedDocumentViewModel != null)
+                {
+                    subscribedDocumentViewModel.PropertyChanged += DocumentViewModel_PropertyChanged;
+                    // The content kept here is restored to the newly assigned document.
+                    subscribedDocumentViewModel.Content = content;
+                }
+            }
         }
+        IDocumentViewModel subscribedDocumentViewModel;
         private void DocumentViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             switch (e.PropertyName)
             {
                 case nameof(Content):
                     RaisePropertyChanged(nameof(Content));
-                    break;
-                case nameof(DocumentViewModel):
-                    // Restore content to document after model re-assignment
-                    if (DocumentViewModel != null)
-                        DocumentViewModel.Content = content;
                     break;
             }
         }
