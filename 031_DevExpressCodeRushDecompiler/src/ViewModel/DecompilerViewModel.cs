@@ -624,8 +624,8 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel {
 
         public IDecompilerOptions Options {
             get { return OptionsViewModel.Options; }
-            // The setter ignores the value it is given and always assigns null to the options.
-            set { OptionsViewModel.Options = null; }
+            // The setter passes the given options on to the options view model.
+            set { OptionsViewModel.Options = value; }
         }
 
         public event EventHandler<INavigationCommandArgs> NavigationRequested {
