@@ -209,9 +209,9 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel {
 			IList<IMetadataSearchSymbol> result = CreateEmptyFilteredList();
 			IStringMatcher matcher = CreateMatcher();
 			List<IAssemblyItem> loadedAssemblies = this.AssemblyLoader.LoadedAssemblies.ToList();
-			IMetadataFilterCommandArgs opArgs = (IMetadataFilterCommandArgs)operation.Args;
+			IMetadataFilterCommandArgs opArgs = ((IMetadataFilterCommandArgs)operation.Args).With(new object(), token);
 			base.ProgressInfo = new AsyncProgressInfo(0, loadedAssemblies.Count);
-			foreach(IAssemblyItem assembly in this.AssemblyLoader.LoadedAssemblies) {
+			foreach(IAssemblyItem assembly in loadedAssemblies) {
 				ProcessAssembly(assembly, result, matcher, opArgs);
 				this.ProgressInfo = this.ProgressInfo.Increment(1);
 			}
