@@ -119,12 +119,12 @@ namespace DevExpress.CodeRush.Decompiler.ViewModel
                 return BuildAssembly(builder);
             var reader = assembly.Reader;
 
-            // Stack.ToArray returns top-first, so the last element is the bottom of the stack and
-            // the one before it its parent; e.g. a three-handle path yields the bottom two as
+            // Stack.ToArray returns top-first, so the first element is the target on top of the
+            // stack and the next one its parent; e.g. a three-handle path yields the top two as
             // handle and parentHandle.
             var pathArray = path.ToArray();
-            var handle = pathArray[pathArray.Length - 1];
-            var parentHandle = pathArray.Length > 1 ? pathArray[pathArray.Length - 2] : default(Handle);
+            var handle = pathArray[0];
+            var parentHandle = pathArray.Length > 1 ? pathArray[1] : default(Handle);
 
             // Assembly and reference views come back from their own builders without the
             // CompilationUnit wrap used below.
