@@ -66,11 +66,12 @@ namespace DevExpress.CodeRush.Decompiler.Plugin {
         }
 
         /// <summary>
-        /// Clears the shared reference when this window is finalized; it clears it even when a
-        /// newer window has already replaced it.
+        /// Clears the shared reference when this window is finalized, unless a newer window has
+        /// already replaced it.
         /// </summary>
         ~DecompilerToolWindow() {
-            instance = null;
+            if(instance == this)
+                instance = null;
         }
 
         /// <summary>
@@ -119,6 +120,10 @@ namespace DevExpress.CodeRush.Decompiler.Plugin {
             // Start can run before Initialize has created the control; it is then a no-op, and
             // Initialize restores the state itself.
             if(control == null || control.UIControl == null) return;
+            control.UIControl.RequestWorkspaceService -= UIControl_RequestWorkspaceServices;
+            control.UIControl.RequestWorkspaceService += UIControl_RequestWorkspaceServices;
+            control.UIControl.RequestXmlDocumentationService -= UIControl_RequestXmlDocumentationServices;
+            control.UIControl.RequestXmlDocumentationService += UIControl_RequestXmlDocumentationServices;
             control.UIControl.RestoreState();
         }
 
@@ -131,6 +136,8 @@ namespace DevExpress.CodeRush.Decompiler.Plugin {
             control.UIControl.RequestActiveContext -= UIControl_RequestActiveContext;
             control.UIControl.RequestOptionService -= UIControl_RequestOptionService;
             control.UIControl.RequestSyntaxViewOptionServices -= UIControl_RequestSyntaxViewOptionServices;
+            control.UIControl.RequestWorkspaceService -= UIControl_RequestWorkspaceServices;
+            control.UIControl.RequestXmlDocumentationService -= UIControl_RequestXmlDocumentationServices;
             control.UIControl.SaveState();
         }
 
