@@ -377,7 +377,7 @@ namespace DevExpress.CodeRush.Engine {
 
         [Description("Registers this menu button for Visual Studio command. If RegisterInVS is set to true, corresponding shortcut for VS command will be displayed.")]
         [Category("Registration")]
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         public virtual bool RegisterMenuButton {
             get {
                 return this.registerMenuButton;
