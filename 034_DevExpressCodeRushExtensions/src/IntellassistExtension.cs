@@ -60,8 +60,14 @@ namespace DevExpress.CodeRush.Extensions
 			if (GetSuggestions == null)
 				return;
 			ActiveExtension = this;
-			GetSuggestions(e);
-			ActiveExtension = null;
+			try
+			{
+				GetSuggestions(e);
+			}
+			finally
+			{
+				ActiveExtension = null;
+			}
 		}
 		public virtual void OnSuggestionAccepted(SuggestionAcceptedEventArgs e)
 		{
