@@ -82,7 +82,12 @@ namespace DevExpress.CodeRush.Extensions
 		}
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int hash = _Text == null ? 0 : _Text.GetHashCode();
+				hash = hash * 31 + (_Hint == null ? 0 : _Hint.GetHashCode());
+				return hash * 31 + _ImageIndex;
+			}
 		}
 		public override string ToString()
 		{
