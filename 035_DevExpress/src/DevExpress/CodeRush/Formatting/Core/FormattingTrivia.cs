@@ -17,9 +17,9 @@ namespace DevExpress.CodeRush.Formatting.Core {
         internal static Microsoft.FSharp.Collections.FSharpList<T> MergeLists<T>(Microsoft.FSharp.Collections.FSharpList<T> trivia1, Microsoft.FSharp.Collections.FSharpList<T> trivia2, Microsoft.FSharp.Collections.FSharpList<T> state) {
             while (true) {
                 if (trivia2.IsEmpty)
-                    return trivia1;
+                    return ListModule.Append<T>(ListModule.Reverse<T>(state), trivia1);
                 if (trivia1.IsEmpty)
-                    return trivia2;
+                    return ListModule.Append<T>(ListModule.Reverse<T>(state), trivia2);
                 T head2 = trivia2.Head;
                 T head1 = trivia1.Head;
                 Microsoft.FSharp.Collections.FSharpList<T> tail1 = trivia1.Tail;
