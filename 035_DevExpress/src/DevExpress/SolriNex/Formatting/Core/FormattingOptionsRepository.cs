@@ -146,9 +146,8 @@ namespace DevExpress.CodeRush.Formatting.Core {
 
         /// <summary>
         /// Brace options supply token factories for the open brace, comma and close brace, plus a
-        /// syntax kind. This entry passes SyntaxKind.CollectionInitializerExpression as
-        /// createToken, the same kind the collection initializer uses. spacesBefore is empty, so no
-        /// spacing options are attached.
+        /// syntax kind. This entry passes SyntaxKind.ArrayInitializerExpression as createToken.
+        /// spacesBefore is empty, so no spacing options are attached.
         /// </summary>
         [Export(typeof(FormattingOptionWithInfo))]
         public readonly static FormattingOptionWithInfo wrapArrayInitializerOption =
@@ -172,7 +171,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
                 createOpenBraceToken: x => TokenKind.NewOpenBraceOfArrayInitializer(x),
                 createCommaToken: x => TokenKind.NewCommaOfArrayInitializer(x),
                 createCloseBraceToken: x => TokenKind.NewCloseBraceOfArrayInitializer(x),
-                createToken: SyntaxKind.CollectionInitializerExpression,
+                createToken: SyntaxKind.ArrayInitializerExpression,
                 spacesBefore: Enumerable.Empty<FormattingOptionWithInfo>());
 
 
