@@ -170,7 +170,7 @@ namespace DevExpress.CodeRush.IntelliRush
                 if (last.Kind == SymbolDisplayPartKind.Space || last.Kind == SymbolDisplayPartKind.LineBreak || last.ToString() == null)
                     return;
                 string text = last.ToString();
-                if (text.EndsWith(" ") || text.EndsWith("/n"))
+                if (text.EndsWith(" ") || text.EndsWith("\n"))
                     return;
                 list.Add(SymbolDisplayParts.Space);
             }
