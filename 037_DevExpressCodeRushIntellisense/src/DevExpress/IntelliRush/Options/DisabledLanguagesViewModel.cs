@@ -45,6 +45,8 @@ namespace DevExpress.IntelliRush.Options
         /// </summary>
         internal void CollectChanges(ObservableCollection<string> disabledLanguages)
         {
+            if (Items == null)
+                return;
             disabledLanguages.Clear();
             foreach (string language in GetDisabledLanguages())
                 disabledLanguages.Add(language);
