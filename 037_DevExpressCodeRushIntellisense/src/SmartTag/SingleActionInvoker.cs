@@ -33,12 +33,16 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag {
             cancellationTokenSource = new CancellationTokenSource();
             // Runs off the calling thread. The result is whatever SetActions stored, read after
             // the provider's task finishes or the token is cancelled.
+            var token = cancellationTokenSource.Token;
             collector = Task.Run<IEnumerable<ISuggestedAction>>(() => {
-                var context = new DefaultSmartTagSessionContext(cancellationTokenSource.Token, null);
-                provider
-                    .GetActions(context)
-                    .ContinueWith((t) => SetActions(t, context))
-                    .Wait(cancellationTokenSource.Token);
+                var context = new DefaultSmartTagSessionContext(token, null);
+                try {
+                    provider
+                        .GetActions(context)
+                        .ContinueWith((t) => SetActions(t, context))
+                        .Wait(token);
+                } catch(OperationCanceledException) {
+                }
                 return actions;
             });
         }
@@ -56,10 +60,9 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag {
             // the same lock.
             lock(this)
                 actions = context.SuggestedActions;
-            if(cancellationTokenSource != null) {
-                cancellationTokenSource.Dispose();
-                cancellationTokenSource = null;
-            }
+            var source = Interlocked.Exchange(ref cancellationTokenSource, null);
+            if(source != null)
+                source.Dispose();
         }
         internal void WaitResult(int milliseconds) {
             if(collector == null)
@@ -102,11 +105,11 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag {
             }
         }
         public void StopCollectingItems() {
-            if(cancellationTokenSource != null) {
-                cancellationTokenSource.Cancel();
-                cancellationTokenSource.Dispose();
+            var source = Interlocked.Exchange(ref cancellationTokenSource, null);
+            if(source != null) {
+                source.Cancel();
+                source.Dispose();
             }
-            cancellationTokenSource = null;
         }
         public ISuggestedAction GetDefaultAction() => null;
         public ISuggestedActionsProvider Provider => provider;
