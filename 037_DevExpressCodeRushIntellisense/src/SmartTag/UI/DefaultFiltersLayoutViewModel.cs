@@ -213,7 +213,7 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag.UI
         {
             try
             {
-                ApplyFilter?.Invoke(this, EventArgs.Empty);
+                FilterChanged?.Invoke(this, EventArgs.Empty);
             }
             catch (Exception ex)
             {
