@@ -111,7 +111,7 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag.UI.FilterEdit {
       }
     }
     public virtual FilterDocumentView DocumentView { get { return AssociatedObject as FilterDocumentView; } }
-    public IEditingViewModel EditingModel => DocumentView.Model.GetDecorated<IEditingViewModel>();
+    public IEditingViewModel EditingModel => DocumentView?.Model?.GetDecorated<IEditingViewModel>();
     public bool IsFocused { get { return DocumentView != null && DocumentView.HasVirtualFocus; } }
     public void SelectAll() {
       try {
