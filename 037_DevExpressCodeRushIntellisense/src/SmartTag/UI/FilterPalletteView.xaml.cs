@@ -10,6 +10,8 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag.UI {
         /// </summary>
         void ehDataContextChanged (System.Object sender, System.Windows.DependencyPropertyChangedEventArgs e) {
             try {
+                if(e.OldValue is FilterPalletteViewModel oldViewModel)
+                    oldViewModel.PropertyChanged -= ehPropertyChanged;
                 if(ViewModel == default)
                     return;
                 PART_PalletteContent.Visibility = ViewModel.GroupsVisibility;
