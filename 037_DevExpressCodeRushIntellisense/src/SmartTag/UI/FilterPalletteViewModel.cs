@@ -79,7 +79,7 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag.UI {
         /// no longer counts as a tap.
         /// </summary>
         void TimerCallback(object state) {
-            _TapTimer.Dispose();
+            _TapTimer?.Dispose();
             _TapTimer = null;
             _TapTimerElapsed = _ShowKeyTapping;
         }
@@ -267,6 +267,9 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag.UI {
                     else
                         Hide();
                     // Reset so the next Ctrl press starts a new tap window.
+                    System.Threading.Timer tapTimer = _TapTimer;
+                    _TapTimer = null;
+                    tapTimer?.Dispose();
                     _TapTimerElapsed = false;
                     
                 }
