@@ -300,17 +300,24 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag.UI
                              BeginInvoke(
                                  new Action(() =>
                                          {
-                                             var result = t.Result;
-                                             if (result != null && result is FrameworkElement)
+                                             try
                                              {
-                                                 // A preview control whose DataContext supports a
-                                                 // parent view model is linked back to this item so
-                                                 // it can reach this item's services.
-                                                 var vm = ((FrameworkElement)result).DataContext as ISupportParentViewModel;
-                                                 if (vm != null)
-                                                     vm.ParentViewModel = this;
+                                                 var result = t.Result;
+                                                 if (result != null && result is FrameworkElement)
+                                                 {
+                                                     // A preview control whose DataContext supports a
+                                                     // parent view model is linked back to this item so
+                                                     // it can reach this item's services.
+                                                     var vm = ((FrameworkElement)result).DataContext as ISupportParentViewModel;
+                                                     if (vm != null)
+                                                         vm.ParentViewModel = this;
+                                                 }
+                                                 Preview = t.Result;
                                              }
-                                             Preview = t.Result;
+                                             catch (Exception ex)
+                                             {
+                                                 Log.SendException(ex);
+                                             }
                                          }
                                      )
                                  );
