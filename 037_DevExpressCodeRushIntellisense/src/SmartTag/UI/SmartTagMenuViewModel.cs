@@ -209,10 +209,11 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag.UI {
 						// it.
 						if (token.IsCancellationRequested) return;
 						SearchModel result = filterTask.Result;
-						if (result != null) currenModel = result;
-						// Continuations run off the UI thread, so view updates are marshalled back
+						// Continuations run off the UI thread, so model and view updates are marshalled back
 						// through BeginInvoke.
 						BeginInvoke(() => {
+							if (token.IsCancellationRequested) return;
+							if (result != null) currenModel = result;
 							applyingFilter = false;
 							SetViewFromModel();
 							CharacterTyped = characterTyped || filterTextChanged;
