@@ -248,7 +248,7 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag
                         result.Y = screenRect.Top;
                         upperPointWasUsed = true;
                     }
-                    else if (windowRect.Top < 0 || windowRect.Top + windowSize.Height > screenRect.Height)
+                    else if (windowRect.Top < screenRect.Top || windowRect.Top + windowSize.Height > screenRect.Bottom)
                     {
                         result.Y = screenRect.Top + spaceVertical / 2;
                         upperPointWasUsed = true;
