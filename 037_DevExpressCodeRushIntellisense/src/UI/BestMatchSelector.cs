@@ -17,7 +17,7 @@ namespace DevExpress.CodeRush.Intellisense.UI {
                 // is shorter, so ties on position go to the shortest name.
                 if (completionFirstPartIndex != -1 && completionFirstPartIndex <= firstPositionIndex) {
                     int itemLenght = completion.DisplayText.Length;
-                    if (itemLenght < lenght) {
+                    if (completionFirstPartIndex < firstPositionIndex || itemLenght < lenght) {
                         firstPositionIndex = completionFirstPartIndex;
                         lenght = itemLenght;
                         current = completion;
