@@ -30,6 +30,7 @@ namespace DevExpress.CodeRush.Intellisense.UI {
         Color? GetColor(object value) {
             // Exact type checks are used, so subclasses of SolidColorBrush and other brush kinds
             // yield null.
+            if (value == null) return null;
             if (value.GetType() == typeof(SolidColorBrush)) return (value as SolidColorBrush).Color;
             if (value.GetType() == typeof(Color)) return (Color)value;
             return null;
