@@ -119,8 +119,8 @@ namespace DevExpress.CodeRush.Intellisense.UI {
 		public bool BuildStatusHint() {
 			if(!this.FilterActive || this.filterTypes == null)
 				return false;
-			ITypeSymbol baseType = this.filterTypes.FirstOrDefault();
-			ITypeSymbol derivedType = this.filterTypes.LastOrDefault();
+			ITypeSymbol baseType = this.filterTypes.LastOrDefault();
+			ITypeSymbol derivedType = this.filterTypes.FirstOrDefault();
 			if(baseType == null || derivedType == null)
 				return false;
 			if(baseType == derivedType) this.statusHint.OnHierarchyActive(derivedType.Name, null);
