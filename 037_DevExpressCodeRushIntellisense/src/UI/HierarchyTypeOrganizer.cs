@@ -84,10 +84,10 @@ namespace DevExpress.CodeRush.Intellisense.UI
         }
         IEnumerable<ITypeSymbol> MergeTypes(Key key, bool shiftPressing, bool ctrlPressing)
         {
-            // Keys outside D0..D9 yield an empty array rather than null.
+            // Keys outside D0..D9, like keys with no filled entry, yield null.
             int index = keys.IndexOf(key);
             if (index == -1)
-                return new ITypeSymbol[] { };
+                return null;
             HashSet<ITypeSymbol> typesSet = new HashSet<ITypeSymbol>();
             // Shift unions the chosen key with every later key, which holds shallower types since
             // the list runs deepest first.
@@ -113,6 +113,8 @@ namespace DevExpress.CodeRush.Intellisense.UI
                             typesSet.UnionWith(types);
                 }
             }
+            if (typesSet.Count == 0)
+                return null;
             return typesSet.ToArray();
         }
         public IEnumerable<ITypeSymbol> GetTypes(Key key, bool ctrlPressing, bool shiftPressing)
@@ -122,8 +124,7 @@ namespace DevExpress.CodeRush.Intellisense.UI
             IEnumerable<ITypeSymbol> types;
             if (keyTypesMap.TryGetValue(key, out types))
                 return types;
-            // Null, not empty, when the key has no entry; callers must tell this apart from
-            // MergeTypes' empty array.
+            // Null when the key has no entry, so the caller leaves the filter as it is.
             return null;
         }
         public bool IsIncludeAll(Key key, bool ctrlPressing, bool shiftPressing)
@@ -158,9 +159,8 @@ namespace DevExpress.CodeRush.Intellisense.UI
                 ITypeSymbol[] typeArray = null;
                 if(i == minIndex - 1 && modulo > 0)
                 {
-                    // The overflow label is numbered i + 1, unlike the plain labels below, which
-                    // use i.
-                    representation = string.Format("{0} {1} and above", i + 1, GetName(types.ElementAt(i)));
+                    // The overflow label is numbered i, like the plain labels below.
+                    representation = string.Format("{0} {1} and above", i, GetName(types.ElementAt(i)));
                     typeArray = new ITypeSymbol[modulo + 1];
                     for (int m = 0; m < modulo + 1; m++)
                     {
