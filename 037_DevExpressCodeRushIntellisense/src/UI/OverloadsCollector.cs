@@ -36,7 +36,7 @@ namespace DevExpress.CodeRush.Intellisense.UI
                 // Continuations run without the cancellation token, so Stop cancels only the first
                 // queued start.
                 if (this.task != null)
-                    task.GetAwaiter().UnsafeOnCompleted(action);
+                    task = task.ContinueWith(t => action());
                 else
                 {
                     cancellationTokenSource = new CancellationTokenSource();
