@@ -12,15 +12,15 @@ namespace DevExpress.CodeRush.Intellisense.UI {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) {
             if (values == null || values.Length == 0)
                 return false;
-            // Indexing values[1] needs at least two values, and a null entry throws on GetType.
-            if (values[0].GetType() == typeof(bool) && !(bool)values[0])
+            // A missing or null value counts as no bool.
+            if (values[0] is bool && !(bool)values[0])
                 return false;
-            if (values[1].GetType() == typeof(bool) && (bool)values[1])
+            if (values.Length > 1 && values[1] is bool && (bool)values[1])
                 return true;
             int counter = 0;
             foreach (var value in values) {
                 if (counter > 1) {
-                    if (value.GetType() != typeof(bool) || !(bool)value)
+                    if (!(value is bool) || !(bool)value)
                         return false;
                 }
                 counter++;
