@@ -13,8 +13,8 @@ namespace DevExpress.CodeRush.Intellisense {
 			if (param == null)
 				return string.Empty;
 
-			// Type comes before name: TypeName "Integer" and Name "count" give "Integer count".
-			return string.Format("{0} {1}", param.TypeName, param.Name);
+			// Name comes before type: Name "count" and TypeName "Integer" give "count As Integer".
+			return string.Format("{0} As {1}", param.Name, param.TypeName);
 		}
 	}
 }
