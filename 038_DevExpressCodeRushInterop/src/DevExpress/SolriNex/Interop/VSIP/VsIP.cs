@@ -130,6 +130,7 @@ namespace DevExpress.CodeRush.Interop.VSIP {
 		int OnPropertyChanged([In, ComAliasName("VSITEMID")] int itemid, [In] VSHPROPID propid, [In] uint flags);
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int OnInvalidateItems([In, ComAliasName("VSITEMID")] int itemidParent);
+		[MethodImpl(MethodImplOptions.PreserveSig)]
 		int OnInvalidateIcon([In] IntPtr hicon);
 	}
 	/// <summary>
