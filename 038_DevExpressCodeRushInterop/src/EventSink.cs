@@ -34,6 +34,7 @@ namespace DevExpress.CodeRush.Interop
 			catch (Exception e)
 			{
 				Log.SendException(e);
+				return;
 			}
 			_Running = true;
 		}
