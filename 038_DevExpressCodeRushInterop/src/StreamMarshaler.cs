@@ -43,7 +43,8 @@ namespace DevExpress.CodeRush.Interop{
 		}
 
 		public void CleanUpNativeData(IntPtr pNativeData) {
-			Marshal.Release(pNativeData);
+			if(pNativeData != IntPtr.Zero)
+				Marshal.Release(pNativeData);
 		}
 		#endregion
 		/// <summary>
