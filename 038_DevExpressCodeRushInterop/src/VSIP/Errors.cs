@@ -85,9 +85,9 @@ namespace DevExpress.CodeRush.Interop.VSIP
 							return "VIEW_E_NO_BOOKMARKS: There are no bookmarks to navigate to or delete";
 						case 0x2002:
 							return "VIEW_E_NO_DEBUGGER: There's no debugger available to handle the requested command";
-						case 0x2004:
+						case 0x2003:
 							return "VIEW_E_USERREADONLY: This file cannot be modified in the editor";
-						case 0x2005:
+						case 0x2004:
 							return "VIEW_E_LOCATION_HIDDEN: The location you referenced (moving selection to, scrolling into view, etc.) is not presently visible in this view.  Can happen during restricted view, outlining, etc.";
 						case 0x3001:
 							return "LINKEDUNDO_E_INTERVENING_ACTION: A parent action failed due to another action not being at the top of the stack. This will be returned from our IOleUndoManager implementation when an undo is attempted but fails.";
