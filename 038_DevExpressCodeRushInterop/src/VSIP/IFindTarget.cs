@@ -27,7 +27,7 @@ namespace DevExpress.CodeRush.Interop.VSIP
     public interface IEnumHierarchies
     {
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int Next([In] uint celt, [In, MarshalAs(UnmanagedType.LPArray, ArraySubType=UnmanagedType.Interface, SizeParamIndex=0)] IVsHierarchy[] rgelt, out uint pceltFetched);
+        int Next([In] uint celt, [Out, MarshalAs(UnmanagedType.LPArray, ArraySubType=UnmanagedType.Interface, SizeParamIndex=0)] IVsHierarchy[] rgelt, out uint pceltFetched);
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int Skip([In] uint celt);
         [MethodImpl(MethodImplOptions.PreserveSig)]
