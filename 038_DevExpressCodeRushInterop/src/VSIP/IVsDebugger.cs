@@ -15,7 +15,7 @@ namespace DevExpress.CodeRush.Interop.VSIP {
 		[PreserveSig]
 		int UnadviseDebuggerEvents(uint dwCookie);
 		[PreserveSig]
-		int GetDataTipValue([MarshalAs(UnmanagedType.Interface)] IVsTextLines pTextBuf, [In, MarshalAs(UnmanagedType.LPArray)] TextSpan[] pTS, [MarshalAs(UnmanagedType.LPWStr)] string pszExpression, [MarshalAs(UnmanagedType.BStr)] string pbstrValue);
+		int GetDataTipValue([MarshalAs(UnmanagedType.Interface)] IVsTextLines pTextBuf, [In, MarshalAs(UnmanagedType.LPArray)] TextSpan[] pTS, [MarshalAs(UnmanagedType.LPWStr)] string pszExpression, [MarshalAs(UnmanagedType.BStr)] out string pbstrValue);
 		/// <summary>
 		/// SizeParamIndex = 2 ties the length of prgCmds to cCmds, the third parameter (zero-based
 		/// index 2). With cCmds = 3, three OLECMD entries are marshaled each way.
