@@ -8,6 +8,7 @@ namespace DevExpress.CodeRush.Interop.VSIP {
 	/// IVsOutliningSession
 	/// </summary>
 	[Guid("9A436975-A86A-4459-A350-B05604B53309")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 	public interface IVsOutliningSession {
 		/// <summary>
 		/// outlineRegions points at count native region records that the caller owns.
