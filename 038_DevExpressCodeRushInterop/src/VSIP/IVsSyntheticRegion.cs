@@ -31,14 +31,13 @@ namespace DevExpress.CodeRush.Interop.VSIP {
         [PreserveSig]
         int IsValid([MarshalAs(UnmanagedType.Bool)] out bool valid);
         /// <summary>
-        /// Layer and image are declared as input parameters here, not out, so nothing comes back
-        /// through them.
+        /// Layer and image are returned through out parameters.
         /// </summary>
         [PreserveSig]
-        int GetTextLayer([MarshalAs(UnmanagedType.Interface)] IVsTextLayer layer);
+        int GetTextLayer([MarshalAs(UnmanagedType.Interface)] out IVsTextLayer layer);
         [PreserveSig]
         int GetSyntheticLayerSpan(out TextSpan span);
         [PreserveSig]
-        int GetTextImage([MarshalAs(UnmanagedType.Interface)] IVsTextImage image);
+        int GetTextImage([MarshalAs(UnmanagedType.Interface)] out IVsTextImage image);
     }
 }
