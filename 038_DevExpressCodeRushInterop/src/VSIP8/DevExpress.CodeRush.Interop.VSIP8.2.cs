@@ -332,7 +332,7 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
 
         [return: MarshalAs(UnmanagedType.I4)]
         [PreserveSig()]
-        int GetSmartTagRect([Out(), MarshalAs(UnmanagedType.LPArray)] out RECT[] rcSmartTag);
+        int GetSmartTagRect([Out(), MarshalAs(UnmanagedType.LPArray)] RECT[] rcSmartTag);
 
         [return: MarshalAs(UnmanagedType.I4)]
         [PreserveSig()]
