@@ -101,6 +101,7 @@ namespace DevExpress.CodeRush.Package {
 		private uint shellPropertyChangesEventCookie;
 		private SolutionOptionsStorage solutionOptions;
 		private bool handleWorkspaceChangedCoreInvoked;
+		private readonly object workspaceChangedLock = new object();
 
 		private const string STR_UICONTEXT_CODERUSH_LOADED = "6FFF10E6-9BA2-4BEE-AB61-B3002F7B4EEC";
 
@@ -236,9 +237,11 @@ namespace DevExpress.CodeRush.Package {
 				if (currentApplication == null)
 					HandleWorkspaceChangedCore(e);
 				else
-					if (!handleWorkspaceChangedCoreInvoked) {
-						currentApplication.Dispatcher.BeginInvoke((Action)(() => HandleWorkspaceChangedCore(e)), System.Windows.Threading.DispatcherPriority.Background);
-						handleWorkspaceChangedCoreInvoked = true;
+					lock (workspaceChangedLock) {
+						if (!handleWorkspaceChangedCoreInvoked) {
+							handleWorkspaceChangedCoreInvoked = true;
+							currentApplication.Dispatcher.BeginInvoke((Action)(() => HandleWorkspaceChangedCore(e)), System.Windows.Threading.DispatcherPriority.Background);
+						}
 					}
 			}
 			catch {
@@ -252,7 +255,9 @@ namespace DevExpress.CodeRush.Package {
 		/// </summary>
 		void HandleWorkspaceChangedCore(WorkspaceChangeEventArgs e) {
 			SolutionOptionsStorage?.HandleWorkspaceChanged(e);
-			handleWorkspaceChangedCoreInvoked = false;
+			lock (workspaceChangedLock) {
+				handleWorkspaceChangedCoreInvoked = false;
+			}
 		}
 
 		/// <summary>
