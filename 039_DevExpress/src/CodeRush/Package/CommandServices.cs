@@ -89,9 +89,8 @@ namespace DevExpress.CodeRush.Package {
 				return GetCommandId(prefix, commandName);
 			try {
 				CommandInfo info = new CommandInfo();
-				// The new command is always registered under the default prefix, even when the
-				// lookup above used the action's own prefix.
-				info.Prefix = StrCommandsPrefix;
+				// The new command is registered under the same prefix the lookup above used.
+				info.Prefix = prefix;
 				info.CommandName = commandName;
 				info.ButtonText = action.ButtonText;
 				info.ToolTip = action.Description;
