@@ -39,6 +39,7 @@ namespace DevExpress.CodeRush.Package {
             executeInfo.Handled = false;
 
             ((IExecutableAction)action).DoExecute(executeInfo);
+            varOut = executeInfo.Output;
             // The result is whatever the action set. It stays false unless the action marks the
             // command handled.
             return executeInfo.Handled;
