@@ -39,7 +39,15 @@ namespace DevExpress.CodeRush.PlugInCore {
 		}
 		public AnimationFrame() { InitializeComponent(); }
 		void InitializeComponent() { }
-		protected override void Dispose(bool aDisposing) { base.Dispose(aDisposing); }
+		protected override void Dispose(bool aDisposing) {
+			if (aDisposing && _Timer != null) {
+				_Timer.Stop();
+				_Timer.Tick -= new EventHandler(Tick);
+				(_Timer as IDisposable)?.Dispose();
+				_Timer = null;
+			}
+			base.Dispose(aDisposing);
+		}
 		public virtual void BeginInit() {
 		}
 		public virtual void EndInit() {
@@ -48,6 +56,7 @@ namespace DevExpress.CodeRush.PlugInCore {
 			StartCore(textView, line, column);
 		}
 		void StartCore(TextView textView, int line, int column) {
+			if (IsActive) return;
 			SetStartPoint(line, column);
 			StartCore(textView);
 		}
