@@ -286,8 +286,11 @@ namespace DevExpress.CodeRush.PlugInCore {
             System.Collections.Generic.List<Rectangle> rects = new System.Collections.Generic.List<Rectangle>(previewRectangles ?? new Rectangle[0]);
             // The menu and submenu rectangles join the preview rectangles so the final correction
             // also keeps the hint off them.
-            rects.Add(MenuRect);
-            rects.Add(SubMenuRect);
+            TextView activeView = DevExpress.CodeRush.Core.CodeRush.TextViews.Active;
+            if(activeView != null) {
+                rects.Add(new Rectangle(activeView.ToClientPoint(MenuRect.Location), MenuRect.Size));
+                rects.Add(new Rectangle(activeView.ToClientPoint(SubMenuRect.Location), SubMenuRect.Size));
+            }
             Rectangle[] correctionRects = rects.ToArray();
             CorrectHintLocation(correctionRects, ref location);
             return location;
