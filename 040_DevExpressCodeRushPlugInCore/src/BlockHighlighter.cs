@@ -65,6 +65,7 @@ namespace DevExpress.CodeRush.PlugInCore {
 		/// </summary>
 		public void Select(TextView view, SourceRange range, Color color, double fillOpacity, double borderOpacity) {
 			if (view == null) return;
+			DisposeSelectionAdornment();
 			_TextView = view;
 			SourcePoint start = range.Start;
 			SourcePoint end = range.End;
