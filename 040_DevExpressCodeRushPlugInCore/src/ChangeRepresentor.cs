@@ -564,7 +564,15 @@ namespace DevExpress.CodeRush.PlugInCore
 			// Wraps the edit in one compound action so that a single undo reverts it.
 			using (element.Document.NewCompoundAction ("Selector : apply current change"))
 			{
-				ExecuteCustomDocChangeElement(element);
+				BeginUpdate(element);
+				try
+				{
+					ExecuteCustomDocChangeElement(element);
+				}
+				finally
+				{
+					EndUpdate();
+				}
 			}
 		}
 
