@@ -36,7 +36,7 @@ namespace DevExpress.ZenmeRix.PlugInCore
 				// different event signatures usually land in different buckets.
 				int hashCode = handler.Method.GetHashCode() ^ handler.GetType().GetHashCode();
 				if(handler.Target != null)
-					hashCode ^= System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj);
+					hashCode ^= System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(handler.Target);
 				return hashCode;
 			}
 			#endregion
