@@ -34,9 +34,11 @@ namespace DevExpress.CodeRush.PlugInCore
                 new PointF( 1.6f, -3.2f),
                 new PointF( 0.0f,  0.0f),
             };
-            GraphicsPath path = new GraphicsPath();
-            path.AddPolygon(points);
-            return new CustomLineCap(path, null);
+            using (GraphicsPath path = new GraphicsPath())
+            {
+                path.AddPolygon(points);
+                return new CustomLineCap(path, null);
+            }
         }
         /// <summary>
         /// The sizes must be set before the arrow point tables are built, because those tables read
@@ -109,6 +111,7 @@ namespace DevExpress.CodeRush.PlugInCore
             Matrix m = new Matrix();
             m.Translate(p.X, p.Y);
             path.Transform(m);
+            m.Dispose();
             return path;
         }
         private static GraphicsPath CreateBackArrowPath(Point p)
@@ -117,6 +120,7 @@ namespace DevExpress.CodeRush.PlugInCore
             Matrix m = new Matrix();
             m.Translate(p.X, p.Y);
             path.Transform(m);
+            m.Dispose();
             return path;
         }
         private static void DrawForwardDirectArrow(Graphics gr, Color color, bool isCorrectRect, Point startBoundsPoint, Point endBoundsPoint)
@@ -156,6 +160,7 @@ namespace DevExpress.CodeRush.PlugInCore
                     gr.DrawLine(pen, new Point(startBoundsPoint.X, startBoundsPoint.Y - _ArrowHStep), new Point(startBoundsPoint.X + _ArrowLineLength, startBoundsPoint.Y - _ArrowHStep));
                 }
             }
+            arrowPath.Dispose();
 
         }
         private static void DrawBackDirectArrow(Graphics gr, Color color, bool isCorrectRect, Point startBoundsPoint, Point endBoundsPoint)
@@ -195,6 +200,7 @@ namespace DevExpress.CodeRush.PlugInCore
                     gr.DrawLine(pen, new Point(x, y), new Point(endBoundsPoint.X, y));
                 }
             }
+            arrowPath.Dispose();
 
         }
         private static void GetForwardBezierPoints(Point startBoundsPoint, Point endBoundsPoint, bool isCorrectRect, out Point startPoint, out Point middlePoint1, out Point middlePoint2, out Point endPoint)
@@ -274,8 +280,9 @@ namespace DevExpress.CodeRush.PlugInCore
             try
             {
                 using (Pen pen = new Pen(color, _ArrowLineWidth))
+                using (CustomLineCap cap = GetArrowCap())
                 {
-                    pen.CustomEndCap = GetArrowCap();
+                    pen.CustomEndCap = cap;
                     gr.DrawBezier(pen, startPoint, middlePoint1, middlePoint2, endPoint);
                 }
             }
@@ -348,9 +355,11 @@ namespace DevExpress.CodeRush.PlugInCore
         /// </summary>
         private static void DrawPixel(Graphics g, Color color, int x, int y)
         {
-            Bitmap b = new Bitmap(1, 1);
-            b.SetPixel(0, 0, color);
-            g.DrawImageUnscaled(b, x, y);
+            using (Bitmap b = new Bitmap(1, 1))
+            {
+                b.SetPixel(0, 0, color);
+                g.DrawImageUnscaled(b, x, y);
+            }
         }
         /// <summary>
         /// Only the outer half of each bracket is drawn: the top and left edges of start, and the
@@ -361,13 +370,16 @@ namespace DevExpress.CodeRush.PlugInCore
         {
             if (transparence != 1.0f)
                 color = Color.FromArgb((int)(255 * transparence), color);
-            gr.DrawLine(new Pen(color), new Point(start.Left + radius + 1, start.Top), new Point(start.Right, start.Top));
-            gr.DrawLine(new Pen(color), new Point(start.Left, start.Top + radius + 1), new Point(start.Left, start.Bottom));
-            gr.DrawLine(new Pen(color), new Point(start.Left, start.Top + radius), new Point(start.Left + radius, start.Top));
+            using (Pen pen = new Pen(color))
+            {
+                gr.DrawLine(pen, new Point(start.Left + radius + 1, start.Top), new Point(start.Right, start.Top));
+                gr.DrawLine(pen, new Point(start.Left, start.Top + radius + 1), new Point(start.Left, start.Bottom));
+                gr.DrawLine(pen, new Point(start.Left, start.Top + radius), new Point(start.Left + radius, start.Top));
 
-            gr.DrawLine(new Pen(color), new Point(end.Left, end.Bottom), new Point(end.Right - radius - 1, end.Bottom));
-            gr.DrawLine(new Pen(color), new Point(end.Right, end.Bottom - radius - 1), new Point(end.Right, end.Top));
-            gr.DrawLine(new Pen(color), new Point(end.Right, end.Bottom - radius), new Point(end.Right - radius, end.Bottom));
+                gr.DrawLine(pen, new Point(end.Left, end.Bottom), new Point(end.Right - radius - 1, end.Bottom));
+                gr.DrawLine(pen, new Point(end.Right, end.Bottom - radius - 1), new Point(end.Right, end.Top));
+                gr.DrawLine(pen, new Point(end.Right, end.Bottom - radius), new Point(end.Right - radius, end.Bottom));
+            }
             // The extra pixels fill the gaps next to the diagonal corners on the fainter rings,
             // which would otherwise show through as holes.
             if (makeFilling)
@@ -439,9 +451,9 @@ namespace DevExpress.CodeRush.PlugInCore
                 return;
             using (Brush brush = new SolidBrush(color))
             {
-                GraphicsPath path = GetCornerPath(left, top, width, height, radius);
-                if (path != null)
-                    g.FillPath(brush, path);
+                using (GraphicsPath path = GetCornerPath(left, top, width, height, radius))
+                    if (path != null)
+                        g.FillPath(brush, path);
             }
         }
         private static void DrawCornerRect(Graphics g, Pen p, Rectangle rect, int radius, bool makeFillingOfConers)
@@ -474,6 +486,7 @@ namespace DevExpress.CodeRush.PlugInCore
 
                 path.AddLine(left, top + radius, left + radius, top);
                 g.DrawPath(p, path);
+                path.Dispose();
                 // These pixels lie one step inside each diagonal corner. They thicken the corner
                 // so that stacked rings join without gaps.
                 if (makeFillingOfConers)
@@ -588,7 +601,8 @@ namespace DevExpress.CodeRush.PlugInCore
             Point end = view.GetPoint(range.End);
             // GetPoint results at the int extremes or at (0,0) are treated as "not on screen", so
             // nothing gets painted for that range.
-            if (start.IsEmpty || end.IsEmpty || start.X == int.MaxValue || start.Y == int.MinValue || start.X == int.MinValue || start.Y == int.MaxValue)
+            if (start.IsEmpty || end.IsEmpty || start.X == int.MaxValue || start.Y == int.MinValue || start.X == int.MinValue || start.Y == int.MaxValue
+                || end.X == int.MaxValue || end.Y == int.MinValue || end.X == int.MinValue || end.Y == int.MaxValue)
                 return Rectangle.Empty;
             // singleLine decides between one box (true) and two corner brackets (false) in
             // DrawSelectionBox.
