@@ -101,7 +101,8 @@ namespace DevExpress.CodeRush.PlugInCore
             // origin.
             if (!_DrawRateCaption || gr == null || point == Point.Empty)
                 return;
-            gr.DrawString(RateCaption, _RateCaptionFont, new SolidBrush(_RateCaptionColor), point);
+            using (SolidBrush captionBrush = new SolidBrush(_RateCaptionColor))
+                gr.DrawString(RateCaption, _RateCaptionFont, captionBrush, point);
             SizeF textSizeF = gr.MeasureString(RateCaption, _RateCaptionFont);
             cationSize = textSizeF.ToSize();
             // Moves the bar's top below the caption plus one border gap; Draw relies on this
