@@ -57,9 +57,10 @@ namespace DevExpress.CodeRush.PlugInCore{
 			float aYOffset = y - _LastY;
 			_LastX = x;
 			_LastY = y;
-			Matrix matrix = new Matrix();
-			matrix.Translate(aXOffset, aYOffset);
-			Transform(matrix);
+			using (Matrix matrix = new Matrix()){
+				matrix.Translate(aXOffset, aYOffset);
+				Transform(matrix);
+			}
 		}
 		public void Draw(Graphics graphics){
 			foreach (Shape shape in this){
