@@ -496,7 +496,12 @@ namespace DevExpress.CodeRush.PlugInCore
                 currentView = CodeRush.Documents.ActiveTextView;
             }
             // currentView may still belong to another document if activation did not switch it.
-            // ValidateView handles that case.
+            // The session is not started in that case.
+            if (currentView == null || currentView.TextDocument != document)
+            {
+                Log.SendError("TextChangeSelector : document could not be activated");
+                return;
+            }
             Start(currentView, replacementsCount, range, newText);
         }
 
@@ -524,7 +529,7 @@ namespace DevExpress.CodeRush.PlugInCore
                 this._ReplacementsCount = replacementsCount;
                 if (ValidateView(view))
                 {
-                    _SelectorUI.UpdateUI(view, this._ReplacementsCount, range, newText);
+                    _SelectorUI.UpdateUI(this._ActiveView, this._ReplacementsCount, range, newText);
                     // The first change is shown but not yet applied, so the first Commit is
                     // allowed.
                     _CurrentChangeWasApplyed = false;
