@@ -108,6 +108,10 @@ namespace DevExpress.CodeRush.PlugInCore {
 			else {
 				p12 = view.GetPoint(new SourcePoint(line1, GetLineEndOffset(view, line1)));
 				p14.Offset(0, (range.Height - 1) * view.LineHeight);
+				p22 = view.GetPoint(range.End);
+				p22.Offset(0, view.LineHeight);
+				p23 = view.GetPoint(new SourcePoint(line2, GetLineStartOffset(view, line2)));
+				p23.Offset(0, view.LineHeight);
 				p21 = p22;
 				p21.Offset(0, -view.LineHeight);
 				p24 = p23;
@@ -164,6 +168,8 @@ namespace DevExpress.CodeRush.PlugInCore {
 			_Bounds = CodeRush.Graphics.GetRectangleFromMaxRange(view, _ReplacementRange);
 		}
 		void GetMethodReplacementBitmap(TextView view) {
+			if(_MethodReplacementBitmap != null)
+				_MethodReplacementBitmap.Dispose();
 			_MethodReplacementBitmap = null;
 			if(view == null)
 				return;
@@ -171,10 +177,11 @@ namespace DevExpress.CodeRush.PlugInCore {
 			// inside the 10x10 bitmap.
 			_MethodReplacementBitmap = new Bitmap(10, 10);
 			using(Graphics g = Graphics.FromImage(_MethodReplacementBitmap)) {
-				Pen pen = new Pen(_ReplacementFrameColor);
-				Rectangle rect = new Rectangle(0, 0, _MethodReplacementBitmap.Width - 1,
-					_MethodReplacementBitmap.Height - 1);
-				g.DrawRectangle(pen, rect);
+				using(Pen pen = new Pen(_ReplacementFrameColor)) {
+					Rectangle rect = new Rectangle(0, 0, _MethodReplacementBitmap.Width - 1,
+						_MethodReplacementBitmap.Height - 1);
+					g.DrawRectangle(pen, rect);
+				}
 			}
 		}
 		void DrawCrossLine(TextView view, SourcePoint startPoint,
