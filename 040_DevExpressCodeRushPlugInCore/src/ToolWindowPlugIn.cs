@@ -282,10 +282,11 @@ namespace DevExpress.CodeRush.PlugInCore
                 WindowShow(this, System.EventArgs.Empty);
         }
         /// <summary>
-        /// Does not reset _IsShowing, so after a close only a hide callback can clear it.
+        /// Resets _IsShowing, so a show after the close is reported again.
         /// </summary>
         private void WindowClosed()
         {
+            _IsShowing = false;
             if (WindowClose != null)
                 WindowClose(this, System.EventArgs.Empty);
         }
