@@ -11,7 +11,7 @@ using DevExpress.CodeAnalysis.LinkedIdentifiers;
 using DevExpress.CodeAnalysis.Workspaces;
 
 namespace DevExpress.CodeRush.References {
-	public partial class NextReferencePlugIn : StandardPlugIn {
+	public partial class NextReferencePlugIn : StandardPlugIn, IPartImportsSatisfiedNotification {
 		// References...
 		[Import]
 		public IActiveContextServices ActiveContext { get; set; }
@@ -37,6 +37,10 @@ namespace DevExpress.CodeRush.References {
 		public NextReferencePlugIn(IContainer container){
 			container.Add(this);
 			InitializeComponent();
+		}
+
+		void IPartImportsSatisfiedNotification.OnImportsSatisfied() {
+			LinkServices.NavFieldsStopped -= ehNavFieldsStopped;
 			LinkServices.NavFieldsStopped += ehNavFieldsStopped;
 		}
 
