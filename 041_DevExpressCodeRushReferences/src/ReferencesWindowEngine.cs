@@ -103,7 +103,7 @@ namespace DevExpress.CodeRush.References
                     string fileName = location.SourceTree.FilePath;
                     Project project = FindProject(fileName, solution);
                     SyntaxNode syntaxNode = location.SourceTree.GetRoot();
-                    MarkupElement element = this.XamlLanguageService.GetXamlDocument(fileName, project.Name)?.ObjectModel.FindElement(location.SourceSpan);
+                    MarkupElement element = this.XamlLanguageService.GetXamlDocument(fileName, project?.Name)?.ObjectModel.FindElement(location.SourceSpan);
                     TextSpan span = location.SourceSpan;
                     // With a matching markup element, the span narrows to its first name span, so
                     // the entry points at the element name instead of the whole reference span.
@@ -335,9 +335,14 @@ namespace DevExpress.CodeRush.References
             List<ILocationInfo> infos = new List<ILocationInfo>();
             foreach (var location in locations)
             {
-                infos.Add(await SourceLocationInfo.CreateFromLocationAsync(this.Solutions.ActiveSolution, location, cancellationToken).ConfigureAwait(false));
+                ILocationInfo info = await SourceLocationInfo.CreateFromLocationAsync(this.Solutions.ActiveSolution, location, cancellationToken).ConfigureAwait(false);
+                if (info != null)
+                    infos.Add(info);
             }
-            this.ShowReferencesWindow(sessionName, infos);
+            this.DispatcherService?.BeginInvoke(() =>
+            {
+                this.ShowReferencesWindow(sessionName, infos);
+            });
         }
         public Task ShowLocationsInReferencesWindow(string sessionName, IEnumerable<ILocationWithInfo> locations, CancellationToken cancellationToken)
         {
@@ -358,16 +363,15 @@ namespace DevExpress.CodeRush.References
         }
         /// <summary>
         /// Locations are resolved off the UI thread and the window is updated through the
-        /// dispatcher. As an async void method, exceptions after the first await do not reach the
-        /// try block in the caller.
+        /// dispatcher. Exceptions while resolving locations reach the try block in the caller.
         /// </summary>
-        async void ShowReferencesWindowIternal(string sessionName, IEnumerable<ILocationWithInfo> locations, ScopeFilter scopeFilter, CancellationToken cancellationToken)
+        void ShowReferencesWindowIternal(string sessionName, IEnumerable<ILocationWithInfo> locations, ScopeFilter scopeFilter, CancellationToken cancellationToken)
         {
             Solution solution = this.Solutions.ActiveSolution;
             List<ILocationInfo> codeLocations = new List<ILocationInfo>();
             foreach (var location in locations)
             {
-                ILocationInfo info = (await GetCodeLocation(solution, location, cancellationToken).ConfigureAwait(false));
+                ILocationInfo info = GetCodeLocation(solution, location, cancellationToken).GetAwaiter().GetResult();
                 if (info != null)
                     codeLocations.Add(info);
             }
