@@ -261,9 +261,10 @@ namespace DevExpress.CodeRush.References.UI.ViewModels {
         public bool IsPopulating { get; protected set; }
         ICommand removeActiveSessionCommand;
         /// <summary>
-        /// The command argument is ignored. Unlike Remove, this does not cancel the session first.
+        /// The command argument is ignored. Like Remove, this cancels the session first.
         /// </summary>
         private void RemoveActiveSessionCommandHandler(string searchText) {
+            Cancel();
             Parent.RemoveSession(this);
         }
         public ICommand RemoveActiveSessionCommand =>removeActiveSessionCommand ?? (removeActiveSessionCommand = new DelegateCommand<string>(RemoveActiveSessionCommandHandler));
