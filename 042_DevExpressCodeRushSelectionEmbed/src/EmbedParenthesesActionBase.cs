@@ -81,7 +81,7 @@ namespace DevExpress.CodeRush.Selection.Embeddings
             // text is replaced.
             var startPos = Math.Min(selection.StartPosition, selection.EndPosition);
 
-            var text = textBuffer.GetText(TextSpan.FromBounds(selection.StartPosition, selection.EndPosition));
+            var text = textBuffer.GetText(TextSpan.FromBounds(startPos, Math.Max(selection.StartPosition, selection.EndPosition)));
             IParentUndoUnit parentUndo;
             textBuffer.TryOpenParentUndo(description, out parentUndo);
             int caretPos = startPos;
