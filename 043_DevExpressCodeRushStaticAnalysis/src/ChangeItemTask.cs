@@ -223,7 +223,6 @@ namespace DevExpress.CodeRush.StaticAnalysisTools
             }
             catch (Exception ex)
             {
-                CodeIssuesDiskLog.SendException(ex);
                 if (!(ex is System.Threading.ThreadAbortException))
                     CodeIssuesDiskLog.SendException(ex);
             }
