@@ -294,6 +294,8 @@ namespace DevExpress.CodeRush.StaticAnalysisTools
             // Progress is reported only for solution-wide analysis.
             if (_Environment.Options.IsSolutionWide == false)
                 return;
+            if (_CodeIssueQueueWorker == null || _ChangeQueueWorker == null)
+                return;
             OnProgressUpdated(GetUpdateProgressInfo());
         }
 
@@ -360,12 +362,15 @@ namespace DevExpress.CodeRush.StaticAnalysisTools
         public UpdateProgressInfo GetUpdateProgressInfo()
         {
             UpdateProgressInfo info = new UpdateProgressInfo();
-            // Assumes both workers have started; called after Stop it throws on the nulled
-            // workers.
-            info.ItemCount = _CodeIssueQueueWorker.Thread.ItemCount;
-            info.ChangeCount = _ChangeQueueWorker.Thread.ItemCount;
-            info.File = _CodeIssueQueueWorker.ActiveFile;
-            info.Percent = _CodeIssueQueueWorker.ProcessProportion;
+            // Returns an empty info when either worker is missing, as after Stop.
+            CodeIssueQueueWorker codeIssueQueueWorker = _CodeIssueQueueWorker;
+            ChangeQueueWorker changeQueueWorker = _ChangeQueueWorker;
+            if (codeIssueQueueWorker == null || changeQueueWorker == null)
+                return info;
+            info.ItemCount = codeIssueQueueWorker.Thread.ItemCount;
+            info.ChangeCount = changeQueueWorker.Thread.ItemCount;
+            info.File = codeIssueQueueWorker.ActiveFile;
+            info.Percent = codeIssueQueueWorker.ProcessProportion;
             return info;
         }
 
