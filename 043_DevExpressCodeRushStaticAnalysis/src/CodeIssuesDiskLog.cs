@@ -13,7 +13,7 @@ namespace DevExpress.CodeRush.StaticAnalysisTools
         static DiskLog _DiskLog;
         public static void Start()
         {
-            // Start only ever creates the log once; later calls do nothing.
+            // Start creates the log only when none is open; while one is open it does nothing.
             if (_DiskLog != null)
                 return;
         
@@ -27,6 +27,7 @@ namespace DevExpress.CodeRush.StaticAnalysisTools
 
             _DiskLog.Flush();
             _DiskLog.Close();
+            _DiskLog = null;
         }
 
         /// <summary>
