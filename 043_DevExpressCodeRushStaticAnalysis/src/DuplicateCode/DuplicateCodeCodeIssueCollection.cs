@@ -70,8 +70,8 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode{
 				if (_Issues == null || _Issues.Count == 0) {
 					return null;
 				}
-				// Hands out the live list, so later changes show through it outside the lock.
-				return GetFileIssuesList(file);
+				// Hands out a copy of the list, so later changes do not show through it outside the lock.
+				return new List<CodeIssue>(GetFileIssuesList(file));
 			}
 		}
 
