@@ -11,7 +11,7 @@ using DevExpress.CodeRush.UserControls;
 
 namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode {
 	public class StandAloneDuplicateCodeAnalysisEngine : IDuplicateCodeAnalysisEngine {
-		TestSolutionInfo _SolutionInfo;
+		FileSolutionInfo _SolutionInfo;
 		IStringService _StringService;
 		DuplicateCodeEngine _Engine;
 		DuplicateCodeSearchTaskResult _CurrentResult;
@@ -26,8 +26,8 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode {
 
 		SolutionElement ParseSolution(string solutionPath, ITaskProgress progress) {
 			// Kept so that Stop can close this solution.
-			_SolutionInfo = new TestSolutionInfo(solutionPath);
-			return new FileSolutionInfo(solutionPath).Load(progress);
+			_SolutionInfo = new FileSolutionInfo(solutionPath);
+			return _SolutionInfo.Load(progress);
 		}
 		protected void SetSettingsProvider() {
 			StandAloneDuplicateCodeOptions options = StandAloneDuplicateCodeOptions.LoadOptions();
@@ -124,7 +124,8 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode {
 				_Engine = null;
 			}
 			if(_SolutionInfo != null) {
-				_SolutionInfo.CloseSolution();
+				if(_SolutionInfo.Solution != null)
+					_SolutionInfo.Solution.CloseSolution();
 				_SolutionInfo = null;
 			}
 			ParserServicesManager.Instance.UnRegister();
@@ -277,20 +278,22 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode {
 				if(solutionInfo == null)
 					return;
 			}
-			// Closes the solution the engine already holds before a new analysis begins.
+			// Closes the solution the engine already holds, and drops the cached one, before a new
+			// analysis begins.
 			if(_Engine != null)
 				_Engine.CloseSolution();
+			EndSolutionAnalysis();
 
 			OnAnalysisStarted();
 
 			Action<DuplicateCodeSearchTaskResult> duplicateCodeSearchTaskFinishedCallBack =
 				(result) => {
+				engine.EndSolutionAnalysis();
+
 				_CurrentSolution = solution;
 				_CurrentResult = result;
 
 				NewResultsFound(result);
-
-				engine.EndSolutionAnalysis();
 
 				OnAnalysisStopped();
 			};
@@ -320,6 +323,7 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode {
 				return;
 			if(_Engine != null)
 				_Engine.CloseSolution();
+			EndSolutionAnalysis();
 
 			OnAnalysisStarted();
 			// Assigned inside the queued action; the finish callback reads the same captured
@@ -327,12 +331,12 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode {
 			SolutionElement solution = null;
 			Action<DuplicateCodeSearchTaskResult> duplicateCodeSearchTaskFinishedCallBack =
 				(result) => {
+				engine.EndSolutionAnalysis();
+
 				_CurrentSolution = solution;
 				_CurrentResult = result;
 
 				NewResultsFound(result);
-
-				engine.EndSolutionAnalysis();
 
 				OnAnalysisStopped();
 			};
@@ -342,7 +346,8 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode {
 					engine.SearchForDuplicateCodeAsync(solution, progress, duplicateCodeSearchTaskFinishedCallBack);
 				}
 				catch(Exception e) {
-					progress.ShowMessage(e.Message);
+					if(progress != null)
+						progress.ShowMessage(e.Message);
 
 					if(duplicateCodeSearchTaskFinishedCallBack != null)
 						duplicateCodeSearchTaskFinishedCallBack(null);
