@@ -61,11 +61,13 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.StandAlone
 
         string GetSolutionFileName()
         {
-            OpenFileDialog openFileDialog = new OpenFileDialog();
-            openFileDialog.Filter = "Solution file|*.sln";
-            DialogResult result = openFileDialog.ShowDialog();
-            if (DialogResult.OK == result)
-                return openFileDialog.FileName;
+            using (OpenFileDialog openFileDialog = new OpenFileDialog())
+            {
+                openFileDialog.Filter = "Solution file|*.sln";
+                DialogResult result = openFileDialog.ShowDialog();
+                if (DialogResult.OK == result)
+                    return openFileDialog.FileName;
+            }
 
             return null;
         }
