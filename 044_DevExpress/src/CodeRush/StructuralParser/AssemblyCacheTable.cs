@@ -149,7 +149,7 @@ namespace DevExpress.CodeRush.StructuralParser {
     }
     /// <summary>
     /// New entries get a fresh GUID. If the file cannot be read, the entry stays under its key with
-    /// an empty Path, size -1 and DateTime.MinValue.
+    /// its Path, size -1 and DateTime.MinValue.
     /// </summary>
     public void UpdateReference(string path) {
       AssemblyReferenceInfo reference = GetAssemblyReferenceInfo(path);
@@ -164,7 +164,7 @@ namespace DevExpress.CodeRush.StructuralParser {
         reference.LastFileSize = info.Length;
         reference.LastWriteTime = info.LastWriteTime;
       } catch {
-        reference.Path = string.Empty;
+        reference.Path = path;
         reference.LastFileSize = -1;
         reference.LastWriteTime = DateTime.MinValue;
       }
