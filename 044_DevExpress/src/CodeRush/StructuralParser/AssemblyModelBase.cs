@@ -346,6 +346,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				}
 				_RootElementsHash.Clear();
 				_ExtensionsCache.Clear();
+				_SearchCache.Clear();
 			}
 		}
 
