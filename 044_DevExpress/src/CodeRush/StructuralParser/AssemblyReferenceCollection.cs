@@ -55,7 +55,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		{
 			// Removes the first entry equivalent to the project reference, not an identical
 			// object.
-			Remove(FindEqual(reference));
+			AssemblyReference found = FindEqual(reference);
+			if (found != null)
+				Remove(found);
 		}
 
         public void Remove(AssemblyReference reference)
