@@ -208,6 +208,8 @@ namespace DevExpress.CodeRush.StructuralParser {
       if (fileNames == null)
         return string.Empty;
       string hashedFileName = GetFileNameByHash(fileNames, fileName);
+      if (string.IsNullOrEmpty(hashedFileName))
+        return string.Empty;
       string realFileName = hashedFileName + "." + STR_Cache;
       return Path.Combine(folderName, realFileName);
     }
@@ -259,7 +261,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       _AssemblyModels.Add(model);
 
       int cookie = GetAssemblyModelCookie(model);
-      if (cookie < 0)
+      if (cookie == -1)
         return model;
 
       if (!_AssemblyModelsCache.ContainsKey(cookie))
