@@ -35,7 +35,14 @@ namespace DevExpress.CodeRush.StructuralParser
         public void Read(Stream stream)
         {
             byte[] buffer = new byte[FileInfoSize];
-            stream.Read(buffer, 0, FileInfoSize);
+            int read = 0;
+            while (read < FileInfoSize)
+            {
+                int count = stream.Read(buffer, read, FileInfoSize - read);
+                if (count <= 0)
+                    throw new EndOfStreamException();
+                read += count;
+            }
             using (BinaryReader streamReader = new BinaryReader(new MemoryStream(buffer)))
                 Read(streamReader);
         }
