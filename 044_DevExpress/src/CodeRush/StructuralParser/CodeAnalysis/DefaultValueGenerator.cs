@@ -152,9 +152,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 		}
 		/// <summary>
 		/// Picks the member with the smallest integer value among members whose value is a
-		/// primitive literal. The guard skips any member whose literal is not a null literal, yet
-		/// still requires a non-null value, and the cast to int throws for a value of any other
-		/// type.
+		/// primitive literal. The guard skips any member whose literal value is not an int.
 		/// </summary>
 		static bool EnumsHaveValue(IElementCollection enums, out IEnumElement minElement) {
 			minElement = null;
@@ -167,7 +165,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 				if(!(element.ValueExpression is PrimitiveExpression))
 					continue;
 				PrimitiveExpression expression = (PrimitiveExpression) element.ValueExpression;
-				if(expression.PrimitiveValue == null || !expression.IsNullLiteral)
+				if(!(expression.PrimitiveValue is int))
 					continue;
 				// minValue starts at 0 but is compared only after minElement is set, so the first
 				// qualifying member is always taken. For values 5 and -2 the result is the -2
