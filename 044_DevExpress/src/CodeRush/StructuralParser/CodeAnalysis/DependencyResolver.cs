@@ -456,8 +456,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis
 			BinaryOperatorType newParentOpType = parentBinaryOp.BinaryOperator;
 			BinaryOperatorType parensBinaryOpType = binaryOp.BinaryOperator;
 
-			// The same operator on both sides is associative except for Div and Sub, for example
-			// a-(b-c) differs from a-b-c.
+			// The same operator on both sides is associative only for some operators, for example
+			// a-(b-c) differs from a-b-c; as a right operand only those operators qualify.
 			if (newParentOpType == parensBinaryOpType)
 			{
 				if (parensBinaryOpType == BinaryOperatorType.Div)
@@ -465,6 +465,12 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis
 
 				if (parensBinaryOpType == BinaryOperatorType.Sub)
 					return false;
+
+				if (parentBinaryOp.RightSide == parent)
+					return parensBinaryOpType == BinaryOperatorType.Add || parensBinaryOpType == BinaryOperatorType.Mul
+						|| parensBinaryOpType == BinaryOperatorType.BitAnd || parensBinaryOpType == BinaryOperatorType.BitOr
+						|| parensBinaryOpType == BinaryOperatorType.BitXor || parensBinaryOpType == BinaryOperatorType.Concat
+						|| parensBinaryOpType == BinaryOperatorType.LogicalAnd || parensBinaryOpType == BinaryOperatorType.LogicalOr;
 
 				return true;
 			}
@@ -499,9 +505,9 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis
 			if (unaryOp == null)
 				return false;
 
-			// A parenthesized negation that is the base of a reference, as in (-x).Foo, must keep
-			// its parens unless it is a detail node.
-			if (unaryOp.UnaryOperator == UnaryOperatorType.Minus)
+			// A parenthesized unary operation that is the base of a reference, as in (-x).Foo or
+			// (!x).Foo, must keep its parens unless it is a detail node.
+			if (unaryOp.Parent != null)
 			{
 				LanguageElement unaryParent = unaryOp.Parent;
 
