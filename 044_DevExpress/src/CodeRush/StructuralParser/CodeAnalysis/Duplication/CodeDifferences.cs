@@ -240,7 +240,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 				if (results.Count == 0) {
 					for (int j = 0; j < leftDifference.Count; j++) {
 						List<TypeReferenceExpression> differences = new List<TypeReferenceExpression>(new TypeReferenceExpression[expressionsTypes.Count]);
-						differences[0] = leftDifference[j];
+						for (int k = 0; k < expressionsTypes.Count; k++)
+							differences[k] = leftDifference[j];
 						results.Add(differences);
 					}
 				}
@@ -250,7 +251,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 
 				// A block whose type equals the first one produces no parts, so its slot copies
 				// the first block's part and keeps the row complete.
-				if (rightDifference.Count == 0) {
+				if (rightDifference.Count == 0 && results.Count > 0) {
 					results[0][i] = results[0][0];
 				}
 			}
@@ -376,7 +377,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 			IElementCollection dependencies;
 			if (!Dependencies.TryGetValue(duplicateBlock, out dependencies)) return;
 
-			foreach (IElement dependency in dependencies) {
+			for (int d = dependencies.Count - 1; d >= 0; d--) {
+				IElement dependency = dependencies[d];
 				foreach (Expression c in expressions) {
 					if (dependency.Name == c.Name) {
 						IMemberElement tempMemberElement = dependency as IMemberElement;
@@ -384,8 +386,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 							IMemberElement tempMember = c.GetDeclaration(false) as IMemberElement;
 							if (tempMember != null && Helper.MembersAreEqual(tempMemberElement, tempMember)) {
 								dependencies.Remove(dependency);
-								// The break leaves the inner loop right after the removal from the
-								// collection being enumerated.
+								// The break leaves the inner loop right after the removal.
 								break;
 							}
 						}
@@ -558,7 +559,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 					// keeping all collections index-aligned. GetEqualExpression may return null
 					// when the trees differ.
 					Expression expr = GetEqualExpression(expression as Expression, block.NormalizedBlockMethod.CodeChildren, blockKey.NormalizedBlockMethod.CodeChildren);
-					if (!expressionCollection.Contains(expr)) {
+					if (expr == null || !expressionCollection.Contains(expr)) {
 						expressionCollection.Add(expr);
 					}
 				}
@@ -1014,7 +1015,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 			IElementCollection result = new IElementCollection();
 			if (block == null) return result;
 
-			Dependencies.TryGetValue(block, out result);
+			if (!Dependencies.TryGetValue(block, out result))
+				result = new IElementCollection();
 			return result;
 		}
 
@@ -1387,6 +1389,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 					}
 					else {
 						if (Helper.Is(type, _PrimaryAncestor)) {
+							foreach (DuplicateCodeBlock block in _Types.Keys) {
+								if (!(Helper.Is(_Types[block], type)))
+									return false;
+							}
 							_PrimaryAncestor = type;
 							return true;
 						}
@@ -1412,7 +1418,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 
 					PrimitiveExpression primitiveValue = returnElement.Expression as PrimitiveExpression;
 					if (primitiveValue != null) {
-						if (PrimitiveTypeUtils.GetDefaultValue(primitiveValue.PrimitiveType) != primitiveValue.PrimitiveValue) {
+						if (!object.Equals(PrimitiveTypeUtils.GetDefaultValue(primitiveValue.PrimitiveType), primitiveValue.PrimitiveValue)) {
 							return false;
 						}
 
