@@ -146,7 +146,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
 			if (arguments.Count > otherArguments.Count)
 				AddMissingArgumentsAndOutParameterDeclarations(arguments, otherArguments, callingSide.Reference, Reference, this);
 			else if (arguments.Count < otherArguments.Count)
-				AddMissingArgumentsAndOutParameterDeclarations(otherArguments, arguments, Reference, reference, callingSide);
+				AddMissingArgumentsAndOutParameterDeclarations(otherArguments, arguments, Reference, callingSide.Reference, callingSide);
 
 			// Recompares the counts after padding; arguments and otherArguments still hold the
 			// collections taken before the padding, so if the counts differed the method returns
