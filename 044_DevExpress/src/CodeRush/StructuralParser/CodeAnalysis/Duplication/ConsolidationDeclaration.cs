@@ -207,9 +207,9 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
       bool needUseRefDirection = Helper.NeedUseRefDirection(exp);
 
       // A plain parameter is used when there are no input parameters, or when lambda wrapping is
-      // allowed and no ref is needed. Otherwise the expression becomes a call to a Func parameter
+      // not requested and no ref is needed. Otherwise the expression becomes a call to a Func parameter
       // that takes the inputs as its arguments.
-      if (inputParameters.Count == 0 || (wrapReferencesIntoLambda && !needUseRefDirection))
+      if (inputParameters.Count == 0 || (!wrapReferencesIntoLambda && !needUseRefDirection))
       {
         IElement elementReference = source.GetDeclaration(exp);
         IFieldElement field = elementReference as IFieldElement;
@@ -224,6 +224,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
 
         ArgumentDirection direction = needUseRefDirection ? ArgumentDirection.InputOutputReference : ArgumentDirection.Default;
         Param param = this.AddParameter(expType, paramName, direction);
+        if (param == null)
+          return null;
 
         Expression result = new ElementReferenceExpression(param.Name);
 
@@ -703,9 +705,9 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
       if (useExistingDeclaration)
       {
         Namespace namespaceDeclaration = this.ExistingDeclaration.GetParentNamespace();
-        // This uses the short Name of the existing namespace, not its full name, and falls back to
+        // This uses the full name of the existing namespace, and falls back to
         // the root namespace when there is none.
-        namespaceFullName = (namespaceDeclaration != null) ? namespaceDeclaration.Name : rootNamespaceName;
+        namespaceFullName = (namespaceDeclaration != null) ? namespaceDeclaration.FullName : rootNamespaceName;
 
         ITypeElement existingDeclarationParentType = this.ExistingDeclaration.GetParentTypeDeclaration() as ITypeElement; // It might be generic type declaration
         bool existingDeclarationTypesMatch = this.CheckExistingDeclarationType(existingDeclarationParentType, callingSide);
