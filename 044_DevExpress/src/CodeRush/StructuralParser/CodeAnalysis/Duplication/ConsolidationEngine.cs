@@ -358,7 +358,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
           return null;
         }
         // Has dependencies
-        hasDependencies = HasNonconsolidatedDependentMembers(consolidationResult.CodeDifferences, currentBlock, resultDeclaration, out canConsolidateDependencies, out hasStaticDependencies);
+        bool blockHasStaticDependencies;
+        bool blockHasDependencies = HasNonconsolidatedDependentMembers(consolidationResult.CodeDifferences, currentBlock, resultDeclaration, out canConsolidateDependencies, out blockHasStaticDependencies);
+        hasDependencies |= blockHasDependencies;
+        hasStaticDependencies |= blockHasStaticDependencies;
         if(hasDependencies && !canConsolidateDependencies) 
         {
           consolidationResult.UnavailableReason = ConsolidationUnavailableReason.DependentMembers;
@@ -1756,19 +1759,22 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
           return false;
 
         bool isDerivedOrSameTypeAsSource = TypeComparer.TypesAreEqual(resolver, currentMethodTypeElement, existingMethodTypeElement);
-        if(isDerivedOrSameTypeAsSource && maxReferencedScope < MemberVisibility.Private) {
-          maxReferencedScope = MemberVisibility.Private;
+        if(isDerivedOrSameTypeAsSource) {
+          if(maxReferencedScope < MemberVisibility.Private)
+            maxReferencedScope = MemberVisibility.Private;
           continue;
         }
         bool isFromSameProject = existingMethodContainerProject.Name == existingMethodProject.Name;
-        if(isFromSameProject && maxReferencedScope < MemberVisibility.Internal) {
-          maxReferencedScope = MemberVisibility.Internal;
+        if(isFromSameProject) {
+          if(maxReferencedScope < MemberVisibility.Internal)
+            maxReferencedScope = MemberVisibility.Internal;
           continue;
         }
         bool isSubTypeOfSource = TypeComparer.TypeIsDerivedFrom(resolver, currentMethodTypeElement, existingMethodTypeElement);
-        if(isSubTypeOfSource && maxReferencedScope < MemberVisibility.Protected) 
+        if(isSubTypeOfSource) 
         {
-          maxReferencedScope = MemberVisibility.Protected;
+          if(maxReferencedScope < MemberVisibility.Protected)
+            maxReferencedScope = MemberVisibility.Protected;
           continue;
         }
         maxReferencedScope = MemberVisibility.Public;
@@ -1860,8 +1866,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
         if(param.IsOutParam)
         {
           IElementCollection references = param.FindAllReferences(methodDeclaration);
-          if(references == null || references.Count == 0)
+          if(references == null || references.Count == 0) {
+            resultList.Add(param);
             continue;
+          }
           bool referencedBeforeFirstReturn = true;
           bool referencedInAssignment = false;
           foreach(IElement reference in references) 
