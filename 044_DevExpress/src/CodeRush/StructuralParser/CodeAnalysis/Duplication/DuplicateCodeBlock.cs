@@ -519,8 +519,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
         
         /// <summary>
         /// Flattens an element's nodes into the collection, skipping the given types. A nested
-        /// block is expanded in place, but the return after it ends the scan: siblings after the
-        /// first block are not added.
+        /// block is expanded in place, and the scan then goes on with the siblings after it.
         /// </summary>
         private static void AddNodesOfElement(LanguageElementCollection resultCollection, LanguageElement element, params LanguageElementType[] skipTypes)
         {
@@ -543,7 +542,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
                     if (element2 as Block != null)
                     {
                         AddNodesOfElement(resultCollection, element2, skipTypes);
-                        return;
+                        continue;
                     }
                     resultCollection.Add(element2);
                 }
