@@ -110,8 +110,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 			// own block came from, the reference is a recursive call. It is recorded per block so
 			// the merged code can call itself.
 			if (_FirstBlock.IsWholeMethodBlock && _SecondBlock.IsWholeMethodBlock && Helper.MembersAreEqual(firstMember, _FirstBlock.OriginalBlockMethod as IMemberElement) && Helper.MembersAreEqual(secondMember, _SecondBlock.OriginalBlockMethod as IMemberElement)) {
-				_CodeDifferences.AddRecursiveCall(_FirstBlock, firstExpr);
-				_CodeDifferences.AddRecursiveCall(_SecondBlock, secondExpr);
+				if (_CodeDifferences != null) {
+					_CodeDifferences.AddRecursiveCall(_FirstBlock, firstExpr);
+					_CodeDifferences.AddRecursiveCall(_SecondBlock, secondExpr);
+				}
 				return true;
 			}
 			IObjectCreationExpression firstObjectCreation = firstExpr as IObjectCreationExpression;
@@ -119,7 +121,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 			// Only parameterless creations qualify. The two created types become one introduced
 			// type parameter.
 			if ((firstObjectCreation != null && secondObjectCreation != null && firstObjectCreation.Arguments.Count == 0 && secondObjectCreation.Arguments.Count == 0)) {
-				_CodeDifferences.AddIntroducedTypeParameter(_FirstBlock, firstObjectCreation.ObjectType, _SecondBlock, secondObjectCreation.ObjectType);
+				if (_CodeDifferences != null)
+					_CodeDifferences.AddIntroducedTypeParameter(_FirstBlock, firstObjectCreation.ObjectType, _SecondBlock, secondObjectCreation.ObjectType);
 				return true;
 			}
 
