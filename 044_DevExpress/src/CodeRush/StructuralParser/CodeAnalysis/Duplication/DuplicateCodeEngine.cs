@@ -172,7 +172,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
                     // Throws if the solution was closed between the request and the delegate
                     // running.
                     if (_Solution == null || _SolutionCache == null)
+                    {
+                        base.EnqueueTask(syncTask);
                         throw new InvalidOperationException("No solution opened");
+                    }
 
                     var searchTask = new Engine.Tasks.DuplicateCodeSearchTask(_Solution, _SolutionCache, taskProgress);
                     searchTask.Completed +=
@@ -217,21 +220,21 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
         /// </summary>
         public void ReleaseUnusedData()
         {
-            if (_SolutionCache == null)
-                return;
-
             lock (base.SyncRoot)
             {
+                if (_SolutionCache == null)
+                    return;
+
                 _SolutionCache.ReleaseUnusedData();
             }
         }
         public void ReleaseUnusedData(TimeSpan timeframe)
         {
-            if (_SolutionCache == null)
-                return;
-
             lock (base.SyncRoot)
             {
+                if (_SolutionCache == null)
+                    return;
+
                 _SolutionCache.ReleaseUnusedData(timeframe);
             }
         }
@@ -361,8 +364,9 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
         /// </summary>
         public void RemoveFilesFromCache(IEnumerable<SourceFile> files)
         {
-            if (_SolutionCache == null) return;
-            _SolutionCache.RemoveFiles(files);
+            var cache = _SolutionCache;
+            if (cache == null) return;
+            cache.RemoveFiles(files);
         }
     }
 }
