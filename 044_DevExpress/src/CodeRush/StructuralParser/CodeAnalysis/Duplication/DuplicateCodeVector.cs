@@ -93,9 +93,11 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
             DuplicateCodeVector mergedVector = null;
 
             int topIndex = startIndex;
-            // The loop runs one step past the window so the node just after it can be checked.
-            // That check is why a window reaching the list end comes out null.
+            // The loop runs one step past the window so the node just after it can be checked; a
+            // window reaching the list end has no such node and comes out null.
             int bottomIndex = childVectors.Count;
+            if (startIndex + length >= bottomIndex)
+                return null;
 
             IElement lastProcessedNode = null;
             IElement lastMergedNode = null;
@@ -254,8 +256,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
             int maxLength = GetMaxMergeWindowLength(settings, childVectors);
             int minLength = settings.GetMergeWindowLength();
 
-            // The upper bound is exclusive, so a window exactly maxLength long is never tried.
-            for (int length = minLength; length < maxLength; length++)
+            // The upper bound is inclusive, so a window exactly maxLength long is also tried.
+            for (int length = minLength; length <= maxLength; length++)
             {
                 bool levelIsMax = MergeVectorsInWindow(settings, vectors, childVectors, length);
                 if (levelIsMax)
