@@ -125,9 +125,11 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
                 {
                     bool allEmpty = true;
                     // lines[0] is topLine. Row j covers the lines strictly between the end of the
-                    // current range and the start of the next. For an end on line 12, a next start
+                    // current range and the start of the next, plus the end line itself when the
+                    // range stops at its column 1. For an end past column 1 of line 12, a next start
                     // on line 15 and topLine 10, j runs over 3..4, which are lines 13 and 14.
-                    for (int j = currentRange.End.Line - topLine + 1; j < prevRange.Start.Line - topLine; j++)
+                    int firstRow = currentRange.End.Line - topLine + (currentRange.End == new SourcePoint(currentRange.End.Line, 1) ? 0 : 1);
+                    for (int j = firstRow; j < prevRange.Start.Line - topLine; j++)
                     {
                         if (!string.IsNullOrEmpty(lines[j].Trim()))
                         {
