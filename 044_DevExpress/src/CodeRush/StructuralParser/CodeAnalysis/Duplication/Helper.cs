@@ -415,11 +415,15 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 			if (firstType == null || secondType == null)
 				return;
 
-			if (firstType.IsArrayType && secondType.IsArrayType && firstType.Rank == secondType.Rank)
+			if (firstType.IsArrayType && secondType.IsArrayType && firstType.Rank == secondType.Rank) {
 				FindDifferencesInTypes(firstType.BaseType, secondType.BaseType, firstTypeDifferences, secondTypeDifferences);
+				return;
+			}
 
-			if (firstType.IsNullable && secondType.IsNullable)
+			if (firstType.IsNullable && secondType.IsNullable) {
 				FindDifferencesInTypes(firstType.BaseType, secondType.BaseType, firstTypeDifferences, secondTypeDifferences);
+				return;
+			}
 
 			if (firstType.IsGeneric && secondType.IsGeneric) {
 				ISourceTreeResolver resolver = ParserServices.SourceTreeResolver;
