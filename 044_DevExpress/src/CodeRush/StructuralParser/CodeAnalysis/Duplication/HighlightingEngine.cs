@@ -74,7 +74,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
                             // A new info is added only when ranges could be gathered for the
                             // variable.
                             if (firstHighlightingRanges != null) {
-                                HighlightingInfo firstInfo = new HighlightingInfo(null, new List<SourceRange>() { secondExpression.Range }, SourcePoint.Empty);
+                                HighlightingInfo firstInfo = new HighlightingInfo(variableOfSecondExpression, firstHighlightingRanges, SourcePoint.Empty);
                                 firstInfo.AddInlinedName(secondBlock, variableOfSecondExpression.Name);
                                 result.Supplement(secondBlock, firstInfo);
                             }
