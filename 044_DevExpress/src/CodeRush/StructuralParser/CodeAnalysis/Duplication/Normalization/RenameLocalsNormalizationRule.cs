@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normalization {
 	#region RenameLocalsNormalizationRule
 	/// <summary>
-	/// Variant that renames only the variables held in the cache, with null entries dropped before
-	/// any names are assigned.
+	/// Variant that renames only the local variables held in the cache, with null entries and
+	/// parameters dropped before any names are assigned.
 	/// </summary>
 	public class RenameLocalsNormalizationRule : RenameLocalsAndParamsNormalizationRule {
 		public RenameLocalsNormalizationRule() {
@@ -28,7 +28,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normaliz
 				count = variables.Count;
 				for (int i = 0; i < count; i++) {
 					IBaseVariable var = variables[i];
-					if (var != null)
+					if (var != null && !IsParam(var))
 						filteredVariables.Add(var);
 				}
 			}
