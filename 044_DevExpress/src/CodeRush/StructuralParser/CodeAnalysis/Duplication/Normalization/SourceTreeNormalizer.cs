@@ -213,7 +213,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Normaliz
     }
     IDictionary<IElement, VariablesCache> CollectFullVariableCahceMap(IElement element) {
       Dictionary<IElement, VariablesCache> result = new Dictionary<IElement, VariablesCache>();
-      CollectFullVariableCahceMap(_ResolverProvider, element, result);
+      CollectFullVariableCahceMap(RequestNormalizationResolverProvider(), element, result);
       return result;
     }
     void CollectFullVariableCahceMap(INormalizationResolverProvider resolverProvider, IElement scope, Dictionary<IElement, VariablesCache> fullCacheMap) {
