@@ -96,8 +96,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
                 // tried first.
                 return CheckLeftSideAndRightSideMatch(first, second) || CheckLeftSideAndRightSideMatchInChangedOrder(first, second);
             }
-            // Non-commutative or differing operators fall back to comparing children in order, so
-            // the operator token must match through the child nodes.
+            // Differing operators never match; non-commutative ones fall back to comparing
+            // children in order.
+            if(first.BinaryOperator != second.BinaryOperator)
+                return false;
             return CheckFullMatch(first.Children, second.Children);
         }
         public bool CheckFullMatch(IElementCollection firstElementNodes, IElementCollection secondElementNodes, bool checkNodesCount) {
