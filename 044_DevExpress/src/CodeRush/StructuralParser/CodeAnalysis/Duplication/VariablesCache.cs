@@ -138,6 +138,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 				// A parameter returned as its own first usage has no usage inside the body, which
 				// is why it is pushed to the end.
 				bool rangeIsEmpty = range.IsEmpty;
+				if (rangeIsEmpty && firstUsageX is IParameterElement && firstUsageY is IParameterElement)
+					return 0;
 				if ((firstUsageX == null) || (rangeIsEmpty && firstUsageX is IParameterElement))
 					return 1;
 				if ((firstUsageY == null) || (rangeIsEmpty && firstUsageY is IParameterElement))
@@ -251,7 +253,20 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 			IExpression initExpression = variableDeclaration.Expression;
 			if (initExpression == null)
 				return;
+			ElementTypeFilter filter = new ElementTypeFilter(typeof(IElementReferenceExpression));
+			List<IElementReferenceExpression> initReferences = NormalizationUtils.ConvertToList<IElementReferenceExpression>(ElementCollector.Collect(initExpression, filter));
+			List<IBaseVariable> usedDeclarations = new List<IBaseVariable>();
+			foreach (IElementReferenceExpression initReference in initReferences) {
+				IBaseVariable usedDeclaration = GetDeclaration(initReference);
+				if (usedDeclaration != null && !usedDeclarations.Contains(usedDeclaration))
+					usedDeclarations.Add(usedDeclaration);
+			}
 			RemoveReferences(initExpression);
+			foreach (IBaseVariable usedDeclaration in usedDeclarations) {
+				List<IElement> usedRefs = GetReferencesCore(usedDeclaration);
+				if (usedRefs != null && usedRefs.Count == 0)
+					RemoveDeclaration(usedDeclaration);
+			}
 			RemoveUsedDeclarations(initExpression, true);
 		}
 		/// <summary>
@@ -300,7 +315,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 			int index = _Variables.IndexOf(oldVariable);
 			if (index >= 0) {
 				_Variables.RemoveAt(index);
-				_Variables.Insert(index, newVariable);
+				if (newVariable != null)
+					_Variables.Insert(index, newVariable);
 			}
 		}
 		/// <summary>
@@ -316,7 +332,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 		}
 		/// <summary>
 		/// References are paired by their index in collection order. Both expressions are expected
-		/// to have the same shape, and a missing counterpart becomes null.
+		/// to have the same shape, and a reference with a missing counterpart is skipped.
 		/// </summary>
 		private void AddReferences(IExpression originalExpression, IExpression expression){
 			if(originalExpression == null || expression == null)
@@ -329,6 +345,8 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 				if(declaration == null)
 					continue;
 				IElementReferenceExpression updatedExpression = i < expressionsList.Count ? expressionsList[i] : null;
+				if(updatedExpression == null)
+					continue;
 				List<IElement> references = _ReferencesMap[declaration];
 				if((references != null) && (!references.Contains(updatedExpression)))
 					_ReferencesMap[declaration].Add(updatedExpression);
