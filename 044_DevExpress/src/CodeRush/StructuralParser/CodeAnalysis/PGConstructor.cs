@@ -91,10 +91,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 			PGSequenceNode result = new PGSequenceNode(parent);
 			if (element.Initializers != null && element.Initializers.Count > 0) {
 				PGSequenceNode init = new PGSequenceNode(result);
-				// Children are created with result as their parent but added to init, so their
-				// Parent is not the node that holds them.
+				// Children are created with init as their parent and added to init, so their
+				// Parent is the node that holds them.
 				foreach (IElement el in element.Initializers) {
-					PGNode pg = GetPGNodeFromElement(result, el);
+					PGNode pg = GetPGNodeFromElement(init, el);
 					if (pg != null)
 						init.AddNode(pg);
 				}
