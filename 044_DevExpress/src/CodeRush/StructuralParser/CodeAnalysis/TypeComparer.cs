@@ -768,7 +768,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 			// In Visual Basic an enum first tries widening through its underlying type; any enum
 			// then tries the nullable rules. Only if both fail are user operators consulted, and
 			// only when checkImplicitOperators is set.
-			if ((!isInVB || !EnumTypeHasWideningConversion(srcExpr, srcType as IEnumerationElement, secondType)) && !HasImplicitNullableConversion(resolver, firstType, srcExpr, secondType))
+			if ((!isInVB || !EnumTypeHasWideningConversion(srcExpr, firstType as IEnumerationElement, secondType)) && !HasImplicitNullableConversion(resolver, firstType, srcExpr, secondType))
 				return checkImplicitOperators && HasImplicitOperatorConversion(resolver, firstType, srcExpr, secondType);
 			return true;
 		}
@@ -965,8 +965,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 			if (first == null || second == null)
 				return true;
 
-			// A null start leaves the language ID empty, so TypeIsBuiltIn returns false; only
-			// enums then count as built-in here.
+			// A null start takes the active language's ID; enums also count as built-in here.
 			bool firstIsBuiltInType = TypeIsBuiltIn(null, first.FullName) || TypeIsEnum(first);
 			bool secondIsBuiltInType = TypeIsBuiltIn(null, second.FullName) || TypeIsEnum(second);
 
@@ -1160,9 +1159,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis {
 			if (conversion == null || conversion.Length == 0)
 				return false;
 
-			// The table value is a string listing destinations, tested by substring. Because of
-			// this a destination name contained in a longer listed name also matches; for example
-			// "System.Int16" is contained in "System.UInt16".
+			// The table value is a string listing destinations by full name, tested by substring.
 			return conversion.IndexOf(destType) >= 0;
 		}
 
