@@ -34,13 +34,13 @@ namespace DevExpress.CodeRush.StructuralParser {
       return element;
     }
     /// <summary>
-    /// Elements stays null until Add is called, so these throw on an element with no children.
+    /// Elements stays null until Add is called, so these report no children until then.
     /// </summary>
     public bool HasChildren {
-      get { return Elements.Count > 0; }
+      get { return _Elements != null && _Elements.Count > 0; }
     }
     public int ChildCount {
-      get { return Elements.Count; }
+      get { return _Elements == null ? 0 : _Elements.Count; }
     }
     #region IBaseElement Members
     public string Name {
@@ -70,15 +70,18 @@ namespace DevExpress.CodeRush.StructuralParser {
     }
     /// <summary>
     /// North sets Previous and South sets Next. The sibling is linked back the other way, and that
-    /// call links back again, so the pair keeps calling each other unless the sibling type stops
-    /// it.
+    /// call stops once the link is already in place.
     /// </summary>
     public void SetSibling(CompassDirection direction, ILanguageElement sibling) {
       if (direction == CompassDirection.North) {
+        if (_Previous == sibling)
+          return;
         _Previous = sibling;
         if (sibling != null)
           sibling.SetSibling(CompassDirection.South, this);
       } else if (direction == CompassDirection.South) {
+        if (_Next == sibling)
+          return;
         _Next = sibling;
         if (sibling != null)
           sibling.SetSibling(CompassDirection.North, this);
