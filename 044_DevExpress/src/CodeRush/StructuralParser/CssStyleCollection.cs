@@ -294,10 +294,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 						if (currSelector == null)
 							continue;
 						if (currSelector.SelectorType == CssSelectorType.Class)
-							this.AddStyle<ClassStyleCollection>(this.ClassStyleSheets, style, selector.Name);
+							this.AddStyle<ClassStyleCollection>(this.ClassStyleSheets, style, currSelector.Name);
 						else
 							if (currSelector.SelectorType == CssSelectorType.Hash)
-								this.AddStyle<IdStyleCollection>(this.IdStyleSheets, style, selector.Name);
+								this.AddStyle<IdStyleCollection>(this.IdStyleSheets, style, currSelector.Name);
 						ICssSelector childSelector = currSelector.ChildSelector;
 						if (childSelector != null)
 							queue.Enqueue(childSelector);
