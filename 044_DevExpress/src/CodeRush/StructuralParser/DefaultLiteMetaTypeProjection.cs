@@ -58,12 +58,12 @@ namespace DevExpress.CodeRush.StructuralParser {
 			_WinRT2CLR.Add("Windows.UI.Xaml.GridUnitType", "Windows.UI.Xaml.GridUnitType");
 			_WinRT2CLR.Add("Windows.UI.Xaml.Thickness", "Windows.UI.Xaml.Thickness");
 			_WinRT2CLR.Add("Windows.UI.Xaml.Interop.TypeName", "System.Type");
-			_WinRT2CLR.Add("Windows.UI.Xaml.Controls.Primitives.GeneratorPosition", "Windows.UI.Xaml.Conrols.Primitives.GeneratorPosition");
+			_WinRT2CLR.Add("Windows.UI.Xaml.Controls.Primitives.GeneratorPosition", "Windows.UI.Xaml.Controls.Primitives.GeneratorPosition");
 			_WinRT2CLR.Add("Windows.UI.Xaml.Media.Matrix", "Windows.UI.Xaml.Media.Matrix");
 			_WinRT2CLR.Add("Windows.UI.Xaml.Media.Animation.KeyTime", "Windows.UI.Xaml.Media.Animation.KeyTime");
 			_WinRT2CLR.Add("Windows.UI.Xaml.Media.Animation.RepeatBehavior", "Windows.UI.Xaml.Media.Animation.RepeatBehavior");
 			_WinRT2CLR.Add("Windows.UI.Xaml.Media.Animation.RepeatBehaviorType", "Windows.UI.Xaml.Media.Animation.RepeatBehaviorType");
-			_WinRT2CLR.Add("Windows.UI.Xaml.Media.Media3D.Matrix3D", "Windows.UI.Xaml.Media.3D.Matrix3D");
+			_WinRT2CLR.Add("Windows.UI.Xaml.Media.Media3D.Matrix3D", "Windows.UI.Xaml.Media.Media3D.Matrix3D");
 		}
 
 		/// <summary>
@@ -377,7 +377,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			yield return new ProjectedMember("Values", ProjectedMemberType.ReadOnlyProperty, iEnumerableValuesType);
 
 			// Gets the value of the element that has the specified key in the read-only dictionary.
-			ProjectedMember method1 = new ProjectedMember("Item", ProjectedMemberType.ReadWriteProperty, new ProjectedMemberTypeReference(IDictionaryValueTypeParameter));
+			ProjectedMember method1 = new ProjectedMember("Item", ProjectedMemberType.ReadOnlyProperty, new ProjectedMemberTypeReference(IDictionaryValueTypeParameter));
 			method1.AddParameter("key", new ProjectedMemberTypeReference(IDictionaryKeyTypeParameter));
 			yield return method1;
 			// Determines whether the read-only dictionary contains an element that has the specified key. 
