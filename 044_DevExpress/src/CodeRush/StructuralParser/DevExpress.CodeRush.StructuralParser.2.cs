@@ -294,10 +294,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 				if (assemblies == null)
 					return null;
 				foreach (Assembly assembly in assemblies) {
-					// Matching uses a substring of the full display name, so the first loaded
-					// assembly whose name contains the requested text wins. Loading by name is
+					// Matching compares the simple name or the full display name as a whole, so
+					// the first loaded assembly with that name wins. Loading by name is
 					// tried only when nothing already in the domain matches.
-					if (assembly.FullName.Contains(assemblyName))
+					if (string.Equals(assembly.GetName().Name, assemblyName, StringComparison.OrdinalIgnoreCase) || string.Equals(assembly.FullName, assemblyName, StringComparison.OrdinalIgnoreCase))
 						return assembly;
 				}
 				return System.Reflection.Assembly.Load(new AssemblyName(assemblyName));
@@ -350,14 +350,13 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return false;
 			List<IElement> declarations = new List<IElement>(resolvedMarkupExtension.InitializerDeclarations);
 			IMarkupExtensionExpression markupExtension = resolvedMarkupExtension.MarkupExpression;
-			// Declarations and markup initializers are paired by index. This holds only while
-			// every initializer resolved to a member, because GetMarkupExtensionInitializers skips
-			// the ones that did not.
+			// Each declaration is paired with the markup initializer that names it, because
+			// GetMarkupExtensionInitializers skips initializers that did not resolve to a member.
 			for (int i = 0; i < declarations.Count; i++) {
 				PropertyInfo propertyInfo = extensionType.GetProperty(declarations[i].Name);
 				if (propertyInfo == null)
 					return false;
-				IAttributeVariableInitializer initializer = markupExtension.Initializers[i] as IAttributeVariableInitializer;
+				IAttributeVariableInitializer initializer = FindMarkupInitializer(markupExtension, declarations[i].Name);
 				if (initializer == null)
 					return false;
 				// Only string-typed properties receive a real value; every other property type is
@@ -365,6 +364,14 @@ namespace DevExpress.CodeRush.StructuralParser {
 				propertyInfo.SetValue(markupInstance, ConvertExpressionToValue(initializer.RightSide, propertyInfo.PropertyType.FullName), null);
 			}
 			return true;
+		}
+		IAttributeVariableInitializer FindMarkupInitializer(IMarkupExtensionExpression markupExtension, string name) {
+			foreach (IElement element in markupExtension.Initializers) {
+				IAttributeVariableInitializer avi = element as IAttributeVariableInitializer;
+				if (avi != null && avi.LeftSide != null && string.Compare(avi.LeftSide.Name, name, true) == 0)
+					return avi;
+			}
+			return null;
 		}
 		object EvaluateMarkupExtension(XamlEntityResolvigResult resolvedMarkupExtension) {
 			if (resolvedMarkupExtension == null)
@@ -379,9 +386,11 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if (assembly == null)
 				return ThrowMarkupEvaluation();
 			System.Type extensionType = assembly.GetType(resolvedMarkupExtension.EntityType.FullName, false);
+			if (extensionType == null)
+				return ThrowMarkupEvaluation();
 			object[] args = GetMarkupEvaluationArgs(resolvedMarkupExtension);
-			// The type lookup above does not throw on a miss, so extensionType may be null at this
-			// point, and the activator is then called with it as it stands.
+			// The type lookup above does not throw on a miss, so a missing type is rejected
+			// before the activator is called.
 			object extensionInstance = Activator.CreateInstance(extensionType, args);
 			if (!InitializeMarkupProperties(resolvedMarkupExtension, extensionType, extensionInstance))
 				return ThrowMarkupEvaluation();
@@ -430,7 +439,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 			for (int i = 1; i < len; i++) {
 				part = parts[i];
 				if (part != null && part.Length > 0) {
-					sb.Append(".");
+					if (sb.Length > 0)
+						sb.Append(".");
 					sb.Append(SourceModelUtils.ReplaceAccessOperators(part));
 				}
 			}
