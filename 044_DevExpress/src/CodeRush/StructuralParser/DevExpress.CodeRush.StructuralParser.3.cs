@@ -472,14 +472,18 @@ namespace DevExpress.CodeRush.StructuralParser {
 			foreach(ITypeElement type in types) {
 				// Breadth-first work list: rather than recursing into descendants here, each
 				// (type, member) pair is queued and the caller drains the queue. If the same pair
-				// is already queued, the whole call returns at once without queuing the remaining
-				// types, so a cycle between interfaces and their descendants can never recurse
+				// is already queued, that type is skipped and the remaining types are still
+				// queued, so a cycle between interfaces and their descendants can never recurse
 				// forever.
+				bool queued = false;
 				foreach(ImplementedSearchTask task in _Tasks) {
-					if(task.Member == active && task.Type == type)
-						return result;
+					if(task.Member == active && task.Type == type) {
+						queued = true;
+						break;
+					}
 				}
-				_Tasks.Add(new ImplementedSearchTask(type, active));
+				if(!queued)
+					_Tasks.Add(new ImplementedSearchTask(type, active));
 			}
 			return result;
 		}
