@@ -304,14 +304,20 @@ namespace DevExpress.CodeRush.StructuralParser {
                         if (!isDecimalType) {
                             return (leftDouble / rightDouble);
                         }
-                        // Decimal division by zero throws DivideByZeroException here; double
+                        // Decimal division by zero gives no constant here; double
                         // division yields infinity or NaN.
+                        if ((rightDecimal == decimal.Zero)) {
+                            return null;
+                        }
                         return (leftDecimal / rightDecimal);
                     }
                 case BinaryOperatorType.Modulus:
                     {
                         if (!isDecimalType) {
                             return (leftDouble % rightDouble);
+                        }
+                        if ((rightDecimal == decimal.Zero)) {
+                            return null;
                         }
                         return (leftDecimal % rightDecimal);
                     }
@@ -901,9 +907,8 @@ namespace DevExpress.CodeRush.StructuralParser {
             else {
                 return null;
             }
-            // This name check is case-sensitive, so "asc" written in another case takes the AscW
-            // path of a plain code point.
-            int? constant = ((name == "Asc") 
+            // This name check is case-insensitive, as Visual Basic names are.
+            int? constant = ((String.Compare(name, "Asc", true) == 0) 
                         ? ArgumentsHelper.AscAnalog(character)
                         : new int?(((int)(character))));
             decimal? val = ((constant == null) 
