@@ -344,7 +344,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
             if (element.IsConstructor)
                 method.MethodType = MethodTypeEnum.Constructor;
-            else if (method.IsDestructor)
+            else if (element.IsDestructor)
                 method.MethodType = MethodTypeEnum.Destructor;
             else if (element.Type != null)
                 method.MethodType = MethodTypeEnum.Function;
