@@ -204,15 +204,16 @@ namespace DevExpress.CodeRush.StructuralParser {
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions, System.Security.SecurityCritical]
     public static bool IsPhysicalFile(this EnvDTE.ProjectItem item) {
       bool result = false;
+      string kind = string.Empty;
 
       try
       {
-         return item != null && CheckKind(item.Kind, STR_vsProjectItemKindPhysicalFile);
+         return item != null && CheckKind(kind = item.Kind, STR_vsProjectItemKindPhysicalFile);
       }
       catch (AccessViolationException ave)
       {
-        // Item.Kind is read again here for logging; the method then returns false.
-        DevExpress.CodeRush.Common.Logify.LogifyService.Send(ave, Tuple.Create("projItemKind", item.Kind));
+        // The kind read so far is logged; the method then returns false.
+        DevExpress.CodeRush.Common.Logify.LogifyService.Send(ave, Tuple.Create("projItemKind", kind));
       }
 
       return result;
@@ -287,7 +288,11 @@ namespace DevExpress.CodeRush.StructuralParser {
       catch (AccessViolationException ave)
       {
         if (projectItem != null)
-          DevExpress.CodeRush.Common.Logify.LogifyService.Send(ave, "ProjectKind",projectItem.Kind);
+        {
+          string kind = string.Empty;
+          try { kind = projectItem.Kind; } catch { }
+          DevExpress.CodeRush.Common.Logify.LogifyService.Send(ave, "ProjectKind",kind);
+        }
         return string.Empty;
       }
       catch
