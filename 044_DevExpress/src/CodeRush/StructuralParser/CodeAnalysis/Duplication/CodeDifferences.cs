@@ -533,7 +533,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 				ExpressionCollection expressions = DifferenceExpressions[key];
 				foreach (Expression expression in expressions) {
 					Expression expr = GetEqualExpression(expression, key.NormalizedBlockMethod.CodeChildren, block.NormalizedBlockMethod.CodeChildren);
-					if (!list.Contains(expr))
+					if (expr == null || !list.Contains(expr))
 						list.Add(expr);
 				}
 				return;
