@@ -9,7 +9,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
 	/// </summary>
 	class IfToConditionalExpressionRule : CSharpNormalizeRule {
 		/// <summary>
-		/// Only a braced block holding exactly one assignment statement qualifies; unbraced
+		/// Only a braced block holding exactly one plain "=" assignment statement qualifies; unbraced
 		/// branches return null.
 		/// </summary>
 		AssignmentExpressionSyntax GetAssignment(StatementSyntax syntax) {
@@ -19,7 +19,8 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
 			var es = block.Statements[0] as ExpressionStatementSyntax;
 			if(es == null)
 				return null;
-			return es.Expression as AssignmentExpressionSyntax;
+			var assignment = es.Expression as AssignmentExpressionSyntax;
+			return assignment != null && assignment.IsKind(SyntaxKind.SimpleAssignmentExpression) ? assignment : null;
 		}
 		protected override bool CollectChanges(SyntaxNode node, SyntaxNode root, CancellationToken cancelationToken) {
 			var ifStatement = node as IfStatementSyntax;
@@ -40,8 +41,7 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
 			var rightName = right.Left as IdentifierNameSyntax;
 			if(rightName == null)
 				return false;
-			// Both branches must assign the same simple identifier; the operator kind of each
-			// assignment is not compared, and the result always uses plain "=".
+			// Both branches must assign the same simple identifier.
 			if(leftName.Identifier.Text != rightName.Identifier.Text)
 				return false;
 			var condExpression = SyntaxFactory.ConditionalExpression(ifStatement.Condition, left.Right, right.Right);
