@@ -198,8 +198,15 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.CSharp.Normalize {
         AssignmentExpressionSyntax localAssignment = localAssignSyntax.Expression as AssignmentExpressionSyntax;
         if(localAssignment == null || !localAssignment.OperatorToken.IsKind(SyntaxKind.EqualsToken))
           return false;
-        // The middle assignment is only checked for being a plain '='. Its target and value are
-        // not compared with the outer variable.
+        // The middle assignment must copy the outer variable, or a cast of it such as
+        // 'x as IDisposable', into the local.
+        ExpressionSyntax copySource = localAssignment.Right;
+        if(copySource.IsKind(SyntaxKind.AsExpression))
+          copySource = ((BinaryExpressionSyntax)copySource).Left;
+        else if(copySource is CastExpressionSyntax)
+          copySource = ((CastExpressionSyntax)copySource).Expression;
+        if((localAssignment.Left as IdentifierNameSyntax)?.Identifier.Text != localName || (copySource as IdentifierNameSyntax)?.Identifier.Text != name)
+          return false;
         if(!IsCheckOnNullAndDisposeMethodCall(finallyStatements[2], localName))
           return false;
       } else
