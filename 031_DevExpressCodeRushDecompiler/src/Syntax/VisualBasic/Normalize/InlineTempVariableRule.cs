@@ -161,7 +161,8 @@ namespace DevExpress.CodeRush.Decompiler.Syntax.VisualBasic.Normalize {
 			// = F()", "G(y)".
 			if(referenceCount == 2) {
 				AssignmentStatementSyntax declarationAssignment = declarationReference.Parent as AssignmentStatementSyntax;
-				if(declarationAssignment == null || declarationAssignment.Right != declarationReference)
+				if(declarationAssignment == null || declarationAssignment.Right != declarationReference ||
+					!declarationAssignment.IsKind(SyntaxKind.SimpleAssignmentStatement))
 					return false;
 				IdentifierNameSyntax secondDeclarationReference = declarationAssignment.Left as IdentifierNameSyntax;
 				if(secondDeclarationReference == null)
