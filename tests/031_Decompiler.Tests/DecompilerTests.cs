@@ -58,6 +58,11 @@ namespace Sample {
 			return CountDown(value) * 2;
 		}
 	}
+	public static class Calls {
+		public static bool EndsWithA(string text) {
+			return text.EndsWith(""a"", System.StringComparison.Ordinal);
+		}
+	}
 }";
 		readonly string directory;
 		readonly string path;
@@ -119,6 +124,11 @@ namespace Sample {
 			Assert.True(branches.IndexOf("> 0") < branches.IndexOf("\"plus\"") && branches.IndexOf("< 0") < branches.IndexOf("\"minus\"")
 				&& branches.IndexOf("\"minus\"") < branches.IndexOf("\"zero\""), branches);
 			Assert.DoesNotContain("goto", branches);
+		}
+
+		[Fact]
+		public void ACallsArgumentsStayWithTheirParameters() {
+			Assert.Contains("EndsWith(\"a\", StringComparison.Ordinal)", Decompile("EndsWithA"));
 		}
 
 		[Fact]
