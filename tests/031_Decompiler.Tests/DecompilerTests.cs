@@ -62,6 +62,13 @@ namespace Sample {
 		public static bool EndsWithA(string text) {
 			return text.EndsWith(""a"", System.StringComparison.Ordinal);
 		}
+		public static int AddOrReset(bool add, int x) {
+			if (add)
+				x += 2;
+			else
+				x = 3;
+			return x;
+		}
 	}
 }";
 		readonly string directory;
@@ -129,6 +136,11 @@ namespace Sample {
 		[Fact]
 		public void ACallsArgumentsStayWithTheirParameters() {
 			Assert.Contains("EndsWith(\"a\", StringComparison.Ordinal)", Decompile("EndsWithA"));
+		}
+
+		[Fact]
+		public void ABranchWithACompoundAssignmentIsNotFoldedIntoAConditional() {
+			Assert.Contains("x += 2;", Decompile("AddOrReset"));
 		}
 
 		[Fact]
