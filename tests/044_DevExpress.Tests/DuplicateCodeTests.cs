@@ -1,3 +1,4 @@
+using System.Linq;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication;
 using Xunit;
@@ -17,6 +18,18 @@ namespace StructuralParser.Tests
 			StrictDuplicateCodeBlockMatching matching = new StrictDuplicateCodeBlockMatching();
 			Assert.True(matching.Match(Operation(BinaryOperatorType.Subtract), Operation(BinaryOperatorType.Subtract)).FullMatch);
 			Assert.False(matching.Match(Operation(BinaryOperatorType.Add), Operation(BinaryOperatorType.Subtract)).FullMatch);
+		}
+
+		[Fact]
+		public void SpatialRanges_StatementsWithOtherCodeBetweenStaySeparate()
+		{
+			Return first = new Return();
+			first.SetRange(1, 1, 1, 10);
+			Return second = new Return();
+			second.SetRange(3, 1, 3, 10);
+			SourceRange[] ranges = new DuplicateCodeVectorRangeCalculator().CalcSpatialRanges(new IElement[] { first, second },
+				(top, bottom) => "return 1;\nCall();\nreturn 2;\n").ToArray();
+			Assert.Equal(new[] { new SourceRange(1, 1, 2, 1), new SourceRange(3, 1, 4, 1) }, ranges);
 		}
 	}
 }
