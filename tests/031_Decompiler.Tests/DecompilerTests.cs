@@ -182,6 +182,17 @@ namespace Sample {
 		}
 
 		[Fact]
+		public void APathOfHandlesIsBuiltAsTheMemberOnItsTop() {
+			var loader = new AssemblyLoader { UseMemoryStreams = true };
+			loader.Load(path);
+			IAssemblyItem assembly = loader.LoadedAssemblies.Single();
+			var handles = new MetadataPathBuilder(assembly).BuildPath("Sample.Numbers.CountDown");
+			string code = ((SyntaxBuilder)new CSharpViewBuilder(new OptionsViewModel()).Build(assembly, handles)).GetTree(0).ToString();
+			Assert.Matches(@"while \(start > 0\)", code);
+			Assert.DoesNotContain("SumOfEven", code);
+		}
+
+		[Fact]
 		public void TheProgramsViewModelShowsTheSelectedMethodDecompiledInItsCodeView() {
 			// The program's own join: its view model's loader loads the assembly into the tree, the selected row is built
 			// on the background by the current (C#) view builder and handed to the code view. The first start owns the
