@@ -242,6 +242,15 @@ namespace Sample {
 		}
 
 		[Fact]
+		public void AFileLoadedTwiceIsListedOnce() {
+			var loader = new AssemblyLoader { UseMemoryStreams = true };
+			var loaded = new List<IAssemblyItem>();
+			loader.LoadAssemblies += items => loaded.AddRange(items);
+			loader.Load(new[] { path, path });
+			Assert.Single(loaded);
+		}
+
+		[Fact]
 		public void AFileThatIsMissingIsListedAsAnAssemblyThatCantLoad() {
 			var loader = new AssemblyLoader();
 			var loaded = new List<IAssemblyItem>();
