@@ -92,7 +92,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI
                     }
                 }
                 // Untrimmed text is fully visible already, so the tooltip is cancelled.
-                if (!model.Location.IsTextTrimmed)
+                if (model == null || !model.Location.IsTextTrimmed)
                 {
                     e.Handled = true;
                     return;
