@@ -33,19 +33,24 @@ namespace DebugVisualizer.Tests {
 		static IDebuggerContext Stop(params DebuggerProperty[] values) => Stop(new ExpressionTreeCache(), values);
 
 		/// <summary>The same over the expression trees the engine keeps from the stops before.</summary>
-		static IDebuggerContext Stop(ExpressionTreeCache trees, params DebuggerProperty[] values) {
+		static IDebuggerContext Stop(ExpressionTreeCache trees, params DebuggerProperty[] values) => Stop(Code, Statement, trees, values);
+
+		/// <summary>The same at the statement of other code.</summary>
+		static IDebuggerContext Stop(string code, string statement, ExpressionTreeCache trees, params DebuggerProperty[] values) {
+			int start = code.IndexOf(statement), column = start - code.LastIndexOf('\n', start) - 1;
+			uint line = (uint)code.Take(start).Count(c => c == '\n');
 			var listener = new DebuggerEventsListener();
 			ICallStack callStack = null;
 			listener.CurrentStatementChanged += (sender, e) => callStack = e.CallStack;
 			var thread = new DebuggerThread("Shop.Checkout.Total", "C#", values) {
-				Statement = new[] { new TEXT_POSITION { dwLine = 2, dwColumn = 4 }, new TEXT_POSITION { dwLine = 2, dwColumn = 4 + (uint)Statement.Length } }
+				Statement = new[] { new TEXT_POSITION { dwLine = line, dwColumn = (uint)column }, new TEXT_POSITION { dwLine = line, dwColumn = (uint)(column + statement.Length) } }
 			};
 			Guid processContinue = new Guid("C703EBEA-42E7-4768-85A9-692EECBA567B"), statementChanged = new Guid("ce6f92d3-4222-4b1e-830d-3ecff112bf22");
 			((IDebugEventCallback2)listener).Event(null, null, null, thread, new DebuggerEvent(), ref processContinue, 0);
 			((IDebugEventCallback2)listener).Event(null, null, null, thread, new DebuggerEvent(), ref statementChanged, 0);
 			Document document = new AdhocWorkspace().AddProject("Shop", LanguageNames.CSharp)
-				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location)).AddDocument("Checkout.cs", Code);
-			var textDocument = new EditorTextModel.TextDocument("Checkout.cs", new EditorTextModel.TextBuffer(Code)).ToCRTextDocument();
+				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location)).AddDocument("Checkout.cs", code);
+			var textDocument = new EditorTextModel.TextDocument("Checkout.cs", new EditorTextModel.TextBuffer(code)).ToCRTextDocument();
 			CurrentStatementAnalyzer analyzer = LanguageFeatures.GetFeature<CurrentStatementAnalyzer>(callStack.FirstFrame.Language);
 			return new DebuggerContext(callStack, new LocalsCache(), new ArgumentsCache(), trees, new DeclarationsCache(), document, textDocument, analyzer);
 		}
@@ -95,6 +100,17 @@ namespace DebugVisualizer.Tests {
 			await after.TopNode.Expression.EvaluateAsync(second.StackFrame, second.CodeGenerator, second.GetSymbolCache(), EvaluationOptions.None);
 			Assert.Equal(new[] { true, true, false }, new[] { after.TopNode }.Concat(after.TopNode.GetChildren()).Select(n => n.IsEvaluatedValueModified));
 			Assert.Equal(BooleanConclusiveness.NotConclusive, after.TopNode.BooleanConclusive);
+		}
+
+		[Fact]
+		public async Task TheTreesOfAStopInALambdaAreKeptForTheLambda() {
+			const string code = "class Checkout {\n  int Total(int count) {\n    System.Func<int, int> cap = n => {\n      if (n > 5) { n = 5; }\n" +
+				"      return n;\n    };\n    return cap(count);\n  }\n}";
+			IDebuggerContext context = Stop(code, "if (n > 5)", new ExpressionTreeCache(), new DebuggerProperty("n > 5", "bool", "false"));
+			Assert.StartsWith("n => {", code.Substring(context.NestedScope.Span.Start));
+			// The trees the next stop takes its values over from, and that the dead code is read with.
+			ExpressionTree tree = Assert.Single(await context.GetActiveExpressionTreesAsync(true));
+			Assert.Same(tree, Assert.Single(await context.GetExpressionTreesAsync()));
 		}
 
 		[Fact]
