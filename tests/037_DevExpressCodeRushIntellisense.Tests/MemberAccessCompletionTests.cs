@@ -58,6 +58,8 @@ class C {
 			Assert.Equal("Animal", organizer.GetTypes(Key.D1, false, false).Single().Name);
 			// Shift takes the chosen type and its ancestors.
 			Assert.Equal(new[] { "Animal", "Object" }, organizer.GetTypes(Key.D1, false, true).Select(t => t.Name).OrderBy(n => n));
+			// A key past the filled ones gives no filter, even with Shift.
+			Assert.Null(organizer.GetTypes(Key.D5, false, true));
 		}
 	}
 }
