@@ -26,15 +26,15 @@ namespace DevExpress.IntelliRush.Core
                     continue;
                 }
 
-                // An item with an earlier part but a longer text is still skipped, because both
-                // limits must improve at once.
+                // An item with an earlier part wins whatever its length; on the same part the
+                // shorter text wins.
                 if(firstPartIndex > bestCandidateFirstPartIndex)
                 {
                     continue;
                 }
 
                 int displayTextLength = item.DisplayText.Length;
-                if(displayTextLength >= bestCandidateNameLength)
+                if(firstPartIndex == bestCandidateFirstPartIndex && displayTextLength >= bestCandidateNameLength)
                 {
                     continue;
                 }
