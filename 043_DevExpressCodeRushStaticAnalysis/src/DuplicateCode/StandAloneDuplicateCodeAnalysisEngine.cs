@@ -67,24 +67,24 @@ namespace DevExpress.CodeRush.StaticAnalysisTools.DuplicateCode {
 		}
 
 		public ISolutionInfo GetSolutionInfo() {
-			OpenFileDialog dlg = new OpenFileDialog();
-			dlg.Filter = "Solution file|*.sln";
-			DialogResult result = dlg.ShowDialog();
-			if(DialogResult.OK == result) {
-				string filename = dlg.FileName;
-
-				// The solution already active in the source model is closed and pointed at the
-				// chosen file.
-				if(ParserServices.SourceModelService != null) {
-					SolutionElement activeSolution = ParserServices.SourceModelService.ActiveSolution;
-					if(activeSolution != null) {
-						activeSolution.CloseSolution();
-						activeSolution.SetFilePath(filename);
-					}
-				}
-				return new FileSolutionInfo(filename);
+			string filename;
+			using(OpenFileDialog dlg = new OpenFileDialog()) {
+				dlg.Filter = "Solution file|*.sln";
+				if(dlg.ShowDialog() != DialogResult.OK)
+					return null;
+				filename = dlg.FileName;
 			}
-			return null;
+
+			// The solution already active in the source model is closed and pointed at the
+			// chosen file.
+			if(ParserServices.SourceModelService != null) {
+				SolutionElement activeSolution = ParserServices.SourceModelService.ActiveSolution;
+				if(activeSolution != null) {
+					activeSolution.CloseSolution();
+					activeSolution.SetFilePath(filename);
+				}
+			}
+			return new FileSolutionInfo(filename);
 		}
 
 		/// <summary>
