@@ -27,5 +27,13 @@ namespace DevExpress.CodeRush.Interop.Tests {
       }
       Assert.Null(marshaler.MarshalNativeToManaged(System.IntPtr.Zero));
     }
+
+    [Fact]
+    public void NoStreamCrossesAsANullPointerAndCleansUp() {
+      ICustomMarshaler marshaler = StreamMarshaler.GetInstance(null);
+      System.IntPtr native = marshaler.MarshalManagedToNative(null);
+      Assert.Equal(System.IntPtr.Zero, native);
+      marshaler.CleanUpNativeData(native);
+    }
   }
 }
