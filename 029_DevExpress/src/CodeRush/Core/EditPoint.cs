@@ -1058,6 +1058,7 @@ namespace DevExpress.CodeRush.Core
                 length = position;
             // Get location for copied text
             IntPtr pointer = Marshal.AllocCoTaskMem((length + 1) * 2);
+            Marshal.WriteInt16(pointer, length * 2, 0);
             try
             {
                 int resultCode = ((IVsTextStream)_Buffer).GetStream(position - length, length, pointer);
@@ -1085,6 +1086,7 @@ namespace DevExpress.CodeRush.Core
             }
             // Get location for copied text
             IntPtr pointer = Marshal.AllocCoTaskMem((length + 1) * 2);
+            Marshal.WriteInt16(pointer, length * 2, 0);
             try
             {
                 int resultCode = ((IVsTextStream)_Buffer).GetStream(position, length, pointer);
