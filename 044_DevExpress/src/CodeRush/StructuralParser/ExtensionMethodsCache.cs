@@ -160,7 +160,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				return null;
 
 			// The lock makes the check and the add one step, since Hashtable.Add throws on a
-			// duplicate key. Clear does not take the lock.
+			// duplicate key. Clear takes the same lock.
 			lock(this)
 			{
 				if (Contains(element))
@@ -174,7 +174,10 @@ namespace DevExpress.CodeRush.StructuralParser
 		
 		public void Clear()
 		{
-			_Cache.Clear();
+			lock(this)
+			{
+				_Cache.Clear();
+			}
 		}
 	}
 }
