@@ -143,7 +143,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			object obj = simpleNames[name];
 			if(obj == null) {
 				obj = LiteModelUtils.GetSimpleName(project, name, true);
-				simpleNames.Add(name, obj);
+				simpleNames[name] = obj;
 			}
 			if(obj != null)
 				return (string)obj;
