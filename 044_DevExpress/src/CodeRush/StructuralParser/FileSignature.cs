@@ -62,14 +62,19 @@ namespace DevExpress.CodeRush.StructuralParser {
             return result;
         }
         /// <summary>
-        /// Returns null when the file is absent. The reader is not closed if reading throws.
+        /// Returns null when the file is absent. The reader is closed even if reading throws.
         /// </summary>
         public static FileSignature Read(string cacheFileName) {
             if (!File.Exists(cacheFileName))
                 return null;
             BinaryReader reader = new BinaryReader(new FileStream(cacheFileName, FileMode.Open));
-            FileSignature result = Read(reader);
-            reader.Close();
+            FileSignature result;
+            try {
+                result = Read(reader);
+            }
+            finally {
+                reader.Close();
+            }
             return result;
         }
 
