@@ -1400,10 +1400,10 @@ namespace DevExpress.CodeRush.StructuralParser
                 return;
             if (parentType != null)
             {
-                // The clone is checked, but the original tree is the node added to the type.
+                // The clone, not the original tree, is the node added to the type.
                 LanguageElement treeClone = tree.Clone() as LanguageElement;
                 if (treeClone != null)
-                    parentType.AddNode(tree);
+                    parentType.AddNode(treeClone);
             }
             else
                 list.Add(tree);
