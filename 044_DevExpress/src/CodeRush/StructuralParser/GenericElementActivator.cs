@@ -334,7 +334,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			// instead so that the type parameters are still present to substitute.
 			if (generic.IsActivatedGeneric)
 				generic = generic.GenericTemplate;
-			ITypeParameterCollection templateParams = GetGenericTypeParameters(element);
+			ITypeParameterCollection templateParams = GetGenericTypeParameters((IElement)generic);
 			if (templateParams == null || templateParams.Count == 0)
 				return null;
 			ElementCloneOptions cloneOptions = new ElementCloneOptions();
