@@ -18,8 +18,8 @@ namespace DevExpress.CodeRush.StructuralParser.Helpers
 		/// </summary>
 		private const string STR_Value = "value";
 		/// <summary>
-		/// Copies each parameter as name plus type only, so any direction a parameter carries is
-		/// not copied. A parameter whose name is empty or whose type cannot be turned into a type
+		/// Copies each parameter as name, type and direction. A parameter whose name is empty or
+		/// whose type cannot be turned into a type
 		/// reference is silently dropped. Null input gives null, and an empty input gives an empty
 		/// collection.
 		/// </summary>
@@ -36,6 +36,7 @@ namespace DevExpress.CodeRush.StructuralParser.Helpers
 					continue;
 				Param newParam = new Param(paramName);
 				newParam.MemberTypeReference = paramType;
+				newParam.Direction = param.Direction;
 				methodParams.Add(newParam);
 			}
 			return methodParams;
@@ -231,7 +232,10 @@ namespace DevExpress.CodeRush.StructuralParser.Helpers
 					if (currentAsTypeElement == null)
 						return null;
 					TypeReferenceExpression newMemberTypeArg = currentArg.Clone() as TypeReferenceExpression;
-					newMemberTypeArg.TypeArguments = SetGenericMemberType(currentArg, typeParameters, typeArguments);
+					TypeReferenceExpressionCollection nestedArgs = SetGenericMemberType(currentArg, typeParameters, typeArguments);
+					if (nestedArgs == null)
+						return null;
+					newMemberTypeArg.TypeArguments = nestedArgs;
 					result.Add(newMemberTypeArg);
 				}
 			}
@@ -517,6 +521,10 @@ namespace DevExpress.CodeRush.StructuralParser.Helpers
 				newMem.MemberTypeReference = ((MethodPrototype)member).MemberTypeReference;
 				((Method)newMem).MethodType = ((MethodPrototype)member).MethodType;
 				newMem.AccessSpecifiers = ((MethodPrototype)member).AccessSpecifiers.Clone();
+				((Method)newMem).GenerateCodeBlock = true;
+				LanguageElementCollection prototypeParams = CreateNewParameters(((IWithParameters)member).Parameters);
+				if (prototypeParams != null && prototypeParams.Count > 0)
+					((Method)newMem).AddParameters(prototypeParams);
 			}
 
 			if (mem != null && mem.DocComment != null)
