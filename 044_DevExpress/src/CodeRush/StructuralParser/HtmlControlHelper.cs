@@ -37,7 +37,9 @@ namespace DevExpress.CodeRush.StructuralParser
                     return "HtmlInputRadioButton";
                 case "text":
                     return "HtmlInputText";
-                // Any unlisted or unknown input type, such as "hidden", falls back to the generic
+                case "hidden":
+                    return "HtmlInputHidden";
+                // Any unlisted or unknown input type falls back to the generic
                 // input control name.
                 default:
                     return "HtmlInputControl";
