@@ -23,7 +23,7 @@ namespace DevExpress.CodeRush.StructuralParser {
         case EnvDTE.vsCMAccess.vsCMAccessPublic: return MemberVisibility.Public;
         case EnvDTE.vsCMAccess.vsCMAccessPrivate: return MemberVisibility.Private;
         case EnvDTE.vsCMAccess.vsCMAccessProtected: return MemberVisibility.Family;
-        case EnvDTE.vsCMAccess.vsCMAccessProject: return MemberVisibility.FamilyAndAssembly;
+        case EnvDTE.vsCMAccess.vsCMAccessProject: return MemberVisibility.Assembly;
         case EnvDTE.vsCMAccess.vsCMAccessProjectOrProtected: return MemberVisibility.FamilyOrAssembly;
         case EnvDTE.vsCMAccess.vsCMAccessAssemblyOrFamily: return MemberVisibility.FamilyOrAssembly;
         default: return MemberVisibility.Default;
@@ -379,6 +379,12 @@ namespace DevExpress.CodeRush.StructuralParser {
       Property property = (Property)element;
       string codePropertyReturnType = codeProperty.Type.AsString;
       string propertyReturnType = ToFullTypeName(property.MemberType); 
+      EnvDTE.CodeFunction accessor = codeProperty.Getter != null ? codeProperty.Getter : codeProperty.Setter;
+      int codeParamCount = (accessor == null || accessor.Parameters == null) ? 0 : accessor.Parameters.Count;
+      if (codeParamCount > 0 && !ParamsMatch(property.Parameters, accessor.Parameters))
+        return false;
+      if (codeParamCount == 0 && property.Parameters != null && property.Parameters.Count > 0)
+        return false;
       return propertyReturnType == codePropertyReturnType;
     }
     
