@@ -1701,8 +1701,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 			return result;
 		}
 		/// <summary>
-		/// When a setter exists, the property's own modifiers are overwritten with the setter's
-		/// modifiers.
+		/// When a setter exists, the setter's modifiers are copied onto the Set accessor only; the
+		/// property keeps its own modifiers.
 		/// </summary>
 		static LanguageElement BuildProperty(IPropertyElement element) {
 			if (element == null)
@@ -1718,7 +1718,6 @@ namespace DevExpress.CodeRush.StructuralParser {
 				result.AddNode(get);
 			}
 			if (element.SetMethod != null) {
-				SetAccessModifiers(result, element.SetMethod);
 				Set set = new Set();
 				SetAccessModifiers(set, element.SetMethod);
 				result.AddNode(set);
@@ -2138,7 +2137,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 			ExpressionCollection sizeInitializers = ConvertExpressions(liteArrayNameModifier.SizeInitializers);
 			int nRank = sizeInitializers == null ? 1 : sizeInitializers.Count;
 			ExpressionCollection copyOfInitializer = new ExpressionCollection();
-			copyOfInitializer.AddRange(sizeInitializers);
+			if (sizeInitializers != null)
+				copyOfInitializer.AddRange(sizeInitializers);
 			ArrayNameModifier result = new ArrayNameModifier(nRank, copyOfInitializer);
 			ConvertLocation(result, liteArrayNameModifier);
 			ConvertFakeFlag(result, liteArrayNameModifier);
