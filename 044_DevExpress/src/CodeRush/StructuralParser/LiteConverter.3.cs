@@ -590,6 +590,7 @@ namespace DevExpress.CodeRush.StructuralParser {
                 return null;
 
             LiteLabelStatement le = new LiteLabelStatement();
+            le.Name = st.Name;
             ConvertHasBlock(le, st);
             ConvertLocation(le, st);
             ConvertFakeFlag(le, st);

@@ -5,6 +5,8 @@ namespace DevExpress.CodeRush.StructuralParser
     [Serializable]
     internal class LiteLabelStatement : LiteStatement, ILabelStatement
     {
+        private string _Name = String.Empty;
+
         protected override void Accept(IElementVisitor visitor)
         {
         }
@@ -22,11 +24,12 @@ namespace DevExpress.CodeRush.StructuralParser
         {
             LiteLabelStatement clone = new LiteLabelStatement();
             clone.CloneDataFrom(this, options);
+            clone._Name = _Name;
             return clone;
         }
         /// <summary>
-        /// Adds no data of its own, so the stream holds only what LiteStatement writes. Keep
-        /// ReadData and WriteData mirrored if fields are added.
+        /// The name is stored as the element's name, ahead of the data, so the data holds only what
+        /// LiteStatement writes. Keep ReadData and WriteData mirrored if fields are added.
         /// </summary>
         public override void ReadData(System.IO.BinaryReader reader)
         {
@@ -49,6 +52,17 @@ namespace DevExpress.CodeRush.StructuralParser
             get
             {
                 return 85;
+            }
+        }
+        public override string Name
+        {
+            get
+            {
+                return _Name;
+            }
+            set
+            {
+                _Name = value;
             }
         }
 
