@@ -700,8 +700,12 @@ namespace DevExpress.CodeRush.StructuralParser {
 			return lite as ITypeReferenceExpression;
 		}
 		public IParenthesizedExpression Convert(ParenthesizedTypeReferenceExpression expression) {
+			if (expression == null)
+				return null;
 			var lite = new LiteParenthesizedTypeReferenceExpression();
 			lite.Expression = ConvertExpression(expression.Expression);
+			ConvertLocation(lite, expression);
+			ConvertFakeFlag(lite, expression);
 			return lite;
 		}
 		public IDeleteExpression Convert(DeleteExpression expression) {
