@@ -46,7 +46,11 @@ namespace DevExpress.CodeRush.StructuralParser
             this._CssElements = new LiteCssElementCollection();
             // Each element is cloned individually so the copy never shares nodes with the source.
             foreach (LiteElement element in (NodeList)liteCssStyleSheet._CssElements)
-                this._CssElements.Add((object)element.Clone());
+            {
+                LiteElement clone = element.Clone();
+                clone.SetParent((IElement)this);
+                this._CssElements.Add((object)clone);
+            }
         }
 
         public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)
@@ -61,7 +65,11 @@ namespace DevExpress.CodeRush.StructuralParser
             // falls through to the base class.
             int index = this._CssElements.IndexOf((object)oldElement);
             if (index > -1)
+            {
+                if (newElement != null)
+                    newElement.SetParent((IElement)this);
                 this._CssElements[index] = (object)newElement;
+            }
             else
                 base.ReplaceChild(oldElement, newElement);
         }
