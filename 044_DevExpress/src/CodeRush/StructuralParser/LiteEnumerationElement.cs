@@ -32,7 +32,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		/// </summary>
 		public override void WriteData(System.IO.BinaryWriter writer) {
 			base.WriteData(writer);
-			writer.Write(_UnderlyingType);
+			writer.Write(_UnderlyingType ?? String.Empty);
 		}
 		public override void ReadData(System.IO.BinaryReader reader) {
 			base.ReadData(reader);
