@@ -52,17 +52,17 @@ namespace DevExpress.CodeRush.StructuralParser {
             _AddressOfExpression.SetParent(this);
       }
       /// <summary>
-      /// Unlike the other nodes, base data is not copied here, and both expressions are cloned
-      /// without null checks, so a source with a null expression throws.
+      /// Base data is copied first, and each expression is cloned only when it is present.
       /// </summary>
       protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options) {
          if (source == null)
             return;
+         base.CloneDataFrom(source, options);
          if (!(source is LiteHandlerStatement))
             return;
          LiteHandlerStatement sourceElement = (LiteHandlerStatement)source;
-         SetExpression(sourceElement._Expression.Clone(options) as LiteExpression);
-         SetAddressOfExpression(sourceElement._AddressOfExpression.Clone(options) as LiteExpression);
+         SetExpression(sourceElement._Expression == null ? null : sourceElement._Expression.Clone(options) as LiteExpression);
+         SetAddressOfExpression(sourceElement._AddressOfExpression == null ? null : sourceElement._AddressOfExpression.Clone(options) as LiteExpression);
       }
       /// <summary>
       /// Field order must match WriteData: base data, expression, then address expression.
