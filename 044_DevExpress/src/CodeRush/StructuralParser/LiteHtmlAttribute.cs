@@ -61,7 +61,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			_InlineExpression.SetParent(this);
 		}
 		/// <summary>
-		/// ScriptLanguage is not copied here, so a clone keeps the default language.
+		/// ScriptLanguage is copied here, so a clone keeps the source's language.
 		/// </summary>
 		protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options) {
 			if (source == null)
@@ -70,6 +70,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if (!(source is LiteHtmlAttribute))
 				return;
 			LiteHtmlAttribute sourceAttribute = (LiteHtmlAttribute)source;
+			_ScriptLanguage = sourceAttribute._ScriptLanguage;
 			if (sourceAttribute._InlineExpression != null)
 				SetInlineExpression(sourceAttribute._InlineExpression.Clone(options) as LiteExpression);
 		}
