@@ -22,11 +22,11 @@ namespace DevExpress.CodeRush.StructuralParser
 			if(!(source is LiteLetExpression))
 				return;
 			LiteLetExpression letExpression = (LiteLetExpression) source;
-			// DeclarationList creates an empty list on the source when it has none, so reading it
-			// here changes the source.
-			if(letExpression.DeclarationList != null)
+			// The field is read directly, since DeclarationList creates an empty list on the source
+			// when it has none.
+			if(letExpression._Declarations != null)
 			{
-				_Declarations = LiteModelUtils.CloneLiteElementCollection(letExpression.DeclarationList);
+				_Declarations = LiteModelUtils.CloneLiteElementCollection(letExpression._Declarations);
 				if(_Declarations != null)
 					this.SetParent(_Declarations);
 			}
