@@ -102,6 +102,9 @@ namespace DevExpress.CodeRush.StructuralParser
         private void WriteChildrenList(BinaryWriter writer)
         {
             bool useSeparateStorage = ShouldUseSeparateStorage(writer as CacheDataWriter);
+            ProjectElement project = Project as ProjectElement;
+            if (project == null || project.SourceModel == null || project.SourceModel.CacheManager == null)
+                useSeparateStorage = false;
             // The flag always goes first because ReadChildrenList branches on it before anything
             // else.
             writer.Write(useSeparateStorage);
@@ -109,9 +112,6 @@ namespace DevExpress.CodeRush.StructuralParser
                 LiteElement.Write(writer, _ChildrenList);
             else
             {
-                ProjectElement project = Project as ProjectElement;
-                if (project == null || project.SourceModel == null || project.SourceModel.CacheManager == null)
-                    return;
                 SourceCacheManager cacheManager = project.SourceModel.CacheManager;
                 cacheManager.WriteChildrens(this, _ChildrenList, useSeparateStorage);
             }
