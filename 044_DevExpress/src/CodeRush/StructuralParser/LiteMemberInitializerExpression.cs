@@ -38,13 +38,13 @@ namespace DevExpress.CodeRush.StructuralParser
             return resolver.Resolve(this);
         }
         /// <summary>
-        /// The replacement is stored without calling SetParent, and a newElement that is not a
+        /// The replacement is stored through SetValue, which sets its parent, and a newElement that is not a
         /// LiteExpression clears the value to null.
         /// </summary>
         public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)
         {
             if (oldElement == _Value)
-                _Value = (newElement as LiteExpression);
+                SetValue(newElement as LiteExpression);
         }
         public override LiteElement Clone(ElementCloneOptions options)
         {
