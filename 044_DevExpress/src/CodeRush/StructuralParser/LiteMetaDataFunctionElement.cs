@@ -93,10 +93,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 			set { SetType(value); }
 		}
 		/// <summary>
-		/// Always reported as a regular method, whatever the metadata describes.
+		/// Always reported as a function, since this element describes a value-returning method.
 		/// </summary>
 		public override MethodTypeEnum MethodType {
-			get { return MethodTypeEnum.Regular; }
+			get { return MethodTypeEnum.Function; }
 		}
 		#endregion
 	}
