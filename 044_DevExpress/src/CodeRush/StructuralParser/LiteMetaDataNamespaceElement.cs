@@ -38,23 +38,12 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return;
 			LiteMetaDataNamespaceElement otherMetaData = (LiteMetaDataNamespaceElement)source;
 			_Name = otherMetaData._Name;
-			// Each list is cloned and re-parented separately, so the clone's typed lists and its
-			// children list do not hold the same element instances.
-			if (otherMetaData.TypesList != null) {
-				_TypesList = otherMetaData.TypesList.DeepClone(options) as LiteTypeElementCollection;
-				SetParent(_TypesList);
-			}
-			if (otherMetaData._NamespacesList != null) {
-				_NamespacesList = otherMetaData._NamespacesList.DeepClone(options) as LiteNamespaceElementCollection;
-				SetParent(_NamespacesList);
-			}
-			if (otherMetaData._GlobalsList != null) {
-				_GlobalsList = otherMetaData._GlobalsList.DeepClone(options);
-				SetParent(_GlobalsList);
-			}
+			// Only the children list is cloned; each cloned child is routed through AddChild, so the
+			// clone's typed lists and its children list hold the same element instances.
 			if (otherMetaData._ChildrenList != null) {
-				_ChildrenList = otherMetaData._ChildrenList.DeepClone(options);
-				SetParent(_ChildrenList);
+				IElementCollection clonedChildren = otherMetaData._ChildrenList.DeepClone(options);
+				foreach (LiteElement child in clonedChildren)
+					AddChild(child);
 			}
 		}
 		/// <summary>
