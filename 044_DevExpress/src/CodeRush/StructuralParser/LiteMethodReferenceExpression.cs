@@ -57,11 +57,13 @@ namespace DevExpress.CodeRush.StructuralParser {
 				yield return item;
 		}
 		/// <summary>
-		/// Only the source can be replaced here; base children are not checked.
+		/// The source is replaced here; other children are passed to the base class.
 		/// </summary>
 		public override void ReplaceChild(LiteElement oldElement, LiteElement newElement) {
 			if(oldElement == _Source)
 				SetSource(newElement as LiteExpression);
+			else
+				base.ReplaceChild(oldElement, newElement);
 		}
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override LiteElement Clone(ElementCloneOptions options) {
