@@ -1317,7 +1317,7 @@ namespace DevExpress.CodeRush.StructuralParser
 					{
 						string ancestorTypeName = ancestorType.FullName;
 						if (types.ContainsKey(ancestorTypeName))
-							break;
+							continue;
 						types.Add(ancestorTypeName, null);
 						result = FindMember(types, ancestorType, name, filter, searchInAncestors, caseSensitive, useTypeArguments);
 						if (result != null)
@@ -2786,7 +2786,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				return false;
 			ITypeParameterConstraintCollection constraints = typeParameter.Constraints;
 			if(constraints == null || constraints.Count == 0)
-				return false;
+				return true;
 			ITypeElement activatedType = typeParameter.ActivatedType.GetDeclaration() as ITypeElement;
 			if(activatedType == null)
 				return false;
@@ -3357,7 +3357,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			for(int i = 0; i < arguments.Count; i++)
 			{
 				ILambdaExpression refExpr = arguments[i] as ILambdaExpression;
-				if((refExpr != null) && !ValidateLambdaInference(resolver, method.Parameters[0], refExpr))
+				if((refExpr != null) && !ValidateLambdaInference(resolver, method.Parameters[i], refExpr))
 					return false;
 			}
 			return true;
