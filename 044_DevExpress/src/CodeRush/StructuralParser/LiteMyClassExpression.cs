@@ -13,10 +13,11 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 
 		/// <summary>
-		/// Does not call the base, so nothing from the source is copied; a clone is a fresh node.
+		/// Copies the base element data from the source.
 		/// </summary>
 		protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
 		{
+			base.CloneDataFrom(source, options);
 			if (source == null)
 				return;
 		}
