@@ -46,8 +46,8 @@ namespace DevExpress.CodeRush.StructuralParser
         }
 
         /// <summary>
-        /// Each list is deep-cloned on its own, so a cloned child held in both the combined list
-        /// and a typed list ends up as two separate copies.
+        /// The combined list is deep-cloned, and the typed lists are refilled with those same
+        /// cloned children, so each child is shared by the combined list and its typed list.
         /// </summary>
         protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
         {
@@ -60,23 +60,36 @@ namespace DevExpress.CodeRush.StructuralParser
                 _Name = typedSource._Name;
                 if (typedSource.TypesList != null)
                 {
-                    _TypesList = typedSource.TypesList.DeepClone(options) as LiteTypeElementCollection;
+                    _TypesList = new LiteTypeElementCollection();
                     SetParent(_TypesList);
                 }
                 if (typedSource._NamespacesList != null)
                 {
-                    _NamespacesList = typedSource._NamespacesList.DeepClone(options) as LiteNamespaceElementCollection;
+                    _NamespacesList = new LiteNamespaceElementCollection();
                     SetParent(_NamespacesList);
                 }
                 if (typedSource._GlobalsList != null)
                 {
-                    _GlobalsList = typedSource._GlobalsList.DeepClone(options);
+                    _GlobalsList = new IElementCollection();
                     SetParent(_GlobalsList);
                 }
                 if (typedSource._ChildrenList != null)
                 {
                     _ChildrenList = typedSource._ChildrenList.DeepClone(options);
                     SetParent(_ChildrenList);
+                    for (int i = 0; i < _ChildrenList.Count; i++)
+                    {
+                        LiteElement sourceChild = typedSource._ChildrenList[i] as LiteElement;
+                        LiteElement clonedChild = _ChildrenList[i] as LiteElement;
+                        if (sourceChild == null || clonedChild == null)
+                            continue;
+                        if (LiteElementHelper.Contains(typedSource._TypesList, sourceChild))
+                            LiteElementHelper.AddElement(this, _TypesList, clonedChild);
+                        else if (LiteElementHelper.Contains(typedSource._NamespacesList, sourceChild))
+                            LiteElementHelper.AddElement(this, _NamespacesList, clonedChild);
+                        else if (LiteElementHelper.Contains(typedSource._GlobalsList, sourceChild))
+                            LiteElementHelper.AddElement(this, _GlobalsList, clonedChild);
+                    }
                 }
             }
         }
