@@ -47,7 +47,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			// The qualifier is cloned rather than shared so that reparenting it cannot detach it
 			// from the source tree.
 			if (exp._BaseType != null)
-				SetBaseType(exp._BaseType.Clone(options) as LiteTypeReferenceExpression);
+				SetSource(exp._BaseType.Clone(options) as LiteExpression);
 		}
 		protected override void Accept(IElementVisitor visitor)
 		{
@@ -69,10 +69,9 @@ namespace DevExpress.CodeRush.StructuralParser
 		}
 		public override void ReplaceChild(LiteElement oldElement, LiteElement newElement)
 		{
-			// A replacement that is not a type reference clears the qualifier rather than keeping
-			// the old one.
+			// Any expression may replace the qualifier, as SetSource allows.
 			if (_BaseType == oldElement)
-				SetBaseType(newElement as LiteTypeReferenceExpression);
+				SetSource(newElement as LiteExpression);
 			else
 				base.ReplaceChild(oldElement, newElement);
 		}
