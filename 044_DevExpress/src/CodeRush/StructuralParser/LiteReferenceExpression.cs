@@ -127,7 +127,7 @@ namespace DevExpress.CodeRush.StructuralParser
 					// name as prefix.
 					if (XamlResolvingHelper.IsXamlPropertyInitializerLeftSide(parent, this))
 					{
-						IElement reference = GetParent(LanguageElementType.LiteralExpression, LanguageElementType.XamlMarkupExtensionExpression);
+						IElement reference = GetParent(LanguageElementType.ObjectCreationExpression, LanguageElementType.XamlMarkupExtensionExpression);
 						IObjectCreationExpression createExp = reference as IObjectCreationExpression;
 						if (createExp != null && createExp.ObjectType != null)
 							left = ((IReferenceExpression)createExp.ObjectType).FullSignature;
