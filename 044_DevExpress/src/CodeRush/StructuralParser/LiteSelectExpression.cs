@@ -44,9 +44,9 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (!(source is LiteSelectExpression))
 				return;
 			LiteSelectExpression cast = (LiteSelectExpression)source;
-			// Reading the property here creates an empty list on the source, so this test always
-			// passes; the later null check guards against DeepClone returning null.
-			if (cast.ReturnedElementList != null)
+			// Only a list that already exists on the source is cloned; the later null check
+			// guards against DeepClone returning null.
+			if (cast._ReturnedElementList != null)
 			{
 				this._ReturnedElementList = cast._ReturnedElementList.DeepClone(options);
 				if (this._ReturnedElementList != null)
