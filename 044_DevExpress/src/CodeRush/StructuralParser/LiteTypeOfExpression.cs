@@ -53,11 +53,11 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return;
 			LiteTypeOfExpression sourceElement = (LiteTypeOfExpression)source;
 			if (sourceElement._Expression != null)
-				SetExpression(sourceElement._Expression.Clone(options) as LiteTypeReferenceExpression);
+				SetExpression(sourceElement._Expression.Clone(options) as LiteExpression);
 		}
 		public override void ReplaceChild(LiteElement oldElement, LiteElement newElement) {
 			if (_Expression == oldElement)
-				SetExpression(newElement as LiteTypeReferenceExpression);
+				SetExpression(newElement as LiteExpression);
 		}
 		#endregion
 		#region Methods
@@ -81,7 +81,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		}
 		public override void ReadData(System.IO.BinaryReader reader) {
 			base.ReadData(reader);
-			// Loading keeps any expression kind, unlike cloning and replacing.
+			// Loading keeps any expression kind, like cloning and replacing.
 			SetExpression((LiteExpression)LiteElement.Read(reader, FirstSourceFile));
 		}
 		#endregion
