@@ -68,7 +68,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
         public override LanguageElementType ElementType
         {
-            get { return LanguageElementType.XMLDocNamespaceReference; }
+            get { return LanguageElementType.XmlNamespaceReference; }
         }
         #endregion
     }
