@@ -265,10 +265,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 
 				IElement delegateOrEvent = FindDelegateInContext(resolver, start);
 				// Null here means "no delegate context", which differs from the empty collection
-				// returned when a context exists but nothing matches it. CheckElement treats both
-				// results as no match.
+				// returned when a context exists but nothing matches it. Without a context the
+				// candidates are returned unfiltered.
 				if (delegateOrEvent == null) {
-					return null;
+					return elements;
 				}
 				IElementCollection matched = new IElementCollection();
 
@@ -783,7 +783,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		#endregion XAML
 
 		protected override bool IsValidReference(IMemberElement element, IExpression reference) {
-			if (LiteModelUtils.IsXamlElementReference(element)) {
+			if (LiteModelUtils.IsXamlElementReference(reference)) {
 				return IsPossiblyXamlPropertyReference(reference);
 			}
 
