@@ -420,10 +420,8 @@ namespace DevExpress.CodeRush.StructuralParser
             IParameterElement secondParam = null;
             for (int i = 0, paramCount = Math.Max(firstParameterCount, secondParameterCount); i < paramCount; i++)
             {
-                if (i <= firstParameterCount - 1)
-                    firstParam = firstWithParameters.Parameters[i];
-                if (i <= secondParameterCount - 1)
-                    secondParam = secondWithParameters.Parameters[i];
+                firstParam = i <= firstParameterCount - 1 ? firstWithParameters.Parameters[i] : null;
+                secondParam = i <= secondParameterCount - 1 ? secondWithParameters.Parameters[i] : null;
 
                 // Once one side runs out of parameters, the lists no longer line up and the
                 // members are treated as equal. The same holds for params and optional parameters.
