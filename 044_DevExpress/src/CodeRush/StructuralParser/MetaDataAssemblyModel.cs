@@ -179,8 +179,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 				if(String.IsNullOrEmpty(assemblyFilePath))
 					return;
 				string fileName = Path.GetFileName(assemblyFilePath);
-				// The file name is compared exactly, including case.
-				if(fileName != assemblyWinMDName)
+				// The file name is compared ignoring case.
+				if(!String.Equals(fileName, assemblyWinMDName, StringComparison.OrdinalIgnoreCase))
 					return;
 				if(this._XmlNamespaces == null)
 					this._XmlNamespaces = new XmlNamespaces();
@@ -325,8 +325,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				// stack on stale ones.
 				Clear();
 				bool isLoaded = LoadFromCache();
-				if(!isLoaded) {
-					LoadFromMetaData();
+				if(!isLoaded && LoadFromMetaData()) {
 					StoreAssemblyInfo();
 					SolutionElement solution = Solution as SolutionElement;
 					// Cache is saved only after the size and write time are recorded, so the saved
