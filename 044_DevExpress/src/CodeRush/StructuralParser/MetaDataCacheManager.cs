@@ -54,9 +54,9 @@ using DevExpress.ZenmeRix.IO;
 			}
 		}
 		/// <summary>
-		/// Returns false when nothing usable was written, which tells the caller to skip the
-		/// assembly name. A named parameter gets a presence flag before its value; an empty
-		/// namespace is replaced by a marker string that the reader turns back into null.
+		/// Returns false when nothing usable was written. A named parameter gets a presence flag
+		/// before its value; an empty namespace is replaced by a marker string that the reader
+		/// turns back into null.
 		/// </summary>
 		bool WriteXmlElement(BinaryWriter writer, string elementName, bool isNamedParam) {
 			if(string.IsNullOrEmpty(elementName)) {
@@ -96,12 +96,10 @@ using DevExpress.ZenmeRix.IO;
 				writer.Write(count);
 				for(int i = 0; i < count; i++) {
 					NamespaceInfo info = list[i];
-					bool result = WriteXmlElement(writer, info.NamespaceName, false);
-					// The assembly name's presence flag is written only after a real namespace
-					// name, yet the reader always expects a flag after each namespace, marker
-					// string or not.
-					if(result)
-						WriteXmlElement(writer, info.AssemblyName, true);
+					WriteXmlElement(writer, info.NamespaceName, false);
+					// The assembly name's presence flag is written after each namespace, marker
+					// string or not, as the reader expects.
+					WriteXmlElement(writer, info.AssemblyName, true);
 				}
 			}
 		}
