@@ -778,8 +778,8 @@ namespace DevExpress.CodeRush.StructuralParser
 
         public static void BuildTypeChildren(LanguageElement element, IMemberInfo[] members, ITypeInfo[] nestedTypes)
         {
-            // With no members, nested types are not built either.
-            if (element == null || members == null || members.Length == 0)
+            // Nested types are built even when there are no members.
+            if (element == null)
                 return;
             LanguageElementCollection nodes1 = BuildMembers(members);
             if (nodes1 != null)
