@@ -331,7 +331,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 
       ITypeInfo[] res = new ITypeInfo[count];
 
-      int len = Math.Min(count, genericArguments.Length);
+      int len = Math.Min(count, genericArguments.Length - superpos);
       for(int i = 0; i < len; i++)
         res[i] = genericArguments[superpos + i];
 
