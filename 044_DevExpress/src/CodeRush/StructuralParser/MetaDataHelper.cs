@@ -180,9 +180,9 @@ namespace DevExpress.CodeRush.StructuralParser
       if (memberInfo != null)
         return GetMember(memberInfo, converter, cache) as LanguageElement;
       ITypeInfo typeInfo = info as ITypeInfo;
-      // This path builds its own C# converter, so the languageID argument is ignored for types.
+      // Types use the same converter, so the languageID argument applies to them as well.
       if (typeInfo != null)
-        return GetTypeDeclaration(typeInfo, cache);
+        return GetTypeDeclaration(typeInfo, converter, cache);
       ICustomAttributeInfo attributeInfo = info as ICustomAttributeInfo;
       if (attributeInfo != null)
         return GetAttribute(attributeInfo, converter, cache);
