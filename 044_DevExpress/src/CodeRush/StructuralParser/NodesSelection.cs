@@ -75,9 +75,10 @@ namespace DevExpress.CodeRush.StructuralParser
 					return true;
 				if (element is Exit) {
 					Exit exit = (Exit)element;
-					// The first Exit decides the result. Exit kinds that leave only a loop or a
-					// block return false even if a later node is a Return.
-					return exit.ExitKind == ExitKind.Function || exit.ExitKind == ExitKind.Sub || exit.ExitKind == ExitKind.Property;
+					// Exit kinds that leave only a loop or a block are skipped, and the scan
+					// goes on to later nodes.
+					if (exit.ExitKind == ExitKind.Function || exit.ExitKind == ExitKind.Sub || exit.ExitKind == ExitKind.Property)
+						return true;
 				}
 			}
 			return false;
