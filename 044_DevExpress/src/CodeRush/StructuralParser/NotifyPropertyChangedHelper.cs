@@ -222,7 +222,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		static bool ValidVisibility(MemberVisibility visibility)
 		{
-			return (visibility == MemberVisibility.Public) || (visibility == MemberVisibility.Protected) || (visibility == MemberVisibility.Internal);
+			return (visibility == MemberVisibility.Public) || (visibility == MemberVisibility.Protected) || (visibility == MemberVisibility.Internal) || (visibility == MemberVisibility.ProtectedInternal);
 		}
 
 		private static IEventElement GetPropertyChangedImplementor(ITypeElement declaration)
