@@ -644,7 +644,7 @@ namespace DevExpress.CodeRush.StructuralParser
 			if (string.IsNullOrEmpty(id))
 				return LanguageService.SupportsOutParameters();
 			else
-				return LanguageService.SupportsPrototypesAndImplementations(id);
+				return LanguageService.SupportsOutParameters(id);
 		}
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public static bool SupportsPrototypesAndImplementations(IElement start)
