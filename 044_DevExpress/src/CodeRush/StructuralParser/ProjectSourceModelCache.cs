@@ -2244,7 +2244,10 @@ namespace DevExpress.CodeRush.StructuralParser
 				if (srcFile != null)
 					return srcFile;
 
-				srcFile = GetTagPrefixSrcFile(WebConfigInfo.TagPrefixes, null, tagPrefix, tagName);
+				WebConfigInfo configInfo = WebConfigInfo;
+				if (configInfo == null)
+					return null;
+				srcFile = GetTagPrefixSrcFile(configInfo.TagPrefixes, null, tagPrefix, tagName);
 				if (srcFile != null)
 					return srcFile;
 
@@ -2300,7 +2303,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				foreach( object list in _XmlPrefixesList.Values )
 				{
 					XmlPrefixes prefixes = list as XmlPrefixes;
-					if (xmlns != null)
+					if (xmlns != null && prefixes != null)
 					{
 						ResolveUnresolvedXmlPrefixes(prefixes);
 						_XmlPrefixesCache.Add(prefixes);
@@ -2957,6 +2960,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		private bool TryLoadFileSymbols(SourceFile proxy)
 		{
+			BinaryReader reader = null;
 			try
 			{
 				LogMessage("TryLoadFileSymbols");
@@ -2969,7 +2973,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				// is switched off again only on success, so a failed load leaves it on until the
 				// parse path resets it.
 				LoadMembersOnDemand = true;
-				BinaryReader reader = null;
+				reader = null;
 				if (!CanLoadFromCache(proxy, out reader))
 				{
 					LogMessage("!CanLoadFromCache");
@@ -3023,6 +3027,8 @@ namespace DevExpress.CodeRush.StructuralParser
 				LogMessage(e.Source);
 				LogMessage(e.StackTrace);
 				LogBase<Log>.SendException(e);
+				if (reader != null)
+					reader.Close();
 				return false;
 			}
 		}
@@ -3133,6 +3139,8 @@ namespace DevExpress.CodeRush.StructuralParser
 				if (file.LoadBuildAction != SourceFileBuildAction.Compile)
 				{
 					LogMessage("LoadBuildAction != Compile");
+					if (symbolsWasInvalidating)
+						file.SymbolsInvalidating = false;
 					return;
 				}
 			}
@@ -3463,7 +3471,7 @@ namespace DevExpress.CodeRush.StructuralParser
 				return;
 			if (proxy.SymbolsInvalidated)
 				return;
-			lock (InvalidatedFiles)
+			lock (this)
 			{
 				if (!InvalidatedFiles.Contains(proxy))
 				{
