@@ -363,9 +363,11 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return null;
 			var fileSourceRange = new FileSourceRange(expression.FirstFile as SourceFile, nameRange);
 			IElement result = null;
-			// This cache is read and written without a lock, unlike the other tables.
-			if(!_LambdaReturnTypeCache.TryGetValue(fileSourceRange, out result))
-				return null;
+			// This cache is guarded by locking the table, like the other tables.
+			lock(_LambdaReturnTypeCache) {
+				if(!_LambdaReturnTypeCache.TryGetValue(fileSourceRange, out result))
+					return null;
+			}
 			return result;
 		}
 		public void AddLambdaReturnType(IElement expression, IElement returnType) {
@@ -382,8 +384,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return;
 			var fileSourceRange = new FileSourceRange(expression.FirstFile as SourceFile, nameRange);
 			// The first return type recorded for a location wins; later ones are dropped.
-			if(!_LambdaReturnTypeCache.ContainsKey(fileSourceRange))
-				_LambdaReturnTypeCache.Add(fileSourceRange, returnType);
+			lock(_LambdaReturnTypeCache) {
+				if(!_LambdaReturnTypeCache.ContainsKey(fileSourceRange))
+					_LambdaReturnTypeCache.Add(fileSourceRange, returnType);
+			}
 		}
 		#endregion
 		#region dependency info cache
@@ -391,7 +395,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if(_DependencyInfo == null || context == null || resolvedMembers == null)
 				return;
 			lock(_DependencyInfo)
-				_DependencyInfo.Add(context, resolvedMembers);
+				_DependencyInfo[context] = resolvedMembers;
 		}
 		public Dictionary<string, IDependencyInfo> GetResolvedDependencyMembers(ITypeElement context) {
 			if(_DependencyInfo == null || context == null)
