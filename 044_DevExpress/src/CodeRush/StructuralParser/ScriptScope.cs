@@ -339,6 +339,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 			}
 			if (this._NestedScopes == null) {
 				this._NestedScopes = nestedScopes;
+				foreach( ScriptScope scope in nestedScopes) {
+					scope.SetParent( this);
+				}
 				return;
 			}
 			// Nested scopes are paired by index, so the tree shapes must match exactly; a
