@@ -56,10 +56,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if (!UseFilters) return;
 			IProjectElement proj = scope.Project;
 			if (proj == null) return;
-			// The first scope's project sticks for the rest of the search, because only
-			// SearchInProjectElement clears it.
-			if (_ActiveProject == null)
-				_ActiveProject = proj;
+			// Each scope's project becomes the active one. SearchInProjectElement and the end of
+			// the search clear it.
+			_ActiveProject = proj;
 			if (_File != null || ElementFilters.IsTypeOrNamespace(scope)) {
 				if (!(scope is SourceFile)) return;
 			}
@@ -348,8 +347,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if (!CheckChildren(element)) return;
 			IEnumerable<IElement> children = element.AllChildren;
 			if (children == null) return;
-			foreach (IElement child in children)
+			foreach (IElement child in children) {
 				SearchInElement(child);
+				if (_Stop) break;
+			}
 		}
 		/// <summary>
 		/// A query that is itself a translation is not searched again.
@@ -416,7 +417,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			return list.ToArray();
 		}
 		/// <summary>
-		/// In C#, an auto-implemented property is also searched under "_" + Name. The name comes
+		/// In Visual Basic, an auto-implemented property is also searched under "_" + Name. The name comes
 		/// from Declaration, not from the argument.
 		/// </summary>
 		protected bool CanAccessFieldForAutoImplementedProperty(IElement declaration, out string fieldName) {
@@ -428,7 +429,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				return false;
 			if (ParserServices.HasLanguageService) {
 				string lang = ParserServices.LanguageService.GetLanguageID(Declaration);
-				if (ParserLanguage.FromString(lang) == ParserLanguageID.CSharp) {
+				if (ParserLanguage.FromString(lang) == ParserLanguageID.Basic) {
 					fieldName = "_" + Declaration.Name;
 					return true;
 				}
@@ -436,7 +437,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			return false;
 		}
 		/// <summary>
-		/// In C#, an event is also searched under Name + "Event".
+		/// In Visual Basic, an event is also searched under Name + "Event".
 		/// </summary>
 		protected bool CanAccessFieldForEvent(IElement declaration, out string fieldName) {
 			fieldName = string.Empty;
@@ -445,7 +446,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if (eventElem == null) return false;
 			if (ParserServices.HasLanguageService) {
 				string lang = ParserServices.LanguageService.GetLanguageID(Declaration);
-				if (ParserLanguage.FromString(lang) == ParserLanguageID.CSharp) {
+				if (ParserLanguage.FromString(lang) == ParserLanguageID.Basic) {
 					fieldName = Declaration.Name + "Event";
 					return true;
 				}
@@ -477,11 +478,11 @@ namespace DevExpress.CodeRush.StructuralParser {
 
 		/// <summary>
 		/// Returns the candidate files of a project for the declaration's names. A cached array is
-		/// reused only when it holds the given proxy. With a null proxy it is always rebuilt.
+		/// reused with a null proxy, or when it holds the given proxy.
 		/// </summary>
 		FilteredSourceFile[] FilterDiskFiles(IProjectElement project, SourceFile proxy) {
 			FilteredSourceFile[] res = _ProjectsFilteredFiles[project] as FilteredSourceFile[];
-			if (res != null && FilesContainsProxy(res, proxy))
+			if (res != null && (proxy == null || FilesContainsProxy(res, proxy)))
 				return res;
 			StringCollection findList = new StringCollection();
 			string[] names = GetDeclarationName(Declaration);
@@ -538,7 +539,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		/// Each newly filtered project adds its files to the progress total.
 		/// </summary>
 		void AddToFilteredFiles(IProjectElement project, FilteredSourceFile[] files) {
-			// A project filtered again (a null proxy rebuilds its files) replaces its files.
+			// A project filtered again (for a proxy its files lack) replaces its files.
 			if (!_ProjectsFilteredFiles.ContainsKey(project))
 				_TotalCount += files.Length;
 			_ProjectsFilteredFiles[project] = files;
@@ -770,6 +771,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				_TotalCount = 0;
 				_ProcessedCount = 0;
 				ClearFilterSettings();
+				_ActiveProject = null;
 			}
 		}
 		protected virtual void OnStart(IElement declaration) {
