@@ -43,7 +43,8 @@ namespace DevExpress.CodeRush.StructuralParser {
       images.ImageSize = new Size(16, 16);
       bool transparentColorSet = false;
       using (Stream stream = assembly.GetManifestResourceStream(resourceName)) {
-        using (Bitmap source = new Bitmap(Image.FromStream(stream))) {
+        using (Image loaded = Image.FromStream(stream))
+        using (Bitmap source = new Bitmap(loaded)) {
           if (!transparentColorSet) {
             Color transparentColor = source.GetPixel(0, 0);
             images.TransparentColor = transparentColor;
@@ -74,7 +75,7 @@ namespace DevExpress.CodeRush.StructuralParser {
     /// visible.
     /// </summary>
     private static void Draw(Graphics graphics, int x, int y, ImageList imageList, int imageIndex, double opacity) {
-      Bitmap image = imageList.Images[imageIndex] as Bitmap;
+      using (Bitmap image = imageList.Images[imageIndex] as Bitmap) {
       int sourceX = 0;
       int width = image.Width;
       int height = image.Height;
@@ -107,9 +108,9 @@ namespace DevExpress.CodeRush.StructuralParser {
       sourceX = destX;
       width = newWidth;
       x = left + sourceX;
-      // A left clip of 10 on a 16-wide image leaves width 6, and the early return then fires
-      // because 10 >= 6.
-      if (width <= 0 || sourceX >= width)
+      // A left clip of 10 on a 16-wide image leaves width 6, and that visible part is
+      // still drawn.
+      if (width <= 0)
         return;
       try {
         using (Bitmap clippedBmp = image.Clone(new Rectangle(sourceX, 0, width, height), image.PixelFormat)) {
@@ -121,6 +122,7 @@ namespace DevExpress.CodeRush.StructuralParser {
         }
       } catch (OutOfMemoryException) {
         Log.SendError("Error creating clipped bitmap. X = {0}, Y = {1}, Width = {2}, Height = {3}", sourceX, 0, width, height);
+      }
       }
     }
     /// <summary>
