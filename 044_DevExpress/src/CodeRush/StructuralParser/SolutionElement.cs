@@ -83,9 +83,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 				ProjectElement project = projects[projectIndex] as ProjectElement;
 				if (project == null)
 					continue;
-				// Unlike SyncProjectSymbols, these calls do not check SourceModel for null before
-				// using it.
-				project.SourceModel.DisableSymbolsSync();
+				// Like SyncProjectSymbols, projects without a source model are skipped.
+				if (project.SourceModel != null)
+					project.SourceModel.DisableSymbolsSync();
 			}
 		}
 
@@ -98,7 +98,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 				ProjectElement project = projects[projectIndex] as ProjectElement;
 				if (project == null)
 					continue;
-				project.SourceModel.EnableSymbolsSync();
+				if (project.SourceModel != null)
+					project.SourceModel.EnableSymbolsSync();
 			}
 		}
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -309,9 +310,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 
 			RemoveNode(project);
 
-			// Removing by short name can also drop the entry of a different project that shares
-			// the name but was never stored under it.
-			_ProjectsHashByName.Remove(project.Name);
+			// The short-name entry is removed only when it belongs to this project, so a different
+			// project sharing the name keeps its entry.
+			if (_ProjectsHashByName[project.Name] == project)
+				_ProjectsHashByName.Remove(project.Name);
 			_ProjectsHashByFullName.Remove(project.FullName);
 
 			OnProjectElementRemoved(project);
@@ -367,16 +369,19 @@ namespace DevExpress.CodeRush.StructuralParser {
 			// The old keys have to be removed before the element is renamed, because its Name and
 			// FullName change in the call below and the old entries could no longer be found.
 			_ProjectsHashByFullName.Remove(projectElem.FullName);
-			_ProjectsHashByName.Remove(projectElem.Name);
+			if (_ProjectsHashByName[projectElem.Name] == projectElem)
+				_ProjectsHashByName.Remove(projectElem.Name);
 			// The old full name is captured here so that project references in other projects
 			// pointing at the renamed project can be matched and redirected afterwards.
 			string oldFullName = projectElem.FullName;
 
 			projectElem.RenameProject(project.Name, project.FullName);
 
-			// Add throws if another project already owns the new full name or short name.
+			// Add throws if another project already owns the new full name; a short name already in
+			// use keeps its existing owner.
 			_ProjectsHashByFullName.Add(projectElem.FullName, projectElem);
-			_ProjectsHashByName.Add(projectElem.Name, projectElem);
+			if (!_ProjectsHashByName.ContainsKey(projectElem.Name))
+				_ProjectsHashByName.Add(projectElem.Name, projectElem);
 
 			UpdateProjectAssemblyReferences(oldFullName, projectElem);
 		}
