@@ -972,7 +972,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       {
         string fileName = item.Key;
         IElementCollection fileMembers = item.Value;
-        string storageFileName = GetStorageFileName(type, fileName, type.FirstRange);
+        string storageFileName = GetStorageFileName(type, fileName, type.GetRangesInFile(fileName)[0]);
         MemoryStream mstream = new MemoryStream();
         BinaryWriter writer = new CacheDataWriter(mstream, new ElementStorageOptions(true));
         WriteSignature(writer, fileName);
@@ -1014,6 +1014,8 @@ namespace DevExpress.CodeRush.StructuralParser {
       Stream storageStream = _CacheFileSystem.Read(fileName);
       if (storageStream == null)
         return null;
+      if (storageStream.Length == 0)
+        return new Dictionary<string, object>();
       BinaryReader reader = new CacheDataReader(storageStream, new ElementStorageOptions(true));
       int count = reader.ReadInt32();
       Dictionary<string, object> result = new Dictionary<string, object>(count);
@@ -1108,7 +1110,8 @@ namespace DevExpress.CodeRush.StructuralParser {
     void RemoveTypeFromCache(ITypeElement type, SourceFile proxy, TextRange range) {
       if (type == null)
         return;
-      string storageFileName = GetStorageFileName(type.Name, proxy.Name, range);
+      string typeName = _Project.IsCaseSensitiveLanguage ? type.FullName : type.FullName.ToLower();
+      string storageFileName = GetStorageFileName(typeName, proxy.Name, range);
       IMemberElementCollection members = type.Members;
       if (!_CacheFileSystem.FileExists(storageFileName))
         return;
@@ -1232,11 +1235,13 @@ namespace DevExpress.CodeRush.StructuralParser {
         {
           DictionaryEntry item = (DictionaryEntry)macrosEnumerator.Current;
           string key = item.Key as string;
-          if (string.IsNullOrEmpty(key))
-            continue;
           List<string> callers = item.Value as List<string>;
-          if (callers == null || callers.Count == 0)
+          if (string.IsNullOrEmpty(key) || callers == null || callers.Count == 0)
+          {
+            writer.Write(string.Empty);
+            writer.Write(0);
             continue;
+          }
           writer.Write(key);
           int callersCount = callers.Count;
           writer.Write(callersCount);
