@@ -569,10 +569,11 @@ namespace DevExpress.CodeRush.StructuralParser {
             // return null or skip the cache for them.
             if(this.IsProjectReference) return null;
             if(_AssemblyModel != null) return _AssemblyModel;
-            // The lock only serializes creation; a thread that saw null before another thread
-            // finished may still build and store a second model.
+            // The lock serializes creation, and the field is checked again inside it so only one
+            // model is built and stored.
             lock(this) {
-                _AssemblyModel = AssemblyManager.CreateAssemblyModel(this);
+                if(_AssemblyModel == null)
+                    _AssemblyModel = AssemblyManager.CreateAssemblyModel(this);
                 return _AssemblyModel;
             }
         } }
