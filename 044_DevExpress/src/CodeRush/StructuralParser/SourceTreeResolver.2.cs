@@ -592,9 +592,11 @@ namespace DevExpress.CodeRush.StructuralParser {
 		}
 		IElementCollection FindMembers(IElement element, IExpression expr, IExpressionCollection arguments, string name, bool filterByArguments, bool resolveMethodGroup) {
 			ITypeElement container = element as ITypeElement;
+			if(container == null)
+				return new IElementCollection();
 			bool useTypeArguments = LiteModelUtils.HasGenericNameSeparator(name);
 			bool caseSensitive = IsLanguageCaseSensitive(expr);
-			// The element is cast without a check, so a non-type element causes an exception here.
+			// A non-type element has no members, so it yields an empty collection above.
 			IElementCollection members = FindMembersOrGetSetMethods(expr, container.Members, name, caseSensitive, useTypeArguments);
 			return ActivateAndFilterByArguments(members, expr, arguments, filterByArguments, resolveMethodGroup);
 		}
