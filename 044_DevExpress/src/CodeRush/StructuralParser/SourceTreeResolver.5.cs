@@ -773,7 +773,7 @@ namespace DevExpress.CodeRush.StructuralParser
 
 		private IElement ResolveUnaryOperatorExpression(IUnaryOperatorExpression expression)
 		{
-			IElement type = ResolveExpression(expression);
+			IElement type = ResolveExpression(expression.Expression);
 			IElement baseType = ResolveElementType(type);
 			return ResolveUnaryOperatorExpression(expression, baseType);
 		}
