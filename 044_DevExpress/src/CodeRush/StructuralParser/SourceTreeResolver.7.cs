@@ -117,7 +117,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 					}
 					else if(!String.IsNullOrEmpty(implementedMemberName) && SignatureMatchWithNewName(target, activeResult, implementedMemberName, ignoreInterfaceName)) {
 						result.Add(target);
-						break;
+						continue;
 					}
 					continue;
 				}
