@@ -436,7 +436,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public IElement Resolve(ISizeOfExpression expression) {
 			if(expression == null)
 				return null;
-			return Resolve(expression, PrimitiveType.UInt32);
+			return Resolve(expression, ParserServices.IsInCPlusPlus(expression) ? PrimitiveType.UInt32 : PrimitiveType.Int32);
 		}
 		#endregion ResolveSizeOfExpression
 		#region ResolveUnaryOperatorExpression
