@@ -24,6 +24,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			}
 			// The language flags are saved and restored in the outer finally, so a nested resolve
 			// of another language's expression does not leave the outer call with wrong flags.
+			lock (this) {
 			bool? previousCaseSensitiveLanguage = _IsCaseSensitiveLanguage;
 			bool? previousInVisualBasic			= _IsInVisualBasic;
 			
@@ -77,6 +78,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				_IsInVisualBasic = previousInVisualBasic;
 				if (profilingTask != null)
 					ParserServices.ProfilingService.EndTask(profilingTask);
+			}
 			}
 		}
 
