@@ -506,6 +506,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 		}
 		public ISourceTreeResolver Resolver {
 			get {
+				if(_ExternalResovler != null)
+					return _ExternalResovler;
 				if(_Resolver == null)
 					_Resolver = CreateResolver();
 				return _Resolver;
