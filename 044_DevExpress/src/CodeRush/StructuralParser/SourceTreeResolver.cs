@@ -596,9 +596,9 @@ namespace DevExpress.CodeRush.StructuralParser {
             ITypeElement parentType = this.GetParentOrCurrentType(start);
             if (parentType == null) { return null; }
             IElement result = LiteModelUtils.FindTypeOrNamespace(parentType, name, true, IsLanguageCaseSensitive(start));
-            // If the name is found directly in the type this returns null rather than the match;
+            // If the name is found directly in the type that match is returned;
             // only a miss in the type itself falls through to a base-type search.
-            return result == null ? this.FindInBaseTypes(parentType, name) : null;
+            return result == null ? this.FindInBaseTypes(parentType, name) : result;
         }
 
         private IElement FindInTheParentTypes(IElement start, string name) {
