@@ -7,8 +7,8 @@ namespace DevExpress.CodeRush.StructuralParser
         private bool IsStaticCtor(IElement element)
         {
             var method = element as IMethodElement;
-            // Matches any static method element, constructor or not; non-methods return false.
-            return method != null && ((IMemberElement)method).IsStatic;
+            // Matches static constructor elements only; anything else returns false.
+            return method != null && method.IsConstructor && ((IMemberElement)method).IsStatic;
         }
 
         public override bool Apply(IElement element)
