@@ -146,7 +146,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				|| string.Compare(path, STR_EnumerablePath, true) == 0;
 		}
 		bool IsPointer(ITypeReferenceExpression reference) {
-			return reference.TypeReferenceType == TypeReferenceType.Pointer || reference.TypeReferenceType == TypeReferenceType.Array;
+			return reference.TypeReferenceType == TypeReferenceType.Pointer;
 		}
 		bool ArePointers(ITypeReferenceExpression first, ITypeReferenceExpression second) {
 			if((first == null) || (second == null))
@@ -401,7 +401,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		/// </summary>
 		void ExactInference(TypeInferenceContext context, ITypeReferenceExpression u, ITypeReferenceExpression v) {
 			if(context.IsUnfixedTypeParameter(v))
-				context.AddToBounds(v, u, TypeParameterDirection.Output);
+				context.AddToBounds(v, u, TypeParameterDirection.Invariant);
 			else {
 				ITypeReferenceExpression innerU = u;
 				ITypeReferenceExpression innerV = v;
