@@ -380,17 +380,24 @@ namespace DevExpress.CodeRush.StructuralParser {
     }
 
     /// <summary>
-    /// Dependence is transitive: xi depends on xj directly, or through some xk, where xj depends
-    /// directly on xk and xk depends on xi.
+    /// Dependence is transitive: xi depends on xj directly, or through some xk, where xi depends
+    /// directly on xk and xk depends on xj.
     /// </summary>
     private bool HasDependence(IExpressionCollection arguments, string xi, string xj) {
+      return HasDependence(arguments, xi, xj, new StringCollection());
+    }
+
+    private bool HasDependence(IExpressionCollection arguments, string xi, string xj, StringCollection visited) {
       if(HasDirectDependence(arguments, xi, xj))
 	return true;
+      if(visited.Contains(xi))
+	return false;
+      visited.Add(xi);
       StringCollection unfixedTypeVariables = TypeVariables;
       int count = unfixedTypeVariables.Count;
       for (int i = 0; i < count; i++) {
 	string xk = unfixedTypeVariables[i];
-	if(HasDirectDependence(arguments, xj, xk) && HasDependence(arguments, xk, xi))
+	if(HasDirectDependence(arguments, xi, xk) && HasDependence(arguments, xk, xj, visited))
 	  return true;
       }
       return false;
@@ -843,7 +850,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 	  ret = cache.GetTypeRef(type);
 	  // A hit in the resolver cache is also recorded in _RefTypeHash, so GetDeclaration on the
 	  // returned reference does not resolve it again.
-	  _RefTypeHash[ret] = type;
+	  _RefTypeHash[ret] = (type is ITypeReferenceExpression) ? TypeInferenceHelper.GetDeclaration(type as ITypeReferenceExpression) : type;
 	  return ret;
 	}
 	ret = TypeInferenceHelper.ConvertToTypeReference(type);
