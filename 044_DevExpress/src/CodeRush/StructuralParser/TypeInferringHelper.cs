@@ -47,7 +47,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       return first.Rank != second.Rank;
     }
     static bool IsPointer(ITypeReferenceExpression reference) {
-      return reference.TypeReferenceType != TypeReferenceType.Array && reference.TypeReferenceType != TypeReferenceType.Pointer;
+      return reference.TypeReferenceType == TypeReferenceType.Pointer;
     }
     static bool IsPointers(ITypeReferenceExpression first, ITypeReferenceExpression second) {
       if (first == null || second == null) return false;
