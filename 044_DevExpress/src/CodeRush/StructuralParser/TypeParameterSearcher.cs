@@ -33,8 +33,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 			ITypeParameter secondParameter = second as ITypeParameter;
 			if (firstParameter == null || secondParameter == null)
 				return false;
-			IGenericElement firstGeneric = firstParameter as IGenericElement;
-			IGenericElement secondGeneric = secondParameter as IGenericElement;
+			IGenericElement firstGeneric = firstParameter.Parent as IGenericElement;
+			IGenericElement secondGeneric = secondParameter.Parent as IGenericElement;
 			if (firstGeneric == null || secondGeneric == null)
 				return false;
 			if (firstGeneric == secondGeneric)
