@@ -254,7 +254,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 
 		/// <summary>
 		/// Returns an empty string when there is no Views config or no pageBaseType attribute, but
-		/// null when a section on the way is missing or empty.
+		/// null when a section on the way is missing, or an enclosing section is empty.
 		/// </summary>
 		public static string GetRazorPageBaseClass(IProjectElement project)
 		{
@@ -269,7 +269,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 			System.Xml.XmlNode system_web_webPages_razor = WebConfigHelper.FindChildByName(configuration, "system.web.webPages.razor");
 			if (NodeIsNullOrEmpty(system_web_webPages_razor)) return null;
 			System.Xml.XmlNode pages = WebConfigHelper.FindChildByName(system_web_webPages_razor, "pages");
-			if (NodeIsNullOrEmpty(pages)) return null;
+			if (pages == null) return null;
 			System.Xml.XmlAttribute pageBaseType = pages.Attributes["pageBaseType"];
 			if (pageBaseType == null)
 			{
