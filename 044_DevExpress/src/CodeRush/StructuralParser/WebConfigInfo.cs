@@ -122,11 +122,13 @@ namespace DevExpress.CodeRush.StructuralParser
 				AddImportedNamespaceIfNeeded(nameSpace);
 		}
 		/// <summary>
-		/// This adds without any check, so the list can hold the same namespace twice. Only the
-		/// hash below stays unique.
+		/// This adds only when the hash does not hold the namespace yet, so a merge adds no
+		/// duplicates to the list.
 		/// </summary>
 		void AddImportedNamespaceIfNeeded(string nameSpace)
 		{
+			if (_ImportedNamespacesHash != null && _ImportedNamespacesHash.ContainsKey(nameSpace))
+				return;
 			AddImportedNamespace(nameSpace);
 		}
 		/// <summary>
@@ -373,8 +375,8 @@ namespace DevExpress.CodeRush.StructuralParser
 			return dictionary;
 		}
 		/// <summary>
-		/// Merges another instance into this one. The other instance's assemblies and namespaces
-		/// are appended, so duplicates can build up across merges.
+		/// Merges another instance into this one. The other instance's assemblies are appended,
+		/// so duplicates can build up across merges; namespaces already present are skipped.
 		/// </summary>
 		public void Add(WebConfigInfo info)
 		{
