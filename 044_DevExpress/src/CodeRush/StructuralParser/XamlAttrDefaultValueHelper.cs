@@ -158,7 +158,7 @@ namespace DevExpress.CodeRush.StructuralParser {
             IObjectCreationExpression defaultValueCreation = defaultValueExpression as IObjectCreationExpression;
             if (defaultValueCreation != null && defaultValueCreation.ObjectType != null) {
                 IElement type = defaultValueCreation.ObjectType.GetDeclaration();
-                string typeName = type.FullName;
+                string typeName = type != null ? type.FullName : null;
                 // For these two types only the second constructor argument is compared. For
                 // example, new GridLength(1, GridUnitType.Star) compares as "Star", which matches
                 // "*".
