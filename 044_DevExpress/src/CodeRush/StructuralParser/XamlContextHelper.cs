@@ -404,6 +404,7 @@ namespace DevExpress.CodeRush.StructuralParser
                         targetTypeRef = ExtractFromXTypeIfNeed(targetTypeRef);
                         break;
                     }
+                    targetTypeRef = null;
                 }
             }
             // When no ancestor qualifies, targetTypeRef stays null and the method returns null.
