@@ -384,9 +384,9 @@ namespace DevExpress.CodeRush.StructuralParser {
             if(parameters==null) return;
             int argsIndex = 0;
             foreach(IParameterElement parameter in parameters) {
-                if(parameter.Type == null) continue;
+                if(parameter.Type == null) { argsIndex++; continue; }
                 IElement type = parameter.Type.GetDeclaration();
-                if(type==null) continue;
+                if(type==null) { argsIndex++; continue; }
                 // Metadata is checked before the object test, so a default inside the metadata
                 // object takes precedence when the metadata parameter comes first.
                 if(CanCast(type as ITypeElement, STR_PropertyMetadata)) {
@@ -533,17 +533,17 @@ namespace DevExpress.CodeRush.StructuralParser {
         }
 
         /// <summary>
-        /// The static constructor runs before field initializers. A key assigned there is then
-        /// available to initializers that reference it. Initializers are processed in member order,
+        /// Field initializers run before the static constructor. A key set in an initializer is then
+        /// available to the static constructor that references it. Initializers are processed in member order,
         /// so a key's own initializer must come before the field that reads it.
         /// </summary>
         private Dictionary<string, IDependencyInfo> ResolveDependencyMembers(ITypeElement context) {
             // Metadata types have no source to scan.
             if(context==null || context is IMetaDataElement) return null;
-            PrepareStaticConstructor(context);
             foreach(IFieldElement field in GetDependencyMembers(context)) {
                 PrepareInitializedField(field as LiteInitializedFieldElement);
             }
+            PrepareStaticConstructor(context);
             return _Result;
         }
 
