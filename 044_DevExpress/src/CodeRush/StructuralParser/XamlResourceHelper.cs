@@ -172,13 +172,12 @@ namespace DevExpress.CodeRush.StructuralParser {
 			assembly = version = publicKey = resourceFile = string.Empty;
 			string sourcePathInLowerCase = sourcePath.ToLower();
 			int packStartIndex = 0;
-			// Only the prefix with a dot after "pack" is matched, and case-sensitively on the
-			// original string; any other form leaves packStartIndex at zero and the whole string
-			// is parsed.
-			if (sourcePath.StartsWith("pack.//application:,,,"))
-				packStartIndex = "pack.//application:,,,".Length;
-			if (sourcePath.StartsWith("pack.//siteoforigin:,,,"))
-				packStartIndex = "pack.//siteoforigin:,,,".Length;
+			// Only the standard pack prefixes are matched, and case-sensitively on the original
+			// string; any other form leaves packStartIndex at zero and the whole string is parsed.
+			if (sourcePath.StartsWith("pack://application:,,,"))
+				packStartIndex = "pack://application:,,,".Length;
+			if (sourcePath.StartsWith("pack://siteoforigin:,,,"))
+				packStartIndex = "pack://siteoforigin:,,,".Length;
 
 			try {
 				int index = sourcePathInLowerCase.IndexOf(";component", packStartIndex);
@@ -241,6 +240,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 		bool TryToResolve(IElement dictionary, out IElementCollection resourceContainers) {
 			resourceContainers = null;
 			XamlEntityResolvigResult resolvingResult = _Resolver.ResolveXamlEntity(dictionary);
+			if (resolvingResult == null)
+				return false;
 			IElement source = resolvingResult.GetInitializerValue("Source");
 			if (source == null) {
 				resourceContainers = GetResourceContainers(resolvingResult);
