@@ -29,8 +29,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 		/// <summary>
 		/// Pack URI prefixes; a match against these must use the exact text given here.
 		/// </summary>
-		internal const string STR_UriPackApplication = "pack.//application:,,,";
-		internal const string STR_UriPackSiteOfOrigin = "pack.//siteoforigin:,,,";
+		internal const string STR_UriPackApplication = "pack://application:,,,";
+		internal const string STR_UriPackSiteOfOrigin = "pack://siteoforigin:,,,";
 		internal const string STR_UriComponent = "component";
 		/// <summary>
 		/// Separates the assembly name from the "component" segment in a resource path.
