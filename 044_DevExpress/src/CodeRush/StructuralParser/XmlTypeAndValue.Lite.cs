@@ -80,11 +80,11 @@ namespace DevExpress.CodeRush.StructuralParser {
 		internal LiteXmlChildrenContentSpec() : base () {
 		}
 		/// <summary>
-		/// This constructor stores the particle without calling SetParent, unlike the Source
+		/// This constructor stores the particle through SetSource, like the Source
 		/// setter.
 		/// </summary>
 		public LiteXmlChildrenContentSpec (LiteXmlContentParticle source) : base() {
-			this.m_Source = source; 
+			SetSource(source);
 		} // .ctor
 		protected override void Accept(IElementVisitor visitor) {
 			base.Accept(visitor);
@@ -119,8 +119,10 @@ namespace DevExpress.CodeRush.StructuralParser {
 			base.CloneDataFrom(source, options);
 			if(!(source is LiteXmlChildrenContentSpec))
 				return;
-			// No fields are copied here, so a clone of a children spec starts with a null Source.
+			// The source particle is cloned, so the copy never shares it with the original.
 			LiteXmlChildrenContentSpec sourceElement = (LiteXmlChildrenContentSpec)source;
+			if(sourceElement.m_Source != null)
+				SetSource(sourceElement.m_Source.Clone(options) as LiteXmlContentParticle);
 		}
 		protected void SetSource(LiteXmlContentParticle source) {
 			this.m_Source = source;
@@ -240,10 +242,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 			if(!(source is LiteXmlNamedContentParticle))
 				return;
 			LiteXmlNamedContentParticle sourceElement = source as LiteXmlNamedContentParticle;
-			// The name node itself is passed, not cloned, so SetParticleName reparents the
-			// source's name to the copy and both particles then reference one name object.
-			if(sourceElement != null)
-				SetParticleName(sourceElement.m_ParticleName);
+			// The name node is cloned, so the copy never shares its name object with the source.
+			if(sourceElement != null && sourceElement.m_ParticleName != null)
+				SetParticleName(sourceElement.m_ParticleName.Clone(options) as LiteXmlName);
 		} // LiteXmlNamedContentParticle.CloneDataFrom
 		/// <summary>
 		/// A replacement that is not a LiteXmlName becomes null through the "as" cast and clears
@@ -362,7 +363,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public void AddParticles(LiteElementCollection coll) {
 			if(coll == null)
 				return;
-			LiteElementHelper.AddElements(this, this.m_Particles, coll);
+			LiteElementHelper.AddElements(this, this.ParticlesList, coll);
 		} // LiteXmlSequencedContentParticle.AddParticles
 		/// <summary>
 		/// A null particle is ignored rather than added as an empty slot.
@@ -370,14 +371,13 @@ namespace DevExpress.CodeRush.StructuralParser {
 		public void AddParticle(LiteXmlContentParticle element) {
 			if(element == null)
 				return;
-			LiteElementHelper.AddElement(this, this.m_Particles, element);
+			LiteElementHelper.AddElement(this, this.ParticlesList, element);
 		} // LiteXmlSequencedContentParticle.AddParticle
 		/// <summary>
-		/// When no collection exists yet, this returns a fresh detached collection that is not
-		/// stored, so clearing it in SetParticles changes nothing and a later add still sees a null
+		/// When no collection exists yet, this creates and stores one, so clears and adds act on
 		/// m_Particles.
 		/// </summary>
-		LiteXmlContentParticleCollection ParticlesList { get { return this.m_Particles != null ? this.m_Particles : new LiteXmlContentParticleCollection(); } }
+		LiteXmlContentParticleCollection ParticlesList { get { if(this.m_Particles == null) this.m_Particles = new LiteXmlContentParticleCollection(); return this.m_Particles; } }
 		/// <summary>
 		/// Callers get a shared empty collection instead of null when no particles were ever set,
 		/// so enumeration needs no null check.
