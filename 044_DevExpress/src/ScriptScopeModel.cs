@@ -432,8 +432,8 @@ using System;  using System.Collections.Generic;  using System.ComponentModel;  
       if (scriptScope == null)
         return null;
       if (IsComplexExpression(valuable, scriptScope))
-        return TakeDeclarationFromModelScopesRoot(valuable.Name, out scope);
-      return TakeDeclarationFromScopesTree(scriptScope, valuable.Name, out scope);
+        return TakeDeclarationFromModelScopesRoot(name, out scope);
+      return TakeDeclarationFromScopesTree(scriptScope, name, out scope);
     }
     /// <summary>
     /// Statement-scope declarations are ignored, both for the given local and when counting. A
