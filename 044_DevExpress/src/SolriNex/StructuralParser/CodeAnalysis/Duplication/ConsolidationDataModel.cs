@@ -212,8 +212,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
 				if (xElement.ElementType == LanguageElementType.Field)
 					return -1;
 
-				if (xElement.ElementType == LanguageElementType.Method ||
-					xElement.ElementType == LanguageElementType.Property)
+				if (yElement.ElementType == LanguageElementType.Field)
 					return 1;
 			}
 
