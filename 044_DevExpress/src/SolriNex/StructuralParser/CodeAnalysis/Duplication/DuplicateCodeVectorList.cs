@@ -101,10 +101,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
 
             CodeSizeRange firstRange = new CodeSizeRange(0, size + distance);
             CodeSizeRange secondRange;
-            // With zero distance, each range is a single point one unit above the last: size 10
-            // gives [0,10), [11,11), [12,12), [13,13) and so on.
+            // With zero distance, each range is one unit wide and starts where the last one ended:
+            // size 10 gives [0,10), [10,11), [11,12), [12,13) and so on.
             if (distance == 0)
-                secondRange = new CodeSizeRange(size + 1, size + 1);
+                secondRange = new CodeSizeRange(size, size + 1);
             else
                 secondRange = new CodeSizeRange(size, size + 3 * distance + 1);
 
@@ -122,7 +122,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
                 // The next range starts below the previous upper bound, so the ranges overlap. For
                 // example, size 10, distance 5 and previous range [10,26) give a lower bound of 26
                 // - 10/10*5 = 21.
-                lowerBound = distance == 0 ? range.UpperBound + 1 : range.UpperBound - range.LowerBound / size * distance;
+                lowerBound = distance == 0 ? range.UpperBound : range.UpperBound - range.LowerBound / size * distance;
 
                 // The upper bound grows by a factor of (size + 2*distance)/size, less a correction
                 // taken from the lower bound. With size 10, distance 5 and [10,26): 2*26 -
@@ -447,8 +447,11 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
         {
             CodeVectorGroup vectorGroup = GetGroupForVector(queryVector, settings);
 
-            // GetGroupForVector returns null when no range holds the query vector, and this call
-            // then throws.
+            // GetGroupForVector returns null when no range holds the query vector, and no
+            // duplicates are returned then.
+            if (vectorGroup == null)
+                return null;
+
             DuplicateCodeVectorList duplicates = vectorGroup.Clusterize(queryVector, settings);
             if (duplicates == null)
                 return null;
