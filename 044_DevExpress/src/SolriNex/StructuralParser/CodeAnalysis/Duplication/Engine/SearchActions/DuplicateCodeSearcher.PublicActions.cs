@@ -254,8 +254,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication.Engine.S
 				// Keeps splitting while at least two items remain. For example, with 5 items where
 				// the last matches 2 others, the first step yields a group of 3 and leaves 2 for
 				// the next step.
-				while(newCluster != null && cluster.DuplicatesCount > 1) {
-					newClusters.Add(newCluster);
+				while(cluster != null && cluster.DuplicatesCount > 1) {
+					if(newCluster != null) {
+						newClusters.Add(newCluster);
+					}
 					newCluster = PerformCloseMatchingStep(resolver, cluster);
 				}
 				if(newCluster != null) {
