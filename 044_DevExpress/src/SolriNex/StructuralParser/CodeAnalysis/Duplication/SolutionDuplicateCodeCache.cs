@@ -74,14 +74,16 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication {
 
 			ProjectDuplicateCodeDataCache result = GetProjectData(project);
 			if (result == null) {
-				result = new ProjectDuplicateCodeDataCache(_FileService, path);
-				// The handler and project subscriptions are attached only when the cache is first
-				// created, so repeated requests do not double-subscribe.
-				result.CacheItemUpdated += ehProjectCacheItemUpdated;
 				lock(_ProjectsData) {
-					_ProjectsData.Add(project, result);
+					if (!_ProjectsData.TryGetValue(project, out result)) {
+						result = new ProjectDuplicateCodeDataCache(_FileService, path);
+						// The handler and project subscriptions are attached only when the cache is first
+						// created, so repeated requests do not double-subscribe.
+						result.CacheItemUpdated += ehProjectCacheItemUpdated;
+						_ProjectsData.Add(project, result);
+						SubscribeProjectEvents(project);
+					}
 				}
-				SubscribeProjectEvents(project);
 			}
 			return result;
 		}
