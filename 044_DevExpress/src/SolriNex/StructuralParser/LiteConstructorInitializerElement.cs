@@ -46,7 +46,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				SetParent(_ArgumentsList);
 			}
 			if (castSource._Expression != null)
-				SetExpression(castSource._Expression);
+				SetExpression(castSource._Expression.Clone(options) as LiteExpression);
 		}
 		/// <summary>
 		/// The base visitor is not called, so only the expression and the arguments are visited.
