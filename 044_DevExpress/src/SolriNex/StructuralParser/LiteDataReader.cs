@@ -48,8 +48,8 @@ namespace DevExpress.CodeRush.StructuralParser {
 		ISourceFile GetSourceFileByFileName(string path) {
 			ISourceFile result = null;
 			// _FirstFile is set only when one file is passed, and then the table starts empty, so
-			// this shortcut needs one earlier lookup to have added a path.
-			if (_FileTable.Count == 1 && _FirstFile != null)
+			// this shortcut matches that file by name.
+			if (_FirstFile != null && _FirstFile.Name == path)
 				return _FirstFile;
 			if (_FileTable.ContainsKey(path))
 				return _FileTable[path];
