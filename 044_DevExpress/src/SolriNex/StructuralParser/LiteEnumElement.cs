@@ -72,7 +72,7 @@ namespace DevExpress.CodeRush.StructuralParser {
             base.WriteData(writer);
             Write(writer, _ValueExpression);
         }
-        public override LanguageElementType ElementType { get { return LanguageElementType.Enum; } }
+        public override LanguageElementType ElementType { get { return LanguageElementType.EnumElement; } }
         /// <summary>
         /// Fixed image index identifying an enum member.
         /// </summary>
