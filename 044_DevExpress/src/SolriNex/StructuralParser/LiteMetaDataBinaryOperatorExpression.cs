@@ -35,9 +35,8 @@ namespace DevExpress.CodeRush.StructuralParser
           yield return _RightSide;
         }
         /// <summary>
-        /// Operands are shared with the source rather than cloned, and SetLeftSide/SetRightSide
-        /// re-parent them to this node, so the source's operands end up with the clone as their
-        /// parent.
+        /// Operands are cloned from the source, and SetLeftSide/SetRightSide parent the copies to
+        /// this node, so the source's operands keep their own parent.
         /// </summary>
         protected override void CloneDataFrom(LiteElement source, ElementCloneOptions options)
         {
@@ -49,8 +48,8 @@ namespace DevExpress.CodeRush.StructuralParser
             // untouched.
             if (newSource == null)
                 return;
-            SetLeftSide(newSource._LeftSide);
-            SetRightSide(newSource._RightSide);
+            SetLeftSide(newSource._LeftSide == null ? null : newSource._LeftSide.Clone(options) as LiteMetaDataExpression);
+            SetRightSide(newSource._RightSide == null ? null : newSource._RightSide.Clone(options) as LiteMetaDataExpression);
             _Operator = newSource._Operator;
         }
         protected void SetLeftSide(LiteMetaDataExpression leftSide)
