@@ -44,9 +44,8 @@ namespace DevExpress.CodeRush.StructuralParser
 				if (param.IsParamArray || param.IsArgList)
 					return true;
 				// An optional parameter with no argument left for it ends the check as a match.
-				if (arguments != null)
-					if (arguments.Count == i && param.IsOptional)
-						return true;
+				if (arguments == null || arguments.Count <= i)
+					return param.IsOptional;
 				ArgumentDirection paramDirection = GetParamDirection(param);
 				ArgumentDirection expressionDirection = GetExpressionDirection(arguments[i]);
 				// A by-value argument reaching an optional parameter ends the check as a match
