@@ -338,12 +338,12 @@ namespace DevExpress.CodeRush.StructuralParser.Query
             string name, SourceRange nameRange, params TypeReferenceExpression[] typeArguments)
         {
             // The source and element type come from the InExpression, and the caller's nameRange
-            // is ignored in favour of an empty range.
+            // is passed on to the method reference.
             Expression source = (inExpression == null) ? null : inExpression.Expression;
             TypeReferenceExpression type = (inExpression == null || inExpression.QueryIdent == null)
                 ? null : inExpression.QueryIdent.MemberTypeReference;
 
-            return CreateExtensionMethodCallExpression(source, name, type, SourceRange.Empty, typeArguments);
+            return CreateExtensionMethodCallExpression(source, name, type, nameRange, typeArguments);
         }
 
         protected MethodCallExpression CreateExtensionMethodCallExpression(Expression source, string name,
