@@ -142,10 +142,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 			var infos = modelCache.GetXmlNamespaces(xmlns);
 			if (infos != null)
 				result.AddRange(infos);
-			// Unlike the other early exits, this one returns null and drops any infos already
-			// collected.
+			// Like the other early exits, this one returns the infos already collected.
 			if (modelCache.Assemblies == null)
-				return null;
+				return result;
 			foreach (var assembly in modelCache.Assemblies) {
 				var assemblyInfos = GetNamespaceInfos(assembly, xmlns);
 				if (assemblyInfos != null)
@@ -605,9 +604,9 @@ namespace DevExpress.CodeRush.StructuralParser {
 				int number;
 				if (int.TryParse(typeName, out number))
 					return false;
-				// This substring keeps the leading dot, so "1.5" is rejected by the type-name
-				// check on "1" rather than by this one.
-				var propertyName = referenceName.Substring(dotStart);
+				// This substring skips the leading dot, so a purely numeric part after the dot is
+				// rejected here.
+				var propertyName = referenceName.Substring(dotStart + 1);
 				if (int.TryParse(propertyName, out number))
 					return false;
 			}
