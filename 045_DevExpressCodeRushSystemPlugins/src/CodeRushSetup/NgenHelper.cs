@@ -50,6 +50,7 @@ namespace DevExpress.CodeRush.SystemPlugins.CodeRushSetup {
             process.Start();
             if (waitForExit)
                 process.WaitForExit();
+            process.Dispose();
             return 0;
 
         }
@@ -74,7 +75,7 @@ namespace DevExpress.CodeRush.SystemPlugins.CodeRushSetup {
         /// </summary>
         public static void UninstallNgenedAssembly(string assemblyPath) {
              string assemblyName = Path.GetFileNameWithoutExtension(assemblyPath);
-             Run(string.Format("uninstall \"{0}\"",assemblyName),false);
+             Run(string.Format("uninstall \"{0}\"",assemblyName),true);
              CodeRush.Platform.Diagnostics.Log.SendInfo(string.Format("deleting native {0}",assemblyName));
 
         }
