@@ -35,6 +35,8 @@ namespace DevExpress.CodeRush.SystemPlugins.ThemeManager {
 
     public override void FinalizePlugIn() {
       VSEvents.ThemeChanged -= ehThemeChanged;
+      if(options != null)
+        OptionsService.OptionsChanged -= ehOptionsChanged;
       base.FinalizePlugIn();
     }
 
@@ -135,6 +137,7 @@ namespace DevExpress.CodeRush.SystemPlugins.ThemeManager {
       string[] changedProperties = options.GetChangedProperties();
       if(changedProperties == null || !changedProperties.Contains(nameof(options.Enabled)))
         return;
+      RegisterThemes();
       if(options.Enabled)
         SetTheme();
       else
