@@ -54,8 +54,8 @@ namespace DevExpress.CodeRush.UserControls
         }
 
         /// <summary>
-        /// Issues without a provider get no provider node and return null, which makes the
-        /// following leaf a root node.
+        /// Issues without a provider get no provider node and return null, and the caller then
+        /// keeps the previous parent for the following leaf.
         /// </summary>
         private TreeListNode AddIssueProvider(NodeCache nodeCache, TreeList list, TreeListNode parentNode, CodeIssue issue)
         {
@@ -124,10 +124,14 @@ namespace DevExpress.CodeRush.UserControls
                     displayNode = AddParentElement(nodeCache, list, displayNode, member);
             }
 
-            // A null result here resets the parent to null, so the leaf is then added at the root
-            // rather than under the member or file node.
+            // A null result here keeps the current parent, so the leaf is then added under the
+            // member or file node rather than at the root.
             if (needIssueTypes)
-                displayNode = AddIssueProvider(nodeCache, list, displayNode, issue);
+            {
+                TreeListNode providerNode = AddIssueProvider(nodeCache, list, displayNode, issue);
+                if (providerNode != null)
+                    displayNode = providerNode;
+            }
 
             // Always the last step, so the returned node is the leaf that the caller records in
             // the cache.
