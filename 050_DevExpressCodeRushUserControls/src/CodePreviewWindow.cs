@@ -95,9 +95,10 @@ namespace DevExpress.CodeRush.UserControls
 				}
 			}
 			  
-			  // The snippet list is dropped whatever the clear flag, so adding code after this
-			  // throws until a new window is built.
-			  _PreviewCode = null;
+			  // The snippet list is dropped only when clearing, so adding code after a clearing
+			  // hide throws until a new window is built.
+			  if(clear)
+			  	_PreviewCode = null;
 		}
 
 		private void HideCodePreviewHint(bool clear)
@@ -154,12 +155,12 @@ namespace DevExpress.CodeRush.UserControls
 		{
 			try
 			{
-				// Both ends must lie inside the text and the start must come before the end;
-				// anything else adds the whole text unhighlighted. An end equal to the length
-				// fails this test, so a highlight can never reach the last character.
+				// The start must lie inside the text, the exclusive end may equal the length,
+				// and the start must come before the end; anything else adds the whole text
+				// unhighlighted.
 				if (
 				    (highlightStart >= 0 && highlightStart < text.Length) &&
-				    (highlightEnd >= 0 && highlightEnd < text.Length) &&
+				    (highlightEnd >= 0 && highlightEnd <= text.Length) &&
 					(highlightStart < highlightEnd)
 				   )
 				{
@@ -172,8 +173,7 @@ namespace DevExpress.CodeRush.UserControls
 					AddCode(unHighlighted);
 					AddHighlightedCode(toHighlight);
 				
-					// Always true here, because the guard above already required the end to be
-					// below the length.
+					// False when the highlight runs to the end of the text, leaving no remainder.
 					if (highlightEnd < text.Length)
 					{
 						string remainder = text.Substring(highlightEnd);
