@@ -189,6 +189,7 @@ namespace DevExpress.CodeRush.UserControls
 			System.Drawing.Drawing2D.AdjustableArrowCap cap = new AdjustableArrowCap(3, 4, true);
 			Pen pen                   = new Pen(_ArrowColor, 1);
 			pen.CustomEndCap          = cap;
+			cap.Dispose();
 			
 			return pen;
 		}
@@ -198,6 +199,7 @@ namespace DevExpress.CodeRush.UserControls
 			AdjustableArrowCap cap = new AdjustableArrowCap(3, 4, true);
 			Pen pen                   = new Pen(_ShadowColor, 1);
 			pen.CustomEndCap          = cap;
+			cap.Dispose();
 			
 			return pen;
 		}
@@ -266,6 +268,10 @@ namespace DevExpress.CodeRush.UserControls
 		{
 			if(_HasArrow)
 			{
+				if(_ArrowPen != null)
+					_ArrowPen.Dispose();
+				if(_ShadowPen != null)
+					_ShadowPen.Dispose();
 				_ArrowPen        = GetArrowPen();
 				_ShadowPen       = GetShadowPen();
 				_ArrowPoints     = GetArrowPoints(_ActiveView);
@@ -399,7 +405,8 @@ namespace DevExpress.CodeRush.UserControls
 		public void HidePreview()
 		{
 			HideArrow();
-			_ActiveView.Invalidate();
+			if(_ActiveView != null)
+				_ActiveView.Invalidate();
 
 			if(Visible)
 				Hide();
