@@ -144,7 +144,7 @@ namespace DevExpress.CodeRush.UserControls
                 && _LastLanguageID == nodeInfo.LanguageID
                 && !(nodeInfo is IssueNodeInfo))
                 {
-                    SourceRange originalEmphasisRange = codeView.EmphasisRange;
+                    SourceRange originalEmphasisRange = previewInfo.EmphasisRange;
                     SourceRange newEmphasisRange = originalEmphasisRange;
                     if (isIssue)
                         newEmphasisRange = AdjustEmphasisRange(originalEmphasisRange);
@@ -203,7 +203,7 @@ namespace DevExpress.CodeRush.UserControls
         }
         public CodeViewPreviewInfo GetPreviewCodeInfo(CodeView codeView, TreeListNode node)
         {
-            TreeListNode leaf = node.GetLeafNode();
+            TreeListNode leaf = node == null ? null : node.GetLeafNode();
             if (node == null)
                 return null;
             return GetPreviewCodeInfoFromNodeTag(leaf.Tag);
@@ -223,8 +223,8 @@ namespace DevExpress.CodeRush.UserControls
 
         public void ShowNodeInCodeView(CodeView codeView, LabelControl header, PictureBox icon, TreeListNode node)
         {
-            // GetLeafNode is called on node before node is checked for null.
-            TreeListNode leaf = node.GetLeafNode();
+            // GetLeafNode is called only when node is not null.
+            TreeListNode leaf = node == null ? null : node.GetLeafNode();
             if (node == null)
             {
                 _LastNodePreviewed = null;
