@@ -74,6 +74,8 @@ namespace DevExpress.CodeRush.UserControls {
 			aGraphics.DrawLine(HighlightPen, X, Y, X, Y + Height - 1);
 			aGraphics.DrawLine(ShadowPen, X + Width - 1, Y, X + Width - 1, Y + Height - 1);
 			aGraphics.DrawLine(ShadowPen, X, Y + Height - 1, X + Width - 1, Y + Height - 1);
+			HighlightPen.Dispose();
+			ShadowPen.Dispose();
 			if (this == aFocusedCell) {
 				ControlPaint.DrawFocusRectangle(aGraphics, bounds, _ShadowColor, _HighlightColor);
 			}
@@ -88,6 +90,8 @@ namespace DevExpress.CodeRush.UserControls {
 				_Color = value;
 				// Setting Color rebuilds both the brush and the border colors. Draw relies on
 				// them, so Color must be set before the first Draw.
+				if (_FillBrush != null)
+					_FillBrush.Dispose();
 				_FillBrush = new System.Drawing.SolidBrush(_Color);
 				CalculateBorderColors();
 			}
