@@ -146,7 +146,8 @@ namespace DevExpress.CodeRush.UserControls {
 				return;
 			using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(this.Handle)) {
 				// Selecting a cell also moves the keyboard focus to it.
-				_FocusedCell = aColorCell;
+				if (aColorCell != null)
+					_FocusedCell = aColorCell;
 				ColorCell paintFocusedCell;
 				if (_HasFocus)
 					paintFocusedCell = _FocusedCell;
