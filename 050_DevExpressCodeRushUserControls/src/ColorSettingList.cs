@@ -292,7 +292,7 @@ namespace DevExpress.CodeRush.UserControls
             using (Brush topBrush = new System.Drawing.Drawing2D.LinearGradientBrush(e.Bounds, sBackColor, lbColors.BackColor, 0.0f))
                 e.Graphics.FillRectangle(topBrush, e.Bounds);
             Color sForeColor = LookAndFeelHelper.GetSystemColor(DevExpress.ZenmeRix.Controls.LookAndFeel.UserLookAndFeel.Default.ActiveLookAndFeel, SystemColors.HighlightText);
-            using (Brush bkBrush = new SolidBrush(lbColors.ForeColor))
+            using (Brush bkBrush = new SolidBrush(sForeColor))
                 e.Graphics.DrawString(group, lbColors.Font, bkBrush, e.Bounds);
         }
 
