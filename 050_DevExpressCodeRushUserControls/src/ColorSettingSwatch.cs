@@ -73,6 +73,8 @@ namespace DevExpress.CodeRush.UserControls
 
         protected override void Dispose(bool disposing)
         {
+            UnHandleEvents(_OptionsPage);
+            _OptionsPage = null;
             if (_Binding != null)
             {
                 _Binding.Changed -= ehBinding_Changed;
