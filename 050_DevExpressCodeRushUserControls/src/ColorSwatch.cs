@@ -68,6 +68,10 @@ namespace DevExpress.CodeRush.UserControls {
 		}
 
 	  protected override void Dispose(bool disposing) {
+			if(disposing) {
+				ShowingColorPicker -= new ShowingColorPickerEventHandler(ColorSwatch_ShowingColorPicker);
+				CloseHoveredColorPickers -= new ShowingColorPickerEventHandler(ColorSwatch_CloseHoveredColorPickers);
+			}
 			if(disposing && (components != null)) {
 				components.Dispose();
 			}
@@ -78,17 +82,21 @@ namespace DevExpress.CodeRush.UserControls {
 			base.OnPaint(pe);
 			Brush brushFill = new SolidBrush(_Color);
 			// Transparent is painted as the Control system color.
-			if(_Color == Color.Transparent)
+			if(_Color == Color.Transparent) {
+				brushFill.Dispose();
 				brushFill = new SolidBrush(SystemColors.Control);
+			}
 			Rectangle clientrec = ClientRectangle;
 			// Shrinks the rectangle by one pixel so DrawRectangle's right and bottom edges stay
 			// inside the client area.
 			clientrec.Width -= 1;
 			clientrec.Height -= 1;
 			pe.Graphics.FillRectangle(brushFill, clientrec);
+			brushFill.Dispose();
 			Pen penBorder = new Pen(_BorderColor);
 
 			pe.Graphics.DrawRectangle(penBorder, clientrec);
+			penBorder.Dispose();
 
 			if(_ShowColorName) {
 				DrawColorName(pe.Graphics, clientrec);
@@ -135,6 +143,7 @@ namespace DevExpress.CodeRush.UserControls {
 	  protected override void OnMouseHover(EventArgs e) {
 			base.OnMouseHover (e);
 			if (this.IsPopupOpen) return;
+			if (!_DropDownOnMouseHover) return;
 			// Hover reopens the grid only if it has been closed for more than 2000 ms, so a grid
 			// the user just dismissed does not pop straight back up.
 			if((DateTime.Now - _CloseUpTimeStamp).TotalMilliseconds > 2000) {
@@ -402,6 +411,8 @@ namespace DevExpress.CodeRush.UserControls {
 			sf.Alignment = StringAlignment.Center;
 			sf.LineAlignment = StringAlignment.Center;
 			aGraphics.DrawString(_ColorName, this.Font, textBrush, aRectangle, sf);
+			textBrush.Dispose();
+			sf.Dispose();
 		}
 
 	  protected virtual void CalculateColors() {
