@@ -35,9 +35,9 @@ namespace DevExpress.CodeRush.UserControls {
 		}
 
 		/// <summary>
-		/// Stops after the complexity position snap back to the stop before them, so lower
+		/// Stops below the complexity position snap back to the stop before them, so lower
 		/// complexities show fewer colours. With a MaxComplexity of 100 and a complexity of 50, the
-		/// position is 0.5, so 0.71 and 0.87 become 0.35, giving {0, 0.35, 0.35, 0.35, 1}.
+		/// position is 0.5, so 0.35 becomes 0, giving {0, 0, 0.71, 0.87, 1}.
 		/// </summary>
 		void SetColorBlend(int complexity, ColorBlend colorBlend, LinearGradientBrush complexityBrush) {
 			if (colorBlend == null)
