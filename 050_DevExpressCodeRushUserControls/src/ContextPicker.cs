@@ -540,6 +540,11 @@ namespace DevExpress.CodeRush.UserControls
 		{
 			// Six pixels of height on top of the label keep the legend panel from clipping its
 			// text.
+			labelControl1.Text = _SelectedLegend;
+			labelControl2.Text = _ExcludedLegend;
+			labelControl2.Visible = _FourState;
+			labelControl3.Text = _MixedLegend;
+			labelControl4.Text = _IgnoredLegend;
 			legend.Height = labelControl1.Height + 6;
 		}
 		#endregion
