@@ -74,6 +74,7 @@ namespace DevExpress.CodeRush.UserControls {
             if(TopMargin > 0) {
                 pevent.Graphics.FillRectangle(brush, 1, 1, _ViewInfo.ViewRects.Window.Width - 1, TopMargin);
             }
+            brush.Dispose();
         }
         /// <summary>
         /// Reads and writes the view info, so this is valid only after CreateViewInfo has run.
