@@ -178,14 +178,23 @@ namespace DevExpress.CodeRush.UserControls {
     /// that is null or not above zero.
     /// </summary>
     protected virtual void ClearTempData() {
+      DisposeFont(_EditorFont);
       _EditorFont = null;
+      DisposeFont(_EditorBoldFont);
       _EditorBoldFont = null;
+      DisposeFont(_MemberFont);
       _MemberFont = null;
+      DisposeFont(_ReferenceParentFont);
       _ReferenceParentFont = null;
+      DisposeFont(_NamespaceFont);
       _NamespaceFont = null;
+      DisposeFont(_ProjectFont);
       _ProjectFont = null;
+      DisposeFont(_SourceFileFont);
       _SourceFileFont = null;
+      DisposeFont(_SummaryFont);
       _SummaryFont = null;
+      DisposeFont(_TypeFont);
       _TypeFont = null;
       _ReferenceLineHeight = 0;
       _ReferenceTypeNodeHeight = 0;
@@ -195,6 +204,12 @@ namespace DevExpress.CodeRush.UserControls {
       _SourceFileHeight = 0;
       _ProjectNodeHeight = 0;
       _MemberHeight = 0;
+    }
+
+    // The provider's own font is shared and is left to the provider.
+    private void DisposeFont(Font font) {
+      if (font != null && font != _FontSettings.Font)
+        font.Dispose();
     }
 
     /// <summary>
