@@ -295,8 +295,7 @@ namespace DevExpress.CodeRush.UserControls {
 				public CodeIssue Issue { get { return _Issue; } }
 
 				/// <summary>
-				/// CodeSmell and unknown types fall back to the hint icon, although CodeSmellIcon
-				/// exists.
+				/// Unknown types fall back to the hint icon.
 				/// </summary>
 				public Image Icon {
 						get {
@@ -313,6 +312,8 @@ namespace DevExpress.CodeRush.UserControls {
 												return DeadCodeIcon;
 										case CodeIssueType.DuplicateCode:
 												return DuplicateCodeIcon;
+										case CodeIssueType.CodeSmell:
+												return CodeSmellIcon;
 										default:
 												return HintIcon;
 								}
