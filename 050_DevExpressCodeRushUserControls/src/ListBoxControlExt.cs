@@ -7,7 +7,12 @@ namespace DevExpress.CodeRush.UserControls {
     /// </summary>
     public static class ListBoxControlExt
     {
-        static double currentDpi = new System.Windows.Forms.TextBox().CreateGraphics().DpiX;
+        static double currentDpi = GetCurrentDpi();
+        private static double GetCurrentDpi() {
+            using(var textBox = new System.Windows.Forms.TextBox())
+            using(var graphics = textBox.CreateGraphics())
+                return graphics.DpiX;
+        }
         static double standardDpi = 96.0;
         /// <summary>
         /// Ratio of standard to current DPI; at 144 DPI this is 96 / 144 = 0.667, so a height of 16
