@@ -73,7 +73,7 @@ namespace DevExpress.CodeRush.UserControls {
     public void ClearLeafNodes(object container) {
       // The container is used as given; a null container is not mapped to 0 here, so the list
       // stored under 0 stays.
-      if (_LeafNodes.Contains(container)) {
+      if (container != null && _LeafNodes.Contains(container)) {
         _LeafNodes.Remove(container);
       }
     }
