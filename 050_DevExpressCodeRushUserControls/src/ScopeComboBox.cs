@@ -257,8 +257,8 @@ namespace DevExpress.CodeRush.UserControls
 
     private void cmbScopes_DrawItem(object sender, DevExpress.ZenmeRix.Controls.XtraEditors.ListBoxDrawItemEventArgs e)
     {
-      // An exact match, so Selected combined with any other state flag is drawn as unselected.
-      bool isSelected = (e.State == System.Windows.Forms.DrawItemState.Selected);
+      // Tests the Selected flag alone, so Selected combined with any other state flag is drawn as selected.
+      bool isSelected = ((e.State & System.Windows.Forms.DrawItemState.Selected) == System.Windows.Forms.DrawItemState.Selected);
       ScopeWrapper scopeWrapper = e.Item as ScopeWrapper;
       if (scopeWrapper == null)
         return;
