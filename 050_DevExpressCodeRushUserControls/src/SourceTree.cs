@@ -140,6 +140,14 @@ namespace DevExpress.CodeRush.UserControls {
 		protected override void Dispose(bool disposing) {
 			base.Dispose(disposing);
 
+			if (disposing) {
+				EventNexus.CaretMoved -= new CaretMovedEventHandler(this.ehEventNexus_CaretMoved);
+				if (_TmrShowSourceLocation != null) {
+					_TmrShowSourceLocation.Dispose();
+					_TmrShowSourceLocation = null;
+				}
+			}
+
 			// Dispose of the brushes.
 			if (_DetailTextBrush != null) {
 				_DetailTextBrush.Dispose();
@@ -251,9 +259,10 @@ namespace DevExpress.CodeRush.UserControls {
 			if (text != null && text.Length > 5000) {
 				text = text.Substring(0, 5000);
 			}
-			StringFormat sf = new StringFormat();
-			sf.Trimming = StringTrimming.EllipsisCharacter;
-			e.Graphics.DrawString(text, this.Font, textBrush, r, sf);
+			using (StringFormat sf = new StringFormat()) {
+				sf.Trimming = StringTrimming.EllipsisCharacter;
+				e.Graphics.DrawString(text, this.Font, textBrush, r, sf);
+			}
 			if (e.Node == FocusedNode) {
 				// We need to do this because the width of the node is now really wide with all of the calc node height changes.
 				Rectangle falseFocusRect = e.Bounds;
