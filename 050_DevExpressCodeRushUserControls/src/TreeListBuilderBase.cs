@@ -21,8 +21,8 @@ namespace DevExpress.CodeRush.UserControls {
 				}
 
 				/// <summary>
-				/// Readers are cached by file name only while DisplayNodes runs, and null is
-				/// returned outside it. Files sharing a Name share one reader.
+				/// Readers are cached by file path only while DisplayNodes runs, and null is
+				/// returned outside it. Files sharing a path share one reader.
 				/// </summary>
 				protected virtual LineReaderBase GetLineReader(SourceFile file) {
 						if (file == null)
@@ -30,10 +30,10 @@ namespace DevExpress.CodeRush.UserControls {
 						if (_LineReaders == null)
 								return null;
 						LineReaderBase lineReader;
-						if (_LineReaders.TryGetValue(file.Name, out lineReader))
+						if (_LineReaders.TryGetValue(file.FilePath, out lineReader))
 								return lineReader;
 						lineReader = LineReaderFactory.CreateLineTextHelper(file);
-						_LineReaders.Add(file.Name, lineReader);
+						_LineReaders.Add(file.FilePath, lineReader);
 						return lineReader;
 				}
 
