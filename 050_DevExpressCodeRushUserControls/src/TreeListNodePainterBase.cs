@@ -117,12 +117,17 @@ namespace DevExpress.CodeRush.UserControls
 
 			CharacterRange[] charRng = new CharacterRange[1] { new CharacterRange(0, aStr.Length) };
 			// Works on a clone so the shared _StringFormat keeps no measurable character ranges.
-			StringFormat tmpStrFormat = (StringFormat)aStringFormat.Clone();
-			tmpStrFormat.SetMeasurableCharacterRanges(charRng);
-			Region[] rng = new Region[1];
+			using (StringFormat tmpStrFormat = (StringFormat)aStringFormat.Clone())
+			{
+				tmpStrFormat.SetMeasurableCharacterRanges(charRng);
+				Region[] rng = new Region[1];
 
-			rng = aGraphics.MeasureCharacterRanges(aStr, aFont, area, tmpStrFormat);
-			return rng[0].GetBounds(aGraphics);
+				rng = aGraphics.MeasureCharacterRanges(aStr, aFont, area, tmpStrFormat);
+				RectangleF result = rng[0].GetBounds(aGraphics);
+				foreach (Region region in rng)
+					region.Dispose();
+				return result;
+			}
 		}
 
 		/// <summary>
@@ -185,6 +190,8 @@ namespace DevExpress.CodeRush.UserControls
 				if (matches == null || matches.Count == 0 || matches[matches.Count - 1].Index > sourceSignature.Length)
 				{
 					DrawSubText(gr, sourceSignature, font, normalBrush, ref bounds);
+					if (drawQualifier)
+						DrawNodeInfo(gr, font, ref bounds);
                     return;
 				}
 
@@ -234,6 +241,8 @@ namespace DevExpress.CodeRush.UserControls
                 if (indexes == null || indexes.Count == 0 || indexes[indexes.Count - 1] > _Signature.Length - 1)
                 {
 					DrawSubText(gr, sourceSignature, font, normalBrush, ref bounds);
+					if (drawQualifier)
+						DrawNodeInfo(gr, font, ref bounds);
                     return;
                 }
                 int count = indexes.Count;
