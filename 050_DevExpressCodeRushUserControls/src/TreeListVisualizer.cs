@@ -266,7 +266,7 @@ namespace DevExpress.CodeRush.UserControls
         }
         void PaintReferenceType(CustomDrawNodeCellEventArgs e, DrawingSettings settings, TreeListNode node, INodeInfo nodeInfo)
         {
-            DrawNode(e, nodeInfo.Text, nodeInfo.GetSummary(node), settings.NamespaceFont, settings.NamespaceNodeColor, settings);
+            DrawNode(e, nodeInfo.Text, nodeInfo.GetSummary(node), settings.ReferenceTypeFont, settings.NamespaceNodeColor, settings);
         }
 
         /// <summary>
@@ -474,6 +474,7 @@ namespace DevExpress.CodeRush.UserControls
                         e.Graphics.DrawPath(aPen, graphicsPath);
                 e.Graphics.SmoothingMode = saveSmoothingMode;
             }
+            graphicsPath.Dispose();
         }
         /// <summary>
         /// Node data comes from Tag first and falls back to the cell value. Nodes with no data, or
@@ -662,6 +663,7 @@ namespace DevExpress.CodeRush.UserControls
             {
                 if (column != null)
                     column.Width = columnWidth;
+                graphics.Dispose();
             }
         }
         void CalculateColumnWidth()
@@ -689,7 +691,8 @@ namespace DevExpress.CodeRush.UserControls
         /// </summary>
         public void ReSetBackColors()
         {
-            SetTreeListBackColor(_List);
+            if (_List != null)
+                SetTreeListBackColor(_List);
             if (_DrawingSettings != null)
                 _DrawingSettings.InitializeFields();
         }
