@@ -21,7 +21,8 @@ namespace DevExpress.CodeRush.UserControls {
 		/// </summary>
 		protected virtual ZenmeRixTreeListNodePainter CreatePainter() {
 			ZenmeRixTreeListNodePainter Painter = new ZenmeRixTreeListNodePainter(DisplayText);
-			Painter.Icons = Icons;
+			if (Icons != null)
+				Painter.Icons = Icons;
 			Painter.IconIndex = IconIndex;
 			return Painter;
 		}
