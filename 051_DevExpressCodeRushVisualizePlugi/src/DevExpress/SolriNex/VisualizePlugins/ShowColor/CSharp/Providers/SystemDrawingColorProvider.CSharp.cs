@@ -392,10 +392,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
                     qualifier = memberAccess.Expression;
             }
 
-            // Climbs from the type reference to the whole expression: "Color.Red" or
-            // "Color.FromArgb(...)", including the invocation when there is one, so the full
-            // expression is replaced.
-            if (source.Parent is InvocationExpressionSyntax || source.Parent is MemberAccessExpressionSyntax) {
+            // Climbs to the whole expression: "Color.Red" or "Color.FromArgb(...)", including the
+            // invocation when there is one, so the full expression is replaced. A member used on
+            // the color, as in "Color.Red.ToArgb()", stays.
+            if (source.Parent is InvocationExpressionSyntax) {
                 source = source.Parent;
                 if (source.Parent is InvocationExpressionSyntax)
                     source = source.Parent;
