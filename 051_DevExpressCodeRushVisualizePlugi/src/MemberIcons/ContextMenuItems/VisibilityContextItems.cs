@@ -39,8 +39,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.MemberIcons.ContextMenuItems
             // The cast holds only because the menu type was checked as MemberIconContextMenu
             // above.
             var solution = (MemberIconMenuContext)context;
-            // ConfigureAwait(false) means TryApplyChanges may run off the calling thread.
-            context.TryApplyChanges(await AccessibilityService.ChangeAccessibility(solution.AccessibilityContext, Accessibility).ConfigureAwait(false));
+            // ConfigureAwait(true) keeps TryApplyChanges on the calling thread.
+            context.TryApplyChanges(await AccessibilityService.ChangeAccessibility(solution.AccessibilityContext, Accessibility).ConfigureAwait(true));
         }
 
         public Task<bool> IsAvailable(IMenuContext context)
