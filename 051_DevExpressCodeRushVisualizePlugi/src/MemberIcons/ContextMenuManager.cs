@@ -54,9 +54,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.MemberIcons {
                 var parentUndo = buffer?.OpenParentUndo(item.DisplayName);
 
                 try {
-                    // With ConfigureAwait(false), the finally block may run on a thread-pool
-                    // thread rather than the UI thread.
-                    await item.Execute(ActiveContext).ConfigureAwait(continueOnCapturedContext: false);
+                    // ConfigureAwait(true) keeps the finally block on the UI thread, where the
+                    // text buffer is accessed.
+                    await item.Execute(ActiveContext).ConfigureAwait(continueOnCapturedContext: true);
                 } finally {
                     buffer?.CloseParentUndo(parentUndo);
                 }
