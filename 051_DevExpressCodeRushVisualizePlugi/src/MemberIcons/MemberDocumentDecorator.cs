@@ -109,7 +109,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.MemberIcons {
                 return;
             if (_cts.Token.IsCancellationRequested)
                 return;
-            DecorateNodesInternal(decorator, rawDocument, textDocument, spans, _cts.Token);
+            if (isAsync)
+                System.Threading.Tasks.Task.Run(() => DecorateNodesInternal(decorator, rawDocument, textDocument, spans, _cts.Token));
+            else
+                DecorateNodesInternal(decorator, rawDocument, textDocument, spans, _cts.Token);
         }
         public void AddDocumentAdornment(ITextDocument textDocument, TextSpan span, ImageSource image, int memberLocation) {
             var model = factory.GetModel(textDocument.FilePath, span, image, memberLocation);
