@@ -93,6 +93,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.MemberIcons
 					host = data.GetAdornmentHost();
 				} catch(Exception ex) {
 					Log.SendException(ex);
+					continue;
 				}
 				// Removing the old adornments and adding the new ones happen between one
 				// BeginUpdate/EndUpdate pair.
@@ -144,6 +145,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.MemberIcons
 			// Unsubscribes directly as well, because SetEnabled returns early when the service is
 			// already disabled.
 			TextViewAdornmentServices.DecorateTextDocumentAsync -= ehDecorateTextDocumentAsync;
+			if(OptionsService != null)
+				OptionsService.OptionsChanged -= ehOptionsChanged;
 			SetEnabled(false);
 		}
 
