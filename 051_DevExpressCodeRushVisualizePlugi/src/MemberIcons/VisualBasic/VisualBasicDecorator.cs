@@ -114,7 +114,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.MemberIcons.VisualBasic
 		{
 			Accessibility accessibility = GetAccessibility(node.Modifiers);
 			if (accessibility != Accessibility.NotApplicable) return accessibility;
-			// A field with no access keyword, such as one declared with Dim, defaults to Private.
+			// A field with no access keyword, such as one declared with Dim, defaults to Private,
+			// or to Public inside a Structure.
+			if (node.Parent != null && node.Parent.Kind() == SyntaxKind.StructureBlock)
+				return Accessibility.Public;
 			return Accessibility.Private;
 		}
 
