@@ -22,7 +22,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
         const int defaultFramesCount = 100;
 
         static void AddNewTimer(object scroll, int milliseconds, Action<double> method, Action completed) {
-            var newTimer = CreateNewTimer(method, completed, scroll, 0);
+            var newTimer = CreateNewTimer(method, completed, scroll, milliseconds);
             newTimer.Interval = TimeSpan.FromMilliseconds(milliseconds);
             lock (ElementDictionaryList) {
                 ElementDictionaryList[scroll].Add(newTimer);
@@ -33,7 +33,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
         }
         static void ClearElement(object elem, System.Windows.Threading.DispatcherTimer timer) {
             lock (ElementDictionary) {
-                ElementDictionary.Remove(elem);
+                if (ElementDictionary.ContainsKey(elem) && ElementDictionary[elem] == timer)
+                    ElementDictionary.Remove(elem);
             }
             lock (ElementDictionaryList) {
                 if (ElementDictionaryList.ContainsKey(elem)) {
