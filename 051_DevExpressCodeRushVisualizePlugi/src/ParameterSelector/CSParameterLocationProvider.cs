@@ -83,13 +83,13 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 			if(Model == null)
 				return null;
 			if(ParameterOrArgument is ParameterSyntax) {
-				var method = ParameterOrArgument?.GetParent<MethodDeclarationSyntax>();
+				var method = ParameterOrArgument?.Parent?.Parent as MethodDeclarationSyntax;
 				if(method != null)
 					return method.GetDeclaredSymbol(Model);
-				var constructor = ParameterOrArgument?.GetParent<ConstructorDeclarationSyntax>();
+				var constructor = ParameterOrArgument?.Parent?.Parent as ConstructorDeclarationSyntax;
 				if(constructor != null)
 					return constructor.GetDeclaredSymbol(Model);
-				var indexer = ParameterOrArgument?.GetParent<IndexerDeclarationSyntax>();
+				var indexer = ParameterOrArgument?.Parent?.Parent as IndexerDeclarationSyntax;
 				if(indexer != null)
 					return indexer.GetDeclaredSymbol(Model);
 			}
@@ -97,10 +97,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 				var attribute = ParameterOrArgument?.GetParent<AttributeSyntax>();
 				if(attribute != null)
 					return Model.GetSymbolInfo(attribute).Symbol;
-				var invocation = ParameterOrArgument?.GetParent<InvocationExpressionSyntax>();
+				var invocation = ParameterOrArgument?.Parent?.Parent as InvocationExpressionSyntax;
 				if(invocation != null)
 					return Model.GetSymbolInfo(invocation).Symbol;
-				var objectCreation = ParameterOrArgument?.GetParent<ObjectCreationExpressionSyntax>();
+				var objectCreation = ParameterOrArgument?.Parent?.Parent as ObjectCreationExpressionSyntax;
 				if(objectCreation != null)
 					return Model.GetSymbolInfo(objectCreation).Symbol;
 			}
@@ -122,13 +122,13 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 		/// </summary>
 		protected override ChildSyntaxList? GetSignatureNodesAndTokens() {
 			if(ParameterOrArgument is ParameterSyntax) {
-				var methodDeclaration = ParameterOrArgument.GetParent<MethodDeclarationSyntax>();
+				var methodDeclaration = ParameterOrArgument.Parent?.Parent as MethodDeclarationSyntax;
 				if(methodDeclaration != null)
 					return methodDeclaration.ParameterList?.ChildNodesAndTokens();
-				var constructorDeclaration = ParameterOrArgument.GetParent<ConstructorDeclarationSyntax>();
+				var constructorDeclaration = ParameterOrArgument.Parent?.Parent as ConstructorDeclarationSyntax;
 				if(constructorDeclaration != null)
 					return constructorDeclaration.ParameterList?.ChildNodesAndTokens();
-				var indexerDeclaration = ParameterOrArgument.GetParent<IndexerDeclarationSyntax>();
+				var indexerDeclaration = ParameterOrArgument.Parent?.Parent as IndexerDeclarationSyntax;
 				if(indexerDeclaration != null)
 					return indexerDeclaration.ParameterList?.ChildNodesAndTokens();
 			}
@@ -137,10 +137,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 				var attribute = argument.GetParent<AttributeSyntax>();
 				if(attribute != null)
 					return attribute.ArgumentList?.ChildNodesAndTokens();
-				var invocation = argument.GetParent<InvocationExpressionSyntax>();
+				var invocation = argument.Parent?.Parent as InvocationExpressionSyntax;
 				if(invocation != null)
 					return invocation.ArgumentList?.ChildNodesAndTokens();
-				var objectCreation = argument.GetParent<ObjectCreationExpressionSyntax>();
+				var objectCreation = argument.Parent?.Parent as ObjectCreationExpressionSyntax;
 				if(objectCreation != null)
 					return objectCreation.ArgumentList?.ChildNodesAndTokens();
 			}
@@ -198,13 +198,13 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 		/// </summary>
 		protected override TextSpan? GetMarkingSpan() {
 			if(ParameterOrArgument is ParameterSyntax) {
-				var method = ParameterOrArgument?.GetParent<MethodDeclarationSyntax>();
+				var method = ParameterOrArgument?.Parent?.Parent as MethodDeclarationSyntax;
 				if(method != null)
 					return GetMethodHeaderSpan(method);
-				var constructor = ParameterOrArgument?.GetParent<ConstructorDeclarationSyntax>();
+				var constructor = ParameterOrArgument?.Parent?.Parent as ConstructorDeclarationSyntax;
 				if(constructor != null)
 					return GetConstructorHeaderSpan(constructor);
-				var indexer = ParameterOrArgument?.GetParent<IndexerDeclarationSyntax>();
+				var indexer = ParameterOrArgument?.Parent?.Parent as IndexerDeclarationSyntax;
 				if(indexer != null)
 					return GetIndexerHeaderSpan(indexer);
 			}
@@ -212,10 +212,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 				var attribute = ParameterOrArgument?.GetParent<AttributeSyntax>();
 				if(attribute != null && attribute.HasAttributeArguments(false))
 					return GetAttributeSpan(attribute);
-				var invocation = ParameterOrArgument?.GetParent<InvocationExpressionSyntax>();
+				var invocation = ParameterOrArgument?.Parent?.Parent as InvocationExpressionSyntax;
 				if(invocation != null)
 					return GetMethodCallSpan(invocation);
-				var objectCreation = ParameterOrArgument?.GetParent<ObjectCreationExpressionSyntax>();
+				var objectCreation = ParameterOrArgument?.Parent?.Parent as ObjectCreationExpressionSyntax;
 				if(objectCreation != null)
 					return GetObjectCreationSpan(objectCreation);
 			}
