@@ -128,24 +128,24 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector
             if (ParameterOrArgument is ParameterSyntax)
             {
                 var methodDeclaration = ParameterOrArgument.GetParent<MethodDeclarationSyntax>();
-                if (methodDeclaration != null)
-                    return methodDeclaration.ParameterList?.ChildNodesAndTokens();
+                if (methodDeclaration != null && methodDeclaration.ParameterList != null && methodDeclaration.ParameterList.Parameters.Contains((ParameterSyntax)ParameterOrArgument))
+                    return methodDeclaration.ParameterList.ChildNodesAndTokens();
                 var constructorDeclaration = ParameterOrArgument?.GetParent<ConstructorDeclarationSyntax>();
-                if (constructorDeclaration != null)
-                    return constructorDeclaration.ParameterList?.ChildNodesAndTokens();
+                if (constructorDeclaration != null && constructorDeclaration.ParameterList != null && constructorDeclaration.ParameterList.Parameters.Contains((ParameterSyntax)ParameterOrArgument))
+                    return constructorDeclaration.ParameterList.ChildNodesAndTokens();
                 var indexerDeclaration = ParameterOrArgument?.GetParent<IndexerDeclarationSyntax>();
-                if (indexerDeclaration != null)
-                    return indexerDeclaration.ParameterList?.ChildNodesAndTokens();
+                if (indexerDeclaration != null && indexerDeclaration.ParameterList != null && indexerDeclaration.ParameterList.Parameters.Contains((ParameterSyntax)ParameterOrArgument))
+                    return indexerDeclaration.ParameterList.ChildNodesAndTokens();
             }
             var argument = ParameterOrArgument as ArgumentSyntax;
             if (argument != null)
             {
                 // The nearest enclosing construct wins. An invocation is tried before object
-                // creation, element access and constructor initializer. Unlike GetMarkingSpan,
-                // this method has no Contains check.
+                // creation, element access and constructor initializer. Only the invocation is
+                // checked to hold the argument directly.
                 var methodCall = argument.GetParent<InvocationExpressionSyntax>();
-                if (methodCall != null)
-                    return methodCall.ArgumentList?.ChildNodesAndTokens();
+                if (methodCall != null && methodCall.ArgumentList != null && methodCall.ArgumentList.Arguments.Contains(argument))
+                    return methodCall.ArgumentList.ChildNodesAndTokens();
                 var objectCreation = argument.GetParent<ObjectCreationExpressionSyntax>();
                 if (objectCreation != null)
                     return objectCreation.ArgumentList?.ChildNodesAndTokens();
@@ -241,7 +241,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector
                 // The order is the same as in GetSignatureNodesAndTokens, so the highlighted area
                 // and the listed items come from the same signature.
                 var methodCall = ParameterOrArgument?.GetParent<InvocationExpressionSyntax>();
-                if (methodCall != null)
+                if (methodCall != null && methodCall.ArgumentList != null && methodCall.ArgumentList.Arguments.Contains(argument))
                     return GetMethodCallSpan(methodCall);
                 var objectCreation = ParameterOrArgument?.GetParent<ObjectCreationExpressionSyntax>();
                 if (objectCreation != null)
