@@ -130,7 +130,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 
         /// <summary>
         /// Restores highlighting before the selector is stopped, while its TextView is still
-        /// reachable. The handler is removed only after Stop(), so ehSelectorStopped may also run
+        /// reachable. The handler is removed before Stop(), so ehSelectorStopped does not run
         /// during Stop().
         /// </summary>
         private void StopInternal() {
@@ -138,19 +138,20 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
                 return;
             EnableReferencePainting(activeSelector?.TextView);
             activeSelector.TextView?.Caret?.Show();
-            activeSelector.Stop();
             activeSelector.Stopped -= ehSelectorStopped;
+            activeSelector.Stop();
             activeSelector = null;
         }
 
         /// <summary>
-        /// The Stopped handler is detached before Accept(). Unlike StopInternal, this method does
-        /// not restore highlighting.
+        /// The Stopped handler is detached before Accept(). Like StopInternal, this method
+        /// restores highlighting.
         /// </summary>
         private void AcceptInternal() {
             if (activeSelector == null)
                 return;
             activeSelector.Stopped -= ehSelectorStopped;
+            EnableReferencePainting(activeSelector.TextView);
             activeSelector.TextView?.Caret?.Show();
             activeSelector.Accept();
             activeSelector = null;
