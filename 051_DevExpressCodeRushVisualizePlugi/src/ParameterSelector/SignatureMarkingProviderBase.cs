@@ -76,7 +76,6 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
         }
         private void ClearSingleLineRangeFromBitmap(Graphics gr, Rect pictureRect, int line, int startCharacter, int endCharacter, System.Drawing.Color fillColor) {
             try {
-                System.Drawing.Brush brush = new SolidBrush(fillColor);
                 Rect visualElementRect;
                 // Ranges the view cannot measure are left unpainted.
                 if (!TextView.TryGetRectangleFromSourceRange(line, startCharacter, line, endCharacter, out visualElementRect))
@@ -84,7 +83,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
                 // Shifts the rectangle into bitmap coordinates relative to pictureRect. The height
                 // is forced to one scaled line, whatever height the view reported.
                 visualElementRect = new Rect(visualElementRect.X - pictureRect.X, visualElementRect.Y - pictureRect.Y, visualElementRect.Width, TextView.GetDpiY() * TextView.LineHeight);
-                gr.FillRectangle(brush, new System.Drawing.Rectangle((int)visualElementRect.X, (int)visualElementRect.Y, (int)visualElementRect.Width, (int)visualElementRect.Height));
+                using (System.Drawing.Brush brush = new SolidBrush(fillColor))
+                    gr.FillRectangle(brush, new System.Drawing.Rectangle((int)visualElementRect.X, (int)visualElementRect.Y, (int)visualElementRect.Width, (int)visualElementRect.Height));
             } catch (System.Exception ex) {
                 Log.SendError(string.Format("ParamReorder animation : Exception occured while getting rectangle from range. Exception: {0}", ex.Message));
             }
@@ -160,6 +160,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
             var encoder = new PngBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(bitmapSource));
             encoder.Save(stream);
+            stream.Position = 0;
             return System.Drawing.Image.FromStream(stream) as Bitmap;
         }
         /// <summary>
@@ -287,6 +288,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
             // The stream stays open because Default caching can decode frames lazily from it.
             MemoryStream stream = new MemoryStream();
             image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+            stream.Position = 0;
             var decoder = new PngBitmapDecoder(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
             if (decoder != null && decoder.Frames.Count > 0)
                 return decoder.Frames[0];
@@ -336,7 +338,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
         }
         private Bitmap GetBackground(SignatureImageMarking marking, IFontAndColorServices colors, out Rect signatureRect) {
             signatureRect = Rect.Empty;
-            TryGetSignatureRect(out signatureRect);
+            if (!TryGetSignatureRect(out signatureRect))
+                return null;
             marking.BackgroundY = 0;
             marking.SignatureY = 0;
             marking.SignatureWidth = signatureRect.Width;
@@ -403,6 +406,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
             // transparent together.
             signatureBm?.MakeTransparent(System.Drawing.Color.Lavender);
             marking.Image = GetImageSource(signatureBm);
+            signatureBm?.Dispose();
             // Part locations can only be computed once every part and the image are in place.
             marking.RefreshLocations();
             return marking;
