@@ -90,10 +90,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 				var attribute = ParameterOrArgument?.GetParent<AttributeSyntax>();
 				if(attribute != null)
 					return Model.GetSymbolInfo(attribute).Symbol;
-				var invocation = ParameterOrArgument?.GetParent<InvocationExpressionSyntax>();
-				if(invocation != null)
-					return Model.GetSymbolInfo(invocation).Symbol;
 				var objectCreation = ParameterOrArgument?.GetParent<ObjectCreationExpressionSyntax>();
+				var invocation = ParameterOrArgument?.GetParent<InvocationExpressionSyntax>();
+				if(invocation != null && (objectCreation == null || !invocation.Span.Contains(objectCreation.Span)))
+					return Model.GetSymbolInfo(invocation).Symbol;
 				if(objectCreation != null)
 					return Model.GetSymbolInfo(objectCreation).Symbol;
 			}
@@ -129,10 +129,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 				var attribute = argument.GetParent<AttributeSyntax>();
 				if(attribute != null)
 					return attribute.ArgumentList?.ChildNodesAndTokens();
-				var invocation = argument.GetParent<InvocationExpressionSyntax>();
-				if(invocation != null)
-					return invocation.ArgumentList?.ChildNodesAndTokens();
 				var objectCreation = argument.GetParent<ObjectCreationExpressionSyntax>();
+				var invocation = argument.GetParent<InvocationExpressionSyntax>();
+				if(invocation != null && (objectCreation == null || !invocation.Span.Contains(objectCreation.Span)))
+					return invocation.ArgumentList?.ChildNodesAndTokens();
 				if(objectCreation != null)
 					return objectCreation.ArgumentList?.ChildNodesAndTokens();
 			}
@@ -199,10 +199,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
 				var attribute = ParameterOrArgument?.GetParent<AttributeSyntax>();
 				if(attribute != null && attribute.HasAttributeArguments(false))
 					return GetAttributeSpan(attribute);
-				var invocation = ParameterOrArgument?.GetParent<InvocationExpressionSyntax>();
-				if(invocation != null)
-					return GetMethodCallSpan(invocation);
 				var objectCreation = ParameterOrArgument?.GetParent<ObjectCreationExpressionSyntax>();
+				var invocation = ParameterOrArgument?.GetParent<InvocationExpressionSyntax>();
+				if(invocation != null && (objectCreation == null || !invocation.Span.Contains(objectCreation.Span)))
+					return GetMethodCallSpan(invocation);
 				if(objectCreation != null)
 					return GetObjectCreationSpan(objectCreation);
 			}
