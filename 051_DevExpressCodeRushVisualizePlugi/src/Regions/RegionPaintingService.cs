@@ -168,10 +168,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.Regions
                                 textDocumentAdornmentHost.AddOutliningAdornment(normalAdornment, span.Start, span.End, TextSpanTrackingMode.EdgeInclusive);
 
                                 var collapsedAdornment = new CollapsedRegionAdornmentModel(region, drawingOptions);
-                                // Anchored one character before the region start, so a region at
-                                // position 0 gives -1 and the exception is caught and logged
-                                // below.
-                                textDocumentAdornmentHost.AddOutliningAdornment(collapsedAdornment, span.Start - 1, span.End, TextSpanTrackingMode.EdgeInclusive);
+                                // Anchored one character before the region start, or at position
+                                // 0 for a region at the very beginning of the file.
+                                textDocumentAdornmentHost.AddOutliningAdornment(collapsedAdornment, Math.Max(0, span.Start - 1), span.End, TextSpanTrackingMode.EdgeInclusive);
                             }
                         }
                         catch (Exception ex)
