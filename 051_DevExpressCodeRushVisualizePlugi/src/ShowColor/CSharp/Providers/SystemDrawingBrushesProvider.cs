@@ -203,7 +203,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
                 return null;
             // Minimal display strings at the reference position follow the usings in scope, so the
             // code emits "Color" rather than a fully qualified name where an import allows it.
-            var colorTypeName = symbol.ContainingAssembly.GetTypeByMetadataName("System.Drawing.Color")
+            var colorTypeName = semantic.Compilation.GetTypeByMetadataName("System.Drawing.Color")
                 .ToMinimalDisplayString(semantic, colorInfo.ContainingTypeReferenceSpan.Start);
             var basePart = SyntaxFactory.ParseExpression(colorTypeName);
             // A colour that matches a named System.Drawing.Color becomes "Color.Name"; any other
