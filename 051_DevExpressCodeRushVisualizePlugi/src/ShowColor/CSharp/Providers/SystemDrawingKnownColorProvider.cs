@@ -216,9 +216,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
             if (memberAccess != null && memberAccess.Name == oldColorReference)
                 prefix = memberAccess.Expression;
 
+            SyntaxNode colorReference = replaceableColorReference;
             // Climbs past an enclosing member access or invocation, e.g.
             // Color.FromKnownColor(KnownColor.Red), so that the whole outer expression is
-            // replaced.
+            // replaced, with only the color reference inside it rewritten.
             if (replaceableColorReference.Parent is InvocationExpressionSyntax || replaceableColorReference.Parent is MemberAccessExpressionSyntax) {
                 replaceableColorReference = replaceableColorReference.Parent;
                 if (replaceableColorReference.Parent is InvocationExpressionSyntax)
@@ -240,6 +241,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
             } 
             if (newColorReference == null || replaceableColorReference == null)
                 return oldRoot;
+            if (replaceableColorReference != colorReference)
+                newColorReference = replaceableColorReference.ReplaceNode(colorReference, newColorReference.WithTriviaFrom(colorReference));
 
             // Copies the trivia of the replaced node so surrounding whitespace and comments
             // survive the edit.
