@@ -164,7 +164,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers
 			// When the identifier is the right-hand name of a member access, its left side is
 			// reused, e.g. "Colors" in Colors.Red. Otherwise this is null and a bare identifier is
 			// produced.
-			var qualifier = maes != null && maes.Name == target ? maes.Expression : maes;
+			var qualifier = maes != null && maes.Name == target ? maes.Expression : null;
 
 			// Widens the replaced range to cover at most two enclosing levels, e.g.
 			// Colors.Red.ToString(), so the whole expression is swapped.
@@ -199,7 +199,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers
 					return result;
 				// The qualifier becomes SystemColors in the shortest form valid at this position,
 				// e.g. plain "SystemColors" when a using directive is in scope.
-				qualifier = SyntaxFactory.ParseExpression(colorType2.ToMinimalDisplayString(semanticModel, qualifier.SpanStart));
+				qualifier = SyntaxFactory.ParseExpression(colorType2.ToMinimalDisplayString(semanticModel, target.SpanStart));
 				// Color-typed SystemColors properties end in "Color", e.g. "Control" becomes
 				// "ControlColor".
 				if (!colorName.EndsWith("Color"))
