@@ -135,7 +135,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers
 			var container = (SyntaxNode)maes ?? target;
 			// Reuses the left side of a member access such as "SystemColors" in
 			// SystemColors.ControlColor. Otherwise this is null and a bare identifier is produced.
-			var qualifier = maes != null && maes.Name == target ? maes.Expression : maes;
+			var qualifier = maes != null && maes.Name == target ? maes.Expression : null;
 
 			// Widens the replaced range by up to two enclosing invocations or member accesses.
 			if (container.Parent is InvocationExpressionSyntax || container.Parent is MemberAccessExpressionSyntax)
