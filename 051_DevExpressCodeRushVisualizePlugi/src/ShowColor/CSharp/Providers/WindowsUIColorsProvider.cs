@@ -142,9 +142,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
             SyntaxNode node = newRoot.FindNode(colorInfo.ContainingTypeReferenceSpan, false, false);
             if(!(node is IdentifierNameSyntax)) return root;
             var parentAccExp = node.Parent as MemberAccessExpressionSyntax;
-            // The replaced node widens to the enclosing member access, then to one more access or
-            // invocation level, so a trailing call or member on the color is replaced too.
+            // The tracked node widens to the enclosing member access, then to one more access or
+            // invocation level; only the color access itself is replaced.
             SyntaxNode trackNode = parentAccExp ?? (SyntaxNode)node;
+            SyntaxNode colorNode = trackNode;
             // When the identifier is the right side of an access, its left side is kept as
             // qualifier so the new name reuses the same prefix.
             ExpressionSyntax qualifier = parentAccExp;
@@ -157,7 +158,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
             }
             // Tracking lets the original nodes be found again in the new root, since TrackNodes
             // returns a different tree.
-            newRoot = root.TrackNodes(node, trackNode);
+            newRoot = root.TrackNodes(node, trackNode, colorNode);
             string colorName = newColor.ColorName;
             // A dialog result without a name falls back to the name of an exactly matching color,
             // which may be empty.
@@ -171,14 +172,14 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
                 return GenerateSimpleColor(doc, colorInfo, newColor);
             }
             if(newColorExp == null || trackNode == null) return root;
-            newColorExp = newColorExp.WithLeadingTrivia(trackNode.GetLeadingTrivia()).WithTrailingTrivia(trackNode.GetTrailingTrivia());
-            return newRoot.ReplaceNode(newRoot.GetCurrentNode(trackNode), newColorExp);
+            newColorExp = newColorExp.WithLeadingTrivia(colorNode.GetLeadingTrivia()).WithTrailingTrivia(colorNode.GetTrailingTrivia());
+            return newRoot.ReplaceNode(newRoot.GetCurrentNode(colorNode), newColorExp);
         }
         SyntaxNode GenerateSimpleColor(Document document, ColorInfo colorInfo, ColorDialogResult newColor) {
             SyntaxNode root;
             if(!document.TryGetSyntaxRoot(out root)) return null;
             SyntaxNode node = root.FindNode(colorInfo.ContainingTypeReferenceSpan, false, false);
-            while(node.Parent is MemberAccessExpressionSyntax) node = node.Parent;
+            while(node.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)node.Parent).Name == node) node = node.Parent;
             var expr = node as ExpressionSyntax;
 
             // Blocks until the semantic model is ready.
