@@ -29,9 +29,11 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor {
                 return;
             var workspace = doc.Project.Solution.Workspace;
             var newRoot = ChangeColor(doc, colorInfo, newColor);
-            // Forks from the workspace's current solution rather than doc's snapshot, so the apply
-            // builds on its latest state.
-            var solution = workspace.CurrentSolution.WithDocumentSyntaxRoot(doc.Id, newRoot);
+            if(newRoot == null)
+                return;
+            // Forks from doc's snapshot, so the apply is refused if the workspace has moved on
+            // since the new root was computed.
+            var solution = doc.Project.Solution.WithDocumentSyntaxRoot(doc.Id, newRoot);
             workspace.TryApplyChanges(solution);
         }
         /// <summary>
