@@ -187,8 +187,11 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers
             if (containingType.ContainingAssembly == null)
                 return null;
 
+            INamedTypeSymbol colorTypeSymbol = semanticModel.Compilation.GetTypeByMetadataName("System.Drawing.Color");
+            if (colorTypeSymbol == null)
+                return null;
             ExpressionSyntax colorConstruct = SyntaxFactory.ParseExpression(
-                containingType.ContainingAssembly.GetTypeByMetadataName("System.Drawing.Color").ToMinimalDisplayString(semanticModel, colorInfo.ContainingTypeReferenceSpan.Start));
+                colorTypeSymbol.ToMinimalDisplayString(semanticModel, colorInfo.ContainingTypeReferenceSpan.Start));
             string colorName = SystemDrawingColorProvider.GetName(newColor.Color);
             ExpressionSyntax expressionConstruct = null;
             // A colour with no Color name falls back to Color.FromArgb with its components. A
