@@ -209,7 +209,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
             // the full expression such as System.Drawing.SystemColors.Window.
             SyntaxNode node = root.FindNode(colorInfo.ContainingTypeReferenceSpan);
             // Update node to the expression syntax, i.e. remove the name at the end
-            while (node.Parent is MemberAccessExpressionSyntax) {
+            while (node.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)node.Parent).Name == node) {
                 node = node.Parent;
             }
 
