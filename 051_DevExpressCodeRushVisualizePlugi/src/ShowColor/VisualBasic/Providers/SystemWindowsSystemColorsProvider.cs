@@ -61,16 +61,18 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
         /// </summary>
         private ArgbColor GetColorFromName(string colorName) {
             ArgbColor result;
-            if (_NamedColors == null) {
-                _NamedColors = new Dictionary<string, ArgbColor>();
+            Dictionary<string, ArgbColor> namedColors = _NamedColors;
+            if (namedColors == null) {
+                namedColors = new Dictionary<string, ArgbColor>();
                 foreach (NamedColorInfo namedColor in GetNamedColors()) {
                     ArgbColor color = namedColor.Color;
                     // The indexer is used rather than Add, so a repeated name keeps the last color
                     // instead of throwing.
-                    _NamedColors[namedColor.Name] = color;
+                    namedColors[namedColor.Name] = color;
                 }
+                _NamedColors = namedColors;
             }
-            if (_NamedColors.TryGetValue(colorName, out result))
+            if (namedColors.TryGetValue(colorName, out result))
                 return result;
             return null;
         }
