@@ -82,7 +82,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting.Adornments
 				var result = connectionGeometry.CalculatePoints(startPoint, endPoint, lineHeight, spaceWidth);
 				// Drops any path whose first and last points share a row, which is a plain
 				// horizontal connection.
-				if (result != null && _SuppressSingleLineHorisiontalConnection) {
+				if (result != null && result.Count > 0 && _SuppressSingleLineHorisiontalConnection) {
 					if (result[0].Y == result[result.Count - 1].Y)
 						return null;
 				}
