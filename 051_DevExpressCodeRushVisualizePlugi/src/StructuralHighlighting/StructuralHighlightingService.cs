@@ -185,6 +185,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting {
       // Shared with Disable so removal and adding of adornments from different threads do not
       // interleave.
       lock (adornmentSyncObject) {
+        if(!_Enabled) {
+          return;
+        }
         doc.RemoveFeatureAdornmentsFromSpans(FeatureName, visibleSpans);
         var textBuffer = doc?.TextBuffer;
 
