@@ -177,8 +177,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.StructuralHighlighting.VisualBasi
                 var info = new StructuralHighlightingInfo(ConnectionStyle.Outside, TextSpan.FromBounds(eventStart, node.EndEventStatement.Span.Start), "Event");
                 Add(info);
             }
-            public override void VisitForBlock(ForBlockSyntax node) => Add(new StructuralHighlightingInfo(ConnectionStyle.Outside, TextSpan.FromBounds(node.ForStatement.Span.Start, node.NextStatement.Span.Start), "For"));
-            public override void VisitForEachBlock(ForEachBlockSyntax node) => Add(new StructuralHighlightingInfo(ConnectionStyle.Outside, TextSpan.FromBounds(node.ForEachStatement.Span.Start, node.NextStatement.Span.Start), "ForEach"));
+            public override void VisitForBlock(ForBlockSyntax node) { if (node.NextStatement != null) Add(new StructuralHighlightingInfo(ConnectionStyle.Outside, TextSpan.FromBounds(node.ForStatement.Span.Start, node.NextStatement.Span.Start), "For")); }
+            public override void VisitForEachBlock(ForEachBlockSyntax node) { if (node.NextStatement != null) Add(new StructuralHighlightingInfo(ConnectionStyle.Outside, TextSpan.FromBounds(node.ForEachStatement.Span.Start, node.NextStatement.Span.Start), "ForEach")); }
             public override void VisitMethodBlock(MethodBlockSyntax node) {
                 var endStatement = node.EndBlockStatement;
                 if (endStatement.IsMissing)
