@@ -21,9 +21,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.TargetPicker {
                 return;
             }
             document = info.TargetDocument;
-            // This runs before the null check below, so a null TargetDocument fails here instead
-            // of reaching the empty fallback.
-            var model = document.GetSemanticModelSync();
+            // A null TargetDocument yields a null model and reaches the empty fallback below.
+            var model = document?.GetSemanticModelSync();
             var targetNode = info.TargetNode;
 
             if(document == null || targetNode == null || model == null) {
@@ -72,14 +71,16 @@ namespace DevExpress.CodeRush.VisualizePlugins.TargetPicker {
                     selectedIndex = info.InsertAfter ? locations.Count : locations.Count - 1;
                     // Without moving below, nothing after the target is listed, and the Under
                     // points use the target as the last node.
-                    if(!canMoveBelow)
+                    if(!canMoveBelow) {
+                        lastSiblingNode = siblingNode;
                         break;
+                    }
                 }
                 lastSiblingNode = siblingNode;
             }
             // Points under the last node come from the next token's leading trivia and its start,
             // since the node has no trailing sibling.
-            if(canMoveBelow && lastSiblingNode != null) {
+            if(lastSiblingNode != null) {
                 var lastToken = lastSiblingNode.GetLastToken();
                 var nextToken = lastToken.GetNextToken();
                 foreach(var positionInfo in languageHelper.GetTriviaInsertionInfos(nextToken.LeadingTrivia)) {
