@@ -28,9 +28,9 @@ namespace DevExpress.CodeRush.VisualStudio.Adornments {
 		}
 		public event EventHandler<SnapshotSpanEventArgs> TagsChanged;
 		public void DoTagsChanged() {
-			// Passing null arguments asks for no specific span.
+			// Reports the whole current snapshot as changed.
 			if(TagsChanged != null)
-				TagsChanged(null, null);
+				TagsChanged(this, new SnapshotSpanEventArgs(new SnapshotSpan(buffer.CurrentSnapshot, 0, buffer.CurrentSnapshot.Length)));
 		}
 		public IEnumerable<ITagSpan<TextMarkerTag>> GetTags(NormalizedSnapshotSpanCollection spans) {
 			List<TextSpan> textSpans = new List<TextSpan>();
