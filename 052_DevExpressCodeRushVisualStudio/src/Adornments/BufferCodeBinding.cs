@@ -143,7 +143,7 @@ namespace DevExpress.CodeRush.VisualStudio.Adornments {
 
             int endPosition = snapshotSpan.End.Position.Position;
             // An empty span skips the second line lookup and reuses the start position.
-            if (startPosition == endPosition)
+            if (startPosition == endPosition && snapshotSpan.Start.VirtualSpaces == snapshotSpan.End.VirtualSpaces)
                 return new LinePositionSpan(startLinePos, startLinePos);
             ITextSnapshotLine endLine = snapshotSpan.Snapshot.GetLineFromPosition(endPosition);
             int endLineStart = endLine.Start.Position;
