@@ -18,6 +18,7 @@ namespace DevExpress.CodeRush.VisualStudio.Adornments {
 	class TextViewAdornmentService : ITextViewAdornmentServices {
 		Timer timer;
 		ConcurrentDictionary<ITextDocument, ConcurrentBag<TextSpan>> docsToUpdate;
+		readonly object docsToUpdateSync = new object();
 		public event EventHandler<DecorateTextDocumentAsyncEventArgs> DecorateTextDocumentAsync;
 		public TextViewAdornmentService() {
 			// 100 ms one-shot debounce: every request restarts it, so decoration runs only after
@@ -31,9 +32,12 @@ namespace DevExpress.CodeRush.VisualStudio.Adornments {
 		private void timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e) {
 			try {
 				// Swaps in a fresh dictionary so spans arriving during the pass go into the next
-				// batch. A span added to the old bag right at the swap can be missed.
-				var workingDocsToUpdate = docsToUpdate;
-				docsToUpdate = new ConcurrentDictionary<ITextDocument, ConcurrentBag<TextSpan>>();
+				// batch. The swap and the adds share a lock, so no span lands in the old bag after it.
+				ConcurrentDictionary<ITextDocument, ConcurrentBag<TextSpan>> workingDocsToUpdate;
+				lock (docsToUpdateSync) {
+					workingDocsToUpdate = docsToUpdate;
+					docsToUpdate = new ConcurrentDictionary<ITextDocument, ConcurrentBag<TextSpan>>();
+				}
 				foreach (var kvp in workingDocsToUpdate) {
 					var textDocument = kvp.Key;
 					// Spans are not deduplicated; the same span may show up more than once in a
@@ -44,8 +48,15 @@ namespace DevExpress.CodeRush.VisualStudio.Adornments {
 						// Handlers run inside Begin/EndUpdate, so the host redraws once per
 						// document. A host that is null skips that document.
 						host.BeginUpdate();
-						DecorateTextDocumentAsync?.Invoke(this, eventArgs);
-						host.EndUpdate();
+						try {
+							DecorateTextDocumentAsync?.Invoke(this, eventArgs);
+						}
+						catch (Exception ex) {
+							Log.SendException(ex);
+						}
+						finally {
+							host.EndUpdate();
+						}
 					}
 				}
 			}
@@ -56,9 +67,11 @@ namespace DevExpress.CodeRush.VisualStudio.Adornments {
 		internal virtual void DoDecorateTextDocument(IReadOnlyList<TextSpan> spans, ITextDocument textDoc) {
 			// Stopping and then starting resets the 100 ms wait.
 			timer.Stop();
-			var updateSpans = docsToUpdate.GetOrAdd(textDoc, td => new ConcurrentBag<TextSpan>());
-			foreach (TextSpan span in spans)
-				updateSpans.Add(span);
+			lock (docsToUpdateSync) {
+				var updateSpans = docsToUpdate.GetOrAdd(textDoc, td => new ConcurrentBag<TextSpan>());
+				foreach (TextSpan span in spans)
+					updateSpans.Add(span);
+			}
 			timer.Start();
 		}
 		public IAdornmentVisualizer GetAdornmentsVisualizer(ITextView textView, string name) {
