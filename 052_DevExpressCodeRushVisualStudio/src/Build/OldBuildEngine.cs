@@ -146,7 +146,8 @@ namespace DevExpress.CodeRush.VisualStudio.Build
                 case WorkspaceChangeKind.ProjectRemoved:
                 case WorkspaceChangeKind.ProjectReloaded:
                     {
-                        projectBinCache.Clear();
+                        lock (projectBinCache)
+                            projectBinCache.Clear();
                         break;
                     }
             }
@@ -235,12 +236,13 @@ namespace DevExpress.CodeRush.VisualStudio.Build
                         }
                         catch
                         {
-
+                            continue;
                         }
                         var result = GetOutputBin(project);
                         // The cache is keyed by the Roslyn output path and cleared by
                         // ehWorkspaceChanged when the solution or projects change.
-                        projectBinCache[outputObj] = result;
+                        lock (projectBinCache)
+                            projectBinCache[outputObj] = result;
                         return result;
                     }
                     // A Roslyn project with this output path exists, but no DTE project could be
@@ -407,7 +409,8 @@ namespace DevExpress.CodeRush.VisualStudio.Build
             if (WorkspaceServices == null || string.IsNullOrEmpty(outputObj)) return null;
             HandleEventsIfNeeded();
             string result;
-            if (projectBinCache.TryGetValue(outputObj, out result)) return result;
+            lock (projectBinCache)
+                if (projectBinCache.TryGetValue(outputObj, out result)) return result;
             var activeWorkspace = WorkspaceServices.GetActiveWorkspace();
             if (activeWorkspace == null || activeWorkspace.CurrentSolution == null) return null;
             mainContext.Send(() => result = GetOutpuBin(outputObj, activeWorkspace));
