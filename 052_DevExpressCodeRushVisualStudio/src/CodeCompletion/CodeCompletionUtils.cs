@@ -249,6 +249,10 @@ namespace DevExpress.CodeRush.VisualStudio.CodeCompletion {
                 {
                     cancellationToken
                 }) as Task<ImmutableArray<SymbolDisplayPart>>;
+            if (task == null) {
+                task = Task.FromResult(ImmutableArray<SymbolDisplayPart>.Empty);
+                return false;
+            }
             return true;
         }
 
