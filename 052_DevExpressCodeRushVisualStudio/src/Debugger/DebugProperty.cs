@@ -135,7 +135,10 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger
             // the cache yields null even if the engine could now supply it. ToArray copies the
             // list so another thread refilling it cannot break the loop.
             List<DebugProperty> cachedProperties = null;
-            if (subProperties != null && subProperties.TryGetValue(filterGuid, out cachedProperties))
+            bool isCached;
+            lock (subPropertyAccessSyncRoot)
+                isCached = subProperties != null && subProperties.TryGetValue(filterGuid, out cachedProperties);
+            if (isCached)
             {
                 foreach (var property in cachedProperties.ToArray())
                     if (property.Name == name)
@@ -193,8 +196,9 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger
                 return null;
 
             List<DebugProperty> cachedProperties = null;
-            if (subProperties != null && subProperties.TryGetValue(filterGuid, out cachedProperties))
-                return cachedProperties;
+            lock (subPropertyAccessSyncRoot)
+                if (subProperties != null && subProperties.TryGetValue(filterGuid, out cachedProperties))
+                    return cachedProperties;
 
             var debugPropertyInfos = await GetSubPropertiesAsync(filterGuid, string.Empty, evaluate, -1).ConfigureAwait(false);
             if (debugPropertyInfos == null)
@@ -216,8 +220,9 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger
                 return null;
 
             List<DebugProperty> cachedProperties = null;
-            if (subProperties != null && subProperties.TryGetValue(filterGuid, out cachedProperties))
-                return cachedProperties.Take(count);
+            lock (subPropertyAccessSyncRoot)
+                if (subProperties != null && subProperties.TryGetValue(filterGuid, out cachedProperties))
+                    return cachedProperties.Take(count);
 
             var debugPropertyInfos = await GetSubPropertiesAsync(filterGuid, string.Empty, evaluate, count).ConfigureAwait(false);
             if (debugPropertyInfos == null)
@@ -504,9 +509,9 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger
                 if (currentProperties != null && newProperties != null)
                     newProperties.AddRange(currentProperties);
 
-                // When nothing is new and nothing was cached, the stored entry is null.
-                // TryGetValue then hits with a null list.
-                filteredSubProperties = newProperties ?? currentProperties;
+                // When nothing is new and nothing was cached, the stored entry is an empty list.
+                // TryGetValue then hits with an empty list.
+                filteredSubProperties = newProperties ?? currentProperties ?? new List<DebugProperty>();
                 subProperties[filterGuid] = filteredSubProperties;
             }
         }
