@@ -68,7 +68,7 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger {
 		public bool HasValue {
 			// Errors and thrown exceptions count as having no value even when the debugger
 			// supplied value text.
-			get { return !IsError && !EvaluationThrewException && this.Value != null; }
+			get { return !IsError && !EvaluationThrewException && evaluatedValue != null; }
 		}
 		public bool IsError {
 			get { return (flags & EvaluationResultFlags.IsError) != 0; }
