@@ -62,6 +62,11 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger
 				property = DebugProperty.CreateFrom(p, vsDebugger, !evaluateSideEffects, sourceCode);
 				taskCompletionSource.SetResult(property?.EvaluationResult);
 			}
+			catch (Exception ex)
+			{
+				taskCompletionSource.TrySetException(ex);
+				throw;
+			}
 			finally
 			{
 				if (property != null)
