@@ -154,7 +154,7 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger.PerformanceTip
                 {
                     // The old tip is detached and disposed before a replacement is made, so its
                     // width watcher stops raising Changed.
-                    e.TextView.Properties.RemoveProperty("PerformanceTip");
+                    oldPerformanceTip.TextView.Properties.RemoveProperty("PerformanceTip");
                     oldPerformanceTip.Changed -= PerformanceTip_Changed;
                     oldPerformanceTip.Dispose();
                     PerformanceTip = null;
