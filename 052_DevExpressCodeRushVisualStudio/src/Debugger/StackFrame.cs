@@ -55,7 +55,7 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger
         }
 
         /// <summary>
-        /// Fills both locals and arguments in one pass; either list stays null when the debugger
+        /// Fills whichever of locals and arguments is not loaded yet; either list stays null when the debugger
         /// returns nothing, so the next access tries again.
         /// </summary>
         async Task InitializePropertiesAsync()
@@ -68,13 +68,19 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger
             frame.GetDebugProperty(out property);
 
             DebugProperty debugProperty = DebugProperty.CreateFrom(property, VsDebugger, false);
-            var locals = await debugProperty.GetSubPropertiesAsync(FilterGuids.AllLocals, true).ConfigureAwait(false);
-            if (locals != null)
-                localsProperties = locals.ToList();
+            if (localsProperties == null)
+            {
+                var locals = await debugProperty.GetSubPropertiesAsync(FilterGuids.AllLocals, true).ConfigureAwait(false);
+                if (locals != null)
+                    localsProperties = locals.ToList();
+            }
 
-            var args = await debugProperty.GetSubPropertiesAsync(FilterGuids.Args, true).ConfigureAwait(false);
-            if (args != null)
-                argsProperties = args.ToList();
+            if (argsProperties == null)
+            {
+                var args = await debugProperty.GetSubPropertiesAsync(FilterGuids.Args, true).ConfigureAwait(false);
+                if (args != null)
+                    argsProperties = args.ToList();
+            }
         }
 
         /// <summary>
@@ -232,7 +238,7 @@ namespace DevExpress.CodeRush.VisualStudio.Debugger
                     else
                         return null;
                 }
-                return expressionContext;
+                return disposed ? null : expressionContext;
             }
         }
 
