@@ -66,10 +66,27 @@ namespace DevExpress.CodeAnalysis.Resources
 					// no project file are passed over.
 					if(p.Name == projectName && !string.IsNullOrEmpty(p.FileName))
 						return p;
-					EnvDTE.Project result = GetProject(projectName, p.Collection, visited);
+					EnvDTE.Project result = GetSubProject(projectName, p, visited);
 					if(result != null)
 						return result;
 				}
+			return null;
+		}
+		EnvDTE.Project GetSubProject(string projectName, EnvDTE.Project parent, HashSet<EnvDTE.Project> visited)
+		{
+			if(parent.ProjectItems == null)
+				return null;
+			foreach (EnvDTE.ProjectItem item in parent.ProjectItems)
+			{
+				EnvDTE.Project sub = item.SubProject;
+				if(sub == null || !visited.Add(sub))
+					continue;
+				if(sub.Name == projectName && !string.IsNullOrEmpty(sub.FileName))
+					return sub;
+				EnvDTE.Project result = GetSubProject(projectName, sub, visited);
+				if(result != null)
+					return result;
+			}
 			return null;
 		}
 		[Import]
@@ -81,11 +98,11 @@ namespace DevExpress.CodeAnalysis.Resources
 		public void RunCustomTool(string filePath, string projectName)
 		{
 			EnvDTE.Project project = GetProject(projectName);
-			EnvDTE.ProjectItem projectItem = FindProjectItem(project, filePath);
 			// Any failure here is swallowed, including a missing project or item, so callers get
 			// no signal that the generator did not run.
 			try
 			{
+				EnvDTE.ProjectItem projectItem = FindProjectItem(project, filePath);
 				// Sets the generator before running it, so a resource file with no custom tool yet
 				// still gets a designer file.
 				projectItem.Properties.Item("CustomTool").Value = "ResXFileCodeGenerator";
@@ -137,14 +154,14 @@ namespace DevExpress.CodeAnalysis.Resources
 		}
 		string GetProjectFilePath(string projectName)
 		{
-			var project = ActiveContextService.GetActiveProject().Solution.Projects.FirstOrDefault(p => p.Name == projectName);
+			var project = ActiveContextService.GetActiveProject()?.Solution.Projects.FirstOrDefault(p => p.Name == projectName);
 			if(project != null)
 				return project.FilePath;
 			return string.Empty;
 		}
 		public string GetProjectLanguage(string projectName)
 		{
-			var project = ActiveContextService.GetActiveProject().Solution.Projects.FirstOrDefault(p => p.Name == projectName);
+			var project = ActiveContextService.GetActiveProject()?.Solution.Projects.FirstOrDefault(p => p.Name == projectName);
 			if(project == null)
 				return string.Empty;
 			string language = project.Language;
@@ -167,7 +184,7 @@ namespace DevExpress.CodeAnalysis.Resources
 		}
 		string GetRoslynProjectLanguage(string projectName)
 		{
-			var solution = ActiveContextService.GetActiveProject().Solution;
+			var solution = ActiveContextService.GetActiveProject()?.Solution;
 			if(solution == null)
 				return string.Empty;
 			var project = solution.Projects.FirstOrDefault(p => p.Name == projectName);
