@@ -316,6 +316,54 @@ namespace DevExpress.CodeRush.VisualStudio.Events
 		[ComVisible(true)]
 		public interface _Events_2 : _Events_
 		{
+			[DispId(205)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int CommandBarEvents([In] [MarshalAs(UnmanagedType.IDispatch)] object CommandBarControl, [MarshalAs(UnmanagedType.IDispatch)] out object prceNew);
+			[DispId(300)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int CommandEvents([In] [Optional] [MarshalAs(UnmanagedType.BStr)] string Guid, [In] [Optional] int ID, [MarshalAs(UnmanagedType.IDispatch)] out object ppceNew);
+			[DispId(301)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int SelectionEvents([MarshalAs(UnmanagedType.IDispatch)] out object ppceNew);
+			[DispId(302)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int SolutionEvents([MarshalAs(UnmanagedType.IDispatch)] out object ppceNew);
+			[DispId(303)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int BuildEvents([MarshalAs(UnmanagedType.IDispatch)] out object ppceNew);
+			[DispId(304)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int WindowEvents([In] [Optional] [MarshalAs(UnmanagedType.IDispatch)] object WindowFilter, [MarshalAs(UnmanagedType.IDispatch)] out object ppceNew);
+			[DispId(305)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int OutputWindowEvents([In] [Optional] [MarshalAs(UnmanagedType.BStr)] string Pane, [MarshalAs(UnmanagedType.IDispatch)] out object ppceNew);
+			[DispId(306)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int FindEvents([MarshalAs(UnmanagedType.IDispatch)] out object ppFindEvents);
+			[DispId(307)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int TaskListEvents([In] [Optional] [MarshalAs(UnmanagedType.BStr)] string Filter, [MarshalAs(UnmanagedType.IDispatch)] out object ppceNew);
+			[DispId(308)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int DTEEvents([MarshalAs(UnmanagedType.IDispatch)] out object ppceNew);
+			[DispId(309)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int DocumentEvents([In] [Optional] [MarshalAs(UnmanagedType.IDispatch)] object Document, [MarshalAs(UnmanagedType.IDispatch)] out object ppceNew);
+			[DispId(310)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int SolutionItemsEvents([MarshalAs(UnmanagedType.IDispatch)] out object ppeNew);
+			[DispId(311)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int MiscFilesEvents([MarshalAs(UnmanagedType.IDispatch)] out object ppeNew);
+			[DispId(312)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int DebuggerEvents([MarshalAs(UnmanagedType.IDispatch)] out object ppeNew);
+			[DispId(313)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int TextEditorEvents([In] [Optional] [MarshalAs(UnmanagedType.IDispatch)] object TextDocumentFilter, [MarshalAs(UnmanagedType.IDispatch)] out object ppeNew);
+			[DispId(314)]
+			[MethodImpl(MethodImplOptions.PreserveSig)]
+			new int GetObject([In] [MarshalAs(UnmanagedType.BStr)] string Name, [MarshalAs(UnmanagedType.IDispatch)] out object ppObject);
 			[DispId(400)]
 			[MethodImpl(MethodImplOptions.PreserveSig)]
 			int ProjectItemsEvents([MarshalAs(UnmanagedType.IDispatch)] out object ppceNew);
