@@ -28,7 +28,7 @@ namespace DevExpress.CodeRush.VisualStudio.Helpers
             ErrorHandler.ThrowOnFailure(((IVsMonitorSelection)Package.GetGlobalService(typeof(SVsShellMonitorSelection))).GetCurrentSelection(out hierarchyPtr, out selectedItemID, out multiItemSelect, out selectionPtr));
             try
             {
-                hierarchy = (IVsHierarchy)Marshal.GetObjectForIUnknown(hierarchyPtr);
+                hierarchy = hierarchyPtr == IntPtr.Zero ? null : (IVsHierarchy)Marshal.GetObjectForIUnknown(hierarchyPtr);
             }
             finally
             {
