@@ -107,22 +107,26 @@ namespace DevExpress.CodeRush.VisualStudio.Helpers
             {
                 return false;
             }
-            // VsBindingKey does not override Equals in the code shown, so this is a reference
-            // comparison and two separately parsed keys never match.
-            if ((this.FirstKey != null) && (shortcut.FirstKey != null) && !this.FirstKey.Equals(shortcut.FirstKey))
+            // Keys are compared by their modifiers and key value, so separately parsed keys match.
+            if ((this.FirstKey != null) && (shortcut.FirstKey != null) && !KeysMatch(this.FirstKey, shortcut.FirstKey))
             {
                 return false;
             }
-            if ((this.SecondKey != null) && (shortcut.SecondKey != null) && !this.SecondKey.Equals(shortcut.SecondKey))
+            if ((this.SecondKey != null) && (shortcut.SecondKey != null) && !KeysMatch(this.SecondKey, shortcut.SecondKey))
             {
                 return false;
             }
             return true;
         }
         
+        private static bool KeysMatch(VsBindingKey a, VsBindingKey b)
+        {
+            return a.Ctrl == b.Ctrl && a.Shift == b.Shift && a.Alt == b.Alt && object.Equals(a.Key, b.Key);
+        }
+
         public override int GetHashCode()
         {
-            return this.ToString().GetHashCode();
+            return this.CommandName == null ? 0 : this.CommandName.GetHashCode();
         }
         #endregion
 
