@@ -226,7 +226,7 @@ namespace CybeNia
 
 		void PaintReferenceType(CustomDrawNodeCellEventArgs e, TreeListDrawingSettings settings, TreeListNode node, INodeInfo nodeInfo)
 		{
-			DrawNode(e, nodeInfo.Text, nodeInfo.GetSummary(node), settings.NamespaceFont, settings.NamespaceNodeColor, settings);
+			DrawNode(e, nodeInfo.Text, nodeInfo.GetSummary(node), settings.ReferenceTypeFont, settings.NamespaceNodeColor, settings);
 		}
 
 		/// <summary>
@@ -515,6 +515,7 @@ namespace CybeNia
 
 				e.Graphics.SmoothingMode = saveMode;
 			}
+			indicators.Dispose();
 		}
 
 		/// <summary>
@@ -735,6 +736,7 @@ namespace CybeNia
             {
             	if(column != null)
                     column.Width = width;
+                graphics.Dispose();
 			}
 		}
 
