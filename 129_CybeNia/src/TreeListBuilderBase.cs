@@ -33,7 +33,7 @@ namespace CybeNia
 
         /// <summary>
         /// Returns null for a null file or outside a Begin/End pair. Otherwise one reader is
-        /// created per file name and reused.
+        /// created per file path and reused.
         /// </summary>
         protected virtual LineReaderBase GetLineReader(SourceFile file)
         {
@@ -42,10 +42,10 @@ namespace CybeNia
             if (_LineReaders == null)
                 return null;
             LineReaderBase lineReader;
-            if (_LineReaders.TryGetValue(file.Name, out lineReader))
+            if (_LineReaders.TryGetValue(file.FilePath, out lineReader))
                 return lineReader;
             lineReader = LineReaderFactory.CreateLineTextHelper(file);
-            _LineReaders.Add(file.Name, lineReader);
+            _LineReaders.Add(file.FilePath, lineReader);
             return lineReader;
         }
 
