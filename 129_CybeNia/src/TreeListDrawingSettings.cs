@@ -18,6 +18,8 @@ namespace CybeNia {
         /// </summary>
         protected override void ClearTempData() {
             base.ClearTempData();
+            if (_PositionFont != null && _PositionFont != FontSettings.Font)
+                _PositionFont.Dispose();
             _PositionFont = null;
         }
 
