@@ -2321,7 +2321,7 @@ namespace ValbeTix
         private void cbLevel_DrawItem(object sender, ListBoxDrawItemEventArgs e)
         {
             SolidBrush bgBrush, textBrush;
-            if (e.State == DrawItemState.Selected)
+            if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
             {
                 bgBrush = new SolidBrush(SystemColors.Highlight);
                 textBrush = new SolidBrush(SystemColors.HighlightText);
