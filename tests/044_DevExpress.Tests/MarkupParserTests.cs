@@ -24,6 +24,16 @@ namespace StructuralParser.Tests
 		}
 
 		[Fact]
+		public void Html_HiddenInputServerTag_IsTypedAsAHiddenInputControl()
+		{
+			LanguageElement file = new HtmlParser().ParseString("<input type=\"hidden\" id=\"token\" runat=\"server\" />");
+			HtmlElement input = Node<HtmlElement>(file, 0);
+			ProjectElement site = new ProjectElement("Site", "/src/Site/Site.csproj");
+
+			Assert.Equal("System.Web.UI.HtmlControls.HtmlInputHidden", site.SourceModel.GetAspxServerControlType(input, new System.Collections.Hashtable()));
+		}
+
+		[Fact]
 		public void Html_NestedTagsAttributesAndScript_GetTheirRanges()
 		{
 			string page = "<html>\n<body class=\"main\" id=b1>\n<p>Hello <b>world</b></p>\n<script type=\"text/javascript\">\nvar n = 1;\n</script>\n</body>\n</html>";
