@@ -353,11 +353,7 @@ namespace DevExpress.CodeRush.StructuralParser {
 				_IsReleased = false;
 				Clear();
 				bool isLoaded = LoadFromCache();
-				if(!isLoaded) {
-					if(bytes == null)
-						LoadFromMetaDataBase(options);
-					else
-						LoadFromMetaDataBase(bytes, options);
+				if(!isLoaded && (bytes == null ? LoadFromMetaDataBase(options) : LoadFromMetaDataBase(bytes, options))) {
 					StoreAssemblyInfo();
 					SolutionElement mySolution = this.Solution as SolutionElement;
 					AssemblyReferenceManager.Instance.SaveAssembly(mySolution, Assembly);
