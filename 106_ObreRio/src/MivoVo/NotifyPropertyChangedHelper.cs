@@ -164,7 +164,7 @@ namespace MivoVo
 		/// </summary>
 		static bool ValidVisibility(MemberVisibility visibility)
 		{
-			return visibility == MemberVisibility.Public || visibility == MemberVisibility.Default || visibility == MemberVisibility.Internal;
+			return visibility == MemberVisibility.Public || visibility == MemberVisibility.Default || visibility == MemberVisibility.Internal || visibility == MemberVisibility.ProtectedInternal;
 		}
 		#endregion
 		#region GetPropertyChangedImplementor
