@@ -17,5 +17,16 @@ namespace StructuralParser.Tests
 			solution.AddProject(project);
 			Assert.Same(solution, project.Solution);
 		}
+
+		[Fact]
+		public void DefinesListSymbolsAddedAfterTheyWereRead()
+		{
+			ProjectElement project = new ProjectElement("App", "/src/App/App.csproj");
+			project.SetDefinesCore(new[] { "DEBUG" });
+			Assert.Equal(new[] { "DEBUG" }, project.Defines);
+
+			project.SetDefinesCore(new[] { "TRACE" });
+			Assert.Equal(new[] { "DEBUG", "TRACE" }, project.Defines);
+		}
 	}
 }
