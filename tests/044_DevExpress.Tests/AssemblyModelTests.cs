@@ -13,6 +13,12 @@ namespace DevExpress.CodeRush.StructuralParser.Tests.AssemblyModelSample {
 		public override void Run() { }
 		public void Stop(int code) { }
 	}
+	public interface IMarkedChild : IMarked { }
+	public interface IMarked { }
+	public interface IClosable {
+		void Close();
+	}
+	public interface IMarkedClosable : IMarkedChild, IMarked, IClosable { }
 }
 
 namespace DevExpress.CodeRush.StructuralParser.Tests {
@@ -42,6 +48,19 @@ namespace DevExpress.CodeRush.StructuralParser.Tests {
 			IPrimitiveExpression message = attribute.Arguments[0] as IPrimitiveExpression;
 			Assert.NotNull(message);
 			Assert.Equal("sample", message.Value);
+		}
+
+		[Fact]
+		public void FindMemberSearchesEveryBaseInterface() {
+			Type sample = typeof(AssemblyModelSample.IMarkedClosable);
+			MetaDataAssemblyModel model = new MetaDataAssemblyModel(new AssemblyReference(sample.Assembly.Location));
+			model.Load();
+
+			ITypeElement type = model.FindElementByFullName(sample.FullName, true) as ITypeElement;
+			Assert.NotNull(type);
+			IMemberElement close = LiteModelUtils.FindMember(type, "Close", new ElementTypeFilter(LanguageElementType.Method), true);
+			Assert.NotNull(close);
+			Assert.Equal(typeof(AssemblyModelSample.IClosable).FullName, close.ParentType.FullName);
 		}
 	}
 }
