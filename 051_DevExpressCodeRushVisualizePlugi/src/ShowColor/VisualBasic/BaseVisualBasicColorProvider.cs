@@ -24,9 +24,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic {
 			nodeToReplace = memberAccess;
 			if (nodeToReplace == null)
 				nodeToReplace = node;
-			// Climbs at most two levels so a call or a longer dotted chain built on the color
-			// reference is replaced as a whole.
-			if (nodeToReplace.Parent is InvocationExpressionSyntax || nodeToReplace.Parent is MemberAccessExpressionSyntax) {
+			// Climbs to the call made by the color reference, such as Color.FromArgb(...), so it is
+			// replaced as a whole; a member used on the color, as in Color.Red.ToArgb(), stays.
+			if (nodeToReplace.Parent is InvocationExpressionSyntax) {
 				nodeToReplace = nodeToReplace.Parent;
 				if (nodeToReplace.Parent is InvocationExpressionSyntax)
 					nodeToReplace = nodeToReplace.Parent;
