@@ -142,10 +142,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
             if (oldNode == memberName)
                 oldMember = parentMemberAccess.Expression;
 
-            // The replaced expression grows by up to two levels: a trailing invocation or member
-            // access, plus an invocation after that. For "Brushes.Red.Clone()" the whole call is
-            // replaced.
-            if (oldExpressionRoot.Parent is InvocationExpressionSyntax || oldExpressionRoot.Parent is MemberAccessExpressionSyntax) {
+            // The replaced expression grows by up to two invocation levels. A member used on the
+            // brush stays: in "Brushes.Red.Clone()" only "Brushes.Red" is replaced.
+            if (oldExpressionRoot.Parent is InvocationExpressionSyntax) {
                 oldExpressionRoot = oldExpressionRoot.Parent;
                 if (oldExpressionRoot.Parent is InvocationExpressionSyntax)
                     oldExpressionRoot = oldExpressionRoot.Parent;
