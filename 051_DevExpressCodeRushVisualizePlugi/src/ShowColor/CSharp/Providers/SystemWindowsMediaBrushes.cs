@@ -169,9 +169,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
                 prefix = memberAccess.Expression;
 
 
-            // Climbs over one enclosing member access and then one invocation, so a call such as
-            // Brushes.Red.Clone() is replaced as a whole.
-            if (replaceableColorReference.Parent is InvocationExpressionSyntax || replaceableColorReference.Parent is MemberAccessExpressionSyntax) {
+            // Climbs over up to two invocations. A member used on the brush stays: in
+            // Brushes.Red.Clone() only Brushes.Red is replaced.
+            if (replaceableColorReference.Parent is InvocationExpressionSyntax) {
                 replaceableColorReference = replaceableColorReference.Parent;
                 if (replaceableColorReference.Parent is InvocationExpressionSyntax)
                     replaceableColorReference = replaceableColorReference.Parent;
