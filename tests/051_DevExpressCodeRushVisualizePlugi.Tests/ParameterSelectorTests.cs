@@ -50,7 +50,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 		/// runs its work at once); each text it scrolls into view (the picked parameter with its neighbours: the end first,
 		/// then the start) goes to <paramref name="scrolledTo"/>.
 		/// </summary>
-		static IParameterSelectorService StartSelector(string code, string parameterName, List<string> scrolledTo) {
+		static IParameterSelectorService StartSelector(string code, string parameterName, List<string> scrolledTo, int starts = 1) {
 			var workspace = new AdhocWorkspace();
 			Project project = workspace.AddProject(ProjectInfo.Create(ProjectId.CreateNewId(), VersionStamp.Create(), "P", "P", LanguageNames.CSharp,
 				metadataReferences: new[] { MetadataReference.CreateFromFile(typeof(object).Assembly.Location) }));
@@ -87,8 +87,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 			container.ComposeExportedValue<IEditorFeatures>(new EditorFeatures());
 			container.ComposeExportedValue(Mock.Of<IWorkspaceServices>());
 			IParameterSelectorService service = container.GetExportedValue<IParameterSelectorService>();
-			service.Start(new ParameterSelectorContext { View = view.Object, Document = textDocument.Object, Model = model, TargetParameterOrArgument = parameter },
-				new Mock<IParameterSelectorApplier>(MockBehavior.Strict).Object);
+			for (int i = 0; i < starts; i++)
+				service.Start(new ParameterSelectorContext { View = view.Object, Document = textDocument.Object, Model = model, TargetParameterOrArgument = parameter },
+					new Mock<IParameterSelectorApplier>(MockBehavior.Strict).Object);
 			return service;
 		}
 
@@ -121,6 +122,17 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 			// The focus starts on a (the first that may move: not the extension's this), goes to b and round to a again, each shown
 			// with its neighbours whether they may move or not.
 			Assert.Equal(new[] { "int a, int b, int c = 0", "this string s, int a, int b" }, scrolledTo);
+		}
+
+		[Fact]
+		public void StartingTheParameterSelectorAgainReplacesTheOpenOne() {
+			var scrolledTo = new List<string>();
+			IParameterSelectorService service = StartSelector("class C {\n  void M(int a, string b,\n    bool c, double d) { }\n}", "b", scrolledTo, starts: 2);
+			Assert.True(service.IsActive);
+			service.FocusNext();
+
+			// The second selector works as the first did: from b to c, shown with its neighbours.
+			Assert.Equal(new[] { "string b,\n    bool c, double d" }, scrolledTo);
 		}
 	}
 }
