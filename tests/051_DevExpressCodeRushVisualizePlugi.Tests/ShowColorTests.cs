@@ -27,13 +27,13 @@ class Palette {
 }";
 
 		// The active editor document stands for a C# document of an AdhocWorkspace built from the text above.
-		static ITextDocument CreateDocument() {
+		static ITextDocument CreateDocument(string code = Code) {
 			var workspace = new AdhocWorkspace();
 			Project project = workspace.AddProject(ProjectInfo.Create(ProjectId.CreateNewId(), VersionStamp.Create(), "Colors", "Colors", LanguageNames.CSharp,
 				metadataReferences: new[] { typeof(object), typeof(System.Drawing.Color) }.Select(t => MetadataReference.CreateFromFile(t.Assembly.Location))));
-			Document document = workspace.AddDocument(project.Id, "Palette.cs", SourceText.From(Code));
+			Document document = workspace.AddDocument(project.Id, "Palette.cs", SourceText.From(code));
 			var buffer = new Mock<ITextBuffer>();
-			buffer.Setup(b => b.Length).Returns(Code.Length);
+			buffer.Setup(b => b.Length).Returns(code.Length);
 			var textDocument = new Mock<ITextDocument>();
 			textDocument.Setup(d => d.FilePath).Returns("/src/Palette.cs");
 			textDocument.Setup(d => d.TextBuffer).Returns(buffer.Object);
@@ -82,6 +82,18 @@ class Palette {
 			string text = workspace.CurrentSolution.Projects.Single().Documents.Single().GetTextAsync().Result.ToString();
 			Assert.Contains("Color background = Color.Green;", text);
 			Assert.DoesNotContain("Color.Red", text);
+		}
+
+		[Fact]
+		public void APickedColorRewritesOnlyTheColorACallIsMadeOn() {
+			ITextDocument textDocument = CreateDocument("using System.Drawing;\nclass Palette {\n\tint red = Color.Red.ToArgb();\n}");
+			ColorServices services = Compose(textDocument);
+			Workspace workspace = textDocument.GetCodeAnalysisDocument().Project.Solution.Workspace;
+			ColorInfo found = Assert.Single(ColorSearcher.GetColorSearcher("C#").GetAllColors(textDocument));
+
+			services.ChangeColor(found, new ColorDialogResult(new ArgbColor(255, 0, 128, 0), null));
+			string text = workspace.CurrentSolution.Projects.Single().Documents.Single().GetTextAsync().Result.ToString();
+			Assert.Contains("int red = Color.Green.ToArgb();", text);
 		}
 	}
 }
