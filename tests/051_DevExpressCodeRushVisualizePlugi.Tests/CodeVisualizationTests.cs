@@ -143,6 +143,16 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 		}
 
 		[Fact]
+		public void MemberIconsShowAVisualBasicStructuresFieldWithoutAccessAsPublic() {
+			const string code = "Structure S\n  Dim x As Integer\nEnd Structure\nClass C\n  Dim y As Integer\nEnd Class";
+			ITextDocument document = CreateDocument(LanguageNames.VisualBasic, "S.vb", code);
+
+			// Dim declares a public field in a structure and a private one in a class.
+			Assert.Equal(new[] { "Internal_Structure S", "Field x", "Internal_Class C", "Private_Field y" },
+				DescribeIcons(new VisualBasicDecorator(), document, code));
+		}
+
+		[Fact]
 		public void MemberIconsShowEachCSharpMembersKindAndAccess() {
 			const string code = "class A {\n  const int X = 1;\n  protected internal void B() { int local = 0; }\n  public event System.EventHandler C;\n  interface I { void D(); }\n}";
 			ITextDocument document = CreateDocument(LanguageNames.CSharp, "A.cs", code);
