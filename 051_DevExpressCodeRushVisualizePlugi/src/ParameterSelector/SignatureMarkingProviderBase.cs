@@ -66,9 +66,10 @@ namespace DevExpress.CodeRush.VisualizePlugins.ParameterSelector {
             using (Graphics gr = Graphics.FromImage(bm)) {
                 try {
                     gr.Clear(selectedBackColor);
-                    System.Drawing.Pen selectedBorderColorPen = new System.Drawing.Pen(selectedBorderColor, 2);
-                    gr.DrawLine(selectedBorderColorPen, 0, 0, bm.Width, 0);
-                    gr.DrawLine(selectedBorderColorPen, 0, bm.Height, bm.Width, bm.Height);
+                    using (System.Drawing.Pen selectedBorderColorPen = new System.Drawing.Pen(selectedBorderColor, 2)) {
+                        gr.DrawLine(selectedBorderColorPen, 0, 0, bm.Width, 0);
+                        gr.DrawLine(selectedBorderColorPen, 0, bm.Height, bm.Width, bm.Height);
+                    }
                 } catch (System.Exception ex) {
                     Log.SendError(string.Format("ParamReorder animation : Exception occured while painting selection. Exception: {0}", ex.Message));
                 }
