@@ -151,10 +151,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
             // dot, so SystemColors.Window keeps "SystemColors" as written.
             if (maExp != null && maExp.Name == colorReference)
                 qualifier = maExp.Expression;
-            // A chained access such as SystemColors.Control.ToArgb() or a call on it is replaced
-            // whole, climbing at most two levels, so the new color is not left with a stale member
-            // or call attached.
-            if (parent.Parent as InvocationExpressionSyntax != null || parent.Parent as MemberAccessExpressionSyntax != null) {
+            // A call on the reference is replaced whole, climbing at most two levels; a member
+            // used on the color, such as SystemColors.Control.ToArgb(), stays.
+            if (parent.Parent as InvocationExpressionSyntax != null) {
                 parent = parent.Parent;
                 if (parent.Parent as InvocationExpressionSyntax != null)
                     parent = parent.Parent;
@@ -183,7 +182,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
             if (!document.TryGetSyntaxRoot(out root))
                 return null;
             SyntaxNode node = root.FindNode(colorInfo.ContainingTypeReferenceSpan, findInsideTrivia: false, getInnermostNodeForTie: false);
-            while (node.Parent is MemberAccessExpressionSyntax) node = node.Parent;
+            while (node.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)node.Parent).Name == node) node = node.Parent;
             var statement = node as ExpressionSyntax;
             // Blocks until the semantic model is ready; the token never cancels.
             var semantic = document.GetSemanticModelAsync(new CancellationToken()).WaitForResult();
