@@ -166,9 +166,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers
 			// produced.
 			var qualifier = maes != null && maes.Name == target ? maes.Expression : null;
 
-			// Widens the replaced range to cover at most two enclosing levels, e.g.
-			// Colors.Red.ToString(), so the whole expression is swapped.
-			if (container.Parent is InvocationExpressionSyntax || container.Parent is MemberAccessExpressionSyntax)
+			// Widens the replaced range to an enclosing invocation, at most two levels; a member
+			// used on the color, e.g. Colors.Red.ToString(), stays.
+			if (container.Parent is InvocationExpressionSyntax)
 			{
 				container = container.Parent;
 				if (container.Parent is InvocationExpressionSyntax)
@@ -231,9 +231,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers
 			SyntaxNode root = result;
 			var target = root.FindNode(colorInfo.ContainingTypeReferenceSpan);
 
-			// Climbs to the outermost member access, so the whole chain is replaced, not just the
-			// last name.
-			while (target.Parent is MemberAccessExpressionSyntax)
+			// Climbs through the member accesses that name the color, so the whole qualified name
+			// is replaced, not just the last name.
+			while (target.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)target.Parent).Name == target)
 			{
 				target = target.Parent;
 			}
