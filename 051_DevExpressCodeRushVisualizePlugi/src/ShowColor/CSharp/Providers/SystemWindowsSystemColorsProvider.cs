@@ -137,8 +137,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers
 			// SystemColors.ControlColor. Otherwise this is null and a bare identifier is produced.
 			var qualifier = maes != null && maes.Name == target ? maes.Expression : null;
 
-			// Widens the replaced range by up to two enclosing invocations or member accesses.
-			if (container.Parent is InvocationExpressionSyntax || container.Parent is MemberAccessExpressionSyntax)
+			// Widens the replaced range by up to two enclosing invocations; a member used on the
+			// color stays.
+			if (container.Parent is InvocationExpressionSyntax)
 			{
 				container = container.Parent;
 				if (container.Parent is InvocationExpressionSyntax)
@@ -176,8 +177,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers
 				return null;
 			SyntaxNode root = result;
 			var target = root.FindNode(colorInfo.ContainingTypeReferenceSpan);
-			// Climbs to the outermost member access, so the full chain is replaced.
-			while (target.Parent is MemberAccessExpressionSyntax)
+			// Climbs through the member accesses that name the color, so the full name is replaced.
+			while (target.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)target.Parent).Name == target)
 			{
 				target = target.Parent;
 			}
