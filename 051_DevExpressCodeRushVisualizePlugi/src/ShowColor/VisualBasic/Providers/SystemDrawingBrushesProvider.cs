@@ -39,7 +39,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers
             // unrelated identifier that happens to be named Red is not treated as a colour.
             if (GetFullName(containingType) != ContainingTypeName)
                 return null;
-            string colorName = expression.Identifier.ValueText;
+            string colorName = iSymbol.Name;
             if (string.IsNullOrEmpty(colorName))
                 return null;
             return GetColorFromName(colorName);
@@ -128,9 +128,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers
                 return root;
             MemberAccessExpressionSyntax memberAccess = identifier.Parent as MemberAccessExpressionSyntax;
             SyntaxNode contextNode = memberAccess as SyntaxNode ?? identifier;
-            // Widens the replaced node to an enclosing invocation or member access, at most two
-            // levels, so the whole call is replaced.
-            if (contextNode.Parent is InvocationExpressionSyntax || contextNode.Parent is MemberAccessExpressionSyntax)
+            // Widens the replaced node to an enclosing invocation, at most two levels, so the whole
+            // call is replaced; a member used on the brush stays.
+            if (contextNode.Parent is InvocationExpressionSyntax)
             {
                 contextNode = contextNode.Parent;
                 if (contextNode.Parent is InvocationExpressionSyntax)
@@ -172,9 +172,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers
             if (!document.TryGetSyntaxRoot(out root))
                 return null;
             SyntaxNode node = root.FindNode(colorInfo.ContainingTypeReferenceSpan);
-            // Climbs to the outermost member access so the whole qualified brush reference, such
-            // as System.Drawing.Brushes.Red, is replaced and not just the identifier.
-            while (node.Parent is MemberAccessExpressionSyntax)
+            // Climbs through the member accesses that name the brush, so the whole qualified brush
+            // reference, such as System.Drawing.Brushes.Red, is replaced and not just the identifier.
+            while (node.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)node.Parent).Name == node)
                 node = node.Parent;
             ExpressionSyntax contextNode = node as ExpressionSyntax;
             SemanticModel semanticModel = document.GetSemanticModelAsync().WaitForResult();
