@@ -41,7 +41,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
            if (GetFullName(memberParentType) != this.ContainingTypeName)
                return null;
 
-           string colorName = expression.Identifier.ValueText;
+           string colorName = symbol.Name;
            if (string.IsNullOrEmpty(colorName))
                return null;
 
