@@ -61,7 +61,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
                 return null;
             }
 
-            string name = expression.Identifier.ValueText;
+            string name = symbol.Name;
             if (string.IsNullOrEmpty(name)) {
                 return null;
             }
