@@ -31,7 +31,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
             // type is ignored.
             if(GetFullName(type) != "System.Windows.Media.Colors")
                 return null;
-            return GetColorFromName(expression.Identifier.ValueText);
+            return GetColorFromName(symbol.Name);
         }
         public ColorInfo VisitIdentifierName(SemanticModel semantic, IdentifierNameSyntax node) {
             var color = Evaluate(semantic, node);
@@ -123,7 +123,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
             SyntaxNode node = root.FindNode(colorInfo.ContainingTypeReferenceSpan, false, false);
             // Walks up through member access so the full qualified expression, for example
             // System.Windows.Media.Colors.Red, is replaced, not only its last name.
-            while(node.Parent is MemberAccessExpressionSyntax) {
+            while(node.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)node.Parent).Name == node) {
                 node = node.Parent;
             }
             var value = node as ExpressionSyntax;
