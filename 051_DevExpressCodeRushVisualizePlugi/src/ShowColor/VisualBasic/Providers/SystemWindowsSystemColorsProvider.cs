@@ -48,9 +48,9 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
 
             if(GetFullName(containingType) != ContainingTypeName)
                 return null;
-            // ValueText is used so that an escaped identifier such as [Name] still matches the
-            // property name.
-            string colorName = expression.Identifier.ValueText;
+            // The symbol's name is used, so an escaped identifier such as [Name] or one written in
+            // another case still matches the property name.
+            string colorName = symbol.Name;
             if(string.IsNullOrEmpty(colorName))
                 return null;
             return GetColorFromName(colorName);
@@ -165,7 +165,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
             if (!document.TryGetSyntaxRoot(out root))
                 return null;
             SyntaxNode node = root.FindNode(colorInfo.ContainingTypeReferenceSpan);
-            while (node.Parent is MemberAccessExpressionSyntax)
+            while (node.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)node.Parent).Name == node)
                 node = node.Parent;
             ExpressionSyntax replaceNode = node as ExpressionSyntax;
 
