@@ -187,7 +187,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
             // Brushes expression that gets replaced.
             SyntaxNode node = root.FindNode(colorInfo.ContainingTypeReferenceSpan);
             // Update node to the expression syntax, i.e. remove the name at the end
-            while (node.Parent is MemberAccessExpressionSyntax) {
+            while (node.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)node.Parent).Name == node) {
                 node = node.Parent;
             }
 
