@@ -91,6 +91,15 @@ namespace DevExpress.CodeRush.VisualizePlugins.Tests {
 			Assert.Equal(new[] { "Class Outside Class C", "Method Outside Sub M(a As Integer)", "If Outside If a > 0 Then" }, found);
 		}
 
+		[Fact]
+		public void StructuralHighlightingConnectsVisualBasicLoopsThatShareOneNext() {
+			const string code = "Class C\n  Sub M()\n    For i = 1 To 2\n      For Each c In \"ab\"\n        For j = 1 To 2\n    Next j, c, i\n  End Sub\nEnd Class";
+			string[] found = Describe(GetSearcher("Visual Basic"), CreateDocument(LanguageNames.VisualBasic, "C.vb", code), code);
+
+			// The shared Next ends the innermost loop; the loops around it have none of their own.
+			Assert.Equal(new[] { "Class Outside Class C", "Method Outside Sub M()", "For Outside For j = 1 To 2" }, found);
+		}
+
 		// The region searcher the painting service picks for the language, from the engine's composition.
 		static RegionSearcher GetRegionSearcher(string language) {
 			const string ns = "DevExpress.CodeRush.VisualizePlugins.Regions.";
