@@ -62,16 +62,18 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
             ArgbColor color;
             // The table is built once from SystemColors on first use and shared by all instances;
             // later changes to system colors do not refresh it.
-            if (_NamedColors == null) {
-                _NamedColors = new Dictionary<string, ArgbColor>();
+            Dictionary<string, ArgbColor> namedColors = _NamedColors;
+            if (namedColors == null) {
+                namedColors = new Dictionary<string, ArgbColor>();
                 foreach (var item in GetNamedColors()) {
                     Color value = item.Color;
                     // When two properties share a name the last wins; names are unique on a type,
                     // so each property gives one entry.
-                    _NamedColors[item.Name] = new ArgbColor(value.A, value.R, value.G, value.B);
+                    namedColors[item.Name] = new ArgbColor(value.A, value.R, value.G, value.B);
                 }
+                _NamedColors = namedColors;
             }
-            if (_NamedColors.TryGetValue(colorName, out color))
+            if (namedColors.TryGetValue(colorName, out color))
                 return color;
             return null;
         }
