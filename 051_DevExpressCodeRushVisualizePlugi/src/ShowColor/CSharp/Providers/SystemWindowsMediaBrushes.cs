@@ -58,16 +58,18 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
         }
 
         ArgbColor GetColorFromName(string colorName) {
-            if (_NamedColors == null) {
-                _NamedColors = new Dictionary<string, ArgbColor>();
+            Dictionary<string, ArgbColor> namedColors = _NamedColors;
+            if (namedColors == null) {
+                namedColors = new Dictionary<string, ArgbColor>();
                 foreach (var item in GetNamedColors()) {
                     var color = item.Color;
-                    _NamedColors[item.Name] = new ArgbColor(color.A, color.R, color.G, color.B);
+                    namedColors[item.Name] = new ArgbColor(color.A, color.R, color.G, color.B);
                 }
+                _NamedColors = namedColors;
             }
 
             ArgbColor argbColor;
-            if (_NamedColors.TryGetValue(colorName, out argbColor))
+            if (namedColors.TryGetValue(colorName, out argbColor))
                 return argbColor;
 
             return null;
