@@ -49,17 +49,19 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers
         {
             // The map is built once, on first use, and shared by all instances. Later duplicate
             // names overwrite earlier ones.
-            if (_NamedColors == null)
+            Dictionary<string, ArgbColor> namedColors = _NamedColors;
+            if (namedColors == null)
             {
-                _NamedColors = new Dictionary<string, ArgbColor>();
+                namedColors = new Dictionary<string, ArgbColor>();
                 foreach (NamedColorInfo nameColor in GetNamedColors())
                 {
                     ArgbColor color = nameColor.Color;
-                    _NamedColors[nameColor.Name] = color;
+                    namedColors[nameColor.Name] = color;
                 }
+                _NamedColors = namedColors;
             }
             ArgbColor result;
-            if (_NamedColors.TryGetValue(colorName, out result))
+            if (namedColors.TryGetValue(colorName, out result))
                 return result;
             return null;
         }
