@@ -50,16 +50,18 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
 
        private ArgbColor GetColorFromName(string colorName) {
            ArgbColor color;
-           if (_NamedColors == null) {
-               _NamedColors = new Dictionary<string, ArgbColor>();
+           Dictionary<string, ArgbColor> namedColors = _NamedColors;
+           if (namedColors == null) {
+               namedColors = new Dictionary<string, ArgbColor>();
                foreach (NamedColorInfo namedColor in GetNamedColors()) {
                    ArgbColor newColor = namedColor.Color;
                    // The indexer is used rather than Add, so a KnownColor value name that appears
                    // more than once overwrites the earlier entry instead of throwing.
-                   _NamedColors[namedColor.Name] = newColor;
+                   namedColors[namedColor.Name] = newColor;
                }
+               _NamedColors = namedColors;
            }
-           if (_NamedColors.TryGetValue(colorName, out color))
+           if (namedColors.TryGetValue(colorName, out color))
                return color;
            return null;
        }
