@@ -74,21 +74,23 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
         // Gets a named color from a name
         private ArgbColor GetColorFromName(string colorName) {
             // Initialize the cache if needed
-            if (_NamedColors == null) {            
+            Dictionary<string, ArgbColor> namedColors = _NamedColors;
+            if (namedColors == null) {            
                 // The cache is filled on first use and shared by all instances; the values are
                 // whatever SystemColors reported at that moment.
-                _NamedColors = new Dictionary<string, ArgbColor>();
+                namedColors = new Dictionary<string, ArgbColor>();
                 foreach (var info in GetNamedColors()) {
                     ArgbColor color = info.Color;
                     // Indexer assignment rather than Add, so a repeated name overwrites instead of
                     // throwing.
-                    _NamedColors[info.Name] = color;
+                    namedColors[info.Name] = color;
                 }
+                _NamedColors = namedColors;
             }
 
             // Try to get the color
             ArgbColor returnValue = null;
-            if (_NamedColors.TryGetValue(colorName, out returnValue)) {
+            if (namedColors.TryGetValue(colorName, out returnValue)) {
                 return returnValue;
             }
 
