@@ -57,19 +57,21 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.VisualBasic.Providers {
         // Gets a named color from a name
         private ArgbColor GetColorFromName(string colorName) {
             // Initialize the cache if needed
-            if (_NamedColors == null) {
+            Dictionary<string, ArgbColor> namedColors = _NamedColors;
+            if (namedColors == null) {
                 // Filled on first use and shared by all instances; the brush colors read at that
                 // point are kept for the process lifetime.
-                _NamedColors = new Dictionary<string, ArgbColor>();
+                namedColors = new Dictionary<string, ArgbColor>();
                 foreach (var info in GetNamedColors()) {
                     ArgbColor color = info.Color;
-                    _NamedColors[info.Name] = color;
+                    namedColors[info.Name] = color;
                 }
+                _NamedColors = namedColors;
             }
 
             // Try to get the color
             ArgbColor returnValue = null;
-            if (_NamedColors.TryGetValue(colorName, out returnValue)) {
+            if (namedColors.TryGetValue(colorName, out returnValue)) {
                 return returnValue;
             }
 
