@@ -610,8 +610,10 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				return;
 			int index = 0;
 			foreach (IParameterSignature parameter in parameters) {
-				if (parameter.Type == null)
+				if (parameter.Type == null) {
+					index++;
 					continue;
+				}
 				if (parameter.Type.FullName == STR_PropertyMetadata) {
 					PreparePropertyMetadata(dependencyInfo, arguments[index], cache);
 					break;
@@ -633,8 +635,10 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				return;
 			int index = 0;
 			foreach (IParameterInfo parameter in parameters) {
-				if (parameter.Type == null)
+				if (parameter.Type == null) {
+					index++;
 					continue;
+				}
 				// The scan stops at the first PropertyMetadata parameter, and the default value is
 				// then taken from inside the metadata constructor call.
 				if (parameter.Type.FullName == STR_PropertyMetadata) {
