@@ -206,6 +206,52 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 				Directory.Delete(folder, true);
 			}
 		}
+
+		[Fact]
+		public void AResourceAddedToAProjectInASolutionFolderRunsItsGenerator() {
+			string folder = Path.Combine(Path.GetTempPath(), "resources-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try {
+				string resx = Path.Combine(folder, "Resources.resx");
+				using (var writer = new System.Resources.ResXResourceWriter(resx))
+					writer.AddResource("Title", "Orders");
+				Microsoft.CodeAnalysis.Project project = new Microsoft.CodeAnalysis.AdhocWorkspace().AddProject("Shop", Microsoft.CodeAnalysis.LanguageNames.CSharp);
+
+				// The IDE's project "Shop", which holds the resource file, in the solution folder "Source".
+				var customTool = new Mock<EnvDTE.Property>();
+				customTool.SetupProperty(p => p.Value);
+				var item = new Mock<EnvDTE.ProjectItem>();
+				item.Setup(i => i.get_FileNames(0)).Returns(resx);
+				item.Setup(i => i.Properties.Item("CustomTool")).Returns(customTool.Object);
+				var items = new Mock<EnvDTE.ProjectItems>();
+				items.Setup(i => i.GetEnumerator()).Returns(() => Items(item.Object).GetEnumerator());
+				var ideProject = new Mock<EnvDTE.Project>();
+				ideProject.Setup(p => p.Name).Returns("Shop");
+				ideProject.Setup(p => p.FileName).Returns(Path.Combine(folder, "Shop.csproj"));
+				ideProject.Setup(p => p.ProjectItems).Returns(items.Object);
+				var folderItem = new Mock<EnvDTE.ProjectItem>();
+				folderItem.Setup(i => i.SubProject).Returns(ideProject.Object);
+				var folderItems = new Mock<EnvDTE.ProjectItems>();
+				folderItems.Setup(i => i.GetEnumerator()).Returns(() => Items(folderItem.Object).GetEnumerator());
+				var solutionFolder = new Mock<EnvDTE.Project>();
+				solutionFolder.Setup(p => p.Name).Returns("Source");
+				solutionFolder.Setup(p => p.FileName).Returns(string.Empty);
+				solutionFolder.Setup(p => p.ProjectItems).Returns(folderItems.Object);
+				var projects = new Mock<EnvDTE.Projects>();
+				projects.Setup(p => p.GetEnumerator()).Returns(() => Items(solutionFolder.Object).GetEnumerator());
+				var dte = new Mock<EnvDTE80.DTE2>();
+				dte.Setup(d => d.Solution.Projects).Returns(projects.Object);
+				var services = new Mock<IVsServices>();
+				services.Setup(s => s.DTE).Returns(dte.Object);
+				var helper = Compose<DevExpress.CodeAnalysis.Resources.IResourcesProjectHelper>("DevExpress.CodeAnalysis.Resources.ResourceProjectHelper", services.Object, new Mock<ITextDocumentServices>().Object);
+				var resources = Compose<DevExpress.CodeAnalysis.Resources.IResourceServices>("Services.ResourceServices", helper, new Mock<DevExpress.CodeAnalysis.Undo.IRefactoringUndoUnitFactory>().Object);
+
+				Assert.True(resources.AddResource("Caption", "Order list", resx, project));
+				Assert.Equal("ResXFileCodeGenerator", customTool.Object.Value);
+			} finally {
+				Directory.Delete(folder, true);
+			}
+		}
 	
 		delegate void NextHierarchy(uint count, IVsHierarchy[] hierarchies, out uint fetched);
 
