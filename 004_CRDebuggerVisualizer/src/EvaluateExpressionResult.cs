@@ -142,8 +142,9 @@ namespace CR_DebuggerVisualizer
         {
             get
             {
-                // Value is this object, so only the error and exception flags decide the result.
-                return !IsError && !EvaluationThrewException && Value != null;
+                // Errors and thrown exceptions count as having no value, and so does a result
+                // without value text.
+                return !IsError && !EvaluationThrewException && _Value != null;
             }
         }
 
