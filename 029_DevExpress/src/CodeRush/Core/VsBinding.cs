@@ -104,7 +104,7 @@ namespace DevExpress.CodeRush.Core
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return CommandName == null ? 0 : CommandName.GetHashCode();
         }
 
         public string Binding { get { return _Binding; } }
