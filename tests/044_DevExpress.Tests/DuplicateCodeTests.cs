@@ -31,5 +31,33 @@ namespace StructuralParser.Tests
 				(top, bottom) => "return 1;\nCall();\nreturn 2;\n").ToArray();
 			Assert.Equal(new[] { new SourceRange(1, 1, 2, 1), new SourceRange(3, 1, 4, 1) }, ranges);
 		}
+
+		static DuplicateCodeVector ReturnVector(ElementTypeDuplicateCodeSettings settings, int line)
+		{
+			Return node = new Return();
+			node.SetRange(line, 1, line, 10);
+			DuplicateCodeVector vector = settings.CreateVector();
+			vector.AddNode(node);
+			vector.SetValueByKey(LanguageElementType.BinaryOperatorExpression, 12);
+			return vector;
+		}
+
+		[Fact]
+		public void ZeroClusterDistance_GroupsEqualVectorsAboveFirstGroupSize()
+		{
+			ElementTypeDuplicateCodeSettings settings = new ElementTypeDuplicateCodeSettings();
+			settings.RelevantNodeTypes = new DefaultRelevantNodeTypes();
+			settings.ClusterDistance = 0;
+			DuplicateCodeVector first = ReturnVector(settings, 1);
+			DuplicateCodeVector second = ReturnVector(settings, 5);
+			DuplicateCodeVectorList vectors = new DuplicateCodeVectorList();
+			vectors.AddVector(first);
+			vectors.AddVector(second);
+
+			DuplicateCodeVectorList duplicates = vectors.GetDuplicateVectors(first, settings);
+
+			Assert.NotNull(duplicates);
+			Assert.Equal(new[] { first, second }, duplicates.Vectors);
+		}
 	}
 }
