@@ -186,7 +186,7 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor.CSharp.Providers {
 
             TextSpan referenceSpan = colorInfo.ContainingTypeReferenceSpan;
             var oldNode = root.FindNode(referenceSpan);
-            while (oldNode.Parent is MemberAccessExpressionSyntax)
+            while (oldNode.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)oldNode.Parent).Name == oldNode)
                 oldNode = oldNode.Parent;
 
             var oldMemberAccess = oldNode as MemberAccessExpressionSyntax;
