@@ -107,19 +107,20 @@ namespace DevExpress.CodeRush.Core
                 return;
             // Only names already cached are touched. A new proxy resets the entry to null, so the
             // next Find rebuilds it and converts the proxy.
-            if (extensionCache.ContainsKey(name))
-            {
-                if (value.IsProxy())
-                    extensionCache[name] = null;
-                else
+            lock (extensionCache)
+                if (extensionCache.ContainsKey(name))
                 {
-                    PlugInExtensionCollection coll = extensionCache[name];
-                    if (coll == null)
-                        coll = new PlugInExtensionCollection(name);
-                    if (!coll.Contains(value))
-                        coll.AddInternal(value);
+                    if (value.IsProxy())
+                        extensionCache[name] = null;
+                    else
+                    {
+                        PlugInExtensionCollection coll = extensionCache[name];
+                        if (coll == null)
+                            coll = new PlugInExtensionCollection(name);
+                        if (!coll.Contains(value))
+                            coll.AddInternal(value);
+                    }
                 }
-            }
         }
         internal bool Contains(string name)
         {
@@ -159,7 +160,8 @@ namespace DevExpress.CodeRush.Core
             {
                 List.Remove(ext);
                 if (extensionCache != null)
-                    extensionCache.Remove(value.Name);
+                    lock (extensionCache)
+                        extensionCache.Remove(value.Name);
             }
         }
         public PlugInExtension[] ToArray()
@@ -176,12 +178,15 @@ namespace DevExpress.CodeRush.Core
             if (extensionCache == null)
                 extensionCache = new Dictionary<string, PlugInExtensionCollection>();
             PlugInExtensionCollection c = null;
-            if (extensionCache.ContainsKey(name))
-                c = extensionCache[name];
-            if (c == null)
+            lock (extensionCache)
             {
-                c = new PlugInExtensionCollection(name);
-                extensionCache[name] = c;
+                if (extensionCache.ContainsKey(name))
+                    c = extensionCache[name];
+                if (c == null)
+                {
+                    c = new PlugInExtensionCollection(name);
+                    extensionCache[name] = c;
+                }
             }
             for (int i = 0; i < coll.Count; i++)
             {
@@ -193,9 +198,12 @@ namespace DevExpress.CodeRush.Core
 
         private PlugInExtensionCollection GetFormPluginExtensionsFromCache(string name)
         {
-            if (string.IsNullOrEmpty(name) || extensionCache == null || !extensionCache.ContainsKey(name))
+            if (string.IsNullOrEmpty(name) || extensionCache == null)
                 return null;
-            return extensionCache[name];
+            PlugInExtensionCollection c;
+            lock (extensionCache)
+                extensionCache.TryGetValue(name, out c);
+            return c;
         }
         #endregion
 
