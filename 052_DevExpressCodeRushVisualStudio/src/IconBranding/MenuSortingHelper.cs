@@ -222,7 +222,7 @@ namespace DevExpress.CodeRush.VisualStudio.IconBranding
             if (provider?.GetType() == null)
                 return false;
 
-            return CodeRushCodeActionAttribute.GetAttribute(suggestedAction.GetType()) != null;
+            return CodeRushCodeActionAttribute.GetAttribute(provider.GetType()) != null;
         }
 
         static IEnumerable<ActionInfo> GetConflictedItems(MenuSortingContainer container)
