@@ -181,10 +181,10 @@ namespace DevExpress.CodeRush.VisualStudio.IconBranding{
             ILightBulbSession lightBulbSession = null;
 			IQuickInfoSession quickWindowControl = null;
 			// Stops early only when both kinds of session have been found. Otherwise each variable
-			// ends up holding the cast of the last session in the collection.
+			// holds the first session of its kind in the collection, or null if there is none.
 			foreach (var session in collection) {
-				quickWindowControl = session as IQuickInfoSession;
-                lightBulbSession = session as ILightBulbSession;
+				quickWindowControl = quickWindowControl ?? (session as IQuickInfoSession);
+                lightBulbSession = lightBulbSession ?? (session as ILightBulbSession);
                 if (lightBulbSession != null && quickWindowControl != null)
                     break;
             }
