@@ -75,6 +75,19 @@ namespace DevExpress.CodeRush.VisualStudio.LineTransformations {
             }
         }
 
+        void RemoveViewAnimations(object view) {
+            CRTextView crView = view as CRTextView;
+            if (crView == null)
+                return;
+
+            Dictionary<object, WpfTextViewVerticalAnimation> viewAnimations;
+            if (!this.animations.TryGetValue(crView, out viewAnimations))
+                return;
+            foreach (WpfTextViewVerticalAnimation animation in viewAnimations.Values)
+                animation.Dispose();
+            this.animations.Remove(crView);
+        }
+
         void IStartable.Start() {
         }
 
@@ -94,6 +107,7 @@ namespace DevExpress.CodeRush.VisualStudio.LineTransformations {
 
                 return textView.Properties.GetOrCreateSingletonProperty(
                     () => {
+                        textView.Closed += (sender, e) => RemoveViewAnimations(crView);
                         return new WpfTextViewLineTransformSource(crView);
                     });
             }
