@@ -133,14 +133,14 @@ namespace DevExpress.CodeRush.VisualStudio.Menus
     [Flags]
     public enum BarProtection
     {
-        Unknown,
-        NoChangeDock,
-        NoChangeVisible,
-        NoCustomize,
-        NoHorizontalDock,
-        NoMove,
-        NoProtection,
-        NoResize,
-        NoVerticalDock
+        Unknown = 0,
+        NoChangeDock = 1,
+        NoChangeVisible = 2,
+        NoCustomize = 4,
+        NoHorizontalDock = 8,
+        NoMove = 16,
+        NoProtection = 32,
+        NoResize = 64,
+        NoVerticalDock = 128
     }
 }
