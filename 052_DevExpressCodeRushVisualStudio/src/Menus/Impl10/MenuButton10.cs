@@ -86,9 +86,10 @@ namespace DevExpress.CodeRush.VisualStudio.Menus.Impl10
         private Bitmap GetBitmapFromIPictureDisp(stdole.IPictureDisp pic)
         {
             Bitmap b = null;
+            if (pic == null) return b;
             if (pic.Type == 1)
-                b = Bitmap.FromHbitmap(new IntPtr(pic.Handle),
-                  new IntPtr(pic.hPal)).Clone() as Bitmap;
+                using (Bitmap hb = Bitmap.FromHbitmap(new IntPtr(pic.Handle), new IntPtr(pic.hPal)))
+                    b = hb.Clone() as Bitmap;
             else if (pic.Type == 3)
                 b = Icon.FromHandle(new IntPtr(pic.Handle)).ToBitmap();
             return b;
@@ -151,6 +152,7 @@ namespace DevExpress.CodeRush.VisualStudio.Menus.Impl10
                 }
             }
             Button.Picture = DevExpress.CodeRush.Win32.NativeMethods.OleCreatePictureIndirect(b) as stdole.StdPicture;
+            b.Dispose();
         }
         #endregion
         internal void OnClick(MenuButtonClickEventArgs e)
