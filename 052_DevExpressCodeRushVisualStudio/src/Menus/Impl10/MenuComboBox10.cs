@@ -131,9 +131,9 @@ namespace DevExpress.CodeRush.VisualStudio.Menus.Impl10
             }
             set
             {
-                // The drop-down size is written only for built-in controls of combo or
+                // The drop-down size is written only for custom controls of combo or
                 // auto-complete type; for any other control the assignment is silently ignored.
-                if (BuiltIn)
+                if (!BuiltIn)
                     if (Type == ControlType.ComboBox || Type == ControlType.AutoCompleteCombo)
                         ComboBox.DropDownLines = value;
             }
@@ -147,7 +147,7 @@ namespace DevExpress.CodeRush.VisualStudio.Menus.Impl10
             }
             set
             {
-                if (BuiltIn)
+                if (!BuiltIn)
                     if (Type == ControlType.ComboBox || Type == ControlType.AutoCompleteCombo)
                         ComboBox.DropDownWidth = value;
             }
