@@ -288,7 +288,7 @@ namespace DevExpress.CodeRush.VisualStudio.Menus.Impl10
                 catch (Exception ex)
                 {
                     DevExpress.CodeRush.Platform.Diagnostics.Log.SendException(
-                        string.Format("Could not retrieve command for MenuControl (group = {0}, id = {1})", group, ID), ex);
+                        string.Format("Could not retrieve command for MenuControl (group = {0}, id = {1})", group, id), ex);
                     return null;
                 }
             }
