@@ -218,8 +218,9 @@ namespace DevExpress.CodeRush.VisualStudio.Menus.Impl10
                         if (button != null && !string.IsNullOrEmpty(button.Caption))
                         {
                             ClickWrapper clicks = new ClickWrapper(button);
-                            // Add throws when two buttons in the same popup share a caption.
-                            storedHandlers.Add(button.Caption, clicks);
+                            // The first saved button wins when two buttons in the same popup share a caption.
+                            if (!storedHandlers.ContainsKey(button.Caption))
+                                storedHandlers.Add(button.Caption, clicks);
                             ((MenuManager10)MenuManager.ActiveManager).RemoveTheObject(button);
                         }
                     }
