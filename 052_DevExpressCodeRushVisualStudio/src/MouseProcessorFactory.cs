@@ -13,9 +13,11 @@ namespace DevExpress.CodeRush.VisualStudio
     public class MouseProcessor : MouseProcessorBase
     {
         readonly IVSEvents vsEvents;
-        public MouseProcessor(IVSEvents vsEvents)
+        readonly IWpfTextView textView;
+        public MouseProcessor(IVSEvents vsEvents, IWpfTextView textView)
         {
             this.vsEvents = vsEvents;
+            this.textView = textView;
         }
         private IWpfTextView GetActiveTextView()
         {
@@ -25,9 +27,9 @@ namespace DevExpress.CodeRush.VisualStudio
 
         private EditorMouseEventArgs GetEditorMouseEventArgs(System.Windows.Input.MouseEventArgs e)
         {
-            // Uses the active view from the services singleton, not the view this processor was
-            // created for.
-            IWpfTextView view = GetActiveTextView();
+            // Uses the view this processor was created for, or the active view from the services
+            // singleton when none was given.
+            IWpfTextView view = textView ?? GetActiveTextView();
             // Returns null when there is no service or no active view. The callers then raise
             // nothing and never cancel.
             if (view == null)
@@ -97,7 +99,7 @@ namespace DevExpress.CodeRush.VisualStudio
         public IMouseProcessor GetAssociatedProcessor(IWpfTextView wpfTextView)
         {
             // Creates a new processor for each view, all sharing the imported event hub.
-            return new MouseProcessor(VSEvents);
+            return new MouseProcessor(VSEvents, wpfTextView);
         }
     }
 }
