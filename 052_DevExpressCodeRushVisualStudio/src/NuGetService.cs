@@ -95,7 +95,7 @@ namespace DevExpress.CodeRush.VisualStudio {
         }
         /// <summary>
         /// Blocks until NuGet reports this package as installed, or for at most 10000 ms (10
-        /// seconds). On timeout it returns quietly and the handler stays subscribed.
+        /// seconds). On timeout it returns quietly and the handler is unsubscribed.
         /// </summary>
         public void InstallPackage(string id, EnvDTE.Project dteProj) {
             using(var evnt = new System.Threading.AutoResetEvent(false)) {
@@ -117,8 +117,13 @@ namespace DevExpress.CodeRush.VisualStudio {
                 // Subscribed before the install starts so a completion raised during
                 // InstallPackage is not missed.
                 VsPackageInstallerEvents.PackageInstalled += handler;
-                VsPackageInstaller.InstallPackage(null, dteProj, id, null, false);
-                evnt.WaitOne(10000);
+                try {
+                    VsPackageInstaller.InstallPackage(null, dteProj, id, null, false);
+                    evnt.WaitOne(10000);
+                }
+                finally {
+                    VsPackageInstallerEvents.PackageInstalled -= handler;
+                }
             }
         }
 
