@@ -127,7 +127,8 @@ namespace DevExpress.CodeRush.VisualStudio.PackageInstallerUI
 			{
 				if (installPackageTask != null)
 					return;
-				installPackageTask = Task.Run(delegate ()
+				Task task = null;
+				installPackageTask = task = Task.Run(delegate ()
 				{
 					try
 					{
@@ -138,9 +139,12 @@ namespace DevExpress.CodeRush.VisualStudio.PackageInstallerUI
 						// Any missing provider or context gives a null result rather than an
 						// exception.
 						var result = Provider?.InstallPackage(DialogContext?.PackageId, DialogContext?.ProjectFilePath, (OutputLogger)null);
-						// showProgress is read off the UI thread; it is false when the user
-						// cancelled during the install, so a cancelled result is dropped.
-						if (showProgress)
+						// The field no longer refers to this task when the user cancelled during
+						// the install, so a cancelled result is dropped.
+						bool isCurrent;
+						lock (this)
+							isCurrent = installPackageTask == task;
+						if (isCurrent)
 							DialogContext?.SetResult(result, Provider);
 					}
 					catch (Exception ex)
@@ -149,14 +153,20 @@ namespace DevExpress.CodeRush.VisualStudio.PackageInstallerUI
 					}
 					finally
 					{
-						BeginInvoke(delegate ()
-						{
-							ShowProgress = false;
-						});
 						// Clears the field under the same lock so a new install can start only
 						// after this one has finished.
+						bool wasCurrent;
 						lock (this)
-							installPackageTask = null;
+						{
+							wasCurrent = installPackageTask == task;
+							if (wasCurrent)
+								installPackageTask = null;
+						}
+						if (wasCurrent)
+							BeginInvoke(delegate ()
+							{
+								ShowProgress = false;
+							});
 					}
 				});
 			}
