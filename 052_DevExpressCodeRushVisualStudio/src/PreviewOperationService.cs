@@ -57,17 +57,19 @@ namespace DevExpress.CodeRush.VisualStudio {
       var textChanges = await GetTextChanges(oldSolution, newSolution).ConfigureAwait(false);
 
       var type = PreviewFactoryService.GetType() as Type;
-      // First throws InvalidOperationException when the solutions have no changed documents; only
-      // the first change's documents are previewed.
-      var change = textChanges.First();
+      // When the solutions have no changed documents there is no native view; only the first
+      // change's documents are previewed.
+      var change = textChanges.FirstOrDefault();
 
       // The factory is resolved at runtime, so this overload is looked up by signature; GetMethod
       // returns null if none matches.
       var method = type.GetMethod("CreateChangedDocumentPreviewViewAsync",
         new [] { typeof(Document), typeof(Document), typeof(CancellationToken) });
 
-      var previewView = await method.Invoke(PreviewFactoryService,
-        new object[] { change.OldDocument, change.NewDocument, cancellationToken }).ConfigureAwait(false);
+      dynamic previewView = null;
+      if(change != null)
+        previewView = await method.Invoke(PreviewFactoryService,
+          new object[] { change.OldDocument, change.NewDocument, cancellationToken }).ConfigureAwait(false);
 
       PreviewOperationView view = null;
       // Send blocks until the delegate has run, so view is assigned before it is returned, and the
