@@ -106,10 +106,13 @@ namespace DevExpress.CodeRush.VisualStudio.QuickFileNav
             // Passes a null cache so ProcessHierarchy fetches and clears this project's map
             // itself.
             ProcessHierarchy(project as IVsHierarchy, projectName, projectFullName, null, folders);
-            // After cancellation the project entry is left out, so a partly filled cache is not
-            // marked as complete by its project node.
+            // After cancellation the partly filled cache is cleared, so a later build indexes the
+            // project again.
             if (builderTokenSource != null && builderTokenSource.IsCancellationRequested)
+            {
+                projectCache.Clear();
                 return;
+            }
             // The project itself is stored under its full name, so it can be navigated to like a
             // file.
             AddNewProjectFileLocation(projectCache, projectName, projectFullName, projectName, projectFullName);
@@ -426,7 +429,7 @@ namespace DevExpress.CodeRush.VisualStudio.QuickFileNav
                         return;
                     var projectItem = e.ProjectItem;
                     short count = projectItem.FileCount;
-                    for (short index = 0; index < count; index++)
+                    for (short index = 1; index <= count; index++)
                     {
                         string itemPath = projectItem.FileNames[index];
                         projectCache.Remove(itemPath);
