@@ -95,16 +95,16 @@ namespace DevExpress.CodeRush.VisualStudio.Services
             // type or method is not found the result is null, and with several views the first is
             // taken.
             Type type = ReflectionUtils.GetType("Microsoft.CodeAnalysis.EditorFeatures", "Microsoft.CodeAnalysis.Editor.TextBufferAssociatedViewService");
-            var list = type.GetMethod("GetTextViews", BindingFlags.NonPublic | BindingFlags.Static)?.Invoke(null, new object[] { textBuffer }) as IList<IWpfTextView>;
+            var list = type?.GetMethod("GetTextViews", BindingFlags.NonPublic | BindingFlags.Static)?.Invoke(null, new object[] { textBuffer }) as IList<IWpfTextView>;
             if (list == null)
                 return null;
             return list.FirstOrDefault();
         }
         public static void Select(this ITextView textView, TextSpan span, bool isReversed)
         {
-            // The caret is moved to the span end before selecting so that it is the point scrolled
-            // into view.
-            textView.Caret.MoveTo(span.End);
+            // The caret is moved to the selection's active end before selecting so that it is the
+            // point scrolled into view.
+            textView.Caret.MoveTo(isReversed ? span.Start : span.End);
             textView.Selection.Select(span, isReversed);
             textView.Caret.EnsureVisible();
         }
