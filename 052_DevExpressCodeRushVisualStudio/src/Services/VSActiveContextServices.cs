@@ -468,13 +468,12 @@ namespace DevExpress.CodeRush.VisualStudio.Services
             if(wpfTextView == null)
                 return;
             SnapshotPoint current = wpfTextView.Caret.Position.BufferPosition;
-            // The line comes from the buffer's current snapshot, while the caret point may come
-            // from an older snapshot of the view.
-            ITextSnapshotLine line = wpfTextBuffer.CurrentSnapshot.GetLineFromPosition(current.Position);
+            // The line and both parts come from the caret point's own snapshot.
+            ITextSnapshotLine line = current.Snapshot.GetLineFromPosition(current.Position);
             SnapshotSpan prev = new SnapshotSpan(line.Start, current);
             SnapshotSpan next = new SnapshotSpan(current, line.End);
-            leftText = wpfTextBuffer.CurrentSnapshot.GetText(prev.Span);
-            rightText = wpfTextBuffer.CurrentSnapshot.GetText(next.Span);
+            leftText = prev.GetText();
+            rightText = next.GetText();
 
         }
         #endregion
