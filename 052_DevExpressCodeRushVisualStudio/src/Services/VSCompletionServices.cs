@@ -174,7 +174,7 @@ namespace DevExpress.CodeRush.VisualStudio.Services
             }
 
             // An empty filter skips the loop, so it matches any non-empty completion text.
-            if (j >= completionText.Length)
+            if (completionText.Length == 0 || j > completionText.Length)
                 return false;
 
             return true;
