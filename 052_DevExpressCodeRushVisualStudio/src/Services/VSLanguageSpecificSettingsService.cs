@@ -158,7 +158,7 @@ namespace DevExpress.CodeRush.VisualStudio.Services
         }
 
         /// <summary>
-        /// With no service provider this returns Single, while every other failure returns Double.
+        /// Every failure, including a missing service provider, returns Double.
         /// </summary>
         public CodeRush.Services.QuotationMarkStyle GetXamlQuotationMarkStyle()
         {
@@ -166,7 +166,7 @@ namespace DevExpress.CodeRush.VisualStudio.Services
             {
                 var serviceProvider = VsServices.GetVisualStudioServiceProvider();
                 if (serviceProvider == null)
-                    return CodeRush.Services.QuotationMarkStyle.Single;
+                    return CodeRush.Services.QuotationMarkStyle.Double;
 
                 ISettingsManager settingsManager = serviceProvider.GetService(typeof(SVsSettingsPersistenceManager)) as ISettingsManager;
                 if (settingsManager == null)
