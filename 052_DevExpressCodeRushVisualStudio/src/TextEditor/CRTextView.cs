@@ -580,6 +580,8 @@ namespace DevExpress.CodeRush.VisualStudio.TextEditor
             IWpfTextViewLine anchorViewLine;
             if (anchorLine != null && anchorLine.Value >= 0)
             {
+                if (anchorLine.Value >= VisualStudioWpfTextView.TextSnapshot.LineCount)
+                    return;
                 ITextSnapshotLine snapshotLine = VisualStudioWpfTextView.TextSnapshot.GetLineFromLineNumber(anchorLine.Value);
                 if (snapshotLine == null)
                     return;
@@ -1059,6 +1061,8 @@ namespace DevExpress.CodeRush.VisualStudio.TextEditor
             if (PresentationSource.FromDependencyObject(viewElement) == null)
                 return false;
             FrameworkElement hostElement = GetTextViewHostControl();
+            if (hostElement == null)
+                return false;
             Point viewOrigin = viewElement.PointToScreen(new Point(0, 0));
             Point hostOrigin = hostElement.PointToScreen(new Point(0, 0));
             xOffset += viewOrigin.X - hostOrigin.X;
