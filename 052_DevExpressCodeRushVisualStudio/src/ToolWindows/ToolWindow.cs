@@ -340,7 +340,7 @@ namespace DevExpress.CodeRush.VisualStudio.ToolWindows {
         activeWindowFrame.Show();
       }
       foreach (var windowInfo in windowsInfo) {
-        if (windowInfo.IsOnScreen && windowInfo.ToolWindow != null) {
+        if (windowInfo != null && windowInfo.IsOnScreen && windowInfo.ToolWindow != null) {
           windowInfo.ToolWindow.ShowNoActivate();
         }
       }
