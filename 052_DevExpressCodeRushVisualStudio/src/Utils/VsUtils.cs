@@ -298,7 +298,8 @@ namespace DevExpress.CodeRush.VisualStudio.Utils
 				}
 				catch
 				{
-					// do nothing
+					// skip this project
+					continue;
 				}
 				return project; // Found
 			}
