@@ -640,7 +640,7 @@ namespace DevExpress.CodeRush.VisualStudio
 
         public ITextDocument GetTextDocument(IVsTextView vsTextView)
         {
-            ITextBuffer textBuffer = GetWpfTextView(vsTextView).TextBuffer;
+            ITextBuffer textBuffer = GetWpfTextView(vsTextView)?.TextBuffer;
             return GetTextDocument(textBuffer);
         }
         public ITextDocument GetTextDocument(ITextBuffer textBuffer)
