@@ -103,7 +103,7 @@ namespace DevExpress.CodeRush.VisualStudio {
         /// PreProcessMessage.
         /// </summary>
         public bool CanPreProcessMessage(ref Message m) {
-            if (m.Msg >= WM_KEYFIRST && m.Msg <= WM_KEYLAST && textViewHost.HostControl.IsKeyboardFocusWithin)
+            if (m.Msg >= WM_KEYFIRST && m.Msg <= WM_KEYLAST && textViewHost != null && textViewHost.HostControl.IsKeyboardFocusWithin)
                 return true;
             else
                 return false;
@@ -149,13 +149,13 @@ namespace DevExpress.CodeRush.VisualStudio {
         /// error tells the caller to look elsewhere.
         /// </summary>
         int IOleCommandTarget.Exec(ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut) {
-            if (textViewHost.HostControl.IsKeyboardFocusWithin && commandTarget != null)
+            if (textViewHost != null && textViewHost.HostControl.IsKeyboardFocusWithin && commandTarget != null)
                 return commandTarget.Exec(ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut);
             else
                 return (int)tag_OLECMDERR.OLECMDERR_E_FIRST;
         }
         int IOleCommandTarget.QueryStatus(ref Guid pguidCmdGroup, uint cCmds, OLECMD[] prgCmds, IntPtr pCmdText) {
-            if (textViewHost.HostControl.IsKeyboardFocusWithin && commandTarget != null)
+            if (textViewHost != null && textViewHost.HostControl.IsKeyboardFocusWithin && commandTarget != null)
                 return commandTarget.QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText);
             else
                 return (int)tag_OLECMDERR.OLECMDERR_E_FIRST;
