@@ -200,7 +200,9 @@ namespace DevExpress.CodeRush.VisualStudio
                 return null;
             // Returns null for a view that has no stored objects rather than attaching one; use
             // AttachTextViewIfNeeded to create them.
-            return wpfTextView.Properties.GetProperty<TextViewObjects>("TextViewObjects");
+            TextViewObjects textViewObjects;
+            wpfTextView.Properties.TryGetProperty("TextViewObjects", out textViewObjects);
+            return textViewObjects;
         }
         public ITextViewObjects GetTextViewObjects(Microsoft.VisualStudio.TextManager.Interop.IVsTextView vsTextView)
         {
