@@ -34,6 +34,7 @@ namespace DevExpress.CodeRush.VisualStudio.Wrappers {
         /// replaced with the new name so the session sees the edit as the rename.
         /// </summary>
         public void StartRenameSession(Document document, TextSpan textSpan, string newName, CancellationToken cancellationToken) {
+            bool sessionStarted = false;
             BeginInvoke(()=> {
                     if(cancellationToken.IsCancellationRequested)
                         return;
@@ -43,10 +44,14 @@ namespace DevExpress.CodeRush.VisualStudio.Wrappers {
                     if (startInlineSessionMethod == null)
                         return;
                     startInlineSessionMethod.Invoke(InlineRenameService, new object[] { document, textSpan, cancellationToken });
+                    PropertyInfo activeSessionProperty = InlineRenameService.GetType().GetProperty("ActiveSession", BindingFlags.NonPublic | BindingFlags.Instance);
+                    sessionStarted = activeSessionProperty != null && activeSessionProperty.GetValue(InlineRenameService) != null;
                 }
             );
             BeginInvoke(()=> {
                     if(cancellationToken.IsCancellationRequested)
+                        return;
+                    if(!sessionStarted)
                         return;
                     if(ActiveContext == null)
                         return;
