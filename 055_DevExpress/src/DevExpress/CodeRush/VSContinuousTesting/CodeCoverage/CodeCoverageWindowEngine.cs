@@ -84,12 +84,12 @@ namespace DevExpress.CodeRush.VSContinuousTesting.CodeCoverage {
             ShowCodeCoverageWindow();
             if (toolWindow == null)
                 return;
-            // With ConfigureAwait(false), the rest of this method, including
-            // toolWindow.LocateActive, may run on a thread-pool thread.
+            // With ConfigureAwait(false), the rest of this method may run on a thread-pool thread,
+            // so toolWindow.LocateActive is sent to the captured context.
             var method = await GetActiveMethod().ConfigureAwait(false);
             if (method == null)
                 return;
-            toolWindow.LocateActive(method);
+            SynchronizationContext.Send(s => { toolWindow.LocateActive(method); }, null);
         }
 
         async Task<IMethodInfo> GetActiveMethod() {
@@ -111,8 +111,8 @@ namespace DevExpress.CodeRush.VSContinuousTesting.CodeCoverage {
             // precedes their start are skipped.
             return ContinuousTestingEngine.ContinuousTestingService.GetMethodsInDocument(document.FilePath).FirstOrDefault(m => {
                 var methodSpan = m.SequencesSpan;
-                var methodStart = text.Lines.GetPosition(methodSpan.Start);
-                if (text.Lines.GetPosition(methodSpan.End) >= methodStart) {
+                var methodStart = methodSpan.Start;
+                if (methodSpan.End >= methodStart) {
                     var methodTextSpan = GetTextSpan(methodSpan, text);
                     if (span.IntersectsWith(methodTextSpan)) {
                         return true;
