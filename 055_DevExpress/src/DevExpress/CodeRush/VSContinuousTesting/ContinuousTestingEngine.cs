@@ -93,10 +93,11 @@ namespace DevExpress.CodeRush.VSContinuousTesting {
         /// storage.
         /// </summary>
         public void ShouldNotShowWindowHint() {
-            if (!Options.ShowWindowHint)
+            ContinuousTestingOptions currentOptions = Options;
+            if (currentOptions == null || !currentOptions.ShowWindowHint)
                 return;
-            Options.ShowWindowHint = false;
-            OptionsStorage.SaveOptions(Options, "Neutral");
+            currentOptions.ShowWindowHint = false;
+            OptionsStorage.SaveOptions(currentOptions, "Neutral");
         }
     }
 }
