@@ -142,7 +142,7 @@ namespace DevExpress.CodeRush.Debugger {
     protected int OnSessionDestroy(InternalDebuggerProperties properties) {
       if (_Listeners == null)
         return 0;
-      foreach (IInternalDebuggerEventListener listener in _Listeners) {
+      foreach (IInternalDebuggerEventListener listener in _Listeners.ToArray()) {
         int hRes = listener.OnSessionDestroy(properties);
         if (HResult.Failed(hRes))
           return hRes;
