@@ -135,7 +135,7 @@ namespace DevExpress.CodeRush.VSCore {
   /// </summary>
   public class DXInfoProvider : DevExpress.CodeRush.Common.IDXInfoProvider {
     VsInstalledExtension GetExtension(string product) {
-      return DevExpress.CodeRush.VSCore.Manager.ExtensionManager.GetExtension("ZenmeRix");
+      return DevExpress.CodeRush.VSCore.Manager.ExtensionManager.GetExtension(product);
     }
     /// <summary>
     /// Returns an empty string unless both the major and minor versions match the installed
