@@ -202,7 +202,10 @@ namespace DevExpress.CodeRush.VSCore {
         /// returned.
         /// </summary>
         public VsInstalledExtension GetExtension(string product) {
-            foreach (var ext in EnabledExtensions) {
+            IEnumerable<VsInstalledExtension> enabled = EnabledExtensions;
+            if (enabled == null)
+                return null;
+            foreach (var ext in enabled) {
                 if (ext.Name == product)
                     return ext;
             }
