@@ -781,7 +781,8 @@ namespace DevExpress.CodeRush.VSCore {
 			assemblyName.CultureInfo = currentAssemblyName.CultureInfo;
 			assemblyName.SetPublicKey(currentAssemblyName.GetPublicKey());
 			vsImageTheming = LoadAndCreateObject(assemblyName, typeName) as VSImageThemingBase;
-			vsImageTheming.Initialize(g_ApplicationObject);
+			if (vsImageTheming != null)
+				vsImageTheming.Initialize(g_ApplicationObject);
 			return vsImageTheming;
 		}
 	}
