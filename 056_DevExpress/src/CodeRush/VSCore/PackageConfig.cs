@@ -66,7 +66,7 @@ namespace DevExpress.CodeRush.VSCore {
             try {
 
                 // The file is known to exist at this point, so OpenOrCreate acts as an open.
-                using (FileStream fs = new FileStream(fileName, FileMode.OpenOrCreate))
+                using (FileStream fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Read))
                 using (TextReader reader = new StreamReader(fs)) {
                     XmlSerializer ser = new XmlSerializer(typeof(PackageConfig));
                     return ser.Deserialize(reader) as PackageConfig;
