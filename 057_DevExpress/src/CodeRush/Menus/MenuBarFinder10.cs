@@ -29,9 +29,8 @@ namespace DevExpress.CodeRush.Menus {
 		private CommandBars CommandBars { get { return _CommandBars; } }
 
 		protected override MenuBar GetMainMenu() {
-			// A missing "MenuBar" entry or one that is not a MenuBar both yield null through the
-			// as cast.
-			return CommandBars["MenuBar"] as MenuBar;
+			// Resolved by name through the menu manager's wrapped bars, like the other menus.
+			return Manager.Menus.Bars["MenuBar"];
 		}
 
 		protected override MenuBar GetFileMenu() {
