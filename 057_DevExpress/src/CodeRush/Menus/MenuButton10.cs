@@ -64,7 +64,8 @@ namespace DevExpress.CodeRush.Menus {
 			if (pic.Type == 1) {
 				// The result is cloned so the returned Bitmap does not depend on the native
 				// handle.
-				bmp = Image.FromHbitmap(new IntPtr(pic.Handle), new IntPtr(pic.hPal)).Clone() as Bitmap;
+				using (Bitmap source = Image.FromHbitmap(new IntPtr(pic.Handle), new IntPtr(pic.hPal)))
+					bmp = source.Clone() as Bitmap;
 
 			}
 			else if (pic.Type == 3) {
