@@ -73,8 +73,8 @@ namespace DevExpress.CodeRush.Menus {
 		public int DropDownLines {
 			get { return ComboBox.DropDownLines; }
 			set {
-				if (BuiltIn) {
-					// Drop-down lines and width are applied only to built-in combo or drop-down
+				if (!BuiltIn) {
+					// Drop-down lines and width are applied only to non-built-in combo or drop-down
 					// controls; other controls ignore the value silently.
 					if (Type == ControlType.ComboBox || Type == ControlType.Dropdown) {
 						ComboBox.DropDownLines = value;
@@ -85,7 +85,7 @@ namespace DevExpress.CodeRush.Menus {
 		public int DropDownWidth {
 			get { return ComboBox.DropDownWidth; }
 			set {
-				if (BuiltIn) {
+				if (!BuiltIn) {
 					if (Type == ControlType.ComboBox || Type == ControlType.Dropdown) {
 						ComboBox.DropDownWidth = value;
 					}
