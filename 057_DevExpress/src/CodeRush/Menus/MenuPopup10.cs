@@ -110,9 +110,10 @@ namespace DevExpress.CodeRush.Menus
                                 {
                                     // Store click manager for the button
                                     ClickWrapper manager = new ClickWrapper(button);
-                                    // Captions are the keys, so two buttons with one caption in
-                                    // the same bar make Add throw.
-                                    ourHandlers.Add(button.Caption, manager);
+                                    // Captions are the keys; on a duplicate caption in the
+                                    // same bar the first handler found is kept.
+                                    if (!(ourHandlers.ContainsKey(button.Caption)))
+                                        ourHandlers.Add(button.Caption, manager);
                                     // Remove button from the collection
                                     ((MenuManager10)VSCore.Manager.Menus).RemoveTheObject(button);
                                 }
