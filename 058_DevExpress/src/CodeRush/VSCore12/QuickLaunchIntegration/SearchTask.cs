@@ -29,7 +29,7 @@ namespace DevExpress.CodeRush.VSCore12.QuickLaunchIntegration {
             var result = new List<string>();
             IVsSearchToken[] tokens = new IVsSearchToken[20];
             uint count = SearchQuery.GetTokens(20, tokens);
-            for(int i = 0; i < count; i++) {
+            for(int i = 0; i < count && i < tokens.Length; i++) {
                 IVsSearchToken token = tokens[i];
                 if(token != null && !String.IsNullOrEmpty(token.ParsedTokenText))
                     result.Add(token.ParsedTokenText.ToLower());
