@@ -152,6 +152,8 @@ namespace DevExpress.ZenmeRix.VCProjectInfo
 		}
 		string[] GetIncludeDirectories(VCConfiguration vcConfiguration)
 		{
+			if (vcConfiguration == null)
+				return null;
 			VCPlatform platform = vcConfiguration.Platform as VCPlatform;
 			if (platform == null)
 				return null;
