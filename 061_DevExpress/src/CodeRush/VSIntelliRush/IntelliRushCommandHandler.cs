@@ -79,7 +79,8 @@ namespace DevExpress.CodeRush.VSIntelliRush {
         /// </summary>
         void TextView_Closed(object sender, EventArgs e) {
             try {
-                KeyHandler.KeyDown -= KeyHandler_KeyDown;
+                if (KeyHandler != null)
+                    KeyHandler.KeyDown -= KeyHandler_KeyDown;
                 if (textView != null)
                     textView.Closed -= TextView_Closed;
                 textView = null;
