@@ -41,7 +41,8 @@ namespace DevExpress.CodeRush.VSIntelliRush {
 
         IXMLDOMNode GetSnippet(string snippetText) {
             IXMLDOMDocument document = (IXMLDOMDocument)new DOMDocumentClass();
-            document.loadXML(snippetText);
+            if (!document.loadXML(snippetText))
+                return null;
             // InsertSpecificExpansion receives the parent of the root element, which is the
             // document node itself.
             return document.documentElement.parentNode;
