@@ -16,15 +16,18 @@ namespace DevExpress.CodeRush.VSIntelliRush.SmartTag {
 		/// Created lazily and dropped after each save, so a null field means no save is pending.
 		/// </summary>
 		private Timer saveUserDefinedSizeTimer = null;
+		private readonly object saveUserDefinedSizeTimerLock = new object();
 		/// <summary>
 		/// Runs on a thread-pool thread. It unhooks and discards the timer first so the next resize
 		/// starts a fresh one, then saves only when both sizes are positive.
 		/// </summary>
 		private void ehTimerElapsed(object sender, ElapsedEventArgs e) {
 			try {
-				saveUserDefinedSizeTimer.Elapsed -= new ElapsedEventHandler(ehTimerElapsed);
-				saveUserDefinedSizeTimer.Stop();
-				saveUserDefinedSizeTimer = null;
+				lock (saveUserDefinedSizeTimerLock) {
+					saveUserDefinedSizeTimer.Elapsed -= new ElapsedEventHandler(ehTimerElapsed);
+					saveUserDefinedSizeTimer.Stop();
+					saveUserDefinedSizeTimer = null;
+				}
 				if (OptionsContainer == null || OptionsContainer.Options == null)
 					return;
 				if (OptionsContainer.Options.UserDefinedWidth <= 0 || OptionsContainer.Options.UserDefinedHeight <= 0)
@@ -41,12 +44,14 @@ namespace DevExpress.CodeRush.VSIntelliRush.SmartTag {
 		/// options once, 500 ms after the last change.
 		/// </summary>
 		private void StartTimer() {
-			if (saveUserDefinedSizeTimer == null) {
-				saveUserDefinedSizeTimer = new Timer(500);
-				saveUserDefinedSizeTimer.Elapsed += new ElapsedEventHandler(ehTimerElapsed);
+			lock (saveUserDefinedSizeTimerLock) {
+				if (saveUserDefinedSizeTimer == null) {
+					saveUserDefinedSizeTimer = new Timer(500);
+					saveUserDefinedSizeTimer.Elapsed += new ElapsedEventHandler(ehTimerElapsed);
+				}
+				saveUserDefinedSizeTimer.Stop();
+				saveUserDefinedSizeTimer.Start();
 			}
-			saveUserDefinedSizeTimer.Stop();
-			saveUserDefinedSizeTimer.Start();
 		}
 		ScreenHelperBase screenHelper = null;
 		internal ScreenHelperBase ScreenHelper {
