@@ -42,13 +42,13 @@ namespace DevExpress.CodeRush.VSIntelliRush.SmartTag {
 			var txtView = VsServices.GetActiveWpfTextView();
 			if (txtView == null)
 				return options;
-			// The caret is used as a UIElement only to map its own coordinates to screen space;
-			// without that the base options stay.
-			var caret = txtView.Caret as UIElement;
-			if (caret == null)
+			// The text view's visual element maps the caret's viewport coordinates to screen space;
+			// without it the base options stay.
+			var visual = txtView.VisualElement;
+			if (visual == null)
 				return options;
-			var bottomRight = caret.PointToScreen(new Point(txtView.Caret.Right, txtView.Caret.Bottom));
-			var topLeft = caret.PointToScreen(new Point(txtView.Caret.Left, txtView.Caret.Top));
+			var bottomRight = visual.PointToScreen(new Point(txtView.Caret.Right - txtView.ViewportLeft, txtView.Caret.Bottom - txtView.ViewportTop));
+			var topLeft = visual.PointToScreen(new Point(txtView.Caret.Left - txtView.ViewportLeft, txtView.Caret.Top - txtView.ViewportTop));
 			options.TargetRect = new Rect(topLeft.X * WpfHelper.DeviceScaleX, topLeft.Y * WpfHelper.DeviceScaleY,
 				(bottomRight.X - topLeft.X) * WpfHelper.DeviceScaleX, (bottomRight.Y - topLeft.Y) * WpfHelper.DeviceScaleY);
 			options.PlacementMode = PlacementMode.TargetRect;
