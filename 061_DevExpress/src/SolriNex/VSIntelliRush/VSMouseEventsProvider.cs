@@ -32,10 +32,9 @@ namespace DevExpress.CodeRush.VSIntelliRush {
                     if(preprocessMouseWheel == null)
                         return;
                   
-                    // The high word of mouseData holds the wheel delta. Shifting the unsigned
-                    // value gives 0 to 65535, so a negative delta comes out large and positive
-                    // here.
-                    int delta = (int)((uint)ea.HookStruct.mouseData >> 16);
+                    // The high word of mouseData holds the wheel delta. Reading it as a signed
+                    // 16-bit value keeps a downward (negative) delta negative.
+                    int delta = unchecked((short)((uint)ea.HookStruct.mouseData >> 16));
                     if (delta > 0) {
                         var hs = ea.HookStruct;
                         // A negative dwExtraInfo reverses the direction of a positive delta.
