@@ -257,9 +257,8 @@ namespace DevExpress.CodeRush.VSTestRunner {
 
             if(!string.IsNullOrEmpty(testResult.StackTrace)) {
                 WriteLine(string.Empty);
-                // Empty lines are removed; a trace using bare "\n" line breaks stays a single
-                // line.
-                foreach(var line in testResult.StackTrace.Split(new[] { "\r\n", "\r" }, StringSplitOptions.RemoveEmptyEntries)) {
+                // Empty lines are removed.
+                foreach(var line in testResult.StackTrace.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries)) {
                     WriteLine("  {0}", line);
                 }
             } else if(test != null) {
