@@ -6,6 +6,7 @@ using Microsoft.CodeAnalysis;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace DevExpress.CodeRush.VSTestRunner
@@ -31,33 +32,33 @@ namespace DevExpress.CodeRush.VSTestRunner
 			// anyway.
 			if (HasSolutionOrProjectTask(document.Project.Id))
 				return;
-			List<DocumentTaskBase> list = GetDocumentList(document.Project.Id);
-			DocumentTaskBase current = list.FirstOrDefault(x => x.Id == document.Id);
-			// Keeps at most one pending task per document. A pending add or change absorbs a
-			// further change. Any other pair replaces the old task with the new one, so Removed
-			// followed by Changed leaves only Changed.
-			if (current != null)
+			lock (documentTasks)
 			{
-				if (!removed)
+				List<DocumentTaskBase> list = GetDocumentList(document.Project.Id);
+				DocumentTaskBase current = list.FirstOrDefault(x => x.Id == document.Id);
+				// Keeps at most one pending task per document. A pending add or change absorbs a
+				// further change. Any other pair replaces the old task with the new one, so Removed
+				// followed by Changed leaves only Changed.
+				if (current != null)
 				{
-					if (current is DocumentChangedTask || current is DocumentAddedTask)
+					if (!removed)
+					{
+						if (current is DocumentChangedTask || current is DocumentAddedTask)
+							return;
+					}
+					if (removed && current is DocumentRemovedTask)
 						return;
+					list.Remove(current);
 				}
-				if (removed && current is DocumentRemovedTask)
-					return;
-				list.Remove(current);
-			}
-			if (removed)
-				list.Add(new DocumentRemovedTask(document));
-			else if(added)
-				list.Add(new DocumentAddedTask(document));
-			else
-				list.Add(new DocumentChangedTask(document));
-			// When one project reaches 10 pending documents, they are thrown away and replaced by
-			// a single project update.
-			if (list.Count >= INT_MaxDocsPerProject)
-			{
-				lock (documentTasks)
+				if (removed)
+					list.Add(new DocumentRemovedTask(document));
+				else if(added)
+					list.Add(new DocumentAddedTask(document));
+				else
+					list.Add(new DocumentChangedTask(document));
+				// When one project reaches 10 pending documents, they are thrown away and replaced by
+				// a single project update.
+				if (list.Count >= INT_MaxDocsPerProject)
 				{
 					documentTasks.Remove(document.Project.Id);
 					ProjectChanged(document.Project, false);
@@ -108,10 +109,10 @@ namespace DevExpress.CodeRush.VSTestRunner
 		/// </summary>
 		public async void Execute(ITestRunnerService service, Workspace workspace)
 		{
-			if (solutionTask != null)
+			WorkspaceChangedTask pendingSolutionTask = Interlocked.Exchange(ref solutionTask, null);
+			if (pendingSolutionTask != null)
 			{
-				await solutionTask.Execute(service, workspace).ConfigureAwait(false);
-				solutionTask = null;
+				await pendingSolutionTask.Execute(service, workspace).ConfigureAwait(false);
 			}
 			ProjectTaskBase[] projectTasksArray = null;
 			lock (projectTasks)
@@ -124,7 +125,7 @@ namespace DevExpress.CodeRush.VSTestRunner
 			List<DocumentTaskBase>[] docTasksArray = null;
 			lock (documentTasks)
 			{
-				docTasksArray = documentTasks.Values.ToArray();
+				docTasksArray = documentTasks.Values.Select(x => x.ToList()).ToArray();
 				documentTasks.Clear();
 			}
 			foreach (List<DocumentTaskBase> list in docTasksArray)
