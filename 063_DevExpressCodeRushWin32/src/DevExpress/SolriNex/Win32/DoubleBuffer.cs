@@ -49,7 +49,7 @@ namespace DevExpress.SolriNex.Win32 {
 		}
 
 		public void Render(Graphics graphics) {
-			if ((_MemoryBitmap == null) || (_TargetRect.Width == 0) || (_TargetRect.Height == 0)) {
+			if ((_MemoryBitmap == null) || (_TargetRect.Width <= 0) || (_TargetRect.Height <= 0)) {
 				return;
 			}
 			// Draws the whole bitmap at the target's position on the given surface.
@@ -57,7 +57,7 @@ namespace DevExpress.SolriNex.Win32 {
 		}
 		
 		public void Render(DoubleBuffer buffer) {
-			if ((_MemoryBitmap == null) || (_TargetRect.Width == 0) || (_TargetRect.Height == 0)) {
+			if ((_MemoryBitmap == null) || (_TargetRect.Width <= 0) || (_TargetRect.Height <= 0)) {
 				return;
 			}
 			Graphics graphics = buffer.Graphics;
@@ -70,9 +70,9 @@ namespace DevExpress.SolriNex.Win32 {
 		public static DoubleBuffer Create(Rectangle targetRect) {
 			DoubleBuffer buffer = new DoubleBuffer();
 			buffer._TargetRect = targetRect;
-			// A zero-width or zero-height rectangle leaves Graphics null, so callers should check
+			// A zero or negative width or height leaves Graphics null, so callers should check
 			// IsValid before drawing.
-			if (!(targetRect.Width == 0 || targetRect.Height == 0)) {
+			if ((targetRect.Width > 0) && (targetRect.Height > 0)) {
 				buffer.CreateBuffer(targetRect);
 			}
 			return buffer;
