@@ -53,10 +53,10 @@ namespace DevExpress.CodeRush.Win32 {
     }
 
     /// <summary>
-    /// Any nonzero result counts as down, not only the high bit.
+    /// Only the high bit counts as down.
     /// </summary>
     private static bool KeyIsDown(Keys keys) {
-      return NativeMethods.GetAsyncKeyState((uint)keys) != 0;
+      return (NativeMethods.GetAsyncKeyState((uint)keys) & 0x8000) != 0;
     }
 
     /// <summary>
@@ -78,8 +78,8 @@ namespace DevExpress.CodeRush.Win32 {
       bool keyIsEnabled = KeyIsEngaged(keys);
 
       if ((keyIsEnabled && !enable) || (!keyIsEnabled && enable)) {
-        NativeMethods.keybd_event((Byte)keys, (Byte)0x45, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0);
         NativeMethods.keybd_event((Byte)keys, (Byte)0x45, KEYEVENTF_EXTENDEDKEY | 0, 0);
+        NativeMethods.keybd_event((Byte)keys, (Byte)0x45, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0);
       }
     }
 
