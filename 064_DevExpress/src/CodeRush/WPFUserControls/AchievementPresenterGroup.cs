@@ -61,11 +61,13 @@ namespace DevExpress.CodeRush.WPFUserControls {
             return result;
         }
         /// <summary>
-        /// The item after the unlocked run. When the first item is locked, GetNext(null) returns
-        /// null. It is also null when everything is achieved.
+        /// The item after the unlocked run. When the first item is locked, it is the first item.
+        /// It is null when everything is achieved.
         /// </summary>
         public AchievementPresenter GetNearestClosed() {
             var lastOpened = GetLastOpened();
+            if(lastOpened == null)
+                return _Achievements.FirstOrDefault();
             return GetNext(lastOpened);
         }
 
