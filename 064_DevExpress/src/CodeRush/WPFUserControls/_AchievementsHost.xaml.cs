@@ -209,7 +209,9 @@ namespace DevExpress.CodeRush.WPFUserControls
 
         private void UpdateCategoriesUI(CategoryItem[] categories)
         {
+            string name = CategoryName;
             ClearCategoriesUI();
+            CategoryName = name;
 
 
             if (categories == null)
