@@ -3,10 +3,11 @@ using System;
 
 namespace DevExpress.XamlTools.Common {
 	/// <summary>
-	/// Reads the calling thread's last Win32 error code from kernel32.
+	/// Reads the last Win32 error code that a call declared with SetLastError left on the calling thread.
 	/// </summary>
 	internal class Kernel32Wrapper {
-		[DllImport("kernel32", EntryPoint = "GetLastError")]
-		public static extern Int32 GetLastError();
+		public static Int32 GetLastError() {
+			return Marshal.GetLastWin32Error();
+		}
 	}
 }
