@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -41,8 +42,14 @@ namespace DevExpress.CodeRush.XamlPaste.Service
             // Only the Canvas directly under the Viewbox sets the root size, so width 100 and
             // height 50 yield viewBox="0 0 100 50"; nested canvases leave it alone.
             if (Equals(canvas.Parent, ParentViewbox))
-                startSvgAttributes = string.Format("width=\"{0}px\" height=\"{1}px\" viewBox=\"0 0 {0} {1}\"",
+                startSvgAttributes = string.Format(CultureInfo.InvariantCulture, "width=\"{0}px\" height=\"{1}px\" viewBox=\"0 0 {0} {1}\"",
                     canvas.Width, canvas.Height);
+            double left = Canvas.GetLeft(canvas);
+            double top = Canvas.GetTop(canvas);
+            bool offset = canvas.Parent is Canvas && ((left != 0 && !double.IsNaN(left)) || (top != 0 && !double.IsNaN(top)));
+            if (offset)
+                AddStartTag(codeLines, "g", string.Format(CultureInfo.InvariantCulture, "transform=\"translate({0},{1})\"",
+                    double.IsNaN(left) ? 0 : left, double.IsNaN(top) ? 0 : top));
             if (canvas.Clip != null)
             {
                 try
@@ -59,6 +66,8 @@ namespace DevExpress.CodeRush.XamlPaste.Service
             }
             else
                 ConvertElements(canvas);
+            if (offset)
+                AddEndTag(codeLines, "g");
         }
         string GetClipPath()
         {
@@ -71,7 +80,7 @@ namespace DevExpress.CodeRush.XamlPaste.Service
         }
         string GetStyleLine(Brush fill, Brush stroke, double strokeThickness)
         {
-            return string.Format("style=\"fill:{0};stroke:{1};stroke-width:{2}\"{3}",
+            return string.Format(CultureInfo.InvariantCulture, "style=\"fill:{0};stroke:{1};stroke-width:{2}\"{3}",
                 GetColor(fill), GetColor(stroke), strokeThickness, GetClipPath());
         }
         void ConvertPolygon(Polygon polygon)
@@ -79,9 +88,9 @@ namespace DevExpress.CodeRush.XamlPaste.Service
             string style = GetStyleLine(polygon.Fill, polygon.Stroke, polygon.StrokeThickness);
             string parameters;
             if (string.IsNullOrEmpty(style))
-                parameters = string.Format("points=\"{0}\"", polygon.Points);
+                parameters = string.Format(CultureInfo.InvariantCulture, "points=\"{0}\"", polygon.Points);
             else
-                parameters = string.Format("points=\"{0}\" {1}", polygon.Points, style);
+                parameters = string.Format(CultureInfo.InvariantCulture, "points=\"{0}\" {1}", polygon.Points, style);
             AddTag(codeLines, "polygon", parameters);
         }
         string GetSolidBrushColor(SolidColorBrush brush)
@@ -192,25 +201,26 @@ namespace DevExpress.CodeRush.XamlPaste.Service
         }
         void ConvertPath(Path path)
         {
-            string pathDescription = path.Data.ToString();
+            string pathDescription = path.Data.ToString(CultureInfo.InvariantCulture);
             // Path markup may begin with a fill-rule prefix ("F0" or "F1"); SVG path data has no
             // such token, so it is stripped.
             if (pathDescription.StartsWith("F1"))
                 pathDescription = pathDescription.Substring(2);
             if (pathDescription.StartsWith("F0"))
                 pathDescription = pathDescription.Substring(2);
-            AddTag(codeLines, "path", string.Format("stroke=\"{1}\" stroke-width=\"{2}\" fill=\"{3}\" d=\"{0}\"",
-                pathDescription, GetColor(path.Stroke), path.StrokeThickness, GetColor(path.Fill)));
+            AddTag(codeLines, "path", string.Format(CultureInfo.InvariantCulture, "stroke=\"{1}\" stroke-width=\"{2}\" fill=\"{3}\" d=\"{0}\"{4}",
+                pathDescription, GetColor(path.Stroke), path.StrokeThickness, GetColor(path.Fill), GetClipPath()));
         }
         void ConvertTextBlock(TextBlock textBlock)
         {
             // The text-before-edge baseline places the top of the text at Canvas.Top, matching how
             // WPF positions a TextBlock.
             AddStartTag(codeLines, "text",
-                string.Format("x=\"{0}\" y=\"{1}\" fill=\"{2}\" font-family=\"{3}\" font-size=\"{4}\" alignment-baseline=\"text-before-edge\"",
-                Canvas.GetLeft(textBlock), Canvas.GetTop(textBlock), GetColor(textBlock.Foreground),
+                string.Format(CultureInfo.InvariantCulture, "x=\"{0}\" y=\"{1}\" fill=\"{2}\" font-family=\"{3}\" font-size=\"{4}\" alignment-baseline=\"text-before-edge\"",
+                double.IsNaN(Canvas.GetLeft(textBlock)) ? 0 : Canvas.GetLeft(textBlock),
+                double.IsNaN(Canvas.GetTop(textBlock)) ? 0 : Canvas.GetTop(textBlock), GetColor(textBlock.Foreground),
                 textBlock.FontFamily, textBlock.FontSize));
-            codeLines.Append(textBlock.Text);
+            codeLines.Append(System.Security.SecurityElement.Escape(textBlock.Text));
             AddEndTag(codeLines, "text");
         }
         void AddTag(StringBuilder lines, string tagName, string parameters = "")
@@ -248,22 +258,24 @@ namespace DevExpress.CodeRush.XamlPaste.Service
         {
             double left = Canvas.GetLeft(element);
             if (left != 0 && !double.IsNaN(left))
-                attributes += string.Format(" x=\"{0}\"", left);
+                attributes += string.Format(CultureInfo.InvariantCulture, " x=\"{0}\"", left);
             double top = Canvas.GetTop(element);
             if (top != 0 && !double.IsNaN(top))
-                attributes += string.Format(" y=\"{0}\"", top);
+                attributes += string.Format(CultureInfo.InvariantCulture, " y=\"{0}\"", top);
         }
         string GetRectangularShapeAttributes(Shape shape)
         {
-            string attributes = string.Format("width=\"{0}\" height=\"{1}\"", shape.Width, shape.Height);
+            string attributes = string.Format(CultureInfo.InvariantCulture, "width=\"{0}\" height=\"{1}\"", shape.Width, shape.Height);
             AddXYPositioningIfNeeded(shape, ref attributes);
             AddStyleAttributes(shape, ref attributes);
             return attributes;
         }
         string GetEllipticalShapeAttributes(Ellipse ellipse)
         {
-            string attributes = string.Format("cx=\"{0}\" cy=\"{1}\" rx=\"{0}\" ry=\"{1}\"", ellipse.Width, ellipse.Height);
-            AddXYPositioningIfNeeded(ellipse, ref attributes);
+            // SVG places an ellipse by its centre only, so the Canvas position goes into cx and cy.
+            double left = Canvas.GetLeft(ellipse), top = Canvas.GetTop(ellipse);
+            string attributes = string.Format(CultureInfo.InvariantCulture, "cx=\"{0}\" cy=\"{1}\" rx=\"{2}\" ry=\"{3}\"",
+                (double.IsNaN(left) ? 0 : left) + ellipse.Width / 2, (double.IsNaN(top) ? 0 : top) + ellipse.Height / 2, ellipse.Width / 2, ellipse.Height / 2);
             AddStyleAttributes(ellipse, ref attributes);
             return attributes;
         }
@@ -280,7 +292,7 @@ namespace DevExpress.CodeRush.XamlPaste.Service
             // The href must match the "ConvertedImage" + index name given to Image.Name when the
             // bitmap was saved under ConvertedImages.
             string href = string.Format("ConvertedImages/{0}.png", image.Name);
-            string attributes = string.Format("xlink:href=\"{0}\" width=\"{1}px\" height=\"{2}px\"",
+            string attributes = string.Format(CultureInfo.InvariantCulture, "xlink:href=\"{0}\" width=\"{1}px\" height=\"{2}px\"",
                 href, image.Width, image.Height);
             attributes += GetClipPath();
             AddXYPositioningIfNeeded(image, ref attributes);
@@ -330,7 +342,7 @@ namespace DevExpress.CodeRush.XamlPaste.Service
             Color opaqueColor = Color.FromArgb(255, color.R, color.G, color.B);
             // Alpha is written as a separate stop-opacity with two decimals, e.g. A=128 gives
             // 128/256 = "0.5".
-            AddTag(defsSection, "stop", string.Format("offset=\"{0}%\" style=\"stop-color:{1};stop-opacity:{2:0.##}\"",
+            AddTag(defsSection, "stop", string.Format(CultureInfo.InvariantCulture, "offset=\"{0}%\" style=\"stop-color:{1};stop-opacity:{2:0.##}\"",
                 ToPercent(gradientStop.Offset), GetColor(opaqueColor), color.A / 256.0));
         }
         void DeclareGradientStops(StringBuilder defsSection, GradientStopCollection gradientStops)
@@ -341,7 +353,7 @@ namespace DevExpress.CodeRush.XamlPaste.Service
         static int ToPercent(double x)
         {
             // Floors relative gradient coordinates to whole percents, e.g. 0.755 becomes 75.
-            return (int)Math.Floor(x * 100);
+            return (int)Math.Floor((decimal)x * 100);
         }
         void AddLinearGradient(StringBuilder defsSection, string key, LinearGradientBrush brush)
         {
@@ -368,9 +380,9 @@ namespace DevExpress.CodeRush.XamlPaste.Service
         void AddClipPath(StringBuilder defsSection, string key, Geometry clipPath)
         {
             AddStartTag(defsSection, "clipPath", string.Format("id=\"{0}\"", key));
-            PathGeometry pathGeometry = clipPath as PathGeometry;
+            PathGeometry pathGeometry = PathGeometry.CreateFromGeometry(clipPath);
             if (pathGeometry != null)
-                AddTag(defsSection, "path", string.Format("d=\"{0}\"", pathGeometry.Figures));
+                AddTag(defsSection, "path", string.Format(CultureInfo.InvariantCulture, "d=\"{0}\"", pathGeometry.Figures));
             AddEndTag(defsSection, "clipPath");
         }
         /// <summary>
