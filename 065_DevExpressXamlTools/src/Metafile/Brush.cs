@@ -59,7 +59,7 @@ namespace DevExpress.XamlTools.Metafile {
         }
         public Brush() {
             _isNotSet = true;
-            IsNull = false;
+            _isNull = false;
         }
         public Brush(GdiWrapper.LOGBRUSH32 gdiBrush) {
             _emrRecord = gdiBrush;
