@@ -362,21 +362,13 @@ namespace DevExpress.XamlTools.Metafile
             double deviceHeight = deviceBottomRight.Y - deviceTopLeft.Y;
             if (deviceWidth < 0)
             {
-                if (IsXAxisInverted)
-                {
-                    deviceTopLeft.X += deviceWidth;
-                }
-                else deviceTopLeft.X -= deviceWidth;
+                deviceTopLeft.X += deviceWidth;
                 deviceWidth = -deviceWidth;
             }
 
             if (deviceHeight < 0)
             {
-                if (IsYAxisInverted)
-                {
-                    deviceTopLeft.Y += deviceHeight;
-                }
-                else deviceTopLeft.Y -= deviceHeight;
+                deviceTopLeft.Y += deviceHeight;
                 deviceHeight = -deviceHeight;
             }
 
