@@ -82,7 +82,7 @@ namespace DevExpress.XamlTools {
             if (!clipboardOpened || hemf == IntPtr.Zero)
                 return null;
             try {
-                resViewbox = GetFromHemf(hemf);
+                resViewbox = GetFromHemf(GdiWrapper.CopyEnhMetaFile(hemf, null));
             }
             finally {
                 if (clipboardOpened)
@@ -220,6 +220,8 @@ namespace DevExpress.XamlTools {
                 }
             }
             catch (Exception ex) {
+                if (clipboardOpened)
+                    User32Wrapper.CloseClipboard();
                 throw new ExternalException("Error getting metafile from clipboard!", ex);
             }
             return clipboardOpened;

@@ -16,6 +16,8 @@ namespace DevExpress.XamlTools.Common {
 		public static extern UInt32 GetEnhMetaFileHeader(IntPtr hemf, UInt32 cbBuffer, IntPtr lpemh);
 		[DllImport("gdi32")]
 		public static extern bool DeleteEnhMetaFile(IntPtr hemf);
+		[DllImport("gdi32", CharSet = CharSet.Unicode)]
+		public static extern IntPtr CopyEnhMetaFile(IntPtr hemfSrc, string lpszFile);
 		[DllImport("gdi32")]
 		public static extern Int32 GetDeviceCaps(IntPtr hdc, DeviceCapIndex nIndex);
 		[DllImport("gdi32")]
