@@ -167,6 +167,7 @@ namespace DevExpress.XamlTools.ShapesConverter {
                         // Nested canvases always have their offset and transform applied. Empty
                         // child groups are dropped.
                         Drawing drawing = ProcessCanvas(item as Canvas);
+                        _previousGeometryDrawing = null;
                         if(!(drawing is DrawingGroup) || ((DrawingGroup)drawing).Children.Count != 0) {
                             group.Children.Add(drawing);
                         }
@@ -288,10 +289,9 @@ namespace DevExpress.XamlTools.ShapesConverter {
 
             double xpos, ypos;
             CanvasUtils.GetCanvasPosition(shape, out xpos, out ypos);
-            // Only positive offsets are added. A shape at a negative Canvas.Left or Canvas.Top
-            // position keeps a zero offset here.
+            // Any non-zero Canvas.Left or Canvas.Top position is added as an offset here.
             if(adjustTransformForShapePositon)
-                if(xpos > 0 || ypos > 0)
+                if(xpos != 0 || ypos != 0)
                     AdjustTransformMatrix(ref matrix, xpos, ypos);
 
             bool isPopulatedWithDefaults;
@@ -379,10 +379,10 @@ namespace DevExpress.XamlTools.ShapesConverter {
             if(isPopulatedWithDefaults && _geometrySettings.CombineGeometries && matrix.IsIdentity) {
                 if(_geometrySettings.CombineMatchingStyleElementsIntoOneGeometry) {
                     // This is a linear search through every drawing created so far. It takes the
-                    // first drawing whose pen and brush match, so drawings from other canvases can
-                    // be reused and the shape joins a group placed earlier in the tree.
+                    // first drawing in the same parent group whose pen and brush match, so the
+                    // shape joins a group placed earlier in that canvas.
                     foreach(var geometryDrawing in _allGeometries) {
-                        if(AreGeometriesSame(newPen, newBrush, geometryDrawing, _geometrySettings.CombineElementWithPenAndBrush)) {
+                        if(parentGroup.Children.Contains(geometryDrawing) && AreGeometriesSame(newPen, newBrush, geometryDrawing, _geometrySettings.CombineElementWithPenAndBrush)) {
                             if(!(geometry is StreamGeometry))
                                 streamGeometry = StreamGeoViaPathGeoMiniLang.CreateStreamGeometry(geometry);
                             else
@@ -479,8 +479,7 @@ namespace DevExpress.XamlTools.ShapesConverter {
                     // The transform is applied through a wrapping DrawingGroup. Rectangles and
                     // ellipses have already had their position mapped through the inverse of that
                     // transform, so the translation is not applied twice.
-                    if((shape.RenderTransform != null && !shape.RenderTransform.Value.IsIdentity) ||
-                        (shape.LayoutTransform != null && !shape.LayoutTransform.Value.IsIdentity)) {
+                    if(!matrix.IsIdentity) {
                         DrawingGroup drawingGroup = new DrawingGroup();
                         drawingGroup.Children.Add(newGeometryDrawing);
                         drawingGroup.Transform = new MatrixTransform(matrix);
