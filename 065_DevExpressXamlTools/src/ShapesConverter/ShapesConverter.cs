@@ -6,7 +6,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Markup;
 namespace DevExpress.XamlTools.ShapesConverter {
 	/// <summary>
-	/// Value snapshot of a WPF Pen: colour, thickness, caps, join and miter limit, kept as ints so
+	/// Value snapshot of a WPF Pen: colour, thickness, caps, join and miter limit, enums kept as ints so
 	/// the struct has plain value fields.
 	/// </summary>
 	internal struct SimplePen
@@ -17,7 +17,7 @@ namespace DevExpress.XamlTools.ShapesConverter {
 		private readonly int EndLineCap;
 		private readonly int DashCap;
 		private readonly int LineJoin;
-		private readonly int MiterLimit;
+		private readonly double MiterLimit;
 
 		/// <summary>
 		/// A brush that is not a SolidColorBrush is stored as transparent black, so GetPen() gives
@@ -38,9 +38,7 @@ namespace DevExpress.XamlTools.ShapesConverter {
 			EndLineCap = (int)pen.EndLineCap;
 			DashCap = (int)pen.DashCap;
 			LineJoin = (int)pen.LineJoin;
-			// MiterLimit is cut to an int here and in the other constructor, so 2.5 is stored and
-			// given back as 2.
-			MiterLimit = (int)pen.MiterLimit;
+			MiterLimit = pen.MiterLimit;
 		}
 
 		public SimplePen(Color brushColor, double thickness, System.Windows.Media.PenLineCap startLineCap, System.Windows.Media.PenLineCap endLineCap,
@@ -51,7 +49,7 @@ namespace DevExpress.XamlTools.ShapesConverter {
 			this.EndLineCap = (int)endLineCap;
 			this.DashCap = (int)dashCap;
 			this.LineJoin = (int)lineJoin;
-			this.MiterLimit = (int)miterLimit;
+			this.MiterLimit = miterLimit;
 		}
 
 		public Pen GetPen()
