@@ -137,7 +137,7 @@ namespace DevExpress.XamlTools.Simplify
 
             foreach (PolygonColor polygonColor in polygonColors)
             {
-                GradientStop gs = new GradientStop(polygonColor.Color, SafeDiv(polygonColor.Center.X - minX, width) + SafeDiv(polygonColor.Center.Y - minY, height));
+                GradientStop gs = new GradientStop(polygonColor.Color, SafeDiv(Math.Abs(polygonColor.Center.X - polygonFirst.Center.X), width) + SafeDiv(Math.Abs(polygonColor.Center.Y - polygonFirst.Center.Y), height));
                 linearGradientBrush.GradientStops.Add(gs);
             }
 
@@ -240,13 +240,19 @@ namespace DevExpress.XamlTools.Simplify
             Polygon previousPolygon = ConvertToPolygon(shapesToSimplify[startIndex]);
             Polygon nextPolygon = ConvertToPolygon(shapesToSimplify[startIndex + 1]);
             if (previousPolygon == null || nextPolygon == null)
+            {
+                this.Simplify(shapesToSimplify, startIndex + 1);
                 return;
+            }
 
             int firstLastPoint, firstNextPoint, secondLastPoint, secondNextPoint;
             // The first two shapes must share exactly one edge, which means exactly two matching
             // vertices.
             if (GetSamePoints(previousPolygon, nextPolygon, out firstLastPoint, out firstNextPoint, out secondLastPoint, out secondNextPoint) != 2)
+            {
+                this.Simplify(shapesToSimplify, startIndex + 1);
                 return;
+            }
 
             // The shared corners must sit in a consistent winding in both shapes, and the index
             // sum of 6 limits which pairs of edges qualify. Only such pairs define a strip that
@@ -254,11 +260,17 @@ namespace DevExpress.XamlTools.Simplify
             if (firstLastPoint != GetPreviousRectangleCornerIndex(secondLastPoint) ||
                 firstNextPoint != GetNextRectangleCornerIndex(secondNextPoint) ||
                 (firstLastPoint + secondLastPoint + firstNextPoint + secondNextPoint) != 6)
+            {
+                this.Simplify(shapesToSimplify, startIndex + 1);
                 return;
+            }
 
             List<Shape> shapes = new List<Shape>();
             shapes.Add(previousPolygon);
             shapes.Add(nextPolygon);
+            List<Shape> originalShapes = new List<Shape>();
+            originalShapes.Add(shapesToSimplify[startIndex]);
+            originalShapes.Add(shapesToSimplify[startIndex + 1]);
             // From here on, each following shape must share the same corner indices with the one
             // before it. The strip ends at the first shape that does not, while non-rectangular
             // shapes are skipped.
@@ -270,7 +282,7 @@ namespace DevExpress.XamlTools.Simplify
             {
                 Shape shape = shapesToSimplify[nextIndex];
 
-                if (shape is Polygon)
+                if (shape is Polygon && ((Polygon)shape).Points.Count >= 4)
                     nextPolygon = (Polygon)shape;
                 else if (shape is Rectangle)
                     nextPolygon = ConvertToPolygon(shape);
@@ -283,13 +295,14 @@ namespace DevExpress.XamlTools.Simplify
                     break;
 
                 shapes.Add(nextPolygon);
+                originalShapes.Add(shape);
                 previousPolygon = nextPolygon;
                 lastPoints = previousPolygon.Points;
             }
 
             // Merges only when the strip holds three or more shapes; shorter runs are left
             // unchanged.
-            if (shapes.Count >= 3)
+            if (shapes.Count >= 3 && GetPolygonColors(shapes).Count > 0)
             {
                 PointCollection points = new PointCollection();
                 nextPolygon = shapes[0] as Polygon;
@@ -355,7 +368,7 @@ namespace DevExpress.XamlTools.Simplify
                 {
                     int itemIndex = GetElementPosition(shapesToSimplify[startIndex], parentPanel);
                     parentPanel.Children.Insert(itemIndex, resultShape);
-                    foreach (Shape s in shapes)
+                    foreach (Shape s in originalShapes)
                         parentPanel.Children.Remove(s);
                 }
             }
