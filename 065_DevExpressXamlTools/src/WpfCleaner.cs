@@ -39,6 +39,8 @@ namespace DevExpress.XamlTools {
                 return false;
             var thisGeometry = (thisPath.Data as PathGeometry);
             var previousGeometry = (previousPath.Data as PathGeometry);
+            if(thisGeometry == null || previousGeometry == null)
+                return false;
             var thisFigures = thisGeometry.Figures;
             var previousFigures = previousGeometry.Figures;
             if(thisFigures.Count != previousFigures.Count)
