@@ -162,7 +162,7 @@ namespace DevExpress.XamlTools.XamlWriter {
             _knownColors.Add(4294967295, "White");
             _knownColors.Add(4294309365, "WhiteSmoke");
             _knownColors.Add(4294967040, "Yellow");
-            _knownColors.Add(268020947, "YellowGreen");
+            _knownColors.Add(4288335154, "YellowGreen");
         }
 	}
 }
