@@ -47,6 +47,7 @@ namespace DevExpress.XamlTools.XamlWriter {
         /// </summary>
         protected override void WriteObjectWithKey(object key, object obj, StringBuilder sb, bool isRoot) {
             bool widthAndHeightChanged = false;
+            object originalWidth = DependencyProperty.UnsetValue, originalHeight = DependencyProperty.UnsetValue;
             if(obj is Path && isSizeSetToPathElement) {
                 Path path = (Path)obj;
                 // Extra room for the stroke so a thick or mitred edge is not clipped. For example,
@@ -69,6 +70,8 @@ namespace DevExpress.XamlTools.XamlWriter {
                 double height = path.Data.Bounds.Bottom + deltaThickness;
                 if(height < 0)
                     height = path.Data.Bounds.Height + deltaThickness;
+                originalWidth = path.ReadLocalValue(FrameworkElement.WidthProperty);
+                originalHeight = path.ReadLocalValue(FrameworkElement.HeightProperty);
                 path.Width = width;
                 path.Height = height;
                 widthAndHeightChanged = true;
@@ -111,12 +114,18 @@ namespace DevExpress.XamlTools.XamlWriter {
                 return;
             }
             // Width and Height must stay set until the base writer has emitted them. They are
-            // cleared afterwards so the caller's Path is left without local sizes.
+            // restored afterwards so the caller's Path keeps its original local sizes.
             base.WriteObjectWithKey(key, obj, sb, isRoot);
             if(widthAndHeightChanged) {
                 Path path = (Path)obj;
-                path.ClearValue(FrameworkElement.WidthProperty);
-                path.ClearValue(FrameworkElement.HeightProperty);
+                if(originalWidth == DependencyProperty.UnsetValue)
+                    path.ClearValue(FrameworkElement.WidthProperty);
+                else
+                    path.SetValue(FrameworkElement.WidthProperty, originalWidth);
+                if(originalHeight == DependencyProperty.UnsetValue)
+                    path.ClearValue(FrameworkElement.HeightProperty);
+                else
+                    path.SetValue(FrameworkElement.HeightProperty, originalHeight);
             }
         }
     }
