@@ -43,6 +43,7 @@ namespace DevExpress.XamlTools.XamlWriter {
         /// </summary>
         protected override void WriteObjectWithKey(object key, object obj, StringBuilder sb, bool isRoot) {
             bool widthAndHeightChanged = false;
+            object oldWidth = null, oldHeight = null;
             if(obj is Path && isSizeSetToPathElement) {
                 Path path = (Path)obj;
                 // Stroke allowance, so that the edges of the stroke fit inside the element. For
@@ -66,6 +67,8 @@ namespace DevExpress.XamlTools.XamlWriter {
                 double height = path.Data.Bounds.Bottom + deltaThickness;
                 if(height < 0)
                     height = path.Data.Bounds.Height + deltaThickness;
+                oldWidth = path.ReadLocalValue(FrameworkElement.WidthProperty);
+                oldHeight = path.ReadLocalValue(FrameworkElement.HeightProperty);
                 path.Width = width;
                 path.Height = height;
                 widthAndHeightChanged = true;
@@ -104,13 +107,19 @@ namespace DevExpress.XamlTools.XamlWriter {
                 sb.Append(IndentString).Append("</PathGeometry>").AppendLine();
                 return;
             }
-            // The sizes are cleared only after the base writer has written them, which keeps the
+            // The sizes are restored only after the base writer has written them, which keeps the
             // caller's Path unchanged.
             base.WriteObjectWithKey(key, obj, sb, isRoot);
             if(widthAndHeightChanged) {
                 Path path = (Path)obj;
-                path.ClearValue(FrameworkElement.WidthProperty);
-                path.ClearValue(FrameworkElement.HeightProperty);
+                if(oldWidth == DependencyProperty.UnsetValue)
+                    path.ClearValue(FrameworkElement.WidthProperty);
+                else
+                    path.SetValue(FrameworkElement.WidthProperty, oldWidth);
+                if(oldHeight == DependencyProperty.UnsetValue)
+                    path.ClearValue(FrameworkElement.HeightProperty);
+                else
+                    path.SetValue(FrameworkElement.HeightProperty, oldHeight);
             }
         }
 
