@@ -274,8 +274,8 @@ namespace DevExpress.XamlTools.XamlWriter {
 		}
 		/// <summary>
 		/// Escapes XML special characters and drops control characters. Both '\n' and '\r' are
-		/// written as "&amp;gt;". If any brace is present, the text gets a "{}" prefix so XAML does
-		/// not read it as a markup extension.
+		/// written as numeric character references. If any brace is present, the text gets a "{}"
+		/// prefix so XAML does not read it as a markup extension.
 		/// </summary>
 		static string HtmlEncode(string text) {
 			string value;
@@ -301,8 +301,10 @@ namespace DevExpress.XamlTools.XamlWriter {
 							value = value + "&gt;";
 							break;
 						case '\n':
+							value = value + "&#10;";
+							break;
 						case '\r':
-							value = value + "&gt;";
+							value = value + "&#13;";
 							break;
 						default:
 							if(ch == '{' || ch == '}') hasFormatParameter = true;
@@ -923,7 +925,7 @@ namespace DevExpress.XamlTools.XamlWriter {
 			// Text content takes priority. Any child elements collected in innerElementsText are
 			// dropped in this case.
 			if(contentPropertyValueAsString != "") {
-				sb.AppendFormat(">{0}</{1}>{2}", contentPropertyValueAsString, markupObjectName, Environment.NewLine);
+				sb.AppendFormat(">{0}</{1}>{2}", System.Security.SecurityElement.Escape(contentPropertyValueAsString), markupObjectName, Environment.NewLine);
 				return;
 			}
 			if(innerElementsText.Length == 0) {
@@ -1095,13 +1097,13 @@ namespace DevExpress.XamlTools.XamlWriter {
 				string leftStr, topStr;
 				double offsetX = imageObj.RenderTransform.Value.OffsetX;
 				if(offsetX != 0) {
-					offsetX += Canvas.GetLeft(imageObj);
+					if(!double.IsNaN(Canvas.GetLeft(imageObj))) offsetX += Canvas.GetLeft(imageObj);
 					leftStr = string.Format(CultureInfo.InvariantCulture, " Canvas.Left=\"{0}\"", GetDoubleText(offsetX));
 				} else
 					leftStr = "";
 				double offsetY = imageObj.RenderTransform.Value.OffsetY;
 				if(offsetY != 0) {
-					offsetY += Canvas.GetTop(imageObj);
+					if(!double.IsNaN(Canvas.GetTop(imageObj))) offsetY += Canvas.GetTop(imageObj);
 					topStr = string.Format(CultureInfo.InvariantCulture, " Canvas.Top=\"{0}\"", GetDoubleText(offsetY));
 				} else
 					topStr = "";
