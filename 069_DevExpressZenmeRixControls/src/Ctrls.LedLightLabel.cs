@@ -39,7 +39,9 @@ namespace DevExpress.ZenmeRix.Controls{
             set{
                 if(_TextColor==value)return;
                 _TextColor=value;
-                // A new brush is made on each change; the brush it replaces is not disposed.
+                // A new brush is made on each change; the brush it replaces is disposed unless it is the system brush.
+                if(_FontBrush!=null&&_FontBrush!=System.Drawing.SystemBrushes.ControlText)
+                    _FontBrush.Dispose();
                 _FontBrush=new SolidBrush(_TextColor);
             }
         }
@@ -73,10 +75,11 @@ namespace DevExpress.ZenmeRix.Controls{
             // The lamp is centred vertically and the point passed in is ignored. With height 13
             // and image height 6, it draws at y 10.
             base.Draw(g,new Point(0,Height/2-StateBitmapSize.Height/2));
-            StringFormat sf=new StringFormat();
-            sf.Alignment=StringAlignment.Near;
-            sf.LineAlignment=StringAlignment.Center;
-            g.DrawString(Text,Font,FontBrush,StateBitmapSize.Width+MARGIN,Height/2,sf);
+            using(StringFormat sf=new StringFormat()){
+                sf.Alignment=StringAlignment.Near;
+                sf.LineAlignment=StringAlignment.Center;
+                g.DrawString(Text,Font,FontBrush,StateBitmapSize.Width+MARGIN,Height/2,sf);
+            }
         }
         /// <summary>
         /// The base OnPaint is not called, so no Paint event is raised for this control.
@@ -92,12 +95,18 @@ namespace DevExpress.ZenmeRix.Controls{
             DoAutoSize();
         }
         protected override void OnTextChanged(EventArgs e){
+            base.OnTextChanged(e);
             DoAutoSize();
         }
         protected override void OnFontChanged(EventArgs e){
+            base.OnFontChanged(e);
             DoAutoSize();
         }
         protected override void Dispose( bool disposing ){
+            if(disposing&&_FontBrush!=null&&_FontBrush!=System.Drawing.SystemBrushes.ControlText){
+                _FontBrush.Dispose();
+                _FontBrush=null;
+            }
             base.Dispose(disposing);
         }
     }
