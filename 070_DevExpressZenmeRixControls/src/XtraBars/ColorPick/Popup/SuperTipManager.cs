@@ -88,6 +88,14 @@ namespace DevExpress.ZenmeRix.Controls.XtraBars.ColorPick.Popup {
 		}
 
 		protected virtual void Dispose(bool disposing) {
+			if(disposing) {
+				if(Gallery != null && Gallery.ToolTipController == Controller)
+					Gallery.ToolTipController = null;
+				if(Controller != null) {
+					Controller.Dispose();
+					Controller = null;
+				}
+			}
 			Gallery = null;
 			ActiveItem = null;
 		}
