@@ -46,7 +46,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base {
 				if(FindDelay == value) return;
 				int prev = FindDelay;
 				findDelay = value;
-				OnChanged(new BaseOptionChangedEventArgs("AllowFindFilter", prev, FindDelay));
+				OnChanged(new BaseOptionChangedEventArgs("FindDelay", prev, FindDelay));
 			}
 		}
 		[XtraSerializableProperty, DefaultValue(true), DXDescription("DevExpress.ZenmeRix.Controls.XtraGrid.Views.Base.ColumnViewOptionsFind,AllowFindPanel")]
