@@ -377,6 +377,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
                 // If focus did not move, for example at the first row, the same node comes back
                 // unchanged.
                 if(result == fn) return result;
+                if(fn == null || !fn.HasChildren || fn == result.ParentNode) return fn;
                 int count = RowCount;
                 result = ExpandToLast(fn.Nodes);
                 FocusedRowIndex += (RowCount - count);
@@ -594,7 +595,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
 
         /// <summary>
         /// Opens the ancestors, then scrolls so that the node sits at the top when it is above the
-        /// view and at the top when it lies at or past the bottom.
+        /// view and at the bottom when it lies at or past the bottom.
         /// </summary>
         public virtual int MakeNodeVisible(TreeListNode node) {
             if(node == null) return -1;
@@ -608,7 +609,7 @@ namespace DevExpress.ZenmeRix.Controls.XtraTreeList {
                 // footers inside the range are taken into account, and it is then reset to 0.
                 rowAsFooterCount = GetRowsAsFootersCount(TopVisibleNodeIndex, result);
                 int fromBottom = this.ViewInfo.CalcVisibleNodeCount(TopVisibleNode);
-                if(TopVisibleNodeIndex + fromBottom <= result) TopVisibleNodeIndex = result;
+                if(TopVisibleNodeIndex + fromBottom <= result) TopVisibleNodeIndex = result - Math.Max(1, fromBottom) + 1;
                 rowAsFooterCount = 0;
             }
             CheckIncreaseVisibleRows();
