@@ -84,6 +84,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
             var scope = ScopeManager.FromFile(path, options | ScopeOptions.Partial, this);
             if (scope == null)
                 return null;
+            AddScope(scope);
             if (AssemblyResolved != null)
                 AssemblyResolved(new AssemblyResolvedEventArgs(scope));
             return scope.Assembly;
