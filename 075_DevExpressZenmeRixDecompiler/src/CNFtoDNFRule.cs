@@ -29,10 +29,17 @@ namespace DevExpress.ZenmeRix.Decompiler {
             if(left == null || right == null)
                 return null;
             List<Expression> leftExprs = new List<Expression>();
-            // No operator is forced, so the top operator of each side decides what is split.
-            CollectExpressions(left, leftExprs);
+            // Only an || side is split into terms; any other side stays a single term.
+            bool wrapped;
+            if(GetBinaryOperatorType(left, out wrapped) == BinaryOperatorType.BooleanOr)
+                CollectExpressions(left, leftExprs);
+            else
+                leftExprs.Add(left);
             List<Expression> rightExprs = new List<Expression>();
-            CollectExpressions(right, rightExprs);
+            if(GetBinaryOperatorType(right, out wrapped) == BinaryOperatorType.BooleanOr)
+                CollectExpressions(right, rightExprs);
+            else
+                rightExprs.Add(right);
             if(leftExprs.Count == 0 || rightExprs.Count == 0)
                 return null;
             left = leftExprs[0];
