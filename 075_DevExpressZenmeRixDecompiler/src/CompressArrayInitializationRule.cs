@@ -37,8 +37,24 @@ namespace DevExpress.ZenmeRix.Decompiler
       return result;
     }
 
+    private static bool IsInIndexOrder(List<IAssignmentStatement> assignments, IPrimitiveExpression size)
+    {
+      if (size == null || size.Value == null || size.Value.ToString() != assignments.Count.ToString())
+        return false;
+      for (int i = 0; i < assignments.Count; i++)
+      {
+        IIndexerExpression indexer = assignments[i].LeftSide as IIndexerExpression;
+        if (indexer == null || indexer.Arguments == null || indexer.Arguments.Count != 1)
+          return false;
+        IPrimitiveExpression argument = indexer.Arguments[0] as IPrimitiveExpression;
+        if (argument == null || argument.Value == null || argument.Value.ToString() != i.ToString())
+          return false;
+      }
+      return true;
+    }
+
     /// <summary>
-    /// Values are taken in statement order and index values are ignored. For example, arr[0]=a;
+    /// Values are taken in statement order; the caller ensures the indexes run 0, 1, 2 ... up to the size. For example, arr[0]=a;
     /// arr[1]=b becomes { a, b }. A value that does not clone to an Expression is skipped.
     /// </summary>
     private void IntroduceArrayInitializer(IVariableDeclarationStatement varDeclaration, IArrayCreateExpression arrayCreate, List<IAssignmentStatement> arrayInitializerAssignments)
@@ -96,7 +112,8 @@ namespace DevExpress.ZenmeRix.Decompiler
 
         var arrayInitializerAssignments = GetArrayInitializerAssignments(varDeclaration, referencesList);
 
-        if (arrayInitializerAssignments == null || arrayInitializerAssignments.Count == 0)
+        if (arrayInitializerAssignments == null || arrayInitializerAssignments.Count == 0
+            || !IsInIndexOrder(arrayInitializerAssignments, arrayDimensions[0] as IPrimitiveExpression))
           continue;
 
         IntroduceArrayInitializer(varDeclaration, arrayCreate, arrayInitializerAssignments);
