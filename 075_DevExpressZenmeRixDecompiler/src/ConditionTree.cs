@@ -113,7 +113,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 					result.Add(OptimizeHelper.CreateLogicalOperation(processor.SmartClone(condition) as Expression, LogicalOperator.And, e));
 				}
 			}
-			else
+			else if(ifResult)
 				result.Add(condition);
 			// Terms reached through the else-subtree need the negated condition, e.g. c true leads
 			// to a, c false and d true leads to a, giving c and (!c && d).
