@@ -1084,10 +1084,12 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				if (ExtractDependencyArgs.HasGlobalCache) {
 					args.PutInfosToCache(dependencyInfos);
 					cache = args.GetDependencyCache();
+				} else {
+					return dependencyInfos.ToList();
 				}
 			}
-			// Without global caching this always returns null: the infos are built lazily but
-			// never enumerated, so a caller cannot tell "no cache" from "no dependencies".
+			// Without global caching the infos are enumerated and returned above; here they come
+			// from the global cache.
 			return cache != null ? cache.Values.ToList() : null;
 		}
 		/// <summary>
