@@ -66,7 +66,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
                 return originalMethods[0];
             // Overloads exist, so each candidate's signature is compared after substituting the
             // type arguments.
-            Dictionary<string, ITypeReferenceExpression> typeParametersCache = GetTypeParametersCache(genericDeclaration);
+            Dictionary<string, ITypeReferenceExpression> typeParametersCache = GetTypeParametersCache(declaringElement);
 
             foreach(IElement originalMethod in originalMethods) {
                 // Works on a clone so that substitutions never touch the template itself.
@@ -84,7 +84,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
                         if(typeElement != null && typeElement.IsTypeParameter) {
                             string name = typeElement.Name;
                             if(typeParametersCache.ContainsKey(name)) {
-                                IElementModifier parent = typeElement as IElementModifier;
+                                IElementModifier parent = type.Parent as IElementModifier;
                                 if(parent != null)
                                     parent.ReplaceChild(type, typeParametersCache[name]);
                             }
