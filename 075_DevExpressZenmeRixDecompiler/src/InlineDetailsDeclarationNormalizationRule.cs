@@ -113,6 +113,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
             foreach (IBaseVariable variable in variables) {
                 // use only variable not parameter
                 var varDeclStatement = variable as IVariableDeclarationStatement;
+                if(varDeclStatement == null) {
+                    continue;
+                }
                 List<IElement> references = (List<IElement>)variablesCache.GetReferences(varDeclStatement);
                 GetParents(references, ref refParents);
                 for(int i = 0; i < references.Count; i++) {
