@@ -63,13 +63,12 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				if (OptimizeHelper.IsFlowBreakNode(elseNodes[elseNodes.Count - 1])) {
 					return RemoveElseBlock(ifStatement, elseStatement);
 				}
-				// The if body ends in a flow break but the else body does not: the else body goes
-				// under the reversed condition and the if body is emitted after it unguarded.
-				If ifNot = new If() { Condition = OptimizeHelper.ReverseCondition(ifStatement.Condition as Expression, OptimizeHelper.Processor) };
+				// The if body ends in a flow break but the else body does not: the if keeps its
+				// body and the else body is emitted after it unguarded.
+				ifStatement.RemoveAllNodes();
+				ifStatement.AddNodes(ifNodes);
+				result.Add(ifStatement);
 				foreach (LanguageElement node in elseNodes)
-					ifNot.AddNode(node);
-				result.Add(ifNot);
-				foreach (LanguageElement node in ifNodes)
 					result.Add(node);
 				return result;
 			}
@@ -244,9 +243,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			if (forLoop == null)
 				return false;
 			while (i > 0 && nodes[--i] is Label) { };
-			// The check i > 0 means an assignment at index 0 is never accepted, matching the guard
+			// The check i >= 0 lets an assignment at index 0 be accepted, matching the guard
 			// above.
-			tmpArrayAssignment = i > 0 ? nodes[i] as Assignment : null;
+			tmpArrayAssignment = i >= 0 ? nodes[i] as Assignment : null;
 			if (tmpArrayAssignment == null)
 				return false;
 			RelationalOperation condition = forLoop.Condition as RelationalOperation;
