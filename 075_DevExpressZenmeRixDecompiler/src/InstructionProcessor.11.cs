@@ -70,6 +70,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
                                 // in this list, with the lock-variable assignment between them;
                                 // after the swap that slot still holds the Enter call.
                                 nodes.RemoveAt(tryIndex - 2);
+                                i--;
                             }
 
                             for (int j = startIndex; j < tryStatement.NodeCount; j++) {
@@ -328,7 +329,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
                     start = Math.Min(start, crossedFixedInfo.Root.Nodes.IndexOf(crossedFixedInfo.Start));
                     end = Math.Max(end, crossedFixedInfo.Root.Nodes.IndexOf(crossedFixedInfo.End));
 
-                    statementsStart = Math.Max(statementsStart, start + crossedFixedInfo.NodesStartOffset);
+                    statementsStart = Math.Max(statementsStart, crossedFixedInfo.Root.Nodes.IndexOf(crossedFixedInfo.Start) + crossedFixedInfo.NodesStartOffset);
                     // GetEndNodesCorrection leaves out a trailing zero reset from the body; for
                     // example, end 9 with a reset at 9 gives a body ending at 8.
                     statementsEnd = Math.Min(statementsEnd, crossedFixedInfo.Root.Nodes.IndexOf(crossedFixedInfo.End) - GetEndNodesCorrection(crossedFixedInfo));
