@@ -101,6 +101,8 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				// A chain shorter than index contributes null, which differs from any real
 				// ancestor and ends the match.
 				commonRoot = index < currentParents.Count ? currentParents[index] : null;
+				if(commonRoot == null)
+					return false;
 				if(tCommonRoot == null) {
 					tCommonRoot = commonRoot;
 				}
@@ -303,8 +305,11 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			if(nodes == null || gotoStatement == null)
 				return null;
 			gotoTarget = OptimizeHelper.GetGotoTarget(gotoStatement, nodes);
-			// Leave gotos and jumps to switch labels are left as they are and report no target.
-			if(gotoStatement is LeaveGoto || gotoTarget == null || gotoTarget is SwitchBlockLabel) {
+			// Leave gotos are left as they are but report their target; jumps to switch labels
+			// are left as they are and report no target.
+			if(gotoStatement is LeaveGoto)
+				return null;
+			if(gotoTarget == null || gotoTarget is SwitchBlockLabel) {
 				gotoTarget = null;
 				return null;
 			}
@@ -315,6 +320,8 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			LanguageElement element = nodes[targetIndex + 1];
 			if(gotoStatement.Parent == null) {
 				element = OptimizeLeaveSequenceIfNeed(element, nodes);
+				if(element == null)
+					return null;
 			}
 			// A jump to the label just before "EndOfMethod" is turned into a return naming that
 			// label.
@@ -447,6 +454,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 						}
 						return true;
 					}
+					return false;
 				}
 			}
 			return false;
