@@ -285,13 +285,14 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		string CheckForFieldsAndProperties(ITypeInfo parentType, string tempName, int iterator, Variable variableToRename) {
 			if(string.IsNullOrEmpty(tempName) || parentType == null)
 				return tempName;
+			string baseName = iterator > 1 ? tempName.Substring(0, tempName.Length - iterator.ToString().Length) : tempName;
 			for(int i = 0; i < parentType.Fields.Length; i++) {
 				if(parentType.Fields[i].Name == tempName)
-					return MakeUniqueName(tempName, iterator + 1, variableToRename);
+					return MakeUniqueName(baseName, iterator + 1, variableToRename);
 			}
 			for(int i = 0; i < parentType.Properties.Length; i++) {
 				if(parentType.Properties[i].Name == tempName)
-					return MakeUniqueName(tempName, iterator + 1, variableToRename);
+					return MakeUniqueName(baseName, iterator + 1, variableToRename);
 			}
 			return tempName;
 		}
