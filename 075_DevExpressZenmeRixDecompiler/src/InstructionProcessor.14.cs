@@ -175,9 +175,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
 						Variable newVariable = CreateVariable(typeField.Name, typeField.Type, false);
 						_Cache.Add(newReference, newVariable);
 						LanguageElement newAssignment = CreateAssigment(SmartClone(newReference) as Expression, assignment.Expression);
-						// The index is taken from nodes, not parentNodes, so for a nested
-						// assignment the insertion point can differ from where it is removed.
-						int assignmentIndex = nodes.IndexOf(assignment);
+						// The index is taken from parentNodes, the same list the assignment
+						// is removed from.
+						int assignmentIndex = parentNodes.IndexOf(assignment);
 						if (assignmentIndex >= 0) {
 							parentNodes.Insert(assignmentIndex, newAssignment);
 							// Inserted in reverse so the declaration ends up before its
@@ -375,8 +375,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		}
 		/// <summary>
 		/// Orders blocks by descending start position within their root, so later blocks are
-		/// handled first. Equal positions return 1 both ways, so the order is not symmetric for
-		/// ties.
+		/// handled first. Equal positions compare as equal.
 		/// </summary>
 		class FixedComparer : IComparer<FixedInfo> {
 			public int Compare(FixedInfo x, FixedInfo y) {
@@ -386,8 +385,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				// Null sorts before any non-null entry.
 				if(x == null) return -1;
 				if(y == null) return 1;
-				if(xx.Root.Nodes.IndexOf(xx.Start) <= yy.Root.Nodes.IndexOf(yy.Start)) return 1;
-				return -1;
+				return yy.Root.Nodes.IndexOf(yy.Start).CompareTo(xx.Root.Nodes.IndexOf(xx.Start));
 			}
 		}
 		class LeaveCleanupArgs {
