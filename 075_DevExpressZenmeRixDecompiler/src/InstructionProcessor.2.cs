@@ -110,14 +110,14 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			_CountOfConditionalBranchesInResult--;
 			if(trueExpression is PrimitiveExpression && IsBooleanExpression(condition)) {
 				LogicalOperator op = LogicalOperator.Unknown;
-				// A constant false or 0 on the true side folds into an Or with the other operand
-				// reversed. A constant true or 1 folds into an And. Any other constant falls
+				// A constant false or 0 on the true side folds into an And with the other operand
+				// reversed. A constant true or 1 folds into an Or. Any other constant falls
 				// through to a ternary.
 				if(trueExpression.Name == "false" || trueExpression.Name == "0") {
 					falseExpression = OptimizeHelper.ReverseCondition(falseExpression, this);
-					op = LogicalOperator.Or;
-				} else if(trueExpression.Name == "true" || trueExpression.Name == "1") {
 					op = LogicalOperator.And;
+				} else if(trueExpression.Name == "true" || trueExpression.Name == "1") {
+					op = LogicalOperator.Or;
 				}
 				if(op != LogicalOperator.Unknown) {
 					return LogicalExpressionSimplifier.Simplify(OptimizeHelper.CreateLogicalOperation(falseExpression, op, condition),
@@ -411,9 +411,8 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				BinaryOperatorExpression be = (BinaryOperatorExpression)(AssignmentExpression)rightSide;
 				ElementReferenceExpression left = be.LeftSide as ElementReferenceExpression;
 				BinaryOperatorExpression right = be.RightSide as BinaryOperatorExpression;
-				unary = CreateIncrementOrDecrement(leftSide, right, false);
+				unary = CreateIncrementOrDecrement(left, right, false);
 				if(unary != null) {
-					leftSide = left;
 					rightSide = unary;
 				}
 			}
