@@ -481,14 +481,18 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				// Takes the last emitted statement as the assignment that built the params array;
 				// any other statement type leaves no arguments and the call is not treated as a
 				// join.
-				Assignment assignment = _Result[_Result.Count - 1] as Assignment;
+				Assignment assignment = _Result.Count == 0 ? null : _Result[_Result.Count - 1] as Assignment;
+				if (assignment == null || assignment.LeftSide == null || assignment.LeftSide.Name != arguments[0].Name)
+					return null;
 				if (assignment != null) {
 					ArrayCreateExpression arrayCreateExpression = assignment.Expression as ArrayCreateExpression;
 					if (arrayCreateExpression == null)
 						return null;
 					ArrayInitializerExpression arrayInitializerExpression = arrayCreateExpression.Initializer;
-					if (arrayInitializerExpression != null)
-						concatenationArguments = arrayInitializerExpression.Initializers;
+					if (arrayInitializerExpression == null || arrayInitializerExpression.Initializers.Count <= 1)
+						return null;
+					for (int i = arrayInitializerExpression.Initializers.Count - 1; i >= 0; --i)
+						concatenationArguments.Add(arrayInitializerExpression.Initializers[i]);
 				}
 				// Removes the temporary array assignment, since its elements now appear inline in
 				// the joined expression.
@@ -503,9 +507,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			BinaryOperatorExpression binaryOperator;
 			// Arguments come off the stack in reverse order, so index 0 is the last operand: for
 			// [c, b, a] this yields a + b, then (a + b) + c.
-			binaryOperator = CSharpOperatorHelper.GetBinaryOperator(concatenationArguments[1], OperatorType.Add, concatenationArguments[0]);
-			for (int i = 2; i < concatenationArguments.Count; ++i) {
-				binaryOperator = CSharpOperatorHelper.GetBinaryOperator(concatenationArguments[i], OperatorType.Add, binaryOperator);
+			binaryOperator = CSharpOperatorHelper.GetBinaryOperator(concatenationArguments[concatenationArguments.Count - 1], OperatorType.Add, concatenationArguments[concatenationArguments.Count - 2]);
+			for (int i = concatenationArguments.Count - 3; i >= 0; --i) {
+				binaryOperator = CSharpOperatorHelper.GetBinaryOperator(binaryOperator, OperatorType.Add, concatenationArguments[i]);
 			}
 			return binaryOperator;
 		}
