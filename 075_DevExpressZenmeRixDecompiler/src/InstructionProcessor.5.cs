@@ -18,7 +18,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
     /// </summary>
     void InlineTempVariablesFromResult(ExpressionCollection arguments) {
       LanguageElementCollection statementsToDelete = new LanguageElementCollection();
-      foreach (LanguageElement element in _Result) {
+      foreach (LanguageElement element in _Result.Cast<LanguageElement>().ToList()) {
         Assignment assignment = element as Assignment;
         if(assignment != null) {
           ElementReferenceExpression target = assignment.LeftSide as ElementReferenceExpression;
@@ -178,7 +178,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
       // beneath the `rank` indices.
       Expression[] expressions = _DataFlowStack.ToArray();
       IArrayTypeInfo arrayInfo = _TypesCache[expressions[rank]] as IArrayTypeInfo;
-      if(arrayInfo.Rank != rank || parentType.FullyQualifiedName != arrayInfo.FullyQualifiedName)
+      if(arrayInfo == null || arrayInfo.Rank != rank || parentType.FullyQualifiedName != arrayInfo.FullyQualifiedName)
         return false;
       ExpressionCollection indices = new ExpressionCollection();
       for (int i = 0; i < rank; i++) {
