@@ -527,6 +527,7 @@ namespace DevExpress.ZenmeRix.Decompiler
             else
             {
                 info = new LabelInfo(CreateNewLabel(), isSwitch);
+                info.IsSwitchDefault = isSwitchDefault;
                 _InstructionLabels.Add(gotoTarget, info);
             }
             if (_BranchLabels.ContainsKey(branchInstruction))
