@@ -238,11 +238,11 @@ namespace DevExpress.ZenmeRix.Decompiler {
     }
     /// <summary>
     /// Recurses into children before testing the node itself, so removals inside nested blocks
-    /// happen first. Removing during the forward loop can skip the element that slides into the
-    /// removed slot.
+    /// happen first. The loop runs backward so a removal does not shift elements still to be
+    /// visited.
     /// </summary>
     private void RemoveUnusedVariable(string varName, NodeList nodes, LanguageElement root) {
-      for (int i = 0; i < nodes.Count; i++) {
+      for (int i = nodes.Count - 1; i >= 0; i--) {
         var element = nodes[i] as LanguageElement;
         if(element.NodeCount > 0)
           RemoveUnusedVariable(varName, element.Nodes, element);
