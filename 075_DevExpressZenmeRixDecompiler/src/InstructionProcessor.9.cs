@@ -149,7 +149,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 
 				bool modifiedInDetails = false, wasReturnInDetails = false, modifiedWithReturns = false;
 
-				if(node is If)
+				if(node is If && (i + 1) < nodes.Count && nodes[i + 1] is Else)
 					result |= WasUnreturnedModificationInIfElse(i, returnDeclaration, nodes, returnStatement, out modifiedInDetails, out modifiedWithReturns, out wasReturn);
 				else if(node is Switch)
 					result |= WasUnreturnedModificationInSwitch(i, returnDeclaration, nodes, returnStatement, out modifiedInDetails, out modifiedWithReturns, out wasReturn);
@@ -414,7 +414,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 					// Dragged nodes are removed only when no other pending leave still jumps to
 					// this target.
 					if(canRemove && CountOfTargets(leaveTarget as Label) == 0) {
-						int lastNodeIndex = nodes.IndexOf(lastElement);
+						int lastNodeIndex = (leaveTarget.Parent != null ? leaveTarget.Parent.Nodes : nodes).IndexOf(lastElement);
 
 						RemoveDraggedNodes(leaveTarget, lastNodeIndex, nodes);
 					}
@@ -571,11 +571,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
 
 			newIfStatement.Condition = OptimizeHelper.ReverseCondition(ifStatement.Condition as Expression, OptimizeHelper.Processor);
 
-			// Only the first statement of the else moves under the new if; the if body follows as
+			// All statements of the else move under the new if; the if body follows as
 			// plain statements.
-			LanguageElement newIfElementNode = elseStatement.Nodes[0] as LanguageElement;
-
-			if(newIfElementNode != null)
+			foreach(LanguageElement newIfElementNode in elseStatement.Nodes.OfType<LanguageElement>().ToList())
 				newIfStatement.AddNode(newIfElementNode);
 
 			result.Add(newIfStatement);
