@@ -326,12 +326,12 @@ namespace DevExpress.ZenmeRix.Decompiler
           return 3;
         case InstructionType.Ldloc_S:
         case InstructionType.Stloc_S:
-          // The short-form index goes through sbyte, so an operand of 128 to 255 gives a negative
-          // index; -1 means the instruction is not a local load or store.
-          return (sbyte)instruction.Argument;
+          // The index is the operand's unsigned byte, 0 to 255 (the argument is the local's
+          // signature); -1 means the instruction is not a local load or store.
+          return instruction.RawArgument[0];
         case InstructionType.Ldloc:
         case InstructionType.Stloc:
-          return (ushort)instruction.Argument;
+          return BitConverter.ToUInt16(instruction.RawArgument, 0);
       }
       return -1;
     }
