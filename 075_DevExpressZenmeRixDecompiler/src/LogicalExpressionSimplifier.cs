@@ -178,7 +178,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		}
 		/// <summary>
 		/// Operands with the same operator must match position by position; operators that are
-		/// reverses of each other must match swapped. For example, a &lt; b equals b &gt; a.
+		/// mirrors of each other must match swapped. For example, a &lt; b equals b &gt; a.
 		/// </summary>
 		bool IsEqual(BinaryOperatorExpression src, BinaryOperatorExpression dest) {
 			if(src == null || dest == null)
@@ -192,7 +192,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 				return false;
 			if(leftOpType == rightOpType)
 				return IsEqual(leftLeft, rightLeft) && IsEqual(leftRight, rightRight);
-			return IsReversedTo(leftOpType, rightOpType) && IsEqual(leftLeft, rightRight) && IsEqual(leftRight, rightLeft);
+			return GetMirrored(leftOpType) == rightOpType && IsEqual(leftLeft, rightRight) && IsEqual(leftRight, rightLeft);
 		}
 		internal bool IsEqual(Expression src, Expression dest) {
 			src = OptimizeHelper.ExtractFromParens(src) as Expression;
@@ -247,6 +247,45 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		bool IsReversedTo(BinaryOperatorType srcOpType, BinaryOperatorType destOpType) {
 			return (GetReversed(srcOpType) == destOpType || srcOpType == GetReversed(destOpType));
 		}
+		BinaryOperatorType GetMirrored(BinaryOperatorType src) {
+			switch(src) {
+				case BinaryOperatorType.ValueEquality:
+				case BinaryOperatorType.ValueInequality:
+					return src;
+				case BinaryOperatorType.GreaterThan:
+					return BinaryOperatorType.LessThan;
+				case BinaryOperatorType.LessThan:
+					return BinaryOperatorType.GreaterThan;
+				case BinaryOperatorType.LessThanOrEqual:
+					return BinaryOperatorType.GreaterThanOrEqual;
+				case BinaryOperatorType.GreaterThanOrEqual:
+					return BinaryOperatorType.LessThanOrEqual;
+				default:
+					return BinaryOperatorType.Unknown;
+			}
+		}
+		BinaryOperatorType GetNegated(BinaryOperatorType src) {
+			switch(src) {
+				case BinaryOperatorType.ValueEquality:
+					return BinaryOperatorType.ValueInequality;
+				case BinaryOperatorType.ValueInequality:
+					return BinaryOperatorType.ValueEquality;
+				case BinaryOperatorType.GreaterThan:
+					return BinaryOperatorType.LessThanOrEqual;
+				case BinaryOperatorType.LessThanOrEqual:
+					return BinaryOperatorType.GreaterThan;
+				case BinaryOperatorType.LessThan:
+					return BinaryOperatorType.GreaterThanOrEqual;
+				case BinaryOperatorType.GreaterThanOrEqual:
+					return BinaryOperatorType.LessThan;
+				case BinaryOperatorType.Use:
+					return BinaryOperatorType.NotUse;
+				case BinaryOperatorType.NotUse:
+					return BinaryOperatorType.Use;
+				default:
+					return BinaryOperatorType.Unknown;
+			}
+		}
 		/// <summary>
 		/// Two boolean literals are reverses only when their values differ. Literals of any other
 		/// type are never treated as reverses.
@@ -259,9 +298,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			return (bool)src.PrimitiveValue != (bool)dest.PrimitiveValue;
 		}
 		/// <summary>
-		/// With the same operator, the sides are swapped, so a &lt; b is treated as the reverse of
-		/// b &lt; a; with reversed operators, the sides must match in place, as in a == b against a
-		/// != b.
+		/// With the negated operator, the sides must match in place, as in a == b against a != b;
+		/// with the negated mirror operator, they must match swapped, as in a &lt; b against
+		/// b &lt;= a.
 		/// </summary>
 		internal bool IsReversedTo(Expression src, Expression dest) {
 			src = OptimizeHelper.ExtractFromParens(src) as Expression;
@@ -279,9 +318,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			PrepareBinaryOperator(dest, out rightOpType, out rightLeft, out rightRight, out rightWrappedInParentheses);
 			if(leftOpType == BinaryOperatorType.Unknown || rightOpType == BinaryOperatorType.Unknown)
 				return false;
-			if(leftOpType == rightOpType)
-				return IsEqual(leftLeft, rightRight) && IsEqual(leftRight, rightLeft);
-			return IsReversedTo(leftOpType, rightOpType) && IsEqual(leftLeft, rightLeft) && IsEqual(leftRight, rightRight);
+			if(GetNegated(leftOpType) == rightOpType && IsEqual(leftLeft, rightLeft) && IsEqual(leftRight, rightRight))
+				return true;
+			return GetNegated(GetMirrored(leftOpType)) == rightOpType && IsEqual(leftLeft, rightRight) && IsEqual(leftRight, rightLeft);
 		}
 		/// <summary>
 		/// Grouping nodes (parentheses and logical operators) are walked through, and everything
@@ -309,11 +348,10 @@ namespace DevExpress.ZenmeRix.Decompiler {
             string lastSym = Mnemonics.Count > 0 ? Mnemonics.Keys.Last() : string.Empty;
             if (string.IsNullOrEmpty(lastSym))
                 return new string(syms[0], 1);
-            // Mnemonic names are taken in order from the 52-letter alphabet, starting after the
-            // most recently added key; once "Z" is reached, IndexOf plus one runs past the end and
-            // indexing throws.
-            int index = syms.IndexOf(lastSym) + 1;
-            return new string(syms[index], 1); 
+            // Mnemonic names are taken in order from the 52-letter alphabet by the number of keys
+            // already added; past "Z" the letters repeat with a numeric suffix.
+            int index = Mnemonics.Count;
+            return index < syms.Length ? new string(syms[index], 1) : syms[index % syms.Length] + (index / syms.Length).ToString();
 		}
 		/// <summary>
 		/// An operand equal to a registered one reuses its symbol, and one that is the reverse of
