@@ -60,7 +60,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
                                 // A goto with no parent sits directly in the flat collection; one
                                 // with a parent is the body of an If and must be replaced through
                                 // that parent.
-                                if(gotoStatement.Parent == null) nodes.Replace(gotoStatement, gotoCorrector);
+                                if(gotoStatement.Parent == null) body.Replace(gotoStatement, gotoCorrector);
                                 else gotoStatement.Parent.ReplaceNode(gotoStatement, gotoCorrector);
                             }
                         }
