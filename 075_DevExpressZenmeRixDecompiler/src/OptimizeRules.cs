@@ -358,7 +358,9 @@ namespace DevExpress.ZenmeRix.Decompiler
                                 // remain. For example, (a && b) || (a && !b && c) becomes a && (b
                                 // || c).
                                 Expression expressionForReplace = BuildExpressionForReplace(leftLeft1, leftLeft2, rightExpressions, rootOpType);                                
-                                if (Simplifier.Replace(expression.Parent, expression, expressionForReplace))
+                                if (!ExcludeExpression(right))
+                                    LogicalExpressionSimplifier.ThrowAboutExclude();
+                                if (Simplifier.Replace(left.Parent, left, expressionForReplace))
                                     return true;
                                 // A failed replacement here is treated as an error, not as a rule
                                 // that did not apply.
