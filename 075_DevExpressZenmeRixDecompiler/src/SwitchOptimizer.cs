@@ -210,7 +210,7 @@ namespace DevExpress.ZenmeRix.Decompiler
                         }
                         else if (gotoIndex > nodes.IndexOf(posibleBreakTarget))
                             return false;
-                        if (posibleBreakTarget != null)
+                        if (posibleBreakTarget != null && gotoIndex >= 0)
                         {
                             object ifVarDecl = switchVarDecl;
                             // A copy of the declaration is passed so that a failed scan from the
@@ -234,6 +234,8 @@ namespace DevExpress.ZenmeRix.Decompiler
 
                     LanguageElement target = IfOptimizer.GetIfTarget(ifStatement, nodes, false);
                     int targetIndex = nodes.IndexOf(target);
+                    if (targetIndex < 0)
+                        return false;
                     FlowBreak fBreak1 = null;
                     FlowBreak fBreak2 = null;
            
@@ -292,10 +294,10 @@ namespace DevExpress.ZenmeRix.Decompiler
             // The comparer parses the number after "Label_", so every goto label in these blocks
             // must follow that form, or int.Parse throws.
             switchIfBlocks.Sort(new SwitchIfBlocksComparer());
-            // Each split has two halves and each half ends in one default jump, so N splits give
-            // exactly 2N default jumps. For example, 3 splits give 6 jumps. That balanced shape is
+            // Each split has two halves and each final half ends in one default jump, so N splits
+            // give exactly N + 1 default jumps. For example, 3 splits give 4 jumps. That balanced shape is
             // taken as a compiled switch even with few distinct targets.
-            if (gotoCount != 0 && gotoCount * 2 == caseDefaultGotoCount)
+            if (gotoCount != 0 && gotoCount + 1 == caseDefaultGotoCount)
             {
                 isRealySwitch = true;
                 return true;
@@ -626,7 +628,9 @@ namespace DevExpress.ZenmeRix.Decompiler
                         int idx;
                         if (CaseGroupAlreadyHasNodes(currentCaseGroup, out idx) && idx >= 0)
                         {
-                            retVal.InsertNode(idx, currentCase);
+                            foreach (Case c in currentCaseGroup)
+                                if (c != null && c.Parent == null)
+                                    retVal.InsertNode(idx++, c);
                         }
                         else
                         {
