@@ -55,9 +55,9 @@ namespace DevExpress.ZenmeRix.Gdi.Adornments
         }
 
         /// <summary>
-        /// Throws a NullReferenceException when called.
+        /// Returns null; this frame has no base frame.
         /// </summary>
-        public IElementFrame GetBaseFrame() { throw null; }
+        public IElementFrame GetBaseFrame() { return null; }
 
         public void CleanUp()
         {
