@@ -253,9 +253,9 @@ namespace DevExpress.ZenmeRix.Gdi.Adornments
         public TextView View { get { return _View; } }
         public virtual SourceRange Range { get { return GetTransformedRange(_Range); } }
         /// <summary>
-        /// The setter always stores true, whatever value it is given.
+        /// The setter stores the value it is given.
         /// </summary>
-        public virtual bool NeedChecksInView { get { return _NeedChecksInView; } set { _NeedChecksInView = true; } }
+        public virtual bool NeedChecksInView { get { return _NeedChecksInView; } set { _NeedChecksInView = value; } }
         TextView IViewElementFrame.TextView { get { return View; } }
         #endregion
     }
