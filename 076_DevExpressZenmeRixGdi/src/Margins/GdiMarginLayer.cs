@@ -35,6 +35,7 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
 		TRACKMOUSEEVENT _TrackMouseEventRequestArgs;
 		int _LastMouseMoveX;
 		int _LastMouseMoveY;
+		bool _LastMouseMoveHandled;
 
 		VisualObjectAdornment _ActiveAdornment;
 
@@ -330,12 +331,13 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
 		}
 		protected bool OnMouseMove(int x, int y)
 		{
-			// A repeated move to the same point is reported as handled without new hit testing, so
-			// the default processing of that message is cancelled too.
+			// A repeated move to the same point is skipped without new hit testing and handled as
+			// the move before it was.
 			if (x == _LastMouseMoveX && y == _LastMouseMoveY)
-				return true;
+				return _LastMouseMoveHandled;
 			_LastMouseMoveX = x;
 			_LastMouseMoveY = y;
+			_LastMouseMoveHandled = false;
 			// TrackMouseEvent is re-armed on every real move because a WM_MOUSELEAVE request lasts
 			// for one leave only; without it OnMouseLeave would fire at most once.
 			_TrackMouseEventRequestArgs.Window = _VsEditPane;
@@ -348,7 +350,7 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
 				EditorMouseMoveArgs.SetValues(null, MouseButtons.None, 0, 0, x, y);
 				EditorMouseMoveArgs.ClientPoint = new DXPoint(x, y);
 				((IMouseSensitive)adornment).OnMouseMove(EditorMouseMoveArgs);
-				return true;
+				return _LastMouseMoveHandled = true;
 			}
 
 			// Enter/leave only runs for adornments that are not IMouseSensitive or for empty
@@ -391,7 +393,7 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
 		{
 			switch (cursor)
 			{
-				case DevExpress.ZenmeRix.Platform.Drawing.Cursor.AppStarting: return System.Windows.Forms.Cursors.Hand;
+				case DevExpress.ZenmeRix.Platform.Drawing.Cursor.AppStarting: return System.Windows.Forms.Cursors.AppStarting;
 				case DevExpress.ZenmeRix.Platform.Drawing.Cursor.Hand: return System.Windows.Forms.Cursors.Hand;
 				case DevExpress.ZenmeRix.Platform.Drawing.Cursor.Arrow: return System.Windows.Forms.Cursors.Arrow;
 				case DevExpress.ZenmeRix.Platform.Drawing.Cursor.Cross: return System.Windows.Forms.Cursors.Cross;
