@@ -124,8 +124,8 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
             NativeMethods.InvalidateRect(VsEditPane,rcUpdate,true);
         }
         /// <summary>
-        /// Undoes PerformLayoutIfNeeded by moving the text pane back to the top while keeping its
-        /// reduced height.
+        /// Undoes PerformLayoutIfNeeded by moving the text pane back to the top and giving back
+        /// the height it lost.
         /// </summary>
         private void RestoreLayoutIfNeeded()
         {
@@ -147,6 +147,7 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
             if (sEditPane_Top == sText_Top)
                 return;
 
+            sText_Height += sText_Top - sEditPane_Top;
             sText_Top = 0;
             sText_Left -= sEditPane_Left;
 
