@@ -182,8 +182,8 @@ namespace DevExpress.ZenmeRix.Gdi.TextViews {
 		#endregion
 
 		/// <summary>
-		/// Rounds the origin away from zero and the size up, so the invalidated integer rectangle
-		/// covers the whole fractional one; for example, x -1.2 becomes -2 and 3.4 becomes 4.
+		/// Rounds the origin down and the far edges up, so the invalidated integer rectangle
+		/// covers the whole fractional one; for example, x -1.2 becomes -2 and 3.4 becomes 3.
 		/// </summary>
 		Rect Ceiling(Rect rect) {
 			if (rect.IsEmpty)
@@ -193,12 +193,12 @@ namespace DevExpress.ZenmeRix.Gdi.TextViews {
 			if (x < 0)
 				x = -Math.Ceiling(-x);
 			else
-				x = Math.Ceiling(x);
+				x = Math.Floor(x);
 			if (y < 0)
 				y = -Math.Ceiling(-y);
 			else
-				y = Math.Ceiling(y);
-			return new Rect(x, y, Math.Ceiling(rect.Width), Math.Ceiling(rect.Height));
+				y = Math.Floor(y);
+			return new Rect(x, y, Math.Ceiling(rect.Location.X + rect.Width) - x, Math.Ceiling(rect.Location.Y + rect.Height) - y);
 		}
 
 		void OnHolderChanged(object sender, DevExpress.CodeRush.Core.NamedDataDictionaryChangedEventArgs<DevExpress.ZenmeRix.Adornments.TextViewAdornment> args) {
