@@ -27,6 +27,10 @@ namespace DevExpress.ZenmeRix.Gdi.TextViews {
 		protected override GdiDrawingSurfaceContext CreateDrawingContext(EditorPaintEventArgs e) {
 			// The overlay renders into a fresh 17x17 off-screen bitmap cleared to the margin
 			// color, which MakePostpainting later copies onto the edit pane.
+			if (_Graphics != null)
+				_Graphics.Dispose();
+			if (_MemoryBitmap != null)
+				_MemoryBitmap.Dispose();
 			_MemoryBitmap = new Bitmap(17, 17);
 			_Graphics = Graphics.FromImage(_MemoryBitmap);
 			Color backColor = CodeRush.VSSettings.IndicatorMargin.BackgroundColor;
@@ -52,8 +56,8 @@ namespace DevExpress.ZenmeRix.Gdi.TextViews {
 				return;
 			}
 
-			Graphics vsGraphics = Graphics.FromHwnd(VsEditPane);
-			vsGraphics.DrawImage(_MemoryBitmap, drawRect, 0, 0, 17, 17, GraphicsUnit.Pixel);
+			using (Graphics vsGraphics = Graphics.FromHwnd(VsEditPane))
+				vsGraphics.DrawImage(_MemoryBitmap, drawRect, 0, 0, 17, 17, GraphicsUnit.Pixel);
 		}
 
 		#region GetPaintingBounds
