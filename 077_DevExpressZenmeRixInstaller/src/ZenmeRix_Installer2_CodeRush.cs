@@ -297,11 +297,12 @@ namespace DevExpress.ZenmeRix.Installer
         protected bool IsRollback { get; set; }
 
         /// <summary>
-        /// Dictionary.Add throws on a duplicate key, so a second call on the same instance fails;
+        /// The dictionary is cleared first, so a second call on the same instance refills it;
         /// each Internal* method calls it once.
         /// </summary>
         private void FillProperties()
         {
+            _Properties.Clear();
             // InstallDir is read before SETUPDIR is added, so it comes only from the context
             // parameter.
             _Properties.Add("SETUPDIR", InstallDir);
@@ -780,7 +781,7 @@ namespace DevExpress.ZenmeRix.Installer
         }
         protected void InstallRegistryEntry(RegistryEntry entry)
         {
-            RegistryKey newRegistryKey;
+            RegistryKey newRegistryKey = null;
             string processedEntry = "";
             // Document properties are resolved first in ProcessProperties; this second pass
             // resolves installer properties such as [SETUPDIR].
@@ -799,13 +800,17 @@ namespace DevExpress.ZenmeRix.Installer
                         LogMessage(String.Format("Setting value :{0}-{1}", processedRegistryKeyValueName, processedRegistryKeyValue));
                         newRegistryKey.SetValue(processedRegistryKeyValueName, processedRegistryKeyValue);
                     }
-                newRegistryKey.Close();
             }
             catch (Exception e)
             {
                 // A failure stops the remaining values of this key only; the other entries are
                 // still processed.
                 LogMessage(e.Message + "\nKey=" + processedEntry);
+            }
+            finally
+            {
+                if (newRegistryKey != null)
+                    newRegistryKey.Close();
             }
         }
         protected void UnInstallRegistryEntry(RegistryEntry entry)
@@ -1007,17 +1012,19 @@ namespace DevExpress.ZenmeRix.Installer
         /// Whether the IDE counts as installed depends only on its DTE ProgID under
         /// HKEY_CLASSES_ROOT.
         /// </summary>
-        public bool IsInstalled { get { return Registry.ClassesRoot.OpenSubKey(DTEProgID) != null; } }
+        public bool IsInstalled { get { using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(DTEProgID)) return key != null; } }
         public string AddinsRegistryKey { get { return RegistryKey + @"\Addins"; } }
         public string InstallDir
         {
             get
             {
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(RegistryKey);
-                if (key != null)
-                    return key.GetValue("InstallDir") + @"\";
-                else
-                    return String.Empty;
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(RegistryKey))
+                {
+                    if (key != null)
+                        return key.GetValue("InstallDir") + @"\";
+                    else
+                        return String.Empty;
+                }
             }
         }
 

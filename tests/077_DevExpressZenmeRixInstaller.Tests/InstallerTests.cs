@@ -20,7 +20,6 @@ namespace DevExpress.ZenmeRix.Installer.Tests
             Console.SetOut(log);
             // Mono keeps a leading '/' in parameter names, so the parameters are given without it
             string[] args = { "LogToConsole=true", "InstallDir=" + Path.GetTempPath(), "Version=14.0.25420.1", "ProductMainVersion=14.0" };
-            // each instance fills its properties once, so install and uninstall take one each
             var installer = new CodeRushGenericInstaller();
             installer.Context = new InstallContext(null, args);
             installer.Install(new Hashtable());
