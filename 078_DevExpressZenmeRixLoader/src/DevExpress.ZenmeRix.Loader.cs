@@ -244,7 +244,7 @@ namespace DevExpress.ZenmeRix.Loader {
 				RemoveAllFromGlobalItems();
 		}
 		protected override void OnRemove(DemandableItem item) {
-			if (m_Enabled && item.AddToGlobalItems && m_OwnerAssembly.RegisterDemandableProxy)
+			if (m_Enabled && item.AddToGlobalItems && m_OwnerAssembly.RegisterDemandables)
 				GlobalItems.Remove(item);
 		}
 		public void Add(DevExpress.CodeRush.Common.DemandType type, string name) {
@@ -619,10 +619,10 @@ namespace DevExpress.ZenmeRix.Loader {
 			// A non-numeric image index becomes -1.
 			if (!Int32.TryParse(reader.ReadElementString(@"imageindex"), out _ImageIndex))
 				_ImageIndex = -1;
-			Color transparentColor = DevExpress.CodeRush.Drawing.GraphicUtilities.StringToColor(reader.ReadElementString(@"glyphbackcolor"));
-			// A glyph that cannot be decoded leaves the window without an image instead of failing
-			// the load.
+			// A glyph that is absent or cannot be decoded leaves the window without an image
+			// instead of failing the load.
 			try {
+				Color transparentColor = DevExpress.CodeRush.Drawing.GraphicUtilities.StringToColor(reader.ReadElementString(@"glyphbackcolor"));
 				Bitmap bitmap = DevExpress.CodeRush.Drawing.GraphicUtilities.ImageFromBase64String(reader.ReadElementString(@"glyph"));
 				_Glyph = new CodeRush.Core.TransparentBitmap(bitmap, transparentColor);
 			} catch {
