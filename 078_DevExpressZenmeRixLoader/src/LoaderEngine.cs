@@ -183,10 +183,12 @@ namespace DevExpress.ZenmeRix.Loader {
 			}
 		}
 		private void ReadCurrentUserValues(string registryRoot) {
-			ReadRegistryValues(Registry.CurrentUser.OpenSubKey(registryRoot));
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(registryRoot))
+				ReadRegistryValues(key);
 		}
 		private void ReadLocalMachineValues(string registryRoot) {
-			ReadRegistryValues(Registry.LocalMachine.OpenSubKey(registryRoot));
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(registryRoot))
+				ReadRegistryValues(key);
 		}
 		private void ReadRegistryValues(RegistryKey key) {
 			if (key == null)
@@ -432,9 +434,9 @@ namespace DevExpress.ZenmeRix.Loader {
 					return false;
 				// Copy to a temporary file because the profile file is open and we can't open it again
 				string tempFileName = Path.GetTempFileName();
-				new FileIOPermission(FileIOPermissionAccess.Write, tempFileName).Demand();
-				File.Copy(fileName, tempFileName, true);
 				try {
+					new FileIOPermission(FileIOPermissionAccess.Write, tempFileName).Demand();
+					File.Copy(fileName, tempFileName, true);
 					string version, sourcePath;
 					ReadVersionAndSourcePath(tempFileName, out version, out sourcePath);
 					// A profile is accepted only if it has format "1.82", names the same source
@@ -726,9 +728,9 @@ namespace DevExpress.ZenmeRix.Loader {
 					return change;
 				// Copy to a temporary file because the profile file is open and we can't open it again
 				string tempFileName = Path.GetTempFileName();
-				new FileIOPermission(FileIOPermissionAccess.Write, tempFileName).Demand();
-				File.Copy(path, tempFileName, true);
 				try {
+					new FileIOPermission(FileIOPermissionAccess.Write, tempFileName).Demand();
+					File.Copy(path, tempFileName, true);
 					string version, sourcePath;
 					ReadVersionAndSourcePath(tempFileName, out version, out sourcePath);
 					if (version != "1.82" || !sourcePath.Equals(collection.SourcePath, StringComparison.OrdinalIgnoreCase) || !Directory.Exists(sourcePath))
