@@ -588,6 +588,7 @@ namespace DevExpress.ZenmeRix.Loader
 				catch (Exception ex)
 				{
 					Log.SendException("Exception raised while loading types", ex);
+					throw;
 				}
 				_PlugInTypes = ArrayListToTypeArray(pluginTypeList);
 				_OptionsPageTypes = ArrayListToTypeArray(optionTypeList);
@@ -687,6 +688,7 @@ namespace DevExpress.ZenmeRix.Loader
 					if (authorize == null || authorize.Authorization == LoadAuthorization.Unauthorized)
 					{
 						LogBase<Log>.SendWarning("Attempted to load \"{0}\" but it is not authorized.", _Name);
+						loadedAssembly = null;
 						return PlugInLoadResult.Unauthorized;
 					}
 				}
@@ -1615,7 +1617,7 @@ namespace DevExpress.ZenmeRix.Loader
             writer.WriteElementString("default_load_type", DefaultLoadType.ToString());
 
 			// AssemblyInfo
-			writer.WriteElementString("assembly_name", _AssemblyName);
+			writer.WriteElementString("assembly_name", AssemblyName);
 			writer.WriteElementString("assembly_title", AssemblyTitle);
 			writer.WriteElementString("assembly_description", AssemblyDescription);
 			writer.WriteElementString("assembly_product", AssemblyProduct);
