@@ -54,6 +54,19 @@ namespace DevExpress.ZenmeRix.Loader
 				_UnloadedPlugInCount--;
 		}
 
+		protected override void OnClear()
+		{
+			foreach (PlugInAssembly plugIn in InnerList)
+				plugIn.SetCollection(null);
+			_UnloadedPlugInCount = 0;
+		}
+
+		protected override void OnSetComplete(int index, object oldValue, object newValue)
+		{
+			OnRemoveComplete(index, oldValue);
+			OnInsertComplete(index, newValue);
+		}
+
 		protected override void OnValidate(object value)
 		{
 			if (value == null)
@@ -262,10 +275,8 @@ namespace DevExpress.ZenmeRix.Loader
 
 			version = reader.Value;
 
-			if (!reader.MoveToAttribute("sourcepath"))
-				return;
-
-			sourcePath = reader.Value;
+			if (reader.MoveToAttribute("sourcepath"))
+				sourcePath = reader.Value;
 
 			reader.MoveToElement();
 		}
