@@ -131,8 +131,11 @@ namespace DevExpress.ZenmeRix.Loader {
 
             try {
 
-                if (!IsMefComponentsInstalled())
+                if (!IsMefComponentsInstalled()) {
+                    MasterLog.EnableLoggingMessages = false;
+                    DiskLogManager.Enabled = false;
                     return null;
+                }
 
                 VisualStudioManager.Start(DTEObject);
                 SynchronizationManager.Start(DTEObject);
