@@ -9,6 +9,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
     /// </summary>
     public abstract class AbstractMarginFactory {
         private ComplexMargin _Margin;
+        private IWpfTextViewHost _MarginHost;
         protected abstract ComplexMargin BuildMargin(IWpfTextViewHost wpfTextViewHost, IWpfTextViewMargin marginContainer);
         private void AddMargin(ComplexMargin margin) {
             _Margin = margin;
@@ -27,7 +28,8 @@ namespace DevExpress.ZenmeRix.MefComponents {
             if (host != null)
                 host.Closed -= new EventHandler(ehWpfTextViewHostClosed);
             OnWpfTextViewHostClosed(sender, e);
-            RemoveMargin();
+            if (sender == _MarginHost)
+                RemoveMargin();
         }
         protected virtual void OnWpfTextViewHostClosed(object sender, EventArgs e) {
         }
@@ -37,6 +39,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
             wpfTextViewHost.Closed += new EventHandler(ehWpfTextViewHostClosed);
             ComplexMargin margin = BuildMargin(wpfTextViewHost, marginContainer);
             AddMargin(margin);
+            _MarginHost = wpfTextViewHost;
             return margin;
         }
         public ComplexMargin Margin {
