@@ -106,8 +106,11 @@ namespace DevExpress.ZenmeRix.MefComponents {
         /// </summary>
         public void Dispose() {
             disposing = true;
-            if (_Parts != null)
+            if (_Parts != null) {
+                foreach (ComplexMarginPart part in _Parts)
+                    DevExpress.CodeRush.Core.CodeRush.Margins.UnregisterMargin(part);
                 _Parts.Clear();
+            }
             _Visual = null;
         }
         /// <summary>
