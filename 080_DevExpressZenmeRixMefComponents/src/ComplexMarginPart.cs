@@ -53,6 +53,8 @@ namespace DevExpress.ZenmeRix.MefComponents {
             if (point.IsEmpty || Visual == null)
                 return Point.Empty;
             System.Windows.Point inputPoint = new System.Windows.Point(point.X, point.Y);
+            if (PresentationSource.FromVisual(Visual) == null)
+                return Point.Empty;
             System.Windows.Point clientPoint = Visual.PointFromScreen(inputPoint);
             return new Point((int)clientPoint.X, (int)clientPoint.Y);
         }
@@ -144,10 +146,10 @@ namespace DevExpress.ZenmeRix.MefComponents {
                             removed.Add(data.Adornment);
                         }
                         else {
-                            // Returns from the whole method, so later markers are skipped and
-                            // markers already collected for removal are not removed.
+                            // Without a buffer change this marker is left as is and the loop
+                            // goes on with the next one.
                             if (e.NewSnapshot.Version.VersionNumber == e.OldSnapshot.Version.VersionNumber)
-                                return; // no changes in buffer
+                                continue; // no changes in buffer
                             if (startLine.Change == TextViewLineChange.Translated)
                                 TranslateVisual(visual, startLine.DeltaY);
                             else {
@@ -157,11 +159,11 @@ namespace DevExpress.ZenmeRix.MefComponents {
                                     double visualSize = GetVisualSize(visual);
                                     ScaleTransform transform = visual.RenderTransform as ScaleTransform;
                                     if (transform == null) {
-                                        // The unscaled height is kept on the part, not per marker,
-                                        // so all stretched markers share one running size.
-                                        _TempVisualSize = visualSize;
+                                        // The current height is taken from each marker's own
+                                        // scale, so stretched markers do not share one size.
                                         transform = new ScaleTransform();
                                     }
+                                    _TempVisualSize = visualSize * transform.ScaleY;
                                     double newTempVisualSize = _TempVisualSize + endLine.DeltaY;
                                     // For example a 40 high marker whose end line moves down 10
                                     // gets ScaleY 50 / 40 = 1.25.
@@ -242,6 +244,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
         }
         public void SetSize(double size) {
             MarginUtils.SetSize(Visual, size, Orientation);
+            _Size = size;
         }
         public string Name {
             get { return _Name; }
