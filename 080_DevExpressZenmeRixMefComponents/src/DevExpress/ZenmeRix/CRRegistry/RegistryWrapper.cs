@@ -54,8 +54,9 @@ namespace DevExpress.ZenmeRix.CRRegistry {
             RegistryKey reg = Registry.CurrentUser.OpenSubKey(keyPath, true);
             if(reg == null)
                 reg = Registry.CurrentUser.CreateSubKey(keyPath);
-            reg = reg.CreateSubKey(keyFolderName);
-            reg.SetValue("", keyFolderVal);
+            RegistryKey subKey = reg.CreateSubKey(keyFolderName);
+            subKey.SetValue("", keyFolderVal);
+            subKey.Close();
             reg.Close();
         }
     }
