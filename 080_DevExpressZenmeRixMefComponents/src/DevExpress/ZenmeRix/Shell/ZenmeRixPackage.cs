@@ -477,7 +477,10 @@ namespace DevExpress.ZenmeRix.Shell
 
         private void LoadOnStartUpIfNeeded()
         {
-            InCommandLineMode();
+            if (InCommandLineMode() == CommandLineModeResult.True)
+            {
+                return;
+            }
 
             if (!ZenmeRixPaths.GetInstance().LoadManually)
             {
@@ -597,6 +600,14 @@ namespace DevExpress.ZenmeRix.Shell
             this.UnLoadZenmeRix();
             Manager.ShutDown();
             VisualStudioServices.Stop();
+            if (_ShellPropertyChangesEventCookie != 0)
+            {
+                IVsShell shell = GetService<IVsShell>(typeof(SVsShell));
+                if (shell != null)
+                {
+                    shell.UnadviseShellPropertyChanges(_ShellPropertyChangesEventCookie);
+                }
+            }
             _ServiceProvider = null;
             _ApplicationObject = null;
             _ShellPropertyChangesEventCookie = 0;
@@ -801,9 +812,11 @@ namespace DevExpress.ZenmeRix.Shell
             {
                 if (prgCmds[0].cmdID == cmdidOptionScheme)
                 {
-                    if (m_LoadedContextCookie == 1)
-                        return (int)OLECMDF.OLECMDF_ENABLED;
-                    return (int)OLECMDF.OLECMDF_INVISIBLE;
+                    if (DevExpress.CodeRush.Core.CodeRush.IsLoaded)
+                        prgCmds[0].cmdf = (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED);
+                    else
+                        prgCmds[0].cmdf = (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_INVISIBLE);
+                    return HResult.S_OK;
 
                 }
                 else if (prgCmds[0].cmdID == cmdidLoadZenmeRix || prgCmds[0].cmdID == cmdidLoadZenmeRixButton || prgCmds[0].cmdID == cmdidOptionSchemesList)
@@ -892,8 +905,15 @@ namespace DevExpress.ZenmeRix.Shell
             {
                 return HResult.E_INVALIDARG;
             }
-            Marshal.QueryInterface(Marshal.GetIUnknownForObject(this), ref riid, out ppvObject);
-            return HResult.S_OK;
+            IntPtr unknown = Marshal.GetIUnknownForObject(this);
+            try
+            {
+                return Marshal.QueryInterface(unknown, ref riid, out ppvObject);
+            }
+            finally
+            {
+                Marshal.Release(unknown);
+            }
         }
 
         #endregion
