@@ -51,7 +51,8 @@ namespace DevExpress.ZenmeRix.MefComponents.IntelliRush
             IXMLDOMDocument document = (IXMLDOMDocument)new DOMDocumentClass();
             // External DTDs and entities are not resolved while the snippet XML loads.
             document.resolveExternals = false;
-            document.loadXML(snippetText);
+            if (!document.loadXML(snippetText))
+                return null;
             // The parent of the document element is the document node, so InsertSpecificExpansion
             // receives the whole document.
             return document.documentElement.parentNode;
