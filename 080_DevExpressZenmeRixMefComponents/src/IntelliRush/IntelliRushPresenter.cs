@@ -514,7 +514,8 @@ namespace DevExpress.ZenmeRix.MefComponents.IntelliRush
                     ((TextPartsService)TextPartsService).SetCompletionManager(IntellisenseCompletionManager);
                     viewModel.RegisterService(IntellisenseCompletionManager);
                 }
-                SetOptimalSize(view, context.VisualElement, cs, IntellisenseUIContext.CompletionPresenterStyle.CompletionTextRunProperties);
+                if (IntellisenseUIContext != null && IntellisenseUIContext.CompletionPresenterStyle != null)
+                    SetOptimalSize(view, context.VisualElement, cs, IntellisenseUIContext.CompletionPresenterStyle.CompletionTextRunProperties);
                 
                 viewModel.RegisterService(context);
 
