@@ -20,18 +20,21 @@ namespace DevExpress.ZenmeRix.MefComponents.IntelliRush {
     class UIMeasurements : IUIMeasurements {
         System.Timers.Timer saveUserDefinedSizeTimer;
         ScreenHelper screenHelper;
+        readonly object timerLock = new object();
 
         /// <summary>
         /// Restarting the timer on every call means a burst of resizes produces one save, 500 ms
         /// after the last one.
         /// </summary>
         void StartTimer() {
-            if(saveUserDefinedSizeTimer == null) {
-                saveUserDefinedSizeTimer = new System.Timers.Timer(500);
-                saveUserDefinedSizeTimer.Elapsed += ehTimerElapsed;
+            lock(timerLock) {
+                if(saveUserDefinedSizeTimer == null) {
+                    saveUserDefinedSizeTimer = new System.Timers.Timer(500);
+                    saveUserDefinedSizeTimer.Elapsed += ehTimerElapsed;
+                }
+                saveUserDefinedSizeTimer.Stop();
+                saveUserDefinedSizeTimer.Start();
             }
-            saveUserDefinedSizeTimer.Stop();
-            saveUserDefinedSizeTimer.Start();
         }
 
         IntelliRushOptions Options => CodeRush.IntelliRush?.Options;
@@ -42,9 +45,11 @@ namespace DevExpress.ZenmeRix.MefComponents.IntelliRush {
         /// </summary>
         void ehTimerElapsed(object sender, ElapsedEventArgs e) {
             try {
-                saveUserDefinedSizeTimer.Elapsed -= ehTimerElapsed;
-                saveUserDefinedSizeTimer.Stop();
-                saveUserDefinedSizeTimer = null;
+                lock(timerLock) {
+                    saveUserDefinedSizeTimer.Elapsed -= ehTimerElapsed;
+                    saveUserDefinedSizeTimer.Stop();
+                    saveUserDefinedSizeTimer = null;
+                }
                 IntelliRushOptions options = Options;
                 if(options == null)
                     return;
