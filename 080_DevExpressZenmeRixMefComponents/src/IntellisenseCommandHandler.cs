@@ -48,6 +48,7 @@ namespace DevExpress.ZenmeRix.MefComponents
         {
             _TextView = textView;
             _TextView.TextBuffer.Changed += TextBuffer_Changed;
+            _TextView.Closed += TextView_Closed;
             _Provider = provider;
 
             // add this to the filter chain
@@ -64,6 +65,11 @@ namespace DevExpress.ZenmeRix.MefComponents
             // Read by HandleCompleteWord; Exec clears it before each forwarded command, so it
             // records only edits made since then.
             _TextBufferWasChanged = true;
+        }
+        private void TextView_Closed(object sender, EventArgs e)
+        {
+            _TextView.TextBuffer.Changed -= TextBuffer_Changed;
+            _TextView.Closed -= TextView_Closed;
         }
         private Dispatcher GetDispatcher(ICompletionSession session)
         {
