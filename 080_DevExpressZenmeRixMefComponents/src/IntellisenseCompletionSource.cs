@@ -164,10 +164,10 @@ namespace DevExpress.ZenmeRix.MefComponents
                     // Replacement happens while indexing, which is safe because the list is not
                     // enumerated. Appending is left to the second loop.
                     completionSets[i] = newSet;
-                    // AddProperty is called for each match; a second match in the same session
-                    // would add the same key again.
+                    // The property is set for each match; a later match in the same session
+                    // replaces the stored set.
                     if (ea.SelectedCompletionSet != null && ea.SelectedCompletionSet == dxCompletionSet)
-                        session.Properties.AddProperty("DxSelectedSet", newSet);
+                        session.Properties["DxSelectedSet"] = newSet;
                 }
             }
             // Handles collected sets that had no matching editor set: a new set named after the
@@ -192,7 +192,7 @@ namespace DevExpress.ZenmeRix.MefComponents
                     Enumerable.Empty<Microsoft.VisualStudio.Language.Intellisense.Completion>());
                 completionSets.Add(newSet);
                 if (ea.SelectedCompletionSet != null && ea.SelectedCompletionSet == dxCompletionSet)
-                    session.Properties.AddProperty("DxSelectedSet", newSet);
+                    session.Properties["DxSelectedSet"] = newSet;
             }
         }
         public void AugmentCompletionSession(ICompletionSession session, IList<Microsoft.VisualStudio.Language.Intellisense.CompletionSet> completionSets)
