@@ -61,6 +61,7 @@ namespace DevExpress.ZenmeRix.MefComponents.SmartTags {
 				ZenmeRixSmartTagAction action = GetZenmeRixSmartTagAction(item);
 				if(action != null) {
 					action.LostFocus();
+					_HintManager.ItemLostFocus(item);
 				}
 			}
 			catch(Exception ex) {
