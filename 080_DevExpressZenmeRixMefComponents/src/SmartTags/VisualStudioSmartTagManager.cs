@@ -245,8 +245,8 @@ namespace DevExpress.ZenmeRix.MefComponents.SmartTags
                 }
 
                 // Covers a single character at the caret, for example offset 10 gives the span
-                // 10..11.
-                smartTagSessionSpan = textBuffer.CurrentSnapshot.CreateTrackingSpan(new Span(point.Position, 1), SpanTrackingMode.EdgeInclusive);
+                // 10..11; at the end of the buffer the span is empty.
+                smartTagSessionSpan = textBuffer.CurrentSnapshot.CreateTrackingSpan(new Span(point.Position, Math.Min(1, textBuffer.CurrentSnapshot.Length - point.Position)), SpanTrackingMode.EdgeInclusive);
             }
             else
             {
@@ -322,7 +322,10 @@ namespace DevExpress.ZenmeRix.MefComponents.SmartTags
                         break;
                 }
 
-                // When no parent is found in the switch above, element could be null here.
+                // When no parent is found in the switch above, no range is returned.
+                if (element == null)
+                    return range;
+
                 switch (element.ElementType)
                 {
                     case LanguageElementType.Class:
@@ -353,10 +356,11 @@ namespace DevExpress.ZenmeRix.MefComponents.SmartTags
                                     if (start >= 0)
                                     {
                                         int line = element.Range.Start.Line;
-                                        // SourceRange columns are 1-based, hence the +1; for
-                                        // example a name found at index 5 with length 3 gives
-                                        // columns 6 to 9.
-                                        range = new SourceRange(line, start + 1, line, start + match.Length + 1);
+                                        // The index is relative to the annotation's start column;
+                                        // for example a name found at index 5 with length 3 in an
+                                        // annotation starting at column 1 gives columns 6 to 9.
+                                        int column = element.Range.Start.Offset + start;
+                                        range = new SourceRange(line, column, line, column + match.Length);
                                     }
                                 }
                             }
@@ -517,11 +521,10 @@ namespace DevExpress.ZenmeRix.MefComponents.SmartTags
                     if (contextMenu == null)
                         return;
 
-                    // A new handler is added on each expansion, and none is ever removed.
-                    contextMenu.IsVisibleChanged += (s, ea) =>
-                        {
-                            SubItemsAdded(contextMenu);
-                        };
+                    // The handler is removed before it is added, so repeated expansions attach it
+                    // only once.
+                    contextMenu.IsVisibleChanged -= ehContextMenuIsVisibleChanged;
+                    contextMenu.IsVisibleChanged += ehContextMenuIsVisibleChanged;
 
                     if (_FocusMonitor != null)
                     {
@@ -542,6 +545,11 @@ namespace DevExpress.ZenmeRix.MefComponents.SmartTags
             {
                 DevExpress.CodeRush.Diagnostics.Internal.Log.SendException(ex);
             }
+        }
+
+        private void ehContextMenuIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            SubItemsAdded(sender as ContextMenu);
         }
 
         private void ehVSSession_Dismissed(object sender, EventArgs e)
