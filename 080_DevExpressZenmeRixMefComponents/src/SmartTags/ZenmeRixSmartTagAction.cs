@@ -86,18 +86,19 @@ namespace DevExpress.ZenmeRix.MefComponents.SmartTags {
 					return null;
 				// The source bitmap is cloned so making it transparent does not change the item's
 				// own image.
-				Bitmap bitmap = (Bitmap)transparentBitmap.Bitmap.Clone();
-				bitmap.MakeTransparent(transparentBitmap.TransparentColor);
-				System.IO.MemoryStream stream = new System.IO.MemoryStream();
-				// Round-tripping through PNG turns the System.Drawing bitmap into a WPF image that
-				// keeps the transparency.
-				bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
-				var decoder = new System.Windows.Media.Imaging.PngBitmapDecoder(stream,
-					System.Windows.Media.Imaging.BitmapCreateOptions.PreservePixelFormat,
-					System.Windows.Media.Imaging.BitmapCacheOption.Default);
-				if (decoder != null && decoder.Frames.Count > 0)
-					return decoder.Frames[0];
-				return null;
+				using (Bitmap bitmap = (Bitmap)transparentBitmap.Bitmap.Clone())
+				using (System.IO.MemoryStream stream = new System.IO.MemoryStream()) {
+					bitmap.MakeTransparent(transparentBitmap.TransparentColor);
+					// Round-tripping through PNG turns the System.Drawing bitmap into a WPF image that
+					// keeps the transparency.
+					bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+					var decoder = new System.Windows.Media.Imaging.PngBitmapDecoder(stream,
+						System.Windows.Media.Imaging.BitmapCreateOptions.PreservePixelFormat,
+						System.Windows.Media.Imaging.BitmapCacheOption.OnLoad);
+					if (decoder != null && decoder.Frames.Count > 0)
+						return decoder.Frames[0];
+					return null;
+				}
 			}
 		}
 		void ShowSmartTagSubMenu(ReadOnlyCollection<SmartTagActionSet> actionSets) {
