@@ -93,7 +93,7 @@ namespace DevExpress.ZenmeRix.MefComponents
 
         [DisplayName("CR - Design Issue (severe)")]
         [Name("CR - Design Issue (severe)")]
-        [Order(Before = "CR - Design Issue (severe)")]
+        [Order(Before = "CR - Design Issue (moderate)")]
         [Export(typeof(ErrorTypeDefinition))]
         internal static ErrorTypeDefinition SevereCodeSmellIssueDefinition = null;
 
