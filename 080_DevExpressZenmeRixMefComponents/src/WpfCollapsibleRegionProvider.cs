@@ -49,9 +49,11 @@ namespace DevExpress.ZenmeRix.MefComponents {
             if (collapsedOnly)
                 regions = manager.GetCollapsedRegions(matchSpan);
             else {
-                // The true argument asks the manager for all regions, and collapsed regions are
-                // appended after them, so a collapsed region can show up twice in the result.
-                regions = manager.GetAllRegions(matchSpan, true);
+                // The true argument asks the manager for all regions; collapsed ones are skipped
+                // there and appended after them, so each region shows up once in the result.
+                regions = Filter(manager.GetAllRegions(matchSpan, true), delegate(ICollapsible collapsible) {
+                    return !collapsible.IsCollapsed;
+                });
                 regions = Combine(regions, manager.GetCollapsedRegions(matchSpan));
             }
             // The three range tests are ANDed: each one only narrows what the previous one passed
