@@ -428,8 +428,8 @@ namespace DevExpress.ZenmeRix.MefComponents {
           return;
 
         // A completion session on top replaces the tracked session. Handlers are detached from the
-        // old session before attaching to the new one, so a session never carries duplicate
-        // subscriptions.
+        // old session, and from the new one, which keeps them while a quick-info session covers
+        // it, before attaching to the new one, so a session never carries duplicate subscriptions.
         if (_Stack.TopSession != _TopSession && _Stack.TopSession is ICompletionSession) {
           ICompletionSession old = _TopSession as ICompletionSession;
           // The completion-specific handlers are removed from _TopSession whatever kind of session
@@ -447,6 +447,10 @@ namespace DevExpress.ZenmeRix.MefComponents {
           var session = _Stack.TopSession as ICompletionSession;
           _TopSession = session;
           if (session != null) {
+            session.PresenterChanged -= new EventHandler(ehCompletionSessionPresenterChanged);
+            session.Dismissed -= new EventHandler(ehCompletionSessionDissmissed);
+            session.Committed -= new EventHandler(ehCommitted);
+            session.SelectedCompletionSetChanged -= new EventHandler<ValueChangedEventArgs<CompletionSet>>(ehSelectedCompletionSetChanged);
             session.PresenterChanged += new EventHandler(ehCompletionSessionPresenterChanged);
             session.Dismissed += new EventHandler(ehCompletionSessionDissmissed);
             session.Committed += new EventHandler(ehCommitted);
