@@ -185,7 +185,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
 
         /// <summary>
         /// Returns one span per stored classification for every stored range that touches the
-        /// requested span, using the active view rather than the buffer asked about.
+        /// requested span, using the active view and only when the span belongs to its buffer.
         /// </summary>
         internal List<ClassificationSpan> GetClassificationSpans(SnapshotSpan span) {
             // All the logic for classification, caching, and coloring resides here...
@@ -197,6 +197,9 @@ namespace DevExpress.ZenmeRix.MefComponents {
 
             TextView textView = DevExpress.CodeRush.Core.CodeRush.TextViews.Active;
             if (textView == null)
+                return spans;
+            var activeWpfView = TextViewServices.GetTextView(textView);
+            if (activeWpfView == null || activeWpfView.TextSnapshot.TextBuffer != span.Snapshot.TextBuffer)
                 return spans;
             ClassificationInfo viewClassificationInfo = null;
             ClassificationRanges viewClassificationRanges = null;
