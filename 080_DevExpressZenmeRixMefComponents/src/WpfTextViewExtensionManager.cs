@@ -429,21 +429,26 @@ namespace DevExpress.ZenmeRix.MefComponents {
 				ITextEdit edit = textBuffer.CreateEdit();
 				if(edit == null)
 					return;
-				int rangesCount = ranges.Length;
-				// text is not checked for null, unlike ranges.
-				int newTextCount = text.Length;
-				for(int i = 0; i < rangesCount; i++) {
-					SourceRange range = ranges[i];
-					string newText = string.Empty;
-					if(i < newTextCount)
-						newText = text[i];
-					SnapshotSpan span = SourceRangeConverter.GetSnapshotSpan(textBuffer.CurrentSnapshot, range);
-					if(range.IsPoint)
-						edit.Insert(span.Start, newText);
-					else
-						edit.Replace(span, newText);
+				try {
+					int rangesCount = ranges.Length;
+					// text is not checked for null, unlike ranges.
+					int newTextCount = text.Length;
+					for(int i = 0; i < rangesCount; i++) {
+						SourceRange range = ranges[i];
+						string newText = string.Empty;
+						if(i < newTextCount)
+							newText = text[i];
+						SnapshotSpan span = SourceRangeConverter.GetSnapshotSpan(textBuffer.CurrentSnapshot, range);
+						if(range.IsPoint)
+							edit.Insert(span.Start, newText);
+						else
+							edit.Replace(span, newText);
+					}
+					edit.Apply();
 				}
-				edit.Apply();
+				finally {
+					edit.Dispose();
+				}
 			}
 			#endregion
 		}
