@@ -154,8 +154,9 @@ namespace DevExpress.ZenmeRix.MefComponents {
 				FrameworkElement result = GetQuickFindUI() as FrameworkElement;
 				if(result == null)
 					return null;
-				// Subscribes on every access, and += does not de-duplicate, so each read of this
-				// property adds another handler to the same element.
+				// Subscribes on every access; removing first keeps a single handler on the
+				// element, since += does not de-duplicate.
+				result.LayoutUpdated -= uiElement_LayoutUpdated;
 				result.LayoutUpdated += uiElement_LayoutUpdated;
 				return result;
 			}
