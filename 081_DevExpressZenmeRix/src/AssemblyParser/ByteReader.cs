@@ -125,17 +125,16 @@ namespace DevExpress.ZenmeRix.AssemblyParser  {
             throw new InvalidOperationException("Can't read past end of stream.");
         }
         /// <summary>
-        /// Reads bytes while the predicate holds. If it holds up to the end, count stays 0 and
-        /// nothing is consumed.
+        /// Reads bytes while the predicate holds. If it holds up to the end, every remaining byte
+        /// in the window is consumed.
         /// </summary>
         internal Byte[] ReadWhile(Predicate<Byte> predicate)
         {
             if (AtEndOfStream)
                 ThrowCantReadPastEnd();
-            Int32 count = 0;
-            // The scan includes m_End itself, so it reads one byte past the window whenever the
-            // predicate keeps matching that far.
-            for (Int32 i = m_Position; i <= m_End; i++) {
+            Int32 count = m_End - m_Position;
+            // The scan stops before m_End, so it never reads past the window.
+            for (Int32 i = m_Position; i < m_End; i++) {
                 if (!predicate(m_Data[i])) {
                     count = i - m_Position;
                     break;
@@ -392,9 +391,8 @@ namespace DevExpress.ZenmeRix.AssemblyParser  {
         internal Boolean AtStartOfStream
         {
             get {
-                // This compares the absolute position with 0, not with m_Start, so for a window
-                // that does not start at 0 it is never true.
-                return m_Position == 0;
+                // This compares the absolute position with the window start.
+                return m_Position == m_Start;
             }
         }
         internal Boolean AtEndOfStream
