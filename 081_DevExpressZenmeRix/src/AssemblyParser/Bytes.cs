@@ -21,9 +21,8 @@ namespace DevExpress.ZenmeRix.AssemblyParser {
                         break;
                     ms.Write(buffer, 0, readed);
                 }
-                // GetBuffer returns the internal array, which may be longer than the data written.
-                // The tail is zero bytes left from growth.
-                return ms.GetBuffer();
+                // ToArray returns a copy holding only the data written.
+                return ms.ToArray();
             }
         }
         internal static Byte[] FromStreamOld(Stream stream)
