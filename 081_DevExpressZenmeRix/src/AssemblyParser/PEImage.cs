@@ -50,7 +50,7 @@ namespace DevExpress.ZenmeRix.AssemblyParser {
 
         internal int ResolveRVA(int virtualAddress) {
             foreach (var peSection in m_Sections) {
-                if (peSection.VirtualAddress <= virtualAddress && virtualAddress <= (peSection.VirtualAddress + peSection.VirtualSize)) {
+                if (peSection.VirtualAddress <= virtualAddress && virtualAddress < (peSection.VirtualAddress + peSection.VirtualSize)) {
                     return (peSection.PointerToRawData + (virtualAddress - peSection.VirtualAddress));
                 }
             }
