@@ -700,6 +700,7 @@ namespace DevExpress.ZenmeRix.AssemblyParser {
 			m_RowsNumbers = null;
 			_EnlclosingClasses = null;
 			_Methods = null;
+			_Fields = null;
 			_Events = null;
 			_Property = null;
 			_TypeGenericArguments = null;
@@ -709,6 +710,9 @@ namespace DevExpress.ZenmeRix.AssemblyParser {
 			_MethodCustomAttributes = null;
 			_ParamCustomAttributes = null;
 			_TypeCustomAttributes = null;
+			_FieldCustomAttributes = null;
+			_PropertyCustomAttributes = null;
+			_AssemblyCutomAttributes = null;
 			_EventsTypeMapping = null;
 			_PropertiesTypeMapping = null;
 			_InterfaceImpl = null;
