@@ -160,7 +160,7 @@ namespace DevExpress.ZenmeRix.AssemblyParser {
 				return null;
 			}
 
-			if (end < 0 || end <= start || end >= list.Count) {
+			if (end < 0 || end < start || end >= list.Count) {
 				end = list.Count - 1;
 			}
 
