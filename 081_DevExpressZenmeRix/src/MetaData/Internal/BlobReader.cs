@@ -195,16 +195,17 @@ namespace DevExpress.ZenmeRix.MetaData.Internal
 			return data;
 		}
 		/// <summary>
-		/// A length of 255 returns null and 0 returns an empty string. Each byte becomes one char
-		/// directly, with no UTF-8 decoding.
+		/// A single 0xFF byte returns null and a length of 0 returns an empty string. Each byte
+		/// becomes one char directly, with no UTF-8 decoding.
 		/// </summary>
 		public string ReadPackedString()
 		{
-			uint num = this.ReadValue();
-			if (num == 255U)
+			if (this.RemainingLength > 0 && this.Current == 255)
 			{
+				this.IncrementPosition(1);
 				return null;
 			}
+			uint num = this.ReadValue();
 			if (num == 0U)
 			{
 				return string.Empty;
@@ -218,6 +219,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal
 			{
 				array[i] = (char)this.m_Data[this.m_Position + i];
 			}
+			this.IncrementPosition((int)num);
 			return new string(array);
 		}
 		public BlobReader(byte[] data)
