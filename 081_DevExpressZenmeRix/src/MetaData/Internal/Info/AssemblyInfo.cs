@@ -66,8 +66,9 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
                         list.Add(module);
                     }
                 }
-                modules = new ModuleInfo[list.Count];
-                list.CopyTo(modules);
+                ModuleInfo[] loaded = new ModuleInfo[list.Count];
+                list.CopyTo(loaded);
+                modules = loaded;
             } finally {
                 MemoryHelper.ReleaseArrayList(list);
             }
@@ -272,8 +273,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
                 return;
             }
 
-            modules = new ModuleInfo[1];
-            modules[0] = scope.Module as ModuleInfo;
+            modules = new ModuleInfo[] { scope.Module as ModuleInfo };
         }
 
         #region IAssemblyInfo
