@@ -268,6 +268,10 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info
             }
             catch (InvalidOperationException)
             { }
+            finally
+            {
+                SignatureParser.Release(parser);
+            }
         }
 
         #region IMethodInfo Members
