@@ -487,14 +487,15 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 		#region IGenericsSupporter
 
 		/// <summary>
-		/// These are always true, because a MethodSpec exists only to instantiate a generic method.
+		/// IsGeneric and HasGenericParameters are always true, because a MethodSpec exists only to
+		/// instantiate a generic method. An instantiation is never a generic definition.
 		/// </summary>
 		public bool IsGeneric {
 			get { return true; }
 		}
 
 		public bool IsGenericDefinition {
-			get { return true; }
+			get { return false; }
 		}
 
 		public bool HasGenericParameters {
