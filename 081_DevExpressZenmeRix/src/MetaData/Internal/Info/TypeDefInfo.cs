@@ -344,13 +344,14 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 			}
 
 			if((options & DisplayTextOptions.FullNames) == DisplayTextOptions.FullNames) {
-				// With FullNames the enclosing type's display text is written before FullName.
+				// With FullNames the enclosing type's display text is written before Name; a
+				// top-level type writes FullName.
 				if(ParentType != null) {
 					builder.Append(((IMetaDataInfo)ParentType).GetDisplayText(options));
 					builder.Append(".");
 				}
 
-				builder.Append(FullName);
+				builder.Append(ParentType != null ? Name : FullName);
 			} else
 				builder.Append(Name);
 		}
