@@ -178,8 +178,8 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 			return FullResolvedType.FindLastEvent(predicate);
 		}
 		public override IFieldInfo FindField(FieldPredicate predicate) {
-			if(ResolvedType == null) return null;
-			return ResolvedType.FindField(predicate);
+			if(FullResolvedType == null) return null;
+			return FullResolvedType.FindField(predicate);
 		}
 		public override IFieldInfo[] FindAllFields(FieldPredicate predicate) {
 			if (FullResolvedType == null) return null;
