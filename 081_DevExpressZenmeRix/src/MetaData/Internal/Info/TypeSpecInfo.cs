@@ -29,14 +29,17 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 		#region Private
 		/// <summary>
 		/// The parser is taken from a pool and must be released after use. If ReadTypeSpec throws,
-		/// the parser is not returned.
+		/// the parser is still returned.
 		/// </summary>
 		void LoadSignature() {
 			var parser = SignatureParser.New(m_Row.Blob);
 			// The signature is parsed lazily on first access, because reading the blob can pull in
 			// other types.
-			m_Signature = parser.ReadTypeSpec(this);
-			SignatureParser.Release(parser);
+			try {
+				m_Signature = parser.ReadTypeSpec(this);
+			} finally {
+				SignatureParser.Release(parser);
+			}
 		}
 		internal void SetOwner(TypeInfo owner) { m_Owner = owner; }
 		internal override int GetTotalMemory() {
