@@ -547,8 +547,8 @@ namespace DevExpress.ZenmeRix.MetaData.Internal {
                     _MetaData = GetMetaData(fileData);
                     LogBase<Log>.SendMsg("MetaData read: '{0}'", m_Location);
                 }
-                TableRowsInfo mdtInfo = _MetaData.TableStream.MetaDataInfo;
-                int tablesLength = mdtInfo.Count;
+                TableRowsInfo mdtInfo = _MetaData != null ? _MetaData.TableStream.MetaDataInfo : null;
+                int tablesLength = mdtInfo != null ? mdtInfo.Count : 0;
                 m_Tables = new MetaDataTable[tablesLength];
                 for (int i = 0; i < tablesLength; i++) {
                     TableInfo tableInfo = mdtInfo[i];
@@ -727,6 +727,8 @@ namespace DevExpress.ZenmeRix.MetaData.Internal {
                         assm = ResolveAssembly(assemblyRef, true);
                     if (assm != null)
                         res = assm.GetType(typeName) as TypeInfo;
+                    if (res != null)
+                        return res;
                 }
             }
             return null;
