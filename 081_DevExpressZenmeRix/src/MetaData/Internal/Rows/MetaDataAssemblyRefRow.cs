@@ -1,4 +1,5 @@
 using System;
+using System.Security.Cryptography;
 using DevExpress.ZenmeRix.AssemblyParser;
 using DevExpress.ZenmeRix.MetaData.Interop;
 
@@ -26,6 +27,8 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             m_PublicKeyToken = GetBlobHeapItem(publicKeyOrToken);
             if(m_PublicKeyToken == null || m_PublicKeyToken.Length == 1 && m_PublicKeyToken[0] == 0)
                 m_PublicKeyToken = new byte[0];
+            if((m_Flags & 0x0001) != 0 && m_PublicKeyToken.Length > 0)
+                m_PublicKeyToken = GetPublicKeyToken(m_PublicKeyToken);
             uint nameIndex = _AssemblyRefHeap.NameIndex;
             m_Name = GetStringsHeapItem(nameIndex);
             uint cultureIndex = _AssemblyRefHeap.CultureIndex;
@@ -33,6 +36,15 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             uint hashValue = _AssemblyRefHeap.HashValue;
             m_HashValue = GetBlobHeapItem(hashValue); 
             m_Version = new Version((int)majorVersion, (int)minorVersion, (int)buildNumber, (int)revisionNumber);
+        }
+        static byte[] GetPublicKeyToken(byte[] publicKey) {
+            byte[] hash;
+            using(SHA1 sha1 = SHA1.Create())
+                hash = sha1.ComputeHash(publicKey);
+            byte[] token = new byte[8];
+            for(int i = 0; i < 8; i++)
+                token[i] = hash[hash.Length - 1 - i];
+            return token;
         }
 
         #region Public properties
