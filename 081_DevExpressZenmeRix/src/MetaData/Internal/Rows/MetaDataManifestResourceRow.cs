@@ -47,7 +47,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
             PEImage _PEImage = Scope.MetaData.PEImage;
             CLIHeader _PortableExecution = new CLIHeader(_PEImage);
             DataDirectory resources = _PortableExecution.Resources;
-            int offsetResource = _PEImage.ResolveRVA(resources.VirtualAddress) + (int)m_Offset;
+            int offsetResource = _PEImage.ResolveRVA(resources.VirtualAddress) + (int)_ManifestResourceHeap.Offset;
             _PEImage.Reader.SetPosition(offsetResource);
             m_Size = _PEImage.Reader.ReadInt32();
             m_HashValue = _PEImage.Reader.ReadBytes(m_Size);
