@@ -379,8 +379,8 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
 		public override IAssemblyInfo Assembly { get { if(this.RealType == null) return null; return this.RealType.Assembly; } }
 		public override IModuleInfo Module { get { if(this.RealType == null) return null; return this.RealType.Module; } }
 		public override ITypeInfo[] GetInterfaces() { if(this.RealType == null) return base.Interfaces; return this.RealType.Interfaces; }
-		public override bool IsSubclassOf(string typeName) { return this.RealType.IsSubclassOf(typeName); }
-		public override bool IsDefined(string attribute, bool inherited) { return this.RealType.IsDefined(attribute, inherited); }
+		public override bool IsSubclassOf(string typeName) { if(this.RealType == null) return false; return this.RealType.IsSubclassOf(typeName); }
+		public override bool IsDefined(string attribute, bool inherited) { if(this.RealType == null) return false; return this.RealType.IsDefined(attribute, inherited); }
 		public ITypeInfo GetGenericParameter(int index) {
 			IGenericResolver tiParent = this.RealType as IGenericResolver;
 			if(tiParent == null) return null;
