@@ -36,7 +36,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
         public override bool IsSubclassOf(string typeName) {
             if (BaseType == null)
                 return false;
-            return BaseType.IsSubclassOf(typeName);
+            return BaseType.FullName == typeName || BaseType.IsSubclassOf(typeName);
         }
         #endregion
         #region ITypeInfo Properties
