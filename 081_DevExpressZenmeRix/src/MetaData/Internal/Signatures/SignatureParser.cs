@@ -381,7 +381,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
             // Decodes everything from the current position to the end of the data as UTF-16, so it
             // expects the string to be the last item in the blob.
             string value = ue.GetString(m_Data, m_Position, m_Data.Length - m_Position);
-            m_Position += String.IsNullOrEmpty(value) ? 0 : value.Length * 4;
+            m_Position += String.IsNullOrEmpty(value) ? 0 : value.Length * 2;
             return value;
         }
         string ReadStringValue(bool useUnicode) {
