@@ -45,10 +45,12 @@ namespace DevExpress.ZenmeRix.MetaData.Interop
 			if (this.rProcessor != IntPtr.Zero)
 			{
 				Marshal.FreeCoTaskMem(this.rProcessor);
+				this.rProcessor = IntPtr.Zero;
 			}
 			if (this.rOS != IntPtr.Zero)
 			{
 				Marshal.FreeCoTaskMem(this.rOS);
+				this.rOS = IntPtr.Zero;
 			}
 		}
 		/// <summary>
