@@ -3,11 +3,11 @@ namespace DevExpress.ZenmeRix.MetaData.Interop {
 
 	/// <summary>
 	/// Method implementation flags from metadata. The code type occupies the low two bits under a
-	/// three-bit mask, and managed/unmanaged is a separate bit, so one value can be both IL and
+	/// two-bit mask, and managed/unmanaged is a separate bit, so one value can be both IL and
 	/// unmanaged.
 	/// </summary>
 	internal static class CorMethodImplAttr {
-		public const UInt32 mdiCodeTypeMask = 0x0007;
+		public const UInt32 mdiCodeTypeMask = 0x0003;
 		public const UInt32 mdiIL = 0x0000;
 		public const UInt32 mdiNative = 0x0001;
 		public const UInt32 mdiOPTIL = 0x0002;
