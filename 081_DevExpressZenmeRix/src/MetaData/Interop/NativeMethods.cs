@@ -10,6 +10,8 @@ namespace DevExpress.ZenmeRix.MetaData.Interop
 		private const string MSCOREE = "mscoree.dll";
 		[DllImport("mscoree.dll", EntryPoint = "StrongNameTokenFromAssembly")]
 		public static extern int StrongNameTokenFromAssembly([MarshalAs(UnmanagedType.LPWStr)] string wszFilePath, out IntPtr ppbStrongNameToken, out uint pcbStrongNameToken);
+		[DllImport("mscoree.dll", EntryPoint = "StrongNameFreeBuffer")]
+		private static extern void StrongNameFreeBuffer(IntPtr pbMemory);
 		/// <summary>
 		/// Returns the strong-name token of the assembly file. Returns null when the native call
 		/// reports a failed HRESULT or gives back an empty token.
@@ -34,12 +36,22 @@ namespace DevExpress.ZenmeRix.MetaData.Interop
 			{
 				return null;
 			}
-			if (num > 0U)
+			try
 			{
-				// Copies the native buffer into a managed array of the reported length.
-				byte[] array = new byte[num];
-				Marshal.Copy(source, array, 0, array.Length);
-				return array;
+				if (num > 0U)
+				{
+					// Copies the native buffer into a managed array of the reported length.
+					byte[] array = new byte[num];
+					Marshal.Copy(source, array, 0, array.Length);
+					return array;
+				}
+			}
+			finally
+			{
+				if (source != IntPtr.Zero)
+				{
+					NativeMethods.StrongNameFreeBuffer(source);
+				}
 			}
 			return null;
 		}
