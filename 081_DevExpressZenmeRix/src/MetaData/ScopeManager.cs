@@ -282,16 +282,23 @@ namespace DevExpress.ZenmeRix.MetaData {
 		}
 		public static void CloseAll(bool release) {
 			Strings.ClearStrings();
-			// This loop iterates the cache without taking its lock, and it casts every value to
-			// MetaDataScope.
-			foreach(MetaDataScope scope in g_AllScopes.Values)
+			// This loop iterates a snapshot of the cache taken under its lock, and it casts every
+			// value to MetaDataScope.
+			IMetaDataScope[] scopes;
+			lock(g_AllScopes) {
+				scopes = new IMetaDataScope[g_AllScopes.Count];
+				g_AllScopes.Values.CopyTo(scopes, 0);
+			}
+			foreach(MetaDataScope scope in scopes)
 				scope.Close(release);
 		}
 		public static void ClearAll() {
 			// Scopes are closed with release before the cache is emptied; after this call,
 			// FromFile creates new scopes.
-			CloseAll(true);
-			g_AllScopes.Clear();
+			lock(g_AllScopes) {
+				CloseAll(true);
+				g_AllScopes.Clear();
+			}
 		}
 		public static IMetaDataScope FromFile(string fileName) {
 			return FromFile(fileName, ScopeOptions.None);
@@ -484,9 +491,11 @@ namespace DevExpress.ZenmeRix.MetaData {
 		internal bool MatchesType(ITypeInfo type) {
 			if(type == null)
 				throw new ArgumentNullException("type");
-			// MatchesType checks namespace, the sealed and abstract modifiers, and nesting. It
-			// does not call MatchesVisibility.
+			// MatchesType checks namespace, visibility, the sealed and abstract modifiers, and
+			// nesting.
 			if(m_Namespaces != null && !this.ContainsNamespace(type.Namespace))
+				return false;
+			if(!this.MatchesVisibility(type))
 				return false;
 			if(m_Sealed && !type.IsSealed)
 				return false;
