@@ -20,11 +20,12 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Actions {
 			// A null color leaves the fill transparent.
 			if(_Color != null)
 				color = GdiUtils.ToGdiColor(_Color.Value);
-			var gself = Graphics.FromImage(target);
-			if(gself == null)
-				return;
-			// This clears the image passed in at construction, not the Graphics handed to Draw.
-			gself.Clear(color);
+			using(var gself = Graphics.FromImage(target)) {
+				if(gself == null)
+					return;
+				// This clears the image passed in at construction, not the Graphics handed to Draw.
+				gself.Clear(color);
+			}
 		}
 	}
 }
