@@ -80,8 +80,12 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Actions {
 					if(_PenThickness != null)
 						pen.Width = (Int32)_PenThickness.Value;
 				}
-				var points = GetCornerPoints();
-				g.DrawLines(pen, points);
+				if(pen == null)
+					return;
+				using(pen) {
+					var points = GetCornerPoints();
+					g.DrawLines(pen, points);
+				}
 			} finally {
 				RestoreSmoothingMode(g);
 			}
