@@ -65,7 +65,7 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Actions {
 						color = Color.FromArgb((Int32)(255 * _PenOpacity.Value), color);
 					pen = GdiUtils.CreateGdiPen(color);
 					if(_PenThickness != null)
-						pen.Width = (Int32)_PenThickness.Value;
+						pen.Width = (Single)_PenThickness.Value;
 				}
 				Brush brush = null;
 				if(_FillColor != null)
@@ -76,6 +76,10 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Actions {
 				// The fill is drawn after the outline, so it covers the inner half of the stroke.
 				if(brush != null)
 					g.FillEllipse(brush, (Single)bounds.X, (Single)bounds.Y, (Single)bounds.Width, (Single)bounds.Height);
+				if(pen != null)
+					pen.Dispose();
+				if(brush != null)
+					brush.Dispose();
 			} finally {
 				RestoreSmoothingMode(g);
 			}
