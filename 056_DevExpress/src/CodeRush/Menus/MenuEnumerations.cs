@@ -18,20 +18,17 @@ namespace DevExpress.CodeRush.Menus {
 	#endregion
 
 	#region BarProtection
-	/// <summary>
-	/// Marked as flags, but the values are numbered in sequence rather than as separate bits.
-	/// </summary>
 	[Flags]
 	public enum BarProtection {
 		Unknown = 0,
 		NoChangeDock = 1,
 		NoChangeVisible = 2,
-		NoCustomize = 3,
-		NoHorizontalDock = 4,
-		NoMove = 5,
-		NoProtection = 6,
-		NoResize = 7,
-		NoVerticalDock = 8,
+		NoCustomize = 4,
+		NoHorizontalDock = 8,
+		NoMove = 16,
+		NoProtection = 32,
+		NoResize = 64,
+		NoVerticalDock = 128,
 	}//enum
 	#endregion
 
