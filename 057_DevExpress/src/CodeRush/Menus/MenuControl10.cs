@@ -267,7 +267,7 @@ namespace DevExpress.CodeRush.Menus
 
                 catch (Exception x)
                 {
-                    Log.SendException(String.Format("Could not retrieve command for MenuControl (group = {0}, id = {1})", group, ID), x);
+                    Log.SendException(String.Format("Could not retrieve command for MenuControl (group = {0}, id = {1})", group, id), x);
                     return null;
                 }
             }
