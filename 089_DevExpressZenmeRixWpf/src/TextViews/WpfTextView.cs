@@ -642,7 +642,7 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
         }
 
         public override void ApplyLineTransformationsIfPossible(int anchorLine) {
-            if (VsWpfTextView == null)
+            if (VsWpfTextView == null || anchorLine > VsWpfTextView.TextSnapshot.LineCount)
                 return;
             ITextSnapshotLine snapshotLine = VsWpfTextView.TextSnapshot.GetLineFromLineNumber(anchorLine - 1);
             if (snapshotLine == null)
