@@ -7,6 +7,7 @@ using System.Windows;
 using System;
 using System.Windows.Media.Converters;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace CR_XamlPaste
@@ -45,7 +46,13 @@ namespace CR_XamlPaste
             // viewBox. For a 200 by 100 canvas the attributes are width="200px" height="100px"
             // viewBox="0 0 200 100".
             if (canvas.Parent == ParentViewbox)
-                startSvgAttributes = string.Format("width=\"{0}px\" height=\"{1}px\" viewBox=\"0 0 {0} {1}\"", canvas.Width, canvas.Height);
+                startSvgAttributes = string.Format(CultureInfo.InvariantCulture, "width=\"{0}px\" height=\"{1}px\" viewBox=\"0 0 {0} {1}\"", canvas.Width, canvas.Height);
+            double left = Canvas.GetLeft(canvas);
+            double top = Canvas.GetTop(canvas);
+            bool offset = canvas.Parent is Canvas && ((left != 0 && !double.IsNaN(left)) || (top != 0 && !double.IsNaN(top)));
+            if (offset)
+                AddStartTag(codeLines, "g", string.Format(CultureInfo.InvariantCulture, "transform=\"translate({0},{1})\"",
+                    double.IsNaN(left) ? 0 : left, double.IsNaN(top) ? 0 : top));
             if (canvas.Clip != null)
             {
                 // The clip stays on the stack only while this canvas's children are converted. The
@@ -63,6 +70,8 @@ namespace CR_XamlPaste
             }
             else
                 ConvertElements(canvas);
+            if (offset)
+                AddEndTag(codeLines, "g");
         }
         /// <summary>
         /// Only the innermost clip applies. An element inside nested clipped canvases gets the
@@ -79,7 +88,7 @@ namespace CR_XamlPaste
         }
         private string GetStyleLine(Brush fill, Brush stroke, double strokeThickness)
         {
-            return string.Format("style=\"fill:{0};stroke:{1};stroke-width:{2}\"{3}", GetColorReference(fill), GetColorReference(stroke), strokeThickness, GetClipPath());
+            return string.Format(CultureInfo.InvariantCulture, "style=\"fill:{0};stroke:{1};stroke-width:{2}\"{3}", GetColorReference(fill), GetColorReference(stroke), strokeThickness, GetClipPath());
         }
         private void ConvertPolygon(Polygon polygon)
         {
@@ -88,9 +97,9 @@ namespace CR_XamlPaste
             // GetStyleLine always returns at least the style attribute, so in practice the else
             // branch is the one taken.
             if (string.IsNullOrEmpty(style))
-                parameters = string.Format("points=\"{0}\"", polygon.Points);
+                parameters = string.Format(CultureInfo.InvariantCulture, "points=\"{0}\"", polygon.Points);
             else
-                parameters = string.Format("points=\"{0}\" {1}", polygon.Points, style);
+                parameters = string.Format(CultureInfo.InvariantCulture, "points=\"{0}\" {1}", polygon.Points, style);
             AddTag(codeLines, "polygon", parameters);
         }
         protected override string GetSolidBrushColor(SolidColorBrush brush)
@@ -126,7 +135,7 @@ namespace CR_XamlPaste
         }
         private void ConvertPath(Path path)
         {
-            string pathStr = path.Data.ToString();
+            string pathStr = path.Data.ToString(CultureInfo.InvariantCulture);
             // The path string can begin with a fill-rule prefix, "F1" or "F0". SVG path data does
             // not accept it, so it is removed before writing d. The fill rule itself is not
             // carried over.
@@ -134,18 +143,17 @@ namespace CR_XamlPaste
                 pathStr = pathStr.Substring(2);
             if (pathStr.StartsWith("F0"))
                 pathStr = pathStr.Substring(2);
-            AddTag(codeLines, "path", string.Format("stroke=\"{1}\" stroke-width=\"{2}\" fill=\"{3}\" d=\"{0}\"", pathStr,
-                GetColorReference(path.Stroke), path.StrokeThickness, GetColorReference(path.Fill)));
+            AddTag(codeLines, "path", string.Format(CultureInfo.InvariantCulture, "stroke=\"{1}\" stroke-width=\"{2}\" fill=\"{3}\" d=\"{0}\"{4}", pathStr,
+                GetColorReference(path.Stroke), path.StrokeThickness, GetColorReference(path.Fill), GetClipPath()));
         }
         private void ConvertTextBlock(TextBlock textBlock)
         {
             // With alignment-baseline set to text-before-edge, y marks the top of the text as
             // Canvas.Top does in WPF, rather than the baseline.
-            AddStartTag(codeLines, "text", string.Format("x=\"{0}\" y=\"{1}\" fill=\"{2}\" font-family=\"{3}\" font-size=\"{4}\" alignment-baseline=\"text-before-edge\"",
-                Canvas.GetLeft(textBlock), Canvas.GetTop(textBlock),
+            AddStartTag(codeLines, "text", string.Format(CultureInfo.InvariantCulture, "x=\"{0}\" y=\"{1}\" fill=\"{2}\" font-family=\"{3}\" font-size=\"{4}\" alignment-baseline=\"text-before-edge\"",
+                double.IsNaN(Canvas.GetLeft(textBlock)) ? 0 : Canvas.GetLeft(textBlock), double.IsNaN(Canvas.GetTop(textBlock)) ? 0 : Canvas.GetTop(textBlock),
                 GetColorReference(textBlock.Foreground), textBlock.FontFamily, textBlock.FontSize));
-            // The text is appended as it is, without XML escaping.
-            codeLines.Append(textBlock.Text);
+            codeLines.Append(System.Security.SecurityElement.Escape(textBlock.Text));
             AddEndTag(codeLines, "text");
         }
         private void AddTag(StringBuilder lines, string tagName, string parameters = "")
@@ -183,24 +191,25 @@ namespace CR_XamlPaste
         {
             double x = Canvas.GetLeft(element);
             if ((x != 0) && (!double.IsNaN(x)))
-                attributes += string.Format(" x=\"{0}\"", x);
+                attributes += string.Format(CultureInfo.InvariantCulture, " x=\"{0}\"", x);
             double y = Canvas.GetTop(element);
             if ((y != 0) && (!double.IsNaN(y)))
-                attributes += string.Format(" y=\"{0}\"", y);
+                attributes += string.Format(CultureInfo.InvariantCulture, " y=\"{0}\"", y);
         }
         private string GetRectangularShapeAttributes(Shape shape)
         {
-            string attributes = string.Format("width=\"{0}\" height=\"{1}\"", shape.Width, shape.Height);
+            string attributes = string.Format(CultureInfo.InvariantCulture, "width=\"{0}\" height=\"{1}\"", shape.Width, shape.Height);
             AddXYPositioningIfNeeded(shape, ref attributes);
             AddStyleAttributes(shape, ref attributes);
             return attributes;
         }
         private string GetEllipticalShapeAttributes(Ellipse ellipse)
         {
-            // Centre and radius are both written from Width and Height as given. A 40 by 20
-            // ellipse gives cx=40 cy=20 rx=40 ry=20.
-            string attributes = string.Format("cx=\"{0}\" cy=\"{1}\" rx=\"{0}\" ry=\"{1}\"", ellipse.Width, ellipse.Height);
-            AddXYPositioningIfNeeded(ellipse, ref attributes);
+            // SVG places an ellipse by its centre only, so the Canvas position goes into cx and cy.
+            // A 40 by 20 ellipse at 0,0 gives cx=20 cy=10 rx=20 ry=10.
+            double left = Canvas.GetLeft(ellipse), top = Canvas.GetTop(ellipse);
+            string attributes = string.Format(CultureInfo.InvariantCulture, "cx=\"{0}\" cy=\"{1}\" rx=\"{2}\" ry=\"{3}\"",
+                (double.IsNaN(left) ? 0 : left) + ellipse.Width / 2, (double.IsNaN(top) ? 0 : top) + ellipse.Height / 2, ellipse.Width / 2, ellipse.Height / 2);
             AddStyleAttributes(ellipse, ref attributes);
             return attributes;
         }
@@ -217,7 +226,7 @@ namespace CR_XamlPaste
             // The relative path depends on XamlPaste.SaveImage having set image.Name to the saved
             // file's base name, and on the file being placed in the ConvertedImages folder.
             var name = string.Format("ConvertedImages/{0}.png", image.Name);
-            var attributes = string.Format("xlink:href=\"{0}\" width=\"{1}px\" height=\"{2}px\"", name, image.Width, image.Height);
+            var attributes = string.Format(CultureInfo.InvariantCulture, "xlink:href=\"{0}\" width=\"{1}px\" height=\"{2}px\"", name, image.Width, image.Height);
             attributes += GetClipPath();
             AddXYPositioningIfNeeded(image, ref attributes);
             AddTag(codeLines, "image", attributes);
@@ -266,7 +275,7 @@ namespace CR_XamlPaste
             // opaque. For A=128 the opacity is 128/256.0 = 0.5. Note that A=255 gives 0.996, shown
             // as 1 because of the 0.## format.
             Color withoutTransparency = Color.FromArgb(255, transparentColor.R, transparentColor.G, transparentColor.B);
-            AddTag(defsSection, "stop", string.Format("offset=\"{0}%\" style=\"stop-color:{1};stop-opacity:{2:0.##}\"", ToPercent(gradientStop.Offset), GetColor(withoutTransparency), transparentColor.A / 256.0D));
+            AddTag(defsSection, "stop", string.Format(CultureInfo.InvariantCulture, "offset=\"{0}%\" style=\"stop-color:{1};stop-opacity:{2:0.##}\"", ToPercent(gradientStop.Offset), GetColor(withoutTransparency), transparentColor.A / 256.0D));
         }
         private void DeclareGradientStops(StringBuilder defsSection, GradientStopCollection gradientStops)
         {
@@ -277,7 +286,7 @@ namespace CR_XamlPaste
         {
             // The value is floored, not rounded. An offset of 0.333 becomes 33, and 1.0 becomes
             // 100.
-            return (int)Math.Floor(x * 100.0);
+            return (int)Math.Floor((decimal)x * 100);
         }
         private void AddLinearGradient(StringBuilder defsSection, string key, LinearGradientBrush brush)
         {
@@ -304,9 +313,9 @@ namespace CR_XamlPaste
         private void AddClipPath(StringBuilder defsSection, string key, Geometry clipPath)
         {
             AddStartTag(defsSection, "clipPath", string.Format("id=\"{0}\"", key));
-            PathGeometry pathGeometry = clipPath as PathGeometry;
+            PathGeometry pathGeometry = PathGeometry.CreateFromGeometry(clipPath);
             if (pathGeometry != null)
-                AddTag(defsSection, "path", string.Format("d=\"{0}\"", pathGeometry.Figures));
+                AddTag(defsSection, "path", string.Format(CultureInfo.InvariantCulture, "d=\"{0}\"", pathGeometry.Figures));
             AddEndTag(defsSection, "clipPath");
         }
         private string GenerateDefsSection()
