@@ -51,8 +51,8 @@ namespace DevExpress.SolriNex.Core {
 		}
 
 		private static bool KeyIsDown(Keys keys) {
-			// Any nonzero result counts as down, so a set low bit alone also reads as down.
-			return DevExpress.SolriNex.Win32.NativeMethods.GetAsyncKeyState((uint)keys) != 0;
+			// Only the high bit counts as down; the low bit alone means pressed since the last call.
+			return (DevExpress.SolriNex.Win32.NativeMethods.GetAsyncKeyState((uint)keys) & 0x8000) != 0;
 		}
 
 		private static bool KeyIsEngaged(Keys keys) {
@@ -69,8 +69,8 @@ namespace DevExpress.SolriNex.Core {
 			if ((toggled && !enable) || (!toggled && enable)) {
 				// Key events are sent only when the engaged state differs from the requested one,
 				// so assigning the current value sends no input.
-				DevExpress.SolriNex.Win32.NativeMethods.keybd_event((byte)keys, 0x45, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0);
 				DevExpress.SolriNex.Win32.NativeMethods.keybd_event((byte)keys, 0x45, KEYEVENTF_EXTENDEDKEY, 0);
+				DevExpress.SolriNex.Win32.NativeMethods.keybd_event((byte)keys, 0x45, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0);
 			}
 		}
 
