@@ -83,6 +83,28 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 			members.Add("style", "3");
 			Assert.Equal(3, set.Completions.Count);
 		}
+
+		/// <summary>
+		/// The typed text matches the selected entry of the IDE's list when its capitals begin the entry's words in
+		/// order, up to the last word.
+		/// </summary>
+		[Fact]
+		public void TypedCapitalsMatchTheSelectedCompletionUpToItsLastWord() {
+			var buffer = new TextBuffer("PF");
+			var pointF = new Completion("PointF");
+			var set = new CompletionSet("All", "All", buffer.CurrentSnapshot.CreateTrackingSpan(0, 2, Microsoft.VisualStudio.Text.SpanTrackingMode.EdgeInclusive), new[] { pointF }, new Completion[0]);
+			set.SelectionStatus = new CompletionSelectionStatus(pointF, true, true);
+			var view = new Mock<Microsoft.VisualStudio.Text.Editor.IWpfTextView>();
+			view.Setup(v => v.TextBuffer).Returns(buffer);
+			var ideSession = new Mock<IIdeCompletionSession>();
+			ideSession.Setup(s => s.IsStarted).Returns(true);
+			ideSession.Setup(s => s.SelectedCompletionSet).Returns(set);
+			var handlers = new Mock<ISessionStackHandlersManagerProvider>();
+			handlers.Setup(p => p.GetManager().GetSessionStackHandler(view.Object).TopCompletionSession).Returns(ideSession.Object);
+			var vs = new Mock<IVsServices>();
+			vs.Setup(s => s.GetActiveWpfTextView()).Returns(view.Object);
+			Assert.True(Compose<ICompletionServices>("Services.VSCompletionServices", vs.Object, handlers.Object).HasSelectedCompletion());
+		}
 	
 		[Fact]
 		public void AProgramStartsUnderTheDebuggerWithTheEnvironmentItsConfigAdds() {
