@@ -91,6 +91,28 @@ namespace DevExpress.CodeRush.VisualStudio.Tests {
 			}
 		}
 		/// <summary>
+		/// Where the IDE starts no session on the span (it can't rename there), the new name isn't typed either: typed
+		/// over one occurrence alone it would break the code.
+		/// </summary>
+		[Fact]
+		public void InlineRenameTypesNothingWhereTheIdeStartsNoSession() {
+			var buffer = new TextBuffer("class Customer { int id; }");
+			new EditorTextModel.TextDocument("/src/Customer.cs", buffer);
+			ITextBuffer crBuffer = buffer.ToCRTextDocument().TextBuffer;
+			var context = new Mock<IActiveContextServices>();
+			context.Setup(c => c.GetActiveTextBuffer()).Returns(crBuffer);
+			var ide = new IdeInlineRename();
+			Document document = new AdhocWorkspace().AddProject("P", LanguageNames.CSharp).AddDocument("Customer.cs", "class Customer { int id; }");
+			using (var container = new CompositionContainer(new TypeCatalog(typeof(HookMonitor).Assembly.GetType("DevExpress.CodeRush.VisualStudio.Wrappers.InlineRenameWrapper")))) {
+				container.ComposeExportedValue<IDispatcherService>(new Dispatcher());
+				container.ComposeExportedValue(context.Object);
+				container.ComposeExportedValue<object>("Microsoft.CodeAnalysis.Editor.Implementation.InlineRename.InlineRenameService", ide);
+				container.GetExportedValue<IInlineRenameWrapper>().StartRenameSession(document, new TextSpan(6, 8), "Client", CancellationToken.None);
+				Assert.Single(ide.Calls);
+				Assert.Equal("class Customer { int id; }", crBuffer.GetText());
+			}
+		}
+		/// <summary>
 		/// The engine's change-signature service (052's ChangeSignatureService as the composition joins it) applies a
 		/// rewritten node to the active workspace, and a new solution's changed documents, each as its text changes;
 		/// an unchanged solution changes nothing.
