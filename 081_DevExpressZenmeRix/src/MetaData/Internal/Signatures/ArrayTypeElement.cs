@@ -78,7 +78,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Signatures {
 			if(BaseType == null) {
 				return false;
 			}
-			return BaseType.IsSubclassOf(typeName);
+			return BaseType.FullName == typeName || BaseType.IsSubclassOf(typeName);
 		}
 		public TypeElement Type {
 			get { return m_Type; }
