@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using DevExpress.ZenmeRix.MetaData;
 using Xunit;
 
@@ -13,12 +15,22 @@ namespace DevExpressZenmeRix.Tests {
 		}
 	}
 
+	internal class InternalMetaDataProbe {
+	}
+
 	public class ScopeManagerTests {
 		static string TestAssemblyPath {
 			get { return typeof(MetaDataProbe).Assembly.Location; }
 		}
 		static ITypeInfo FindProbe(IMetaDataScope scope) {
 			return scope.Assembly.GetTypes().Single(t => t.FullName == typeof(MetaDataProbe).FullName);
+		}
+		static string SaveAssembly(Action<ModuleBuilder> define) {
+			string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+			AssemblyBuilder builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Emitted"), AssemblyBuilderAccess.Save, directory);
+			define(builder.DefineDynamicModule("Emitted", "Emitted.dll"));
+			builder.Save("Emitted.dll");
+			return Path.Combine(directory, "Emitted.dll");
 		}
 
 		[Fact]
@@ -48,6 +60,51 @@ namespace DevExpressZenmeRix.Tests {
 			}
 			finally {
 				scope.Close(true);
+			}
+		}
+
+		[Fact]
+		public void ListsOnlyTheTypesOfTheVisibilitiesAsked() {
+			IMetaDataScope scope = ScopeManager.FromFile(TestAssemblyPath, ScopeOptions.OpenLocal);
+			try {
+				string name = typeof(InternalMetaDataProbe).FullName;
+				Assert.DoesNotContain(scope.Assembly.GetTypes(), t => t.FullName == name);
+				Assert.Contains(scope.Assembly.GetTypes(new TypeMatchOptions { Assembly = true }), t => t.FullName == name);
+			}
+			finally {
+				scope.Close(true);
+			}
+		}
+
+		[Fact]
+		public void FindsATypeOfAReferencedAssembly() {
+			string path = SaveAssembly(module => module.DefineType("Sample", TypeAttributes.Public, typeof(EventArgs)).CreateType());
+			IMetaDataScope scope = ScopeManager.FromFile(path, ScopeOptions.OpenLocal | ScopeOptions.LoadAssemblyReferences);
+			try {
+				ITypeInfo type = scope.FindType(typeof(EventArgs).FullName);
+				Assert.NotNull(type);
+				Assert.Equal("mscorlib", type.Assembly.Name);
+			}
+			finally {
+				scope.Close(true);
+				Directory.Delete(Path.GetDirectoryName(path), true);
+			}
+		}
+
+		[Fact]
+		public void ReadsTheBytesOfEachManifestResource() {
+			string path = SaveAssembly(module => {
+				module.DefineManifestResource("first", new MemoryStream(new byte[] { 1, 2, 3 }), ResourceAttributes.Public);
+				module.DefineManifestResource("second", new MemoryStream(new byte[] { 4, 5 }), ResourceAttributes.Public);
+			});
+			IMetaDataScope scope = ScopeManager.FromFile(path, ScopeOptions.OpenLocal);
+			try {
+				byte[][] data = scope.Assembly.ManifestResources.Select(r => r.FileData).ToArray();
+				Assert.Contains(data, d => d.SequenceEqual(new byte[] { 4, 5 }));
+			}
+			finally {
+				scope.Close(true);
+				Directory.Delete(Path.GetDirectoryName(path), true);
 			}
 		}
 
