@@ -94,5 +94,15 @@ namespace Shop.Tests {
 			output.WriteTestResult(excluded);
 			Assert.Empty(pane.Lines);
 		}
+
+		[Fact]
+		public void WritesEachFrameOfATraceWithBareLineFeedsOnALineOfItsOwn() {
+			var pane = new OutputPane();
+			var output = new TestRunnerOutputEngine { OutputEngine = pane };
+			var failed = new MemberTestInfo("Shop.Tests", "/src/CalculatorTests.cs", "Shop.Tests.CalculatorTests", "Adds", new TextSpan(0, 4)) { State = TestInfoState.Failed };
+			failed.Result.StackTrace = "at CalculatorTests.Adds()\nat Runner.Run()";
+			output.WriteTestResult(failed);
+			Assert.Equal(new[] { "Failed: Shop.Tests.CalculatorTests.Adds", "", "  at CalculatorTests.Adds()", "  at Runner.Run()" }, pane.Lines);
+		}
 	}
 }
