@@ -817,7 +817,7 @@ namespace DevExpress.ZenmeRix.Installer
         {
             if (entry == null)
                 return;
-            RegistryKey existingRegistryKey;
+            RegistryKey existingRegistryKey = null;
             string processedEntry = "";
             processedEntry = ReplaceProperties(entry.Key);
             processedEntry = RemoveTrailingBackSlash(processedEntry);
@@ -846,6 +846,11 @@ namespace DevExpress.ZenmeRix.Installer
             catch (Exception e)
             {
                 LogMessage(e.Message + "\nKey=" + entry.Key);
+            }
+            finally
+            {
+                if (existingRegistryKey != null)
+                    existingRegistryKey.Close();
             }
         }
         protected void InstallRegistryDocument(RegistryKeysDocument doc)
