@@ -13,9 +13,10 @@ namespace DevExpress.Package.Installer {
             } 
             // A missing key gives an empty string; a present key without an InstallDir value still
             // yields a lone backslash.
-            RegistryKey RK = Registry.LocalMachine.OpenSubKey(config.RegistryKey);
-            if (RK != null) {
-                return (string)RK.GetValue("InstallDir") + @"\";
+            using (RegistryKey RK = Registry.LocalMachine.OpenSubKey(config.RegistryKey)) {
+                if (RK != null) {
+                    return (string)RK.GetValue("InstallDir") + @"\";
+                }
             }
             return string.Empty;
         }
@@ -26,8 +27,8 @@ namespace DevExpress.Package.Installer {
             }
             // A version counts as installed when its DTE ProgID is registered under
             // HKEY_CLASSES_ROOT.
-            RegistryKey RK = Registry.ClassesRoot.OpenSubKey(config.DTEProgID);
-            return RK != null;
+            using (RegistryKey RK = Registry.ClassesRoot.OpenSubKey(config.DTEProgID))
+                return RK != null;
         }
     }
 }
