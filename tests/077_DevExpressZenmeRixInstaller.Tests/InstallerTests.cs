@@ -35,5 +35,23 @@ namespace DevExpress.ZenmeRix.Installer.Tests
             Assert.Contains("Parameters:  /u /InstallerPath=", text);
             Assert.DoesNotContain("Key: SETUPDIR", text);
         }
+
+        [Fact]
+        public void RollbackAfterInstallUninstallsWithTheSameInstaller()
+        {
+            Registry.ClassesRoot.CreateSubKey("VisualStudio.DTE.14.0").Close();
+            var log = new StringWriter();
+            TextWriter old = Console.Out;
+            Console.SetOut(log);
+            string[] args = { "LogToConsole=true", "InstallDir=" + Path.GetTempPath(), "Version=14.0.25420.1", "ProductMainVersion=14.0" };
+            // as the install framework does when a later installer fails: the state the install saved goes to its rollback
+            var installer = new CodeRushGenericInstaller();
+            installer.Context = new InstallContext(null, args);
+            var state = new Hashtable();
+            installer.Install(state);
+            installer.Rollback(state);
+            Console.SetOut(old);
+            Assert.Contains("Generic installer: uninstalling CodeRush", log.ToString());
+        }
     }
 }
