@@ -127,7 +127,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
             AddStatement(assignment);
         }
         private void ProcessAdressOfExpression(Instruction instruction) {
-            int index = Convert.ToInt32(instruction.Argument);
+            int index = instruction.RawArgument.Length == 1 ? instruction.RawArgument[0] : BitConverter.ToUInt16(instruction.RawArgument, 0);
             ElementReferenceExpression variable = GetLocalVariableReference(index);
             // Nullable locals are passed by the variable itself rather than wrapped in an
             // address-of expression.
