@@ -431,6 +431,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
 						return true;
 					}
 				}
+				// A break inside a loop in the case would leave only that loop.
+				if(parents[i] is While || parents[i] is Do)
+					return false;
 			}
 			return false;
 		}
