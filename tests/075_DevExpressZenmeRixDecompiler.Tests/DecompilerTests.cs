@@ -37,6 +37,11 @@ namespace DevExpressZenmeRixDecompiler.Tests {
 				return -1;
 			}
 		}
+		public int Product(int a) {
+			int b = a + 1, c = b + 1, d = c + 1, e = d + 1, f = e + 1;
+			Console.WriteLine(f.ToString());
+			return b * c * d * e * f;
+		}
 	}
 
 	// The parser services (the resolver that the normalization of the result asks) are process-wide.
@@ -141,6 +146,15 @@ namespace DevExpressZenmeRixDecompiler.Tests {
 			Variable exception = Assert.IsAssignableFrom<Variable>(handler.ExceptionVariable);
 			Assert.Equal("FormatException", exception.MemberTypeReference.Name);
 			Assert.Equal(-1, ((PrimitiveExpression)Assert.IsType<Return>(Statements(handler).Single()).Expression).PrimitiveValue);
+		}
+
+		[Fact]
+		public void LocalsPastTheFourthAreStoredAndRead() {
+			// The fifth local is stored, addressed and read by the short forms that carry its index.
+			List<LanguageElement> body = Statements(Decompile("Product"));
+			Assert.Equal(7, body.Count);
+			Assert.Contains(All(Assert.IsType<MethodCall>(body[5])).OfType<ElementReferenceExpression>(), r => r.Name == body[4].Name);
+			Assert.IsType<Return>(body[6]);
 		}
 	}
 }
