@@ -28,6 +28,7 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
     {
         const int INT_Heght = 20;
         int _LayerSize = INT_Heght;
+        Graphics _Graphics;
 
         public GdiTopMarginLayer(TextView textView)
             : base(textView)
@@ -73,7 +74,10 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
         {            
             // Paints on the outer edit pane rather than the text pane, because the strip lies in
             // the edit pane area left uncovered once the text pane moves down.
-            return new GdiDrawingSurfaceContext(Graphics.FromHwnd((IntPtr)VsEditPane));
+            if (_Graphics != null)
+                _Graphics.Dispose();
+            _Graphics = Graphics.FromHwnd((IntPtr)VsEditPane);
+            return new GdiDrawingSurfaceContext(_Graphics);
         }
         protected override void HandlePostWMSize()
         {
@@ -171,6 +175,8 @@ namespace DevExpress.ZenmeRix.Gdi.Margins
         protected override void OnClosed()
         {  
             base.OnClosed();            
+            if (_Graphics != null)
+                _Graphics.Dispose();
         }
 
         public override void Close()
