@@ -68,8 +68,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
             _Visual.ClipToBounds = true;
             Orientation = orientation;
             MarginUtils.SetSize(_Visual, size, Orientation);
-            // Size is read back from the visual, so it holds what MarginUtils actually applied.
-            _Size = MarginUtils.GetSize(_Visual, orientation);
+            _Size = size;
             return _Visual;
         }
         private double GetStartLocation(UIElement visual) {
