@@ -103,7 +103,7 @@ namespace DevExpress.ZenmeRix.MefComponents
 
         [DisplayName("CR - Duplicate Code")]
         [Name("CR - Duplicate Code")]
-        [Order(Before = "CR - Duplicate Code")]
+        [Order(Before = "CR - Design Issue (severe)")]
         [Export(typeof(ErrorTypeDefinition))]
         internal static ErrorTypeDefinition DuplicateCodeIssueDefinition = null;
 
@@ -113,7 +113,7 @@ namespace DevExpress.ZenmeRix.MefComponents
 
         [DisplayName("CR - Dead Code")]
         [Name("CR - Dead Code")]
-        [Order(Before = "CR - Dead Code")]
+        [Order(Before = "CR - Duplicate Code")]
         [Export(typeof(ErrorTypeDefinition))]
         internal static ErrorTypeDefinition DeadCodeIssueDefinition = null;
 
