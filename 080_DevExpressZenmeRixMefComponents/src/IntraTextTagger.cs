@@ -34,6 +34,7 @@ namespace DevExpress.ZenmeRix.MefComponents {
       _SnapshotVersion = view.TextBuffer.CurrentSnapshot.Version.VersionNumber;
       _View = view;
       _View.TextBuffer.Changed += new EventHandler<TextContentChangedEventArgs>(ehBufferChanged);
+      _View.Closed += delegate { _View.TextBuffer.Changed -= new EventHandler<TextContentChangedEventArgs>(ehBufferChanged); };
       _View.LayoutChanged += new EventHandler<TextViewLayoutChangedEventArgs>(ehLayoutChanged);
     }
 
