@@ -282,6 +282,7 @@ namespace JalmeVo
             // row gives (22 - 16) / 2 - 1 = 2.
             int imageTop = (bounds.Height - INT_IconWidth) / 2 - 1;
             g.DrawImage(bitmap, bounds.X + imageLeft, bounds.Y + imageTop);
+            bitmap.Dispose();
         }
 
         private void DrawItemLink(Graphics g, BarItemLink link, bool isSubMenu)
