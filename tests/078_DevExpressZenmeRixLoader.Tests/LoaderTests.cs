@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Xml;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Loader;
@@ -203,6 +204,21 @@ public class ProbePlugIn : Component, IPlugIn, ISupportInitialize {{
 			Assert.False(library.Loaded);
 			Assert.Null(Find(((ILoaderEngine)_Engine).PlugIns, "Library"));
 			Assert.Null(AppDomain.CurrentDomain.GetData("Library"));
+		}
+
+		[Fact]
+		public void ReadsBackAToolWindowProfiledWithoutAGlyph() {
+			BuildPlugIn(ZenmeRixPaths.GetInstance().PlugInsPath, "Windows");
+			((ILoaderEngine)_Engine).RefreshPluginAssemblyCollections();
+			PlugInAssembly plugIn = Find(((ILoaderEngine)_Engine).PlugIns, "Windows");
+			StringWriter profile = new StringWriter();
+			using (XmlWriter writer = XmlWriter.Create(profile))
+				DemandableItem.Create(plugIn, DemandType.ToolWindow, Guid.Empty.ToString("B")).StoreToXml(writer);
+
+			using (XmlReader reader = XmlReader.Create(new StringReader(profile.ToString()))) {
+				reader.MoveToContent();
+				Assert.Equal(Guid.Empty.ToString("B"), DemandableItem.Create(plugIn, reader, "1.82").Name);
+			}
 		}
 	}
 }
