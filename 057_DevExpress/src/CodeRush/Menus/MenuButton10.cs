@@ -60,6 +60,7 @@ namespace DevExpress.CodeRush.Menus {
 
 		private Bitmap GetBitmapFromIPictureDisp(IPictureDisp pic) {
 			Bitmap bmp = null;
+			if (pic == null) return bmp;
 			// Type 1 is a bitmap picture and type 3 an icon; any other type returns null.
 			if (pic.Type == 1) {
 				// The result is cloned so the returned Bitmap does not depend on the native
@@ -121,6 +122,7 @@ namespace DevExpress.CodeRush.Menus {
 					graphics.DrawImage(TransparentEnableButton, 0, 0);
 
 			Button.Picture = NativeMethods.OleCreatePictureIndirect(newBitmap) as StdPicture;
+			newBitmap.Dispose();
 		}
 
 		/// <summary>
