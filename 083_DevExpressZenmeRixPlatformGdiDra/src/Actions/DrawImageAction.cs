@@ -52,11 +52,9 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Actions {
 				g.DrawImage(image, _Rect, _SrcRect, GraphicsUnit.Pixel);
 		}
 		public override Rect GetBounds(Size size) {
-			// With a source region set, the reported bounds are that region, not the target
-			// rectangle.
-			if(_SrcRect.IsEmpty)
-				return Rect.ConvertFrom(_Rect);
-			return Rect.ConvertFrom(_SrcRect);
+			// The reported bounds are the target rectangle, whether or not a source region is
+			// set.
+			return Rect.ConvertFrom(_Rect);
 		}
 		/// <summary>
 		/// Scaling the alpha row of the color matrix multiplies every pixel's alpha by the opacity.
@@ -74,6 +72,8 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Actions {
 					g.DrawImage(image, new Rectangle(0, 0, b.Width, b.Height), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imgAttribs);
 				}
 			}
+			if(_CachedImage != null)
+				_CachedImage.Dispose();
 			_CachedImage = b;
 			_CachedOpacity = opacity;
 			return b;
