@@ -30,9 +30,10 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Actions {
 			return bounds;
 		}
 		public override void Draw(Graphics g) {
-			// The thickness is read without a null check here, while GetBounds falls back to 1. No
+			// The thickness falls back to 1 when null, as in GetBounds. No
 			// smoothing is applied to this shape.
-			using(var pen = GdiUtils.CreateGdiPen(_PenColor.Value, _Thickness.Value)) {
+			var thk = _Thickness != null ? _Thickness.Value : 1;
+			using(var pen = GdiUtils.CreateGdiPen(_PenColor.Value, thk)) {
 				var gdiPoints = GdiUtils.ToGdiPointsF(Points);
 				g.DrawPolygon(pen, gdiPoints);
 			}
