@@ -54,7 +54,7 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Actions {
 
             // This compares references, not colour values, so two distinct properties holding the
             // same colour still produce a gradient.
-            if ((_EndFillColor != null) && (_EndFillColor != _StartFillColor)) {
+            if ((_StartFillColor != null) && (_EndFillColor != null) && (_EndFillColor != _StartFillColor)) {
                 if (_FillOpacity != null)
                     brush = GdiUtils.CreateGdiGradientBrush(_Rect, _StartFillColor.Value, _EndFillColor.Value, _FillOpacity.Value);
                 else
