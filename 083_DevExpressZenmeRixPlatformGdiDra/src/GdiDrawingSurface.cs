@@ -367,9 +367,10 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing
             BindProperty(fillColor);
             BindProperty(penColor);
             BindProperty(penThickness);
+            BindProperty(penOpacity);
             var rx = width / 2d;
             var ry = height / 2d;
-            AddDrawingAction(new Actions.DrawEllipseAction(fillColor, penColor, penThickness, new DoubleProperty(x + rx), new DoubleProperty(y + ry), new DoubleProperty(rx), new DoubleProperty(ry)));
+            AddDrawingAction(new Actions.DrawEllipseAction(fillColor, penColor, penThickness, penOpacity, new DoubleProperty(x + rx), new DoubleProperty(y + ry), new DoubleProperty(rx), new DoubleProperty(ry)));
         }
         /// <summary>
         /// Outline only, shown by the null fill; the radii are bound and stay live, while the
