@@ -200,6 +200,9 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing {
 			if ( _Actions != null )
 				_Actions.Clear();
 			_Actions = null;
+			if ( _BackgroundImage != null )
+				_BackgroundImage.Dispose();
+			_BackgroundImage = null;
 		}
 		/// <summary>
 		/// Repaints straight onto the background object's Graphics with its clip cleared, and
@@ -219,8 +222,10 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing {
 						return true;
 					}
 					finally {
-						if ( region != null )
+						if ( region != null ) {
 							graphics.SetClip( region, System.Drawing.Drawing2D.CombineMode.Replace );
+							region.Dispose();
+						}
 					}
 				}
 			}
