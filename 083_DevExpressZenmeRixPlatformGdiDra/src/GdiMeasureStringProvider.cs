@@ -33,18 +33,20 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing
                     style |= System.Drawing.FontStyle.Italic;
                 if (fontStyle.HasFlag(DevExpress.ZenmeRix.Platform.Drawing.FontStyle.Bold))
                     style |= System.Drawing.FontStyle.Bold;
-                Font font = new Font(fontName, (float)fontSize, style);
                 SizeF sizeF;
-                if (!useDisplayFormat)
-                    sizeF = g.MeasureString(text, font);
-                else
-                    using (StringFormat strFormat = (StringFormat)StringFormat.GenericTypographic.Clone())
-                    {
-                        strFormat.Trimming = StringTrimming.EllipsisCharacter;
-                        // Width 0 means no layout limit, so the ellipsis trimming never cuts the
-                        // measured text.
-                        sizeF = g.MeasureString(text, font, 0, strFormat);
-                    }
+                using (Font font = new Font(fontName, (float)fontSize, style))
+                {
+                    if (!useDisplayFormat)
+                        sizeF = g.MeasureString(text, font);
+                    else
+                        using (StringFormat strFormat = (StringFormat)StringFormat.GenericTypographic.Clone())
+                        {
+                            strFormat.Trimming = StringTrimming.EllipsisCharacter;
+                            // Width 0 means no layout limit, so the ellipsis trimming never cuts the
+                            // measured text.
+                            sizeF = g.MeasureString(text, font, 0, strFormat);
+                        }
+                }
                 return new DevExpress.ZenmeRix.Platform.Drawing.Size(sizeF.Width, sizeF.Height);
             }
         }
