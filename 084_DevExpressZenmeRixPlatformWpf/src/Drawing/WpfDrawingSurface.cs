@@ -190,9 +190,9 @@ namespace DevExpress.ZenmeRix.Platform.Wpf.Drawing {
         }
 
         public void DrawPixel(ColorProperty penColor, Point p, DoubleProperty penOpacity) {
-            // A pixel is drawn as a zero-length line, and it relies on the pen to leave a visible
-            // mark.
-            DrawLine(penColor, p, p, penOpacity);
+            // A pixel is drawn as a filled 1 x 1 rectangle at the point.
+            System.Windows.Point pt = WpfUtils.ToWpfPoint(p);
+            _Context.DrawRectangle(CreateWpfSolidBrush(penColor, penOpacity), null, new System.Windows.Rect(pt.X, pt.Y, 1, 1));
         }
 
         public void DrawLine(ColorProperty penColor, Point p0, Point p1) {
@@ -559,10 +559,10 @@ namespace DevExpress.ZenmeRix.Platform.Wpf.Drawing {
             int height = wpfImageSource.PixelHeight;
             // The stride is bytes per row. A 10-pixel-wide Bgra32 image (32 bits per pixel) gives
             // a stride of 40 and a buffer of 40 × height bytes.
-            int stride = width * wpfImageSource.Format.BitsPerPixel / 8;
+            int stride = (width * wpfImageSource.Format.BitsPerPixel + 7) / 8;
             byte[] pixelData = new byte[stride * height];
             wpfImageSource.CopyPixels(pixelData, stride, 0);
-            System.Windows.Media.Imaging.BitmapSource newBitmap = System.Windows.Media.Imaging.BitmapSource.Create(width, height, dpi, dpi, wpfImageSource.Format, null, pixelData, stride);
+            System.Windows.Media.Imaging.BitmapSource newBitmap = System.Windows.Media.Imaging.BitmapSource.Create(width, height, dpi, dpi, wpfImageSource.Format, wpfImageSource.Palette, pixelData, stride);
             System.Windows.Rect wpfRect = rect.ConvertTo<System.Windows.Rect>();
             _Context.DrawImage(newBitmap, wpfRect);
         }
