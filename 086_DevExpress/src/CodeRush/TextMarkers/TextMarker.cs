@@ -300,6 +300,7 @@ namespace DevExpress.CodeRush.TextMarkers
                 this.m_Marker.UnadviseClient();
                 this.m_Marker.Invalidate();
                 this.m_Marker = null;
+                this.OnReleased();
             }
         }
 
