@@ -99,7 +99,7 @@ namespace DevExpress.ZenmeRix.StandAlone {
 				// A snippet that is not wrapped in a type comes back as a SourceFile. Only its
 				// first top-level node is taken, so a snippet with several members yields just the
 				// first one, and the result is null if that node is not a Method.
-				return langElement.Nodes[0] as Method;
+				return langElement.Nodes.Count > 0 ? langElement.Nodes[0] as Method : null;
 			}
 			return null;
 		}
@@ -119,7 +119,7 @@ namespace DevExpress.ZenmeRix.StandAlone {
 			if(langElement is SourceFile) {
 				// Same unwrapping as for methods: only the first top-level node is taken, and the
 				// result is null if it is not a Property.
-				return langElement.Nodes[0] as Property;
+				return langElement.Nodes.Count > 0 ? langElement.Nodes[0] as Property : null;
 			}
 			return null;
 		}
