@@ -605,6 +605,7 @@ namespace DevExpress.ZenmeRix.Testing
 
 			string filePath_ = string.Empty;
 			string mainCode = string.Empty;
+			DocumentFinalState mainState = DocumentFinalState.Opened;
 
 			while (GetNextFile(allCode, ref startIdx, out name, out code, out isOpened))
 			{
@@ -624,6 +625,7 @@ namespace DevExpress.ZenmeRix.Testing
 				{
 					filePath_ = ChangeFileName(filePath, actualName);
 					mainCode = code;
+					mainState = isOpened;
 				}
 				else
 				{
@@ -637,7 +639,7 @@ namespace DevExpress.ZenmeRix.Testing
 			{
 				codes.Add(mainCode);
 				paths.Add(filePath_);
-				isOpenedList.Add(isOpened);
+				isOpenedList.Add(mainState);
 			}
 
 			createdFilePaths = (String[])paths.ToArray(typeof(string));
@@ -843,16 +845,11 @@ namespace DevExpress.ZenmeRix.Testing
 				// and is ignored here.
 				int index = (pos >= 0) ? int.Parse(key.Substring(0, pos)) : int.Parse(key);
 				SourcePoint point = GetSourcePointFromIndex(index);
-				point.BindToCode(ActiveDocument);
+				if (PointBindingNeeded)
+					point.BindToCode(ActiveDocument);
 
 				points.Add(point);
 			}
-
-			if (!PointBindingNeeded)
-				return points;
-
-			foreach (SourcePoint point in points)
-				point.BindToCode(ActiveDocument);
 
 			return points;
 		}
@@ -2094,16 +2091,24 @@ namespace DevExpress.ZenmeRix.Testing
 			string extension = Path.GetExtension(fileName);
 			// The expected code is written to a temporary file with the compared file's extension,
 			// so the matching parser handles it.
-			string tempFilePath = Path.ChangeExtension(Path.GetTempFileName(), extension);
-			using (StreamWriter streamWriter = new StreamWriter(new FileStream(tempFilePath, FileMode.Create), Encoding.GetEncoding(1252)))
+			string baseTempPath = Path.GetTempFileName();
+			string tempFilePath = Path.ChangeExtension(baseTempPath, extension);
+			try
 			{
-				streamWriter.Write(expectedCode);
-				streamWriter.Flush();
-			}
+				using (StreamWriter streamWriter = new StreamWriter(new FileStream(tempFilePath, FileMode.Create), Encoding.GetEncoding(1252)))
+				{
+					streamWriter.Write(expectedCode);
+					streamWriter.Flush();
+				}
 
-			SourceFile expectedFile = CodeRush.Language.Parse(tempFilePath) as SourceFile;
-			AssertChildrenAreEqual(file, expectedFile, AssertResultsOptions.Default);
-			File.Delete(tempFilePath);
+				SourceFile expectedFile = CodeRush.Language.Parse(tempFilePath) as SourceFile;
+				AssertChildrenAreEqual(file, expectedFile, AssertResultsOptions.Default);
+			}
+			finally
+			{
+				File.Delete(tempFilePath);
+				File.Delete(baseTempPath);
+			}
 		}
 
 		/// <summary>
