@@ -23,6 +23,7 @@ namespace DevExpress.ZenmeRix.Testing {
             // The counter takes the solution's count before it is incremented, so the first
             // default name uses 0.
             g_Counter = solution.ProjectCount;
+            _SolutionName = solution.DefaultName;
             string projectName = name;
             if (projectName == null || projectName.Length == 0)
                 projectName = GetNextProjectName();
@@ -33,7 +34,6 @@ namespace DevExpress.ZenmeRix.Testing {
             if (newPath != null && newPath != string.Empty && Directory.Exists(newPath))
                 Directory.Delete(newPath, true);
             m_Project = solution.Solution.AddFromTemplate(pathName, newPath, projectName, false);
-            _SolutionName = solution.DefaultName;
             // The extracted template is a temp file, queued for cleanup once the project has been
             // created from it.
             FileCleanUpHelper.AddFile(pathName);
@@ -181,7 +181,7 @@ namespace DevExpress.ZenmeRix.Testing {
             }
         }
         public void AddFile(string fileName, string[] strings) {
-            AddFile(fileName, strings, FileMode.OpenOrCreate);
+            AddFile(fileName, strings, FileMode.Create);
         }
         public ProjectItem AddFile(string fileName, string[] strings, FileMode fileMode) {
             // Returns null without writing when the project, the file name or the project
