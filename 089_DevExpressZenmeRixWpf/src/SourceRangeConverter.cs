@@ -197,15 +197,15 @@ namespace DevExpress.ZenmeRix.Wpf {
             // buffer.
             if (start < 0)
                 return new SnapshotSpan(snapshot, new Span(0, 0));
-            // When the end line lies past the last line, the end falls back to the last character
-            // of the snapshot.
-            int end = snapshot.Length - 1;
+            // When the end line lies past the last line, the end falls back to the end of the
+            // snapshot.
+            int end = snapshot.Length;
             if (OneBasedToZeroBased(range.End.Line) < snapshot.LineCount)
                 end = GetPosition(snapshot, range.End);
-            // The end is clamped to the last character and to zero, so an empty snapshot gives end
+            // The end is clamped to the snapshot length and to zero, so an empty snapshot gives end
             // 0.
-            if (end >= snapshot.Length)
-                end = snapshot.Length - 1;
+            if (end > snapshot.Length)
+                end = snapshot.Length;
             if (end < 0)
                 end = 0;
             return new SnapshotSpan(snapshot, Span.FromBounds(start, end));

@@ -20,7 +20,7 @@ namespace DevExpress.ZenmeRix.Wpf.Tests {
 		[Fact]
 		public void RangeEndingPastTheLastLineIsClampedToTheText() {
 			SnapshotSpan span = _Snapshot.GetSnapshotSpan(new SourceRange(2, 3, 7, 1));
-			Assert.Equal(new Span(5, 4), span.Span);
+			Assert.Equal(new Span(5, 5), span.Span);
 			Assert.Equal(-1, SourceRangeConverter.GetPosition(_Snapshot, new SourcePoint(9, 1)));
 		}
 	}
