@@ -622,8 +622,7 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
             // gets that line's Top plus 3 times its Height.
             if (textViewLine.VisibilityState != VisibilityState.Unattached) {
                 clienty += clienty0 + textBounds.Top;
-                // Only the attached branch scales Y by the DPI factor; the extrapolated branch is
-                // left unscaled.
+                // Both the attached and the extrapolated branch scale Y by the DPI factor.
                 clienty *= dpiy;
             }
             else {
@@ -634,6 +633,7 @@ namespace DevExpress.ZenmeRix.Wpf.TextViews {
                 int firstLine = CurrentSnapshot.GetLineNumberFromPosition((int)nearestTextViewLine.Start);
 
                 clienty += clienty0 + nearestTextViewLine.Top + (nearestTextViewLine.Height * (snapshotLine.LineNumber - firstLine));
+                clienty *= dpiy;
             }
 
 
