@@ -25,10 +25,10 @@ namespace DevExpress.IntelliRush.Core {
     }
     public ITextDocument TextDocument {
       get {
-        // Read once from the buffer properties and kept until the next Initialize. GetProperty
-        // throws when the buffer has no document.
+        // Read once from the buffer properties and kept until the next Initialize. The lookup
+        // yields null when the buffer has no document.
         if(_TextDocument == null && TextBuffer != null) 
-          _TextDocument = TextBuffer.Properties.GetProperty<ITextDocument>(typeof(ITextDocument));
+          TextBuffer.Properties.TryGetProperty<ITextDocument>(typeof(ITextDocument), out _TextDocument);
         return _TextDocument;
       }
     }
