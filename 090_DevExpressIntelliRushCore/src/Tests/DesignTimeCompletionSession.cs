@@ -95,7 +95,7 @@ namespace DevExpress.IntelliRush.Core.Tests {
     public class DesigTimeCompletionSet : CompletionSet {
         public DesigTimeCompletionSet(string moniker, string displayName, ITrackingSpan applicableTo, IEnumerable<Completion> completions, IEnumerable<Completion> completionBuilders)
             : base(moniker, displayName, applicableTo, completions, completionBuilders) {
-            if (!completions.Any())
+            if (completions.Any())
                 SelectionStatus = new CompletionSelectionStatus(completions.First(), true, true);
         }
         /// <summary>
