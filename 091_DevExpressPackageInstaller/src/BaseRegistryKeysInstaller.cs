@@ -97,7 +97,7 @@ namespace DevExpress.Package.Installer
             LogEntry();
             try
             {
-                RegistryKey subkey;
+                RegistryKey subkey = null;
                 string key = entry.Key;
                 key = RemoveTrailingBackSlash(key);
                 LogMessage("EntryKey: {0}", key);
@@ -126,6 +126,8 @@ namespace DevExpress.Package.Installer
                 }
                 catch (Exception ex)
                 {
+                    if (subkey != null)
+                        subkey.Close();
                     LogMessage(ex.Message + "\nKey=" + key);
                 }
             }
@@ -338,7 +340,7 @@ namespace DevExpress.Package.Installer
             {
                 // Reads the string SaveInformationToRegistry wrote. Text that isn't a valid
                 // version throws and yields EmptyVersion.
-                RegistryKey Key = Registry.LocalMachine.OpenSubKey(RegistryProductKey);
+                using (RegistryKey Key = Registry.LocalMachine.OpenSubKey(RegistryProductKey))
                 if (Key != null)
                 {
                     object key = Key.GetValue("Version");
@@ -445,9 +447,10 @@ namespace DevExpress.Package.Installer
         {
             LogEntry();
             LogMessage(this.GetType().Name);
+            RegistryKey key = null;
             try
             {
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(RegistryProductKey, true);
+                key = Registry.LocalMachine.OpenSubKey(RegistryProductKey, true);
                 if (key == null)
                     return false;
                 string currentFilePath = GetInstallerKeyNameByPath(InstallerAssemblyLocation);
@@ -476,6 +479,8 @@ namespace DevExpress.Package.Installer
             }
             finally
             {
+                if (key != null)
+                    key.Close();
                 LogExit();
             }
         }
@@ -496,7 +501,7 @@ namespace DevExpress.Package.Installer
                     return;
                 foreach (string asmFile in AssemblyFileNames)
                 {
-                    Stream asmStream = ExtractAssembly(asmFile);
+                    using (Stream asmStream = ExtractAssembly(asmFile))
                     if (asmStream != null)
                     {
                         LogMessage("Coping assembly {0}", asmFile);
@@ -743,7 +748,10 @@ namespace DevExpress.Package.Installer
             {
                 RegistryKey key = Registry.LocalMachine.OpenSubKey(RegistryProductKey);
                 if (key != null)
+                {
+                    key.Close();
                     Registry.LocalMachine.DeleteSubKeyTree(RegistryProductKey);
+                }
             }
             catch (Exception e)
             {
@@ -775,10 +783,11 @@ namespace DevExpress.Package.Installer
         List<string> GetIDESetupFolders()
         {
             List<string> result = null;
+            RegistryKey key = null;
             LogMessage(this.GetType().Name);
             try
             {
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(RegistryDevExpressKey + "IDETools\\");
+                key = Registry.LocalMachine.OpenSubKey(RegistryDevExpressKey + "IDETools\\");
                 if (key == null)
                     return null;
                 string[] vsKeys = key.GetSubKeyNames();
@@ -795,6 +804,7 @@ namespace DevExpress.Package.Installer
                         if (menuKey == null)
                             continue;
                         string setupFilePath = menuKey.GetValue("SetupFilePath") as string;
+                        menuKey.Close();
                         if (string.IsNullOrEmpty(setupFilePath))
                             continue;
                         if (result == null)
@@ -811,6 +821,8 @@ namespace DevExpress.Package.Installer
             }
             finally
             {
+                if (key != null)
+                    key.Close();
                 LogExit();
             }
         }
@@ -848,7 +860,6 @@ namespace DevExpress.Package.Installer
                         }
                     }
                 }
-                key.Close();
             }
             catch (Exception e)
             {
@@ -856,6 +867,7 @@ namespace DevExpress.Package.Installer
             }
             finally
             {
+                key.Close();
                 LogExit();
             }
         }
