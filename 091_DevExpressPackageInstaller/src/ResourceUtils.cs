@@ -20,7 +20,7 @@ namespace DevExpress.Package.Installer
             // GetChars keeps a byte-order mark as a leading U+FEFF character, so it is removed
             // here.
             string preamble = Encoding.UTF8.GetString(Encoding.UTF8.GetPreamble());
-            if (content.StartsWith(preamble)) content = content.Remove(0, preamble.Length);
+            if (content.StartsWith(preamble, StringComparison.Ordinal)) content = content.Remove(0, preamble.Length);
             return content;
         }
 
