@@ -58,7 +58,9 @@ namespace DevExpress.Notifications {
             // A new delegate over the same instance method is equal to the one attached in Start,
             // so this call removes it.
             AppDomain.CurrentDomain.AssemblyResolve -= new ResolveEventHandler(ehAssemblyResolve);
-            AppDomain.Unload(appDomain);
+            if(appDomain != null)
+                AppDomain.Unload(appDomain);
+            appDomain = null;
             assemblyList.Clear();
         }
         /// <summary>
