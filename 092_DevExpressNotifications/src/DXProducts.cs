@@ -59,8 +59,8 @@ namespace DevExpress.Notifications {
             map.Keys.CopyTo(keys, 0);
             if(keys == null || keys.Length == 0)
                 return null;
-            // Ordinal-culture string sort, not numeric: "v9.1" sorts after "v13.1".
-            Array.Sort<string>(keys);
+            // Numeric version sort: "v9.1" sorts before "v13.1".
+            Array.Sort<string>(keys, CompareVersionStrings);
             return keys;
         }
         string GetProductGroupKey(string productGroup) {
@@ -173,11 +173,30 @@ namespace DevExpress.Notifications {
                 return new Version(version.Major, version.Minor, version.Build, 0);
             return version;
         }
+        static int CompareVersionStrings(string x, string y) {
+            string[] xs = x.TrimStart('v').Split('.');
+            string[] ys = y.TrimStart('v').Split('.');
+            for(int i = 0; i < xs.Length && i < ys.Length; i++) {
+                int a, b;
+                bool pa = int.TryParse(xs[i], out a);
+                bool pb = int.TryParse(ys[i], out b);
+                int result;
+                if(pa && pb)
+                    result = a.CompareTo(b);
+                else if(pa != pb)
+                    result = pa ? -1 : 1;
+                else
+                    result = string.CompareOrdinal(xs[i], ys[i]);
+                if(result != 0)
+                    return result;
+            }
+            return xs.Length.CompareTo(ys.Length);
+        }
         public string[] GetInstalledVersions() {
             return ReadIntalledVersions();
         }
         /// <summary>
-        /// Gives every version with its build, such as "13.1.5", sorted as strings, or null when
+        /// Gives every version with its build, such as "13.1.5", sorted as versions, or null when
         /// nothing is installed.
         /// </summary>
         public string[] GetInstalledFullVersions() {
@@ -193,9 +212,8 @@ namespace DevExpress.Notifications {
             }
             string[] keys = new string[map.Keys.Count];
             map.Keys.CopyTo(keys, 0);
-            // A string sort, so the last item is the greatest by text and not always the greatest
-            // numerically.
-            Array.Sort<string>(keys);
+            // A numeric version sort, so the last item is the greatest version.
+            Array.Sort<string>(keys, CompareVersionStrings);
             return keys;
         }
         /// <summary>
@@ -245,7 +263,7 @@ namespace DevExpress.Notifications {
             return GetDXInstalledProducts(result);
         }
         /// <summary>
-        /// The last one in text order.
+        /// The last one in version order.
         /// </summary>
         public string GetLatestInstalledVersionSuffix() {
             string[] versions = GetInstalledVersions();
@@ -290,8 +308,10 @@ namespace DevExpress.Notifications {
                 return null;
             // For example, root "C:\X" gives "C:\X\Bin\Framework".
             string assemblyDirectory = Path.Combine(Path.Combine(latestVersionRoot, StrBin), StrFramework);
-            // Throws when the directory doesn't exist, and this method doesn't catch it. When
+            // Gives null when the directory doesn't exist. When
             // several files match, which one comes first isn't defined.
+            if(!Directory.Exists(assemblyDirectory))
+                return null;
             string[] files = Directory.GetFiles(assemblyDirectory, StrDevExpressData);
             if(files == null || files.Length == 0)
                 return null;
