@@ -94,9 +94,9 @@ namespace DevExpress.Notifications.Client.VisualStudio {
         static IEnumerable<UserNotificationInfo> GetNewNotifications(Dictionary<string, string> notificationsSet, IEnumerable<UserNotificationInfo> notifications) {
             List<UserNotificationInfo> newNotifications = new List<UserNotificationInfo>();
             foreach (UserNotificationInfo info in notifications) {
-                // A null Identifier throws here, because this filter runs before
-                // CheckNotificationInfo fills blank ones.
-                if (!notificationsSet.ContainsKey(info.Identifier))
+                // A blank Identifier counts as new, because this filter runs before
+                // CheckNotificationInfo fills blank ones with a fresh GUID.
+                if (string.IsNullOrEmpty(info.Identifier) || !notificationsSet.ContainsKey(info.Identifier))
                     newNotifications.Add(info);
             }
             return newNotifications;
