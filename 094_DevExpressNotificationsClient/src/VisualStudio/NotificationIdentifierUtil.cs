@@ -8,8 +8,10 @@ namespace DevExpress.Notifications.Client.VisualStudio {
         public static Guid GetGuidIdentifier(string str) {
             // Same input string always gives the same GUID; a null string makes GetBytes throw.
             byte[] bytes = Encoding.UTF8.GetBytes(str);
-            SHA1CryptoServiceProvider csp = new SHA1CryptoServiceProvider();
-            byte[] hash = csp.ComputeHash(bytes);
+            byte[] hash;
+            using (SHA1CryptoServiceProvider csp = new SHA1CryptoServiceProvider()) {
+                hash = csp.ComputeHash(bytes);
+            }
             // SHA-1 produces 20 bytes; only the first 16 are kept because Guid requires exactly
             // 16.
             Array.Resize<byte>(ref hash, 16);
