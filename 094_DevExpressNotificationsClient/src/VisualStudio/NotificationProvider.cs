@@ -58,7 +58,7 @@ namespace DevExpress.Notifications.Client.VisualStudio {
             var notificationExpired = NotificationExpired;
             if(notificationExpired == null)
                 return false;
-            NotificationExpired(this, new NotificationEventArgs(notification));
+            notificationExpired(this, new NotificationEventArgs(notification));
             return true;
         }
         /// <summary>
