@@ -336,7 +336,7 @@ namespace DevExpress.Refactor.Core {
 				return SourcePoint.Empty;
 			
 			LanguageElement lastFieldDeclaration = null;
-			LanguageElement currentStatement = CodeRush.Source.ActiveClassInterfaceStructOrModule;
+			LanguageElement currentStatement = element.GetParentClassInterfaceStructOrModule();
 			// Scans only the leading run of Variable nodes and stops at the first member that is
 			// not a field. Fields that come after other members are ignored.
 			for (Int32 _i = 0; _i < currentStatement.NodeCount; _i++) {
