@@ -2144,13 +2144,12 @@ namespace DevExpress.Refactor.Core {
             }
 
             /// <summary>
-            /// Description and DescriptionNoCS both use key 563, so a translation stored under that
-            /// key replaces both texts with the same string. The two English fallbacks differ only
-            /// when the key has no entry.
+            /// Description uses key 563. DescriptionNoCS is a plain literal, so it is never replaced
+            /// by the C#-specific text stored under that key.
             /// </summary>
             public static string Description = DevExpress.ZenmeRix.Localization.Loc.GetString(563, " This C# refactoring is part of Visual Studio.");
 
-            public static string DescriptionNoCS = DevExpress.ZenmeRix.Localization.Loc.GetString(563, " This refactoring is part of Visual Studio.");
+            public static string DescriptionNoCS = " This refactoring is part of Visual Studio.";
             
             /// <summary>
             /// The leading space lets the text be appended straight after a name, for example
