@@ -234,8 +234,8 @@ namespace DevExpress.Refactor.Core {
             if (parent == null)
                 return false;
 
-            return parent.ElementType == LanguageElementType.MemberInitializerExpression ||
-                parent.ElementType == LanguageElementType.OverrideAttributeExpression;
+            return parent.ElementType == LanguageElementType.AddHandler ||
+                parent.ElementType == LanguageElementType.RemoveHandler;
         }
         static bool IsObjectCreationInit(Expression expression) {
             if (expression == null)
