@@ -316,7 +316,7 @@ namespace DevExpress.Refactor.Core
 
       // Priority 2 groups logical and bitwise operators that do not associate with each other, so
       // two of them meeting always keeps the parentheses.
-      if (_ExpressionOperationPriority == 2 && rightOpPriority == 2)
+      if (_ExpressionOperationPriority == 2 && (leftOpPriority == 2 || rightOpPriority == 2))
         return true;
 
       if (leftChar == '!' || leftWordOperation.ToLower() == "not")
@@ -334,6 +334,11 @@ namespace DevExpress.Refactor.Core
       // Division does not associate, so "x / (a * b)" must keep its parentheses even though both
       // operators have priority 1.
       if(_ExpressionOperationPriority == 1 && leftOpPriority == 1 && leftChar == '/')
+        return true;
+
+      // Priority 2 operators such as modulo do not bind tighter than "*" or "/" on their left, so
+      // "x * (a % b)" must keep its parentheses.
+      if (_ExpressionOperationPriority == 2 && leftOpPriority == 1)
         return true;
 
       return false;
