@@ -113,9 +113,8 @@ namespace DevExpress.Refactor.Core {
             if (!PrimitiveTypeUtils.IsIntegerType(primitive.PrimitiveType))
                 return string.Empty;
 
-            // The primitive value is unboxed straight to decimal; if it is boxed as another
-            // integer type the unboxing throws, and nothing here catches it.
-            decimal value = (decimal) primitive.PrimitiveValue;
+            // The primitive value is converted to decimal whatever integer type it is boxed as.
+            decimal value = Convert.ToDecimal(primitive.PrimitiveValue);
 
             string partName = GetPartName(value);
 
@@ -272,9 +271,10 @@ namespace DevExpress.Refactor.Core {
             ArrayList foundWords = new ArrayList();
 
             for (int i = 0; i < words.Length; i++) {
-                // Punctuation, including periods, is stripped before checking, so IsEndWord
-                // afterwards never finds a period in the cleaned word.
+                // Punctuation, including periods, is stripped before checking, so the end of a
+                // sentence is taken from the original word.
                 string word = RemoveSpecialCharacters(words[i]);
+                bool isEndWord = IsEndWord(words[i]);
 
                 bool isWord = IsWord(word);
                 if (checkWords) {
@@ -283,7 +283,7 @@ namespace DevExpress.Refactor.Core {
                         foundWords.Add(word);
                     }
 
-                    if (IsEndWord(word))
+                    if (isEndWord)
                         break;
 
                     continue;
@@ -292,7 +292,7 @@ namespace DevExpress.Refactor.Core {
                 if (isWord) {
                     foundWords.Add(word);
 
-                    if (IsEndWord(word))
+                    if (isEndWord)
                         break;
 
                     continue;
@@ -301,7 +301,7 @@ namespace DevExpress.Refactor.Core {
                 if (!IsArticle(word))
                     break;
 
-                if (IsEndWord(word))
+                if (isEndWord)
                     break;
             }
 
