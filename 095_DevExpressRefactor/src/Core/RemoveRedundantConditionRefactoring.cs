@@ -107,8 +107,9 @@ namespace DevExpress.Refactor.Core
 			bool statementIsOk = (stmt != null);
 			element = stmt;
 
-			// This cast runs before conditionIsOk is checked, so a case label that is not a
-			// boolean literal throws here instead of returning false.
+			// A case label that is not a boolean literal returns false before the cast runs.
+			if (!conditionIsOk)
+				return false;
 			object primitiveValue = ((PrimitiveExpression)pe).PrimitiveValue;
 			if (!((bool)primitiveValue))
 				kind = ConditionBranchKind.FalseBranch;
@@ -166,10 +167,12 @@ namespace DevExpress.Refactor.Core
 			if (condition == null)
 				return false;
 
-			// A Switch is never dispatched here, so switch statements produce no branches and
-			// IsRedundantCondition is false for them.
+			// Each condition kind is dispatched to its own overload.
 			if (condition is If)
 				return ConditionIsValid(condition as If, out first, out second);
+
+			if (condition is Switch)
+				return ConditionIsValid(condition as Switch, out first, out second);
 
 			if (condition is ConditionalExpression && ConditionIsValid(condition as ConditionalExpression, out first, out second))
 				return true;
