@@ -562,7 +562,7 @@ namespace DevExpress.Refactor.Core {
             }
         }
         SourceRange GetFormatRange() {
-            If element = _ActiveElement as If;
+            If element = GetValidIfStatement(_ActiveElement);
             if (element == null)
                 return SourceRange.Empty;
             Else elseStatement = element.ElseStatement as Else;
@@ -606,6 +606,7 @@ namespace DevExpress.Refactor.Core {
             InitializeVariables(context);
             try {
                 ApplyRefactoring(GetValidIfStatement(context.CodeActive));
+                PlaceCaret();
             }
             finally {
                 FreeVariables();
