@@ -79,6 +79,8 @@ namespace DevExpress.Refactor.Core {
       LanguageElement parent = target.Parent;
       NodeList parentNodes = parent.Nodes;
       foreach (LanguageElement node in parentNodes) {
+        if (node == target)
+          break;
         IElementCollection references = CodeRush.Refactoring.FindAllReferences(target, node);
         foreach (IElement reference in references)
           if (selection.Contains(reference.NameRanges[0])) {
