@@ -548,10 +548,10 @@ namespace DevExpress.Refactor.MethodCallReplacement {
 			CommentCollection comments = element.Comments;
 			if((comments == null) || (comments.Count == 0))
 				return;
-			FilterComments(comments);
-			// The element's own collection is filtered in place before it is cloned, and the clone
-			// is sorted by position.
+			// The element's own collection is cloned, and the clone is filtered and sorted by
+			// position.
 			_AttachedComments = comments.DeepClone() as CommentCollection;
+			FilterComments(_AttachedComments);
 			_AttachedComments.Sort(new LanguageElementComparer(false));
 		}
 		#endregion
