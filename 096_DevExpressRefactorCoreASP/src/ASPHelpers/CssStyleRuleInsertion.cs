@@ -81,8 +81,7 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 
 		/// <summary>
 		/// Reports false when the existing rule has no properties, so that rule then blocks
-		/// insertion. Because GetPropertiesString never returns an empty string, the later check
-		/// does not reject the case where every property already exists.
+		/// insertion. The later check also reports false when every property already exists.
 		/// </summary>
 		private bool TtyToGetMissingProperties(out string missingProperties) {
 			missingProperties = string.Empty;
@@ -91,7 +90,7 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 				return false;
 
 			missingProperties = GetPropertiesString(existingProps);
-			if (string.IsNullOrEmpty(missingProperties))
+			if (string.IsNullOrEmpty(missingProperties) || missingProperties == CodeRush.StrUtil.LineTerminator)
 				return false;
 			return true;
 		}
@@ -152,9 +151,8 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 				SourceRange range = _ExistingStyle.Properties[_ExistingStyle.PropertyCount - 1].Range;
 				if (range.IsEmpty)
 					return;
-				// Uses the end line with the start column of the last property or rule, so the
-				// insertion lines up with that column.
-				_InsertionPoint = new SourcePoint(range.End.Line, range.Start.Offset);
+				// Inserts right after the end of the last property or rule.
+				_InsertionPoint = range.End;
 				return;
 			}
 			List<CssStyleRule> styles = new List<CssStyleRule>();
@@ -167,7 +165,7 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 			SourceRange range1 = styles[styles.Count - 1].Range;
 			if (range1.IsEmpty)
 				return;
-			_InsertionPoint = new SourcePoint(range1.End.Line, range1.Start.Offset);
+			_InsertionPoint = range1.End;
 		}
 
 		private void FillInsertionRange() {
@@ -194,7 +192,7 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 			SourceFile fileNode = _Scope.FileNode;
 			if (fileNode == null || _InsertionRange.IsEmpty)
 				return null;
-			return new FileChange(fileNode.Name, _InsertionRange,_InsertionText);
+			return new FileChange(fileNode.Name, new SourceRange(_InsertionPoint, _InsertionPoint), _InsertionText);
 		}
 
 		public CssStyleRuleInsertion(LanguageElement scope,
