@@ -31,12 +31,12 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 			nameDictionary.Add("Font-Italic", "font-style");
 			nameDictionary.Add("Font-Names", "font-family");
 			nameDictionary.Add("Font-Size", "font-size");
-			nameDictionary.Add("Forecolor", "color");
+			nameDictionary.Add("ForeColor", "color");
 			nameDictionary.Add("Height", "height");
 			nameDictionary.Add("Width", "width");
 
 			valueDictionary.Add("Font-Overline", "overline");
-			valueDictionary.Add("Font-Strikeout", "line-throught");
+			valueDictionary.Add("Font-Strikeout", "line-through");
 			valueDictionary.Add("Font-Underline", "underline");
 			valueDictionary.Add("Font-Bold", "bold");
 			valueDictionary.Add("Font-Italic", "italic");
@@ -70,9 +70,9 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 			}
 
 			foreach (KeyValuePair<string, string> pair in nameDictionary) {
-				//means we have the same key so return this key
+				//means we have the same key so return this key, unless it is a flag whose value did not match
 				if (string.Compare(pair.Value, name, true) == 0)
-					return pair.Key;
+					return valueDictionary.ContainsKey(pair.Key) ? string.Empty : pair.Key;
 			}
 			return string.Empty;
 		}
@@ -85,7 +85,7 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 			if (string.IsNullOrEmpty(name))
 				return string.Empty;
 			string value;
-			// Lookup is case-sensitive, so "ForeColor" does not match the "Forecolor" key.
+			// Lookup is case-sensitive, so the name must match the key's casing, such as "ForeColor".
 			nameDictionary.TryGetValue(name, out value);
 			return value;
 		}
@@ -97,21 +97,22 @@ namespace DevExpress.Refactor.Core.ASP.ASPHelpers {
 		private static string ExtractAttributeValue(string value) {
 			if (string.IsNullOrEmpty(value))
 				return string.Empty;
-			if (valueDictionary.ContainsValue(value))
-				return "True";
+			foreach (string flagValue in valueDictionary.Values)
+				if (string.Compare(flagValue, value, true) == 0)
+					return "True";
 			return value;
 		}
 
 		/// <summary>
-		/// A flag attribute is replaced by its CSS value whatever it holds; for example
-		/// Font-Bold="False" still gives "bold".
+		/// A flag attribute is replaced by its CSS value when it holds True and gives null otherwise;
+		/// for example Font-Bold="False" is dropped.
 		/// </summary>
 		private static string ExtractPropertyValue(string value, string attributeName) {
 			if (string.IsNullOrEmpty(value))
 				return null;
 			string attributeValue;
 			if (valueDictionary.TryGetValue(attributeName, out attributeValue))
-				return attributeValue;
+				return string.Compare(value, "True", true) == 0 ? attributeValue : null;
 			return value;
 		}
 
