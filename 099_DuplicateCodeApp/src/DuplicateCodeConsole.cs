@@ -35,7 +35,7 @@ namespace DuplicateCodeApp {
     }
 
     private static void LogLine(string msg, params object[] args) {
-      Console.WriteLine(msg, args);
+      if (args.Length == 0) Console.WriteLine(msg); else Console.WriteLine(msg, args);
     }
 
     private static void LogException(Exception ex) {
