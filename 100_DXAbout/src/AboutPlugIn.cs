@@ -41,6 +41,7 @@ namespace DX_About
 
 		public override void FinalizePlugIn()
 		{
+			EventNexus.ZenmeRixLoaded -= new ZenmeRixLoadedEventHandler(EventNexus_CodeRushLoaded);
 			base.FinalizePlugIn();
 		}
 
@@ -71,8 +72,8 @@ namespace DX_About
 		}
 
         private void actAbout_Execute(ExecuteEventArgs ea) {
-            About2012 aboutForm = new About2012();
-            aboutForm.ShowDialog(CodeRush.IDE);
+            using (About2012 aboutForm = new About2012())
+                aboutForm.ShowDialog(CodeRush.IDE);
         }
 
         /// <summary>
