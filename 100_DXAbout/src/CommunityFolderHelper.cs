@@ -95,6 +95,7 @@ namespace DX_About {
             }
             catch (Exception e) {
                 DevExpress.CodeRush.Diagnostics.LogBase<DevExpress.CodeRush.Diagnostics.Core.Log>.SendException(string.Format("Exception while creating folder: {0}", path), e);
+                return false;
             }
             return true;
 
