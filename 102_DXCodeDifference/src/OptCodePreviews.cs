@@ -616,6 +616,7 @@ namespace DX_CodeDifference
 			trkLineContrast.Enabled = adjustChecked;	
 			lblBorder.Enabled = adjustChecked;
 			lblCode.Enabled = adjustChecked;
+			clrBackground.Enabled = rbnCustomBackgroundColor.Checked;
 			clrText.Enabled = rbnCustomTextColor.Checked;
 			clrBorder.Enabled = chkDrawBorder.Checked;
 		}
