@@ -63,10 +63,10 @@ namespace DorbeVia
     
     internal void Load(DecoupledStorage storage)
     {
-      this.UseMemberSections = storage.ReadBoolean(STR_GeneralSection, STR_UseMemberSections, DEFAULT_UseMemberSections);
+      this._UseMemberSections = storage.ReadBoolean(STR_GeneralSection, STR_UseMemberSections, DEFAULT_UseMemberSections);
       // Stored as an Int32; an unknown number casts to an undefined enum value instead of
       // throwing.
-      this.NamespaceReferencesLocation = (NamespaceReferencesLocation)storage.ReadInt32(STR_GeneralSection, STR_NamespaceReferencesLocation, (int)DEFAULT_NamespaceReferencesLocation);
+      this._NamespaceReferencesLocation = (NamespaceReferencesLocation)storage.ReadInt32(STR_GeneralSection, STR_NamespaceReferencesLocation, (int)DEFAULT_NamespaceReferencesLocation);
     }
 
     internal void Save(DecoupledStorage storage)

@@ -36,8 +36,6 @@ namespace DorbeVia
 
     private void Reload(DecoupledStorage storage)
     {
-      // Loading sets properties through their setters, so reading a stored value can also write it
-      // back to the page's storage.
       CodeOrganizationSettings settings = CodeOrganizationSettings.LoadFrom(storage);
       UpdateUI(settings);
     }
