@@ -663,7 +663,7 @@ namespace DorbeVia {
 				// When the name already carries the prefix, the case change targets the first
 				// character after it. Example: "_Customer" with prefix "_" becomes "_customer",
 				// not "_Customer" with the underscore itself changed.
-				if (!hasPrefix && prefix.Length > 0)
+				if (!hasPrefix && !string.IsNullOrEmpty(prefix))
 					startIndex = prefix.Length;
 				if (startIndex < name.Length) {
 					char[] charArray;
@@ -1215,7 +1215,8 @@ namespace DorbeVia {
 			get { 
 				if(_Settings == null) {
 					_Settings = new CodeOrganizationSettings();
-					_Settings.Load(OptCodeStyleOrganization.Storage);
+					using (DecoupledStorage storage = OptCodeStyleOrganization.Storage)
+						_Settings.Load(storage);
 				}
 				return _Settings; 
 			}
