@@ -207,7 +207,7 @@ namespace DorbeVia.Formatting
             }
         }
         /// <summary>
-        /// Returns the rule's default integer rather than its current value; an unknown option name
+        /// Returns the rule's current integer value; an unknown option name
         /// gives 0.
         /// </summary>
         public int GetIntValue(ParserLanguageID languageId, string optionName)
@@ -215,7 +215,7 @@ namespace DorbeVia.Formatting
             BaseFormattingRule rule = GetRules(languageId)[optionName];
             if (rule == null)
                 return 0;
-            return rule.DefaultIntValue;
+            return rule.IntValue;
         }
         public string GetStringValue(ParserLanguageID languageId, string optionName)
         {
@@ -263,7 +263,7 @@ namespace DorbeVia.Formatting
         Dictionary<BaseFormattingRule, object> _ChangedRules;
         /// <summary>
         /// Remembers the value from before the first change so Dispose can restore it; changing the
-        /// same rule a second time throws, because Dictionary.Add rejects a duplicate key.
+        /// same rule a second time keeps that first remembered value.
         /// </summary>
         public bool AddRuleValue(string ruleName, object newValue)
         {
@@ -272,7 +272,8 @@ namespace DorbeVia.Formatting
                 return false;
             if (_ChangedRules == null)
                 _ChangedRules = new Dictionary<BaseFormattingRule, object>();
-            _ChangedRules.Add(rule, rule.Value);
+            if (!_ChangedRules.ContainsKey(rule))
+                _ChangedRules.Add(rule, rule.Value);
             rule.Value = newValue;
             return true;
         }
