@@ -20,7 +20,8 @@ namespace DorbeVia.Formatting
 				base.DrawButton(viewInfo, info);
 			else {
 				// Clears the button area first so no button chrome remains under the caption.
-				info.Graphics.FillRectangle(new SolidBrush(info.BackAppearance.BackColor), info.Bounds);
+				using (SolidBrush brush = new SolidBrush(info.BackAppearance.BackColor))
+					info.Graphics.FillRectangle(brush, info.Bounds);
 				Rectangle r = info.Bounds;
 				r.X += 3;
 				info.Appearance.DrawString(info.Cache, info.Button.Caption, r);
@@ -63,9 +64,10 @@ namespace DorbeVia.Formatting
 				{
 					// The bitmap exists only to obtain a Graphics for text measurement; its size
 					// does not affect the result.
-					Image image = new Bitmap(100, 100);
-					Graphics g = Graphics.FromImage(image);
-					int a = (int)(g.MeasureString("9999", collection[1].Appearance.Font).Width);
+					int a;
+					using (Image image = new Bitmap(100, 100))
+					using (Graphics g = Graphics.FromImage(image))
+						a = (int)(g.MeasureString("9999", collection[1].Appearance.Font).Width);
 					ObjectPainter p = ViewInfo.GetButtonPainter(collection[0]);
 					Rectangle r = p.CalcObjectMinBounds(collection[0]);
 					collection[1].Button.Width = this.ClientRect.Width - r.Width - a;
