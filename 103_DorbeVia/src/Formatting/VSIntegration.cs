@@ -97,7 +97,10 @@ namespace DorbeVia.Formatting
 					_StoredVSSettings.Add(language, settings);
 			}
 			else
+			{
 				RestoreVSSettings(language);
+				_StoredVSSettings.Remove(language);
+			}
 		}
 		void RestoreVSSettings(ParserLanguageID language)
 		{
@@ -370,7 +373,12 @@ namespace DorbeVia.Formatting
 			// One less than the shorter count, because each step compares the gap between token i
 			// and token i+1.
 			int count = Math.Min(formatTokens.Count, sourceTokens.Count) - 1;
-			for (int i = 0; i < count; i++)
+			if (formatTokens.Count != sourceTokens.Count)
+			{
+				isMergingSuccessful = false;
+				return new List<FormatOperation>();
+			}
+			for (int i = 0; i <= count; i++)
 			{
 				Token formatToken = formatTokens[i];
 				Token sourceToken = sourceTokens[i];
