@@ -455,11 +455,16 @@ namespace DorbeVia
             }
             // The format is copied so that setting the measurable range does not change the
             // appearance's shared StringFormat.
-            StringFormat newStrF = new StringFormat(format);
-            newStrF.SetMeasurableCharacterRanges(new CharacterRange[] { new CharacterRange(0, text.Length) });
-            Region[] regionArray = new Region[1];
-            regionArray = grfx.MeasureCharacterRanges(text, font, rectF, newStrF);
-            return regionArray[0].GetBounds(grfx);
+            using (StringFormat newStrF = new StringFormat(format))
+            {
+                newStrF.SetMeasurableCharacterRanges(new CharacterRange[] { new CharacterRange(0, text.Length) });
+                Region[] regionArray = new Region[1];
+                regionArray = grfx.MeasureCharacterRanges(text, font, rectF, newStrF);
+                RectangleF bounds = regionArray[0].GetBounds(grfx);
+                foreach (Region region in regionArray)
+                    region.Dispose();
+                return bounds;
+            }
         }
 
         private void DrawOverlayTransparentRect(Graphics grfx, Color color, Rectangle boundsRect)
@@ -490,7 +495,6 @@ namespace DorbeVia
             // through the text boxes show as soon as the node is invalidated.
             DefaultNameRecord Record = (DefaultNameRecord)e.Node.Tag;
             Rectangle Rect = new Rectangle(e.Bounds.Left, e.Bounds.Top + 1, e.Bounds.Width, e.Bounds.Height - 2);
-            Font font = new Font("Arial", 8);
             if (Record != null)
             {
                 if (e.Column == colTypeName)
