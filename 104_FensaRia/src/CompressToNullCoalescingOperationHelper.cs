@@ -252,9 +252,8 @@ namespace FensaRia {
                 _NullExpression = (IExpression)leftSide.Clone();
             }
 
-            // Only x == null with null on the right selects Left. null == x falls to Right, so
-            // placing null on the left is not treated symmetrically.
-            if (expression.RelationalOperator == RelationalOperator.EqualsTo && rightIsNull)
+            // x == null and null == x both select Left, whichever side holds null.
+            if (expression.RelationalOperator == RelationalOperator.EqualsTo && (leftIsNull || rightIsNull))
                 _ValidExpression = ValidExpression.Left;
             else
                 _ValidExpression = ValidExpression.Right;
