@@ -237,17 +237,17 @@ namespace FensaRia {
         }
 
         /// <summary>
-        /// Comments are removed so that a commented branch still counts as a single statement. The
-        /// removal acts on the collection that CodeChildren returns.
+        /// Comments are left out so that a commented branch still counts as a single statement. The
+        /// element's own children are not changed.
         /// </summary>
         private IElementCollection GetCodeChildren(IElement element) {
             if (element == null)
                 return IElementCollection.Empty;
 
-            IElementCollection codeChildren = element.CodeChildren;
-            foreach (IElement child in codeChildren) {
-				if (child is Comment)
-					codeChildren.Remove(child);
+            IElementCollection codeChildren = new IElementCollection();
+            foreach (IElement child in element.CodeChildren) {
+				if (!(child is Comment))
+					codeChildren.Add(child);
             }
 
             return codeChildren;
@@ -315,9 +315,9 @@ namespace FensaRia {
                 return false;
 
             DevExpress.CodeRush.StructuralParser.PrimitiveType elementPrimitiveType = DevExpress.CodeRush.StructuralParser.PrimitiveTypeUtils.ToPrimitiveType(elementType);
-            // Null, None and Object are excluded because they allow null or cannot be classified
+            // Null, None, Object and String are excluded because they allow null or cannot be classified
             // as a primitive.
-            if (elementPrimitiveType == PrimitiveType.Null || elementPrimitiveType == PrimitiveType.None || elementPrimitiveType == PrimitiveType.Object)
+            if (elementPrimitiveType == PrimitiveType.Null || elementPrimitiveType == PrimitiveType.None || elementPrimitiveType == PrimitiveType.Object || elementPrimitiveType == PrimitiveType.String)
                 return false;
 
             return true;
