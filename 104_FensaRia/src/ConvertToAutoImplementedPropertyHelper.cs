@@ -246,7 +246,7 @@ namespace FensaRia {
       if (assignment.Expression == null || assignment.Expression.Name.ToLower() != "value")
         return false;
       setterRef = assignment.LeftSide as IElementReferenceExpression;
-      return true;
+      return setterRef != null;
     }
   }
 }
