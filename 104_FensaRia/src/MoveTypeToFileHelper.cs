@@ -40,6 +40,8 @@ namespace FensaRia {
         return fileName;
       if(resolveResult != null) {
         ISourceFile sourceFile = resolveResult.Scope as ISourceFile;
+        if(sourceFile == null)
+          sourceFile = type.FirstFile;
         if(sourceFile != null)
           fileName = sourceFile.Name;
       } else {
