@@ -283,9 +283,9 @@ namespace FensaRia
 				string noExtBaseName = Path.GetFileNameWithoutExtension(docPath);
 
 				// Matches a file like "Default.aspx.cs", whose name without extension ends in
-				// ".aspx" but whose full name does not. The first such file in the project is
-				// returned, whatever page it belongs to. The comparison is case-sensitive.
-				if ((!baseName.EndsWith(STR_Aspx)) && (noExtBaseName.EndsWith(STR_Aspx)) && (noExtBaseName.Length < baseName.Length))
+				// ".aspx" but whose full name does not. Only the file whose name without extension
+				// equals the given page's file name is returned. The comparison is case-sensitive.
+				if ((!baseName.EndsWith(STR_Aspx)) && (noExtBaseName.EndsWith(STR_Aspx)) && (noExtBaseName.Length < baseName.Length) && (noExtBaseName == Path.GetFileName(fileName)))
 					return docPath;
 			}
 
@@ -454,7 +454,7 @@ namespace FensaRia
 			//
 			// If we have the method declared in a backing file, we can remove it.
 			//
-			string methodName = "";
+			string methodName = attribute.Value;
 			ISourceFile file = attribute.FirstFile;
 			if (file == null)
 				return false;
