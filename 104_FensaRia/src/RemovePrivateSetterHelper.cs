@@ -30,8 +30,12 @@ namespace FensaRia {
 			if (expression == null)
 				return false;
 
-			// Case-insensitive, so a VB "Value" also matches.
-			return expression.Name.ToLower() == "value";
+			if (expression.Name == "value")
+				return true;
+
+			// Case-insensitive, so a VB "Value" also matches when it resolves to the setter parameter.
+			IElementReferenceExpression reference = expression as IElementReferenceExpression;
+			return reference != null && expression.Name.ToLower() == "value" && reference.GetDeclaration() is IParameterElement;
 		}
 		private bool IsValidLeftSide(IElementReferenceExpression leftSide) {
 			if (leftSide == null)
