@@ -19,7 +19,7 @@ namespace FensaRia {
 				return false;
 			// An implicitly typed variable needs the explicit delegate type to get its type, so
 			// the creation is kept.
-			if(parExpr is IAnonymousMethodExpression && objectCreation.Parent is IImplicitVariable)
+			if(objectCreation.Parent is IImplicitVariable)
 				return false;
 			if(objectCreation.Parent is IMethodReferenceExpression)
 				return false;
