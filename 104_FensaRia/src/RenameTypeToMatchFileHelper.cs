@@ -25,10 +25,10 @@ namespace FensaRia
             if (type.FirstFile == null)
                 return false;
 
-            // When a scope result is supplied it decides alone, and the name comparison below is
-            // skipped.
-            if (resolveResult != null)
-                return resolveResult.ContainsSingleType;
+            // When a scope result is supplied it must report a single type, and the name comparison
+            // below still applies.
+            if (resolveResult != null && !resolveResult.ContainsSingleType)
+                return false;
 
             string fileName = GetBaseFileNameOfType(type);
             string typeName = GetTypeName(type);
