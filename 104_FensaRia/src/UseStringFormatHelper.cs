@@ -165,7 +165,7 @@ namespace FensaRia
                         else
                         {
                             // In Visual Basic, "+" between two Int32 values is numeric addition,
-                            // so that pair is kept as one operand and the scan stops.
+                            // so that pair is kept as one operand and the scan moves on.
                             if (ParserServices.LanguageService.IsInVisualBasic(binExp) && binExp.Name == "+")
                             {
                                 IExpression leftSide = binExp.LeftSide;
@@ -175,7 +175,7 @@ namespace FensaRia
                                 if (leftElement != null && rightElement != null && leftElement.FullName == STR_SystemInt32 && rightElement.FullName == STR_SystemInt32)
                                 {
                                     result.Add(curExp);
-                                    break;
+                                    continue;
                                 }
                             }
                             result.AddRange(GetBinaryExpressionChildren((IBinaryOperatorExpression)curExp));
