@@ -222,10 +222,10 @@ public class OptUnavailableContext : DevExpress.CodeRush.Core.OptionsPage
         DefaultValue defaultValue = GetDefaultValue(index);
         if (defaultValue == null)
             return;
-        if (defaultValue.ContextResult == ContextResult.Unavailable)
-            defaultValue.SetContextResult(ContextResult.Available);
-        else
+        if (defaultValue.ContextResult == ContextResult.Available)
             defaultValue.SetContextResult(ContextResult.Unavailable);
+        else
+            defaultValue.SetContextResult(ContextResult.Available);
         // Redraws only this row so its icon updates.
         this.lstDefaultValues.Invalidate(this.lstDefaultValues.GetItemRectangle(index));
 
