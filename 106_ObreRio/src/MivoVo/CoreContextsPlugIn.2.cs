@@ -283,7 +283,7 @@ namespace MivoVo {
 		}
 
 		void ctxToolDocumentOutline_ContextSatisfied(ContextSatisfiedEventArgs ea) {
-			ea.Satisfied = CodeRush.Windows.LastActiveType == WindowType.Errors;
+			ea.Satisfied = CodeRush.Windows.LastActiveType == WindowType.DocumentOutline;
 		}
 
 		void ctxFocusToolRunningDocuments_ContextSatisfied(ContextSatisfiedEventArgs ea) {
