@@ -490,7 +490,7 @@ namespace MivoVo {
                 }
                 // Each following line is read from column 1.
                 pos = new SourcePoint(pos.Line + 1, 1);
-            } while (pos.Line + 1 < document.LineCount);
+            } while (pos.Line <= document.LineCount);
             return false;
         }
 
