@@ -59,6 +59,8 @@ namespace MivoVo
 
       if (element == null) return;
 
+      if (!string.IsNullOrEmpty(taskName) && element.Name != taskName) return;
+
       ea.Satisfied = ParentIsNantTarget(element);
     }
 
@@ -361,7 +363,7 @@ namespace MivoVo
       else
       {
         string rightText = CodeRush.Templates.RightText;
-        rightChar = string.IsNullOrEmpty(rightText) ? '\0' : rightText[rightText.Length - 1];
+        rightChar = string.IsNullOrEmpty(rightText) ? '\0' : rightText[0];
       }
 
       // A '\0' from empty text counts as whitespace, so the end of the text passes.
