@@ -44,10 +44,10 @@ namespace MivoVo
 			if (element.NodeCount == 0)
 				return;
 
-			// Only a blank last node counts; any other kind ends the check unsatisfied.
+			// A blank last node cannot hold a query, so it ends the check unsatisfied.
 			var queryExpressionElement = element.Nodes[element.NodeCount - 1] as LanguageElement;
 			if (queryExpressionElement == null
-			    || queryExpressionElement.ElementType != LanguageElementType.BlankExpression)
+			    || queryExpressionElement.ElementType == LanguageElementType.BlankExpression)
 				return;
 
 			if (IsQueryOrFromExpression(queryExpressionElement))
