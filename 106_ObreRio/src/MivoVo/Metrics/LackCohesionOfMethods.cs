@@ -176,12 +176,15 @@ namespace MivoVo.Metrics
                     continue;
 
 
-                // Each index is recorded at most once, because HasCommonElement skips it on later
-                // passes.
+                // Each index is recorded at most once: the scan stops at its first match, and
+                // HasCommonElement skips it on later passes.
                 foreach (ElementReferenceExpression reference in enumer)
                 {
                     if (IsSimilarElements(reference, el))
+                    {
                         excludedList.Add(i);
+                        break;
+                    }
                 }
             }
         }
