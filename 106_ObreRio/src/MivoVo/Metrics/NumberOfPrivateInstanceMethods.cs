@@ -6,7 +6,7 @@ using DevExpress.CodeRush.StructuralParser;
 namespace MivoVo.Metrics
 {
     /// <summary>
-    /// Counts methods and properties declared with private visibility among the element's direct
+    /// Counts instance methods and properties declared with private visibility among the element's direct
     /// child nodes; nested members are not visited.
     /// </summary>
     public static class NumberOfPrivateInstanceMethods
@@ -42,6 +42,8 @@ namespace MivoVo.Metrics
                 // Only explicit Private visibility counts; protected and internal members are left
                 // out.
                 if (MemberVisibility.Private != member.Visibility)
+                    continue;
+                if (member.IsStatic)
                     continue;
                 LanguageElementType type = member.ElementType;
                 if (LanguageElementType.Method != type && LanguageElementType.Property != type)
