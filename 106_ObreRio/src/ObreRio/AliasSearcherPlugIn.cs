@@ -78,6 +78,8 @@ namespace ObreRio {
     // range collection.
     private void AddAliasRange(FileSourceRangeCollection coll, IElementCollection references, IAliasDeclaration alias) {
       NamespaceReference nsReference = FindAlias(alias);
+      if (nsReference == null)
+        return;
       // AliasNameRange covers only the alias identifier, not the namespace expression, so a rename
       // touches just the name.
       SourceRange range = nsReference.AliasNameRange;
@@ -98,7 +100,7 @@ namespace ObreRio {
       if (searchScope == null || alias == null)
         return coll;
       // Must run before AddReferenceRanges so the alias name leads the ranges; FindAlias may
-      // return null here, and nothing below checks for that.
+      // return null here, in which case AddAliasRange adds nothing.
       AddAliasRange(coll, references, alias);
       AddReferenceRanges(coll, references, alias, isPreview);
       return coll;
