@@ -181,14 +181,17 @@ namespace ObreRio
     {
       TypeInitializersCollection collection = null;
       
-      // This reloads when the cache is missing or the language has no entry. The second lookup
-      // result is not re-read after loading, so a first request may return null.
+      // This reloads when the cache is missing or the language has no entry. The lookup is
+      // repeated after loading.
       if(_TypeInitializersLanguages == null)
         LoadTypeInitializers(languageID);
       
       collection = _TypeInitializersLanguages[languageID];
       if(collection == null)
+      {
         LoadTypeInitializers(languageID);
+        collection = _TypeInitializersLanguages[languageID];
+      }
       
       return collection;
     }
