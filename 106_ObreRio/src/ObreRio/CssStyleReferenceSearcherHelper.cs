@@ -174,10 +174,8 @@ namespace ObreRio
                 range = AddRangeToPoint(valueRangeStart, range);
                 if (className == name)
                     result.Add(range);
-                // This holds the index of the last character of the previous class, not one past
-                // it. That is still enough, because separators keep a later class from starting
-                // there.
-                startSearching = currentEndPos;
+                // This holds the index one past the last character of the previous class.
+                startSearching = currentEndPos + 1;
             }
 
             return result;
@@ -434,7 +432,7 @@ namespace ObreRio
                     valueRange = range;
                     return;
                 }
-                startSearching = currentEndPos;
+                startSearching = currentEndPos + 1;
             }
         }
 
