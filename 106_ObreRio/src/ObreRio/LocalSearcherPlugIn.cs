@@ -374,6 +374,8 @@ namespace ObreRio {
                             // If the implementation has no parameter of that name, declaration
                             // becomes null here.
                             declaration = FindParameter(firstImplementation as IWithParameters, declaration.Name) as LanguageElement;
+                            if (declaration == null)
+                                return coll;
                         }
                     }
                 }
