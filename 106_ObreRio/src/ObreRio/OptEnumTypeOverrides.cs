@@ -115,6 +115,7 @@ namespace ObreRio {
             this.tlDefaults.Size = new System.Drawing.Size(512, 312);
             this.tlDefaults.TabIndex = 2;
             this.tlDefaults.FocusedNodeChanged += new DevExpress.ZenmeRix.Controls.XtraTreeList.FocusedNodeChangedEventHandler(this.tlDefaults_FocusedNodeChanged);
+            this.tlDefaults.CustomDrawNodeCell += new DevExpress.ZenmeRix.Controls.XtraTreeList.CustomDrawNodeCellEventHandler(this.tlDefaults_CustomDrawNodeCell);
             // 
             // colTypeName
             // 
@@ -382,12 +383,16 @@ namespace ObreRio {
             }
             // The format is copied because SetMeasurableCharacterRanges changes it. That leaves
             // the appearance's shared format untouched.
-            StringFormat tempCloneFormat = new StringFormat(format);
-            tempCloneFormat.SetMeasurableCharacterRanges(new CharacterRange[] { new CharacterRange(0, text.Length) });
+            using (StringFormat tempCloneFormat = new StringFormat(format)) {
+                tempCloneFormat.SetMeasurableCharacterRanges(new CharacterRange[] { new CharacterRange(0, text.Length) });
 
-            Region[] regions = new Region[1];
-            regions = g.MeasureCharacterRanges(text, font, rectF, tempCloneFormat);
-            return regions[0].GetBounds(g);
+                Region[] regions = new Region[1];
+                regions = g.MeasureCharacterRanges(text, font, rectF, tempCloneFormat);
+                RectangleF bounds = regions[0].GetBounds(g);
+                foreach (Region region in regions)
+                    region.Dispose();
+                return bounds;
+            }
         }
         private void DrawOverlayTransparentRect(Graphics g, Color color, Rectangle boundsRect) {
             if (g == null)
