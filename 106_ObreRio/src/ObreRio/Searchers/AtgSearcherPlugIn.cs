@@ -231,9 +231,6 @@ namespace ObreRio.Searchers {
                     AtgTokenAlias alias = (AtgTokenAlias)GetTokenAliasDeclaration(fileNode, elementName);
                     if (alias != null) {
                         fileRanges.Add(new FileSourceRange(fileNode, alias.NameRange));
-                        // The alias range is added as well, so the aliased text is renamed along
-                        // with the name.
-                        fileRanges.Add(new FileSourceRange(fileNode, alias.AliasRange));
                         if (references != null)
                             references.Add(alias);
                     }
