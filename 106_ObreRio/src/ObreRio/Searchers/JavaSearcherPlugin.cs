@@ -144,7 +144,7 @@ namespace ObreRio.Searchers
         private void ehSearchReferences(object sender, SearchEventArgs ea)
         {
             IElementCollection refs = new IElementCollection();
-            LanguageElement element = ea.CodeActive;
+            LanguageElement element = SearcherHelper.GetActiveElement(ea.CodeActive, ea.Caret, ea.SelectionRange);
 
             FileSourceRangeCollection fileRanges = GetRanges(element, refs, ea.Caret, ea.SelectionRange);
 
