@@ -86,7 +86,7 @@ namespace ObreRio.Searchers {
     /// MacroInfo, so the definition may sit in a different file of the project.
     /// </summary>
     DefineDirective GetMacroDefinition(LanguageElement element, MacroInfo macroInfo) {
-      if (element == null || macroInfo == null || element.Project == null) {
+      if (element == null || macroInfo == null) {
         return null;
       }
       string macroDefinitionFilePath = macroInfo.MacroDefinitionFilePath;
@@ -176,7 +176,7 @@ namespace ObreRio.Searchers {
       NodeList all = project != null ? project.AllFiles : null;
       if (isPreview) {
         all = new NodeList();
-        SourceFile fileNode = element.FileNode;
+        SourceFile fileNode = GetFileNode(element);
         if (fileNode == null) {
           return res;
         }
