@@ -47,10 +47,10 @@ namespace ObreRio.Searchers {
       if (methodDeclaration == null || methodType == MethodTypeEnum.COMConstructor || methodType == MethodTypeEnum.ComDestructor) {
         return false;
       }
-      // An ordinary method has no separate implementations, so only a request for implementations
+      // An ordinary method has no separate implementations, so a request for implementations
       // is declined.
-      if (methodType == MethodTypeEnum.CommonMethod) {
-        return ea.Target != SearchTarget.Implementations;
+      if (methodType == MethodTypeEnum.CommonMethod && ea.Target == SearchTarget.Implementations) {
+        return false;
       }
       // An extern declaration is kept only for C++, where a declaration and its definition are
       // separate.
