@@ -396,7 +396,7 @@ namespace ObreRio.Searchers {
             viewFolderName = Path.Combine("Views", viewFolderName);
             string viewsFolder = Path.GetDirectoryName(containerProject.FilePath);
             string folderPath = Path.Combine(viewsFolder, viewFolderName);
-            ea.AddProjectItemName(folderPath, ProjectItemType.File);
+            ea.AddProjectItemName(folderPath, ProjectItemType.Folder);
         }
 
         private void spMvcAction_CollectAffectedProjectItems(object sender, GetAffectedProjectItemsEventArgs ea) {
