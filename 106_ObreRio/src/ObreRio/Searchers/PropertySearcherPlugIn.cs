@@ -251,7 +251,7 @@ namespace ObreRio.Searchers {
         private void spProperty_SearchPreviewReferences(object sender, SearchForPreviewEventArgs ea) {
             Replacement.CascadeReplacementManager manager = ea.GetCascadeManager();
             // The preview passes no reference collection, so only ranges are gathered.
-            FileSourceRangeCollection searchRanges = GetRanges(manager, null, ea.CodeActive, ea.Caret, ea.SelectionRange, ea.SearchTarget);
+            FileSourceRangeCollection searchRanges = GetRanges(manager, null, ea.CodeActive, ea.Caret, ea.SelectionRange, true, ea.SearchTarget);
             ea.AddRanges(SearcherHelper.GetDocumentRanges(ea.TextDocument, searchRanges));
         }
         private void spProperty_GetRangeToSelect(object sender, GetRangeToSelectEventArgs ea) {
