@@ -283,8 +283,9 @@ namespace ObreRio
                 // Looks up the member declared in the enclosing type, so the wrapper step can tell
                 // a property from a routed event.
                 ITypeElement containingClass = activeElement.GetParent(LanguageElementType.Type) as ITypeElement;
-                IDependencyMember dependencyMember = XamlDependencyHelper.GetDependencyMemberDeclaration(
-                    containingClass, activeElement.Name);
+                string registeredName = (activeElement as IPrimitiveExpression).Value as string;
+                IDependencyMember dependencyMember = XamlDependencyHelper.FindDependencyMember(
+                    containingClass, member => member.RegisteredName == registeredName);
                 return GetRangesForDependencyRegistrationName(activeElement as IPrimitiveExpression, dependencyMember);
             }
             IDependencyMember dependencyMemberRef;
