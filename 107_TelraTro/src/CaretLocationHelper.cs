@@ -102,7 +102,7 @@ namespace TelraTro
                         {
                             case '\"':
                                 isInsideLiteralString = true;
-                                enableEscape = characterB == '@';
+                                enableEscape = characterB == '@' || (characterB == '\"' && enableEscape);
                                 resultantLocation = CaretLocation.InStringQuotes;
                                 break;
                             case '\'':
