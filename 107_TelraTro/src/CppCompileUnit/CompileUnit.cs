@@ -69,6 +69,7 @@ namespace TelraTro.CppCompileUnit
             CompileUnit retVal = new CompileUnit(Owner);
 
             retVal._Name = _Name;
+            retVal._Path = _Path;
             if ((AdditionalIncludeDirectories != null) && (AdditionalIncludeDirectories.Count != 0))
             {
                 int _Count = AdditionalIncludeDirectories.Count;
