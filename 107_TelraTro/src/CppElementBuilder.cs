@@ -32,17 +32,18 @@ namespace TelraTro
 				return (ConstructorInitializer)this.AddNode(null, initializer);
 
 			ComplexConstructorInitializer MemberInitializer = null;
-			// Reuses the existing initializer only if it is complex. Otherwise a new group is
-			// created.
+			// Reuses the existing initializer, or else the group already inserted as the first
+			// child, only if it is complex. Otherwise a new group is created.
 			if (parent.Initializer != null)
 				MemberInitializer = parent.Initializer as ComplexConstructorInitializer;
+			else if (parent.HasInitializer)
+				MemberInitializer = parent.Nodes[0] as ComplexConstructorInitializer;
 			if (MemberInitializer == null)
 				MemberInitializer = new ComplexConstructorInitializer();
 			MemberInitializer.AddDetailNode(initializer);
 
-			// The group is inserted as the first child, and only when the method does not already
-			// have an initializer.
-			if (!parent.HasInitializer)
+			// The group is inserted as the first child, unless it is already there.
+			if (!parent.HasInitializer || parent.Nodes[0] != MemberInitializer)
 				parent.InsertNode(0, MemberInitializer);
 
 			return initializer;
