@@ -395,12 +395,12 @@ namespace TelraTro
         {
             if (member == null)
                 return;
-            if (member.IsConst)
+            if (member.IsConstVolatile)
+                code.Write("const volatile ");
+            else if (member.IsConst)
                 code.Write("const ");
             else if (member.IsVolatile)
                 code.Write("volatile ");
-            else if (member.IsConstVolatile)
-                code.Write("const volatile ");
         }
 
         public static void GetSourceType(CodeGen codeGen, PropertyAccessor accessor)
