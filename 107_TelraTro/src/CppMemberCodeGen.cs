@@ -20,7 +20,9 @@ namespace TelraTro {
 		private void GenerateFunctionTypeReferenceMethodHeader( Method method ) {
 			if ( method == null )
 				return;
-			FunctionPointerTypeReference functionTypeReference = method.MemberTypeReference as FunctionPointerTypeReference;
+			FunctionPointerTypeReference functionTypeReference = GetFunctionPointerTypeReference( method );
+			if ( functionTypeReference == null )
+				return;
 			GenerateMethodPrototypeType( method );
 			Code.Write( "(" );
 			// The qualifier comes before the '*' so that member-function pointers come out as
@@ -52,7 +54,7 @@ namespace TelraTro {
 			if ( var.IsInitOnly )
 				Code.WriteLine( "initonly" );
 			if ( var.IsLiteral )
-				Code.Write( "literal" );
+				Code.Write( "literal " );
 			Variable visibleVariable = var as Variable;
 			// Only the first variable in a comma-separated declaration writes specifiers and the
 			// source type; later ones continue the list with ",". A BaseVariable that is not a
@@ -476,13 +478,13 @@ namespace TelraTro {
 				return;
 			switch ( constraint.ElementType ) {
 				case LanguageElementType.ClassConstraint:
-					Code.Write( "class" );
+					Code.Write( "ref class" );
 					break;
 				case LanguageElementType.StructConstraint:
-					Code.Write( "struct" );
+					Code.Write( "value class" );
 					break;
 				case LanguageElementType.ConstructorConstraint:
-					Code.Write( "new()" );
+					Code.Write( "gcnew()" );
 					break;
 				case LanguageElementType.NamedTypeParameterConstraint:
 					CodeGen.GenerateCode( Code, ( constraint as NamedTypeParameterConstraint ).TypeReference );
