@@ -531,6 +531,7 @@ namespace TelraTro.CppParser {
 			}
 		}
 		while (IsNestedNameSpecifier()) {
+			templateToken = null;
 			if (la.Type == CPPSP.TEMPLATE) {
 				Get();
 				templateToken = tToken;
@@ -741,6 +742,7 @@ namespace TelraTro.CppParser {
 					// below.
 					isMulOperator = true; 
 				} else SynErr(261);
+				templateExpression = null;
 				if (StartOf(13)) {
 					if (la.Type == CPPSP.TEMPLATE) {
 						Get();
@@ -783,6 +785,7 @@ namespace TelraTro.CppParser {
 					// reference built below.
 					isMulOperator = true; 
 				} else SynErr(263);
+				templateExpression = null;
 				if (StartOf(13)) {
 					if (la.Type == CPPSP.TEMPLATE) {
 						Get();
