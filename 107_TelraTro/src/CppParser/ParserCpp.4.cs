@@ -618,7 +618,7 @@ namespace TelraTro.CppParser
         (lComplex as ComplexConstructorInitializer).AddDetailNode(lConstructorInitializer);
       }
 
-      lResultName += lConstructorInitializer.Name;
+      if(lConstructorInitializer != null) lResultName += lConstructorInitializer.Name;
       while(la.Type == 7) {
         
         Get();
@@ -628,7 +628,7 @@ namespace TelraTro.CppParser
         {
             (lComplex as ComplexConstructorInitializer).AddDetailNode(lConstructorInitializer);
         }
-        lResultName += lConstructorInitializer.Name;
+        if (lConstructorInitializer != null) lResultName += lConstructorInitializer.Name;
       }
       lComplex.Name = lResultName;
       lComplex.SetRange(GetRange(lComplex,tToken));
