@@ -458,8 +458,8 @@ namespace TelraTro.CppParser
             }
         }
         /// <summary>
-        /// Maps the class-key token to its TypeDeclaration kind. For an unknown token result stays
-        /// null, and the SetAccessSpecifiers call below throws.
+        /// Maps the class-key token to its TypeDeclaration kind. For an unknown token an error is
+        /// reported and a plain Class is used so parsing can continue.
         /// </summary>
         private void ClassKey(out TypeDeclaration result)
         {
@@ -514,6 +514,7 @@ namespace TelraTro.CppParser
 
                 default:
                     base.SynErr(0x151);
+                    result = new Class();
                     break;
             }
             AccessSpecifiers value = new AccessSpecifiers();
@@ -1016,6 +1017,7 @@ namespace TelraTro.CppParser
             }
             if (la.Type == 0x1a)
             {
+                TypeReferenceExpression typeStart = result;
                 Get();
                 PostfixDeclarator declarator = new PostfixDeclarator();
                 declarator.TypeValue = TypeReferenceType.Pointer;
@@ -1023,8 +1025,8 @@ namespace TelraTro.CppParser
                 ArrayList list = new ArrayList();
                 list.Add(declarator);
                 result = this.GetTypeFromPtrOperator(result, list);
-                // This replaces the type's range with the pointer token's range alone.
-                result.SetRange(tToken.Range);
+                // The range spans from the start of the type to the pointer token.
+                result.SetRange(GetRange(typeStart, tToken));
             }
         }
     }
