@@ -515,7 +515,7 @@ namespace TelraTro.CppParser
             }
             ClassName(out nameExpr, false);
             // initConstrucor is created only when a class name was parsed. The statements after
-            // the parentheses use it without a null check.
+            // the parentheses skip it when it is null.
             if (nameExpr != null) {
                 ElementReferenceExpression idRef = GetElementReference(prefix, expr2, nameExpr) as ElementReferenceExpression;
                 initConstrucor = new ConstructorInitializer();
@@ -531,7 +531,7 @@ namespace TelraTro.CppParser
                 ExpressionList(out exprList);
                 if (exprList != null) {
                     for (int i = 0; i < exprList.Count; i++) {
-                        if (exprList[i] != null) {
+                        if (exprList[i] != null && initConstrucor != null) {
                             initConstrucor.AddDetailNode(exprList[i]);
                             if (exprList[i].Name != null) {
                                 s = s + exprList[i].Name.Trim();
@@ -542,6 +542,9 @@ namespace TelraTro.CppParser
             }
             base.Expect(13);
             parensRange.End = tToken.Range.End;
+            if (initConstrucor == null) {
+                return;
+            }
             s = s + tToken.Value;
             if (exprList != null) {
                 initConstrucor.Arguments = exprList;
