@@ -142,11 +142,14 @@ void Declaration() {
 
 			templateModifier.SetRange (this.tToken.Range);
 			
-			// Two branches test kind 30. The second can never be reached because the first takes
-			// every such token.
+			// The first branch also reads the empty list of "template <>", so the later branch
+			// that tests kind 30 is never reached.
 			if (this.la.Type == 30) {
 				this.Get ();
-				this.TEMPLATEParameterList(out collection);
+				if (this.la.Type != 29)
+					this.TEMPLATEParameterList(out collection);
+				else
+					collection = new LanguageElementCollection ();
 				this.Expect (29);
 
 				this.SetTemplateParameters (collection, templateModifier);
