@@ -253,14 +253,14 @@ namespace TelraTro.CppParser
 						Get();
 					}
 					while (StartOf(58)) {
-						AbstractSealed(out abstractToken, out sealedToken);
+						AbstractSealed(ref abstractToken, ref sealedToken);
 					}
 					if (la.Type == 93 || la.Type == 109) 
 					{
 						TopLevelVisibility(out lastValidVisibility, out visbilityToken);
 					}
 					while (StartOf(58)) {
-						AbstractSealed(out abstractToken, out sealedToken);
+						AbstractSealed(ref abstractToken, ref sealedToken);
 					}
 					// Tokens are skipped with errors until one can start a class head, enum or
 					// delegate, so recovery stays inside this construct.
@@ -585,13 +585,10 @@ namespace TelraTro.CppParser
 		}
 
 		/// <summary>
-		/// Both outputs are reset on every call, so a loop of calls keeps only the kind seen last.
-		/// In a mixed sequence, one of the two tokens is lost.
+		/// Only the token of the kind read is set, so a loop of calls keeps both kinds.
 		/// </summary>
-		private void AbstractSealed(out Token abstractToken, out Token sealedToken)
+		private void AbstractSealed(ref Token abstractToken, ref Token sealedToken)
 		{
-			abstractToken = null;
-			sealedToken = null;
 			if (la.Type == 171 || la.Type == 189) 
 			{
 				if(la.Type == 171)
@@ -645,13 +642,13 @@ namespace TelraTro.CppParser
 			if (qualifiedClassName != null) 
 			{
 				result.NameRange = qualifiedClassName.Range;
-				// With the token before the name present, className stays empty. The type is then
-				// named as anonymous even though a name was read.
+				// With the token before the name present, the name's range is widened to start
+				// at that token.
 				if (visToken != null)
 				{
-					qualifiedClassName.SetRange(GetRange(visToken, className));
+					qualifiedClassName.SetRange(GetRange(visToken, qualifiedClassName));
 				}
-				else className = qualifiedClassName.Name;
+				className = qualifiedClassName.Name;
 				
 			}
 			if (className != string.Empty) 
@@ -667,10 +664,10 @@ namespace TelraTro.CppParser
 				result.Name = string.Empty; 
 				result.NameRange = SourceRange.Empty;
 			}
-			// Abstract and sealed may also follow the name. A later keyword here replaces the
-			// tokens passed in from before the key.
+			// Abstract and sealed may also follow the name, next to those passed in from before
+			// the key.
 			while (StartOf(58)) {
-				AbstractSealed(out abstractToken, out sealedToken);
+				AbstractSealed(ref abstractToken, ref sealedToken);
 			}
 			if (abstractToken != null) 
 			{
