@@ -26,9 +26,9 @@ namespace TelraTro {
         // MSC_VER defines
         private const string MSCVERVS2002 = "1300";
         /// <summary>
-        /// VS2003 is given the same value as VS2002 here.
+        /// VS2003 is given its own value, distinct from VS2002.
         /// </summary>
-        private const string MSCVERVS2003 = "1300";
+        private const string MSCVERVS2003 = "1310";
         private const string MSCVERVS2005 = "1400";
 
         /// <summary>
@@ -76,6 +76,8 @@ namespace TelraTro {
         /// per-file compile units are added, and predefined macros come after the units.
         /// </summary>
         private void LoadCompileUnitManager(CppProjectElement projectElement, VCProjectInfo projectInfo) {
+            if (projectInfo == null)
+                return;
             LoadDefaultCompilerSymbols(projectElement, projectInfo);
             LoadPreprocessorDefinitions(projectElement, projectInfo);
             LoadIncludeDirectories(projectElement, projectInfo);
