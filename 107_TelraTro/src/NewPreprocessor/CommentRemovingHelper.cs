@@ -26,8 +26,26 @@ namespace TelraTro.NewPreprocessor {
 			return HasSingleLineComment(definition) || HasMultiLineComment(definition);
 		}
 
+		private static int IndexOfOutsideLiteral(string definition, string marker) {
+			char quote = '\0';
+			for (int i = 0; i < definition.Length; i++) {
+				char c = definition[i];
+				if (quote != '\0') {
+					if (c == '\\')
+						i++;
+					else if (c == quote)
+						quote = '\0';
+				} else if (c == '"' || c == '\'') {
+					quote = c;
+				} else if (string.CompareOrdinal(definition, i, marker, 0, marker.Length) == 0) {
+					return i;
+				}
+			}
+			return -1;
+		}
+
 		private static bool HasSingleLineComment(string definition) {
-			int location = definition.IndexOf(SingleLineCommentStart);
+			int location = IndexOfOutsideLiteral(definition, SingleLineCommentStart);
 			if (location == -1)
 				return false;
 			else
@@ -36,9 +54,9 @@ namespace TelraTro.NewPreprocessor {
 
 		private static bool HasMultiLineComment(string definition) {
 			int startLocation = definition.IndexOf(MultiLineCommentStart);
-			int endLocation = definition.IndexOf(MultiLineCommentEnd);
+			int endLocation = startLocation == -1 ? -1 : definition.IndexOf(MultiLineCommentEnd, startLocation + MultiLineCommentStart.Length);
 
-			// Both markers only need to be present; their order is not checked.
+			// Both markers need to be present, with the end marker after the start marker.
 			if (startLocation == -1 || endLocation == -1)
 				return false;
 			else
@@ -46,7 +64,7 @@ namespace TelraTro.NewPreprocessor {
 		}
 
 		private static string RemoveSingleLineComment(string definition) {
-			int location = definition.IndexOf(SingleLineCommentStart);
+			int location = IndexOfOutsideLiteral(definition, SingleLineCommentStart);
 			string result = definition;
 			if (location != -1) {
 				// Everything from "//" to the end is dropped, because a macro definition arrives
@@ -58,9 +76,9 @@ namespace TelraTro.NewPreprocessor {
 
 		private static string RemoveMultiLineComment(string definition) {
 			int startLocation = definition.IndexOf(MultiLineCommentStart);
-			int endLocation = definition.IndexOf(MultiLineCommentEnd);
+			int endLocation = startLocation == -1 ? -1 : definition.IndexOf(MultiLineCommentEnd, startLocation + MultiLineCommentStart.Length);
 			string result = definition;
-			if (startLocation != -1) {
+			if (startLocation != -1 && endLocation != -1) {
 				result = result.Remove(startLocation, endLocation - startLocation + MultiLineCommentEnd.Length);
 			}
 			return result.Trim();
