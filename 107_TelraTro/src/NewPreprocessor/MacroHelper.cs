@@ -122,7 +122,7 @@ namespace TelraTro.NewPreprocessor
 					return;
 				}
 
-				if (SourceFile.Name != (string) filename)
+				if (SourceFile.FilePath != (string) filename)
 				{
 					return;
 				}
