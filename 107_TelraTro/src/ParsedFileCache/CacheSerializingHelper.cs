@@ -134,9 +134,9 @@ namespace TelraTro.ParsedFileCache
 
 		/// <summary>
 		/// Replaces each ParsedFile reference in the include list with its index in cache.Cache so
-		/// the list can be written as integers. This changes the live list, and
-		/// FillUsingListAfterSerializing only runs on load, so after saving the in-memory list
-		/// holds ints. IndexOf gives -1 for a file missing from the cache.
+		/// the list can be written as integers. This changes the live list, so SerializeFilesCache
+		/// calls FillUsingListAfterSerializing once every header is written to restore the
+		/// references. IndexOf gives -1 for a file missing from the cache.
 		/// </summary>
 		static private void FillUsingListBeforeSerializing(FilesCache cache, ParsedFile file)
 		{
@@ -195,12 +195,17 @@ namespace TelraTro.ParsedFileCache
 			ParsedFile parsedFile = new ParsedFile();
 			parsedFile.StorageFileName = storageFileName;
 
-			DeserializeFileHeader(reader, parsedFile);
+			try
+			{
+				DeserializeFileHeader(reader, parsedFile);
+			}
+			finally
+			{
+				headerStream.Close();
+			}
 
 			parsedFile.MacroRangesLoaded = false;
 			parsedFile.RootElementsLoaded = false;
-
-			headerStream.Close();
 
 			return parsedFile;
 		}
@@ -802,6 +807,7 @@ namespace TelraTro.ParsedFileCache
 				FillUsingListBeforeSerializing(cache, parsedFile);
 				SerializeParsedFile(cacheFileSystem, parsedFile);
 			}
+			FillUsingListAfterSerializing(cache);
 			// The writer is not flushed before the seek, so whatever is still buffered in it is
 			// not guaranteed to reach the stream.
 			stream.Seek(0, SeekOrigin.Begin);
@@ -816,8 +822,13 @@ namespace TelraTro.ParsedFileCache
 			string cacheServiceCacheStoragePath = CacheUtils.GetHashedFileName("CacheServiceFile");
 			Stream stream = cacheFileSystem.Read(cacheServiceCacheStoragePath);
 			// Fewer than four bytes cannot hold the leading count, so the load is skipped.
-			if(stream == null || stream.Length < sizeof(int))
+			if(stream == null)
 				return;
+			if(stream.Length < sizeof(int))
+			{
+				stream.Close();
+				return;
+			}
 			BinaryReader reader = new BinaryReader(stream);
 			int count = reader.ReadInt32();
 			try
@@ -829,12 +840,12 @@ namespace TelraTro.ParsedFileCache
 					if(parsedFile != null)
 						cache.AddParsedFile(parsedFile);
 				}
-				stream.Close();
 			}
 			finally
 			{
 				// Runs in finally so links are rebuilt even if a read fails partway, for whatever
 				// files were already added.
+				stream.Close();
 				FillUsingListAfterSerializing(cache);
 			}
 		}
@@ -849,10 +860,18 @@ namespace TelraTro.ParsedFileCache
 			if(rootElementsStream == null)
 				return;
 			BinaryReader reader = new BinaryReader(rootElementsStream);
-			// Marked loaded before reading, so a later save writes back whatever was read, even if
-			// that is nothing.
+			IElementCollection rootElements;
+			try
+			{
+				rootElements = DeserializeRoot(reader);
+			}
+			finally
+			{
+				rootElementsStream.Close();
+			}
+			// Marked loaded once the read succeeds, so a later save writes back whatever was read,
+			// even if that is nothing.
 			file.RootElementsLoaded = true;
-			IElementCollection rootElements = DeserializeRoot(reader);
 			if(rootElements != null)
 			{
 				// Restored elements have their parent set to the owning file.
@@ -864,7 +883,6 @@ namespace TelraTro.ParsedFileCache
 						modifier.SetParent(file);
 				}
 			}
-			rootElementsStream.Close();
 		}
 
 		static public void DeserializeMacroRanges(CacheFileSystem cacheFileSystem, ParsedFile file)
