@@ -96,16 +96,15 @@ namespace TelraTro {
 				return GlobalTypes[typeName] as TypeInformation;
 			// cut context if possible
 			string contextString = GetContextString(context);
-			// If the qualifier appears in the enclosing scope path, only the scope before it is
-			// tried. For context "N::C::" and qualifier "C", only "N::C::T" is looked up, and
-			// there is no fallback.
-			int position = contextString.IndexOf(qualifier);
+			// If the qualifier appears as a whole scope name in the enclosing scope path, the
+			// scope before it is tried first. For context "N::C::" and qualifier "C", "N::C::T"
+			// is looked up first, then the remaining scopes.
+			int position = ("::" + contextString).IndexOf("::" + qualifier + "::");
 			if (position != -1) {
 				string subContext = contextString.Substring(0, position);
 				string fullname = subContext + typeName;
 				if (GlobalTypes.Contains(fullname))
 					return GlobalTypes[fullname] as TypeInformation;
-				return null;
 			}
 			while (context.Count > 0) {
 				typeName = GetFullTypeName(GetFullTypeName(name, qualifier), context);
