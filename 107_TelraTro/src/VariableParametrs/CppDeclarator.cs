@@ -130,23 +130,23 @@ namespace TelraTro.VariableParametrs {
 		}
 
 		/// <summary>
-		/// Setting the fields through the properties still works for the set-once tokens below,
-		/// because those accept any value, including null, while the field is null.
+		/// The set-once tokens below are cleared through their fields, because their properties
+		/// ignore null once a token is set.
 		/// </summary>
 		public void ResetPrefix() {
-			NewToken = null;
-			AutoToken = null;
-			RegisterToken = null;
-			StaticToken = null;
-			MutableToken = null;
+			_NewToken = null;
+			_AutoToken = null;
+			_RegisterToken = null;
+			_StaticToken = null;
+			_MutableToken = null;
 			InlineToken = null;
-			VirtualToken = null;
+			_VirtualToken = null;
 			ExplicitToken = null;
 			FriendToken = null;
-			TypeDefToken = null;
+			_TypeDefToken = null;
 			AbstractToken = null;
-			OverrideToken = null;
-			SealedToken = null;
+			_OverrideToken = null;
+			_SealedToken = null;
 		}
 
 		public void ResetFullName() {
