@@ -43,6 +43,7 @@ namespace RallaTo
                     {
                         isBlockComment = false;
                         location = CaretLocation.Unknown;
+                        currentChar = '-';
                     }
                 }
                 else if (isEscapeCharacter)
