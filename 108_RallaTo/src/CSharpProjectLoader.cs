@@ -40,7 +40,7 @@ namespace RallaTo
                 return null;
 
             // "DEBUG;TRACE" or "DEBUG, TRACE" both split into DEBUG and TRACE once trimmed.
-            string[] defines = projectDefines.Split(Separator);
+            string[] defines = projectDefines.Split(Separator, System.StringSplitOptions.RemoveEmptyEntries);
             defines = ProjectLoaderBase.TrimAll(defines);
             
             Dictionary<string, object> result = new Dictionary<string, object>();
