@@ -20,7 +20,7 @@ namespace ObmeLin
     /// </summary>
     public void WrapLines()
     {
-      if (String.IsNullOrEmpty(Text))
+      if (String.IsNullOrEmpty(Text) || this.Width <= 20)
       {
         return;
       }
@@ -113,7 +113,7 @@ namespace ObmeLin
         return String.Empty;
       }
       int Pos = line.LastIndexOf(" ");
-      if (Pos == -1)
+      if (Pos <= 0)
       {
         return line;
       }
