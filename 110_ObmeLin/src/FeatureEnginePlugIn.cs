@@ -690,12 +690,12 @@ String.Format("CRC_Finished_{0}_{1}", GetHostVersion(), "16.1.12.0"));
                 bool enabled;
 
                 if (!FeatureIsNone(feature, out enabled))
-                    return IncreaseQueryIfNeeded(feature.Name, enabled);
+                    return queryResult = IncreaseQueryIfNeeded(feature.Name, enabled);
 
                 if (EngineOptions.ShowWindow)
                     ShowStdFeatureWindow(feature, executed);
 
-                return IncreaseQueryIfNeeded(feature.Name, executed);
+                return queryResult = IncreaseQueryIfNeeded(feature.Name, executed);
             }
             finally
             {
@@ -828,7 +828,8 @@ String.Format("CRC_Finished_{0}_{1}", GetHostVersion(), "16.1.12.0"));
             string optionPage = String.Empty;
             using (RegistryKey subKey = Registry.LocalMachine.OpenSubKey(pageFileName, false))
             {
-                optionPage = subKey.GetValue("Page") as string;
+                if (subKey != null)
+                    optionPage = subKey.GetValue("Page") as string;
             }
             if (!String.IsNullOrEmpty(optionPage))
             {
