@@ -66,14 +66,17 @@ namespace ObmeLin {
             _TextList.Add(new FontedText(text, font));
             // Layout is recomputed after every fragment, so Width and Height are current after
             // each call.
-            CalcSize(CreateGraphics());
+            using (Graphics gr = CreateGraphics())
+                CalcSize(gr);
         }
         protected override void OnPaint(PaintEventArgs e) {
             Color color = GetBackColor(Parent);
-            e.Graphics.FillRectangle(new SolidBrush(color), e.ClipRectangle);
-            foreach (FontedText text in _TextList) {
-                e.Graphics.DrawString(text.Text, text.Font, new SolidBrush(ForeColor), new Point(text.Left, 0));
-            }
+            using (SolidBrush backBrush = new SolidBrush(color))
+                e.Graphics.FillRectangle(backBrush, e.ClipRectangle);
+            using (SolidBrush foreBrush = new SolidBrush(ForeColor))
+                foreach (FontedText text in _TextList) {
+                    e.Graphics.DrawString(text.Text, text.Font, foreBrush, new Point(text.Left, 0));
+                }
         }
     }
 }
