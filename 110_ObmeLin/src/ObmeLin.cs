@@ -20,16 +20,18 @@ namespace ObmeLin {
 				return false;
 			if (ActionName != cs.ActionName)
 				return false;
-			if (FirstShortcut == null)
-				return cs.FirstShortcut == null;
-			if (!FirstShortcut.Equals(cs.FirstShortcut))
+			if (FirstShortcut == null) {
+				if (cs.FirstShortcut != null)
+					return false;
+			}
+			else if (!FirstShortcut.Equals(cs.FirstShortcut))
 				return false;
 			if (SecondShortcut == null)
 				return cs.SecondShortcut == null;
 			return SecondShortcut.Equals(cs.SecondShortcut);
 		}
 		public override int GetHashCode() {
-			return base.GetHashCode();
+			return ActionName == null ? 0 : ActionName.GetHashCode();
 		}
 		public ShortcutBase FirstShortcut {
 			get { return _FirstShortcut; }
