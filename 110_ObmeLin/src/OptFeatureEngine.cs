@@ -424,8 +424,11 @@ namespace ObmeLin
             // back colour.
             if (!(e.Node.Tag is FeatureSettings) && e.Column == tlcName)
             {
-                e.Graphics.FillRectangle(new LinearGradientBrush(e.Bounds, TreeListNodeUtils.GetSelectionColor(tlFeatures),
-                    e.Appearance.BackColor, 0f), e.Bounds);
+                using (LinearGradientBrush brush = new LinearGradientBrush(e.Bounds, TreeListNodeUtils.GetSelectionColor(tlFeatures),
+                    e.Appearance.BackColor, 0f))
+                {
+                    e.Graphics.FillRectangle(brush, e.Bounds);
+                }
             }
             else
             {
