@@ -87,7 +87,7 @@ namespace ObmeLin {
                                   LastOptionsLink });
         }
         public void AddVSAlwaysDoThisLink(ConflictShortcutsMode mode, string shortcutName, int conflictsCount) {
-            string s = mode == ConflictShortcutsMode.DXShortcuts ? STR_AlwaysDoThis : STR_ExecuteThisVS;
+            string s = mode == ConflictShortcutsMode.VSShortcuts ? STR_AlwaysDoThis : STR_ExecuteThisVS;
             // Only exactly one conflict keeps the mode-based text. Zero or two or more conflicts
             // turn it into, for example, "Always send Ctrl+T to Visual Studio".
             s = conflictsCount == 1 ? s : String.Format("Always send {0} to Visual Studio", shortcutName);
