@@ -379,6 +379,10 @@ namespace TelraTia {
             CodeRush.ActionHint.InitializeHintManager();
 			CodeRush.ActionHint.SaveHintManagerSettings();
 			lstActionHints.LoadHints(CodeRush.ActionHint.HintManager);
+			// Hints stored as off raise no CheckedChanged, and loading the hints enables the
+			// per-hint panel, so the page is greyed out here.
+			if(!chkEnabled.Checked)
+				chkEnabled_CheckedChanged(chkEnabled, EventArgs.Empty);
 		}
 
 		protected override void HandleOptionsChanged(OptionsPageStorageEventArgs ea) {
