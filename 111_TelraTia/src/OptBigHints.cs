@@ -301,9 +301,9 @@ namespace TelraTia
         }
 
         /// <summary>
-        /// Snapshots the live fade flags so that cancelling can put them back; this runs only on
-        /// commit, so a cancel restores the values from the last commit, not from when the page
-        /// opened.
+        /// Snapshots the live fade flags so that cancelling can put them back; this runs when the
+        /// page is prepared and on commit, so a cancel restores the values from when the page
+        /// opened or from the last commit.
         /// </summary>
         private void SaveArrowSettings()
         {
@@ -354,6 +354,7 @@ namespace TelraTia
         private void OptActionHints_PreparePage(object sender, OptionsPageStorageEventArgs ea)
         {
             Reload(ea.Storage);
+            SaveArrowSettings();
         }
 
         private void OptActionHints_CommitChanges(object sender, OptionsPageStorageEventArgs ea)
@@ -418,7 +419,7 @@ namespace TelraTia
             bool enabled = chkEnabled.Checked;
             grpOptions.Enabled = enabled;
             lstActionHints.Enabled = enabled;
-            hsSettings.Enabled = enabled;
+            hsSettings.Enabled = enabled && lstActionHints.TreeList.Nodes.Count > 0;
         }
     }
 }
