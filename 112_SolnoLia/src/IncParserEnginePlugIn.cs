@@ -305,7 +305,8 @@ namespace SolnoLia
 
         private void TriggerParseIfNeeded(int idleTime)
         {
-            if (!IsTimeToParse(idleTime))
+            TextDocument activeDocument = CodeRush.Documents.ActiveTextDocument;
+            if (!IsTimeToParse(idleTime) && (activeDocument == null || activeDocument.ParseState != DocumentParseState.Parsing))
                 return;
             if (ShouldSuppressParseForTemplateExpansion())
                 return;
