@@ -659,6 +659,7 @@ namespace SolnoLia
             // block clears the marker on every exit.
             if (NeedPerformFullParse(document))
             {
+                _LastParsingIsIncremental = false;
                 PerformFullParse(document);
                 return;
             }
@@ -674,6 +675,7 @@ namespace SolnoLia
                 changesInfo = SaveChangesInfo(document);
 
             bool doFullParse;
+            bool deletionsNeedFullParse = false;
             TextRange[] deletions = GetDeletions(document);
             // Deleted text can leave nodes with bad start or end points; those nodes decide the
             // deletion areas, and plain deletion ranges are used only when none are found.
@@ -684,14 +686,14 @@ namespace SolnoLia
                 deletionParseAreas = GetParseAreasForCorruptedNodes(document, corruptedNodes);
             }
             else
-                deletionParseAreas = GetParseAreasForDeletions(document, fileNode, deletions, out doFullParse);
+                deletionParseAreas = GetParseAreasForDeletions(document, fileNode, deletions, out deletionsNeedFullParse);
 
             TextRange[] insertions = GetInsertions(document);
-            // This call overwrites doFullParse, so a full-parse request raised by the deletion
-            // pass is lost and only the insertion pass decides.
+            // A full-parse request from either the deletion pass or the insertion pass is honoured.
             List<IncrementalParseArea> insertionParseAreas = GetParseAreasForInsertions(document, fileNode, insertions, out doFullParse);
-            if (doFullParse)
+            if (doFullParse || deletionsNeedFullParse)
             {
+                _LastParsingIsIncremental = false;
                 document.FullParse();
             }
             else
@@ -743,8 +745,7 @@ namespace SolnoLia
                 catch (System.Exception ex)
                 {
                     ParserLog.SendException("Incremental parser fails, performing full parse", ex);
-                    // Marks the pass as not incremental only when the incremental attempt throws;
-                    // a full parse chosen earlier leaves the flag true.
+                    // Marks the pass as not incremental when the incremental attempt throws.
                     _LastParsingIsIncremental = false;
                     document.FullParse();
                     if (Testing)
