@@ -102,7 +102,7 @@ namespace BelvaVo
       }
       // Current is null when the index is out of range, for example after a failed SetSuggestion.
       IntellassistSuggestion currSug = suggestions.Current;
-      if (currSug.Hint == "" || currSug.Hint == null)
+      if (currSug == null || currSug.Hint == "" || currSug.Hint == null)
       {
         HideHint();
         return;
