@@ -189,9 +189,9 @@ namespace BelvaVo {
 			if (text == null) {
 				throw new ArgumentNullException("text");
 			}
-			// Outside strings, FarLeft uses the same test as Left.
+			// Outside strings, FarLeft also accepts the member access operator.
 			if (insideString == false) {
-				return IsIdentifierChar(text[index]);
+				return IsFarLeftChar(text[index]);
 			}
 			// honor escape character
 			if ((text[index] == '"') || (text[index] == '\'')) {
@@ -209,8 +209,8 @@ namespace BelvaVo {
 		/// <summary>
 		/// Splits the text around the caret into three pieces. Left is the run of identifier
 		/// characters ending at the caret, Right is the run starting at the caret, and FarLeft is
-		/// the run before the first non-identifier character to the left of the caret. In code, the
-		/// character that stops Left also stops FarLeft at once, so FarLeft is empty there. Inside
+		/// the run before the first non-identifier character to the left of the caret. In code,
+		/// FarLeft also runs over the member access operator, so it can capture a qualifier. Inside
 		/// a string, FarLeft takes everything back to the nearest unescaped quote. For example,
 		/// with left = "\"ab cd" inside a string, Left becomes "cd". The scan for FarLeft starts at
 		/// the space (index 3), counts 3 characters and stops at the quote at index 0, so FarLeft
@@ -240,8 +240,8 @@ namespace BelvaVo {
 					// Got it.
 					int charCount = 0;
 					for (int i = index; i >= 0; i-- ) {
-						// The scan starts on the stop character itself, so in code it fails at
-						// once and FarLeft becomes Substring(index + 1, 0).
+						// The scan starts on the stop character itself; in code it is counted
+						// when it is the member access operator.
 						if (IsFarLeftChar(left, insideString, i)) {
 							charCount++;
 						}
