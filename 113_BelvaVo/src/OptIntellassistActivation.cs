@@ -547,6 +547,7 @@ namespace BelvaVo
             }
             // Clearing the list does not fire a selection change, so the override spinners may
             // still show the last item's values; the label state is recomputed from them here.
+            SetActivationItemUI(GetActivationItem());
             SetSpinDefaultLabelVisibility();
             UpdateDefaultLabels();
         }
@@ -608,6 +609,7 @@ namespace BelvaVo
             lblInCodeDefault.Visible = spnInCode.Value == 0M;
             lblInStringsDefault.Visible = spnInStrings.Value == 0M;
             lblInCommentsDefault.Visible = spnInComments.Value == 0M;
+            UpdateDefaultLabels();
         }
 
         protected void EnableOverrideControls(bool shouldEnable)
@@ -655,7 +657,10 @@ namespace BelvaVo
         {
             ActivationItem activationItem = GetActivationItem();
             if (activationItem == null)
+            {
+                EnableOverrideControls(false);
                 return;
+            }
             SetActivationItemUI(activationItem);
         }
 
