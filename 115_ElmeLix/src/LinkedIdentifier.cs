@@ -1008,7 +1008,14 @@ namespace ElmeLix
         }
         private void RestoreSelection(ISavedSelection savedSelection)
         {
-            savedSelection.Restore();
+            try
+            {
+                savedSelection.Restore();
+            }
+            finally
+            {
+                savedSelection.Dispose();
+            }
         }
         /// <summary>
         /// Saves the selection before changes are applied and restores it later through
@@ -1020,7 +1027,7 @@ namespace ElmeLix
         {
             TextDocument doc = TextDocument;
             ISavedSelection savedSelection = doc.ActiveViewSelection.Save();
-            using (savedSelection)
+            // The saved selection is disposed by RestoreSelection once it has been restored.
             {
                 ILinkedIdentifierPropagation propagation = CodeRush.LinkedIdentifiers.LinkedIdentifierPropagation;
                 if (propagation == null)
