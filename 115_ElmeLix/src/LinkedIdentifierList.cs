@@ -58,9 +58,9 @@ namespace ElmeLix {
         private bool GetSelectionPoints(out SourcePoint activePoint, out SourcePoint anchorPoint) {
             activePoint = SourcePoint.Empty;
             anchorPoint = SourcePoint.Empty;
-            if (TextDocument != null && !TextDocument.IsXamlDocument && 
+            if (TextDocument == null || (!TextDocument.IsXamlDocument && 
                 !CodeRush.Windows.IsCodeWindow(TextDocument.ActiveWindow) &&
-                !CodeRush.Windows.IsHTMLCodeWindow(TextDocument.ActiveWindow))
+                !CodeRush.Windows.IsHTMLCodeWindow(TextDocument.ActiveWindow)))
                 return false;
             TextView view = TextDocument.LastActiveView;
             if (view == null)
@@ -238,7 +238,7 @@ namespace ElmeLix {
                 for (int i = 0; i < activeIdentifiers.Length; i++) {
                     for (int j = 0; j < previouslyActiveIdentifiers.Length; j++) {
                         if (previouslyActiveIdentifiers[j] == activeIdentifiers[i])  {
-                            result = CheckActiveResult.ActiveStateChanged;
+                            result = CheckActiveResult.ActiveStateNotChanged;
                             isActiveIdentifiersChanged = true;
                             break;
                         }
