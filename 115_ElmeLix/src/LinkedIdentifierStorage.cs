@@ -131,7 +131,7 @@ namespace ElmeLix
         /// </summary>
         public void Clear()
         {
-            for (int i = 0; i < Lists.Count; i++)
+            for (int i = Lists.Count - 1; i >= 0; i--)
                 ((LinkedIdentifierList)Lists[i]).Dispose();
         }
 
