@@ -364,13 +364,11 @@ namespace ElmeLix
                 return;
 
             MultiDocumentLidEnginePlugIn multiDocumentEngine = MultiDocumentLidEnginePlugIn.Instance;
-            if (multiDocumentEngine == null)
-                return;
 
             ICompoundAction compoundAction = CodeRush.TextBuffers.NewMultiFileCompoundAction("Insert LID Affix on Commit");
             try
             {
-                if (multiDocumentEngine.InsertAffix(id))
+                if (multiDocumentEngine != null && multiDocumentEngine.InsertAffix(id))
                     return;
 
                 LinkedIdentifierList list = id.List as LinkedIdentifierList;
@@ -1010,8 +1008,6 @@ namespace ElmeLix
         private void RestoreReformatting()
         {
             if (!_ReformattingWasSupressed)
-                return;
-            if (!CodeRush.Language.IsBasic)
                 return;
 
             _ReformattingWasSupressed = false;
