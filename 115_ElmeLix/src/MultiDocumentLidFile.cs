@@ -196,8 +196,8 @@ namespace ElmeLix {
 			for (int i = 0; i < n; i++) {
 				ClosedFileLid lid = _ClosedIdentifierCollection[i];
 				LinkedIdentifier linkInfo = result.Add(lid.Range, lid.Type, lid.Propagation, lid.PropagationGroup, lid.IsNavField) as LinkedIdentifier;
-				if (linkInfo != null) linkInfo.Affix = lid.Affix;
-				// Uses linkInfo without a null check, unlike the Affix line above it.
+				if (linkInfo == null) continue;
+				linkInfo.Affix = lid.Affix;
 				if (lid.IsEnabled) linkInfo.Enable();
 				else linkInfo.Disable();
 			}
@@ -323,11 +323,11 @@ namespace ElmeLix {
 			// recorded as well, so the link outlasts closing the file.
 			if (IsActiveDocument(FileNode)) {				
 				LinkedIdentifierList list = GetLinkedIdentifierList(FileNode);
-				if (list == null)
-					return result;
-				result = list.Add(range, type, propagation, propagationGroup, isNavField, undoable) as LinkedIdentifier;
-				if (result != null)
-					result.Affix = affix;
+				if (list != null) {
+					result = list.Add(range, type, propagation, propagationGroup, isNavField, undoable) as LinkedIdentifier;
+					if (result != null)
+						result.Affix = affix;
+				}
 			}
 			if (isNavField)
 				_ClosedIdentifierCollection.AddNavField(this, range, type);
