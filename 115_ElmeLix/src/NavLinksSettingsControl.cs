@@ -155,9 +155,9 @@ namespace ElmeLix
             g.SmoothingMode = SmoothingMode.None;
             using (Brush brush = (Brush)new SolidBrush(backgroundColor))
                 g.FillRectangle(brush, rect);
-            Pen pen = new Pen(color1);
-            if (CodeRush.Color != null)
-                pen = new Pen(CodeRush.Color.Blend(backgroundColor, foregroundColor));
+            Pen pen = CodeRush.Color != null
+                ? new Pen(CodeRush.Color.Blend(backgroundColor, foregroundColor))
+                : new Pen(color1);
             using (pen)
             {
                 // DrawRectangle with width w covers w+1 pixels, so shrinking keeps the right and
