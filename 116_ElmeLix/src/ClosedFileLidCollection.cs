@@ -124,9 +124,10 @@ namespace ElmeLix
 								if (excludeDisabledLinks && !link.IsEnabled)
 										continue;
 
+                String linkText = text;
                 if (link.Affix != null)
-                    text = link.Affix.GetInText(text);
-								FileChange change = new FileChange(path, link.Range, text);
+                    linkText = link.Affix.GetInText(text);
+								FileChange change = new FileChange(path, link.Range, linkText);
 								changes.Add(change);
 						}
             
