@@ -206,9 +206,13 @@ namespace ElmeLix
 			}
 			set
 			{
+				// An unknown key is added at the end of the list.
+				if (!_ValueByKey.ContainsKey(key))
+				{
+					Add(key, value);
+					return;
+				}
 				object oldValue = _ValueByKey[key];
-				// An unknown key gives index -1 and the list assignment throws after the key entry
-				// has already been set.
 				int index = _ValueByIndex.IndexOf(oldValue);
 				_ValueByKey[key] = value;
 				_ValueByIndex[index] = value;
