@@ -70,7 +70,9 @@ namespace ElmeLix {
 			// that restores it.
 			_NewRange = identifier.Range;
 			identifier.Range = _OldRange;
-			// TextDocument is not checked for null here, unlike in the constructor.
+			// As in the constructor, a link with no document leaves the selection alone.
+			if (identifier.TextDocument == null)
+				return;
 			TextView view = identifier.TextDocument.LastActiveView;
 			if (view == null)
 				return;
