@@ -58,6 +58,8 @@ namespace ElmeLix
 		{
 			activePoint = SourcePoint.Empty;
 			anchorPoint = SourcePoint.Empty;
+			if (TextDocument == null)
+				return false;
 			EnvDTE.Window activeWindow = TextDocument.ActiveWindow;
 			// Outside XAML, code and HTML code windows there is no selection to report, so both
 			// points stay empty.
@@ -315,8 +317,8 @@ namespace ElmeLix
 			LinkedIdentifier[] previousActiveIdentifiers = _PreviouslyActiveIdentifiers;
 			CheckActiveResult result;
 			// The result starts as changed only when the list flips between active and inactive.
-			// When it stays active, the nested search below marks it changed whether or not the
-			// new active lids overlap the previous ones.
+			// When it stays active, the nested search below marks it changed only when none of
+			// the new active lids overlap the previous ones.
 			if (_Active != newActive) // active state changed
 				result = CheckActiveResult.ActiveStateChanged;
 			else
@@ -331,7 +333,7 @@ namespace ElmeLix
 					{
 						if (previousActiveIdentifiers[j] == activeIdentifiers[i])
 						{
-							result = CheckActiveResult.ActiveStateChanged;
+							result = CheckActiveResult.ActiveStateNotChanged;
 							activeLidFound = true;
 							break;
 						}
