@@ -2761,7 +2761,15 @@ namespace ElmeLix {
 				for (int i = 0; i < lids.Length; i++)
 					preChangeRanges[i] = lids[i].Range;
 				// Deactivating before the edit fires the commit with the link's pre-insert text.
-				Deactivate(lids);
+				EndChanges();
+				try
+				{
+					Deactivate(lids);
+				}
+				finally
+				{
+					BeginChanges();
+				}
 				IParentUndoUnit undoUnit = PrepareForTextInsertion();
 				try
 				{
