@@ -802,9 +802,10 @@ namespace ElmeLix {
 				return ((SourceFile)FilesIndex[0]).Name;
 			}
 			bool exitWhile = false;
+			int startIndex = index;
 			// Files whose FileSize is 0 are skipped. With useCircle set and every other file
-			// empty, this loop only ends when it wraps back to the current file, provided that
-			// file is non-empty. Otherwise it never exits.
+			// empty, this loop ends when it wraps back to the current file, whether or not that
+			// file is empty.
 			while (!exitWhile) {
 				if (index < 0)
 					return null;
@@ -817,7 +818,7 @@ namespace ElmeLix {
 					index++;
 				}
 				fileData = FilesIndex[index] as SourceFile;
-				exitWhile = fileData.FileSize > 0;
+				exitWhile = fileData.FileSize > 0 || index == startIndex;
 			}
 			if (fileData == null)
 				return null;
