@@ -425,14 +425,12 @@ namespace ElmeLix
       if (IsActiveDocument(this.FileNode))
       {
         LinkedIdentifierList linkedList = GetLinkedIdentifierList(this.FileNode);
-        if (linkedList == null)
+        if (linkedList != null)
         {
-          return lid;
+          lid = linkedList.Add(range, type, propagation, propagationGroup, isNavField, undoable) as LinkedIdentifier;
+          if (lid != null)
+            lid.Affix = affix;
         }
-
-        lid = linkedList.Add(range, type, propagation, propagationGroup, isNavField, undoable) as LinkedIdentifier;
-        if (lid != null)
-          lid.Affix = affix;
       }
 
       if (isNavField)
