@@ -280,14 +280,10 @@ namespace DX_MarkerEngine
 		private Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
 		{
 			// The assembly is not always resolved from its own folder on startup,
-			// so load it manually if bookmark objects are not deserialized to this moment
+			// so hand back the already loaded one if bookmark objects are not deserialized to this moment
 			if(args.Name.Contains("DX_MarkerEngine"))
 			{
-				string executingAssemblyPath = Assembly.GetExecutingAssembly().Location;
-				string folder = Path.GetDirectoryName(executingAssemblyPath);
-
-				string dll = Path.Combine(folder, "DX_MarkerEngine.dll");
-				return Assembly.LoadFile(dll);
+				return Assembly.GetExecutingAssembly();
 			}
 
 			// Null lets other resolve handlers, or the default probing, handle the request.
