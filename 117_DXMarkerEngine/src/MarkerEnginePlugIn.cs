@@ -490,7 +490,6 @@ namespace DX_MarkerEngine {
 			// Views are refreshed so removed markers disappear from the editor at once.
 			if (deletedMarker) {
 				textDocument.RefreshViews();
-				return;
 			}
 			if (StillCountingDown) // if markers are still counting down, resume the checks
 				tmrCheckTemporalMarkers.Enabled = true;
