@@ -35,9 +35,11 @@ namespace DX_MarkerEngine {
 		/// </summary>
 		protected override void Execute ()
 		{
-			if (_Marker == null || !_Marker.IsAlive)
+			if (_Marker == null)
 				return;
-			IMarker marker = (IMarker)_Marker.Target;
+			IMarker marker = _Marker.Target as IMarker;
+			if (marker == null)
+				return;
 			TextDocument document = marker.TextDocument;
 			if (document != null)
 				_DocumentFullName = document.FullName;
