@@ -76,7 +76,8 @@ namespace DX_MemoryLab
         private void InitializeComponent() {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MemoryLabWindow));
             this.events = new DevExpress.ZenmeRix.PlugInCore.ZenmeRixEvents();
-            this.tmrCheckMemory = new System.Windows.Forms.Timer();
+            this.components = new System.ComponentModel.Container();
+            this.tmrCheckMemory = new System.Windows.Forms.Timer(this.components);
             this.grpGarbageCollection = new DevExpress.ZenmeRix.Controls.XtraEditors.GroupControl();
             this.rbnAllGens = new DevExpress.ZenmeRix.Controls.XtraEditors.CheckEdit();
             this.btnForceGC = new DevExpress.ZenmeRix.Controls.XtraEditors.SimpleButton();
