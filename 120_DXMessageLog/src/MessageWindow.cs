@@ -816,6 +816,7 @@ namespace DX_MessageLog {
 			SetColumnWidth(gr, "ThreadId", "Thread__ID");
 			SetColumnWidth(gr, "Category", new string('A', 10));
 			SetColumnWidth(gr, "ThreadName", new string('A', 20));
+			gr.Dispose();
 			SetColumnWidth("ImageType", 20);
 
 			GridColumn imageTypeCol = this.gridViewLogItems.Columns["ImageType"];
@@ -888,7 +889,7 @@ namespace DX_MessageLog {
 			// is hidden.
 			bool isGroupRow = this.gridViewLogItems.IsGroupRow(rowHandle);
 			LogItem item = this.gridViewLogItems.GetRow(rowHandle) as LogItem;
-			if (!isGroupRow && HasData(item))
+			if (CanShowData && !isGroupRow && HasData(item))
 			{
 				System.Windows.Forms.Control viewer = item.GetViewer();
 
