@@ -85,7 +85,6 @@ namespace ValbeTix {
                         int count = br.ReadInt32();
                         for (int i = 0; i < count; i++) {
                             string pageName = br.ReadString();
-                            pageName = RemovePageIndex(pageName, i);
                             keys.Add(pageName);
                         }
                     }
