@@ -360,8 +360,8 @@ namespace WelbeVik {
         return;
       }
 
-      // Copies the loaded scheme, so this needs _ActiveTheme to be set when the name is new.
-      _ActiveTheme = _ActiveTheme.Clone() as ColorSettingOptScheme;
+      // Copies the active scheme, loading it first when none is loaded yet.
+      _ActiveTheme = ActiveTheme.Clone() as ColorSettingOptScheme;
       _ActiveTheme.Name = name;
       _ActiveThemeName = name;
 
