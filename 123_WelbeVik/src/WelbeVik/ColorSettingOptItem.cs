@@ -167,8 +167,8 @@ namespace WelbeVik {
     public void Sync() {
       if ((_Provider == null) || _Provider.HasFixedValue)
         return;
-      if (_Provider.Binding != null) {
-        // Assumes the binding has a parent group; a binding without one throws here.
+      if ((_Provider.Binding != null) && (_Provider.Binding.ParentGroup != null)) {
+        // A binding without a parent group cannot be stored by name, so the provider's own colour is stored instead.
         BindingColorGroup = _Provider.Binding.ParentGroup.Name;
         BindingColorSetting = _Provider.Binding.Name;
       } else {
