@@ -1,5 +1,6 @@
 #region Using
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 
 using DevExpress.ZenmeRix.Controls.XtraTreeList;
@@ -30,11 +31,12 @@ namespace WelbeVik {
         return null;
 
       ColorSettingOptItem next = null;
+      HashSet<ColorSettingOptItem> visited = new HashSet<ColorSettingOptItem>();
 
-      // A cycle that does not pass back through the item itself would loop here forever.
+      // A setting reached a second time marks a cycle further along the chain.
       for (ColorSettingOptItem current = scheme.GetColorSetting(item.BindingColorGroup, item.BindingColorSetting); current != null; current = scheme.GetColorSetting(current.BindingColorGroup, current.BindingColorSetting)) {
 
-        if (current == item)
+        if (current == item || !visited.Add(current))
           return null;// CycleRef
 
         next = current;
