@@ -47,8 +47,8 @@ namespace WelbeVik
         }
 
         protected override void Dispose(bool disposing) {
-            // Removes the subscription that PreparePage adds. Because PreparePage adds it on every
-            // call, only one of possibly several subscriptions goes away here.
+            // Removes the subscription that PreparePage adds. PreparePage keeps at most one
+            // subscription, so it goes away here.
             EventNexus.ColorSettingsChanged -= new ColorSettingsChangedEventHandler(EventNexus_ColorSettingsChanged);
             if (disposing && (components != null)) {
                 components.Dispose();
@@ -348,6 +348,7 @@ namespace WelbeVik
                 // events raised meanwhile are ignored.
                 try {
                     _Updating = true;
+                    BeginChanges();
                     Themes.SetActiveTheme(name, Groups);
                     Themes.ActiveTheme.Apply(Groups);
                 }
@@ -604,7 +605,8 @@ namespace WelbeVik
         }
 
         private void OptColorsAndThemes_PreparePage(object sender, OptionsPageStorageEventArgs ea) {
-            // Subscribes on every preparation, so repeated preparations add repeated handlers.
+            // Any earlier subscription is removed first, so repeated preparations keep one handler.
+            EventNexus.ColorSettingsChanged -= new ColorSettingsChangedEventHandler(EventNexus_ColorSettingsChanged);
             EventNexus.ColorSettingsChanged += new ColorSettingsChangedEventHandler(EventNexus_ColorSettingsChanged);
             OnPreparePage();
         }
@@ -1037,7 +1039,7 @@ namespace WelbeVik
                 // Set before the dialog opens and cleared in the finally block, so it also clears
                 // on cancel and on an empty result.
                 _UpdatingItem = true;
-                BindingDialog binding = new BindingDialog(Themes.ActiveTheme, optItem);
+                using (BindingDialog binding = new BindingDialog(Themes.ActiveTheme, optItem))
                 if (binding.ShowDialog(this) == DialogResult.OK) {
                     ColorSettingOptItem resultBinding = binding.ResultBinding;
                     if (resultBinding == null)
