@@ -251,9 +251,11 @@ namespace DX_PlugInManager
 		//IEditableObject methods
 		public void Assign(GridIBindingListRecord rec)
 		{
-			// Copies only the assembly; the load type and disable flags are not part of the edit
-			// snapshot.
+			// Copies the assembly together with the load type and disable flags.
 			this._Assembly = rec._Assembly;
+			this._LoadType = rec._LoadType;
+			this._LoadDisable = rec._LoadDisable;
+			this._LoadDisableAfterRestart = rec._LoadDisableAfterRestart;
 		}
 
 		private GridIBindingListRecord fRecordCache;
