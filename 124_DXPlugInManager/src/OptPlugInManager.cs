@@ -459,8 +459,10 @@ namespace DX_PlugInManager {
                 // newly loaded assembly provides.
                 CodeRush.Options.ReloadAll();
             }
-            catch {
+            catch(Exception ex) {
                 this.Cursor = Cursors.Default;
+                Log.SendException(ex);
+                MessageBox.Show(string.Format("Couldn't load the assembly.\r\n{0}", ex.Message));
             }
         }
         #endregion
