@@ -67,8 +67,8 @@ namespace DX_Profiling
     #region Private methods
 
     /// <summary>
-    /// Fills the controls from _Options. When there are no event infos, the early return also
-    /// leaves the check boxes and time field unchanged.
+    /// Fills the controls from _Options. When there are no event infos, the list is left empty
+    /// and the check boxes and time field are still filled.
     /// </summary>
     void OptionsToControls()
     {
@@ -76,9 +76,7 @@ namespace DX_Profiling
       try
       {
         clbEvents.Items.Clear();
-        if (_Options.EventProfilingInfos == null)
-          return;
-        
+        if (_Options.EventProfilingInfos != null)
         for(int i = 0; i < _Options.EventProfilingInfos.Length; i++)
         {
           // The info object itself becomes the item value, so ControlsToOptions writes ticks
