@@ -115,9 +115,8 @@ namespace DX_ProgressEngine
         //---------------------------------------------------------------------------
         private void OptProgressEngine_RestoreDefaults(object sender, OptionsPageEventArgs ea)
         {
-            // Reloads the saved value instead of calling ResetToDefault, so this restores the last
-            // saved state.
-            _Options.Load();
+            // Resets the in-memory options to their defaults; nothing is written until CommitChanges.
+            _Options.ResetToDefault();
             UpDateControls(_Options);
         }
 
