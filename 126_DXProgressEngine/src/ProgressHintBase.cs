@@ -297,7 +297,9 @@ namespace DX_ProgressEngine
 
         public virtual void ProcessingFinished()
         {
-            OnBeforeClose();
+            // With a window handle, Close raises FormClosed, whose handler raises BeforeClose.
+            if (!IsHandleCreated)
+                OnBeforeClose();
             Close();
         }
 
