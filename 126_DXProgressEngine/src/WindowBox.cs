@@ -78,17 +78,20 @@ namespace DX_ProgressEngine
 				needInvoke = GetWaitContext(synchronous);
 			}
 
+			SynchronizationContext sendContext = null;
+			InvokeCallbackEntry entry = null;
+
 			lock (_SyncInfo)
 			{
 				// Calls after the window thread ends are dropped silently.
 				if (!_WindowThread.IsAlive)
 					return;
 				
-				InvokeCallbackEntry entry = new InvokeCallbackEntry(method, args, false, (ExecutionContext)null);
+				entry = new InvokeCallbackEntry(method, args, false, (ExecutionContext)null);
 				
 				if (synchronous && _SyncInfo.SynchronizationContext != null)
 				{
-					_SyncInfo.SynchronizationContext.Send(_CallBackSender, entry);
+					sendContext = _SyncInfo.SynchronizationContext;
 				}
 				else if (_SyncInfo.SynchronizationContext != null)
 				{
@@ -100,6 +103,11 @@ namespace DX_ProgressEngine
 					// before its message loop starts.
 					_SyncInfo.CallbackQueue.Enqueue(entry);
 				}
+			}
+
+			if (sendContext != null)
+			{
+				sendContext.Send(_CallBackSender, entry);
 			}
 		}
 
