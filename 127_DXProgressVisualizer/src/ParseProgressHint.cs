@@ -122,6 +122,8 @@ namespace DX_ProgressVisualizer
 
 		public void UpdateProgress(int remainingItems, int totalCount, DevExpress.CodeRush.StructuralParser.SourceFile processedItem)
 		{
+			if (totalCount == 0)
+				return;
 			double progressedItemsCount = totalCount - remainingItems;
 			double doubleTotalCount = totalCount;
 			// Percentage done. For example, 30 remaining of 120 means 90 done, which gives 75.
