@@ -90,6 +90,9 @@ namespace DX_ProgressVisualizer
 			// Stops further ticks from suspending or resuming the worker after the plug-in is
 			// finalized.
 			timer.Stop();
+			if (_ThreadWasStopped && ParseWorkerThread.Instance != null)
+				ParseWorkerThread.Instance.Resume();
+			_ThreadWasStopped = false;
 			base.FinalizePlugIn();
 		}
 		void StopTimerIfNeeded()
@@ -124,6 +127,8 @@ namespace DX_ProgressVisualizer
 		private void ehSolutionOpened()
 		{
 			// A new solution starts with no suspension that needs a resume.
+			if (_ThreadWasStopped && ParseWorkerThread.Instance != null)
+				ParseWorkerThread.Instance.Resume();
 			_ThreadWasStopped = false;
 			// Stops any delay still running for a previous solution before the settings are read
 			// again.
