@@ -628,7 +628,7 @@ namespace CybeNia {
 			if(m.Msg == WM_NCHITTEST) {
 				// LParam packs screen coordinates as two 16-bit halves; the low half is X and the
 				// high half, shifted down by 16, is Y.
-				Point pos = new Point((int)m.LParam & 0xFFFF, ((int)((long)m.LParam & 0xFFFF0000)) >> 16);
+				Point pos = new Point((short)((long)m.LParam & 0xFFFF), (short)(((long)m.LParam >> 16) & 0xFFFF));
 				pos = this.PointToClient(pos);
 				// A point within 5 pixels of two edges at once maps to a corner code, so corners
 				// take priority over plain edges.
