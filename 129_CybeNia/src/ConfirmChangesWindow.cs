@@ -219,6 +219,10 @@ namespace CybeNia
             bool visible = !String.IsNullOrEmpty(providerName);
             if (visible)
             {
+                lnkDisableForProvider.Visible = visible;
+                lblProviderName.Visible = visible;
+                lblFor.Visible = visible;
+                lbFileExtension.Visible = visible;
                 lblProviderName.Text = "\"" + providerName + "\"";
                 SetUpLanguage();
                 SetUpControlsPositions();
@@ -352,7 +356,7 @@ namespace CybeNia
             Cancel();
         }
         /// <summary>
-        /// Return commits and Keys.Cancel cancels; either key is marked handled so it does not
+        /// Return commits and Keys.Escape cancels; either key is marked handled so it does not
         /// reach the editor.
         /// </summary>
         void trlChanges_KeyDown(object sender, KeyEventArgs e)
@@ -362,7 +366,7 @@ namespace CybeNia
                 e.Handled = true;
                 Commit();
             }
-            else if (e.KeyCode == Keys.Cancel)
+            else if (e.KeyCode == Keys.Escape)
             {
                 e.Handled = true;
                 Cancel();
