@@ -82,7 +82,8 @@ namespace CybeNia {
     }
 
     /// <summary>
-    /// Offsets are adjusted by the element's start so they stay relative to the new text; e.g. an
+    /// Offsets are adjusted by the element's start, or by the changed line's position inside the
+    /// element text when it is a later line, so they stay relative to the new text; e.g. an
     /// element starting at offset 41 (index 40) turns indexes 120..130 into 80..90. The text is
     /// left as it is when the element is missing, empty, single-line or its buffer cannot be
     /// opened.
@@ -95,6 +96,15 @@ namespace CybeNia {
         if (buffer != null) {
           lineText = buffer.GetText(nearestElement.Range);
           int offset = nearestElement.Range.Start.Offset - 1;
+          int linesBefore = Line - nearestElement.Range.Start.Line;
+          if (linesBefore > 0) {
+            int lineStart = 0;
+            for (int i = 0; i < linesBefore && lineStart >= 0; i++) {
+              lineStart = lineText.IndexOf('\n', lineStart);
+              if (lineStart >= 0) lineStart++;
+            }
+            if (lineStart >= 0) offset = -lineStart;
+          }
           startIndex -= offset;
           endIndex -= offset;
         }
