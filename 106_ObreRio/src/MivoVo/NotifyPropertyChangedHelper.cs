@@ -159,12 +159,12 @@ namespace MivoVo
 		#endregion
 		#region ValidVisibility
 		/// <summary>
-		/// Default is accepted together with Public and Internal, so a method with no explicit
-		/// modifier counts as callable from the active type.
+		/// Public, Protected, Internal and ProtectedInternal are accepted; a method with no explicit
+		/// modifier is private and is not callable from a derived active type.
 		/// </summary>
 		static bool ValidVisibility(MemberVisibility visibility)
 		{
-			return visibility == MemberVisibility.Public || visibility == MemberVisibility.Default || visibility == MemberVisibility.Internal || visibility == MemberVisibility.ProtectedInternal;
+			return visibility == MemberVisibility.Public || visibility == MemberVisibility.Protected || visibility == MemberVisibility.Internal || visibility == MemberVisibility.ProtectedInternal;
 		}
 		#endregion
 		#region GetPropertyChangedImplementor
