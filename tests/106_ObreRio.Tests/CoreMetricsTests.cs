@@ -41,5 +41,21 @@ class Account {
 				}
 			}
 		}
+
+		[Fact]
+		public void PrivateInstanceMethods_LeaveOutStaticOnes() {
+			CoreProvidersAndCssSearcherTests.StartCore();
+			using (ParsedProject parsed = new ParsedProject("class C { private static int A() { return 0; } private int B() { return A(); } }")) {
+				LanguageElement type = parsed.File.GetElementEnumerator(new ElementTypeFilter(LanguageElementType.Class)).Cast<LanguageElement>().Single();
+				CoreMetricsPlugIn plugIn = new CoreMetricsPlugIn();
+				try {
+					Assert.Equal(1, CodeRush.Source.GetCodeMetricValue("PrIM", type));
+				}
+				finally {
+					plugIn.FinalizePlugIn();
+				}
+			}
+			CoreProvidersAndCssSearcherTests.StartCore();
+		}
 	}
 }

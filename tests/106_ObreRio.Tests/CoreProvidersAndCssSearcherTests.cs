@@ -14,7 +14,7 @@ namespace CoreTests {
 		/// Starts the core once; a parsed project (ParsedProject, as CoreMetricsTests and the style searcher's test use)
 		/// takes the core's Initialized state away when it is disposed, while the core stays started: it is given back.
 		/// </summary>
-		static void StartCore() {
+		internal static void StartCore() {
 			if (EventNexus.IsStarted && !CodeRush.Initialized)
 				CodeRush.AddState(CodeRushState.Initialized, CodeRushStateCause.Host);
 			Core.Start();
@@ -88,6 +88,25 @@ namespace CoreTests {
 				string[] found = ranges.Select(r => string.Format("{0},{1}", r.Range.Start.Line, r.Range.Start.Offset)).ToArray();
 				// the name of .price's selector (after its dot), not .total's, then the class attribute's value
 				Assert.Equal(new[] { "3,2", "6,11" }, found);
+			}
+			StartCore();
+		}
+
+		// In a class attribute of several classes, the class at the caret is the one whose name also ends an earlier class.
+		[Fact]
+		public void CssStyleSearcher_FromTheSecondClassOfAnAttribute_FindsThatClass() {
+			StartCore();
+			using (ParsedProject parsed = new ParsedProject("class C { }")) {
+				SourceFile page = parsed.Project.AddDiskFile("/src/Page.html", false);
+				ParserContext context = new ParserContext();
+				context.SourceFile = page;
+				using (SourceStringReader reader = new SourceStringReader("<html>\n<style>\n.b { color: red; }\n</style>\n<p class=\"ab b\">x</p>\n</html>"))
+					new HtmlParser().Parse(context, reader);
+				parsed.Project.AddSourceFile(page);
+				((ProjectSourceModelCache)parsed.Project.SourceModel).ForceBuildProjectSymbols(page);
+				HtmlAttribute attribute = new ElementEnumerable(page, typeof(HtmlAttribute), true).Cast<HtmlAttribute>().Single(a => a.Name == "class");
+				FileSourceRangeCollection ranges = CssStyleReferenceSearcherHelper.GetQualifiedRanges(new IElementCollection(), attribute, new SourcePoint(5, 14), false);
+				Assert.Equal(new[] { "3,2", "5,14" }, ranges.Select(r => string.Format("{0},{1}", r.Range.Start.Line, r.Range.Start.Offset)).ToArray());
 			}
 			StartCore();
 		}
