@@ -41,6 +41,15 @@ namespace DevExpress.ZenmeRix.Platform.Gdi.Drawing.Tests {
 		}
 
 		[Fact]
+		public void PolygonOutlineWithoutAThicknessIsDrawn() {
+			using (var bitmap = CreateWhiteBitmap()) {
+				using (var surface = CreateSurface(bitmap))
+					surface.DrawPolygon(null, new ColorProperty(Blue), null, new[] { new Point(10, 10), new Point(50, 10), new Point(50, 50) });
+				Assert.Equal(System.Drawing.Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(50, 30).ToArgb());
+			}
+		}
+
+		[Fact]
 		public void OpacityBlendsTheFillWithTheBackground() {
 			using (var bitmap = CreateWhiteBitmap()) {
 				using (var surface = CreateSurface(bitmap))
