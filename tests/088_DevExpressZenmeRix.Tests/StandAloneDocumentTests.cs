@@ -108,5 +108,10 @@ namespace DevExpressZenmeRix.Tests {
 			Assert.Equal("\t\tint Total()", document.GetText(3));
 			Assert.Equal(new SourceRange(3, 3, 6, 4), total.Range);
 		}
+
+		[Fact]
+		public void SnippetWithoutMembers_ParsesToNoMethod() {
+			Assert.Null(ParserManager.Instance.ParseMethod("", LanguageID.CSharp));
+		}
 	}
 }
