@@ -125,6 +125,16 @@ namespace DevExpressNotifications.Tests
         }
 
         [Fact]
+        public void TheLatestVersionIsTheGreatestNumerically()
+        {
+            var registry = new Registry();
+            registry.SubKeys[DXProducts.ComponentsKey] = new[] { "v13.1", "v9.3" };
+            registry.Values[DXProducts.ComponentsKey + @"\v13.1|Build"] = 5;
+            registry.Values[DXProducts.ComponentsKey + @"\v9.3|Build"] = 8;
+            Assert.Equal(new Version(13, 1, 5, 0), new DXProducts(registry).GetLatestInstalledVersion());
+        }
+
+        [Fact]
         public void VersionsBefore131DoNotShowNotifications()
         {
             var registry = new Registry();
