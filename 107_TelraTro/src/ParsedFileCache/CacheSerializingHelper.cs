@@ -894,9 +894,15 @@ namespace TelraTro.ParsedFileCache
 			if(macroRangeStream == null)
 				return;
 			BinaryReader reader = new BinaryReader(macroRangeStream);
+			try
+			{
+				DesirealizeMacroRanges(reader, file.MacroRanges);
+			}
+			finally
+			{
+				macroRangeStream.Close();
+			}
 			file.MacroRangesLoaded = true;
-			DesirealizeMacroRanges(reader, file.MacroRanges);
-			macroRangeStream.Close();
 		}
 
 		static public void DeserializeFileContent(CacheFileSystem cacheFileSystem, ParsedFile file)
