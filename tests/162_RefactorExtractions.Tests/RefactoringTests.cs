@@ -85,6 +85,17 @@ namespace Refactor_All.Tests
 			// the expansion engine leaves those fields (and the name the link would write) as they stand.
 			Assert.Equal("class C { int F(string s) { string «Caret»«Link»«BlockAnchor» = \"text\"; return s.Length + newVariable.Length; } }", document.Code);
 		}
+
+		[Fact]
+		public void IntroduceLocal_NamesAQuotientByAnIntegerAfterItsPart()
+		{
+			RefactoringProviderBase provider = Provider("Introduce Local");
+			EditorDocument document = Editor.Open("Part.cs", "class C\n{\n  int F(int total)\n  {\n    return total / 4;\n  }\n}");
+			document.Select(5, 12, 5, 21);
+			Assert.Equal(RefactoringAvailability.Available, Availability(provider));
+			provider.Execute();
+			Assert.Contains("return quarterTotal;", document.Code);
+		}
 	
 		[Fact]
 		public void ExtractMethod_IsOfferedOnSelectedStatements_AndMovesThemIntoAMethod()
