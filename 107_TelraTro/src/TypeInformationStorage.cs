@@ -124,13 +124,12 @@ namespace TelraTro {
 			contextName = GetFullTypeName(name, qualifier);
 			// cut context if possible
 			string contextString = GetContextString(context);
-			int position = contextString.IndexOf(qualifier);
+			int position = ("::" + contextString).IndexOf("::" + qualifier + "::");
 			if (position != -1) {
 				string subContext = contextString.Substring(0, position);
 				string fullname = subContext + contextName;
 				if (LocalTypes.Contains(fullname))
 					return LocalTypes[fullname] as TypeInformation;
-				return null;
 			}
 			while (context.Count > 0) {
 				contextName = GetFullTypeName(GetFullTypeName(name, qualifier), context);
