@@ -214,5 +214,17 @@ namespace TelraTro.Tests
 			Assert.Equal("int", type.TypeArguments[0].TypeArguments[0].Name);
 			Assert.IsType<XmlDocComment>(file.Nodes[0]);
 		}
+
+		[Fact]
+		public void MacroWithSlashesInAString_KeepsTheWholeString()
+		{
+			SourceFile file = Parse(
+				"#define URL \"http://example.com\"\n" +
+				"const char* url = URL;\n");
+
+			Assert.Equal("\"http://example.com\"", Assert.IsType<DefineDirective>(NodesOf(file.CompilerDirectiveRootNode)[0]).Expression);
+			InitializedVariable url = Assert.IsType<InitializedVariable>(NodesOf(file)[0]);
+			Assert.Equal("http://example.com", ((PrimitiveExpression)url.Expression).PrimitiveValue);
+		}
 	}
 }
