@@ -226,5 +226,14 @@ namespace TelraTro.Tests
 			InitializedVariable url = Assert.IsType<InitializedVariable>(NodesOf(file)[0]);
 			Assert.Equal("http://example.com", ((PrimitiveExpression)url.Expression).PrimitiveValue);
 		}
+
+		[Fact]
+		public void AbstractAndSealed_OnOneClass_AreBothKept()
+		{
+			Class utility = Assert.IsType<ManagedClass>(NodesOf(Parse("ref class Utility abstract sealed { };\n"))[0]);
+
+			Assert.True(utility.IsAbstract);
+			Assert.True(utility.IsSealed);
+		}
 	}
 }
