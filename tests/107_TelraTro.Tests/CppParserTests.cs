@@ -235,5 +235,15 @@ namespace TelraTro.Tests
 			Assert.True(utility.IsAbstract);
 			Assert.True(utility.IsSealed);
 		}
+
+		[Fact]
+		public void ExplicitSpecialization_WithAnEmptyTemplateList_IsRead()
+		{
+			SourceFile file = Parse(
+				"template<typename T> class Box { };\n" +
+				"template<> class Box<int> { };\n");
+
+			Assert.Equal("Box", Assert.IsType<Class>(NodesOf(NodesOf(file)[1])[0]).Name);
+		}
 	}
 }
