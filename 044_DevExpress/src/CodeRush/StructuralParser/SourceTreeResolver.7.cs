@@ -590,18 +590,17 @@ namespace DevExpress.CodeRush.StructuralParser {
 			BaseVariable declaration = GetDeclaration(innerExpression) as BaseVariable;
 			if(declaration == null)
 				return;
-			// Const and volatile are checked in that order and each returns early, so the combined
-			// flag applies only when neither single flag is set.
+			// The combined flag is checked first, so a const volatile declaration keeps both.
+			if(declaration.IsConstVolatile) {
+				pointerExp.IsConst = true;
+				pointerExp.IsVolatile = true;
+				return;
+			}
 			if(declaration.IsConst) {
 				pointerExp.IsConst = true;
 				return;
 			}
 			if(declaration.IsVolatile) {
-				pointerExp.IsVolatile = true;
-				return;
-			}
-			if(declaration.IsConstVolatile) {
-				pointerExp.IsConst = true;
 				pointerExp.IsVolatile = true;
 			}
 		}
