@@ -1045,8 +1045,8 @@ namespace ValbeTix
 
             storage.WriteInt32(SECTION_POSITION, KEY_WINDOWSTATE, (int)WindowState);
             // While maximized or minimized the current bounds are not the normal ones, so
-            // RestoreBounds is stored instead. Note that the normal case stores the client size,
-            // while this case stores the outer bounds.
+            // RestoreBounds is stored instead. Both cases store the client size, so the frame is
+            // taken off the outer restore size here.
             if (WindowState == FormWindowState.Normal)
             {
                 storage.WriteInt32(SECTION_POSITION, KEY_TOP, Top);
@@ -1058,8 +1058,9 @@ namespace ValbeTix
             {
                 storage.WriteInt32(SECTION_POSITION, KEY_TOP, RestoreBounds.Top);
                 storage.WriteInt32(SECTION_POSITION, KEY_LEFT, RestoreBounds.Left);
-                storage.WriteInt32(SECTION_POSITION, KEY_WIDTH, RestoreBounds.Width);
-                storage.WriteInt32(SECTION_POSITION, KEY_HEIGHT, RestoreBounds.Height);
+                Size frameSize = SizeFromClientSize(Size.Empty);
+                storage.WriteInt32(SECTION_POSITION, KEY_WIDTH, RestoreBounds.Width - frameSize.Width);
+                storage.WriteInt32(SECTION_POSITION, KEY_HEIGHT, RestoreBounds.Height - frameSize.Height);
             }
         }
 
