@@ -38,6 +38,29 @@ namespace CoreTests {
 		}
 
 		[Fact]
+		public void ActionHintsPageStoredAsOffGreysOutTheSettingsAndTheHints() {
+			Core.Start();
+			CodeRush.Options.Register(typeof(OptActionHints));
+			FeatureGroup navigation = new FeatureGroup("Navigation");
+			navigation.Add(new HintStats("Jump to Symbol"));
+			CodeRush.ActionHint.InitializeHintManager();
+			CodeRush.ActionHint.HintManager.Add(navigation);
+			CodeRush.ActionHint.SaveHintManagerSettings();
+			using (DecoupledStorage storage = OptActionHints.Storage)
+				storage.WriteBoolean("Preferences", "Enabled", false);
+			try {
+				using (OptActionHints page = new OptActionHints()) {
+					page.OnPreparePage(string.Empty);
+					foreach (string name in new[] { "grpOptions", "lstActionHints", "hsSettings" })
+						Assert.False(page.Controls.Find(name, true)[0].Enabled, name);
+				}
+			} finally {
+				using (DecoupledStorage storage = OptActionHints.Storage)
+					storage.WriteBoolean("Preferences", "Enabled", true);
+			}
+		}
+
+		[Fact]
 		public void HintingEngineGivesTheHintsTheShortcutPagesStoredSettings() {
 			Core.Start();
 			using (DecoupledStorage storage = OptShortcutHints.Storage) {
