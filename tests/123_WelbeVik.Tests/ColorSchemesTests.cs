@@ -32,5 +32,13 @@ namespace CoreTests {
 				engine.FinalizePlugIn();
 			}
 		}
+
+		[Fact]
+		public void ANewSchemeIsCopiedFromTheActiveOne_WhenThatIsNotLoadedYet() {
+			Core.Start();
+			ColorSchemes themes = new ColorSchemes();
+			themes.AddNew("My Scheme");
+			Assert.Equal("My Scheme", themes.ActiveTheme.Name);
+		}
 	}
 }
