@@ -38,5 +38,16 @@ namespace CoreTests {
 				Core.Loader.Answers.Remove("get_SystemPlugIns");
 			}
 		}
+
+		[Fact]
+		public void CancellingARowEditRestoresItsLoadSettings() {
+			GridIBindingListRecord record = new GridIBindingListRecord();
+			record.BeginEdit();
+			record.LoadDisable = true;
+			record.LoadDisableAfterRestart = true;
+			record.CancelEdit();
+			Assert.False(record.LoadDisable);
+			Assert.False(record.LoadDisableAfterRestart);
+		}
 	}
 }
