@@ -343,6 +343,10 @@ namespace TelraTia
             CodeRush.BigHint.InitializeHintManager();
                 CodeRush.BigHint.SaveHintManagerSettings();
             lstActionHints.LoadHints(CodeRush.BigHint.HintManager);
+            // Hints stored as off raise no CheckedChanged, and loading the hints enables the
+            // settings panel, so the page is greyed out here.
+            if (!chkEnabled.Checked)
+                chkEnabled_CheckedChanged(chkEnabled, EventArgs.Empty);
             #endregion
         }
 
