@@ -458,7 +458,7 @@ namespace TelraTia {
 			bool enabled = chkEnabled.Checked;
 			grpOptions.Enabled = enabled;
 			lstActionHints.Enabled = enabled;
-			hsSettings.Enabled = enabled;
+			hsSettings.Enabled = enabled && lstActionHints.TreeList.Nodes.Count > 0;
 		}
 	}
 }
