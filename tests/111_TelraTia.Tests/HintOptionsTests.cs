@@ -61,6 +61,20 @@ namespace CoreTests {
 		}
 
 		[Fact]
+		public void BigHintsPageCancelledLeavesTheLiveFadesAsTheyWere() {
+			Core.Start();
+			CodeRush.Options.Register(typeof(OptBigHints));
+			CodeRush.BigHint.FadeIn = true;
+			CodeRush.BigHint.FadeOut = true;
+			using (OptBigHints page = new OptBigHints()) {
+				page.OnPreparePage(string.Empty);
+				page.OnCancelChanges();
+			}
+			Assert.True(CodeRush.BigHint.FadeIn);
+			Assert.True(CodeRush.BigHint.FadeOut);
+		}
+
+		[Fact]
 		public void HintingEngineGivesTheHintsTheShortcutPagesStoredSettings() {
 			Core.Start();
 			using (DecoupledStorage storage = OptShortcutHints.Storage) {
