@@ -43,6 +43,7 @@ namespace TelraTro
                     {
                         isInsideComment = false;
                         resultantLocation = CaretLocation.Unknown;
+                        characterA = '-';
                     }
 
                 }
