@@ -167,6 +167,7 @@ namespace DX_JavaScriptLanguage {
                     if (previousChar == '*' && currentChar == '/') {
                         isMultilineComment = false;
                         caretLocation = CaretLocation.Code;
+                        currentChar = '-';
                     }
                 } else {
                     // The character after a backslash inside a string is skipped, so an escaped
