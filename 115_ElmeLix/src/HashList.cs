@@ -134,9 +134,12 @@ namespace ElmeLix
 			}
 			[DebuggerStepThrough()]
 			set {
+				// An unknown key is added at the end of the list.
+				if (!_ValueByKey.ContainsKey(key)) {
+					Add(key, value);
+					return;
+				}
 				object valueToReplace = _ValueByKey[key];
-				// An unknown key gives index -1, so the ArrayList assignment throws after the
-				// Hashtable has already been updated.
 				int objectIndex = _ValueByIndex.IndexOf(valueToReplace);
 				_ValueByKey[key] = value;
 				_ValueByIndex[objectIndex] = value;
