@@ -145,8 +145,8 @@ namespace ElmeLix
 		public void Clear()
 		{
 			// Disposes each list but does not empty the hash list itself; entries are left to
-			// whatever each list's Dispose does.
-			for(int i = 0; i < Lists.Count; i++)
+			// whatever each list's Dispose does, which removes the list, so the walk goes backwards.
+			for(int i = Lists.Count - 1; i >= 0; i--)
 				((IDisposable)Lists[i]).Dispose();
 		}
 		public void DeleteRange(SourceRange range, bool useRecentCoordinates) 
