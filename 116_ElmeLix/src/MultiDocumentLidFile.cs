@@ -330,10 +330,10 @@ namespace ElmeLix
           lid.IsNavField
           ) as LinkedIdentifier;
 
-        if (li != null)
-          li.Affix = lid.Affix;
+        if (li == null)
+          continue;
 
-        // li is used here without the null check above.
+        li.Affix = lid.Affix;
         if (lid.IsEnabled)
           li.Enable();
         else
