@@ -2121,13 +2121,11 @@ namespace ElmeLix {
 				return;
 
 			MultiDocumentLidEnginePlugIn plugin = MultiDocumentLidEnginePlugIn.Instance;
-			if (plugin == null)
-				return;
 
 			ICompoundAction action = CodeRush.TextBuffers.NewMultiFileCompoundAction("Insert LID Affix on Commit");
 			try
 			{
-                if(plugin.InsertAffix(id))
+                if(plugin != null && plugin.InsertAffix(id))
                     return;
 			    LinkedIdentifierList list = id.List as LinkedIdentifierList;
 			    list.InsertAffix();
