@@ -1,6 +1,11 @@
+using System;
 using System.Drawing;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.Core.Replacement;
+using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.UserControls;
 using ElmeLix;
 using Xunit;
@@ -66,6 +71,22 @@ namespace CoreTests {
 			options.UseDeferredPropogation = false;
 			options.Save();
 			Assert.False(LinkedIdentifierOptions.Load().UseDeferredPropogation);
+		}
+
+		[Fact]
+		public void EachClosedFileLinkGetsTheTypedTextThroughItsOwnAffixOnly() {
+			Assembly elmeLix = typeof(LinkedIdentifiersPlugIn).Assembly;
+			Type collection = elmeLix.GetType("ElmeLix.ClosedFileLidCollection");
+			object links = Activator.CreateInstance(collection, true);
+			MethodInfo add = collection.GetMethod("Add", new[] { elmeLix.GetType("ElmeLix.MultiDocumentLidFile"), typeof(SourceRange),
+				typeof(LinkType), typeof(Propagation), typeof(string), typeof(LinkedIdentifierAffix) });
+			foreach (string prefix in new[] { "Get", "Set" }) {
+				LinkedIdentifierAffix affix = new LinkedIdentifierAffix(null, null);
+				affix.LinkInTextFunc = text => prefix + text;
+				add.Invoke(links, new object[] { null, new SourceRange(1, 1, 1, 5), default(LinkType), Propagation.Always, null, affix });
+			}
+			FileChangeCollection changes = (FileChangeCollection)collection.GetMethod("GetChanges").Invoke(links, new object[] { "Person.cs", "Name", null, false });
+			Assert.Equal(new[] { "GetName", "SetName" }, changes.Cast<FileChange>().Select(change => change.Text));
 		}
 	}
 }
