@@ -710,7 +710,7 @@ namespace DorbeVia {
 		/// if it is a keyword.
 		/// </summary>
 		private string PropertyNameFromVariable(string identifier, string prefix, string suffix) {
-			if (identifier.StartsWith(prefix))
+			if (!string.IsNullOrEmpty(prefix) && identifier.StartsWith(prefix))
 				identifier = CodeRush.StrUtil.RightString(identifier, identifier.Length - prefix.Length);
 			if (identifier.EndsWith(suffix))
 				identifier = CodeRush.StrUtil.LeftString(identifier, identifier.Length - suffix.Length);
