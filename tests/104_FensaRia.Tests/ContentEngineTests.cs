@@ -18,6 +18,8 @@ class Account {
 		if (vip) _Fee = 1; else _Fee += 5;
 		if (vip) _Fee = 1;
 		if (vip) { _Fee = 1; _Fee = 2; } else _Fee = 5;
+		if (vip) { _Fee = 1; // a comment beside the one statement
+		} else _Fee = 5;
 	}
 }";
 
@@ -40,6 +42,7 @@ class Account {
 					Assert.False(content.IsAvailable("Compress to Ternary Expression", ifs[1]));
 					Assert.False(content.IsAvailable("Compress to Ternary Expression", ifs[2]));
 					Assert.False(content.IsAvailable("Compress to Ternary Expression", ifs[3]));
+					Assert.True(content.IsAvailable("Compress to Ternary Expression", ifs[4]));
 					Assert.False(content.IsAvailable("No Such Refactoring", ifs[0]));
 				}
 				finally {
