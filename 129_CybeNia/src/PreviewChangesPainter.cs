@@ -46,12 +46,13 @@ namespace CybeNia
         }
 
         /// <summary>
-        /// The flag is not cleared here, so a later Show will not subscribe again after Close.
+        /// The flag is cleared here, so a later Show will subscribe again after Close.
         /// </summary>
         private void UnHookEvents()
         {
             if (_EventsAreHooked)
             {
+                _EventsAreHooked = false;
                 EventNexus.EditorScrolled -= new EditorScrolledEventHandler(EventNexus_EditorScrolled);
                 EventNexus.EditorZoomLevelChanged -= new EditorEventHandler(EventNexus_EditorZoomLevelChanged);
             }
