@@ -195,8 +195,8 @@ namespace CybeNia
 
         /// <summary>
         /// Resets all per-session state. Fields are nulled before the collections are cleared, and
-        /// the executor is reset last. _Replacements is cleared, not replaced, because
-        /// ehReplacementStateChanged stays subscribed to this instance.
+        /// the executor is reset last. _Replacements is replaced with a fresh instance, not
+        /// cleared, so a caller's batch is left untouched; ehReplacementStateChanged moves with it.
         /// </summary>
         private void Clear(bool breakLinksNeeded)
         {
@@ -215,8 +215,10 @@ namespace CybeNia
             }
             if ( (_Replacements != null) )
             {
-                _Replacements.Clear();
+                _Replacements.ReplacementStateChanged -= new EventHandler<ReplacementStateChangedEventArgs>(ehReplacementStateChanged);
             }
+            _Replacements = new ReplacementsInfo();
+            _Replacements.ReplacementStateChanged += new EventHandler<ReplacementStateChangedEventArgs>(ehReplacementStateChanged);
             if (_CurrentLinkContainer != null)
             {
                 // Link breaking is decided by the propagation captured when links were set up.
@@ -492,7 +494,7 @@ namespace CybeNia
                     var vsWindow = CodeRush.Windows.Active;
                     if (vsWindow != null)
                     {
-                        dy1 = vsWindow.Top - shortcutBounds.Top;
+                        dy1 = shortcutBounds.Top - vsWindow.Top;
                         dy2 = vsWindow.Top + vsWindow.Height - shortcutBounds.Bottom;
                         if (dy1 >= bounds.Height || dy1 > dy2)
                         {
@@ -772,7 +774,9 @@ namespace CybeNia
 
             _CurrentFeature = feature;
             _UndoDescription = undoDescription;
+            _Replacements.ReplacementStateChanged -= new EventHandler<ReplacementStateChangedEventArgs>(ehReplacementStateChanged);
             _Replacements = replacements;
+            _Replacements.ReplacementStateChanged += new EventHandler<ReplacementStateChangedEventArgs>(ehReplacementStateChanged);
             _ActiveLinkSelection = LinkSelection.FocusCursor;
             // With one or no replacement, or with the feature's mode resolving to OFF, every
             // replacement is applied at once and the session is finalized; no container, preview
@@ -824,8 +828,8 @@ namespace CybeNia
                 rInfo.AddReplacements(ranges);
                 return ReplacementsExecutor.Instance.LinkReplacements(rInfo, Propagation.File, linkType, false, activeLinkSelection, ReplacementSet.All);
             }
-            // Stop above cleared _Replacements rather than replacing it, so the state-changed
-            // subscription made in HandleEvents still applies to these ranges.
+            // Stop above left a fresh _Replacements with the state-changed handler attached,
+            // so the subscription applies to these ranges.
             _Replacements.AddReplacements(ranges);
             ActivateUI(Propagation.File, LinkType.Conditional, false, activeLinkSelection, ReplacementSet.All);
             return _CurrentLinkContainer;
