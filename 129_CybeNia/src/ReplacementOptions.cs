@@ -55,13 +55,13 @@ namespace CybeNia
     #region Methods
 
     /// <summary>
-    /// Only ShowDialog and DialogMode are read and written; SetFocusToWindow is not stored, so it
-    /// keeps whatever value it has in memory.
+    /// ShowDialog, DialogMode and SetFocusToWindow are read and written.
     /// </summary>
     public void Load( DevExpress.CodeRush.Core.DecoupledStorage storage )
     {
       _ShowDialog = storage.ReadBoolean( SECTION_Replacement, STR_ShowDialog, DEFAULT_ShowDialog );
       _DialogMode = storage.ReadEnum<DialogMode>( SECTION_Replacement, STR_DialogMode, DEFAULT_DialogMode );
+      _SetFocusToWindow = storage.ReadBoolean( SECTION_Replacement, STR_SetFocusToWindow, DEFAULT_SetFocusToWindow );
     }
 
     /// <summary>
@@ -80,6 +80,7 @@ namespace CybeNia
     {
       storage.WriteBoolean( SECTION_Replacement, STR_ShowDialog, _ShowDialog );
       storage.WriteEnum( SECTION_Replacement, STR_DialogMode, _DialogMode );
+      storage.WriteBoolean( SECTION_Replacement, STR_SetFocusToWindow, _SetFocusToWindow );
     }
 
     public void Save()
@@ -91,12 +92,13 @@ namespace CybeNia
     }
 
     /// <summary>
-    /// Only ShowDialog is reset. DialogMode and SetFocusToWindow keep their current values; on a
-    /// new instance these are the zero values of their types.
+    /// ShowDialog and DialogMode are reset. SetFocusToWindow keeps its current value; on a
+    /// new instance this is the zero value of its type.
     /// </summary>
     public void ResetToDefaults( )
     {
       _ShowDialog = DEFAULT_ShowDialog;
+      _DialogMode = DEFAULT_DialogMode;
     }
 
     #endregion Methods
