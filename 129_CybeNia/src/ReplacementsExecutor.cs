@@ -211,6 +211,9 @@ namespace CybeNia
                             container.AddNavField(range, link.LinkType);
                         else
                             container.Add(range, link.LinkType, link.Propagation, link.PropagationGroup, false);
+                        // A disabled replacement stays linked, so that enabling it later finds its link.
+                        if (!link.Enabled && (range.File != null))
+                            container.DisableLink(range.File.Name, range.Range);
                     }
                 }
             }

@@ -9,7 +9,7 @@ namespace CybeNia {
     string _PropagationGroup;
     DevExpress.CodeRush.Core.Propagation _Propagation;
     bool _IsNavField;
-    bool _Enabled;
+    bool _Enabled = true;
     DevExpress.CodeRush.Core.LinkType _LinkType = DevExpress.CodeRush.Core.LinkType.Navigation;
     DevExpress.CodeRush.Core.LinkedIdentifierAffix _Affix;
 
