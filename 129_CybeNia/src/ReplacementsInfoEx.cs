@@ -109,11 +109,11 @@ namespace CybeNia
 
       /// <summary>
       /// A fresh branch is taken so that later edits are measured from the already updated ranges.
-      /// It reads the active document, not the tracked one, so the two are assumed to be the same.
+      /// It reads the history of the tracked document, whichever document is active.
       /// </summary>
       private void ehAfterClearHistory( object sender, System.EventArgs e )
       {
-        DocumentHistory history = CodeRush.Documents.ActiveTextDocument.History;
+        DocumentHistory history = _Document.History;
         _History = history.Branch();
       }
 
