@@ -58,8 +58,10 @@ namespace CybeNia {
 		}
 		ReplasementsTreeOptions DisplayOptions {
 			get {
-				if (_DisplayOptions == null)
-					_DisplayOptions.Load(GetOptionsStorage());
+				if (_DisplayOptions == null) {
+					using (DecoupledStorage ds = GetOptionsStorage())
+						_DisplayOptions = new ReplasementsTreeOptions(ds);
+				}
 				return _DisplayOptions;
 			}
 		}
@@ -940,8 +942,10 @@ namespace CybeNia {
 			if (disposing) {
 				if (components != null)
 					components.Dispose();
-				_NodeCache.Clear();
-				_ListVisualizer.Stop();
+				if (_NodeCache != null)
+					_NodeCache.Clear();
+				if (_ListVisualizer != null)
+					_ListVisualizer.Stop();
 			}
 			base.Dispose(disposing);
 		}
