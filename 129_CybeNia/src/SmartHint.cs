@@ -262,8 +262,8 @@ namespace CybeNia
             // The separator sits at the left edge of the details button's margin and runs the full
             // height of the outer panel.
             int x = btnViewDetails.Location.X - btnViewDetails.Margin.Left;
-            Pen p = new Pen(Color.Gray);
-            e.Graphics.DrawLine(p, x, 0, x, panel1.Height);
+            using (Pen p = new Pen(Color.Gray))
+                e.Graphics.DrawLine(p, x, 0, x, panel1.Height);
         }
 
         private void btnApply_Click(object sender, EventArgs e)
