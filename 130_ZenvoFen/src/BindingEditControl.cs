@@ -99,10 +99,12 @@ namespace ZenvoFen
 			/// change.
 			/// </summary>
 			private void edKeys_KeyChanged(object sender, KeyChangedEventArgs ea) {
-				KeyChanged(sender, ea);
+				if (KeyChanged != null)
+					KeyChanged(sender, ea);
 			}
 			private void edMouse_MouseActionChanged(object sender, MouseActionChangedEventArgs ea) {
-				MouseActionChanged(sender, ea);
+				if (MouseActionChanged != null)
+					MouseActionChanged(sender, ea);
 			}
 			public KeysEditControl KeysControl {
 				get { return edKeys; }
