@@ -251,7 +251,8 @@ namespace ZenvoFen
 			if (_Docs != null && _RootFolder != null)
 			{
 				CommandKeyFolder lFolder = _RootFolder.FindFolderByPath(lFolderName);
-				ea.Result = _Docs.GetShortcutsDoc(lFolderName, lFolder.CommandBindings, sortOrder);
+				if (lFolder != null)
+					ea.Result = _Docs.GetShortcutsDoc(lFolderName, lFolder.CommandBindings, sortOrder);
 			}
 		}
 
