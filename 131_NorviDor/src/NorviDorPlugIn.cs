@@ -190,14 +190,22 @@ namespace NorviDor
             TextView textView = CodeRush.TextViews.Active; if (textView == null) return;
             // Rotating down from 0 wraps to the plain clipboard text (index Length); from there it
             // goes to Length-1. With 2 suggestions the cycle is 0, 2, 1, 0.
-            _SuggestionIndex--;
-            if (_SuggestionIndex < 0)
+            _AffectingTextInternally = true;
+            try
             {
-                _SuggestionIndex = _Suggestions.Length;
-                InsertText(textView, CodeRush.Clipboard.GetText(), false, false);
+                _SuggestionIndex--;
+                if (_SuggestionIndex < 0)
+                {
+                    _SuggestionIndex = _Suggestions.Length;
+                    InsertText(textView, CodeRush.Clipboard.GetText(), true, false);
+                }
+                else
+                    InsertText(textView, _Suggestions[_SuggestionIndex].Suggestion, true, false);
             }
-            else
-                InsertText(textView, _Suggestions[_SuggestionIndex].Suggestion, false, false);
+            finally
+            {
+                _AffectingTextInternally = false;
+            }
         }
 
         private void cmdSmartPasteRotateUp_Execute(ExecuteEventArgs e)
@@ -206,17 +214,25 @@ namespace NorviDor
             TextView textView = CodeRush.TextViews.Active; if (textView == null) return;
             // Rotating up from Length-1 reaches Length, the plain text; one more step wraps to 0.
             // With 2 suggestions the cycle is 0, 1, 2, 0.
-            _SuggestionIndex++;
-            if (_SuggestionIndex < _Suggestions.Length)
-                InsertText(textView, _Suggestions[_SuggestionIndex].Suggestion, false, false);
-            else
-                if (_SuggestionIndex > _Suggestions.Length)
+            _AffectingTextInternally = true;
+            try
             {
-                _SuggestionIndex = 0;
-                InsertText(textView, _Suggestions[_SuggestionIndex].Suggestion, false, false);
+                _SuggestionIndex++;
+                if (_SuggestionIndex < _Suggestions.Length)
+                    InsertText(textView, _Suggestions[_SuggestionIndex].Suggestion, true, false);
+                else
+                    if (_SuggestionIndex > _Suggestions.Length)
+                {
+                    _SuggestionIndex = 0;
+                    InsertText(textView, _Suggestions[_SuggestionIndex].Suggestion, true, false);
+                }
+                else
+                    InsertText(textView, CodeRush.Clipboard.GetText(), true, false);
             }
-            else
-                InsertText(textView, CodeRush.Clipboard.GetText(), false, false);
+            finally
+            {
+                _AffectingTextInternally = false;
+            }
         }
 
         void NorviDorPlugIn_CaretMoved(CaretMovedEventArgs ea)
@@ -267,7 +283,7 @@ namespace NorviDor
                 ICompoundAction undoAction = textView.TextDocument.NewCompoundAction("Intelligent Paste");
                 try
                 {
-                    SourceRange sr = InsertText(textView, _Suggestions[0].Suggestion, false, CodeRush.CodeStyle.FormatSmartPaste);
+                    SourceRange sr = InsertText(textView, _Suggestions[0].Suggestion, true, CodeRush.CodeStyle.FormatSmartPaste);
                 }
                 finally
                 {
