@@ -215,14 +215,15 @@ namespace JalmeVo {
         }
 
         private void CheckAvailableProvidersInThread() {
-            try {
-                while (true) {
+            while (true) {
+                try {
                     _WaitEvent.WaitOne();
                     // Reset right after waking so the next loop iteration blocks until another
                     // request sets the event.
                     _WaitEvent.Reset();
                     int providersToCheckCount = 0;
                     int checkedProvidersCount = 0;
+                    bool passAborted = false;
                     lock (_ProvidersToCheck) {
                         providersToCheckCount = _ProvidersToCheck.Count;
                         if (providersToCheckCount > 0)
@@ -243,12 +244,13 @@ namespace JalmeVo {
                             // The stop flag is only read between providers. An IsAvailable call
                             // that has already started always runs to completion first.
                             if (_StopCheckingAvailability) {
-                                ReportThreadAborted();
+                                passAborted = true;
                                 break;
                             }
                             ContentProvider provider = null;
                             lock (_ProvidersToCheck) {
-                                provider = _ProvidersToCheck[checkedProvidersCount];
+                                if (checkedProvidersCount < _ProvidersToCheck.Count)
+                                    provider = _ProvidersToCheck[checkedProvidersCount];
                             }
                             checkedProvidersCount++;
                             if (provider != null) {
@@ -271,6 +273,8 @@ namespace JalmeVo {
                         }
                         StopTimer();
                         FinalizeProgress();
+                        if (passAborted)
+                            ReportThreadAborted();
                         OnFinishChecking();
                         // A stopped pass discards what it found instead of adding it to the menu.
                         if (!_StopCheckingAvailability) {
@@ -299,9 +303,9 @@ namespace JalmeVo {
                         CodeRush.Content.EndUpdate();
                     }
                 }
-            }
-            catch (Exception e) {
-                Log.SendException(e);
+                catch (Exception e) {
+                    Log.SendException(e);
+                }
             }
         }
 
@@ -496,10 +500,10 @@ namespace JalmeVo {
                 _CheckForContextChanging = true;
             }
             _StopCheckingAvailability = false;
-            _Mutex.ReleaseMutex();
-            _WaitEvent.Set();
             InitializeMenuTimer();
             InitializeProgress();
+            _Mutex.ReleaseMutex();
+            _WaitEvent.Set();
             CreateThread();
         }
 
