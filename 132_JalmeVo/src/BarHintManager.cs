@@ -105,7 +105,7 @@ namespace JalmeVo {
 									if (popup == null)
 										return Rectangle.Empty;
 									else
-										return popup.RectangleToScreen(popup.Bounds);
+										return popup.RectangleToScreen(popup.ClientRectangle);
 								}
 								// An opened submenu with no visible links ends the search, so
 								// later opened submenus are never checked.
