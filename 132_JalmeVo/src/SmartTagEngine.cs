@@ -142,9 +142,9 @@ namespace JalmeVo {
         outPoint.Offset(0, lineDistance);
 
       int bottom = textView.ScreenBounds.Bottom;
-      // A point below the view is pulled back inside it, by half the view's width.
+      // A point below the view is pulled back inside it, by half the view's height.
       if (bottom < outPoint.Y)
-        outPoint.Y = bottom - (textView.ScreenBounds.Width / 2);
+        outPoint.Y = bottom - (textView.ScreenBounds.Height / 2);
 
       return outPoint;
     }
@@ -181,8 +181,10 @@ namespace JalmeVo {
         CodeRush.Issues.CloseCodeFixHint();
 
       if (_PopupMenu != null) {
+        _PopupMenu.MenuClosed -= ehMenuClosed;
+        _PopupMenu.Accepted -= ehMenuAccepted;
         HidePopupMenu();
-        _PopupMenu = null;
+        ClosePopupMenu();
       }
 
       _PopupMenu = popupMenu;
@@ -238,7 +240,9 @@ namespace JalmeVo {
     /// CloseNotification does nothing after that.
     /// </summary>
     public void ShowNotification(string title, string msg) {
-      _NoRefactoringsHint = null;
+      if (_NoRefactoringsHint != null)
+        _NoRefactoringsHint.Closed -= ehNoRefactoringsHintClosed;
+      CloseNotification();
       if (Options.ShowNotification) {
         _NoRefactoringsHint = CodeRush.BigHint.ShowAtCaret(title, msg);
         _NoRefactoringsHint.Closed += ehNoRefactoringsHintClosed;
