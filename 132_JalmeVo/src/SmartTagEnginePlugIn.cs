@@ -175,6 +175,7 @@ namespace JalmeVo
 			EventNexus.AfterTemplateExpand -= ehAfterTemplateExpand;
 			EventNexus.BeforeParse -= ehBeforeParse;
 			EventNexus.AfterParse -= ehAfterParse;
+			EventNexus.MenuItemFocused -= new AccessibleChildEventHandler(ehMenuItemFocused);
             
 			// The file name is taken while the storage is open, because the file is deleted only
 			// after the using block has released it.
@@ -1716,8 +1717,9 @@ namespace JalmeVo
 			DisposeHintManager();
 			_HintManager = new VSHintManager(@object);
 
-			// The handler is attached on each ZenmeRix menu show and removed on hide. If a menu is
-			// shown twice without being hidden, the handler is attached twice.
+			// The handler is attached on each ZenmeRix menu show and removed on hide. It is
+			// detached first, so a menu shown twice without being hidden attaches it only once.
+			EventNexus.MenuItemFocused -= new AccessibleChildEventHandler(ehMenuItemFocused);
 			EventNexus.MenuItemFocused += new AccessibleChildEventHandler(ehMenuItemFocused);
 		}
 
@@ -1996,12 +1998,19 @@ namespace JalmeVo
 		private void ehAfterParse(AfterParseEventArgs ea)
 		{
 			_CanCheckAvailability = true;
-			this.ShowSmartTag();
+			SynchronizationManager.Invoke((MethodInvoker)delegate
+			{
+				if (!SmartTagsEnabled || (_Debugging && !SmartTagsEnabledWhileDebugging))
+					return;
+				CatchActiveView();
+				InitiateSmartTag();
+			});
 		}
 
 		/// <summary>
 		/// Parsing disables checks and aborts the running pass. After the parse, checks are allowed
-		/// again and ShowSmartTag is called at once, without waiting for idle.
+		/// again and, when tags are enabled and can be shown, the tag is started on the UI thread
+		/// without waiting for idle.
 		/// </summary>
 		private void ehBeforeParse(BeforeParseEventArgs ea)
 		{
