@@ -70,6 +70,7 @@ namespace DevExpress.CodeRush.Common {
 	public interface IDecoupledStorage {
 		bool ReadBoolean(string section, string key, bool defaultValue);
 		string ReadString(string section, string key);
+		void WriteString(string section, string key, string value);
 		void WriteBoolean(string section, string key, bool value);
 		string[] ReadStrings(string section, string key);
 		void WriteStrings(string section, string key, string[] value);
