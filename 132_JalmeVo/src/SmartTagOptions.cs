@@ -95,19 +95,19 @@ namespace JalmeVo
 		{
 			_BorderColor = storage.ReadColor(SECTION_SmartTag, KEY_BorderColor, DEFAULT_BorderColor);
 
-			// An older "PictureColor" key wins over "CircleColor" when present, but Save only ever
-			// writes "CircleColor", so once both exist the stale one keeps taking precedence.
-			if (storage.ValueExists(SECTION_SmartTag, KEY_PictureColor))
-				_CircleColor = storage.ReadColor(SECTION_SmartTag, KEY_PictureColor, DEFAULT_CircleColor);
-			else
+			// "CircleColor", which Save writes, wins when present; the older "PictureColor" key is
+			// read only when it is absent.
+			if (storage.ValueExists(SECTION_SmartTag, KEY_CircleColor))
 				_CircleColor = storage.ReadColor(SECTION_SmartTag, KEY_CircleColor, DEFAULT_CircleColor);
-
-			// Same precedence as the color: "PictureOpacity" overrides "CircleOpacity" if it
-			// exists in storage.
-			if (storage.ValueExists(SECTION_SmartTag, KEY_PictureOpacity))
-				_CircleOpacity = storage.ReadInt32(SECTION_SmartTag, KEY_PictureOpacity, DEFAULT_CircleOpacity);
 			else
+				_CircleColor = storage.ReadColor(SECTION_SmartTag, KEY_PictureColor, DEFAULT_CircleColor);
+
+			// Same precedence as the color: "CircleOpacity" is used if it exists in storage,
+			// otherwise "PictureOpacity".
+			if (storage.ValueExists(SECTION_SmartTag, KEY_CircleOpacity))
 				_CircleOpacity = storage.ReadInt32(SECTION_SmartTag, KEY_CircleOpacity, DEFAULT_CircleOpacity);
+			else
+				_CircleOpacity = storage.ReadInt32(SECTION_SmartTag, KEY_PictureOpacity, DEFAULT_CircleOpacity);
 
 			// In restricted mode the VS 2005 style tags become the default, though a stored value
 			// still overrides it.
