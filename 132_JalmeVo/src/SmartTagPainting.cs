@@ -178,9 +178,9 @@ namespace JalmeVo
 			// Circles
 			double y, x;
 			double diameter = CircleDiameter(rect.Size);
-			// Unlike the Graphics overload, y is not offset by rect.Top, so the circles are placed
-			// relative to the surface origin vertically.
-			y = ((double)rect.Size.Height.Value - diameter) / 2.0;
+			// As in the Graphics overload, y is offset by rect.Top, so the circles are placed
+			// relative to the button rectangle vertically.
+			y = rect.Top + ((double)rect.Size.Height.Value - diameter) / 2.0;
 			double spacer = FLT_Spacer * diameter; // between each circle
 			x = FLT_BorderSize * diameter + spacer; // Horiz border plus left side Spacer
 			for (int i = 0; i < INT_CircleCount; i++)
