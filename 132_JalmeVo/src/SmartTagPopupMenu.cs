@@ -179,7 +179,7 @@ namespace JalmeVo
         /// </summary>
         private BarItemLinkCollection GetLinks(BarItemLink link)
         {
-				BarSubItem barSubItem = link.OwnerItem as BarSubItem;
+				BarSubItem barSubItem = link != null ? link.OwnerItem as BarSubItem : null;
 				if (barSubItem != null)
 					return barSubItem.ItemLinks;
 			return pMenu.ItemLinks;
