@@ -134,7 +134,7 @@ namespace JalmeVo
                 // In async mode the menu is shown first and filled from a separate thread, using
                 // the plug-in's providers rather than the handler. The handler must still be set
                 // for either path to run.
-                if (SmartTagEngine.Options.UseAsyncSmartTagMenu)
+                if (this.Options.UseAsyncSmartTagMenu)
                 {
                     _Menu = SmartTagPopupMenu.Create(menuOrigin, true);
                     _Menu.ParentedBySmartTagWindow = true;
