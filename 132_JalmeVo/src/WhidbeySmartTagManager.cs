@@ -151,7 +151,8 @@ namespace JalmeVo
 					case LanguageElementType.ConstructorHeader:
 						SourceRange elementRange = element.Range;
 						// A one-line constructor header is narrowed to its name; the text index is
-						// 0-based, so index 8 of a 4-character name gives columns 9 to 13.
+						// 0-based and relative to the header start, so index 8 of a 4-character name
+						// in a header starting at column 1 gives columns 9 to 13.
 						if (elementRange.Height == 1)
 						{
 							string content = TextDocument.GetText(element.Range);
@@ -162,7 +163,8 @@ namespace JalmeVo
 								if (index >= 0)
 								{
 									int line = elementRange.Start.Line;
-									contextRange = new SourceRange(line, index + 1, line, index + name.Length + 1);
+									int column = elementRange.Start.Offset + index;
+									contextRange = new SourceRange(line, column, line, column + name.Length);
 								}
 							}
 						}
@@ -509,11 +511,10 @@ namespace JalmeVo
 
 			// We determine the context position/length in editing buffer coords.
 			_ContextLength = TextDocument.GetStreamCoordinates(smartRange, out _ContextPosition);
-			// The stream coordinates are 1-based while the editing buffer is 0-based, so both
-			// values are shifted down by one before the tip window reads them through
+			// The stream position is 1-based while the editing buffer is 0-based, so the
+			// position is shifted down by one before the tip window reads it through
 			// GetContextStream.
 			_ContextPosition--;
-			_ContextLength--;
 
 			#region Selection
 			// Show VS Context Window when a selection is present or the current range 
