@@ -121,6 +121,12 @@ namespace CynoLin {
 		}
 		void Control_Unloaded(object sender, RoutedEventArgs e) {
 			try {
+				// Detaches the mouse handlers and rearms Loaded so that the next load attaches
+				// them and the appearance subscription again.
+				host.MouseEnter -= host_MouseEnter;
+				host.MouseLeave -= host_MouseLeave;
+				Loaded -= Control_Loaded;
+				Loaded += Control_Loaded;
 				// Skips unsubscribing when the hints service or its appearance is absent, so the
 				// call cannot fail during shutdown.
 				if(CodeRush.Hints != null && CodeRush.Hints.IsHintAppearanceSet)
