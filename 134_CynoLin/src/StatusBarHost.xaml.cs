@@ -26,8 +26,10 @@ namespace CynoLin{
 				return null;
 			// A hint that is not a FrameworkElement yields null and no icon content.
 			FrameworkElement hint = hintContent as FrameworkElement;
-			if(result == null || hint == null)
+			if(result == null || hint == null) {
+				RemoveSector(result);
 				return null;
+			}
 			var sectorContent = new SectorIconUserControl(useHintSettings) {
 				IconContent = icon,
 				HintContent = hint
