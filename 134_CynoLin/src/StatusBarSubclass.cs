@@ -54,9 +54,9 @@ namespace CynoLin {
 		void UpdateSize(HWND handle) {
 			if(handle.IsEmpty) return;
 			Rectangle clientRect = NativeMethods.GetClientRect(handle);
-			// WM_SIZE packs width in the high word and height in the low word. For example, 800 by
-			// 22 gives 0x03200016.
-			int param = (clientRect.Width << 16) | clientRect.Height;
+			// WM_SIZE packs height in the high word and width in the low word. For example, 800 by
+			// 22 gives 0x00160320.
+			int param = (clientRect.Height << 16) | clientRect.Width;
 			NativeMethods.SendMessage(handle, WM.SIZE, new IntPtr(SIZE_MAXSHOW), new IntPtr(param));
 			System.Windows.Forms.Control control = System.Windows.Forms.Control.FromHandle(handle);
 			if(control != null) control.PerformLayout();
@@ -106,6 +106,7 @@ namespace CynoLin {
 			m.LParam = array;
 			m.WParam = (IntPtr)newParts.Length;
 			base.WndProc(ref m);
+			System.Runtime.InteropServices.Marshal.FreeCoTaskMem(array);
 			return true;
 		}
 
