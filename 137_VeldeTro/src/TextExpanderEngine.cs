@@ -407,6 +407,8 @@ namespace VeldeTro {
 								// because column alignment of new lines in GetNextTextCommand
 								// reads it.
 								_Helper.SetStartColumn();
+								_AlignLines = true;
+								_LeadingWhiteSpace = null;
 
 								ExpandText(expansions[originalIndex], _Helper);
 
@@ -493,6 +495,7 @@ namespace VeldeTro {
 			}
 			try{
 				TextDocument document = CodeRush.Documents.ActiveTextDocument;
+				if(document != null)
 				{
 					if(!document.ClearFieldsOnExpanding){
 						return;
