@@ -61,9 +61,9 @@ namespace DX_TextFieldEngine
 		{
 			Rect bounds = geometry.StartRect;
 			double x = bounds.Left;
-			// y is half the rect height, so both arms start at the vertical middle and point to
+			// y is the rect's vertical middle, so both arms start there and point to
 			// the top and bottom edges.
-			double y = bounds.Height / 2;
+			double y = bounds.Top + bounds.Height / 2;
 			double segmentHeight = bounds.Height / 4;
 			double fullHeight = bounds.Height / 2;
             double vHalfWidth = (bounds.Width / 3);
