@@ -912,7 +912,8 @@ namespace DX_TextFieldEngine {
 
 			// The adornment is removed only if the current target still starts at the given point,
 			// so removing a stale point leaves a newer target's marker in place.
-			if(GetTargetField(document).Start != targetPoint)
+			TextFieldTarget target = GetTargetField(document);
+			if(target == null || target.Start != targetPoint)
 				return;
 
 			DocumentAdornmentsHost host = document.GetAdornmentsHost();
@@ -1609,7 +1610,7 @@ namespace DX_TextFieldEngine {
                   // EditorIdle and EditorValidateClipRegion read this flag and run a deferred
                   // activation check, after the buffer and caret have settled.
                   _JustPerformedADeleteOperation = true;
-                  DeleteFieldsInRange(ea.TextDocument, ea.Deletion);
+                  DeleteFieldsInRange(ea.TextDocument, deletion);
               }
 			}
 			// For a line deletion the insertion start is not used; the field is looked up at the
@@ -1907,9 +1908,9 @@ namespace DX_TextFieldEngine {
 		public TextField CreateNewTextField(TextDocument textDocument, SourcePoint start, SourcePoint end, bool clearField, string description) {
 			EditPoint newStart = CodeRush.EditPoints.New(textDocument, start, "FieldStart");
 			EditPoint newEnd = CodeRush.EditPoints.New(textDocument, end, "FieldEnd");
-			// As in the template path, only a field with distinct start and end points gets
+			// As in the template path, only a field whose start and end points are equal gets
 			// anchorable points here.
-			if (start != end) {
+			if (start == end) {
 				newStart.IsAnchorable = true;
 				newEnd.IsAnchorable = true;
 			}
