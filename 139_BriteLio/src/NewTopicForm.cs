@@ -176,7 +176,7 @@ namespace BriteLio
     /// </summary>
     public static bool Show(ref string aTopic, ref string aFileName, string aPath)
     {
-        NewTopicForm dlgNewTopic = new NewTopicForm();
+        using (NewTopicForm dlgNewTopic = new NewTopicForm()) {
         dlgNewTopic.edPageName.Text = "";
         do {
             if (dlgNewTopic.ShowDialog() != DialogResult.OK) {
@@ -193,6 +193,7 @@ namespace BriteLio
             return true;
         } while (true);
         return false;
+        }
     }
 
     private void edPageName_EditValueChanged(object sender, EventArgs e) {
