@@ -52,8 +52,8 @@ namespace BriteLio
 		{
 			_Process.StartInfo.FileName = _FileName;
 			_Process.StartInfo.Arguments = _Arguments;
-			_Process.StartInfo.RedirectStandardOutput = true;
-			_Process.StartInfo.RedirectStandardError = true;
+			_Process.StartInfo.RedirectStandardOutput = _WaitForExit;
+			_Process.StartInfo.RedirectStandardError = _WaitForExit;
 			_Process.StartInfo.UseShellExecute = false;
 			_Process.StartInfo.CreateNoWindow = !_CreateWindow;
 			_Process.Start();
@@ -74,9 +74,13 @@ namespace BriteLio
 				while (OutputThread.IsAlive || ErrOutputThread.IsAlive);
 				// A non-zero exit code throws only when abort-on-error was requested; otherwise
 				// the caller reads Output.
-				if ((_Process.ExitCode != 0) && _AbortOnErr)
+				int ExitCode = _Process.ExitCode;
+				_Process.Close();
+				if ((ExitCode != 0) && _AbortOnErr)
 					throw(new Exception(Output));
 			}
+			else
+				_Process.Close();
 		}
 	}
 }
