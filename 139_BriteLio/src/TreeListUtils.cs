@@ -160,7 +160,7 @@ namespace BriteLio
 		public static string GetDocumentationFolderPath (TreeListNode node)
 		{
 			string product = GetProduct(node);
-			if (product.Length == 0)
+			if (product == null || product.Length == 0)
 				return string.Empty;
 			string result = UserGuidePaths.GetProductDocumentationFolder(product);
 			// Falls back to the ZenmeRix documentation folder when the product folder path comes
