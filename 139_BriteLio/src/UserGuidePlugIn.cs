@@ -455,7 +455,7 @@ namespace BriteLio
 			{
 				lastParam = "false";
 			}
-			string paramTypeName = GetTypeName(parameterInfo.ParameterType.FullName);
+			string paramTypeName = GetTypeName(parameterInfo.ParameterType.FullName != null ? parameterInfo.ParameterType.FullName : parameterInfo.ParameterType.Name);
 
 			Tag docTag = new Tag("doc");
 			if (aDocItem != null)
@@ -546,6 +546,8 @@ namespace BriteLio
 				else
 					return "ParamOut.gif";
 			}
+			else if (parameterInfo.ParameterType.IsByRef)
+				return "ParamRef.gif";
 			else
 				return "Param.gif";
 		}
@@ -561,20 +563,49 @@ namespace BriteLio
 				{
 					if (parameters == "")
 					{
-						// The Type's ToString is used, so generic or nested types are written in
-						// reflection form, not XML-doc form. A method such as Foo(int, string)
+						// Each type is written in XML-doc form. A method such as Foo(int, string)
 						// becomes "(System.Int32,System.String)".
-						parameters = "(" + parameterInfo.ParameterType;
+						parameters = "(" + GetDocTypeName(parameterInfo.ParameterType);
 					}
 					else
 					{
-						parameters += "," + parameterInfo.ParameterType;
+						parameters += "," + GetDocTypeName(parameterInfo.ParameterType);
 					}
 				}
 				if (parameters != "")
 					parameters = parameters + ")";
 			}
 			return parameters;
+		}
+
+		private string GetDocTypeName(Type aType)
+		{
+			if (aType.IsByRef)
+				return GetDocTypeName(aType.GetElementType()) + "@";
+			if (aType.IsPointer)
+				return GetDocTypeName(aType.GetElementType()) + "*";
+			if (aType.IsArray)
+			{
+				string dims = aType.GetArrayRank() == 1 ? "" : "0:";
+				for (int i = 1; i < aType.GetArrayRank(); i++)
+					dims += ",0:";
+				return GetDocTypeName(aType.GetElementType()) + "[" + dims + "]";
+			}
+			if (aType.IsGenericParameter)
+				return (aType.DeclaringMethod != null ? "``" : "`") + aType.GenericParameterPosition;
+			string name = aType.IsNested ? GetDocTypeName(aType.DeclaringType) + "." + aType.Name
+				: (string.IsNullOrEmpty(aType.Namespace) ? aType.Name : aType.Namespace + "." + aType.Name);
+			int tick = name.LastIndexOf('`');
+			if (aType.IsGenericType && !aType.IsGenericTypeDefinition && tick > name.LastIndexOf('.'))
+			{
+				Type[] args = aType.GetGenericArguments();
+				int count = int.Parse(name.Substring(tick + 1));
+				string argList = "";
+				for (int i = args.Length - count; i < args.Length; i++)
+					argList += (argList == "" ? "" : ",") + GetDocTypeName(args[i]);
+				name = name.Substring(0, tick) + "{" + argList + "}";
+			}
+			return name;
 		}
 
 		string GetParameterDispatchString(ParameterInfo parameterInfo)
@@ -586,6 +617,8 @@ namespace BriteLio
 				else
 					return "out ";
 			}
+			else if (parameterInfo.ParameterType.IsByRef)
+				return "ref ";
 			else if (parameterInfo.IsIn)
 				return "";
 			else if (parameterInfo.IsRetval)
@@ -673,9 +706,9 @@ namespace BriteLio
 				return "abstract";
 			if (aMethodInfo.IsVirtual)
 			{
-				// Every virtual method reflected from C# carries HideBySig, so the virtual branch
-				// will usually report override even for a method that is first declared virtual.
-				if (aMethodInfo.IsHideBySig)
+				// A method that is first declared virtual gets a new slot; an override reuses the
+				// slot of the method it overrides.
+				if ((aMethodInfo.Attributes & MethodAttributes.NewSlot) == 0)
 					return "override";
 				else
 					return "virtual";
@@ -773,10 +806,10 @@ namespace BriteLio
 						image = "StaticProperty.gif";
 				}
 
-				// The doc key uses className, not the declaring type, so an inherited property is
-				// looked up as a member of the documented class. The reader is still picked by the
-				// declaring type's assembly.
-				string docName = string.Format("P:{0}.{1}", className, propertyInfo.Name);
+				// The doc key uses the declaring type, so an inherited property is looked up as a
+				// member of the class that declares it. The reader is picked by the declaring
+				// type's assembly.
+				string docName = string.Format("P:{0}.{1}", propertyInfo.DeclaringType.FullName, propertyInfo.Name);
 				XmlDocItem docItem = GetDocItem(docName, propertyInfo.DeclaringType.Assembly.CodeBase);
 
 				Tag docTag = new Tag("doc");
@@ -870,7 +903,7 @@ namespace BriteLio
 				if ((methodInfo != null) && methodInfo.IsStatic)
 					image = "StaticEvent.gif";
 
-				string docName = string.Format("E:{0}.{1}", aClassName, eventInfo.Name);
+				string docName = string.Format("E:{0}.{1}", eventInfo.DeclaringType.FullName, eventInfo.Name);
 				XmlDocItem docItem = GetDocItem(docName, eventInfo.DeclaringType.Assembly.CodeBase);
 
 				Tag docTag = new Tag("doc");
@@ -937,7 +970,7 @@ namespace BriteLio
 				// GetParameters must produce the same text the XML doc file uses for the method
 				// key. A parameterless method gets no "()" because GetParameters returns an empty
 				// string when there are no parameters.
-				string docName = string.Format("M:{0}.{1}{2}", aClassName, methodInfo.Name, GetParameters(methodInfo));
+				string docName = string.Format("M:{0}.{1}{2}", methodInfo.DeclaringType.FullName, methodInfo.Name, GetParameters(methodInfo));
 				XmlDocItem docItem = GetDocItem(docName, methodInfo.DeclaringType.Assembly.CodeBase);
 
 				Tag docTag = new Tag("doc");
@@ -955,7 +988,7 @@ namespace BriteLio
 				method.Attributes["image"] = GetMethodImageName(methodInfo);
 				method.Attributes["access"] = GetMethodAccess(methodInfo);
 				method.Attributes["modifier"] = GetMethodModifier(methodInfo);
-				method.Attributes["type"] = GetSimpleTypeName(methodInfo.ReturnType.FullName);
+				method.Attributes["type"] = GetSimpleTypeName(methodInfo.ReturnType.FullName != null ? methodInfo.ReturnType.FullName : methodInfo.ReturnType.Name);
 				method.Attributes["link"] = TypeToLink(methodInfo.ReturnType);
 				method.Attributes["declaredIn"] = GetSimpleTypeName(declaredIn);
 				method.Attributes["declaredInLink"] = declaredIn;
@@ -1091,7 +1124,7 @@ namespace BriteLio
 
 		string TypeToLink(System.Type aType)
 		{
-			string result = GetTypeName(aType.FullName);
+			string result = GetTypeName(aType.FullName != null ? aType.FullName : aType.Name);
 			if (aType.IsArray)
 				result = "System.Array";
 			return result;
@@ -1167,7 +1200,7 @@ namespace BriteLio
 
 			// lineNumber is 1-based, so line 3 is lines[2]. A lineNumber of 0 or less leaves txt
 			// empty.
-			if ((lines.Length >= lineNumber - 1) && (lineNumber > 0))
+			if ((lines.Length >= lineNumber) && (lineNumber > 0))
 				txt = lines[lineNumber - 1];
 			string pointeur = "";
 			// Column is 1-based: column 4 gives three spaces, so the red bar lands above the
@@ -1177,7 +1210,7 @@ namespace BriteLio
 				pointeur = new string(' ', column - 1);
 			pointeur += "<font color=\"#CC0000\">|</font>";
 			sb.Append("<pre>" + pointeur + "\n");
-			sb.Append(txt + "</pre>");
+			sb.Append(HttpUtility.HtmlEncode(txt) + "</pre>");
 
 			sb.Append("</body>");
 			sb.Append("</html>");
@@ -1640,9 +1673,9 @@ namespace BriteLio
 			string category = provider.ProviderName;
 
 			providerName = providerName.Substring(providerName.LastIndexOf(@"\") + 1);
-			// A provider name with no backslash makes LastIndexOf return -1, and Substring(0, -1)
-			// throws.
-			category = category.Substring(0, category.LastIndexOf(@"\"));
+			// A provider name with no backslash has no category part, so the category is empty.
+			int categoryEnd = category.LastIndexOf(@"\");
+			category = categoryEnd >= 0 ? category.Substring(0, categoryEnd) : string.Empty;
 
 			sb.Append(Html.GetTitleTable(STR_ContextProviderImg, providerName));
 			sb.Append(Html.p(description));
