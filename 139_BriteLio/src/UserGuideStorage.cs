@@ -257,9 +257,10 @@ namespace BriteLio {
     }
 
     static void SaveTo(string path) {
-      // The file is opened and overwritten before the tree is serialized, so a failure during
-      // serialization can leave it empty or cut short.
-      StreamWriter sw = new StreamWriter(path);
+      // The tree is serialized into memory first, and the file is overwritten only once that
+      // has succeeded.
+      MemoryStream ms = new MemoryStream();
+      StreamWriter sw = new StreamWriter(ms);
       XmlTextWriter wr = new XmlTextWriter(sw);
       wr.Formatting = Formatting.Indented;
       try {
@@ -270,6 +271,8 @@ namespace BriteLio {
         XmlDocument doc = new XmlDocument();
         SaveTopics(doc, rootedNodes);
         doc.Save(wr);
+        wr.Flush();
+        File.WriteAllBytes(path, ms.ToArray());
       } catch(Exception e) {
         LogBase<Log>.SendException(
             string.Format("Exception has occured when saving user guide structure to file {0}.", path), e);
