@@ -1425,8 +1425,8 @@ namespace BriteLio
 			{
 				try
 				{
-                    // Spaces are encoded before being passed as the editor argument.
-                    filePath = filePath.Replace(" ", "%20");
+                    // The path is quoted before being passed as the editor argument.
+                    filePath = "\"" + filePath + "\"";
 					ProcessRunner process = new ProcessRunner(editor, filePath, true);
 					process.Execute();
 				}
@@ -1541,8 +1541,8 @@ namespace BriteLio
 		{
 			// Setting None and then Ascending forces the tree to sort again through
 			// tlPages_CompareNodeValues.
-			treeListColumn1.SortOrder = SortOrder.None;
-			treeListColumn1.SortOrder = SortOrder.Ascending;
+			colTutorials.SortOrder = SortOrder.None;
+			colTutorials.SortOrder = SortOrder.Ascending;
 		}
 
 		#endregion
@@ -2425,11 +2425,16 @@ namespace BriteLio
 			// Measures the whole string as one range, giving the painted width of the title with
 			// ellipsis trimming.
 			CharacterRange[] ranges = new CharacterRange[] {new CharacterRange(0, aStr.Length)};
-			StringFormat format = new StringFormat(aStringFormat);
-			format.SetMeasurableCharacterRanges(ranges);
-			Region[] regions = new Region[1];
-			regions = aGraphics.MeasureCharacterRanges(aStr, aFont, result, format);
-			return regions[0].GetBounds(aGraphics);
+			using (StringFormat format = new StringFormat(aStringFormat))
+			{
+				format.SetMeasurableCharacterRanges(ranges);
+				Region[] regions = new Region[1];
+				regions = aGraphics.MeasureCharacterRanges(aStr, aFont, result, format);
+				using (Region region = regions[0])
+				{
+					return region.GetBounds(aGraphics);
+				}
+			}
 		}
 
 		private int GetTitleWidth()
@@ -2441,10 +2446,19 @@ namespace BriteLio
 			Rectangle clientrect = split.ClientRectangle;
             if (TutorialLayout == ToolWindowLayout.Landscape)
 			{
+				gfx.Dispose();
 				gfx = pnlLogo.CreateGraphics();
 				clientrect = pnlLogo.ClientRectangle;
 			}
-			return (int)Math.Ceiling(StringRectF(gfx, Title, _TitleFont, clientrect, sf).Width);
+			try
+			{
+				return (int)Math.Ceiling(StringRectF(gfx, Title, _TitleFont, clientrect, sf).Width);
+			}
+			finally
+			{
+				gfx.Dispose();
+				sf.Dispose();
+			}
 		}
 
 		private void PaintLogo(Graphics g, Rectangle r)
@@ -3386,7 +3400,10 @@ namespace BriteLio
 			SettingsStorage.WriteString("config", "lastlanguage", ea.NewLanguage);
 			SettingsStorage.UpdateStorage();
 			LoadDynamicTopics();
-			InternalReloadPage();
+			if (_LastFileLoaded != null)
+			{
+				InternalReloadPage();
+			}
 		}
 
 		private void crEvents_OptionsChanged(OptionsChangedEventArgs ea)
@@ -3458,7 +3475,7 @@ namespace BriteLio
 
 		private void miCopyPageLink_Click(object sender, EventArgs e)
 		{
-			string encodedTitle = HttpUtility.UrlEncode(_Title);
+			string encodedTitle = HttpUtility.HtmlEncode(_Title);
 			string result = string.Format("<a href=\"{0}\">{1}</a>", 
 				Path.GetFileName(_LastFileLoaded), encodedTitle);
 			Clipboard.SetDataObject(result, true);
@@ -3838,8 +3855,10 @@ namespace BriteLio
 				// centre.
 				int margin = (textRect.Height - size.Height) / 2 - 1;
 				textRect = new Rectangle(textRect.X + 1, textRect.Y + margin, size.Width + 2, size.Height + 2);
-				Brush nodeNameBackground = new System.Drawing.Drawing2D.LinearGradientBrush(textRect, CodeRush.Color.Blend(SystemColors.Highlight, SystemColors.Window, 3), CodeRush.Color.Blend(SystemColors.Highlight, SystemColors.Window, 15), 180);
-				g.FillRectangle(nodeNameBackground, textRect);
+				using (Brush nodeNameBackground = new System.Drawing.Drawing2D.LinearGradientBrush(textRect, CodeRush.Color.Blend(SystemColors.Highlight, SystemColors.Window, 3), CodeRush.Color.Blend(SystemColors.Highlight, SystemColors.Window, 15), 180))
+				{
+					g.FillRectangle(nodeNameBackground, textRect);
+				}
 				g.DrawString(text, ea.Appearance.GetFont(), SystemBrushes.WindowText, textRect.X, textRect.Y + 1);
 				ea.Handled = true;
 			}
