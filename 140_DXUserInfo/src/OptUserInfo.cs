@@ -362,7 +362,8 @@ namespace DX_UserInfo
             InitializeComponent();
             // This loads from the shared page storage before the page is shown. PreparePage and
             // HandleOptionsChanged then reload through Reload.
-            _UserAttrList.LoadFrom(Storage);
+            using (DecoupledStorage storage = Storage)
+                _UserAttrList.LoadFrom(storage);
         }
 
         protected override void Dispose(bool disposing)
@@ -686,7 +687,7 @@ namespace DX_UserInfo
 
         private void SetTextChanged(Keys keycode)
 		{
-            if (keycode == Keys.Down && keycode == Keys.Up)
+            if (keycode == Keys.Down || keycode == Keys.Up)
                     return;
 			// This remembers which row the typed text belongs to, so a later focus change or leave
 			// still applies it to that row.
