@@ -38,7 +38,7 @@ namespace DX_UserInfo
 
             string regEmail = GetRegistrationEmail();
             if (!string.IsNullOrEmpty(regEmail))
-                userAttrList.Add(StrEmail, regEmail);
+                userAttrList[StrEmail] = regEmail;
         }
 
         public static string GetRegistrationEmail()
