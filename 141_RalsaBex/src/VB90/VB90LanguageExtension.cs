@@ -52,9 +52,8 @@ namespace RalsaBex.VB90
 
 		public override string GetTokenCategory(Token token)
 		{
-			// Token categories always use the 2008 rules, whatever parser version was passed to
-			// the constructor.
-			return VBTokensHelper.GetTokenCategory(token, ParserVersion.VisualStudio2008);
+			// Token categories use the rules of the parser version passed to the constructor.
+			return VBTokensHelper.GetTokenCategory(token, _VsVersion);
 		}
 
 		/// <summary>
