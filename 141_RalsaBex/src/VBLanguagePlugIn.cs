@@ -604,7 +604,7 @@ namespace RalsaBex
             if (bodyRange.End.IsEmpty)
                 return;
 
-            ea.BlockEndTag = "endif";
+            ea.BlockEndTag = "End If";
             ea.BlockEndPoint = bodyRange.End;
         }
         #endregion
