@@ -84,10 +84,10 @@ namespace DX_XPOSupport {
 					// next.
 					if(attribute.Name.StartsWith(attributeName)) {
 						ITypeElement attrDeclaration = attribute.GetDeclaration(false) as ITypeElement;
-						// An unresolved attribute ends the search with false, even if a later
-						// attribute would match.
+						// An unresolved attribute is skipped, so a later attribute can still
+						// match.
 						if(attrDeclaration == null)
-							return false;
+							continue;
 						if(attrDeclaration.FullName == "DevExpress.Xpo." + attributeName + "Attribute")
 							return true;
 					}
