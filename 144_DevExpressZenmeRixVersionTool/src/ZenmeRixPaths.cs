@@ -33,9 +33,9 @@ namespace DevExpress.ZenmeRix.VersionTool
             T value = default(T);
             
             if (RegistryHelper.CheckRegistryPermission(RegistryHelper.GetCurrentUserSubKeyName(registryRoot)) == PermissionResult.Valid &&
-                RegistryHelper.ReadKeyValue(Registry.CurrentUser.OpenSubKey(registryRoot), propertyName, out value) != ReadKeyResult.OK &&
+                ReadSubKeyValue(Registry.CurrentUser, registryRoot, propertyName, out value) != ReadKeyResult.OK &&
                 RegistryHelper.CheckRegistryPermission(RegistryHelper.GetLocalMachineSubKeyName(registryRoot)) == PermissionResult.Valid &&
-                RegistryHelper.ReadKeyValue(Registry.LocalMachine.OpenSubKey(registryRoot), propertyName, out value) != ReadKeyResult.OK)
+                ReadSubKeyValue(Registry.LocalMachine, registryRoot, propertyName, out value) != ReadKeyResult.OK)
             {
                 // ReadKeyValue already leaves default(T) on failure, so this reset only makes the
                 // fallback explicit.
@@ -43,6 +43,12 @@ namespace DevExpress.ZenmeRix.VersionTool
             }
 
             return value;
+        }
+
+        private static ReadKeyResult ReadSubKeyValue<T>(RegistryKey hive, string registryRoot, string propertyName, out T value)
+        {
+            using (RegistryKey key = hive.OpenSubKey(registryRoot))
+                return RegistryHelper.ReadKeyValue(key, propertyName, out value);
         }
 
         /// <summary>
@@ -70,7 +76,7 @@ namespace DevExpress.ZenmeRix.VersionTool
         {
             if (RegistryHelper.CheckRegistryPermission(RegistryHelper.GetLocalMachineSubKeyName(PathConstants.STR_RegistryRootBase)) == PermissionResult.Valid)
             {
-                RegistryKey localRootKey = Registry.LocalMachine.OpenSubKey(PathConstants.STR_RegistryRootBase);
+                using (RegistryKey localRootKey = Registry.LocalMachine.OpenSubKey(PathConstants.STR_RegistryRootBase))
                 if (localRootKey != null)
                 {
                     string [] listOfVersions = localRootKey.GetSubKeyNames();
@@ -81,7 +87,7 @@ namespace DevExpress.ZenmeRix.VersionTool
 
             if (RegistryHelper.CheckRegistryPermission(RegistryHelper.GetCurrentUserSubKeyName(PathConstants.STR_RegistryRootBase)) == PermissionResult.Valid)
             {
-                RegistryKey currentUserRootKey = Registry.CurrentUser.OpenSubKey(PathConstants.STR_RegistryRootBase);
+                using (RegistryKey currentUserRootKey = Registry.CurrentUser.OpenSubKey(PathConstants.STR_RegistryRootBase))
                 if (currentUserRootKey != null)
                 {
                     string[] listOfVersions = currentUserRootKey.GetSubKeyNames();
@@ -364,9 +370,9 @@ namespace DevExpress.ZenmeRix.VersionTool
             {
                 string installPath = string.Empty;
                 if (CheckRegistryPermission(GetCurrentUserSubKeyName(registryRoot)) == PermissionResult.Valid &&
-                    ReadInstallPathFromKey(Registry.CurrentUser.OpenSubKey(registryRoot), checkDirectoryPath, out installPath) != ReadKeyResult.OK &&
+                    ReadInstallPathFromSubKey(Registry.CurrentUser, registryRoot, checkDirectoryPath, out installPath) != ReadKeyResult.OK &&
                     CheckRegistryPermission(GetLocalMachineSubKeyName(registryRoot)) == PermissionResult.Valid &&
-                    ReadInstallPathFromKey(Registry.LocalMachine.OpenSubKey(registryRoot), checkDirectoryPath, out installPath) != ReadKeyResult.OK)
+                    ReadInstallPathFromSubKey(Registry.LocalMachine, registryRoot, checkDirectoryPath, out installPath) != ReadKeyResult.OK)
                 {
                     // If path was not consistence.  Remove read value
                     installPath = string.Empty;
@@ -377,6 +383,12 @@ namespace DevExpress.ZenmeRix.VersionTool
             public static string ReadInstallPathFromRegistry(string registryRoot)
             {
                 return ReadInstallPathFromRegistry(registryRoot, true);
+            }
+
+            private static ReadKeyResult ReadInstallPathFromSubKey(RegistryKey hive, string registryRoot, bool checkDirectoryPath, out string installPath)
+            {
+                using (RegistryKey key = hive.OpenSubKey(registryRoot))
+                    return ReadInstallPathFromKey(key, checkDirectoryPath, out installPath);
             }
 
             /// <summary>
@@ -430,7 +442,7 @@ namespace DevExpress.ZenmeRix.VersionTool
             /// </summary>
             public static bool WriteLogStoragePathToRegistry(string path)
             {
-                if (CheckRegistryPermission(RegistryPermissionAccess.Write, PathConstants.STR_CacheStorageRegistryRoot) == PermissionResult.Valid)
+                if (CheckRegistryPermission(RegistryPermissionAccess.Write, PathConstants.STR_LogStorageRegistryRoot) == PermissionResult.Valid)
                 {
                     // The key is opened writable, because SetValue on a read-only key throws.
                     RegistryKey key = Registry.CurrentUser.OpenSubKey(PathConstants.STR_LogStorageRegistryRoot, true);
@@ -440,9 +452,7 @@ namespace DevExpress.ZenmeRix.VersionTool
                         key = Registry.CurrentUser.CreateSubKey(PathConstants.STR_LogStorageRegistryRoot);
                     }
 
-                    WriteInstallPathToKey(key, path);
-
-                    return true;
+                    return WriteInstallPathToKey(key, path);
                 }
 
                 return false;
