@@ -33,6 +33,7 @@ namespace DevExpress.ZenmeRix.VersionTool
         string ideToolsDir;
         string version;
         bool isActive;
+        int lastExitCode;
         
         public ZenmeRixVersionInfo(string installDir) : this(installDir, false)
         {
@@ -152,8 +153,16 @@ namespace DevExpress.ZenmeRix.VersionTool
         {
             try
             {
+                if (string.IsNullOrEmpty(path))
+                    return;
                 if (File.Exists(path))
                     File.Delete(path);
+                string logFile = GetLogFile(path);
+                if (File.Exists(logFile))
+                    File.Delete(logFile);
+                string dir = Path.GetDirectoryName(path);
+                if (!string.IsNullOrEmpty(dir) && Directory.Exists(dir))
+                    Directory.Delete(dir, true);
             }
             catch (Exception e)
             {
@@ -175,17 +184,20 @@ namespace DevExpress.ZenmeRix.VersionTool
             // that RunInstaller reads.
             startInfo.UseShellExecute = true;
             startInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            Process process = new Process();
-            process.StartInfo = startInfo;
-            process.OutputDataReceived += new DataReceivedEventHandler(p_OutputDataReceived);
-            process.ErrorDataReceived += new DataReceivedEventHandler(p_ErrorDataReceived);
-            process.Start();
-            // Polls every 40 ms and pumps window messages so the UI stays responsive while the
-            // installer runs.
-            while (!process.WaitForExit(40))
-                Application.DoEvents();
-            process.OutputDataReceived -= new DataReceivedEventHandler(p_OutputDataReceived);
-            process.ErrorDataReceived -= new DataReceivedEventHandler(p_ErrorDataReceived);
+            using (Process process = new Process())
+            {
+                process.StartInfo = startInfo;
+                process.OutputDataReceived += new DataReceivedEventHandler(p_OutputDataReceived);
+                process.ErrorDataReceived += new DataReceivedEventHandler(p_ErrorDataReceived);
+                process.Start();
+                // Polls every 40 ms and pumps window messages so the UI stays responsive while the
+                // installer runs.
+                while (!process.WaitForExit(40))
+                    Application.DoEvents();
+                process.OutputDataReceived -= new DataReceivedEventHandler(p_OutputDataReceived);
+                process.ErrorDataReceived -= new DataReceivedEventHandler(p_ErrorDataReceived);
+                lastExitCode = process.ExitCode;
+            }
         }
         void p_ErrorDataReceived(object sender, DataReceivedEventArgs e)
         {
@@ -203,6 +215,8 @@ namespace DevExpress.ZenmeRix.VersionTool
             try
             {
                 RunTool(installUtilPath, args);
+                if (lastExitCode != 0)
+                    return false;
             }
             catch (Exception e)
             {
@@ -212,8 +226,11 @@ namespace DevExpress.ZenmeRix.VersionTool
             finally
             {
                 // Runs on failure too, so the log is shown before "Finished." in both cases.
-                string data = File.ReadAllText(logFile);
-                logger.Log(data);
+                if (File.Exists(logFile))
+                {
+                    string data = File.ReadAllText(logFile);
+                    logger.Log(data);
+                }
                 logger.LogLine(StrFinished);
             }
             return true;
