@@ -50,7 +50,8 @@ namespace DevExpress.ZenmeRix.VersionTool
 			// frmMain_Load then fills it again, and Clear() keeps the text from doubling.
 			string[] versions = ZenmeRixVersionTool.GetInstalledVersions();
 			cbVersion.Items.AddRange(versions);
-			cbVersion.SelectedIndex = 0;
+			if (versions.Length > 0)
+				cbVersion.SelectedIndex = 0;
 		}
 
 		private string[] GetAllVersions()
@@ -69,6 +70,7 @@ namespace DevExpress.ZenmeRix.VersionTool
 		/// </summary>
 		private void UpdateZenmeRixInfo(string version)
 		{
+			if (version == null) return;
 			ZenmeRixVersionTool tool = new ZenmeRixVersionTool();
 			ZenmeRixVersionInfo info = tool.GetVersionInfo(version);
 			if(info == null) return;
