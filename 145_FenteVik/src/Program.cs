@@ -57,6 +57,7 @@ namespace FenteVik
             }
             else {
                 ShowUsage();
+                return -1;
             }
             return 0;
         }

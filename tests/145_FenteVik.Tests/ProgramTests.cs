@@ -43,10 +43,10 @@ namespace FenteVik.Tests
         }
 
         [Fact]
-        public void UnknownOptionShowsUsageAndSucceeds()
+        public void UnknownOptionShowsUsageAndFails()
         {
             string path = typeof(ProgramTests).Assembly.Location;
-            Assert.Equal(0, RunMain(out string output, "/x", path));
+            Assert.Equal(-1, RunMain(out string output, "/x", path));
             Assert.StartsWith("Specify assembly and GAC option", output);
         }
     }
