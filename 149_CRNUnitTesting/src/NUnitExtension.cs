@@ -276,6 +276,7 @@ namespace CR_NUnitTesting{
 				// The leading space keeps " 2.2" from matching inside a longer number such as
 				// "12.2".
 				if (minor <= 2) ver = " " + ver;
+				using (key64)
 				foreach (string name in key64.GetSubKeyNames()) {
 					if (minor > 2) {
 						if (!name.StartsWith(ver)) continue;
@@ -473,7 +474,7 @@ namespace CR_NUnitTesting{
 			//use reference version
 			RegistryKey root = Registry.LocalMachine;
 			string keyName = @"Software\nunit.org\Engine";
-			RegistryKey node = root.OpenSubKey(keyName, false);
+			using (RegistryKey node = root.OpenSubKey(keyName, false))
 			if (node != null) {
 				Version version = null;
 				foreach (string str in node.GetValueNames()) {
