@@ -533,6 +533,7 @@ namespace DevExpress.CodeRush.Update
             if (crExtension == null || crExtension.Id != "DevExpress.ZenmeRix.MefComponents") return;
 
             ListViewItem crItem = GetChild(list, IsCodeRushExtension) as ListViewItem;
+            if (crItem == null) return;
 
             AddVersionsSelector(crItem);
             // Unhooked only after the add-in is found to be selected. Otherwise the check runs
