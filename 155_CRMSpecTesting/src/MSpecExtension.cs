@@ -113,9 +113,10 @@ namespace CR_MSpecTesting
       if (field == null)
         return false;
 
-      // Only public or internal fields are considered; private and protected fields are never
+      // Only public, internal or private fields are considered; protected fields are never
       // tests.
-      return (field.Visibility == MemberVisibility.Public || field.Visibility == MemberVisibility.Internal) &&
+      return (field.Visibility == MemberVisibility.Public || field.Visibility == MemberVisibility.Internal ||
+          field.Visibility == MemberVisibility.Private) &&
           (IsSpecification(field, out failed) || IsBehavesLike(field));
     }
     bool IsBehavesLike(IFieldElement field)

@@ -42,10 +42,10 @@ namespace CR_MSpecTesting.Tests
 				Assert.False(mspec.TypeIsTestFixture(project.Type("CartBehaviors"), project.Resolver));
 				Assert.False(mspec.TypeIsTestFixture(project.Type("Cart"), project.Resolver));
 
-				// The public and internal It fields are specifications, filed under the subject; one
-				// without a body has failed, an ignored one is ignored.
+				// The public, internal and private It fields are specifications, filed under the
+				// subject; one without a body has failed, an ignored one is ignored.
 				TestMethod[] specs = project.Tests(mspec, "when_adding_an_item").Cast<TestMethod>().ToArray();
-				Assert.Equal(new[] { "counts_it", "totals_it", "ships_it" }, specs.Select(s => s.Name).ToArray());
+				Assert.Equal(new[] { "counts_it", "totals_it", "ships_it", "keeps_it" }, specs.Select(s => s.Name).ToArray());
 				Assert.Equal(new[] { "Cart" }, specs[0].Categories.ToArray());
 				Assert.Equal(TestStatus.Failure, specs[1].Status);
 				Assert.Equal(TestStatus.Ignored, specs[2].Status);
