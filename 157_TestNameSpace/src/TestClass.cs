@@ -447,7 +447,7 @@ namespace TestNameSpace
             object obj = new object();
             try
             {
-                Monitor.Enter(obj);
+                Monitor.Enter(obj, ref lockTaken);
                 if (!lockTaken) Thread.MemoryBarrier();
             }
             finally
