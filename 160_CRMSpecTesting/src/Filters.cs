@@ -66,6 +66,8 @@ namespace CR_MSpecTesting {
 					// A whole-context match adds the original context once and skips the remaining
 					// filters for that context.
 					if(typeFilter != null && typeFilter.Match(context) && !result.Contains(context)) {
+						if(crContext != null)
+							result.Remove(crContext);
 						result.Add(context);
 						break;
 					}
@@ -81,7 +83,8 @@ namespace CR_MSpecTesting {
 									filteredContexts[context] = crContext;
 									result.Add(crContext);
 								}
-								else crContext.AddSpecification(specification);
+								else if(!crContext.Specifications.Any(x => x.FieldInfo == specification.FieldInfo))
+									crContext.AddSpecification(specification);
 							}
 						}
 					}
