@@ -57,7 +57,7 @@ namespace CR_MSpecTesting {
 		}
 		/// <summary>
 		/// A null specification, meaning the step is not a behaviour step, closes any open group. A
-		/// step whose full name differs from the open group's name closes that group before its own
+		/// step whose name differs from the open group's name closes that group before its own
 		/// result is added.
 		/// </summary>
 		void FinishBehaviorStepIfNeeded(Context context, BehaviorSpecification specification, MSpec.Result result) {
@@ -68,7 +68,7 @@ namespace CR_MSpecTesting {
 			else {
 				if(IsBehaviorStepValid()) {
 					fullName = Helper.GetTestFullName(context, specification);
-					if(String.Compare(fullName, _BehaviorSpecificationName) != 0)
+					if(String.Compare(Helper.GetTestName(context, specification), _BehaviorSpecificationName) != 0)
 						FinishBehaviorStep();
 				}
 			}
@@ -119,7 +119,7 @@ namespace CR_MSpecTesting {
 			}
 			// Starts a new group named after this step's Behaves_like field, under the current
 			// context type.
-			if(String.Compare(testName, _BehaviorSpecificationName) != 0) {
+			if(String.Compare(Helper.GetTestName(context, specification), _BehaviorSpecificationName) != 0) {
 				ClearBehaviorSpecification();
 				_BehaviorSpecificationName = Helper.GetTestName(context, specification);
 				_BehaviorSpecificationType = context.Type.FullName;
