@@ -102,6 +102,7 @@ namespace InstallerWPFUI
             // of the decoded image.
             Image img = (Image)imgConv.ConvertFrom(banner);
             Bitmap bmp = new Bitmap(img);
+            img.Dispose();
             installProcessor.SetProcessBanner(bmp);
         }
     }
