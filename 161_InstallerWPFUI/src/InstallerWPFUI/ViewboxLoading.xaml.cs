@@ -11,7 +11,12 @@ namespace InstallerWPFUI {
     {
 
         public static readonly DependencyProperty FillProperty =
-            DependencyProperty.Register("Fill", typeof(Brush), typeof(ViewboxLoading), new UIPropertyMetadata(null));
+            DependencyProperty.Register("Fill", typeof(Brush), typeof(ViewboxLoading), new UIPropertyMetadata(null, OnFillChanged));
+
+        private static void OnFillChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((ViewboxLoading)d).mp.Fill = (Brush)e.NewValue;
+        }
         public Brush Fill
         {
             get { return (Brush)GetValue(FillProperty); }
