@@ -109,7 +109,7 @@ namespace Refactor_All.Refactor_Linq
 
 			// Taken before any deletion because the declaration node's range is read before the
 			// text changes. Spec1 inserts the new text where the declaration began.
-			SourcePoint sourcePoint = forEach.PreviousCodeSibling.Range.Start;
+			SourcePoint sourcePoint = forEach.PreviousCodeSibling != null ? forEach.PreviousCodeSibling.Range.Start : forEach.Range.Start;
 			TextDocument textDocument = CodeRush.Documents.ActiveTextDocument;
 
 			string text = string.Empty;
@@ -307,7 +307,7 @@ namespace Refactor_All.Refactor_Linq
 			#region ForEach
 			
 			// The loop body must hold exactly one statement, an if without else.
-			if (forEach.NodeCount > 1)
+			if (forEach.NodeCount != 1)
 				return false;
 			If ifStatement = forEach.Nodes[0] as If;
 			if (ifStatement == null)
@@ -392,7 +392,7 @@ namespace Refactor_All.Refactor_Linq
 
 			#region ForEach
 
-			if (forEach.NodeCount > 1)
+			if (forEach.NodeCount != 1)
 				return false;
 			If ifStatement = forEach.Nodes[0] as If;
 			if (ifStatement == null)
@@ -401,9 +401,8 @@ namespace Refactor_All.Refactor_Linq
 				return false;
 			if (ifStatement.HasElseStatement)
 				return false;
-			// Only the first node of the if body is checked. The single-statement rule is not
-			// enforced here.
-			if (ifStatement.NodeCount < 1)
+			// The if body must hold exactly one statement.
+			if (ifStatement.NodeCount != 1)
 				return false;
 
 			#endregion
@@ -418,7 +417,7 @@ namespace Refactor_All.Refactor_Linq
 				return false;
 
 			// The value added must be the loop variable itself, not an expression built from it.
-			if (methodCall.Arguments[0].GetDeclaration().ToLanguageElement() != loopVariable)
+			if (methodCall.Arguments[0].GetDeclaration() == null || methodCall.Arguments[0].GetDeclaration().ToLanguageElement() != loopVariable)
 				return false;
 
 			MethodReferenceExpression methodReferenceExpression = methodCall.Qualifier as MethodReferenceExpression;
