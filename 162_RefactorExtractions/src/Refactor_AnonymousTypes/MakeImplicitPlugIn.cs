@@ -77,8 +77,8 @@ namespace Refactor_AnonymousTypes
                 bool inferEnabled = false;
                 bool optionStrictOff = false;
                 
-                // Without a file node, both options count as off, and only the Option Strict rule
-                // below can still refuse.
+                // Without a file node, both options count as off, so the Option Infer rule below
+                // refuses.
                 SourceFile file = variable.FileNode;
                 if (file != null)
                 {
@@ -86,9 +86,9 @@ namespace Refactor_AnonymousTypes
                     optionStrictOff = (file.OptionStrict == OptionStrict.Off);
                 }
 
-                // With Option Infer on, Visual Basic already infers the type from the initializer,
+                // With Option Infer off, Visual Basic would not infer the type from the initializer,
                 // so the refactoring is not offered.
-                if (inferEnabled)
+                if (!inferEnabled)
                 {
                     return false;
                 }
