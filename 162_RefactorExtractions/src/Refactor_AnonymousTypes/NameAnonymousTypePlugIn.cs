@@ -450,9 +450,9 @@ namespace Refactor_AnonymousTypes
           if(expression is MemberInitializerExpression)
           {
             Expression cloneOfValue = (Expression)((MemberInitializerExpression)expression).Value.Clone();
-            // A member's value is looked up again by the value's own name, and when that lookup
-            // finds a member initializer, its value is used instead.
-            Expression original = GetInitializerExpresssion(exp,cloneOfValue.Name);
+            // In Basic, a member's value is looked up again by the value's own name, and when that
+            // lookup finds a member initializer, its value is used instead.
+            Expression original = CodeRush.Language.IsBasic ? GetInitializerExpresssion(exp,cloneOfValue.Name) : null;
             if(original is MemberInitializerExpression)
               cloneOfValue = (Expression)((MemberInitializerExpression)original).Value.Clone();
             result.Add(cloneOfValue);
