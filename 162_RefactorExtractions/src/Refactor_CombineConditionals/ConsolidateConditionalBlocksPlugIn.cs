@@ -246,6 +246,7 @@ namespace Refactor_CombineConditionals
 
         bool CompareInitializers(NodeList ifForInitializers, NodeList elseForInitializers, For elseFor, TextDocument textDocument)
         {
+            _Changes = new ChangeParameterCollection();
             if (ifForInitializers == null && elseForInitializers == null)
                 return true;
 
