@@ -292,8 +292,8 @@ namespace Refactor_CombineConditionals
         }
 
         /// <summary>
-        /// Keeps renames inside the part that still hold their changed name, applies them front to
-        /// back and adjusts the part's range after each one. Returns only the text of the part.
+        /// Keeps renames inside the part that still hold their changed name, applies them back to
+        /// front and adjusts the part's range after each one. Returns only the text of the part.
         /// </summary>
         public string ApplyChanges(string text, SourceRange fullRange, SourceRange partRange)
         {
@@ -309,6 +309,7 @@ namespace Refactor_CombineConditionals
             }
             
             SortChanges(actualChanges);
+            actualChanges.Reverse();
 
             string result = text;
             TextRange newRange = textFullRange;
