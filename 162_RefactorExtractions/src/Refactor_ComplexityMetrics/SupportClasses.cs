@@ -116,6 +116,8 @@ namespace Refactor_ComplexityMetrics
             }
             if (topLocation.Y - popupSize.Height >= 0)
                 result.Y -= popupSize.Height;
+            else
+                result = bottomLocation;
             if (result.X + popupSize.Width > rect.Right)
                 result.X = rect.Right - popupSize.Width;
             if (result.X < rect.Left)
@@ -293,7 +295,7 @@ namespace Refactor_ComplexityMetrics
             if (countSymbolToCut >= textCount)
                 return text;
 
-            if (countSymbolToCut <= 1)
+            if (countSymbolToCut <= 2)
                 return string.Empty;
 
             return text.Substring(0, countSymbolToCut-1);
