@@ -712,9 +712,9 @@ namespace Refactor_Conditionals
             if (active == null)
                 return;
 
-            // A lambda around the caret takes priority over the enclosing statement.
+            // An expression-bodied lambda around the caret takes priority over the enclosing statement.
             LambdaExpression lambda = active.GetParentAnonymousExpression() as LambdaExpression;
-            if (lambda != null)
+            if (lambda != null && lambda.Expression != null)
             {
                 AddBlockDelimiters(ea.TextDocument, lambda);
                 return;
