@@ -174,7 +174,7 @@ namespace Refactor_CreateCaseBlocks
             // With a selection, the selection must cover exactly the element; a partial selection
             // disables the provider.
             if (selectionExists)
-                return active.Range == selectionRange;
+                return GetActiveElementRange(active) == selectionRange;
 
             // For declarations, only the name counts, so the caret on the type or the initializer
             // does not trigger.
