@@ -23,9 +23,8 @@ namespace Refactor_CreateMethodContract {
         private string _ConditionExpansion;
         private string _ReturnExpansion;
         /// <summary>
-        /// Set as a side effect of ParametersToExpressions, but GetChanges reads it before
-        /// InitializeExpansions runs, so only a value left over from an earlier run reaches
-        /// namespaceReferences.
+        /// Set as a side effect of ParametersToExpressions; GetChanges clears it before
+        /// InitializeExpansions runs and reads it afterwards to fill namespaceReferences.
         /// </summary>
         internal bool needDeclareSystemNamespace = false;
 
@@ -54,9 +53,11 @@ namespace Refactor_CreateMethodContract {
         }
 
         /// <summary>
-        /// Only normal non-void methods need a result variable; setters never do.
+        /// Getters and normal non-void methods need a result variable; setters never do.
         /// </summary>
         private bool GetReturnDeclarationNecessity() {
+            if (_PropertyAccessor != null && _PropertyAccessor is Get)
+                return true;
             if (FunctionReeturnsValue() == false)
                 return false;
 
@@ -109,10 +110,10 @@ namespace Refactor_CreateMethodContract {
                     bool needDeclareSystemNamespace;
                     bool isParamsParameter;
                     // A local shadows the field here, so the field is written with "this." and
-                    // keeps the flag of the last condition added, not an OR of all of them.
+                    // keeps an OR of the flags of all conditions added.
                     Expression condition = GetCheckForParameter(paramElement, out isParamsParameter, out needDeclareSystemNamespace);
                     if (condition != null) {
-                        this.needDeclareSystemNamespace = needDeclareSystemNamespace;
+                        this.needDeclareSystemNamespace |= needDeclareSystemNamespace;
                         result.Add(condition);
                     }
                 }
@@ -256,8 +257,8 @@ namespace Refactor_CreateMethodContract {
         }
 
         /// <summary>
-        /// A getter returns the result variable even though the declaration step skips it, because
-        /// FunctionReeturnsValue is false for accessors.
+        /// A getter returns the result variable, which the declaration step declares for getters
+        /// even though FunctionReeturnsValue is false for accessors.
         /// </summary>
         private bool ReturnHasExpression() {
             if (_ResultName == null || _ResultName.Length == 0)
@@ -394,6 +395,8 @@ namespace Refactor_CreateMethodContract {
         /// </summary>
         private void InitializeExpansions() {
             GetDeclarationName();
+            _DeclarationExpansion = null;
+            _ReturnExpansion = null;
             _ConditionExpansion = GetConditionExpansion();
             if (CodeRush.StrUtil.IsNullOrEmpty(_ConditionExpansion))
                 return;
@@ -423,8 +426,9 @@ namespace Refactor_CreateMethodContract {
         }
 
         protected override FileChangeCollection GetChanges(out List<String> namespaceReferences) {
-            namespaceReferences = needDeclareSystemNamespace? new List<string>(new string[] { "System" }):null;
+            needDeclareSystemNamespace = false;
             InitializeExpansions();
+            namespaceReferences = needDeclareSystemNamespace? new List<string>(new string[] { "System" }):null;
             if (NeedToInsertExpansions()==false)
                 return null;
             SourcePoint startPos = _ActiveView.Caret.SourcePoint;
