@@ -435,13 +435,13 @@ namespace Refactor_CreateMethodContract
         }
 
         /// <summary>
-        /// Builds the language's text for an empty char literal, lower-cased, and falls back to
+        /// Builds the language's text for the null literal, lower-cased, and falls back to
         /// "null" when the language produces no text.
         /// </summary>
         static public string GetNullName()
         {
             PrimitiveExpression pe = new PrimitiveExpression(String.Empty);
-            pe.PrimitiveType = PrimitiveType.SingleChar;
+            pe.PrimitiveType = PrimitiveType.Null;
             string nullName = CodeRush.Language.GenerateElement(pe);
 
             if (String.IsNullOrEmpty(nullName))
