@@ -454,6 +454,8 @@ namespace Refactor_CreateMethodContract
             if (IsStringType(typeReference))
                 check = GetIsNullOrEmptyExpression(value, out needDeclareSystemNamespace);
 
+            if (check == null)
+                return null;
             return check.Simplify();
         }
 
