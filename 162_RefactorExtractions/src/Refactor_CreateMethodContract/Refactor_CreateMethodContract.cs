@@ -281,10 +281,10 @@ namespace Refactor_CreateMethodContract
         {
             // Has to run first, because it fills _AssertionExpansion and sets
             // needDeclareSystemNamespace, and both are read below.
+            needDeclareSystemNamespace = false;
             InitializeExpansions();
             namespaceReferences = GetNamespaceReferences();
-            // The flag is never reset in this class, so once it is set it stays set for later runs
-            // on the same instance.
+            // The flag is cleared above before each run, so it reflects only the current run.
             if (this.needDeclareSystemNamespace)
                 namespaceReferences.Add("System");
             string expasion = _AssertionExpansion;
