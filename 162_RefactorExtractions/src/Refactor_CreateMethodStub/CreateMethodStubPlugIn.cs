@@ -794,11 +794,13 @@ namespace Refactor_CreateMethodStub
         IExpression GetExpressionToResolveDelegateFromMethod(IMethodElement method, int argumentIndex)
         {
             // Returns null when the method declares no parameter at the argument's position.
-            if (method == null || method.Parameters == null || method.Parameters.Count <= argumentIndex)
+            if (method == null || method.Parameters == null)
                 return null;
             // For an extension method, parameter 0 is the extended instance and is not written as
             // an argument. Argument index 0 therefore maps to parameter index 1.
             int parameterIndex = argumentIndex + (method.IsExtensionMethod() ? 1 : 0);
+            if (method.Parameters.Count <= parameterIndex)
+                return null;
             IParameterElement parameterElement = method.Parameters[parameterIndex];
             if (parameterElement == null || parameterElement.Type == null)
                 return null;
@@ -1093,7 +1095,7 @@ namespace Refactor_CreateMethodStub
             // Offered only on an empty line within a type but outside any method or accessor,
             // while in code and not in a comment or string. The document must be the same one the
             // copy came from.
-            if (CodeRush.Context.Satisfied(STR_OnEmptyLine) != ContextResult.False)
+            if (CodeRush.Context.Satisfied(STR_OnEmptyLine) != ContextResult.True)
                 return false;
             if (CodeRush.Documents.ActiveTextDocument != entry.Document)
                 return false;
@@ -2029,6 +2031,7 @@ namespace Refactor_CreateMethodStub
                 if (!IsValidMethodLevel(_ActiveElementReference))
                     return;
                 TypeDeclaration typeDeclaration = GetTypeFromQualifier(_ActiveElementReference);
+                _DeclareMethodMode = DeclareMethodMode.Usial;
                 LanguageElement elementDeclaration;
                 string elementCode = GenerateElement(_ActiveElementReference, typeDeclaration, out elementDeclaration);
                 elementCode = CodeRush.StrUtil.RemoveLastLineTerminator(elementCode);
@@ -2075,6 +2078,7 @@ namespace Refactor_CreateMethodStub
             LanguageElement activeNode = CodeRush.Source.Active;
             if (activeNode == null)
                 return;
+            _ActiveStart.RemoveBinding();
             _ActiveStart = activeNode.Range.Start;
             _ActiveStart.BindToCode(document);
             _ActiveElementReference = GetActiveMethodCall(activeNode);
