@@ -101,7 +101,7 @@ namespace Refactor_CreateMultivariableDeclaration
             // Const and non-const declarations cannot share one declaration, so the const kind
             // must match exactly.
             if (((variable as Const) != null && isConst == false) ||
-                ((variable as Const) == null && isConst == true))
+                ((variable as Const) == null && (variable as InitializedVariable) == null && isConst == true))
                 return false;
 
             if (variable as InitializedVariable != null)
