@@ -1183,7 +1183,8 @@ namespace Refactor_CreateOverload
 			finally
 			{
 				SetParamSelectorColor();
-			 	ea.NewRange = _Refactoring.ActiveParameterRange;
+				if(_Refactoring!=null)
+					ea.NewRange = _Refactoring.ActiveParameterRange;
 				ea.SelectorPosition = DevExpress.CodeRush.PlugInCore.SelectorPosition.Right;
 			}
 		}
