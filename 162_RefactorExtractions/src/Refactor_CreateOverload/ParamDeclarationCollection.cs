@@ -131,6 +131,7 @@ namespace Refactor_CreateOverload
 		public ParamDeclaration GetNext(ParamDeclaration declaration, bool useCycle, Predicate<ParamDeclaration> check)
 		{
 			ParamDeclaration current = declaration;
+			int steps = 0;
 			do
 			{
 				current = GetNextInternal(current, useCycle);
@@ -145,6 +146,11 @@ namespace Refactor_CreateOverload
 					current = declaration;
 					break;
 				}
+				if (++steps >= Count)
+				{
+					current = declaration;
+					break;
+				}
 			}
 			while (current != declaration);
 			return current;
@@ -153,6 +159,7 @@ namespace Refactor_CreateOverload
 		public ParamDeclaration GetPrev(ParamDeclaration declaration, bool useCycle, Predicate<ParamDeclaration> check)
 		{
 			ParamDeclaration current = declaration;
+			int steps = 0;
 			do
 			{
 				current = GetPrevInternal(current, useCycle);
@@ -162,6 +169,11 @@ namespace Refactor_CreateOverload
 				}
 				// This is the same exit at index 0 for the backward walk.
 				if (!useCycle && IndexOf(current) == 0 && !check.Invoke(current))
+				{
+					current = declaration;
+					break;
+				}
+				if (++steps >= Count)
 				{
 					current = declaration;
 					break;
