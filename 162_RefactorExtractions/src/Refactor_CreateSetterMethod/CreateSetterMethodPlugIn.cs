@@ -478,14 +478,14 @@ namespace Refactor_CreateSetterMethod {
             bool isCaseSensitive = CodeRush.Language.IsCaseSensitive;
             // When the parameter name differs from the field name, the bare field name is
             // unambiguous. When they match, ignoring case if the language does, the field is
-            // qualified with the type name for static or struct members and with this/Me
+            // qualified with the type name for static members and with this/Me
             // otherwise.
             if (String.Compare(fieldName, paramName, !isCaseSensitive) != 0)
                 return new SnippetExpression(Constants.TextCommands.Caret + fieldName);
 
             string activeTypeName = string.Empty;
 
-            if (variable.IsStatic || ((variable.GetParent(LanguageElementType.Struct) != null))) {
+            if (variable.IsStatic) {
                 LanguageElement activeType = variable.GetParentTypeDeclaration(); 
                 if (activeType == null)
                     activeType = CodeRush.Source.ActiveType;
@@ -885,10 +885,10 @@ namespace Refactor_CreateSetterMethod {
             expr = assignment.Expression;
             SourceTextRange assignOp = assignment.Operator;
             // A compound operator such as "+=" turns into a binary expression on the field. For
-            // example, "x += 5" becomes the argument "x + 5". Only the first operator character is
-            // kept, so a multi-character operator like "<<=" would yield "<".
+            // example, "x += 5" becomes the argument "x + 5". The trailing "=" is dropped, so a
+            // multi-character operator like "<<=" yields "<<".
             if (assignOp.Text.Length > 1) {
-                expr = new BinaryOperatorExpression(new SnippetExpression(_FieldName), assignOp.Text.Substring(0,1), assignment.Expression);
+                expr = new BinaryOperatorExpression(new SnippetExpression(_FieldName), assignOp.Text.Substring(0, assignOp.Text.Length - 1), assignment.Expression);
             }
 
             return expr;
