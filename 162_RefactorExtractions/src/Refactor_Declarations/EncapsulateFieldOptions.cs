@@ -17,13 +17,13 @@ namespace Refactor_Declarations
 
     public EncapsulateFieldOptions()
     {
-      // PropertyPosition is not reset here, so before Load it stays at the enum's default value,
-      // not ENUM_PropertyPosition_Default.
+      // PropertyPosition is reset here too, so before Load it holds ENUM_PropertyPosition_Default.
       ResetToDefaults();
     }
 
     private void ResetToDefaults()
     {
+      PropertyPosition = ENUM_PropertyPosition_Default;
       ReplaceMethod = ENUM_ReplaceMethod_Default;
       UseSourceVisibility = BOOL_UseSourceVisibility_Default;
       ChangeFieldVisibility = BOOL_ChangeFieldVisibility_Default;
