@@ -934,7 +934,7 @@ namespace Refactor_Declarations {
 
 			rpEncapsulateFieldRO.Description           = DevExpress.Refactor.Core.UI.EncapsulateFieldReadOnly.Description;
 			rpEncapsulateFieldRO.DisplayName           = DevExpress.Refactor.Core.UI.EncapsulateFieldReadOnly.Name;
-			rpEncapsulateFieldRO.ActionHintText        = DevExpress.Refactor.Core.UI.EncapsulateField.Name;
+			rpEncapsulateFieldRO.ActionHintText        = DevExpress.Refactor.Core.UI.EncapsulateFieldReadOnly.Name;
 
 			actEncapsulateField.Feature                = DevExpress.Refactor.Core.SharedText.Refactoring;
 			actEncapsulateField.Text                   = DevExpress.Refactor.Core.UI.EncapsulateField.Name;
@@ -1291,7 +1291,10 @@ namespace Refactor_Declarations {
 			if(parentMethod.IsConstructor == false) {
 				return false;
 			}
-			// References under a this expression inside a constructor keep using the field.
+			if(!(parentMethod.GetParentClassInterfaceStructOrModule() is Struct)) {
+				return false;
+			}
+			// References under a this expression inside a struct constructor keep using the field.
 			if(reference.GetParent(LanguageElementType.ThisReferenceExpression) == null) {
 				return false;
 			}
