@@ -722,6 +722,7 @@ namespace Refactor_Declarations
 
     private void ApplyRefactoring(RefactoringContext context)
     {
+      InitializeFields();
       MoveDeclaration(context);
       ShowActionHint();
     }
