@@ -17,6 +17,7 @@ namespace Refactor_Declarations
         Variable _Declaration;
         Assignment _Assignment;
         TextDocument _TextDocument;
+        SourceRange _DeclarationRange = SourceRange.Empty;
         private DevExpress.Refactor.Core.RefactoringProvider rpMoveInitialization;
         private DevExpress.CodeRush.PlugInCore.ActionHint actMoveInitialization;
         private System.ComponentModel.IContainer components;
@@ -203,9 +204,9 @@ namespace Refactor_Declarations
         {
             if (_Declaration == null)
                 return;
-            SourceRange declarationRange = _Declaration.Range.Clone();
-            if (declarationRange != SourceRange.Empty)
-                declarationRange.BindToCode(this.TextDocument);
+            _DeclarationRange = _Declaration.Range.Clone();
+            if (_DeclarationRange != SourceRange.Empty)
+                _DeclarationRange.BindToCode(this.TextDocument);
         }
         Assignment GetAssignmentStatement(IElementReferenceExpression reference)
         {
@@ -230,11 +231,10 @@ namespace Refactor_Declarations
             IElementCollection collection = variable.FindAllReferences(variable.ParentMember);
             if (collection == null || collection.Count == 0)
                 return null;
-            // GetParent walks up to the enclosing assignment, so the reference may be on either
-            // side of it; unlike the reference path, the left side is not checked against this
-            // reference.
+            // GetParent walks up to the enclosing assignment; as on the reference path, the
+            // reference must be the assigned target itself.
             IAssignmentStatement assignmentStatement = collection[0].GetParent(LanguageElementType.AssignmentStatement) as IAssignmentStatement;
-            if (assignmentStatement == null)
+            if (assignmentStatement == null || assignmentStatement.LeftSide != collection[0])
                 return null;
             return assignmentStatement.ToLanguageElement() as Assignment;
         }
@@ -279,7 +279,8 @@ namespace Refactor_Declarations
         {
             if (_Declaration == null)
                 return;
-            SourceRange declarationRange = _Declaration.Range.Clone();
+            SourceRange declarationRange = _DeclarationRange;
+            _DeclarationRange = SourceRange.Empty;
             if (declarationRange != SourceRange.Empty && declarationRange.IsBoundToCode)
                 declarationRange.RemoveBinding();
         }
