@@ -55,11 +55,19 @@ namespace Refactor_Declarations
             if (element == null)
                 return null;
 
+            // A caret inside an operand, even an arithmetic one, still finds the enclosing loose comparison.
+            for (LanguageElement current = element; current != null; current = current.Parent)
+            {
+                IBinaryOperatorExpression comparison = current as IBinaryOperatorExpression;
+                if (CheckEqualityOperator(comparison) || CheckInequalityOperator(comparison))
+                    return comparison;
+            }
+
             if (element is IBinaryOperatorExpression)
                 return (IBinaryOperatorExpression)element;
 
-            // A caret inside an operand still finds the enclosing comparison, which is the nearest
-            // binary-expression ancestor. Null is returned when there is none.
+            // Without such a comparison, the nearest binary-expression ancestor is returned.
+            // Null is returned when there is none.
             return element.GetParent(LanguageElementType.BinaryOperatorExpression) as IBinaryOperatorExpression;
         }
 
