@@ -882,6 +882,7 @@ namespace Refactor_Declarations {
             _InsertBelow = false;
             _TargetElement = null;
             _OldDeclarationRange = SourceRange.Empty;
+            _InitializationPoint = SourcePoint.Empty;
         }
         private void DoSplitDeclaration(LanguageElement active, string declaration, string initialization){
             if (active == null || declaration == string.Empty || initialization == string.Empty)
