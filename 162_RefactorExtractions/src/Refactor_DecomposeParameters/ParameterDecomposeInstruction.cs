@@ -234,7 +234,7 @@ namespace Refactor_DecomposeParameters {
           int prevParamIndex = paramIndex - 1;
           // The previous index is checked against the removal list so two deletions never both
           // claim the same comma.
-          bool isPrev = Array.IndexOf(removeParamIndexes, prevParamIndex) >= 0;
+          bool isPrev = Array.IndexOf(removeParamIndexes, prevParamIndex) >= 0 && prevParamIndex != _ParamIndex;
           if (prevParamIndex >= 0 && !isPrev)
             startPt = method.Parameters[prevParamIndex].Range.End;
         }
@@ -481,8 +481,10 @@ namespace Refactor_DecomposeParameters {
       string file = ((LanguageElement) activeArgument).FileNode.FilePath;
       MemberAccesOperatorType accessType = GetAccessType(activeArgument);
       bool nullArgument = false;
-      if (activeArgument is PrimitiveExpression) {
-        PrimitiveExpression primitive = (PrimitiveExpression) activeArgument;
+      bool argIsNamed;
+      Expression argValue = GetArgumentExpression(activeArgument, out argIsNamed);
+      if (argValue is PrimitiveExpression) {
+        PrimitiveExpression primitive = (PrimitiveExpression) argValue;
         // A literal null cannot have its members read, so each new argument takes its wrapper's
         // default value instead.
         nullArgument = (primitive.PrimitiveType == PrimitiveType.Null) && (primitive.PrimitiveValue == null);
@@ -506,6 +508,7 @@ namespace Refactor_DecomposeParameters {
       int count = replaceArgumentIndexes.Length;
       for (int i = 0; i < count; i++) {
         int index = replaceArgumentIndexes[i];
+        if (index >= allArguments.Count) continue;
         Expression item = allArguments[index];
 
         bool equalItems = activeArgument == item;
@@ -528,8 +531,10 @@ namespace Refactor_DecomposeParameters {
         argumentChanges.Add(change);
         // Where the argument is complex, it is replaced by the new local's name in the same
         // change.
-        if (GetDeclarationNecessity(activeArgument)) {
-          FileChange declarationChange = new FileChange(file, activeArgument.Range, Utils.GenerateMultiLinkTag(scope, qualifier));
+        bool argIsNamed;
+        Expression argValue = GetArgumentExpression(activeArgument, out argIsNamed);
+        if (GetDeclarationNecessity(argValue)) {
+          FileChange declarationChange = new FileChange(file, argValue.Range, Utils.GenerateMultiLinkTag(scope, qualifier));
           argumentChanges.Add(declarationChange);
         }
       }
