@@ -212,6 +212,8 @@ namespace Refactor_DecomposeParameters {
 			if(!declarationNecessity)
 				return text;
 			LanguageElement pm = argExpression.GetParentMethodOrAccessor();
+			if(pm == null)
+				return text;
 			// Declaration numbering restarts for each new enclosing method or accessor, and that
 			// member's range is queued once for formatting. Call sites within one member must
 			// arrive consecutively, or the counter restarts and names rely on the uniqueness check
