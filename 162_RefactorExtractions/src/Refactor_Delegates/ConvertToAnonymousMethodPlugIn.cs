@@ -261,7 +261,7 @@ namespace Refactor_Delegates
                 return null;
             // The delegate type is looked up in order: declared variable type, then the
             // declaration of an assignment target, then the method call that receives the lambda.
-            InitializedVariable initVar = lambda.GetParent(LanguageElementType.InitializedVariable) as InitializedVariable;
+            InitializedVariable initVar = lambda.Parent as InitializedVariable;
             if (initVar != null)
                 return initVar.MemberTypeReference;
             Assignment asign = lambda.GetParent(LanguageElementType.Assignment) as Assignment;
