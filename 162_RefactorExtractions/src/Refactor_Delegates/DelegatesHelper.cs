@@ -18,7 +18,7 @@ namespace Refactor_Delegates
 			if (method.NodeCount == 1)
 			{
 				LanguageElement node = ((LanguageElement)method.Nodes[0]).Clone() as LanguageElement;
-				if (node is Return)
+				if (node is Return && ((Return)node).Expression != null)
 				{
 					lambdaExpr.AddNode(((Return)node).Expression);
 				}
@@ -88,8 +88,9 @@ namespace Refactor_Delegates
 							Param p = param.ToLanguageElement() as Param;
 							if (p != null)
 							{
-								p.Name = uniqueParamName;
-								lambdaExpr.AddParameter(p.Clone() as Param);
+								Param clonedParam = p.Clone() as Param;
+								clonedParam.Name = uniqueParamName;
+								lambdaExpr.AddParameter(clonedParam);
 							}
 						}
 						else
