@@ -279,7 +279,7 @@ namespace Refactor_EncapsulateDowncast
 					sTypeSuffix = "^";
 				return sTypeName + sTypeSuffix;
 			}
-			return sTypeName;
+			return sTypeName + sTypeSuffix;
 		}
         
 		LanguageElementCollection GetMethodReturnStatements(Method method)
