@@ -219,9 +219,9 @@ namespace Refactor_EncapsulateMember {
 				return result;
 
 			foreach (IMemberElement memberElement in typeElement.Members) {
-				// Static and abstract members are skipped because the forwarding code calls them
+				// Static members are skipped because the forwarding code calls them
 				// through the field instance.
-				if (memberElement.IsStatic || memberElement.IsAbstract)
+				if (memberElement.IsStatic)
 					continue;
 				MemberVisibility memberVisibility = memberElement.Visibility;
 				if (!IsValidVisibility(typeElement, memberVisibility))
@@ -724,6 +724,7 @@ namespace Refactor_EncapsulateMember {
 					// the start element. The original file name is kept so undo can reactivate it.
 					if (activeSourceFileName != currentSourceFile) {
 						_OriginalSourceFileName = currentSourceFile;
+						_OriginalSourcePoint = CodeRush.Caret.SourcePoint;
 						CodeRush.File.Activate(activeSourceFileName);
 						textView = CodeRush.TextViews.Active;
 					}
