@@ -178,7 +178,9 @@ namespace Refactor_Engine
 
 		public BitGroupCollection Clone()
 		{
-			return (BitGroupCollection)this.MemberwiseClone();
+			BitGroupCollection clone = new BitGroupCollection();
+			clone.AddRange(InnerList);
+			return clone;
 		}
 
 		#endregion
