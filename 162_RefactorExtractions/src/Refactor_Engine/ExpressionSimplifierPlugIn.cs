@@ -226,8 +226,8 @@ namespace Refactor_Engine
 			associativeExpressionParts[indexOfFist] = result;
 			associativeExpressionParts.RemoveAt(indexOfSecond);
 
-			// Callers that use the wasApplied flag see false here even when a pair was merged,
-			// because it is set only at the start of this method.
+			// Callers that use the wasApplied flag see true here because a pair was merged.
+			wasApplied = true;
 			return this.CreateBinaryExpression(associativeExpressionParts, BinOp);
 		}
 
