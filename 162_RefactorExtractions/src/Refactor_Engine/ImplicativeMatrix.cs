@@ -97,9 +97,48 @@ namespace Refactor_Engine
             }
         }
 
+        private bool IsColumnCovered(ArrayList rows, int column)
+        {
+            for (int i = 0; i < rows.Count; i++)
+            {
+                if (_Matrix[(int)rows[i], column])
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private int GetBestCoveringRow(ArrayList rows, int column)
+        {
+            int best = -1;
+            int bestCount = -1;
+            for (int i = 0; i < _Implicanrs.Count; i++)
+            {
+                if (!_Matrix[i, column])
+                {
+                    continue;
+                }
+                int count = 0;
+                for (int j = 0; j < _CanonicalForm.Count; j++)
+                {
+                    if (_Matrix[i, j] && !IsColumnCovered(rows, j))
+                    {
+                        count++;
+                    }
+                }
+                if (count > bestCount)
+                {
+                    best = i;
+                    bestCount = count;
+                }
+            }
+            return best;
+        }
+
         /// <summary>
-        /// Only implicants that are the sole cover of at least one column are collected. Columns
-        /// covered several times add nothing, so the result may not cover every column.
+        /// Implicants that are the sole cover of at least one column are collected first. Each
+        /// column still uncovered then gets the implicant covering the most uncovered columns.
         /// </summary>
         private ArrayList GetMinimalFormImlicanrsIndices()
         {
@@ -119,6 +158,13 @@ namespace Refactor_Engine
                 // We want canonical form's To be only be covered by one implicant.
                 int index = GetRowIndexWithOnlyOneTruthCell(i);
                 AddToResultIfNeeded(result, index);
+            }
+            for (int i = 0; i < _CanonicalForm.Count; i++)
+            {
+                if (!IsColumnCovered(result, i))
+                {
+                    AddToResultIfNeeded(result, GetBestCoveringRow(result, i));
+                }
             }
             return result;
         }
