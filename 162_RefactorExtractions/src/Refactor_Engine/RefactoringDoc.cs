@@ -32,7 +32,9 @@ namespace Refactor_Engine {
 				sb.Append(Html.HeaderRow("Refactoring", "Description"));
 				// Html.Row takes the counter by reference so it can keep count of the rows.
 				int counter = 0;
-				foreach (RefactoringProvider provider in refactorings) {
+				foreach (RefactoringProviderBase item in refactorings) {
+					RefactoringProvider provider = item as RefactoringProvider;
+					if (provider == null) continue;
 					string description = Html.GetDescription(provider.Description);
 					// Each name links to RefactoringDoc.htm with the provider name as its
 					// argument, which opens that refactoring's own page.
