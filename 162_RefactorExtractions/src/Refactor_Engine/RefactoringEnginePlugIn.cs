@@ -132,13 +132,15 @@ namespace Refactor_Engine {
           return 0;
         if(provider1.Category==provider2.Category)
           return 0;
-        // This is only one-sided. When provider2 is "Refactoring" and provider1 is not, the
-        // comparison falls through to 0 unless provider1 is "CodeMod". Compare(a,b) and
-        // Compare(b,a) are therefore not always opposites.
+        // Both argument orders are checked, so Compare(a,b) and Compare(b,a) are opposites.
         if(provider1.Category=="Refactoring" && provider2.Category!="Refactoring")
           return -1;
+        if(provider2.Category=="Refactoring" && provider1.Category!="Refactoring")
+          return 1;
         if(provider1.Category=="CodeMod" && provider2.Category!="CodeMod")
           return 1;
+        if(provider2.Category=="CodeMod" && provider1.Category!="CodeMod")
+          return -1;
         return 0;
       }
     }
