@@ -68,12 +68,12 @@ namespace Refactor_Engine {
         }
         /// <summary>
         /// Controls are copied into the appearance first, so edits not yet flushed by a change
-        /// event are still applied to the marker and then saved.
+        /// event are still saved and then applied to the marker.
         /// </summary>
         public void SaveOptions(DecoupledStorage storage) {
             UpdatePickerAppearance();
-            UpdateTargetPicker();
             PickerAppearance.SaveTo(storage);
+            SetupPickerOptions(storage);
         }
         /// <summary>
         /// Reset changes only this page and its preview; the marker itself is updated on the next
@@ -93,8 +93,9 @@ namespace Refactor_Engine {
             // Width and height minus one keep the right and bottom border edges inside the label,
             // e.g. 237x32 draws 0..236 by 0..31.
             Rectangle BorderRect = new Rectangle(0, 0, lblPreview.Size.Width - 1, lblPreview.Size.Height - 1);
-            Pen pen = new Pen(SystemColors.ControlDark);
-            g.DrawRectangle(pen, BorderRect);
+            using (Pen pen = new Pen(SystemColors.ControlDark)) {
+                g.DrawRectangle(pen, BorderRect);
+            }
 
             // Inset by two pixels so the marker sits inside the one-pixel border.
             Rectangle PreviewRect = new Rectangle(2, 2, lblPreview.Size.Width - 4, lblPreview.Size.Height - 4);
