@@ -259,6 +259,8 @@ namespace Refactor_ExtraConditionals
             for (int i = 0; i < logicalOperations.Count; ++i)
             {
                 LogicalOperation operation = logicalOperations[i] as LogicalOperation;
+                if (!IsInExpectedChain(operation))
+                    continue;
                 if (ExpectedOperator != operation.LogicalOperator)
                 {
                     expressions.Add(operation);
@@ -276,6 +278,17 @@ namespace Refactor_ExtraConditionals
 
             expressions.Sort(new SourceRangeSorter());
             return expressions;
+        }
+        bool IsInExpectedChain(LogicalOperation operation)
+        {
+            LogicalOperation parent = GetParentWithoutParens(operation) as LogicalOperation;
+            while (parent != null)
+            {
+                if (parent.LogicalOperator != ExpectedOperator)
+                    return false;
+                parent = GetParentWithoutParens(parent) as LogicalOperation;
+            }
+            return true;
         }
         ExpressionCollection GetAllLogicalOperations(Expression expression)
         {
