@@ -116,7 +116,7 @@ namespace Refactor_Extractions
             set
             {
                 if (_Reference != null)
-                    _Reference.StartPos = value;
+                    _Reference.EndPos = value;
             }
         }
 
