@@ -36,7 +36,7 @@ namespace Refactor_Extractions {
       _ReturnIfOneOutParam = true;
       _ReturnIfMoreThanOneOutParam = false;
       _ReturnParam = Refactor_Extractions.ReturnParam.LastAssignOut;
-      _InsertCode = InsertCode.ExtractedFunction;
+      _InsertCode = InsertCode.CallToExtractedFunction;
       _AllowReturns = true;
       // A return flag variable named "shouldReturn" unless the user chooses another name.
       _ReturnFlagName = STR_DefaultVariableNameForShouldReturn;
