@@ -451,6 +451,11 @@ namespace Refactor_Extractions
 				if (!InitializeTarget(ea.SelectionRange, ea.CodeActive))
 					return;
 				LoadOptions();
+				if (_EmInfo == null)
+				{
+					ExtractMethodRefactoring refactoring = new ExtractMethodRefactoring(Options, _Target, _SelectionRange, false);
+					_EmInfo = refactoring.BuildExtractMethodInfo();
+				}
 				string title = _EmInfo.CallingSideBuilder.ToString();
 				LanguageElement pickerTarget = GetPickerTarget(_Target, type);
 				// In an ASP file outside any script block there is nothing to pick, so code is
