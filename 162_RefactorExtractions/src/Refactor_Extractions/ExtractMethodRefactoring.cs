@@ -246,14 +246,23 @@ namespace Refactor_Extractions {
                 if(range == null)
                     continue;
                 // A qualifier starting with the name also matches, so "p.X" is linked through p. A
-                // prefix such as "pp" matches as well.
-                if(range.Name == name || range.QualifierName.StartsWith(name)) {
+                // longer identifier such as "pp" does not match.
+                if(range.Name == name || QualifierStartsWithName(range.QualifierName, name)) {
                     if(String.IsNullOrEmpty(reference))
                         range.ToLink();
                     else
                         range.ToLinkAsQualifier(reference);
                 }
             }
+        }
+
+        private static bool QualifierStartsWithName(string qualifier, string name) {
+            if(!qualifier.StartsWith(name))
+                return false;
+            if(qualifier.Length == name.Length)
+                return true;
+            char next = qualifier[name.Length];
+            return !char.IsLetterOrDigit(next) && next != '_';
         }
 
         private void SetupFieldsLinks(CodeRangeCollection fields, string paramName) {
