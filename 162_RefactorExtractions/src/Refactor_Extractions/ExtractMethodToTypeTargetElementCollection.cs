@@ -21,10 +21,10 @@ namespace Refactor_Extractions {
                 }
             }
             // The duplicate check runs after the static flags are cleared, so the key reflects the
-            // final flag; the string lookup also matches a stored key that merely ends with the
-            // new one.
-            if(this[element.SubMenuIndex] != null)
-                return;
+            // final flag; only a stored key equal to the new one counts as a duplicate.
+            foreach(ExtractMethodToTypeTargetElement targetElement in this)
+                if(targetElement.SubMenuIndex == element.SubMenuIndex)
+                    return;
             List.Add(element);
         }
         /// <summary>
