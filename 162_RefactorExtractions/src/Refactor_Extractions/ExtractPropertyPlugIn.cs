@@ -576,6 +576,7 @@ namespace Refactor_Extractions
                 // the active element right away.
                 if(NeedToAddScript(_TargetCodeBlock)) {
                     InsertAspScriptCode(ea.Element);
+                    rpExtractProperty.Deactivate();
                 }else{
                     InsertCode insertPropertyWhere = SourceUtils.GetInsertCodeOption(Options.InsertCode);
                     InsertCode option = insertPropertyWhere;
@@ -665,7 +666,16 @@ namespace Refactor_Extractions
             ea.AddInsertSymbol(SelectionRange.Top);
             ea.AddStrikethrough(SelectionRange);
             Expression expression = SourceUtils.GetSelectedExpression(TargetCodeBlock, SelectionRange);
-            string name = SuggestPropertyName(expression);
+            string name;
+            SourceUtils.AttachToSourceTree(expression);
+            try
+            {
+                name = SuggestPropertyName(expression);
+            }
+            finally
+            {
+                SourceUtils.DetachFromSourceTree(expression);
+            }
             ea.AddCodePreview(SelectionRange.Top, name);
         }
     }
