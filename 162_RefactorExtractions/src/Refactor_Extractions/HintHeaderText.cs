@@ -62,6 +62,8 @@ namespace Refactor_Extractions
             // at opposite ends, vertically centered.
             Rectangle rctTextBounds = new Rectangle(Bounds.Left + _Margin, Bounds.Top, Bounds.Width - 2*_Margin, Bounds.Height);
           
+            using (sfLeft)
+            using (sfRight)
             using (Font thisFont = GetFont())
             using (Brush textBrush = new SolidBrush(_HeaderTextColor))
             {
