@@ -575,7 +575,8 @@ namespace Refactor_Extractions
 				return;
 			SourceRange newRange = identifierToBind.Range;
 			CodeRush.LinkedIdentifiers.BreakAllLinksInRange(doc, range);
-			linkList.Add(newRange);
+			if (linkList != null)
+				linkList.Add(newRange);
 		}
 		private IndexerExpression GetIndexerExpression(Expression target)
 		{
@@ -948,6 +949,8 @@ namespace Refactor_Extractions
 						insertionPoint = new CodeInsertionPoint(pickerLocation.BottomElement);
 				}
 			}
+			if (insertionPoint == null || insertionPoint.Point.IsEmpty)
+				return;
 			Apply(textDocument, target, scope, insertionPoint, identicalExpressions, variableName, newCode);
 		}
 
@@ -979,6 +982,8 @@ namespace Refactor_Extractions
 					Log.SendException(ex);
 				}
 			}
+			if (typeRef == null)
+				typeRef = new TypeReferenceExpression("object");
 				
 			string variableName = GetVariableName(target);
 			string newCode = GetVariableCodeString(variableName, typeRef, text);
