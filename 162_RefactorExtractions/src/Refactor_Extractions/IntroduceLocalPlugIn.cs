@@ -600,7 +600,7 @@ namespace Refactor_Extractions {
 				return false;
 			if( !entry.FromIDE )
 				return false;
-			if( entry.Operation != ClipboardOperation.Copy )
+			if( entry.Operation != ClipboardOperation.Cut )
 				return false;
 			if( !entry.HasAnchor && !entry.HasDocument )
 				return false;
@@ -724,7 +724,7 @@ namespace Refactor_Extractions {
 			// to the start of the statement that contains the expression. A declaration placed
 			// later would come after the first use of the new variable. The cast assumes the
 			// target is a member with a delimited block.
-			btpLocal.ConstraintRange = new SourceRange( ( ( DelimiterCapableBlock )( Member )target ).BlockCodeRange.Start, container.Range.Start );
+			btpLocal.ConstraintRange = new SourceRange( ( ( DelimiterCapableBlock )( Member )target ).BlockCodeRange.Start, ( container ?? _ActiveExpression ).Range.Start );
 			// The picker starts at the container. It falls back to the active expression when no
 			// container exists.
 			btpLocal.Start( textView, ( container == null ) ? _ActiveExpression : container );
