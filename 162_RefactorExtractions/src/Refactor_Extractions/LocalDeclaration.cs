@@ -289,7 +289,7 @@ namespace Refactor_Extractions
         {
             get
             {
-                BaseVariable var = AsVariable;
+                BaseVariable var = AsBaseVariable;
                 if (var == null)
                     return SourceRange.Empty;
                 return var.NameRange;
