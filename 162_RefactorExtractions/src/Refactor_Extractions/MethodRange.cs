@@ -195,7 +195,7 @@ namespace Refactor_Extractions {
 					declaration.LocalReferences.Add(reference);
 					_LocalReferences.Add(reference);
 					if (checkNamespaces)
-						AddUsedNamespace(declaration.Element);
+						AddUsedNamespace(element);
 				}
 
 			}
