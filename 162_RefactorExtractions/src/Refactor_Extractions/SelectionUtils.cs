@@ -131,9 +131,9 @@ namespace Refactor_Extractions
                 else
                 {
                     int endingLine = selectionRange.End.Line - lineOffset;
-                    // Example: lineOffset 1 and columnsOffset 2 on a line 10 long give column 8 on
+                    // Example: lineOffset 1 and columnsOffset 2 on a line 10 long give column 9 on
                     // the previous line.
-                    return new SourcePoint(endingLine, atd.GetLineLength(endingLine) - columnsOffset);
+                    return new SourcePoint(endingLine, atd.GetLineLength(endingLine) + 1 - columnsOffset);
                     
                 }
             }
