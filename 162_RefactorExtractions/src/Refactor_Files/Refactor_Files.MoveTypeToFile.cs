@@ -499,7 +499,7 @@ public class MoveTypeToFilePlugIn : StandardPlugIn
                     if (count == templateModifier2.Parameters.Count && count == 1)
                     {
                         LanguageElement parameter = templateModifier2.Parameters[0];
-                        if (parameter.Name == parameter.Name)
+                        if (parameter.Name == templateModifier.Parameters[0].Name)
                         {
                             SourceRange fullBlockCutRange2 = templateModifier2.GetFullBlockCutRange();
                             _TypeRanges.Add(fullBlockCutRange2);
@@ -526,15 +526,15 @@ public class MoveTypeToFilePlugIn : StandardPlugIn
             {
                 string text2 = string.Empty;
                 XmlDocComment docComment = ((CodeElement)type).DocComment;
-                if (docComment != null)
+                if (docComment != null && !fullBlockCutRange3.Contains(docComment.Range))
                 {
                     text2 = CodeRush.Language.GenerateElement(docComment.Clone() as XmlDocComment);
                 }
                 if (!string.IsNullOrEmpty(text2))
                 {
-                    if (CodeRush.StrUtil.EndsWithLineTerminator(text2))
+                    if (!CodeRush.StrUtil.EndsWithLineTerminator(text2))
                     {
-                        text2 = text2 + docComment + "\r\n";
+                        text2 = text2 + "\r\n";
                     }
                     text = text2 + text;
                 }
