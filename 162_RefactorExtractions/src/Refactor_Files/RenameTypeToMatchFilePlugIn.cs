@@ -107,11 +107,11 @@ namespace Refactor_Files
             if (!CodeRush.Content.IsAvailable(this.rpRenameType.ProviderName, activeType, false))
                 return RefactoringAvailability.None;
 
-            // For a file "Foo`1.cs" this gives "Foo`1", which no type can be named, so the lookup
-            // below does not hide the offer.
+            // For a file "Foo`1.cs" this gives "Foo`1"; the lookup below uses the plain name
+            // "Foo", which the type would be renamed to.
             string newTypeName = TypeUtils.GetBaseFileNameOfType(typeElement);
             // A type that already carries the file's name would clash with the renamed one.
-            if (CodeRush.Source.FindType(newTypeName, ea.Element) != null)
+            if (CodeRush.Source.FindType(RemoveGenericPart(newTypeName), ea.Element) != null)
                 return RefactoringAvailability.None;
 
             // refactoring should not be shown for the type named as a file name part of generic expression, for example ImageList<ImageListItem
