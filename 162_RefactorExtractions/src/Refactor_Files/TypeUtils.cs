@@ -103,9 +103,10 @@ namespace Refactor_Files
 
             // file cannot be renamed if a new file name conflicts with a file name in the project
             ProjectElement project = typeDeclaration.Project as ProjectElement;
-            // Uses the type's current name as the intended file name, which matches
-            // GetSuggestedFileName only for non-generic, unbracketed names.
-            if (FileExistsInProject(project, typeDeclaration.Name))
+            // Uses the suggested file name as the intended file name.
+            ITypeElement typeElement = typeDeclaration as ITypeElement;
+            string suggestedFileName = typeElement != null ? GetSuggestedFileName(typeElement) : typeDeclaration.Name;
+            if (FileExistsInProject(project, suggestedFileName))
                 return false;
 
             return true;
