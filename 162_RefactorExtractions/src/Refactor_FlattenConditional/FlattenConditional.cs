@@ -311,6 +311,9 @@ namespace Refactor_FlattenConditional
 
 			if (_ReplaceConditional != null)
 				_ReplaceConditional.DoHidePreview(ea);
+
+			if (_ReverseConditional != null)
+				_ReverseConditional.DoHidePreview(ea);
 		}
 		#endregion
 
