@@ -416,7 +416,7 @@ namespace Refactor_Formatting
                 Statement statement = node as Statement;
                 if (statement != null && statement.CommentCount > 0)
                 {
-                    // Removing at i moves the next comment into slot i and skips it; with
+                    // Removing at i moves the next comment into slot i, so i steps back; with
                     // MultiLine support, the re-added copy also lands in the list and is looked at
                     // again, but it is no longer single-line.
                     for (int i = 0; i < statement.CommentCount; i++)
@@ -446,6 +446,7 @@ namespace Refactor_Formatting
                             }
                             else
                                 statement.Comments.RemoveAt(i);
+                            i--;
                         }
                     }
                 }
