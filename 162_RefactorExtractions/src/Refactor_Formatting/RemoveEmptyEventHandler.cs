@@ -205,12 +205,16 @@ namespace Refactor_Formatting
             }
 
             // The raw block text is tried first. Whitespace, or nothing at all, between the braces
-            // is empty without looking at nodes. The text is read from the active document, so the
-            // method's range must belong to it.
-            string body = TextDocument.GetText(bodyRange);
-            if (CodeRush.StrUtil.IsNullOrEmpty(body.Trim()))
+            // is empty without looking at nodes. The text is read from the method's own document,
+            // and only when that document is open.
+            TextDocument bodyDocument = method.Document as TextDocument;
+            if (bodyDocument != null)
             {
-                return true;
+                string body = bodyDocument.GetText(bodyRange);
+                if (CodeRush.StrUtil.IsNullOrEmpty(body.Trim()))
+                {
+                    return true;
+                }
             }
 
             return MethodBodyIsEmpty(method.Nodes);
@@ -819,7 +823,7 @@ namespace Refactor_Formatting
                 return string.Empty;
             }
 
-            // docPath is not used in the search below.
+            // docPath selects the code-behind that belongs to this markup document.
             string docPath = document.FullName;
             ProjectElement project = CodeRush.Source.ActiveProject;
             if (project == null)
@@ -834,15 +838,16 @@ namespace Refactor_Formatting
 
             // Returns the first project file whose name, minus its last extension, ends with
             // ".aspx", while the full name does not, as in "Page.aspx.cs" or "Page.aspx.vb".
-            // Project file order decides which one is picked. The document passed in only supplies
-            // the project. The length test rules out a name with no extension.
+            // The file's path minus its last extension must equal the document's full path. The
+            // length test rules out a name with no extension.
             foreach (SourceFile file in project.AllFiles)
             {
                 string supposedCodeBehindFilePath = file.Name;
                 string currentFileName = System.IO.Path.GetFileName(supposedCodeBehindFilePath);
                 string supposedFileName = System.IO.Path.GetFileNameWithoutExtension(supposedCodeBehindFilePath);
                 if(!currentFileName.EndsWith(STR_Aspx) && supposedFileName.EndsWith(STR_Aspx)
-                    && supposedFileName.Length < currentFileName.Length)
+                    && supposedFileName.Length < currentFileName.Length
+                    && string.Compare(System.IO.Path.ChangeExtension(supposedCodeBehindFilePath, null), docPath, StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     return supposedCodeBehindFilePath;
                 }
@@ -1584,9 +1589,8 @@ namespace Refactor_Formatting
         }
 
         /// <summary>
-        /// The active document is stored for the whole apply. MethodBodyIsEmpty and
-        /// RemoveEventHandler read it through the TextDocument property rather than taking a
-        /// parameter.
+        /// The active document is stored for the whole apply. RemoveEventHandler reads it
+        /// through the TextDocument property rather than taking a parameter.
         /// </summary>
         private void rpRemoveHandler_Apply(object sender, DevExpress.Refactor.Core.ApplyRefactoringEventArgs ea)
         {
