@@ -287,7 +287,7 @@ namespace Refactor_Formatting {
 					TogglePropertyAccessor(ea.TextDocument, propertyAccessors[1], operation, accessorList, onTheSameLine);
 					// Formatting runs while the rule changer is still active, so the temporary
 					// accessor rules apply to this reformat only.
-					ea.TextDocument.Format(activeProperty.Range);
+					ea.TextDocument.Format(propertyRange);
 				}
 			}
 			finally {
