@@ -127,7 +127,7 @@ namespace Refactor_Initializers {
             // construction; the member values are emitted separately as assignments.
             clone.ObjectInitializer = null;
             LanguageElement parent = active.Parent;
-            if(CodeRush.CodeStyle.UseImplicitVariable) {
+            if(CodeRush.CodeStyle.UseImplicitVariable && !tempVarIsNeeded && !(parent is Assignment)) {
                 statement = CreateImplicitVariable(varName, clone);
             }
             else if(tempVarIsNeeded || (parent is InitializedVariable && !(parent is ImplicitVariable) && !(parent is LetExpression))) {
