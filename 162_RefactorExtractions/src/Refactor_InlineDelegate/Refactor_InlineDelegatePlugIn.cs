@@ -573,7 +573,7 @@ namespace Refactor_InlineDelegate
 			for(int argsIndex = 0 ; argsIndex < args.Count ; ++argsIndex)
 			{
 				LanguageElement arg=args[argsIndex] as LanguageElement;
-				if(delegateReference.IsParentedBy(arg))
+				if(delegateReference == arg || delegateReference.IsParentedBy(arg))
 				{
 					matchedParameterIndex = argsIndex;
 					break;
@@ -610,10 +610,9 @@ namespace Refactor_InlineDelegate
 				this._MethodRemoveRange = delegateMethod.Range;
 			else
 				this._MethodRemoveRange = SourceRange.Empty;
-			// In preview, strikethrough is only drawn for the method when it lives in the same
-			// file as the reference, judged by file name. Apply still removes it from its own
-			// range.
-			if(prepareForPreview && !this.FileNodesAreEqual(delegateMethod.FileNode , element.FileNode))
+			// The method is only struck through or removed when it lives in the same file as the
+			// reference, judged by file name.
+			if(!this.FileNodesAreEqual(delegateMethod.FileNode , element.FileNode))
 				this._MethodRemoveRange = SourceRange.Empty;
 				
 		}
