@@ -584,7 +584,7 @@ namespace Refactor_InlineMethod
       else
       {
         if (referenceQualifier is ThisReferenceExpression)
-          LanguageElement.ReplaceChildElement(referenceQualifier, methodReferenceQualifier);
+          LanguageElement.ReplaceChildElement(referenceQualifier, methodReferenceQualifier.Clone() as Expression);
       }
     }
 
@@ -630,8 +630,8 @@ namespace Refactor_InlineMethod
         {
           foreach (LanguageElement reference in references)
           {
-                    LanguageElement typeArgument = methodInvocationTypeArguments[i];
-                    // The same type argument element is used for every reference to its type
+                    LanguageElement typeArgument = methodInvocationTypeArguments[i].Clone() as LanguageElement;
+                    // A copy of the type argument element is used for each reference to its type
                     // parameter.
                     LanguageElement.ReplaceChildElement(reference, typeArgument);
             
@@ -859,7 +859,9 @@ namespace Refactor_InlineMethod
           if (paramRefList == null || paramRefList.Count == 0)
             continue;
 
-          Expression correspondingArgument = GetCorrespondingArgument(arguments, i);
+          Expression correspondingArgument = GetCorrespondingArgument(arguments, i) ?? targetMethodParameter.DefaultValueExpression;
+          if (correspondingArgument == null)
+            continue;
           ArgumentDirectionExpression directedArgument = correspondingArgument as ArgumentDirectionExpression;
           Expression argumentExpression = directedArgument == null ? correspondingArgument : directedArgument.Expression;
 
@@ -923,10 +925,10 @@ namespace Refactor_InlineMethod
 
     void ReplaceReferencesToExpression(LanguageElementCollection references, Expression expression)
     {
-      // The same expression instance is passed for every reference.
+      // A copy of the expression is passed for each reference.
       foreach (LanguageElement reference in references)
       {
-        ReplaceElement(reference, expression);
+        ReplaceElement(reference, expression.Clone() as Expression);
       }
     }
     #endregion
