@@ -690,6 +690,8 @@ namespace Refactor_InlineResult {
 		private void SaveFirstAssignmentRange(LanguageElement assignment) {
 			if (assignment == null)
 				return;
+			if (_FirstAssignmentRange != SourceRange.Empty)
+				_FirstAssignmentRange.RemoveBinding();
 			_FirstAssignmentRange = assignment.Range;
 			TextDocument textDocument = CodeRush.Documents.ActiveTextDocument;
 			if (textDocument == null)
@@ -1049,6 +1051,8 @@ namespace Refactor_InlineResult {
 				_DeclarationDeletionRange.RemoveBinding();
 				_ReturnDeletionRange.RemoveBinding();
 				_ReturnExpressionRange.RemoveBinding();
+				if (_FirstAssignmentRange != SourceRange.Empty)
+					_FirstAssignmentRange.RemoveBinding();
 			}
 		}
 
