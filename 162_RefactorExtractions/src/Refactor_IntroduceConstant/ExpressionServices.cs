@@ -112,6 +112,9 @@ namespace Refactor_IntroduceConstant
 			if (prefix == null) prefix = string.Empty;
 			bool isVerbatimString = name != null && name.Length > 0 && name[0] == '@';
 			string stringValue = ConvertVerbatimString(name);
+			// A prefix before the opening quote (L"..." or u8"..." in C++) is no part of the text.
+			if (stringValue != null && stringValue.IndexOf('\"') > 0)
+				stringValue = stringValue.Substring(stringValue.IndexOf('\"'));
 			string defaultConstName = GetDefaultConstantName();
 			string result1 = FormatName(prefix, defaultConstName);
 			if (stringValue == null || stringValue.Length < 2)
@@ -267,7 +270,7 @@ namespace Refactor_IntroduceConstant
 					result += c.ToString();
 			}
 			// A suffix longer than the length limit is truncated to that limit.
-			if (result.Length > Options.MaxConstantNameLength)
+			if (Options.MaxConstantNameLength > 0 && result.Length > Options.MaxConstantNameLength)
 				result = result.Substring(0, Options.MaxConstantNameLength);
 			return result;
 		}
@@ -276,11 +279,11 @@ namespace Refactor_IntroduceConstant
 			string suffix)
 		{
 			string formattedSuffix = TestSuffix(suffix);
-			if (formattedSuffix.Length != 0)
+			if (!string.IsNullOrEmpty(formattedSuffix))
 				return string.Format("{0}_{1}",
 					FormatName(prefix, name), formattedSuffix);
 			else
-				return string.Format("{0}_{1}", prefix, name);
+				return FormatName(prefix, name);
 		}
 
 		private string GetSuggestedNameByParent(LanguageElement parent)
