@@ -542,7 +542,7 @@ namespace Refactor_IntroduceConstant
             if (!CodeRush.Language.SupportsConstantDeclarations)
                 return RefactoringAvailability.Unavailable;
 
-            bool isString = false;
+            bool isString = (active is PrimitiveExpression) && (active as PrimitiveExpression).PrimitiveType == PrimitiveType.String;
 
             // In C++ projects without native compile options, string literals are not offered for
             // the Usial kind.
@@ -860,9 +860,9 @@ namespace Refactor_IntroduceConstant
             LanguageElement node = CodeRush.Source.ActiveSourceFile;
             if (node == null)
                 return name;
-            // For a plain source file this cast is null and dereferencing it throws. This relies
-            // on ActiveSourceFile being an IAspSourceFile here.
-            if ((node as IAspSourceFile).Code != null)
+            // For an ASP source file, the embedded code node is searched instead of the file
+            // itself.
+            if (node is IAspSourceFile && (node as IAspSourceFile).Code != null)
                 node = (node as IAspSourceFile).Code;
             LanguageElementCollection defineDirectives = CodeRush.Refactoring.FindAllDefineDirectives(node);
             if (defineDirectives == null || defineDirectives.Count < 1)
@@ -1745,6 +1745,8 @@ namespace Refactor_IntroduceConstant
 
         void RemoveRangeBindings(ArrayList ranges)
         {
+            if (_ActiveElement != null && _ActiveElementRange.IsBoundToCode)
+                _ActiveElementRange.RemoveBinding();
             if (ranges == null || ranges.Count == 0)
                 return;
             for (int i = 0; i < ranges.Count; i++)
