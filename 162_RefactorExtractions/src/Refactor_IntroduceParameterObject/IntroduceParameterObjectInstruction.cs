@@ -238,6 +238,8 @@ namespace Refactor_IntroduceParameterObject
             LanguageElement newMethodCall = BuildNewMethodCall(methodCall);
             ExpressionCollection methodCallArguments = GetMethodCallArguments(methodCall);
             bool parameterArgumentAdded = false;
+            LanguageElement rootCall = null;
+            LanguageElement newCall = null;
             for (int i = 0; i < methodCallArguments.Count; i++)
             {
                 Expression argument = methodCallArguments[i];
@@ -278,20 +280,24 @@ namespace Refactor_IntroduceParameterObject
                         // expression.
                         if(methodCall.IsDetailNode && methodCall.Parent != null)
                         {
-                            LanguageElement rootCall = (methodCall.Parent.Clone() as LanguageElement);
-                            LanguageElement newCall = rootCall.FindChildByName(methodCall.Name, true);
-                            if (newCall != null)
+                            LanguageElement clonedRoot = (methodCall.Parent.Clone() as LanguageElement);
+                            LanguageElement clonedCall = clonedRoot.FindChildByName(methodCall.Name, true);
+                            if (clonedCall != null)
                             {
-                                AddArgumentToNewMethodCall(newMethodCall, newArg);
-                                LanguageElement.ReplaceChildElement(newCall, newMethodCall);
+                                rootCall = clonedRoot;
+                                newCall = clonedCall;
                                 replaceRange = methodCall.Parent.Range;
-                                return rootCall;
                             }
                         }
                             
                     }
                     AddArgumentToNewMethodCall(newMethodCall, newArg);
                 }
+            }
+            if (rootCall != null)
+            {
+                LanguageElement.ReplaceChildElement(newCall, newMethodCall);
+                return rootCall;
             }
             return newMethodCall;
         }
@@ -439,7 +445,7 @@ namespace Refactor_IntroduceParameterObject
                             for (int j = 0; j < method.ParameterCount; j++)
                             {
                                 if (method.Parameters[j].Name != paramName) continue;
-                                index = j;
+                                index = Array.IndexOf(paramIndexes, j);
                                 break;
                             }
                             if (index >= 0)
