@@ -429,10 +429,10 @@ namespace Refactor_IntroduceUsing
 
                     if (usingStatement.LevelsDeep == parent.LevelsDeep)
                     {
-                        // The recursion starts from the ancestor, not from the candidate, so a
+                        // The recursion starts from the ancestor, not from the active using, so a
                         // candidate beside or around an outer using is accepted only when the
-                        // active using is reachable from that ancestor.
-                        if (IsAppropriateUsingStatement(usingsList, parent as UsingStatement, activeUsing))
+                        // candidate itself is reachable from that ancestor.
+                        if (IsAppropriateUsingStatement(usingsList, parent as UsingStatement, usingStatement))
                         {
                             return true;
                         }
