@@ -400,7 +400,11 @@ namespace Refactor_IntroduceUsing
             string result = string.Empty;
 
             List<UsingStatement> newUsingList = GetNewUsingStatements(activeUsing, scopes);
-            if (newUsingList == null) return;
+            if (newUsingList == null)
+            {
+                usingStart.RemoveAllBindings();
+                return;
+            }
 
 
             foreach (UsingStatement newUsing in newUsingList)
@@ -410,6 +414,7 @@ namespace Refactor_IntroduceUsing
             result = TextCommands.Caret + CodeRush.StrUtil.RemoveLastLineTerminator(result);
 
             ChangeDocument(activeUsing, result, document);
+            usingStart.RemoveAllBindings();
         }
         #endregion
         #region Provider Event Handlers
