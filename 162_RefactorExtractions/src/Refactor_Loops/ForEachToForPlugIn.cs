@@ -204,8 +204,12 @@ namespace Refactor_Loops
                 // Only indexers with exactly one parameter count, because the generated code
                 // passes the single loop index.
                 if (property != null && property.IsIndexed)
-                    if (property.Parameters.Count == 1)
-                        return true;
+                    if (property.Parameters.Count == 1 && property.Parameters[0] != null && property.Parameters[0].Type != null)
+                    {
+                        ITypeElement parameterType = property.Parameters[0].Type.Resolve(ParserServices.SourceTreeResolver) as ITypeElement;
+                        if (parameterType != null && parameterType.FullName == STR_SystemInt32)
+                            return true;
+                    }
             }
             ITypeElement baseType = type.GetBaseType();
 
@@ -331,7 +335,11 @@ namespace Refactor_Loops
         {
             if (expression == null)
                 return string.Empty;
-            return GetDocumentText(expression.Range);
+            string text = GetDocumentText(expression.Range);
+            if (expression is ElementReferenceExpression || expression is QualifiedElementReference ||
+                expression is IndexerExpression || expression is ParenthesizedExpression || expression is MethodCallExpression)
+                return text;
+            return "(" + text + ")";
         }
 
         private SourceRange GetForEachCodeRange(ForEach activeForEach)
@@ -476,10 +484,15 @@ namespace Refactor_Loops
                             ITypeElement parameterType = parameter.Type.Resolve(resolver) as ITypeElement;
 
                             // The cast can be dropped only if the type has a single-parameter
-                            // indexer taking System.Int32. A null varType returns true earlier, so
-                            // no cast is needed without a declared type.
+                            // indexer taking System.Int32 and returning the loop variable's type.
+                            // A null varType returns true earlier, so no cast is needed without a
+                            // declared type.
                             if (parameterType != null && parameterType.FullName == STR_SystemInt32)
-                                return true;
+                            {
+                                ITypeElement propertyType = property.Type == null ? null : property.Type.Resolve(resolver) as ITypeElement;
+                                if (propertyType != null && propertyType.Is(varType.Resolve(resolver) as ITypeElement))
+                                    return true;
+                            }
                         }
                     }
                 }
