@@ -94,11 +94,14 @@ namespace Refactor_MakeExtensionMethod {
 			}
 		}
 		/// <summary>
-		/// Matches by suffix, so any submenu index that ends with the given text selects the first
-		/// such item in list order, not necessarily an exact match.
+		/// Prefers an exact match; otherwise any submenu index that ends with the given text selects
+		/// the first such item in list order.
 		/// </summary>
 		public MakeExtensionMethodItem this[string submenuIndex] {
 			get {
+				foreach (MakeExtensionMethodItem item in this)
+					if (item.SubmenuIndex == submenuIndex)
+						return item;
 				foreach (MakeExtensionMethodItem item in this)
 					if (item.SubmenuIndex.EndsWith(submenuIndex))
 						return item;
