@@ -178,7 +178,9 @@ namespace Refactor_MathOperations
             }
             else
             {
-                PrimitiveExpression primitiveExpression = (PrimitiveExpression)element;
+                PrimitiveExpression primitiveExpression = element as PrimitiveExpression;
+                if (primitiveExpression == null)
+                    return false;
                 typeName = CodeRush.Language.GetFullTypeName(primitiveExpression.PrimitiveType);
             }
 
@@ -414,15 +416,15 @@ namespace Refactor_MathOperations
             //  we do not have else statement so check only true expression
             else
             {
-                if (trueExpr == null)
+                if (trueExpr == null || trueExpr.AssignmentOperator != AssignmentOperatorType.Equal)
                     return false;
                 first = trueExpr.Expression;
                 second = trueExpr.LeftSide;
             }
 
-            // The kept value must be a plain reference, because without an else it is also the
+            // Without an else the kept value must be a plain reference, because it is also the
             // assignment target.
-            if (second == null || (second is ElementReferenceExpression) == false)
+            if (second == null || (!operatorIf.HasElseStatement && (second is ElementReferenceExpression) == false))
                 return false;
 
             //  check results
@@ -566,16 +568,27 @@ namespace Refactor_MathOperations
         }
 
         /// <summary>
-        /// Only the final name is compared, so a qualified reference matches any reference with the
-        /// same last name.
+        /// The names are compared and then the qualifiers, so a qualified reference matches only a
+        /// reference with the same name and the same qualifier.
         /// </summary>
         bool CompareElementReferenceExpressions(LanguageElement first, LanguageElement second)
         {
             //  references to simple variable 'v1' == 'v1' (equal)
             //  but 'a.v1' != 'v1' and 'a.v1' != 'a.v2'
-            //  so compare them without parents
-            //  ('a.v1' --> 'v1')
-            return first.Name == second.Name;
+            //  so compare names and then qualifiers
+            if (first.Name != second.Name)
+                return false;
+            ElementReferenceExpression referenceFirst = first as ElementReferenceExpression;
+            ElementReferenceExpression referenceSecond = second as ElementReferenceExpression;
+            if (referenceFirst == null || referenceSecond == null)
+                return false;
+            Expression qualifierFirst = referenceFirst.Qualifier;
+            Expression qualifierSecond = referenceSecond.Qualifier;
+            if (qualifierFirst == null || qualifierSecond == null)
+                return qualifierFirst == qualifierSecond;
+            if (qualifierFirst is ThisReferenceExpression)
+                return qualifierSecond is ThisReferenceExpression;
+            return CompareElementTypes(qualifierFirst, qualifierSecond);
         }
 
         /// <summary>
