@@ -204,7 +204,7 @@ namespace Refactor_MethodToProperty
                     setter.NameQualifier = CompleteQualifier(method.NameQualifier, propName);
                 if (setter.ParameterCount > 0)
                 {
-                    Param param = (Param)method.Parameters[0];
+                    Param param = (Param)setter.Parameters[0];
                     ArrayList references = param.References;
                     if (references != null)
                     {
@@ -216,9 +216,9 @@ namespace Refactor_MethodToProperty
                             element.Parent.ReplaceDetailNode(element, new ElementReferenceExpression(paramName, SourceRange.Empty));
                         }
                     }
-                    // The original parameter node is renamed to the property name after its uses
+                    // The parameter node is renamed to the new parameter name after its uses
                     // have been redirected.
-                    param.Name = propName;
+                    param.Name = paramName;
                 }
                 result = setter;
             } else {
