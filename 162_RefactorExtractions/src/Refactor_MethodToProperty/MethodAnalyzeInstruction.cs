@@ -157,6 +157,7 @@ namespace Refactor_MethodToProperty {
 			if (target == null || !(target is IMethodElement)) return true;
 			IMethodElement targetMethod = target as IMethodElement;
 			if (!AnalyzeMethodDeclaration(resolver, targetMethod)) return false;
+			SaveScope(targetMethod);
 
 			return true;
 		}
