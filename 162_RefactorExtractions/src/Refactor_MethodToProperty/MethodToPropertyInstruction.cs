@@ -95,7 +95,7 @@ namespace Refactor_MethodToProperty {
             PropertyAccessor accessor = prop.Setter;
             if(accessor == null)
                 accessor = prop.Getter;
-            if(accessor != null && accessor.Visibility == MemberVisibility.None) {
+            if(accessor != null && accessor.Visibility == MemberVisibility.None && !prop.VisibilityRange.IsEmpty) {
                 string visibility = string.Empty;
                 CodeRush.Language.GetVisibility(prop.Visibility, out visibility);
                 SourceRange changeRange = new SourceRange(accessor.Range.Start, accessor.Range.Start);
