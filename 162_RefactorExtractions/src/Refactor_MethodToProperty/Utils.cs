@@ -17,7 +17,7 @@ namespace Refactor_MethodToProperty {
 				stringType = type.BaseType.Name;
 			if (CodeRush.StrUtil.IsNullOrEmpty(stringType))
 				return true;
-			return string.Compare("void", type.Name, !CodeRush.Language.IsCaseSensitive) == 0;
+			return string.Compare("void", stringType, !CodeRush.Language.IsCaseSensitive) == 0;
 		}
 		static bool PropertyCanBeSupplemented(IPropertyElement prop, IMethodElement method) {
 			if (prop == null || method == null)
@@ -44,9 +44,9 @@ namespace Refactor_MethodToProperty {
 				case MemberVisibility.PrivateProtected:
 					return 1;
 				case MemberVisibility.ProtectedInternal:
-					return 2;
-				case MemberVisibility.Protected:
 					return 3;
+				case MemberVisibility.Protected:
+					return 2;
 				case MemberVisibility.Public:
 					return 4;
 				case MemberVisibility.Published:
