@@ -538,7 +538,7 @@ namespace Refactor_MoveMembers
 			SourceRange targetPoint;
 			targetPoint = GetTargetTypePoint(location, targetType);
 			// Bound so the point still marks the insertion place after the edits shift the text.
-			targetPoint.BindToCode(activeMember.Document);
+			targetPoint.BindToCode(targetType.Document);
 			IElementCollection dependencies = GetDependencies(targetType, activeMember, out namespaces);
 
 			LanguageElementCollection membersToMove = GetMembersToMove(activeMember, dependencies);
