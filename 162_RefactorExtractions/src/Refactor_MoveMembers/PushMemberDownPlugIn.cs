@@ -125,8 +125,8 @@ namespace Refactor_MoveMembers
 
         /// <summary>
         /// Rewrites private members as protected so the members pushed into the descendant can
-        /// still access them. The loop stops at the first element that is not a Member or has no
-        /// file, and any members after it are left unchanged.
+        /// still access them. Elements that are not a Member or have no file are skipped, and the
+        /// members after them are still processed.
         /// </summary>
         private void ChangeMemberVisibilities(FileChangeCollection changes, LanguageElementCollection membersToChange)
         {
@@ -137,9 +137,9 @@ namespace Refactor_MoveMembers
             {
                 Member member = obj as Member;
                 if (member == null)
-                    return;
+                    continue;
                 if (member.FileNode == null)
-                    return;
+                    continue;
                 if (member.Visibility == MemberVisibility.Private)
                 {
                     string publicText;
@@ -384,7 +384,7 @@ namespace Refactor_MoveMembers
                 return start;
 
             if (parentMemberElement.NodeCount == 0)
-                CodeRush.Language.GetCodeBlockStart(member, ref start);
+                CodeRush.Language.GetCodeBlockStart(parentMemberElement, ref start);
             else
                 start = ((LanguageElement)parentMemberElement.Nodes[0]).Range.Start;
 
@@ -585,7 +585,7 @@ namespace Refactor_MoveMembers
             SourceRange sourceRange = GetTargetTypePoint(location, targetType);
             // The insertion range is bound to the code so that it still points at the inserted
             // members after the edits, for MakeTargetTypeVisible.
-            sourceRange.BindToCode(activeMember.Document);
+            sourceRange.BindToCode(targetType.Document);
 
             // Get the active member's dependencies.
             List<string> namespaces;
