@@ -109,9 +109,8 @@ namespace Refactor_MoveMethod {
 		void ConvertMethodParameters(Method method, MethodPrototype prototype) {
 			if (method == null || prototype == null)
 				return;
-			// Parameters are paired by index. FindMethodPrototype matches ordinary methods on
-			// parameter count, but the operator branch does not, so a shorter method parameter
-			// list would throw here.
+			// Parameters are paired by index; FindMethodPrototype matches methods and operators on
+			// parameter count.
 			for (int i = 0; i < prototype.ParameterCount; i++) {
 				Param param = prototype.Parameters[i] as Param;
 				// Default values live only on the header prototype in C++, so they are copied onto
@@ -124,17 +123,34 @@ namespace Refactor_MoveMethod {
 		MethodPrototype FindMethodPrototype(TypeDeclaration typeDeclaration, Method method) {
 			if (typeDeclaration == null || method == null)
 				return null;
+			// An overload whose parameter types are written as in the definition wins; else the first
+			// of that name and parameter count (types may be written otherwise in the header).
+			MethodPrototype sameCount = null;
 			foreach (Member member in typeDeclaration.AllMembers) {
 				MethodPrototype prototype = member as MethodPrototype;
 				if (prototype == null) continue;
-				if (prototype.Name == method.Name && method.ParameterCount == prototype.ParameterCount)
-					return prototype;
-				// Operators are matched by name alone, so an overloaded operator resolves to the
-				// first prototype found.
-				if (method.IsClassOperator && prototype.Name == ("operator " + method.Name))
+				if (prototype.Name == method.Name && method.ParameterCount == prototype.ParameterCount) {
+					if (ParameterTypesMatch(method, prototype))
+						return prototype;
+					if (sameCount == null)
+						sameCount = prototype;
+				}
+				// Operators are matched by name and parameter count.
+				if (method.IsClassOperator && prototype.Name == ("operator " + method.Name) && method.ParameterCount == prototype.ParameterCount)
 					return prototype;
 			}
-			return null;
+			return sameCount;
+		}
+		private bool ParameterTypesMatch(Method method, MethodPrototype prototype) {
+			for (int i = 0; i < prototype.ParameterCount; i++) {
+				Param methodParam = method.Parameters[i] as Param;
+				Param prototypeParam = prototype.Parameters[i] as Param;
+				if (methodParam == null || prototypeParam == null)
+					continue;
+				if (methodParam.MemberType != prototypeParam.MemberType)
+					return false;
+			}
+			return true;
 		}
 		TypeDeclaration GetTypeDeclaration(Method method) {
 			if (method == null)
@@ -179,10 +195,11 @@ namespace Refactor_MoveMethod {
 				Log.SendErrorWithStackTrace("Can't find method's prototype in type declaration.");
 				return;
 			}
-			// Virtual and explicit are declared only on the prototype in C++, so they are carried
-			// over or the inlined method would lose them.
+			// Virtual, explicit and static are declared only on the prototype in C++, so they are
+			// carried over or the inlined method would lose them.
 			method.IsVirtual = prototype.IsVirtual;
 			method.IsExplicit = prototype.IsExplicit;
+			method.IsStatic = prototype.IsStatic;
 			ReplacePrototypeWithMethod(prototype, method, methodRange);
 		}
 		void ReplacePrototypeWithMethodInFile(MethodPrototype prototype, Method method, SourceRange methodRange) {
