@@ -324,7 +324,7 @@ namespace Refactor_MoveMethod
         clone.IsClassOperator = false;
       }
 
-      if (clone.MethodType == MethodTypeEnum.Constructor && clone.NodeCount == 0)
+      if (clone.MethodType == MethodTypeEnum.Function && clone.NodeCount == 0)
       {
         Return declaration = new Return(DevExpress.CodeRush.StructuralParser.CodeAnalysis.DefaultValueGenerator.GetDefaultInitializerForType(clone.MemberTypeReference));
         clone.AddNode(declaration);
