@@ -372,6 +372,8 @@ namespace Refactor_NameAnonymousMethod
                 iteration++;
             }
 
+            if (classMethodName == methodName)
+                result = methodName;
             return result;
         }
 
