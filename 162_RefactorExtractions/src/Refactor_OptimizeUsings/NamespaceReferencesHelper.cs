@@ -921,6 +921,8 @@ namespace Refactor_OptimizeUsings
 				// For each element, this picks another element with the same name that has not
 				// been reported yet, so when names repeat, all but one of that name end up in the
 				// result.
+				if (result.Contains(element))
+					continue;
 				IElement reference = presentNamespaceReferences.FirstOrDefault(x => x != element && !result.Contains(x) && x.Name == element.Name);
 				if(reference != null)
 					result.Add(reference);
