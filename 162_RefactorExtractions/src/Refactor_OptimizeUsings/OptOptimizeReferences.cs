@@ -402,11 +402,11 @@ namespace Refactor_OptimizeUsings
                 rbLengthSorting.Checked = options.SortMode == NamespaceReferencesSortMode.ByLength;
                 chkPlaceReferences.Checked = options.UseCodeStyleToMove;
                 chkSortSystemReferences.Checked = options.SortSystemReferences;
-                // The handlers are muted by the guard, so this enable state must be set here
-                // directly; the list box's enable state is not set here and is refreshed by the
-                // parameterless UpdateControls in RestoreDefaults.
+                // The handlers are muted by the guard, so these enable states must be set here
+                // directly.
                 chkSortSystemReferences.Enabled = !rbNotSort.Checked;
                 chkKeepReferences.Checked = options.KeepReferencesList;
+                txtReferencesToLeave.Enabled = chkKeepReferences.Checked;
                 txtReferencesToLeave.Lines = options.ReferencesToLeaveList.ToArray();
             }
             finally
