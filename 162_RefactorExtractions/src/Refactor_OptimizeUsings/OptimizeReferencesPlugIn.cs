@@ -61,10 +61,13 @@ namespace Refactor_OptimizeUsings
         public override void InitializePlugIn()
         {
             base.InitializePlugIn();
+            EventNexus.SolutionParsed -= new EventHandler(EventNexus_SolutionParsed);
+            EventNexus.SolutionParsed += new EventHandler(EventNexus_SolutionParsed);
         }
 
         public override void FinalizePlugIn()
         {
+            EventNexus.SolutionParsed -= new EventHandler(EventNexus_SolutionParsed);
             base.FinalizePlugIn();
         }
 
