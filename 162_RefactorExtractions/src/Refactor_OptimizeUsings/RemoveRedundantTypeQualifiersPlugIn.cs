@@ -409,9 +409,10 @@ namespace Refactor_OptimizeUsings
             }
             finally
             {
-                // Clearing fields after each apply stops the namespace name from leaking into a
-                // later availability check or apply.
-                ClearFields();
+                // Clearing fields after each direct apply, or when a manual review stops, keeps the
+                // namespace name from leaking into a later availability check or apply.
+                if (Options.RemoveTypeMethod != RemoveTypeMethod.Manual || removeAll)
+                    ClearFields();
             }
         }
         private CodeReplacer GetCodeReplacer(SourceRange[] ranges)
@@ -481,6 +482,7 @@ namespace Refactor_OptimizeUsings
         private void crRemoveTypeQualifier_Stopped(object sender, EventArgs e)
         {
             DeclareNamespaceReference();
+            ClearFields();
         }
         #endregion
 
