@@ -175,9 +175,10 @@ namespace Refactor_Parallel
             LanguageElement initializer = GetInitializer(activeFor);
             if (initializer == null)
                 return false;
-            if (GetDeclarationInitializer(initializer) == null)
+            IElement declaration = GetDeclarationInitializer(initializer);
+            if (declaration == null)
                 return false;
-            if (!IsValidLoopParameters(activeFor, initializer))
+            if (!IsValidLoopParameters(activeFor, declaration))
                 return false;
             List<LoopKeyword> keywords = FindLoopKeywords(activeFor);
             if (IsKeyword(keywords, LoopKeyword.Return))
