@@ -772,8 +772,11 @@ namespace Refactor_Parallel
                 return;
             // Builds the Begin/End references by renaming inside the full signature. For example,
             // with the name "Read", "stream.Read" becomes "stream.BeginRead" and "stream.EndRead".
-            string beginMethodSignature = fullSignature.Replace(methodName, STR_Begin + methodName);
-            string endMethodSignature = fullSignature.Replace(methodName, STR_End + methodName);
+            int nameIndex = fullSignature.LastIndexOf(methodName, StringComparison.Ordinal);
+            if (nameIndex < 0)
+                return;
+            string beginMethodSignature = fullSignature.Insert(nameIndex, STR_Begin);
+            string endMethodSignature = fullSignature.Insert(nameIndex, STR_End);
             beginMethodCall = ElementBuilder.BuildElementReference(beginMethodSignature);
             endMethodCall = ElementBuilder.BuildElementReference(endMethodSignature);
             // Visual Basic needs AddressOf to pass a method as a delegate. C# can use the bare
