@@ -204,9 +204,9 @@ namespace Refactor_Parallel
                 if (methodElement == null)
                     return false;
 
-                // A bare method reference is only offered for public methods in this mode; other
+                // A bare method reference is only offered for void methods in this mode; other
                 // members are refused.
-                if (_MethodAsParameterType == MethodAsParameterType.UseMethodReference && methodElement.MethodType != MethodTypeEnum.Public)
+                if (_MethodAsParameterType == MethodAsParameterType.UseMethodReference && methodElement.MethodType != MethodTypeEnum.Void)
                     return false;
             }
 
