@@ -64,9 +64,9 @@ namespace Refactor_Parallel
       else
         nodes = element.Nodes;
 
-      // The count comes from the element, not from the chosen list, so an element with arguments
-      // but no child nodes returns false here.
-      int count = element.NodeCount;
+      // The count comes from the chosen list, so an element with arguments but no child nodes is
+      // still checked.
+      int count = nodes == null ? 0 : nodes.Count;
       if (nodes == null || count == 0)
         return false;
       
@@ -324,7 +324,6 @@ namespace Refactor_Parallel
       // Add await
       if (returnStat.FindChildByElementType(LanguageElementType.AwaitExpression) != null)
       {
-        returnStat.SourceExpression = null;
         lambdaExpr.IsAsynchronous = true;
       }
 
