@@ -1283,6 +1283,8 @@ namespace Refactor_Parameters
         }
         void EventNexus_UndoActionExecuting(UndoRedoActionExecutingEventArgs ea)
         {
+            if (_RollingBackUndoStack)
+                return;
             // Undo is cancelled during the inline session; the plug-in does its own rollback to
             // the marker and then abandons the refactoring.
             ea.Cancel = true;
