@@ -103,19 +103,19 @@ namespace Refactor_PromoteToGeneric
 		}
 
 		/// <summary>
-		/// The "index &gt; _Index" check lets index == Count through, which reads an unused slot
-		/// and returns null or 0.
+		/// The "index &gt;= _Index" check rejects index == Count, so unused slots are never
+		/// read.
 		/// </summary>
 		public string GetName(int index)
 		{
-			if ((index < 0) || (index > _Index))
+			if ((index < 0) || (index >= _Index))
 				return string.Empty;
 			return _Strings[index];
 		}
 
 		public int GetCount(int index)
 		{
-			if ((index < 0) || (index > _Index))
+			if ((index < 0) || (index >= _Index))
 				return INT_InvalidIndex;
 			return _Count[index];
 		}
