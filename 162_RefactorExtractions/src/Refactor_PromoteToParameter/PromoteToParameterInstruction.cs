@@ -43,7 +43,7 @@ namespace Refactor_PromoteToParameter
             this.Initialize();
             // The optional variant leaves callers alone, as the default value covers calls that
             // pass no argument.
-            this.ProcessReferences = (refactoringType != RefactoringType.OptionalParam);
+            this.ProcessReferences = replaceReferences && (refactoringType != RefactoringType.OptionalParam);
         }
 
         #endregion .ctor
