@@ -221,7 +221,7 @@ namespace Refactor_Properties {
 			}
 			// All file edits are grouped under one undo unit. The finally block closes it even
 			// when a step throws.
-			var action = CodeRush.TextBuffers.NewMultiFileCompoundAction(RemoveEmptyEventHandler.Name, true);
+			var action = CodeRush.TextBuffers.NewMultiFileCompoundAction(DevExpress.Refactor.Core.UI.RemoveSetter.Name, true);
 			try {
 				_ChangeCollection = new FileChangeCollection();
 				SetupSetterReplacer(property, setter);
