@@ -417,7 +417,7 @@ namespace Refactor_PropertyToMethod
                 setterMethodName = DeclarationsHelper.GetMethodName(property, _Options.SetterMethodPrefix);
                 if (key != null && key.ToLanguageElement() is Property)
                 {
-                    setterMethodName = DeclarationsHelper.GetMethodName(property, _Options.SetterMethodPrefix);
+                    setterMethodName = DeclarationsHelper.GetMethodName(key, _Options.SetterMethodPrefix);
                 }
             }
             // The untagged name is cached. Tagging happens only after saving, so a cached name is
@@ -458,7 +458,6 @@ namespace Refactor_PropertyToMethod
             Method method = new Method(type, name);
             SetGetterMethodParameters(property, method);
             string documentation = GetSupportElementsCode(property);
-            AddSupportElements(method, property);
             AddImplements(resolver, property, name, method, false);
             return documentation + CodeRush.Language.GenerateElement(method);
         }
@@ -891,6 +890,8 @@ namespace Refactor_PropertyToMethod
             {
                 case AssignmentOperatorType.AddAssign:
                     return BinaryOperatorType.Add;
+                case AssignmentOperatorType.SubtractAssign:
+                    return BinaryOperatorType.Subtract;
                 case AssignmentOperatorType.Assign:
                     return BinaryOperatorType.None;
                 case AssignmentOperatorType.DivideAssign:
@@ -1026,6 +1027,17 @@ namespace Refactor_PropertyToMethod
             return new Return(assignment.Expression.Clone() as Expression);
         }
 
+        private bool IsInsideGetter(Property declaration, LanguageElement reference)
+        {
+            if (declaration == null || declaration.Getter == null || reference == null)
+                return false;
+            if (declaration.FileNode == null || reference.FileNode == null)
+                return false;
+            if (string.Compare(declaration.FileNode.Name, reference.FileNode.Name, true) != 0)
+                return false;
+            return declaration.Getter.Range.Contains(reference.Range);
+        }
+
         /// <summary>
         /// Builds the replacement for one reference. An assignment to the property becomes a setter
         /// call that spans from the reference to the end of the assignment. Visual Basic's "P = x"
@@ -1042,7 +1054,7 @@ namespace Refactor_PropertyToMethod
             bool referenceInsideAssignmentExpression;
             if (ReferenceIsAssigned(assignment, reference, out referenceInsideAssignmentExpression))
             {
-                if (CodeRush.Language.IsInVisualBasic(reference) && assignment is Assignment)
+                if (CodeRush.Language.IsInVisualBasic(reference) && assignment is Assignment && IsInsideGetter(declaration, reference))
                 {
                     replaceRange = assignment.Range;
 
