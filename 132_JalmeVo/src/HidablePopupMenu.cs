@@ -554,6 +554,7 @@ namespace JalmeVo
                 // item text above centre. For example, (20 - 13) / 3 = 2.
                 INT_MenuItemTextOffsetY = (int)((itemLink.Bounds.Height - textSize.Height) / 3);
             }
+            g.Dispose();
             _DimensionsAreInitialized = true;
         }
 
@@ -665,15 +666,20 @@ namespace JalmeVo
             BarItemLinkCollection links = this.ItemLinks;
             if (links == null)
                 return;
-            // Handlers are attached on each popup, so painting and highlight tracking apply only
-            // while the menu is open.
+            // Handlers are attached on each popup, once each, so painting and highlight tracking
+            // apply only while the menu is open.
+            this.SubControl.Paint -= new PaintEventHandler(PopupMenuControl_Paint);
             this.SubControl.Paint += new PaintEventHandler(PopupMenuControl_Paint);
+            this.Manager.HighlightedLinkChanged -= new HighlightedLinkChangedEventHandler(Manager_HighlightedLinkChanged);
             this.Manager.HighlightedLinkChanged += new HighlightedLinkChangedEventHandler(Manager_HighlightedLinkChanged);
             foreach (BarItemLink link in links)
             {
                 BarSubItem item = link.Item as BarSubItem;
                 if (item != null)
+                {
+                    item.Popup -= new EventHandler(SubItem_Popup);
                     item.Popup += new EventHandler(SubItem_Popup);
+                }
             }
         }
 
@@ -697,8 +703,8 @@ namespace JalmeVo
                 if (link != null && link.SubControl != null)
                 {
                     _SubMenuControl = link.SubControl;
-                    if (_SubMenuControl != null)
-                        _SubMenuControl.Paint += new PaintEventHandler(PopupSubMenuControl_Paint);
+                    _SubMenuControl.Paint -= new PaintEventHandler(PopupSubMenuControl_Paint);
+                    _SubMenuControl.Paint += new PaintEventHandler(PopupSubMenuControl_Paint);
                 }
             }
         }
@@ -709,10 +715,14 @@ namespace JalmeVo
             {
                 BarSubItem item = e.Link.Item as BarSubItem;
                 if (item != null)
+                {
+                    item.Popup -= new EventHandler(SubItem_Popup);
                     item.Popup += new EventHandler(SubItem_Popup);
+                }
             }
             if (this.SubControl != null)
-                UpdateTitles(this.SubControl.CreateGraphics(), true);
+                using (Graphics g = this.SubControl.CreateGraphics())
+                    UpdateTitles(g, true);
         }
     }
 }
