@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using DevExpress.CodeRush.Core;
 using JalmeVo;
@@ -33,6 +34,28 @@ namespace CoreTests {
 			Assert.Equal(new[] { "Inline Temp" }, executed.ToArray());
 			Assert.Equal("Inline Temp", offeredAgain[0].Name);
 			Assert.Equal("Inline Temp", SmartTagHistory.Instance.FindLastItem(offeredAgain).Name);
+			SmartTagHistory.Instance.Clear();
+		}
+
+		[Fact]
+		public void SavedSettingsComeBackOnLoad() {
+			Core.Start();
+			ISmartTagItem[] items = { new SmartTagItem("Rename"), new SmartTagItem("Inline Temp") };
+			SmartTagHistory.Instance.Track(items[1]);
+			using (DecoupledStorage storage = CodeRush.Options.GetStorage("Editor", "Smart Tag Tests"))
+				SmartTagHistory.Instance.SaveHistory(storage);
+			SmartTagHistory.Instance.Track(items[0]);
+			using (DecoupledStorage storage = CodeRush.Options.GetStorage("Editor", "Smart Tag Tests")) {
+				SmartTagHistory.Instance.LoadHistory(storage);
+				Assert.Same(items[1], SmartTagHistory.Instance.FindLastItem(items));
+				// The colour the user picked wins over one an older release stored under its old name.
+				storage.WriteColor("SmartTag", "PictureColor", Color.Red);
+				SmartTagOptions options = new SmartTagOptions();
+				options.CircleColor = Color.Green;
+				options.Save(storage);
+				options.Load(storage);
+				Assert.Equal(Color.Green.ToArgb(), options.CircleColor.ToArgb());
+			}
 			SmartTagHistory.Instance.Clear();
 		}
 	}
