@@ -255,7 +255,7 @@ namespace Refactor_DecomposeParameters {
           endPt = allArguments[nextArgIndex].Range.Start;
         } else {
           int prevArgIndex = argIndex - 1;
-          bool isPrev = Array.IndexOf(replaceArgumentIndexes, prevArgIndex) >= 0;
+          bool isPrev = Array.IndexOf(replaceArgumentIndexes, prevArgIndex) >= 0 && prevArgIndex != _ParamIndex;
           if (prevArgIndex >= 0 && !isPrev)
             startPt = allArguments[prevArgIndex].Range.End;
         }
