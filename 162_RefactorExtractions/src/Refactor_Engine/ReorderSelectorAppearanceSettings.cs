@@ -67,8 +67,8 @@ namespace Refactor_Engine {
 
         public void SaveOptions(DecoupledStorage storage) {
             UpdateAppearance(this, EventArgs.Empty);
-            ReorderSelector.Appearance = Appearance;
             Appearance.SaveTo(storage);
+            SetupPickerOptions(storage);
         }
 
         public void ResetColors() {
