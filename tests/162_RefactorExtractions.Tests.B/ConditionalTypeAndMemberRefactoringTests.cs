@@ -210,6 +210,17 @@ namespace Refactor_All.Tests
 		}
 
 		[Fact]
+		public void ExpressionSimplifier_MinimalFormOfACyclicCover_CoversEveryTermOfTheFunction()
+		{
+			// Each term is covered by two prime implicants and none by one alone.
+			Refactor_Engine.ImplicativeMatrix matrix = new Refactor_Engine.ImplicativeMatrix(
+				Refactor_Engine.BitGroupCollection.FromString("00* v 0*0 v *01 v *10 v 1*1 v 11*"),
+				Refactor_Engine.BitGroupCollection.FromString("000 v 001 v 010 v 101 v 110 v 111"));
+
+			Assert.Equal("00* v 1*1 v *10", matrix.FindMinimalFormImlicanrs().ToString());
+		}
+
+		[Fact]
 		public void UseStringFormat_IsOfferedOnAConcatenationWithAVariable_AndWritesTheFormatCall()
 		{
 			RefactoringProvider provider = Provider("Use String.Format");
