@@ -150,6 +150,14 @@ namespace Refactor_All.Tests
 		}
 
 		[Fact]
+		public void EncapsulateProperty_IsOfferedOnAFieldOfAnAbstractTypeWithAnAbstractProperty()
+		{
+			RefactoringProvider provider = Provider("Encapsulate Property");
+			Editor.Open("EncapsulateAbstract.cs", "abstract class D\n{\n  public abstract int P { get; }\n}\nclass C\n{\n  D d;\n}").SetCaret(7, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+		}
+
+		[Fact]
 		public void ExtractMethod_AppliedAtThePickersFirstTarget_MovesTheStatementsIntoAMethod()
 		{
 			RefactoringProvider provider = Provider("Extract Method");
