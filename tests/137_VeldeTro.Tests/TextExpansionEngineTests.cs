@@ -32,6 +32,19 @@ namespace CoreTests {
 		}
 
 		[Fact]
+		public void ClearingTextFieldsWithNoActiveDocumentDoesNothing() {
+			Core.Start();
+			TextExpansionEnginePlugin plugIn = new TextExpansionEnginePlugin();
+			try {
+				Assert.Null(CodeRush.Documents.ActiveTextDocument);
+				plugIn.ClearTextFieldsInActiveDocument();
+			}
+			finally {
+				plugIn.FinalizePlugIn();
+			}
+		}
+
+		[Fact]
 		public void TextCommandParametersKeepNestedCommandsWhole() {
 			Core.Start();
 			Assert.Equal(new[] { "a", "«Paste(x,y)»", "b" }, CodeRush.StrUtil.ParseCSV("a, «Paste(x,y)» ,b", true));
