@@ -75,6 +75,21 @@ namespace Refactor_All.Tests
 			// of the anonymous method (a link of the two, 116).
 			Assert.Equal("delegate int D(int x); class C { private static int NewMethod(int x) { return x + 1; } void G() { int k = 1; D e = delegate(int y) { return y + k; }; D d = NewMethod; } }", Flat(document));
 		}
+
+		[Fact]
+		public void NameAnonymousMethod_NamesTheMethodApartFromOneTheClassDeclares()
+		{
+			RefactoringProvider provider = Provider("Name Anonymous Method");
+			EditorDocument document = Editor.Open("NameAnonymousTaken.cs",
+				"delegate int D(int x);\nclass C\n{\n  void NewMethod() { }\n  void G()\n  {\n    int NewMethod = 0;\n    D d = delegate(int x) { return x + 1; };\n  }\n}");
+			document.SetCaret(8, 12);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+			CodeRush.Refactoring.ActivePicker.Accept();
+
+			Assert.Contains("private static int NewMethod1(int x) { return x + 1; }", Flat(document));
+			Assert.Contains("D d = NewMethod1;", Flat(document));
+		}
 	
 		[Fact]
 		public void BreakApartParameters_IsOfferedInAListOfThreeParametersOnOneLine_AndPutsEachOnALine()
