@@ -52,5 +52,16 @@ namespace IdeHost.Tests
 			string sourceText = header.Substring(header.IndexOf(source) + source.Length);
 			Assert.StartsWith("#include \"Counter.h\"\n\nint Counter::Next()\n{\nreturn _value + 1;\n}\n", sourceText);
 		}
+
+		/// <summary>Move Method to Source File on a constructor with an empty body defines it with no return statement.</summary>
+		[Fact]
+		public void MoveMethodToSourceFile_DefinesAnEmptyConstructorWithoutAReturn()
+		{
+			string solution = WriteCppSolution("Counter.h", "class Counter\n{\npublic:\n    Counter()\n    {\n    }\n};\n", "Counter.cpp", "#include \"Counter.h\"\n");
+
+			string output = TrimLines(Run(solution, "SmartTagExecute", "App/Counter.h:4:6", "Move Method to Source File").Replace("\r\n", "\n"));
+
+			Assert.Contains("#include \"Counter.h\"\n\nCounter::Counter()\n{\n}\n", output);
+		}
 	}
 }
