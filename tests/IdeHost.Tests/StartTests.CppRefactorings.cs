@@ -72,5 +72,17 @@ namespace IdeHost.Tests
 			Assert.Contains(header + "class Counter\n{\npublic:\n    int Next()\n    {\n        return _value + 1;\n    }\nprivate:\n    int _value;\n};\n", output);
 			Assert.DoesNotContain("Counter::Next", output);
 		}
+
+		/// <summary>Move Method to Header on the second of two overloads of one parameter count replaces that overload's declaration.</summary>
+		[Fact]
+		public void MoveMethodToHeader_ReplacesTheDeclarationOfTheOverloadMoved()
+		{
+			string solution = WriteCppSolution("Counter.cpp", "#include \"Counter.h\"\n\nint Counter::Add(int a)\n{\n    return 1;\n}\n\nint Counter::Add(double a)\n{\n    return 2;\n}\n",
+				"Counter.h", "class Counter\n{\npublic:\n    int Add(int a);\n    int Add(double a);\n};\n");
+
+			string output = Run(solution, "SmartTagExecute", "App/Counter.cpp:8:15", "Move Method to Header").Replace("\r\n", "\n");
+
+			Assert.Contains("class Counter\n{\npublic:\n    int Add(int a);\n    int Add(double a)\n    {\n        return 2;\n    }\n};\n", output);
+		}
 	}
 }
