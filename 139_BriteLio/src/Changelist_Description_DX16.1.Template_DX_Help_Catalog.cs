@@ -257,12 +257,12 @@ namespace BriteLio
 			tag.Value = "(";
 			tags.Add(tag);
 
-			// Each link takes the text from the start of the list up to the current comma, not
-			// from the previous comma. For "A,B,C" the links are "A" and "A,B", and the final link
-			// after the loop is the whole "A,B,C".
+			// Each link takes the text from the previous comma up to the current comma. For
+			// "A,B,C" the links are "A" and "B", and the final link after the loop is "C".
+			int start = 0;
 			for (int i = parameters.IndexOf(","); i >= 0; i = parameters.IndexOf(",", i + 1))
 			{
-				string parameter = parameters.Substring(0, i);
+				string parameter = parameters.Substring(start, i - start);
 				tag = new Tag("text");
 				tag.Attributes["link"] = parameter;
 				tags.Add(tag);
@@ -270,10 +270,11 @@ namespace BriteLio
 				tag = new Tag("text");
 				tag.Value = ",";
 				tags.Add(tag);
+				start = i + 1;
 			}
 
 			tag = new Tag("text");
-			tag.Attributes["link"] = parameters;
+			tag.Attributes["link"] = parameters.Substring(start);
 			tags.Add(tag);
 
 			tag = new Tag("text");
@@ -474,9 +475,8 @@ namespace BriteLio
 
 			Tag tag = new Tag("param");
 			tag.Attributes["name"] = node.Attributes["name"].Value;
-			// The param tag is filled in but never added to tags, so the caller's collection is
-			// unchanged.
 			this.XmlDocToSubTags(tag.InnerTags, node);
+			tags.Add(tag);
 		}
 		private void ProcessParamRef(TagCollection tags, XmlNode node)
 		{
