@@ -470,9 +470,7 @@ namespace DevExpress.ZenmeRix.VersionTool
                         key = Registry.CurrentUser.CreateSubKey(PathConstants.STR_CacheStorageRegistryRoot);
                     }
 
-                    WriteInstallPathToKey(key, path);
-
-                    return true;
+                    return WriteInstallPathToKey(key, path);
                 }
 
                 return false;
