@@ -463,6 +463,7 @@ namespace Refactor_Extractions
 				if (NeedToAddScript(_Target))
 				{
 					InsertAspScriptCode(type);
+					provider.Deactivate();
 					return;
 				}
 
