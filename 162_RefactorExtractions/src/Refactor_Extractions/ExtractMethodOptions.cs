@@ -41,7 +41,7 @@ namespace Refactor_Extractions {
       // A return flag variable named "shouldReturn" unless the user chooses another name.
       _ReturnFlagName = STR_DefaultVariableNameForShouldReturn;
       _SmartPasteIsEnabled = true;
-      _MaxNameLength = 10;
+      _MaxNameLength = 20;
       _NewLine = InsertNewLine.None;
       _IsStaticMethod = true;
     }
