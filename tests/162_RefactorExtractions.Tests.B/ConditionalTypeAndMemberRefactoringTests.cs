@@ -194,6 +194,19 @@ namespace Refactor_All.Tests
 		}
 
 		[Fact]
+		public void SplitConditional_OnAnOrWhoseTermIsAnAndChain_WritesTheChainOnce()
+		{
+			RefactoringProvider provider = Provider("Split Conditional");
+			EditorDocument document = Editor.Open("SplitOr.cs",
+				"class C\n{\n  int F(bool a, bool b, bool c, bool d)\n  {\n    if (a || b && c && d)\n      return 1;\n    return 2;\n  }\n}");
+			document.SetCaret(5, 5);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { int F(bool a, bool b, bool c, bool d) { if (a) return 1; if (b && c && d) return 1; return 2; } }", Flat(document).Replace("«Caret»", ""));
+		}
+
+		[Fact]
 		public void ReverseConditional_WithTheExpressionSimplifierRegistered_WritesTheNegatedConditionSimplified()
 		{
 			RefactoringProvider provider = Provider("Reverse Conditional");
