@@ -27,5 +27,17 @@ namespace CoreTests {
 			Assert.Matches("<method name=\"ToArray\"[^>]* modifier=\"virtual\"", xml);
 			Assert.Matches("<method name=\"Read\"[^>]* modifier=\"override\"", xml);
 		}
+
+		[Fact]
+		public void SeeCrefToAMethodLinksEachOfItsParameters() {
+			Core.Start();
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(file, "<doc><members><member name=\"T:N.C\"><summary>See <see cref=\"M:N.C.M(N.A,N.B,N.D)\"/>.</summary></member></members></doc>");
+			string summary = new XmlDocReader(file)["T:N.C"].Summary.ToString();
+			System.IO.File.Delete(file);
+			Assert.Contains("link=\"N.A\"", summary);
+			Assert.Contains("link=\"N.B\"", summary);
+			Assert.Contains("link=\"N.D\"", summary);
+		}
 	}
 }
