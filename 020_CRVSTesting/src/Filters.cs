@@ -43,9 +43,9 @@ namespace CR_VSTesting
                 return true;
             }
 
-            // This is a plain prefix match, so "A.B" also matches "A.BC". A test with no namespace
-            // always passes.
-            return nameSpaceFullName.StartsWith(_Filter.NamespaceName);
+            // This matches the namespace itself and its nested namespaces, so "A.B" matches "A.B.C"
+            // but not "A.BC". A test with no namespace always passes.
+            return nameSpaceFullName == _Filter.NamespaceName || nameSpaceFullName.StartsWith(_Filter.NamespaceName + ".");
         }
 
         public bool RunIgnoredTests
