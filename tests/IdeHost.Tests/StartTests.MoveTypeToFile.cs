@@ -19,5 +19,16 @@ namespace IdeHost.Tests
 			Assert.DoesNotContain("class Circle", output.Substring(output.IndexOf(source), output.IndexOf(moved) - output.IndexOf(source)));
 			Assert.Contains(moved + "class Circle\n{\n    public int R;\n}\n", output);
 		}
+
+		/// <summary>Move Type to File on a type outside any namespace writes its doc comment once, above it.</summary>
+		[Fact]
+		public void MoveTypeToFile_OutsideANamespace_WritesTheDocCommentOnce()
+		{
+			string solution = WriteOneFileSolution("P.cs", "class Shape\n{\n}\n/// <summary>A circle.</summary>\nclass Circle\n{\n    public int R;\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/P.cs:5:8", "Move Type to File").Replace("\r\n", "\n");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "Circle.cs") + ":\n/// <summary>A circle.</summary>\nclass Circle\n{\n    public int R;\n}\n", output);
+		}
 	}
 }
