@@ -60,6 +60,7 @@ namespace CybeNia
 			// visible and so the width.
 			list.AfterExpand += list_AfterCollapse;
 			list.CustomDrawNodeImages += new CustomDrawNodeImagesEventHandler(list_CustomDrawNodeImages);
+			list.CustomDrawNodeIndicator += new CustomDrawNodeIndicatorEventHandler(list_CustomDrawNodeIndicator);
 			list.CustomDrawNodeButton += new CustomDrawNodeButtonEventHandler(list_CustomDrawNodeButton);
 			list.CalcNodeHeight += new CalcNodeHeightEventHandler(list_CalcNodeHeight);
 			list.SizeChanged += new EventHandler(list_SizeChanged);
@@ -78,6 +79,7 @@ namespace CybeNia
 			list.AfterCollapse -= list_AfterCollapse;
 			list.AfterExpand -= list_AfterCollapse;
 			list.CustomDrawNodeImages -= new CustomDrawNodeImagesEventHandler(list_CustomDrawNodeImages);
+			list.CustomDrawNodeIndicator -= new CustomDrawNodeIndicatorEventHandler(list_CustomDrawNodeIndicator);
 			list.CustomDrawNodeButton -= new CustomDrawNodeButtonEventHandler(list_CustomDrawNodeButton);
 			list.CalcNodeHeight -= new CalcNodeHeightEventHandler(list_CalcNodeHeight);
 			list.SizeChanged -= new EventHandler(list_SizeChanged);
@@ -167,7 +169,7 @@ namespace CybeNia
 		/// Places "(summary)" after the parent text, separated by INT_SummarySpacing and aligned to
 		/// the bottom of the cell. Nothing is drawn when the summary is null or empty.
 		/// </summary>
-		void DrawSummary(CustomDrawNodeCellEventArgs e, string parentText, string summary, Font parentFont, DrawingSettings settings)
+		void DrawSummary(CustomDrawNodeCellEventArgs e, string parentText, string summary, Font parentFont, DrawingSettings settings, int offsetX = 0)
 		{
 			if (string.IsNullOrEmpty(summary))
 				return;
@@ -177,7 +179,7 @@ namespace CybeNia
 			int height = (int)Math.Ceiling(e.Graphics.MeasureString(summary, settings.SummaryFont, int.MaxValue).Height);
 			using (SolidBrush brush = new SolidBrush(settings.SummaryColor))
 			{
-				e.Graphics.DrawString(summary, settings.SummaryFont, brush, e.Bounds.X + width + INT_SummarySpacing, e.Bounds.Bottom - height);
+				e.Graphics.DrawString(summary, settings.SummaryFont, brush, e.Bounds.X + offsetX + width + INT_SummarySpacing, e.Bounds.Bottom - height);
 			}
 		}
 		
@@ -345,7 +347,7 @@ namespace CybeNia
 			}
 
 			if (NeedDrawSummary(node, nodeInfo))
-				DrawSummary(e, text, nodeInfo.GetSummary(node), settings.EditorFont, settings);
+				DrawSummary(e, text, nodeInfo.GetSummary(node), settings.EditorFont, settings, refLeftX);
 		}
 
 		string GetPositionText(INodeInfo nodeInfo)
@@ -597,9 +599,7 @@ namespace CybeNia
                 DrawTransparentSourceModelIcon(e.Graphics, nodeInfo.Icon, e.SelectRect, settings);
 
 			int stateImageIndex = e.Node.StateImageIndex;
-			// The guard accepts an index equal to Count, so that index still reaches the indexer
-			// below.
-			if (stateImageIndex < 0 || stateImageIndex > _StateImages.Images.Count)
+			if (stateImageIndex < 0 || stateImageIndex >= _StateImages.Images.Count)
 				return;
 
 			Image stateImage = _StateImages.Images[stateImageIndex];
@@ -1148,7 +1148,7 @@ namespace CybeNia
             foreach (TreeListNode node in nodes)
             {
                 NodeInfo info = node.Tag as NodeInfo;
-                if (info != null && info.File.Name == fileName && info.Range == range)
+                if (info != null && info.File != null && info.File.Name == fileName && info.Range == range)
                     return node;
 
                 TreeListNode result = GetNode(node.Nodes, fileName, range);
