@@ -390,8 +390,8 @@ namespace FensaRia
                 optionStrict = (file.OptionStrict == OptionStrict.On);
             }
 
-            if (optionInfer)
-                return false; // Infer is on by default for VB so the refactoring doesn't offer much help - Option Infer Off needed.
+            if (!optionInfer)
+                return false; // Without Option Infer the implicit variable would be an Object.
 
             ProjectElement projectElement = variable.Project as ProjectElement;
             if (projectElement != null && projectElement.TargetFramework == FrameworkVersion.Framework3_5)

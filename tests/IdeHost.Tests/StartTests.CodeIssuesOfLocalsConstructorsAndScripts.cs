@@ -9,7 +9,7 @@ namespace IdeHost.Tests
 		/// <summary>
 		/// From the start, the Code Issues window lists "Implicit variable can be used" and "Declaration can be a constant"
 		/// on an initialized local (the searchers asked only for the kind of a local with no initializer), the first in
-		/// Visual Basic only under Option Infer Off (the check asked the active document's language, the parser set no
+		/// Visual Basic only under Option Infer On (the check asked the active document's language, the parser set no
 		/// file's Option Infer, and the stand-in served no Option Infer for an SDK-style project, which infers unless it
 		/// says otherwise); "Virtual call in constructor" on
 		/// a constructor that calls an overridable method of its class, in C# and Visual Basic (the parsed class was
@@ -45,8 +45,8 @@ namespace IdeHost.Tests
 
 			Assert.Contains("Implicit variable can be used", IssuesOf("A/Text.cs"));
 			Assert.DoesNotContain("Implicit variable can be used", IssuesOf("A/NullText.cs"));
-			Assert.Contains("Implicit variable can be used", IssuesOf("B/InferOff.vb"));
-			Assert.DoesNotContain("Implicit variable can be used", IssuesOf("B/InferOn.vb"));
+			Assert.Contains("Implicit variable can be used", IssuesOf("B/InferOn.vb"));
+			Assert.DoesNotContain("Implicit variable can be used", IssuesOf("B/InferOff.vb"));
 			Assert.Contains("Declaration can be a constant", IssuesOf("A/Text.cs"));
 			Assert.DoesNotContain("Declaration can be a constant", IssuesOf("A/Counter.cs"));
 			foreach (string file in new[] { "A/Virtual.cs", "B/Virtual.vb" })
