@@ -166,7 +166,9 @@ namespace Refactor_CreateMethodContract
             {
                 // This also sets needDeclareSystemNamespace, which GetChanges reads afterward. For
                 // that reason InitializeExpansions has to run before the flag is checked.
-                expr = GetCheckForParameter(element as Param, out isNull, out needDeclareSystemNamespace);
+                bool needSystem;
+                expr = GetCheckForParameter(element as Param, out isNull, out needSystem);
+                needDeclareSystemNamespace |= needSystem;
             }
             else
                 expr = GetExpressionForActiveDeclaration(ActiveReferenceDeclaration, this, out isNull);
