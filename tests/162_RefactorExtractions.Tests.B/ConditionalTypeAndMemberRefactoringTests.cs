@@ -89,6 +89,19 @@ namespace Refactor_All.Tests
 		}
 
 		[Fact]
+		public void AddBlockDelimiters_InALambdasBlock_WrapsTheIfsStatementNotTheLambda()
+		{
+			RefactoringProvider provider = Provider("Add Block Delimiters");
+			EditorDocument document = Editor.Open("LambdaBlock.cs",
+				"class C\n{\n  void F(bool a)\n  {\n    System.Func<int> f = () =>\n    {\n      if (a)\n        return 1;\n      return 2;\n    };\n  }\n}");
+			document.SetCaret(8, 9);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class C { void F(bool a) { System.Func<int> f = () => { if (a) { return 1; } return 2; }; } }", Flat(document));
+		}
+
+		[Fact]
 		public void ReverseConditional_IsOfferedOnAnIfWithAnElse_AndSwapsItsBranchesUnderTheNegatedCondition()
 		{
 			RefactoringProvider provider = Provider("Reverse Conditional");
