@@ -54,5 +54,12 @@ namespace CybeNia.Tests
 			Assert.Equal(2, info.GetChanges(ReplacementSet.All).Count);
 			Assert.Equal("1 change in 1 file", info.GetPromptStatisticMessage());
 		}
+
+		// A replacements tree that a window made but never started (no node cache, no visualizer).
+		[Fact]
+		public void ATreeNeverStarted_IsDisposed()
+		{
+			new ReplacementsTree().Dispose();
+		}
 	}
 }
