@@ -27,6 +27,15 @@ namespace IdeHost.Tests
 			Assert.Contains("var p = new AnonymousType(1, 2);", text);
 		}
 
+		/// <summary>A member's value naming a local keeps the local, though another member has the local's name.</summary>
+		[Fact]
+		public void NameAnonymousType_PassesTheLocalAMemberIsSetTo()
+		{
+			string solution = WriteOneFileSolution("Local.cs", "class C\n{\n    int F(int X)\n    {\n        var p = new { X = 1, Y = X };\n        return p.Y;\n    }\n}\n");
+
+			Assert.Contains("var p = new AnonymousType(1, X);", Run(solution, "SmartTagExecute", "A/Local.cs:5:19", "Name Anonymous Type"));
+		}
+
 		/// <summary>
 		/// Make Implicit is offered on an initialized local's type and writes var (the content engine's check asked for an
 		/// element kind that no declaration has).
