@@ -34,6 +34,17 @@ namespace IdeHost.Tests
 			Assert.Contains("        For i As Integer = 0 To n\n            If a Then\n                System.Console.WriteLine(i)\n            Else\n                System.Console.WriteLine(i + 1)\n            End If\n        Next\n", vbOutput);
 		}
 
+		/// <summary>Two uses of the else loop's variable on one line, its name longer than the if loop's, are each renamed in place.</summary>
+		[Fact]
+		public void ConsolidateConditionalBlocks_RenamesTwoUsesOnOneLine()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Twice.cs");
+			File.WriteAllText(file, "class C\n{\n    void M(bool a, int n)\n    {\n        if (a)\n        {\n            for (int i = 0; i < n; i++)\n                System.Console.WriteLine(i);\n        }\n        else\n        {\n            for (int jj = 0; jj < n; jj++)\n                System.Console.WriteLine(jj * jj);\n        }\n    }\n}\n");
+
+			Assert.Contains("            else\n                System.Console.WriteLine(i * i);\n", Run(file, "SmartTagExecute", "5:9", "Consolidate Conditional Blocks").Replace("\r\n", "\n"));
+		}
+
 		/// <summary>
 		/// Use Explicit Notation on a Visual Basic nullable type writes <c>Nullable(Of Integer)</c> (the type's name was
 		/// given with a trailing space, written before the type arguments).
