@@ -51,5 +51,19 @@ namespace IdeHost.Tests
 
 			Assert.Contains("\n        var y = 7;\n", text);
 		}
+
+		/// <summary>In Visual Basic, Make Implicit is offered with Option Infer on, and not with it off, where the variable would become an Object.</summary>
+		[Fact]
+		public void MakeImplicit_InVisualBasic_FollowsOptionInfer()
+		{
+			Directory.CreateDirectory(_Home);
+			string file = Path.Combine(_Home, "Implicit.vb");
+			foreach (string infer in new[] { "On", "Off" })
+			{
+				File.WriteAllText(file, "Option Infer " + infer + "\nModule M\n    Function F() As Integer\n        Dim y As Integer = 7\n        Return y\n    End Function\nEnd Module\n");
+
+				Assert.Contains(infer == "On" ? "\n        Dim y = 7\n" : "\n        Dim y As Integer = 7\n", Run(file, "SmartTagExecute", "4:18", "Make Implicit").Replace("\r\n", "\n"));
+			}
+		}
 	}
 }
