@@ -18,6 +18,18 @@ namespace IdeHost.Tests
 			Assert.Contains("Text of " + Path.Combine(_Home, "A", "M.cs") + ":\n" + text.Replace("    int y = Twice(3);", "        int y = 3 * 2;"), output.Replace("\r\n", "\n"));
 		}
 
+		/// <summary>Inline Method on a call that leaves out an optional argument puts the parameter's default value in its place.</summary>
+		[Fact]
+		public void InlineMethod_PutsTheDefaultValueOfAnOmittedArgument()
+		{
+			string text = "class C\n{\n  int Add(int x, int z = 2)\n  {\n    return x + z;\n  }\n  void F()\n  {\n    int y = Add(3);\n  }\n}";
+			string solution = WriteOneFileSolution("D.cs", text);
+
+			string output = Run(solution, "SmartTagExecute", "A/D.cs:9:13", "Inline Method");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "D.cs") + ":\n" + text.Replace("    int y = Add(3);", "        int y = 3 + 2;"), output.Replace("\r\n", "\n"));
+		}
+
 		/// <summary>
 		/// A body of several statements goes before the statement that held the call, each on its own line, the parameter
 		/// replaced by the argument (the generator ends the last statement without a line break, which the plug-in took for
