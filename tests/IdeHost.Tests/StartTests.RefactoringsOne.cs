@@ -62,5 +62,16 @@ namespace IdeHost.Tests
 
 			Assert.Contains("    {\n        get { return x; }\n        set { x = value; }\n    }\n", output);
 		}
+
+		/// <summary>ForEach to For is not offered over a collection indexed by key (a Hashtable's indexer takes the key, not the position).</summary>
+		[Fact]
+		public void ForEachToFor_IsNotOfferedOverAHashtable()
+		{
+			string solution = WriteOneFileSolution("H.cs", "using System.Collections;\nclass H\n{\n    void F(Hashtable h)\n    {\n        foreach (object k in h)\n        {\n            G(k);\n        }\n    }\n    void G(object a) { }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/H.cs:6:9", "ForEach to For").Replace("\r\n", "\n");
+
+			Assert.Contains("        foreach (object k in h)\n        {\n            G(k);\n        }\n", output);
+		}
 	}
 }
