@@ -25,5 +25,17 @@ namespace IdeHost.Tests
 			Assert.Contains(":\nImports System.Runtime.CompilerServices\nPublic Class Point\n", output);
 			Assert.Contains("\nPublic Module Extensions\n    <Extension>\n    Public Function Twice(ByVal p As Point) As Integer\n        Return p.X * 2\n    End Function\nEnd Module\nPublic Module Geometry\n    Function Use(q As Point) As Integer\n        Return q.Twice()\n", output);
 		}
+
+		/// <summary>Convert to Math Operation is not offered on an if with no else whose statement adds to the value (x += a is no maximum).</summary>
+		[Fact]
+		public void ConvertToMathOperation_IsNotOfferedOnACompoundAssignmentWithoutElse()
+		{
+			string text = "class C\n{\n    int F(int a, int x)\n    {\n        if (a > x)\n            x += a;\n        return x;\n    }\n}\n";
+			string solution = WriteOneFileSolution("Add.cs", text);
+
+			string output = Run(solution, "SmartTagExecute", "A/Add.cs:5:9", "Convert to Math Operation").Replace("\r\n", "\n");
+
+			Assert.Contains("Text of " + Path.Combine(_Home, "A", "Add.cs") + ":\n" + text, output);
+		}
 	}
 }
