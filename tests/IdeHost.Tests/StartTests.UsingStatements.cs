@@ -21,6 +21,20 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
+		/// Consolidate Using Statements on a nested using joins it to the one around it only, not to a later using of the
+		/// same type that follows another statement.
+		/// </summary>
+		[Fact]
+		public void ConsolidateUsingStatements_LeavesAnUnrelatedUsing()
+		{
+			string solution = WriteOneFileSolution("Apart.cs", "using System.IO;\nclass C\n{\n    void F()\n    {\n        using (MemoryStream s = new MemoryStream())\n        {\n            using (MemoryStream t = new MemoryStream())\n            {\n                s.WriteByte(1);\n            }\n        }\n        int k = 0;\n        using (MemoryStream u = new MemoryStream())\n        {\n            u.WriteByte(2);\n        }\n    }\n}\n");
+
+			string output = Run(solution, "SmartTagExecute", "A/Apart.cs:8:14", "Consolidate Using Statements").Replace("\r\n", "\n");
+
+			Assert.Contains("        using (MemoryStream s = new MemoryStream(), t = new MemoryStream())\n        {\n            s.WriteByte(1);\n        }\n        int k = 0;\n        using (MemoryStream u = new MemoryStream())\n        {\n            u.WriteByte(2);\n        }\n", output);
+		}
+
+		/// <summary>
 		/// 162's Introduce Using Statement (Refactor_IntroduceUsing) in a one-project solution on the name of a local of a
 		/// framework type that is disposable through its base type puts the local and the statements after it in a using
 		/// block (044's types read from metadata answered Is only for the type itself, not for what it descends from, so it
