@@ -105,7 +105,8 @@ namespace ImportNamespaceTests {
 					document.SetCaret(3, 5);
 					CodeRush.SmartTags.UpdateContext();
 					Assert.Equal(RefactoringAvailability.Available, provider.GetAvailability());
-					SubMenuItem choice = provider.GetSubMenuItems().Single();
+					// A scan still running adds a placeholder with no tag, which is no choice.
+					SubMenuItem choice = provider.GetSubMenuItems().Single(item => item.Tag != null);
 					Assert.Equal("Xunit (xunit.assert.dll)", choice.Caption);
 					provider.SetSelectedSubMenuItem(choice);
 					provider.Execute();
