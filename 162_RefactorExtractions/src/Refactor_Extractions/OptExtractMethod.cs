@@ -280,12 +280,12 @@ namespace Refactor_Extractions {
 			this.nudMaxNameLength.Properties.Buttons.AddRange(new DevExpress.ZenmeRix.Controls.XtraEditors.Controls.EditorButton[] {
             new DevExpress.ZenmeRix.Controls.XtraEditors.Controls.EditorButton()});
 			this.nudMaxNameLength.Properties.MaxValue = new decimal(new int[] {
-            2,
+            0,
             0,
             0,
             0});
 			this.nudMaxNameLength.Properties.MinValue = new decimal(new int[] {
-            2,
+            0,
             0,
             0,
             0});
@@ -549,8 +549,8 @@ namespace Refactor_Extractions {
 			chkAllowReturns.Checked = options.AllowReturns;
 			edReturnFlag.EditValue = options.ReturnFlagName;
 			chkSmartPaste.Checked = options.SmartPasteIsEnabled;
-			// The spin editor's MinValue and MaxValue bound what it can show, so a stored length
-			// outside that range may be rejected or clamped by the control.
+			// The spin editor's MinValue and MaxValue are both 0, which leaves it unbounded, so a
+			// stored length is shown as it is.
 			nudMaxNameLength.Value = options.MaxNameLength;
 			TransferReturnParamOptions(options);
 			TransferInsertNewLineOption(options);
