@@ -697,8 +697,8 @@ namespace Refactor_RemoveRedundantElement
                                 {
                                     Expression leftAssignmentSideQualifierName = leftAssignmentSideQualifier.Qualifier;
                                     if (leftAssignmentSideQualifierName == null
-                                        || (leftAssignmentSideQualifierName.Name == elementQualifier.Name
-                                            && elementQualifier is IHasQualifier
+                                        || leftAssignmentSideQualifierName.Name != elementQualifier.Name
+                                        || (elementQualifier is IHasQualifier
                                             && (elementQualifier as IHasQualifier).Qualifier != null))
                                     {
                                         continue;
@@ -726,13 +726,14 @@ namespace Refactor_RemoveRedundantElement
 
                         // Wraps the value so that "-x" with x = a + b becomes "-(a + b)" and not
                         // "-a + b".
+                        Expression replacement = exp.Clone() as Expression;
                         if (parent is UnaryOperatorExpression)
-                            exp = new ParenthesizedExpression(exp);
+                            replacement = new ParenthesizedExpression(replacement);
 
                         if (element.IsDetailNode)
-                            parent.ReplaceDetailNode(element, exp);
+                            parent.ReplaceDetailNode(element, replacement);
                         else
-                            parent.ReplaceNode(element, exp);
+                            parent.ReplaceNode(element, replacement);
                     }
                 }
 
