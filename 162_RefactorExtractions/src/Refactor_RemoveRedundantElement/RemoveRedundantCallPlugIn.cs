@@ -139,17 +139,17 @@ namespace Refactor_RemoveRedundantElement
                 
             // The three checks run in order and the first match sets the hint; each issue name
             // must match one added to SolvedIssues in the constructor.
-            if (CodeRush.Content.IsAvailable("Remove Redundant Call", current, false))
+            if (CodeRush.Content.IsAvailable("Redundant base constructor call", current, false))
             {
                 ea.HintText = "Removes redundant base constructor call.";
                 ea.Available = true;
             }
-            else if (CodeRush.Content.IsAvailable("Remove Redundant String.Format", current, false))
+            else if (CodeRush.Content.IsAvailable("Redundant String.Format call", current, false))
             {
                 ea.HintText = "Removes redundant String.Format call with single argument.";
                 ea.Available = true;
             }
-            else if (CodeRush.Content.IsAvailable("Remove Redundant ToString Call", current, false))
+            else if (CodeRush.Content.IsAvailable("Redundant ToString() call", current, false))
             {
                 ea.HintText = "Removes redundant ToString call.";
                 ea.Available = true;
