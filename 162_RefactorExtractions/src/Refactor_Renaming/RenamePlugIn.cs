@@ -97,7 +97,7 @@ namespace Refactor_Renaming
 			var newFolderName = newText;
 			CodeRush.Solution.RenameFileInProject(projectName, folderPath, newFolderName);
 
-			var newFolderPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(info.Name), newFolderName);
+			var newFolderPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(info.Name.TrimEnd('\\')), newFolderName);
 			if (!newFolderPath.EndsWith("\\"))
 				newFolderPath += "\\";
 
