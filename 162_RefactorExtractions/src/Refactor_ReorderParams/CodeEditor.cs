@@ -179,7 +179,7 @@ namespace Refactor_ReorderParams {
       MakeCodeRangeBindings();
       try {
         for (int i = 0; i < _CodeRanges.Count; i++) {
-          ((CodeRange)_CodeRanges[i]).ChangeInCode(true, linkRestoreMode);
+          ((CodeRange)_CodeRanges[i]).ChangeInCode(isFinalChange, linkRestoreMode);
         }
         if (linkRestoreMode == LinkRestoreMode.ChangeLinks)
           RestoreFreeLinks();
