@@ -95,8 +95,11 @@ namespace Refactor_ReorderParams
     //------------------------------------------------------------
     private void RefreshPastePoints()
     {
-      // PasteRangeIsEqualToPastePoints reads both edit points, so this line assumes they exist
-      // whenever it is reached.
+      // PasteRangeIsEqualToPastePoints reads both edit points, so it is only reached when they
+      // exist.
+      if ((_PasteStartPoint == null) || (_PasteEndPoint == null))
+        return;
+
       if (PasteRangeIsEqualToPastePoints())
         return;
 
@@ -432,7 +435,7 @@ namespace Refactor_ReorderParams
       string trimmedText = Text.TrimEnd(whiteSpaceChars);
       int trimmedCharCount = Text.Length - trimmedText.Length;
       if (trimmedCharCount > 0)
-        SetText(Text.Length - trimmedCharCount - 1, Text.Length - 1, string.Empty);
+        SetText(Text.Length - trimmedCharCount, Text.Length - 1, string.Empty);
     }
 
     //------------------------------------------------------------
