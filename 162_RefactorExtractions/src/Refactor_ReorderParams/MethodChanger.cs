@@ -38,7 +38,7 @@ using System.Collections.Generic;
       ProjectElement project = method.Project as ProjectElement;
       SourceFile file = method.FileNode;
       if(file == null) {
-        throw new ArgumentNullException("file is null.", "file");
+        throw new ArgumentNullException("file", "file is null.");
       }
 
       _Method = method;
