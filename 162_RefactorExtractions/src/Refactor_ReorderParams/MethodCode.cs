@@ -541,7 +541,7 @@ namespace Refactor_ReorderParams {
 			// This runs in reverse order for the same reason as AddExpressionToReturnRanges.
 			for (int i = _ReturnRanges.Count - 1; i >= 0; i--) {
 				ReturnRange lReturnRange = (ReturnRange)_ReturnRanges[i];
-				if (!_ReturnVariableIsDefined)
+				if (!_ReturnVariableIsDefined || _ReturnVariableRange == null)
 					lReturnRange.NewAssignmentFromDeclaration(oldDeclaration);
 				lReturnRange.ChangeExpressionFromDeclaratiom(newDeclaration);
 			}
