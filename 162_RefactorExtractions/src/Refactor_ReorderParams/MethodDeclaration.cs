@@ -1473,7 +1473,7 @@ namespace Refactor_ReorderParams
                 if (_ParamDeclarations[i].IsReturn && _ParamDeclarations[i].ID >= 0)
                     return true;
                 // Parameter changed his position in paramaeters list
-                else if (_ParamDeclarations[i].ID != i - retOffset)
+                else if (!_ParamDeclarations[i].IsReturn && _ParamDeclarations[i].ID != i - retOffset)
                     return true;
             }
             return false;
