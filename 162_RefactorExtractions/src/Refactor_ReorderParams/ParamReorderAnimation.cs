@@ -176,13 +176,14 @@ namespace Refactor_ReorderParams {
             try {
                 // The fill uses the editor background color, so cleared areas match the
                 // surrounding text view.
-                Brush brush = new SolidBrush(CodeRush.VSSettings.BackgroundColor);
-                Rectangle r;
+                using (Brush brush = new SolidBrush(CodeRush.VSSettings.BackgroundColor)) {
+                    Rectangle r;
 
-                r = Rect.ConvertTo<Rectangle>(view.GetRectangleFromSourceRange(range, true));
-                r = GraphicUtils.CorrectRectangle(r, pictureRect.Left, pictureRect.Top);
+                    r = Rect.ConvertTo<Rectangle>(view.GetRectangleFromSourceRange(range, true));
+                    r = GraphicUtils.CorrectRectangle(r, pictureRect.Left, pictureRect.Top);
 
-                gr.FillRectangle(brush, r);
+                    gr.FillRectangle(brush, r);
+                }
             }
             catch (Exception ex) {
                 Log.SendError(string.Format("ParamReorder animation : Exception occured while getting rectangle from range. SourceRange = {0}. Exception: {1}", range, ex.Message));
@@ -254,6 +255,11 @@ namespace Refactor_ReorderParams {
 
             return targetBitmap;
         }
+        private static void DisposeBitmap(ref Bitmap bitmap) {
+            if (bitmap != null)
+                bitmap.Dispose();
+            bitmap = null;
+        }
         private void PrepareBitmaps(Rectangle pictureRect) {
             if (_AnimationEventArgs == null)
                 return;
@@ -274,6 +280,11 @@ namespace Refactor_ReorderParams {
                 _Animation.HideImageAdornment();
 
             try {
+                DisposeBitmap(ref _AnimationBitmap);
+                DisposeBitmap(ref _SrcBitmap);
+                DisposeBitmap(ref _DestBitmap);
+                DisposeBitmap(ref _SrcCommaBitmap);
+                DisposeBitmap(ref _DestCommaBitmap);
                 PlatformImage animationImage = view.GetTextViewImage(Rect.ConvertFrom(pictureRect));
                 if (animationImage != null)
                     _AnimationBitmap = PlatformImage.ConvertTo<Bitmap>(animationImage);
@@ -285,8 +296,11 @@ namespace Refactor_ReorderParams {
 
                 // Only the source image is wrapped in the selector frame. The destination and
                 // comma images keep the plain captured text.
-                if (_SrcBitmap != null)
-                    _SrcBitmap = this.TransformToSetectBitmap(_SrcBitmap, false);
+                if (_SrcBitmap != null) {
+                    Bitmap capturedSrc = _SrcBitmap;
+                    _SrcBitmap = this.TransformToSetectBitmap(capturedSrc, false);
+                    capturedSrc.Dispose();
+                }
               
             }
             finally {
@@ -368,6 +382,10 @@ namespace Refactor_ReorderParams {
                 return;
             }
             this.PrepareBitmaps(pictureRect);
+            if (_AnimationBitmap == null) {
+                _Selector.RefactorTargetMove(moveDirection);
+                return;
+            }
             this.InitializeReplacementAnimation(pictureRect, textViewRect);
 
             // The first frame is drawn right away so there is no blank moment before the first
