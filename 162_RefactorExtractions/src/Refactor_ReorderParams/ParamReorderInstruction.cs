@@ -29,7 +29,7 @@ namespace Refactor_ReorderParams {
 			_NewMethodName = newMethodName;
 			_NewReturnParameterNumber = newReturnParamNumber;
 			_NewParamsOrder = newParamsOrder;
-			_NeedMakeFormatting = true;
+			_NeedMakeFormatting = GetFormatNecessity();
 			_Replacer = GetMethodCallReplacer(references);
 			_DeclarationRanges = GetDeclarationRanges(declarations);
 		}
@@ -221,6 +221,8 @@ namespace Refactor_ReorderParams {
 			return result;
 		}
 		FileChangeCollection GetRecursiveReferenceChanges(Method method) {
+			if(_Replacer == null)
+				return new FileChangeCollection();
 			FileChangeCollection declarationChanges = _Replacer.GetAllMethodCallChanges();
 			return GetRecursiveDeclarationChanges(method, declarationChanges);
 		}
