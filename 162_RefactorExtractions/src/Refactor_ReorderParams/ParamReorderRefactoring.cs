@@ -158,11 +158,10 @@ namespace Refactor_ReorderParams
                 MethodChanger changer = new MethodChanger(methods[i]);
                 changer.ChangeSignature(newMethodName, newReturnParamNumber, paramOrder);
                 FileChangeCollection fileChanges = changer.GetFileChanges();
-                // The loop always stops after the first method, whether or not it produced
-                // changes. Only methods[0] ever contributes to the changes collection.
-                if(fileChanges == null) break;
+                // Methods that produce no changes are skipped. Every other method contributes
+                // to the changes collection.
+                if(fileChanges == null) continue;
                 changes.AddRange(fileChanges);
-                break;
             }
         }
 
