@@ -302,6 +302,7 @@ namespace Refactor_ReorderParams
             _NewReturnParamNumber = -2;
             _NewParamsOrder = null;
             _NewNameLinkList = null;
+            LoadOptions();
             // Modal mode is set for the session and turned off again in StopSelector.
             roSelector.IsModalMode = true;
         }
@@ -787,7 +788,10 @@ namespace Refactor_ReorderParams
             PrepareForStart(ea.Element); // Fix for DX11810  There may be an extra space at the end of the return type after Reorder Parameters refactoring.
             _Refactoring = ParamReorderRefactoring.FromCaret(ea.Element);
             if (_Refactoring == null)
+            {
+                StopSelector();
                 return;
+            }
 
             // Cascade changes begin here, and the undo position, caret and screen state are
             // captured before any edit, so cancel and commit can rewind to this point.
@@ -1148,7 +1152,7 @@ namespace Refactor_ReorderParams
         private void ParamReorderRefactoringPlugIn_OptionsChanged(OptionsChangedEventArgs ea)
         {
             // Options are reloaded here only during an active session. Otherwise the next session
-            // start already uses stored values, because InitializePlugIn loads them.
+            // start already uses stored values, because InitializeVariables loads them.
             if (_Refactoring == null)
                 return;
             if (ea.OptionsPages.Contains(typeof(OptParamReorder)))
