@@ -302,7 +302,8 @@ namespace Refactor_ReorderParams {
 		{
 			Panel panel = (Panel)sender;
 			
-			e.Graphics.DrawLine(new Pen(Color.FromArgb(0xE9,0xE9,0xD7)), 0, panel.Size.Height-3, panel.Size.Width, panel.Size.Height-3);
+			using (Pen pen = new Pen(Color.FromArgb(0xE9,0xE9,0xD7)))
+				e.Graphics.DrawLine(pen, 0, panel.Size.Height-3, panel.Size.Width, panel.Size.Height-3);
 		}
 
 		void pnlLegend_Paint(object sender, PaintEventArgs e)
@@ -317,7 +318,8 @@ namespace Refactor_ReorderParams {
 			
 				// DrawRectangle covers width+1 pixels, so subtracting 1 keeps the right and bottom
 				// edges inside the panel.
-				e.Graphics.DrawRectangle(new Pen(Color.FromArgb(0xE9,0xE9,0xD7)), 0, 0, panel.Width - 1, panel.Height - 1);
+				using (Pen pen = new Pen(Color.FromArgb(0xE9,0xE9,0xD7)))
+					e.Graphics.DrawRectangle(pen, 0, 0, panel.Width - 1, panel.Height - 1);
 				TextViewLineMarker.Draw(e.Graphics, startPoint, CodeChangeKind.NewCode, newText, out itemHeight);
 				// The second marker starts directly below the first, at the height Draw reported.
 				startPoint.Offset(0, itemHeight);
