@@ -289,7 +289,7 @@ namespace Refactor_ReorderParams
 			string reference = assignment;
 			CodeRush.StrUtil.RemoveMultiLinkTags(ref reference);
 			// The position is found in the tag-free text, since link tags would offset the index.
-			int expressionStartPos = reference.IndexOf(_Expression) + startPos;
+			int expressionStartPos = reference.LastIndexOf(_Expression) + startPos;
 			// The end is inclusive: a 3-character expression at 10 ends at 12.
 			int expressionEndPos = expressionStartPos + _Expression.Length - 1;
 		
