@@ -147,8 +147,8 @@ namespace Refactor_Replacement
       if(scope == null || expression == null || document == null || expression == null)
         return null;
       
-      // The walk climbs at most 10 parenting statements outward from the expression; a match
-      // further out than that is not found even if it is still inside the scope.
+      // The walk searches at most 10 code blocks outward from the expression (statements with a
+      // body, then the method or accessor); a match further out than that is not found.
       int tryCounter = 10;
       LanguageElement loopingScope = expression.GetParentParentingStatement();
       
@@ -167,9 +167,9 @@ namespace Refactor_Replacement
           if(IsValidVariable(ln, document, expressionText))
             return ln;
         }
-        loopingScope = loopingScope.GetParentParentingStatement();
+        loopingScope = loopingScope.GetParentCodeBlock();
         tryCounter--;
-      }while(loopingScope != scope && tryCounter > 0);
+      }while(tryCounter > 0);
 
       return null;
     }
