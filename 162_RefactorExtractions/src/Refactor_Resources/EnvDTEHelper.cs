@@ -317,9 +317,9 @@ namespace Refactor_Resources
             string itemPath = string.Empty;
             try
             {
-                // FileNames is 1-based in EnvDTE, and index 0 can throw for some project types.
+                // FileNames is 1-based in EnvDTE, so index 1 is the first file name.
                 // Any failure is logged and an empty path is returned.
-                itemPath = item.get_FileNames(0);
+                itemPath = item.get_FileNames(1);
             }
             catch (Exception e)
             {
