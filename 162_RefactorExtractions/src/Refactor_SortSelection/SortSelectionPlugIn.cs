@@ -137,7 +137,7 @@ namespace Refactor_SortSelection
 
         /// <summary>
         /// Extra selected text before the first element, or after the last one, must be whitespace
-        /// only. When the selection begins before the first element, the end side is not checked.
+        /// only. Both sides are checked.
         /// </summary>
         private bool IsValidSelection(TextDocument document, SourceRange selection, NodeList selectedElements)
         {
@@ -155,7 +155,7 @@ namespace Refactor_SortSelection
                 if (document.GetText(sourceRange).Trim() != string.Empty)
                     return false;
             }
-            else if (selection.End > lastRange.End)
+            if (selection.End > lastRange.End)
             {
                 SourceRange sourceRange = new SourceRange(lastRange.End, selection.End);
                 if (document.GetText(sourceRange).Trim() != string.Empty)
