@@ -244,11 +244,10 @@ namespace Refactor_SplitCallParameters {
                 return caretOffset;
 
             // The offset is counted over the element's text: full line lengths for each line
-            // before the caret line, plus the caret column, minus the element's start column. If
-            // the caret is on the element's last line, the loop ends without adding the caret
-            // column.
+            // before the caret line, plus the caret column, minus the element's start column. The
+            // loop includes the element's last line, so a caret there still adds its column.
             caretOffset = 0;
-            for (int currLine = elementStart; currLine < elementEnd; currLine++) {
+            for (int currLine = elementStart; currLine <= elementEnd; currLine++) {
                 if (currLine == caretLine) {
                     caretOffset += caret.Offset;
                     break;
