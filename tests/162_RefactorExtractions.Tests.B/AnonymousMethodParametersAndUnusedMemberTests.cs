@@ -100,7 +100,7 @@ namespace Refactor_All.Tests
 			// Not in a list of fewer parameters than the options ask (three), nor in a method's body.
 			document.SetCaret(4, 12);
 			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
-			document.SetCaret(7, 7);
+			document.SetCaret(6, 3);
 			Assert.Equal(RefactoringAvailability.NotAvailable, AvailabilityAtCaret(provider));
 
 			document.SetCaret(3, 12);

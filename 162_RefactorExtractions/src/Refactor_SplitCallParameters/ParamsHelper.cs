@@ -92,6 +92,8 @@ namespace Refactor_SplitCallParameters
              result.ElementType != LanguageElementType.Event &&
              result.ElementType != LanguageElementType.IndexerProperty &&
              result.ElementType != LanguageElementType.ObjectCreationExpression &&
+             result.ElementType != LanguageElementType.MethodCall &&
+             result.ElementType != LanguageElementType.MethodCallExpression &&
              result.ElementType != LanguageElementType.ObjectInitializerExpression &&
              result.ElementType != LanguageElementType.ObjectCollectionInitializer &&
              result.ElementType != LanguageElementType.ArrayInitializerExpression &&
