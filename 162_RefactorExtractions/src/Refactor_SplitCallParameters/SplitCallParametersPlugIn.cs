@@ -160,7 +160,7 @@ namespace Refactor_SplitCallParameters {
 				if (CodeRush.Language.Active == "Basic") {
 					ProjectElement project = CodeRush.Source.ActiveProject;
 					if (!CodeRush.VSSettings.VersionAtLeast(VisualStudioVersion.v2010) ||
-						(project == null || (int)project.TargetFramework < 6) && project.IsWebSite) {
+						project == null || ((int)project.TargetFramework < 6 && project.IsWebSite)) {
 						string prevText, nextText;
 						TextDocument.GetSurroundingText(nextParamRange.Start, out prevText, out nextText);
 						if (isFirstParam || (!prevText.EndsWith(" ") && !prevText.EndsWith("\t")))
@@ -172,9 +172,9 @@ namespace Refactor_SplitCallParameters {
 			}
 
 			int activeColumn = TextDocument.OffsetToTabColumn(activeRange.Start.Line, activeRange.Start.Offset) - 1;
-			// The first parameter's offset is measured on the call's start line, so alignment
+			// The first parameter's offset is measured on its own line, so alignment
 			// follows where the first argument sits on that line.
-			int firstParamColumn = TextDocument.OffsetToTabColumn(activeRange.Start.Line, firstParamRange.Start.Offset) - 1;
+			int firstParamColumn = TextDocument.OffsetToTabColumn(firstParamRange.Start.Line, firstParamRange.Start.Offset) - 1;
 			string spaces = string.Empty;
 			if (Options.ParameterAlignment == ParameterAlignment.BlockIndentation)
 				spaces = new string(' ', activeColumn + TextDocument.TabSize);
