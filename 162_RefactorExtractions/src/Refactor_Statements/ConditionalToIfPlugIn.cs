@@ -1152,7 +1152,10 @@ namespace Refactor_Statements
             // The preview highlights the condition, the true part and the false part separately;
             // it is reached only for a ternary, never for an IIf call.
             ea.AddBrushStrokeHighlighter(conditional.Condition.Range);
-            ea.AddBrushStrokeHighlighter(conditional.TrueExpression.Range);
+            if (conditional.TrueExpression != null)
+            {
+                ea.AddBrushStrokeHighlighter(conditional.TrueExpression.Range);
+            }
             ea.AddBrushStrokeHighlighter(conditional.FalseExpression.Range);
         }
 
