@@ -350,7 +350,7 @@ namespace Refactor_Statements {
             }
         }
         /// <summary>
-        /// Operands match when they resolve to the same declaration, not the same text. An
+        /// Operands match when they resolve to the same declaration and generate the same text. An
         /// unresolved identifier gives false, so compression is not offered for it.
         /// </summary>
         private bool Compare(Expression leftSideAssignment, Expression leftSideBinary){
@@ -363,7 +363,10 @@ namespace Refactor_Statements {
             if(leftFullAssignment == null || leftFullBinary == null)
                 return false;
 
-            return leftFullAssignment.Equals(leftFullBinary);
+            if(!leftFullAssignment.Equals(leftFullBinary))
+                return false;
+
+            return CodeRush.Language.GenerateElement(leftSideAssignment) == CodeRush.Language.GenerateElement(leftSideBinary);
         }
         /// <summary>
         /// Lists every binary operator in the tree in left-to-right order. Parenthesized
@@ -392,6 +395,8 @@ namespace Refactor_Statements {
         /// </summary>
         private int GetLevelOperator(BinaryOperatorType typeOperator){
             switch(typeOperator){
+                case BinaryOperatorType.Exponentiation:
+                    return -1;
                 case BinaryOperatorType.Divide:
                 case BinaryOperatorType.Modulus:
                 case BinaryOperatorType.Multiply:
@@ -400,6 +405,7 @@ namespace Refactor_Statements {
                 case BinaryOperatorType.Subtract:
                     return 1;
                 case BinaryOperatorType.ShiftLeft:
+                case BinaryOperatorType.ShiftRight:
                 case BinaryOperatorType.UnsignedShiftRight:
                     return 2;
                 case BinaryOperatorType.BitwiseAnd:
