@@ -113,14 +113,14 @@ namespace Refactor_Statements
 			// A non-return statement is treated as a wrapper around a unary expression such as
 			// "i++". This assumes it has at least one detail node. Return statements are excluded
 			// so that they go to the return path instead.
-			if (node is Statement && !(node is Return))
+			if (node is Statement && !(node is Return) && node.DetailNodeCount > 0)
 				return node.DetailNodes[0] as UnaryOperatorExpression;
 			return null;
 		}
 
 		private Return GetReturnNode(LanguageElement element)
 		{
-			if (element == null)
+			if (element == null || element.NodeCount < 1)
 				return null;
 
 			LanguageElement node = element.Nodes[0] as LanguageElement;
@@ -131,7 +131,7 @@ namespace Refactor_Statements
 
 		private MethodCall GetMethodCallNode(LanguageElement element)
 		{
-			if (element == null)
+			if (element == null || element.NodeCount < 1)
 				return null;
 
 			LanguageElement node = element.Nodes[0] as LanguageElement;
@@ -720,7 +720,7 @@ namespace Refactor_Statements
 
 				ISourceTreeResolver resolver = ParserServices.SourceTreeResolver;
 				IMethodElement method = resolver.GetDeclaration(ifQualifier as IElement) as IMethodElement;
-				if (method != null)
+				if (method != null && i < method.Parameters.Count)
 				{
 					IElement paramType = resolver.GetDeclaration((method.Parameters[i] as IHasType).Type);
 					// For object parameters, each non-null argument is cast to object inside its
