@@ -537,6 +537,8 @@ namespace Refactor_Strings
                     char currChar = convertedString[i];
                     if (StringHelper.IsUnicodeNumber(currChar))
                         unicodeStr += currChar;
+                    else
+                        break;
                 }
             }
             int unicodeNumber = GetUnicodeNumberInt(unicodeStr);
@@ -587,7 +589,7 @@ namespace Refactor_Strings
                         result += "\\0";
                         break;
                     case '\a':
-                        result += "\\\a";
+                        result += "\\a";
                         break;
                     case '\b':
                         result += "\\b";
