@@ -90,7 +90,7 @@ namespace Refactor_Strings {
 
             int caretOffset = caretPos.Offset;
             SourcePoint primvalStart = active.Range.Start;
-            int offset = (caretOffset - primvalStart.Offset) - 1;
+            int offset = (caretOffset - primvalStart.Offset) - 1 - ((FormatItemUtils.IsVerbatimString(active)) ? 1 : 0);
 
             return new FormatItem(offset, offset, 0);
         }
@@ -198,11 +198,14 @@ namespace Refactor_Strings {
             string strLeft = newFormatArgument.Substring(0, item.Start);
             string strRight = newFormatArgument.Substring(item.End);
             int newIndex = item.Index - 1;
+            string itemText = newFormatArgument.Substring(item.Start, item.End - item.Start);
+            int suffixStart = itemText.IndexOfAny(new char[] { ',', ':', '}' }, 1);
+            string suffix = (suffixStart < 0) ? "}" : itemText.Substring(suffixStart);
             
-            // The braces are doubled inside string.Format to emit a literal {n}. Example: item {3}
-            // becomes {2}. Only the index is rewritten, so anything between the index and the
-            // closing brace, such as an alignment or format suffix, is replaced by the plain {n}.
-            newFormatArgument = string.Format("{0}{{{1}}}{2}", strLeft, newIndex, strRight);
+            // The opening brace is doubled inside string.Format to emit a literal {. Example: item
+            // {3} becomes {2}. Only the index is rewritten; anything between the index and the
+            // closing brace, such as an alignment or format suffix, is kept.
+            newFormatArgument = string.Format("{0}{{{1}{2}{3}", strLeft, newIndex, suffix, strRight);
         }
 
         private string DescreaseFormatItemIndexes(string formatArgument, int selectedIndex) {
@@ -291,12 +294,12 @@ namespace Refactor_Strings {
         }
 
         private string GetInlineExpressionValue(LanguageElement methodCall, int argIndex) {
-            string actVal = string.Empty;
+            string actVal = null;
             if (methodCall == null)
                 return actVal;
             
             ExpressionCollection args = GetMethodCallArguments(methodCall);
-            // Returns empty when the call has no argument for this index, for example index 2 with
+            // Returns null when the call has no argument for this index, for example index 2 with
             // only the format string and two arguments.
             if (args == null || (args.Count - 1 < argIndex + 1))
                 return actVal;
@@ -449,9 +452,9 @@ namespace Refactor_Strings {
         }
 
         private void InlineFormatItem(ref string newFormatArgument, FormatItem item, string activeValue) {
-            // An empty value, for example from a non-primitive or missing argument, leaves the
+            // A null value, for example from a non-primitive or missing argument, leaves the
             // item in place rather than deleting it.
-            if (CodeRush.StrUtil.IsNullOrEmpty(activeValue))
+            if (activeValue == null)
                 return;
 
             string strLeft = newFormatArgument.Substring(0, item.Start);
