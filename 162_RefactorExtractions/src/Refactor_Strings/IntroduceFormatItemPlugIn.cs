@@ -474,7 +474,9 @@ namespace Refactor_Strings
 
 				// An escaped "{{" is skipped so literal braces are not counted as placeholders; a
 				// '{' at the very end has no index to read.
-				if (currentChar == '{' && nextChar != '{' && i + 1 < formatArgument.Length)
+				if (currentChar == '{' && nextChar == '{')
+					i++;
+				else if (currentChar == '{' && i + 1 < formatArgument.Length)
 				{
 					int parameterIndex = GetParameterIndex(formatArgument.Substring(i + 1));
 					if (parameterIndex > lastParameterIndex)
