@@ -204,7 +204,7 @@ namespace Refactor_Strings
             switch (check.CheckType)
             {
                 case NullOrEmptyCheckType.IntReferenceAndZero:
-                    if (check.Operator == RelationalOperator.Equality || check.Operator == RelationalOperator.GreaterThan)
+                    if (check.Operator == RelationalOperator.Equality || check.Operator == RelationalOperator.LessOrEqual)
                         return true;
                     break;
 
@@ -232,7 +232,7 @@ namespace Refactor_Strings
                     break;
 
                 case NullOrEmptyCheckType.IntReferenceAndZero:
-                    if (check.Operator == RelationalOperator.LessOrEqual || check.Operator == RelationalOperator.Inequality)
+                    if (check.Operator == RelationalOperator.GreaterThan || check.Operator == RelationalOperator.Inequality)
                         return true;
                     break;
             }
@@ -250,11 +250,11 @@ namespace Refactor_Strings
                 if (currCheck.ReferenceName != nullCheck.ReferenceName)
                     continue;
                 // An equality null check (s == null) pairs with a check that proves emptiness:
-                // Length == 0, Length > 0, Length < 1 or s == "". Note that Length > 0 is accepted
+                // Length == 0, Length <= 0, Length < 1 or s == "". Note that Length <= 0 is accepted
                 // here.
                 if (nullCheck.Operator == RelationalOperator.Equality && IsValidEqualityCheckExists(currCheck))
                     return true;
-                // An inequality null check (s != null) pairs only with s != "", Length <= 0 or
+                // An inequality null check (s != null) pairs only with s != "", Length > 0 or
                 // Length != 0; Length < 1 is not accepted on this side.
                 if (nullCheck.Operator == RelationalOperator.Inequality && IsValidInequalityCheckExists(currCheck))
                     return true;
