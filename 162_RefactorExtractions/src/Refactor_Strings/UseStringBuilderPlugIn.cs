@@ -188,7 +188,11 @@ namespace Refactor_Strings
 				return false;
 
 			bool isInitialization = false;
-			bool isEmptyExpressionInitialization = IsEmptyExpressionInitialization(declaration);
+			// A string literal start counts, empty or not: a non-empty one becomes the builder's
+			// constructor argument.
+			InitializedVariable initialized = declaration as InitializedVariable;
+			PrimitiveExpression literal = initialized == null ? null : initialized.Expression as PrimitiveExpression;
+			bool isLiteralInitialization = IsEmptyExpressionInitialization(declaration) || (literal != null && literal.PrimitiveType == PrimitiveType.String);
 			int initializationCount = 0;
 
 			for (int i = 0; i < references.Count; i++)
@@ -209,7 +213,7 @@ namespace Refactor_Strings
 				}
 				// first reference is an Assignment & simple expression. We need to check it
 				// because IsAssignmentInitialization returns false for it. IE. "b += "
-				else if (isEmptyExpressionInitialization && isInitialization)
+				else if (isLiteralInitialization && isInitialization)
 				{
 					initializationCount++;
 				}
@@ -413,7 +417,7 @@ namespace Refactor_Strings
 			if (variable == null || selectionRange == SourceRange.Empty)
 				return false;
 
-			// The declaration must not start after the selection does; a variable declared inside
+			// The selection must not start after the declaration does; a variable declared before
 			// the selection is turned down.
 			if (selectionRange.Start > variable.Range.LogicalRange.Start)
 				return false;
@@ -1215,10 +1219,10 @@ namespace Refactor_Strings
 			if (expression is PrimitiveExpression)
 			{
 				// A literal written as "" counts as an empty start. So does any primitive string
-				// literal, which means a non-empty literal is also treated as empty here.
+				// literal whose value is empty.
 				if (expression.Name == "\"\"")
 					return true;
-				if (((PrimitiveExpression)expression).PrimitiveType == PrimitiveType.String)
+				if (((PrimitiveExpression)expression).PrimitiveType == PrimitiveType.String && (((PrimitiveExpression)expression).PrimitiveValue as string) == string.Empty)
 					return true;
 			}
 
