@@ -67,9 +67,8 @@ namespace Refactor_Strings {
 
 
         /// <summary>
-        /// Accepts a selection larger than the operation only if the extra text is whitespace. When
-        /// the selection starts before the operation, only the leading gap is checked. The trailing
-        /// gap is checked only otherwise.
+        /// Accepts a selection larger than the operation only if the extra text is whitespace. The
+        /// leading gap and the trailing gap are both checked.
         /// </summary>
         private bool AreValidSelectionRanges(TextDocument document, SourceRange selectionRange, SourceRange operationRange) {
             if (document == null || selectionRange == SourceRange.Empty || operationRange == SourceRange.Empty) {
@@ -80,7 +79,8 @@ namespace Refactor_Strings {
                 if (document.GetText(settings).Trim() != String.Empty) {
                     return false;
                 }
-            } else if (selectionRange.End > operationRange.End) {
+            }
+            if (selectionRange.End > operationRange.End) {
                 SourceRange settings = new SourceRange(operationRange.End, selectionRange.End);
                 if (document.GetText(settings).Trim() != String.Empty) {
                     return false;
