@@ -83,13 +83,12 @@ namespace Refactor_SurroundWith
         }
 
         /// <summary>
-        /// The glyph is written into a new local array, so the caller's piGlyph array never
-        /// receives the image index.
+        /// The glyph is written into the first element of the caller's piGlyph array.
         /// </summary>
         int IVsCompletionSet.GetDisplayText(int iIndex, out string ppszText, int[] piGlyph)
         {
             ppszText = _Definitions[iIndex].Caption;
-            piGlyph = new int[] { _Definitions[iIndex].ImageIndex };
+            piGlyph[0] = _Definitions[iIndex].ImageIndex;
             return S_OK;
         }
 
