@@ -154,13 +154,18 @@ namespace Refactor_SwitchStatementToConditionals
         return false;
 
       System.Collections.Specialized.StringCollection expressionList = new System.Collections.Specialized.StringCollection();
+      System.Collections.ArrayList relOps = new System.Collections.ArrayList();
       for (int i = 0; i < ifStatements.Count; i++)
       {
         If ifStatement = ifStatements[i] as If;
         if (ifStatement == null)
           continue;
 
-        RelationalOperation relOp = ifStatement.Expression as RelationalOperation;
+        CollectRelationalOperations(ifStatement.Expression, relOps);
+      }
+      for (int i = 0; i < relOps.Count; i++)
+      {
+        RelationalOperation relOp = relOps[i] as RelationalOperation;
         if (relOp == null)
           continue;
 
@@ -185,6 +190,19 @@ namespace Refactor_SwitchStatementToConditionals
       }
 
       return false;
+    }
+
+    private void CollectRelationalOperations(Expression expression, System.Collections.ArrayList relOps)
+    {
+      if (expression is RelationalOperation)
+        relOps.Add(expression);
+      else if (expression is LogicalOperation)
+      {
+        CollectRelationalOperations((expression as LogicalOperation).LeftSide, relOps);
+        CollectRelationalOperations((expression as LogicalOperation).RightSide, relOps);
+      }
+      else if (expression is ParenthesizedExpression)
+        CollectRelationalOperations((expression as ParenthesizedExpression).Expression, relOps);
     }
 
     /// <summary>
@@ -270,7 +288,10 @@ namespace Refactor_SwitchStatementToConditionals
         // here from its first comparison.
         if (_IsSingleIfStatement)
         {
-          SetSwitchExpressionValue(leftSide, leftSideText);
+          if (variableExpr == leftSide)
+            SetSwitchExpressionValue(rightSide, rightSideText);
+          else
+            SetSwitchExpressionValue(leftSide, leftSideText);
           if (CanCheckConstValue() && !IsConstValue(variableExpr))
             return false;
         }
@@ -302,7 +323,7 @@ namespace Refactor_SwitchStatementToConditionals
     }
 
     /// <summary>
-    /// Both "==" and "!=" are accepted here. The operator is not carried into the generated case,
+    /// Only "==" is accepted here, because the operator is not carried into the generated case,
     /// only the compared values are.
     /// </summary>
     bool IsValidRelationalOperationExpression(RelationalOperation expression)
@@ -310,7 +331,7 @@ namespace Refactor_SwitchStatementToConditionals
       if (expression == null)
         return false;
 
-      if (expression.RelationalOperator != RelationalOperator.Equal && expression.RelationalOperator != RelationalOperator.NotEqual)
+      if (expression.RelationalOperator != RelationalOperator.Equal)
         return false;
 
       Expression leftSide  = expression.LeftSide;
@@ -519,8 +540,8 @@ namespace Refactor_SwitchStatementToConditionals
     /// <summary>
     /// This walks the chain from the active if. An ElseIf continues through its next code sibling,
     /// while a plain else continues through its first child, so "else { if ... }" is followed as if
-    /// it were "else if". The walk stops at the first node that is neither If nor ElseIf. A plain
-    /// else reached that way is kept as the final else.
+    /// it were "else if" when nothing else follows that if in the block. The walk stops at the first
+    /// node that is neither If nor ElseIf. A plain else reached that way is kept as the final else.
     /// </summary>
     void CollectIfAndElseStatements(LanguageElement active, out System.Collections.ArrayList ifStatements, out System.Collections.ArrayList elseStatements)
     {
@@ -548,7 +569,7 @@ namespace Refactor_SwitchStatementToConditionals
         if (nextElement == null)
           return;
 
-        if (!(nextElement is If) && !(nextElement is ElseIf))
+        if ((!(nextElement is If) && !(nextElement is ElseIf)) || (!(activeElse is ElseIf) && !IsLastInBlock(nextElement)))
           break;
 
         activeIf   = nextElement;
@@ -569,6 +590,19 @@ namespace Refactor_SwitchStatementToConditionals
 
       if (nextElement is Else)
         elseStatements.Add(nextElement);
+    }
+
+    /// <summary>
+    /// Whether nothing but the if's own else parts follows it in its block.
+    /// </summary>
+    bool IsLastInBlock(LanguageElement ifStatement)
+    {
+      LanguageElement next = ifStatement.NextCodeSibling;
+      while (next is ElseIf)
+        next = next.NextCodeSibling;
+      if (next is Else)
+        next = next.NextCodeSibling;
+      return next == null;
     }
 
     /// <summary>
