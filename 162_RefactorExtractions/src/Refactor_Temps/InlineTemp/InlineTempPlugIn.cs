@@ -199,6 +199,7 @@ namespace Refactor_Temps.InlineTemp {
 					ReferenceSearcher refSearcher = new ReferenceSearcher();
 					LanguageElementCollection refs = refSearcher.FindReferences(refParent.GetParentMethodOrPropertyOrEvent(), le);
 					if (refs != null && refs.Count > 0) {
+						RemoveElementsToRemoveBindings();
 						_ElementsToRemove = new SourceRangeCollection();
 						_ElementsToRemovePreview = new SourceRangeCollection();
 						foreach (LanguageElement reference in refs) {
@@ -1065,9 +1066,9 @@ namespace Refactor_Temps.InlineTemp {
 			if (references == null || references.Count == 0)
 				return false;
 
-			// The direct cast assumes the first reference is an ElementReferenceExpression, and it
-			// throws if that is not so.
-			if (GetAssignmentsCount(active, (ElementReferenceExpression)references[0]) == 1) {
+			// A first reference that is not an ElementReferenceExpression gives a count of -1,
+			// which is refused.
+			if (GetAssignmentsCount(active, references[0] as ElementReferenceExpression) == 1) {
 				_Declaration = active;
 				GetReferenceForVariable(references);
 				SetValueFromAssignment();
@@ -1132,11 +1133,12 @@ namespace Refactor_Temps.InlineTemp {
 			if (assignmentExpression.Name == active.Name) {
 				if (((LanguageElement)declarationAssignment).Parent != active.Parent)
 					return false;
+				string currentValue = _IsBinaryExpression ? ModifyExpressionText(_VariableValue) : _VariableValue;
 
 				if (declarationAssignment.AssignmentOperator != AssignmentOperatorType.Assign) {
 					// The compound operator is turned into its binary form and applied to the
 					// current value text, which gives e.g. "2 * y" for "x *= y".
-					BinaryOperatorExpression b = new BinaryOperatorExpression(new SnippetExpression(_VariableValue), ConvertToBinaryOperator(declarationAssignment.AssignmentOperator), ((declarationAssignment.Expression).Clone()) as Expression);
+					BinaryOperatorExpression b = new BinaryOperatorExpression(new SnippetExpression(currentValue), ConvertToBinaryOperator(declarationAssignment.AssignmentOperator), ((declarationAssignment.Expression).Clone()) as Expression);
 					_VariableValue = CodeRush.Language.GenerateExpressionCode(b);
 					_IsBinaryExpression = true;
 					_IsReassignedDeclaration = true;
@@ -1146,7 +1148,7 @@ namespace Refactor_Temps.InlineTemp {
 					// The right side must not itself be binary, so "x = x + a * b" is rejected
 					// rather than rebuilt with the wrong grouping.
 					if (binaryExpr != null && binaryExpr.LeftSide.Name == active.Name && !(binaryExpr.RightSide is BinaryOperatorExpression)) {
-						BinaryOperatorExpression b = new BinaryOperatorExpression(new SnippetExpression(_VariableValue), binaryExpr.BinaryOperator, ((binaryExpr.RightSide).Clone()) as Expression);
+						BinaryOperatorExpression b = new BinaryOperatorExpression(new SnippetExpression(currentValue), binaryExpr.BinaryOperator, ((binaryExpr.RightSide).Clone()) as Expression);
 						_VariableValue = CodeRush.Language.GenerateExpressionCode(b);
 						_IsBinaryExpression = true;
 						_IsReassignedDeclaration = true;
@@ -1675,7 +1677,7 @@ namespace Refactor_Temps.InlineTemp {
 					// the whole cast.
 					if (declarationExpression is ConditionalTypeCast && !(refParent is MethodCall) && !(refParent is MethodCallExpression))
 						value = ModifyExpressionText(value);
-					else if (reference != null && (_IsBinaryExpression || declarationExpression is ConditionalExpression)) {
+					else if (reference != null && (_IsBinaryExpression || (declarationExpression is ConditionalExpression && GetTopBinaryExpression(reference) != null))) {
 						BinaryOperatorExpression topBinaryExpression = GetTopBinaryExpression(reference);
 						if (topBinaryExpression == null || topBinaryExpression == reference) {
 							value = ModifyExpressionTextForUnaryExpression(reference);
@@ -1685,12 +1687,12 @@ namespace Refactor_Temps.InlineTemp {
 							value = ModifyExpressionTextForUnaryExpression(reference);
 						}
 					} else if (declarationExpression is ConditionalExpression) {
-						// A conditional expression nested deeper than level 1, or used inside a
-						// comparison, is wrapped in parentheses because ?: binds looser than most
-						// operators.
+						// A conditional expression nested deeper than level 1, used inside a
+						// comparison, as a member-access qualifier or as a unary operand, is wrapped
+						// in parentheses because ?: binds looser than most operators.
 						if (refParent is Expression && ((Expression)refParent).Level > 1)
 							value = ModifyExpressionText(value);
-						else if (refParent is RelationalOperation)
+						else if (refParent is RelationalOperation || refParent is MethodReferenceExpression || refParent is ElementReferenceExpression || refParent is UnaryOperatorExpression)
 							value = ModifyExpressionText(value);
 					} else if (refParent is MethodReferenceExpression || refParent is ElementReferenceExpression) {
 						// These value kinds are wrapped when a member is accessed on them, so that
@@ -1852,6 +1854,7 @@ namespace Refactor_Temps.InlineTemp {
 			_Document = null;
 			_Reference = null;
 			_Assignment = null;
+			RemoveElementsToRemoveBindings();
 			_ElementsToRemove = null;
 			_ElementsToRemovePreview = null;
 			_VariableValue = string.Empty;
@@ -1899,6 +1902,16 @@ namespace Refactor_Temps.InlineTemp {
 			}
 			if (_ReferenceRange != SourceRange.Empty && _ReferenceRange.IsBoundToCode) {
 				_ReferenceRange.RemoveBinding();
+			}
+			RemoveElementsToRemoveBindings();
+		}
+
+		private void RemoveElementsToRemoveBindings() {
+			if (_ElementsToRemove == null)
+				return;
+			foreach (SourceRange range in _ElementsToRemove) {
+				if (range.IsBoundToCode)
+					range.RemoveBinding();
 			}
 		}
 
