@@ -106,8 +106,8 @@ namespace Refactor_Temps.SplitTemporaryVariable
                 if (InformationUtils.IsValidLoop(priorLoop) && curLoop == null)
                     return InformationUtils.HasReferencesInDetails(priorLoop, _References);
 
-                if (InformationUtils.IsValidLoop(priorLoop) ||
-                    InformationUtils.IsValidLoop(curLoop))
+                if (!InformationUtils.IsValidLoop(priorLoop) ||
+                    !InformationUtils.IsValidLoop(curLoop))
                     return false;
 
                 // Both assignments in the same loop, or a prior loop that never references the
