@@ -243,9 +243,13 @@ namespace Refactor_Temps.SplitTemporaryVariable
         bool firstAssignmentWasTransformed;
         AddDeclaration(pasteRanges, out declarationName, out firstAssignmentWasTransformed);
         if (firstAssignmentWasTransformed && pasteRanges.Count > 0)
+        {
           // the first assignment does not change its position which we compare it with.
           // We have to avoid excess renamings here
+          if (((SourceRange)pasteRanges[0]).IsBoundToCode)
+            ((SourceRange)pasteRanges[0]).RemoveBinding();
           pasteRanges.RemoveAt(0);
+        }
         // The new declaration's name is linked too, so renaming it also renames its uses.
         if (!declarationName.IsEmpty)
           pasteRanges.Add(declarationName);
