@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
@@ -195,9 +196,12 @@ namespace Refactor_UseStringFormat
 					return;
 				}
 				// Past this point only an add with a string side goes on to be split; other
-				// operators with a string side add nothing to the list.
+				// operators with a string side are kept whole as one element.
 				if (expression.BinaryOperator != BinaryOperatorType.Add)
+				{
+					list.Add(expression);
 					return;
+				}
 			}
 			// Operands are collected left to right, so the list order matches the source text
 			// order that the format string relies on.
@@ -274,8 +278,7 @@ namespace Refactor_UseStringFormat
 			SourceRange rng = range.LogicalRange;
 			SourceRange logicalRange = binaryExpression.Range.LogicalRange;
 
-			// Only whitespace may lie between the selection and the expression, on one side; the
-			// end side is checked only when the selection does not start before the expression.
+			// Only whitespace may lie between the selection and the expression, on either side.
 			if (rng.Start < logicalRange.Start)
 			{
 				SourceRange res = new SourceRange(rng.Start, logicalRange.Start);
@@ -283,7 +286,7 @@ namespace Refactor_UseStringFormat
 				if (txt.Trim() != String.Empty)
 					return false;
 			}
-			else if (rng.End > logicalRange.End)
+			if (rng.End > logicalRange.End)
 			{
 				SourceRange res = new SourceRange(logicalRange.End, rng.End);
 				string txt = TextDocument.GetText(res);
@@ -625,7 +628,7 @@ namespace Refactor_UseStringFormat
 				//escaping
 				if (ch == '\'')
 				{// single quote
-					result += "''";
+					result += "'";
 					continue;
 				}
 				else if (ch == '"')
@@ -638,6 +641,14 @@ namespace Refactor_UseStringFormat
 					// A backslash escape is read as a pair, so the index skips the escaped
 					// character; \n, \r and \t become the raw control characters, which a verbatim
 					// literal holds as they are.
+					int code;
+					if (nextCh == 'u' && i + 5 < text.Length && int.TryParse(text.Substring(i + 2, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code))
+					{
+						char decoded = (char)code;
+						result += decoded == '"' ? "\"\"" : decoded.ToString();
+						i += 5;
+						continue;
+					}
 					if (nextCh == 'n')
 						result += "\n";
 					else if (nextCh == 'r')
@@ -646,10 +657,12 @@ namespace Refactor_UseStringFormat
 						result += "\t";
 					else if (nextCh == '\"')
 						result += "\"\"";
+					else if (nextCh == '\'')
+						result += "'";
 					else
 						result += ch.ToString();
-					// This also skips the character after any other backslash, so only the
-					// backslash itself is kept from pairs such as \\.
+					// An escaped apostrophe keeps only the apostrophe; for any other backslash
+					// only the backslash itself is kept, as in the pair \\.
 					i++;
 				}
 				else
