@@ -122,13 +122,16 @@ namespace Refactor_VBSpecific {
             if(mode == RefactoringMode.Expand)
                 newIfStatement.AddNode(new SnippetCodeStatement(TextCommands.Caret));
             else {
+                System.Collections.Generic.List<LanguageElement> commentNodes = new System.Collections.Generic.List<LanguageElement>();
                 foreach(LanguageElement item in newIfStatement.DetailNodes)
                     if(item is Comment) {
                         comments.Add(item.Clone() as Comment);
-                        // Detail nodes are removed while enumerating them; this relies on
-                        // DetailNodes tolerating removal during the loop.
-                        newIfStatement.RemoveDetailNode(item);
+                        // Detail nodes are gathered here and removed after the loop, so the
+                        // collection being enumerated is not changed.
+                        commentNodes.Add(item);
                     }
+                foreach(LanguageElement item in commentNodes)
+                    newIfStatement.RemoveDetailNode(item);
                 foreach(LanguageElement item in newIfStatement.Nodes) {
                     If nestedIf = item as If;
                     if(nestedIf != null)
