@@ -114,7 +114,7 @@ namespace Refactor_VBSpecific {
 
             if(str.EndsWith("<") && InsideAttribute(lineIndex))                        
                 return true;
-            if(NextLineStartsWith(doc, lineIndex, ">"))      
+            if(NextLineStartsWith(doc, lineIndex, ">") && InsideAttribute(lineIndex))      
                 return true;
             if(str.EndsWith(">") && InsideAttribute(lineIndex))                        
                 return true;
@@ -431,7 +431,7 @@ namespace Refactor_VBSpecific {
             // rule check expects.
             string[] lines = document.GetLines(1, document.LineCount);
             for(int i = 0; i < lines.Length; i++) {
-                string lineText = lines[i];
+                string lineText = lines[i].TrimEnd(WhiteSpaceChars);
                 if(IsAbleToRemoveLineContinuationCharacter(document, lineText, i))
                     lines[i] = RemoveLineContinuationCharacter(lineText);
             }
