@@ -698,7 +698,7 @@ namespace Refactor_Visibilities
            IElement parentMethod = reference.GetParent(LanguageElementType.Member) as IElement;
            // In native C++, one heap object is created per enclosing member. The first reference
            // in that member registers it, and later references reuse its variable name.
-           if (_NativeCppOC != null && parentMethod != null && !_NativeCppOC.ContainsKey(parentMethod))
+           if (_NativeCppOC != null && parentMethod != null && !_NativeCppOC.TryGetValue(parentMethod, out cppOC))
            {
                cppOC = new NativeCppObjectCreation(parentMethod, memberParentType.Name);
                _NativeCppOC.Add(parentMethod, cppOC);
