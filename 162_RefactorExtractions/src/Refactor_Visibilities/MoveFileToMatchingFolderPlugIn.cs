@@ -252,12 +252,12 @@ namespace Refactor_Visibilities
                 {
                     nameNs = string.Empty;
                 }
-                else
+                else if (nameNs.StartsWith(defaultNamespace + ".", CodeRush.Language.IsCaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase))
                 {
                     // The +1 also drops the dot after the prefix. For example,
                     // "Company.App.Data.Sql" with prefix "Company.App" gives "Data.Sql", which
-                    // becomes "Data\Sql". This assumes the namespace starts with the prefix, as
-                    // IsAvailable checks.
+                    // becomes "Data\Sql". This applies only when the namespace starts with the
+                    // prefix followed by a dot.
                     nameNs = nameNs.Substring(defaultNamespace.Length + 1);
                 }
             }
