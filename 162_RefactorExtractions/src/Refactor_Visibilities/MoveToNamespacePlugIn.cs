@@ -232,13 +232,13 @@ namespace Refactor_Visibilities
             }
             // Duplicates are skipped, along with the "My", "Resources" and "My.Resources"
             // namespaces.
-            if (!string.IsNullOrEmpty(nspName) && !namespaces.Contains(nspName) &&
+            string displayName = nspName.Replace(".", CodeRush.Language.TypeAccessOperator);
+            if (!string.IsNullOrEmpty(nspName) && !namespaces.Contains(displayName) &&
                 nspName != "My" && nspName != "Resources" && nspName != "My.Resources")
             {
                 // Dots are replaced with the language's type-access operator. The recursion below
                 // still splits the name on '.'.
-                nspName = nspName.Replace(".", CodeRush.Language.TypeAccessOperator);
-                namespaces.Add(nspName);
+                namespaces.Add(displayName);
             }
             int lastIndex = nspName.LastIndexOf('.');
             if (lastIndex > 0)
@@ -283,7 +283,7 @@ namespace Refactor_Visibilities
             Namespace parentNamespace = type.GetParentNamespace();
             if (parentNamespace != null)
             {
-                string nspName = SourceModelUtils.CleanUpName(parentNamespace.Name);
+                string nspName = SourceModelUtils.CleanUpName(parentNamespace.Name).Replace(".", CodeRush.Language.TypeAccessOperator);
                 if (namespaces.Contains(nspName))
                 {
                     namespaces.Remove(nspName);
