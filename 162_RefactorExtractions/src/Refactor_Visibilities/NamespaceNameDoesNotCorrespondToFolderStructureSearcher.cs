@@ -194,7 +194,8 @@ namespace Refactor_Visibilities {
         static string GetFolderStructure(string projectFolder, string fileFolder) {
             if(String.Compare(projectFolder, fileFolder, ignoreCase: true) == 0)
                 return string.Empty;
-            if(!fileFolder.ToLower().StartsWith(projectFolder.ToLower()))
+            if(!fileFolder.ToLower().StartsWith(projectFolder.ToLower()) || fileFolder.Length <= projectFolder.Length
+                || (fileFolder[projectFolder.Length] != Path.DirectorySeparatorChar && fileFolder[projectFolder.Length] != Path.AltDirectorySeparatorChar))
                 return null;
             return fileFolder.Substring(projectFolder.Length + 1).Replace(Path.DirectorySeparatorChar, CHAR_Dot).Replace(Path.AltDirectorySeparatorChar, CHAR_Dot);
         }
