@@ -234,12 +234,13 @@ namespace Refactor_Visibilities {
             if(isPrivate && !isParentNested)
                 return MemberVisibility.Private;
 
-            if(isInternal && !isParentNested && !isParentSealed)
+            // Internal also needs every reference in the parent's project.
+            if(isInternal && isSameProject && !isParentNested && !isParentSealed)
                 return MemberVisibility.Internal;
 
-            // Any set of references within the same project maps to ProtectedAndInternal before
-            // Protected is considered.
-            if(isSameProject)
+            // References that all lie within the same project and all come from descendants map to
+            // ProtectedAndInternal before Protected is considered.
+            if(isSameProject && isProtected)
                 return MemberVisibility.ProtectedAndInternal;
 
             if(isProtected && !isParentSealed)
