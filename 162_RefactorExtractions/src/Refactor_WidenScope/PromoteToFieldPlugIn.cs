@@ -286,7 +286,7 @@ namespace Refactor_WidenScope
             if (!moveInitialization)
             {
                 field = new Variable();
-                clone.SetParent(clone.Parent);
+                field.SetParent(clone.Parent);
             }
             // The caret, the linked-identifier name and the block anchor let the user rename the
             // new field and all its renamed references together right after insertion.
