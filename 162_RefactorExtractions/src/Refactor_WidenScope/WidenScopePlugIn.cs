@@ -330,8 +330,8 @@ namespace Refactor_WidenScope {
                 (startTag == string.Empty ? string.Empty : Environment.NewLine), TextCommands.Caret + newVariable);
             string closeText = string.Format("{0}{1}",
                 (startTag == string.Empty ? string.Empty : Environment.NewLine), endTag);
-            SourcePoint delEnd = insertionRange.End;
             insertionRange = CodeRush.TextExpansions.Insert(document, targetPoint, insertionText, false, true);
+            SourcePoint delEnd = insertionRange.End;
             // The closing text is only inserted when the target statement needs new block
             // delimiters. _BlockEnd is bound, so it still points at the block end after the
             // opening insertion.
@@ -353,11 +353,11 @@ namespace Refactor_WidenScope {
             }
             if (CodeRush.Language.IsBasic) {
                 SourceFile sourceFile = variable.FileNode;
-                if (sourceFile != null && sourceFile.OptionStrict == OptionStrict.Off) {
+                if (sourceFile != null && sourceFile.OptionStrict == OptionStrict.On) {
                     return true;
                 }
                 ProjectElement projectElement = variable.Project as ProjectElement;
-                if (projectElement != null && projectElement.OptionStrict == OptionStrict.Off) {
+                if (projectElement != null && projectElement.OptionStrict == OptionStrict.On) {
                     return true;
                 }
             }
@@ -528,7 +528,7 @@ namespace Refactor_WidenScope {
             if (relationalOp == null) {
                 return false;
             }
-            if (relationalOp.RelationalOperator != RelationalOperator.EqualsTo) {
+            if (relationalOp.RelationalOperator != RelationalOperator.NotEquals) {
                 return false;
             }
             ArrayList references = NearestElementDetection.GetExpressionReferences(((InitializedValue)variable).Expression);
