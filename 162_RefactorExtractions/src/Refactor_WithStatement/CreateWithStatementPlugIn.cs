@@ -116,7 +116,7 @@ namespace Refactor_WithStatement {
 				return false;
 			NodeList list = new NodeList();
 			list.AddRange(nodes);
-			if (MemberAccessExpressionExist(nodes))
+			if (MemberAccessExpressionExist(list))
 				return false;
 			for (int i = 0; i < nodes.Count; i++) {
 				LanguageElement element = nodes[i];
