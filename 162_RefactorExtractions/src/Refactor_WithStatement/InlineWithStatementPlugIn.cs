@@ -150,6 +150,7 @@ namespace Refactor_WithStatement {
             // without it, every access would look as if it belonged to a nested With.
             _WithRange = activeWith.Range.Clone();
             ArrayList accessPoints = GetMemberAccessPoints(activeWith, context.Document);
+            RemovePointBindings(accessPoints);
             if (accessPoints == null || accessPoints.Count == 0)
                 return availability;
             if (withExpression is ObjectCreationExpression && accessPoints.Count > 1)
@@ -177,6 +178,12 @@ namespace Refactor_WithStatement {
             _WithNodesRange = new SourceRange(firstNode.Range.Start, lastNode.Range.End);
             _WithNodesRange.BindToCode(document);
 
+        }
+        private void RemovePointBindings(ArrayList points) {
+            if (points == null)
+                return;
+            foreach (SourcePoint point in points)
+                point.RemoveBinding();
         }
         private void RemoveBindings() {
             if (_WithRange.IsBoundToCode)
@@ -258,7 +265,7 @@ namespace Refactor_WithStatement {
                 // Binds the start point so it moves with edits made at later points.
                 SourcePoint sPoint = element.Range.Start;
                 sPoint.BindToCode(document);
-                list.Add(element.Range.Start);
+                list.Add(sPoint);
             }
         }
         private ArrayList GetMemberAccessPoints(LanguageElement active, TextDocument document) {
@@ -300,6 +307,7 @@ namespace Refactor_WithStatement {
             if (accessPoints == null || accessPoints.Count == 0)
                 return String.Empty;
             InsertExpressionToPoints(document, accessPoints, expression);
+            RemovePointBindings(accessPoints);
             return GetNodesWithInlinedExpression(document);
         }
         /// <summary>
