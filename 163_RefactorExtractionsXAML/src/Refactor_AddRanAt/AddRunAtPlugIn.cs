@@ -174,11 +174,11 @@ namespace Refactor_AddRanAt {
             HtmlAttributeCollection Attributes = element.Attributes;
             int line = caret.Line;
             if ((Attributes == null) || (Attributes.Count <= 0)) {
-                SourceRange NameRange = active.NameRange;
+                SourceRange NameRange = element.NameRange;
                 if (NameRange.IsEmpty)
                     return RefactoringAvailability.NotAvailable;
                 // With no attributes the caret must be on the tag name's line and not past its
-                // end. This tests active.NameRange, not element.NameRange.
+                // end. This tests element.NameRange, the tag's own name.
                 if ((carretOffset > NameRange.End.Offset) || (line != NameRange.End.Line))
                     return RefactoringAvailability.NotAvailable;
             } else {
@@ -190,6 +190,7 @@ namespace Refactor_AddRanAt {
                 if ((carretOffset > LastAttributeRange.End.Offset) || (line > LastAttributeRange.End.Line))
                     return RefactoringAvailability.NotAvailable;
             }
+            if (Attributes != null)
             foreach (HtmlAttribute atr in Attributes) {
                 string atrName = atr.Name;
                 string atrValue = atr.Value;
