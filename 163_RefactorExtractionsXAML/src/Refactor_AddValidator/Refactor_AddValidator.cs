@@ -174,7 +174,7 @@ namespace Refactor_AddValidator
                     return false;
                 }
 
-                if (type.GetCustomAttributes(typeof(ValidationPropertyAttribute), false).Length == 0)
+                if (type.GetCustomAttributes(typeof(ValidationPropertyAttribute), true).Length == 0)
                 {
                     return false;
                 }
@@ -198,8 +198,8 @@ namespace Refactor_AddValidator
         }
 
         /// <summary>
-        /// Only the first Register directive whose prefix matches (ignoring case) is checked; later
-        /// directives with the same prefix are never consulted.
+        /// Every Register directive whose prefix matches (ignoring case) is checked until one of
+        /// them yields an input control.
         /// </summary>
         private bool IsCustomInputControl(ServerControlElement control)
         {
@@ -217,7 +217,10 @@ namespace Refactor_AddValidator
                 {
                     // The type name is built as namespace plus tag name, e.g. "MyLib.Controls" +
                     // "." + "DateBox".
-                    return HasValidationPropertyAttribute(directive.Assembly, directive.Namespace + "." + type);
+                    if (HasValidationPropertyAttribute(directive.Assembly, directive.Namespace + "." + type))
+                    {
+                        return true;
+                    }
                 }
             }
             return false;
@@ -313,9 +316,9 @@ namespace Refactor_AddValidator
 				systemWebFullName = STR_SystemWebFullName;
 			}
 
-            // The "asp" prefix is compared case-sensitively, so other casings go through the
-            // Register directive lookup.
-            if (string.Compare(prefix, "asp", false) == 0)
+            // The "asp" prefix is compared case-insensitively, so any casing is treated as a
+            // standard control.
+            if (string.Compare(prefix, "asp", true) == 0)
             {
                 // Is .NET Input Control?
                 return IsAspInputControl(systemWebFullName, "System.Web.UI.WebControls." + type);
