@@ -719,14 +719,14 @@ namespace Refactor_AspEmbed
               else
               {
                 // Otherwise the strikethrough runs from the first selected node to the last
-                // sibling at its level.
+                // selected node.
                 LanguageElement nextElement = firstElement.NextSibling;
 
                 while (nextElement.NextSibling != null)
                   nextElement = nextElement.NextSibling;
 
                 if (nextElement != null)
-                  _StrikeThroughRange = new SourceRange(firstElement.Range.Start, nextElement.Range.End);
+                  _StrikeThroughRange = new SourceRange(firstElement.Range.Start, lastElement.Range.End);
               }
 
               available = true;
