@@ -72,10 +72,10 @@ namespace Refactor_ExtractContentPlaceHolder
             if (project == null || project.IsMiscProject)
                 return;
 
-            // Only files that already have a Content node in their tree qualify, so markup without
-            // one is never offered this refactoring.
+            // Master pages qualify, nested or not, and so do files that already have a Content
+            // node in their tree.
             LanguageElement contentNode = fileNode.FindChildByElementType(LanguageElementType.Content);
-            if (contentNode == null)
+            if (contentNode == null && !String.Equals(Path.GetExtension(fileNode.Name), ".master", StringComparison.OrdinalIgnoreCase))
                 return;
 
             // Ensure there is something to extract
@@ -312,6 +312,8 @@ namespace Refactor_ExtractContentPlaceHolder
                 // overwritten. ExtractContent reads the selected nodes' text from the document, so
                 // swapping these two calls would extract the placeholder instead of the markup.
                 string contentFile = ExtractContent(lecNodesToExtract, document, contentPlaceHolderId, masterPageFileName, codeFileName);
+                if (String.IsNullOrEmpty(contentFile))
+                    return;
                 InsertPlaceHolder(document, contentPlaceHolderId);
 
                 // The placeholder text was just written into the buffer, so the master page is
