@@ -287,6 +287,8 @@ namespace Refactor_ExtractContentPlaceHolder
                 string contentPlaceHolderId = EcphHelper.GetUniqueContentPlaceHolderId(fileNode);
                 string masterPageFileName = EcphHelper.GetUniqueMasterPageFileName(project);
                 string masterPageFullFileName = ExtractMasterPage(document, fileNode, selection, masterPageFileName, contentPlaceHolderId);
+                if (masterPageFullFileName == null || masterPageFullFileName.Length == 0)
+                    return;
                 // The content page code has to be built before the document text is deleted,
                 // because it reads the selection and nodes from the current text.
                 string contentPageCode = BuildContentPageCode(document, fileNode, selection, masterPageFileName, contentPlaceHolderId);
