@@ -64,7 +64,7 @@ namespace Refactor_ExtractMVCTemplates
         private bool CheckAvailability(CheckContentAvailabilityEventArgs ea)
         {
             var fileNode = ea.TextDocument.FileNode as SourceFile;
-            if (fileNode == null && !SourceModelUtils.IsAspxFile(fileNode) && !SourceModelUtils.IsRazorFile(fileNode))
+            if (fileNode == null || (!SourceModelUtils.IsAspxFile(fileNode) && !SourceModelUtils.IsRazorFile(fileNode)))
                 return false;
 
             var model = SourceModelUtils.GetModel(fileNode);
@@ -365,6 +365,7 @@ namespace Refactor_ExtractMVCTemplates
             catch (Exception ex)
             {
                 Log.SendException(ex);
+                newFileName = string.Empty;
             }
             finally
             {
@@ -372,7 +373,7 @@ namespace Refactor_ExtractMVCTemplates
             }
 
             // newFileName is assigned only after the template code has been built. If any step
-            // before that throws, it stays empty, so no new view is opened or formatted.
+            // throws, it is left empty, so no new view is opened or formatted.
             if (string.IsNullOrEmpty(newFileName))
                 return;
 
