@@ -337,16 +337,27 @@ namespace Refactor_ExtractMVCTemplates {
                 if (sourceFile == null) return;
 
                 FileChangeCollection fileChanges = new FileChangeCollection();
-                // The selection is removed first, then the code is inserted at the picked point. A
-                // target located after the removed text would sit on positions that shifted with
-                // that removal.
+                // The later of the two edits in the text is applied first, so the positions of the
+                // other edit are still valid when it is applied.
+                SourcePoint targetPoint = ea.Location.SourcePoint;
+                int nameLine = targetPoint.Line;
+                bool targetAfterSelection = targetPoint.Line > _StrikeOutRange.End.Line || (targetPoint.Line == _StrikeOutRange.End.Line && targetPoint.Offset >= _StrikeOutRange.End.Offset);
+                if (targetAfterSelection)
+                {
+                    fileChanges.Add(new FileChange(sourceFile.Name, targetPoint, _Code));
+                    CodeRush.File.ApplyChanges(fileChanges, true, false);
+                    fileChanges.Clear();
+                    nameLine -= _StrikeOutRange.End.Line - _StrikeOutRange.Start.Line;
+                }
                 fileChanges.Add(new FileChange(sourceFile.Name, _StrikeOutRange, string.Empty));
                 CodeRush.File.ApplyChanges(fileChanges, true, false);
                 fileChanges.Clear();
 
-                SourcePoint targetPoint = ea.Location.SourcePoint;
-                fileChanges.Add(new FileChange(sourceFile.Name, targetPoint, _Code));
-                CodeRush.File.ApplyChanges(fileChanges, true, false);
+                if (!targetAfterSelection)
+                {
+                    fileChanges.Add(new FileChange(sourceFile.Name, targetPoint, _Code));
+                    CodeRush.File.ApplyChanges(fileChanges, true, false);
+                }
 
                 // Reparse so the marker and linked name range refer to the updated text.
                 sourceFile.Document.FullParse();
@@ -357,7 +368,7 @@ namespace Refactor_ExtractMVCTemplates {
                 // "@section " of length 9 the name starts at column 10, and for "NewSection" the
                 // range ends at column 20.
                 int startPos = LNG___SectionMarker.Length + 1;
-                SourceRange nameRange = new SourceRange(targetPoint.Line, startPos, targetPoint.Line, startPos + _SectionName.Length);
+                SourceRange nameRange = new SourceRange(nameLine, startPos, nameLine, startPos + _SectionName.Length);
                 ranges.Add(new FileSourceRange(sourceFile, nameRange));
                 CodeRush.ConfirmChanges.LinkRanges(rpExtractSection, ranges);
             }
