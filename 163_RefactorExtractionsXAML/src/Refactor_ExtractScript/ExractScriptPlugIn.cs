@@ -89,8 +89,8 @@ namespace Refactor_ExtractScript {
         private bool IsJavaScriptFile(LanguageElement currentItem) {
             if(currentItem == null || string.IsNullOrEmpty(currentItem.Name))
                 return false;
-            // Matches ".js" anywhere in the name, ignoring case, not only as the extension.
-            return currentItem.Name.IndexOf(".js", StringComparison.InvariantCultureIgnoreCase) != -1;
+            // Matches ".js" as the extension only, ignoring case.
+            return currentItem.Name.EndsWith(".js", StringComparison.InvariantCultureIgnoreCase);
         }
         private string GetRelativeName(string name, string projectName) {
             if(string.IsNullOrEmpty(name) || string.IsNullOrEmpty(projectName))
