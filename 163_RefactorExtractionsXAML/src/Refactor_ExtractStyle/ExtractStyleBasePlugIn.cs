@@ -213,14 +213,25 @@ namespace Refactor_ExtractStyle
       // Activate above.
       SourceFile docFile = CodeRush.Source.ActiveFileNode as SourceFile;
       if (docFile == null)
+      {
+        idNameRange.RemoveBinding();
+        styleAttribute.Range.RemoveBinding();
+        insertionRange.RemoveAllBindings();
         return;
+      }
       SourceRange styleDefinitionRange = AspHelper.GetStyleDefinitionRange(Options.StyleScope, docFile, styleDef.StyleName, styleDef.CssClassIndicator, styleDef.ElementType);
       if (styleDefinitionRange.IsEmpty)
+      {
+        idNameRange.RemoveBinding();
+        styleAttribute.Range.RemoveBinding();
+        insertionRange.RemoveAllBindings();
         return;
+      }
       styleDefinitionRange.BindToCode(styleDefinitionDoc);
-      // If an element in the head's file already carries class equal to the new name, the link
-      // uses that attribute's value range instead of the computed offset.
-      CorrectNameRange(ref idNameRange, styleDefinitionDoc.FileNode, styleDef.StyleName);
+      // If the head is in the attribute's own file and an element there already carries class
+      // equal to the new name, the link uses that attribute's value range instead of the computed offset.
+      if (styleDefinitionDoc == attributeDoc)
+        CorrectNameRange(ref idNameRange, styleDefinitionDoc.FileNode, styleDef.StyleName);
       SetupLinks(attributeDoc, styleDefinitionDoc, idNameRange, styleDefinitionRange);
       // Selects the new style name so the user can rename it and have the linked reference follow.
       styleDefinitionDoc.ActiveView.Select(styleDefinitionRange);
@@ -282,7 +293,11 @@ namespace Refactor_ExtractStyle
       if (attribute == null || ea.TextView == null)
         return;
       StyleDefinition styleDef = CreateStyleDefinition(ea.TextDocument, attribute, ea.TextView.Selection);
+      if (styleDef == null)
+        return;
       AttributeDefinition attributeDef = CreateAttributeDefinition(styleDef.StyleName);
+      if (attributeDef == null)
+        return;
       bool isPartialSelected = IsPartialAttributeSelected(attribute, ea.TextView.Selection);
       SourceRange strikethroughRange = GetStrikeThroughRange(attribute, ea.TextView.Selection, isPartialSelected);
       ea.AddInsertSymbol(strikethroughRange.Top);
