@@ -306,17 +306,16 @@ namespace Refactor_ExtractUserControl
 				if (tag == null)
 					continue;
 				// The attributes of each tag are read recursively, and its child nodes are walked
-				// as well. A handler used by several tags can therefore appear more than once in
-				// the result.
+				// as well. Each handler is added to the result only once.
 				LanguageElementCollection dependentElements = GetDependentEventNodes(tag);
 				if (dependentElements != null)
 				{
-					result.AddRange(dependentElements);
+					AddDistinct(result, dependentElements);
 				}
 				LanguageElementCollection childDependentElements = GetDependentEventNodes(tag.Nodes);
 				if (childDependentElements != null)
 				{
-					result.AddRange(childDependentElements);
+					AddDistinct(result, childDependentElements);
 				}
 			}
 			return result;
@@ -334,14 +333,24 @@ namespace Refactor_ExtractUserControl
 				if (ElementFilters.IsMethod(element))
 				{
 					LanguageElement le = element.ToLanguageElement();
-					if (le != null)
+					if (le != null && !result.Contains(le))
 						result.Add(le);
 				}
 			}
 			LanguageElementCollection vbElements = GetVBHandleEvents(tag);
 			if (vbElements != null)
-				result.AddRange(vbElements);
+				AddDistinct(result, vbElements);
 			return result;
+		}
+		private void AddDistinct(LanguageElementCollection target, LanguageElementCollection source)
+		{
+			int count = source.Count;
+			for (int i = 0; i < count; i++)
+			{
+				LanguageElement le = source[i];
+				if (le != null && !target.Contains(le))
+					target.Add(le);
+			}
 		}
 		private string GetDependentNodesCode(SourceFile[] excludedFiles, SourceRange excludedRange, LanguageElementCollection nodes, string pageLngID)
 		{
@@ -498,9 +507,14 @@ namespace Refactor_ExtractUserControl
 				}
 			}
 		}
-		private string BuildRegisterTagCode(string tagName, string fileName, string pageLngID)
+		private string BuildRegisterTagCode(SourceFile fileNode, string tagName, string fileName, string pageLngID)
 		{
 			string newFileName = AspHelper.GetContentFileName(fileName, pageLngID, ".ascx");
+			// The control is created in the page's folder, so Src names that folder.
+			string projectFolder = ((ProjectElement)fileNode.Project).GetFullPath("~/").TrimEnd('\\', '/');
+			string pageFolder = Path.GetDirectoryName(fileNode.FilePath);
+			if (pageFolder.StartsWith(projectFolder + Path.DirectorySeparatorChar))
+				newFileName = pageFolder.Substring(projectFolder.Length + 1).Replace('\\', '/') + "/" + newFileName;
 			RegisterDirective directive = new RegisterDirective();
 			directive.AddAttribute(STR_TagPrefix, STR_Prefix);
 			directive.AddAttribute(STR_TagName, tagName);
@@ -635,7 +649,7 @@ namespace Refactor_ExtractUserControl
 				string tagString = BuildUserControlTagCode(fileNode, tagName, tagId);
 				tagString = CodeRush.StrUtil.RemoveLastLineTerminator(tagString);
 				string pageLanguage = AspHelper.GetAspPageLanguageID(fileNode.AspPageLanguage);
-				string directiveString = BuildRegisterTagCode(tagName, userControlFileName, pageLanguage);
+				string directiveString = BuildRegisterTagCode(fileNode, tagName, userControlFileName, pageLanguage);
 				SourcePoint directiveInsertionPoint = AspHelper.GetRegisterDirectiveInsertionPoint(fileNode);
 				FileChangeCollection markupChanges = new FileChangeCollection();
 				FileChange change = null;
@@ -892,7 +906,7 @@ namespace Refactor_ExtractUserControl
 		private void PrepareRegisterDirectivePreview(PrepareContentPreviewEventArgs ea, SourceFile fileNode, string fileName, string tagName)
 		{
 			string pageLanguage = AspHelper.GetAspPageLanguageID(fileNode.AspPageLanguage);
-			string directiveString = BuildRegisterTagCode(tagName, fileName, pageLanguage);
+			string directiveString = BuildRegisterTagCode(fileNode, tagName, fileName, pageLanguage);
 			if (DevExpress.CodeRush.Core.CodeRush.StrUtil.EndsWithLineTerminator(directiveString))
 			{
 				directiveString = DevExpress.CodeRush.Core.CodeRush.StrUtil.RemoveLastLineTerminator(directiveString);
