@@ -406,7 +406,7 @@ namespace Refactor_ExtractionsXAML {
                 case "System.Windows.FlowDirection": return true;
                 case "System.Windows.Controls.StretchDirection": return true;
                 case "System.Windows.Input.ImeConversionModeValues": return true;
-                case "System.Windows.Input.InputMethodState ": return true;
+                case "System.Windows.Input.InputMethodState": return true;
                 case "System.Windows.DOCollection": return true;
                 case "System.Windows.Window": return true;
                 case "System.Windows.Media.VideoCaptureDeviceCollection": return true;
@@ -845,7 +845,7 @@ namespace Refactor_ExtractionsXAML {
             if (!string.IsNullOrEmpty(foundQ))
                 qualifier = foundQ;
             #region NODE: root tag
-            HtmlElement root = currentFile.Nodes[0] as HtmlElement;
+            HtmlElement root = currentFile.Nodes.Count > 0 ? currentFile.Nodes[0] as HtmlElement : null;
             #region MOCK: add xml tags
             // An empty file gets a whole ResourceDictionary root with the presentation and xaml
             // namespaces, holding the new element, inserted at 1,1. The type prefix is dropped
