@@ -128,7 +128,7 @@ namespace Refactor_ExtractionsXAML
             ProjectElement project = CodeRush.Source.ActiveProject;
             if (project == null)
                 return fileName;
-            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(project.FullName), fileName);
+            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(project.FullName), fileName.Replace('/', System.IO.Path.DirectorySeparatorChar));
         }
         public static SourceFile GetSourceFileByName(string fileName)
         {
@@ -143,8 +143,8 @@ namespace Refactor_ExtractionsXAML
                 return null;
             foreach (SourceFile sourceFile in nodes)
             {
-                // Exact, case-sensitive string match against the full file name.
-                if (sourceFile.Name == fileName)
+                // Case-insensitive string match against the full file name.
+                if (String.Equals(sourceFile.Name, fileName, StringComparison.OrdinalIgnoreCase))
                     return sourceFile;
             }
             return null;
@@ -231,13 +231,12 @@ namespace Refactor_ExtractionsXAML
             }
             AllKeys.Sort();
             int uniqueIndex = 0;
-            foreach (string str in AllKeys)
+            while (AllKeys.Contains(uniqueIndex == 0 ? key : key + uniqueIndex.ToString()))
             {
-                // && binds tighter than ||. Index 0 waits for the bare key, and index n waits for
-                // key + n. With sorted "Brush", "Brush1", "Brush2", the counter reaches 3 and the
+                // Index 0 waits for the bare key, and index n waits for key + n. With
+                // "Brush", "Brush1", "Brush2", the counter reaches 3 and the
                 // result is "Brush3". If "Brush" is absent, it is returned as is.
-                if (uniqueIndex == 0 && str == key || uniqueIndex > 0 && str == key + uniqueIndex.ToString())
-                    ++uniqueIndex;
+                ++uniqueIndex;
 
             }
             if (uniqueIndex == 0)
