@@ -308,7 +308,7 @@ namespace Refactor_MoveStyleAttributesToTheme {
 				LanguageElement child = infoControl.Nodes[i] as LanguageElement;
 				if(child != null) {
 					bool nodeProcessed = false;
-					AddInnerPropertieIfNeeded(GetAttributesForNewSkinControl, consolidationInfo.InnerConsolidationInfos, consolidatedSkinControl, child, out nodeProcessed);
+					info.AddInnerPropertieIfNeeded(GetAttributesForNewSkinControl, consolidationInfo.InnerConsolidationInfos, consolidatedSkinControl, child, out nodeProcessed);
 					if(!nodeProcessed)
 						consolidatedSkinControl.AddNode(child);
 				}
