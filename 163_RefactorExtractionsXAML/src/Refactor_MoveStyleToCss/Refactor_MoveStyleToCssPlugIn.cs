@@ -183,7 +183,10 @@ namespace Refactor_MoveStyleToCss
                 }
 
                 foreach (SourceRange delRange in delRanges)
+                {
                     doc.DeleteText(delRange);
+                    delRange.RemoveBinding();
+                }
             }
         }
         #endregion
