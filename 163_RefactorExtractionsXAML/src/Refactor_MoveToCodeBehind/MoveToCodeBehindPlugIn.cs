@@ -498,7 +498,7 @@ namespace Refactor_MoveToCodeBehind
                 cbFilePath = codeBehindAttrib.Value;
 
                 if (Path.IsPathRooted(cbFilePath) == false)
-                    cbFilePath = activeProject.GetFullPath(cbFilePath);
+                    cbFilePath = activeProject.GetFullPath(fileNode, cbFilePath);
 
                 if (File.Exists(cbFilePath) == false)
                     return null;
@@ -617,18 +617,18 @@ namespace Refactor_MoveToCodeBehind
                 cbFilePath = codeBehindAttrib.Value;
                 if (Path.IsPathRooted(cbFilePath) == false)
                 {
-                    cbFilePath = webFormProject.GetFullPath(cbFilePath);
+                    cbFilePath = webFormProject.GetFullPath(fileNode, cbFilePath);
                 }
-                // The directive is written back to the buffer before the attribute value may
-                // change below, so the later edit to codeBehindAttrib.Value changes only the
-                // parsed node, not the text already regenerated.
-                this.RegenerateElement(directive);
                 // check if code-behind exists
                 if (File.Exists(cbFilePath) == false)
                 {
+                    cbFilePath = GetCodeBehindFilePath(fileNode);
                     codeBehindAttrib.Value = Path.GetFileName(cbFilePath);
                     this.CreateCodeBehind(fileNode, className, cbCode);
                 }
+                // The directive is written back to the buffer after the attribute value may have
+                // changed above, so the new value reaches the text.
+                this.RegenerateElement(directive);
             }
 
             // When script text was supplied it was already written into the new file by
@@ -826,13 +826,15 @@ namespace Refactor_MoveToCodeBehind
                 CodeRush.UndoStack.Add(new FileActivateUndoUnit(_FileNode.FilePath));   // Add FileActivate Undo Unit.
 
                 string code = GetScriptCode(_InlineDoc, _InlineSelection);
+                bool cbExisted = File.Exists(GetCodeBehindFilePath(fileNode));
 
                 EnsureCodeBehind(fileNode, aspLngID, scriptLngID, code);                
                 // The script text was read into code before this call and passed to
                 // EnsureCodeBehind, which writes it into the new file; deleting the script first
                 // would lose nothing here but must stay after creation so a failed create leaves
                 // the page untouched.
-                RemoveScriptCode(_InlineDoc, _InlineSelection);    // only after code is created
+                if (cbExisted == false)
+                    RemoveScriptCode(_InlineDoc, _InlineSelection);    // only after code is created
             }
             finally
             {
