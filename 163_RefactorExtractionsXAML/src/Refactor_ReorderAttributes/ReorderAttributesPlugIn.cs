@@ -1,4 +1,5 @@
 using DevExpress.CodeRush.Core;
+using DevExpress.CodeRush.Diagnostics.General;
 using DevExpress.CodeRush.Core.Replacement;
 using DevExpress.CodeRush.PlugInCore;
 using DevExpress.CodeRush.StructuralParser;
@@ -388,21 +389,24 @@ namespace Refactor_ReorderAttributes
             // to the original text as one compound action.
             StopRefactoring();
             ICompoundAction action = CodeRush.Documents.ActiveTextDocument.NewCompoundAction("Apply Reorder Attributes refactoring");
+            bool applied = false;
             try
             {
                 //Apply changes and move the caret 
                 Worker.ApplyReordering();
                 CodeRush.Caret.MoveTo(Worker.ActiveAttribute.Range.Start);
+                applied = true;
             }
-            catch
+            catch (Exception ex)
             {
                 StopRefactoring();
+                Log.SendException("Apply Reorder Attributes refactoring", ex);
             }
             finally
             {
                 action.Close();
-                //If there aren't any sibling tags then do nothing
-                if (InitSiblingElementAttributeReplacing())
+                //If the reordering failed or there aren't any sibling tags then do nothing
+                if (applied && InitSiblingElementAttributeReplacing())
                     chrReplaceAttributes.Start();
             }
         }
