@@ -133,9 +133,10 @@ namespace Refactor_ReorderAttributes
 		}
 		private void SearchSiblingTags()
 		{
-			for (HtmlElement sibling = this._Element.FirstSibling as HtmlElement; sibling != null; sibling = sibling.NextSibling as HtmlElement)
+			for (LanguageElement node = this._Element.FirstSibling; node != null; node = node.NextSibling)
 			{
-				if (IsValidSiblingElement(sibling))
+				HtmlElement sibling = node as HtmlElement;
+				if (sibling != null && IsValidSiblingElement(sibling))
 				{
 					SiblingTags.Add(sibling, new ReorderWorker(this.Document, sibling));
 				}
