@@ -469,7 +469,7 @@ namespace Refactor_VBSpecific {
             string[] lines = document.GetLines(1, document.LineCount);
             for(int i = 0; i < lines.Length; i++) {
                 int lineIndex = i + 1;
-                string lineText = lines[i];
+                string lineText = lines[i].TrimEnd(WhiteSpaceChars);
                 // Off-screen lines are skipped because the preview only draws what is visible.
                 if(document.ActiveView.IsOffscreen(lineIndex))
                     continue;
