@@ -129,13 +129,13 @@ namespace Refactor_Strings {
 						case RelationalOperator.Inequality:
 							_IsInvertion = true;
 							break;
-						// "> 0" reads as the inverse of "== 0", and "<= 0" as the same test as "!=
+						// "> 0" reads as the inverse of "== 0", and "<= 0" as the same test as "==
 						// 0", so these two mirror the equality pair.
 						case RelationalOperator.GreaterThan:
-							_IsInvertion = false;
+							_IsInvertion = true;
 							break;
 						case RelationalOperator.LessThanOrEqual:
-							_IsInvertion = true;
+							_IsInvertion = false;
 							break;
 						default:
 							return false;
@@ -147,7 +147,7 @@ namespace Refactor_Strings {
 					// operator rejects the check.
 					switch (relationalOperator) {
 						case RelationalOperator.GreaterThanOrEqual:
-							_IsInvertion = false;
+							_IsInvertion = true;
 							break;
 						default:
 							return false;
