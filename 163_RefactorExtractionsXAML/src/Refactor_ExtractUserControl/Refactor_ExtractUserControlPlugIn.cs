@@ -136,8 +136,8 @@ namespace Refactor_ExtractUserControl
 					filePath = attr.Value;
 			}
 			// When neither directive has the attribute, filePath stays empty and the lookup is
-			// made with the project's base path.
-			string fullPath = project.GetFullPath(filePath);
+			// made with the page's folder.
+			string fullPath = project.GetFullPath(fileNode, filePath);
 			SourceFile result = project.FindDiskFile(fullPath);
 			if (result != null)
 				return result;
