@@ -34,8 +34,8 @@ namespace FeatureAdvisorTests
 		public void TemplateTypedInACSharpMethod_ExpandsAtTheCaret()
 		{
 			StartTemplateEngine();
-			CodeRush.Templates.AddCategory("W66", null, "CSharp");
-			Template template = CodeRush.Templates.AddTemplate("wlx", "W66", "CSharp");
+			CodeRush.Templates.AddCategory("Typed Templates", null, "CSharp");
+			Template template = CodeRush.Templates.AddTemplate("wlx", "Typed Templates", "CSharp");
 			TemplateData item = new TemplateData();
 			// The editor stand-in's view is no window, so the action hint that points at the caret is turned off.
 			item.Expansion = "System.Console.WriteLine();\u00abSuppressActionHint\u00bb";

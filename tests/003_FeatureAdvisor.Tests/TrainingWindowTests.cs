@@ -39,8 +39,8 @@ namespace FeatureAdvisorTests
 		public void TrainingWindowModel_ListsTheTemplatesAndProvidersThatApplyAtTheCaret()
 		{
 			TemplateTests.StartTemplateEngine();
-			CodeRush.Templates.AddCategory("W76", null, "CSharp");
-			Template template = CodeRush.Templates.AddTemplate("qtwx", "W76", "CSharp");
+			CodeRush.Templates.AddCategory("Training Window Templates", null, "CSharp");
+			Template template = CodeRush.Templates.AddTemplate("qtwx", "Training Window Templates", "CSharp");
 			TemplateData item = new TemplateData();
 			item.Expansion = "System.Console.WriteLine();";
 			template.Items.Add(item);

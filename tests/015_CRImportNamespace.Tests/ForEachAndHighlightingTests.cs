@@ -41,9 +41,9 @@ namespace ImportNamespaceTests {
 			method.Color = System.Drawing.Color.Green;
 			method.ShouldPaint = false;
 			using (DecoupledStorage storage = OptStructuralHighlighting.Storage) {
-				settings.Save("W015b", storage);
+				settings.Save("Round Trip", storage);
 				StructuralElementSettingCollection loaded = new StructuralElementSettingCollection();
-				loaded.Load("W015b", storage);
+				loaded.Load("Round Trip", storage);
 				StructuralElementSetting loadedMethod = loaded.Find(LanguageElementType.Method);
 				Assert.False(loadedMethod.ShouldPaint);
 				Assert.Equal(System.Drawing.Color.FromArgb(50, System.Drawing.Color.Green).ToArgb(), loadedMethod.GetLineColor().ToArgb());

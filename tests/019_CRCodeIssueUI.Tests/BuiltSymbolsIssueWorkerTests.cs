@@ -15,7 +15,7 @@ namespace CodeIssueUITests
 			const string code = "class Cart {\n  int Total() {\n    int spare = 2;\n    try { return Total(); }\n    catch { }\n    return 0;\n  }\n}\n";
 			ViewOutlineTests.StartEditor();
 			try {
-				List<CodeIssue> issues = IssueWorkerTests.CheckThroughWorker("W155Cart.cs", code, "CSharp", "W155Shop", true);
+				List<CodeIssue> issues = IssueWorkerTests.CheckThroughWorker("BuiltSymbolsCart.cs", code, "CSharp", "BuiltSymbolsShop", true);
 				Assert.Equal(new SourceRange(5, 5, 5, 10), Assert.Single(issues, i => i.Message == "Catch block is empty").Range);
 				Assert.Contains(issues, i => i.Message == "Unused declaration" && i.Range == new SourceRange(3, 9, 3, 14));
 			}

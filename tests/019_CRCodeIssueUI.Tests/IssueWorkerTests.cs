@@ -72,7 +72,7 @@ namespace CodeIssueUITests
 			const string code = "class Cart {\n  int Total() {\n    int spare = 2;\n    try { return Total(); }\n    catch { }\n    return 0;\n  }\n}\n";
 			ViewOutlineTests.StartEditor();
 			try {
-				List<CodeIssue> issues = CheckThroughWorker("W147Cart.cs", code, "CSharp", "W147Shop");
+				List<CodeIssue> issues = CheckThroughWorker("WorkerCart.cs", code, "CSharp", "WorkerShop");
 				Assert.Equal(new SourceRange(5, 5, 5, 10), Assert.Single(issues, i => i.Message == "Catch block is empty").Range);
 				Assert.Contains(issues, i => i.Message == "Unused declaration" && i.Range == new SourceRange(3, 9, 3, 14));
 			}

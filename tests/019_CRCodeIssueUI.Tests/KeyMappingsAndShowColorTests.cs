@@ -51,7 +51,7 @@ namespace CodeIssueUITests
 		static void KeyMappingsRoundTrip() {
 			ActionKeyInfoGroupCollection groups = new ActionKeyInfoGroupCollection();
 			// (what an earlier run kept there is cleared: the groups loaded are the defaults)
-			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Key Mappings W62")) {
+			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Key Mappings Round Trip")) {
 				storage.Clear();
 				groups.Load(storage);
 			}
@@ -60,11 +60,11 @@ namespace CodeIssueUITests
 			group.Add(new ActionKeyInfo("Edit.GoToDefinition", "Go to definition"));
 			group.Add(new ActionKeyInfo("", "Nothing"));
 			group.Add(new ActionKeyInfo("Edit.FindAllReferences", "Find references"));
-			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Key Mappings W62"))
+			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Key Mappings Round Trip"))
 				groups.Save(storage);
 
 			ActionKeyInfoGroupCollection loaded = new ActionKeyInfoGroupCollection();
-			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Key Mappings W62"))
+			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Key Mappings Round Trip"))
 				loaded.Load(storage);
 			ActionKeyInfoGroup back = Assert.Single(loaded);
 			Assert.Equal("Navigation", back.Name);

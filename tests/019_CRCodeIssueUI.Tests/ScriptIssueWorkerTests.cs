@@ -33,7 +33,7 @@ namespace CodeIssueUITests
 			ViewOutlineTests.StartEditor();
 			new BradaLor.HtmlLanguagePlugin();
 			try {
-				List<CodeIssue> issues = IssueWorkerTests.CheckThroughWorker("W152Total.html", page, "HTML", "W152Site", true);
+				List<CodeIssue> issues = IssueWorkerTests.CheckThroughWorker("ScriptTotal.html", page, "HTML", "ScriptSite", true);
 				List<SourceRange> unassigned = issues.FindAll(i => i.Message == "Possibly unassigned variable usage").ConvertAll(i => i.Range);
 				unassigned.Sort((a, b) => a.Start.Offset - b.Start.Offset);
 				Assert.Equal(new[] { new SourceRange(10, 10, 10, 15), new SourceRange(10, 38, 10, 42) }, unassigned);

@@ -57,7 +57,7 @@ namespace Refactor_All.Tests
 		public void NameAnonymousMethod_IsOfferedOnTheDelegateKeyword_AndMovesTheBodyIntoAMethod()
 		{
 			RefactoringProvider provider = Provider("Name Anonymous Method");
-			EditorDocument document = Editor.Open("W48NameAnonymous.cs",
+			EditorDocument document = Editor.Open("NameAnonymous.cs",
 				"delegate int D(int x);\nclass C\n{\n  void G()\n  {\n    int k = 1;\n    D e = delegate(int y) { return y + k; };\n    D d = delegate(int x) { return x + 1; };\n  }\n}");
 			// Not in the body, nor on one that reads a local of the method it is in.
 			document.SetCaret(8, 31);
@@ -95,7 +95,7 @@ namespace Refactor_All.Tests
 		public void BreakApartParameters_IsOfferedInAListOfThreeParametersOnOneLine_AndPutsEachOnALine()
 		{
 			RefactoringProvider provider = Provider("Break Apart Parameters");
-			EditorDocument document = Editor.Open("W48Split.cs",
+			EditorDocument document = Editor.Open("BreakApart.cs",
 				"class C\n{\n  void F(int a, int b, int c) { }\n  void G(int a, int b) { }\n  void H()\n  {\n    F(1, 2, 3);\n  }\n}");
 			// Not in a list of fewer parameters than the options ask (three), nor in a method's body.
 			document.SetCaret(4, 12);
@@ -116,7 +116,7 @@ namespace Refactor_All.Tests
 		public void RemoveUnusedMember_IsOfferedOnAPrivateMethodNothingCalls_AndDeletesIt()
 		{
 			RefactoringProvider provider = Provider("Remove Unused Member");
-			EditorDocument document = Editor.Open("W48Unused.cs",
+			EditorDocument document = Editor.Open("Unused.cs",
 				"class C\n{\n  private void F() { }\n  public void G() { H(); }\n  private void H() { }\n}");
 			// Not on a public method (others may call it). The references are searched in the solution, and the editor's file
 			// is in none: the private H that G calls is not tested here.

@@ -50,7 +50,7 @@ namespace Refactor_All.Tests
 		public void RemovePrivateSetter_IsOfferedOnAPrivateSetter_AndDropsIt()
 		{
 			RefactoringProvider provider = Provider("Remove Private Setter");
-			EditorDocument document = Editor.Open("W61RemoveSetter.cs",
+			EditorDocument document = Editor.Open("RemoveSetter.cs",
 				"class C\n{\n  int _p;\n  public int P { get { return _p; } private set { _p = value; } }\n}");
 			// Not in the getter.
 			document.SetCaret(4, 19);
@@ -65,7 +65,7 @@ namespace Refactor_All.Tests
 		public void CreateBackingStore_IsOfferedOnAnAutoImplementedProperty_AndGivesItAField()
 		{
 			RefactoringProvider provider = Provider("Create Backing Store");
-			EditorDocument document = Editor.Open("W61BackingStore.cs",
+			EditorDocument document = Editor.Open("BackingStore.cs",
 				"class C\n{\n  public int P { get; set; }\n}");
 			document.SetCaret(3, 15);
 			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
@@ -79,7 +79,7 @@ namespace Refactor_All.Tests
 		public void InitializeConditionally_IsOfferedOnALocalAssignedInAnIfWithoutElse_AndMovesItsValueToAnElse()
 		{
 			RefactoringProvider provider = Provider("Initialize Conditionally");
-			EditorDocument document = Editor.Open("W61InitializeConditionally.cs",
+			EditorDocument document = Editor.Open("InitializeConditionally.cs",
 				"class C\n{\n  void F(bool c)\n  {\n    int a = 0;\n    if (c)\n      a = 1;\n  }\n}");
 			document.SetCaret(5, 9);
 			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));

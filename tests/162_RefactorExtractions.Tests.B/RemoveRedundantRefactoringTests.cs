@@ -44,7 +44,7 @@ namespace Refactor_All.Tests
 		public void RemoveRedundantConstructor_IsOfferedOnAnEmptyPublicConstructor_AndDeletesIt()
 		{
 			RefactoringProvider provider = Provider("Remove Redundant Constructor");
-			EditorDocument document = Editor.Open("W162eRedundantConstructor.cs",
+			EditorDocument document = Editor.Open("RedundantConstructor.cs",
 				"class C\n{\n  public C(int a)\n  {\n  }\n}\nclass D\n{\n  public D()\n  {\n  }\n  int F() { return 1; }\n}");
 			// A constructor with a parameter is not redundant.
 			document.SetCaret(3, 11);
@@ -61,7 +61,7 @@ namespace Refactor_All.Tests
 		public void RemoveRedundantCall_IsOfferedOnABaseCallWithoutArguments_AndDeletesItWithItsColon()
 		{
 			RefactoringProvider provider = Provider("Remove Redundant Call");
-			EditorDocument document = Editor.Open("W162eRedundantCall.cs",
+			EditorDocument document = Editor.Open("RedundantCall.cs",
 				"class B\n{\n  public B() { }\n  public B(int a) { }\n}\nclass C : B\n{\n  public C(int a) : base(a) { }\n  public C() : base() { }\n}");
 			// A base call that passes arguments is not redundant.
 			document.SetCaret(8, 22);
@@ -78,7 +78,7 @@ namespace Refactor_All.Tests
 		public void RemoveRedundantDelegateCreation_IsOfferedOnANewDelegateOfAMethod_AndLeavesTheMethod()
 		{
 			RefactoringProvider provider = Provider("Remove Redundant Delegate Creation");
-			EditorDocument document = Editor.Open("W162eRedundantDelegate.cs",
+			EditorDocument document = Editor.Open("RedundantDelegate.cs",
 				"delegate void D();\nclass C\n{\n  void F() { }\n  void G()\n  {\n    D d = new D(F);\n  }\n}");
 			// A delegate type of the source (the tests load no framework assemblies); not on the declared variable's type.
 			document.SetCaret(7, 5);

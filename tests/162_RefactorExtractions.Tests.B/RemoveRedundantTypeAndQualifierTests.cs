@@ -43,7 +43,7 @@ namespace Refactor_All.Tests
 		public void RemoveRedundantTypeSpecification_IsOfferedOnAnExplicitlyTypedLambdasParametersOnly()
 		{
 			RefactoringProvider provider = Provider("Remove Redundant Type Specification");
-			EditorDocument document = Editor.Open("W69TypeSpecification.cs",
+			EditorDocument document = Editor.Open("TypeSpecification.cs",
 				"delegate int D(int x);\nclass C\n{\n  void F()\n  {\n    D d = (int x) => x + 1;\n    D e = y => y;\n  }\n}");
 			// Not in the lambda's body, nor on a lambda whose parameters have no types.
 			document.SetCaret(6, 22);
@@ -60,7 +60,7 @@ namespace Refactor_All.Tests
 		public void RemoveRedundantQualifier_IsOfferedOnAThisBeforeAMember_AndDeletesIt()
 		{
 			RefactoringProvider provider = Provider("Remove Redundant Qualifier");
-			EditorDocument document = Editor.Open("W69Qualifier.cs",
+			EditorDocument document = Editor.Open("Qualifier.cs",
 				"class C\n{\n  int f;\n  int F(int g)\n  {\n    return this.f + g;\n  }\n}");
 			// Not on the member's name after it.
 			document.SetCaret(6, 17);
