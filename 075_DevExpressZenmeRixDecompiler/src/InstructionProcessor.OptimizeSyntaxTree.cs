@@ -379,13 +379,11 @@ namespace DevExpress.ZenmeRix.Decompiler {
 		/// </summary>
 		class FixedComparer : IComparer<FixedInfo> {
 			public int Compare(FixedInfo x, FixedInfo y) {
-				FixedInfo xx = x;
-				FixedInfo yy = y;
 				if(x == null && y == null) return 0;
 				// Null sorts before any non-null entry.
 				if(x == null) return -1;
 				if(y == null) return 1;
-				return yy.Root.Nodes.IndexOf(yy.Start).CompareTo(xx.Root.Nodes.IndexOf(xx.Start));
+				return y.Root.Nodes.IndexOf(y.Start).CompareTo(x.Root.Nodes.IndexOf(x.Start));
 			}
 		}
 		class LeaveCleanupArgs {
