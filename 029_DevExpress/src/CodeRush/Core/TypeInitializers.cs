@@ -254,7 +254,7 @@ namespace DevExpress.CodeRush.Core
 			if (typeElement == null)
 				return false;
 			for (int i = _TypeElements.Count, j = 0; j < i; j++)
-				if ((object)_TypeElements[j] == (object)typeElement)
+				if (_TypeElements[j] == typeElement)
 					return true;
 			return false;
 		}
