@@ -27,7 +27,7 @@ namespace DevExpress.CodeRush.StructuralParser {
       if(dependentMap == null) return;
 
       foreach(ITypeElement derivedType in dependentMap.Keys) {
-        Dictionary<IMemberElement, TSearchTarget> membersMap = dependentMap[derivedType] as Dictionary<IMemberElement, TSearchTarget>;
+        Dictionary<IMemberElement, TSearchTarget> membersMap = dependentMap[derivedType];
         if(membersMap == null) continue;
 
         foreach(KeyValuePair<IMemberElement, TSearchTarget> pair in membersMap) {
