@@ -1,4 +1,4 @@
-// The References window's event handlers and timers, which its designer (ReferencesWindow.2.cs) wires and no file
+// The References window's event handlers and timers, which its designer (ReferencesWindow.Designer.cs) wires and no file
 // held: written from what the designer gives each control and what the window's other parts call.
 using System;
 using System.Drawing;
