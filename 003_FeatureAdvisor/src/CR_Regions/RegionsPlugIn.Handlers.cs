@@ -138,9 +138,8 @@ namespace CR_Regions {
                 double xPerWidth = x / textWidth * midOffset;
                 regionRange = region.Range;
                 offset = (int)Math.Ceiling(xPerWidth + regionRange.Start.Offset);
-                int tempOffset = offset;
                 // Clamped so a click past the name lands at the name's end.
-                if (tempOffset > region.NameRange.End.Offset)
+                if (offset > region.NameRange.End.Offset)
                     offset = region.NameRange.End.Offset;
 
                 if (midOffset < 0)
