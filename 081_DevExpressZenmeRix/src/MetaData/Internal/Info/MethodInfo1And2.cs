@@ -15,7 +15,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info
 
 		internal override MemberInfo Clone(TypeInfo type)
 		{
-			return new MethodInfo2(this.Scope, (MetaDataTableRow)this.Row, type);
+			return new MethodInfo2(this.Scope, this.Row, type);
 		}
 		#region Generic Parameters
 		public override bool IsGeneric
@@ -65,7 +65,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info
 
 		internal override MemberInfo Clone(TypeInfo type)
 		{
-			return new MethodInfo2(this.Scope, (MetaDataTableRow)this.Row, type);
+			return new MethodInfo2(this.Scope, this.Row, type);
 		}
 		public override void BuildDisplayText(StringBuilder builder, DisplayTextOptions options)
 		{
