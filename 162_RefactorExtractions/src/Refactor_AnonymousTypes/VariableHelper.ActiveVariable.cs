@@ -1,7 +1,7 @@
 using DevExpress.CodeRush.StructuralParser;
 
 namespace Refactor_AnonymousTypes {
-    // The helper's own lookup of the declaration the refactorings work on (not in the first commit), written from its callers.
+    // The helper's own lookup of the declaration the refactorings work on.
     public sealed partial class VariableHelper {
         /// <summary>The variable the element is, or the one it stands in (its type, name or initializer).</summary>
         public static Variable GetActiveVariable(LanguageElement element) {

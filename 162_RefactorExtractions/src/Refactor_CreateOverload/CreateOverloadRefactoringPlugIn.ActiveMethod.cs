@@ -4,7 +4,7 @@ namespace Refactor_CreateOverload
 {
 	partial class CreateOverloadRefactoringPlugIn
 	{
-		/// <summary>The method at the element (written from its callers): the element itself, or the method that holds it.</summary>
+		/// <summary>The method at the element: the element itself, or the method that holds it.</summary>
 		private static Method GetActiveMethod(LanguageElement active)
 		{
 			if (active == null)

@@ -5,7 +5,7 @@ namespace Refactor_Declarations
 {
   public partial class MoveDeclarationNearReference
   {
-    /// <summary>The local declaration the element is, or stands in (written from its callers).</summary>
+    /// <summary>The local declaration the element is, or stands in.</summary>
     Variable GetActiveVariable(LanguageElement element)
     {
       return DeclarationsHelper.GetActiveVariable(element);

@@ -3,7 +3,7 @@ using DevExpress.Refactor.Core;
 
 namespace Refactor_Declarations {
     public partial class SplitInitializationFromDeclarationPlugIn {
-        /// <summary>The initialized declaration the element is, or stands in (written from its callers); null for one without an initializer.</summary>
+        /// <summary>The initialized declaration the element is, or stands in; null for one without an initializer.</summary>
         InitializedVariable GetActiveVariable(LanguageElement element) {
             return DeclarationsHelper.GetActiveVariable(element) as InitializedVariable;
         }

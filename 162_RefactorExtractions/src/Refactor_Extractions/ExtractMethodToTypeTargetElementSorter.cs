@@ -5,7 +5,7 @@ namespace Refactor_Extractions {
     /// <summary>
     /// The order of extract method's target types in its menu: by type name, then by the name of
     /// the element that reaches the type; with parametersFirst, elements that are parameters come
-    /// before the others. (The first commit calls this class and has none: written from its caller.)
+    /// before the others.
     /// </summary>
     public class ExtractMethodToTypeTargetElementSorter : IComparer {
         readonly bool _ParametersFirst;

@@ -4,7 +4,7 @@ using DevExpress.CodeRush.StructuralParser.CodeAnalysis;
 
 namespace Refactor_InlineMethod
 {
-    // The references check, written from its callers.
+    // The references check.
     public partial class InlineMethodPlugIn
     {
         /// <summary>

@@ -3,7 +3,7 @@ using DevExpress.CodeRush.StructuralParser;
 namespace Refactor_IntroduceParameterObject {
 	internal partial class IntroduceParameterObjectInstruction {
 		/// <summary>
-		/// The call that a reference to the method stands in (written from its caller): the reference itself where it is
+		/// The call that a reference to the method stands in: the reference itself where it is
 		/// a call, an object creation or a constructor initializer, else the statement or expression that holds it.
 		/// </summary>
 		private static LanguageElement GetMethodCallFromReference(IElement reference) {

@@ -3,7 +3,7 @@ using DevExpress.CodeRush.StructuralParser;
 namespace Refactor_IntroduceParameterObject {
 	public partial class Utils {
 		/// <summary>
-		/// The type that declares each of the methods (written from its caller), one entry per method; a method
+		/// The type that declares each of the methods, one entry per method; a method
 		/// outside any type adds none, so the caller's count tells it apart.
 		/// </summary>
 		static IElementCollection CollectParentTypes(IElementCollection methods) {

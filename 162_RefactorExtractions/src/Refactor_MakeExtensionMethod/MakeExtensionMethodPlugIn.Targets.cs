@@ -1,7 +1,7 @@
 using DevExpress.CodeRush.StructuralParser;
 
 namespace Refactor_MakeExtensionMethod {
-	// The plug-in's own search for target types (not in the first commit), written from its callers.
+	// The plug-in's own search for target types.
 	public partial class MakeExtensionMethodPlugIn {
 		/// <summary>
 		/// Adds an item per valid parameter for each type in the scope (a file or namespace, searched

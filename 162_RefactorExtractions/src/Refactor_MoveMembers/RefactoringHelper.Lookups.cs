@@ -2,7 +2,7 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace Refactor_MoveMembers
 {
-	/// <summary>The helper's look-ups, written from their callers.</summary>
+	/// <summary>The helper's look-ups.</summary>
 	sealed partial class RefactoringHelper
 	{
 		/// <summary>The member of a type that holds <paramref name="element"/> or is it (a method, property, event or field), or null.</summary>

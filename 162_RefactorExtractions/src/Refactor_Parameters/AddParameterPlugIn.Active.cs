@@ -3,7 +3,7 @@ using DevExpress.CodeRush.StructuralParser;
 
 namespace Refactor_Parameters
 {
-    // The plug-in's own look-ups of the method (or prototype) and of the call at a point, written from their callers.
+    // The plug-in's own look-ups of the method (or prototype) and of the call at a point.
     public partial class AddParameterPlugIn
     {
         /// <summary>The method (a C++ prototype included: the parser gives it as a Method) holding the point in the active file.</summary>

@@ -2,7 +2,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 
 namespace Refactor_PromoteToParameter {
-	// The helper's own lookups (not in the first commit), written from their callers.
+	// The helper's own lookups.
 	public partial class AvailabilityHelper {
 		/// <summary>
 		/// Whether the reference is passed to a parameter declared ref or out (a Visual Basic ByRef

@@ -6,7 +6,7 @@ namespace Refactor_PropertyToMethod
     {
         /// <summary>
         /// The class, interface, struct or module that holds the element, where a method with the new
-        /// getter's or setter's name would clash (written from its caller, FindMethod).
+        /// getter's or setter's name would clash (its caller is FindMethod).
         /// </summary>
         static IElement GetParentClassInterfaceStructOrModule(IElement active)
         {

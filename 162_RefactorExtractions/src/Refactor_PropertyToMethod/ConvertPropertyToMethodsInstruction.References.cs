@@ -5,7 +5,7 @@ using DevExpress.Refactor.Core;
 
 namespace Refactor_PropertyToMethod
 {
-    /// <summary>The instruction's lookups of a use of the property, written from their callers.</summary>
+    /// <summary>The instruction's lookups of a use of the property.</summary>
     internal partial class ConvertPropertyToMethodsInstruction
     {
         /// <summary>

@@ -1,7 +1,7 @@
 using DevExpress.CodeRush.StructuralParser;
 
 namespace Refactor_SplitMultivariableDeclaration {
-	// The plug-in's own lookup of the declaration it splits (not in the first commit), written from its callers.
+	// The plug-in's own lookup of the declaration it splits.
 	public partial class SplitMultivariableDeclarationPlugIn {
 		/// <summary>The variable the element is, or the one it stands in (its type, name or initializer).</summary>
 		private Variable GetActiveVariable(LanguageElement element) {

@@ -1,7 +1,7 @@
 using DevExpress.CodeRush.StructuralParser;
 
 namespace Refactor_Strings {
-    // The plug-in's own walk up to the calls that hold a literal (not in the first commit), written from its caller.
+    // The plug-in's own walk up to the calls that hold a literal.
     public partial class InlineFormatItemPlugIn {
         /// <summary>The nearest call (a call statement or a call expression) above the element; null where there is none.</summary>
         private LanguageElement GetNextParentMethodCall(LanguageElement element) {

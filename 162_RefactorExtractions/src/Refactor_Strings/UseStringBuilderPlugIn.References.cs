@@ -5,7 +5,7 @@ using DevExpress.Refactor.Core;
 
 namespace Refactor_Strings
 {
-	// The plug-in's own members that its callers use, written from those callers.
+	// The plug-in's own members that its callers use.
 	public partial class UseStringBuilderPlugIn
 	{
 		/// <summary>

@@ -9,7 +9,7 @@ namespace Refactor_Visibilities
 {
     /// <summary>
     /// The move of types to another namespace that move type to namespace and rename namespace to match folder
-    /// structure share (written from those two callers).
+    /// structure share.
     /// </summary>
     public static class Helper
     {

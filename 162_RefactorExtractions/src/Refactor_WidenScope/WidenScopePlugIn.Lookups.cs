@@ -1,7 +1,7 @@
 using DevExpress.CodeRush.StructuralParser;
 
 namespace Refactor_WidenScope {
-    // The plug-in's own lookups (not in the first commit), written from their callers.
+    // The plug-in's own lookups.
     public partial class WidenScopePlugIn {
         /// <summary>The local the element is, or the one it stands in (its type, name or initializer).</summary>
         Variable GetActiveVariable(LanguageElement element) {

@@ -7,7 +7,7 @@ namespace Refactor_Renaming.Options
 	/// <summary>
 	/// Options page of Safe Rename, stored under Editor\Refactoring: the prefix of the new member's
 	/// name and the message of the Obsolete attribute put on the old one (%NewName% stands for the new
-	/// name). Written from its callers: the plug-in reads the stored options through LoadOptions and
+	/// name). The plug-in reads the stored options through LoadOptions and
 	/// reloads them when this page changes.
 	/// </summary>
 	public class PluginOptions_SafeRename : OptionsPage

@@ -6,7 +6,7 @@ namespace Refactor_Renaming.Safe
   {
     /// <summary>
     /// The method or property the element belongs to (itself, or the member whose declaration or body holds it);
-    /// written from its caller, the availability check, which then asks the caret to stand on its declaration.
+    /// its caller is the availability check, which then asks the caret to stand on its declaration.
     /// </summary>
     private Member GetActiveMember(LanguageElement active)
     {
