@@ -5,8 +5,8 @@ namespace CR_SelectionInversion
 {
 	/// <summary>
 	/// The selection inversion options page: the place where the inversion rules (the
-	/// SelectionInversionCollection, per language) are stored. The first commit held no editor
-	/// for the rules, so the page shows none.
+	/// SelectionInversionCollection, per language) are stored. The page has no editor
+	/// for the rules, so it shows none.
 	/// </summary>
 	public class OptSelectionInversion : DevExpress.CodeRush.Core.OptionsPage
 	{

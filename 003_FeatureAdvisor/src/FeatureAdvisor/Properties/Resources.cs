@@ -4,7 +4,7 @@ using System.IO;
 namespace FeatureAdvisor.Properties
 {
 	/// <summary>
-	/// The advisor's images (the first commit had no resources for them): the lamp of an advice and of the
+	/// The advisor's images: the lamp of an advice and of the
 	/// small icon, and its flat look for later Visual Studio versions, each a PNG embedded in the assembly.
 	/// </summary>
 	internal static class Resources

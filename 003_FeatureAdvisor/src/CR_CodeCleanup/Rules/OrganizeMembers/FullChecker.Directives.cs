@@ -1,7 +1,7 @@
 using DevExpress.CodeRush.StructuralParser;
 
 namespace CR_CodeCleanup.Rules.OrganizeMembers {
-    /// <summary>Where a directive stands among the members the rule moves (written from FullBrokeMember's calls).</summary>
+    /// <summary>Where a directive stands among the members the rule moves (for FullBrokeMember's calls).</summary>
     internal partial class FullChecker {
         /// <summary>
         /// Finds the innermost element the rule sorts (file, namespace, type) around the directive, and the
