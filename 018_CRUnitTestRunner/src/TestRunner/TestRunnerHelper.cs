@@ -13,8 +13,8 @@ namespace CR_UnitTestRunner
 	/// filters, the providers of its tests and their framework paths, with the unit-test service as the listener the
 	/// runners report to), then, off the IDE's thread, hands each provider its project's <see cref="ExecuteTestData"/>
 	/// (the provider's runner reports each test started and finished), and tells the service when the run starts and
-	/// ends. The last run is kept, so it can be repeated. The first commit runs the providers' runners in a process of
-	/// their own, which no part holds; here they run in the IDE's process, so a debug run is not attached to a
+	/// ends. The last run is kept, so it can be repeated. The providers' runners run in the IDE's process (no part
+	/// holds a process of their own for them), so a debug run is not attached to a
 	/// debugger, and a coverage run collects coverage only when a profiling engine is set.
 	/// </summary>
 	public class TestRunnerHelper
