@@ -16,7 +16,7 @@ namespace CodeIssueUITests
 		// The issue UI's hint: the code smell engine plug-in, made as the loader makes it, paints an issue of the open C#
 		// document (IssueAdornmentTests); when the mouse enters the issue's adornment in the view, the hint service, once the mouse
 		// stays, opens the document issue hint at the mouse, captioned with the issue's kind (an error, by the name the
-		// first commit gives it) and message over the code of its range, and closes it when asked.
+		// code gives it) and message over the code of its range, and closes it when asked.
 		[Fact]
 		public void IssueAdornment_ShowsTheIssuesHintWhenTheMouseStays() {
 			const string code = "class Cart {\n  private virtual int Total() { return 0; }\n}\n";

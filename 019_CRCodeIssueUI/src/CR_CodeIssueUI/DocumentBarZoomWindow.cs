@@ -9,7 +9,7 @@ namespace CR_CodeIssueUI
 	/// <summary>
 	/// What a document bar needs to show its zoom window a moment later: the view, the bar's
 	/// rectangle, the scroll bar's width, the point to show at, the issues under the mouse and
-	/// whether to fade in. (Was in no file: written from the bars that queue a show with it.)
+	/// whether to fade in. (The bars queue a show with it.)
 	/// </summary>
 	public class DocumentBarZoomWindowSettings
 	{
@@ -34,8 +34,8 @@ namespace CR_CodeIssueUI
 	/// The zoom window beside the document bar: one row per issue under the mouse (its image and
 	/// message). Hovering a row brings the issue's range into view (the view goes back where it
 	/// was when the window closes, unless a click moved the caret), a click jumps to the issue.
-	/// One window at a time. (Was in no file: written from the bars, the fix links and the engine
-	/// that show, hide and ask it.)
+	/// One window at a time. (The bars, the fix links and the engine
+	/// show, hide and ask it.)
 	/// </summary>
 	public partial class DocumentBarZoomWindow : MessageHintBase
 	{

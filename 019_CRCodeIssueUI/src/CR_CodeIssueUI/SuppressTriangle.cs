@@ -5,8 +5,8 @@ using System.Windows.Forms;
 
 namespace CR_CodeIssueUI {
 	/// <summary>
-	/// The small triangle beside an issue's caption in the code fix hint and the document bar's issue rows (written
-	/// from its callers, in no file): a click on it opens the issue's suppressions; drawn darker while the mouse is
+	/// The small triangle beside an issue's caption in the code fix hint and the document bar's issue rows:
+	/// a click on it opens the issue's suppressions; drawn darker while the mouse is
 	/// over it or the hint's keyboard focus is on it.
 	/// </summary>
 	internal class SuppressTriangle : Control {

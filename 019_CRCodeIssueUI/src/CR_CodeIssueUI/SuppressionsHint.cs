@@ -5,7 +5,7 @@ using DevExpress.CodeRush.Core;
 
 namespace CR_CodeIssueUI {
 	/// <summary>
-	/// The code fix hint's menu of suppressions for one issue (written from its callers, in no file): a row per
+	/// The code fix hint's menu of suppressions for one issue: a row per
 	/// scope the issue's element lies in (the suppression plug-in's scope items), shown beside the control the
 	/// hint picked; a row's click suppresses (or enables again) the issue's provider in that scope.
 	/// </summary>

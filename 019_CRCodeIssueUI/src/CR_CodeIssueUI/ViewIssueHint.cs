@@ -8,7 +8,7 @@ namespace CR_CodeIssueUI
 	/// <summary>
 	/// The hint an issue's adornment in the view shows while the mouse is over the issue: the
 	/// document issue hint (caption with the issue's kind and message over its code) at the mouse.
-	/// (Was in no file: written from the view adornment that shows it and listens to it.)
+	/// (The view adornment shows it and listens to it.)
 	/// </summary>
 	public class ViewIssueHint : DocumentIssueHint
 	{

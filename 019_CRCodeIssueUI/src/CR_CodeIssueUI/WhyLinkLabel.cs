@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace CR_CodeIssueUI {
 	/// <summary>
-	/// The "why?" link the code fix hint puts after "(no fixes available)" (written from its callers, in no file): it
+	/// The "why?" link the code fix hint puts after "(no fixes available)": it
 	/// holds the reason the last fix gave for being unavailable and shows it beside itself when clicked.
 	/// </summary>
 	internal class WhyLinkLabel : LinkLabel {

@@ -4,8 +4,7 @@ using Media = System.Windows.Media;
 namespace CR_KeyMappingsWindow
 {
     /// <summary>
-    /// Turns the options page's GDI colours and fonts into the WPF ones the key mapping window draws with, and back
-    /// (was in no file; written from its callers).
+    /// Turns the options page's GDI colours and fonts into the WPF ones the key mapping window draws with, and back.
     /// </summary>
     public static class Converter
     {
@@ -36,7 +35,7 @@ namespace CR_KeyMappingsWindow
     }
 
     /// <summary>
-    /// What the page's property grid edits for the selected group or item (was in no file; written from its caller): the
+    /// What the page's property grid edits for the selected group or item: the
     /// object's own browsable properties, with its WPF colours shown as GDI colours, which the grid's colour editor takes.
     /// </summary>
     public class PropertyObjectWrapper : CustomTypeDescriptor

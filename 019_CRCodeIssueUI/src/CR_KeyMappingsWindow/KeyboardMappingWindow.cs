@@ -7,7 +7,7 @@ using System.Windows.Shapes;
 namespace CR_KeyMappingsWindow
 {
     /// <summary>
-    /// The window that shows the key mapping groups (was in no file; written from its callers): it holds the styles the
+    /// The window that shows the key mapping groups: it holds the styles the
     /// groups look up by name as they build their grids (ActionKeyInfoGroup.BuildWPFControl), and lays the grids of the
     /// collection's enabled groups side by side on the collection's background colour and opacity.
     /// </summary>

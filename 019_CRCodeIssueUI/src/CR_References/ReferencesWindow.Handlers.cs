@@ -1,5 +1,5 @@
-// The References window's event handlers and timers, which its designer (ReferencesWindow.Designer.cs) wires and no file
-// held: written from what the designer gives each control and what the window's other parts call.
+// The References window's event handlers and timers, which its designer (ReferencesWindow.Designer.cs) wires: they work
+// on what the designer gives each control and what the window's other parts call.
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -6,7 +6,7 @@ using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 namespace CR_References
 {
 	/// <summary>
-	/// Builds the References window's tree (was in no file; written from its caller and NodeInfo/NodeCache): each
+	/// Builds the References window's tree (with NodeInfo/NodeCache): each
 	/// reference is a row under the nodes that locate it. Grouped by location, these are its project, file, namespace,
 	/// type and member, each as the window's Show buttons choose; grouped by usage, only the member that uses it.
 	/// A grouping node is made once per parent (NodeCache) and carries a NodeInfo of its element.

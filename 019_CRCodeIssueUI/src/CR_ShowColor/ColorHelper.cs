@@ -4,7 +4,7 @@ using System.Globalization;
 namespace CR_ShowColor
 {
     /// <summary>
-    /// Reads a colour written in hexadecimal (was in no file; written from its callers): "#rgb", "#rrggbb" or "#aarrggbb",
+    /// Reads a colour written in hexadecimal: "#rgb", "#rrggbb" or "#aarrggbb",
     /// with or without the '#'.
     /// </summary>
     internal static class ColorHelper

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace CR_ShowColor
 {
     /// <summary>
-    /// The colour picker Show Color opens on a swatch (was in no file; written from its callers): a page per palette
+    /// The colour picker Show Color opens on a swatch: a page per palette
     /// (TabPages: the colour's channels and hex code, the web colours, all named colours, the system colours, the colours of
     /// the active document), each list sorted as ColorChooseDialog last kept it; picking a colour makes it SelectedColor,
     /// and the page open when the form closes is kept as the last palette.

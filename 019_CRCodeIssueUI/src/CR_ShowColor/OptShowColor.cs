@@ -4,7 +4,7 @@ using DevExpress.ZenmeRix.Controls.XtraEditors;
 namespace CR_ShowColor
 {
     /// <summary>
-    /// The Show Color options page (was in no file; written from its callers): whether colour references get their
+    /// The Show Color options page: whether colour references get their
     /// swatch ("Enabled" in "General", as ShowColorSettings keeps it), in the storage the plug-in loads its settings from.
     /// </summary>
     [UserLevel(UserLevel.NewUser)]

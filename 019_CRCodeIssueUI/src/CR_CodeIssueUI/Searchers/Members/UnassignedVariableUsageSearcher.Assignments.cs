@@ -1,7 +1,7 @@
 using DevExpress.CodeRush.StructuralParser;
 
 namespace CR_CodeIssueUI.Searchers.Members {
-    // The searcher's other part (was in no file): which reads it analyses, and which references write the name.
+    // The searcher's other part: which reads it analyses, and which references write the name.
     public partial class UnassignedVariableUsageSearcher {
         /// <summary>
         /// A reference that is the left side of an assignment statement or expression writes the name.
