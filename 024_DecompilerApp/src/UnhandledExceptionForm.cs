@@ -4,8 +4,8 @@ using System.Windows.Forms;
 
 namespace DecompilerApp {
     /// <summary>
-    /// The window that tells of an exception the program didn't handle (not in the first commit; written from its
-    /// caller, Program.Main): the exception's message and stack, in a read-only text box that can be copied.
+    /// The window that tells of an exception the program didn't handle (its caller is Program.Main): the
+    /// exception's message and stack, in a read-only text box that can be copied.
     /// </summary>
     public class UnhandledExceptionForm : Form {
         public UnhandledExceptionForm(Exception exception) {

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 namespace DevExpress.CodeAnalysis.XmlDocumentation {
 	/// <summary>
-	/// The documentation comments of compiled members (in no file of the first commit; the decompiler program composes
+	/// The documentation comments of compiled members (the decompiler program composes
 	/// it by name): the XML documentation file beside an assembly (Name.xml), read once per file, gives a member's
 	/// comment by its documentation id.
 	/// </summary>

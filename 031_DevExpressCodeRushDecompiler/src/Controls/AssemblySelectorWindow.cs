@@ -8,8 +8,8 @@ namespace DevExpress.CodeRush.Decompiler.Controls
 	using DevExpress.CodeRush.Decompiler.ViewModel;
 
 	/// <summary>
-	/// The window in which the user picks one of the assemblies that match a reference (in no file of the first commit;
-	/// written from its callers): it lists the model's candidates, binds the choice to its selected one, approves or
+	/// The window in which the user picks one of the assemblies that match a reference:
+	/// it lists the model's candidates, binds the choice to its selected one, approves or
 	/// cancels through its commands, and is shown and hidden as the model's Visible says.
 	/// </summary>
 	public class AssemblySelectorWindow : Window

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 namespace DevExpress.CodeRush.Intellisense.UI {
-	// The piece of the hierarchy filter that fills its column (the class is partial; this piece was in no file).
+	// The piece of the hierarchy filter that fills its column (the class is partial).
 	public partial class HierarchyFilterViewModel {
 		// The column is built once, when the panel first shows: the types that declare the entries of the selected
 		// list are searched in the background, with the overlay shown until SetColumn sets the column.

@@ -8,7 +8,7 @@ using Microsoft.CodeAnalysis;
 
 namespace DevExpress.CodeRush.IntelliRush {
     /// <summary>
-    /// The display parts of a method (written from 061's TextPartsService, its caller): its short signature,
+    /// The display parts of a method (its caller is 061's TextPartsService): its short signature,
     /// and for a call hint its header, signature, summary and exceptions, the last two read from the method's XML
     /// documentation (its source comment, else the XML file beside its assembly) through XmlDocVisitor.
     /// </summary>

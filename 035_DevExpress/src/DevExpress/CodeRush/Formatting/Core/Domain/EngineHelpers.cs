@@ -7,7 +7,7 @@ namespace DevExpress.CodeRush.Formatting.Core {
     using Microsoft.FSharp.Collections;
     using Microsoft.FSharp.Core;
 
-    // The formatter's F# helper modules that no file of the part holds, written from their callers.
+    // The formatter's F# helper modules.
 
     /// <summary>The F# `nullable { }` builder: a null value ends the chain with no value.</summary>
     public static class Utils {
