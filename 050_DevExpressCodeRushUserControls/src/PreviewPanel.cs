@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.CodeRush.UserControls {
 	/// <summary>
-	/// The options pages' preview (was in no file; written from its callers, 019's member icons page and 015's XML
+	/// The options pages' preview (for 019's member icons page and 015's XML
 	/// comment painter page): a flicker-free panel that its page paints through its Paint event, framed by a
 	/// one-pixel border in BorderColor drawn after the page's painting.
 	/// </summary>

@@ -6,7 +6,7 @@ using DevExpress.CodeRush.Services;
 
 namespace DevExpress.CodeRush.VisualStudio {
 	/// <summary>
-	/// The Node.js package manager as a package installer provider (written from NpmService, which adds its
+	/// The Node.js package manager as a package installer provider (for NpmService, which adds its
 	/// panel, and PackageInstaller, which finds it by its description): a package is the folder node_modules/&lt;id&gt; of the
 	/// file's or project's folder or of a folder above it, where node resolves it; installing runs "npm install &lt;id&gt;"
 	/// in the project's folder.

@@ -8,7 +8,7 @@ using Microsoft.CodeAnalysis;
 
 namespace DevExpress.CodeRush.VisualStudio.CodeCompletion {
     /// <summary>
-    /// The description of a list entry as display parts (written from 061's TextPartsService): an entry over
+    /// The description of a list entry as display parts (for 061's TextPartsService): an entry over
     /// the IDE's completion gives the parts its language service describes it with; any other entry, its description text.
     /// </summary>
     public static class CompletionDescriptionExtensions {

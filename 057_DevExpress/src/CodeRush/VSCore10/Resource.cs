@@ -2,7 +2,7 @@ using System.Drawing;
 
 namespace DevExpress.CodeRush.VSCore10 {
 	/// <summary>
-	/// The images of this build (its resource images were not in the first commit): the frame that
+	/// The images of this build: the frame that
 	/// marks a pressed menu button, drawn over the button's 16x16 face, for the light and the dark
 	/// IDE theme.
 	/// </summary>
