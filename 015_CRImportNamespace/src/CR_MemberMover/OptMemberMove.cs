@@ -6,7 +6,7 @@ using DevExpress.CodeRush.PlugInCore;
 
 namespace CR_MemberMover {
 	/// <summary>
-	/// The member mover's option page (written from the plug-in, which reads its settings through
+	/// The member mover's option page (the plug-in reads its settings through
 	/// LoadSettings and opens it from the menu's Configure... item): where a moved member goes in its
 	/// region, whether only top-level regions are offered, and the favorite regions offered as new.
 	/// </summary>
