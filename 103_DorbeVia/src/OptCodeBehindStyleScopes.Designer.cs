@@ -5,7 +5,7 @@ using Label = System.Windows.Forms.Label;
 
 namespace DorbeVia
 {
-	// The page's layout, which the first commit doesn't hold: a label and a scope box for each
+	// The page's layout: a label and a scope box for each
 	// kind of member, under a heading, and the page's handlers joined to its events.
 	partial class OptCodeBehindStyleScopes
 	{

@@ -3,7 +3,7 @@ using DevExpress.CodeRush.PlugInCore;
 
 namespace TelraTia {
 	/// <summary>
-	/// The hinting engine behind CodeRush.Hints (no file of the first commit held it; the core's HintServices
+	/// The hinting engine behind CodeRush.Hints (the core's HintServices
 	/// forwards its Settings here, and a shortcut hint, a tooltip or a big hint asks them): it registers with the
 	/// core and keeps the hints' settings, with what the shortcut hints' options page stores.
 	/// </summary>

@@ -4,8 +4,8 @@ using System.Windows.Forms;
 namespace DX_ProgressEngine
 {
 	/// <summary>
-	/// The progress engine's hint windows, one for each VisualizerType (their designs were not in
-	/// the first commit): ProgressHintSimple shows the description only, ProgressHint adds a
+	/// The progress engine's hint windows, one for each VisualizerType:
+	/// ProgressHintSimple shows the description only, ProgressHint adds a
 	/// progress bar, ProgressHintWithAbort adds an Abort button that the job reads through
 	/// ProcessingAborted.
 	/// </summary>
