@@ -3,8 +3,8 @@ using System.IO;
 
 namespace DevExpress.CodeRush.Platform.Options {
 	/// <summary>
-	/// Where an options storage keeps its files (in no file of the first commit; written from the decompiler program's
-	/// call): the user's settings folder, or the program's own folder that it names. The program gives no solution
+	/// Where an options storage keeps its files (as the decompiler program
+	/// calls it): the user's settings folder, or the program's own folder that it names. The program gives no solution
 	/// folder: its solution values are the storage's own (ISolutionPersistEngine).
 	/// </summary>
 	public class FileStorageStreamer {
