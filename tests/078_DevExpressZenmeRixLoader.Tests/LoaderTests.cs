@@ -55,8 +55,8 @@ namespace LoaderTests {
 		static readonly string Home = Path.Combine(Path.GetTempPath(), "078tests-" + Guid.NewGuid().ToString("N"));
 		static readonly DTE Dte = (DTE)new IdeDouble(typeof(DTE)).GetTransparentProxy();
 
-		// A plug-in as the designer writes it (StandardPlugIn's shared images are not in the first
-		// commit): its InitializeComponent ends with EndInit, which initializes it. It counts its
+		// A plug-in as the designer writes it, with no images: its InitializeComponent ends with
+		// EndInit, which initializes it. It counts its
 		// initializations and finalizations in the domain's data under its name.
 		const string PlugInSource = @"
 using System;
