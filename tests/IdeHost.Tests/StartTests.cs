@@ -51,6 +51,9 @@ namespace IdeHost.Tests
 				process.BeginErrorReadLine();
 				System.Threading.Tasks.Task<string> reading = process.StandardOutput.ReadToEndAsync();
 				bool finished = process.WaitForExit(300000);
+				// Only the wait without a timeout waits for the error stream's last lines to be read.
+				if (finished)
+					process.WaitForExit();
 				if (!finished)
 				{
 					// Mono writes each thread's stack to the output on SIGQUIT: the failure shows where the run stood.
