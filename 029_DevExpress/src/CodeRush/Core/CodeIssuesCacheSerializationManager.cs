@@ -2,6 +2,7 @@ namespace DevExpress.CodeRush.Core {
 	using System;
 	using System.Collections.Generic;
 	using System.IO;
+	using System.Runtime.Serialization;
 	using System.Runtime.Serialization.Formatters.Binary;
 	using System.Linq;
 
@@ -128,6 +129,19 @@ namespace DevExpress.CodeRush.Core {
 			}
 		}
 		#endregion
+		/// <summary>
+		/// Lets the cache file bring back only the values the cache writes: numbers, strings, ranges,
+		/// issues and their related locations.
+		/// </summary>
+		sealed class CacheTypeBinder : SerializationBinder {
+			public override Type BindToType(string assemblyName, string typeName) {
+				Type type = Type.GetType(typeName + ", " + assemblyName, false);
+				if (type != null && (type.IsPrimitive || type == typeof(string) || type == typeof(SourceRange) || type == typeof(SourcePoint)
+					|| typeof(CodeIssue).IsAssignableFrom(type) || typeof(CodeIssueRelatedLocation).IsAssignableFrom(type) || type == typeof(List<CodeIssueRelatedLocation>)))
+					return type;
+				throw new SerializationException("Type is not allowed in the code issues cache: " + typeName);
+			}
+		}
 	public void SerializeCache(Dictionary<string, List<CodeIssue>> issuesCache, string solutionRoot, string storagePath) {
 			if (String.IsNullOrEmpty(solutionRoot) || String.IsNullOrEmpty(storagePath))
 				return;
@@ -177,6 +191,7 @@ namespace DevExpress.CodeRush.Core {
 				if (!CacheUtils.CheckVersion(issueStream)) return issues;
 
 				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new CacheTypeBinder();
 				int cachedFilesCount = (int)formatter.Deserialize(issueStream);
 				for (int i = 0; i < cachedFilesCount; i++) {
 					string fileName = String.Empty;
