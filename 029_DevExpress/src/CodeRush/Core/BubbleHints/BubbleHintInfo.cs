@@ -33,8 +33,8 @@ namespace DevExpress.CodeRush.Core.BubbleHints {
     }
 
     /// <summary>
-    /// The fields are still null when SetStyle runs, so it has nothing to dispose. The fonts come
-    /// from aStyle by reference and are released when this object is disposed.
+    /// The fields are still null when SetStyle runs, so it has nothing to dispose. The fonts are
+    /// copies of aStyle's and are released when this object is disposed.
     /// </summary>
     public BubbleHintInfo(IBubbleHintStyle aStyle) {
 
@@ -271,9 +271,9 @@ namespace DevExpress.CodeRush.Core.BubbleHints {
     }
 
     /// <summary>
-    /// Expects a non-null aStyle. Each current font is disposed before being replaced, and the new
-    /// fonts are taken by reference, not cloned, so this object will later dispose fonts that
-    /// aStyle still holds. Caption and Text are left unchanged.
+    /// Expects a non-null aStyle with non-null fonts. Each current font is disposed before being
+    /// replaced, and the new fonts are cloned, so disposing this object leaves aStyle's fonts
+    /// usable. Caption and Text are left unchanged.
     /// </summary>
     public void SetStyle(IBubbleHintStyle aStyle) {
       _BackColor = aStyle.BackColor;
@@ -281,7 +281,7 @@ namespace DevExpress.CodeRush.Core.BubbleHints {
       _CaptionColor = aStyle.CaptionColor;
       if (_CaptionFont != null)
         _CaptionFont.Dispose();
-      _CaptionFont = aStyle.CaptionFont;
+      _CaptionFont = (Font)aStyle.CaptionFont.Clone();
       _DisplayTime = aStyle.DisplayTime;
       _FadeIn = aStyle.FadeIn;
       _FadeOut = aStyle.FadeOut;
@@ -290,7 +290,7 @@ namespace DevExpress.CodeRush.Core.BubbleHints {
       _TextColor = aStyle.TextColor;
       if (_TextFont != null)
         _TextFont.Dispose();
-      _TextFont = aStyle.TextFont;
+      _TextFont = (Font)aStyle.TextFont.Clone();
       _VisibleTime = aStyle.VisibleTime;
     }
 
