@@ -188,8 +188,8 @@ namespace DevExpress.CodeRush.Core.CallStack {
         public override int GetHashCode() {
             // Hashing by NavigationName agrees with Equals, since equal instances share it. Arrays
             // and pointers hash like their element type, so "Foo[]" and "Foo" collide but are told
-            // apart by Equals.
-            return NavigationName.GetHashCode();
+            // apart by Equals. A type without a name or namespace hashes as an empty name.
+            return (NavigationName ?? string.Empty).GetHashCode();
         }
         public override string ToString() {
             return NavigationName;
