@@ -48,7 +48,7 @@ namespace DevExpress.CodeRush.Core{
 			if(_ReplaceSequence == null)
 				return buildingResult.ToArray();
 			foreach(ReplaceSequenceItemHandler itemGetter in _ReplaceSequence){
-				string item = itemGetter();
+				string item = itemGetter == null ? null : itemGetter();
 				if(item != null)
 					buildingResult.Add(item);
 			}
