@@ -89,17 +89,14 @@ namespace DevExpress.CodeRush.Core {
             }
             if (windows == null)
                 return false;
-            // Only the document's first window is examined; if it is not a code window, the method
-            // returns false without opening the file.
+            // The first of the document's windows that is a code window is activated.
             foreach (EnvDTE.Window window in windows) {
                 if (CodeRush.Windows.IsCodeWindow(window)) {
                     window.Activate();
                     return true;
                 }
-                else
-                    return false;
             }
-            // Reached only when the document has no windows.
+            // Reached when none of the document's windows is a code window.
             if (forceOpen)
                 CodeRush.ApplicationObject.ItemOperations.OpenFile(doc.FullName, EnvDTE.Constants.vsViewKindCode);
             return false;
