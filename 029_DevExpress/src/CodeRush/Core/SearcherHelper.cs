@@ -21,7 +21,10 @@ namespace DevExpress.CodeRush.Core {
         }
         static LanguageElement GetChildAtRecursiveInNodes(LanguageElement active, SourcePoint caret) {
             if (active == null) return null;
-            LanguageElement result = GetChildAtRecursiveInNodes(active.DetailNodes, caret);
+            LanguageElement result = GetChildAtRecursiveInNodes(active.Nodes, caret);
+            if (result != null)
+                return result;
+            result = GetChildAtRecursiveInNodes(active.DetailNodes, caret);
             if (result != null)
                 return result;
             return null;
@@ -29,7 +32,7 @@ namespace DevExpress.CodeRush.Core {
         static LanguageElement GetChildAtRecursive(LanguageElement active, SourcePoint caret) {
             if (active == null) return null;
             // A match is reported only on a leaf node: one with no child nodes and no detail nodes
-            // that contains the caret. Only DetailNodes are searched further.
+            // that contains the caret. Child nodes are searched further first, then DetailNodes.
             if (active.Contains(caret) && active.NodeCount == 0 && active.DetailNodeCount == 0)
                 return active;
             LanguageElement result = GetChildAtRecursiveInNodes(active, caret);
