@@ -275,7 +275,6 @@ namespace DevExpress.CodeRush.Core {
 							thisNode = startNode;
 					}
 					while (thisNode != null) {
-						iteratedNodesList.Add(thisNode);
 						if (iterationInfo == null) {
 							object nodeIterated = _IteratedNodes[thisNode];
 							if (nodeIterated != null)
@@ -336,6 +335,7 @@ namespace DevExpress.CodeRush.Core {
 									skipRange = skipRegion.Range;
 								}
 						}
+						iteratedNodesList.Add(thisNode);
 						ea.SetLanguageElement(thisNode);
 						nodeIterator(ea);
 						if (ea.StopIteration)
