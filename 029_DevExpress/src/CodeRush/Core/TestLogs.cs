@@ -75,16 +75,14 @@ namespace DevExpress.CodeRush.Core {
 		}
 		public string ActiveLog { get { return (string)_TestLogs[_ActiveLogName]; } }
 		/// <summary>
-		/// A name takes effect only if it has no log yet, and then gets an empty log. Setting an
-		/// existing name leaves the active log unchanged.
+		/// A name that has no log yet gets an empty log; an existing log becomes active as it is.
 		/// </summary>
 		public string ActiveLogName { 
 			get { return _ActiveLogName; } 
 			set { 
-				if (_TestLogs.ContainsKey(value) == false) {
-					_ActiveLogName = value;
+				_ActiveLogName = value;
+				if (_TestLogs.ContainsKey(value) == false)
 					_TestLogs[_ActiveLogName] = ""; 
-				}
 			}
 		}
 		public ICollection Names { get { return _TestLogs.Keys; } }
