@@ -169,11 +169,9 @@ namespace DevExpress.ZenmeRix.Undo
                 Array.Copy(ptrs, 0, temp, result.Length, (int)pulFetched);
                 result = temp;
             }
-            // The enumerator yields units top of stack first only if the undo manager does so; the
-            // reverse makes index 0 the last fetched unit, and Index, LastUndoAction,
-            // LastRedoAction and Undo/Redo all rely on this same ordering being used by GetUnits
-            // for every call.
-            Array.Reverse(result);
+            // The enumerator yields units top of stack first, so index 0 is the most recent unit;
+            // Index, LastUndoAction, LastRedoAction and Undo/Redo all rely on this same ordering
+            // being used by GetUnits for every call.
             return result;
         }
 
