@@ -65,7 +65,7 @@ namespace CR_QuickNav
                 case LanguageElementType.Class:
                 case LanguageElementType.ClassAssignment:
                 case LanguageElementType.AnonymousClass: return ElementTypes.Class;
-                case LanguageElementType.Namespace: return ElementTypes.Module;
+                case LanguageElementType.Module: return ElementTypes.Module;
                 case LanguageElementType.Interface: return ElementTypes.Interface;
 
                 // handle javascript objects
@@ -74,6 +74,7 @@ namespace CR_QuickNav
                 case LanguageElementType.AnonymousStruct: return ElementTypes.Struct;
                 case LanguageElementType.Enum: return ElementTypes.Enum;
                 case LanguageElementType.DelegateType: return ElementTypes.Delegate;
+                case LanguageElementType.Namespace:
                 case LanguageElementType.ProjectNamespace: return ElementTypes.NameSpace;
                 case LanguageElementType.SourceFile: return ElementTypes.SourceFile;
                 default: return ElementTypes.Invalid;
