@@ -89,9 +89,10 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag.UI.FilterEdit {
       try {
         Point position = e.GetPosition(AssociatedObject);
         Rect rect = new Rect(0.0d, 0.0d, AssociatedObject.ActualWidth, AssociatedObject.ActualHeight);
-        if(!rect.Contains(position)) return;
         int position1 = AssociatedObject.GetPosition(position, false);
+        // A drag that ends outside the view still ends the selection; only the event stays unhandled.
         SelectionModel.EndSelection.TryExecute(position1);
+        if(!rect.Contains(position)) return;
         e.Handled = true;
       } catch {
       } finally {
