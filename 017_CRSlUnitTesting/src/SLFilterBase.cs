@@ -43,6 +43,10 @@ namespace CR_SlUnitTesting
 			{
 				filter = new SLTypeFilter();
 			}
+			else if (sType == typeof(SLTestCategoryFilter).Name)
+			{
+				filter = new SLTestCategoryFilter();
+			}
 
 			if (filter != null)
 			{

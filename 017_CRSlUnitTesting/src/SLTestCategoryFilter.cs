@@ -8,9 +8,6 @@ using System.Collections.Generic;
 
 namespace CR_SlUnitTesting
 {
-	/// <summary>
-	/// Not created by DeserializeFilter, so it is never read back from the host's data.
-	/// </summary>
 	public class SLTestCategoryFilter : SLFilterBase
 	{
 		List<string> _Categories;
