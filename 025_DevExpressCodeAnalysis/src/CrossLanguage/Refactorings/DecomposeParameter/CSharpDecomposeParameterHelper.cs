@@ -402,14 +402,13 @@ namespace DevExpress.CodeAnalysis.CrossLanguage.Refactorings.DecomposeParameter 
         }
         public override bool IsArgumentSyntax(SyntaxNode node) {
             // A caret on the name of a named argument (x in x: value) is mapped up to the whole
-            // argument. The node passed to IsNamedArgumentSyntax is not remapped, so its cast in
-            // that method needs an ArgumentSyntax.
+            // argument. IsNamedArgumentSyntax maps the name up the same way before its cast.
             if(node.IsKind(SyntaxKind.IdentifierName) && node.Parent.IsKind(SyntaxKind.NameColon))
                 node = node.Parent.Parent;
             return node.IsKind(SyntaxKind.Argument);
         }
         public override bool IsNamedArgumentSyntax(SyntaxNode node) {
-            return IsArgumentSyntax(node) && ((ArgumentSyntax)node).NameColon is not null;
+            return IsArgumentSyntax(node) && ((node as ArgumentSyntax) ?? (ArgumentSyntax)node.Parent.Parent).NameColon is not null;
         }
         public override bool IsAssignmentSyntax(SyntaxNode node) {
             return node.IsKind(SyntaxKind.SimpleAssignmentExpression);
