@@ -297,6 +297,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.Core {
 				if (document == null || textDocument == null) return;
 
 				var context = new DebuggerContext(e.CallStack, localsCache, argumentsCache, expressionsCache, declarationsCache, document, textDocument, analyzer);
+				leavingScope = false;
 
 				ContextProcessingReason reason = ContextProcessingReason.EnterContext;
 				// A leave counts only when the previous statement span contains the scope's end
