@@ -1,13 +1,24 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Media;
 using DevExpress.CodeAnalysis;
 using DevExpress.CodeAnalysis.Debugger;
+using DevExpress.CodeRush.DebugVisualizer;
+using DevExpress.CodeRush.DebugVisualizer.Core;
+using DevExpress.CodeRush.DebugVisualizer.ExpressionTrees;
+using DevExpress.CodeRush.DebugVisualizer.Options;
+using DevExpress.CodeRush.DebugVisualizer.Variables;
+using DevExpress.CodeRush.Foundation.Debugger;
 using DevExpress.CodeRush.Platform.CallStack;
 using DevExpress.CodeRush.Platform.Debugger;
+using DevExpress.CodeRush.TextEditor;
+using DevExpress.CodeRush.VisualStudio.TextEditor;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.Text;
 using Xunit;
+using FormattableString = DevExpress.CodeRush.Foundation.Debugger.FormattableString;
 
 namespace DebugVisualizer.Tests {
 	/// <summary>
@@ -57,6 +68,39 @@ namespace DebugVisualizer.Tests {
 			// A local that the frame doesn't hold (the lambda's, not yet run) is an evaluation error.
 			await locals[3].EvaluateAsync(frame, analyzer.CodeGenerator, cache, EvaluationOptions.None);
 			Assert.True(locals[3].IsError);
+		}
+
+		/// <summary>Formats a value as the frame's text of it and shows it as one classification; keeps the text last shown.</summary>
+		class ShownValues : IVisualInfoFactory {
+			public string Shown;
+			public Task<object> GetAdditionalData(IEvaluationInfo evaluationInfo) => Task.FromResult<object>(null);
+			public Task<FormattableString> FormatEvaluatedValue(IExpressionEvaluator evaluator, object info, IEvaluationInfo evaluationInfo, bool isConclusiveBoolean) =>
+				Task.FromResult(new FormattableString(evaluationInfo.GetRuntimeValue().Value, new FormattedStringFont("Consolas", 8), Colors.Black));
+			public ElementVisualInfo CreateVariableVisualInfo(FormattableString formattableString, object additionalData, IVisualInfoOwner owner, VariableInfo variable, VariableLocation location, bool lockLeft, bool lockRight) {
+				Shown = formattableString.Text;
+				return new ElementVisualInfo(location, owner, new TextClassification("value", null));
+			}
+			public ElementVisualInfo CreateExpressionVisualInfo(IOptionsProvider optionsProvider, FormattableString formattableString, object additionalData, ITextBuffer buffer, IVisualInfoOwner owner, ExpressionInfo expression, int level, bool isNestedTopNode, ExpressionTreeNodeState state, ExpressionTreeNodeState parentState, ExpressionTreeNodeLocation spans, IElementLocationWithModel<SideEffectCallModel>[] epseCalls) => throw new NotSupportedException();
+			public ElementVisualInfo CreateExpressionVisualizerVisualInfo(ITextDocument document, IElementLocation treeLocation, ExpressionTreeNodeLocation topNodeLocation) => throw new NotSupportedException();
+		}
+
+		[Fact]
+		public async Task AShownArgumentEvaluatedAtTheNextStopShowsItsNewValue() {
+			IStackFrame first = DisplayTextTests.StoppedFrame("Shop.Checkout.Total", new DebuggerProperty("count", "int", "3"));
+			IStackFrame next = DisplayTextTests.StoppedFrame("Shop.Checkout.Total", new DebuggerProperty("count", "int", "4"));
+			Document document = new AdhocWorkspace().AddProject("Shop", LanguageNames.CSharp)
+				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location)).AddDocument("Checkout.cs", Code);
+			CurrentStatementAnalyzer analyzer = LanguageFeatures.GetFeature<CurrentStatementAnalyzer>(first.Language);
+			SyntaxNode statement = analyzer.GetActiveNode(document, new TextSpan(Code.IndexOf(Statement), Statement.Length));
+			ISymbolCache cache = analyzer.CreateSymbolCache(await document.GetSemanticModelAsync(), document.Project.Solution);
+			Argument count = Argument.Create(new EditorTextModel.TextBuffer(Code).ToCRTextBuffer(), analyzer.GetArguments(statement, cache).First());
+
+			var shown = new ShownValues();
+			await count.EvaluateAsync(first, shown, null, analyzer.CodeGenerator, cache, EvaluateExpressionReason.CurrentStatementEnter);
+			count.CreateVisualInfo(shown);
+			Assert.Equal("3", shown.Shown);
+			await count.EvaluateAsync(next, shown, null, analyzer.CodeGenerator, cache, EvaluateExpressionReason.CurrentStatementEnter);
+			Assert.Equal("4", shown.Shown);
 		}
 	}
 }

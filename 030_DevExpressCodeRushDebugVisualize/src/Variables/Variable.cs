@@ -60,12 +60,10 @@ namespace DevExpress.CodeRush.DebugVisualizer.Variables {
 		public async Task EvaluateAsync(IExpressionEvaluator evaluator, IVisualInfoFactory visualInfoFactory, IOptionsProvider optionsProvider, ICodeGenerator codeGenerator, ISymbolCache cache, EvaluateExpressionReason reason) {
 			const EvaluationOptions defaultOptions = EvaluationOptions.RequestRepresentation | EvaluationOptions.FormatTextRepresentation;
 			await Info.EvaluateAsync(evaluator, codeGenerator, cache, defaultOptions).ConfigureAwait(false);
-			// Formatted value and additional data are computed once per instance; later
-			// evaluations reuse them and only rebuild the visual.
-			if(formattableValue == null)
-				formattableValue = await visualInfoFactory.FormatEvaluatedValue(evaluator, this, Info, false).ConfigureAwait(false);
-			if(additionalData == null)
-				additionalData = await visualInfoFactory.GetAdditionalData(Info).ConfigureAwait(false);
+			// Formatted value and additional data follow each evaluation, so the rebuilt visual
+			// shows the current value.
+			formattableValue = await visualInfoFactory.FormatEvaluatedValue(evaluator, this, Info, false).ConfigureAwait(false);
+			additionalData = await visualInfoFactory.GetAdditionalData(Info).ConfigureAwait(false);
 			UpdateVisualInfo(visualInfoFactory, optionsProvider);
 		}
 		/// <summary>
