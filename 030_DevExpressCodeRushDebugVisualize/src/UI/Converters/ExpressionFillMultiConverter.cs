@@ -77,7 +77,7 @@ namespace DevExpress.CodeRush.DebugVisualizer.UI.Converters
     }
 
     /// <summary>
-    /// Connector lines take two values, [0] options and [1] focus; any focus other than None,
+    /// Connector lines take two values, [0] options and [1] focus; any focus other than NotFocused,
     /// including ChildFocused, uses the parent line colour.
     /// </summary>
     class ExpressionLineStrokeMultiConverter : IMultiValueConverter
