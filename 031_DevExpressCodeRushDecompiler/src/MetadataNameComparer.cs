@@ -8,9 +8,8 @@ namespace DevExpress.CodeRush.Decompiler {
     /// </summary>
     public class MetadataNameComparer : IComparer<IMetadataTreeListRow> {
         public int Compare(IMetadataTreeListRow x, IMetadataTreeListRow y) {
-            // Arguments are passed as (y, x), so rows sort by DisplayName in descending order,
-            // using culture-sensitive comparison.
-            return string.Compare(y.DisplayName, x.DisplayName);
+            // Rows sort by DisplayName in ascending order, using culture-sensitive comparison.
+            return string.Compare(x.DisplayName, y.DisplayName);
         }
     }
 }

@@ -171,7 +171,7 @@ namespace Sample {
 			var type = Child(Child(assembly, "Sample"), "Numbers");
 			var members = ((IHasChildRows)type).Children;
 			Assert.Equal(BaseTypeCollectorItem.NAME, members.First().DisplayName);
-			Assert.Equal(new[] { "CountDown(int)", "Sign(int)", "SumOfEven(int[])", "Twice(int)" }, members.OfType<MethodDefItem>().Select(row => row.DisplayName).OrderBy(name => name));
+			Assert.Equal(new[] { "CountDown(int)", "Sign(int)", "SumOfEven(int[])", "Twice(int)" }, members.OfType<MethodDefItem>().Select(row => row.DisplayName));
 			var method = (MethodDefItem)Child(type, "CountDown(int)");
 			// The selected row is built as the window's C# view builds it, with the options its options view model gives (no host storage: the defaults).
 			var view = (SyntaxBuilder)new CSharpViewBuilder(new OptionsViewModel()).Build(method);
