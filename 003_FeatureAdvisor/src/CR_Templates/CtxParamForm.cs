@@ -132,11 +132,12 @@ namespace CR_Templates
         {
             CtxParamForm lForm = new CtxParamForm();
 
-            // Must be set before Text is assigned: that assignment raises TextChanged, which reads
-            // _AllowEmpty to enable OK.
+            // The TextChanged handler reads _AllowEmpty to enable OK. It is run once the text is set,
+            // as a text equal to the box's empty start raises no TextChanged.
             lForm._AllowEmpty = allowEmpty;
 
             lForm.txtCategoryName.Text = aResult;
+            lForm.txtCategoryName_TextChanged(lForm, EventArgs.Empty);
 
             if (aCategory != null && aCategory != "")
                 lForm.Text = string.Format("New {0} - {1}", aItem, aCategory);
