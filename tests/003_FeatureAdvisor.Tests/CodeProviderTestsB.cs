@@ -17,6 +17,12 @@ namespace FeatureAdvisorTests
 				_Started = true;
 				new Code_Rotate.RotatePlugIn();
 				new Code_Inversion.ConvertEqualExpressionsPlugIn();
+				// Convert to Procedure writes the method through the text expansion engine, and asks the source tree
+				// resolver (133) whether the method implements an interface
+				InversionAndCreationProviderTests.StartExpansionEngine();
+				if (!DevExpress.CodeRush.StructuralParser.ParserServices.HasSourceTreeResolver)
+					new DX_SourceTreeResolver.SourceTreeResolverPlugIn().InitializePlugIn();
+				new Code_Inversion.ConvertToFunctionPlugIn();
 			}
 			return CodeRush.CodeMod.Get(name);
 		}
@@ -60,6 +66,13 @@ namespace FeatureAdvisorTests
 		{
 			string code = Apply("Use Equality Operator", "Equals.cs", "class E\n{\n  bool M(string a, string b)\n  {\n    return !a.Equals(b);\n  }\n}", 5, 12, 5, 24);
 			Assert.Equal("class E { bool M(string a, string b) { return a != b; } }", code);
+		}
+
+		[Fact]
+		public void ConvertToProcedure_KeepsTheCallOfAReturnedExpression()
+		{
+			string code = Apply("Convert to Procedure", "Procedure.cs", "class P\n{\n  int n;\n  void Run()\n  {\n    Next();\n  }\n  private int Next()\n  {\n    if (n > 9)\n      return Reset();\n    return n++;\n  }\n  int Reset() { return n = 0; }\n}", 8, 16, 8, 16);
+			Assert.Contains("() { if (n > 9) { Reset(); return; } n++; } int Reset()", code);
 		}
 
 		[Fact]

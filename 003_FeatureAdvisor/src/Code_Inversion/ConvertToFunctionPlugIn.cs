@@ -518,16 +518,24 @@ namespace Code_Inversion
         private void ChangeReturnsInMethod(LanguageElement element)
         {
             // This runs on the clone, so the original tree is untouched until ReplaceMethod. Every
-            // return at any depth loses its expression.
+            // return at any depth loses its expression. A call, assignment, increment, decrement or
+            // await keeps its effect as a statement of its own just before the return.
             Return activeReturn = element as Return;
             if (activeReturn != null)
+            {
+                Expression expression = activeReturn.Expression;
                 activeReturn.Expression = null;
+                if (expression is MethodCallExpression || expression is AssignmentExpression || expression is UnaryIncrement ||
+                    expression is UnaryDecrement || expression is AwaitExpression)
+                    element.Parent.InsertNode(element.Parent.Nodes.IndexOf(element), ExpressionStatement.FromExpression(expression));
+            }
 
             NodeList nodes = element.Nodes;
             if (nodes == null)
                 return;
 
-            foreach (object obj in nodes)
+            // A copy is walked, as a return inserts a statement into the list of its parent.
+            foreach (object obj in nodes.ToArrayList())
             {
                 LanguageElement childElement = obj as LanguageElement;
                 if (childElement == null)
