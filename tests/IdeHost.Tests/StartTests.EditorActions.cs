@@ -114,6 +114,20 @@ namespace IdeHost.Tests
 		}
 
 		/// <summary>
+		/// A region made while Rename's links are active stays once the caret leaves them: leaving links whose text is
+		/// unchanged rolls back to their undo marker only while the marker is the most recent undo unit (the first of
+		/// 029's undo manager's units), not while the region's edits lie above it.
+		/// </summary>
+		[Fact]
+		public void RegionAutoCreate_InRenameLinks_StaysWhenTheLinksAreLeft()
+		{
+			string text = PressInFile(PriceMethod, "6:16", "Ctrl+Shift+Q, Ctrl+Shift+R, End", new[] { "SmartTagExecute", "Rename", "81", "True" }, new[] { "RegionAutoCreate", "", "82", "True" });
+
+			Assert.Contains("#region Total", text);
+			Assert.Contains("        return basePrice;\n    }\n    \n    #endregion", text);
+		}
+
+		/// <summary>
 		/// Reference Next links the references of the local at the caret as reference links, which the linked-identifier
 		/// engine makes as identifier links (it makes identifier, text and type links only), and selects the next
 		/// reference, which the typed star replaces.
