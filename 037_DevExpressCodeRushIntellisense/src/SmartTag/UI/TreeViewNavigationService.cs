@@ -132,12 +132,12 @@ namespace DevExpress.CodeRush.Intellisense.SmartTag.UI {
     void Init() {
       if(this.model == null) return;
       model.HasNestedActionsChanged += ehHasNestedActionsChanged;
-      model = null;
-      rowData = null;
     }
     void Clear() {
       if(this.model == null) return;
       model.HasNestedActionsChanged -= ehHasNestedActionsChanged;
+      model = null;
+      rowData = null;
     }
     void ehHasNestedActionsChanged(object sender, EventArgs e) {
       try {
