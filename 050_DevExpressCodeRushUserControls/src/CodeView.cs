@@ -556,9 +556,11 @@ namespace DevExpress.CodeRush.UserControls {
       }
     }
     protected virtual CodeEmphasis GetEmphasis(EmphasisCallbackArgs args) {
+		bool hasEmphasis = false;
 		foreach (EmphasisData data in _EmphasisData) {
 			if (data.EmphasisRange == SourceRange.Empty)
 				continue;
+			hasEmphasis = true;
 			SourcePoint Position = new SourcePoint(_LineIndex, args.StartColumn);
 			// The range check is half-open: a token starting exactly at the range's bottom point
 			// is outside it, so the end of an emphasis range is exclusive.
@@ -574,11 +576,9 @@ namespace DevExpress.CodeRush.UserControls {
 				}
 				return args.CodeEmphasis = CodeEmphasis.IncreaseEmphasis;
 			}
-			// Only the first non-empty entry is ever tested: the loop returns on the first range
-			// it examines, so later ranges never decide whether a token is emphasised or dimmed.
-			return args.CodeEmphasis = CodeEmphasis.DecreaseEmphasis;
 		}
-		return args.CodeEmphasis = CodeEmphasis.Normal;
+		// A token outside every non-empty range is dimmed; with no such range the text stays normal.
+		return args.CodeEmphasis = hasEmphasis ? CodeEmphasis.DecreaseEmphasis : CodeEmphasis.Normal;
     }
     protected override void PaintLineText(Graphics graphics, Rectangle lineRect, int lineIndex) {
         // GetEmphasis reads _LineIndex through the callback, so it must be set before

@@ -91,6 +91,25 @@ namespace UserControls.Tests {
 				Assert.InRange(31, firstShown, lastShown);
 			}
 		}
+
+		class EmphasisView : CodeView {
+			public CodeEmphasis EmphasisAt(int column) {
+				using (Bitmap bitmap = new Bitmap(1, 1))
+				using (Graphics graphics = Graphics.FromImage(bitmap))
+					return GetEmphasis(new EmphasisCallbackArgs(CodeEmphasis.Normal) { Graphics = graphics, StartColumn = column });
+			}
+		}
+
+		[Fact]
+		public void ATokenInAnyOfTheEmphasisRangesIsEmphasised() {
+			using (EmphasisView view = new EmphasisView()) {
+				view.TextChangeEffect = TextChangeEffect.None;
+				view.ShowCode(new SourcePoint(1, 1), "int a; int b; int c;", "CSharp", new SourceRange(1, 1, 1, 7), new SourceRange(1, 15, 1, 21));
+				Assert.Equal(CodeEmphasis.IncreaseEmphasis, view.EmphasisAt(1));
+				Assert.Equal(CodeEmphasis.DecreaseEmphasis, view.EmphasisAt(8));
+				Assert.Equal(CodeEmphasis.IncreaseEmphasis, view.EmphasisAt(15));
+			}
+		}
 	}
 
 	public class CodeViewTokenTests {
