@@ -373,11 +373,11 @@ namespace DevExpress.CodeRush.UserControls {
 			DoCloseUp();
 		}
 		private void pccColorPicker_EscapePressed(object sender, EventArgs e) {
-			// Escape restores only when close-up has recorded a replaced color; otherwise it just
-			// closes.
+			// Escape closes first, so that close-up records the replaced color, and then restores
+			// it; when no color was replaced it just closes.
+			DoCloseUp();
 			if (_RestoreColor != Color.Empty)
 				Color = _RestoreColor;
-			DoCloseUp();
 		}
 		private void ColorSwatch_Resize(object sender, EventArgs e) {
 			Invalidate();

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.CodeRush.StructuralParser;
 using DevExpress.CodeRush.UserControls;
@@ -108,6 +109,23 @@ namespace UserControls.Tests {
 				Assert.Equal(CodeEmphasis.IncreaseEmphasis, view.EmphasisAt(1));
 				Assert.Equal(CodeEmphasis.DecreaseEmphasis, view.EmphasisAt(8));
 				Assert.Equal(CodeEmphasis.IncreaseEmphasis, view.EmphasisAt(15));
+			}
+		}
+	}
+
+	public class ColorSwatchTests {
+		[Fact]
+		public void EscapeInTheGridPutsBackTheColorItOpenedWith() {
+			using (ColorSwatch swatch = new ColorSwatch()) {
+				swatch.Color = Color.Red;
+				swatch.ShowColorGrid();
+				Assert.True(swatch.IsPopupOpen);
+				CodeRushPopupContainer popup = (CodeRushPopupContainer)swatch.Properties.PopupControl;
+				popup.Controls.OfType<ColorGridPicker>().Single().SetSelectedColor(Color.Blue);
+				Assert.Equal(Color.Blue, swatch.Color);
+				popup.OnEscapePressed();
+				Assert.False(swatch.IsPopupOpen);
+				Assert.Equal(Color.Red, swatch.Color);
 			}
 		}
 	}
