@@ -129,5 +129,12 @@ class Palette {
 			services.ChangeColor(window, new ColorDialogResult(new ArgbColor(255, 1, 2, 3), null));
 			Assert.Contains("int argb = Color.FromArgb(1, 2, 3).ToArgb();", TextOf(csDocument));
 		}
+
+		[Fact]
+		public void AProviderWithoutPalettesOfItsOwnOffersAnEmptyPicker() {
+			ColorPalette palette = Assert.Single(new SystemDrawingColorProvider().Palettes);
+			Assert.Equal("Picker", palette.Name);
+			Assert.Empty(palette.Colors);
+		}
 	}
 }

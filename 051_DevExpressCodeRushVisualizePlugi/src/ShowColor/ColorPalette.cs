@@ -9,8 +9,8 @@ namespace DevExpress.CodeRush.VisualizePlugins.ShowColor {
         public ColorPalette(string name, IEnumerable<NamedColor> colors) {
             Name = name;
             // The incoming sequence is copied, so later edits to the collection don't touch the
-            // caller's source.
-            Colors = new ObservableCollection<NamedColor>(colors);
+            // caller's source; a null sequence gives an empty list.
+            Colors = colors == null ? new ObservableCollection<NamedColor>() : new ObservableCollection<NamedColor>(colors);
         }
         public string Name { get; }
         public ObservableCollection<NamedColor> Colors { get; }
