@@ -28,8 +28,7 @@ namespace DevExpress.CodeRush.Interop {
         /// </summary>
         public Guid[] GetAllLanguageServiceIds() {
             Microsoft.VisualStudio.TextManager.Interop.IVsEnumGUID enumGUID;
-            // This reads the cached field directly, not the lazy VsTextManager property.
-            int hr = _VsTextManager.EnumLanguageServices(out enumGUID);
+            int hr = VsTextManager.EnumLanguageServices(out enumGUID);
             if (Win32.HResult.Failed(hr)) {
                 Log.SendErrorWithStackTrace("Bad HRESULT (0x{0:x8}) returned from IVsTextManager.EnumLanguageServices().", hr);
                 return new Guid[0];
