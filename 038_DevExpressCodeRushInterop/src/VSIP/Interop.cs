@@ -176,13 +176,12 @@ namespace DevExpress.CodeRush.Interop.VSIP
         [PreserveSig]
         int SetSccLocation([MarshalAs(UnmanagedType.LPWStr)] string pszSccProjectName, [MarshalAs(UnmanagedType.LPWStr)] string pszSccAuxPath, [MarshalAs(UnmanagedType.LPWStr)] string pszSccLocalPath, [MarshalAs(UnmanagedType.LPWStr)] string pszSccProvider);
         /// <summary>
-        /// The strings are marshaled as a single LPWStr rather than a counted array, so only one
-        /// string comes back per call.
+        /// The files and their flags come back as counted arrays, one flag per file.
         /// </summary>
         [PreserveSig]
-        int GetSccFiles(int itemid, [MarshalAs(UnmanagedType.LPWStr)] out string pCaStringsOut, out int pCaFlagsOut);
+        int GetSccFiles(int itemid, out CALPOLESTR pCaStringsOut, out CADWORD pCaFlagsOut);
         [PreserveSig]
-        int GetSccSpecialFiles(int itemid, [MarshalAs(UnmanagedType.LPWStr)] string pszSccFile, [MarshalAs(UnmanagedType.LPWStr)] out string pCaStringsOut, out int pCaFlagsOut);
+        int GetSccSpecialFiles(int itemid, [MarshalAs(UnmanagedType.LPWStr)] string pszSccFile, out CALPOLESTR pCaStringsOut, out CADWORD pCaFlagsOut);
     }
 
     [Guid("53544C4D-304B-4D82-AD93-074816C1A0E5"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), ComVisible(true)]
