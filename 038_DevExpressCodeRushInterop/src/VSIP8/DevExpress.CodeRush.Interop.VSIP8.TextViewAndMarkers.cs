@@ -204,7 +204,7 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         DEF_MARKER_COUNT_NEW,
     }
     
-    [Guid("BA48A96D-40E9-4723-BDD8-B99072A1A426"), ComVisible(true), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("1C31EE6E-FC66-4FC8-8CC5-6A4134369F4E"), ComVisible(true), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IVsTextLineMarkerEx {
 
         [return: MarshalAs(UnmanagedType.I4)]
@@ -291,10 +291,6 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         MV_DISALLOWFGCHANGE = 524288,
     }
     
-    /// <summary>
-    /// This interface carries the same GUID as IVsTextLineMarkerEx, so a QueryInterface for that id
-    /// cannot tell the two apart; the runtime treats them as one COM identity.
-    /// </summary>
     [Guid("BA48A96D-40E9-4723-BDD8-B99072A1A426"), ComVisible(true), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IVsTextMarkerClientEx {
 
