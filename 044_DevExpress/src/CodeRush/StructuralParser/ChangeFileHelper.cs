@@ -28,10 +28,10 @@ namespace DevExpress.CodeRush.StructuralParser {
         return string.Empty;
       string text = string.Empty;
       // Encoding detection from a byte order mark is on, so the file is saved back in the encoding
-      // it was read with.
+      // it was read with; the reader knows it only once it has read.
       using (StreamReader sr = new StreamReader(path, true)) {
-        encoding = sr.CurrentEncoding;
         text = sr.ReadToEnd();
+        encoding = sr.CurrentEncoding;
       }
       return text;
     }
