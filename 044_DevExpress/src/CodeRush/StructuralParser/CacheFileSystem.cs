@@ -6,7 +6,7 @@ namespace DevExpress.CodeRush.StructuralParser {
     /// <summary>
     /// Stores named entries as chains of 512-byte clusters in the data stream: 508 data bytes
     /// followed by a 4-byte offset of the next cluster, or -1 at the end. Entries are keyed only by
-    /// the name's hash code.
+    /// a hash of the name (CacheUtils.GetNameHash).
     /// </summary>
     public class CacheFileSystem {
         const int IntClusterDataSize = 512-4; // 4 bytes is for offset
@@ -303,7 +303,7 @@ namespace DevExpress.CodeRush.StructuralParser {
             if (fileName == null || _Files == null)
                 return null;
             _StreamProvider.BeginAccess();
-            int fileNameHash = fileName.GetHashCode();
+            int fileNameHash = CacheUtils.GetNameHash(fileName);
             try
             {
                 // Reloads from the index so entries written by other processes are seen.
@@ -340,7 +340,7 @@ namespace DevExpress.CodeRush.StructuralParser {
             if (fileName == null || _Files == null)
                 return;
             _StreamProvider.BeginAccess();
-            int fileNameHash = fileName.GetHashCode();
+            int fileNameHash = CacheUtils.GetNameHash(fileName);
             try
             {
                 // Free-list info is reloaded because allocation changes it.
@@ -381,7 +381,7 @@ namespace DevExpress.CodeRush.StructuralParser {
         public void Remove(string fileName) {
             if (fileName == null)
                 return;
-            int fileNameHash = fileName.GetHashCode();
+            int fileNameHash = CacheUtils.GetNameHash(fileName);
             _StreamProvider.BeginAccess();
             try {
                 if (!FileExists(fileName))
@@ -406,7 +406,7 @@ namespace DevExpress.CodeRush.StructuralParser {
         {
             if (fileName == null)
                 return false;
-            int fileNameHash = fileName.GetHashCode();
+            int fileNameHash = CacheUtils.GetNameHash(fileName);
             //no file update needed
             return _Files.Contains(fileNameHash);
         }
@@ -418,8 +418,8 @@ namespace DevExpress.CodeRush.StructuralParser {
             {
                 if (fileName == null || newFileName == null)
                     return;
-                int oldFileNameHash = fileName.GetHashCode();
-                int newFileNameHash = newFileName.GetHashCode();
+                int oldFileNameHash = CacheUtils.GetNameHash(fileName);
+                int newFileNameHash = CacheUtils.GetNameHash(newFileName);
                 _Files.RenameFileInfo(_IndexStream, oldFileNameHash, newFileNameHash);
             }
             finally

@@ -13,10 +13,9 @@ namespace DevExpress.CodeRush.StructuralParser
         Dictionary<int, int> _FileInfoPositions;
 
         /// <summary>
-        /// String hash codes differ between runtimes and builds, so this id and stored name hashes
-        /// only match within the same runtime.
+        /// Hashed like the entry names, so this id and stored name hashes match on every runtime.
         /// </summary>
-        int INT_FreeClustersId = "FREE_CLUSTERS".GetHashCode();
+        int INT_FreeClustersId = CacheUtils.GetNameHash("FREE_CLUSTERS");
 
         public CacheFileTable(Stream indexStream)
         {

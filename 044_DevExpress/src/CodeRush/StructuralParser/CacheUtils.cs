@@ -35,12 +35,22 @@ namespace DevExpress.CodeRush.StructuralParser {
     /// </summary>
     public static string GetHashedFileName(string fileName) {
       byte[] data = null;
-      int hash = fileName.GetHashCode();
+      int hash = GetNameHash(fileName);
       data = BitConverter.GetBytes(hash);
       StringBuilder sb = new StringBuilder();
       for (int i = 0; i < data.Length; i++)
         sb.Append(data[i].ToString("x2"));
       return sb.ToString();
+    }
+    /// <summary>
+    /// FNV-1a over the name's characters. Unlike string.GetHashCode, every runtime gives the same
+    /// value, so the names and keys stored in the cache files are found again in a later run.
+    /// </summary>
+    public static int GetNameHash(string name) {
+      uint hash = 2166136261;
+      for (int i = 0; i < name.Length; i++)
+        hash = (hash ^ name[i]) * 16777619;
+      return (int)hash;
     }
   }
 }
