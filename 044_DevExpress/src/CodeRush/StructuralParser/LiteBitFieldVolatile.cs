@@ -6,7 +6,7 @@ using System.IO;
 namespace DevExpress.CodeRush.StructuralParser {
    /// <summary>
    /// Field element with a bit-field size expression; it reports the same ElementType as the
-   /// bit-field constant.
+   /// parsed volatile bit field.
    /// </summary>
    [Serializable]
    class LiteBitFieldVolatile : LiteFieldElement {
@@ -86,7 +86,7 @@ namespace DevExpress.CodeRush.StructuralParser {
          Write(writer, _BitFieldSize);
       }
       public override DevExpress.CodeRush.StructuralParser.LanguageElementType ElementType {
-         get { return LanguageElementType.ConstBitField; }
+         get { return LanguageElementType.BitFieldVolatile; }
       }
       public override bool IsBitField {
          get { return true; }
