@@ -84,18 +84,15 @@ namespace DevExpress.CodeRush.StructuralParser {
 		//@Comments: <__Comment category="Comment::ParameterComment" ParamName="resolver">An instance of the <see cref="(ISourceTreeResolver)" /> class.</__Comment>
 		//@Comments: <__Comment category="Comment::ReturnsComment">The underlying <see cref="(IDeleteExpression)" /></__Comment>
 		public override IElement Resolve(ISourceTreeResolver resolver) {
-			// Unlike the other nodes, this one does not ask the resolver to resolve itself; it
-			// returns the operand's result, or null when either the resolver or the operand is
-			// missing.
+			// The resolver has no overload for a delete expression, so, like any such kind, it is
+			// typed as an element.
 			if(resolver == null)
 				return null;
-			if(this.Expression == null)
-				return null;
-			return this.Expression.Resolve(resolver);
+			return resolver.ResolveElementType(this);
 		}
 		public override LanguageElementType ElementType { 
 			get {
-				return LanguageElementType.Delete;
+				return LanguageElementType.DeleteExpression;
 			}
 		}
 		public override int ImageIndex { 
