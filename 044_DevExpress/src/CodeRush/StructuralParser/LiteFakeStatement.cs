@@ -16,17 +16,15 @@ namespace DevExpress.CodeRush.StructuralParser {
 				LiteModelUtils.VisitNodeList(_ChildList, visitor);
 		}
 		/// <summary>
-		/// Unlike AddChild, this never creates the list: inserting into a node with no children is
-		/// silently dropped, as is any child that is not a LiteElement.
+		/// Like AddChild, this creates the list for the first child; a child that is not a
+		/// LiteElement is silently dropped.
 		/// </summary>
 		protected override void InsertChild(int index, IElement child) {
 			LiteElement element = child as LiteElement;
 			if (element == null)
 				return;
-			if (_ChildList != null) {
-				_ChildList.Insert(index, element);
-				element.SetParent(this);
-			}
+			ChildList.Insert(index, element);
+			element.SetParent(this);
 		}
 		protected override IEnumerable<IElement> GetAllChildren() {
 			if (_ChildList != null)
