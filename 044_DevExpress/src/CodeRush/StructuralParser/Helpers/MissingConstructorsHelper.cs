@@ -22,7 +22,7 @@ namespace DevExpress.CodeRush.StructuralParser.Helpers
 		#region GenerateConstructor
 		/// <summary>
 		/// Returns an empty string for null input, for a constructor that isn't a Method, and for a
-		/// public source constructor, so only non-public constructors produce code.
+		/// private source constructor, which the derived type can't call.
 		/// </summary>
 		static string GenerateConstructor(IMethodElement constructor, TypeDeclaration type,
 							LanguageElementCollection body, bool isFirst, List<string> dependantNamespaces)
