@@ -398,14 +398,14 @@ namespace DevExpress.CodeRush.StructuralParser
                 snapshotElement = activeElement;
             else
             {
-                IElement rootElement = XamlResolvingHelper.FindXamlElement(activeElement, caret);
-                if (rootElement == null)
-                    return null;
                 // With no caret given, the element's own start is used; for example, an element
                 // with an empty first range starting its name at line 5, column 9 is looked up at
                 // that name position.
                 if (caret.IsEmpty)
                     caret = (SourcePoint)(activeElement.FirstRange.IsEmpty ? activeElement.FirstNameRange.Start : activeElement.FirstRange.Start);
+                IElement rootElement = XamlResolvingHelper.FindXamlElement(activeElement, caret);
+                if (rootElement == null)
+                    return null;
                 snapshotElement = SourceModelUtils.GetLiteChildAt(rootElement, caret);
             }
             if (snapshotElement == null)
