@@ -113,11 +113,13 @@ namespace DevExpress.CodeRush.StructuralParser
         }
         #endregion
         /// <summary>
-        /// Always builds a short range, whatever the span.
+        /// Builds a short range where the span fits one, else a full range.
         /// </summary>
-        public static LiteShortTextRange Create(TextRange range)
+        public static object Create(TextRange range)
         {
-            return new LiteShortTextRange(range);
+            if (IsShortTextRange(range))
+                return new LiteShortTextRange(range);
+            return new LiteFullTextRange(range);
         }
     }
 }
