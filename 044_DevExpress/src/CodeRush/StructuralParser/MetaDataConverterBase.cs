@@ -96,7 +96,7 @@ namespace DevExpress.CodeRush.StructuralParser {
     /// for top-level types, so projections are looked up by full name. Nested types keep their
     /// short name because they are qualified through their parent.
     /// </summary>
-    string GetTypeRefName(ITypeInfo typeInfo) {
+    internal string GetTypeRefName(ITypeInfo typeInfo) {
       if (typeInfo == null) {
         return string.Empty;
       }

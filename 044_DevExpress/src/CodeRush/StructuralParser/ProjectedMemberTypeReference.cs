@@ -55,8 +55,8 @@ namespace DevExpress.CodeRush.StructuralParser {
             return null;
           genericArguments.Add(genericArgumentExpression);
         }
-        // The generic form is built from _Name in either mode.
-        result = converter.CreateSimpleGenericTypeReferenceExpression(_Name, genericArguments);
+        // The generic form is named by _Name, or in TypeInfo mode by the type's reference name.
+        result = converter.CreateSimpleGenericTypeReferenceExpression(_Mode == Mode.Name ? _Name : converter.GetTypeRefName(_Info), genericArguments);
       }
       // The array wrap is applied last, so a generic type becomes T<A>[] rather than T<A[]>. The
       // rank is always 1.
