@@ -9,8 +9,8 @@ using Xunit;
 namespace DevExpress.CodeRush.VSCore10.Tests
 {
 	/// <summary>
-	/// 057's project information of a C++ project, read through the VC project model that the IDE
-	/// serves for a .vcxproj of the open solution.
+	/// 057's and 058's project information of a C++ project, read through the VC project model
+	/// that the IDE serves for a .vcxproj of the open solution.
 	/// </summary>
 	public class VCProjectInfoTests : IDisposable
 	{
@@ -77,6 +77,14 @@ namespace DevExpress.CodeRush.VSCore10.Tests
 			VCFileInfo file = Assert.Single(info.Files);
 			Assert.Equal(projectDir + "main.cpp", file.FullPath);
 			Assert.Equal(new[] { "_DEBUG", "_CONSOLE" }, file.PreprocessorDefinitions);
+		}
+
+		[Fact]
+		public void TheVersion12InfoReportsTheClrSupportKindOfTheCompilerSetting()
+		{
+			VCProjectInfo info = new VCProjectManager12().CreateProjectInfo(OpenProject());
+			Assert.Equal(CLRSupportType.PureCLR, info.CLRSupport);
+			Assert.False(info.CompileAsOldSyntax);
 		}
 	}
 }

@@ -337,12 +337,11 @@ namespace DevExpress.ZenmeRix.VCProjectInfo
 		}
 		bool GetCompileAsOldSyntax()
 		{
-			return GetSupportType() == CLRSupportType.CLR;
+			return GetSupportType() == CLRSupportType.OldSyntaxCLR;
 		}
 		/// <summary>
-		/// Maps the compiler's CompileAsManaged value to CLRSupportType. The names don't line up
-		/// one to one; the mapping is as written. With no compiler tool the result is Pure, so
-		/// CompileAsNative is then false.
+		/// Maps the compiler's CompileAsManaged value to the CLRSupportType of the same kind. With
+		/// no compiler tool the result is Pure, so CompileAsNative is then false.
 		/// </summary>
 		CLRSupportType GetSupportType()
 		{
@@ -354,13 +353,13 @@ namespace DevExpress.ZenmeRix.VCProjectInfo
 				case compileAsManagedOptions.managedNotSet:
 					return CLRSupportType.NoCLR;
 				case compileAsManagedOptions.managedAssembly:
-					return CLRSupportType.PureCLR;
-				case compileAsManagedOptions.managedAssemblyOldSyntax:
 					return CLRSupportType.CLR;
-				case compileAsManagedOptions.managedAssemblyPure:
-					return CLRSupportType.SafeCLR;
-				case compileAsManagedOptions.managedAssemblySafe:
+				case compileAsManagedOptions.managedAssemblyOldSyntax:
 					return CLRSupportType.OldSyntaxCLR;
+				case compileAsManagedOptions.managedAssemblyPure:
+					return CLRSupportType.PureCLR;
+				case compileAsManagedOptions.managedAssemblySafe:
+					return CLRSupportType.SafeCLR;
 				default:
 					return CLRSupportType.PureCLR;
 			}
