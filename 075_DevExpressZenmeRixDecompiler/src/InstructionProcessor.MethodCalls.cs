@@ -275,7 +275,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
           }
         }
       }
-      Expression qualifier = GetSource(methodInfo == null ? (IMetaDataInfo)memberRefInfo : methodInfo, false);
+      Expression qualifier = GetSource(methodInfo == null ? (IMetaDataInfo)memberRefInfo : methodInfo, false, instruction.InstructionType == InstructionType.Call);
       if(methodInfo != null) {
         if(methodInfo.IsExtensionMethod) {
           ProcessExtensionMethodCall(methodInfo, arguments);

@@ -341,7 +341,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 						return SmartClone(exprSource) as Expression;
 					return null;
 				case InstructionType.Ldvirtftn:
-					Expression virtualSource = GetSource(methodInfo, true);
+					Expression virtualSource = GetSource(methodInfo, true, false);
 					if (virtualSource == null)
 						return null;
 					return virtualSource;
@@ -401,7 +401,7 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			}
 			return null;
 		}
-		Expression GetSource(IMetaDataInfo info, bool needPopExpression) {
+		Expression GetSource(IMetaDataInfo info, bool needPopExpression, bool nonVirtualCall) {
 			IMemberRefInfo memberRef = info as IMemberRefInfo;
 			// When exact member-ref resolution fails, a method with the same name and display text
 			// is used instead.
@@ -424,10 +424,9 @@ namespace DevExpress.ZenmeRix.Decompiler {
 			}
 			Expression result = _DataFlowStack.Pop();
 			if (result is IThisReferenceExpression) {
-				// A virtual call on this to a method declared in another type is shown as a base
-				// call, because a non-virtual call to an inherited virtual method only arises from
-				// base access.
-				if (methodInfo.IsVirtual || methodInfo.IsAbstract) {
+				// A non-virtual call on this to a virtual method declared in another type is shown as
+				// a base call, because such a call only arises from base access.
+				if (nonVirtualCall && (methodInfo.IsVirtual || methodInfo.IsAbstract)) {
 					if (_MethodInfo.ParentType != methodInfo.ParentType) {
 						result = new BaseReferenceExpression(GetBaseExpressionName(), SourceRange.Empty);
 						AddExpressionTypeInfo(result, methodInfo.ParentType);

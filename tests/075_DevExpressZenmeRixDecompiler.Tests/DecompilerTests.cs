@@ -8,8 +8,14 @@ using DevExpress.ZenmeRix.StandAlone;
 using Xunit;
 
 namespace DevExpressZenmeRixDecompiler.Tests {
+	public class DecompilerSampleBase {
+		public virtual int Size() {
+			return 1;
+		}
+	}
+
 	// The methods decompiled: this test assembly reads its own IL.
-	public class DecompilerSamples {
+	public class DecompilerSamples : DecompilerSampleBase {
 		public int Larger(int a, int b) {
 			if (a > b)
 				return a;
@@ -41,6 +47,9 @@ namespace DevExpressZenmeRixDecompiler.Tests {
 			int b = a + 1, c = b + 1, d = c + 1, e = d + 1, f = e + 1;
 			Console.WriteLine(f.ToString());
 			return b * c * d * e * f;
+		}
+		public int Sizes() {
+			return Size() + base.Size();
 		}
 	}
 
@@ -155,6 +164,15 @@ namespace DevExpressZenmeRixDecompiler.Tests {
 			Assert.Equal(7, body.Count);
 			Assert.Contains(All(Assert.IsType<MethodCall>(body[5])).OfType<ElementReferenceExpression>(), r => r.Name == body[4].Name);
 			Assert.IsType<Return>(body[6]);
+		}
+
+		[Fact]
+		public void OnlyANonVirtualCallOfAnInheritedMethodBecomesABaseCall() {
+			// Size() is a virtual call on this, base.Size() a non-virtual one, to the same method.
+			BinaryOperatorExpression sum = Assert.IsAssignableFrom<BinaryOperatorExpression>(Assert.IsType<Return>(Statements(Decompile("Sizes")).Single()).Expression);
+			Func<Expression, Expression> receiver = call => Assert.IsType<MethodReferenceExpression>(Assert.IsType<MethodCallExpression>(call).Qualifier).Qualifier;
+			Assert.IsType<ThisReferenceExpression>(receiver(sum.LeftSide));
+			Assert.IsType<BaseReferenceExpression>(receiver(sum.RightSide));
 		}
 	}
 }
