@@ -1586,7 +1586,7 @@ namespace DevExpress.ZenmeRix.Gdi.TextViews {
     Point start;
     bool verifiedLocation = true;
     if (!GetPoint(lineNumber, offset, out start)) {
-      Log.SendErrorWithStackTrace("TextView.GetTextRectangle failed because {{0},{1}} is not visible.", lineNumber, offset);
+      Log.SendErrorWithStackTrace("TextView.GetTextRectangle failed because {{{0},{1}}} is not visible.", lineNumber, offset);
       start = Point.Empty;
       verifiedLocation = false;
     }
@@ -1657,7 +1657,7 @@ namespace DevExpress.ZenmeRix.Gdi.TextViews {
   public void OverlayText(string text, int lineNumber, int offset, System.Drawing.Color textColor, bool bold) {
     Point start;
     if (!GetPoint(lineNumber, offset, out start)) {
-      Log.SendErrorWithStackTrace("TextView.OverlayText failed because {{0},{1}} is not visible.", lineNumber, offset);
+      Log.SendErrorWithStackTrace("TextView.OverlayText failed because {{{0},{1}}} is not visible.", lineNumber, offset);
       return;
     }
     if (!bold)
