@@ -4,6 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
 using DevExpress.ZenmeRix.MetaData;
 using Xunit;
 
@@ -16,6 +19,9 @@ namespace DevExpressZenmeRix.Tests {
 	}
 
 	internal class InternalMetaDataProbe {
+	}
+
+	public class ConstrainedMetaDataProbe<T> where T : EventArgs {
 	}
 
 	public class ScopeManagerTests {
@@ -31,6 +37,19 @@ namespace DevExpressZenmeRix.Tests {
 			define(builder.DefineDynamicModule("Emitted", "Emitted.dll"));
 			builder.Save("Emitted.dll");
 			return Path.Combine(directory, "Emitted.dll");
+		}
+
+		static string SaveModuleWithGuids(Guid first, Guid mvid) {
+			MetadataBuilder metadata = new MetadataBuilder();
+			metadata.GetOrAddGuid(first);
+			metadata.AddModule(0, metadata.GetOrAddString("Guids.dll"), metadata.GetOrAddGuid(mvid), default(GuidHandle), default(GuidHandle));
+			metadata.AddAssembly(metadata.GetOrAddString("Guids"), new Version(1, 0, 0, 0), default(StringHandle), default(BlobHandle), 0, AssemblyHashAlgorithm.Sha1);
+			metadata.AddTypeDefinition(0, default(StringHandle), metadata.GetOrAddString("<Module>"), default(EntityHandle), MetadataTokens.FieldDefinitionHandle(1), MetadataTokens.MethodDefinitionHandle(1));
+			BlobBuilder image = new BlobBuilder();
+			new ManagedPEBuilder(PEHeaderBuilder.CreateLibraryHeader(), new MetadataRootBuilder(metadata), new BlobBuilder()).Serialize(image);
+			string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName, "Guids.dll");
+			File.WriteAllBytes(path, image.ToArray());
+			return path;
 		}
 
 		[Fact]
@@ -65,11 +84,38 @@ namespace DevExpressZenmeRix.Tests {
 
 		[Fact]
 		public void ListsOnlyTheTypesOfTheVisibilitiesAsked() {
-			IMetaDataScope scope = ScopeManager.FromFile(TestAssemblyPath, ScopeOptions.OpenLocal);
+			IMetaDataScope scope = ScopeManager.FromFile(TestAssemblyPath, ScopeOptions.OpenLocal | ScopeOptions.LoadInternalElements);
 			try {
 				string name = typeof(InternalMetaDataProbe).FullName;
 				Assert.DoesNotContain(scope.Assembly.GetTypes(), t => t.FullName == name);
 				Assert.Contains(scope.Assembly.GetTypes(new TypeMatchOptions { Assembly = true }), t => t.FullName == name);
+			}
+			finally {
+				scope.Close(true);
+			}
+		}
+
+		[Fact]
+		public void SkipsInternalTypesWhenInternalElementsAreNotLoaded() {
+			IMetaDataScope scope = ScopeManager.FromFile(TestAssemblyPath, ScopeOptions.OpenLocal);
+			try {
+				string name = typeof(InternalMetaDataProbe).FullName;
+				Assert.DoesNotContain(scope.Assembly.GetTypes(new TypeMatchOptions { Assembly = true }), t => t.FullName == name);
+				Assert.True(scope.IsInvisibleType(name));
+			}
+			finally {
+				scope.Close(true);
+			}
+		}
+
+		[Fact]
+		public void ResolvesAGenericConstraintOnATypeOfAnotherAssembly() {
+			IMetaDataScope scope = ScopeManager.FromFile(TestAssemblyPath, ScopeOptions.OpenLocal);
+			try {
+				ITypeInfo probe = scope.Assembly.GetTypes().Single(t => t.FullName == typeof(ConstrainedMetaDataProbe<>).FullName);
+				ITypeInfo constraint = ((IGenericParamInfo)probe.GenericArguments.Single()).GenericParamConstraints.Single();
+				Assert.NotNull(constraint);
+				Assert.Equal(typeof(EventArgs).FullName, constraint.FullName);
 			}
 			finally {
 				scope.Close(true);
@@ -101,6 +147,20 @@ namespace DevExpressZenmeRix.Tests {
 			try {
 				byte[][] data = scope.Assembly.ManifestResources.Select(r => r.FileData).ToArray();
 				Assert.Contains(data, d => d.SequenceEqual(new byte[] { 4, 5 }));
+			}
+			finally {
+				scope.Close(true);
+				Directory.Delete(Path.GetDirectoryName(path), true);
+			}
+		}
+
+		[Fact]
+		public void ReadsTheModuleVersionIdStoredAfterAnotherGuid() {
+			Guid mvid = new Guid("0f1e2d3c-4b5a-6978-8796-a5b4c3d2e1f0");
+			string path = SaveModuleWithGuids(new Guid("11111111-2222-3333-4444-555555555555"), mvid);
+			IMetaDataScope scope = ScopeManager.FromFile(path, ScopeOptions.OpenLocal);
+			try {
+				Assert.Equal(mvid, scope.Module.MVID);
 			}
 			finally {
 				scope.Close(true);

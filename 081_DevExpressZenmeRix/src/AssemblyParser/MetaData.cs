@@ -223,8 +223,7 @@ namespace DevExpress.ZenmeRix.AssemblyParser {
             if (m_GuidHeap == null) {
                 return Guid.Empty;
             }
-            offset--;
-            return m_GuidHeap.GetGuid((int)offset);
+            return m_GuidHeap.GetGuid((int)(offset - 1) * 16);
         }
 
         public uint[] Rows {

@@ -55,17 +55,13 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 				uint constraintToken = constraintTokens[i];
 				MetaDataGenericParamConstraintRow row = (MetaDataGenericParamConstraintRow)Scope.FindRowByToken(constraintToken);
 				// Slots whose constraint row is missing, or whose constraint is neither a TypeDef
-				// nor a matching TypeRef, stay null, keeping indexes aligned with the token list.
+				// nor a TypeRef, stay null, keeping indexes aligned with the token list.
 				if (row != null) {
 					ITypeInfo constraint = null;
 					uint constraintType = row.Constraint;
 					uint constraintTypeToken = MetaDataToken.TypeFromToken(constraintType);
 					switch (constraintTypeToken) {
 						case MetaDataToken.mdtTypeRef:
-							MetaDataTypeDefRow typeRow = Scope.FindRowByToken(constraintType) as MetaDataTypeDefRow;
-							if (typeRow != null)
-								constraint = Module.GetType(typeRow.Token);
-							break;
 						case MetaDataToken.mdtTypeDef:
 							constraint = Module.GetType(constraintType);
 							break;

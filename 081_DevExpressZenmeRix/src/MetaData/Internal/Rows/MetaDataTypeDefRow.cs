@@ -214,11 +214,7 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Rows {
 				case 6:
 					string sn = RowHelper.CombainName(namespaceName, typeName);
 					Scope.AddInvisibleType((uint)ID, sn);
-					// For values 0, 5 and 6, the type is recorded as invisible but is still loaded
-					// when its enclosing types are visible. Value 3 always stops here.
-					if(visibility == 3 || !IsNestedVisible(visibility))
-						return false;
-					break;
+					return false;
 				default:
 					if(!IsNestedVisible(visibility)) {
 						string fullName = RowHelper.CombainName(namespaceName, typeName);
