@@ -162,12 +162,15 @@ namespace DevExpress.ZenmeRix.Wpf {
             return GetPosition(snapshotLine, point.Offset);
         }
         /// <summary>
-        /// An empty point gives a SnapshotPoint at position -1.
+        /// An empty point or a line outside the snapshot gives the default SnapshotPoint, whose
+        /// Snapshot is null.
         /// </summary>
         public static SnapshotPoint GetSnapshotPoint(ITextSnapshot snapshot, SourcePoint point) {
             if (point.IsEmpty)
-                return new SnapshotPoint(snapshot, -1);
+                return new SnapshotPoint();
             int position = GetPosition(snapshot, point);
+            if (position < 0)
+                return new SnapshotPoint();
             return new SnapshotPoint(snapshot, position);
         }
         

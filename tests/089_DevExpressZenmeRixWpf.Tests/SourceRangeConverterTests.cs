@@ -23,5 +23,12 @@ namespace DevExpress.ZenmeRix.Wpf.Tests {
 			Assert.Equal(new Span(5, 5), span.Span);
 			Assert.Equal(-1, SourceRangeConverter.GetPosition(_Snapshot, new SourcePoint(9, 1)));
 		}
+
+		[Fact]
+		public void PointWithoutAPlaceInTheTextGivesTheDefaultSnapshotPoint() {
+			Assert.Null(SourceRangeConverter.GetSnapshotPoint(_Snapshot, SourcePoint.Empty).Snapshot);
+			Assert.Null(SourceRangeConverter.GetSnapshotPoint(_Snapshot, new SourcePoint(9, 1)).Snapshot);
+			Assert.Equal(6, SourceRangeConverter.GetSnapshotPoint(_Snapshot, new SourcePoint(2, 4)).Position);
+		}
 	}
 }
