@@ -51,6 +51,20 @@ namespace Refactor.Core.Tests
 		}
 
 		[Fact]
+		public void ReferenceUse_IsFoundOnlyInNodesThatReadTheVariable()
+		{
+			SourceFile file = (SourceFile)new CSharp30Parser().ParseString(
+				"class C {\n void M() { int a = 1; int b = 2; b = 3; F(a); }\n void F(int v) { }\n}");
+			Method method = (Method)((LanguageElement)file.Nodes[0]).Nodes[0];
+			// A read is matched to its declaration through the parser's resolver, which 133's plug-in
+			// registers once the core is up.
+			RefactoringTests.Editor.Start(() => new RallaTo.CSharpLanguage());
+			ParserServices.RegisterSourceTreeResolver(new SourceTreeResolver());
+			Assert.False(NearestElementDetection.AnalyzeElementReferenceUse(new System.Collections.ArrayList { method.Nodes[2] }, "a"));
+			Assert.True(NearestElementDetection.AnalyzeElementReferenceUse(new System.Collections.ArrayList { method.Nodes[2], method.Nodes[3] }, "a"));
+		}
+
+		[Fact]
 		public void RefactoringHistory_RanksTheRefactoringPickedBeforeFirst()
 		{
 			RefactoringProvider rename = new RefactoringProvider { ProviderName = "Rename" };

@@ -551,9 +551,9 @@ namespace DevExpress.Refactor.Core
         /// <returns>true if reference is used, otherwise false.</returns>
         private static bool IsReferenceUsed(AssignmentAnalysisResult lAnalysisResult)
         {
-            // Every result other than AssignedOnly counts as a use, including
-            // NotReferencedAndNotAssigned.
-            return lAnalysisResult != AssignmentAnalysisResult.AssignedOnly;
+            // Every result other than AssignedOnly and NotReferencedAndNotAssigned counts as a use.
+            return lAnalysisResult != AssignmentAnalysisResult.AssignedOnly &&
+                   lAnalysisResult != AssignmentAnalysisResult.NotReferencedAndNotAssigned;
         }
 
         /// <summary>
