@@ -38,5 +38,13 @@ namespace CoreTests {
 				plugIn.FinalizePlugIn();
 			}
 		}
+
+		[Fact]
+		public void EveryCategoryIsListedForLoadingAndSaving() {
+			// Loading and saving walk this list, so a category left out is never read or written.
+			string[] names = DorbeVia.Formatting.BaseFormattingOptionsPage.GetFormattingCategoryNames();
+			foreach (FormattingCategory category in System.Enum.GetValues(typeof(FormattingCategory)))
+				Assert.Contains(DorbeVia.Formatting.BaseFormattingOptionsPage.GetFormattingCategoryName(category), names);
+		}
 	}
 }

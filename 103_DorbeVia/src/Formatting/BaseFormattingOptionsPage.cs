@@ -92,7 +92,7 @@ namespace DorbeVia.Formatting {
     public static string[] GetFormattingCategoryNames() {
       string[] result = new string[] {STR_General, STR_BlankLines, STR_LineBreaks,
         STR_Indentation, STR_Spacing, STR_WrappingAndAlignment, 
-        STR_OtherAndLanguageSpecific};
+        STR_SortingAndOrdering, STR_OtherAndLanguageSpecific};
       return result;
     }
     public static bool IsValidCategory(FormattingCategory category) {
