@@ -41,7 +41,7 @@ namespace DorbeVia.Formatting
                         break;
                     case ParserLanguageID.Html:
                     case ParserLanguageID.XML:
-                        formattingRuleCollection = GetHtmlXmlRules(getDefaults);
+                        formattingRuleCollection = GetHtmlXmlRules(languageId, getDefaults);
                         break;
                     // Unsupported languages get an empty collection, which is cached like any
                     // other, so lookups on it return null rules.
@@ -96,13 +96,14 @@ namespace DorbeVia.Formatting
             }
         }
 
-        private FormattingRuleCollection GetHtmlXmlRules(bool getDefaults)
+        private FormattingRuleCollection GetHtmlXmlRules(ParserLanguageID languageId, bool getDefaults)
         {
-            // Html and XML share one collection built and stored under the Html language.
+            // Html and XML are built from the Html rules; each loads the values stored under its own
+            // language, where Save writes them.
             FormattingRuleCollection rules = FormattingRuleCollection.GetRulesByLanguage(ParserLanguageID.Html);
             if (!getDefaults)
             {
-                LoadFromOptions(rules, ParserLanguageID.Html);
+                LoadFromOptions(rules, languageId);
             }
             return rules;
         }
