@@ -354,7 +354,7 @@ namespace FensaRia
         }
 
         /// <summary>
-        /// Accepts conditional statements, and full variable declarations only when they are the
+        /// Accepts initialized variables, and full variable declarations only when they are the
         /// declaration of a foreach loop.
         /// </summary>
         private bool IsValidVariableType(IVariableDeclarationStatement variable)
