@@ -290,7 +290,7 @@ namespace DX_RegExAliasOptions
             string result = "";
             string text = String.Format("The table below lists all user regular expression aliases for {0} language:", _Language);
             result += Html.p(text);
-            result += GetAliasesDocTable(_SystemAliases);
+            result += GetAliasesDocTable(_Aliases);
             return result;
         }
         public string GetAllSystemRegExDoc()
@@ -298,7 +298,7 @@ namespace DX_RegExAliasOptions
             string result = "";
             string text = String.Format("The table below lists all system regular expression aliases for {0} language:", _Language);
             result += Html.p(text);
-            result += GetAliasesDocTable(_Aliases);
+            result += GetAliasesDocTable(_SystemAliases);
             return result;
         }
     }

@@ -132,12 +132,12 @@ namespace DX_RegExAliasOptions
 
         public AliasCollection GetSystemAliases(string language)
         {
-            return _AliasLanguages[language];
+            return _SystemAliasLanguages[language];
         }
 
         public AliasCollection GetAliases(string language)
         {
-            return _SystemAliasLanguages[language];
+            return _AliasLanguages[language];
         }
         #endregion
         /// <summary>

@@ -22,6 +22,9 @@ namespace CoreTests {
 			try {
 				Assert.Equal("[a-z]+\\d", CodeRush.RegEx.ReplaceRegexAliases("%Word%"));
 				Assert.True(CodeRush.RegEx.IsMatch("abc1", "^%Word%$"));
+				// The engine hands out the user and the system aliases each by its own getter.
+				Assert.Equal("%Letters%\\d", CodeRush.RegEx.GetAliases(string.Empty)["Word"].Value);
+				Assert.Equal("[a-z]+", CodeRush.RegEx.GetSystemAliases(string.Empty)["Letters"].Value);
 				// The help pages: a known alias shows its value, an unknown one says so.
 				RegExDoc doc = new RegExDoc(plugIn);
 				Assert.Contains("[a-z]+", doc.GetRegExDoc("Letters"));
