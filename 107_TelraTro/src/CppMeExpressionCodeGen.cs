@@ -14,9 +14,9 @@ namespace TelraTro {
 		}
 		protected override void GenerateManagedObjectCreationExpression( ManagedObjectCreationExpression expression ) {
 			Code.Write( "__gc new " );
-			// When Arguments is null, only "__gc new " is written, without the type.
+			this.GenerateExpression( expression.ObjectType as Expression );
+			// When Arguments is null, the type is written without an argument list.
 			if ( expression.Arguments != null ) {
-				this.GenerateExpression( expression.ObjectType as Expression );
 				Code.Write( "(" );
 				this.GenerateExpressionList( expression.Arguments );
 				Code.Write( ")" );

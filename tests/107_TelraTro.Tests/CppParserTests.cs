@@ -228,6 +228,29 @@ namespace TelraTro.Tests
 		}
 
 		[Fact]
+		public void DefineContinuedWithABackslash_EndsOnItsLastLine()
+		{
+			SourceFile file = Parse(
+				"#define MAX(a, b) \\\n" +
+				"    ((a) > (b) ? (a) : (b))\n" +
+				"int top = MAX(1, 2);\n");
+
+			DefineDirective define = Assert.IsType<DefineDirective>(NodesOf(file.CompilerDirectiveRootNode)[0]);
+			Assert.Equal(1, define.Range.Start.Line);
+			Assert.Equal(2, define.Range.End.Line);
+		}
+
+		[Fact]
+		public void LogicalOr_KeepsItsOperatorAndWhereItStands()
+		{
+			InitializedVariable either = Assert.IsType<InitializedVariable>(NodesOf(Parse("bool either = a || b;\n"))[0]);
+
+			LogicalOperation or = Assert.IsType<LogicalOperation>(either.Expression);
+			Assert.Equal("||", or.OperatorText);
+			Assert.Equal(Range(1, 17, 1, 19), or.OperatorRange);
+		}
+
+		[Fact]
 		public void AbstractAndSealed_OnOneClass_AreBothKept()
 		{
 			Class utility = Assert.IsType<ManagedClass>(NodesOf(Parse("ref class Utility abstract sealed { };\n"))[0]);

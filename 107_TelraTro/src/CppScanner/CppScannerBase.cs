@@ -409,7 +409,7 @@ namespace TelraTro.CppScanner
                 {
                     NextCh();
                     SkipEol();
-                    lNumberOfLines = 0;
+                    lNumberOfLines++;
                     lNumberOfCharsInColumn++;
                 }
                 AddCh();
