@@ -35,5 +35,23 @@ namespace ImportNamespaceTests {
 				}
 			}
 		}
+
+		[Fact]
+		public void Mvc3Context_HoldsForAnMvc3Project_NotForAnMvc2One() {
+			ImportNamespaceTests.StartEditor();
+			using (MivoVo.CoreContextsPlugIn plugIn = new MivoVo.CoreContextsPlugIn()) {
+				plugIn.InitializePlugIn();
+				try {
+					ImportNamespaceTests.OpenInProject("Mvc.cs", "class C { }");
+					CodeRush.Source.ActiveProject.SetProjectTypeGuids("{E53F8FEA-EAE0-44A6-8774-FFD645390401}");
+					Assert.Equal(ContextResult.Satisfied, CodeRush.Context.Satisfied("Project\\IsMvc\\Mvc3"));
+					CodeRush.Source.ActiveProject.SetProjectTypeGuids("{F85E285D-A4E0-4152-9332-AB1D724D3325}");
+					Assert.Equal(ContextResult.NotSatisfied, CodeRush.Context.Satisfied("Project\\IsMvc\\Mvc3"));
+				}
+				finally {
+					plugIn.FinalizePlugIn();
+				}
+			}
+		}
 	}
 }

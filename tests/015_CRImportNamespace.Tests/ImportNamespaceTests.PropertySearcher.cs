@@ -13,7 +13,7 @@ namespace ImportNamespaceTests {
 	/// <summary>106's property searcher, as the core asks it, on C# of a project open in the editor; 015's doc comment painter.</summary>
 	public partial class ImportNamespaceTests {
 		/// <summary>Opens the code as a file of a C# project (the editor's files are in none).</summary>
-		static EditorDocument OpenInProject(string name, string code) {
+		internal static EditorDocument OpenInProject(string name, string code) {
 			EditorDocument document = Editor.Open(name, code);
 			Editor.Activate(document);
 			// A solution of one project holding the file, as the core's solution parse would make it.

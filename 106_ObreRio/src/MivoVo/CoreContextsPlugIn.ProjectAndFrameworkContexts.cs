@@ -180,7 +180,7 @@ namespace MivoVo
     private void ctxProjectMvc3_ContextSatisfied(ContextSatisfiedEventArgs ea)
     {
       ProjectElement project = CodeRush.Source.ActiveProject;
-      ea.Satisfied = project != null && project.IsMvcProject && !project.IsMvcProject && !project.IsMvcProject;
+      ea.Satisfied = project != null && project.IsMvcProject && !project.IsMvc1Project && !project.IsMvc2Project;
     }
 
     private void ctxMbUnitProject_ContextSatisfied(ContextSatisfiedEventArgs ea)
