@@ -136,12 +136,12 @@ namespace ElmeLix {
         }
         protected virtual string GetOutText(string text) {
             string result = text;
-            // Out text gets the formatter first and then the affix, mirroring GetInText so text
-            // leaving a link and text entering another are transformed in the same order.
-            if(!string.IsNullOrEmpty(_OutFormatterName))
-                result = CodeRush.Strings.Get(_OutFormatterName, result);
+            // Out text gets the affix first and then the formatter, the reverse of GetInText, so
+            // text leaving a link undoes what entering it did.
             if(_Affix != null)
                 result = _Affix.GetOutText(result);
+            if(!string.IsNullOrEmpty(_OutFormatterName))
+                result = CodeRush.Strings.Get(_OutFormatterName, result);
             return result;
         }
 
