@@ -1185,9 +1185,11 @@ namespace Refactor_BooleanToEnum
 						DevExpress.CodeRush.StructuralParser.Expression enumReference =  GetEnumReference(methodCall, enumName, out replaceRange);
 
 						DevExpress.CodeRush.StructuralParser.MethodCallExpression methodCallExp = methodCall as DevExpress.CodeRush.StructuralParser.MethodCallExpression;
-						// The enum reference becomes the right side of "call == value". That value
+						// The enum reference becomes the right side of "call == value", or of the
+						// caller's own comparison operator when the call was compared. That value
 						// may hold the original comparison's meaning or the default true member.
-						RelationalOperation relational          = new RelationalOperation(methodCallExp, RelationalOperator.Equality, enumReference);
+						RelationalOperation caller              = methodCall.Parent as RelationalOperation;
+						RelationalOperation relational          = new RelationalOperation(methodCallExp, caller != null ? caller.RelationalOperator : RelationalOperator.Equality, enumReference);
 
 						return GetElementCode(relational);
 					}
