@@ -23,12 +23,8 @@ namespace Refactor_CreateMethodContract {
         protected override string AssertionMethodName {
             get { return "Requires"; }
         }
-        /// <summary>
-        /// This reports ContractInvariant as its check type, the same value the invariant
-        /// refactoring uses.
-        /// </summary>
         protected override CheckType AssertionType {
-            get { return CheckType.ContractInvariant; }
+            get { return CheckType.ContractRequires; }
         }
 
         public override string Name {
