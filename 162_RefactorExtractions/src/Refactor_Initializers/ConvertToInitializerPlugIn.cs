@@ -653,9 +653,10 @@ namespace Refactor_Initializers
             if (leftSide.Qualifier != null && leftSide.Qualifier.Name == activeElementName && ((IHasQualifier)leftSide.Qualifier).Qualifier == null)
                 return true;
 
-            // This also accepts the bare "name = new ..." that follows an uninitialized
-            // declaration. That assignment supplies the creation expression.
-            if (!(activeVar is InitializedVariable) && leftSide.Qualifier == null && assignment.LeftSide.Name == activeElementName && assignment.Expression is ObjectCreationExpression)
+            // This also accepts the bare "name = new ..." right after an uninitialized
+            // declaration. That assignment supplies the creation expression; a later one creates
+            // another object and ends the run.
+            if (activeVar is Variable && !(activeVar is InitializedVariable) && activeVar.NextCodeSibling == nextCodeSibling && leftSide.Qualifier == null && assignment.LeftSide.Name == activeElementName && assignment.Expression is ObjectCreationExpression)
                 return true;
 
             return false;
