@@ -75,14 +75,12 @@ namespace Refactor_InlineMacro
 
             MacroInfoCollection macroInfoCollection = sourceFile.MacroRanges;
 
-            // The enumerator is taken before the null check below, so a null collection fails here
-            // rather than returning false.
-            System.Collections.IDictionaryEnumerator enumerator = macroInfoCollection.GetEnumerator();
-            enumerator.Reset();
-
             // A file with no macro uses leaves nothing for the caret to be inside.
             if (macroInfoCollection == null || macroInfoCollection.Count == 0)
                 return false;
+
+            System.Collections.IDictionaryEnumerator enumerator = macroInfoCollection.GetEnumerator();
+            enumerator.Reset();
 
             while (enumerator.MoveNext())
             {
