@@ -343,16 +343,17 @@ namespace ElmeLix
         #endregion
         #region GetOutText
         /// <summary>
-        /// Text for sending to other links: the out formatter runs first, then the affix transform.
+        /// Text for sending to other links: the affix transform runs first, then the out formatter,
+        /// the reverse of GetInText.
         /// </summary>
         protected virtual string GetOutText(string text)
         {
             string result = text;
-            if (!string.IsNullOrEmpty(_OutFormatterName))
-                result = CodeRush.Strings.Get(_OutFormatterName, result);
-
             if (_Affix != null)
                 result = _Affix.GetOutText(result);
+
+            if (!string.IsNullOrEmpty(_OutFormatterName))
+                result = CodeRush.Strings.Get(_OutFormatterName, result);
 
             return result;
         }
