@@ -457,10 +457,10 @@ namespace Refactor_Declarations {
             if (nodes == null || nodes.Count == 0)
                 return false;
 
-            if (NearestElementDetection.AnalyzeElementReferencesUse(nodes, expressionReferenceList))
-                return true;
+            if (NearestElementDetection.AnalyzeElementReferencesAssign(nodes, expressionReferenceList))
+                return false;
 
-            return false;
+            return true;
         }
         #endregion
         #region GetInitPointBelowDeclaration

@@ -737,6 +737,7 @@ namespace Refactor_InlineRecentAssignment{
 			ArrayList nodes = NearestElementDetection.GetNodesBetweenTarget(active.GetParentCodeBlock(), assignment, active);
 			if (nodes == null || nodes.Count == 0) return true;
 			if(NearestElementDetection.AnalyzeElementReferencesUse(nodes, references)) return false;  
+			if(NearestElementDetection.AnalyzeElementReferencesAssign(nodes, references)) return false;
 			return true;
 		}
 		#endregion Active and Assignment validation
