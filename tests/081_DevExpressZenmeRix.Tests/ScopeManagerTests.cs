@@ -24,6 +24,9 @@ namespace DevExpressZenmeRix.Tests {
 	public class ConstrainedMetaDataProbe<T> where T : EventArgs {
 	}
 
+	public interface ICovariantMetaDataProbe<out T> where T : class {
+	}
+
 	public class ScopeManagerTests {
 		static string TestAssemblyPath {
 			get { return typeof(MetaDataProbe).Assembly.Location; }
@@ -116,6 +119,18 @@ namespace DevExpressZenmeRix.Tests {
 				ITypeInfo constraint = ((IGenericParamInfo)probe.GenericArguments.Single()).GenericParamConstraints.Single();
 				Assert.NotNull(constraint);
 				Assert.Equal(typeof(EventArgs).FullName, constraint.FullName);
+			}
+			finally {
+				scope.Close(true);
+			}
+		}
+
+		[Fact]
+		public void ReadsTheVarianceOfATypeParameterThatAlsoHasAConstraint() {
+			IMetaDataScope scope = ScopeManager.FromFile(TestAssemblyPath, ScopeOptions.OpenLocal);
+			try {
+				ITypeInfo probe = scope.Assembly.GetTypes().Single(t => t.FullName == typeof(ICovariantMetaDataProbe<>).FullName);
+				Assert.Equal(TypeParameterDirection.Covariant, ((IGenericParamInfo)probe.GenericArguments.Single()).TypeParameterDirection);
 			}
 			finally {
 				scope.Close(true);

@@ -230,10 +230,9 @@ namespace DevExpress.ZenmeRix.MetaData.Internal.Info {
 
 		#region IGenericParamInfo Members
 		/// <summary>
-		/// The raw flag bits of the row are returned uncast, so constraint bits appear alongside
-		/// the variance bits.
+		/// The variance bits of the row's flags; the constraint bits beside them are left out.
 		/// </summary>
-		public TypeParameterDirection TypeParameterDirection { get { return (TypeParameterDirection)m_Row.Flags; } }
+		public TypeParameterDirection TypeParameterDirection { get { return (TypeParameterDirection)(m_Row.Flags & 0x0003); } }
 		public ITypeInfo[] GenericParamConstraints {
 			get {
 				if (m_GenericParamConstraints == null)
