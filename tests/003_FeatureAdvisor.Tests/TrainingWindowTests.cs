@@ -84,5 +84,20 @@ namespace FeatureAdvisorTests
 			Assert.NotNull(continuations);
 			Assert.Equal("Abcd", Assert.Single(continuations).GetName());
 		}
+
+		/// <summary>Completions of the typed text where one extends another ("ns", "nsb") give their shared prefix, in either order.</summary>
+		[Fact]
+		public void MaxNames_OfCompletionsWhereOneExtendsAnother_AreTheirSharedPrefix()
+		{
+			foreach (string[] mnemonics in new[] { new[] { "s", "sb" }, new[] { "sb", "s" } })
+			{
+				MnemonicContainerCollection types = new MnemonicContainerCollection("Type");
+				foreach (string mnemonic in mnemonics)
+					types.AddMnemonic(mnemonic, "T" + mnemonic);
+				TemplateBits bits = new TemplateBits { new TemplateBit("n", false), new TemplateBit(types, false) };
+
+				Assert.Equal(new[] { "ns" }, MaxNameBuilder.GetMaxNames("n", bits));
+			}
+		}
 	}
 }

@@ -21,7 +21,8 @@ namespace CR_TrainingWindow
         /// <summary>
         /// Walks the bits in order and keeps one element for each way the text so far can match. A
         /// dynamic bit forks one element per mnemonic. The walk stops early when no element can
-        /// take the next bit, and returns what was built up to that point.
+        /// take the next bit, and returns what was built up to that point. Each element left at
+        /// the end ends a name at its node.
         /// </summary>
         private static TemplateMaxName GetRoot(string typedPart, TemplateBits templateBits)
         {
@@ -41,11 +42,13 @@ namespace CR_TrainingWindow
                 }
 
                 if (letters.Count == 0)
-                    return root;
+                    break;
 
                 roots.Clear();
                 roots.AddRange(letters);
             }
+            foreach (var end in roots)
+                end.EndName();
             return root;
         }
 
@@ -63,6 +66,11 @@ namespace CR_TrainingWindow
                 this.maxName = maxName;
             }
             
+            public void EndName()
+            {
+                maxName.EndName();
+            }
+
             public List<MaxNameElement> AddTemplateBit(TemplateBit tb)
             {
                 if (tb.IsDynamic)

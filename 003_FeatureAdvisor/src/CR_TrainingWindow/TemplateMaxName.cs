@@ -3,8 +3,9 @@ namespace CR_TrainingWindow {
     using System.Text;
 	/// <summary>
 	/// Root keeps one node per first character; every other node holds a single child. When a
-	/// second, different character reaches a node, it is locked and cut off, so the text under each
-	/// root branch is the longest prefix shared by all names added there.
+	/// second, different character reaches a node, or a name ends at it (EndName), it is locked and
+	/// cut off, so the text under each root branch is the longest prefix shared by all names added
+	/// there.
 	/// </summary>
 	public class TemplateMaxName {
         private Dictionary<char, TemplateMaxName> children;
@@ -72,6 +73,16 @@ namespace CR_TrainingWindow {
 		public bool WasLocked {
 			get { return wasLocked; }
 		}
+
+        /// <summary>
+        /// Marks the end of an added name: the node drops its child and locks, so a longer name
+        /// added before or after it carries no text past this node.
+        /// </summary>
+        public void EndName()
+        {
+            child = null;
+            wasLocked = true;
+        }
 
         /// <summary>
         /// Walks or extends the chain one character at a time; returns null if the name is empty or
