@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.StructuralParser;
 using FeatureAdvisor;
@@ -95,6 +96,24 @@ namespace FeatureAdvisorTests
 			CodeProviderTests.Start();
 			Editor.Open("FindUserCode.cs", "class F\r\n{\r\n  int aab;\r\n}");
 			Assert.Equal(new SourceRange(3, 8, 3, 11), AdvisingHelper.FindUserCodeRange(new SourceRange(1, 1, 4, 2), "ab;", null));
+		}
+
+		[Fact]
+		public void AdviceCodeBinder_UnbindsTheAdviceOfAReloadedDocument()
+		{
+			CodeProviderTests.Start();
+			Editor.Open("Reloaded.cs", "class R\n{\n  int count;\n}");
+			TextDocument text = CodeRush.Documents.ActiveTextDocument;
+			FeatureAdvice advice = new FeatureAdvice("Reloaded", FeatureAdviceType.Template);
+			advice.FileName = text.FileNode.Name;
+			advice.BindingHash = new long[] { 1 };
+			AdviceCodeBinder binder = AdviceCodeBinder.Instance;
+			binder.ehHistoryUpdate(new HistoryUpdateEventArgs { New = new[] { advice } });
+			Assert.True(binder.IsBinded(advice));
+
+			typeof(EventNexus).GetMethod("OnTextDocumentReloaded", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { text });
+
+			Assert.False(binder.IsBinded(advice));
 		}
 	}
 }

@@ -18,8 +18,8 @@ namespace FeatureAdvisor
         private static AdviceCodeBinder _Instance;
 
         /// <summary>
-        /// Every new instance replaces the shared Instance and subscribes to TextBufferChanged on
-        /// its own.
+        /// Every new instance replaces the shared Instance and subscribes to TextBufferChanged and
+        /// TextDocumentReloaded on its own.
         /// </summary>
         public AdviceCodeBinder()
         {
@@ -473,11 +473,13 @@ namespace FeatureAdvisor
         private void SubscribeEvents()
         {
             EventNexus.TextBufferChanged += new TextBufferChangedEventHandler(ehTextBufferChanged);
+            EventNexus.TextDocumentReloaded += new TextDocumentEventHandler(ehTextDocumentReloaded);
         }
 
         private void UnsubscribeEvents()
         {
             EventNexus.TextBufferChanged -= new TextBufferChangedEventHandler(ehTextBufferChanged);
+            EventNexus.TextDocumentReloaded -= new TextDocumentEventHandler(ehTextDocumentReloaded);
         }
 
         public bool IsBinded(FeatureAdvice advice)
