@@ -135,8 +135,7 @@ namespace Code_Declare
             #region Public methods
 
             /// <summary>
-            /// Names already present are skipped. A stored value may be null when FindDefinitons
-            /// returns null.
+            /// Names already present are skipped.
             /// </summary>
             public void Build(IEnumerable<string> elements)
             {
@@ -1013,14 +1012,14 @@ namespace Code_Declare
         }
 
 		/// <summary>
-		/// Returns null, not an empty list, for an empty name or a null project. The project's own
+		/// Returns an empty list for an empty name or a null project. The project's own
 		/// namespaces come before those of its references, and that order carries into the
 		/// suggestion order. Duplicates are kept.
 		/// </summary>
 		private static List<INamespaceElement> FindDefinitons(ProjectElement project, string element)
 		{
 			if (string.IsNullOrEmpty(element) || project == null)
-				return null;
+				return new List<INamespaceElement>();
 
 			List<INamespaceElement> list = new List<INamespaceElement>();
 			foreach (INamespaceElement definition in FindDefinitionsInProject(project, element))
