@@ -3,6 +3,8 @@ using System.IO;
 using System.Reflection;
 using CR_RecentFiles;
 using DevExpress.CodeRush.Core;
+using DevExpress.ZenmeRix.Controls.XtraTreeList;
+using DevExpress.ZenmeRix.Controls.XtraTreeList.Nodes;
 using Xunit;
 using Assert = Xunit.Assert;
 
@@ -45,6 +47,42 @@ namespace CR_Navigation.Tests
 				files.FilterExecute(".cs");
 				Assert.True(files[0].Visible);
 				Assert.True(files[1].Visible);
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
+		public void EntriesRemovedInTheWindow_LeaveTheList()
+		{
+			NavigationEditor.Document.SetCaret(1, 1);
+			string folder = Path.Combine(Path.GetTempPath(), "011recent-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try
+			{
+				string alpha = Path.Combine(folder, "Alpha.cs"), basket = Path.Combine(folder, "Basket.cs");
+				File.WriteAllText(alpha, "class Alpha { }");
+				File.WriteAllText(basket, "class Basket { }");
+				FileItemCollection files = new FileItemCollection();
+				files.Insert(0, files.MakeFileItem(alpha));
+				files.Insert(0, files.MakeFileItem(basket));
+				using (FrmFileList form = new FrmFileList())
+				{
+					form.FileContainer = files;
+					MethodInfo refresh = typeof(FrmFileList).GetMethod("RefreshFileList", BindingFlags.NonPublic | BindingFlags.Instance);
+					refresh.Invoke(form, null);
+					TreeList tree = (TreeList)typeof(FrmFileList).GetField("trFiles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+					tree.Selection.Clear();
+					tree.FocusedNode = ((FileItem)tree.Nodes[0].Tag).FullName == alpha ? tree.Nodes[0] : tree.Nodes[1];
+					typeof(FrmFileList).GetMethod("RemoveSelectedEntries", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+
+					// the window's next refresh (as typing in its filter does) lists only what is left
+					refresh.Invoke(form, null);
+					Assert.Equal(basket, ((FileItem)((TreeListNode)Assert.Single(tree.Nodes)).Tag).FullName);
+					Assert.Equal(1, files.Count);
+				}
 			}
 			finally
 			{

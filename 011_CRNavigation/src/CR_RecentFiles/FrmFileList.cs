@@ -963,6 +963,7 @@ namespace CR_RecentFiles
 							continue;
 
 						nodes2Delete.Add(node);
+						FileContainer.Remove((node.Tag as FileItem).FullName);
 					}
 
 					for (int i = 0; i < nodes2Delete.Count; ++i)
@@ -970,6 +971,7 @@ namespace CR_RecentFiles
 				}
 				else if (trFiles.FocusedNode != null)
 				{
+					FileContainer.Remove((trFiles.FocusedNode.Tag as FileItem).FullName);
 					trFiles.Nodes.Remove(trFiles.FocusedNode);
 				}
 			}
