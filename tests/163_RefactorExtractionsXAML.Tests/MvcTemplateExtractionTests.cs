@@ -24,7 +24,7 @@ namespace Refactor_ASPNET.Tests
 		public void ExtractPartialView_IsOfferedOnWholeTags_NotOnASelectionThatSplitsOne()
 		{
 			// The core starts once for all tests: each class names every plug-in they need.
-			Editor.Start(() => new BradaLor.HtmlLanguagePlugin(), () => new Refactor_AddRanAt.AddRunAtPlugIn(), () => new Refactor_ExtractMVCTemplates.Refactor_ExtractPartialViewPlugin());
+			Editor.Start(() => new BradaLor.HtmlLanguagePlugin(), () => new Refactor_AddRanAt.AddRunAtPlugIn(), () => new Refactor_ExtractMVCTemplates.Refactor_ExtractPartialViewPlugin(), () => new Refactor_ConvertToPixels.ConvertLengthPlugIn(), () => new Refactor_ConvertToSkin.ConvertToSkinPlugIn());
 			ContentProvider provider = (ContentProvider)CodeRush.Refactoring.Get("Extract Partial View");
 			EditorDocument document = Editor.Open("Index.cshtml",
 				"<div id=\"menu\">\n  <p>one</p>\n  <p>two</p>\n</div>\n", "HTML");

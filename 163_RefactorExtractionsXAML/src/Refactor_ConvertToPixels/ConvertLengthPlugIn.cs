@@ -73,8 +73,9 @@ namespace Refactor_ConvertToPixels
 			Dictionary<CssMeasureUnit, double> dictionary = (unit == CssMeasureUnit.px ? PixelDictionary : PointDictionary);
 			if (!dictionary.TryGetValue(lengthLiteral.Unit, out newValue))
 				return null;
-			decimal newValueRounded = decimal.Floor(Convert.ToDecimal(GetLengthValue(lengthLiteral) * newValue));
-			if (newValueRounded % 2 != decimal.Zero)
+			decimal newValueExact = Convert.ToDecimal(GetLengthValue(lengthLiteral) * newValue);
+			decimal newValueRounded = decimal.Floor(newValueExact);
+			if (newValueExact - newValueRounded >= 0.5m)
 				newValueRounded = newValueRounded + decimal.One;
 			result.Value = newValueRounded;
 			string literalName = string.Format("{0}{1}", newValueRounded, unit);

@@ -176,16 +176,18 @@ namespace Refactor_ConvertToSkin {
         /// <summary>
         /// Finds skin entries whose SkinID has the same letters as _SkinID and returns the highest
         /// suffix plus one. Example: Skin1 and Skin3 present gives "Skin4". With no match, _SkinID
-        /// is returned unchanged. A matching id with no trailing number, such as "Skin", makes
-        /// Convert.ToInt32 receive an empty string.
+        /// is returned unchanged. A matching id without a trailing number after the letters, such as
+        /// "Skin" or "1Skin", is not counted.
         /// </summary>
         private string GetSkinID() {
             ArrayList ids = new ArrayList();
             string nameOnly = GetNameWithoutNumbers(_SkinID);
+            int number;
             foreach (LanguageElement element in _SkinFile) {
                 if ((element is ServerControlElement)
-                    && (GetNameWithoutNumbers(GetSkinIDAttribute(element as ServerControlElement)) == nameOnly)) {
-                    ids.Add(Convert.ToInt32(GetSkinIDAttribute(element as ServerControlElement).Substring(nameOnly.Length)));
+                    && (GetNameWithoutNumbers(GetSkinIDAttribute(element as ServerControlElement)) == nameOnly)
+                    && int.TryParse(GetSkinIDAttribute(element as ServerControlElement).Substring(nameOnly.Length), out number)) {
+                    ids.Add(number);
                 }
             }
             if (ids.Count <= 0) {
