@@ -407,8 +407,10 @@ namespace Refactor_ExtractMVCTemplates
                 // level from an earlier extraction is used.
                 Expression ownerReference = GetOwnerElementReference(reference, _ExtractedModelReferenceLevel);
                 // Replaces the owner prefix at the stored level with the innermost root name.
-                // Example: with level 1, "Model.A.B" becomes "Model.B".
-                document.Replace(ownerReference.Range, GetOwnerElementReference(reference).Name, string.Empty); ;
+                // Example: with level 1, "Model.A.B" becomes "Model.B". A reference with no
+                // prefix at that level (a lambda, or one shallower than the level) stays as it is.
+                if (ownerReference != null)
+                    document.Replace(ownerReference.Range, GetOwnerElementReference(reference).Name, string.Empty); ;
             }
             code = document.GetText(strikeOutRangeClone);
             // Restores the original text, so the document ends unchanged and only the rewritten
