@@ -122,7 +122,7 @@ namespace CR_DebuggerVisualizer
             BorderRect = new Rect(geometry.StartRect.Left,
                 geometry.StartRect.Bottom + LevelVerticalOffset,
                 geometry.EndRect.Left - geometry.StartRect.Left,
-                _Height);
+                _Height == 0 ? geometry.StartRect.Height : _Height);
         }
 
         public virtual bool IsLockedLeft
