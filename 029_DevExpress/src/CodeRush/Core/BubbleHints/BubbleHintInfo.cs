@@ -80,10 +80,14 @@ namespace DevExpress.CodeRush.Core.BubbleHints {
       get { return _CaptionColor; }
       set { _CaptionColor = value; }
     }
+    /// <summary>
+    /// The font set is cloned, as the constructors and SetStyle clone theirs, because this object
+    /// disposes its fonts; the caller keeps its own.
+    /// </summary>
     [Description("The font that this bubble hint's caption will be displayed in.")]
     public Font CaptionFont {
       get { return _CaptionFont; }
-      set { _CaptionFont = value; }
+      set { _CaptionFont = (Font)value?.Clone(); }
     }
     [Description("The amount of time that must elapse (in milliseconds) before this bubble hint is displayed.")]
     public int DisplayTime {
@@ -118,7 +122,7 @@ namespace DevExpress.CodeRush.Core.BubbleHints {
     [Description("The font that this bubble hint's text will be displayed in.")]
     public Font TextFont {
       get { return _TextFont; }
-      set { _TextFont = value; }
+      set { _TextFont = (Font)value?.Clone(); }
     }
     [Description("The amount of time that must elapse (in milliseconds) before this bubble hint is hidden.")]
     public int VisibleTime {
@@ -271,26 +275,28 @@ namespace DevExpress.CodeRush.Core.BubbleHints {
     }
 
     /// <summary>
-    /// Expects a non-null aStyle with non-null fonts. Each current font is disposed before being
-    /// replaced, and the new fonts are cloned, so disposing this object leaves aStyle's fonts
-    /// usable. Caption and Text are left unchanged.
+    /// Expects a non-null aStyle with non-null fonts. The new fonts are cloned before each current
+    /// font is disposed, so aStyle may be this object itself, and disposing this object leaves
+    /// aStyle's fonts usable. Caption and Text are left unchanged.
     /// </summary>
     public void SetStyle(IBubbleHintStyle aStyle) {
       _BackColor = aStyle.BackColor;
       _BorderColor = aStyle.BorderColor;
       _CaptionColor = aStyle.CaptionColor;
+      Font lCaptionFont = (Font)aStyle.CaptionFont.Clone();
       if (_CaptionFont != null)
         _CaptionFont.Dispose();
-      _CaptionFont = (Font)aStyle.CaptionFont.Clone();
+      _CaptionFont = lCaptionFont;
       _DisplayTime = aStyle.DisplayTime;
       _FadeIn = aStyle.FadeIn;
       _FadeOut = aStyle.FadeOut;
       _MaxWidth = aStyle.MaxWidth;
       _Opacity = aStyle.Opacity;
       _TextColor = aStyle.TextColor;
+      Font lTextFont = (Font)aStyle.TextFont.Clone();
       if (_TextFont != null)
         _TextFont.Dispose();
-      _TextFont = (Font)aStyle.TextFont.Clone();
+      _TextFont = lTextFont;
       _VisibleTime = aStyle.VisibleTime;
     }
 
