@@ -10,5 +10,14 @@ namespace CoreTests {
 
 			Assert.Single(types);
 		}
+
+		[Fact]
+		public void ANameMergedWithAnArrayNavigatesToTheArraysElementType() {
+			TypeInfo type = new TypeInfo("Calc");
+			type.Merge(new TypeInfo(new TypeInfo("MyApp", "Calc", null), "[]"));
+
+			Assert.True(type.IsArray);
+			Assert.Equal("MyApp.Calc", type.NavigationName);
+		}
 	}
 }

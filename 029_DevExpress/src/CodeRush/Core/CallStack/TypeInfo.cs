@@ -135,9 +135,11 @@ namespace DevExpress.CodeRush.Core.CallStack {
             Namespace = other.Namespace;
             IsPointer = other.IsPointer;
             // The base type is merged in place, not replaced. A null other.BaseType leaves it
-            // unchanged.
+            // unchanged; a description without one takes other's, shared like the list above.
             if (BaseType != null)
                 BaseType.Merge(other.BaseType);
+            else
+                BaseType = other.BaseType;
         }
         public bool CanMerge(TypeInfo other) {
             if (other == null)
