@@ -99,6 +99,10 @@ namespace DevExpress.CodeRush.Core{
 		bool FoundMatchInList(DynamicListCollection dynamicLists, ref string textToMatch, ref string originalTextToMatch, int index, bool caseSensitive){
 			int largest1stWordSize = 999999;
 			string newTextToMatch = string.Empty, newOriginalTextToMatch = string.Empty;
+			// What the best list stored at index, put back once every list has been tried.
+			ReplaceSequenceItemHandler newReplace = null;
+			string newFullName = null, newKey = null;
+			bool newShouldAddNamespaces = false;
 			string originalMatchText = textToMatch;
 			string originalOriginalMatchText = originalTextToMatch;
 			bool gotMatch = false;
@@ -111,6 +115,10 @@ namespace DevExpress.CodeRush.Core{
 						largest1stWordSize = newSize;
 						newOriginalTextToMatch = originalTextToMatch;
 						newTextToMatch = textToMatch;
+						newReplace = _ReplaceSequence[index];
+						newFullName = _FullNameReplaceSequence[index];
+						newKey = _KeySequence[index];
+						newShouldAddNamespaces = _ShouldAddNamespaces;
 					}
 					gotMatch = true;
 				}
@@ -122,6 +130,10 @@ namespace DevExpress.CodeRush.Core{
 			if(gotMatch){
 				originalTextToMatch = newOriginalTextToMatch;
 				textToMatch = newTextToMatch;
+				_ReplaceSequence[index] = newReplace;
+				_FullNameReplaceSequence[index] = newFullName;
+				_KeySequence[index] = newKey;
+				_ShouldAddNamespaces = newShouldAddNamespaces;
 				return true;
 			}
 			return false;
