@@ -51,6 +51,18 @@ namespace CoreTests {
 		}
 
 		[Fact]
+		public void ALanguageWrittenUnderItsIdIsFoundAndRemovedByIt() {
+			Core.Start();
+			SettingsTree settings = new SettingsTree();
+			settings.Write("Tests", "Page", "C/C++", "Format", "Indent", "2");
+			settings.Write("Tests", "Page", "CSharp", "Format", "Indent", "4");
+
+			Assert.True(settings.HasLanguage("C/C++"));
+			Assert.True(settings.RemoveLanguage("Tests", "Page", "C/C++"));
+			Assert.False(settings.HasLanguage("Tests", "Page", "C/C++"));
+		}
+
+		[Fact]
 		public void SubfoldersAreListedAndDeletedByTheirOwnNames() {
 			Core.Start();
 			using (DecoupledStorage storage = new DecoupledStorage("Tests", "Folders")) {

@@ -86,15 +86,14 @@ namespace DevExpress.CodeRush.Core.Settings
 		}
 
         /// <summary>
-        /// Null or empty category maps to *Root*; null or empty language maps to *Neutral*.
-        /// Non-empty languages are left as given here.
+        /// Null or empty category maps to *Root*; null or empty language maps to *Neutral*, and
+        /// any other language to its stored name, as HasLanguage and RemoveLanguage look it up.
         /// </summary>
         private static void EnsureParameters(ref string category, ref string language)
         {
             if (String.IsNullOrEmpty(category))
                 category = "*Root*";
-            if (String.IsNullOrEmpty(language))
-                language = GetLanguageName(language);
+            language = GetLanguageName(language);
         }
 
         /// <summary>
