@@ -26,7 +26,7 @@ namespace DevExpress.CodeRush.Core.Replacement
         private DocChangeElement()
         {
             _TextWasChanged = false;
-            _FormatNecessity = false;
+            _FormatNecessity = true;
             _SingleParsing = false;
             _DefaultLinkLists = new Hashtable();
         }
@@ -264,10 +264,11 @@ namespace DevExpress.CodeRush.Core.Replacement
             finally
             {
                 // The binding is dropped before formatting. FormatCode does nothing for an empty
-                // range.
+                // range, and nothing is formatted when FormatNecessity is turned off.
                 if (!formatRange.IsEmpty && formatRange.IsBoundToCode)
                     formatRange.RemoveBinding();
-                FormatCode(formatRange);
+                if (_FormatNecessity)
+                    FormatCode(formatRange);
                 _TextWasChanged = true;
             }
         }
