@@ -175,7 +175,7 @@ namespace CR_ImportNamespace.Caching {
       bw.Write(IndexMD5.Length);
       bw.Write(IndexMD5);
     }
-    public bool IsEmpty { get { return Version == 0 && string.IsNullOrEmpty(Name); } }
+    public bool IsEmpty { get { return Version == -1 && string.IsNullOrEmpty(Name); } }
     /// <summary>
     /// The 4 + 8 + 8 + 4 + 4 bytes are the version, key counter, index offset, index size and hash
     /// length fields, written in that order by Write.
