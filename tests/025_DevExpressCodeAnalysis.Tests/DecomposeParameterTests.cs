@@ -31,6 +31,26 @@ namespace DevExpress.CodeAnalysis.Tests {
 		}
 
 		[Fact]
+		public void KeepsATypeNameThatHoldsAKeyword() {
+			var workspace = new AdhocWorkspace();
+			var project = workspace.AddProject("App", LanguageNames.CSharp)
+				.AddMetadataReference(MetadataReference.CreateFromFile(typeof(object).Assembly.Location))
+				.WithCompilationOptions(new Microsoft.CodeAnalysis.CSharp.CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+			string text = "class Note\n{\n    public System.Text.StringBuilder Text { get; set; }\n}\nclass Log\n{\n    void Write(Note n)\n    {\n        n.Text.Append(1);\n    }\n}\n";
+			var document = project.AddDocument("Log.cs", SourceText.From(text), filePath: "/src/Log.cs");
+			Assert.True(workspace.TryApplyChanges(document.Project.Solution));
+
+			var context = RefactoringContext.Setup(workspace.CurrentSolution.GetDocument(document.Id), new TextSpan(text.IndexOf("n)"), 0));
+			var refactoring = new DecomposeParameterRefactoring();
+			Assert.True(refactoring.IsAvailable(context).Result);
+			Assert.True(CodeActionHandler.Apply(refactoring.Apply(context).Result, refactoring.Name));
+
+			var solution = workspace.CurrentSolution;
+			Assert.Contains("StringBuilder text)", solution.GetDocument(document.Id).GetTextAsync().Result.ToString());
+			Assert.Empty(solution.Projects.Single().GetCompilationAsync().Result.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error));
+		}
+
+		[Fact]
 		public void ReplacesParameterInVisualBasicCallsThatOmitAnArgument() {
 			var workspace = new AdhocWorkspace();
 			var project = workspace.AddProject("App", LanguageNames.VisualBasic)

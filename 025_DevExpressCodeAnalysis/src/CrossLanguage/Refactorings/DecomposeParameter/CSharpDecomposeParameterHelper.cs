@@ -441,19 +441,16 @@ namespace DevExpress.CodeAnalysis.CrossLanguage.Refactorings.DecomposeParameter 
             return param1.BaseType is null && param2.Is("System.EventArgs");
         }
         protected override string EnsureTypeNameIsCorrect(string typeName) {
-            // The alternation has no grouping, so the leading \s+ binds only to "object" and the
-            // trailing (?:\W+) only to "ulong". Every other word matches bare anywhere in the
-            // text, even inside a longer identifier, and "int" can match the front of "integer"
-            // before the longer option is tried. Matching ignores case.
-            typeName = Regex.Replace(typeName, @"\s+object|datetime|date|boolean|bool|byte|char|decimal|double|short|integer|int|long|sbyte|float|single|string|ushort|uinteger|uint|ulong(?:\W+)", x => {
+            // Only whole words match, so a keyword inside a longer identifier such as
+            // "StringBuilder" stays as it is. Matching ignores case.
+            typeName = Regex.Replace(typeName, @"\b(?:object|datetime|date|boolean|bool|byte|char|decimal|double|short|integer|int|long|sbyte|float|single|string|ushort|uinteger|uint|ulong)\b", x => {
                 // Any match that comes out empty or whitespace-only is replaced by an empty
                 // string.
                 if (x is null)
                     return String.Empty;
                 if(String.IsNullOrWhiteSpace(x.Value))
                     return String.Empty;
-                // Keys are lowercase because the regex ignores case. A match that carries
-                // whitespace or trailing punctuation goes to default and is kept unchanged.
+                // Keys are lowercase because the regex ignores case.
                 switch(x.Value.ToLower()) {
                     case "object":
                         return "object";
