@@ -149,6 +149,7 @@ namespace DevExpress.CodeRush.Interop {
             _VsShellMonitorSelection = null;
             _VsSolution = null;
             _VsSolutionBuildManager = null;
+            _VsStatusbar = null;
             _VsTextManager = null;
             _VsTextOut = null;
             _VsToolbox = null;

@@ -13,14 +13,15 @@ using Guids = DevExpress.CodeRush.Interop.VSIP.Guids;
 public class ServicesTests
 {
     // The loader hands Services.Start the IDE's DTE, which is also the IDE's OLE service provider.
-    // This one serves a command target and a text manager, and refuses every other service.
+    // This one serves a command target, a text manager and a status bar, and refuses every other service.
     class Host : RealProxy, IRemotingTypeInfo
     {
         const int E_NOINTERFACE = unchecked((int)0x80004002);
         readonly object _CommandTarget;
         readonly object _TextManager;
+        readonly object _Statusbar;
 
-        public Host(object commandTarget, object textManager = null) : base(typeof(DTE)) { _CommandTarget = commandTarget; _TextManager = textManager; }
+        public Host(object commandTarget, object textManager = null, object statusbar = null) : base(typeof(DTE)) { _CommandTarget = commandTarget; _TextManager = textManager; _Statusbar = statusbar; }
 
         public string TypeName { get; set; }
 
@@ -32,7 +33,7 @@ public class ServicesTests
             if (call.MethodName != "QueryService")
                 throw new NotSupportedException(call.MethodName);
             Guid service = (Guid)call.Args[0];
-            object served = service == Guids.SID_SUIHostCommandDispatcher ? _CommandTarget : service == Guids.SID_SVsTextManager ? _TextManager : null;
+            object served = service == Guids.SID_SUIHostCommandDispatcher ? _CommandTarget : service == Guids.SID_SVsTextManager ? _TextManager : service == Guids.SID_SVsStatusbar ? _Statusbar : null;
             IntPtr pointer = served != null ? Marshal.GetIUnknownForObject(served) : IntPtr.Zero;
             return new ReturnMessage(served != null ? 0 : E_NOINTERFACE, new object[] { call.Args[0], call.Args[1], pointer }, 3, call.LogicalCallContext, call);
         }
@@ -62,6 +63,18 @@ public class ServicesTests
                 throw new NotSupportedException(call.MethodName);
             return new ReturnMessage(0, new object[] { new GuidEnumerator(_LanguageServices) }, 1, call.LogicalCallContext, call);
         }
+    }
+
+    // A status bar of the IDE that is only handed out, never called.
+    class Statusbar : RealProxy, IRemotingTypeInfo
+    {
+        public Statusbar() : base(typeof(DevExpress.CodeRush.Interop.VSIP.IVsStatusbar)) { }
+
+        public string TypeName { get; set; }
+
+        public bool CanCastTo(Type type, object o) { return type == typeof(DevExpress.CodeRush.Interop.VSIP.IVsStatusbar); }
+
+        public override IMessage Invoke(IMessage msg) { throw new NotSupportedException(((IMethodCallMessage)msg).MethodName); }
     }
 
     class GuidEnumerator : IVsEnumGUID
@@ -97,6 +110,31 @@ public class ServicesTests
         }
         Assert.Throws<ObjectDisposedException>(() => Services.ApplicationObject);
         Assert.Throws<ObjectDisposedException>(() => Services.QueryService(Guids.SID_SUIHostCommandDispatcher));
+    }
+
+    [Fact]
+    public void StartAfterStopServesTheNewHostsStatusbar()
+    {
+        object first = new Statusbar().GetTransparentProxy();
+        object second = new Statusbar().GetTransparentProxy();
+        Services.Start((DTE)new Host(new CommandTarget(), statusbar: first).GetTransparentProxy());
+        try
+        {
+            Assert.Same(first, Services.VsStatusbar);
+        }
+        finally
+        {
+            Services.Stop();
+        }
+        Services.Start((DTE)new Host(new CommandTarget(), statusbar: second).GetTransparentProxy());
+        try
+        {
+            Assert.Same(second, Services.VsStatusbar);
+        }
+        finally
+        {
+            Services.Stop();
+        }
     }
 
     [Fact]

@@ -296,7 +296,7 @@ namespace DevExpress.CodeRush.Interop.VSIP8 {
         /// <param name="pbstrPath">[out] The string returned that describes the path.</param>
         /// <returns>If successful, returns S_OK. If unsuccessful, returns an OLE-defined error code.</returns>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int GetTokenPath([System.Runtime.InteropServices.InAttribute()] DevExpress.CodeRush.Interop.VSIP8.ExpansionToken token, [System.Runtime.InteropServices.OutAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string pbstrPath);
+        int GetTokenPath([System.Runtime.InteropServices.InAttribute()] DevExpress.CodeRush.Interop.VSIP8.ExpansionToken token, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] out string pbstrPath);
         
         /// <summary>Returns true if the Tab+Tab shortcut key is bound; otherwise, false.</summary>
         /// <param name="fBound">[out] true if the Tab+Tab key binding is bound, or false otherwise.</param>
