@@ -43,6 +43,18 @@ namespace StructuralParser.Tests
 		}
 
 		[Fact]
+		public void ContainsExpressions_HoldsOnlyWhenANodeIsAnExpression()
+		{
+			ElementTypeDuplicateCodeSettings settings = new ElementTypeDuplicateCodeSettings();
+			settings.RelevantNodeTypes = new DefaultRelevantNodeTypes();
+			DuplicateCodeVector vector = settings.CreateVector();
+			vector.AddNode(new Return());
+			Assert.False(vector.ContainsExpressions());
+			vector.AddNode(Operation(BinaryOperatorType.Add));
+			Assert.True(vector.ContainsExpressions());
+		}
+
+		[Fact]
 		public void ZeroClusterDistance_GroupsEqualVectorsAboveFirstGroupSize()
 		{
 			ElementTypeDuplicateCodeSettings settings = new ElementTypeDuplicateCodeSettings();

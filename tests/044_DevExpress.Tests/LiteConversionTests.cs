@@ -31,6 +31,10 @@ namespace StructuralParser.Tests
 
 			Assert.Equal(MemberVisibility.Public, back.Visibility);
 			Assert.Equal(MemberVisibility.Private, back.Setter.Visibility);
+
+			Property built = Assert.IsType<Property>(ElementConverter.Build(property));
+			Assert.Equal(MemberVisibility.Public, built.Visibility);
+			Assert.Equal(MemberVisibility.Private, built.Setter.Visibility);
 		}
 	}
 }

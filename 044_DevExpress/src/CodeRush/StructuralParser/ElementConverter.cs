@@ -375,9 +375,6 @@ namespace DevExpress.CodeRush.StructuralParser
 
             if (element.SetMethod != null)
             {
-                // When a setter exists, the property's modifiers are overwritten by the setter's,
-                // so the setter's visibility and flags end up on the property.
-                SetAccessModifiers(property, element.SetMethod);
                 Set set = new Set();
                 SetAccessModifiers(set, element.SetMethod);
                 property.AddNode(set);

@@ -550,7 +550,7 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
         }
 
         /// <summary>
-        /// Returns true only when there is at least one node and none of them is an expression.
+        /// Returns true when at least one node is an expression.
         /// </summary>
         public bool ContainsExpressions()
         {
@@ -560,10 +560,10 @@ namespace DevExpress.CodeRush.StructuralParser.CodeAnalysis.Duplication
             foreach (IElement node in Nodes)
             {
                 if (node is IExpression)
-                    return false;
+                    return true;
             }
 
-            return true;
+            return false;
         }
 
         /// <summary>
