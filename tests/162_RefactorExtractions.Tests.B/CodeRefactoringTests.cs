@@ -9,6 +9,7 @@ namespace Refactor_All.Tests
 	/// <summary>The refactorings on code, through their providers as the core asks them, on C# open in the editor.</summary>
 	public class CodeRefactoringTests
 	{
+		static bool _Created;
 		/// <summary>
 		/// Starts the core once with the C# language, the source tree resolver and the plug-ins
 		/// under test, and gives the provider of the name as the core holds it.
@@ -22,6 +23,13 @@ namespace Refactor_All.Tests
 				() => new ElmeLix.LinkedIdentifiersPlugIn(), () => new VeldeTro.TextExpansionEnginePlugin());
 			// The IDE's editor settings are read through the program's own stand-alone replacement (088).
 			DevExpress.CodeRush.StructuralParser.ParserServices.RegisterVSSettingsService(new DevExpress.ZenmeRix.StandAlone.TestVSSettingsService(DevExpress.ZenmeRix.Common.VisualStudioVersion.VS2010));
+			if (!_Created)
+			{
+				_Created = true;
+				new Refactor_Loops.ForToForEachPlugIn();
+				// the code style (103), which names the foreach variable
+				StringRefactoringTests.CreateCodeStyle();
+			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
 		}
 		static RefactoringAvailability AvailabilityAtCaret(RefactoringProvider provider)
@@ -83,6 +91,22 @@ namespace Refactor_All.Tests
 			// of the text as it applies the change (and links their places).
 			Assert.Equal("class C { void F(int[] items) { for (int i = 0; i < items.Length; i++) { G((int)items[i]); } } void G(int a) { } }",
 				System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " "));
+		}
+
+		[Fact]
+		public void ForToForEach_OverAnArray_KeepsALocalOfTheElementTypeThatIsNotTheElement()
+		{
+			RefactoringProvider provider = Provider("For to ForEach");
+			EditorDocument document = Editor.Open("ForToForEach.cs",
+				"class C\n{\n  int F(int[] items)\n  {\n    int sum = 0;\n    for (int i = 0; i < items.Length; i++)\n    {\n      int total = 0;\n      total = total + items[i];\n      sum = sum + total;\n    }\n    return sum;\n  }\n}");
+			document.SetCaret(6, 6);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			// The running total stays declared and named (the foreach variable's name is a link text command).
+			string code = System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", " ");
+			Assert.Contains("in items) { int total = 0; total = total + ", code);
+			Assert.Contains("; sum = sum + total; } return sum;", code);
 		}
 
 		[Fact]

@@ -40,6 +40,7 @@ namespace Refactor_All.Tests
 				new Refactor_WidenScope.WidenScopePlugIn();
 				new Refactor_Formatting.CollapseAccessorsPlugIn();
 				new Refactor_AnonymousTypes.MakeExplicitPlugIn();
+				new Refactor_Visibilities.UpdateObsoleteReferencePlugIn();
 				System.Activator.CreateInstance(typeof(Refactor_Extractions.IntroduceLocalPlugIn).Assembly.GetType("Refactor_Extractions.ExtractMethodPlugIn"), true);
 			}
 			return (RefactoringProvider)CodeRush.Refactoring.Get(name);
@@ -320,6 +321,20 @@ namespace Refactor_All.Tests
 			provider.Execute();
 
 			Assert.Equal("class C\n{\n  int _a;\n  int A\n  {\n    get { return _a; }\n  }\n}", document.Text.Replace("\r\n", "\n"));
+		}
+
+		[Fact]
+		public void UpdateObsoleteReference_WithNoNameToWrite_LeavesTheReference()
+		{
+			RefactoringProvider provider = Provider("Update Obsolete Reference");
+			// The attribute on the getter, which the availability check reads; the new name is read from the property's own.
+			string text = "using System;\nclass C\n{\n  public int Foo { [Obsolete(\"Use Bar\")] get { return 1; } }\n  public int Bar { get { return 2; } }\n  int F()\n  {\n    return Foo + 1;\n  }\n}";
+			EditorDocument document = Editor.Open("Obsolete.cs", text);
+			document.SetCaret(8, 13);
+			Assert.Equal(RefactoringAvailability.Rename, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal(text.Replace("\n", "\r\n"), document.Text);
 		}
 
 		[Fact]

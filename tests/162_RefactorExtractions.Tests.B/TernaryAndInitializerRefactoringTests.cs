@@ -6,7 +6,7 @@ using Assert = Xunit.Assert;
 
 namespace Refactor_All.Tests
 {
-	/// <summary>Expand Ternary Expression, Collapse Conditional and Convert to Initializer, through their providers as the core asks them, on code open in the editor.</summary>
+	/// <summary>Expand Ternary Expression, Compress to Null Coalescing Operation, Collapse Conditional and Convert to Initializer, through their providers as the core asks them, on code open in the editor.</summary>
 	public class TernaryAndInitializerRefactoringTests
 	{
 		static bool _Created, _TextCommandsCreated, _ContentEngineCreated;
@@ -45,6 +45,7 @@ namespace Refactor_All.Tests
 				new Refactor_Statements.ConditionalToIfPlugIn();
 				new Refactor_VBSpecific.CollapseExpandConditionalPlugIn();
 				new Refactor_Initializers.ConvertToInitializerPlugIn();
+				new Refactor_NullCoalescingOperation.CompressToNullCoalescingOperationPlugIn();
 				// the content engine, whose check Convert to Initializer asks
 				ContentEngine();
 			}
@@ -76,6 +77,19 @@ namespace Refactor_All.Tests
 
 			// Compared without the layout, which the IDE's formatter sets.
 			Assert.Equal("classC{intF(boola){if(a)return1;elsereturn2;}}", System.Text.RegularExpressions.Regex.Replace(document.Text, @"\s+", ""));
+		}
+
+		[Fact]
+		public void CompressToNullCoalescingOperation_WithNullOnTheLeftOfEquals_KeepsTheFallbackBranch()
+		{
+			RefactoringProvider provider = Provider("Compress to Null Coalescing Operation");
+			EditorDocument document = Editor.Open("NullCoalescing.cs",
+				"class P\n{\n}\nclass C\n{\n  P F(P p)\n  {\n    return null == p ? new P() : p;\n  }\n}");
+			document.SetCaret(8, 14);
+			Assert.Equal(RefactoringAvailability.Available, AvailabilityAtCaret(provider));
+			provider.Execute();
+
+			Assert.Equal("class P { } class C { P F(P p) { return p ?? new P(); } }", Flat(document).Trim());
 		}
 
 		[Fact]

@@ -893,9 +893,10 @@ namespace Refactor_Loops
 		{
 			if (node == null || varType == null)
 				return false;
-			// In array loops, a body variable of the element type is taken as the element copy;
-			// its name is recorded so later references to it become the foreach variable.
-			if (_IsArrayExpressionType && node is Variable && ((Variable)node).MemberType == varType)
+			// In array loops, a body variable of the element type initialized with the indexed
+			// element is taken as the element copy; its name is recorded so later references to
+			// it become the foreach variable.
+			if (_IsArrayExpressionType && node is InitializedVariable && ((Variable)node).MemberType == varType && IsIndexerExpressionWithLoopVar(((InitializedVariable)node).Expression))
 			{
 				_RedundantVariableName = node.Name;
 				return true;

@@ -175,8 +175,9 @@ namespace Refactor_NullCoalescingOperation
                 _NullExpression = (Expression)leftSide.Clone();            
 
             // The valid branch is the one that repeats the tested expression: Left, the false
-            // branch, for "x == null ? a : x"; any other form, such as "x != null ? x : a", Right.
-            if ((expression.RelationalOperator == RelationalOperator.EqualsTo) && rightIsNull)
+            // branch, for "x == null ? a : x" and "null == x ? a : x"; any other form, such as
+            // "x != null ? x : a", Right.
+            if ((expression.RelationalOperator == RelationalOperator.EqualsTo) && (leftIsNull || rightIsNull))
                 _ValidExpression = ValidExpression.Left; 
             else
                 _ValidExpression = ValidExpression.Right;

@@ -215,9 +215,7 @@ namespace Refactor_Visibilities
                 return;
 
             string newReference = GetNewReferenceName(member);
-            // GetNewReferenceName returns empty rather than null, so an empty name gets past this
-            // check and the reference is deleted without a replacement.
-            if (newReference == null)
+            if (CodeRush.StrUtil.IsNullOrEmpty(newReference))
             {
                 Log.SendErrorWithStackTrace("Can't retrieve the new reference name from the attribute value.");
                 return;
