@@ -11,8 +11,8 @@ namespace Refactor_IntroduceParameterObject {
 		}
 
 		/// <summary>
-		/// Sorts derived types before their bases and nulls last; unrelated types compare equal, so
-		/// their order is up to the sort.
+		/// Sorts base types before the types derived from them and nulls last; unrelated types
+		/// compare equal, so their order is up to the sort.
 		/// </summary>
 		public int Compare(object x, object y) {
 			ITypeElement tx = x as ITypeElement;

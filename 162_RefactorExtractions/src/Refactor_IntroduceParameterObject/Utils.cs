@@ -260,7 +260,7 @@ namespace Refactor_IntroduceParameterObject {
 				return parents[0] as ITypeElement;
 			}
 
-			// choose the lowest type in the hierarchy
+			// choose the base of the hierarchy, whose nested type every derived declaration can reach
 			parents.Sort(new AncestryComparer(ParserServices.SourceTreeResolver));
 			return parents[0] as ITypeElement;
 		}
