@@ -56,8 +56,8 @@ namespace IdeHost.Tests
 			// 163's provider generates the new literal with the CSS language's generator (044's markup one).
 			string output = Run(file, "SmartTagExecute", "3:14", "Convert Length to Points");
 
-			// 12px is 9pt, which the provider rounds up to an even number.
-			Assert.Contains("    color: red;\n    margin: 10pt;\n}", output.Replace("\r\n", "\n"));
+			// 12px is 9pt.
+			Assert.Contains("    color: red;\n    margin: 9pt;\n}", output.Replace("\r\n", "\n"));
 		}
 
 		[Fact]
